@@ -1,0 +1,10 @@
+using Gardalor.RealTimeFrameProviding;
+namespace ArchiveEpisodesAgent.WebSockets.Frames
+{
+    public class EndOfArchiveFrame : RawFrameWrapper
+    {
+        public EndOfArchiveFrame()
+        {
+        }
+    }
+}

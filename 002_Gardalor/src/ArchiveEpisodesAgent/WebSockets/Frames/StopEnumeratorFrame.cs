@@ -1,0 +1,10 @@
+using Gardalor.RealTimeFrameProviding;
+namespace ArchiveEpisodesAgent.WebSockets.Frames
+{
+    public class StopEnumeratorFrame  : RawFrameWrapper
+    {
+        public StopEnumeratorFrame() 
+        {
+        }
+    }
+}

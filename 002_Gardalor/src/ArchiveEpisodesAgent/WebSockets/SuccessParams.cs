@@ -1,0 +1,9 @@
+using System;
+
+namespace ArchiveEpisodesAgent.WebSockets
+{
+    [Serializable]
+    public class SuccessParams
+    {
+    }
+}

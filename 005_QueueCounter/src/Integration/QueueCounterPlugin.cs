@@ -1,0 +1,39 @@
+using System;
+using System.Runtime.InteropServices;
+using G4EFVDJVMq4VsLsUOiIq;
+using QueueCounter.Common;
+using QueueCounter.Common.Events;
+using t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT;
+
+namespace QueueCounter.Integration
+{
+    [Guid("b2cf10dc-70e2-49a8-a88e-4dada259e575")]
+    internal sealed class QueueCounterPlugin : IPlugin
+    {
+        public Guid Id => new Guid("b2cf10dc-70e2-49a8-a88e-4dada259e575");
+
+        public string Name
+        {
+            get
+            {
+                return PluginStrings.PluginName();
+            }
+        }
+
+        public string Manufacturer => "Brightline Systems Inc";
+
+        /// <summary>
+        /// Services must be configured before anything that reads PluginServices runs. Every event
+        /// type the plugin raises has to be registered here, or the host will not know it.
+        /// </summary>
+        public void Initialize(IPluginHost host)
+        {
+            PluginServices.ConfigureServices(host);
+            host.RegisterEventType(typeof(QueueCountEvent));
+            host.RegisterEventType(typeof(VisualizationEvent));
+            host.RegisterEventType(typeof(QueueCountAlertEvent));
+            host.RegisterEventType(typeof(ModuleNotInstalledEvent));
+            host.RegisterEventType(typeof(NnEngineNotInitializedEvent));
+        }
+    }
+}

@@ -1,0 +1,45 @@
+using System;
+using Replication;
+
+namespace PlateDatabase
+{
+    /// <summary>
+    /// Immutable alarm zone row; the 0/1 flags and colour are kept as ints as read from the table.
+    /// </summary>
+    internal class AlarmZoneRecord : Entity
+    {
+        public EntityKey Entity3 { get; }
+        public DateTime Timestamp { get; }
+        public string Name { get; }
+        public int Color { get; }
+        public int IsAlarm { get; }
+        public int IsBarrier { get; }
+        public string ExternalId { get; }
+        public string ExternalSysId { get; }
+        /// <summary>
+        /// UpdatedAt is separate from Timestamp, which the repository's date filters use.
+        /// </summary>
+        public DateTime UpdatedAt { get; }
+
+        public AlarmZoneRecord(EntityKey key, 
+            DateTime timestamp,
+            string name,
+            int color,
+            int isAlarm,
+            int isBarrier,
+            string externalId,
+            string externalSysId,
+            DateTime updatedAt)
+        {
+            Entity3 = key;
+            Timestamp = timestamp;
+            Name = name;
+            Color = color;
+            IsAlarm = isAlarm;
+            IsBarrier = isBarrier;
+            ExternalId = externalId;
+            ExternalSysId = externalSysId;
+            UpdatedAt = updatedAt;
+        }
+    }
+}

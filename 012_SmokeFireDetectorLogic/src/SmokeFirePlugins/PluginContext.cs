@@ -1,0 +1,34 @@
+using G4EFVDJVMq4VsLsUOiIq;
+
+namespace SmokeFirePlugins
+{
+    /// <summary>
+    /// Static holder filled by InitializeContext; getters return null until it runs.
+    /// </summary>
+    public static class PluginContext
+    {
+        public static CdTh9gJB64knQveR4Kcs HostEnvironment;
+
+        private static G66krxJEfKt2cnMCrSS6 _pluginStorage;
+
+        private static pLJ1LxJEG8k5pgjwL7cC _pluginSettings;
+
+        public static G66krxJEfKt2cnMCrSS6 GetPluginStorage()
+        {
+            return _pluginStorage;
+        }
+
+        public static pLJ1LxJEG8k5pgjwL7cC GetPluginSettings()
+        {
+            return _pluginSettings;
+        }
+
+        public static void InitializeContext(wYpV9WJE9FfpD6VSlJtZ context)
+        {
+            HostEnvironment = context.CRy54xYyBKR();
+            // Storage is taken under the SmokeFireDetector name.
+            _pluginStorage = context.Wlx54dQPvha().Nlg572n0Abe("SmokeFireDetector");
+            _pluginSettings = context.TwY54JEUoNd();
+        }
+    }
+}

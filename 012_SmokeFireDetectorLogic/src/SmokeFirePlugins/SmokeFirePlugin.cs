@@ -1,0 +1,29 @@
+using System;
+using G4EFVDJVMq4VsLsUOiIq;
+
+namespace SmokeFirePlugins
+{
+    [System.Runtime.InteropServices.Guid("F41B3543-2738-4D8B-9FCE-E2399A7E9220")]
+    class SmokeFirePlugin : BFsp1SJEkBwEHxQCyGl7
+    {
+        /// <summary>
+        /// Must match the Guid attribute and the EventSource on the events.
+        /// </summary>
+        public Guid Id => new Guid("F41B3543-2738-4D8B-9FCE-E2399A7E9220");
+
+        public string Name => "SmokeFireDetector.Common";
+
+        public string Manufacturer => "Example Vision Systems";
+
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
+        {
+            // The context is set up before the events are registered.
+            PluginContext.InitializeContext(context);
+
+            // Only these three event types are registered here.
+            context.HYv54fBohts(typeof(SmokeFireDetectorLogic.SmokeAlarmEvent));
+            context.HYv54fBohts(typeof(SmokeFireDetectorLogic.SmokeFireVisualisationEvent));
+            context.HYv54fBohts(typeof(SmokeFireDetectorLogic.FireAlarmEvent));
+        }
+    }
+}

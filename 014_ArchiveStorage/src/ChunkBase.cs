@@ -1,0 +1,7 @@
+namespace ArchiveStorage {
+    /// <summary>
+    /// This class has no members.
+    /// </summary>
+    class ChunkBase {
+    }
+}

@@ -1,0 +1,7 @@
+namespace ArchiveStorage
+{
+    /// <summary>
+    /// Completion callback.
+    /// </summary>
+    public delegate void CompletionCallback();
+}

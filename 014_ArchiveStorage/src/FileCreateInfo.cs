@@ -1,0 +1,255 @@
+using System;
+using System.Runtime.InteropServices;
+using Gardalor.NewArchive;
+
+namespace ArchiveStorage
+{
+    /// <summary>
+    /// Запись о файле архива, передаваемая через unmanaged область памяти
+    /// </summary>
+    struct EntryRecord : IFileContainer, IEquatable<EntryRecord>
+    {
+        public FileLocation FileInitializer
+        {
+            get
+            {
+                return fileInitializer;
+            }
+        }
+
+        /// <summary>
+        /// Статус обработки файла
+        /// </summary>
+        public FileStatuses GetStatus()
+        {
+            return fileStatus;
+        }
+
+        public HeaderInfo FileHeader
+        {
+            get
+            {
+                return fileHeader;
+            }
+        }
+
+        readonly FileLocation fileInitializer;
+        readonly FileStatuses fileStatus;
+        readonly HeaderInfo fileHeader;
+        static readonly Type StructType = typeof(EntryRecord);
+        /// <summary>
+        /// Computed once from the marshalled layout; every block from Allocate has this size, and
+        /// Read and Write assume it.
+        /// </summary>
+        static readonly int StructSize = Marshal.SizeOf(StructType);
+        /// <summary>
+        /// One static lock serializes marshalling for all records, so a Write never interleaves
+        /// with a Read or Release on any pointer.
+        /// </summary>
+        private static readonly object SyncRoot = new object();
+
+        private EntryRecord(FileLocation location, FileStatuses status, HeaderInfo header)
+        {
+            fileStatus = status;
+            fileInitializer = location;
+            fileHeader = header;
+        }
+
+        /// <summary>
+        /// Размещение записи в unmanaged области памяти
+        /// </summary>
+        /// <param name="location">расположение файла</param>
+        /// <param name="status">статус процесса обработки</param>
+        /// <param name="header">информация о файле</param>
+        /// <returns>указатель на выделенную область</returns>
+        public static IntPtr Allocate(FileLocation location, FileStatuses status, HeaderInfo header)
+        {
+            lock (SyncRoot)
+            {
+                EntryRecord value = new EntryRecord(location, status, header);
+                // The caller owns the returned block and must free it only through Release.
+                IntPtr intPtr = Marshal.AllocHGlobal(StructSize);
+                // fDeleteOld is false because freshly allocated memory holds no earlier structure
+                // whose sub-fields could be freed.
+                Marshal.StructureToPtr(value, intPtr, fDeleteOld: false);
+                return intPtr;
+            }
+        }
+
+        /// <summary>
+        /// Чтение записи из unmanaged области памяти
+        /// </summary>
+        /// <param name="pointer">указатель выданный из <seealso cref="Allocate"/></param>
+        /// <returns></returns>
+        public static EntryRecord Read(IntPtr pointer)
+        {
+            lock (SyncRoot)
+            {
+                // The pointer must come from Allocate and not yet be released; otherwise this
+                // reads arbitrary memory.
+                return (EntryRecord)Marshal.PtrToStructure(pointer, StructType);
+            }
+        }
+
+        /// <summary>
+        /// Освобождение unmanaged области памяти
+        /// </summary>
+        /// <param name="pointer"></param>
+        public static void Release(IntPtr pointer)
+        {
+            lock (SyncRoot)
+            {
+                // After this call the pointer is invalid for Read, Write and Release.
+                Marshal.FreeHGlobal(pointer);
+            }
+        }
+
+        /// <summary>
+        /// Перезапись записи в unmanaged области памяти
+        /// </summary>
+        /// <param name="pointer">указатель выданный из <seealso cref="Allocate"/></param>
+        /// <param name="location">расположение файла</param>
+        /// <param name="status">статус процесса обработки</param>
+        /// <param name="header">информация о файле</param>
+        public static void Write(IntPtr pointer, FileLocation location, FileStatuses status, HeaderInfo header)
+        {
+            lock (SyncRoot)
+            {
+                EntryRecord value = new EntryRecord(location, status, header);
+                // fDeleteOld is true, so the marshaller frees what the previous record in this
+                // block owns before overwriting it; the block must therefore already hold a record
+                // written by Allocate or Write.
+                Marshal.StructureToPtr(value, pointer, fDeleteOld: true);
+            }
+        }
+
+        public int ComputeSize()
+        {
+            // The 4 bytes hold the status value between the location and the header.
+            return ArchiveDescriptionInfos.Primitives.GetPrefixSize() + FileLocation.ComputeSize() + 4 + fileHeader.ComputeSize();
+        }
+
+        /// <summary>
+        /// Полное сравнение записей
+        /// </summary>
+        /// <param name="obj"></param>
+        /// <returns></returns>
+        public bool IsSameRecord(object obj)
+        {
+            if (!(obj is EntryRecord))
+            {
+                return false;
+            }
+
+            EntryRecord other = (EntryRecord)obj;
+            if (FileInitializer.IsSameLocation(other.FileInitializer) && GetStatus() == other.GetStatus())
+            {
+                return FileHeader.MatchesHeader(other.FileHeader);
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Сравнение расположения файла
+        /// </summary>
+        /// <param name="other"></param>
+        /// <returns>true - равные</returns>
+        public bool Equals(EntryRecord other)
+        {
+            // Only the location is compared, which keeps this consistent with GetHashCode.
+            return FileInitializer.Equals(other.FileInitializer);
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (!(obj is EntryRecord))
+            {
+                return false;
+            }
+
+            return Equals((EntryRecord)obj);
+        }
+
+        public override int GetHashCode()
+        {
+            return FileInitializer.GetHashCode();
+        }
+    }
+
+    struct HeaderInfo : IEquatable<HeaderInfo>
+    {
+        public readonly TimedPosition Name;
+
+        public readonly TimedPosition Category;
+
+        public readonly long Length;
+
+        public readonly Guid FolderId;
+
+        public readonly Guid FileId;
+
+        public readonly Point2D Attributes;
+
+        public HeaderInfo(TimedPosition name, TimedPosition category, long length, Guid fileId, Guid folderId, Point2D attributes)
+        {
+            Name = name;
+            Category = category;
+            Length = length;
+            FileId = fileId;
+            FolderId = folderId;
+            Attributes = attributes;
+        }
+
+        public int ComputeSize()
+        {
+            // The 8 bytes hold Length and the two 16s hold FolderId and FileId.
+            return ArchiveDescriptionInfos.Primitives.GetPrefixSize() + Name.Size() + Category.Size() + 8 + 16 + 16 + Attributes.SerializedSize();
+        }
+
+        public bool MatchesHeader(object a)
+        {
+            if (!(a is HeaderInfo))
+            {
+                return false;
+            }
+
+            HeaderInfo b = (HeaderInfo)a;
+            if (Name.IsEqualTo(b.Name) && Category.IsEqualTo(b.Category) && Length.Equals(b.Length) && FolderId.Equals(b.FolderId) && FileId.Equals(b.FileId))
+            {
+                return true;
+            }
+
+            return false;
+        }
+
+        /// <summary>
+        /// Identity is the folder and file pair; names, category, length and attributes are
+        /// ignored, matching GetHashCode.
+        /// </summary>
+        public bool Equals(HeaderInfo other)
+        {
+            if (FolderId.Equals(other.FolderId) && FileId.Equals(other.FileId))
+            {
+                return true;
+            }
+
+            return false;
+        }
+
+        public override bool Equals(object obj)
+        {
+            if (!(obj is HeaderInfo))
+            {
+                return false;
+            }
+
+            return Equals((HeaderInfo)obj);
+        }
+
+        public override int GetHashCode()
+        {
+            return FolderId.GetHashCode() * 31 + FileId.GetHashCode();
+        }
+    }
+}

@@ -1,0 +1,18 @@
+namespace ArchiveStorage
+{
+    /// <summary>
+    /// Recovery state.
+    /// </summary>
+    internal interface IRecoveryState
+    {
+        /// <summary>
+        /// Is the processing paused?
+        /// </summary>
+        bool IsPaused { get; }
+
+        /// <summary>
+        /// Can the recovery be performed?
+        /// </summary>
+        bool CanRecover { get; }
+    }
+}

@@ -1,0 +1,18 @@
+namespace ArchiveStorage
+{
+    /// <summary>
+    /// Resettable object with a context
+    /// </summary>
+    internal interface IResettable
+    {
+        /// <summary>
+        /// Context
+        /// </summary>
+        object Context { get; }
+
+        /// <summary>
+        /// Reset
+        /// </summary>
+        void Reset();
+    }
+}

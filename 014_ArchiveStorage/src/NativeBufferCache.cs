@@ -1,0 +1,57 @@
+using System;
+using System.Collections.Generic;
+
+namespace ArchiveStorage {
+    /// <summary>
+    /// Keeps each handle's directory as packed arrays, with names and date ranges in two maps under
+    /// one lock.
+    /// </summary>
+    class NativeBufferCache : IHandleTable {
+        private readonly Gardalor.Util.UnmanagedArrayDictionary<IntPtr, PackedTimedItem> namesByHandle =
+            new Gardalor.Util.UnmanagedArrayDictionary<IntPtr, PackedTimedItem>();
+        private readonly Gardalor.Util.UnmanagedArrayDictionary<IntPtr, PackedDateRange> blocksByHandle =
+            new Gardalor.Util.UnmanagedArrayDictionary<IntPtr, PackedDateRange>();
+        private readonly object syncRoot = new object();
+
+        /// <summary>
+        /// Both maps are replaced together under the lock, so a concurrent Resolve never sees names
+        /// from one Store and blocks from another.
+        /// </summary>
+        public void Store(IntPtr handle, ArchiveDirectory directory) {
+            lock (syncRoot) {
+                namesByHandle[handle] = PackedTimedItem.FromTimedArray(directory.Names);
+                blocksByHandle[handle] = PackedDateRange.PackAll(directory.Blocks);
+            }
+        }
+
+        /// <summary>
+        /// Returns null when either map lacks the handle. Callers get a whole directory or nothing.
+        /// </summary>
+        public ArchiveDirectory Resolve(IntPtr handle) {
+            lock (syncRoot) {
+                PackedTimedItem[] names;
+                if (!namesByHandle.TryGetValue(handle, out names)) {
+                    return null;
+                }
+
+                PackedDateRange[] blocks;
+                if (!blocksByHandle.TryGetValue(handle, out blocks)) {
+                    return null;
+                }
+
+                return new ArchiveDirectory(PackedTimedItem.ToTimedArray(names),
+                    PackedDateRange.UnpackAll(blocks));
+            }
+        }
+
+        /// <summary>
+        /// Removing an unknown handle is allowed, and both maps are cleared together.
+        /// </summary>
+        public void Release(IntPtr handle) {
+            lock (syncRoot) {
+                namesByHandle.Remove(handle);
+                blocksByHandle.Remove(handle);
+            }   
+        }
+    }
+}

@@ -1,0 +1,127 @@
+using System;
+using System.Net.NetworkInformation;
+using System.Linq;
+
+using Gardalor.Config;
+using Gardalor.Network;
+
+namespace Gardalor.NetworkServer
+{
+    class NetworkServerService : INetworkServer, IServerLifecycle
+    {
+        private readonly IAuthorizator _authorizator;
+        private readonly IWebApiDependencyResolver _webApiServerDependencyResolver;
+        private readonly IPortRegistry _macroscopIntegration;
+        private readonly IConnectionFactory _connectionFactory;
+        private TcpNetworkServer _client;
+        private WebApiServerHost _webApiServerHost;
+        private IRequestProcessorsFactory _requestProcessorsFactory;
+
+        public NetworkServerService(IAuthorizator authorizator, IWebApiDependencyResolver webApiServerDependencyResolver, IPortRegistry macroscopIntegration, IConnectionFactory connectionFactory)
+        {
+            _authorizator = authorizator;
+            _webApiServerDependencyResolver = webApiServerDependencyResolver;
+            _macroscopIntegration = macroscopIntegration;
+            _connectionFactory = connectionFactory;
+        }
+
+        public IRequestProcessorsFactory GetRequestProcessorsFactory()
+        {
+            return _requestProcessorsFactory;
+        }
+
+        public void SetRequestProcessorsFactory(IRequestProcessorsFactory value)
+        {
+            _requestProcessorsFactory = value;
+        }
+
+        public void SetServerEnabled(bool enabled)
+        {
+            _client.SetEnabled(enabled);
+        }
+
+        public void Start(ServerStartOptions options)
+        {
+            if(GetRequestProcessorsFactory() == null)
+                throw new GardalorException("RequestProcessorsFactory is null");
+
+            StartClient(options);
+            StartWebApiServer();
+        }
+
+        public void Stop()
+        {
+            _client?.Disconnect();
+            _webApiServerHost?.StopHost();
+        }
+
+        private void StartClient(ServerStartOptions options)
+        {
+            var port = GetUnusedPort();
+            var client = this;
+            var configurationClient = new TcpNetworkServer(port, options.GetGuid(), 
+                "NetworkServer", _authorizator, (IExternalProxyConnectionChecker)_macroscopIntegration, _connectionFactory);
+            configurationClient.SetRequestProcessorsFactory(GetRequestProcessorsFactory());
+            client._client = configurationClient;
+            if(_client.Connect())
+            {
+                _macroscopIntegration.SetPortClient(port);
+            }
+            else
+                throw new GardalorException("Can't started NetworkServer");
+        }
+
+        private void StartWebApiServer()
+        {
+            try
+            {
+                _webApiServerHost = new WebApiServerHost(_webApiServerDependencyResolver, _macroscopIntegration);
+                var port = GetUnusedPort();
+                _webApiServerHost.Start(port);
+                _macroscopIntegration.SetPortKestrelWebApiServer(port);
+            }
+            catch(Exception exception)
+            {
+                ErrorLogger.LogException(exception, "Can't started WebApiServer");
+            }
+        }
+
+        private int GetUnusedPort()
+        {
+            var minPort = 8100;
+            var maxPort = 9000;
+            var listeners = IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners();
+            var portUsed = listeners.Select(tcpListener => tcpListener.Port).ToList();
+
+            for(var i = minPort; i < maxPort; ++i)
+            {
+                if(!portUsed.Contains(i))
+                    return i;
+            }
+
+            throw new UnusedPortNotFoundException(string.Format("Unused port in range from {0} to {1} not found", minPort, maxPort));
+        }
+    }
+
+    class UnusedPortNotFoundException : Gardalor.GardalorException
+    {
+        public UnusedPortNotFoundException()
+        {
+        }
+
+        public UnusedPortNotFoundException(string message)
+            : base(message)
+        {
+        }
+
+        public UnusedPortNotFoundException(string message, System.Exception innerException)
+            : base(message, innerException)
+        {
+        }
+
+        protected UnusedPortNotFoundException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
+        {
+        }
+    }
+}

@@ -1,0 +1,105 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using FaceRecognition.Commands;
+using FaceRecognition.Common;
+using FaceRecognition.Events;
+using Localization.Resources;
+
+namespace FaceStorage
+{
+/// <summary>
+/// Searches one page of archive events for faces matching the requested index and returns the page
+/// window so the caller can ask for the next page.
+/// </summary>
+internal class FindFaceCommandHandler : FaceCommandExecutorBase
+{
+protected override async Task<FaceCommandResult> ExecuteCore(FaceCommand command, IFaceCommandContext context, FaceProcessor processor)
+{
+try
+{
+if (context.IsCancellationRequested())
+{
+return new FindFaceCommandResult(true);
+}
+if (context.GetPersonStore() == null)
+{
+return new FindFaceCommandResult(true, false, "IndexStorage is null");
+}
+if (context.GetStorage() == null)
+{
+return new FindFaceCommandResult(true, false, "FaceDatabaseProvider is null");
+}
+if (!context.GetStorage().IsReady())
+{
+return new FindFaceCommandResult(true, false, AuthorizationMessages.StorageNotReady());
+}
+
+FindFaceCommand q = (FindFaceCommand)command;
+
+var index = q.Index;
+var eventCount = q.EventCount;
+var sortByDesc = q.SortByDesc;
+var detected = new List<Gardalor.RealTimeFrameProviding.IArchiveEvent>();
+// Threshold arrives as a percent, so 75 becomes 0.75 for the matcher.
+var threshold = q.Threshold / 100f;
+var toTime = q.ToTimeUtc;
+var fromTime = q.FromTimeUtc;
+var remaining = eventCount;
+var hasMore = true;
+
+// At most 1000 events are read per call; the loop below can return fewer matches than EventCount.
+var archiveEvents = await context.GetStorage().GetArchiveEventsAsync(
+fromTime, toTime, q.Channels, 1000, sortByDesc);
+
+if (sortByDesc)
+{
+archiveEvents.Reverse();
+}
+
+foreach (var evt in archiveEvents)
+{
+if (evt.RawEvent is FaceDetectedNotifyEvent fe
+&& context.GetPersonStore().IsMatch(index, fe.BinaryIndex, threshold, out var similarity))
+{
+fe.Similarity = similarity;
+detected.Add(evt);
+
+// With EventCount zero or negative, the first match already ends the loop, so at most one event is
+// returned.
+remaining--;
+if (remaining <= 0)
+{
+break;
+}
+}
+}
+
+// The window moves past the last event read, not the last match, so events skipped after an early
+// break are not scanned again. The 1 ms step keeps the boundary event out of the next page.
+if (archiveEvents.Count <= 0)
+{
+hasMore = false;
+}
+else if (sortByDesc)
+{
+toTime = archiveEvents.Last().RawEvent.EventTime - TimeSpan.FromMilliseconds(1);
+}
+else
+{
+fromTime = archiveEvents.Last().RawEvent.EventTime + TimeSpan.FromMilliseconds(1);
+}
+
+var r = new FindFaceCommandResult(detected, hasMore, fromTime, toTime, false, false, null);
+
+return r;
+}
+catch (Exception e)
+{
+Diagnostics2.ErrorLogger.LogException(e, command.ToString());
+return new FindFaceCommandResult(true, false, "Failed to find similar faces");
+}
+}
+}
+}

@@ -1,0 +1,10 @@
+namespace FaceStorage
+{
+    /// <summary>Занимается всем, связанным с составлением отчетов</summary>
+    public interface IVisitorReportBuilder
+    {
+        FaceRecognition.Commands.BuildVisitorReportCommandResult BuildVisitorReport(
+            FaceRecognition.Commands.BuildVisitorReportCommand command,
+            System.Collections.Generic.List<Diagnostics2.FaceIndex> indexes);
+    }
+}

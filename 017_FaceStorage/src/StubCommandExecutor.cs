@@ -1,0 +1,9 @@
+namespace FaceStorage
+{
+	/// <summary>
+	/// Adds no members; all behaviour comes from the base executor.
+	/// </summary>
+	internal class StubCommandExecutor : FaceCommandExecutorBase
+	{
+	}
+}

@@ -1,0 +1,424 @@
+using GB0cfxmvKM8w2bW6njs2;
+using G4EFVDJVMq4VsLsUOiIq;
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Windows;
+using Gardalor.RealTimeFrameProviding;
+using FaceDetector.Common;
+using Gardalor.Services;
+using Size = System.Drawing.Size;
+
+
+namespace FaceDetection
+{
+    /// <summary>
+    /// Provides logic for detecting faces in frames.
+    /// </summary>
+    internal sealed class FaceDetectionEngine : IDisposable
+    {
+
+        private readonly hNUmnpmqTWTWXE1V4Ler classifier;
+        private readonly ljY83BJuDby7wV3nALQE resizer;
+        private readonly IdyuajJunbp8ntppikjf videoQualityEvaluator;
+        private readonly FdModes mode;
+
+        #region .ctor
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="FaceDetectionEngine"/> class.
+        /// </summary>
+        /// <param name="mode">Specifies how the rectangles to search are built.</param>
+        /// <param name="videoQualityEvaluator">The evaluator that will be used to determine
+        /// if the resized image is good enough.</param>
+        /// <param name="resizer">The resizer that will be used to scale the frame.</param>
+        public FaceDetectionEngine(FdModes mode, IdyuajJunbp8ntppikjf videoQualityEvaluator, ljY83BJuDby7wV3nALQE resizer)
+        {
+            this.mode = mode;
+            this.videoQualityEvaluator = videoQualityEvaluator;
+            this.resizer = resizer;
+            this.classifier = new hNUmnpmqTWTWXE1V4Ler();
+
+            // When the assembly location has no directory, the cascade file is looked for relative
+            // to the working directory.
+            var assemblyFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) ?? ".";
+            var cascadePath = Path.Combine(assemblyFolder, "Cascade.xml");
+            var settings = new gjcMeQmkp82gd3qR6McJ(
+                default(Mr5nOamk5EEmyIhnldfO), 20.0f, int.MinValue, Analysis.Bricks.ClassificationPreset.Default, 
+                cascadePath);
+
+            ((EuhBIBmQnIH15U78ybyX<aqUW2LmkVbmtagEmAIal>)this.classifier).okF5hUU9xPp(settings.GpOmkgkLos0());
+            // The settings are only needed to build the classifier configuration and are released
+            // once it has been applied.
+            settings.M0AmkHN2nyJ();
+        }
+
+        /// <summary>
+        /// Releases all used resources.
+        /// </summary>
+        public void Dispose()
+        {
+            this.classifier.Dispose();
+        }
+
+        #endregion
+
+        #region Private members
+
+        /// <summary>
+        /// Finds faces in the frame.
+        /// </summary>
+        /// <param name="region">Region of the frame to search.</param>
+        /// <param name="map">Values that mark the cells to process.</param>
+        /// <param name="frame">Frame data.</param>
+        /// <param name="coreFrame">Frame to process.</param>
+        /// <returns>Rectangles that specify faces, or empty list if no faces were found.</returns>
+        private unsafe List<Rect> FindFaces(monXKLJj3rFPgg4MY7tI region, short* map, 
+            px1kqvJ4XvW0FDs9Ftef frame, q8jPRnJBGafIgttPjK4a coreFrame)
+        {
+            // Height of the scan is the smaller of z4nJj5ihxlb() and IZ6Jjm1PmiK(), minus one for
+            // the inclusive bound and two more for the 3-row window.
+            int lastImageRow = region.wRZJj9kQIR4() + Math.Min(region.z4nJj5ihxlb(), region.IZ6Jjm1PmiK()) - 1 - 2;
+            // Two columns are held back because each test reads up to leftCol + 2 or rightCol + 2.
+            int lastImageColumn = region.XPWJjQeu46t() - 2;
+
+            for (int imageRow = region.wRZJj9kQIR4(); imageRow <= lastImageRow; imageRow++)
+            {
+                // The map is read as rows of KCfJjWtf3rQ() cells each; the current row and the two
+                // below it form the 3-row window tested for every column, so lastImageRow stops
+                // two rows early to keep bottomRow inside the processed rows.
+                short* currRow = map + region.KCfJjWtf3rQ() * imageRow;
+                short* belowRow = map + region.KCfJjWtf3rQ() * (imageRow + 1);
+                short* bottomRow = map + region.KCfJjWtf3rQ() * (imageRow + 2);
+
+                for (int leftCol = region.hEkJjaVqDRt(); leftCol <= lastImageColumn; leftCol++)
+                {
+                    // check whether we can actually process colors
+                    if ((this.mode != FdModes.SimpleDetection)
+                        || (((currRow[leftCol   +   1] > 0)  &&  (currRow[leftCol   +   2] > 0))
+                        &&  ((belowRow[leftCol  ] > 0)  &&  (belowRow[leftCol   +   1] > 0)  &&  (belowRow[leftCol  +   2] > 0))
+                        &&  ((bottomRow[leftCol ] > 0)  &&   (bottomRow[leftCol +   1] > 0)  &&   (bottomRow[leftCol +   2] > 0))))
+                    {
+                        // Scanning right to left finds the widest qualifying span first, and the
+                        // method returns on the first accepted pair, so at most one search area is
+                        // evaluated per frame.
+                        for (int rightCol = lastImageColumn; rightCol >= leftCol; rightCol--)
+                        {
+                            // check whether we can actually process colors
+                            if ((this.mode != FdModes.SimpleDetection) 
+                                || ((currRow[rightCol] > 0) && (currRow[rightCol + 1] > 0) && (currRow[rightCol + 2] > 0)
+                                 && (belowRow[rightCol] > 0) && (belowRow[rightCol + 1] > 0) && (belowRow[rightCol + 2] > 0)
+                                 && (bottomRow[rightCol] > 0) && (bottomRow[rightCol + 1] > 0)))
+                            {
+                                // here we will collect bounding rectangles
+                                Rectangle rect;
+                                double scaleFactor;
+
+                                if (this.mode != FdModes.SimpleDetection)
+                                {
+                                    // we have supplementary details, so apply it
+                                    int col = region.IZ6Jjm1PmiK();
+                                    int row = Math.Min(region.IZ6Jjm1PmiK(), region.z4nJj5ihxlb());
+                                    int left = region.hEkJjaVqDRt();
+                                    if (left < 0)
+                                    {
+                                        left = 0;
+                                    }
+                                    int top = region.wRZJj9kQIR4();
+                                    if (top < 0)
+                                    {
+                                        top = 0;
+                                    }
+                                    if (((left + col) >= frame.gPjJ4Laroin()))
+                                    {
+                                        // Pulls the rectangle back inside the frame when it would
+                                        // reach the right edge; it is clamped to zero again below
+                                        // in case the region is wider than the frame.
+                                        left = frame.gPjJ4Laroin() - col - 1;
+                                    }
+                                    if (left < 0)
+                                    {
+                                        left = 0;
+                                    }
+                                    if (((top + row) >= frame.dtPJ4cIDGBW()))
+                                    {
+                                        top = frame.dtPJ4cIDGBW() - row - 1;
+                                    }
+                                    if (top < 0)
+                                    {
+                                        top = 0;
+                                    }
+
+                                    // Map cells stand for 8x8 pixel blocks, so cell coordinates
+                                    // are multiplied by 8 to get frame pixels.
+                                    rect = new Rectangle(left * 8, top * 8, 
+                                        col * 8, row * 8);
+                                    // Scales the frame so the shorter side of the search rectangle
+                                    // becomes about 120 pixels; for example a 30x20 cell region is
+                                    // 240x160 pixels, giving 120 / 160 = 0.75.
+                                    scaleFactor = 120.0 / Math.Min(((col * 8)), ((row * 8)));
+                                    if (this.mode == FdModes.FitToFace)
+                                    {
+                                        // FitToFace always keeps the frame at full size.
+                                        scaleFactor = 1;
+                                    }
+                                }
+                                else
+                                {
+                                    // need to apply simple recipe
+                                    int right = (rightCol - leftCol) + 3 + 8;
+                                    if (right >= frame.gPjJ4Laroin())
+                                    {
+                                        right = frame.gPjJ4Laroin();
+                                    }
+                                    // The simple recipe always produces a square in cells, with
+                                    // the height taken from the width and then capped by the frame
+                                    // height.
+                                    int bottom = right;
+                                    if (bottom >= frame.dtPJ4cIDGBW())
+                                    {
+                                        bottom = frame.dtPJ4cIDGBW();
+                                    }
+                                    // Starts four cells above and to the left of the hit to leave
+                                    // a margin round it, clamped at zero.
+                                    int left = leftCol - 4;
+                                    if (left < 0)
+                                    {
+                                        left = 0;
+                                    }
+                                    int top = imageRow - 4;
+                                    if (top < 0)
+                                    {
+                                        top = 0;
+                                    }
+
+                                    if ((left + right) >= frame.gPjJ4Laroin())
+                                    {
+                                        left = frame.gPjJ4Laroin() - right - 1;
+                                    }
+                                    if (left < 0)
+                                    {
+                                        left = 0;
+                                    }
+                                    if ((top + bottom) >= frame.dtPJ4cIDGBW())
+                                    {
+                                        top = frame.dtPJ4cIDGBW() - bottom - 1;
+                                    }
+                                    if (top < 0)
+                                    {
+                                        top = 0;
+                                    }
+
+                                    rect = new Rectangle(left * 8, top * 8, 
+                                        right * 8, bottom * 8);
+                                    // Simple mode aims for about 80 pixels on the short side; for
+                                    // example an 11-cell square is 88 pixels, giving 80 / 88 ≈
+                                    // 0.91.
+                                    scaleFactor = 80.0 / Math.Min(((right * 8)), ((bottom * 8)));
+                                }
+
+                                // Scale is never above 1, so the frame is only ever shrunk and
+                                // never enlarged.
+                                if (scaleFactor > 1.0)
+                                {
+                                    scaleFactor = 1.0;
+                                }
+
+                                int frameWidth = coreFrame.yWRJBfJAlO0();
+                                int frameHeight = coreFrame.fieJBZUDgb3();
+
+                                var size = new Size((int)(frameWidth * scaleFactor), (int)(frameHeight * scaleFactor));
+                                // The search rectangle is passed as fractions of the full frame so
+                                // it does not depend on the resized size.
+                                var rectF1 = new UnAHmrmmjXctOwptY0Vx
+                                {
+                                    vULmmU45rOV = new lOin4SmmADyMwLGKu2mG { Ha9mmemU8Qd = (float)rect.X / frameWidth, fdCmmisCrIF = (float)rect.Y / frameHeight },
+                                    Q21mmC8jPjT = new NwIsmummHWRY00F1sJtO { w0EmmgBTwqh = (float)rect.Width / frameWidth, yj5mmMa50wi = (float)rect.Height / frameHeight }
+                                };
+
+                                // run Analysis.Bricks detection logic
+                                var detectionInfos = RunDetection(coreFrame, size, rectF1);
+                                var capacity = detectionInfos.Count;
+                                var found = new List<Rect>(capacity);
+                                foreach (var detectionInfo in detectionInfos)
+                                {
+                                    var face = detectionInfo;
+                                    // Detections come back relative to the search rectangle; they
+                                    // are mapped to frame pixels first and then to fractions of
+                                    // the frame, so published rectangles are all in the 0..1 range
+                                    // of the frame.
+                                    var faceRect = new Rectangle(
+                                        (int)(face.vULmmU45rOV.Ha9mmemU8Qd * rect.Width + rect.X),
+                                        (int)(face.vULmmU45rOV.fdCmmisCrIF * rect.Height + rect.Y),
+                                        (int)(face.Q21mmC8jPjT.w0EmmgBTwqh * rect.Width),
+                                        (int)(face.Q21mmC8jPjT.yj5mmMa50wi * rect.Height));
+                                    var faceRect1 = new Rect(
+                                        (float)faceRect.X / frameWidth, (float)faceRect.Y / frameHeight,
+                                        (float)faceRect.Width / frameWidth, (float)faceRect.Height / frameHeight);
+                                    found.Add(faceRect1);
+                                }
+
+                                return found;
+                            }
+                        }
+                    }
+                }
+            }
+
+            // no faces detected
+            return new List<Rect>();
+        }
+
+        /// <summary>
+        /// Runs Analysis.Bricks detection logic.
+        /// </summary>
+        /// <returns>Returned collection is empty if no faces were detected.</returns>
+        private List<UnAHmrmmjXctOwptY0Vx> RunDetection(q8jPRnJBGafIgttPjK4a frame, Size outputSize, UnAHmrmmjXctOwptY0Vx sourceRectangle)
+        {
+            // Bytes per row of the resized image, from its width and bits per pixel; for example
+            // 640 pixels at 24 bits gives 1920 bytes.
+            int stride = outputSize.Width * frame.EpFJBByuYPU() / 8;
+            int capacity = stride * outputSize.Height;
+
+            // The output buffer is sized for exactly one resized image of stride times height
+            // bytes.
+            using var outputStream = il5p2cZCjB7EDG6Bplqj.fAi1cfZCCch3ShtSMAgR.YABZCspHQg0()
+                .RIA57ImH3Vo(capacity * 3, capacity)
+                .WEq57bPHiKh(capacity);
+
+            using var resizedFrame = this.resizer.lHn5tasyFxx(frame.bVgJBiyYhJW(),
+                outputSize, stride, frame.EpFJBByuYPU(), outputStream);
+
+            // If the resized image is judged too poor, no detection runs and an empty list is
+            // returned.
+            if (!this.videoQualityEvaluator.x7s515yv9rg(frame, resizedFrame, ScaleQuality.Standard))
+            {
+                // significant visual noise, detection makes no sense
+                return new List<UnAHmrmmjXctOwptY0Vx>();
+            }
+
+            // The resized frame stays locked while the classifier reads its pixel pointer, so the
+            // lock must outlive the classification call.
+            using var lockedFrame = resizedFrame.WRW5j8lw7JR();
+
+            var source = new s2Ge2UmfnnaAXQ9ySuxJ(lockedFrame.H765jDvxfYb(),
+                outputSize.Width, outputSize.Height, stride, (ulong)frame.bVgJBiyYhJW().Ticks);
+
+            using var detectionRect = new XBRuRVmZlA72fWSgMIak(new[] { sourceRectangle });
+
+            var subscription = new m7TvfgmG4MEV4xjnuHWV(source, 0, detectionRect);
+            var outputItem = (q6NG1omxcZVBsBhZmH2F)((NoM2ACm9HGujFjjG1I61<aqUW2LmkVbmtagEmAIal, NQutU2mTqYoc8QfwV5oe, JyT8XJm9CPRMlSMgRWZm>)this.classifier).UJk51E7aGGM(subscription);
+
+            var list = new List<UnAHmrmmjXctOwptY0Vx>();
+            for (var i = 0; i < outputItem.nf7mxrfroyW(); i++)
+            {
+                list.Add(outputItem.rUKmxyXK2Ju(i).lyJmZQqckn1);
+            }
+
+            ((NoM2ACm9HGujFjjG1I61<aqUW2LmkVbmtagEmAIal, NQutU2mTqYoc8QfwV5oe, JyT8XJm9CPRMlSMgRWZm>)this.classifier).yWmA5cB2D2k(outputItem);
+            source.Dispose();
+            return list;
+        }
+
+        #endregion
+    }
+
+    [Guid("57EA4B56-559B-4AB7-B8A7-80EB116BF56D")]
+    [udllnqJEwZ6KCTvLhuXh("Configurator.ChannelTab.FaceDetector")]
+    internal sealed class FaceDetectionChannel : r4E2SfJjrYi8Q65DHhVe
+    {
+        private FaceDetectionEngine engine;
+
+        /// <summary>
+        /// The channel is polled every half second.
+        /// </summary>
+        public override TimeSpan PollInterval() => TimeSpan.FromMilliseconds(500.0);
+
+        /// <summary>
+        /// Runs just after channel was registered in the system.
+        /// </summary>
+        /// <param name="channelId">Id of the channel</param>
+        /// <param name="hardware">Provider's interface to access all required services</param>
+        /// <param name="channelSettings">Channel-specific settings object to store in the component</param>
+        public override void Configure(Guid channelId, kkOAA6J7YFaks5XeAgZu hardware, S1XxOKJV12VVLeRsrxc4 channelSettings)
+        {
+            var settings = channelSettings.qT9JVNwE5NN.h2RJVDOJYbT as FaceDetectorSettings;
+
+            // When the channel carries no face detector settings, the legacy settings are used if
+            // the channel model enables them, and the defaults otherwise.
+            if (settings is null)
+            {
+                var model = hardware.zCS57hVWpTg()?.FindChannel(channelId);
+                settings = model is { IsLegacyFaceDetectorEnabled: true } ?
+                    new FaceDetectorSettings(model) :
+                    FaceDetectorSettings.GetDefaultSettings();
+            }
+
+            engine = new FaceDetectionEngine(settings.Mode, hardware.CrD57UxqY24(), hardware.c2d57t8VWdX());
+        }
+
+        /// <summary>
+        /// Called when data package for all components in the pipeline is ready.
+        /// </summary>
+        /// <param name="coreFrame"></param>
+        /// <param name="frame">
+        /// The frame data, or <c>null</c> if the component
+        /// should just update its internal state without actual processing.
+        /// </param>
+        /// <param name="result"></param>
+        public override void ProcessFrame(q8jPRnJBGafIgttPjK4a coreFrame, px1kqvJ4XvW0FDs9Ftef frame, PYHK4OJhDKwoeOqxU7C8 result)
+        {
+            // A missing frame, or one without data, means only internal state is updated, so
+            // nothing is detected or published.
+            if (frame?.HUeJ4D5h4lQ is null)
+            {
+                return;
+            }
+
+            var faces = engine.DetectFaces(coreFrame, frame);
+            if (faces.Count > 0)
+            {
+                // One summary event with all faces is raised first, then one event per face, each
+                // with a new Guid.
+                var foundFaces = new FacesDetectedResultsEvent(coreFrame.kokJBuaj3hK(), coreFrame.bVgJBiyYhJW(), faces);
+                this.HcFJjN9jIkZ.Invoke(foundFaces, false);
+                foreach (var face in faces)
+                {
+                    var faceDetected = new FaceDetectedEvent(coreFrame.bVgJBiyYhJW(), null,
+                        Guid.NewGuid(), Guid.Empty, face.Left,
+                        face.Top, face.Right, face.Bottom);
+                    this.HcFJjN9jIkZ.Invoke(faceDetected, false);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Releases all used resources.
+        /// </summary>
+        public override void Dispose() => engine.Dispose();
+
+        public override OCvUKUJVKdOIOq1UGVwb ResolveSettings(Guid channelId, z6xQPBJ7JgJrRZUyMq3J context, OCvUKUJVKdOIOq1UGVwb settings) => settings;
+    }
+
+    [Guid("C485AB38-CD38-4791-B7D0-6B9A9CC50764")]
+    internal sealed class FaceDetectionPlugin : BFsp1SJEkBwEHxQCyGl7
+    {
+        /// <summary>
+        /// Matches the Guid attribute on this class.
+        /// </summary>
+        public Guid PluginId => new Guid("C485AB38-CD38-4791-B7D0-6B9A9CC50764");
+
+        public string Name => t9kiZkoDsmlwZSpCin08.RruPXbWYmSVrGxZ76cYW.TlleiYW6WUTlrlq25q6J.FTIWcoTZsNo();
+
+        public string Manufacturer => "Northwind Systems";
+
+        /// <summary>
+        /// Invokes at plugin loading.
+        /// </summary>
+        /// <param name="host">Provides interface to register required Components.</param>
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ host) => host.StN54qb1Yxn(typeof(FaceDetectionChannel));
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace FaceRecognition.Commands
+{
+    /// <summary>
+    /// Common serializable base for the command types; it has no members.
+    /// </summary>
+    [Serializable]
+    [Macroscop]
+    public abstract class FaceCommand
+    {
+    }
+}

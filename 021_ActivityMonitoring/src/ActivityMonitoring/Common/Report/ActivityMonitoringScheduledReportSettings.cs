@@ -1,0 +1,45 @@
+using System;
+using System.Collections.Generic;
+using Gardalor.Action_;
+using Gardalor.ScheduledReports;
+using Gardalor.ScheduledReports.Common;
+
+namespace ActivityMonitoring.Common.Report
+{
+    [Archiving2.Reporting]
+    [Serializable]
+    public class ActivityMonitoringScheduledReportSettings : IActivityMonitoringScheduledReportSettings
+    {
+        private ReportPeriod _reportPeriod;
+        private ScheduledReportType _scheduledReportType;
+        private List<Guid> _channelIds;
+        private List<Guid> _zoneIds;
+        private List<TimeInterval> _intervals;
+
+        public List<TimeInterval> Intervals { get => _intervals; set => _intervals = value; }
+        public List<Guid> ChannelIds { get => _channelIds; set => _channelIds = value; }
+        public List<Guid> ZoneIds { get => _zoneIds; set => _zoneIds = value; }
+        public ReportPeriod Period { get => _reportPeriod; set => _reportPeriod = value; }
+        public ScheduledReportType ScheduledReportType { get => _scheduledReportType; set => _scheduledReportType = value; }
+
+        public bool Equals(IScheduledReportSettings other)
+        {
+            // Only settings of this exact class can be equal; any other implementation compares
+            // unequal.
+            if (!(other is ActivityMonitoringScheduledReportSettings reportOther))
+                return false;
+
+            if (ReferenceEquals(this, reportOther))
+                return true;
+
+            // Only Period is compared, so settings that differ in channels, zones, intervals or
+            // report type still count as equal.
+            return Equals(Period, other.Period);
+        }
+
+        public bool IsValid()
+        {
+            return true;
+        }
+    }
+}

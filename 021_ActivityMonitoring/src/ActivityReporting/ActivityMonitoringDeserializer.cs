@@ -1,0 +1,16 @@
+using Archiving2;
+using System.Runtime.Serialization;
+
+namespace ActivityReporting
+{
+	public class ActivityMonitoringDeserializer : SerializerBase
+	{
+		public override object e335KkFJHjQ(byte[] data, SerializationBinder binder = null)
+		{
+			// Ignores the binder passed in, so only types accepted by ActivityMonitoringTypeBinder
+			// can be read back.
+			SerializationBinder typeBinder = new ActivityMonitoringTypeBinder();
+			return SdkServices.Serializer.ijIo3ZTZ0hq(data, typeBinder);
+		}
+	}
+}

@@ -1,0 +1,31 @@
+using ActivityMonitoring.Common;
+using Archiving2;
+using System;
+using System.Runtime.InteropServices;
+
+namespace ActivityReporting
+{
+	[Guid("b054aba2-7301-4fed-880b-edbb64a5c882")]
+	public class ActivityMonitoringPlugin : PluginBase
+	{
+		/// <summary>
+		/// Id repeats the Guid attribute on the class, so the two values must be changed together.
+		/// </summary>
+		public Guid Id => new Guid("b054aba2-7301-4fed-880b-edbb64a5c882");
+
+		public string Name => SdkResources.Texts.PluginTexts.YlCvHzihHvj();
+
+		public string Manufacturer => "Macroscop SDK";
+
+		/// <summary>
+		/// Registers each of the four event types, so any new event class needs its own line here.
+		/// </summary>
+		public void Initialize(PluginRegistrar registrar)
+		{
+			registrar.HYv54fBohts(typeof(ActivityMonitoringActiveEvent));
+			registrar.HYv54fBohts(typeof(ActivityMonitoringInactiveEvent));
+			registrar.HYv54fBohts(typeof(ActivityMonitoringVisualisatorEvent));
+			registrar.HYv54fBohts(typeof(ActivityMonitoringReportEvent));
+		}
+	}
+}

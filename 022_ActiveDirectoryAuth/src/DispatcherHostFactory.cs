@@ -1,0 +1,13 @@
+namespace ActiveDirectoryAuth
+{
+    internal class DispatcherHostFactory : IDispatcherHostFactory
+    {
+        /// <summary>
+        /// Each call returns a new host with its own action queue.
+        /// </summary>
+        public IContextSource CreateHost()
+        {
+            return new DispatcherHostService();
+        }
+    }
+}

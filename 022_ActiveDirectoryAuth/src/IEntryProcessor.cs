@@ -1,0 +1,13 @@
+namespace ActiveDirectoryAuth
+{
+    using m7PtxAxH3O98Jrwsbct;
+
+    public interface IEntryProcessor : WMsx1MrsZCsESXugK9P, G4EFVDJVMq4VsLsUOiIq.IDbPasswordProvider, iwEoHSrt9dbrgkW8sqd
+    {
+        void ProcessEntry(int index, NameValuePair entry);
+
+        void RemoveEntry(int index);
+
+        void SelectEntry(int index);
+    }
+}

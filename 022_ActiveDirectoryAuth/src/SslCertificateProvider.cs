@@ -1,0 +1,29 @@
+using System.Security.Cryptography.X509Certificates;
+using G4EFVDJVMq4VsLsUOiIq;
+using m7PtxAxH3O98Jrwsbct;
+
+namespace ActiveDirectoryAuth
+{
+    /// <summary>
+    /// Builds the entry from the certificate handed to the callback rather than from configured
+    /// file paths.
+    /// </summary>
+    internal class SslCertificateProvider : ICertificateCallback, IDbPasswordProvider
+    {
+        private readonly IEntryProcessor _processor;
+        private readonly CertificateInfoFactory _certificateInfoFactory;
+
+        public SslCertificateProvider(IEntryProcessor processor)
+        {
+            _processor = processor;
+            _certificateInfoFactory = new CertificateInfoFactory();
+        }
+
+        public void OnCertificate(int id, X509Certificate2 certificate)
+        {
+            // The factory is created once per provider and reused for every certificate.
+            var pair = _certificateInfoFactory.OFy9PK0XKf(certificate);
+            _processor.ProcessEntry(id, pair);
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System.Runtime.InteropServices;
+using G4EFVDJVMq4VsLsUOiIq;
+
+namespace CrowdCounterPlugins {
+  /// <summary>
+  /// This GUID must match the one returned by Id.
+  /// </summary>
+  [Guid("0D4F85D2-1859-490C-9644-66BAFCCB814C")]
+  ///<summary>Представление плагина для регистрации в системе.</summary>
+  internal class VideoAnalyticsPlugin : IPlugin {
+    public System.Guid Id {
+      get { return new System.Guid("0D4F85D2-1859-490C-9644-66BAFCCB814C"); }
+    }
+
+    public string Manufacturer {
+      get { return "Brirarel"; }
+    }
+
+    public string Name {
+      get { return t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.xWRns4vMoJgPLtWYA8Qh.M7MvMRseZhL(); }
+    }
+
+    /// <summary>
+    /// The host must be stored before the counter plugin type is registered with it.
+    /// </summary>
+    public void Initialize(IPluginHost frameworkContext) {
+      x4EDJKZEnDsk6MU2wyLF.PluginHostRegistry.x8hZuY29q2y(frameworkContext);
+      frameworkContext.StN54qb1Yxn(typeof(CrowdCounterPlugin));
+    }
+  }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Runtime.InteropServices;
+using G4EFVDJVMq4VsLsUOiIq;
+
+namespace MaskDetection.Plugin
+{
+    [Guid("6BD43794-EB8D-4531-BDA2-1660793BD025")]
+    internal sealed class MaskDetectionPlugin : PluginBase
+    {
+        /// <summary>
+        /// Must match the Guid attribute on the class.
+        /// </summary>
+        public Guid Id => new Guid("6BD43794-EB8D-4531-BDA2-1660793BD025");
+        public string Name => "MaskDetection.Common";
+        public string Manufacturer => "Northwind Vision, LLC";
+
+        public void Initialize(PluginContext context)
+        {
+            // The bootstrap statics are filled before any event type is registered.
+            MaskDetectionBootstrap.ApplyPluginContext(context);
+
+            // Each event class must be passed here. A new event type left off this list is not
+            // known to the host.
+            context.HYv54fBohts(typeof(MaskDetection.Common.MaskDetectionVisualizationEvent));
+            context.HYv54fBohts(typeof(MaskDetection.Common.MaskDetectionAlertEvent));
+
+            context.HYv54fBohts(typeof(MaskDetection.Common.ModuleNotInstalled));
+            context.HYv54fBohts(typeof(MaskDetection.Common.Events.NnEngineNotInitializedEvent));
+            context.HYv54fBohts(typeof(MaskDetection.Common.MaskDetectionDebugTrajEvent));
+            context.HYv54fBohts(typeof(MaskDetection.Common.Events.FpsEvent));
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Gardalor.Common
+{
+	/// <summary>
+	/// A capability that carries no data.
+	/// </summary>
+	public class DefaultCapability : StreamCapability
+    {
+    }
+}

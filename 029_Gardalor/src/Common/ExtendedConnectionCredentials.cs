@@ -1,0 +1,20 @@
+namespace Gardalor.Common
+{
+	public class ExtendedConnectionCredentials : ConnectionCredentials
+	{
+		private readonly string _accessKey;
+
+		/// <summary>
+		/// When no access key is passed, the literal default in the signature is stored.
+		/// </summary>
+		public ExtendedConnectionCredentials(string login, string password, bool? isEnabled, string token, string accessKey = "FF123456") : base(login, password, isEnabled, token)
+		{
+			this._accessKey = accessKey;
+		}
+
+        public string GetAccessKey()
+        {
+            return this._accessKey;
+        }
+	}
+}

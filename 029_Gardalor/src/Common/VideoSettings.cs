@@ -1,0 +1,12 @@
+using Gardalor.Config;
+
+namespace Gardalor.Common
+{
+    /// <summary>
+    /// Holds only the video format.
+    /// </summary>
+    public class VideoSettings
+    {
+        public VideoStreamFormats format;
+    }
+}

@@ -1,0 +1,47 @@
+using Gardalor.Common;
+
+
+namespace Gardalor.Config
+{
+    /// <summary>
+    /// Типы используемых потоков видеокамер.
+    /// </summary>
+    public enum CameraStreamRole {
+        /// <summary>
+        /// Зарезервированный для архива.
+        /// </summary>
+        [FieldOnly]
+        Archive = 1,
+        /// <summary>
+        /// Зарезервированный для видеоаналитики.
+        /// </summary>
+        [FieldOnly]
+        VideoAnalysis = 2,
+
+        DesktopClient = 3,
+
+        MobileClient = 4,
+
+    };
+
+    public enum RotationModes
+    {
+        None = 0,
+        By90ClockwiseDegree = 1,
+        By90AntiClockwiseDegree = 2,
+        By180Degree = 3
+    }
+
+    /// <summary>
+    /// Роль сервера.
+    /// </summary>
+    public enum ServerRole
+    {
+        /// <summary>
+        /// Solo is 0, so an unset or default role means Solo.
+        /// </summary>
+        Solo = 0,
+        ArchiveServer = 1,
+        VideoAnalyticsServer = 2
+    }
+}

@@ -1,0 +1,6 @@
+namespace Gardalor.GUI
+{
+	public class VideoViewerConstants
+	{
+	}
+}

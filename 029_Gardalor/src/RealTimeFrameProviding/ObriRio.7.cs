@@ -1,0 +1,123 @@
+namespace Gardalor.RealTimeFrameProviding
+{
+  using System;
+  using Gardalor.Common;
+
+  /// <summary>
+  /// Kept only so that stored configurations still deserialize; the field layout must stay as it
+  /// is.
+  /// </summary>
+  [Serializable]
+  [Obsolete("Left for compatibility configurations. AdditionalNetworkPorts is deprecated")]
+  [SerializationMarker]
+  public struct AdditionalNetworkPorts
+  {
+    public int MediaPort;
+    public int ControlPort;
+    public int EventsPort;
+  }
+
+  public enum DvrSearchMode
+  {
+    Nearest = 0,
+    Greater = 1
+  }
+
+  /// <summary>
+  /// The numeric values are persisted with events, so they must not be renumbered.
+  /// </summary>
+  [Serializable]
+  [SerializationMarker]
+  public enum EventCategories
+  {
+    Info = 0,
+    Alarm = 1,
+    Error = 2
+  }
+
+  public enum EventGenerationFrequency
+  {
+    High,
+    Middle,
+    Low,
+    MotionFragments
+  }
+
+  [Serializable]
+  [SerializationMarker]
+  public enum EventInitiatorTypes
+  {
+    System = 0,
+    User = 1,
+    Scenary = 2,
+    UserScenario = 3,
+    Scheduler = 4,
+    ExternalEvent = 8
+  }
+
+  [Serializable]
+  [SerializationMarker]
+  public enum EventSaveMode
+  {
+    None = 0,
+    UnifiedLog = 1,
+    Special = 2,
+    SpecialAndUnifiedLog = 3
+  }
+
+  public delegate void ExecuteCommandDelegate(RawChannelCommand channelCommand);
+  public delegate void ExecuteCommandExDelegate(RawChannelCommand channelCommand, bool useBroadcasting);
+
+  /// <summary>
+  /// Archive events are both comparable and comparers, so collections of them can be sorted.
+  /// </summary>
+  public interface IArchiveEvent : System.Collections.IComparer, System.IComparable
+  {
+    System.Guid ChannelId { get; }
+    EventCategories EventCategory { get; }
+    RawEvent RawEvent { get; }
+  }
+
+  public interface IArchiveEventWithInitiator : IArchiveEvent, System.Collections.IComparer, System.IComparable
+  {
+    EventInitiator EventInitiator { get; }
+  }
+
+  public interface IDescribable
+  {
+    TextCollection GetDescription(IToStringConverter converter);
+  }
+
+  public interface IEventProcessorConfigurator
+  {
+    Gardalor.Common.ContextPair SetSettings(Gardalor.Common.ContextPair settings);
+  }
+
+  /// <summary>
+  /// Every lookup uses the Try pattern: a false return means the id could not be resolved, and
+  /// result should then be ignored.
+  /// </summary>
+  public interface IToStringConverter
+  {
+    bool TryConvertToChannelName(System.Guid channelId, out string result);
+    bool TryConvertToEventName(System.Guid eventId, out string result);
+    bool TryConvertToEventProcessorName(System.Guid eventProcessorId, out string result);
+    bool TryConvertToAnalystName(System.Guid analystId, out string result);
+    /// <summary>
+    /// The external user name is passed as well as the id so a name can still be given for users
+    /// that are not known locally.
+    /// </summary>
+    bool TryConvertToUserName(System.Guid userId, string externalUsername, out string result);
+    bool TryConvertToChannelStreamTypeName(Gardalor.IpDevices.ChannelStreamTypes channelStreamType, out string result);
+    bool TryConvertToVideoAnalystZoneName(System.Guid videoAnalystZoneId, System.Guid ownerChannelId, System.Guid ownerEventTypeId, out string zoneName);
+    bool TryConvertToVideoAnalystZoneNameWithPredifiendChannelId(System.Guid videoAnalystZoneId, out string zoneName);
+    bool TryConvertToServerName(System.Guid serverId, out string result);
+    bool TryConvertToServerIp(System.Guid serverId, out string result);
+    bool TryConvertToServerNameWithIp(System.Guid serverId, out string result);
+    bool TryConverToSubSystemName(Gardalor.Events.SubSystemTypes subSystemType, out string result);
+    bool TryConvertToEventInitiatorTypeName(EventInitiatorTypes eventInitiatorTypes, out string result);
+    bool TryConvertToArchiveMarkName(System.Guid archiveMarkCategoryId, out string result);
+  }
+
+  public delegate void ReceiveEventDelegate(RawEvent rawEvent);
+}

@@ -1,0 +1,9 @@
+namespace Gardalor.Services
+{
+  public enum ScaleQuality
+  {
+    Low,
+    Middle,
+    High,
+  }
+}

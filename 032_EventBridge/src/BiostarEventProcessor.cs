@@ -1,0 +1,103 @@
+using System;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Action_;
+using FPuwtrlniVJtOi8EbWOB;
+using G4EFVDJVMq4VsLsUOiIq;
+using wLo1eu5araHSxWtGUsXV;
+using Torvinix.Biostar2;
+using Torvinix.Biostar2.Settings;
+using Torvinix.Biostar2.Settings.ChannelSettings;
+using System.Threading;
+
+namespace EventBridge
+{
+    [udllnqJEwZ6KCTvLhuXh("Plugins.Integration.Biostar2.PluginName")]
+    [System.Runtime.InteropServices.Guid("0538DFDB-F056-48B0-8F73-884E9165CB13")]
+    [FoFRbcJuY4LSEgsUkZLF]
+    internal class BiostarEventProcessor : EventProcessor
+    {
+        private q79Qc35TYxDWjap76FV4 _eventHandler;
+        private BiostarChannelSettings _consumerSettings;
+        private bool _initialized;
+
+        private CancellationTokenSource _initializeTaskCancellationToken;
+
+        private RawEventForwarder _eventReceiver;
+
+        /// <summary>
+        /// As async void, exceptions must be caught inside this method, because the caller cannot
+        /// observe them.
+        /// </summary>
+        public override async void Initialize(OCvUKUJVKdOIOq1UGVwb a)
+        {
+            if (!(a.gxUJVnKUniX != null && a.h2RJVDOJYbT != null))
+            {
+                f14NlP5abNcvNrxaO0KO.smb5ayypjQA().JKJ57BlyxgT("An error occured while initialize Biostar plugin. Empty configuration..");
+                return;
+            }
+
+            // This is set before the awaited setup, so Dispose still cancels and releases a
+            // connection that is only half-initialized.
+            _initialized = true;
+
+            try
+            {
+                _initializeTaskCancellationToken = new CancellationTokenSource();
+
+                var generalSettings = (BiostarGeneralSettings)a.gxUJVnKUniX;
+                _consumerSettings = (BiostarChannelSettings)a.h2RJVDOJYbT;
+
+                _eventReceiver = new RawEventForwarder(GenerateEvent, _consumerSettings.EventReceivingSettings);
+                // This awaits a shared connection for these general settings. Cancelling the token
+                // from Dispose ends the wait with OperationCanceledException.
+                _eventHandler = await diNTjao37e074qFM69Dr<q79Qc35TYxDWjap76FV4, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.Rhvo34lelNT(generalSettings, _initializeTaskCancellationToken.Token);
+
+                // The handler is subscribed only after the forwarder exists, so events never reach
+                // a null forwarder.
+                _eventHandler.nkl5TdOMUyP(OnEventReceived);
+                
+                f14NlP5abNcvNrxaO0KO.smb5ayypjQA().VeK570Na9GU($"Torvinix.Biostar event processor initialized. Current number of active consumers = {diNTjao37e074qFM69Dr<q79Qc35TYxDWjap76FV4, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
+            }
+            catch (OperationCanceledException operationCanceledException)
+            {
+                f14NlP5abNcvNrxaO0KO.smb5ayypjQA().Ntt57u78P7q(operationCanceledException, "Biostar plugin was stopped while trying to initialize");
+            }
+            catch (Exception exception)
+            {
+                f14NlP5abNcvNrxaO0KO.smb5ayypjQA().f9y57Vlv7Ml(exception, "An error occured while initializing Biostar plugin");
+            }
+        }
+
+        public override OCvUKUJVKdOIOq1UGVwb SetSettings(OCvUKUJVKdOIOq1UGVwb a)
+        {
+            throw new NotImplementedException("SetSettings moved to IEventProcessorConfigurator");
+        }
+
+        public override void Dispose()
+        {
+            // If initialization never started, no connection or token was created, so there is
+            // nothing to release.
+            if (!_initialized)
+            {
+                return;
+            }
+
+            // Cancelling first stops an initialization that is still pending.
+            _initializeTaskCancellationToken?.Cancel();
+
+            diNTjao37e074qFM69Dr<q79Qc35TYxDWjap76FV4, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.fkPo3jQ5NH0();
+            // This is null when initialization was cancelled or failed, and then there is no
+            // subscription to remove.
+            if (_eventHandler != null)
+            {
+                _eventHandler.dE05TPocDIb(OnEventReceived);
+                f14NlP5abNcvNrxaO0KO.smb5ayypjQA().Ycx57EqdO0J($"Torvinix.Biostar stopped event processor. Current number of active consumers = {diNTjao37e074qFM69Dr<q79Qc35TYxDWjap76FV4, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
+            }
+        }
+
+        private void OnEventReceived(object a, TFLufS5TbP0ybfeI6fbX b)
+        {
+            _eventReceiver.ForwardEvent(b);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using Torvinix.Biostar2.Settings;
+using wLo1eu5araHSxWtGUsXV;
+
+namespace EventBridge
+{
+    /// <summary>
+    /// Binds the shared registry to this loader, and the processor uses it to obtain and count
+    /// consumers.
+    /// </summary>
+    internal class BiostarGeneralSettingsRegistration : FPuwtrlniVJtOi8EbWOB.diNTjao37e074qFM69Dr<q79Qc35TYxDWjap76FV4, BiostarGeneralSettings, BiostarGeneralSettingsLoader>
+    {
+    }
+}

@@ -1,0 +1,13 @@
+namespace FrameDecoding
+{
+    /// <summary>
+    /// Shared base for the codec frame decoders; adds nothing to CodecFrameDecoderBase beyond
+    /// passing the source segment.
+    /// </summary>
+    abstract class FrameDecoderBase : CodecFrameDecoderBase
+    {
+        protected FrameDecoderBase(FrameGeometry.ByteSegment source) : base(source)
+        {
+        }
+    }
+}

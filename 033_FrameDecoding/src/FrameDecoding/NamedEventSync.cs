@@ -1,0 +1,54 @@
+using Gardalor.Decoders.DecodingServer.Common.SharedMemory;
+using System;
+using System.Threading;
+
+namespace FrameDecoding
+{
+    /// <summary>
+    /// Cross-process lock built on a named event: signaled means free, and a Rent takes it by
+    /// resetting the event.
+    /// </summary>
+    class NamedEventSync : IFrameBufferPool, IDisposable
+    {
+        private readonly EventWaitHandle _eventWaitHandle;
+
+        public NamedEventSync(string name, SharedMemoryFileMode fileMode)
+        {
+            // Only the creating side starts the event as signaled; the other side opens the
+            // existing one.
+            _eventWaitHandle = fileMode == SharedMemoryFileMode.Create
+                ? NamedEventFactory.CreateNamedEvent(name, true)
+                : NamedEventFactory.OpenNamedEvent(name);
+        }
+
+        public AccessGuard Rent(int timeout)
+        {
+            bool r;
+            try
+            {
+                r = _eventWaitHandle.WaitOne(timeout);
+            }
+            catch (ObjectDisposedException)
+            {
+                // A disposed handle is reported as a timeout, so callers only need to handle
+                // TimeoutException.
+                r = false;
+            }
+
+            if (!r)
+            {
+                throw new TimeoutException("Opening the synchronization object.");
+            }
+
+            // Between WaitOne and Reset another process may also pass, so the wait and reset do
+            // not form one atomic step.
+            _eventWaitHandle.Reset();
+            return new AccessGuard(_eventWaitHandle);
+        }
+
+        public void Dispose()
+        {
+            _eventWaitHandle.Dispose();
+        }
+    }
+}

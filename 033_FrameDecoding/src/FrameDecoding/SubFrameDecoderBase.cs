@@ -1,0 +1,31 @@
+namespace FrameDecoding {
+    using Gardalor.Decoders.Decoders.Video.Common;
+    using Gardalor.Decoders.Decoders.VideoBased;
+    using Gardalor.Decoders.Frames;
+    using Gardalor;
+    using Gardalor.Config;
+    using Gardalor.DecodingProviding;
+    using Gardalor.DecodingSystem;
+    using Gardalor.Decoders.Decoders;
+    using Gardalor.Decoders.Decoders.Video;
+    using Gardalor.Decoders.Decoders.Video.Mpeg4;
+    using Gardalor.Decoders.Frames.Video;
+    using Gardalor.Decoders.Frames.Video.Mpeg4;
+    using Gardalor.Decoders.Packeting;
+    using Gardalor.IpDevices;
+    using Gardalor.NetworkFramesStoring;
+    using Gardalor.RealTimeFrameProviding;
+    using Gardalor.RealTimeFrameQueueing;
+    using Gardalor.Util;
+    using McPixelFormats = Gardalor.McPixelFormats;
+
+    /// <summary>
+    /// Common base for the H.265 key- and predicted-frame decoders; it adds nothing to
+    /// CodecFrameDecoderBase.
+    /// </summary>
+    internal abstract class SubFrameDecoderBase : CodecFrameDecoderBase {
+        protected SubFrameDecoderBase(FrameGeometry.ByteSegment data)
+            : base(data) {
+        }
+    }
+}

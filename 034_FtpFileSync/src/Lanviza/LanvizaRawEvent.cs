@@ -1,0 +1,115 @@
+using System;
+using System.Runtime.InteropServices;
+using System.Text;
+using Gardalor.RealTimeFrameProviding;
+using G4EFVDJVMq4VsLsUOiIq;
+
+namespace Lanviza
+{
+    [Serializable]
+    [EventTreePath(new[] {"EventTree.Server", "EventTree.ServerEvents"})]
+    [Guid("C3411CD0-99F0-466F-B527-309BE1781F6F")]
+    [EventLocalizedName("Plugins.Integration.Lanviza.Events.EventName")]
+    [Configurable]
+    [EventSaveable(EventSaveMode.Always, "lanvizaevents", EventGenerationFrequency.OnceInFewSeconds)]
+    public class LanvizaRawEvent : RawEvent
+    {
+        // Field order is given by the first attribute argument, from 0 to 5; keep the numbers
+        // unique when adding fields.
+        [EventFieldSaveableOrScenariesUsable(0, false, true)]
+        [EventFieldLocalizedName("Plugins.Integration.Lanviza.Events.EventId")]
+        public string EventId;
+
+        [EventFieldSaveableOrScenariesUsable(1, false, true)]
+        [EventFieldLocalizedName("Plugins.Integration.Lanviza.Events.DateTime")]
+        public DateTime DateTime;
+
+        [EventFieldSaveableOrScenariesUsable(2, false, true)]
+        [EventFieldLocalizedName("Plugins.Integration.Lanviza.Events.ObjectId")]
+        public string ObjectId;
+
+        [EventFieldSaveableOrScenariesUsable(3, false, true)]
+        [EventFieldLocalizedName("Plugins.Integration.Lanviza.Events.Name")]
+        public string Name;
+
+        [EventFieldSaveableOrScenariesUsable(4, false, true)]
+        [EventFieldLocalizedName("Plugins.Integration.Lanviza.Events.EventTypeCode")]
+        [EventEnumDescriptionForIntField(typeof(LanvizaRawEventType))]
+        public int EventTypeCode;
+
+        [EventFieldSaveableOrScenariesUsable(5, false, true)]
+        [EventFieldLocalizedName("Plugins.Integration.Lanviza.Events.Message")]
+        public string Message;
+
+        // The description is the summary line, then a details line that is added only when at
+        // least one of the text fields is non-empty.
+        public override EventDescription GetDescription(IToStringConverter converter)
+        {
+            var descriptionDesc = GetEventDescription();
+            var eventDescription = GetEventDetailsString();
+
+            StringBuilder fullDesc = new StringBuilder();
+            fullDesc.AppendLine(descriptionDesc);
+
+            if (!string.IsNullOrEmpty(eventDescription))
+            {
+                fullDesc.AppendLine(eventDescription);
+            }
+
+            return new EventDescription(fullDesc.ToString());
+        }
+
+        private string GetEventDescription()
+        {
+            StringBuilder descriptionDesc = new StringBuilder();
+
+            descriptionDesc.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.H9FOpfqgQdGYRujQRLfC.eWXqgfIJDaw()}. ");
+
+            string typeName;
+
+            // The check comes before the cast, because casting an undefined int to the enum would
+            // give a value with no name.
+            if (Enum.IsDefined(typeof(LanvizaRawEventType), EventTypeCode))
+            {
+                typeName = t9kiZkoDsmlwZSpCin08.nsxHhmoDX75k35j8W7qA.pfyoDSCAVZQ((LanvizaRawEventType) EventTypeCode);
+            }
+            else
+            {
+                typeName = $"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.KqGPwxqgBu7cM80lawcm.k11qghKwKH8()}. ";
+            }
+
+            descriptionDesc.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.H9FOpfqgQdGYRujQRLfC.aSR9K2a3ceuTeiQwFGsp.CAua3nVDOPb()}: {typeName}");
+
+            return descriptionDesc.ToString();
+        }
+
+        // Each part is added only when its field is non-empty, in the order Name, Message,
+        // ObjectId, EventId, and each ends with ". ".
+        private string GetEventDetailsString()
+        {
+            var build = new StringBuilder();
+
+            if (!string.IsNullOrEmpty(Name))
+            {
+                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.H9FOpfqgQdGYRujQRLfC.aSR9K2a3ceuTeiQwFGsp.e4Ka3NCjZSR()}: {Name}. ");
+            }
+
+            if (!string.IsNullOrEmpty(Message))
+            {
+                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.H9FOpfqgQdGYRujQRLfC.aSR9K2a3ceuTeiQwFGsp.J9ia3y7U5ij()}: {Message}. ");
+            }
+
+            if (!string.IsNullOrEmpty(ObjectId))
+            {
+                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.H9FOpfqgQdGYRujQRLfC.aSR9K2a3ceuTeiQwFGsp.R0ma3rJtiO0()}: {ObjectId}. ");
+            }
+
+            if (!string.IsNullOrEmpty(EventId))
+            {
+                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.H9FOpfqgQdGYRujQRLfC.aSR9K2a3ceuTeiQwFGsp.SKea3KiageR()}: {EventId}. ");
+            }
+
+            return build.ToString();
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+using Localization.Resources;
+using Gardalor.RealTimeFrameProviding;
+using System.Runtime.InteropServices;
+using AutoZoom;
+using Core;
+
+namespace AutoZoomIntegration
+{
+    /// <summary>
+    /// The Guid attribute and Id return the same value.
+    /// </summary>
+    [Guid("a82d87c3-7cf2-421d-aa70-4a6583d1e0c6")]
+    internal class AutoZoomPlugin : IPluginModuleFactory
+    {
+        #region Implementation of IModuleFactory
+
+        public Guid Id => new Guid("a82d87c3-7cf2-421d-aa70-4a6583d1e0c6");
+
+        public string Name => Strings.GetAutoZoomName();
+
+        public string Manufacturer => "Macroscop";
+
+        public void Initialize(IRootEventFactory rootEventFactory)
+        {
+            // Registers AutoZoomEvent with the server so it can be created and distributed.
+            rootEventFactory.InitEventFactory(typeof(AutoZoomEvent));
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using Gardalor.RealTimeFrameProviding;
+
+namespace CameraStreamsStatistics
+{
+    internal interface IFrameQueue : IDisposable
+    {
+        /// <summary>
+        /// Raised when a segment is produced, and Finished once after RaiseFinished.
+        /// </summary>
+        event Action<HlsChunk> ChunkReady;
+        event Action Finished;
+
+        void Enqueue(FrameRef frame);
+        void RaiseFinished();
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Xml.Serialization;
+
+namespace SymeZo.RequestProcessors
+{
+    [Serializable]
+    [Frames2.DataContract]
+    public class Event
+    {
+        /// <summary>
+        /// Set at construction in UTC, so every event is stamped when it is built.
+        /// </summary>
+        public DateTime EventTime = DateTime.UtcNow;
+    }
+
+    [Serializable]
+    [Frames2.DataContract]
+    public class ArchiveRecChangedEvent : Event
+    {
+        public ArchiveRecState ArchiveRecState;
+    }
+}

@@ -1,0 +1,36 @@
+using Gardalor;
+using Gardalor.RealTimeFrameProviding;
+
+
+namespace App.Secrets
+{
+	public class RealTimeFrameModule : HostHelpers.L4nNO4Boe8MBstod2C5
+	{
+		public override void RegisterSubModules(HostHelpers.w2ZBIiBYEDikaJUGLvQ registrator, HostHelpers.hmxTE7Vzd6mMBPOFLPd checkAccessFunc)
+		{ }
+
+
+		public override void RegisterServices(HostHelpers.cOnbdTBlwhmpOD3QC0k container, HostHelpers.hmxTE7Vzd6mMBPOFLPd checkAccessFunc)
+		{
+			// RealTimeChannelController is registered for both the provider and the controller
+			// interfaces.
+			container.x065Mp1dD55<IRtChannelsProvider, RealTimeChannelController>();
+			container.x065Mp1dD55<IRtChannelsController, RealTimeChannelController>();
+			container.x065Mp1dD55<HostHelpers.qZn0DcSiewa0anCsUN7, ServerController>();
+			// ChannelAnalyzerController serves both the analysers controller and the analyser
+			// registry.
+			container.x065Mp1dD55<HostHelpers.ChannelAnalysersController, ChannelAnalyzerController>();
+			container.x065Mp1dD55<HostHelpers.IAnalyzerRegistry, ChannelAnalyzerController>();
+			container.x065Mp1dD55<ktgixxJi60BKeNuMwdgC.ILicenseProvider, LicenseParamsProvider>();
+		}
+
+
+		public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, HostHelpers.hmxTE7Vzd6mMBPOFLPd checkAccessFunc)
+		{
+			// The subscribe processor finds info channels through the worker registry, so both
+			// processors are registered together.
+			registrator.RegisterRequestProcessor<InfoChannelRequestProcessor>();
+			registrator.RegisterRequestProcessor<SubscribeEventsRequestProcessor>();
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace CydaTra.Utils
+{
+    public static class DoubleExtensions
+    {
+        public static bool IsEqual(this Double first, Double second)
+        {
+            return Math.Abs(first - second) < Math.Abs(first/1000);
+        }
+    }
+}

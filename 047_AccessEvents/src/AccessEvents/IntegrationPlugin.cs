@@ -1,0 +1,54 @@
+using G4EFVDJVMq4VsLsUOiIq;
+using System;
+using System.Runtime.InteropServices;
+using ZkBioSecurity;
+
+namespace AccessEvents;
+
+[Guid("B80EDA59-7BA3-4E7B-A3EE-BCBED87404F6")]
+[udllnqJEwZ6KCTvLhuXh("Plugins.Integration.ZkBioSecurity.PluginName")]
+public class IntegrationPlugin : BFsp1SJEkBwEHxQCyGl7
+{
+    private static G66krxJEfKt2cnMCrSS6 _host;
+
+    private static GOGZqwJEWhWetsNeh4u4 _serializer;
+
+    private readonly Guid _id = new Guid("552955FE-49D4-426E-AE0A-F56355CE58C3");
+
+    private readonly string _name = "Plugins.Integration.ZkBioSecurity.PluginName";
+
+    private readonly string _manufacturer = string.Empty;
+
+    public static G66krxJEfKt2cnMCrSS6 GetHost()
+    {
+        return _host;
+    }
+
+    public static void SetHost(G66krxJEfKt2cnMCrSS6 host)
+    {
+        _host = host;
+    }
+
+    public Guid Id => _id;
+
+    public string Name => _name;
+
+    public string Manufacturer => _manufacturer;
+
+    public static GOGZqwJEWhWetsNeh4u4 GetSerializer()
+    {
+        return _serializer;
+    }
+
+    private static void SetSerializer(GOGZqwJEWhWetsNeh4u4 serializer)
+    {
+        _serializer = serializer;
+    }
+
+    public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
+    {
+        SetHost(context.Wlx54dQPvha().Nlg572n0Abe("ZKBioSecurity"));
+        context.HYv54fBohts(typeof(ZkBioSecurityRawEvent));
+        SetSerializer(context.nou57wafeK5());
+    }
+}

@@ -1,0 +1,158 @@
+using Gardalor.RealTimeFrameProviding;
+using G4EFVDJVMq4VsLsUOiIq;
+using System;
+using System.Runtime.InteropServices;
+using System.Text;
+using ZkBioSecurity.Common.Events;
+using LocalizedStrings = t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.EoUUOhqF8uGywp2bSArW;
+
+namespace ZkBioSecurity;
+
+[Serializable]
+[Guid("6023E1E4-DCA1-4D29-AF69-E03E24B0F737")]
+[PIvZFiJVCxbvBblq5HLd]
+[EventTreePath(new[] { "EventTree.Server", "EventTree.ServerEvents" })]
+[EventSaveable(EventSaveMode.Saveable, "zkbiosecurityevents")]
+[EventLocalizedName("Plugins.Integration.ZkBioSecurity.Events.EventTitle")]
+public class ZkBioSecurityRawEvent : RawEvent
+{
+    [EventFieldSaveableOrScenariesUsable(0)]
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.EventId")]
+    public string EventId;
+
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.Pin")]
+    [EventFieldSaveableOrScenariesUsable(1)]
+    public string Pin;
+
+    [EventFieldSaveableOrScenariesUsable(2)]
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.Name")]
+    public string Name;
+
+    [EventFieldSaveableOrScenariesUsable(3)]
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.LastName")]
+    public string LastName;
+
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.DepartmentName")]
+    [EventFieldSaveableOrScenariesUsable(4)]
+    public string DepartmentName;
+
+    [EventFieldSaveableOrScenariesUsable(5)]
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.AreaName")]
+    public string AreaName;
+
+    [EventFieldSaveableOrScenariesUsable(6)]
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.CardNumber")]
+    public string CardNumber;
+
+    [EventFieldSaveableOrScenariesUsable(7)]
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.DeviceSn")]
+    public string DeviceSn;
+
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.VerifyModeName")]
+    [EventFieldSaveableOrScenariesUsable(8)]
+    public string VerifyModeName;
+
+    [EventFieldSaveableOrScenariesUsable(9)]
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.EventName")]
+    public string EventName;
+
+    [EventFieldSaveableOrScenariesUsable(10)]
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.EventPointName")]
+    public string EventPointName;
+
+    [EventFieldSaveableOrScenariesUsable(11)]
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.ReaderName")]
+    public string ReaderName;
+
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.AccZone")]
+    [EventFieldSaveableOrScenariesUsable(12)]
+    public string AccZone;
+
+    [EventFieldSaveableOrScenariesUsable(13)]
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.DeviceName")]
+    public string DeviceName;
+
+    [EventFieldSaveableOrScenariesUsable(14)]
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.LogId")]
+    public string LogId;
+
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.EventNumber")]
+    [EventFieldSaveableOrScenariesUsable(15)]
+    public int EventNumber;
+
+    [EventFieldSaveableOrScenariesUsable(16)]
+    [EventEnumDescriptionForIntField(typeof(ZkBioSecurityEventLevelType))]
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.EventLevel")]
+    public int EventLevel;
+
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.DoorName")]
+    [EventFieldSaveableOrScenariesUsable(17)]
+    public string DoorName;
+
+    [EventFieldSaveableOrScenariesUsable(18)]
+    [EventEnumDescriptionForIntField(typeof(ZkBioSecurityEventType))]
+    [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.EventType")]
+    public int EventType;
+
+    public override Jt75gKJMjlaDmZf2Rrr2 GetDescription(IToStringConverter converter)
+	{
+		string value = GetEventDescription();
+		string value2 = GetEventDetailsString();
+		StringBuilder stringBuilder = new StringBuilder();
+		stringBuilder.AppendLine(value);
+		if (!string.IsNullOrEmpty(value2))
+		{
+			stringBuilder.AppendLine(value2);
+		}
+		return new Jt75gKJMjlaDmZf2Rrr2(stringBuilder.ToString());
+	}
+
+    private string GetEventDescription()
+    {
+        StringBuilder stringBuilder = new StringBuilder();
+        stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.B5laYiBvqaf() + ". ");
+        string value;
+        if (Enum.IsDefined(typeof(ZkBioSecurityEventType), EventNumber))
+        {
+            value = t9kiZkoDsmlwZSpCin08.nsxHhmoDX75k35j8W7qA.pfyoDSCAVZQ((Enum)(ZkBioSecurityEventType)EventNumber);
+        }
+        else
+        {
+            value = $"{EventNumber} {LocalizedStrings.oqUduVaY0D4Yh6nffw7h.ROLaYVvUOix()}";
+        }
+        stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.SPMfUNaddPlH57BPeZAX.tT5adTUNqa5() + ": " + value);
+        return stringBuilder.ToString();
+    }
+
+    private string GetEventDetailsString()
+    {
+        StringBuilder stringBuilder = new StringBuilder();
+        if (!string.IsNullOrEmpty(AreaName))
+        {
+            stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.SPMfUNaddPlH57BPeZAX.zL5adPoToO3() + ": " + AreaName + ". ");
+        }
+        if (!string.IsNullOrEmpty(EventPointName))
+        {
+            stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.SPMfUNaddPlH57BPeZAX.CuNadq1UARt() + ": " + EventPointName + ". ");
+        }
+        if (!string.IsNullOrEmpty(Name) || !string.IsNullOrEmpty(LastName))
+        {
+            string text = string.Join(" ", Name, LastName).Trim();
+            stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.SPMfUNaddPlH57BPeZAX.XEbadGPTqXn() + ": " + text + ". ");
+        }
+        stringBuilder.Append("\n");
+        if (!string.IsNullOrEmpty(DeviceName))
+        {
+            stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.SPMfUNaddPlH57BPeZAX.qiBadoiR2yR() + ": " + DeviceName + ". ");
+        }
+        if (!string.IsNullOrEmpty(DoorName))
+        {
+            stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.SPMfUNaddPlH57BPeZAX.BRoadOHxS6d() + ": " + DoorName + ". ");
+        }
+        if (!string.IsNullOrEmpty(ReaderName))
+        {
+            stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.SPMfUNaddPlH57BPeZAX.fshadkY9a1A() + ": " + ReaderName + ". ");
+        }
+        return stringBuilder.ToString();
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using System.Runtime.InteropServices;
+using Gardalor.RealTimeFrameProviding;
+using G4EFVDJVMq4VsLsUOiIq;
+
+namespace PeopleCounting.Common
+{
+    [PIvZFiJVCxbvBblq5HLd]
+    [EventSaveable(EventSaveMode.DisabledAndCanNotBeChanged, "PcZoneExceeded", EventGenerationFrequency.Rarely)]
+    [EventLocalizedName("Plugins.PeopleCounting.ZoneAlertEventName")]
+    [EventSource("3FD6A594-8795-44F9-B1E1-8D53112E518C")]
+    [EventTreePath("EventTree.Analysers")]
+    [EventIsUsedInHttpApi]
+    [Guid("2D2D7761-8001-40D5-924E-9868F57D8AE7")]
+    [Serializable]
+    public sealed class PeopleCountingZoneAlertEvent : RawEvent
+    {
+        /// <summary>
+        /// ZoneName is a public field and not a property, because the event field attributes are
+        /// applied to it directly.
+        /// </summary>
+        [EventFieldSaveableOrScenariesUsable(0, false, true)]
+        [EventFieldLocalizedName("Plugins.CrowdCounter.ZoneNameParamName")]
+        [EventFieldIsUsedInHttpApi]
+        public string ZoneName;
+
+        public PeopleCountingZoneAlertEvent(string zoneName)
+        {
+            ZoneName = zoneName;
+        }
+
+        /// <summary>
+        /// The localized format string is given ZoneName as {0}. A null ZoneName formats as empty
+        /// text.
+        /// </summary>
+        public override Jt75gKJMjlaDmZf2Rrr2 GetDescription(IToStringConverter converter)
+        {
+            return new Jt75gKJMjlaDmZf2Rrr2(string.Format(ResourceLookup.ND8rhcWOxNjlR3nvLgpT.qmPp9RvUPRPIK3IRXCAX.bMUvUlQJop6(), ZoneName));
+        }
+    }
+}

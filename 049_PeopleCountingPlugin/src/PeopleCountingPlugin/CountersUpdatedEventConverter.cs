@@ -1,0 +1,30 @@
+using System;
+using Gardalor.Analysis.TrackerNS;
+using Gardalor.Events.Dto;
+using Gardalor.RealTimeFrameProviding;
+using G4EFVDJVMq4VsLsUOiIq;
+using PeopleCounting.Common;
+using Tracking.Common.Events;
+
+namespace PeopleCountingPlugin
+{
+    class CountersUpdatedEventConverter : kXH1cgJMDcK9QoOTJSIU
+    {
+        /// <summary>
+        /// Accepts only CountersUpdatedEvent. Any other event type throws rather than returning
+        /// null, and only the two counts are copied.
+        /// </summary>
+        public EventDtoBase Convert(RawEvent evt)
+        {
+            if (!(evt is CountersUpdatedEvent countersUpdated))
+            {
+                throw new PmmDWKJMn8SkKTADOlOP();
+            }
+            return new PeopleCountersUpdatedEventDto
+            {
+                InCount = countersUpdated.InCount,
+                OutCount = countersUpdated.OutCount
+            };
+        }
+    }
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Runtime.InteropServices;
+using Gardalor.Analysis.TrackerNS;
+using Gardalor.RealTimeFrameProviding;
+using G4EFVDJVMq4VsLsUOiIq;
+using PeopleCounting.Common;
+using Tracking.Common.Events;
+
+namespace PeopleCountingPlugin
+{
+    [Guid("BD4BA924-5CDA-4214-AEE2-DE73C303A69C")]
+    public class PeopleCountingModule : BFsp1SJEkBwEHxQCyGl7
+    {
+        public Guid Id
+        {
+            get
+            {
+                // Must stay equal to the Guid attribute on the class.
+                return Guid.Parse("BD4BA924-5CDA-4214-AEE2-DE73C303A69C");
+            }
+        }
+
+        public string Name
+        {
+            get
+            {
+                return "PeopleCounting.Common";
+            }
+        }
+
+        public string Manufacturer
+        {
+            get
+            {
+                return "Example Vendor Ltd";
+            }
+        }
+
+        /// <summary>
+        /// The logger is set up first so that later steps can log. The converter is registered
+        /// after the event types, and it is tied to CountersUpdatedEvent only.
+        /// </summary>
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
+        {
+            PluginLogger.SetupLogging(context);
+            context.HYv54fBohts(typeof(PcSelectionResultEvent));
+            context.HYv54fBohts(typeof(PeopleCountingEvent));
+            context.HYv54fBohts(typeof(CountersUpdatedEvent));
+            context.HYv54fBohts(typeof(PeopleCountingCriticalFpsEvent));
+            context.HYv54fBohts(typeof(PeopleCountingZoneAlertEvent));
+            context.HYv54fBohts(typeof(PeopleCountingZoneAlertPassedEvent));
+            context.HYv54fBohts(typeof(ZoneCountUpdatedEvent));
+            CountersUpdatedEventConverter mapper = new CountersUpdatedEventConverter();
+            context.rQv54QUi2j6(typeof(CountersUpdatedEvent), mapper);
+        }
+    }
+}

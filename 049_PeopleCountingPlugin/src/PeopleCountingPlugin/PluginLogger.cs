@@ -1,0 +1,23 @@
+using G4EFVDJVMq4VsLsUOiIq;
+
+namespace PeopleCountingPlugin
+{
+    public static class PluginLogger
+    {
+        /// <summary>
+        /// Must run before GetLogger is used. Until then GetLogger returns null, which is why
+        /// callers use ?. on it.
+        /// </summary>
+        public static void SetupLogging(wYpV9WJE9FfpD6VSlJtZ context)
+        {
+            _logger = context.Wlx54dQPvha().Nlg572n0Abe("PeopleCounting");
+        }
+
+        public static G66krxJEfKt2cnMCrSS6 GetLogger()
+        {
+            return _logger;
+        }
+
+        private static G66krxJEfKt2cnMCrSS6 _logger;
+    }
+}

@@ -1,0 +1,11 @@
+namespace Gardalor.ArchiveEpisodes
+{
+    /// <summary>
+    /// Server reply when an episode upload is requested.
+    /// </summary>
+    public enum ServerEpisodesQueueStatus
+    {
+        RetryLater,
+        EpisodeReadyForUpload,
+    }
+}

@@ -1,0 +1,10 @@
+namespace RequestProcessors
+{
+    /// <summary>
+    /// Anything with a Guid identity.
+    /// </summary>
+    public interface IIdentified
+    {
+        System.Guid Id { get; }
+    }
+}

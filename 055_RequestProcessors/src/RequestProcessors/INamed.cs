@@ -1,0 +1,10 @@
+namespace RequestProcessors
+{
+    /// <summary>
+    /// Anything that can give a name.
+    /// </summary>
+    internal interface INamed
+    {
+        string GetName();
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+
+namespace RequestProcessors
+{
+    class NalPacketizer
+    {
+        /// <summary>
+        /// Sends a NAL unit as a single packet when it is shorter than maxSize, otherwise as FU-A
+        /// fragments. All packets use payload type 96, and only the last one can carry the marker.
+        /// </summary>
+        public static Gardalor.ReferencedEnumerable<RtpPacket> PacketizeNal(Logging.BufferAllocator allocator, Logging.ByteSegment nal, ref UInt16 sequenceNumber
+          , uint timestamp, int maxSize = 1440, bool markLast = true)
+        {
+            var position = 0;
+            using (var packets = new Gardalor.ReferencedList<RtpPacket>())
+            {
+                if (nal.Mps5js1VKyL() >= maxSize)
+                {
+                    var nalHeader = nal[position++];
+                    var nri = (byte)(nalHeader & 0b1110_0000);
+                    var nalType = (byte)(nalHeader & 0b0001_1111);
+                    // The FU indicator keeps the NRI bits of the NAL header and sets type 28
+                    // (FU-A).
+                    var fuIndicator = (byte)(nri | 28);
+                    var marker = false;
+                    while (position < nal.Mps5js1VKyL())
+                    {
+                        // The buffer has 2 extra bytes for the FU indicator and FU header on top
+                        // of up to maxSize bytes of NAL data.
+                        using (var buffer = allocator.WEq57bPHiKh(maxSize + 2))
+                        {
+                            var offset = 0;
+                            // The first fragment sets the start bit (0x80) in the FU header; the
+                            // original NAL header byte is not copied, because its fields travel in
+                            // the FU bytes.
+                            if (position == 1)
+                            {
+                                buffer.hE35jS7UiGs(offset++, fuIndicator);
+                                buffer.hE35jS7UiGs(offset++, (byte)(0b1000_0000 | nalType));
+                            }
+                            else if (position + maxSize >= nal.Mps5js1VKyL())
+                            {
+                                buffer.hE35jS7UiGs(offset++, fuIndicator);
+                                buffer.hE35jS7UiGs(offset++, (byte)(0b0100_0000 | nalType));
+                                marker = markLast;
+                            }
+                            else
+                            {
+                                buffer.hE35jS7UiGs(offset++, fuIndicator);
+                                buffer.hE35jS7UiGs(offset++, nalType);
+                            }
+                            var length = maxSize;
+                            if (nal.Mps5js1VKyL() < position + maxSize) length = nal.Mps5js1VKyL() - position;
+                            Buffer.BlockCopy(nal.deH5jI4JgjW(), nal.GTu5jC1LPke() + position, buffer.deH5jI4JgjW(), buffer.GTu5jC1LPke() + offset, length);
+                            offset += length;
+                            using (var packetData = buffer.p215j6rJKGU(0, offset))
+                            using (var packet = new RtpPacket(96, marker, sequenceNumber, timestamp, 0, packetData))
+                                packets.Add(packet);
+                            sequenceNumber = (ushort)(sequenceNumber + 1);
+                            position += maxSize;
+                        }
+                    }
+                }
+                else
+                {
+                    using (var packet = new RtpPacket(96, markLast, sequenceNumber, timestamp, 0, nal))
+                        packets.Add(packet);
+                    sequenceNumber = (ushort)(sequenceNumber + 1);
+                }
+                return packets.CreateReferencedListCopy();
+            }
+        }
+    }
+}

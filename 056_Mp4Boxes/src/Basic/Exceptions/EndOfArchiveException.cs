@@ -1,0 +1,50 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace Basic.Exceptions
+{
+    /// <summary>
+    ///   Исключение для процедуры воспроизведения архива.
+    /// </summary>
+    [Serializable]
+    public class EndOfArchiveException : ApplicationException
+    {
+        /// <summary>
+        ///   Инициализирует новый экземпляр класса <see cref="EndOfArchiveException" />
+        ///   с указанным сообщением об ошибке.
+        /// </summary>
+        /// <param name="message">Сообщение об ошибке.</param>
+        public EndOfArchiveException(string message)
+            : base(message)
+        {
+        }
+
+        /// <summary>
+        ///   Инициализирует новый экземпляр класса <see cref="EndOfArchiveException" />
+        ///   и указанными сообщением об ошибке и внутренней ошибкой.
+        /// </summary>
+        /// <param name="message">Сообщение об ошибке.</param>
+        /// <param name="inner">Внутренняя ошибка.</param>
+        public EndOfArchiveException(string message, Exception inner)
+            : base(message, inner)
+        {
+        }
+
+        /// <summary>
+        ///   Инициализирует новый экземпляр класса <see cref="EndOfArchiveException" />
+        ///   с сериализованными данными.
+        /// </summary>
+        /// <param name="info">
+        ///   Объект <see cref="SerializationInfo" />, содержащий сериализованные данные об исключении.
+        /// </param>
+        /// <param name="context">
+        ///   Объект <see cref="StreamingContext" />, содержащий контекстные сведения об источнике или получателе.
+        /// </param>
+        protected EndOfArchiveException(
+            SerializationInfo info,
+            StreamingContext context)
+            : base(info, context)
+        {
+        }
+    }
+}

@@ -1,0 +1,32 @@
+using System;
+
+namespace Mp4Boxes
+{
+	/// <summary>
+	/// Describes the access-control analyst under a fixed id slot. The name is a localization key
+	/// and the description is empty.
+	/// </summary>
+	public class AccessControlAnalystInfo : ArchiveReadContext.AnalystInfoBase
+	{
+		private readonly Guid analystId = AnalystIds.AnalystIdSlot15;
+		private readonly string analystName = "Plugins.Cameras.Analysts.AccessControlAnalystName";
+		private readonly string analystDescription = String.Empty;
+
+		public AccessControlAnalystInfo() { }
+
+		public override Guid GetAnalystId()
+		{
+			return analystId;
+		}
+
+		public override string GetAnalystName()
+		{
+			return analystName;
+		}
+
+		public override string GetAnalystDescription()
+		{
+			return analystDescription;
+		}
+	}
+}

@@ -1,0 +1,6 @@
+namespace Mp4Boxes
+{
+    internal class PlaceholderBox
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Mp4Boxes
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    internal class ReservedBoxFour
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using Basic.NetCore.Debian;
+
+namespace Mp4Boxes
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    internal class ReservedBoxOne
+    {
+    }
+}

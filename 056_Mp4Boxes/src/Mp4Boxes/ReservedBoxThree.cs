@@ -1,0 +1,12 @@
+using System.Web;
+using Basic.NetCore.Debian;
+
+namespace Mp4Boxes
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    internal class ReservedBoxThree
+    {
+    }
+}

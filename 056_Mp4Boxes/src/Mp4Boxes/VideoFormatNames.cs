@@ -1,0 +1,30 @@
+using Gardalor.Config;
+
+namespace Mp4Boxes
+{
+    /// <summary>
+    /// Display names for video formats.
+    /// </summary>
+    public class VideoFormatNames
+    {
+        public static string GetFormatName(VideoStreamFormats format)
+        {
+            switch (format)
+            {
+                case VideoStreamFormats.Hevc:
+                    return "HEVC - H.265";
+                case VideoStreamFormats.Avc:
+                    return "H264";
+                case VideoStreamFormats.MJpeg:
+                    return "MJPEG";
+                case VideoStreamFormats.MPeg4:
+                    return "MPEG4";
+                case VideoStreamFormats.MxPEG:
+                    return "MxPEG";
+                // Any unlisted format, including unknown values, gets this name.
+                default:
+                    return "Not Selected";
+            }
+        }
+    }
+}

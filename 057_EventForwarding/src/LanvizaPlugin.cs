@@ -1,0 +1,204 @@
+using Gardalor.Action_;
+using Gardalor.RealTimeFrameProviding;
+using Lanviza;
+using FPuwtrlniVJtOi8EbWOB;
+using G4EFVDJVMq4VsLsUOiIq;
+using Lanviza.Settings.ChannelSpecificSettings;
+using Lanviza.Settings.GeneralSettings;
+using Lanviza.Lanviza.Jsons;
+using System;
+using System.Runtime.InteropServices;
+using System.Threading;
+
+namespace EventForwarding
+{
+    using hrjlpr5erxFUAtjfVvjY;
+
+	[PluginName("Plugins.Integration.Lanviza.PluginName")]
+	[Guid("611D1426-E27A-41C4-A555-CD9427598F08")]
+	internal class LanvizaPlugin
+		: PluginBase
+	{
+		#region Simple properties
+
+		public Guid Id
+		{
+			get { return _pluginIdGuid; }
+		}
+
+		public string Name
+		{
+			get { return _pluginName; }
+		}
+
+		public string Manufacturer
+		{
+			get { return _pluginManufacturer; }
+		}
+
+		#endregion
+
+		#region Methods
+
+		public void Initialize(PluginInitializer host)
+		{
+			host.c5954m0prJ4(typeof(LanvizaEventProcessor));
+		}
+
+		#endregion
+
+		#region Classes
+
+		// Plugin Id & Metadata
+
+		private readonly Guid _pluginIdGuid = new Guid("EC37AD76-46E0-4BAC-A0AB-75962192EF1B");
+		private readonly string _pluginName = "Plugins.Integration.Lanviza.PluginName";
+		private readonly string _pluginManufacturer = string.Empty;
+
+		#endregion
+	}
+
+	[PluginName("Plugins.Integration.Lanviza.PluginName")]
+	[Guid("3C2C4E88-48C3-4B5C-A9F5-2FF8954AD928")]
+	[PluginMarker]
+	internal class LanvizaEventProcessor
+		: EventProcessor
+	{
+		#region EventProcessor Functions override
+
+		/// <summary>
+		/// Async void: exceptions are caught below, since an escaping one could not be observed by
+		/// the caller.
+		/// </summary>
+		public async override void Initialize(PluginConfiguration settings)
+		{
+			// Both general and channel settings are required; without either the processor stays
+			// uninitialized and Dispose does nothing.
+			if (settings.gxUJVnKUniX == null || settings.h2RJVDOJYbT == null)
+			{
+				U0yJhs5ebp2VSRrGtQD3.ky75ey74k9K().JKJ57BlyxgT("An error occured while initialize Lanviza plugin. Empty configuration..");
+				return;
+			}
+
+			// Set before the try so Dispose still cancels and cleans up even if setup below fails
+			// partway.
+			_isInitialized = true;
+
+			try
+			{
+				_cancellationTokenSource = new CancellationTokenSource();
+				var generalSettings = rFlkOD5idjeZXAmn42OL.DMR5iPdhdOO<LanvizaGeneralSettings>(settings.gxUJVnKUniX);
+				var channelSettings = rFlkOD5idjeZXAmn42OL.DMR5iPdhdOO<LanvizaChannelSpecificSettings>(settings.h2RJVDOJYbT).EventReceivingSettings;
+				// The relay must exist before subscribing, because OnEvent forwards to it
+				// unconditionally.
+				_consumer = new EventRelay(GenerateEvent, channelSettings);
+
+				// May return a poller already shared with other channels that have the same
+				// general settings.
+				_connector = await ConsumerRegistry<EventSource, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.Rhvo34lelNT(generalSettings, _cancellationTokenSource.Token);
+				_connector.IAF5iRrxwsK(OnEvent);
+
+				U0yJhs5ebp2VSRrGtQD3.ky75ey74k9K().VeK570Na9GU($"Lanviza event processor initialized. Current number of active consumers = {ConsumerRegistry<EventSource, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
+			}
+			catch (OperationCanceledException e)
+			{
+				U0yJhs5ebp2VSRrGtQD3.ky75ey74k9K().Ntt57u78P7q(e, "Lanviza plugin was stopped while trying to initialize");
+			}
+			catch (Exception e)
+			{
+				U0yJhs5ebp2VSRrGtQD3.ky75ey74k9K().f9y57Vlv7Ml(e, "An error occured while initializing Lanviza plugin");
+			}
+		}
+
+		public override PluginConfiguration SetSettings(PluginConfiguration rawSettings)
+		{
+			// Always throws; settings are not applied through this processor.
+			throw new NotImplementedException("SetSettings moved to IEventProcessorConfigurator");
+		}
+
+		public override void Dispose()
+		{
+			if (!_isInitialized)
+				return;
+
+			// Cancels an initialization that may still be awaiting the shared poller.
+			_cancellationTokenSource?.Cancel();
+			ConsumerRegistry<EventSource, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.fkPo3jQ5NH0();
+
+			// Null when initialization failed or was cancelled before the poller was obtained.
+			if (_connector != null)
+				_connector.FPT5i2YYLAP(OnEvent);
+
+			U0yJhs5ebp2VSRrGtQD3.ky75ey74k9K().Ycx57EqdO0J($"Lanviza stopped event processor. Current number of active consumers = {ConsumerRegistry<EventSource, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
+		}
+
+		#endregion
+
+		#region Private Functions
+
+		/// <summary>
+		/// Runs on the poller's callback for every event, before any per-channel filtering.
+		/// </summary>
+		private void OnEvent(object sender, LanvizaEventDto e)
+		{
+			_consumer.HandleEvent(e);
+		}
+
+		#endregion
+
+		#region Variables
+
+		private EventSource _connector;
+
+		private bool _isInitialized = false;
+		private CancellationTokenSource _cancellationTokenSource;
+
+		private EventRelay _consumer;
+
+		#endregion
+	}
+
+
+	internal class EventRelay
+	{
+		private readonly GenerateEventDelegate _generateEvent;
+
+		#region Constructor
+
+		public EventRelay(GenerateEventDelegate generateEvent, LanvizaEventReceivingSettings eventReceivingSettings)
+		{
+			_generateEvent = generateEvent;
+			TypeFiltering = new EventFilter(eventReceivingSettings);
+		}
+		
+		#endregion
+
+		#region Abstract Functions Overrides
+
+		public void HandleEvent(LanvizaEventDto dto)
+		{
+			// Events whose type is not enabled for this channel are dropped silently.
+			if (!TypeFiltering.YBT5i0dr2TK(dto))
+				return;
+
+			// Ids are converted to strings for the platform event.
+			var ev = new LanvizaRawEvent
+			{
+				EventId = $"{dto.EventId}",
+				DateTime = dto.DateTime,
+				ObjectId = $"{dto.ObjectId}",
+				Name = dto.Name,
+				EventTypeCode = dto.Type,
+				Message = dto.Message,
+			};
+			_generateEvent(ev, false);
+		}
+		#endregion
+
+		#region Variables
+
+		private readonly EventFilter TypeFiltering; 
+
+		#endregion
+	}
+}

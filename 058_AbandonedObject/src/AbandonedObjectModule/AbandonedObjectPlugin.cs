@@ -1,0 +1,23 @@
+using System;
+using System.Runtime.InteropServices;
+using G4EFVDJVMq4VsLsUOiIq;
+
+namespace AbandonedObjectModule
+{
+	[Guid("AF3C58E2-68B4-4B7C-8C5A-F01B89B6DBCB")]
+	public class AbandonedObjectPlugin : PluginBase
+	{
+		public Guid Id => new Guid("AF3C58E2-68B4-4B7C-8C5A-F01B89B6DBC1");
+
+		public string Name => "AbandonedObject.Common";
+
+		public string Manufacturer => "Brirarel";
+
+		public void Initialize(PluginHost SDKVersion)
+		{
+			SDKVersion.HYv54fBohts(typeof (AbandonedObject.Common.AbandonedObjectWarningEvent));
+			SDKVersion.HYv54fBohts(typeof (AbandonedObject.Common.AbandonedObjectAlertEvent));
+			SDKVersion.HYv54fBohts(typeof (AbandonedObject.Common.AbandonedObjectDeleteEvent));
+		}
+	}
+}

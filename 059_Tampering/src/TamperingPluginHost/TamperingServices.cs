@@ -1,0 +1,24 @@
+using PluginCore;
+
+namespace TamperingPluginHost
+{
+    public static class TamperingServices
+    {
+        private static IHostServices _hostServices;
+
+        public static IHostServices GetHostServices()
+        {
+            return _hostServices;
+        }
+
+        private static void SetHostServices(IHostServices value)
+        {
+            _hostServices = value;
+        }
+
+        public static void InitializeServices(IPluginContext context)
+        {
+            SetHostServices(context.GetServiceRegistry().GetServices("Tampering"));
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace AnalyseTools.NeuralNetworks.Invokers.DeviceQueue
+{
+    public enum DeviceType
+    {
+        /// <summary>
+        /// CPU is zero, so an unset value means CPU.
+        /// </summary>
+        CPU = 0,
+        GPU = 1
+    }
+}

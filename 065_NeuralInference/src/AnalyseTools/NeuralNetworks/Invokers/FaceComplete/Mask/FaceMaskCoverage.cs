@@ -1,0 +1,12 @@
+namespace AnalyseTools.NeuralNetworks.Invokers.FaceComplete.Mask
+{
+    public enum FaceMaskCoverage
+    {
+        /// <summary>
+        /// NoMask is zero and thus the default.
+        /// </summary>
+        NoMask = 0,
+        FullFaceMask = 1,
+        HalfFaceMask = 2
+    }
+}

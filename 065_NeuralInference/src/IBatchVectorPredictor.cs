@@ -1,0 +1,9 @@
+namespace NeuralInference {
+    /// <summary>
+    /// Produces one vector per frame in the batch.
+    /// </summary>
+    internal interface IBatchVectorPredictor : System.IDisposable {
+        System.Collections.Generic.IEnumerable<float[]> ComputeBatchVectors(System.Collections.Generic.List<ImageTypes.ImageFrame> frames);
+        ModelInvokers.StatusCodes Status { get; }
+    }
+}

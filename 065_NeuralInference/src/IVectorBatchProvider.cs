@@ -1,0 +1,10 @@
+namespace NeuralInference {
+	/// <summary>
+	/// Produces one embedding per frame. Status reports the model state.
+	/// </summary>
+	internal interface IVectorBatchProvider : System.IDisposable {
+
+		System.Collections.Generic.IReadOnlyList<float[]> ComputeEmbeddings(System.Collections.Generic.List<ImageTypes.ImageFrame> frames);
+		ModelInvokers.StatusCodes Status { get; }
+	}
+}

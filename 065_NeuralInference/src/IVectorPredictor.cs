@@ -1,0 +1,10 @@
+namespace NeuralInference {
+	/// <summary>
+	/// Produces a single flat float array for a batch of frames.
+	/// </summary>
+	internal interface IVectorPredictor : System.IDisposable {
+
+		float[] ComputeVectors(System.Collections.Generic.List<ImageTypes.ImageFrame> frames);
+		ModelInvokers.StatusCodes Status { get; }
+	}
+}

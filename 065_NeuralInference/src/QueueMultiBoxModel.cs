@@ -1,0 +1,18 @@
+using System;
+using AnalyseTools.NeuralNetworks;
+using MacroscopSdk;
+
+namespace NeuralInference
+{
+    /// <summary>
+    /// TensorRT person box model; its only label is "person".
+    /// </summary>
+    internal class QueueMultiBoxModel : DetectorBase
+    {
+        public QueueMultiBoxModel(IntPtr handle, int width, int height) 
+            : base(ModelType.QueueMultiBox3Processor, handle, width, height)
+        {
+            labels = new[] {"person"};
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace NeuralInference
+{
+    /// <summary>
+    /// Device source used for pools when TensorFlow is the selected framework.
+    /// </summary>
+    internal class TensorflowDeviceProvider : ILabelSource
+    {
+    }
+}

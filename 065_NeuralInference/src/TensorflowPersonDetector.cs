@@ -1,0 +1,34 @@
+using System;
+using ModelInvokers;
+using MacroscopSdk;
+
+namespace NeuralInference
+{
+    /// <summary>
+    /// TensorFlow person backend. It passes both thresholds straight to the cached model.
+    /// </summary>
+    internal sealed class TensorflowPersonDetector : IBoxDetector, IDisposable
+    {
+        private readonly SharedModelCache<PersonDetectorNet> models;
+
+        public TensorflowPersonDetector(byte[] resourceBytes, string hardware)
+        {
+            models = new SharedModelCache<PersonDetectorNet>(resourceBytes, hardware);
+        }
+
+        public ModelInvokers.StatusCodes Status()
+        {
+            return models.Model.CurrentStatus();
+        }
+
+        public void Dispose()
+        {
+            models.Dispose();
+        }
+
+        public System.Collections.Generic.IReadOnlyList<Detection> DetectWithThresholds(ImageTypes.ImageFrame sourceFrame, float confidence, float threshold)
+        {
+            return models.Model.Detect(sourceFrame, confidence, threshold);
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using SerializationMarkers;
+
+namespace CommonTools.Indexing
+{
+    /// <summary>
+    /// Request with no data; its type alone is the request.
+    /// </summary>
+    [Serializable]
+    [ProtocolMessage]
+    [ArchiveMarker]
+    public class GetAvailableFiltersCommand
+    {}
+}

@@ -1,0 +1,48 @@
+using MacroscopSdk;
+using System;
+using System.Runtime.InteropServices;
+using System.Windows;
+using AbandonedObject.Common;
+
+namespace AbandonedObjectDetection
+{
+    /// <summary>
+    /// This Guid must match the one returned by PluginId.
+    /// </summary>
+    [Guid("FE9E559D-B9A8-496E-AA15-86715C864B11")]
+    public class AbandonedObjectPlugin : IPluginModelFactory
+    {
+        public Guid PluginId
+        {
+            get
+            {
+                // Kept identical to the class Guid attribute; changing one without the other gives
+                // the factory two identities.
+                return new Guid("FE9E559D-B9A8-496E-AA15-86715C864B11");
+            }
+        }
+
+        public string Name
+        {
+            get
+            {
+                return "AbandonedObject.Server";
+            }
+        }
+
+        public string Manufacturer
+        {
+            get
+            {
+                return "Macroscop";
+            }
+        }
+
+        public void Initialize(ISdkMediaServerPlugin plugin)
+        {
+            // Registers the analysis plugin type; the server creates and initializes its
+            // instances.
+            plugin.RegisterAnalysisPlugin(typeof(AbandonedObjectDetector2));
+        }
+    }
+}

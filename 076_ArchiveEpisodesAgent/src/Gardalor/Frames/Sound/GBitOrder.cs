@@ -1,0 +1,8 @@
+namespace Gardalor.Frames.Sound
+{
+    public enum GBitOrder
+    {
+        LittleEndian,
+        BigEndian
+    }
+}
