@@ -7,12 +7,12 @@ namespace Localization
     /// Класс, избавляющий от использования текстовых литералов в коде и устанавливающий 
     /// таким образом контроль за опечатками
     /// </summary>
-    static public class GuiStrings
+    static public partial class GuiStrings
     {
         ///
         /// Библиотека текстовых литералов проекта
         /// 
-        static public class Screens
+        static public partial class Screens
         {
             /// <summary>
             /// Локализации компонента DialogWindow

@@ -25,33 +25,33 @@ namespace Localization
                 // The key text is the only link to the translation resources. Renaming the
                 // property is harmless, but changing the quoted key breaks the lookup unless every
                 // language resource is renamed to match.
-                get { return LocalizationStore.Instance.GetString("ServerLib.CheckLogicDriveRequestProcessor.Begin"); }
+                get { return LocalizationStore.Instance().GetString("ServerLib.CheckLogicDriveRequestProcessor.Begin"); }
             }
         }
 
         public static string ConfigIsNotSet
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.ConfigIsNotSet"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.ConfigIsNotSet"); }
         }
 
         public static string ConfigIsSame
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.ConfigIsSame"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.ConfigIsSame"); }
         }
 
         public static string HtmlServerInfoResponse
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.HtmlServerInfoResponse"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.HtmlServerInfoResponse"); }
         }
 
         public static string HtmlServerNotConfigured
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.HtmlServerNotConfigured"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.HtmlServerNotConfigured"); }
         }
 
         public static string IncorrectLicence32BitOn64BitServer
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.IncorrectLicence32BitOn64BitServer"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.IncorrectLicence32BitOn64BitServer"); }
         }
 
         /// <summary>
@@ -60,12 +60,12 @@ namespace Localization
         /// </summary>
         public static string IncorrectMaxArchiveSize1
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.IncorrectMaxArchiveSize1"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.IncorrectMaxArchiveSize1"); }
         }
 
         public static string IncorrectMaxArchiveSize2
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.IncorrectMaxArchiveSize2"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.IncorrectMaxArchiveSize2"); }
         }
 
         /// <summary>
@@ -74,37 +74,37 @@ namespace Localization
         /// </summary>
         public static string IncorrectMinArchiveSize1
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.IncorrectMinArchiveSize1"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.IncorrectMinArchiveSize1"); }
         }
 
         public static string IncorrectMinArchiveSize2
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.IncorrectMinArchiveSize2"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.IncorrectMinArchiveSize2"); }
         }
 
         public static string IncorrectServerId
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.IncorrectServerId"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.IncorrectServerId"); }
         }
 
         public static string MsgFileIsNotSet
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.MsgFileIsNotSet"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.MsgFileIsNotSet"); }
         }
 
         public static string MsgFileNotRegistered
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.MsgFileNotRegistered"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.MsgFileNotRegistered"); }
         }
 
         public static string NewConfigIsOlderThanCurrent
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.NewConfigIsOlderThanCurrent"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.NewConfigIsOlderThanCurrent"); }
         }
 
         public static string NewServerConfigIsVersionProblem
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.NewServerConfigIsVersionProblem"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.NewServerConfigIsVersionProblem"); }
         }
 
         /// <summary>
@@ -113,12 +113,12 @@ namespace Localization
         /// </summary>
         public static string ServerIsAlreadyBinded
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.ServerIsAlreadyBinded"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.ServerIsAlreadyBinded"); }
         }
 
         public static string UnavailableArchiveDrive
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.UnavailableArchiveDrive"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.UnavailableArchiveDrive"); }
         }
 
         /// <summary>
@@ -127,27 +127,27 @@ namespace Localization
         /// </summary>
         public static string UnknowClosingRequest
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.UnknowClosingRequest"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.UnknowClosingRequest"); }
         }
 
         public static string UnknownInfoChannel
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.UnknownInfoChannel"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.UnknownInfoChannel"); }
         }
 
         public static string WrongCommonConfigSchema
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.WrongCommonConfigSchema"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.WrongCommonConfigSchema"); }
         }
 
         public static string WrongServerNetworkDiskSettings
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.WrongServerNetworkDiskSettings"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.WrongServerNetworkDiskSettings"); }
         }
 
         public static string WrongServerSettingsSchema
         {
-            get { return LocalizationStore.Instance.GetString("ServerLib.WrongServerSettingsSchema"); }
+            get { return LocalizationStore.Instance().GetString("ServerLib.WrongServerSettingsSchema"); }
         }
 
         /// <summary>
@@ -158,7 +158,7 @@ namespace Localization
         {
             public static string ConfiguratorWrongVersion
             {
-                get { return LocalizationStore.Instance.GetString("ServerLib.ServerWorker.ConfiguratorWrongVersion"); }
+                get { return LocalizationStore.Instance().GetString("ServerLib.ServerWorker.ConfiguratorWrongVersion"); }
             }
 
             /// <summary>
@@ -167,22 +167,22 @@ namespace Localization
             /// </summary>
             public static string NewWebClientLink
             {
-                get { return LocalizationStore.Instance.GetString("ServerLib.ServerWorker.NewWebClientLink"); }
+                get { return LocalizationStore.Instance().GetString("ServerLib.ServerWorker.NewWebClientLink"); }
             }
 
             public static string WebClientLink
             {
-                get { return LocalizationStore.Instance.GetString("ServerLib.ServerWorker.WebClientLink"); }
+                get { return LocalizationStore.Instance().GetString("ServerLib.ServerWorker.WebClientLink"); }
             }
 
             public static string WebClientWithInstallLink
             {
-                get { return LocalizationStore.Instance.GetString("ServerLib.ServerWorker.WebClientWithInstallLink"); }
+                get { return LocalizationStore.Instance().GetString("ServerLib.ServerWorker.WebClientWithInstallLink"); }
             }
 
             public static string WrongType
             {
-                get { return LocalizationStore.Instance.GetString("ServerLib.ServerWorker.WrongType"); }
+                get { return LocalizationStore.Instance().GetString("ServerLib.ServerWorker.WrongType"); }
             }
         }
     }
@@ -204,24 +204,24 @@ namespace Localization
             {
                 public static string Description
                 {
-                    get { return LocalizationStore.Instance.GetString("Plugins.Siemens.Plugin.Description"); }
+                    get { return LocalizationStore.Instance().GetString("Plugins.Siemens.Plugin.Description"); }
                 }
 
                 public static string EventCode
                 {
-                    get { return LocalizationStore.Instance.GetString("Plugins.Siemens.Plugin.EventCode"); }
+                    get { return LocalizationStore.Instance().GetString("Plugins.Siemens.Plugin.EventCode"); }
                 }
                 public static string EventId
                 {
-                    get { return LocalizationStore.Instance.GetString("Plugins.Siemens.Plugin.EventId"); }
+                    get { return LocalizationStore.Instance().GetString("Plugins.Siemens.Plugin.EventId"); }
                 }
                 public static string ItemFullPath
                 {
-                    get { return LocalizationStore.Instance.GetString("Plugins.Siemens.Plugin.ItemFullPath"); }
+                    get { return LocalizationStore.Instance().GetString("Plugins.Siemens.Plugin.ItemFullPath"); }
                 }
                 public static string ItemName
                 {
-                    get { return LocalizationStore.Instance.GetString("Plugins.Siemens.Plugin.ItemName"); }
+                    get { return LocalizationStore.Instance().GetString("Plugins.Siemens.Plugin.ItemName"); }
                 }
                 /// <summary>
                 /// The property is named PluginName, but its key ends in ".Name" rather than
@@ -229,15 +229,15 @@ namespace Localization
                 /// </summary>
                 public static string PluginName
                 {
-                    get { return LocalizationStore.Instance.GetString("Plugins.Siemens.Plugin.Name"); }
+                    get { return LocalizationStore.Instance().GetString("Plugins.Siemens.Plugin.Name"); }
                 }
                 public static string SenderObjectType
                 {
-                    get { return LocalizationStore.Instance.GetString("Plugins.Siemens.Plugin.SenderObjectType"); }
+                    get { return LocalizationStore.Instance().GetString("Plugins.Siemens.Plugin.SenderObjectType"); }
                 }
                 public static string TechnicalText
                 {
-                    get { return LocalizationStore.Instance.GetString("Plugins.Siemens.Plugin.TechnicalText"); }
+                    get { return LocalizationStore.Instance().GetString("Plugins.Siemens.Plugin.TechnicalText"); }
                 }
             }
 
@@ -249,7 +249,7 @@ namespace Localization
                 /// </summary>
                 public static string TestUnResetCode
                 {
-                    get { return LocalizationStore.Instance.GetString("Plugins.Siemens.OpcCodes.TestUnReset"); }
+                    get { return LocalizationStore.Instance().GetString("Plugins.Siemens.OpcCodes.TestUnReset"); }
                 }
                 /// <summary>
                 /// This entry supplies the wording shown for a code that has no specific entry of
@@ -257,11 +257,11 @@ namespace Localization
                 /// </summary>
                 public static string UndefinedCode
                 {
-                    get { return LocalizationStore.Instance.GetString("Plugins.Siemens.OpcCodes.Undefined"); }
+                    get { return LocalizationStore.Instance().GetString("Plugins.Siemens.OpcCodes.Undefined"); }
                 }
                 public static string VitalityFaultCode
                 {
-                    get { return LocalizationStore.Instance.GetString("Plugins.Siemens.OpcCodes.VitalityFault"); }
+                    get { return LocalizationStore.Instance().GetString("Plugins.Siemens.OpcCodes.VitalityFault"); }
                 }
             }
         }
@@ -275,22 +275,22 @@ namespace Localization
         {
             public static string Cancel
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.Cancel"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.Cancel"); }
             }
 
             public static string FireDetectorRadioButton
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.FireDetectorRadioButton"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.FireDetectorRadioButton"); }
             }
 
             public static string FireEventComment
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.FireEventComment"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.FireEventComment"); }
             }
 
             public static string FireEventName
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.FireEventName"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.FireEventName"); }
             }
 
             /// <summary>
@@ -299,12 +299,12 @@ namespace Localization
             /// </summary>
             public static string MotionDetectorWarningFull
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.MotionDetectorWarningFull"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.MotionDetectorWarningFull"); }
             }
 
             public static string MotionDetectorWarningShort
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.MotionDetectorWarningShort"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.MotionDetectorWarningShort"); }
             }
 
             /// <summary>
@@ -313,57 +313,57 @@ namespace Localization
             /// </summary>
             public static string SmokeFireDetectorPluginName
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.PluginName"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.PluginName"); }
             }
 
             public static string PossibleFireEventName
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.PossibleFireEventName"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.PossibleFireEventName"); }
             }
 
             public static string PossibleSmokeEventName
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.PossibleSmokeEventName"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.PossibleSmokeEventName"); }
             }
 
             public static string RadioButtonTitle
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.RadioButtonTitle"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.RadioButtonTitle"); }
             }
 
             public static string Save
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.Save"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.Save"); }
             }
 
             public static string ShowFireEvents
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.ShowFireEvents"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.ShowFireEvents"); }
             }
 
             public static string ShowSmokeEvents
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.ShowSmokeEvents"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.ShowSmokeEvents"); }
             }
 
             public static string SmokeAndFireDetectorRadioButton
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.SmokeAndFireDetectorRadioButton"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.SmokeAndFireDetectorRadioButton"); }
             }
 
             public static string SmokeDetectorRadioButton
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.SmokeDetectorRadioButton"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.SmokeDetectorRadioButton"); }
             }
 
             public static string SmokeEventComment
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.SmokeEventComment"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.SmokeEventComment"); }
             }
 
             public static string SmokeEventName
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.SmokeFireDetector.SmokeEventName"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.SmokeFireDetector.SmokeEventName"); }
             }
         }
 
@@ -375,26 +375,26 @@ namespace Localization
         {
             public static string CoveredCameraMessage
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.CoveredCameraMessage"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.CoveredCameraMessage"); }
             }
 
             public static string CoveredCameraName
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.CoveredCameraName"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.CoveredCameraName"); }
             }
             public static string DefocusingMessage
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.DefocusingMessage"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.DefocusingMessage"); }
             }
 
             public static string DefocusingName
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.DefocusingName"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.DefocusingName"); }
             }
 
             public static string EventName
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.EventName"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.EventName"); }
             }
 
             /// <summary>
@@ -402,22 +402,22 @@ namespace Localization
             /// </summary>
             public static string LighteringMessage
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.LighteringMessage"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.LighteringMessage"); }
             }
 
             public static string LighteringName
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.LighteringName"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.LighteringName"); }
             }
 
             public static string MovedCameraMessage
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.MovedCameraMessage"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.MovedCameraMessage"); }
             }
 
             public static string MovedCameraName
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.MovedCameraName"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.MovedCameraName"); }
             }
 
             /// <summary>
@@ -426,42 +426,42 @@ namespace Localization
             /// </summary>
             public static string Probable
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.Probable"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.Probable"); }
             }
 
             public static string SettingsForm
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.SettingsForm"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.SettingsForm"); }
             }
 
             public static string SwitchLightMessage
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.SwitchLightMessage"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.SwitchLightMessage"); }
             }
 
             public static string SwitchLightName
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.SwitchLightName"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.SwitchLightName"); }
             }
 
             public static string TamperingDetectedEventComment
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.TamperingDetectedEventComment"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.TamperingDetectedEventComment"); }
             }
 
             public static string TamperingDetectedMessage
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.TamperingDetectedMessage"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.TamperingDetectedMessage"); }
             }
 
             public static string TamperingNotDetectedMessage
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.TamperingNotDetectedMessage"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.TamperingNotDetectedMessage"); }
             }
 
             public static string TamperingPluginName
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tampering.TamperingPluginName"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tampering.TamperingPluginName"); }
             }
         }
 
@@ -473,15 +473,15 @@ namespace Localization
         {
             public static string AllVehicles
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.AllVehicles"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.AllVehicles"); }
             }
             public static string Animal
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.Animal"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.Animal"); }
             }
             public static string Bicycle
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.Bicycle"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.Bicycle"); }
             }
             /// <summary>
             /// Bikes has no matching singular "Bike" key; the singular entries shown are Bicycle
@@ -489,71 +489,71 @@ namespace Localization
             /// </summary>
             public static string Bikes
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.Bikes"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.Bikes"); }
             }
             public static string Bus
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.Bus"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.Bus"); }
             }
             public static string Buses
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.Buses"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.Buses"); }
             }
             public static string Car
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.Car"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.Car"); }
             }
             public static string Cars
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.Cars"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.Cars"); }
             }
             public static string CategoriesHint
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.CategoriesHint"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.CategoriesHint"); }
             }
             public static string Motorcycle
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.Motorcycle"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.Motorcycle"); }
             }
             public static string Objects
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.Objects"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.Objects"); }
             }
             public static string People
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.People"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.People"); }
             }
             public static string RoadTrain
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.RoadTrain"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.RoadTrain"); }
             }
             public static string RoadTrains
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.RoadTrains"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.RoadTrains"); }
             }
             public static string Train
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.Train"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.Train"); }
             }
             public static string Trains
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.Trains"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.Trains"); }
             }
             public static string Truck
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.Truck"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.Truck"); }
             }
             public static string Trucks
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.Trucks"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.Trucks"); }
             }
             public static string VehiclesHint
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.VehiclesHint"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.VehiclesHint"); }
             }
             public static string VehicleType
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.Tracking.VehicleType"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.Tracking.VehicleType"); }
             }
         }
 
@@ -565,7 +565,7 @@ namespace Localization
         {
             public static string AllTimeSpentInZone
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.AllTimeSpentInZone"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.AllTimeSpentInZone"); }
             }
 
             /// <summary>
@@ -574,87 +574,87 @@ namespace Localization
             /// </summary>
             public static string AllTimeSpentInZoneHint
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.AllTimeSpentInZoneHint"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.AllTimeSpentInZoneHint"); }
             }
 
             public static string ExitTime
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.ExitTime"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.ExitTime"); }
             }
 
             public static string FirstEntrance
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.FirstEntrance"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.FirstEntrance"); }
             }
 
             public static string FirstEntranceHint
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.FirstEntranceHint"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.FirstEntranceHint"); }
             }
 
             public static string From
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.From"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.From"); }
             }
 
             public static string HintAddition
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.HintAddition"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.HintAddition"); }
             }
 
             public static string IntervalsAreInvalid
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.IntervalsAreInvalid"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.IntervalsAreInvalid"); }
             }
 
             public static string LastExit
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.LastExit"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.LastExit"); }
             }
 
             public static string MaxInHours
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.MaxInHours"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.MaxInHours"); }
             }
 
             public static string MessageNoZones
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.MessageNoZones"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.MessageNoZones"); }
             }
 
             public static string MinInHours
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.MinInHours"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.MinInHours"); }
             }
 
             public static string NumberOfViolations
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.NumberOfViolations"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.NumberOfViolations"); }
             }
 
             public static string Regulations
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.Regulations"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.Regulations"); }
             }
 
             public static string SettingsParams
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.SettingsParams"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.SettingsParams"); }
             }
 
             public static string StayCount
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.StayCount"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.StayCount"); }
             }
 
             public static string TimeInZone
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.TimeInZone"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.TimeInZone"); }
             }
 
             public static string To
             {
-                get { return LocalizationStore.Instance.GetString("Plugins.WorkTimeTracking.To"); }
+                get { return LocalizationStore.Instance().GetString("Plugins.WorkTimeTracking.To"); }
             }
         }
     }
@@ -672,7 +672,7 @@ namespace Localization
         {
             public static string LicenseNotInstalled
             {
-                get { return LocalizationStore.Instance.GetString("StatusInfo.MainWindow.LicenseNotInstalled"); }
+                get { return LocalizationStore.Instance().GetString("StatusInfo.MainWindow.LicenseNotInstalled"); }
             }
         }
     }
@@ -689,7 +689,7 @@ namespace Localization
     {
         public static string ToolTipHint
         {
-            get { return LocalizationStore.Instance.GetString("SystemTray.ToolTipHint"); }
+            get { return LocalizationStore.Instance().GetString("SystemTray.ToolTipHint"); }
         }
     }
 

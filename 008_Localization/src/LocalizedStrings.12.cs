@@ -9,7 +9,7 @@ namespace Localization
     /// Entry point for localized interface texts, grouped by screen into nested static classes.
     /// Each member returns the text for one fixed key.
     /// </summary>
-    public static class LocalizedStrings 
+    public static partial class LocalizedStrings 
     {
         /// <summary>
         /// Texts for the server settings screen. Every key here starts with
@@ -17,7 +17,7 @@ namespace Localization
         /// prefix. If a method is renamed, its key must stay unchanged, because the key and not the
         /// method name selects the stored text.
         /// </summary>
-        public static class ServerSettingsEditorStrings
+        public static partial class ServerSettingsEditorStrings
         {
             /// <summary>
             /// Each accessor calls LocalizationStore.Instance() and GetString on every call and
@@ -705,7 +705,7 @@ namespace Localization
             /// which differs from the class name, where "Strings" is dropped. The key must follow
             /// the stored entry, not the class name.
             /// </summary>
-            public static class ExternalSystemSyncStrings
+            public static partial class ExternalSystemSyncStrings
             {
                 public static string AlreadySynchronized()
                 {

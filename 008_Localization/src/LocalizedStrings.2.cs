@@ -8,14 +8,14 @@ namespace Localization
     /// caller always gets whatever the store returns at the time of the call; holding on to a
     /// returned string keeps that earlier text.
     /// </summary>
-    public static class LocalizedStrings
+    public static partial class LocalizedStrings
     {
         /// <summary>
         /// Every key in this class and its nested classes starts with "Configurator.BotService.".
         /// Nested classes add one more segment, so the call path mirrors the key:
         /// BotService.Registration.Code() reads "Configurator.BotService.Registration.Code".
         /// </summary>
-        public static class BotService
+        public static partial class BotService
         {
             /// <summary>
             /// This key is separate from ResponseError.IncorrectCredentials further down, even
@@ -700,7 +700,7 @@ namespace Localization
             /// <summary>
             /// Key segment "SubscribtionType", not the class name. See the accessors below.
             /// </summary>
-            public static class SubscriptionType
+            public static partial class SubscriptionType
             {
                 public static string Active()
                 {

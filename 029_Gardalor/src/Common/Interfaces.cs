@@ -10,6 +10,7 @@ namespace Gardalor.Common
     using Gardalor.Config;
     using Gardalor.Events;
     using System.Collections.Generic;
+    using AppServices;
 
     [AttributeUsage(AttributeTargets.Class)]
     public class ClassIdAttribute : Attribute

@@ -162,6 +162,8 @@ namespace Gardalor.Common
 			this.OnCellsCreated();
 		}
 
+		partial void OnCellsCreated();
+
 		/// <summary>
 		/// Each set cell is spread over its scaled rectangle; floor and ceiling let neighbouring
 		/// cells overlap rather than leave gaps. Example: Width 3 to width 4, column 1 covers x

@@ -14,6 +14,7 @@ namespace Gardalor.NewArchive
     /// Values skip 4, so a new member must not assume the bits are contiguous.
     /// </summary>
     None = 0,
+    Unknown = 0,
     Main = 1,
     Reserved = 2,
     SdCards = 8,

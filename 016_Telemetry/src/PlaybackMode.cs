@@ -1,0 +1,8 @@
+namespace Telemetry
+{
+	public enum PlaybackMode
+	{
+		Live,
+		Archive
+	}
+}

@@ -1,0 +1,9 @@
+namespace Gardalor.GUI.Reports
+{
+    /// <summary>
+    /// Settings a plug-in report is opened with.
+    /// </summary>
+    public interface IPluginReportSettings
+    {
+    }
+}
