@@ -1,7 +1,5 @@
 using Gardalor;
 using ArchiveEpisodesAgent.ArchiveEpisodes;
-using ArchiveEpisodesAgent.Configuration;
-using ArchiveEpisodesAgent.GrpcClients;
 using ArchiveEpisodesAgent.WebSockets.DTO;
 using Microsoft.Extensions.Logging;
 using System;
@@ -105,15 +103,15 @@ namespace AgentCore
 					// Any status other than Process ends the download and reports the final status
 					// once.
 					var status=await downloader.MoveNextAsync();
-					if(status==ArchiveEpisodeDownloadStatus.Process)
+					if(status==ArchiveEpisodeDownloadStatus.InProcess)
 					{
-						var frame=downloader.Current();
+						var frame=downloader.Current;
 						var data=FrameSerializer.Serialize(frame,downloadId);
 						await GetConnection().SendBinaryAsync(data);
 					}
 					else
 					{
-						var finalStatus=downloader.GetStatus();
+						var finalStatus=downloader.Status;
 						var responseParams=new ArchiveEpisodeDownloadResponseParams
 						{
 							DownloadId=downloadId,ArchiveEpisodeDownloadStatus=finalStatus

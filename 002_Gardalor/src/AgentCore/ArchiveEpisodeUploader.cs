@@ -130,7 +130,7 @@ namespace AgentCore {
             while (!cancellationToken.IsCancellationRequested &&
                    await _packageProvider.MoveNextAsync())
             {
-                var rawWrapper = _packageProvider.Current();
+                var rawWrapper = _packageProvider.Current;
                 var dto = _mapper.Map<RawFrameWrapperDto>(rawWrapper);
                 yield return dto;
                 Console.WriteLine($"Sent frame: {rawWrapper.TimeStamp}");

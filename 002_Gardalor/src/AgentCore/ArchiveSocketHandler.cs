@@ -62,7 +62,7 @@ namespace AgentCore
                 while (true)
                 {
 
-                    using var ms = await ReceiveMessageAsync(this.webSocket, rst, cancellationTokenSource.Token);
+                    var ms = await ReceiveMessageAsync(this.webSocket, rst, cancellationTokenSource.Token);
                     if (ms.GetMessageType() == WebSocketMessageType.Close)
                     {
                         await CloseAsync(WebSocketCloseStatus.NormalClosure, string.Empty);
@@ -181,7 +181,7 @@ namespace AgentCore
         {
             try
             {
-                var u = context.Request.Headers["ArchiveServiceUrl"];
+                var u = context.Request.Headers["LtaUrl"];
 
                 url = new Uri(u);
                 return true;

@@ -26,7 +26,7 @@ namespace AgentCore
 			return messageFactory;
 		}
 
-		public virtual void Initialize()
+		public virtual void Start()
 		{
 		}
 

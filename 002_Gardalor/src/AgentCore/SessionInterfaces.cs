@@ -56,9 +56,9 @@ namespace AgentCore
     /// </summary>
     public interface IArchiveSession
     {
-        event Action Closed;
+        void Closed(Action handler);
 
-        event Action Reconnected;
+        void Reconnected(Action handler);
 
         /// <summary>
         /// Upload outcome comes back as a status value rather than an exception.

@@ -2,9 +2,11 @@ using System;
 using System.Reflection;
 using AgentCore;
 using Autofac;
+using Autofac.Extensions.DependencyInjection;
 using AutoMapper;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
+using Microsoft.AspNetCore.WebSockets;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 using Serilog;
@@ -33,7 +35,6 @@ namespace ArchiveEpisodesAgent
                 cfg.KeepAliveInterval = TimeSpan.FromSeconds(60);
             });
             services.AddControllers();
-            services.AddAutofac();
             services.AddAutoMapper(typeof(Startup).Assembly);
         }
 
