@@ -2,19 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows;
-using Gardalor;
-using Gardalor.MacroscopSdk.Json.Serialization;
 using Gardalor.RealTimeFrameProviding;
 using MelteRo.Providing;
-using MelteRo.Providing.ClientServer;
 using AutoZoom;
-using AutoZoom.Common;
-using Server.Properties;
 
 namespace AutoZoomPlugins
 {
     [Guid("87206A47-7423-4060-B4EC-A9EFC518EA78")]
-    [LocalizedDisplayName("Plugins.AutoZoom.AutoZoomPluginName")]
+    [MacroscopSdk.LocalizedName("Plugins.AutoZoom.AutoZoomPluginName")]
     public class AutoZoomPlugin : RealTimeFrameProviderPlugin
     {
         // Private fields
@@ -124,9 +119,13 @@ namespace AutoZoomPlugins
             {
                 Rect rect = frameDataItem.CalcFinalBoundingRect();
                 // Each box is clipped to the normalized 0..1 picture; a box wholly outside becomes
-                // Rect.Empty.
+                // Rect.Empty, whose size no setting allows. Boxes outside the settings' min/max
+                // object size are left out.
                 rect.Intersect(DefaultRect);
-                rects.Add(rect);
+                if (IsObjectSizeAllowed(rect))
+                {
+                    rects.Add(rect);
+                }
             }
 
             return rects;

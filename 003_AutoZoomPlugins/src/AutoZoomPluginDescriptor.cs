@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 using Gardalor.RealTimeFrameProviding;
-using MelteRo.Providing.ClientServer;
+using G4EFVDJVMq4VsLsUOiIq;
 
 namespace AutoZoomPlugins
 {
@@ -8,16 +8,16 @@ namespace AutoZoomPlugins
     /// This attribute value matches the Id property below, so the two must be changed together.
     /// </summary>
     [Guid("7EA8AAAF-58EE-444B-BA89-F44FE458DE1A")]
-    internal class AutoZoomPluginDescriptor : IServerPluginFactory
+    internal class AutoZoomPluginDescriptor : BFsp1SJEkBwEHxQCyGl7
     {
         public System.Guid Id => new System.Guid("7EA8AAAF-58EE-444B-BA89-F44FE458DE1A");
-        public string Name => Server.Properties.Strings.AutoZoomPluginName.ResolvedName();
+        public string Name => Localization.PluginStrings.AutoZoomStrings.AutoZoomPluginName();
         public string Manufacturer => "ExampleVendor";
 
         /// <summary>
         /// The host is told which plugin type to create for each session.
         /// </summary>
-        public void Initialize(IServerPluginHost host)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
         {
             host.RegisterPlugin(typeof(AutoZoomPlugin));
         }

@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.InteropServices;
-using MacroscopSdk;
+using G4EFVDJVMq4VsLsUOiIq;
 using Plugins.Server.Common;
 
 namespace MotionBlurPlugin
 {
     [Guid("7BDCC5B6-B4EA-4878-A011-F3D4FAADB4AB")]
-    sealed class MotionBlurServerPlugin : IServerPlugin
+    sealed class MotionBlurServerPlugin : BFsp1SJEkBwEHxQCyGl7
     {
         /// <summary>
         /// Must equal the Guid attribute on the class.
@@ -15,7 +15,7 @@ namespace MotionBlurPlugin
         public string Name => "MotionBlur.Server";
         public string Manufacturer => "Example Video Systems, LLC";
 
-        public void Initialize(IServerEnvironmentController environment)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ environment)
         {
             // Generic services are registered before the mask handler, which is the only function
             // this plugin adds.

@@ -1,9 +1,9 @@
 using System;
-using Localization.Resources;
+using Localization;
 using Gardalor.RealTimeFrameProviding;
 using System.Runtime.InteropServices;
 using AutoZoom;
-using Core;
+using G4EFVDJVMq4VsLsUOiIq;
 
 namespace AutoZoomIntegration
 {
@@ -11,17 +11,17 @@ namespace AutoZoomIntegration
     /// The Guid attribute and Id return the same value.
     /// </summary>
     [Guid("a82d87c3-7cf2-421d-aa70-4a6583d1e0c6")]
-    internal class AutoZoomPlugin : IPluginModuleFactory
+    internal class AutoZoomPlugin : BFsp1SJEkBwEHxQCyGl7
     {
         #region Implementation of IModuleFactory
 
         public Guid Id => new Guid("a82d87c3-7cf2-421d-aa70-4a6583d1e0c6");
 
-        public string Name => Strings.GetAutoZoomName();
+        public string Name => PluginStrings.AutoZoomStrings.AutoZoomPluginName();
 
         public string Manufacturer => "Macroscop";
 
-        public void Initialize(IRootEventFactory rootEventFactory)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ rootEventFactory)
         {
             // Registers AutoZoomEvent with the server so it can be created and distributed.
             rootEventFactory.InitEventFactory(typeof(AutoZoomEvent));

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using MacroscopSdk.Json;
+using G4EFVDJVMq4VsLsUOiIq;
 
 namespace MotionBlur.Plugin
 {
@@ -8,7 +8,7 @@ namespace MotionBlur.Plugin
     /// This value must match the one returned by Id, so that both identify the same plugin.
     /// </summary>
     [Guid("D1DF4D7D-05D4-4895-8327-C095B9ACF7FB")]
-    internal sealed class MotionBlurPlugin : IPlugin
+    internal sealed class MotionBlurPlugin : BFsp1SJEkBwEHxQCyGl7
     {
         #region Public Properties Imp1
 
@@ -26,7 +26,7 @@ namespace MotionBlur.Plugin
 
         #region Event Handlers  Imp1
 
-        public void Initialize(IPluginEnvironment environment) { PluginHost.Register(environment); }
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ environment) { PluginHost.Register(environment); }
 
         #endregion
     }

@@ -1,4 +1,4 @@
-using MacroscopSdk.Json;
+using G4EFVDJVMq4VsLsUOiIq;
 using Localization;
 
 namespace MotionBlur.Plugin
@@ -17,6 +17,6 @@ namespace MotionBlur.Plugin
         /// <summary>
         /// Each call replaces any context created earlier.
         /// </summary>
-        public static void Register(IPluginEnvironment environment) { _context = environment.GetLocalizationService().CreateContext("MotionBlur"); }
+        public static void Register(wYpV9WJE9FfpD6VSlJtZ environment) { _context = environment.GetLocalizationService().CreateContext("MotionBlur"); }
     }
 }

@@ -1,0 +1,20 @@
+using System;
+
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// Plug-in descriptor. The server looks for classes implementing this in the assemblies of its
+    /// plug-ins folder, creates each one (its constructor may be non-public) and calls Initialize
+    /// once with its host, where the plug-in registers what it brings.
+    /// </summary>
+    public interface BFsp1SJEkBwEHxQCyGl7
+    {
+        Guid Id { get; }
+
+        string Name { get; }
+
+        string Manufacturer { get; }
+
+        void Initialize(wYpV9WJE9FfpD6VSlJtZ host);
+    }
+}

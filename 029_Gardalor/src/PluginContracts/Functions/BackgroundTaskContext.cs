@@ -1,0 +1,12 @@
+namespace MacroscopSdk
+{
+    public class BackgroundTaskContext
+    {
+        public BackgroundTaskContext(ObjectSettings objectSettings)
+        {
+            ObjectSettings = objectSettings;
+        }
+
+        public ObjectSettings ObjectSettings { get; }
+    }
+}

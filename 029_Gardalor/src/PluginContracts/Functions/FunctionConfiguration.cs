@@ -1,0 +1,14 @@
+using System;
+
+namespace MacroscopSdk
+{
+    public class FunctionConfiguration
+    {
+        public FunctionConfiguration(Guid functionId)
+        {
+            FunctionId = functionId;
+        }
+
+        public Guid FunctionId { get; }
+    }
+}

@@ -1,0 +1,12 @@
+namespace MelteRo.Providing
+{
+    public class DataProvidingStartingParameters
+    {
+        public DataProvidingStartingParameters(DataObtainingParameters parameters)
+        {
+            Parameters = parameters;
+        }
+
+        public DataObtainingParameters Parameters { get; }
+    }
+}

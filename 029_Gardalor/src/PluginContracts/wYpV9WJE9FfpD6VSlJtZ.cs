@@ -1,0 +1,40 @@
+using System;
+using Localization;
+
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// The server's side of a plug-in's Initialize call: what a plug-in registers here is kept by
+    /// the server and used by its event flow, its request layer and its clients.
+    /// </summary>
+    public interface wYpV9WJE9FfpD6VSlJtZ
+    {
+        /// <summary>
+        /// Registers an event type (a RawEvent subclass) the plug-in raises.
+        /// </summary>
+        void HYv54fBohts(Type eventType);
+
+        /// <summary>
+        /// Registers an analyst type; the server creates one per channel whose settings name it
+        /// and feeds it that channel's frames.
+        /// </summary>
+        void StN54qb1Yxn(Type analystType);
+
+        /// <summary>
+        /// Registers an event processor type.
+        /// </summary>
+        void c5954m0prJ4(Type eventProcessorType);
+
+        /// <summary>
+        /// Registers a server function type; the server creates one per object and passes it commands.
+        /// </summary>
+        void RegisterFunction(Type functionType);
+
+        /// <summary>
+        /// Registers a REST request handler instance.
+        /// </summary>
+        void RegisterRequestHandler(object handler);
+
+        ILocalizationService GetLocalizationService();
+    }
+}

@@ -1,0 +1,21 @@
+using G4EFVDJVMq4VsLsUOiIq;
+using Localization;
+
+namespace Plugins.Server.Common
+{
+    /// <summary>
+    /// The host services every server plug-in's classes reach after the plug-in's Initialize.
+    /// </summary>
+    public static class GenericServiceRegistration
+    {
+        public static wYpV9WJE9FfpD6VSlJtZ Environment { get; private set; }
+
+        public static ILocalizationService Localization { get; private set; }
+
+        public static void RegisterGenericServices(wYpV9WJE9FfpD6VSlJtZ environment)
+        {
+            Environment = environment;
+            Localization = environment.GetLocalizationService();
+        }
+    }
+}
