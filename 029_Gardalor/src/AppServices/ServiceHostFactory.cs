@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using ServiceHosting;
+
+namespace AppServices
+{
+	/// <summary>
+	/// Builds a host from a root module: the module tree registers its services and request
+	/// processors into one provider, which the host then hands to its command handler on Run.
+	/// </summary>
+	public static class ServiceHostFactory
+	{
+		private static ServiceHost _current;
+
+		/// <summary>
+		/// Registers the module tree of TModule on the host and returns the host, ready to Run.
+		/// Sub-modules register before the module that names them, so a module can rebind what its
+		/// sub-modules bound.
+		/// </summary>
+		public static ServiceHost Start<TModule>(ServiceHost host, StartupArguments arguments)
+			where TModule : L4nNO4Boe8MBstod2C5, new()
+		{
+			if (host == null)
+				throw new ArgumentNullException(nameof(host));
+			var context = new hmxTE7Vzd6mMBPOFLPd(arguments);
+			var provider = new ServiceProvider();
+			var requestProcessors = new RequestProcessorRegistry();
+			LoadModules(new TModule(), provider, requestProcessors, context);
+			host.Attach(provider, requestProcessors, context);
+			_current = host;
+			return host;
+		}
+
+		/// <summary>
+		/// The host started last in this process, or null.
+		/// </summary>
+		public static ServiceHost GetInstance()
+		{
+			return _current;
+		}
+
+		internal static void LoadModules(L4nNO4Boe8MBstod2C5 root, ServiceProvider provider,
+			RequestProcessorRegistry requestProcessors, hmxTE7Vzd6mMBPOFLPd context)
+		{
+			var modules = new w2ZBIiBYEDikaJUGLvQ();
+			var services = new cOnbdTBlwhmpOD3QC0k(provider);
+			modules.MarkRegistered(root.GetType());
+			Load(root, modules, services, requestProcessors, context);
+		}
+
+		private static void Load(L4nNO4Boe8MBstod2C5 module, w2ZBIiBYEDikaJUGLvQ modules, cOnbdTBlwhmpOD3QC0k services,
+			RequestProcessorRegistry requestProcessors, hmxTE7Vzd6mMBPOFLPd context)
+		{
+			module.RegisterSubModules(modules, context);
+			List<L4nNO4Boe8MBstod2C5> subModules = modules.TakeAdded();
+			foreach (var subModule in subModules)
+				Load(subModule, modules, services, requestProcessors, context);
+			module.RegisterServices(services, context);
+			module.RegisterRequestProcessors(requestProcessors, context);
+		}
+	}
+}

@@ -1,0 +1,22 @@
+using ServiceHosting;
+
+namespace AppServices
+{
+	/// <summary>
+	/// Registration context handed to every module hook: the arguments the host was started with.
+	/// </summary>
+	public class hmxTE7Vzd6mMBPOFLPd
+	{
+		private readonly StartupArguments _arguments;
+
+		public hmxTE7Vzd6mMBPOFLPd(StartupArguments arguments)
+		{
+			_arguments = arguments ?? new StartupArguments(new string[0], false);
+		}
+
+		public StartupArguments GetArguments()
+		{
+			return _arguments;
+		}
+	}
+}

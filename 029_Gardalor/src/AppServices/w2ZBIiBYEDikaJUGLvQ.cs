@@ -1,0 +1,55 @@
+using System;
+using System.Collections.Generic;
+
+namespace AppServices
+{
+	/// <summary>
+	/// Sub-module registry: collects the modules a module pulls in. A module type is taken once,
+	/// however many modules name it, so shared sub-modules register their services only once.
+	/// </summary>
+	public class w2ZBIiBYEDikaJUGLvQ
+	{
+		private readonly List<L4nNO4Boe8MBstod2C5> _modules = new List<L4nNO4Boe8MBstod2C5>();
+		private readonly HashSet<Type> _types = new HashSet<Type>();
+
+		/// <summary>
+		/// Adds a sub-module created with its default constructor.
+		/// </summary>
+		public void XgS5MVwNXHo<T>() where T : L4nNO4Boe8MBstod2C5, new()
+		{
+			if (_types.Add(typeof(T)))
+				_modules.Add(new T());
+		}
+
+		/// <summary>
+		/// Adds a sub-module instance built by the caller.
+		/// </summary>
+		public void CKY5MBajhrk<T>(T module) where T : L4nNO4Boe8MBstod2C5
+		{
+			if (module == null)
+				throw new ArgumentNullException(nameof(module));
+			if (_types.Add(module.GetType()))
+				_modules.Add(module);
+		}
+
+		internal bool Contains(Type moduleType)
+		{
+			return _types.Contains(moduleType);
+		}
+
+		internal void MarkRegistered(Type moduleType)
+		{
+			_types.Add(moduleType);
+		}
+
+		/// <summary>
+		/// Takes the modules added since the last call.
+		/// </summary>
+		internal List<L4nNO4Boe8MBstod2C5> TakeAdded()
+		{
+			var added = new List<L4nNO4Boe8MBstod2C5>(_modules);
+			_modules.Clear();
+			return added;
+		}
+	}
+}

@@ -1,0 +1,142 @@
+using System;
+using AppServices;
+
+namespace ServiceHosting
+{
+	/// <summary>
+	/// Runs a command handler as a console process: on Run the handler resolves its services
+	/// (Handle) and starts (Dispatch); the host then waits until the handler's CommandRequest is
+	/// terminated or Ctrl+C is pressed, runs the stop handlers, releases the handler and ends the
+	/// process with the request's exit code.
+	/// </summary>
+	public class ServiceHost
+	{
+		private readonly CommandHandler _handler;
+		private readonly DavBqKr8qoD8Dlr7j6x _service;
+		private readonly CommandRequest _request = new CommandRequest();
+		private ServiceProvider _provider;
+		private RequestProcessorRegistry _requestProcessors;
+		private hmxTE7Vzd6mMBPOFLPd _context;
+
+		private event EventHandler InterruptRequested;
+		private event EventHandler WorkingChanged;
+
+		public ServiceHost(CommandHandler handler, DavBqKr8qoD8Dlr7j6x service)
+		{
+			_handler = handler ?? throw new ArgumentNullException(nameof(handler));
+			_service = service ?? throw new ArgumentNullException(nameof(service));
+		}
+
+		/// <summary>
+		/// Called when a stop is asked from outside (Ctrl+C), before the handler stops.
+		/// </summary>
+		public void AddInterruptRequestedHandler(EventHandler handler)
+		{
+			InterruptRequested += handler;
+		}
+
+		/// <summary>
+		/// Called when the host stops working, after the handler is released.
+		/// </summary>
+		public void AddWorkingChangedHandler(EventHandler handler)
+		{
+			WorkingChanged += handler;
+		}
+
+		public DavBqKr8qoD8Dlr7j6x GetService()
+		{
+			return _service;
+		}
+
+		public ServiceProvider GetServiceProvider()
+		{
+			return _provider;
+		}
+
+		public RequestProcessorRegistry GetRequestProcessors()
+		{
+			return _requestProcessors;
+		}
+
+		public CommandRequest GetRequest()
+		{
+			return _request;
+		}
+
+		internal void Attach(ServiceProvider provider, RequestProcessorRegistry requestProcessors, hmxTE7Vzd6mMBPOFLPd context)
+		{
+			_provider = provider;
+			_requestProcessors = requestProcessors;
+			_context = context;
+		}
+
+		/// <summary>
+		/// Runs the handler until its request is terminated, then ends the process with the exit
+		/// code.
+		/// </summary>
+		public void Run()
+		{
+			Environment.Exit(RunUntilStopped());
+		}
+
+		/// <summary>
+		/// Runs the handler until its request is terminated and returns the exit code, leaving the
+		/// process running.
+		/// </summary>
+		public int RunUntilStopped()
+		{
+			if (_provider == null)
+				throw new InvalidOperationException("The host has no services: start it with ServiceHostFactory.Start.");
+
+			ConsoleCancelEventHandler onCancel = (sender, e) =>
+			{
+				e.Cancel = true;
+				Raise(InterruptRequested, "interrupt requested");
+				_request.Terminate(0, "interrupt requested");
+			};
+			Console.CancelKeyPress += onCancel;
+			try
+			{
+				Logger.Info("Service " + _service.GetName() + " is starting.");
+				_handler.Handle(_provider);
+				_handler.Dispatch(_request);
+				_request.WaitForTermination();
+			}
+			catch (Exception ex)
+			{
+				Logger.LogException(ex, "Service " + _service.GetName() + " failed to start.");
+				_request.Terminate(1, "start failed: " + ex.Message);
+			}
+			finally
+			{
+				Console.CancelKeyPress -= onCancel;
+			}
+
+			_request.RunStopHandlers();
+			try
+			{
+				_handler.Release();
+			}
+			catch (Exception ex)
+			{
+				Logger.LogException(ex, "Releasing the service failed.");
+			}
+
+			Raise(WorkingChanged, "working changed");
+			Logger.Info("Service " + _service.GetName() + " stopped with exit code " + _request.ExitCode + ".");
+			return _request.ExitCode;
+		}
+
+		private void Raise(EventHandler handlers, string what)
+		{
+			try
+			{
+				handlers?.Invoke(this, EventArgs.Empty);
+			}
+			catch (Exception ex)
+			{
+				Logger.LogException(ex, "A " + what + " handler failed.");
+			}
+		}
+	}
+}

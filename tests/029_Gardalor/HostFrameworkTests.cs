@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using AppServices;
+using ServiceHosting;
+using Xunit;
+
+namespace Tests.HostFramework
+{
+    public class HostFrameworkTests
+    {
+        public interface IClock { }
+        public interface IStore { }
+        public class Clock : IClock, IStore { }
+        public class Consumer { public readonly IClock Clock; public Consumer(IClock clock) { Clock = clock; } }
+        public class Processor { }
+
+        public class SubModule : L4nNO4Boe8MBstod2C5
+        {
+            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            {
+                services.x065Mp1dD55<IClock, Clock>();
+                services.x065Mp1dD55<IStore, Clock>();
+            }
+        }
+
+        public class RootModule : L4nNO4Boe8MBstod2C5
+        {
+            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+            {
+                modules.XgS5MVwNXHo<SubModule>();
+                modules.XgS5MVwNXHo<SubModule>();
+            }
+
+            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            {
+                services.ory5MHSQobW<string>("root");
+            }
+
+            public override void RegisterRequestProcessors(global::Gardalor.IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd context)
+            {
+                registrator.RegisterRequestProcessor<Processor>();
+            }
+        }
+
+        class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("Test") { } }
+
+        class Handler : CommandHandler
+        {
+            public readonly List<string> Calls = new List<string>();
+            public Consumer Consumer;
+            public void Handle(ServiceProvider serviceProvider) { Consumer = serviceProvider.GetService<Consumer>(); Calls.Add("handle"); }
+            public void Dispatch(CommandRequest request)
+            {
+                request.AddStopHandler(code => Calls.Add("stop " + code));
+                Calls.Add("dispatch");
+                request.Terminate(12, "test");
+            }
+            public void Release() { Calls.Add("release"); }
+        }
+
+        [Fact]
+        public void ModuleTreeRegistersAndHostRunsHandlerUntilTerminate()
+        {
+            var handler = new Handler();
+            var host = ServiceHostFactory.Start<RootModule>(new ServiceHost(handler, new Service()), new StartupArguments(new[] { "exe" }, true));
+
+            Assert.Equal(new[] { typeof(Processor) }, host.GetRequestProcessors().GetRequestProcessorTypes());
+            Assert.Equal(12, host.RunUntilStopped());
+            Assert.Equal(new[] { "handle", "dispatch", "stop 12", "release" }, handler.Calls);
+            // One instance per implementation, shared by both service types and injected.
+            var provider = host.GetServiceProvider();
+            Assert.Same(provider.GetService<IClock>(), provider.GetService<IStore>());
+            Assert.Same(provider.GetService<IClock>(), handler.Consumer.Clock);
+            Assert.Equal("root", provider.GetService<string>());
+            Assert.Throws<InvalidOperationException>(() => provider.GetService<IDisposable>());
+        }
+    }
+}
