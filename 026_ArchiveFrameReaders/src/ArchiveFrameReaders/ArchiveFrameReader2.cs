@@ -8,6 +8,7 @@ using Gardalor.NewArchive;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Util;
 using m7PtxAxH3O98Jrwsbct;
+using CommonTools.DataQueue;
 
 namespace ArchiveFrameReaders
 {
@@ -64,7 +65,7 @@ namespace ArchiveFrameReaders
 
 		public void Start()
 		{
-			ThreadWrapper.Run(ReadThread, $"ArchiveReadFramesSyncManager. sessionId={receiverParams.SessionId}, groupId={receiverParams.GroupId}, channelId={receiverParams.ChannelId}, searchTimeUtc={receiverParams.VideoLink.timestmp:o}");
+			ThreadWrapper.Run(ReadThread, $"ArchiveReadFramesSyncManager. sessionId={receiverParams.SessionId}, groupId={receiverParams.GroupId}, channelId={receiverParams.ChannelId}, searchTimeUtc={receiverParams.VideoLink.Timestmp:o}");
 		}
 
 		public void Stop()
@@ -77,7 +78,7 @@ namespace ArchiveFrameReaders
 		{
 			try
 			{
-				bool useNewArchive = receiverParams.DisableOldArchive || archiveType != ArchiveTypes.Main || source.HasFallbackAccessor() || source.Accessor().HasNewArchiveData(receiverParams.ChannelId, receiverParams.VideoLink.timestmp);
+				bool useNewArchive = receiverParams.DisableOldArchive || archiveType != ArchiveTypes.Main || source.HasFallbackAccessor() || source.Accessor().HasNewArchiveData(receiverParams.ChannelId, receiverParams.VideoLink.Timestmp);
 				while (args.IsNotCanceled)
 				{
 					ReadArchive(useNewArchive);
@@ -132,7 +133,7 @@ namespace ArchiveFrameReaders
 
 		private void ReadKeyFramesFromIndex(ArchiveAccessor accessor, int count = 256)
 		{
-			indexLinks = accessor.GetIndex().GetFrameLinks(receiverParams.ChannelId, receiverParams.VideoLink.timestmp, receiverParams.IsForward, count, FrameTypes.Video);
+			indexLinks = accessor.GetIndex().GetFrameLinks(receiverParams.ChannelId, receiverParams.VideoLink.Timestmp, receiverParams.IsForward, count, FrameTypes.Video);
 			bool flag = true;
 			bool flag2 = receiverParams.SearchType == SearchTypes.AfterTime || receiverParams.SearchType == SearchTypes.BeforeTime;
 			if (indexLinks == null || indexLinks.Count <= 0)
@@ -215,7 +216,7 @@ namespace ArchiveFrameReaders
 
 		private void LoadMoreFrameLinks(ArchiveAccessor accessor, int count)
 		{
-			List<FrameLink> list = accessor.GetIndex().GetFrameLinks(receiverParams.ChannelId, indexLinks[indexLinks.Count - 1].timestmp.AddSeconds(receiverParams.IsForward ? 1 : (-1)), receiverParams.IsForward, count, FrameTypes.Video);
+			List<FrameLink> list = accessor.GetIndex().GetFrameLinks(receiverParams.ChannelId, indexLinks[indexLinks.Count - 1].Timestmp.AddSeconds(receiverParams.IsForward ? 1 : (-1)), receiverParams.IsForward, count, FrameTypes.Video);
 			if (list != null)
 			{
 				indexLinks.AddRange(list);

@@ -10,6 +10,7 @@ namespace ArchiveFrameReaders
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading;
+    using CommonTools.DataQueue;
 
     /// <summary>
     /// Drains frames, links and splitter markers from a reader queue and turns them into status
@@ -46,7 +47,7 @@ namespace ArchiveFrameReaders
                 var dataQueue = new DataQueue<object>(2048, false, false);
                 var archiveTypes = GetArchiveType(_archiveChannelType);
                 using (var archiveFramesLoader = new ArchiveFrameReader2(_archiveSource, channelParams, 
-                    dataQueue, _requestSerialNo, archiveTypes))
+                    dataQueue, BufferMaxCapacity, archiveTypes))
                 {
                     archiveFramesLoader.Start();
 
@@ -149,20 +150,21 @@ namespace ArchiveFrameReaders
         }
 
         /// <summary>
-        /// Unknown channel types fall back to the schedule archive.
+        /// Schedule, motion, sound and export recordings are all kept in the main archive, and
+        /// unknown channel types fall back to it too.
         /// </summary>
         private static ArchiveTypes GetArchiveType(ArchiveChannelType archiveChannelType)
         {
-            var archType = ArchiveTypes.Schedule;
+            var archType = ArchiveTypes.Main;
 
             if (archiveChannelType == ArchiveChannelType.Schedule)
-                archType = ArchiveTypes.Schedule;
+                archType = ArchiveTypes.Main;
             else if (archiveChannelType == ArchiveChannelType.Motion)
-                archType = ArchiveTypes.Motion;
+                archType = ArchiveTypes.Main;
             else if (archiveChannelType == ArchiveChannelType.Sound)
-                archType = ArchiveTypes.Sound;
+                archType = ArchiveTypes.Main;
             else if (archiveChannelType == ArchiveChannelType.Export)
-                archType = ArchiveTypes.Export;
+                archType = ArchiveTypes.Main;
 
             return archType;
         }
@@ -314,14 +316,14 @@ namespace ArchiveFrameReaders
         /// </summary>
         private void DelRawFramesWrappersConsumers()
         {
-            RawFramesExtenstions.DelConsumersForIEnumerable(_videoFrameWrappers);
+            RawFramesExtensions.DelConsumersForIEnumerable(_videoFrameWrappers);
             _videoFrameWrappers.Clear();
             _videoLinks.Clear();
         }
 
         private void DelRawSoundFramesWrappersConsumers()
         {
-            RawFramesExtenstions.DelConsumersForIEnumerable(_soundFrameWrappers);
+            RawFramesExtensions.DelConsumersForIEnumerable(_soundFrameWrappers);
             _soundFrameWrappers.Clear();
             _soundLinks.Clear();
         }

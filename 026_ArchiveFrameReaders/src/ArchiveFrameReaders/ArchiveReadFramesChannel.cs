@@ -146,7 +146,7 @@ namespace ArchiveFrameReaders
             if (this._framesReadStatus == ArchiveReadFramesStatus.Initializing)
             {
                 ArchivePos archivePos = archive.GetArchivePos(
-                    this._sessionId, videoOnly, this._linkAtMoment.timestmp, byTime);
+                    this._sessionId, videoOnly, this._linkAtMoment.Timestmp, byTime);
                 if (archivePos == null)
                 {
                     return null;

@@ -1,0 +1,12 @@
+using System;
+
+namespace ArchiveFrameReaders
+{
+    public class ArchiveException : Exception
+    {
+        public ArchiveException(string message)
+            : base(message)
+        {
+        }
+    }
+}
