@@ -2,6 +2,10 @@ using System;
 using System.Threading.Tasks;
 using Gardalor.Archiving;
 using SerializationMarkers;
+using Gardalor.Common;
+using ArchiveReader = Gardalor.Common.IArchiveService;
+using SpecialEventsFilter = Gardalor.Common.FindSpecialEventsRequest;
+using UnifiedLogFilter = Gardalor.Common.FindUnifiedLogEventsRequest;
 
 namespace ColorTools
 {
@@ -19,7 +23,7 @@ namespace ColorTools
 
         public static async Task<FindUnifiedLogEventsResult> FindUnifiedLogEventsAsync(this ArchiveReader reader, UnifiedLogFilter filter)
         {
-            var result = await reader.QueryUnifiedLogEventsAsync(filter);
+            var result = await reader.FindUnifiedLogEventsAsync(filter);
             return result;
         }
 
@@ -31,7 +35,7 @@ namespace ColorTools
             // The blocking lookup is moved to a long-running task, as in FindSpecialEventsAsync.
             var frame = await Task.Factory.StartNew(() =>
             {
-                if (!reader.FindVideoFrame(frameId, frameTimeUtc, out int width, out int height, out int stride, out int format, out byte[] data, out DateTime? foundTimeUtc, direction))
+                if (!reader.TryGetFrame(frameId, frameTimeUtc, out int width, out int height, out int format, out int stride, out byte[] data, out DateTime? foundTimeUtc, direction))
                 {
                     return null;
                 }

@@ -81,14 +81,14 @@ namespace ColorTools
             if (!SecondConnection().IsRunning())
             {
                 SecondConnection().Pause();
-                if (!SecondConnection().TryConnect())
+                if (!SecondConnection().Resume())
                     return false;
             }
 
             if (!FirstConnection().IsRunning())
             {
                 FirstConnection().Pause();
-                if (!FirstConnection().TryConnect())
+                if (!FirstConnection().Resume())
                     return false;
             }
 

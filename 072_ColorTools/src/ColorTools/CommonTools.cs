@@ -310,7 +310,7 @@ namespace ColorTools
                 System.Windows.Point start = vertices[index];
                 // The modulo joins the last vertex back to the first, closing the polygon.
                 System.Windows.Point end = vertices[(index + 1) % count];
-                if (GeometryHelper.SegmentIntersection(origin, target, start, end) != 0)
+                if (GeometryHelper.RotateVector(origin, target, start, end) != 0)
                 {
                     crossings += 1;
                 }
@@ -702,7 +702,7 @@ namespace Gardalor.ScheduledReports.ReportResults
             CsvReports = new List<CsvReport>(csvReports);
             ResultSummary = resultSummary;
         }
-        public ScheduledReportType ReportType => ScheduledReportType.CSV;
+        public ScheduledReportType ReportType => ScheduledReportType.Csv;
         public List<CsvReport> CsvReports { get; }
         public string ResultSummary { get; }
     }
@@ -713,7 +713,7 @@ namespace Gardalor.ScheduledReports.ReportResults
             HtmlFormattedStrings = htmlFormattedStrings != null ? new List<string>(htmlFormattedStrings) : null;
             ResultSummary = resultSummary;
         }
-        public ScheduledReportType ReportType => ScheduledReportType.HtmlTable;
+        public ScheduledReportType ReportType => ScheduledReportType.Table;
         public List<string> HtmlFormattedStrings { get; }
         public string ResultSummary { get; }
     }

@@ -2,7 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using Gardalor.Analysis;
+using Gardalor.Common;
 using SerializationMarkers;
+using MotionMap = Gardalor.Common.FrameMetadata;
 
 namespace ColorTools
 {
@@ -109,7 +111,7 @@ namespace ColorTools
             for (int index = 0; index < result.Length; index++)
             {
                 var motionObject = motionObjects[index];
-                result[index] = motionObject.GetRect();
+                result[index] = motionObject.GetDescriptionRect();
             }
 
             return result;
@@ -167,7 +169,7 @@ namespace ColorTools
                 // can exceed 1.
                 foreach (var motionObject in motionMap.Objects)
                 {
-                    var bounds = motionObject.GetBounds();
+                    var bounds = motionObject.GetMotionObjectBounds();
                     var scaledBounds = new System.Windows.Rect(bounds.Left*scaleX, bounds.Top*scaleY, bounds.Width*scaleX, bounds.Height*scaleY);
 
                     for (int row = 0; row < tracks[trackIndex].GetHeight(); row++)
@@ -213,7 +215,7 @@ namespace ColorTools
 
         public static bool IsSourceKindOne(this MotionMap motionMap)
         {
-            return motionMap.GetSource() == MotionMapSource.OnLine;
+            return motionMap.GetSource() == MotionMapSource.ClassifierDetector;
         }
 
         /// <summary>
@@ -222,7 +224,7 @@ namespace ColorTools
         /// </summary>
         public static System.Windows.Rect GetMotionObjectBounds(this MotionObject motionObject)
         {
-            if (motionObject.Xs.Length == 0)
+            if (motionObject.XBlocks.Length == 0)
                 return System.Windows.Rect.Empty;
 
             double count;
@@ -234,12 +236,12 @@ namespace ColorTools
             meanX = meanY = 0;
             varianceX = varianceY = 0;
 
-            for (int index = 0; index < motionObject.Xs.Length; index++)
+            for (int index = 0; index < motionObject.XBlocks.Length; index++)
             {
                 count++;
 
-                var x = motionObject.Xs[index];
-                var y = motionObject.Ys[index];
+                var x = motionObject.XBlocks[index];
+                var y = motionObject.YBlocks[index];
 
                 meanX += x;
                 meanY += y;
@@ -337,8 +339,8 @@ namespace ColorTools
                             var count = reader.ReadInt32();
                             for (int objectIndex = 0; objectIndex < count; objectIndex++)
                             {
-                                // The map width and height are Int16, so GetMapWidth and
-                                // GetMapHeight must write shorts.
+                                // The map width and height are Int16, so GetFrameWidth and
+                                // GetFrameHeight must write shorts.
                                 var mapWidth = reader.ReadInt16();
                                 var mapHeight = reader.ReadInt16();
                                 var pointCount = reader.ReadInt32();
@@ -382,15 +384,15 @@ namespace ColorTools
                     {
                         using (var writer = new BinaryWriter(stream))
                         {
-                            writer.Write(motionObject.GetMapWidth());
-                            writer.Write(motionObject.GetMapHeight());
-                            writer.Write(motionObject.GetPointCount());
+                            writer.Write(motionObject.GetFrameWidth());
+                            writer.Write(motionObject.GetFrameHeight());
+                            writer.Write(motionObject.GetBlockCount());
 
-                            for (int i = 0; i < motionObject.GetPointCount(); i++)
-                                writer.Write(motionObject.Xs[i]);
+                            for (int i = 0; i < motionObject.GetBlockCount(); i++)
+                                writer.Write(motionObject.XBlocks[i]);
 
-                            for (int i = 0; i < motionObject.GetPointCount(); i++)
-                                writer.Write(motionObject.Ys[i]);
+                            for (int i = 0; i < motionObject.GetBlockCount(); i++)
+                                writer.Write(motionObject.YBlocks[i]);
                         }
                         stream.Flush();
                         return stream.ToArray();

@@ -1,6 +1,5 @@
 using System;
 using Gardalor.Analysis;
-using MacroscopSdk;
 
 namespace ColorTools
 {

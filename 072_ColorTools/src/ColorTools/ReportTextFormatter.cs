@@ -2,6 +2,7 @@ using System;
 using Gardalor.ScheduledReports;
 using CommonTools.ScheduledReports;
 using SerializationMarkers;
+using ArchiveReader = Gardalor.Common.IArchiveService;
 
 namespace ColorTools
 {
@@ -76,7 +77,7 @@ namespace ColorTools
         {
             // Searches every raw channel on each call; a missing id yields null rather than an
             // exception.
-            var channel = objectsModel.GetAllRawChannels().Find(ch => ch.Id == channelId);
+            var channel = objectsModel.GetChannelInfos(null).Find(ch => ch.Id == channelId);
             return channel?.Name ?? string.Empty;
         }
 
