@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Configuration;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using G4EFVDJVMq4VsLsUOiIq;
+
+namespace App.Client.PluginLoading
+{
+    /// <summary>
+    /// Loads the plug-in assemblies of the plug-ins folder, finds their descriptor classes and
+    /// initialises each one with the server's registry.
+    /// </summary>
+    public class PluginLoader
+    {
+        /// <summary>
+        /// The appSettings key naming the plug-ins folder; a relative path is taken from the
+        /// server's own folder.
+        /// </summary>
+        public const string PluginsFolderSetting = "PluginsFolder";
+
+        public const string DefaultPluginsFolder = "Plugins";
+
+        private readonly PluginRegistry _registry;
+        private readonly Action<string> _log;
+
+        public PluginLoader(PluginRegistry registry, Action<string> log)
+        {
+            _registry = registry;
+            _log = log;
+        }
+
+        public static string GetPluginsFolder()
+        {
+            return GetPluginsFolder(ConfigurationManager.AppSettings[PluginsFolderSetting]);
+        }
+
+        public static string GetPluginsFolder(string setting)
+        {
+            var folder = string.IsNullOrWhiteSpace(setting) ? DefaultPluginsFolder : setting;
+            return Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder));
+        }
+
+        public List<LoadedPlugin> LoadFolder(string folder)
+        {
+            var loaded = new List<LoadedPlugin>();
+            if (!Directory.Exists(folder))
+            {
+                _log($"Plug-ins folder {folder} does not exist; no plug-ins loaded");
+                return loaded;
+            }
+
+            foreach (var file in Directory.GetFiles(folder, "*.dll").OrderBy(f => f, StringComparer.OrdinalIgnoreCase))
+            {
+                Assembly assembly;
+                try
+                {
+                    assembly = Assembly.LoadFrom(file);
+                }
+                catch (BadImageFormatException)
+                {
+                    // A native library beside the plug-ins.
+                    continue;
+                }
+                catch (Exception e)
+                {
+                    _log($"Plug-in assembly {file} not loaded: {e.Message}");
+                    continue;
+                }
+
+                foreach (var type in GetLoadableTypes(assembly).Where(IsDescriptor))
+                {
+                    try
+                    {
+                        var descriptor = (BFsp1SJEkBwEHxQCyGl7)Activator.CreateInstance(type, true);
+                        var plugin = _registry.Add(descriptor);
+                        loaded.Add(plugin);
+                        _log($"Plug-in registered: {plugin}");
+                    }
+                    catch (Exception e)
+                    {
+                        var error = e is TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+                        _log($"Plug-in {type.FullName} from {Path.GetFileName(file)} not registered: {error.Message}");
+                    }
+                }
+            }
+
+            return loaded;
+        }
+
+        private static bool IsDescriptor(Type type)
+        {
+            return type.IsClass && !type.IsAbstract && typeof(BFsp1SJEkBwEHxQCyGl7).IsAssignableFrom(type);
+        }
+
+        private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException e)
+            {
+                return e.Types.Where(t => t != null);
+            }
+        }
+    }
+}

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using App.Client.PluginLoading;
+using Xunit;
+
+namespace Tests.PluginLoading
+{
+    public class PluginLoaderTests
+    {
+        [Fact]
+        public void LoadsThePluginsOfTheFolderTheSettingNamesAndLogsEachRegistration()
+        {
+            var folder = PluginFolder.Create();
+            File.WriteAllText(Path.Combine(folder, "native.dll"), "not an assembly");
+            var log = new List<string>();
+            var registry = new PluginRegistry(new PluginLocalization());
+
+            var loaded = new PluginLoader(registry, log.Add).LoadFolder(PluginLoader.GetPluginsFolder(folder));
+
+            Assert.Equal(4, loaded.Count);
+            Assert.Equal(4, log.Count(l => l.StartsWith("Plug-in registered: ")));
+            Assert.Contains(log, l => l.StartsWith("Plug-in registered: Auto zoom (7ea8aaaf-58ee-444b-ba89-f44fe458de1a"));
+            Assert.Equal(new[] { "AutoZoomEvent" }, registry.EventTypes.Select(t => t.Name));
+            Assert.Equal(new[] { "AutoZoomPlugin" }, registry.AnalystTypes.Select(t => t.Name));
+            Assert.Equal(new[] { "MotionBlurMaskHandler" }, registry.FunctionTypes.Select(t => t.Name));
+
+            var none = new PluginLoader(new PluginRegistry(null), log.Add).LoadFolder(Path.Combine(folder, "missing"));
+            Assert.Empty(none);
+            Assert.Contains(log, l => l.Contains("does not exist"));
+        }
+    }
+}
