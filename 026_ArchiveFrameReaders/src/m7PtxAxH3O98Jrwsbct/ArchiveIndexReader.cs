@@ -22,8 +22,8 @@ namespace m7PtxAxH3O98Jrwsbct
         }
 
         /// <summary>
-        /// The frame at the time or the first one after it; without byTime the key frame the frame
-        /// depends on. Null when there is none.
+        /// The first frame of the kind at the time or after it; by time (reverse or fast play) the
+        /// first key frame. Null when there is none.
         /// </summary>
         public ArchivePos GetArchivePos(Guid channelId, bool videoOnly, DateTime time, bool byTime)
         {
@@ -31,17 +31,14 @@ namespace m7PtxAxH3O98Jrwsbct
                 return null;
             for (int i = 0; i < frames.Length; i++)
             {
-                if (frames[i].TimeStamp < time || !Fits(frames[i], videoOnly))
-                    continue;
-                if (!byTime)
-                    i = KeyFrameOf(frames, i, videoOnly);
-                return new ArchivePos(channelId, i);
+                if (frames[i].TimeStamp >= time && Fits(frames[i], videoOnly, byTime))
+                    return new ArchivePos(channelId, i);
             }
             return null;
         }
 
         /// <summary>
-        /// The next (or previous) frame of the kind; without byTime only key frames. Null at the end.
+        /// The next (or previous) frame of the kind; by time only key frames. Null at the end.
         /// </summary>
         public ArchivePos CalcNextArchivePos(Guid channelId, bool videoOnly, ArchivePos pos, bool forward, bool byTime)
         {
@@ -50,12 +47,8 @@ namespace m7PtxAxH3O98Jrwsbct
             int step = forward ? 1 : -1;
             for (long i = pos.FilePos + step; i >= 0 && i < frames.Length; i += step)
             {
-                var frame = frames[i];
-                if (!Fits(frame, videoOnly))
-                    continue;
-                if (!byTime && frame.IsVideoFrame() && frame.IsDependentFrame())
-                    continue;
-                return new ArchivePos(channelId, i);
+                if (Fits(frames[i], videoOnly, byTime))
+                    return new ArchivePos(channelId, i);
             }
             return null;
         }
@@ -70,7 +63,7 @@ namespace m7PtxAxH3O98Jrwsbct
             int index = (int)pos.FilePos;
             if (!withDepends || !frames[index].IsVideoFrame())
                 return new FrameRef(frames[index], channelId);
-            int first = KeyFrameOf(frames, index, true);
+            int first = KeyFrameOf(frames, index);
             var chain = new List<RawFrameWrapper>();
             for (int i = first; i <= index; i++)
             {
@@ -80,12 +73,14 @@ namespace m7PtxAxH3O98Jrwsbct
             return new FrameRef(chain.ToArray(), channelId);
         }
 
-        private static bool Fits(RawFrameWrapper frame, bool videoOnly)
+        private static bool Fits(RawFrameWrapper frame, bool videoOnly, bool keyOnly)
         {
-            return !videoOnly || frame.IsVideoFrame();
+            if (videoOnly && !frame.IsVideoFrame())
+                return false;
+            return !keyOnly || !frame.IsVideoFrame() || !frame.IsDependentFrame();
         }
 
-        private static int KeyFrameOf(RawFrameWrapper[] frames, int index, bool videoOnly)
+        private static int KeyFrameOf(RawFrameWrapper[] frames, int index)
         {
             if (!frames[index].IsVideoFrame())
                 return index;
