@@ -5,5 +5,13 @@ namespace Gardalor.Services
     Low,
     Middle,
     High,
+    // Further qualities the resizer callers ask for (neural-network inputs).
+    Normal,
+    Medium,
+    Fast,
+    Good,
+    HighQuality,
+    ModerateHigh,
+    BILINEAR,
   }
 }
