@@ -14,13 +14,13 @@ using MZsVJXm1JG16hIYv0Zve;
 namespace MacroscopActivityMonitoring
 {
     [Guid("FD09EA4E-1C62-4DE4-A731-C4A88F1830EA")]
-    public class ActivityMonitoringPlugin : PluginBase
+    public class ActivityMonitoringPlugin : BFsp1SJEkBwEHxQCyGl7
     {
         public Guid Id => new Guid("FD09EA4E-1C62-4DE4-A731-C4A88F1830EA");
         public string Name => t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.lDp3ZWvHM948ZFoJrlfC.YlCvHzihHvj();
         public string Manufacturer => "Macroscop SDK";
         
-        public void Initialize(PluginRegistrar panelsService)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ panelsService)
         {
             panelsService.StN54qb1Yxn(typeof(ActivityMonitor));
         }

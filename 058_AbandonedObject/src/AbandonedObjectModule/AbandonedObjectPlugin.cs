@@ -5,7 +5,7 @@ using G4EFVDJVMq4VsLsUOiIq;
 namespace AbandonedObjectModule
 {
 	[Guid("AF3C58E2-68B4-4B7C-8C5A-F01B89B6DBCB")]
-	public class AbandonedObjectPlugin : PluginBase
+	public class AbandonedObjectPlugin : BFsp1SJEkBwEHxQCyGl7
 	{
 		public Guid Id => new Guid("AF3C58E2-68B4-4B7C-8C5A-F01B89B6DBC1");
 
@@ -13,7 +13,7 @@ namespace AbandonedObjectModule
 
 		public string Manufacturer => "Brirarel";
 
-		public void Initialize(PluginHost SDKVersion)
+		public void Initialize(wYpV9WJE9FfpD6VSlJtZ SDKVersion)
 		{
 			SDKVersion.HYv54fBohts(typeof (AbandonedObject.Common.AbandonedObjectWarningEvent));
 			SDKVersion.HYv54fBohts(typeof (AbandonedObject.Common.AbandonedObjectAlertEvent));
