@@ -46,7 +46,7 @@ namespace App.Client
             {
                 // Read errors are logged and treated as no instance name, so the service still
                 // starts under the defaults.
-                Logger.ExmRWlpQOA(ex, "");
+                Logger.LogException(ex, "");
             }
             return null;
         }
@@ -122,7 +122,7 @@ namespace App.Client
             services. x065Mp1dD55<Gardalor.Config.ISystemInfoProvider, Gardalor.Config.SystemInfoProvider>();
         }
 
-        public override void vKU5RWEYP5Y(Gardalor.IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd context)
         {
             registrator.RegisterRequestProcessor<thOknLdhx8sIdclovncm>();
         }
@@ -168,7 +168,7 @@ namespace App.Client
                 }
                 catch (System.Exception ex)
                 {
-                    Logger.ExmRWlpQOA(ex, "arfdodfododfo");
+                    Logger.LogException(ex, "arfdodfododfo");
                 }
             }
             
@@ -201,7 +201,7 @@ namespace App.Client
                 }
                 catch (System.Exception ex)
                 {
-                    Logger.ExmRWlpQOA(ex, "sdfkddflsdfl");
+                    Logger.LogException(ex, "sdfkddflsdfl");
                 }
             }
 
@@ -229,7 +229,7 @@ namespace App.Client
                 }
                 catch (System.Exception ex)
                 {
-                    Logger.ExmRWlpQOA(ex, "sdfkddflsdfl");
+                    Logger.LogException(ex, "sdfkddflsdfl");
                 }
             }
 
@@ -323,7 +323,7 @@ namespace App.Client
             }
             catch (System.Exception ex)
             {
-                Logger.ExmRWlpQOA(ex, "An exception occured while writing backups");
+                Logger.LogException(ex, "An exception occured while writing backups");
             }
         }
 
@@ -399,7 +399,7 @@ namespace App.Client
                 }
                 catch (System.Exception ex)
                 {
-                    Logger.ExmRWlpQOA(ex, "backfspwpwpep");
+                    Logger.LogException(ex, "backfspwpwpep");
                 }
                 finally
                 {
@@ -421,7 +421,7 @@ namespace App.Client
                 }
                 catch (System.Exception ex)
                 {
-                    Logger.ExmRWlpQOA(ex, "backfspwpwpep");
+                    Logger.LogException(ex, "backfspwpwpep");
                 }
         }
 
@@ -439,7 +439,7 @@ namespace App.Client
             }
             catch (System.Exception ex)
             {
-                Logger.ExmRWlpQOA(ex, "Failed to create a backup for " + configDirectory);
+                Logger.LogException(ex, "Failed to create a backup for " + configDirectory);
             }
         }
 
@@ -561,7 +561,7 @@ namespace App.Client
                 // Failed deletions are logged and skipped, so one locked folder does not stop the
                 // rest.
                 if (!Gardalor.Util.DirectoryHelper.TryDeleteDirectoryWithFiles(folder))
-                    Logger.tVbRvDa778("Failed to delete backup directory " + folder);
+                    Logger.LogError("Failed to delete backup directory " + folder);
             }
         }
     }
@@ -572,7 +572,7 @@ namespace App.Client
     internal class ConfigsMoveHelper
     {
         private static readonly Abstractions.ComponentLogger Log =
-            Logger.P5eRGA8CXg("Application.log");
+            Logger.GetLogger("Application.log");
 
         public static void MoveConfigFiles()
         {
@@ -620,7 +620,7 @@ namespace App.Client
                     catch (System.Exception ex)
                     {
                         // Логируем ошибку, если перенос или удаление каталога Configs не удалось
-                        Logger.ExmRWlpQOA(ex,
+                        Logger.LogException(ex,
                             "ConfigsMoveHelper An error occurred while trying to remove " +
                             sourceDirectory +
                             " ");
@@ -646,7 +646,7 @@ namespace App.Client
                 catch (System.Exception ex)
                 {
                     // Логгирование ошибки
-                    Log.f9y57Vlv7Ml(ex,
+                    Log.Error(ex,
                         "ConfigsMoveHelper An error occurred while trying to move " + file.FullName +
                         " " +
                         $"in {destination}");
@@ -695,14 +695,14 @@ namespace App.Client
                     return;
 
                 // Логируем перенос файла
-                log.VeK570Na9GU("move old server files = " + sourceFile + " to " + destinationFile);
+                log.Info("move old server files = " + sourceFile + " to " + destinationFile);
 
                 // Копируем файл в новую папку
                 FileHelper.QOHePTffSV(sourceFile, destinationFile);
             }
             catch (System.Exception ex)
             {
-                log.f9y57Vlv7Ml(ex, "ConfigsMoveHelper An error occurred while trying to move " + sourceFile +
+                log.Error(ex, "ConfigsMoveHelper An error occurred while trying to move " + sourceFile +
                                             " in " + destinationFile);
             }
         }
@@ -714,11 +714,11 @@ namespace App.Client
                 // Проверяем существует ли файл конфигурации в новой папке
                 if (!FileHelper.FileExists(newFile)) return;
                 // Удаляем файл конфигурации в старой папке
-                FileHelper.cSoeJx1CHX(oldFile);
+                FileHelper.DeleteFile(oldFile);
             }
             catch (System.Exception ex)
             {
-                Logger.ExmRWlpQOA(ex, "ConfigsMoveHelper An error occurred while trying to remove " + oldFile +
+                Logger.LogException(ex, "ConfigsMoveHelper An error occurred while trying to remove " + oldFile +
                                                   " ");
             }
         }
@@ -728,14 +728,14 @@ namespace App.Client
     {
         private readonly int collectIntervalMin;
         private System.DateTime lastCollectTime = System.DateTime.MinValue;
-        private readonly Abstractions.ComponentLogger log = Logger.P5eRGA8CXg("GarbageCollection");
+        private readonly Abstractions.ComponentLogger log = Logger.GetLogger("GarbageCollection");
 
         public GarbageCollectionService()
         {
             collectIntervalMin = Gardalor.DebugParams.Instance.DebugServerParams.GcCollectIntervalMin;
             if (collectIntervalMin > 0)
             {
-                log.Ycx57EqdO0J($"Periodic garbage cleaning is turned on, period = {collectIntervalMin} min.");
+                log.Info($"Periodic garbage cleaning is turned on, period = {collectIntervalMin} min.");
             }
         }
 
@@ -753,7 +753,7 @@ namespace App.Client
             if (!(enabled && intervalElapsed))
                 return;
                 
-            log.Ycx57EqdO0J("We collect trash ...");
+            log.Info("We collect trash ...");
             try
             {
                 // Collect, wait for finalizers, collect again, so objects freed by finalizers are
@@ -764,7 +764,7 @@ namespace App.Client
             }
             catch (System.Exception ex)
             {
-                log.f9y57Vlv7Ml(ex, "Error assembling garbage.(2011E053-79C9-4300-B1E5-8A694AE22098)");
+                log.Error(ex, "Error assembling garbage.(2011E053-79C9-4300-B1E5-8A694AE22098)");
             }
         }
     }

@@ -74,7 +74,7 @@ namespace App.Client
             }
             catch (Exception exception)
             {
-                Logger.WriteException(exception, "Error when receiving streams from cameras (F1643EEE-DD67-43D6-BF3C-DD69E5C7F6F9)");
+                Logger.LogException(exception, "Error when receiving streams from cameras (F1643EEE-DD67-43D6-BF3C-DD69E5C7F6F9)");
             }
         }
 
@@ -105,7 +105,7 @@ namespace App.Client
             }
             catch (Exception exception)
             {
-                Logger.WriteException(exception, "Error stopping streaming from cameras (F1643EEE-DD67-43D6-BF3C-DD69E5C7F6F9)");
+                Logger.LogException(exception, "Error stopping streaming from cameras (F1643EEE-DD67-43D6-BF3C-DD69E5C7F6F9)");
             }
         }
     }

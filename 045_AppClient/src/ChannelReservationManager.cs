@@ -44,7 +44,7 @@ namespace App.Client
             m_commonConfigReader = commonConfigReader;
             m_licenseParametersReader = licParameters;
 
-            m_log = Logger.GetWorker("Reserving");
+            m_log = Logger.GetLogger("Reserving");
 
             m_disabledReservedChannels = new List<SecChannel>();
             m_myReservedChannels = new List<SecChannel>();
@@ -96,7 +96,7 @@ namespace App.Client
                 // With MaxReservedChannels of 2 and two ids present, a third id is refused.
                 if (m_reservingChannelIds.Count >= m_licenseParametersReader.LicenseParameters.MaxReservedChannels)
                 {
-                    m_log.Write("There is not enough licenses for starting reservation.");
+                    m_log.Info("There is not enough licenses for starting reservation.");
                     return false;
                 }
 
@@ -106,7 +106,7 @@ namespace App.Client
                 }
 
                 m_reservingChannelIds.Add(id);
-                m_log.Write($"Start back reservation: {id}");
+                m_log.Info($"Start back reservation: {id}");
             }
 
             return true;
@@ -125,7 +125,7 @@ namespace App.Client
                 }
 
                 m_reservingChannelIds.Remove(id);
-                m_log.Write($"The end of the reservation of the channel: {id}");
+                m_log.Info($"The end of the reservation of the channel: {id}");
             }
         }
 
@@ -184,7 +184,7 @@ namespace App.Client
 
             if (m_myReservedChannels.Count > 0)
             {
-                m_log.Write($"Reservation Channels: {m_myReservedChannels.Count}");
+                m_log.Info($"Reservation Channels: {m_myReservedChannels.Count}");
             }
             var ids = m_myReservedChannels.Select(m => m.Id);
             var configuration = m_commonConfigReader.GetCommonConfig();

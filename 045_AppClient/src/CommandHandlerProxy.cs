@@ -8,7 +8,7 @@ namespace App.Client
     public void Handle(AppServices.ServiceProvider serviceProvider) {
       // Handle must run before Dispatch or Release, since only Handle sets innerHandler; calling
       // them first would dereference null.
-      innerHandler = (AppServices.CommandHandler)serviceProvider.W0L5M2GNERc<AppServices.WrappedCommandHandler>();
+      innerHandler = (AppServices.CommandHandler)serviceProvider.GetService<AppServices.WrappedCommandHandler>();
       innerHandler.Handle(serviceProvider);
     }
 

@@ -50,8 +50,8 @@ namespace App.Client
             m_serverConfigWriter = serverConfigWriter;
             m_singleServerConfigReader = singleServerConfigReader;
             m_externalServices = externalServices;
-            m_applyLog = Logger.GetWorker("ApplyConfigs");
-            m_storageLog = Logger.GetWorker("ConfigStorage_Server");
+            m_applyLog = Logger.GetLogger("ApplyConfigs");
+            m_storageLog = Logger.GetLogger("ConfigStorage_Server");
         }
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace App.Client
             ConfigLockHelper.TakeOverSynchronization();
             if(!ConfigLockHelper.ShouldPerformSynchronization())
             {
-                m_applyLog.Write("******** Error when installing a common configuration: Failed to block.**************");
+                m_applyLog.Info("******** Error when installing a common configuration: Failed to block.**************");
                 return;
             }
 
@@ -134,7 +134,7 @@ namespace App.Client
 
                     if (config != null)
                     {
-                        m_storageLog.Write(
+                        m_storageLog.Info(
                             $"save config At SERVER. revId: {singleServerConfig.Config.RevId}, port in config: {config.GetServer(serverId).Port}");
                         changed = IsRestartRequired(oldConfig, config);
                     }
@@ -232,13 +232,13 @@ namespace App.Client
             
             if (currentWorkingPort != serverNew.ServerNetworkInfo.Port)
             {
-                m_storageLog.Write($"server port: {currentWorkingPort}, port in config: {serverNew.ServerNetworkInfo.Port}, forceRestartServer!");
+                m_storageLog.Info($"server port: {currentWorkingPort}, port in config: {serverNew.ServerNetworkInfo.Port}, forceRestartServer!");
                 return true;
             }
             
             if (currentWorkingSslPort != serverNew.ServerNetworkInfo.SslPort)
             {
-                m_storageLog.Write($"ssl server port: {currentWorkingSslPort}, ssl port in config: {serverNew.ServerNetworkInfo.SslPort}, forceRestartServer!");
+                m_storageLog.Info($"ssl server port: {currentWorkingSslPort}, ssl port in config: {serverNew.ServerNetworkInfo.SslPort}, forceRestartServer!");
                 return true;
             }
 

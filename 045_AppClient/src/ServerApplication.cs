@@ -299,7 +299,7 @@ namespace App.Client
       return _singleServerConfigUpdating;
     }
 
-    ServerStates AppServices.IServerCore.ServerState => _serviceBase.GetState();
+    ServerStates AppServices.IServerCore.ServerState => _serviceBase.GetServerState();
 
     /// <summary>
     /// Reads SMART data every 360000 ms, which is 6 minutes, checking every 6 s whether that time
@@ -981,7 +981,7 @@ namespace App.Client
         {
           AppServices.Logger.GetLogger("ArchiveActions").Error(ex, "Failed to run the archive.");
           AppServices.Logger.LogException(ex, "Failed to run the archive.");
-          _serviceBase.SetState(ServerStates.ArchiveError);
+          _serviceBase.SetServerState(ServerStates.ArchiveError);
           return;
         }
 
@@ -1248,13 +1248,14 @@ namespace App.Client
       _systemEventsChannel = new ServerRealTimeSystemEventsChannel();
       _systemActionExecutor = new SystemActionExecutor(_commonConfigController, _systemEventsChannel);
       _systemActionExecutor.SubscribeOnSystemEvents();
-      _log = AppServices.Logger.GetMainLogger();
+      _log = AppServices.LogManager.GetLogger();
       ThreadWrapper.Run(AppThread, "GalsaVel appThread");
       Abstractions.SettingsEvents.Enabled = false;
       var schedulerFactory = _updateConfig.GetSchedulerFactory();
       _scheduler = schedulerFactory.CreateScheduler();
       _scheduler.Start();
       ConfigFilesMigrator.MoveConfigFiles();
+      _serviceBase.LoadState();
       InitializeServerConfig(_serverConfigProvider);
       Abstractions.SettingsEvents.Enabled = true;
       var serverInfoAdapter = new ServerServices.ServerInfoAdapter((AppServices.IServerInfoSource)_serverInfoGetter);
@@ -1306,7 +1307,7 @@ namespace App.Client
             BackupConfigs();
           }
 
-          _serviceBase.Tick(1000);
+          _serviceBase.SaveIfDue(1000);
           _memoryLeakSimulator.Tick();
           _statusBeepNotifier.Tick();
           _garbageCollectionService.CollectGarbage();
@@ -1425,7 +1426,7 @@ namespace App.Client
       // network server unless the network-server problem file exists.
       if (IsStartCounterExceeded())
       {
-        _serviceBase.SetState(ServerStates.IncorrectConfig);
+        _serviceBase.SetServerState(ServerStates.IncorrectConfig);
         Console.WriteLine("%%% server is blocked.Perhaps the configuration is incorrect.");
         _log.Info("%%% server is blocked.Perhaps the configuration is incorrect.");
         canStart = false;
@@ -1434,7 +1435,7 @@ namespace App.Client
       if (canStart)
       {
         _channelsManager.CheckLicense();
-        if (_serviceBase.GetState() != ServerStates.LicenseError)
+        if (_serviceBase.GetServerState() != ServerStates.LicenseError)
           _heartbeatMonitor.Start();
       }
 
@@ -1492,11 +1493,11 @@ namespace App.Client
         _networkServerStarted = true;
         // Ok is set only when no blocking state was set earlier. ArchiveError, IncorrectConfig and
         // LicenseError must stay visible to clients.
-        if (!(_serviceBase.GetState() == ServerStates.ArchiveError
-              || _serviceBase.GetState() == ServerStates.IncorrectConfig
-              || _serviceBase.GetState() == ServerStates.LicenseError))
-          _serviceBase.SetState(ServerStates.Ok);
-        if (_serviceBase.GetState() == ServerStates.IncorrectConfig)
+        if (!(_serviceBase.GetServerState() == ServerStates.ArchiveError
+              || _serviceBase.GetServerState() == ServerStates.IncorrectConfig
+              || _serviceBase.GetServerState() == ServerStates.LicenseError))
+          _serviceBase.SetServerState(ServerStates.Ok);
+        if (_serviceBase.GetServerState() == ServerStates.IncorrectConfig)
         {
           // After a start where network-server initialization failed, a blocked server returns
           // here. This avoids repeating a failure that would prevent clients from reaching it.
@@ -1543,11 +1544,11 @@ namespace App.Client
             && (ServerSettings == null || ServerSettings.IsUseUpnp == true))
         {
           var status = "";
-          if (_serviceBase.GetState() == ServerStates.LicenseError)
+          if (_serviceBase.GetServerState() == ServerStates.LicenseError)
             status = "LicenceError";
-          else if (_serviceBase.GetState() == ServerStates.IncorrectConfig)
+          else if (_serviceBase.GetServerState() == ServerStates.IncorrectConfig)
             status = "IncorrectConfig";
-          else if (_serviceBase.GetState() == ServerStates.Ok)
+          else if (_serviceBase.GetServerState() == ServerStates.Ok)
             status = "OK";
           StartUpnpServer(_serverPorts.GetPort(), status);
           Console.WriteLine("%%% launched a UPNP server.");
@@ -2246,13 +2247,13 @@ namespace App.Client
 
     ServerStateSaveable AppServices.IServerCore.GetSaveableState(ServerStateAccess access)
     {
-      _serviceBase.SetStateAccess(access);
-      return _serviceBase.GetSaveableState();
+      _serviceBase.BeginAccess(access);
+      return _serviceBase.GetSavedState();
     }
 
     void AppServices.IServerCore.ResetState()
     {
-      _serviceBase.ResetState();
+      _serviceBase.EndAccess();
     }
 
     private void RunSmartMonitor(ThreadArgs args)
@@ -2370,6 +2371,30 @@ namespace App.Client
       _clusterMonitor = services.GetService<ServerServices.IClusterMonitor>();
     }
 
+    void AppServices.CommandHandler.Handle(AppServices.ServiceProvider serviceProvider) => ConfigureServices(serviceProvider);
+
+    void AppServices.CommandHandler.Dispatch(AppServices.CommandRequest request) => Start2(request);
+
+    /// <summary>
+    /// Stops the server's own loops, timers, frame provider, statistics and UPnP publishing. Called
+    /// by the host on stop and before a restart (critical config change, critical error).
+    /// </summary>
+    public void Release()
+    {
+      _stopAppThread = true;
+      _stopSmartMonitor = true;
+      _stopArchiveMonitoring = true;
+      _initCounterResetTimer?.Stop();
+      _archiveCountersTimer?.Stop();
+      _statisticsTimer?.Stop();
+      (_frameProvider as IDisposable)?.Dispose();
+      _frameProvider = null;
+      _streamStatisticsUpdater?.Terminate();
+      _upnpPublisher?.Dispose();
+      _upnpPublisher = null;
+      _channelProcessorsHost?.SetEnabled(false);
+    }
+
     /// <summary>
     /// Startup runs on a long-running task so that the caller is not blocked. Replication is not
     /// started when the license check failed.
@@ -2390,7 +2415,7 @@ namespace App.Client
           StartServer();
 
           var archiveInfoRequestCreator = (IArchiveInfoRequestCreator)new ServerAppArchiveInfoRequestCreator(_singleServerConfigReader);
-          if (_serviceBase.GetState() != ServerStates.LicenseError)
+          if (_serviceBase.GetServerState() != ServerStates.LicenseError)
             _replicationService.Start(ServerId, () => _commonConfigController.GetCommonConfig(), archiveInfoRequestCreator);
         }
         catch (Exception ex)

@@ -38,7 +38,7 @@ namespace App.Client
             }
             catch (Exception ex)
             {
-                Logger.WriteException(ex, "");
+                Logger.LogException(ex, "");
             }
         }
 
@@ -104,7 +104,7 @@ namespace App.Client
             }
             catch (Exception ex)
             {
-                Logger.WriteException(ex, "");
+                Logger.LogException(ex, "");
             }
         }
     }

@@ -20,7 +20,7 @@ namespace App.Client
     private readonly Gardalor.Config.IChannelsConfigReader channelsConfigReader;
     private readonly aXDAXIdGllOaXcuGlAAu.ServerConfigProvider serverConfigProvider;
 
-    public Gardalor.ClientServer.ServerStateSaveable GetSavedState() {
+    public override Gardalor.ClientServer.ServerStateSaveable GetSavedState() {
       return savedState;
     }
 
@@ -28,13 +28,13 @@ namespace App.Client
       savedState = state;
     }
 
-    public Gardalor.ServerStates GetServerState() {
+    public override Gardalor.ServerStates GetServerState() {
       lock (syncRoot) {
         return serverState;
       }
     }
 
-    public void SetServerState(Gardalor.ServerStates state) {
+    public override void SetServerState(Gardalor.ServerStates state) {
       lock (syncRoot) {
         serverState = state;
         serverConfigProvider.fiO5SrgOqaR().fxSAdxALxEW(serverState);
@@ -60,7 +60,7 @@ namespace App.Client
       WriteState(data);
     }
 
-    public void SaveIfDue(int interval) {
+    public override void SaveIfDue(int interval) {
       var data = (byte[])null;
 
       lock (syncRoot) {
@@ -81,12 +81,12 @@ namespace App.Client
       }
     }
 
-    public void LoadState() {
+    public override void LoadState() {
       try {
         lock (syncRoot) {
           var filePath = AppServices.ServerPaths.fQCiPcGiKX();
           if (AppServices.FileHelper.FileExists(filePath) == true) {
-            var loadedState = Gardalor.Util.SerializationHelper.Deserialize(AppServices.FileHelper.fLIe3AbYs2(filePath)) as Gardalor.ClientServer.ServerStateSaveable;
+            var loadedState = Gardalor.Util.SerializationHelper.Deserialize(AppServices.FileHelper.ReadAllBytes(filePath)) as Gardalor.ClientServer.ServerStateSaveable;
             if (loadedState != null) {
               SetSavedState(loadedState);
             }
@@ -112,11 +112,11 @@ namespace App.Client
         }
       }
       catch (Exception ex) {
-        AppServices.Logger.ExmRWlpQOA(ex, "Error during loading server status.");
+        AppServices.Logger.LogException(ex, "Error during loading server status.");
       }
     }
 
-    public void BeginAccess(Gardalor.ServerStateAccess access) {
+    public override void BeginAccess(Gardalor.ServerStateAccess access) {
       // The saved-state object itself is the monitor here, separate from syncRoot. A caller that
       // cannot get it within 60 seconds gets an exception instead of waiting forever.
       if ((!System.Threading.Monitor.TryEnter(GetSavedState(), 60000))) {
@@ -126,7 +126,7 @@ namespace App.Client
       currentAccess = access;
     }
 
-    public void EndAccess() {
+    public override void EndAccess() {
       // Only access mode 1 marks the state dirty and restarts the save timer, so read-only access
       // never triggers a write.
       if (currentAccess == (Gardalor.ServerStateAccess)1) {
@@ -159,11 +159,11 @@ namespace App.Client
     void WriteState(byte[] data) {
       try {
         lock (syncRoot) {
-          AppServices.FileHelper.Oe8eYJLlkE(AppServices.ServerPaths.fQCiPcGiKX(), data);
+          AppServices.FileHelper.WriteAllBytes(AppServices.ServerPaths.fQCiPcGiKX(), data);
         }
       }
       catch (System.Exception ex) {
-        AppServices.Logger.ExmRWlpQOA(ex, "Error while saving server status.");
+        AppServices.Logger.LogException(ex, "Error while saving server status.");
       }
     }
   }

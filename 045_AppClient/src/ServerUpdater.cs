@@ -39,7 +39,7 @@ namespace App.Client
       , Gardalor.Config.IServerReserving serverReserving
       , AppServices.ExternalServices externalServices
       , Gardalor.Config.ILicenseParametersReader licenseParametersReader) {
-      logger = AppServices.Logger.P5eRGA8CXg("ServerUpdate");
+      logger = AppServices.Logger.GetLogger("ServerUpdate");
       singleServerConfigReader = configReader;
       this.installationTypeProvider = installationTypeProvider;
       var updateServices = new aXDAXIdGllOaXcuGlAAu.UpdateServices(configReader, enableable, updateContext, updateConfig, serverReserving, externalServices, licenseParametersReader);
@@ -72,7 +72,7 @@ namespace App.Client
       var stateText = ".State: \"" + state + "\". ";
       var downloadedText	= "Uploaded version: \"" + downloaded + "\". ";
       var revertText	= "Version: \"" + revert + "\". ";	
-      logger.VeK570Na9GU(message + stateText + downloadedText + revertText
+      logger.Info(message + stateText + downloadedText + revertText
         + string.Format("Error status: \"{0}\"", error));
     }
 
@@ -104,7 +104,7 @@ namespace App.Client
           var updaterPath = System.IO.Path.Combine(GetUpdateFolder(), AppServices.UpdaterConstants.mCDeILqfZD + ".exe");
 
           if (File.Exists(updaterPath) == false) {
-            logger.JKJ57BlyxgT("The update file was not found.");
+            logger.Error("The update file was not found.");
             throw new FileNotFoundException(updaterPath);
           }
 
@@ -123,7 +123,7 @@ namespace App.Client
 
           }
           catch (System.Exception ex) {
-            logger.JKJ57BlyxgT("Error during startup or work update program.");
+            logger.Error("Error during startup or work update program.");
             throw new ServerUpdateException("Error during startup or work update program.", ex);
           }
 
@@ -136,12 +136,12 @@ namespace App.Client
         // A missing updater is reported as error 7, the same code used when Process.Start returns
         // null. The original exception type is kept for the caller.
         updateError = (Gardalor.ServerUpdate.ServerUpdateErrors)7;
-        logger.f9y57Vlv7Ml(ex, "Could not update the server.");
+        logger.Error(ex, "Could not update the server.");
         throw;
       }
       catch (System.Exception ex) {
         updateError = Gardalor.ServerUpdate.ServerUpdateErrors.InternalError;
-        logger.f9y57Vlv7Ml(ex, "Could not update the server.");
+        logger.Error(ex, "Could not update the server.");
         throw new ServerUpdateException("Error trying to update on the server.", ex);
       }
       finally {
@@ -180,12 +180,12 @@ namespace App.Client
       }
       catch (System.IO.FileNotFoundException ex) {
         updateError = (Gardalor.ServerUpdate.ServerUpdateErrors)7;
-        logger.f9y57Vlv7Ml(ex, "Could not update the server.");
+        logger.Error(ex, "Could not update the server.");
         throw;
       }
       catch (System.Exception ex) {
         updateError = Gardalor.ServerUpdate.ServerUpdateErrors.InternalError;
-        logger.f9y57Vlv7Ml(ex, "Could not update the server.");
+        logger.Error(ex, "Could not update the server.");
         throw new Gardalor.ServerUpdate.Exceptions.ServerUpdateException("Error trying to roll back on the server.", ex);
       }
       finally {
@@ -253,13 +253,13 @@ namespace App.Client
 
           var serializedInfo = AppServices.Serializer.ioqME10u1r(serverUpdateInfo);
           var logMessage	= "ServerUpDateInfo invitation.Result. \r\n" + serializedInfo;
-          logger.VeK570Na9GU(logMessage);
+          logger.Info(logMessage);
 
           return serverUpdateInfo;
         }
       }
       catch (System.Exception ex) {
-        logger.f9y57Vlv7Ml(ex, "Failed to get ServerInfoupdate.");
+        logger.Error(ex, "Failed to get ServerInfoupdate.");
         throw new Gardalor.ServerUpdate.Exceptions.ServerUpdateException("Error trying to collect updating information.", ex);
       }
       finally {
@@ -360,7 +360,7 @@ namespace App.Client
       }
 
       if (isMatching == false) {
-        logger.VeK570Na9GU("Detected update files from the server of another type.");
+        logger.Info("Detected update files from the server of another type.");
         return string.Empty;
       }
 

@@ -85,7 +85,7 @@ namespace App.Client
             }
             catch (System.Exception exception)
             {
-                AppServices.LogManager.GetLogger().Warning(exception, "Error adding Publisher");
+                AppServices.LogManager.GetLogger().Warn(exception, "Error adding Publisher");
             }
         }
     }

@@ -20,7 +20,7 @@ namespace App.Client
 	    private readonly CreatedFileWatcher disableFileWatcher;
 	    private WatchdogClient watchdogClient;
 	    private Task aliveTask;
-	    private readonly Abstractions.ComponentLogger logger = AppServices.Logger.ForComponent("Watchdog");
+	    private readonly Abstractions.ComponentLogger logger = AppServices.Logger.GetLogger("Watchdog");
         private readonly object syncRoot = new object();
 	    private readonly CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
 
