@@ -20,6 +20,6 @@ namespace NeuralInference {
     internal interface IScoreCalculator : System.IDisposable {
 
         System.Collections.Generic.List<float> AggregateScores(System.Collections.Generic.List<float[]> vectors);
-        ModelInvokers.StatusCodes Status { get; }
+        ModelInvokers.StatusCodes Status();
     }
 }

@@ -64,7 +64,7 @@ namespace NeuralInference
         }
 
         [NotNull]
-        public List<int> EstimateAges([NotNull] List<ImageTypes.ImageFrame> images)
+        public List<int> EstimateAges([NotNull] List<Gardalor.Common.FrameData> images)
         {
             // Throws if the model was not found, since classifier is null then.
             return classifier.ClassifyBatch(images);

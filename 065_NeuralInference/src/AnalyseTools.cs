@@ -6,8 +6,10 @@ using Gardalor.Services;
 using Analysis.Bricks;
 using CommonTools.Algorithms.Tracking;
 using ImageTypes;
+using ImageFrame = Gardalor.Common.FrameData;
+using IImageProcessor = Gardalor.Common.IImageScaler;
 using ImageHelpers;
-using GB0cfxmvKM8w2bW6njs2;
+using Analysis.Bricks.Interop;
 using Size = System.Drawing.Size;
 
 namespace NeuralInference {
@@ -54,7 +56,7 @@ namespace NeuralInference {
         public void ProcessFrame(ImageFrame frame, IReadOnlyList<Detection> detections,
             IReadOnlyList<TrackerObjectData> objectData = null) {
             var size = GetProcessingSize(frame);
-            var scaled = imageProcessor.Hm051i7gkCo(frame, size, ScaleQuality.HighQuality);
+            var scaled = imageProcessor.Resize(frame, size, ScaleQuality.HighQuality);
             // In global mode, boxes are widened before matching, and the widened boxes also seed
             // any new trackers.
             var current = useGlobalMatching ? ExpandDetections(detections) : detections;
@@ -71,7 +73,7 @@ namespace NeuralInference {
 
             var created = CreateNewTrackers(scaled, current, objectData);
             trackers.AddRange(created);
-            FinishStaleTracks(frame.bVgJBiyYhJW());
+            FinishStaleTracks(frame.GetTimestamp());
         }
 
         public IEnumerable<Trajectory> GetFinishedTrajectories() => finishedTrajectories;
@@ -95,30 +97,30 @@ namespace NeuralInference {
         /// length is used at full size.
         /// </summary>
         private Size GetProcessingSize(ImageFrame frame) {
-            var scaledWidth = frame.yWRJBfJAlO0() * horizontalScale;
-            var scaledHeight = frame.fieJBZUDgb3() * verticalScale;
+            var scaledWidth = frame.GetWidth() * horizontalScale;
+            var scaledHeight = frame.GetHeight() * verticalScale;
             if (scaledHeight < scaledWidth) {
                 var minHeight = (int)(35f / verticalScale);
-                if (frame.fieJBZUDgb3() > minHeight) {
+                if (frame.GetHeight() > minHeight) {
                     return ScaleToHeight(frame, minHeight);
                 }
             } else {
                 var minWidth = (int)(35f / horizontalScale);
-                if (frame.yWRJBfJAlO0() > minWidth) {
+                if (frame.GetWidth() > minWidth) {
                     return ScaleToWidth(frame, minWidth);
                 }
             }
 
-            return new Size(frame.yWRJBfJAlO0(), frame.fieJBZUDgb3());
+            return new Size(frame.GetWidth(), frame.GetHeight());
         }
 
         private Size ScaleToHeight(ImageFrame frame, int height) {
-            var width = height / ((double)frame.fieJBZUDgb3()) * frame.yWRJBfJAlO0();
+            var width = height / ((double)frame.GetHeight()) * frame.GetWidth();
             return new Size((int)width, height);
         }
 
         private Size ScaleToWidth(ImageFrame frame, int width) {
-            var height = width / ((double)frame.yWRJBfJAlO0()) * frame.fieJBZUDgb3();
+            var height = width / ((double)frame.GetWidth()) * frame.GetHeight();
             return new Size(width, (int)height);
         }
 
@@ -335,19 +337,19 @@ namespace NeuralInference {
 
     sealed class ObjectTracker : IDisposable {
         private bool disposed;
-        private NativeTracker nativeTracker;
+        private MosseTracker nativeTracker;
         private readonly Trajectory trajectory;
 
         public ObjectTracker(ImageFrame frame, Rect rect,
             TrackerObjectData objectData) {
             trajectory = new Trajectory();
-            nativeTracker = new NativeTracker();
-            var options = new TrackerOptions {vEfm9FAdGGV = TrackingPreset.Face};
-            nativeTracker.okF5hUU9xPp(options);
+            nativeTracker = new MosseTracker();
+            var options = new MosseTrackerOptions {Preset = TrackingPreset.Face};
+            nativeTracker.Initialize(options);
             var region = ToFixedRect(rect, frame);
             var result = RunTracker(nativeTracker, frame, region);
-            Rect tracked = ToRect(result.kksmfsh1MFp(), frame);
-            var node = new TrajectoryNode(tracked, frame.bVgJBiyYhJW(), objectData, false);
+            Rect tracked = ToRect(result.Bbox, frame);
+            var node = new TrajectoryNode(tracked, frame.GetTimestamp(), objectData, false);
             Trajectory().AddNode(node, false);
         }
 
@@ -376,10 +378,10 @@ namespace NeuralInference {
         /// argument marks that case.
         /// </summary>
         public void Track(ImageFrame frame) {
-            var result = RunTracker(nativeTracker, frame, new FixedRect());
-            var tracked = ToRect(result.kksmfsh1MFp(), frame);
-            var node = new TrajectoryNode(tracked, frame.bVgJBiyYhJW(), null, true);
-            var found = result.OxWmfIscOgR();
+            var result = RunTracker(nativeTracker, frame, new ShortRectPair());
+            var tracked = ToRect(result.Bbox, frame);
+            var node = new TrajectoryNode(tracked, frame.GetTimestamp(), null, true);
+            var found = result.IsTracking;
             Trajectory().AddNode(node, !found);
         }
 
@@ -389,32 +391,32 @@ namespace NeuralInference {
         /// </summary>
         public void UpdateWithDetection(ImageFrame frame, Rect rect,
             TrackerObjectData objectData) {
-            var replacement = new NativeTracker();
-            var options = new TrackerOptions {vEfm9FAdGGV = TrackingPreset.Face};
-            replacement.okF5hUU9xPp(options);
+            var replacement = new MosseTracker();
+            var options = new MosseTrackerOptions {Preset = TrackingPreset.Face};
+            replacement.Initialize(options);
             var region = ToFixedRect(rect, frame);
             var result = RunTracker(replacement, frame, region);
-            if (!result.OxWmfIscOgR()) {
+            if (!result.IsTracking) {
                 replacement.Dispose();
                 return;
             }
 
             nativeTracker.Dispose();
             nativeTracker = replacement;
-            Rect tracked = ToRect(result.kksmfsh1MFp(), frame);
-            var node = new TrajectoryNode(tracked, frame.bVgJBiyYhJW(), objectData, false);
+            Rect tracked = ToRect(result.Bbox, frame);
+            var node = new TrajectoryNode(tracked, frame.GetTimestamp(), objectData, false);
             Trajectory().AddNode(node, false);
         }
 
-        private static TrackingResult RunTracker(NativeTracker tracker, ImageFrame frame,
-            FixedRect region) {
-            using (var context = new FrameContext(frame.R0yJBAGeUJZ(), frame.yWRJBfJAlO0(), frame.fieJBZUDgb3(),
-                   frame.vnVJB0quWTK(), (ulong)frame.bVgJBiyYhJW().Ticks))
-            using (var session = new TrackingSession(context, region)) {
-                tracker.LYU5U7n5IUU(session);
+        private static SafeMosseTrackerResult RunTracker(MosseTracker tracker, ImageFrame frame,
+            ShortRectPair region) {
+            using (var context = new SafeImage(frame.GetPixelData(), frame.GetWidth(), frame.GetHeight(),
+                   frame.GetStride(), (ulong)frame.GetTimestamp().Ticks))
+            using (var session = new SafeMosseTrackerData(context, region)) {
+                tracker.Update(session);
             }
 
-            return (TrackingResult)tracker.T17A5y1osAs();
+            return (SafeMosseTrackerResult)tracker.GetResult();
         }
 
         /// <summary>
@@ -422,12 +424,12 @@ namespace NeuralInference {
         /// example, 0.25 on a 640-pixel width gives 160. Pixel values above 32767 do not fit in a
         /// short.
         /// </summary>
-        private static FixedRect ToFixedRect(Rect rect, ImageFrame frame) {
-            var result = new FixedRect();
-            result.afCmms1LvmT.N4smm0c0jdq = (short)(rect.X * frame.yWRJBfJAlO0());
-            result.afCmms1LvmT.p8fmmVCqw6M = (short)(rect.Y * frame.fieJBZUDgb3());
-            result.YSfmmXBiuNn.sdQmm7vdvqy = (short)(rect.Width * frame.yWRJBfJAlO0());
-            result.YSfmmXBiuNn.MClmm4QrMHE = (short)(rect.Height * frame.fieJBZUDgb3());
+        private static ShortRectPair ToFixedRect(Rect rect, ImageFrame frame) {
+            var result = new ShortRectPair();
+            result.Offset.Left = (short)(rect.X * frame.GetWidth());
+            result.Offset.Top = (short)(rect.Y * frame.GetHeight());
+            result.Size.Width = (short)(rect.Width * frame.GetWidth());
+            result.Size.Height = (short)(rect.Height * frame.GetHeight());
             return result;
         }
 
@@ -435,11 +437,11 @@ namespace NeuralInference {
         /// The inverse of ToFixedRect, converting pixels back to 0 to 1 units of the same frame. A
         /// result can lie outside that range when the tracker drifts past an edge.
         /// </summary>
-        private static Rect ToRect(FixedRect rect, ImageFrame frame) {
-            var x = (float)rect.afCmms1LvmT.N4smm0c0jdq / frame.yWRJBfJAlO0();
-            var y = (float)rect.afCmms1LvmT.p8fmmVCqw6M / frame.fieJBZUDgb3();
-            var width = (float)rect.YSfmmXBiuNn.sdQmm7vdvqy / frame.yWRJBfJAlO0();
-            var height = (float)rect.YSfmmXBiuNn.MClmm4QrMHE / frame.fieJBZUDgb3();
+        private static Rect ToRect(ShortRectPair rect, ImageFrame frame) {
+            var x = (float)rect.Offset.Left / frame.GetWidth();
+            var y = (float)rect.Offset.Top / frame.GetHeight();
+            var width = (float)rect.Size.Width / frame.GetWidth();
+            var height = (float)rect.Size.Height / frame.GetHeight();
             return new Rect {X = x, Y = y, Width = width, Height = height};
         }
     }
@@ -459,7 +461,7 @@ namespace NeuralInference {
             float horizontalScale, float verticalScale) {
             var input = new ScaledImageInput(frame, horizontalScale, verticalScale);
             // Sends a batch holding this single frame and returns its one result list.
-            return pool.Context.DtNfDRAtRfR(
+            return pool.Context.DetectBatch(
                 new List<ScaledImageInput> {input}).First();
         }
 

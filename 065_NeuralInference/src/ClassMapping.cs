@@ -21,14 +21,14 @@ namespace NeuralInference
             // Only these four values are mapped; any other throws.
             switch (possibleClass)
             {
-                case Gardalor.Analysis.PossibleClasses.Unknown:
-                    return DetectionClasses.None;
+                case Gardalor.Analysis.PossibleClasses.NoClass:
+                    return DetectionClasses.Nothing;
                 case Gardalor.Analysis.PossibleClasses.Human:
-                    return DetectionClasses.Human;
+                    return DetectionClasses.Person;
                 case Gardalor.Analysis.PossibleClasses.Vehicle:
                     return DetectionClasses.Vehicle;
-                case Gardalor.Analysis.PossibleClasses.MiscObject:
-                    return DetectionClasses.MiscObject;
+                case Gardalor.Analysis.PossibleClasses.Misc:
+                    return DetectionClasses.Misc;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(possibleClass), possibleClass, null);
             }
@@ -57,9 +57,9 @@ namespace NeuralInference
 
             var miscSubClass = GetMiscObjectSubClass(label);
             if (miscSubClass != 0)
-                return new Tuple<Gardalor.Analysis.PossibleClasses, int>(Gardalor.Analysis.PossibleClasses.MiscObject, (int)miscSubClass);
+                return new Tuple<Gardalor.Analysis.PossibleClasses, int>(Gardalor.Analysis.PossibleClasses.Misc, (int)miscSubClass);
 
-            return new Tuple<Gardalor.Analysis.PossibleClasses, int>(Gardalor.Analysis.PossibleClasses.Unknown, 0);
+            return new Tuple<Gardalor.Analysis.PossibleClasses, int>(Gardalor.Analysis.PossibleClasses.NoClass, 0);
         }
 
         /// <summary>
@@ -80,9 +80,9 @@ namespace NeuralInference
                 case "motorbike":
                     // "motorbike" and "bicycle" both map to Bicycle, so the reverse mapping cannot
                     // tell them apart.
-                    return VehicleCategories.Bicycle;
+                    return VehicleCategories.Motorbike;
                 case "bicycle":
-                    return VehicleCategories.Bicycle;
+                    return VehicleCategories.Motorbike;
                 case "large truck":
                     return VehicleCategories.LargeTruck;
                 default:
@@ -100,13 +100,13 @@ namespace NeuralInference
         public static HashSet<string> GetLabels(DetectionClasses detectionClasses, DetectionSubClasses vehicleSubClasses)
         {
             var labels = new HashSet<string>();
-            if (detectionClasses.HasFlag(DetectionClasses.Human)) labels.Add("person");
+            if (detectionClasses.HasFlag(DetectionClasses.Person)) labels.Add("person");
 
             // The Animal flag alone adds animal labels, while ClassifyLabel reports animals as
             // MiscObject.
             if (detectionClasses.HasFlag(DetectionClasses.Animal)) labels.UnionWith(AnimalLabels);
 
-            if (detectionClasses.HasFlag(DetectionClasses.MiscObject))
+            if (detectionClasses.HasFlag(DetectionClasses.Misc))
             {
                 labels.UnionWith(BagLabels);
                 labels.UnionWith(HandObjectLabels);
@@ -123,7 +123,7 @@ namespace NeuralInference
                 if (vehicleSubClasses.HasFlag(DetectionSubClasses.Train)) labels.Add("train");
 
                 // The Bicycle subclass adds only "motorbike", not "bicycle".
-                if (vehicleSubClasses.HasFlag(DetectionSubClasses.Bicycle)) labels.Add("motorbike");
+                if (vehicleSubClasses.HasFlag(DetectionSubClasses.Motorbike)) labels.Add("motorbike");
 
                 if (vehicleSubClasses.HasFlag(DetectionSubClasses.LargeTruck)) labels.Add("large truck");
             }
@@ -138,7 +138,7 @@ namespace NeuralInference
 
             // Every hand-object label, such as "bottle" or "fork", is reported as Weapon.
             if (HandObjectLabels.Contains(label))
-                return MiscObjectsSubClasses.Weapon;
+                return MiscObjectsSubClasses.Danger;
 
             if (BagLabels.Contains(label))
                 return MiscObjectsSubClasses.Bag;

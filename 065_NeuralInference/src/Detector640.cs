@@ -46,13 +46,13 @@ namespace NeuralInference
 
         public void Dispose() { modelCache?.Dispose(); }
 
-        public IReadOnlyList<Detection> Detect(ImageTypes.ImageFrame frame) => Detect(frame, defaultThreshold, true);
+        public IReadOnlyList<Detection> Detect(Gardalor.Common.FrameData frame) => Detect(frame, defaultThreshold, true);
 
         /// <summary>
         /// With useClassThresholds false, minScore is the only score filter, so a low minScore can
         /// return scores below any class threshold.
         /// </summary>
-        public IReadOnlyList<Detection> Detect(ImageTypes.ImageFrame frame, float minScore, bool useClassThresholds) {
+        public IReadOnlyList<Detection> Detect(Gardalor.Common.FrameData frame, float minScore, bool useClassThresholds) {
             var detections = modelCache.Model.Detect(frame, minScore, overlapThreshold);
             if (!useClassThresholds) return detections;
             var filtered = detections.Where(PassesClassThreshold).ToList();

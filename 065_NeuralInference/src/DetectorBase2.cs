@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows;
 using ImageHelpers;
-using MacroscopSdk;
 using ModelInvokers;
 
 namespace NeuralInference
@@ -18,9 +17,9 @@ namespace NeuralInference
 
         public abstract void Dispose();
 
-        public abstract float ScoreImage(ImageTypes.ImageFrame cuttedFrame, PoseSkeleton helmet);
+        public abstract float ScoreImage(Gardalor.Common.FrameData cuttedFrame, PoseSkeleton helmet);
 
-        protected static ImageTypes.ImageFrame CropAroundPoints(ImageTypes.ImageFrame cut, Joint[] landmarks)
+        protected static Gardalor.Common.FrameData CropAroundPoints(Gardalor.Common.FrameData cut, Joint[] landmarks)
         {
             // A null frame gives a null crop, which callers turn into float.MinValue.
             if (cut == null)
@@ -41,7 +40,7 @@ namespace NeuralInference
                 points[i] = k.GetPosition();
             }
 
-            Rectangle rectangle = GetBoundingRectangle(cut.yWRJBfJAlO0(), cut.fieJBZUDgb3(), points);
+            Rectangle rectangle = GetBoundingRectangle(cut.GetWidth(), cut.GetHeight(), points);
             // Regions more than six times taller than wide are rejected.
             if (rectangle.Height / (float)rectangle.Width > 6)
             {

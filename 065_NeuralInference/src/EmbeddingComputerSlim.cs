@@ -15,18 +15,18 @@ namespace NeuralInference
         public SequenceEmbedder(byte[] model, ComputeDevice device)
         {
             // Integrated devices get four contexts and others one. Each context has batch size 1.
-            int threads = device.IsIntegrated ? 4 : 1;
-            this.pool = new ModelPool<TModel>(model, device.Index, 1, threads);
+            int threads = device.IsIntegrated() ? 4 : 1;
+            this.pool = new ModelPool<TModel>(model, device.Index(), 1, threads);
         }
 
-        public IReadOnlyList<float[]> EmbedBatch(List<ImageTypes.ImageFrame> images)
+        public IReadOnlyList<float[]> EmbedBatch(List<Gardalor.Common.FrameData> images)
         {
             var embeddings = new List<float[]>(images.Count);
             foreach (var image in images)
             {
                 // Each image runs as its own one-element batch, and First takes that batch's
                 // single embedding.
-                float[] embedding = this.pool.Context.EmbedImages(new List<ImageTypes.ImageFrame> { image }).First();
+                float[] embedding = this.pool.Context.EmbedImages(new List<Gardalor.Common.FrameData> { image }).First();
                 embeddings.Add(embedding);
             }
 
@@ -56,7 +56,7 @@ namespace NeuralInference
             this.pool = new ModelPool<TModel>(model, deviceIndex, sequenceLength, 1);
         }
 
-        public float[] Embed(List<ImageTypes.ImageFrame> images)
+        public float[] Embed(List<Gardalor.Common.FrameData> images)
         {
             // The length is checked before any native call, because the batch size is fixed when
             // the pool is created.
@@ -81,14 +81,14 @@ namespace NeuralInference
     /// </summary>
     internal class ScaledImageInput
     {
-        public ScaledImageInput(ImageTypes.ImageFrame image, float scaleX, float scaleY)
+        public ScaledImageInput(Gardalor.Common.FrameData image, float scaleX, float scaleY)
         {
             this.Image = image;
             this.ScaleX = scaleX;
             this.ScaleY = scaleY;
         }
 
-        public ImageTypes.ImageFrame Image { get; }
+        public Gardalor.Common.FrameData Image { get; }
 
         public float ScaleX { get; }
 
@@ -141,7 +141,7 @@ namespace NeuralInference
             this.pool = new ModelPool<TModel>(model, deviceIndex, 1, threads);
         }
 
-        public IReadOnlyList<Detection> Detect(ImageTypes.ImageFrame image, float scaleX, float scaleY)
+        public IReadOnlyList<Detection> Detect(Gardalor.Common.FrameData image, float scaleX, float scaleY)
         {
             var input = new ScaledImageInput(image, scaleX, scaleY);
             // A single image is wrapped as a one-element batch, and First returns its detections.

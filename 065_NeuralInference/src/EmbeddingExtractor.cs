@@ -17,7 +17,7 @@ namespace NeuralInference
         ///<summary>
         ///Пытается загрузить модуль для оценки полноты лица.
         ///</summary>
-        public EmbeddingExtractor(ComputeDevice device, ImageTypes.IImageSource imageSource)
+        public EmbeddingExtractor(ComputeDevice device, Gardalor.Common.IImageScaler imageSource)
         {
             // Shared pack id; this wrapper uses the nn2 file.
             var path = FrameworkLocator.FindLibraryPath(Guid.Parse("2C3CA5DE-0BDA-41E5-AF97-8E226BA4E444"));
@@ -40,7 +40,7 @@ namespace NeuralInference
                     predictor = new TensorRtFilterBackend(weights, imageSource, device);
                     break;
                 case AnalyseTools.NeuralNetworks.FrameworkType.Tensorflow:
-                    predictor = new TensorflowFilterBackend(weights, imageSource, device.Name);
+                    predictor = new TensorflowFilterBackend(weights, imageSource, device.Name());
                     break;
                 default:
                     // An unknown framework throws instead of reporting a status.
@@ -57,7 +57,7 @@ namespace NeuralInference
             get
             {
                 if (!isFound) return ModelInvokers.StatusCodes.NotFound;
-                return predictor.Status;
+                return predictor.Status();
             }
         }
 
@@ -74,7 +74,7 @@ namespace NeuralInference
         ///</summary>
         ///<param name="images">Список обрабатываемых кадров</param>
         ///<returns>Массив прогнозов</returns>
-        public float[] ComputeEmbedding(List<ImageTypes.ImageFrame> images)
+        public float[] ComputeEmbedding(List<Gardalor.Common.FrameData> images)
         {
             // Returns a single flat array for the whole list of images.
             return predictor.ComputeVectors(images);

@@ -7,17 +7,17 @@ namespace NeuralInference
     internal sealed class TensorflowEmbedder : IBatchVectorPredictor, IDisposable
     {
         private readonly SharedModelCache<ImageEmbeddingModel> m_ModelCache;
-        private readonly ImageTypes.IImageProcessor m_ImageProcessor;
+        private readonly Gardalor.Common.IImageScaler m_ImageProcessor;
 
-        public TensorflowEmbedder(ImageTypes.IImageProcessor imageProcessor, byte[] modelData, string deviceName)
+        public TensorflowEmbedder(Gardalor.Common.IImageScaler imageProcessor, byte[] modelData, string deviceName)
         {
             m_ImageProcessor = imageProcessor;
             m_ModelCache = new SharedModelCache<ImageEmbeddingModel>(modelData, deviceName);
         }
 
-        public ModelInvokers.StatusCodes Status
+        public ModelInvokers.StatusCodes Status()
         {
-            get { return m_ModelCache.Model.CurrentStatus(); }
+            return m_ModelCache.Model.CurrentStatus();
         }
 
         public void Dispose()
@@ -25,18 +25,18 @@ namespace NeuralInference
             m_ModelCache.Dispose();
         }
 
-        public IEnumerable<float[]> ComputeBatchVectors(List<ImageTypes.ImageFrame> frames)
+        public IEnumerable<float[]> ComputeBatchVectors(List<Gardalor.Common.FrameData> frames)
         {
             // The Select is deferred, so no inference happens here. Every enumeration of the
             // result runs the model again for each frame.
             return frames.Select(ComputeVector);
         }
 
-        private float[] ComputeVector(ImageTypes.ImageFrame frame)
+        private float[] ComputeVector(Gardalor.Common.FrameData frame)
         {
             // The crop is fitted into the 128x128 input that ImageEmbeddingModel declares in its
             // base call.
-            ImageTypes.ImageFrame resized = ImageResizer.ResizeAndCenter(m_ImageProcessor, frame, 128, 128);
+            Gardalor.Common.FrameData resized = ImageResizer.ResizeAndCenter(m_ImageProcessor, frame, 128, 128);
             return m_ModelCache.Model.Embed( resized );
         }
     }
@@ -58,10 +58,10 @@ namespace NeuralInference
     internal sealed class TensorRtEmbedder : IBatchVectorPredictor, IDisposable
     {
         private readonly SequenceEmbedder<VehicleIndexerModel> m_Embedder;
-        private readonly ImageTypes.IImageProcessor m_ImageProcessor;
+        private readonly Gardalor.Common.IImageScaler m_ImageProcessor;
         private readonly ModelInvokers.StatusCodes m_Status;
 
-        public TensorRtEmbedder(ImageTypes.IImageProcessor imageProcessor, byte[] modelData, ComputeDevice device)
+        public TensorRtEmbedder(Gardalor.Common.IImageScaler imageProcessor, byte[] modelData, ComputeDevice device)
         {
             m_ImageProcessor = imageProcessor;
             try
@@ -69,22 +69,22 @@ namespace NeuralInference
                 m_Embedder = new SequenceEmbedder<VehicleIndexerModel>(modelData, device);
                 // Inside the constructor, Status reads the field while it still holds the enum
                 // default of zero, so the result is just the Initialized flag.
-                m_Status = Status | ModelInvokers.StatusCodes.Initialized;
+                m_Status = Status() | ModelInvokers.StatusCodes.Initialized;
             }
             catch
             {
                 // Any exception leaves m_Embedder null. Callers must check Status before
                 // ComputeBatchVectors, which would otherwise throw.
-                m_Status = Status | ModelInvokers.StatusCodes.InitializeFail;
+                m_Status = Status() | ModelInvokers.StatusCodes.InitializeFail;
             }
         }
 
-        public ModelInvokers.StatusCodes Status
+        public ModelInvokers.StatusCodes Status()
         {
-            get { return m_Status; }
+            return m_Status;
         }
 
-        public IEnumerable<float[]> ComputeBatchVectors(List<ImageTypes.ImageFrame> frames)
+        public IEnumerable<float[]> ComputeBatchVectors(List<Gardalor.Common.FrameData> frames)
         {
             // ToList resizes every frame up front, so EmbedBatch receives the whole batch at once.
             // Unlike the TensorFlow path, resizing is not deferred.
@@ -96,7 +96,7 @@ namespace NeuralInference
             m_Embedder?.Dispose();
         }
 
-        private ImageTypes.ImageFrame Resize(ImageTypes.ImageFrame frame)
+        private Gardalor.Common.FrameData Resize(Gardalor.Common.FrameData frame)
         {
             return ImageResizer.ResizeAndCenter(m_ImageProcessor, frame, 128, 128);
         }
@@ -107,7 +107,7 @@ namespace NeuralInference
         private readonly IBatchVectorPredictor m_Predictor;
         private readonly bool m_Found;
 
-        public EmbeddingExtractor2(ComputeDevice device, ImageTypes.IImageProcessor imageProcessor)
+        public EmbeddingExtractor2(ComputeDevice device, Gardalor.Common.IImageScaler imageProcessor)
         {
             // Every public wrapper in this program looks up the same library id. An empty result
             // leaves m_Predictor null and m_Found false, so Status reports NotFound.
@@ -146,7 +146,7 @@ namespace NeuralInference
         {
             // Check this before calling Extract. When the library is missing, m_Predictor is null
             // and Extract would throw NullReferenceException.
-            get { return m_Found ? m_Predictor.Status : ModelInvokers.StatusCodes.NotFound; }
+            get { return m_Found ? m_Predictor.Status() : ModelInvokers.StatusCodes.NotFound; }
         }
 
         public void Dispose()
@@ -154,7 +154,7 @@ namespace NeuralInference
             m_Predictor?.Dispose();
         }
 
-        public IEnumerable<float[]> Extract(List<ImageTypes.ImageFrame> frames)
+        public IEnumerable<float[]> Extract(List<Gardalor.Common.FrameData> frames)
         {
             // The sequence may be deferred. With the TensorFlow backend, each frame is resized and
             // embedded only while the result is enumerated, and again on every further

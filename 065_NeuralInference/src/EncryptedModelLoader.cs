@@ -1,4 +1,3 @@
-using MacroscopSdk;
 
 namespace NeuralInference
 {

@@ -6,6 +6,8 @@ using System.Runtime.InteropServices;
 using Gardalor.Services;
 using AnalyseTools.NeuralNetworks;
 using ImageTypes;
+using ImageFrame = Gardalor.Common.FrameData;
+using IImageProcessor = Gardalor.Common.IImageScaler;
 
 // ReSharper disable once CheckNamespace
 namespace NeuralInference
@@ -191,7 +193,7 @@ namespace NeuralInference
 
             for (var i = 0; i < k; i++)
             {
-                Buffer.BlockCopy(images[i].GetBytes(), 0, imgBatch, @from, imageSize);
+                Buffer.BlockCopy(images[i].GetPixelData(), 0, imgBatch, @from, imageSize);
                 @from += imageSize;
             }
 

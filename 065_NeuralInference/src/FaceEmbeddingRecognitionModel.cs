@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using AnalyseTools.NeuralNetworks;
 using ImageTypes;
+using ImageFrame = Gardalor.Common.FrameData;
+using IImageProcessor = Gardalor.Common.IImageScaler;
 
 namespace NeuralInference
 {
@@ -127,7 +129,7 @@ namespace NeuralInference
 
             for (var i = 0; i < k; i++)
             {
-                Buffer.BlockCopy(images[i].GetBytes(), 0, imgBatch, @from, len);
+                Buffer.BlockCopy(images[i].GetPixelData(), 0, imgBatch, @from, len);
                 @from += len;
             }
 
@@ -168,7 +170,7 @@ namespace NeuralInference
         {
             // The flat output is split evenly across the images; for 1024 values and 2 images each
             // embedding has 512. With count 0 this divides by zero.
-            var w = (*output).Count / count;
+            var w = (*output).Length / count;
 
             var result = new List<float[]>();
 

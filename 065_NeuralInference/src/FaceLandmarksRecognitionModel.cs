@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using AnalyseTools.NeuralNetworks;
 using ImageTypes;
+using ImageFrame = Gardalor.Common.FrameData;
+using IImageProcessor = Gardalor.Common.IImageScaler;
 
 namespace NeuralInference
 {

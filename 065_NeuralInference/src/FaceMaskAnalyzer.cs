@@ -6,8 +6,8 @@ using AnalyseTools.NeuralNetworks;
 using AnalyseTools.NeuralNetworks.Invokers.FaceComplete.Mask;
 using CommonTools;
 using ImageTypes;
-using MacroscopSdk;
-using MacroscopSdk.NetCore.Debian;
+using ImageFrame = Gardalor.Common.FrameData;
+using IImageProcessor = Gardalor.Common.IImageScaler;
 using ModelInvokers;
 using StatusCodes = ModelInvokers.StatusCodes;
 

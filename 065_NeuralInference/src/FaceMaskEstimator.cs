@@ -42,7 +42,7 @@ namespace NeuralInference
                     maskInvoker = new TensorRtMaskInvoker(weights, device);
                     break;
                 case AnalyseTools.NeuralNetworks.FrameworkType.Tensorflow:
-                    maskInvoker = new TensorflowMaskInvoker(weights, device.Name);
+                    maskInvoker = new TensorflowMaskInvoker(weights, device.Name());
                     break;
 
                 default:
@@ -61,7 +61,7 @@ namespace NeuralInference
             {
                 // Checks isFound first, because maskInvoker is null in the NotFound state.
                 if (!isFound) return ModelInvokers.StatusCodes.NotFound;
-                return maskInvoker.Status;
+                return maskInvoker.Status();
             }
         }
 
@@ -78,11 +78,11 @@ namespace NeuralInference
         ///</summary>
         ///<param name="images">Список обрабатываемых кадров</param>
         ///<returns>Список предсказаний наличия маски на лице</returns>
-        public List<FaceMaskCoverage> EstimateMasks(List<ImageTypes.ImageFrame> images)
+        public List<FaceMaskCoverage> EstimateMasks(List<Gardalor.Common.FrameData> images)
         {
             // Each integer from the backend is cast to the FaceMaskCoverage enum; values outside
             // the enum are kept as raw numbers, and the order matches the input images.
-            return maskInvoker.PredictBatch(images).Cast<FaceMaskCoverage>().ToList();
+            return maskInvoker.PredictClasses(images).Cast<FaceMaskCoverage>().ToList();
         }
     }
 

@@ -5,8 +5,10 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Gardalor.Services;
 using AnalyseTools.NeuralNetworks;
-using GB0cfxmvKM8w2bW6njs2;
+using DetectionTypes;
 using ImageTypes;
+using ImageFrame = Gardalor.Common.FrameData;
+using IImageProcessor = Gardalor.Common.IImageScaler;
 
 namespace NeuralInference
 {
@@ -127,8 +129,8 @@ namespace NeuralInference
             // The result is deferred: each box is converted to a DetectionBox only as the caller
             // enumerates.
             return res.Select(box => new DetectionBox {
-                Centre = new BoxLocation { X = box.GetX(), Y = box.GetY() },
-                Measures = new BoxSize { W = box.GetWidth(), H = box.GetHeight() } 
+                Location = new BoxLocation { X = box.GetX(), Y = box.GetY() },
+                Size = new BoxSize { Width = box.GetWidth(), Height = box.GetHeight() } 
             });
         }
     }

@@ -5,7 +5,8 @@ using System.Runtime.CompilerServices;
 using AnalyseTools.NeuralNetworks;
 using CommonTools;
 using ImageTypes;
-using MacroscopSdk;
+using ImageFrame = Gardalor.Common.FrameData;
+using IImageProcessor = Gardalor.Common.IImageScaler;
 using ModelInvokers;
 using StatusCodes = ModelInvokers.StatusCodes;
 

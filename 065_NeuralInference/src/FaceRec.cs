@@ -5,8 +5,8 @@ using System.Security.Cryptography;
 using AnalyseTools.NeuralNetworks;
 using CommonTools;
 using ImageTypes;
-using MacroscopSdk;
-using MacroscopSdk.NetCore.Debian;
+using ImageFrame = Gardalor.Common.FrameData;
+using IImageProcessor = Gardalor.Common.IImageScaler;
 using ModelInvokers;
 using StatusCodes = ModelInvokers.StatusCodes;
 
@@ -69,7 +69,7 @@ namespace NeuralInference
 	{
 		public TensorflowLandmarkInvoker(byte[] modelData, string deviceName)
 		{
-			modelCache = new SharedModelCache<LandmarkNetwork>(modelData, deviceName);
+			modelCache = new SharedModelCache<TensorflowLandmarkNetwork>(modelData, deviceName);
 		}
 
 		[SpecialName]
@@ -88,12 +88,12 @@ namespace NeuralInference
 			return modelCache.Model.PredictLandmarks(frames);
 		}
 
-		private readonly SharedModelCache<LandmarkNetwork> modelCache;
+		private readonly SharedModelCache<TensorflowLandmarkNetwork> modelCache;
 	}
 
-	internal class LandmarkNetwork : NativeModelBase
+	internal class TensorflowLandmarkNetwork : NativeModelBase
 	{
-		public LandmarkNetwork(byte[] modelData, string deviceName)
+		public TensorflowLandmarkNetwork(byte[] modelData, string deviceName)
 			: base(10, modelData, deviceName)
 		{
 		}
@@ -118,7 +118,7 @@ namespace NeuralInference
 			var array = new byte[num * count];
 			for (int i = 0; i < count; i++)
 			{
-				Buffer.BlockCopy(frames[i].GetData(), 0, array, i * num, num);
+				Buffer.BlockCopy(frames[i].GetPixelData(), 0, array, i * num, num);
 			}
 			// The array stays pinned until the native call and result copy finish, so the pointer
 			// remains valid.
@@ -139,7 +139,7 @@ namespace NeuralInference
 				NativeTfMethods.CheckResult(ptr2, "FaceLandmarks", true);
 				FloatVectorResult* ptr3 = (FloatVectorResult*)(*ptr2).Handle;
 				// Results are copied into managed arrays before both native buffers are freed.
-				List<float[]> result = LandmarkNetwork.SplitResults(ptr3, count);
+				List<float[]> result = TensorflowLandmarkNetwork.SplitResults(ptr3, count);
 				NativeTfMethods.FreeFloatVector(ptr3);
 				NativeTfMethods.FreeHandlePair(ptr2);
 				return result;
@@ -150,7 +150,7 @@ namespace NeuralInference
 		{
 			// Integer division, e.g. 272 values over 2 frames gives 136 each, and any remainder is
 			// dropped. A batch of zero divides by zero.
-			int itemLength = (*results).Count / batchSize;
+			int itemLength = (*results).Length / batchSize;
 			var list = new List<float[]>();
 			for (int i = 0; i < batchSize; i++)
 			{

@@ -5,8 +5,8 @@ using System.Runtime.CompilerServices;
 using AnalyseTools.NeuralNetworks;
 using CommonTools;
 using ImageTypes;
-using MacroscopSdk;
-using MacroscopSdk.NetCore.Debian;
+using ImageFrame = Gardalor.Common.FrameData;
+using IImageProcessor = Gardalor.Common.IImageScaler;
 using ModelInvokers;
 using StatusCodes = ModelInvokers.StatusCodes;
 
@@ -119,7 +119,7 @@ namespace NeuralInference
 		{
 			fixed (float* ptr = embedding)
 			{
-				NativeHandlePair* ptr2 = NativeTfMethods.PredictVector(modelHandle, embedding.Length, ptr);
+				NativeHandlePair* ptr2 = NativeTfMethods.GetGender(modelHandle, embedding.Length, ptr);
 				NativeTfMethods.CheckResult(ptr2, "F g", true);
 				FloatVectorResult* ptr3 = (FloatVectorResult*)(*ptr2).Handle;
 				// Only the handle pair is freed here. The score is read from ptr3 afterwards, and

@@ -14,7 +14,7 @@ namespace NeuralInference
     {
         private readonly IFloatArrayStreamInvoker invoker;
         private readonly bool modelFound;
-        public FeatureExtractor(ComputeDevice device, ImageTypes.IImageProcessor imageProcessor) {
+        public FeatureExtractor(ComputeDevice device, Gardalor.Common.IImageScaler imageProcessor) {
             var libraryPath = FrameworkLocator.FindLibraryPath(Guid.Parse("8D265EBF-BE7A-4370-A131-4EDEB60E12C3"));
             // With no library, invoker stays null: Status reports NotFound and ExtractFeatures
             // throws.
@@ -45,6 +45,6 @@ namespace NeuralInference
         /// Results may be computed lazily by the invoker, so the enumeration must run before
         /// Dispose.
         /// </summary>
-        public IEnumerable<float[]> ExtractFeatures(List<ImageTypes.ImageFrame> frames) => invoker.InferEmbeddingStream(frames);
+        public IEnumerable<float[]> ExtractFeatures(List<Gardalor.Common.FrameData> frames) => invoker.InferEmbeddingStream(frames);
     }
 }

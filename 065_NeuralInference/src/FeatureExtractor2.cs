@@ -41,7 +41,7 @@ namespace NeuralInference
                     invoker = new TensorRtEmbedderInvoker(weights, device);
                     break;
                 case AnalyseTools.NeuralNetworks.FrameworkType.Tensorflow:
-                    invoker = new TensorflowEmbedderInvoker(weights, device.Name);
+                    invoker = new TensorflowEmbedderInvoker(weights, device.Name());
                     break;
                 default:
                     // An unrecognised framework throws here, so construction fails for every
@@ -59,7 +59,7 @@ namespace NeuralInference
             get
             {
                 if (!isFound) return ModelInvokers.StatusCodes.NotFound;
-                return invoker.Status;
+                return invoker.Status();
             }
         }
 
@@ -76,7 +76,7 @@ namespace NeuralInference
         ///</summary>
         ///<param name="images">Список обрабатываемых кадров</param>
         ///<returns>Массивы схожести лиц</returns>
-        public IReadOnlyList<float[]> Embed(List<ImageTypes.ImageFrame> images)
+        public IReadOnlyList<float[]> Embed(List<Gardalor.Common.FrameData> images)
         {
             // Returns one float array per backend result; calling this when Status is NotFound
             // throws.

@@ -31,7 +31,7 @@ namespace NeuralInference
         /// используется этот параметр, но в данном инвертере он не используется
         /// </param>
         /// <returns>Массив прогнозов</returns>
-        public float[] EmbedRegions(List<ImageTypes.ImageFrame> images, List<Rectangle> rois)
+        public float[] EmbedRegions(List<Gardalor.Common.FrameData> images, List<Rectangle> rois)
         {
             // rois are not passed on; only the images reach the model.
             return embedder.Embed(images);
@@ -40,7 +40,7 @@ namespace NeuralInference
         /// <summary>
         /// Получить статус загрузки модуля в память
         /// </summary>
-        public ModelInvokers.StatusCodes Status => ModelInvokers.StatusCodes.Initialized;
+        public ModelInvokers.StatusCodes Status() => ModelInvokers.StatusCodes.Initialized;
 
         public void Dispose()
         {

@@ -19,11 +19,11 @@ namespace NeuralInference
         /// <summary>
         /// Ignores batchSize and returns the whole native vector as one list entry.
         /// </summary>
-        protected override unsafe List<float[]> ConvertOutput(FloatVectorResult* nativeArray, int batchSize)
+        protected override unsafe List<float[]> SplitOutput(FloatVectorResult* nativeArray, int batchSize)
         {
-            int size = nativeArray->Size;
+            int size = nativeArray->Length;
             // The byte count, for example 9 floats × 4 = 36 bytes.
-            int unmanagedSize = nativeArray->Size * sizeof(float);
+            int unmanagedSize = nativeArray->Length * sizeof(float);
             float[] tmp = new float[size];
             fixed (float* ptr = tmp)
             {

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using AnalyseTools.NeuralNetworks;
-using MacroscopSdk;
 
 namespace NeuralInference
 {
@@ -63,7 +62,7 @@ namespace NeuralInference
         /// <summary>
         /// The frame goes to the model unchanged; a null frame gives float.MinValue.
         /// </summary>
-        public float Score(ImageTypes.ImageFrame frame)
+        public float Score(Gardalor.Common.FrameData frame)
         {
             return predictor.PredictScore(frame);
         }

@@ -4,7 +4,7 @@ namespace NeuralInference {
     /// </summary>
     internal interface IBatchClassifier : System.IDisposable {
 
-        System.Collections.Generic.List<int> ClassifyBatch(System.Collections.Generic.List<ImageTypes.ImageFrame> frames);
-        ModelInvokers.StatusCodes Status { get; }
+        System.Collections.Generic.List<int> ClassifyBatch(System.Collections.Generic.List<Gardalor.Common.FrameData> frames);
+        ModelInvokers.StatusCodes Status();
     }
 }

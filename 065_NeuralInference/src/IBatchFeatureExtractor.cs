@@ -5,7 +5,7 @@ namespace NeuralInference {
 	/// </summary>
 	internal interface IBatchFeatureExtractor : System.IDisposable {
 
-		System.Collections.Generic.IEnumerable<float[]> ExtractBatchFeatures(System.Collections.Generic.List<ImageTypes.ImageFrame> frames);
-		ModelInvokers.StatusCodes Status { get; }
+		System.Collections.Generic.IEnumerable<float[]> ExtractBatchFeatures(System.Collections.Generic.List<Gardalor.Common.FrameData> frames);
+		ModelInvokers.StatusCodes Status();
 	}
 }

@@ -3,7 +3,7 @@ namespace NeuralInference {
     /// Produces one vector per frame in the batch.
     /// </summary>
     internal interface IBatchVectorPredictor : System.IDisposable {
-        System.Collections.Generic.IEnumerable<float[]> ComputeBatchVectors(System.Collections.Generic.List<ImageTypes.ImageFrame> frames);
-        ModelInvokers.StatusCodes Status { get; }
+        System.Collections.Generic.IEnumerable<float[]> ComputeBatchVectors(System.Collections.Generic.List<Gardalor.Common.FrameData> frames);
+        ModelInvokers.StatusCodes Status();
     }
 }

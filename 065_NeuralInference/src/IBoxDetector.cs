@@ -4,7 +4,7 @@ namespace NeuralInference {
     /// </summary>
     internal interface IBoxDetector : System.IDisposable {
 
-        System.Collections.Generic.IReadOnlyList<Detection> DetectWithThresholds(ImageTypes.ImageFrame frame, float firstThreshold, float secondThreshold);
-        ModelInvokers.StatusCodes Status { get; }
+        System.Collections.Generic.IReadOnlyList<Detection> DetectWithThresholds(Gardalor.Common.FrameData frame, float firstThreshold, float secondThreshold);
+        ModelInvokers.StatusCodes Status();
     }
 }

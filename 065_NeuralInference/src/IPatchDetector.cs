@@ -4,8 +4,8 @@ namespace NeuralInference {
     /// </summary>
     internal interface IPatchDetector : System.IDisposable {
 
-        System.Collections.Generic.IReadOnlyList<Detection> Detect(ImageTypes.ImageFrame frame, float threshold, bool flag);
-        System.Collections.Generic.IReadOnlyList<Detection> Detect(ImageTypes.ImageFrame frame);
-        ModelInvokers.StatusCodes Status { get; }
+        System.Collections.Generic.IReadOnlyList<Detection> Detect(Gardalor.Common.FrameData frame, float threshold, bool flag);
+        System.Collections.Generic.IReadOnlyList<Detection> Detect(Gardalor.Common.FrameData frame);
+        ModelInvokers.StatusCodes Status();
     }
 }

@@ -4,7 +4,7 @@ namespace NeuralInference {
 	/// </summary>
 	internal interface IRegionDetector : System.IDisposable {
 
-		System.Collections.Generic.IEnumerable<NativeDetection.BoundingBox> FindRegions(ImageTypes.ImageFrame frame, float threshold);
-		ModelInvokers.StatusCodes Status { get; }
+		System.Collections.Generic.IEnumerable<DetectionTypes.DetectionBox> FindRegions(Gardalor.Common.FrameData frame, float threshold);
+		ModelInvokers.StatusCodes Status();
 	}
 }

@@ -4,7 +4,7 @@ namespace NeuralInference {
 	/// </summary>
 	public interface IRegionEmbedder : System.IDisposable {
 
-		float[] EmbedRegions(System.Collections.Generic.List<ImageTypes.ImageFrame> frames, System.Collections.Generic.List<System.Drawing.Rectangle> regions);
-		ModelInvokers.StatusCodes Status { get; }
+		float[] EmbedRegions(System.Collections.Generic.List<Gardalor.Common.FrameData> frames, System.Collections.Generic.List<System.Drawing.Rectangle> regions);
+		ModelInvokers.StatusCodes Status();
 	}
 }

@@ -4,7 +4,7 @@ namespace NeuralInference {
 	/// </summary>
 	internal interface IScalarPredictor : System.IDisposable {
 
-		float PredictScore(ImageTypes.ImageFrame frame);
-		ModelInvokers.StatusCodes Status { get; }
+		float PredictScore(Gardalor.Common.FrameData frame);
+		ModelInvokers.StatusCodes Status();
 	}
 }

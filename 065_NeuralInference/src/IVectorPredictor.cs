@@ -4,7 +4,7 @@ namespace NeuralInference {
 	/// </summary>
 	internal interface IVectorPredictor : System.IDisposable {
 
-		float[] ComputeVectors(System.Collections.Generic.List<ImageTypes.ImageFrame> frames);
-		ModelInvokers.StatusCodes Status { get; }
+		float[] ComputeVectors(System.Collections.Generic.List<Gardalor.Common.FrameData> frames);
+		ModelInvokers.StatusCodes Status();
 	}
 }

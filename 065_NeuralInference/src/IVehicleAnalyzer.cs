@@ -4,11 +4,11 @@ namespace NeuralInference {
     /// color paired with a category.
     /// </summary>
     public interface IVehicleAnalyzer {
-        float[] ComputeColorVector(ImageTypes.ImageFrame frame);
-        float[] ComputeShapeVector(ImageTypes.ImageFrame frame);
-        System.Collections.Generic.IReadOnlyList<Gardalor.Analysis.ObjectColor> GetObjectColors(ImageTypes.ImageFrame frame);
-        System.Tuple<Gardalor.Analysis.ObjectColor, Gardalor.Analysis.VehicleCategories> GetColorAndCategory(ImageTypes.ImageFrame frame, Gardalor.Analysis.VehicleCategories category);
-        System.Collections.Generic.IReadOnlyList<Detection> FindPlates(ImageTypes.ImageFrame frame);
+        float[] ComputeColorVector(Gardalor.Common.FrameData frame);
+        float[] ComputeShapeVector(Gardalor.Common.FrameData frame);
+        System.Collections.Generic.IReadOnlyList<Gardalor.Analysis.ObjectColor> GetObjectColors(Gardalor.Common.FrameData frame);
+        System.Tuple<Gardalor.Analysis.ObjectColor, Gardalor.Analysis.VehicleCategories> GetColorAndCategory(Gardalor.Common.FrameData frame, Gardalor.Analysis.VehicleCategories category);
+        System.Collections.Generic.IReadOnlyList<Detection> FindPlates(Gardalor.Common.FrameData frame);
         CommonTools.DetectionAndTracking.DetectionAndTrackingOptions Options { get; }
     }
 }

@@ -3,6 +3,8 @@ namespace NeuralInference
     using System;
 
     using ImageTypes;
+    using ImageFrame = Gardalor.Common.FrameData;
+    using IImageProcessor = Gardalor.Common.IImageScaler;
     using JetBrains.Annotations;
 
     /// <summary>
@@ -32,7 +34,7 @@ namespace NeuralInference
                 {
                     int sourceOffset = row * scaled.GetWidth() * (scaled.GetBitsPerPixel() / 8);
                     int targetOffset = (row * result.GetWidth() + padding) * (result.GetBitsPerPixel() / 8);
-                    Buffer.BlockCopy(scaled.GetData(), sourceOffset, result.GetData(), targetOffset, rowLength);
+                    Buffer.BlockCopy(scaled.GetPixelData(), sourceOffset, result.GetPixelData(), targetOffset, rowLength);
                 }
                 return result;
             }
@@ -44,7 +46,7 @@ namespace NeuralInference
             {
                 int sourceOffset = (row * scaled.GetWidth() + crop) * (scaled.GetBitsPerPixel() / 8);
                 int targetOffset = row * result.GetWidth() * (result.GetBitsPerPixel() / 8);
-                Buffer.BlockCopy(scaled.GetData(), sourceOffset, result.GetData(), targetOffset, croppedLength);
+                Buffer.BlockCopy(scaled.GetPixelData(), sourceOffset, result.GetPixelData(), targetOffset, croppedLength);
             }
 
             return result;

@@ -42,7 +42,7 @@ namespace NeuralInference
         ///<summary>
         ///Получить статус загрузки библиотеки
         ///</summary>
-        public ModelInvokers.StatusCodes Status => status;
+        public ModelInvokers.StatusCodes Status() => status;
 
         ///<summary>
         ///Вычислить прогнозы детекции на кадре
@@ -51,7 +51,7 @@ namespace NeuralInference
         ///<param name="lowThreshold">Вес отсечения низкой вероятности</param>
         ///<param name="filterThreshold">Вес скора для фильтрации кадра</param>
         ///<returns>Список прогнозов</returns>
-        public IReadOnlyList<Detection> DetectWithThresholds(ImageTypes.ImageFrame frame, float lowThreshold, float filterThreshold)
+        public IReadOnlyList<Detection> DetectWithThresholds(Gardalor.Common.FrameData frame, float lowThreshold, float filterThreshold)
         {
             // Throws NullReferenceException if construction failed, so callers should check Status
             // first.

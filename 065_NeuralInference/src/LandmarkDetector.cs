@@ -39,7 +39,7 @@ namespace NeuralInference
                     break;
 
                 case AnalyseTools.NeuralNetworks.FrameworkType.Tensorflow:
-                    invoker = new LandmarkModelHost(weights, device.Name);
+                    invoker = new LandmarkModelHost(weights, device.Name());
                     break;
 
                 default:
@@ -57,7 +57,7 @@ namespace NeuralInference
             get
             {
                 if (!isFound) return ModelInvokers.StatusCodes.NotFound;
-                return invoker.Status;
+                return invoker.Status();
             }
         }
 
@@ -74,7 +74,7 @@ namespace NeuralInference
         ///</summary>
         ///<param name="image">Обрабатываемый кадр</param>
         ///<returns>Массив прогнозов</returns>
-        public float[] ComputeLandmarks(ImageTypes.ImageFrame image)
+        public float[] ComputeLandmarks(Gardalor.Common.FrameData image)
         {
             // Handles one frame per call; throws when Status is NotFound.
             return invoker.InferEmbedding(image);

@@ -18,7 +18,7 @@ namespace NeuralInference
         ///<summary>
         ///Пытается загрузить модуль для детекции целостности лица.
         ///</summary>
-        public LandmarkEmbedder(ComputeDevice device, ImageTypes.IImageSource imageSource)
+        public LandmarkEmbedder(ComputeDevice device, Gardalor.Common.IImageScaler imageSource)
         {
             // The landmarks pack id is shared with LandmarkDetector, which reads nn1 where this
             // wrapper reads nn3.
@@ -42,7 +42,7 @@ namespace NeuralInference
                     break;
 
                 case AnalyseTools.NeuralNetworks.FrameworkType.Tensorflow:
-                    predictor = new TensorflowFilterBackend(weights, imageSource, device.Name);
+                    predictor = new TensorflowFilterBackend(weights, imageSource, device.Name());
                     break;
 
                 default:
@@ -62,7 +62,7 @@ namespace NeuralInference
                 if (!isFound) return ModelInvokers.StatusCodes.NotFound;
                 // Reached only when the pack exists, so predictor was assigned or the constructor
                 // threw.
-                return predictor.Status;
+                return predictor.Status();
             }
         }
 
@@ -79,7 +79,7 @@ namespace NeuralInference
         ///</summary>
         ///<param name="images">Список обрабатываемых кадров</param>
         ///<returns>Массив прогнозов</returns>
-        public float[] ComputeEmbedding(List<ImageTypes.ImageFrame> images)
+        public float[] ComputeEmbedding(List<Gardalor.Common.FrameData> images)
         {
             // One flat array for the whole list of images.
             return predictor.ComputeVectors(images);

@@ -21,25 +21,25 @@ namespace NeuralInference
             {
                 sequenceEmbedder = new SequenceEmbedder<LandmarkNetwork>(weights, device);
                 // Status is default(0) at this point, so the OR sets the flag alone.
-                status = Status | ModelInvokers.StatusCodes.Initialized;
+                status = Status() | ModelInvokers.StatusCodes.Initialized;
             }
             catch
             {
                 // A failure is recorded in status instead of being thrown; InferEmbedding will
                 // then throw.
-                status = Status | ModelInvokers.StatusCodes.InitializeFail;
+                status = Status() | ModelInvokers.StatusCodes.InitializeFail;
             }
         }
 
         /// <summary>
         /// Получить статус загрузки модуля в память
         /// </summary>
-        public ModelInvokers.StatusCodes Status => status;
+        public ModelInvokers.StatusCodes Status() => status;
 
-        public float[] InferEmbedding(ImageTypes.ImageFrame image)
+        public float[] InferEmbedding(Gardalor.Common.FrameData image)
         {
             // Wraps the frame as a batch of one and keeps only the first result.
-            return sequenceEmbedder.EmbedBatch(new List<ImageTypes.ImageFrame> { image }).First();
+            return sequenceEmbedder.EmbedBatch(new List<Gardalor.Common.FrameData> { image }).First();
         }
 
         public void Dispose()

@@ -24,7 +24,7 @@ namespace NeuralInference
         /// <summary>
         /// Получить статус загрузки модуля в память
         /// </summary>
-        public ModelInvokers.StatusCodes Status => modelCache.Model.CurrentStatus;
+        public ModelInvokers.StatusCodes Status() => modelCache.Model.CurrentStatus();
 
         public void Dispose()
         {
@@ -37,7 +37,7 @@ namespace NeuralInference
         /// </summary>
         /// <param name="image">Обрабатываемый кадр</param>
         /// <returns>Массив прогнозов</returns>
-        public float[] InferEmbedding(ImageTypes.ImageFrame image)
+        public float[] InferEmbedding(Gardalor.Common.FrameData image)
         {
             // Returns the float vector produced by the model for this frame.
             return modelCache.Model.Embed(image);

@@ -4,7 +4,6 @@ using AnalyseTools.NeuralNetworks;
 using ModelInvokers;
 using Gardalor.Services;
 using ImageHelpers;
-using MacroscopSdk;
 
 namespace NeuralInference
 {
@@ -49,9 +48,9 @@ namespace NeuralInference
                         ModelPath = modelPtr,
                         ConfigPath = hardwarePtr
                     };
-                    modelHandle = NativeTfMethods.CidfK4KiD1d(offset, config, out NativeHandlePair info);
-                    NativeTfMethods.x2LfKr9DjEC(&info, "NnModel", false);
-                    NativeTfMethods.SoVfKh7MIGI(&info);
+                    modelHandle = NativeTfMethods.CreateModel(offset, config, out NativeHandlePair info);
+                    NativeTfMethods.CheckResult(&info, "NnModel", false);
+                    NativeTfMethods.DisposeModelProcessResult(&info);
                 }
             }
             catch (Exception)
@@ -77,7 +76,7 @@ namespace NeuralInference
 
         internal void Release()
         {
-            NativeTfMethods.OyVfKj9diys(modelHandle);
+            NativeTfMethods.DisposeModel(modelHandle);
         }
 
         internal void Initialize()

@@ -9,7 +9,7 @@ namespace NeuralInference {
     /// DisposeDeviceListProcessor. Structs passed by value are copied for the call, but any
     /// pointers inside them must stay pinned until the call returns.
     /// </summary>
-    internal static unsafe class NativeTfMethods {
+    internal static unsafe partial class NativeTfMethods {
         /// <summary>Освобождает ресурсы, выделенные для экземпляра <see cref="BoxDetectionResult"/>.
         /// </summary>
         [System.Runtime.InteropServices.DllImport("ModelWrappersTF", EntryPoint = "DisposeBoxDetectionResult", CallingConvention = System.Runtime.InteropServices.CallingConvention.Cdecl)]

@@ -20,18 +20,18 @@ namespace NeuralInference
             this.testHeight = testHeight;
         }
 
-        public unsafe IReadOnlyList<Detection> Detect(ImageTypes.ImageFrame image, float scaleX, float scaleY)
+        public unsafe IReadOnlyList<Detection> Detect(Gardalor.Common.FrameData image, float scaleX, float scaleY)
         {
             // The frame's pixel buffer stays pinned for the whole native call, including result
             // conversion.
-            fixed (byte* data = image.Data)
+            fixed (byte* data = image.GetPixelData())
             {
                 var input = default(PatchOffset);
-                input.Input.Width = image.Width;
-                input.Input.Height = image.Height;
+                input.Input.Width = image.GetWidth();
+                input.Input.Height = image.GetHeight();
                 input.Input.Data = data;
                 // Length carries bytes per pixel rather than buffer size: a 24-bit frame gives 3.
-                input.Input.Length = image.BitsPerPixel / 8;
+                input.Input.Length = image.GetBitsPerPixel() / 8;
                 input.ScaleX = scaleX;
                 input.ScaleY = scaleY;
 
@@ -54,7 +54,7 @@ namespace NeuralInference
         /// </summary>
         protected override void OnInitialize()
         {
-            var testImage = new ImageTypes.ImageFrame(this.testWidth, this.testHeight, DateTime.Now, 24, 0);
+            var testImage = new Gardalor.Common.FrameData(this.testWidth, this.testHeight, DateTime.Now, 24, 0);
             this.Detect(testImage, 0f, 0f);
         }
 
@@ -101,15 +101,39 @@ namespace NeuralInference
             this.testHeight = testHeight;
         }
 
-        public float Score(ImageTypes.ImageFrame image)
+        public float Score(Gardalor.Common.FrameData image)
         {
             return this.ComputeScore(image);
+        }
+
+        /// <summary>
+        /// One score for the picture: the first value of the model's output.
+        /// </summary>
+        private unsafe float ComputeScore(Gardalor.Common.FrameData image)
+        {
+            fixed (byte* data = image.GetPixelData())
+            {
+                var header = new PackedHeader
+                {
+                    Width = image.GetWidth(),
+                    Height = image.GetHeight(),
+                    Data = data,
+                    Length = image.GetBitsPerPixel() / 8
+                };
+                NativeHandlePair* result = NativeTfMethods.Predict(this.modelHandle, header);
+                NativeTfMethods.CheckResult(result, "ScoringModel", true);
+                var vector = (FloatVectorResult*)result->Handle;
+                float score = vector->Values[0];
+                NativeTfMethods.FreeFloatVector(vector);
+                NativeTfMethods.FreeHandlePair(result);
+                return score;
+            }
         }
 
         protected override void OnInitialize()
         {
             // Warm-up scores a blank 24-bit frame of the test size and discards the score.
-            var testImage = new ImageTypes.ImageFrame(this.testWidth, this.testHeight, DateTime.Now, 24, 0);
+            var testImage = new Gardalor.Common.FrameData(this.testWidth, this.testHeight, DateTime.Now, 24, 0);
             this.ComputeScore(testImage);
         }
     }
@@ -129,7 +153,7 @@ namespace NeuralInference
             this.testHeight = testHeight;
         }
 
-        public float[] Embed(ImageTypes.ImageFrame image)
+        public float[] Embed(Gardalor.Common.FrameData image)
         {
             return this.RunModel(image);
         }
@@ -137,20 +161,20 @@ namespace NeuralInference
         protected override void OnInitialize()
         {
             // Warm-up embeds a blank 24-bit frame of the test size and discards the vector.
-            var testImage = new ImageTypes.ImageFrame(this.testWidth, this.testHeight, DateTime.Now, 24, 0);
+            var testImage = new Gardalor.Common.FrameData(this.testWidth, this.testHeight, DateTime.Now, 24, 0);
             this.RunModel(testImage);
         }
 
-        private unsafe float[] RunModel(ImageTypes.ImageFrame image)
+        private unsafe float[] RunModel(Gardalor.Common.FrameData image)
         {
-            fixed (byte* data = image.Data)
+            fixed (byte* data = image.GetPixelData())
             {
                 var header = new PackedHeader
                 {
-                    Width = image.Width,
-                    Height = image.Height,
+                    Width = image.GetWidth(),
+                    Height = image.GetHeight(),
                     Data = data,
-                    Length = image.BitsPerPixel / 8
+                    Length = image.GetBitsPerPixel() / 8
                 };
                 NativeHandlePair* result = NativeTfMethods.RunVectorModel(this.modelHandle, header);
                 NativeTfMethods.CheckResult(result, "ClassifierVectorModel", true);

@@ -42,7 +42,7 @@ namespace NeuralInference
                     detector = new ObjectDetector3(weights, device);
                     break;
                 case AnalyseTools.NeuralNetworks.FrameworkType.Tensorflow:
-                    detector = new TensorflowDetectorBackend(weights, device.Name);
+                    detector = new TensorflowDetectorBackend(weights, device.Name());
                     break;
 
                 default:
@@ -62,7 +62,7 @@ namespace NeuralInference
             {
                 if (!isFound) return ModelInvokers.StatusCodes.NotFound;
                 // When a pack is found, the status comes entirely from the chosen backend.
-                return detector.Status;
+                return detector.Status();
             }
         }
 
@@ -80,7 +80,7 @@ namespace NeuralInference
         ///<param name="frame">Обрабатываемый кадр</param>
         ///<param name="threshold">Вес скора для фильтрации кадра</param>
         ///<returns>Массив прогнозов</returns>
-        public IEnumerable<Predictions.PredictionBBox> DetectObjects(ImageTypes.ImageFrame frame, float threshold)
+        public IEnumerable<DetectionTypes.DetectionBox> DetectObjects(Gardalor.Common.FrameData frame, float threshold)
         {
             // Throws NullReferenceException when Status is NotFound, because detector was never
             // assigned.

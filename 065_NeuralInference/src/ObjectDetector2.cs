@@ -24,19 +24,19 @@ namespace NeuralInference
                 m_Embedder = new SequenceEmbedder<SkeletonDetectorModel>(modelData, device);
                 // Status reads the field before it is assigned, which is zero, so only the
                 // Initialized flag is set.
-                m_Status = Status | ModelInvokers.StatusCodes.Initialized;
+                m_Status = Status() | ModelInvokers.StatusCodes.Initialized;
             }
             catch
             {
                 // m_Embedder stays null after a failure, so Detect would throw
                 // NullReferenceException. Check Status first.
-                m_Status = Status | ModelInvokers.StatusCodes.InitializeFail;
+                m_Status = Status() | ModelInvokers.StatusCodes.InitializeFail;
             }
         }
 
-        public ModelInvokers.StatusCodes Status
+        public ModelInvokers.StatusCodes Status()
         {
-            get { return m_Status; }
+            return m_Status;
         }
 
         public void Dispose()
@@ -44,7 +44,7 @@ namespace NeuralInference
             m_Embedder?.Dispose();
         }
 
-        public List<PoseSkeleton> Detect(List<ImageTypes.ImageFrame> frames)
+        public List<PoseSkeleton> Detect(List<Gardalor.Common.FrameData> frames)
         {
             // Frames go to EmbedBatch unresized.
             return m_Embedder.EmbedBatch(frames).Select( (float[] arr) => new PoseSkeleton(arr) ).ToList();
@@ -95,7 +95,7 @@ namespace NeuralInference
         public ModelInvokers.StatusCodes Status
         {
             // Check this before Detect. After a NotFound result, m_Detector is null.
-            get { return m_Found ? m_Detector.Status : ModelInvokers.StatusCodes.NotFound; }
+            get { return m_Found ? m_Detector.Status() : ModelInvokers.StatusCodes.NotFound; }
         }
 
         public void Dispose()
@@ -103,7 +103,7 @@ namespace NeuralInference
             m_Detector?.Dispose();
         }
 
-        public IReadOnlyList<Detection> Detect(ImageTypes.ImageFrame frame)
+        public IReadOnlyList<Detection> Detect(Gardalor.Common.FrameData frame)
         {
             return m_Detector.Detect(frame);
         }
@@ -111,7 +111,7 @@ namespace NeuralInference
         /// <summary>
         /// This is passed straight through to the backend along with flag.
         /// </summary>
-        public IReadOnlyList<Detection> Detect(ImageTypes.ImageFrame frame, float threshold, bool flag)
+        public IReadOnlyList<Detection> Detect(Gardalor.Common.FrameData frame, float threshold, bool flag)
         {
             return m_Detector.Detect(frame, threshold, flag);
         }

@@ -2,6 +2,8 @@ namespace NeuralInference
 {
     using DetectionTypes;
     using ImageTypes;
+    using ImageFrame = Gardalor.Common.FrameData;
+    using IImageProcessor = Gardalor.Common.IImageScaler;
     using System;
     using System.Collections.Generic;
     using System.Linq;

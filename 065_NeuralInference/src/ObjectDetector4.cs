@@ -47,7 +47,7 @@ namespace NeuralInference
 
         public void Dispose() { detector?.Dispose(); }
 
-        public IReadOnlyList<Detection> Detect(ImageTypes.ImageFrame frame) => detector.Detect(frame);
-        public IReadOnlyList<Detection> Detect(ImageTypes.ImageFrame frame, float minScore, bool useClassThresholds) => detector.Detect(frame, minScore, useClassThresholds);
+        public IReadOnlyList<Detection> Detect(Gardalor.Common.FrameData frame) => detector.Detect(frame);
+        public IReadOnlyList<Detection> Detect(Gardalor.Common.FrameData frame, float minScore, bool useClassThresholds) => detector.Detect(frame, minScore, useClassThresholds);
     }
 }

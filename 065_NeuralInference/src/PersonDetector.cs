@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using AnalyseTools.NeuralNetworks;
-using MacroscopSdk;
 
 namespace NeuralInference
 {
@@ -67,7 +66,7 @@ namespace NeuralInference
         /// <summary>
         /// confidence varies per call, while threshold is fixed at construction.
         /// </summary>
-        public System.Collections.Generic.IReadOnlyList<Detection> DetectPersons(ImageTypes.ImageFrame sourceFrame, float confidence)
+        public System.Collections.Generic.IReadOnlyList<Detection> DetectPersons(Gardalor.Common.FrameData sourceFrame, float confidence)
         {
             return detector.DetectWithThresholds(sourceFrame, confidence, threshold);
         }

@@ -39,10 +39,10 @@ namespace NeuralInference
                 // The TensorRT backend takes only the device index and ignores rois, while the
                 // TensorFlow backend uses them.
                 case AnalyseTools.NeuralNetworks.FrameworkType.TensorRT:
-                    embedder = new FireDetectorModel(weights, device.Index);
+                    embedder = new FireDetectorModel(weights, device.Index());
                     break;
                 case AnalyseTools.NeuralNetworks.FrameworkType.Tensorflow:
-                    embedder = new RegionScorerModel(weights, device.Name);
+                    embedder = new RegionScorerModel(weights, device.Name());
                     break;
 
                 default:
@@ -60,7 +60,7 @@ namespace NeuralInference
             get
             {
                 if (!isFound) return ModelInvokers.StatusCodes.NotFound;
-                return embedder.Status;
+                return embedder.Status();
             }
         }
 
@@ -77,7 +77,7 @@ namespace NeuralInference
         ///</summary>
         ///<param name="images">Список обрабатываемых кадров</param>
         ///<returns>Список предсказаний наличия огня</returns>
-        public float[] ScoreRegions(List<ImageTypes.ImageFrame> images, List<Rectangle> rois)
+        public float[] ScoreRegions(List<Gardalor.Common.FrameData> images, List<Rectangle> rois)
         {
             // The TensorFlow path returns null unless exactly 9 images are given.
             return embedder.EmbedRegions(images, rois);

@@ -31,7 +31,7 @@ namespace NeuralInference
         /// </param>
         /// <param name="rois">Области интереса на кадрах</param>
         /// <returns>Массив прогнозов</returns>
-        public float[] EmbedRegions(List<ImageTypes.ImageFrame> images, List<Rectangle> rois)
+        public float[] EmbedRegions(List<Gardalor.Common.FrameData> images, List<Rectangle> rois)
         {
             // Returns null when images.Count is not 9.
             return modelCache.Model.RunPatches(images, rois);
@@ -40,7 +40,7 @@ namespace NeuralInference
         /// <summary>
         /// Получить статус загрузки модуля в память
         /// </summary>
-        public ModelInvokers.StatusCodes Status => modelCache.Model.CurrentStatus;
+        public ModelInvokers.StatusCodes Status() => modelCache.Model.CurrentStatus();
 
         public void Dispose()
         {

@@ -24,12 +24,12 @@ namespace NeuralInference
         {
             // The warm-up batch mirrors the fixed input shape: 9 frames of 512×512 and 225 rois of
             // 64×64.
-            List<ImageTypes.ImageFrame> images = new List<ImageTypes.ImageFrame>() { };
+            List<Gardalor.Common.FrameData> images = new List<Gardalor.Common.FrameData>() { };
 
             for (int i = 0; i < 9; i++)
             {
                 // The frames are blank, because only the input shape matters for the warm-up call.
-                var frame = new ImageTypes.ImageFrame(512, 512, System.DateTime.Now, 24, 0);
+                var frame = new Gardalor.Common.FrameData(512, 512, System.DateTime.Now, 24, 0);
                 images.Add(frame);
             }
 
@@ -51,7 +51,7 @@ namespace NeuralInference
         /// </param>
         /// <param name="rois">Области интереса на кадрах</param>
         /// <returns>Массив прогнозов</returns>
-        public unsafe float[] RunPatches(List<ImageTypes.ImageFrame> images, List<Rectangle> rois)
+        public unsafe float[] RunPatches(List<Gardalor.Common.FrameData> images, List<Rectangle> rois)
         {
             // The batch size is fixed at 9; any other count returns null and nothing runs.
             if (images.Count != 9) return null;
@@ -63,7 +63,7 @@ namespace NeuralInference
             for (int i = 0; i < images.Count; i++)
             {
                 // Frames are packed back to back, so frame i starts at i × 786432.
-                System.Buffer.BlockCopy(images[i].GetRawData(), 0, src, i * msize, msize);               
+                System.Buffer.BlockCopy(images[i].GetPixelData(), 0, src, i * msize, msize);               
             }
 
             // Both arrays stay pinned until the native call returns, so their pointers remain
@@ -98,7 +98,7 @@ namespace NeuralInference
                 // valid afterwards.
                 var resultData = (FloatVectorResult*)result->Handle;
 
-                var logits = new float[resultData->Size];
+                var logits = new float[resultData->Length];
                 for (var i = 0; i < logits.Length; i++)
                 {
                     logits[i] = resultData->Values[i];

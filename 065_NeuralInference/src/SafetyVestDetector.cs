@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using AnalyseTools.NeuralNetworks;
-using MacroscopSdk;
 
 namespace NeuralInference
 {
@@ -14,7 +13,7 @@ namespace NeuralInference
         private readonly bool isAvailable;
         private readonly DetectorBase2 detector;
 
-        public SafetyVestDetector(ComputeDevice registrator, ImageTypes.IImageProcessor resizer)
+        public SafetyVestDetector(ComputeDevice registrator, Gardalor.Common.IImageScaler resizer)
         {
             // If the plug-in folder is not found, the detector stays null and Status reports
             // NotFound.
@@ -65,7 +64,7 @@ namespace NeuralInference
         /// <summary>
         /// Returns float.MinValue when no usable region can be cropped around the joints.
         /// </summary>
-        public float Score(ImageTypes.ImageFrame sourceFrame, PoseSkeleton helmet)
+        public float Score(Gardalor.Common.FrameData sourceFrame, PoseSkeleton helmet)
         {
             return detector.ScoreImage(sourceFrame, helmet);
         }

@@ -43,9 +43,9 @@ namespace NeuralInference
 
         [SpecialName] public ModelInvokers.StatusCodes Status() => status;
 
-        public IReadOnlyList<Detection> Detect(ImageTypes.ImageFrame frame) => Detect(frame, defaultThreshold, true);
+        public IReadOnlyList<Detection> Detect(Gardalor.Common.FrameData frame) => Detect(frame, defaultThreshold, true);
 
-        public IReadOnlyList<Detection> Detect(ImageTypes.ImageFrame frame, float minScore, bool useClassThresholds) {
+        public IReadOnlyList<Detection> Detect(Gardalor.Common.FrameData frame, float minScore, bool useClassThresholds) {
             var detections = runner.Detect(frame, minScore, overlapThreshold);
             if (!useClassThresholds) return detections;
             var filtered = detections.Where(PassesClassThreshold).ToList();

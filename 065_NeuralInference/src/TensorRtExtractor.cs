@@ -14,10 +14,10 @@ namespace NeuralInference
     internal sealed class TensorRtExtractor : IFloatArrayStreamInvoker, IDisposable
     {
         private readonly SequenceEmbedder<HumanIndexerModel> embedder;
-        private readonly ImageTypes.IImageProcessor imageProcessor;
+        private readonly Gardalor.Common.IImageScaler imageProcessor;
         private readonly ModelInvokers.StatusCodes status;
 
-        public TensorRtExtractor(ImageTypes.IImageProcessor processor, byte[] modelData, ComputeDevice device) {
+        public TensorRtExtractor(Gardalor.Common.IImageScaler processor, byte[] modelData, ComputeDevice device) {
             imageProcessor = processor;
             try {
                 embedder = new SequenceEmbedder<HumanIndexerModel>(modelData, device);
@@ -34,10 +34,10 @@ namespace NeuralInference
         /// ToList resizes every frame before the batch call, so a large list holds all of the
         /// resized copies at once.
         /// </summary>
-        public IEnumerable<float[]> InferEmbeddingStream(List<ImageTypes.ImageFrame> frames) => embedder.EmbedBatch(frames.Select(ResizeFrame).ToList());
+        public IEnumerable<float[]> InferEmbeddingStream(List<Gardalor.Common.FrameData> frames) => embedder.EmbedBatch(frames.Select(ResizeFrame).ToList());
 
         public void Dispose() { embedder?.Dispose(); }
 
-        private ImageTypes.ImageFrame ResizeFrame(ImageTypes.ImageFrame frame) => ImageResizer.ResizeAndCenter(imageProcessor, frame, 64, 128);
+        private Gardalor.Common.FrameData ResizeFrame(Gardalor.Common.FrameData frame) => ImageResizer.ResizeAndCenter(imageProcessor, frame, 64, 128);
     }
 }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ModelInvokers;
-using MacroscopSdk;
 
 namespace NeuralInference
 {
@@ -39,7 +38,7 @@ namespace NeuralInference
             embedder?.Dispose();
         }
 
-        public float PredictScore(ImageTypes.ImageFrame frame)
+        public float PredictScore(Gardalor.Common.FrameData frame)
         {
             if (frame == null)
             {
@@ -47,7 +46,7 @@ namespace NeuralInference
             }
 
             // The first value of the single-frame batch output is returned as the score.
-            var result = embedder.EmbedBatch(new List<ImageTypes.ImageFrame> { frame }).First().First();
+            var result = embedder.EmbedBatch(new List<Gardalor.Common.FrameData> { frame }).First().First();
             return result;
         }
     }

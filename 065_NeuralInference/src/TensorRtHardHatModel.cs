@@ -1,6 +1,5 @@
 using System;
 using AnalyseTools.NeuralNetworks;
-using MacroscopSdk;
 
 namespace NeuralInference
 {

@@ -6,6 +6,8 @@ namespace NeuralInference
 
     using global::ModelInvokers;
     using ImageTypes;
+    using ImageFrame = Gardalor.Common.FrameData;
+    using IImageProcessor = Gardalor.Common.IImageScaler;
     using JetBrains.Annotations;
     using AnalyseTools.NeuralNetworks;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using ModelInvokers;
 using Gardalor.Services;
 using ImageHelpers;
-using MacroscopSdk;
 
 namespace NeuralInference
 {
@@ -15,12 +14,12 @@ namespace NeuralInference
     /// </summary>
     internal class TensorRtVestDetector : DetectorBase2
     {
-        private readonly ImageTypes.IImageProcessor resizer;
+        private readonly Gardalor.Common.IImageScaler resizer;
         private readonly Size inputSize;
         private readonly SequenceEmbedder<TensorRtVestModel> embedder;
         private readonly StatusCodes status;
 
-        public TensorRtVestDetector(byte[] resourceBytes, ComputeDevice device, ImageTypes.IImageProcessor resizer)
+        public TensorRtVestDetector(byte[] resourceBytes, ComputeDevice device, Gardalor.Common.IImageScaler resizer)
         {
             this.resizer = resizer;
             inputSize = new Size(96, 96);
@@ -41,19 +40,19 @@ namespace NeuralInference
             return status;
         }
 
-        public override float ScoreImage(ImageTypes.ImageFrame cuttedFrame, PoseSkeleton skeleton)
+        public override float ScoreImage(Gardalor.Common.FrameData cuttedFrame, PoseSkeleton skeleton)
         {
-            ImageTypes.ImageFrame region = CropAroundPoints(cuttedFrame, skeleton.GetKeyJoints());
+            Gardalor.Common.FrameData region = CropAroundPoints(cuttedFrame, skeleton.GetKeyJoints());
             if (region == null)
             {
                 return float.MinValue;
             }
 
             // Resized to the same 96x96 input the TensorFlow path uses.
-            ImageTypes.ImageFrame resized = resizer.Hm051i7gkCo(region, inputSize, ScaleQuality.High);
+            Gardalor.Common.FrameData resized = resizer.Resize(region, inputSize, ScaleQuality.High);
 
             // A batch of one frame is embedded; its first output value is the score.
-            var result = embedder.EmbedBatch(new List<ImageTypes.ImageFrame> { resized }).First().First();
+            var result = embedder.EmbedBatch(new List<Gardalor.Common.FrameData> { resized }).First().First();
             return result;
         }
 

@@ -13,9 +13,9 @@ namespace NeuralInference
     internal sealed class TensorflowExtractor : IFloatArrayStreamInvoker, IDisposable
     {
         private readonly SharedModelCache<FeatureModel> modelCache;
-        private readonly ImageTypes.IImageProcessor imageProcessor;
+        private readonly Gardalor.Common.IImageScaler imageProcessor;
 
-        public TensorflowExtractor(ImageTypes.IImageProcessor processor, byte[] modelData, string deviceName) {
+        public TensorflowExtractor(Gardalor.Common.IImageScaler processor, byte[] modelData, string deviceName) {
             imageProcessor = processor;
             modelCache = new SharedModelCache<FeatureModel>(modelData, deviceName);
         }
@@ -28,9 +28,9 @@ namespace NeuralInference
         /// Select is lazy. No frame is embedded until the caller enumerates the result, so it must
         /// be enumerated before Dispose.
         /// </summary>
-        public IEnumerable<float[]> InferEmbeddingStream(List<ImageTypes.ImageFrame> frames) => frames.Select(EmbedFrame);
+        public IEnumerable<float[]> InferEmbeddingStream(List<Gardalor.Common.FrameData> frames) => frames.Select(EmbedFrame);
 
-        private float[] EmbedFrame(ImageTypes.ImageFrame frame) {
+        private float[] EmbedFrame(Gardalor.Common.FrameData frame) {
             // Frames are resized to 64x128, the input size that FeatureModel declares.
             var resized = ImageResizer.ResizeAndCenter(imageProcessor, frame, 64, 128);
             return modelCache.Model.Embed(resized);

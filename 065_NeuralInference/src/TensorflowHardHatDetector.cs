@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
 using ModelInvokers;
-using MacroscopSdk;
 
 namespace NeuralInference
 {
@@ -27,7 +26,7 @@ namespace NeuralInference
             models?.Dispose();
         }
 
-        public float PredictScore(ImageTypes.ImageFrame frame)
+        public float PredictScore(Gardalor.Common.FrameData frame)
         {
             // Null frames are not scored; float.MinValue marks them.
             if (frame == null)

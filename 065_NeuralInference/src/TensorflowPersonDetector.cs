@@ -1,6 +1,5 @@
 using System;
 using ModelInvokers;
-using MacroscopSdk;
 
 namespace NeuralInference
 {
@@ -26,7 +25,7 @@ namespace NeuralInference
             models.Dispose();
         }
 
-        public System.Collections.Generic.IReadOnlyList<Detection> DetectWithThresholds(ImageTypes.ImageFrame sourceFrame, float confidence, float threshold)
+        public System.Collections.Generic.IReadOnlyList<Detection> DetectWithThresholds(Gardalor.Common.FrameData sourceFrame, float confidence, float threshold)
         {
             return models.Model.Detect(sourceFrame, confidence, threshold);
         }

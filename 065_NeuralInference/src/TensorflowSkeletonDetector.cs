@@ -42,7 +42,7 @@ namespace NeuralInference
         {
             // Initialisation failures show up only in the backend's Status. NotFound covers only a
             // missing library.
-            get { return m_Found ? m_Invoker.Status : ModelInvokers.StatusCodes.NotFound; }
+            get { return m_Found ? m_Invoker.Status() : ModelInvokers.StatusCodes.NotFound; }
         }
 
         public void Dispose()
@@ -50,7 +50,7 @@ namespace NeuralInference
             m_Invoker?.Dispose();
         }
 
-        public List<PoseSkeleton> Detect(List<ImageTypes.ImageFrame> frames)
+        public List<PoseSkeleton> Detect(List<Gardalor.Common.FrameData> frames)
         {
             // The TensorRT backend returns one skeleton per output of EmbedBatch. The TensorFlow
             // backend returns one per frame, in input order.
@@ -67,9 +67,9 @@ namespace NeuralInference
             m_ModelCache = new SharedModelCache<PoseModel>(modelData, deviceName);
         }
 
-        public ModelInvokers.StatusCodes Status
+        public ModelInvokers.StatusCodes Status()
         {
-            get { return m_ModelCache.Model.CurrentStatus(); }
+            return m_ModelCache.Model.CurrentStatus();
         }
 
         public void Dispose()
@@ -81,7 +81,7 @@ namespace NeuralInference
         /// Frames are run through the model one at a time, without batching or resizing. Each raw
         /// output vector becomes one PoseSkeleton.
         /// </summary>
-        public List<PoseSkeleton> Detect(List<ImageTypes.ImageFrame> frames)
+        public List<PoseSkeleton> Detect(List<Gardalor.Common.FrameData> frames)
         {
             var result = new List<PoseSkeleton>();
 

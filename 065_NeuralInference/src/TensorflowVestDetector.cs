@@ -2,7 +2,6 @@ using System.Drawing;
 using Gardalor.Services;
 using ImageHelpers;
 using ModelInvokers;
-using MacroscopSdk;
 
 namespace NeuralInference
 {
@@ -12,11 +11,11 @@ namespace NeuralInference
     /// </summary>
     internal class TensorflowVestDetector : DetectorBase2
     {
-        private readonly ImageTypes.IImageProcessor resizer;
+        private readonly Gardalor.Common.IImageScaler resizer;
         private readonly Size inputSize;
         private readonly SharedModelCache<VestClassifierNet> model;
 
-        public TensorflowVestDetector(byte[] resourceBytes, string walkthroughHardware, ImageTypes.IImageProcessor resizer)
+        public TensorflowVestDetector(byte[] resourceBytes, string walkthroughHardware, Gardalor.Common.IImageScaler resizer)
         {
             this.resizer = resizer;
             // Must match the 96x96 input that VestClassifierNet declares.
@@ -34,9 +33,9 @@ namespace NeuralInference
             model?.Dispose();
         }
 
-        public override float ScoreImage(ImageTypes.ImageFrame cuttedFrame, PoseSkeleton helmet)
+        public override float ScoreImage(Gardalor.Common.FrameData cuttedFrame, PoseSkeleton helmet)
         {
-            ImageTypes.ImageFrame poiFrame = CropAroundPoints(cuttedFrame, helmet.GetKeyJoints());
+            Gardalor.Common.FrameData poiFrame = CropAroundPoints(cuttedFrame, helmet.GetKeyJoints());
             if (poiFrame == null)
             {
                 // float.MinValue signals that the frame was not scored, not that the score was
@@ -44,7 +43,7 @@ namespace NeuralInference
                 return float.MinValue;
             }
 
-            ImageTypes.ImageFrame color96x96Frame = resizer.Hm051i7gkCo(poiFrame, inputSize, ScaleQuality.High);
+            Gardalor.Common.FrameData color96x96Frame = resizer.Resize(poiFrame, inputSize, ScaleQuality.High);
             var result = model.Model.Score(color96x96Frame);
             return result;
         }

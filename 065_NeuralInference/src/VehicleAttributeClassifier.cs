@@ -64,14 +64,14 @@ namespace NeuralInference
             m_ModelCache = new SharedModelCache<AttributeModel>(modelData, deviceName);
         }
 
-        public List<Gardalor.Analysis.ObjectColor> InferColors(List<ImageTypes.ImageFrame> frames)
+        public List<Gardalor.Analysis.ObjectColor> InferColors(List<Gardalor.Common.FrameData> frames)
         {
             return frames.Select(InferColor).ToList();
         }
 
-        public ModelInvokers.StatusCodes Status
+        public ModelInvokers.StatusCodes Status()
         {
-            get { return m_ModelCache.Model.CurrentStatus(); }
+            return m_ModelCache.Model.CurrentStatus();
         }
 
         public void Dispose()
@@ -83,7 +83,7 @@ namespace NeuralInference
         /// The output vector is read as 10 colour scores followed by 8 type scores. It must hold at
         /// least 18 floats, or BlockCopy throws.
         /// </summary>
-        private Tuple<Gardalor.Analysis.ObjectColor, Gardalor.Analysis.VehicleCategories> InferAttributes(ImageTypes.ImageFrame frame)
+        private Tuple<Gardalor.Analysis.ObjectColor, Gardalor.Analysis.VehicleCategories> InferAttributes(Gardalor.Common.FrameData frame)
         {
             var array = m_ModelCache.Model.Embed(frame);
 
@@ -129,7 +129,7 @@ namespace NeuralInference
             return result;
         }
 
-        private Gardalor.Analysis.ObjectColor InferColor(ImageTypes.ImageFrame frame)
+        private Gardalor.Analysis.ObjectColor InferColor(Gardalor.Common.FrameData frame)
         {
             // The category is computed and then discarded. Only the colour reaches callers.
             return InferAttributes(frame).Item1;
@@ -171,23 +171,23 @@ namespace NeuralInference
         };
 
         private readonly SequenceEmbedder<VehicleAttribExtractorModel> m_Embedder;
-        private readonly ImageTypes.IImageProcessor m_ImageProcessor;
+        private readonly Gardalor.Common.IImageScaler m_ImageProcessor;
         private readonly ModelInvokers.StatusCodes m_Status;
 
-        public TensorRtVehicleAttributes(byte[] modelData, ComputeDevice device, ImageTypes.IImageProcessor imageProcessor)
+        public TensorRtVehicleAttributes(byte[] modelData, ComputeDevice device, Gardalor.Common.IImageScaler imageProcessor)
         {
             try
             {
                 m_Embedder = new SequenceEmbedder<VehicleAttribExtractorModel>(modelData, device);
                 // Status reads the still-zero field during construction, so m_Status ends up as
                 // the Initialized flag alone.
-                m_Status = Status | ModelInvokers.StatusCodes.Initialized;
+                m_Status = Status() | ModelInvokers.StatusCodes.Initialized;
             }
             catch
             {
                 // On failure m_Embedder stays null, and InferColors would throw. Check Status
                 // first.
-                m_Status = Status | ModelInvokers.StatusCodes.InitializeFail;
+                m_Status = Status() | ModelInvokers.StatusCodes.InitializeFail;
             }
 
             // This is assigned after the try block, so the image processor is kept even when model
@@ -195,12 +195,12 @@ namespace NeuralInference
             m_ImageProcessor = imageProcessor;
         }
 
-        public ModelInvokers.StatusCodes Status
+        public ModelInvokers.StatusCodes Status()
         {
-            get { return m_Status; }
+            return m_Status;
         }
 
-        public List<Gardalor.Analysis.ObjectColor> InferColors(List<ImageTypes.ImageFrame> frames)
+        public List<Gardalor.Analysis.ObjectColor> InferColors(List<Gardalor.Common.FrameData> frames)
         {
             var result = new List<Gardalor.Analysis.ObjectColor>();
 
@@ -244,11 +244,11 @@ namespace NeuralInference
             return result;
         }
 
-        private ImageTypes.ImageFrame Resize(ImageTypes.ImageFrame frame)
+        private Gardalor.Common.FrameData Resize(Gardalor.Common.FrameData frame)
         {
             // Frames are stretched to exactly 60x60. This is not the aspect-keeping
             // ResizeAndCenter used by the embedders.
-            return m_ImageProcessor.Scale(frame, new System.Drawing.Size(60, 60), Gardalor.Services.ScaleQuality.Good);
+            return m_ImageProcessor.Resize(frame, new System.Drawing.Size(60, 60), Gardalor.Services.ScaleQuality.Good);
         }
     }
 
@@ -257,7 +257,7 @@ namespace NeuralInference
         private readonly IObjectColorInvoker m_Invoker;
         private readonly bool m_Found;
 
-        public VehicleAttributeClassifier(ComputeDevice device, ImageTypes.IImageProcessor imageProcessor)
+        public VehicleAttributeClassifier(ComputeDevice device, Gardalor.Common.IImageScaler imageProcessor)
         {
             var name = FrameworkLocator.FindLibraryPath(Guid.Parse("8D265EBF-BE7A-4370-A131-4EDEB60E12C3"));
             if (string.IsNullOrEmpty(name))
@@ -289,7 +289,7 @@ namespace NeuralInference
         {
             // NotFound means the library path was empty. Classify must not be called then, because
             // m_Invoker is null.
-            get { return m_Found ? m_Invoker.Status : ModelInvokers.StatusCodes.NotFound; }
+            get { return m_Found ? m_Invoker.Status() : ModelInvokers.StatusCodes.NotFound; }
         }
 
         public void Dispose()
@@ -297,7 +297,7 @@ namespace NeuralInference
             m_Invoker?.Dispose();
         }
 
-        public List<Gardalor.Analysis.ObjectColor> Classify(List<ImageTypes.ImageFrame> frames)
+        public List<Gardalor.Analysis.ObjectColor> Classify(List<Gardalor.Common.FrameData> frames)
         {
             // The colours come back in the same order as the frames, one per frame.
             return m_Invoker.InferColors(frames);

@@ -16,11 +16,11 @@ namespace NeuralInference {
         /// to ApplySettings.
         /// </summary>
         private Gardalor.Services.ScaleQuality scaleQuality;
-        private readonly ImageTypes.IImageProcessor imageProcessor;
+        private readonly Gardalor.Common.IImageScaler imageProcessor;
 
         /// <summary>Инициализирует новый объект <see cref="VehicleDetector"/>.</summary>
         /// <param name="imageProcessor">Обработчик изображений</param>
-        public VehicleDetector(ImageTypes.IImageProcessor imageProcessor) {
+        public VehicleDetector(Gardalor.Common.IImageScaler imageProcessor) {
             // Kept for the resize step in DetectObjects.
             this.imageProcessor = imageProcessor;
             session = new NativeDetection.NativeDetectionEngine();
@@ -43,7 +43,7 @@ namespace NeuralInference {
         /// <param name="frame">Кадр</param>
         /// <param name="regionSet">Области интереса (если отсутствуют, задать <see langword="null"/>)</param>
         /// <returns>Возвращает коллекцию обнаруженных объектов.</returns>
-        public System.Collections.Generic.List<ClassifiedBox> DetectObjects(ImageTypes.ImageFrame frame, ImageTypes.RegionSet regionSet) {
+        public System.Collections.Generic.List<ClassifiedBox> DetectObjects(Gardalor.Common.FrameData frame, ImageTypes.RegionSet regionSet) {
             // Result list handed to overlap suppression. Boxes are added only when they pass the
             // size filter.
             System.Collections.Generic.List<ClassifiedBox> result = new System.Collections.Generic.List<ClassifiedBox>();
@@ -66,7 +66,7 @@ namespace NeuralInference {
             }
             // Refers to the resized frame, if there was one, so later sizes are measured against
             // the image the engine actually saw.
-            ImageTypes.ImageFrame scaledFrame = frame;
+            Gardalor.Common.FrameData scaledFrame = frame;
             if(regionSet != null) {
                 // Regions are widened and normalized to 0..1 against the region set's own size,
                 // not the frame size.

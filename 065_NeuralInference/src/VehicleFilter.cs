@@ -4,6 +4,8 @@ namespace NeuralInference
     using System.Collections.Generic;
 
     using ImageTypes;
+    using ImageFrame = Gardalor.Common.FrameData;
+    using IImageProcessor = Gardalor.Common.IImageScaler;
     using JetBrains.Annotations;
     using ModelInvokers;
     using AnalyseTools.NeuralNetworks;

@@ -16,6 +16,13 @@ namespace Analysis.Bricks
             Target = new Image { Data = (byte*)_pin.AddrOfPinnedObject(), width = width, height = height, stride = stride };
         }
 
+        public unsafe SafeImage(byte[] data, int width, int height, int stride, ulong time) : this(data, width, height, stride)
+        {
+            var image = Target;
+            image.time = time;
+            Target = image;
+        }
+
         public unsafe SafeImage(IntPtr data, int width, int height, int stride)
         {
             Target = new Image { Data = (byte*)data, width = width, height = height, stride = stride };

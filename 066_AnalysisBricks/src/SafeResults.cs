@@ -52,7 +52,7 @@ namespace Analysis.Bricks
     {
         internal SafeMosseTrackerResult(MosseTrackerResult target) : base(target) { }
 
-        public AbsRect Bbox { get { return Target.Bbox; } }
+        public Interop.ShortRectPair Bbox { get { return MosseRects.ToShort(Target.Bbox); } }
         public bool IsTracking { get { return Target.IsTracking; } }
     }
 
@@ -74,5 +74,33 @@ namespace Analysis.Bricks
     public class SafeTransformResult : SafeData<TransformResult>
     {
         internal SafeTransformResult(TransformResult target) : base(target) { }
+    }
+
+    /// <summary>
+    /// Input of one tracker update: the frame and, when not empty, the region to (re)start on.
+    /// </summary>
+    public class SafeMosseTrackerData : SafeData<MosseTrackerData>
+    {
+        public SafeMosseTrackerData(SafeImage image, Interop.ShortRectPair region)
+        {
+            Target = new MosseTrackerData { Frame = image.Target, Bbox = MosseRects.ToAbs(region) };
+        }
+    }
+
+    internal static class MosseRects
+    {
+        public static AbsRect ToAbs(Interop.ShortRectPair r)
+        {
+            return new AbsRect { Pos = new AbsPoint { X = r.Offset.Left, Y = r.Offset.Top }, Size = new AbsSize { Width = r.Size.Width, Height = r.Size.Height } };
+        }
+
+        public static Interop.ShortRectPair ToShort(AbsRect r)
+        {
+            return new Interop.ShortRectPair
+            {
+                Offset = new Interop.ShortOffset { Left = (short)r.Pos.X, Top = (short)r.Pos.Y },
+                Size = new Interop.ShortSize { Width = (short)r.Size.Width, Height = (short)r.Size.Height }
+            };
+        }
     }
 }

@@ -1,5 +1,7 @@
 using System;
 using ImageTypes;
+using ImageFrame = Gardalor.Common.FrameData;
+using IImageProcessor = Gardalor.Common.IImageScaler;
 
 namespace AnalyseTools.Exceptions
 {

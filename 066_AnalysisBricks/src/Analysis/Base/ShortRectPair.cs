@@ -81,7 +81,8 @@ namespace Analysis.Bricks
     public enum TrackingPreset
     {
         MotionObjects=0,
-        DetectorObjects=1
+        DetectorObjects=1,
+        Face=2
     }
 }
 
