@@ -26,6 +26,6 @@ namespace ColorTools
         /// <summary>
         /// Pages records at the given time, skipping offset and returning at most count.
         /// </summary>
-        IEnumerable<ITimestampSource> QueryRecords(DateTime dateTime, int count, int offset);
+        IEnumerable<ITimestampSource> QueryRecords(DateTime dateTime, int offset, int count);
     }
 }
