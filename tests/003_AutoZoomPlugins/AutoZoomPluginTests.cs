@@ -20,7 +20,9 @@ namespace Tests.AutoZoom
 
         private AnalystFeeder Start(object settings)
         {
-            var feeder = new AnalystFeeder(PluginFolder.Load(), (channel, e, alarm) => _events.Add(Tuple.Create(channel, ((AutoZoomEvent)e).ZoomRect)));
+            var flow = new PluginEventFlow();
+            flow.Raised += (channel, e, alarm) => _events.Add(Tuple.Create(channel, ((AutoZoomEvent)e).ZoomRect));
+            var feeder = new AnalystFeeder(PluginFolder.Load(), flow.Raise);
             feeder.Start(new[] { new AnalystChannelSetting(Channel, AnalystId, settings) });
             return feeder;
         }
