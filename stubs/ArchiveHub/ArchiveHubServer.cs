@@ -2,7 +2,7 @@
 // archive-episodes agent (002_Gardalor) talks to. It is not the real archive. It serves a SignalR
 // hub at <url>/hub on loopback, MessagePack protocol, Basic authorisation checked against one
 // configured user, and keeps the episodes it is sent in memory:
-//   UploadArchiveEpisode(episodeId, stream of frames) -> upload status (0 = SuccessfullyUploaded)
+//   UploadArchiveEpisode(episodeId, stream of frames) -> upload status (SuccessfullyUploaded)
 //   DownloadArchiveEpisode(downloadId, episodeId, lastFrameTime, receiverParams, startIndex)
 //       -> stream of the kept frames later than lastFrameTime; an unknown episode is reported
 //          through "SendDownloadStatusAsync"(downloadId, EpisodeNotFound).
@@ -63,7 +63,6 @@ namespace ArchiveHubStandIn
 
     public class ArchiveHub : Hub
     {
-        private const int SuccessfullyUploaded = 0, UnknownError = 6, EpisodeNotFound = 5;
         private readonly EpisodeStore _store;
 
         public ArchiveHub(EpisodeStore store)
@@ -71,7 +70,7 @@ namespace ArchiveHubStandIn
             _store = store;
         }
 
-        public async Task<int> UploadArchiveEpisode(long episodeId, IAsyncEnumerable<FrameDto> frames)
+        public async Task<ArchiveEpisodeUploadStatus> UploadArchiveEpisode(long episodeId, IAsyncEnumerable<FrameDto> frames)
         {
             var received = new List<FrameDto>();
             try
@@ -86,10 +85,10 @@ namespace ArchiveHubStandIn
             }
             catch (Exception)
             {
-                return UnknownError;
+                return ArchiveEpisodeUploadStatus.UnknownError;
             }
             _store.Episodes[episodeId] = received;
-            return SuccessfullyUploaded;
+            return ArchiveEpisodeUploadStatus.SuccessfullyUploaded;
         }
 
         public async IAsyncEnumerable<FrameDto> DownloadArchiveEpisode(Guid downloadId, long episodeId, DateTime lastFrameTime,
@@ -97,7 +96,7 @@ namespace ArchiveHubStandIn
         {
             if (!_store.Episodes.TryGetValue(episodeId, out var frames))
             {
-                await Clients.Caller.SendAsync("SendDownloadStatusAsync", downloadId, EpisodeNotFound, cancellationToken);
+                await Clients.Caller.SendAsync("SendDownloadStatusAsync", downloadId, ArchiveEpisodeDownloadStatus.EpisodeNotFound, cancellationToken);
                 yield break;
             }
             // A resumed download asks for the frames after the last one it got.
@@ -109,6 +108,19 @@ namespace ArchiveHubStandIn
         }
     }
 
+    // SignalR's MessagePack protocol writes enums by name, so these carry the agent's names and
+    // the frame DTO keeps the agent's enum fields as names.
+    public enum ArchiveEpisodeUploadStatus
+    {
+        SuccessfullyUploaded = 0,
+        UnknownError = 6,
+    }
+
+    public enum ArchiveEpisodeDownloadStatus
+    {
+        EpisodeNotFound = 5,
+    }
+
     /// <summary>Same MessagePack layout as the agent's RawFrameWrapperDto.</summary>
     [MessagePackObject]
     public class FrameDto
@@ -118,8 +130,8 @@ namespace ArchiveHubStandIn
         [Key(2)] public int UndecodedRefDataLength { get; set; }
         [Key(3)] public byte[] UndecodedRefDataBytes { get; set; }
         [Key(4)] public byte[] AdditionalData { get; set; }
-        [Key(5)] public int EncodingFormat { get; set; }
-        [Key(6)] public int FrameType { get; set; }
+        [Key(5)] public string EncodingFormat { get; set; }
+        [Key(6)] public string FrameType { get; set; }
         [Key(7)] public int DependenciesCount { get; set; }
         [Key(8)] public byte[] FrameIdBytes { get; set; }
         [Key(9)] public byte[] PrevFrameIdBytes { get; set; }
@@ -140,6 +152,6 @@ namespace ArchiveHubStandIn
         [Key(7)] public bool CanSkipFrames { get; set; }
         [Key(8)] public bool ForceOnlyI { get; set; }
         [Key(9)] public bool OneVideoFrameOnly { get; set; }
-        [Key(10)] public int SearchType { get; set; }
+        [Key(10)] public string SearchType { get; set; }
     }
 }
