@@ -14,17 +14,17 @@ namespace Mp4Boxes
 
 		public AccessControlAnalystInfo() { }
 
-		public override Guid GetAnalystId()
+		public override Guid AnalystId()
 		{
 			return analystId;
 		}
 
-		public override string GetAnalystName()
+		public override string AnalystNameKey()
 		{
 			return analystName;
 		}
 
-		public override string GetAnalystDescription()
+		public override string Description()
 		{
 			return analystDescription;
 		}

@@ -24,11 +24,6 @@ namespace Mp4Boxes
             Buffer.BlockCopy(source, 0, target.GetArray(), target.GetOffset() + offset, source.Length);
         }
 
-        public static void CopyFrom(this ArchiveReadContext.ByteBuffer target, ByteBuffer source, int offset = 0)
-        {
-            Buffer.BlockCopy(source.GetArray(), source.GetOffset(), target.GetArray(), target.GetOffset() + offset, source.GetCount());
-        }
-
         public static void Clear(this ArchiveReadContext.ByteBuffer buffer)
         {
             Array.Clear(buffer.GetArray(), buffer.GetOffset(), buffer.GetCount());

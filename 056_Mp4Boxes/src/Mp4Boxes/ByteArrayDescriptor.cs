@@ -2,7 +2,7 @@ using Basic.Parsing.ContentLevel.Mp4Parser;
 
 namespace Mp4Boxes
 {
-    public class ByteArrayDescriptor : BoxParseResult
+    public class ByteArrayDescriptor : Mp4Descriptor
     {
         private byte[] data;
 

@@ -8,7 +8,7 @@ namespace Mp4Boxes
 	/// Shared base for camera connections. It copies the address, the narrow flag and the login
 	/// from the connection parameters.
 	/// </summary>
-	public abstract class CameraConnectionBase : ArchiveReadContext.CameraDeviceContract
+	public abstract partial class CameraConnectionBase : ArchiveReadContext.CameraDeviceContract
 	{
 		protected Gardalor.RealTimeFrameProviding.ConnectionParameters connectionParameters;
 		protected string address;

@@ -27,7 +27,7 @@ namespace Mp4Boxes
         {
             // Parses the nested box from the stream. If the result is not a ContainerBox, the
             // child becomes null and nothing is written later.
-            BoxParseResult atomHeaderUncompressed = new BoxParser2().Parse(stream);
+            Mp4Descriptor atomHeaderUncompressed = new DescriptorReader().ReadDescriptor(stream);
             SetChildBox(atomHeaderUncompressed as ContainerBox);
         }
 

@@ -9,6 +9,10 @@ namespace Mp4Boxes
 
         public abstract string ServiceName { get; }
 
+        public abstract void StartDiscovery();
+
+        public abstract void StopDiscovery();
+
         /// <summary>
         /// Same lock-free compare-and-swap subscription as the doorphone handlers.
         /// </summary>

@@ -5,8 +5,8 @@ namespace Mp4Boxes
 {
     public class FogDetectionAnalyst : AnalystInfoBase
     {
-        public override Guid Id { get; } = AnalystIds.FogDetectionId;
-        public override string Name { get; } = "Plugins.Cameras.Analysts.FogDetectionAnalystName";
-        public override string Description { get; } = string.Empty;
+        public override Guid AnalystId() => AnalystIds.FogDetectionId;
+        public override string AnalystNameKey() => "Plugins.Cameras.Analysts.FogDetectionAnalystName";
+        public override string Description() => string.Empty;
     }
 }

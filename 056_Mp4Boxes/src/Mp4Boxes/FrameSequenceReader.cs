@@ -12,7 +12,7 @@ namespace Mp4Boxes
         private DescriptorAtom _decoderConfiguration;
         private int _currentFrameIndex;
         private List<FrameRecord> _frames;
-        private readonly global::BoxParser _parser;
+        private readonly BoxParser _parser;
         private bool _isLoaded;
         private readonly ChunkedBuffer _buffer = new ChunkedBuffer(10);
         private readonly TimedPacket _packet = new TimedPacket();
@@ -21,7 +21,7 @@ namespace Mp4Boxes
         {
             _stream = stream;
             BoxStream boxStream = new BoxStream(_stream);
-            _parser = new global::BoxParser(boxStream);
+            _parser = new BoxParser(boxStream);
         }
 
         public List<Atom> GetBoxes()

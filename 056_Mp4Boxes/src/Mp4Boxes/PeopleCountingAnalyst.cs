@@ -13,17 +13,17 @@ namespace Mp4Boxes
 
         private readonly string AnalystResourceName = string.Empty;
 
-        public override Guid GetId()
+        public override Guid AnalystId()
         {
             return AnalystGuid;
         }
 
-        public override string GetName()
+        public override string AnalystNameKey()
         {
             return AnalystName;
         }
 
-        public override string GetResourceName()
+        public override string Description()
         {
             return AnalystResourceName;
         }

@@ -13,7 +13,7 @@ namespace Mp4Boxes
 		/// Base for PTZ drivers: Start methods remember which movement is active so that Stop only
 		/// sends stop commands for movements actually started and supported.
 		/// </summary>
-		public abstract class PtzDeviceBase : ArchiveReadContext.IPtzControl, ArchiveReadContext.IPtzExtended
+		public abstract partial class PtzDeviceBase : ArchiveReadContext.IPtzControl, ArchiveReadContext.IPtzExtended
 		{
 				#region Public ...............................................................................
 

@@ -10,7 +10,7 @@ namespace Mp4Boxes
     public class RangedPlayRequest : TcpTransport, IMetricSource
     {
         protected string ScaleText;
-        protected readonly RangeHeader RangeFormatter;
+        protected readonly IRangeHeader RangeFormatter;
 
         /// <summary>
         /// Parsed with the invariant culture so "1.000" reads as 1.0 on any locale.

@@ -5,8 +5,8 @@ namespace Mp4Boxes
 {
     public class TamperingAnalyst : AnalystInfoBase
     {
-        public override Guid Id { get; } = AnalystIds.TamperingId;
-        public override string Name { get; } = "Plugins.Cameras.Analysts.TamperingAnalystName";
-        public override string Description { get; } = string.Empty;
+        public override Guid AnalystId() => AnalystIds.TamperingId;
+        public override string AnalystNameKey() => "Plugins.Cameras.Analysts.TamperingAnalystName";
+        public override string Description() => string.Empty;
     }
 }

@@ -8,8 +8,8 @@ namespace Mp4Boxes
         /// <summary>
         /// Uses a shared identifier from CommonIds rather than the AnalystIds table.
         /// </summary>
-        public override Guid Id { get; } = CommonIds.Temperature;
-        public override string Name { get; } = "Plugins.Cameras.Analysts.TemperatureReceivingAnalystName";
-        public override string Description { get; } = string.Empty;
+        public override Guid AnalystId() => CommonIds.Temperature;
+        public override string AnalystNameKey() => "Plugins.Cameras.Analysts.TemperatureReceivingAnalystName";
+        public override string Description() => string.Empty;
     }
 }

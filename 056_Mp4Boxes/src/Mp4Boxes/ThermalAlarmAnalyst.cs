@@ -5,8 +5,8 @@ namespace Mp4Boxes
 {
     public class ThermalAlarmAnalyst : AnalystInfoBase
     {
-        public override Guid Id { get; } = AnalystIds.ThermalAlarmId;
-        public override string Name { get; } = "Plugins.Cameras.Analysts.ThermalAlarmAnalystName";
-        public override string Description { get; } = string.Empty;
+        public override Guid AnalystId() => AnalystIds.ThermalAlarmId;
+        public override string AnalystNameKey() => "Plugins.Cameras.Analysts.ThermalAlarmAnalystName";
+        public override string Description() => string.Empty;
     }
 }

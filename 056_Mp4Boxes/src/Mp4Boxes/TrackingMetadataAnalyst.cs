@@ -5,8 +5,8 @@ namespace Mp4Boxes
 {
     public class TrackingMetadataAnalyst : AnalystInfoBase
     {
-        public override Guid Id { get; } = AnalystIds.TrackingMetadataId;
-        public override string Name { get; } = "Plugins.Cameras.Analysts.TrackingMetadataAnalystName";
-        public override string Description { get; } = string.Empty;
+        public override Guid AnalystId() => AnalystIds.TrackingMetadataId;
+        public override string AnalystNameKey() => "Plugins.Cameras.Analysts.TrackingMetadataAnalystName";
+        public override string Description() => string.Empty;
     }
 }

@@ -13,12 +13,12 @@ namespace Basic.Device.Analysts
     [EventRegistration]
     public abstract class CameraBuiltInAnalystEvent : RawEvent
     {
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
         {
             var cameraAnalystNameText = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst");
             string specialEventDescription = GetLocalizedSpecificDescription();
                     
-            return new EventDescription(cameraAnalystNameText + ". " + specialEventDescription);
+            return new Gardalor.Common.TextCollection(cameraAnalystNameText + ". " + specialEventDescription);
         }
 
         protected abstract string GetLocalizedSpecificDescription();

@@ -30,11 +30,11 @@ namespace Basic.Device.Analysts.AreaMonitoring
 
 		// Replaces the intrusion wording with the appearing wording in the archive and in HTTP
 		// output.
-		public override ArchiveReadContext.EventDescription GetDescription(IToStringConverter converter)
+		public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
 		{
 			var analyst = "Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst".Transform();
 			var description = "Plugins.Cameras.Analysts.Events.AreaAppearingDetected".Transform();
-			return new ArchiveReadContext.EventDescription($"{analyst}. {description}");
+			return new Gardalor.Common.TextCollection($"{analyst}. {description}");
 		}
 	}
 }

@@ -26,11 +26,11 @@ namespace Basic.Device.Analysts.AreaMonitoring
 
 		// Builds the archive text as "analyst. event", using the area-loitering key in place of
 		// the base intrusion key.
-		public override ArchiveReadContext.EventDescription GetDescription( IToStringConverter converter )
+		public override Gardalor.Common.TextCollection GetDescription( IToStringConverter converter )
 		{
 			string analystDescription = StringTransformerProvider.Transform( "Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst" );
 			string eventDescription = StringTransformerProvider.Transform( "Plugins.Cameras.Analysts.Events.AreaLoiteringDetected" );
-			return new ArchiveReadContext.EventDescription( analystDescription + ". " + eventDescription );
+			return new Gardalor.Common.TextCollection( analystDescription + ". " + eventDescription );
 		}
 	}
 }

@@ -41,11 +41,11 @@ namespace Basic.Device.Analysts.AreaMonitoring
 			NormalizedYCoordinates = SerializeCoordinates( normalizedYCoordinates );
 		}
 
-		public override ArchiveReadContext.EventDescription GetDescription( IToStringConverter converter )
+		public override Gardalor.Common.TextCollection GetDescription( IToStringConverter converter )
 		{
 			string analystDescription = StringTransformerProvider.Transform( "Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst" );
 			string eventDescription = StringTransformerProvider.Transform( "Plugins.Cameras.Analysts.Events.IntrusionDetected" );
-			return new ArchiveReadContext.EventDescription( analystDescription + ". " + eventDescription );
+			return new Gardalor.Common.TextCollection( analystDescription + ". " + eventDescription );
 		}
 
 		// Rebuilds the points by pairing the X and Y values at the same index. Zip stops at the

@@ -32,12 +32,12 @@ namespace Basic.Device.Analysts.AudioDetection
 		[EventEnumDescriptionForIntField(typeof(AudioDetectionType))]
 		public readonly int AudioDetectionType;
 
-		public override ArchiveReadContext.EventDescription GetDescription(IToStringConverter converter)
+		public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
 		{
 			var analyst = "Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst".Transform();
 			// Casting back to the enum gives the localized text for its value.
 			var audioDetectionType = ((AudioDetectionType)AudioDetectionType).GetLocalizedDescription();
-			return new ArchiveReadContext.EventDescription($"{analyst}. {audioDetectionType}");			
+			return new Gardalor.Common.TextCollection($"{analyst}. {audioDetectionType}");			
 		}
 	}
 }

@@ -28,11 +28,11 @@ namespace Basic.Device.Analysts.LeftAndRemovedObjects
 		}
 
 		// Overrides the intrusion text so the archive shows a left object and not an intrusion.
-		public override ArchiveReadContext.EventDescription GetDescription(IToStringConverter converter)
+		public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
 		{
 			var analyst = "Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst".Transform();
 			var description = "Plugins.Cameras.Analysts.Events.LeftObjectDetection".Transform();
-			return new ArchiveReadContext.EventDescription($"{analyst}. {description}");
+			return new Gardalor.Common.TextCollection($"{analyst}. {description}");
 		}
 	}
 }

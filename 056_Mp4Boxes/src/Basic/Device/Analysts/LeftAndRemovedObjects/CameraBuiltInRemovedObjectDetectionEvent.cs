@@ -28,11 +28,11 @@ namespace Basic.Device.Analysts.LeftAndRemovedObjects
 
 		// Overrides the base description so that removed objects read differently from intrusions
 		// and left objects.
-		public override ArchiveReadContext.EventDescription GetDescription(IToStringConverter converter)
+		public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
 		{
 			var analyst = "Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst".Transform();
 			var description = "Plugins.Cameras.Analysts.Events.RemovedObjectDetection".Transform();
-			return new ArchiveReadContext.EventDescription($"{analyst}. {description}");
+			return new Gardalor.Common.TextCollection($"{analyst}. {description}");
 		}
 	}
 }

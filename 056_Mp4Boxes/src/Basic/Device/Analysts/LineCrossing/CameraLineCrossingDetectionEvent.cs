@@ -71,7 +71,7 @@ namespace Basic.Device.Analysts.LineCrossing
 
 		// Active and inactive events differ only in the localized phrase; both end with the line
 		// id.
-		public override ArchiveReadContext.EventDescription GetDescription(IToStringConverter converter)
+		public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
 		{
 			var analyst = "Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst".Transform();
 			var lineId = "Plugins.Cameras.Analysts.Events.LineId".Transform();
@@ -80,13 +80,13 @@ namespace Basic.Device.Analysts.LineCrossing
 			{
 				var description = "Plugins.Cameras.Analysts.Events.LineCrossingDetected".Transform();
 				var total = $"{description}. {lineId} {LineId}";
-				return new ArchiveReadContext.EventDescription($"{analyst}. {total}");
+				return new Gardalor.Common.TextCollection($"{analyst}. {total}");
 			}
 			else
 			{
 				var description = "Plugins.Cameras.Analysts.Events.LineCrossingActivityEnded".Transform();
 				var total = $"{description}. {lineId} {LineId}";
-				return new ArchiveReadContext.EventDescription($"{analyst}. {total}");
+				return new Gardalor.Common.TextCollection($"{analyst}. {total}");
 			}
 		}
 

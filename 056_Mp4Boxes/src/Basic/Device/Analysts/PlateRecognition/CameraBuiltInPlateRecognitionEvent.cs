@@ -134,7 +134,7 @@ namespace Basic.Device.Analysts.PlateRecognition
         /// Builds text such as "Analyst. Recognized: A123BC. Direction: Forward. Lane: 2. Country:
         /// RUS Speed: 60. ". Optional parts come last, each ending in ". " when present.
         /// </summary>
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
         {
             var analyst = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst");
             var rn = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.PlateRecognitionPerformed");
@@ -144,7 +144,7 @@ namespace Basic.Device.Analysts.PlateRecognition
             var localizedCountry = GetLocalizedCountry();
             var localizedDirection = GetLocalizedDirection();
             var additionalString = GetAdditionalString();
-            return new EventDescription($"{analyst}. {rn}: {PlateText}. {direction}: {localizedDirection}. {lnString}: {LaneNumber}. {countryString}: {localizedCountry} {additionalString}");
+            return new Gardalor.Common.TextCollection($"{analyst}. {rn}: {PlateText}. {direction}: {localizedDirection}. {lnString}: {LaneNumber}. {countryString}: {localizedCountry} {additionalString}");
         }
 
         /// <summary>

@@ -35,14 +35,14 @@ namespace Basic.Device.Analysts.QueueMonitoring
         [EventFieldIsUsedInHttpApi]
         public readonly int QueueZone;
 
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
         {
             var cameraAnalystNameText = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst");
             var localQueueLevel = ((QueueLevelType)this.QueueOverloadLevelType).GetLocalizedDescription();
 
             // The zone number follows the level with a space and no separator, e.g. "Name.
             // Overloaded 2".
-            return new EventDescription($"{cameraAnalystNameText}. {localQueueLevel} {this.QueueZone}");
+            return new Gardalor.Common.TextCollection($"{cameraAnalystNameText}. {localQueueLevel} {this.QueueZone}");
         }
 
 

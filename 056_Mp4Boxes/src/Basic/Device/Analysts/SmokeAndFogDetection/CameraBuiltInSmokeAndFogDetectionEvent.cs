@@ -19,14 +19,14 @@ namespace Basic.Device.Analysts.SmokeAndFogDetection
         [EventIsUsedInHttpApi]
         public class CameraBuiltInSmokeAndFogDetectionEvent : RawEvent
         {
-            public override EventDescription GetDescription(IToStringConverter converter)
+            public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
             {
                 var cameraAnalystNameText = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst");
                 var fogDetectedText = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.FogDetected");
 
 
                 // The text is fixed, so every event of this type describes itself the same way.
-                return new EventDescription(cameraAnalystNameText + ". " + fogDetectedText);
+                return new Gardalor.Common.TextCollection(cameraAnalystNameText + ". " + fogDetectedText);
             }
         }
 }

@@ -28,14 +28,14 @@ namespace Basic.Device.Analysts.Tampering
         [EventFieldIsUsedInHttpApi]
         public readonly int TamperingType;
 
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
         {
             var cameraAnalystNameText = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst");
             // The cast back to the enum works for any int, so an unknown stored value still
             // reaches GetLocalizedDescription.
             var localTamperingType = ((TamperingType)this.TamperingType).GetLocalizedDescription();
 
-            return new EventDescription(cameraAnalystNameText + ". " + localTamperingType);
+            return new Gardalor.Common.TextCollection(cameraAnalystNameText + ". " + localTamperingType);
         }
 
     }

@@ -54,7 +54,7 @@ namespace Basic.Device.Analysts.ThermalAlarm
         [EventFieldIsUsedInHttpApi]
         public readonly double AlarmZoneHeight;
 
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
         {
             var cameraAnalystNameText = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst");
             var highTemperatureText = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.HighTemperatureDetected");
@@ -63,13 +63,13 @@ namespace Basic.Device.Analysts.ThermalAlarm
             // no reading. It produces the short text with no number, e.g. "Name. High
             // temperature".
             if (this.Temperature < double.Epsilon)
-                return new EventDescription(cameraAnalystNameText + ". " + highTemperatureText);
+                return new Gardalor.Common.TextCollection(cameraAnalystNameText + ". " + highTemperatureText);
 
             var actualTemperatureText = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.ActualTemperature");
             // N1 gives one decimal in the current culture, so 36.66 appears as 36.7°.
             var temperatureDetails = string.Format("{0}. {1} {2:N1}°", highTemperatureText, actualTemperatureText, this.Temperature);
 
-            return new EventDescription(cameraAnalystNameText + ". " + temperatureDetails);
+            return new Gardalor.Common.TextCollection(cameraAnalystNameText + ". " + temperatureDetails);
         }
     }
 }

@@ -65,7 +65,7 @@ namespace Basic.Device.Analysts.TrackingMetadata
         // Carries no save or HTTP API attributes, so it is not among the fields marked for saving.
         public int ObjectId;
 
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
         {
             var cameraAnalystNameText = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst");
             var objectTypeText = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.ObjectType");
@@ -84,7 +84,7 @@ namespace Basic.Device.Analysts.TrackingMetadata
             else
                 objectSubTypeText2 = $"{objectSubTypeText}: {localizedObjectSubType}. ";
 
-            return new EventDescription(
+            return new Gardalor.Common.TextCollection(
                 $"{cameraAnalystNameText}. {localizedEventType}. {objectTypeText}: {localizedObjectType}. {objectSubTypeText2}{sourceNameText}: {SourceName}");
         }
 

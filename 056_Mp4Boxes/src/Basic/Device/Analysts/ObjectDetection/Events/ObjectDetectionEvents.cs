@@ -18,11 +18,11 @@ namespace Basic.Device.Analysts.ObjectDetection.Events
     [Guid("9199FF8D-EC86-44B3-A24D-71A228C8E5A5")]
     public class CameraBuiltInFaceDetectionEvent : RawEvent
     {
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
         {
             var analyst = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst");
             var face = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.FaceDetected");
-            return new EventDescription($"{analyst}. {face}");
+            return new Gardalor.Common.TextCollection($"{analyst}. {face}");
         }
     }
 
@@ -38,11 +38,11 @@ namespace Basic.Device.Analysts.ObjectDetection.Events
     [EventIsUsedInHttpApiAttribute]
     public class CameraBuiltInPersonDetectionEvent : RawEvent
     {
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
         {
             var analyst = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst");
             var person = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.PersonDetected");
-            return new EventDescription($"{analyst}. {person}");
+            return new Gardalor.Common.TextCollection($"{analyst}. {person}");
         }
     }
 
@@ -58,11 +58,11 @@ namespace Basic.Device.Analysts.ObjectDetection.Events
     [EventIsUsedInHttpApiAttribute]
     public class CameraBuiltInPlateDetectionEvent : RawEvent
     {
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
         {
             var analyst = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst");
             var plate = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.PlateDetected");
-            return new EventDescription($"{analyst}. {plate}");
+            return new Gardalor.Common.TextCollection($"{analyst}. {plate}");
         }
     }
 
@@ -94,13 +94,13 @@ namespace Basic.Device.Analysts.ObjectDetection.Events
         [EventEnumDescriptionForIntField(typeof(ObjectDetectionVehicleType))]
         public readonly int VehicleDetectionType;
 
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
         {
             var analyst = StringTransformerProvider.Transform("Plugins.Cameras.Analysts.Events.CameraBuiltInAnalyst");
             // The localized enum description alone makes up the detection text, for example
             // "Analyst. Truck".
             var vehicle = EnumExtensions.GetLocalizedDescription((ObjectDetectionVehicleType)VehicleDetectionType);
-            return new EventDescription($"{analyst}. {vehicle}");
+            return new Gardalor.Common.TextCollection($"{analyst}. {vehicle}");
         }
     }
 }

@@ -1,0 +1,539 @@
+// The host's camera-driver contracts (the kit calls them ArchiveReadContext.*): what a driver plug-in
+// gets from the server and hands back to it. Only the members the kit uses.
+global using ArchiveReadContext = Mp4Boxes;
+global using EventRegistrationAttribute = Mp4Boxes.EventRegistrationAttribute;
+
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Net.Sockets;
+using System.Threading;
+using Gardalor;
+using Gardalor.Common;
+using Gardalor.Frames;
+using Gardalor.Frames.Sound;
+using Gardalor.IpDevices;
+using Gardalor.IpDevices.PTZ;
+using Gardalor.IpDevices.NetworkPorts;
+using Gardalor.IpDevices.Storage.Archive;
+using Gardalor.RealTimeFrameProviding;
+
+namespace Mp4Boxes
+{
+    /// <summary>A driver plug-in; the server calls Initialize once with its host.</summary>
+    public interface IPlugin
+    {
+        Guid Id { get; }
+
+        string Name { get; }
+
+        string Manufacturer { get; }
+
+        void Initialize(IPluginHost host);
+    }
+
+    /// <summary>The server's side of a driver plug-in.</summary>
+    public interface IPluginHost
+    {
+        ILogger GetLogger();
+
+        void RegisterEventType(Type eventType);
+
+        ISettings GetSettings();
+
+        IStringTransformer GetStringTransformer();
+
+        void AddFormat(FormatRequest request);
+    }
+
+    /// <summary>Turns a text key into the text shown to users.</summary>
+    public interface IStringTransformer
+    {
+        string Transform(string key);
+    }
+
+    public interface ILog
+    {
+        string Name { get; }
+
+        void Trace(string message);
+
+        void Debug(string message);
+
+        void Info(string message);
+
+        void Warn(string message);
+
+        void Error(Exception exception, string message);
+    }
+
+    public interface ILogger : ILog
+    {
+        void Info(string message, string context);
+
+        void Exception(Exception exception, string message);
+
+        ILog GetLogger(string name);
+    }
+
+    /// <summary>Server-wide settings and factories for drivers.</summary>
+    public interface ISettings
+    {
+        BufferPool CreateBufferPool(int totalSize, int blockSize);
+
+        RtspTcpClientFactory CreateTcpClientFactory(ConnectionParameters connection);
+    }
+
+    /// <summary>Hands out frame buffers, copying the bytes given.</summary>
+    public class BufferPool
+    {
+        private readonly int blockSize;
+
+        public BufferPool(int totalSize, int blockSize)
+        {
+            this.blockSize = blockSize;
+        }
+
+        public IPixelBuffer Allocate(byte[] data, int offset, int count)
+        {
+            PooledBuffer buffer = new PooledBuffer(count);
+            Buffer.BlockCopy(data, offset, buffer.GetPixels(), 0, count);
+            return buffer;
+        }
+
+        public ByteBuffer Allocate(int size)
+        {
+            return new ByteBuffer(new byte[size], 0, size);
+        }
+
+        public ByteBuffer Rent(int size)
+        {
+            return new ByteBuffer(new byte[Math.Max(size, 0)], 0, 0);
+        }
+
+        private sealed class PooledBuffer : IPixelBuffer
+        {
+            private byte[] bytes;
+            private int references = 1;
+
+            public PooledBuffer(int size)
+            {
+                bytes = new byte[size];
+            }
+
+            public int GetWidth()
+            {
+                return bytes.Length;
+            }
+
+            public int GetHeight()
+            {
+                return 1;
+            }
+
+            public byte[] GetPixels()
+            {
+                return bytes;
+            }
+
+            public byte this[int index]
+            {
+                get { return bytes[index]; }
+                set { bytes[index] = value; }
+            }
+
+            public IPixelBuffer Clone()
+            {
+                PooledBuffer copy = new PooledBuffer(bytes.Length);
+                Buffer.BlockCopy(bytes, 0, copy.bytes, 0, bytes.Length);
+                return copy;
+            }
+
+            public IPixelBuffer Crop(int offset, int length)
+            {
+                PooledBuffer copy = new PooledBuffer(length);
+                Buffer.BlockCopy(bytes, offset, copy.bytes, 0, length);
+                return copy;
+            }
+
+            public void AddRef()
+            {
+                Interlocked.Increment(ref references);
+            }
+
+            public void Release()
+            {
+                if (Interlocked.Decrement(ref references) == 0)
+                {
+                    bytes = new byte[0];
+                }
+            }
+
+            public IReferencedData CreateReferencedCopy()
+            {
+                AddRef();
+                return this;
+            }
+
+            public void Dispose()
+            {
+                Release();
+            }
+        }
+    }
+
+    /// <summary>A window (array, offset, count) of bytes.</summary>
+    public class ByteBuffer : IDisposable
+    {
+        private byte[] array;
+        private int offset;
+        private int count;
+
+        public ByteBuffer() : this(new byte[0], 0, 0)
+        {
+        }
+
+        public ByteBuffer(byte[] array) : this(array, 0, array.Length)
+        {
+        }
+
+        public ByteBuffer(byte[] array, int offset, int count)
+        {
+            this.array = array;
+            this.offset = offset;
+            this.count = count;
+        }
+
+        public byte[] GetArray()
+        {
+            return array;
+        }
+
+        public byte[] GetBuffer()
+        {
+            return array;
+        }
+
+        public int GetOffset()
+        {
+            return offset;
+        }
+
+        public int GetCount()
+        {
+            return count;
+        }
+
+        public int GetLength()
+        {
+            return count;
+        }
+
+        public void SetBuffer(byte[] value)
+        {
+            array = value;
+        }
+
+        public void SetOffset(int value)
+        {
+            offset = value;
+        }
+
+        public void SetCount(int value)
+        {
+            count = value;
+        }
+
+        public void SetLength(int value)
+        {
+            count = value;
+        }
+
+        public void SetStartPointAndReset(int value)
+        {
+            offset = value;
+            count = 0;
+        }
+
+        public byte[] BufferBytes => array;
+
+        public int Offset
+        {
+            get { return offset; }
+            set { offset = value; }
+        }
+
+        public int Count
+        {
+            get { return count; }
+            set { count = value; }
+        }
+
+        public int Length => count;
+
+        public byte this[int index]
+        {
+            get { return array[offset + index]; }
+            set { array[offset + index] = value; }
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    /// <summary>Opens the TCP connections and UDP sockets a driver needs.</summary>
+    public class RtspTcpClientFactory
+    {
+        public virtual RtspTcpClient Create()
+        {
+            return new RtspTcpClient();
+        }
+
+        public virtual TcpClient CreateTcpClient()
+        {
+            return new TcpClient();
+        }
+
+        public virtual Socket OpenUdpSocket(int port)
+        {
+            Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            socket.Bind(new System.Net.IPEndPoint(System.Net.IPAddress.Any, port));
+            return socket;
+        }
+    }
+
+    public class RtspTcpClient : TcpClient
+    {
+    }
+
+    public delegate void FrameEventHandler(object sender, ChannelFrameBase e);
+
+    public delegate void ChannelEventHandler(object sender, MessageBase e);
+
+    public delegate void FragmentsReadyHandler(IList<ArchiveFragment> fragments);
+
+    /// <summary>A frame of one of the channel's streams.</summary>
+    public class ChannelFrameBase : EventArgs
+    {
+        private readonly ChannelStreamTypes streamType;
+        private readonly RawFrame frame;
+
+        public ChannelFrameBase(ChannelStreamTypes streamType, RawFrame frame)
+        {
+            this.streamType = streamType;
+            this.frame = frame;
+        }
+
+        public ChannelStreamTypes GetStreamType()
+        {
+            return streamType;
+        }
+
+        public RawFrame GetFrame()
+        {
+            return frame;
+        }
+    }
+
+    /// <summary>A status message of a channel: its content tells what happened.</summary>
+    public class MessageBase : EventArgs
+    {
+        public MessageBase(IPayload content)
+        {
+            Content = content;
+        }
+
+        public IPayload Content { get; private set; }
+    }
+
+    /// <summary>A message about the channel's streams that carries the stream it concerns.</summary>
+    public interface ICommandHeader
+    {
+        int StreamType { get; set; }
+
+        ChannelStreamTypes[] ActiveStreams { get; set; }
+    }
+
+    /// <summary>Tells the server which sub-streams run.</summary>
+    public class SubStreamCommand : ICommandHeader, IPayload
+    {
+        public int StreamType { get; set; }
+
+        public ChannelStreamTypes[] ActiveStreams { get; set; }
+    }
+
+    /// <summary>A camera input changed state (one-based input number).</summary>
+    public class IoStreamInfo : IPayload
+    {
+        public IoStreamInfo(int input, bool state)
+        {
+            Input = input;
+            State = state;
+        }
+
+        public int Input { get; private set; }
+
+        public bool State { get; private set; }
+    }
+
+    /// <summary>The camera's motion regions changed.</summary>
+    public class CameraStreamInfo : IPayload
+    {
+        public CameraStreamInfo(object regions)
+        {
+            Regions = regions;
+        }
+
+        public object Regions { get; private set; }
+    }
+
+    /// <summary>The camera reports built-in analytics metadata.</summary>
+    public class CameraMetadataInfo : IPayload
+    {
+    }
+
+    /// <summary>State of one digital input or output port.</summary>
+    public class ChannelStatus
+    {
+        public ChannelStatus(int index, bool value)
+        {
+            Index = index;
+            Value = value;
+        }
+
+        public int Index { get; private set; }
+
+        public bool Value { get; set; }
+    }
+
+    public class DigitalOutputCommand
+    {
+        public int Output { get; set; }
+
+        public bool State { get; set; }
+
+        public TimeSpan Duration { get; set; }
+    }
+
+    /// <summary>How an archive stream is carried (RTSP over TCP or UDP, with its client ports).</summary>
+    public class TransportOptions
+    {
+        public bool UseTcp { get; set; }
+
+        public int ClientPort { get; set; }
+    }
+
+    /// <summary>A network port a driver uses and how it is exposed.</summary>
+    public class PortDescriptor
+    {
+        public PortDescriptor(int defaultPort, int port, string nameKey, string commentKey, NetworkPortType type, ProtocolType protocol)
+        {
+            DefaultPort = defaultPort;
+            Port = port;
+            NameKey = nameKey;
+            CommentKey = commentKey;
+            Type = type;
+            Protocol = protocol;
+        }
+
+        public int DefaultPort { get; private set; }
+
+        public int Port { get; private set; }
+
+        public string NameKey { get; private set; }
+
+        public string CommentKey { get; private set; }
+
+        public NetworkPortType Type { get; private set; }
+
+        public ProtocolType Protocol { get; private set; }
+    }
+
+    /// <summary>A device found by discovery.</summary>
+    public class IDiscoveryResponse
+    {
+        public string Mfr { get; set; }
+
+        public string Model { get; set; }
+
+        public string NetAddress { get; set; }
+
+        public int Port { get; set; }
+
+        public Dictionary<string, string> Параметры { get; } = new Dictionary<string, string>();
+    }
+
+    /// <summary>A camera's built-in analyst as the server lists it.</summary>
+    public abstract class AnalystInfoBase
+    {
+        public abstract Guid AnalystId();
+
+        public abstract string AnalystNameKey();
+
+        public abstract string Description();
+    }
+
+    /// <summary>The camera's I/O feature: the digital outputs the server may read and set.</summary>
+    public interface CameraDeviceContract
+    {
+        void Initialize();
+
+        void ReleaseController();
+
+        Gardalor.IpDevices.IO.DigitalOutputsCapabilities GetCapabilities();
+
+        void SetOutput(int output, int state);
+
+        void SetOutputStates(int output, DigitalOutputCommand[] commands);
+
+        List<ChannelStatus> GetOutputs();
+    }
+
+    /// <summary>The I/O feature as a camera connection's own members.</summary>
+    public abstract partial class CameraConnectionBase
+    {
+        void CameraDeviceContract.Initialize() => Start();
+
+        void CameraDeviceContract.ReleaseController() => Stop();
+
+        Gardalor.IpDevices.IO.DigitalOutputsCapabilities CameraDeviceContract.GetCapabilities() => GetDigitalOutputCapabilities();
+
+        void CameraDeviceContract.SetOutput(int output, int state) => SetDigitalOutput(output, state);
+
+        void CameraDeviceContract.SetOutputStates(int output, DigitalOutputCommand[] commands) => SetDigitalOutput(output, commands);
+
+        List<ChannelStatus> CameraDeviceContract.GetOutputs() => GetChannelStatuses();
+    }
+
+    /// <summary>The camera's archive feature: fragments of its own recordings.</summary>
+    public abstract class FragmentProviderBase
+    {
+    }
+
+    /// <summary>Marks an event type the server registers.</summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class EventRegistrationAttribute : Attribute
+    {
+    }
+
+    /// <summary>A camera record in a discovery verifier's list.</summary>
+    public interface IDeviceRecord
+    {
+        VerificationType IdentifyDevice(IDiscoveryResponse endpoint);
+    }
+
+    /// <summary>Called once when the plug-in starts, before any driver is used.</summary>
+    public static class ModuleInitializer
+    {
+        private static int initialized;
+
+        public static void Initialize()
+        {
+            if (Interlocked.Exchange(ref initialized, 1) == 0)
+            {
+                System.Net.ServicePointManager.DefaultConnectionLimit = Math.Max(System.Net.ServicePointManager.DefaultConnectionLimit, 64);
+            }
+        }
+    }
+}
