@@ -82,6 +82,15 @@ namespace Tests.ColorToolsPart
 
             Assert.Equal(new[] { a.Key, b.Key, c.Key }, local.Records.OrderBy(r => r.Time).Select(r => r.Key));
             Assert.DoesNotContain(passLog, l => l.StartsWith("ERROR"));
+
+            // A store that fails while both sources run ends the pass as failed.
+            local.Broken = true;
+            var failed = new ManualResetEventSlim();
+            engine.AddFailedHandler(failed.Set);
+            engine.Start();
+            Assert.True(failed.Wait(20000));
+            engine.Reset();
+            Assert.Contains(log.Lines, l => l.StartsWith("ERROR [plates]: Error while collect repositories info"));
         }
 
         [Fact]
@@ -152,7 +161,8 @@ namespace Tests.ColorToolsPart
         {
             public readonly List<Record> Records;
             public MemoryStore(params Record[] records) { Records = records.ToList(); }
-            public DateTime LastUpdated() => Records.Count == 0 ? DateTime.MinValue : Records.Max(r => r.Time);
+            public bool Broken;
+            public DateTime LastUpdated() => Broken ? throw new IOException("disk gone") : Records.Count == 0 ? DateTime.MinValue : Records.Max(r => r.Time);
             public int GetRecordsCount() => Records.Count;
             public IEnumerable<IEntityKey> ReadRecords() => Records.Select(r => (IEntityKey)r.Key).ToList();
             public void SaveRecords(IEnumerable<ITimestampSource> records) => Records.AddRange(records.Cast<Record>());
