@@ -409,7 +409,7 @@ namespace FaceDetection
         /// <summary>
         /// Matches the Guid attribute on this class.
         /// </summary>
-        public Guid PluginId => new Guid("C485AB38-CD38-4791-B7D0-6B9A9CC50764");
+        public Guid Id => new Guid("C485AB38-CD38-4791-B7D0-6B9A9CC50764");
 
         public string Name => t9kiZkoDsmlwZSpCin08.RruPXbWYmSVrGxZ76cYW.TlleiYW6WUTlrlq25q6J.FTIWcoTZsNo();
 
