@@ -1,0 +1,2 @@
+// The tests reach the model loaders (internal) directly.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
