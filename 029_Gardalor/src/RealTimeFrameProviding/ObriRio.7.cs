@@ -40,7 +40,12 @@ namespace Gardalor.RealTimeFrameProviding
     High,
     Middle,
     Low,
-    MotionFragments
+    MotionFragments,
+    // Frequencies the camera driver kit's built-in analytics events declare.
+    Often,
+    OncePerStarting,
+    Rare,
+    MediumRateEnergetic
   }
 
   [Serializable]
@@ -62,7 +67,12 @@ namespace Gardalor.RealTimeFrameProviding
     None = 0,
     UnifiedLog = 1,
     Special = 2,
-    SpecialAndUnifiedLog = 3
+    SpecialAndUnifiedLog = 3,
+    // Save modes the camera driver kit's built-in analytics events declare.
+    Always = 4,
+    AndFireEvent = 8,
+    Save = 16,
+    SaveOmitSimilarForward = 32
   }
 
   public delegate void ExecuteCommandDelegate(RawChannelCommand channelCommand);
