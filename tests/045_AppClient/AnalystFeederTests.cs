@@ -8,6 +8,7 @@ using App.Client.PluginLoading;
 using G4EFVDJVMq4VsLsUOiIq;
 using MelteRo.Providing;
 using Xunit;
+using Gardalor.PluginHosting;
 
 namespace Tests.PluginLoading
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using App.Client.PluginLoading;
+using Gardalor.PluginHosting;
 
 namespace Tests.PluginLoading
 {

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using App.Client.PluginLoading;
 using Xunit;
+using Gardalor.PluginHosting;
 
 namespace Tests.PluginLoading
 {

@@ -6,6 +6,7 @@ using System.Windows;
 using AppServices;
 using CommonTools.DataQueue;
 using MelteRo.Providing;
+using Gardalor.PluginHosting;
 
 namespace App.Client.PluginLoading
 {

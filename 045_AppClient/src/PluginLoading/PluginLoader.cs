@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using G4EFVDJVMq4VsLsUOiIq;
+using Gardalor.PluginHosting;
 
 namespace App.Client.PluginLoading
 {

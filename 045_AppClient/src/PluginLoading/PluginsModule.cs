@@ -1,4 +1,5 @@
 using AppServices;
+using Gardalor.PluginHosting;
 
 namespace App.Client.PluginLoading
 {

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using MacroscopSdk;
+using Gardalor.PluginHosting;
 
 namespace App.Client.PluginLoading
 {

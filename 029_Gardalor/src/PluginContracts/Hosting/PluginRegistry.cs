@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using G4EFVDJVMq4VsLsUOiIq;
 using Localization;
 
-namespace App.Client.PluginLoading
+namespace Gardalor.PluginHosting
 {
     /// <summary>
     /// The host the server hands to each plug-in's Initialize. It keeps what the plug-ins register,

@@ -2,10 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 
-namespace App.Client.PluginLoading
+namespace Gardalor.PluginHosting
 {
     /// <summary>
-    /// A plug-in the server has loaded, and what it registered.
+    /// A plug-in the server has loaded, and what it registered. PluginType is the descriptor
+    /// class; the server keys plug-in settings by Id.
     /// </summary>
     public class LoadedPlugin
     {
