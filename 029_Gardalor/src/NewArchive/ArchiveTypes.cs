@@ -18,6 +18,10 @@ namespace Gardalor.NewArchive
     Main = 1,
     Reserved = 2,
     SdCards = 8,
-    Duplicate = 16
+    Duplicate = 16,
+    /// <summary>
+    /// The archive's metadata kept in files (fragment lookup without the frames).
+    /// </summary>
+    MetadataOnFiles = 32
   }
 }

@@ -9,7 +9,7 @@ namespace RequestProcessors
     {
         public ArchiveDateTimeIntervalsProcessor()
         {
-            this.intervalsQueue = new Gardalor.DataQueue<List<Gardalor.Archiving.ArchiveDateTimeInterval>>(100);
+            this.intervalsQueue = new CommonTools.DataQueue.DataQueue<List<Gardalor.Archiving.ArchiveDateTimeInterval>>(100);
 
 
             this.MaxSentObjects = 2;
@@ -78,6 +78,6 @@ namespace RequestProcessors
         }
 
 
-        private readonly Gardalor.DataQueue<List<Gardalor.Archiving.ArchiveDateTimeInterval>> intervalsQueue;
+        private readonly CommonTools.DataQueue.DataQueue<List<Gardalor.Archiving.ArchiveDateTimeInterval>> intervalsQueue;
     }
 }

@@ -15,7 +15,7 @@ using ServerLib.Owin.WebSockets.DTO;
 
 namespace RequestProcessors
 {
-    public class ArchiveEpisodeDownloader : IEpisodeDownload
+    public partial class ArchiveEpisodeDownloader : IEpisodeDownload
     {
         const int MAX_RAW_FRAMES_COUNT = 400;
 

@@ -13,11 +13,11 @@ namespace RequestProcessors
     public class ArchiveStreamSession : IIdentifiedSource, IDisposable
     {
         private readonly ArchiveSearchRequest archiveFramesProviderParams;
-        private readonly IQueueWriter<FrameRef> frameQueue;
+        private readonly ColorTools.IWorkQueue<FrameRef> frameQueue;
 
         public IIdentified Source => archiveFramesProviderParams;
 
-        public ArchiveStreamSession(ArchiveFramesReceiverFabric framesReceiverFabric, ArchiveSearchRequest archiveFramesProviderParams, IQueueWriter<FrameRef> frameQueue, bool oneOutputConnection = true)
+        public ArchiveStreamSession(ArchiveFramesReceiverFabric framesReceiverFabric, ArchiveSearchRequest archiveFramesProviderParams, ColorTools.IWorkQueue<FrameRef> frameQueue, bool oneOutputConnection = true)
         {
             this.archiveFramesProviderParams = archiveFramesProviderParams;
             this.frameQueue = frameQueue;

@@ -32,7 +32,7 @@ namespace RequestProcessors
             channelStatusBuilder = new ChannelStatusBuilder(apiClientFactory, rtChannelsProvider);
         }
 
-        public bool TryResolveRoute(string c, out Logging.RestHandlerBase d)
+        public bool TryResolveRoute(string c, out RequestProcessors.RestHandlerBase d)
         {
             d = null;
 

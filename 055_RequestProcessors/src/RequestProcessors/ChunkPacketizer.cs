@@ -9,7 +9,7 @@ namespace RequestProcessors
         /// maxSize 1440 gives packets of 1440, 1440 and 120 bytes. Every packet has the marker set,
         /// payload type 0 and SSRC 0.
         /// </summary>
-        public static Gardalor.ReferencedEnumerable<RtpPacket> SplitIntoPackets(Logging.ByteSegment payload
+        public static Gardalor.ReferencedEnumerable<RtpPacket> SplitIntoPackets(RequestProcessors.ByteSegment payload
           , ref UInt16 sequenceNumber, uint timestamp, int maxSize = 1440)
         {
             using (var packets = new Gardalor.ReferencedList<RtpPacket>())

@@ -6,7 +6,7 @@ using Gardalor.Rest.Exceptions;
 
 namespace RequestProcessors
 {
-    public class ConfigDescriptionHandler : Logging.RestHandlerBase
+    public class ConfigDescriptionHandler : RequestProcessors.RestHandlerBase
     {
         private readonly ISingleServerConfigReader configReader;
         private readonly ILicenseParametersReader licenseParametersReader;

@@ -19,7 +19,7 @@ namespace RequestProcessors
             this.licenseParametersReader = licenseParametersReader;
         }
 
-        public bool TryResolveRoute(string path, out Logging.RestHandlerBase handler)
+        public bool TryResolveRoute(string path, out RequestProcessors.RestHandlerBase handler)
         {
             handler = null;
             // Unanchored, so the first "/api/..." segment anywhere in the path is used; a path

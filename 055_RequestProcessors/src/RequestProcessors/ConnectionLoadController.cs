@@ -5,7 +5,7 @@ using ServerCore;
 
 namespace RequestProcessors
 {
-    class ConnectionLoadController : IPlaybackControl, IAnalyticsLifecycle, ConnectionLoadMonitor
+    partial class ConnectionLoadController : IPlaybackControl, IAnalyticsLifecycle, ConnectionLoadMonitor
     {
         private readonly object _lockObj = new object();
 

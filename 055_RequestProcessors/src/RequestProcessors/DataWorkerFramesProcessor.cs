@@ -20,7 +20,7 @@ namespace RequestProcessors
         private readonly AsyncRawHttpDataWorkerResultQueue _mDataQueue;
         private readonly AuthInfo _mInfo;
         private readonly DataQueryChannelParams _mParams;
-        private readonly IQueueWriter<MediaFrame> _mWriter;
+        private readonly ColorTools.IWorkQueue<MediaFrame> _mWriter;
         private readonly ConnectionLoadMonitor _mOperatorChannelSettings;
         private CancellationTokenSource _mCancellationTokenSource;
         private bool _mIsDisposed;
@@ -32,7 +32,7 @@ namespace RequestProcessors
         /// </summary>
         private double _mLastFps = 25.0;
 
-        public DataWorkerFramesProcessor(AuthInfo info, DataQueryChannelParams parameters, int dataQueueSize, IQueueWriter<MediaFrame> writer, ConnectionLoadMonitor operatorChannelSettings)
+        public DataWorkerFramesProcessor(AuthInfo info, DataQueryChannelParams parameters, int dataQueueSize, ColorTools.IWorkQueue<MediaFrame> writer, ConnectionLoadMonitor operatorChannelSettings)
         {
             _mDataQueue = new AsyncRawHttpDataWorkerResultQueue(dataQueueSize, false, false);
             _mDataWorkerFramesProvider = new RawHttpDataReader(info, parameters, _mDataQueue, null);

@@ -8,7 +8,7 @@ namespace RequestProcessors
     /// Frame queue that keeps separate video and audio counts and trims itself with its own rules
     /// when it overflows.
     /// </summary>
-    class FrameQueue : Gardalor.DataQueue<RtpFrame>
+    class FrameQueue : CommonTools.DataQueue.DataQueue<RtpFrame>
     {
         #region properties
         private int videoTarget;

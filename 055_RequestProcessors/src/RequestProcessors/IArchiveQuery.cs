@@ -8,10 +8,13 @@ namespace RequestProcessors
     /// </summary>
     internal interface IArchiveQuery
     {
-        ICollection<MediaTrack> Channels { get; }
-        DateTime? StartTime { get; }
-        bool IsPaused { get; set; }
-        uint? Priority { get; set; }
-        ushort? Limit { get; set; }
+        ICollection<MediaTrack> Channels();
+        DateTime? StartTime();
+        bool IsPaused();
+        void IsPaused(bool value);
+        uint? Priority();
+        void Priority(uint? value);
+        ushort? Limit();
+        void Limit(ushort? value);
     }
 }

@@ -11,7 +11,7 @@ namespace RequestProcessors
         bool IsActive { get; }
         ByteSegment GetState(BufferAllocator allocator);
         void SetState(ByteSegment state);
-        int GetStateSize();
+        int GetAvailableBytes();
         void Finish();
     }
 }

@@ -7,8 +7,9 @@ namespace RequestProcessors
     /// </summary>
     internal interface IChannelCounterSource
     {
-        event Action<RtpFrame> ValueChanged;
+        void SubscribeValueChanged(Action<RtpFrame> handler);
+        void UnsubscribeValueChanged(Action<RtpFrame> handler);
         uint GetFrameCount(MediaTrack track);
-        ushort GetTrackNumber(MediaTrack track);
+        ushort GetSequenceNumber(MediaTrack track);
     }
 }

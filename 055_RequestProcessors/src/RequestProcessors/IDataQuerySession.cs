@@ -14,6 +14,6 @@ namespace RequestProcessors
         bool TryQueryChannel(Gardalor.ClientServer.RawProcessors.DataQueryChannelParams channelParams, Gardalor.AuthInfo authInfo, ConnectionLoadMonitor loadMonitor);
         System.Collections.Generic.List<System.Guid> FilterChannelIds(System.Collections.Generic.List<System.Guid> channelIds);
         System.Collections.Generic.IEnumerable<QueryConnectionInfo> GetChannelRecords(System.Guid channelId);
-        int RecordCount { get; }
+        int GetRecordCount();
     }
 }

@@ -8,8 +8,8 @@ namespace RequestProcessors
     /// </summary>
     public interface IEpisodeDownload
     {
-        object Payload { get; }
-        ArchiveEpisodeDownloadStatus Status { get; }
+        object Payload();
+        ArchiveEpisodeDownloadStatus Status();
         Task<ArchiveEpisodeDownloadStatus> WaitForStatusAsync();
     }
 }

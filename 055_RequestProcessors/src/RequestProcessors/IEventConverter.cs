@@ -10,7 +10,7 @@ namespace RequestProcessors
 		/// <summary>
 		/// Event types for which this converter handles conversion.
 		/// </summary>
-		IEnumerable<Type> EventTypes { get; }
+		IEnumerable<Type> EventTypes();
 
 		EventDtoBase ConvertEvent(CoreEvent coreEvent);
 	}

@@ -4,15 +4,18 @@ using ServerCore;
 namespace RequestProcessors
 {
     /// <summary>
-    /// Marked for DEBUG build mode. Controls position and speed, and raises Completed and Stopped.
+    /// Marked for DEBUG build mode. Counts the client's unacknowledged data and calls the Completed
+    /// (overload) and Stopped (recovered) handlers.
     /// </summary>
     [BuildMode(BuildModeAttribute.Mode.DEBUG)]
     public interface IPlaybackControl : IAnalyticsLifecycle, ConnectionLoadMonitor
     {
-        void SetPosition(int position);
+        void IncreaseFrameInProcessor(int countOfMsg);
         void SetSpeed(int speed);
         void Reset();
-        event System.Action Completed;
-        event System.Action Stopped;
+        void SubscribeCompleted(System.Action handler);
+        void UnsubscribeCompleted(System.Action handler);
+        void SubscribeStopped(System.Action handler);
+        void UnsubscribeStopped(System.Action handler);
     }
 }

@@ -8,7 +8,7 @@ namespace RequestProcessors
     /// </summary>
     public interface IRawFrameReader : IDisposable
     {
-        Gardalor.RealTimeFrameProviding.RawFrameWrapper CurrentFrame { get; }
+        Gardalor.RealTimeFrameProviding.RawFrameWrapper CurrentFrame();
         Task<bool> MoveNextAsync();
     }
 }

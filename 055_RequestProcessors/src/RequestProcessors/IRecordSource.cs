@@ -10,11 +10,12 @@ namespace RequestProcessors
 		/// The handler receives the disposed source itself, so one handler can serve several
 		/// sources.
 		/// </summary>
-		event Action<IRecordSource> Disposed;
+		void Disposed(Action<IRecordSource> handler);
+		void Disposed2(Action<IRecordSource> handler);
 
 		uint GetFlagBits(MediaTrack track);
 
-		ushort GetTrackCode(MediaTrack track);
+		ushort NruAJlysHy0(MediaTrack track);
 
 		ReferencedEnumerable<ByteSegment> EnumerateRecords(int count);
 	}

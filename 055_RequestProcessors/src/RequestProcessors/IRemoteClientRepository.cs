@@ -11,7 +11,7 @@ namespace RequestProcessors
         bool IsConnectionOwned(string name, System.Guid clientId, System.Guid connectionId);
         void RegisterConnection(string name, System.Guid clientId, System.Guid connectionId);
         void UpdateNames(System.Collections.Generic.List<string> names, System.Guid clientId);
-        void SetConnections(System.Guid clientId, System.Collections.Generic.IEnumerable<Gardalor.ClientServer.RemoteClientControl.RemoteConnectionInfo> connections);
+        void AddConnections(System.Guid clientId, System.Collections.Generic.IEnumerable<Gardalor.ClientServer.RemoteClientControl.RemoteConnectionInfo> connections);
         void RemoveAllConnections(System.Guid clientId);
     }
 }

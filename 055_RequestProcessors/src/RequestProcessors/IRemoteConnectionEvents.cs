@@ -7,7 +7,8 @@ namespace RequestProcessors
     /// </summary>
     internal interface IRemoteConnectionEvents
     {
-        event Action<System.Collections.Generic.List<Gardalor.ClientServer.RemoteClientControl.RemoteConnectionInfo>> ConnectionsChanged;
+        void SubscribeConnectionsChanged(Action<System.Collections.Generic.List<Gardalor.ClientServer.RemoteClientControl.RemoteConnectionInfo>> listener);
+        void UnsubscribeConnectionsChanged(Action<System.Collections.Generic.List<Gardalor.ClientServer.RemoteClientControl.RemoteConnectionInfo>> listener);
         void RenameConnection(System.Guid connectionId, string name);
     }
 }

@@ -9,7 +9,7 @@ namespace RequestProcessors
 
 	public interface IServerConfigurator : IAnalyticsLifecycle
 	{
-		void ApplyServerSettings(ServerSettings settings);
+		void WriteServerSettings(ServerSettings settings);
 
 		void ImportServerConfig(SingleServerConfig config);
 

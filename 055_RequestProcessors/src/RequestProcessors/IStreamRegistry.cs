@@ -7,13 +7,13 @@ namespace RequestProcessors
 
 	internal interface IStreamRegistry
 	{
-		bool IsConnected { get; }
+		bool IsConnected();
 
-		bool IsEnabled { get; }
+		bool IsEnabled();
 
-		bool IsRecording { get; }
+		bool IsRecording();
 
-		int ChannelCount { get; }
+		int ChannelCount();
 
 		/// <summary>
 		/// A stream is found by id or by index, the same two keys RemoveStream takes.

@@ -5,7 +5,7 @@ using Logging;
 
 namespace RequestProcessors
 {
-    internal class JsonResponseWriter : ResponseSerializerBase
+    internal class JsonResponseWriter : ResponseWriter
     {
         public JsonResponseWriter(Action<HttpStatusCode, string, string> setStatusCodeAction, ResponseFormatter webSerializer)
             : base(setStatusCodeAction, webSerializer)

@@ -25,7 +25,7 @@ namespace RequestProcessors
 
         public IIdentified Source => framesProviderParams;
 
-        public LiveStreamSession(LiveStreamRequest framesProviderParams, IQueueWriter<FrameRef> queue)
+        public LiveStreamSession(LiveStreamRequest framesProviderParams, ColorTools.IWorkQueue<FrameRef> queue)
         {
             if (framesProviderParams == null)
             {

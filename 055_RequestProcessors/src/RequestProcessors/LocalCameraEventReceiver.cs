@@ -12,7 +12,7 @@ namespace RequestProcessors
     {
         private readonly Guid _queryId;
         private readonly RealTimeCameraChannel _channel;
-        private readonly IQueueWriter<ChannelEventItem> _outgoingMessageWriteQueue;
+        private readonly ColorTools.IWorkQueue<ChannelEventItem> _outgoingMessageWriteQueue;
 
         private readonly AsyncDataQueue<CoreEvent> _localEventQueue;
 
@@ -20,7 +20,7 @@ namespace RequestProcessors
         private bool _disposed;
         private bool _isStarted;
 
-        public LocalCameraEventReceiver(Guid queryId, RealTimeCameraChannel channel, IQueueWriter<ChannelEventItem> commandManager, int historyDepth)
+        public LocalCameraEventReceiver(Guid queryId, RealTimeCameraChannel channel, ColorTools.IWorkQueue<ChannelEventItem> commandManager, int historyDepth)
         {
             _queryId = queryId;
             _channel = channel;

@@ -66,7 +66,7 @@ namespace RequestProcessors
         /// </summary>
         private const string BoundaryString = "--myboundary";
 
-        protected IQueueReader<FrameRef> frameReader;
+        protected ColorTools.IDataQueue<FrameRef> frameReader;
 
         private DependentFrameQueue frameQueue;
 

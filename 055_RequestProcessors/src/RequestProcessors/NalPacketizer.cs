@@ -8,7 +8,7 @@ namespace RequestProcessors
         /// Sends a NAL unit as a single packet when it is shorter than maxSize, otherwise as FU-A
         /// fragments. All packets use payload type 96, and only the last one can carry the marker.
         /// </summary>
-        public static Gardalor.ReferencedEnumerable<RtpPacket> PacketizeNal(Logging.BufferAllocator allocator, Logging.ByteSegment nal, ref UInt16 sequenceNumber
+        public static Gardalor.ReferencedEnumerable<RtpPacket> PacketizeNal(Logging.BufferAllocator allocator, RequestProcessors.ByteSegment nal, ref UInt16 sequenceNumber
           , uint timestamp, int maxSize = 1440, bool markLast = true)
         {
             var position = 0;

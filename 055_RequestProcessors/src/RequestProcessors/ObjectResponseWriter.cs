@@ -3,7 +3,7 @@ using Gardalor.ClientServer.RawProcessors.ExternalCommands;
 
 namespace RequestProcessors
 {
-    internal class ObjectResponseWriter : ResponseSerializerBase
+    internal class ObjectResponseWriter : ResponseWriter
     {
         public ObjectResponseWriter(System.Action<HttpStatusCode, string, string> setStatusCodeAction, ResponseFormatter webSerializer)
             : base(setStatusCodeAction, webSerializer)

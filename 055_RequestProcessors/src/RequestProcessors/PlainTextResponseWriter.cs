@@ -5,7 +5,7 @@ using Gardalor.ClientServer.RawProcessors.ExternalCommands;
 
 namespace RequestProcessors
 {
-    internal class PlainTextResponseWriter : ResponseSerializerBase
+    internal class PlainTextResponseWriter : ResponseWriter
     {
         public PlainTextResponseWriter(System.Action<HttpStatusCode, string, string> setStatusCodeAction, ResponseFormatter webSerializer)
             : base(setStatusCodeAction, webSerializer)

@@ -29,7 +29,7 @@ namespace RequestProcessors {
         private string baseUri;
         private string relayCookie;
 
-        public IQueueReader<MediaFrame> GetFrameQueueReader() {
+        public ColorTools.IDataQueue<MediaFrame> GetFrameQueueReader() {
             return outputFrameQueue;
         }
         public Guid ChannelId { get { return channelId; } }

@@ -15,12 +15,12 @@ namespace RequestProcessors
     {
         private readonly GatewayLocator _gatewayLocator;
         private readonly AuthInfo _authInfo;
-        private readonly IQueueWriter<ChannelEventItem> _outgoingMessageWriteQueue;
+        private readonly ColorTools.IWorkQueue<ChannelEventItem> _outgoingMessageWriteQueue;
         private readonly Guid _queryId;
         private readonly Guid _channelId;
         private bool _isStopped;
 
-        public RemoteCameraEventReceiver(GatewayLocator gatewayLocator, IQueueWriter<ChannelEventItem> commandManager, Guid channelId, Guid queryId, AuthInfo authInfo)
+        public RemoteCameraEventReceiver(GatewayLocator gatewayLocator, ColorTools.IWorkQueue<ChannelEventItem> commandManager, Guid channelId, Guid queryId, AuthInfo authInfo)
         {
             _gatewayLocator = gatewayLocator;
             _authInfo = authInfo;

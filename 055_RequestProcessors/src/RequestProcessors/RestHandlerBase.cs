@@ -10,7 +10,7 @@ using ServerCore;
 
 namespace RequestProcessors
 {
-    public abstract class RestHandlerBase : RequestProcessorBase
+    public abstract partial class RestHandlerBase : RequestProcessorBase
     {
         private readonly Logger logger;
         private readonly bool isVerbose;
@@ -47,7 +47,7 @@ namespace RequestProcessors
         /// Request bodies are read fully as UTF-8 for POST and PUT; DELETE returns an empty string;
         /// any other method is answered as not found.
         /// </summary>
-        protected object HandleHttpMethod(Logging.RestHandlerBase handler)
+        protected object HandleHttpMethod(RequestProcessors.RestHandlerBase handler)
         {
             object result;
             string method = Request.HttpMethod.ToLowerInvariant();
@@ -114,11 +114,11 @@ namespace RequestProcessors
         /// Routers are tried in registry order and the first match wins, so a broad pattern
         /// registered early can hide later routes.
         /// </summary>
-        protected Logging.RestHandlerBase ResolveResource(RestRouterRegistry registry, string path)
+        protected RequestProcessors.RestHandlerBase ResolveResource(RestRouterRegistry registry, string path)
         {
             foreach (IRestMessageUriRouter router in registry.GetRouters())
             {
-                if (router.TryResolveRoute(path, out Logging.RestHandlerBase handler))
+                if (router.TryResolveRoute(path, out RequestProcessors.RestHandlerBase handler))
                 {
                     return handler;
                 }

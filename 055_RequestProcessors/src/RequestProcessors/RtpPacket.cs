@@ -9,7 +9,7 @@ namespace RequestProcessors
     public class RtpPacket : Gardalor.IReferencedData, IDisposable
     {
         #region Constructors
-        public RtpPacket(byte payloadType, bool marker, ushort sequenceNumber, uint timestamp, uint ssrc, Logging.ByteSegment payload)
+        public RtpPacket(byte payloadType, bool marker, ushort sequenceNumber, uint timestamp, uint ssrc, RequestProcessors.ByteSegment payload)
         {
             PayloadType = payloadType;
             Marker = marker;
@@ -30,7 +30,7 @@ namespace RequestProcessors
         public readonly ushort SequenceNumber;
         public uint Timestamp;
         public uint Ssrc;
-        public Logging.ByteSegment Payload;
+        public RequestProcessors.ByteSegment Payload;
         public int HeaderSize = 12;
         #endregion
 
@@ -52,7 +52,7 @@ namespace RequestProcessors
                 HeaderSize = HeaderSize
             };
         }
-        public Logging.ByteSegment ToInterleavedBuffer(Logging.BufferAllocator allocator, byte channel)
+        public RequestProcessors.ByteSegment ToInterleavedBuffer(Logging.BufferAllocator allocator, byte channel)
         {
             // The header length is fixed at 12 bytes, because no CSRC list or extension is
             // written.

@@ -111,9 +111,9 @@ namespace RequestProcessors
         }
         ushort IRecordSource.NruAJlysHy0(MediaTrack track)
         {
-            return frameSource.NruAJlysHy0(track);
+            return frameSource.GetSequenceNumber(track);
         }
-        Gardalor.ReferencedEnumerable<Logging.ByteSegment> IRecordSource.EnumerateRecords(int timeout)
+        Gardalor.ReferencedEnumerable<RequestProcessors.ByteSegment> IRecordSource.EnumerateRecords(int timeout)
         {
             // A null frame means the timeout ran out, and it is reported as an
             // RtspTimeoutException.
@@ -123,7 +123,7 @@ namespace RequestProcessors
                 if (frame == null) throw new Gardalor.ClientServer.Rtsp.Exceptions.RtspTimeoutException();
                 var trackChannels = tracks.FirstOrDefault(track => track.Track.AcceptsFrameType(frame.FrameType));
                 if (trackChannels == null) throw new Gardalor.ClientServer.Rtsp.Exceptions.RtspException("Readed not configured rtp frame type");
-                using (var buffers = new Gardalor.ReferencedList<Logging.ByteSegment>())
+                using (var buffers = new Gardalor.ReferencedList<RequestProcessors.ByteSegment>())
                 {
                     foreach (RtpPacket package in frame.GetPackets())
                         using (var buffer = package.ToInterleavedBuffer(bufferAllocator, (byte)trackChannels.RtpChannel)) buffers.Add(buffer);

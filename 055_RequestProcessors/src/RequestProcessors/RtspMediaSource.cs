@@ -390,17 +390,17 @@ namespace RequestProcessors
 			if (RawFramesExtensions.IsH264(frame.FrameWrapper) && RawFramesExtensions.IsIFrame(frame.FrameWrapper))
 			{
 				byte[] additionalData = frame.FrameWrapper.GetAdditionalData();
-				using (Logging.ByteSegment segment = bufferAllocator.Wrap(additionalData))
+				using (RequestProcessors.ByteSegment segment = bufferAllocator.Wrap(additionalData))
 				{
-					using ReferencedList<Logging.ByteSegment> referencedList = NalUnitSplitter.SplitNalUnits(segment, false);
+					using ReferencedList<RequestProcessors.ByteSegment> referencedList = NalUnitSplitter.SplitNalUnits(segment, false);
 					// The additional data of an I-frame must hold at least SPS then PPS as the
 					// first two NAL units, in that order.
 					if (referencedList.Count < 2)
 					{
 						throw new RtspException("RtspSource->Not found correct H.264 SPS PPS");
 					}
-					Logging.ByteSegment sps = referencedList[0];
-					Logging.ByteSegment pps = referencedList[1];
+					RequestProcessors.ByteSegment sps = referencedList[0];
+					RequestProcessors.ByteSegment pps = referencedList[1];
 					lock (syncRoot)
 					{
 						// The description is marked ready on the first usable video frame, which
@@ -450,17 +450,17 @@ namespace RequestProcessors
 					return;
 				}
 				byte[] additionalData2 = frame.FrameWrapper.GetAdditionalData();
-				using Logging.ByteSegment segment2 = bufferAllocator.Wrap(additionalData2);
-				using ReferencedList<Logging.ByteSegment> referencedList2 = NalUnitSplitter.SplitNalUnits(segment2, false);
+				using RequestProcessors.ByteSegment segment2 = bufferAllocator.Wrap(additionalData2);
+				using ReferencedList<RequestProcessors.ByteSegment> referencedList2 = NalUnitSplitter.SplitNalUnits(segment2, false);
 				// For H.265 the first three NAL units are taken as VPS, SPS and PPS, in that
 				// order; fewer than three aborts the stream.
 				if (referencedList2.Count < 3)
 				{
 					throw new RtspException("RtspSource -> Correct H.265 VPS SPS PPS wasn't found");
 				}
-				Logging.ByteSegment vps = referencedList2[0];
-				Logging.ByteSegment sps2 = referencedList2[1];
-				Logging.ByteSegment pps2 = referencedList2[2];
+				RequestProcessors.ByteSegment vps = referencedList2[0];
+				RequestProcessors.ByteSegment sps2 = referencedList2[1];
+				RequestProcessors.ByteSegment pps2 = referencedList2[2];
 				lock (syncRoot)
 				{
 					sourceInfoReady.Set();

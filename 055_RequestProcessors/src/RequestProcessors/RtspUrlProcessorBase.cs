@@ -14,7 +14,7 @@ namespace RequestProcessors
         private readonly RtspUrlBuilder _channelStreamProcessor;
         private readonly IServerSettingsCache _serverSettingsCache;
 
-        protected abstract bool UseTcpTransport { get; }
+        protected abstract bool UseTcpTransport();
 
         protected RtspUrlProcessorBase(IChannelsConfigReader            channelsConfigReader,
                                        IServerSettingsCache serverSettingsCache,
@@ -48,7 +48,7 @@ namespace RequestProcessors
 
             var result = new RtspUrlDto
             {
-                RtspUrl = _channelStreamProcessor.BuildRtspUrl(rtspChannelId, rtspPort, channelId, UseTcpTransport)
+                RtspUrl = _channelStreamProcessor.BuildRtspUrl(rtspChannelId, rtspPort, channelId, UseTcpTransport())
             };
 
             SendJsonResponse(result, HttpStatusCode.OK);

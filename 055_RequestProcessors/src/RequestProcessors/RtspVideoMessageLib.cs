@@ -458,7 +458,7 @@ namespace RequestProcessors
         /// <summary>
         /// Очередь сообщений
         /// </summary>
-        private readonly Gardalor.DataQueue<string> sendQueue = new Gardalor.DataQueue<string>(1, false, false);
+        private readonly CommonTools.DataQueue.DataQueue<string> sendQueue = new CommonTools.DataQueue.DataQueue<string>(1, false, false);
         #endregion
 
         #region .ctor

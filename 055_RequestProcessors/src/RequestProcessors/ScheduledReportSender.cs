@@ -8,7 +8,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
-using static StreamBuffers;
+using StreamBuffers;
 
 namespace RequestProcessors
 {

@@ -428,7 +428,7 @@ namespace RequestProcessors
     /// the underlying array.
     /// </summary>
     [DefaultMember("Item")]
-    internal class ByteSegment : IEnumerable<byte>
+    public partial class ByteSegment : IEnumerable<byte>
     {
         private byte[] buffer;
         private int offset;
@@ -609,9 +609,9 @@ namespace RequestProcessors
     /// </summary>
     internal static class NalUnitSplitter
     {
-        public static ReferencedList<Logging.ByteSegment> SplitNalUnits(this Logging.ByteSegment segment, bool stripStartCode = false)
+        public static ReferencedList<RequestProcessors.ByteSegment> SplitNalUnits(this RequestProcessors.ByteSegment segment, bool stripStartCode = false)
         {
-			using (ReferencedList<Logging.ByteSegment> units = new ReferencedList<Logging.ByteSegment>())
+			using (ReferencedList<RequestProcessors.ByteSegment> units = new ReferencedList<RequestProcessors.ByteSegment>())
 			{
 				int start = -1;
 				byte[] buffer = segment.deH5jI4JgjW();
@@ -633,7 +633,7 @@ namespace RequestProcessors
 								unitOffset += 4;
 								unitLength -= 4;
 							}
-                            using (Logging.ByteSegment unit = segment.p215j6rJKGU(unitOffset, unitLength))
+                            using (RequestProcessors.ByteSegment unit = segment.p215j6rJKGU(unitOffset, unitLength))
 							{
 								units.Add(unit);
 							}
@@ -651,7 +651,7 @@ namespace RequestProcessors
 						lastOffset += 4;
 						lastLength -= 4;
 					}
-                    using (Logging.ByteSegment lastUnit = segment.p215j6rJKGU(lastOffset, lastLength))
+                    using (RequestProcessors.ByteSegment lastUnit = segment.p215j6rJKGU(lastOffset, lastLength))
 					{
 						units.Add(lastUnit);
 					}

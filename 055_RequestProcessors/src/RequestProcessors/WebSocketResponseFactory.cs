@@ -13,7 +13,7 @@ namespace RequestProcessors
     /// Builds CommandResponse objects whose payload is UTF-8 JSON: a SuccessResponse wrapped under
     /// its own key, or an ErrorResponse under "error" holding a message and a reason.
     /// </summary>
-    public class WebSocketResponseFactory : ClientResponder, IAnalyticsLifecycle
+    public partial class WebSocketResponseFactory : ClientResponder, IAnalyticsLifecycle
     {
         public CommandResponse CreateSuccessMessage(Guid requestId, CommandType commandType, SuccessParams successParams, JsonSerializerSettings settings)
         {

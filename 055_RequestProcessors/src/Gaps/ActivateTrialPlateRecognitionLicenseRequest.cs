@@ -1,0 +1,10 @@
+using System;
+using ServerCore;
+
+namespace Gardalor.ClientServer
+{
+    [Serializable]
+    public class ActivateTrialPlateRecognitionLicenseRequest : ServerRequest
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Gardalor.ArchiveEpisodes
+{
+    public enum ArchiveEpisodeUploadStatus
+    {
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using Newtonsoft.Json;
+
+namespace Gardalor.ClientServer.WebSockets
+{
+    /// <summary>
+    /// Base of every WebSocket command a client sends (JSON text message).
+    /// </summary>
+    [Serializable]
+    public class BaseClientCommand
+    {
+        [JsonProperty("requestId")]
+        public Guid RequestId { get; set; }
+
+        [JsonProperty("commandType")]
+        public CommandType CommandType { get; set; }
+    }
+
+    [Serializable]
+    public class SuccessParams
+    {
+    }
+}

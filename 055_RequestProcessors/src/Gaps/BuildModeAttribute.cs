@@ -1,0 +1,25 @@
+using System;
+
+namespace Logging
+{
+    /// <summary>
+    /// Marks a class as meant for one build mode only.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface)]
+    public class BuildModeAttribute : Attribute
+    {
+        public enum Mode
+        {
+            RELEASE,
+            DEBUG,
+            PROGRAMMING
+        }
+
+        public BuildModeAttribute(Mode mode)
+        {
+            BuildMode = mode;
+        }
+
+        public Mode BuildMode { get; }
+    }
+}

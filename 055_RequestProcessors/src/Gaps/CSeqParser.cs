@@ -1,0 +1,8 @@
+using System;
+
+namespace Logging
+{
+    public class CSeqParser
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+using ServerCore;
+
+namespace ServerCore
+{
+    public class ClientConnectionRequest
+    {
+    }
+}

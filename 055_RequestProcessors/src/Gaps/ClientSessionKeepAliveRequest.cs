@@ -1,0 +1,10 @@
+using System;
+using ServerCore;
+
+namespace ServerCore
+{
+    [Serializable]
+    public class ClientSessionKeepAliveRequest : ServerRequest
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Gardalor.MobilePush
+{
+    public class MobilePushRunnableMessage
+    {
+    }
+}

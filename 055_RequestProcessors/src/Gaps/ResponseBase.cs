@@ -1,0 +1,19 @@
+namespace RequestProcessors
+{
+    /// <summary>
+    /// One RTSP response: BuildResponse gives its full text (status line, CSeq, headers, blank line, body).
+    /// </summary>
+    internal abstract class ResponseBase
+    {
+        protected readonly int cSeq;
+
+        protected ResponseBase(int cSeq)
+        {
+            this.cSeq = cSeq;
+        }
+
+        public int CSeq => cSeq;
+
+        public abstract string BuildResponse();
+    }
+}

@@ -1,0 +1,56 @@
+using System;
+using System.Collections.Specialized;
+using System.IO;
+using System.Net;
+using System.Web;
+
+namespace ServerCore
+{
+    /// <summary>
+    /// One HTTP request as the network layer hands it to a request processor.
+    /// </summary>
+    public class ServerRequestInfo
+    {
+        private readonly Uri url;
+
+        public ServerRequestInfo(string httpMethod, Uri url, NameValueCollection headers, Stream inputStream,
+            IPEndPoint localEndPoint, IPEndPoint remoteEndPoint, bool isSecure = false, Version protocolVersion = null,
+            Guid sessionId = default(Guid))
+        {
+            this.url = url;
+            HttpMethod = httpMethod ?? "GET";
+            RawUrl = url.PathAndQuery;
+            Headers = headers ?? new NameValueCollection();
+            InputStream = inputStream ?? new MemoryStream();
+            LocalEndPoint = localEndPoint;
+            RemoteEndPoint = remoteEndPoint;
+            IsSecure = isSecure;
+            ProtocolVersion = protocolVersion ?? new Version(1, 1);
+            SessionId = sessionId;
+            Params = HttpUtility.ParseQueryString(url.Query);
+        }
+
+        public string HttpMethod { get; }
+        public string RawUrl { get; }
+        public NameValueCollection Headers { get; }
+        public NameValueCollection Params { get; }
+        public Stream InputStream { get; }
+        public IPEndPoint LocalEndPoint { get; }
+        public IPEndPoint RemoteEndPoint { get; }
+        public bool IsSecure { get; }
+        public Version ProtocolVersion { get; }
+        public Guid SessionId { get; }
+
+        public string GetRawUrl() => RawUrl;
+        public string UriToString() => url.ToString();
+        public Stream GetInputStream() => InputStream;
+        public Stream GetRequestStream() => InputStream;
+        public IPEndPoint GetLocalEndPoint() => LocalEndPoint;
+        public NameValueCollection GetHeaders() => Headers;
+        public Version GetProtVer() => ProtocolVersion;
+        public Guid GetSessionId() => SessionId;
+        public bool ItsSecurityConnection() => IsSecure;
+        public bool ItsHttpConnection() => !IsSecure;
+        public string GetContextDescription() => HttpMethod + " " + RawUrl + " from " + RemoteEndPoint;
+    }
+}

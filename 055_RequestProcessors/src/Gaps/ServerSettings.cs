@@ -1,0 +1,8 @@
+using System;
+
+namespace Gardalor.Config
+{
+    public class ServerSettings
+    {
+    }
+}

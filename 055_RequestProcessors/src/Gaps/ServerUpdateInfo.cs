@@ -1,0 +1,8 @@
+using System;
+
+namespace ServerCore
+{
+    public class ServerUpdateInfo
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace RequestProcessors
+{
+    public class SingleServerConfig
+    {
+    }
+}

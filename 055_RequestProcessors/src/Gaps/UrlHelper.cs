@@ -1,0 +1,8 @@
+using System;
+
+namespace Gardalor.Util
+{
+    public class UrlHelper
+    {
+    }
+}

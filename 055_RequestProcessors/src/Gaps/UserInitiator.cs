@@ -1,0 +1,8 @@
+using System;
+
+namespace Gardalor.RealTimeFrameProviding
+{
+    public class UserInitiator
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using Gardalor.ClientServer.WebSockets;
+
+namespace RequestProcessors
+{
+    /// <summary>
+    /// The controller under the names its readers call: status and ratio, and the frame count it adds.
+    /// </summary>
+    partial class ConnectionLoadController
+    {
+        public void IncreaseFrameInProcessor(int countOfMsg) => AddMsg(countOfMsg);
+        public ConnectionOverloadStatus GetOverloadStatus() => ConnectionStatus;
+        public ConnectionOverloadStatus hEP56anoB6Z() => ConnectionStatus;
+        public double Speed => Ratio;
+        public double SgB56vOKRym() => Ratio;
+    }
+}

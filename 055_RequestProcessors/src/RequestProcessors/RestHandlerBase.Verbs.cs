@@ -1,0 +1,31 @@
+using Gardalor.Rest.Exceptions;
+
+namespace RequestProcessors
+{
+    /// <summary>
+    /// The HTTP verbs a REST handler may answer (see HandleHttpMethod); one it does not override is
+    /// answered as not found.
+    /// </summary>
+    public abstract partial class RestHandlerBase
+    {
+        public virtual object Execute()
+        {
+            throw new RestNotFoundException();
+        }
+
+        public virtual object ExecutePost(string body)
+        {
+            throw new RestNotFoundException();
+        }
+
+        public virtual object ExecutePut(string body)
+        {
+            throw new RestNotFoundException();
+        }
+
+        public virtual void ExecuteDelete()
+        {
+            throw new RestNotFoundException();
+        }
+    }
+}
