@@ -1,0 +1,28 @@
+namespace Gardalor.ClientServer
+{
+	/// <summary>
+	/// The two addresses of a server: the one inside its network (local) and the one from outside
+	/// (external, may be empty).
+	/// </summary>
+	public class ServerUrls
+	{
+		public ServerUrls()
+		{
+		}
+
+		public ServerUrls(string localUrl, string externalUrl = null)
+		{
+			LocalUrl = localUrl;
+			ExternalUrl = externalUrl;
+		}
+
+		public string LocalUrl { get; set; }
+
+		public string ExternalUrl { get; set; }
+
+		public override string ToString()
+		{
+			return string.IsNullOrEmpty(ExternalUrl) ? LocalUrl : LocalUrl + " / " + ExternalUrl;
+		}
+	}
+}
