@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using App.Client.PluginLoading;
+using G4EFVDJVMq4VsLsUOiIq;
 using Xunit;
 using Gardalor.PluginHosting;
 
@@ -29,6 +31,30 @@ namespace Tests.PluginLoading
             var none = new PluginLoader(new PluginRegistry(null), log.Add).LoadFolder(Path.Combine(folder, "missing"));
             Assert.Empty(none);
             Assert.Contains(log, l => l.Contains("does not exist"));
+        }
+
+        private class Failing : BFsp1SJEkBwEHxQCyGl7
+        {
+            public Guid Id => new Guid("5A1D3C1E-0000-4000-8000-000000000001");
+            public string Name => "failing";
+            public string Manufacturer => "";
+            public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
+            {
+                host.RegisterEventType(typeof(string));
+                throw new InvalidOperationException("broken");
+            }
+        }
+
+        [Fact]
+        public void KeepsNothingOfAPluginWhoseInitializeFailsAndTakesRegistrationsOnlyDuringInitialize()
+        {
+            var registry = PluginFolder.Load();
+
+            Assert.Throws<InvalidOperationException>(() => registry.Add(new Failing()));
+            Assert.DoesNotContain(new Guid("5A1D3C1E-0000-4000-8000-000000000001"), registry.Plugins.Keys);
+            Assert.DoesNotContain(typeof(string), registry.EventTypes);
+            Assert.Throws<InvalidOperationException>(() => registry.HYv54fBohts(typeof(string)));
+            Assert.Equal(4, registry.Plugins.Count);
         }
     }
 }
