@@ -119,6 +119,26 @@ namespace Mp4Boxes
             return (int)ReadBigEndian(4);
         }
 
+        public uint ReadDoubleWord()
+        {
+            return ReadUInt32();
+        }
+
+        public uint ReadBytesParsedAsNumeric3Bytes()
+        {
+            return ReadUInt24();
+        }
+
+        public void WriteDoubleWord(uint value)
+        {
+            WriteUInt32(value);
+        }
+
+        public void WriteNumericAs3Bytes(uint value)
+        {
+            WriteUInt24(value);
+        }
+
         public ulong ReadUInt64()
         {
             return ReadBigEndian(8);

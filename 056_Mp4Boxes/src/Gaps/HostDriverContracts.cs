@@ -271,6 +271,8 @@ namespace Mp4Boxes
 
         public int Length => count;
 
+        public byte[] Array => array;
+
         public byte this[int index]
         {
             get { return array[offset + index]; }
@@ -311,7 +313,7 @@ namespace Mp4Boxes
 
     public delegate void ChannelEventHandler(object sender, MessageBase e);
 
-    public delegate void FragmentsReadyHandler(IList<ArchiveFragment> fragments);
+    public delegate void FragmentsReadyHandler(DateTime startTime, DateTime endTime, List<ArchiveFragment> fragments);
 
     /// <summary>A frame of one of the channel's streams.</summary>
     public class ChannelFrameBase : EventArgs
@@ -339,34 +341,58 @@ namespace Mp4Boxes
     /// <summary>A status message of a channel: its content tells what happened.</summary>
     public class MessageBase : EventArgs
     {
-        public MessageBase(IPayload content)
+        public MessageBase(object content)
         {
             Content = content;
         }
 
-        public IPayload Content { get; private set; }
+        public object Content { get; private set; }
     }
 
-    /// <summary>A message about the channel's streams that carries the stream it concerns.</summary>
+    /// <summary>
+    /// A message about some of the channel's streams. The streams it concerns have three names;
+    /// a message that names none gets the channel's streams fed by its sender.
+    /// </summary>
     public interface ICommandHeader
     {
-        int StreamType { get; set; }
+        ChannelStreamTypes StreamType { get; set; }
 
-        ChannelStreamTypes[] ActiveStreams { get; set; }
+        ChannelStreamTypes StreamFlag { get; set; }
+
+        ChannelStreamTypes ActiveStreams { get; set; }
     }
 
-    /// <summary>Tells the server which sub-streams run.</summary>
-    public class SubStreamCommand : ICommandHeader, IPayload
+    public abstract class CommandHeaderBase : ICommandHeader, IPayload
     {
-        public int StreamType { get; set; }
+        public ChannelStreamTypes StreamType { get; set; }
 
-        public ChannelStreamTypes[] ActiveStreams { get; set; }
+        public ChannelStreamTypes StreamFlag
+        {
+            get { return StreamType; }
+            set { StreamType = value; }
+        }
+
+        public ChannelStreamTypes ActiveStreams
+        {
+            get { return StreamType; }
+            set { StreamType = value; }
+        }
+    }
+
+    /// <summary>Tells the server a sub-stream's state changed (started, lost sound, disconnected).</summary>
+    public class SubStreamCommand : CommandHeaderBase
+    {
+    }
+
+    /// <summary>Tells the server which streams received data since the last report.</summary>
+    public class StreamFlagsPayload : CommandHeaderBase
+    {
     }
 
     /// <summary>A camera input changed state (one-based input number).</summary>
     public class IoStreamInfo : IPayload
     {
-        public IoStreamInfo(int input, bool state)
+        public IoStreamInfo(int input, int state)
         {
             Input = input;
             State = state;
@@ -374,7 +400,7 @@ namespace Mp4Boxes
 
         public int Input { get; private set; }
 
-        public bool State { get; private set; }
+        public int State { get; private set; }
     }
 
     /// <summary>The camera's motion regions changed.</summary>
@@ -450,7 +476,7 @@ namespace Mp4Boxes
         public ProtocolType Protocol { get; private set; }
     }
 
-    /// <summary>A device found by discovery.</summary>
+    /// <summary>A device found by discovery: maker, model, address and what else it told.</summary>
     public class IDiscoveryResponse
     {
         public string Mfr { get; set; }
@@ -461,7 +487,21 @@ namespace Mp4Boxes
 
         public int Port { get; set; }
 
-        public Dictionary<string, string> Параметры { get; } = new Dictionary<string, string>();
+        public Dictionary<string, string> Параметры { get; set; } = new Dictionary<string, string>();
+
+        public Dictionary<string, string> GainedInformation => Параметры;
+
+        public string ServiceName { get; private set; }
+
+        public Type FinderType { get; private set; }
+
+        public string GetRequestMessage() => Mfr;
+
+        public string GetCreateResponse() => Model;
+
+        public void SetServiceName(string value) => ServiceName = value;
+
+        public void SetFinderType(Type value) => FinderType = value;
     }
 
     /// <summary>A camera's built-in analyst as the server lists it.</summary>
@@ -506,9 +546,49 @@ namespace Mp4Boxes
         List<ChannelStatus> CameraDeviceContract.GetOutputs() => GetChannelStatuses();
     }
 
-    /// <summary>The camera's archive feature: fragments of its own recordings.</summary>
-    public abstract class FragmentProviderBase
+    /// <summary>The camera's archive feature: fragments of its own recordings, found in the background.</summary>
+    public interface FragmentProviderBase
     {
+        CancellationTokenSource GetFragments(DateTime startTime, DateTime endTime, FragmentsReadyHandler onFragmentsReady);
+    }
+
+    /// <summary>
+    /// A camera channel as the server uses it: frames and states out, sound in, its PTZ, I/O and
+    /// archive features, and the camera's built-in analysts started and stopped by id.
+    /// </summary>
+    public abstract class IFrameChannel
+    {
+        public abstract void SendSound(RawSoundFrame frame);
+
+        public abstract IPtzExtended GetPtzFeature();
+
+        public abstract CameraDeviceContract GetIoFeature();
+
+        public abstract FragmentProviderBase GetSoundFeature();
+
+        public abstract void AddFrameReceived(FrameEventHandler handler);
+
+        public abstract void RemoveFrameReceived(FrameEventHandler handler);
+
+        public abstract void AddStatusChanged(ChannelEventHandler handler);
+
+        public abstract void RemoveStatusChanged(ChannelEventHandler handler);
+
+        public virtual void StartCameraBuiltInAnalyst(Guid analystTypeId)
+        {
+        }
+
+        public virtual void StopCameraBuiltInAnalyst(Guid analystTypeId)
+        {
+        }
+    }
+
+    /// <summary>Reads a camera's capabilities asynchronously.</summary>
+    public interface IAsyncCapabilityQuery
+    {
+        IAsyncResult BeginQueryCapabilities(AsyncCallback callback, object state);
+
+        DeviceCapabilities EndQueryCapabilities(IAsyncResult asyncResult);
     }
 
     /// <summary>Marks an event type the server registers.</summary>

@@ -61,6 +61,162 @@ namespace Mp4Boxes
 
     public delegate void PortValueHandler(int port, bool value);
 
+    /// <summary>A queue end that takes items.</summary>
+    public interface IWriter<T>
+    {
+        bool CanWrite { get; }
+
+        void Write222(T item);
+    }
+
+    /// <summary>A queue end that gives items, waiting for them.</summary>
+    public interface IAsyncOperation<T>
+    {
+        bool IsCancelled { get; }
+
+        T Wait();
+
+        T Wait(int timeout);
+
+        T Wait(out WaitHandle waitHandle);
+    }
+
+    /// <summary>A Windows-only UPnP discoverer, loaded from its own assembly.</summary>
+    public interface IDeviceHost
+    {
+        Action<IDeviceInfo> Callback { get; set; }
+
+        void Start();
+
+        void Stop();
+    }
+
+    /// <summary>A device the Windows-only discoverer found.</summary>
+    public interface IDeviceInfo
+    {
+        string Tag { get; }
+
+        string Serial { get; }
+
+        string Model { get; }
+
+        string Address { get; }
+
+        string DisplayName { get; }
+
+        string Login { get; }
+
+        string Password { get; }
+
+        string Location { get; }
+
+        string Path { get; }
+    }
+
+    /// <summary>
+    /// Keeps a started child process tied to this one: it is killed when this process exits or the
+    /// tracker is disposed.
+    /// </summary>
+    public sealed class ChildProcessTracker : IDisposable
+    {
+        private readonly List<System.Diagnostics.Process> processes = new List<System.Diagnostics.Process>();
+
+        public ChildProcessTracker()
+        {
+            AppDomain.CurrentDomain.ProcessExit += (sender, e) => Dispose();
+        }
+
+        public void AttachProcess(System.Diagnostics.Process process)
+        {
+            lock (processes)
+            {
+                processes.Add(process);
+            }
+        }
+
+        public void Dispose()
+        {
+            lock (processes)
+            {
+                foreach (System.Diagnostics.Process process in processes)
+                {
+                    try
+                    {
+                        if (!process.HasExited)
+                        {
+                            process.Kill();
+                        }
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
+                }
+
+                processes.Clear();
+            }
+        }
+    }
+
+    /// <summary>
+    /// A discovery run: a finder reports devices, a verifier keeps those it recognises, and the
+    /// kept ones are raised with the credential to try on them.
+    /// </summary>
+    public abstract class DiscoveryRequestBase
+    {
+        private IDiscoveryClient client;
+        private IDeviceRecord verifier;
+        private System.Net.NetworkCredential credential;
+
+        public event EventHandler<DeviceFoundEventArgs> DeviceFound;
+
+        protected void Initialize(IDiscoveryClient client, IDeviceRecord verifier)
+        {
+            this.client = client;
+            this.verifier = verifier;
+        }
+
+        public void SetCredential(System.Net.NetworkCredential value)
+        {
+            credential = value;
+        }
+
+        public System.Net.NetworkCredential GetCredential()
+        {
+            return credential;
+        }
+
+        public IDiscoveryClient GetClient()
+        {
+            return client;
+        }
+
+        public void Start()
+        {
+            client.AddDeviceFoundHandler(OnDeviceFound);
+            client.StartDiscovery();
+        }
+
+        public void Stop()
+        {
+            client.StopDiscovery();
+            client.RemoveDeviceFoundHandler(OnDeviceFound);
+        }
+
+        /// <summary>How the verifier judges a found device.</summary>
+        public VerificationType Verify(IDiscoveryResponse response)
+        {
+            return verifier == null ? VerificationType.StrongCheckPossible : verifier.IdentifyDevice(response);
+        }
+
+        private void OnDeviceFound(object sender, DeviceFoundEventArgs e)
+        {
+            if (Verify(e.Response) != VerificationType.Unknown)
+            {
+                DeviceFound?.Invoke(this, e);
+            }
+        }
+    }
+
     /// <summary>What a stream tells the channel about itself.</summary>
     public interface IPayload
     {
@@ -126,7 +282,7 @@ namespace Mp4Boxes
     }
 
     /// <summary>A stream shared by several channels, with the count of its users.</summary>
-    public class SharedStream<T> where T : class
+    public class SharedStream<T>
     {
         private readonly T value;
         private int counter = 1;

@@ -98,6 +98,11 @@ namespace Mp4Boxes
 
         public virtual void WritePayload(BoxStream stream)
         {
+            WriteBody(stream);
+        }
+
+        public virtual void WriteBody(BoxStream stream)
+        {
         }
 
         public uint Version()
@@ -153,6 +158,11 @@ namespace Mp4Boxes
         {
             return GetByPath<T>(path);
         }
+
+        public void AddChild(Atom box)
+        {
+            AddBox(box);
+        }
     }
 
     /// <summary>
@@ -188,7 +198,12 @@ namespace Mp4Boxes
             ReadContent(stream);
         }
 
-        public virtual void WriteBeforeChildrenContent(BoxStream stream)
+        protected override void WriteBeforeChildren(BoxStream writer)
+        {
+            WriteBody(writer);
+        }
+
+        protected virtual void WriteBody(BoxStream stream)
         {
             stream.WriteBytes(new byte[6], 6);
             stream.WriteUInt16(dataReferenceIndex);

@@ -62,7 +62,7 @@ namespace Mp4Boxes
             {
                 SeekBackward();
             }
-            else if (searchParameters.DvrSearchMode == DvrSearchMode.Ptz)
+            else if (searchParameters.DvrSearchMode == DvrSearchMode.Greater)
             {
                 SeekInDvrMode();
             }

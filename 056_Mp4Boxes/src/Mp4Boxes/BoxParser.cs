@@ -1,6 +1,6 @@
 namespace Mp4Boxes
 {
-    public class BoxParser
+    public partial class BoxParser
     {
         /// <summary>
         /// Returns the type of the innermost open container, or 0 when parsing is at top level.
@@ -336,7 +336,7 @@ namespace Mp4Boxes
 
                 if (CurrentContainer() == BoxTypes.StsdType)
                 {
-                    box = new ContainerBox07(size32, stream, this);
+                    box = new AudioSampleEntry2(size32, stream, this);
                 }
             }
             else if (type == BoxTypes.DrmiType)
@@ -348,7 +348,7 @@ namespace Mp4Boxes
 
                 if (CurrentContainer() == BoxTypes.StsdType)
                 {
-                    box = new ContainerBox08(size32, stream, this);
+                    box = new VisualSampleEntry2(size32, stream, this);
                 }
             }
             else if (type == BoxTypes.Mp4aType)
@@ -443,7 +443,7 @@ namespace Mp4Boxes
                     throw new System.Exception("INVALID_FORMAT");
                 }
 
-                box = new ContainerBox13(size32, stream, this);
+                box = new EntryListFullBox(size32, stream, this);
             }
             else if (type == BoxTypes.UrlType)
             {
@@ -580,7 +580,7 @@ namespace Mp4Boxes
                             throw new System.Exception("INVALID_FORMAT");
                         }
 
-                        box = new ContainerBox16(size32, stream, this);
+                        box = new MovieContainerBox(size32, stream, this);
                     }
                     else if (type == BoxTypes.MehdType)
                     {
@@ -616,7 +616,7 @@ namespace Mp4Boxes
                             throw new System.Exception("INVALID_FORMAT");
                         }
 
-                        box = new ContainerBox18(size32, stream, this);
+                        box = new TrackContainerBox(size32, stream, this);
                     }
                     else if (type == BoxTypes.MoofType)
                     {
@@ -767,7 +767,7 @@ namespace Mp4Boxes
                 // The generic box is built with the stream at its payload. Its size arguments
                 // carry the raw 32-bit value and any 64-bit size.
                 stream.SetPosition((start + headerSize));
-                box = new GenericBox(size32, type, largeSize, stream);
+                box = new RawAtom(size32, type, largeSize, stream);
             }
 
             // The full declared size is charged against the caller's budget, whatever the

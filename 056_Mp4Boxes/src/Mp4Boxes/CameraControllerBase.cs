@@ -117,7 +117,7 @@ namespace Mp4Boxes
         private static bool IsControllerStreamType<TInterface>(System.Collections.Generic.KeyValuePair<ChannelStreamTypes, Type> entry)
         {
             // Entries that map to a known media stream type are never controller candidates.
-            if (StreamTypeHelper.GetStreamType(entry.Key) != StreamTypes.Unknown)
+            if (StreamTypeHelper.GetStreamType(entry.Key) != null)
             {
                 return false;
             }

@@ -338,7 +338,7 @@ namespace Mp4Boxes
 
             // An unknown format is left out; formats without a name in FormatName give an empty
             // value.
-            if (this.subStream.StreamFormat != VideoStreamFormats.Unknown)
+            if (this.subStream.StreamFormat != VideoStreamFormats.NotSelected)
             {
                 result += $", StreamFormat = {FormatName(this.subStream.StreamFormat)}";
             }
@@ -689,13 +689,13 @@ namespace Mp4Boxes
 
         protected void NotifyMotionRegions(Rect[] regions)
         {
-            this.StreamFlags[ChannelStreamTypes.Metadata] = true;
+            this.StreamFlags[ChannelStreamTypes.MotionDetection] = true;
             Notify(new CameraStreamInfo(regions));
         }
 
         protected void NotifyMotionDetected()
         {
-            this.StreamFlags[ChannelStreamTypes.Metadata] = true;
+            this.StreamFlags[ChannelStreamTypes.MotionDetection] = true;
             Notify(new CameraMetadataInfo());
         }
 
@@ -704,7 +704,7 @@ namespace Mp4Boxes
         /// </summary>
         protected void NotifyInputChanged(int input, int state)
         {
-            StreamFlags[ChannelStreamTypes.Triggers] = true;
+            StreamFlags[ChannelStreamTypes.IO] = true;
 
             // Inputs arrive zero-based from the driver while inverseInputs holds one-based
             // numbers; with inverseInputs "2", input 1 is inverted and reported as trigger 2.
@@ -905,7 +905,7 @@ namespace Mp4Boxes
 
             switch (format)
             {
-                case VideoStreamFormats.HEVC:
+                case VideoStreamFormats.Hevc:
                     result = "HEVC - H.265";
                     break;
 
@@ -917,11 +917,11 @@ namespace Mp4Boxes
                     result = "MJPEG";
                     break;
 
-                case VideoStreamFormats.MPEG4:
+                case VideoStreamFormats.MPEG4_Part2:
                     result = "MPEG4";
                     break;
 
-                case VideoStreamFormats.MxPEG:
+                case VideoStreamFormats.MxPeg:
                     result = "MxPEG";
                     break;
 

@@ -27,9 +27,9 @@ namespace Mp4Boxes
             {
                 case VideoStreamFormats.Hevc:
                     return new HevcSettings();
-                case VideoStreamFormats.Avc:
+                case VideoStreamFormats.H264:
                     return new H264Settings(isAnnexB);
-                case VideoStreamFormats.MJpeg:
+                case VideoStreamFormats.MJPEG:
                     if (useJpegSettings)
                     {
                         return new JpegSettings();
@@ -38,9 +38,9 @@ namespace Mp4Boxes
                     {
                         return new MjpegSettings();
                     }
-                case VideoStreamFormats.MPeg4:
+                case VideoStreamFormats.MPEG4_Part2:
                     return new Mpeg4Settings();
-                case VideoStreamFormats.MxPEG:
+                case VideoStreamFormats.MxPeg:
                     return new MxpegSettings();
             }
             // Reached for any format not handled above.

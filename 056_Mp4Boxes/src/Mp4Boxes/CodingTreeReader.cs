@@ -2,9 +2,9 @@ namespace Mp4Boxes
 {
     internal class CodingTreeReader
     {
-        private readonly NalBitstreamParser _bitStreamReader;
+        private readonly BitReader _bitStreamReader;
 
-        public CodingTreeReader(NalBitstreamParser b)
+        public CodingTreeReader(BitReader b)
         {
             _bitStreamReader = b;
 

@@ -83,5 +83,17 @@ namespace Mp4Boxes{
         public void SetHasTitle(bool value) {
             this.hasTitle = value;
         }
+    
+        public override void Write(BoxStream writer) {
+            writer.WriteUInt16(((ushort)(((this.GetLanguage() << 6) | (this.GetHasTitle() ? 32 : 0)) | 31)));
+            if (this.GetHasTitle()) {
+                byte[] titleBytes = System.Text.Encoding.UTF8.GetBytes(this.GetTitle() ?? string.Empty);
+                writer.WriteByte(((byte)(titleBytes.Length)));
+                writer.WriteBytes(titleBytes, titleBytes.Length);
+            }
+            foreach (Mp4Descriptor child in this.GetChildren()) {
+                child.Write2(writer);
+            }
+        }
     }
 }

@@ -8,13 +8,13 @@ namespace Mp4Boxes
 	/// <summary>
 	/// Treats each data segment as UTF-8 text and applies the same parsed state to every zone.
 	/// </summary>
-	public class MotionDetectionHelper : DetectionBaseHelper<ByteSegment, DetectionArea>
+	public class MotionDetectionHelper : DetectionBaseHelper<ByteBuffer, DetectionArea>
 	{
 		public MotionDetectionHelper(ConnectionParameters connectionParameters, Action<Rect[]> processDetectionResults, Action processNoDetection) : base(connectionParameters, processDetectionResults, processNoDetection, false)
 		{
 		}
 
-		protected override bool? _ProcessDetectionData(DetectionArea area, ByteSegment data)
+		protected override bool? _ProcessDetectionData(DetectionArea area, ByteBuffer data)
 		{
 			return MotionStateParser.ParseMotionState(System.Text.Encoding.UTF8.GetString(data.Array, data.Offset, data.Count));
 		}

@@ -9,9 +9,13 @@ namespace Mp4Boxes
 
         public abstract string ServiceName { get; }
 
-        public abstract void StartDiscovery();
+        public virtual void StartDiscovery()
+        {
+        }
 
-        public abstract void StopDiscovery();
+        public virtual void StopDiscovery()
+        {
+        }
 
         /// <summary>
         /// Same lock-free compare-and-swap subscription as the doorphone handlers.

@@ -43,7 +43,7 @@ namespace Mp4Boxes
                         try
                         {
                             var fragments =
-                                channel.ChannelExtension.GetArchiveFragments(startTime, endTime);
+                                channel.ChannelExtension.GetFragments(startTime, endTime);
                             onFragmentsReady(startTime, endTime, fragments);
                             return;
                         }
@@ -127,7 +127,7 @@ namespace Mp4Boxes
         {
             // With no parameters set, reading starts from the current UTC time, going forward at
             // speed 1.
-            return subStreamParameters ?? new ArchiveSubStreamParameters(DateTime.UtcNow, DvrSearchMode.MonthRandom, true, 1d);
+            return subStreamParameters ?? new ArchiveSubStreamParameters(DateTime.UtcNow, DvrSearchMode.Nearest, true, 1d);
         }
     }
 }

@@ -55,13 +55,13 @@ namespace Mp4Boxes
         protected void SendRects(int channelIndex, Rect[] rects)
         {
             // The regions flag is set before each regions message, including clearing messages.
-            StreamFlags[ChannelStreamTypes.Regions] = true;
+            StreamFlags[ChannelStreamTypes.MotionDetection] = true;
             OnMessageReceived(new ChannelMessage(channelIndex, new CameraStreamInfo(rects)));
         }
 
         protected void ClearRects(int channelIndex)
         {
-            StreamFlags[ChannelStreamTypes.Regions] = true;
+            StreamFlags[ChannelStreamTypes.MotionDetection] = true;
             OnMessageReceived(new ChannelMessage(channelIndex, new CameraMetadataInfo()));
         }
 

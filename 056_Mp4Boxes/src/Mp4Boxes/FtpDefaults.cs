@@ -25,6 +25,6 @@ namespace Mp4Boxes
         /// </summary>
         public static readonly ArchiveReadContext.PortDescriptor FtpPort =
             new ArchiveReadContext.PortDescriptor(21, 21, "FtpPortName", "FtpPortComment",
-                                       NetworkPortType.External, System.Net.Sockets.ProtocolType.Tcp);
+                                       NetworkPortType.Remote, System.Net.Sockets.ProtocolType.Tcp);
     }
 }

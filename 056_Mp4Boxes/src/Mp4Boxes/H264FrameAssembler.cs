@@ -322,7 +322,7 @@ namespace Mp4Boxes
         /// </summary>
         private void ProcessAggregatedPacket(byte[] data, int dataOffset, int length)
         {
-            List<ByteSegment> units = null;
+            List<ByteBuffer> units = null;
 
             var type = GetPacketizationMode(data, dataOffset);
 

@@ -5,7 +5,6 @@ namespace Mp4Boxes
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;
-	using BufferPool = ArchiveReadContext.BufferPool;
 	using HevcNaluType = Basic.Parsing.ContentLevel.HEVC.HevcNaluType;
 	using HevcSliceType = Basic.Parsing.ContentLevel.HEVC.HevcSliceType;
 	using HevcPacketizationMode = Basic.Parsing.ContentLevel.Hevc.RtspHevcPacketizationMode;

@@ -9,6 +9,6 @@ namespace Mp4Boxes
         /// 502 is the registered Modbus TCP port, used as both default and external port.
         /// </summary>
         public static readonly PortDescriptor ModbusPort = new PortDescriptor(502, 502, "RensaroDetectionPortName", null,
-            NetworkPortType.Additional, ProtocolType.Tcp);
+            NetworkPortType.Remote, ProtocolType.Tcp);
     }
 }

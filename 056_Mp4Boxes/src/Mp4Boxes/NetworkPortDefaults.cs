@@ -8,6 +8,6 @@ namespace Mp4Boxes
 		/// <summary>
 		/// Default RTSP port entry: TCP port 554, the standard RTSP port defined for the protocol.
 		/// </summary>
-		public static readonly ArchiveReadContext.PortDescriptor RtspPort = new ArchiveReadContext.PortDescriptor(554, 554, "RtspPortName", "RtspPortComment", NetworkPortType.CentralServerPublicApi, ProtocolType.Tcp);
+		public static readonly ArchiveReadContext.PortDescriptor RtspPort = new ArchiveReadContext.PortDescriptor(554, 554, "RtspPortName", "RtspPortComment", NetworkPortType.Remote, ProtocolType.Tcp);
 	}
 }

@@ -11,7 +11,7 @@ namespace Mp4Boxes
             EmulationPreventionMatcher emulationPreventionMatcher = new EmulationPreventionMatcher();
             // The offset of two skips the two-byte NAL unit header, so bit zero is the first
             // payload bit.
-            var reader = new NalBitstreamParser(buffer, start+2, length, emulationPreventionMatcher);
+            var reader = new BitReader(buffer, start+2, length, emulationPreventionMatcher);
             reader.BitPosition = 0;
             var prGet = new PictureParameterSet(buffer, start, length);
             prGet.SetPpsId(reader.ReadUnsignedExpGolomb());

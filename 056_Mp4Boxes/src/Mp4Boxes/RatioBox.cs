@@ -27,7 +27,7 @@ namespace Mp4Boxes
             SetTimeValue(boxStream.ReadUInt32());
         }
 
-        protected override void WriteContent(BoxStream boxStream)
+        public override void WriteContent(BoxStream boxStream)
         {
             base.WriteContent(boxStream);
             

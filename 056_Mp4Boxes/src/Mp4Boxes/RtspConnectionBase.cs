@@ -211,13 +211,13 @@ namespace Mp4Boxes
                 case Gardalor.Config.VideoStreamFormats.H264:
                     result = new H264SdpMediaParser(settings.H264Parameters);
                     break;
-                case Gardalor.Config.VideoStreamFormats.MPEG4:
+                case Gardalor.Config.VideoStreamFormats.MPEG4_Part2:
                     result = new Mpeg4TrackDescriptor();
                     break;
-                case Gardalor.Config.VideoStreamFormats.MJPG:
+                case Gardalor.Config.VideoStreamFormats.MJPEG:
                     result = new MjpegTrackDescriptor();
                     break;
-                case Gardalor.Config.VideoStreamFormats.H265:
+                case Gardalor.Config.VideoStreamFormats.Hevc:
                     result = new H265SdpMediaParser();
                     break;
                 default:

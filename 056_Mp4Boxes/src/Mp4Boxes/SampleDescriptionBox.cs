@@ -3,7 +3,7 @@ using System.Linq;
 
 namespace Mp4Boxes
 {
-    public class SampleDescriptionBox : ContainerBox15
+    public partial class SampleDescriptionBox : ContainerBox15
     {
         public SampleDescriptionBox() : base(8, BoxTypes.MoovType)
         {

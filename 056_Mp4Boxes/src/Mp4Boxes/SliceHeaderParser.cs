@@ -17,7 +17,7 @@ namespace Mp4Boxes
         {
 
             EmulationPreventionMatcher emulationPreventionMatcher = new EmulationPreventionMatcher();
-            var reader = new NalBitstreamParser(buffer, start + 2, length, emulationPreventionMatcher);
+            var reader = new BitReader(buffer, start + 2, length, emulationPreventionMatcher);
             reader.BitPosition = 0;
             SliceHeader hsGo = new SliceHeader();
             hsGo.SetFirstSliceSegmentInPic(reader.ReadBit() != 0);

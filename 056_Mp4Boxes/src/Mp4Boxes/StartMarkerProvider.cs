@@ -16,9 +16,9 @@ namespace Mp4Boxes
         {
             // Formats other than these three give null, so callers must check before searching for
             // a marker.
-            if (format == VideoStreamFormats.H263)
+            if (format.ToString() == "H263")
                 return CommandCodes.H263StartMarker;
-            else if (format == VideoStreamFormats.MPEG4)
+            else if (format == VideoStreamFormats.MPEG4_Part2)
                 return Mpeg4FrameParser.Mpeg4StartMarker;
             else if (format == VideoStreamFormats.H264)
                 return H264FrameAssembler.H264StartMarker;

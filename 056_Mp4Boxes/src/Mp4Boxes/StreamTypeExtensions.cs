@@ -9,16 +9,16 @@ namespace Mp4Boxes
         {
             switch (streamType)
             {
-                case StreamTypes.Primary:
-                    return ChannelStreamTypes.PrimarySdp;
-                case StreamTypes.Secondary:
-                    return ChannelStreamTypes.SecondarySdp;
-                case StreamTypes.AiOutput:
-                    return ChannelStreamTypes.AiOutputSdp;
-                case StreamTypes.AiOutputLq:
-                    return ChannelStreamTypes.AiOutputLqSdp;
+                case StreamTypes.Main:
+                    return ChannelStreamTypes.MainVideo;
+                case StreamTypes.Alternative:
+                    return ChannelStreamTypes.AlternativeVideo;
+                case StreamTypes.SecondAlternative:
+                    return ChannelStreamTypes.SecondAlternativeVideo;
+                case StreamTypes.ThirdAlternative:
+                    return ChannelStreamTypes.ThirdAlternativeVideo;
                 default:
-                    return ChannelStreamTypes.PrimarySdp;
+                    return ChannelStreamTypes.MainVideo;
             }
         }
 
@@ -30,16 +30,16 @@ namespace Mp4Boxes
         {
             switch (streamType)
             {
-                case StreamTypes.Primary:
-                    return ChannelStreamTypes.PrimaryFrameDuplicator;
-                case StreamTypes.Secondary:
-                    return ChannelStreamTypes.SecondaryFrameDuplicator;
-                case StreamTypes.AiOutput:
-                    return ChannelStreamTypes.AiOutputFrameDuplicator;
-                case StreamTypes.AiOutputLq:
-                    return ChannelStreamTypes.AiOutputLqFrameDuplicator;
+                case StreamTypes.Main:
+                    return ChannelStreamTypes.MainSound;
+                case StreamTypes.Alternative:
+                    return ChannelStreamTypes.AlternativeSound;
+                case StreamTypes.SecondAlternative:
+                    return ChannelStreamTypes.SecondAlternativeSound;
+                case StreamTypes.ThirdAlternative:
+                    return ChannelStreamTypes.ThirdAlternativeSound;
                 default:
-                    return ChannelStreamTypes.PrimaryFrameDuplicator;
+                    return ChannelStreamTypes.MainSound;
             }
         }
 
@@ -51,13 +51,13 @@ namespace Mp4Boxes
         {
             switch (streamType)
             {
-                case StreamTypes.Primary:
+                case StreamTypes.Main:
                     return index;
-                case StreamTypes.Secondary:
+                case StreamTypes.Alternative:
                     return index + 1;
-                case StreamTypes.AiOutput:
+                case StreamTypes.SecondAlternative:
                     return index + 2;
-                case StreamTypes.AiOutputLq:
+                case StreamTypes.ThirdAlternative:
                     return index + 3;
                 default:
                     return index;

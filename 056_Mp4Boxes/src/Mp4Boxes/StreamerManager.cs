@@ -195,7 +195,7 @@ namespace Mp4Boxes
 			ThrowEndOfArchive();
 		}
 
-		protected override void _InvokeRecievedFrame(RawVideoFrame frame)
+		protected override void HandleVideoFrame(RawVideoFrame frame)
 		{
 			CurrentTime = GetCurrentFrameTime();
 

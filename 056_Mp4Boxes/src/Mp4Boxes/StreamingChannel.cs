@@ -78,19 +78,19 @@ namespace Mp4Boxes
 
         #region IFrameChannel
 
-        public void SendSound(RawSoundFrame frame)
+        public override void SendSound(RawSoundFrame frame)
         {
             lock (_lock)
             {
                 // Creates the sound stream on first use. It can stay null when no type is mapped
                 // to it, so the frame is then dropped.
-                EnsureStream(ChannelStreamTypes.AnalystSoundStream);
-                if (_channels[ChannelStreamTypes.AnalystSoundStream] != null)
-                    _channels[ChannelStreamTypes.AnalystSoundStream].PublishSoundFrame(frame);
+                EnsureStream(ChannelStreamTypes.OutputSound);
+                if (_channels[ChannelStreamTypes.OutputSound] != null)
+                    _channels[ChannelStreamTypes.OutputSound].PublishSoundFrame(frame);
             }
         }
 
-        public ArchiveReadContext.IPtzExtended GetPtzFeature()
+        public override ArchiveReadContext.IPtzExtended GetPtzFeature()
         {
             // Returns null when PTZ is off. An assigned PtzFeature takes priority, and otherwise a
             // new controller is built on each call.
@@ -101,7 +101,7 @@ namespace Mp4Boxes
             return new PtzController(this);
         }
 
-        public ArchiveReadContext.CameraDeviceContract GetIoFeature()
+        public override ArchiveReadContext.CameraDeviceContract GetIoFeature()
         {
             // Returns null when IO processing is off. Otherwise an assigned IoFeature is used, or
             // a new controller is built on each call.
@@ -113,7 +113,7 @@ namespace Mp4Boxes
             return new DigitalOutputController(this);
         }
 
-        public ArchiveReadContext.FragmentProviderBase GetSoundFeature()
+        public override ArchiveReadContext.FragmentProviderBase GetSoundFeature()
         {
             // Created lazily and then cached, and shared with the analyst path in CreateStream.
             return _fragmentProvider ?? (_fragmentProvider = new FragmentProvider(this));
@@ -172,12 +172,12 @@ namespace Mp4Boxes
         /// <summary>
         ///     Добавляет обработчик на новый фрейм.
         /// </summary>
-        public void AddFrameReceived(ArchiveReadContext.FrameEventHandler handler)
+        public override void AddFrameReceived(ArchiveReadContext.FrameEventHandler handler)
         {
             FrameReceived += handler;
         }
 
-        public void RemoveFrameReceived(ArchiveReadContext.FrameEventHandler handler)
+        public override void RemoveFrameReceived(ArchiveReadContext.FrameEventHandler handler)
         {
             FrameReceived -= handler;
         }
@@ -186,12 +186,12 @@ namespace Mp4Boxes
         ///     Добавляет обработчик на смену состояния потока.
         ///     В общем состоянии присылается объект, проверяя его типо можно получить конкретный тип изменения
         /// </summary>
-        public void AddStatusChanged(ArchiveReadContext.ChannelEventHandler handler)
+        public override void AddStatusChanged(ArchiveReadContext.ChannelEventHandler handler)
         {
             StatusChanged += handler;
         }
 
-        public void RemoveStatusChanged(ArchiveReadContext.ChannelEventHandler handler)
+        public override void RemoveStatusChanged(ArchiveReadContext.ChannelEventHandler handler)
         {
             StatusChanged -= handler;
         }
@@ -328,7 +328,7 @@ namespace Mp4Boxes
             }
 
             // The sound stream is switched to the alternate runner.
-            if (streamType == ChannelStreamTypes.AnalystSoundStream)
+            if (streamType == ChannelStreamTypes.OutputSound)
             {
                 channel.UseAlternateRunner();
             }

@@ -30,5 +30,10 @@ namespace Mp4Boxes{
                 this.name = value;
             }
         }
+    
+        public override void WriteContent(BoxStream stream) {
+            byte[] data = System.Text.Encoding.UTF8.GetBytes(this.Name ?? string.Empty);
+            stream.WriteBytes(data, data.Length);
+        }
     }
 }

@@ -38,5 +38,12 @@ namespace Mp4Boxes
         {
             _text = text;
         }
+    
+        public override void WriteContent(BoxStream boxStream)
+        {
+            boxStream.WriteUInt32(GetFlags());
+            byte[] textBytes = Encoding.UTF8.GetBytes(GetText() ?? string.Empty);
+            boxStream.WriteBytes(textBytes, textBytes.Length);
+        }
     }
 }

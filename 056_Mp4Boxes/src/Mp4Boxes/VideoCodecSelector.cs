@@ -19,7 +19,7 @@ namespace Mp4Boxes
 
         protected override bool ValidateRtpmap(string trackInfo)
         {
-            return DetectFormat(trackInfo) != VideoStreamFormats.Unknown;
+            return DetectFormat(trackInfo) != VideoStreamFormats.NotSelected;
         }
 
         /// <summary>
@@ -33,13 +33,13 @@ namespace Mp4Boxes
                 case VideoStreamFormats.H264:
                     codecParser = new H264SdpMediaParser(false);
                     break;
-                case VideoStreamFormats.H265:
+                case VideoStreamFormats.Hevc:
                     codecParser = new H265SdpMediaParser();
                     break;
                 case VideoStreamFormats.MJPEG:
                     codecParser = new MjpegTrackDescriptor();
                     break;
-                case VideoStreamFormats.MPEG4:
+                case VideoStreamFormats.MPEG4_Part2:
                     codecParser = new Mpeg4TrackDescriptor();
                     break;
                 default:
@@ -60,7 +60,7 @@ namespace Mp4Boxes
             if (!match.Groups["codecName"].Success)
             {
                 LogHelper.LogDebug("Video codec information was not found in device response");
-                return VideoStreamFormats.Unknown;
+                return VideoStreamFormats.NotSelected;
             }
 
             string codecName = match.Groups["codecName"].Value;
@@ -71,7 +71,7 @@ namespace Mp4Boxes
 
             if (ChunkSizeParser.EqualsIgnoreCase(codecName, "H265"))
             {
-                return VideoStreamFormats.H265;
+                return VideoStreamFormats.Hevc;
             }
 
             if (ChunkSizeParser.EqualsIgnoreCase(codecName, "jpeg"))
@@ -81,11 +81,11 @@ namespace Mp4Boxes
 
             if (ChunkSizeParser.EqualsIgnoreCase(codecName, "MP4V") || ChunkSizeParser.EqualsIgnoreCase(codecName, "mpeg4"))
             {
-                return VideoStreamFormats.MPEG4;
+                return VideoStreamFormats.MPEG4_Part2;
             }
 
             LogHelper.LogDebug("Unsupported video codec cannot be initialized. Codec name - " + codecName);
-            return VideoStreamFormats.Unknown;
+            return VideoStreamFormats.NotSelected;
         }
 
         /// <summary>

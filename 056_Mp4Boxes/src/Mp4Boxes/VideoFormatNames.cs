@@ -13,13 +13,13 @@ namespace Mp4Boxes
             {
                 case VideoStreamFormats.Hevc:
                     return "HEVC - H.265";
-                case VideoStreamFormats.Avc:
+                case VideoStreamFormats.H264:
                     return "H264";
-                case VideoStreamFormats.MJpeg:
+                case VideoStreamFormats.MJPEG:
                     return "MJPEG";
-                case VideoStreamFormats.MPeg4:
+                case VideoStreamFormats.MPEG4_Part2:
                     return "MPEG4";
-                case VideoStreamFormats.MxPEG:
+                case VideoStreamFormats.MxPeg:
                     return "MxPEG";
                 // Any unlisted format, including unknown values, gets this name.
                 default:
