@@ -39,6 +39,15 @@ namespace AppServices
 			return _current;
 		}
 
+		/// <summary>
+		/// The platform services of the started host, or new ones when no host is started.
+		/// </summary>
+		public static UpdateConfig GetServices()
+		{
+			var provider = _current?.GetServiceProvider();
+			return provider != null ? provider.GetService<UpdateConfig>() : new UpdateConfig();
+		}
+
 		internal static void LoadModules(L4nNO4Boe8MBstod2C5 root, ServiceProvider provider,
 			RequestProcessorRegistry requestProcessors, hmxTE7Vzd6mMBPOFLPd context)
 		{

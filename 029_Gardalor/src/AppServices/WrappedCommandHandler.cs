@@ -1,9 +1,11 @@
 using System;
+using Scheduling;
 
 namespace AppServices
 {
 	/// <summary>
-	/// The registered command handler that a host's proxy handler resolves and forwards to.
+	/// The registered command handler that a host's proxy handler resolves and forwards to, with the
+	/// server's start steps.
 	/// </summary>
 	public interface WrappedCommandHandler
 	{
@@ -12,5 +14,23 @@ namespace AppServices
 		object SyncRoot { get; }
 
 		bool IsChannelOwned(Guid channelId);
+
+		IPeriodicTimer CreateTimer(TimeSpan interval, Schedule schedule, EventHandler handler);
+
+		void LoadServerSettings();
+
+		void ConnectNetworkDrives();
+
+		void InitializeArchive();
+
+		void StartChannels();
+
+		void StartArchiveRecording();
+
+		void StartExternalServices();
+
+		void StartInitCounterResetTimer();
+
+		void StartArchiveCounters();
 	}
 }

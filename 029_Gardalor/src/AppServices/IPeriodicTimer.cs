@@ -1,0 +1,9 @@
+namespace AppServices
+{
+	public interface IPeriodicTimer
+	{
+		void Start();
+
+		void Stop();
+	}
+}
