@@ -553,7 +553,7 @@ namespace MotionDetection
         }
     }
     [Guid("45F357F5-E3A3-4B23-A891-6D78BC327ED1")]
-    internal sealed class MotionDetectorPlugin : ServerPlugin
+    internal sealed class MotionDetectorPlugin : BFsp1SJEkBwEHxQCyGl7
     {
         /// <summary>
         /// This must match the Guid attribute above, so the host sees one identity.
@@ -561,7 +561,7 @@ namespace MotionDetection
         public Guid Id => new Guid("45F357F5-E3A3-4B23-A891-6D78BC327ED1");
         public string Name => "MotionDetector.Server";
         public string Manufacturer => "Example Imaging Ltd";
-        public void Initialize(PluginHost host)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
         {
             host.Efr54W4fb9I(typeof(MotionDetectionFilter));
         }

@@ -21,6 +21,11 @@ namespace G4EFVDJVMq4VsLsUOiIq
         void StN54qb1Yxn(Type analystType);
 
         /// <summary>
+        /// Registers a video filter type (a detector the server runs on a channel's frames).
+        /// </summary>
+        void Efr54W4fb9I(Type videoFilterType);
+
+        /// <summary>
         /// Registers an event processor type.
         /// </summary>
         void c5954m0prJ4(Type eventProcessorType);

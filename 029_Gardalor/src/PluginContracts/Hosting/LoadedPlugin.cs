@@ -35,6 +35,8 @@ namespace Gardalor.PluginHosting
 
         public List<Type> AnalystTypes { get; } = new List<Type>();
 
+        public List<Type> VideoFilterTypes { get; } = new List<Type>();
+
         public List<Type> EventProcessorTypes { get; } = new List<Type>();
 
         public List<Type> FunctionTypes { get; } = new List<Type>();
@@ -43,7 +45,7 @@ namespace Gardalor.PluginHosting
 
         public override string ToString()
         {
-            return $"{Name} ({Id}, {Manufacturer}): {EventTypes.Count} event types, {AnalystTypes.Count} analysts, "
+            return $"{Name} ({Id}, {Manufacturer}): {EventTypes.Count} event types, {AnalystTypes.Count} analysts, {VideoFilterTypes.Count} video filters, "
                    + $"{EventProcessorTypes.Count} event processors, {FunctionTypes.Count} functions, {RequestHandlers.Count} REST handlers";
         }
     }

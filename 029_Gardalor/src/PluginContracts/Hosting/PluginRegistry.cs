@@ -28,6 +28,8 @@ namespace Gardalor.PluginHosting
 
         public IEnumerable<Type> AnalystTypes => _plugins.Values.SelectMany(p => p.AnalystTypes);
 
+        public IEnumerable<Type> VideoFilterTypes => _plugins.Values.SelectMany(p => p.VideoFilterTypes);
+
         public IEnumerable<Type> EventProcessorTypes => _plugins.Values.SelectMany(p => p.EventProcessorTypes);
 
         public IEnumerable<Type> FunctionTypes => _plugins.Values.SelectMany(p => p.FunctionTypes);
@@ -72,6 +74,11 @@ namespace Gardalor.PluginHosting
         public void StN54qb1Yxn(Type analystType)
         {
             Current.AnalystTypes.Add(analystType);
+        }
+
+        public void Efr54W4fb9I(Type videoFilterType)
+        {
+            Current.VideoFilterTypes.Add(videoFilterType);
         }
 
         public void c5954m0prJ4(Type eventProcessorType)
