@@ -42,6 +42,8 @@ namespace Gardalor.Config
         /// </summary>
         Solo = 0,
         ArchiveServer = 1,
-        VideoAnalyticsServer = 2
+        VideoAnalyticsServer = 2,
+        // A server that only runs detection and tracking for others; the base detection analyst stays idle there.
+        DetectionTracking = 3
     }
 }
