@@ -23,6 +23,17 @@ namespace Gardalor
         /// </summary>
         Video = Picture,
         Frame = Picture,
-        Audio = Sound
+        Audio = Sound,
+
+        /// <summary>
+        /// A key (independent) video frame, as an archive record header tells it.
+        /// </summary>
+        I_Frame = 3,
+
+        /// <summary>
+        /// Frames as the archive's write statistics count them: from the FFmpeg or the SDK path.
+        /// </summary>
+        FFmpeg = 4,
+        Sdk = 5
     }
 }

@@ -22,6 +22,23 @@ namespace Gardalor.NewArchive
     /// <summary>
     /// The archive's metadata kept in files (fragment lookup without the frames).
     /// </summary>
-    MetadataOnFiles = 32
+    MetadataOnFiles = 32,
+    /// <summary>
+    /// The kinds of data the archive engine keeps per channel, and the drive roles it writes to.
+    /// </summary>
+    Video = 64,
+    Sound = 128,
+    StructuredTextData = 256,
+    TagsData = 512,
+    Base = 1024,
+    NewSrv = 2048,
+    Archive = 4096,
+    Storage = 8192,
+    Backup = 16384,
+    Local = 32768,
+    Global = 65536,
+    video = Video,
+    audio = Sound,
+    AChannel = Sound
   }
 }
