@@ -29,6 +29,18 @@ namespace Gardalor.Util
 			return Parse(url).Scheme;
 		}
 
+		/// <summary>
+		/// Joins a base URL and a relative path with one slash between them.
+		/// </summary>
+		public static string CombineUrl(string baseUrl, string relativeUrl)
+		{
+			if (string.IsNullOrEmpty(relativeUrl))
+				return baseUrl;
+			if (string.IsNullOrEmpty(baseUrl))
+				return relativeUrl;
+			return baseUrl.TrimEnd('/') + "/" + relativeUrl.TrimStart('/');
+		}
+
 		private static Uri Parse(string url)
 		{
 			if (string.IsNullOrWhiteSpace(url))

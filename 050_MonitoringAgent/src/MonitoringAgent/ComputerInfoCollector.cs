@@ -20,7 +20,7 @@ namespace MonitoringAgent {
 
         public ComputerInfoCollector(MonitoringState monitoringState, m7PtxAxH3O98Jrwsbct.ISystemInfoSource systemInfoSource, Gardalor.Config.ICommonConfigReader commonConfigReader, m7PtxAxH3O98Jrwsbct.IMonitoringOptions monitoringOptions) {
             systemMonitor = systemInfoSource.GetSystemInfo().CreateMonitor();
-            runner = new PeriodicTaskRunner(RunUpdate, intervalSeconds);
+            runner = new PeriodicTaskRunner(RunUpdate, intervalSeconds * 1000);
             options = monitoringOptions;
             state = monitoringState;
             configReader = commonConfigReader;

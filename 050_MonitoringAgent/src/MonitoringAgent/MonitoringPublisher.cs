@@ -115,7 +115,7 @@ namespace MonitoringAgent
             }
             catch (Exception ex)
             {
-                ErrorReporter.ExceptionOccurred(ex, $"Error sending monitoring data on {serverUrls}.");
+                ErrorReporter.Report(ex, $"Error sending monitoring data on {serverUrls}.");
             }
         }
 
@@ -229,7 +229,7 @@ namespace MonitoringAgent
             }
             catch (Exception ex)
             {
-                ErrorReporter.ExceptionOccurred(ex, "Error when sending data to monitoring.");
+                ErrorReporter.Report(ex, "Error when sending data to monitoring.");
             }
         }
 

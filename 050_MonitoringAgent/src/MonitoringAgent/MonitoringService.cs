@@ -1,21 +1,22 @@
 using m7PtxAxH3O98Jrwsbct;
+using AppServices;
 
 using Gardalor.Config;
 using Gardalor.ConfigProviding;
 
 // ReSharper disable once CheckNamespace
 namespace MonitoringAgent {
-    public class MonitoringService : IAgentService {
+    public class MonitoringService : CommandHandler {
         private ISystemInfoSource systemInfoSource;
         private IMonitoringOptions monitoringOptions;
         private ICommonConfigReader configReader;
         private IReportRegistry reportRegistry;
 
-        public void ResolveDependencies(IDependencyResolver resolver) {
-            systemInfoSource = resolver.Resolve<ISystemInfoSource>();
-            monitoringOptions = resolver.Resolve<IMonitoringOptions>();
-            configReader = resolver.Resolve<ICommonConfigReader>();
-            reportRegistry = resolver.Resolve<IReportRegistry>();
+        public void Handle(ServiceProvider resolver) {
+            systemInfoSource = resolver.GetService<ISystemInfoSource>();
+            monitoringOptions = resolver.GetService<IMonitoringOptions>();
+            configReader = resolver.GetService<ICommonConfigReader>();
+            reportRegistry = resolver.GetService<IReportRegistry>();
         }
 
 
@@ -23,7 +24,7 @@ namespace MonitoringAgent {
         /// Three independent workers share one MonitoringState; this method returns right after
         /// starting them, so it does not wait for or track them, and Release stops none of them.
         /// </summary>
-        public void Run(IServiceContext context) {
+        public void Dispatch(CommandRequest context) {
             var state = new MonitoringState();
 
             // Each worker receives the same config reader, so all of them observe the same

@@ -2,6 +2,8 @@ using Gardalor.ConfigProviding;
 using System;
 using AZYRfJa48GymIsdIMfQ;
 using m7PtxAxH3O98Jrwsbct;
+using AppServices;
+using ServiceHosting;
 
 // ReSharper disable once CheckNamespace
 namespace MonitoringAgent {
@@ -21,27 +23,27 @@ namespace MonitoringAgent {
     /// Only services and sub-modules are registered here; this agent serves no requests, so the
     /// request processor hook stays empty.
     /// </summary>
-    class MonitoringModule : ModuleBase {
-        public override void RegisterSubModules(ISubModuleRegistrator registrator, IModuleContext context) {
-            registrator.Register<CoreModule>();
-            registrator.Register<SystemInfoModule>();
-            registrator.Register<ReportsModule>();
+    class MonitoringModule : L4nNO4Boe8MBstod2C5 {
+        public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ registrator, hmxTE7Vzd6mMBPOFLPd context) {
+            registrator.XgS5MVwNXHo<CoreModule>();
+            registrator.XgS5MVwNXHo<SystemInfoModule>();
+            registrator.XgS5MVwNXHo<ReportsModule>();
         }
 
-        public override void RegisterServices(IServiceRegistrator registrator, IModuleContext context) {
+        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registrator, hmxTE7Vzd6mMBPOFLPd context) {
             // A single reader instance is registered so that every consumer of
             // ISingleServerConfigReader, including the cached reader, shares it.
             SingleServerConfigReader singleServerConfigReader = new SingleServerConfigReader();
 
-            registrator.RegisterInstance<ISingleServerConfigReader>(singleServerConfigReader);
+            registrator.ory5MHSQobW<ISingleServerConfigReader>(singleServerConfigReader);
 
-            registrator.Register<IMonitoringOptions, MonitoringOptions>();
+            registrator.x065Mp1dD55<IMonitoringOptions, MonitoringOptions>();
             // Consumers asking for ICommonConfigReader get the caching wrapper instead of reading
             // settings directly.
-            registrator.Register<Gardalor.Config.ICommonConfigReader, CachedConfigReader>();
-            registrator.Register<IReportRegistry, ReportRegistry>();
+            registrator.x065Mp1dD55<Gardalor.Config.ICommonConfigReader, CachedConfigReader>();
+            registrator.x065Mp1dD55<IReportRegistry, ReportRegistry>();
         }
-        public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, IModuleContext context) {
+        public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd context) {
         }
     }
     class Program {
@@ -49,7 +51,7 @@ namespace MonitoringAgent {
             StartupContext context = new StartupContext(ServiceNames.MonitoringAgent);
             // The service is bound to the startup context built above, so that context must exist
             // before the host is created.
-            ServiceHost.Create<MonitoringModule>(new ContextBoundService(new MonitoringService(), context), new CommandLineArguments(Environment.GetCommandLineArgs(), true)).Run();
+            ServiceHostFactory.Start<MonitoringModule>(new ServiceHost(new MonitoringService(), context), new StartupArguments(Environment.GetCommandLineArgs(), true)).Run();
         }
     }
 }

@@ -51,7 +51,7 @@ namespace MonitoringAgent
         public void FetchServerInfo()
         {
             var config = _iccr.GetCommonConfig();
-            var swg = _computerInfoMeasurer.GetInfo();
+            var swg = _computerInfoMeasurer.GetSnapshot();
             // Returns without touching the stored server info, so the last reply stays in place
             // while monitoring is inactive.
             if (!CachedConfigReader.IsMonitoringActive(config, swg))
@@ -72,7 +72,7 @@ namespace MonitoringAgent
                 }
                 catch (WebException e)
                 {
-                    ErrorReporter.LogError(e, "Unforeseen error when receiving server data.");
+                    ErrorReporter.Report(e, "Unforeseen error when receiving server data.");
                 }
 
                 if (string.IsNullOrEmpty(info))
@@ -113,7 +113,7 @@ namespace MonitoringAgent
             }
             catch (Exception e)
             {
-                ErrorReporter.LogError(e, "Error when receiving information from the server.");
+                ErrorReporter.Report(e, "Error when receiving information from the server.");
             }
         }
     }

@@ -1,0 +1,10 @@
+namespace AZYRfJa48GymIsdIMfQ
+{
+	/// <summary>
+	/// Names the product's service processes run and log under.
+	/// </summary>
+	public static class ServiceNames
+	{
+		public const string MonitoringAgent = "MonitoringAgent";
+	}
+}
