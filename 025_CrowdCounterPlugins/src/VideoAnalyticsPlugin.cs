@@ -7,7 +7,7 @@ namespace CrowdCounterPlugins {
   /// </summary>
   [Guid("0D4F85D2-1859-490C-9644-66BAFCCB814C")]
   ///<summary>Представление плагина для регистрации в системе.</summary>
-  internal class VideoAnalyticsPlugin : IPlugin {
+  internal class VideoAnalyticsPlugin : BFsp1SJEkBwEHxQCyGl7 {
     public System.Guid Id {
       get { return new System.Guid("0D4F85D2-1859-490C-9644-66BAFCCB814C"); }
     }
@@ -23,7 +23,7 @@ namespace CrowdCounterPlugins {
     /// <summary>
     /// The host must be stored before the counter plugin type is registered with it.
     /// </summary>
-    public void Initialize(IPluginHost frameworkContext) {
+    public void Initialize(wYpV9WJE9FfpD6VSlJtZ frameworkContext) {
       x4EDJKZEnDsk6MU2wyLF.PluginHostRegistry.x8hZuY29q2y(frameworkContext);
       frameworkContext.StN54qb1Yxn(typeof(CrowdCounterPlugin));
     }
