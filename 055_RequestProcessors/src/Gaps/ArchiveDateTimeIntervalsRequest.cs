@@ -1,4 +1,13 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 using ServerCore;
 
 namespace Gardalor.ClientServer
@@ -6,5 +15,9 @@ namespace Gardalor.ClientServer
     [Serializable]
     public class ArchiveDateTimeIntervalsRequest : ServerRequest
     {
+        public bool ChannelIds { get; set; }
+        public object ArchiveType { get; set; }
+        public object FromTime { get; set; }
+        public bool ToTime { get; set; }
     }
 }

@@ -1,8 +1,22 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 
 namespace ServerCore
 {
     public class ArchiveDriveInfo
     {
+        public string Name { get; set; }
+        public int TotalSize { get; set; }
+        public object FreeSpace { get; set; }
+        public object DriveType { get; set; }
     }
 }

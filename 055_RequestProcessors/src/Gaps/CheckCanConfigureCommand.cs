@@ -1,8 +1,19 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 
 namespace Gardalor.ClientServer
 {
     public class CheckCanConfigureCommand
     {
+        public bool AuthInfo { get; set; }
     }
 }

@@ -1,3 +1,14 @@
+using System;
+using System.Collections.Generic;
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using ServerCore;
+using Gardalor.ClientServer.Rtsp.Responses;
 namespace Logging
 {
     /// <summary>Kind of client program on a connection.</summary>

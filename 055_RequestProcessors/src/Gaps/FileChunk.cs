@@ -1,8 +1,21 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 
 namespace ServerCore
 {
     public class FileChunk
     {
+        public object Chunk { get; set; }
+        public int FileSize { get; set; }
+        public object Offset { get; set; }
     }
 }

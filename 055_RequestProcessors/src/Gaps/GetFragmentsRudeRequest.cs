@@ -1,4 +1,14 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 using ServerCore;
 
 namespace ServerCore
@@ -6,5 +16,9 @@ namespace ServerCore
     [Serializable]
     public class GetFragmentsRudeRequest : ServerRequest
     {
+        public bool QueryTimeUtc { get; set; }
+        public System.Guid ChannelId { get; set; }
+        public ArchiveTypes ArchiveType { get; set; }
+        public object MediaType { get; set; }
     }
 }

@@ -1,8 +1,22 @@
+using Gardalor;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 
 namespace Gardalor.Config
 {
     public class MDZoneDef
     {
+        public string Name { get; set; }
+        public float MinObjWidth { get; set; }
+        public float MinObjHeight { get; set; }
+        public Guid ZoneId { get; set; }
     }
 }

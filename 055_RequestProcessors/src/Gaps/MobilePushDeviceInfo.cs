@@ -1,8 +1,22 @@
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 
 namespace Gardalor
 {
     public class MobilePushDeviceInfo
     {
+        public bool UserName { get; set; }
+        public bool MobileOs { get; set; }
+        public bool Token { get; set; }
+        public Guid DeviceId { get; set; }
     }
 }

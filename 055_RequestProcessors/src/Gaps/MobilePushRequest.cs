@@ -1,4 +1,13 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 using ServerCore;
 
 namespace Gardalor.ClientServer
@@ -6,5 +15,6 @@ namespace Gardalor.ClientServer
     [Serializable]
     public class MobilePushRequest : ServerRequest
     {
+        public bool MessagesToSend { get; set; }
     }
 }

@@ -1,8 +1,22 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 
 namespace RequestProcessors
 {
     public class MotionFragment
     {
+        public Guid ChannelId { get; set; }
+        public object StartTimeUtc { get; set; }
+        public object EndTimeUtc { get; set; }
     }
 }

@@ -1,8 +1,22 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 
 namespace Gardalor.ClientServer
 {
     public class PlateRecognitionLicenseInfo
     {
+        public object PlateRecognitionPluginLicenseInfo { get; set; }
+        public bool IsModuleInstalled { get; set; }
+        public bool HasModuleLicense { get; set; }
+        public bool IsKeyInstalled { get; set; }
     }
 }

@@ -1,8 +1,22 @@
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 
 namespace Gardalor
 {
     public class PluginCommand
     {
+        public bool ObjectBytes { get; set; }
+        public Guid ClientId { get; set; }
+        public Guid PluginId { get; set; }
+        public System.Guid ChannelIds { get; set; }
     }
 }

@@ -1,4 +1,14 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 using ServerCore;
 
 namespace ServerCore
@@ -6,5 +16,10 @@ namespace ServerCore
     [Serializable]
     public class ProxyDeviceArchiveFramesRequest : ServerRequest
     {
+        public bool ChannelId { get; set; }
+        public object Forward { get; set; }
+        public bool Speed { get; set; }
+        public object StartTime { get; set; }
+        public object DvrSearchMode { get; set; }
     }
 }

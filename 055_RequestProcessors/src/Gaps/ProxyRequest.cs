@@ -1,4 +1,14 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 using ServerCore;
 
 namespace ServerCore
@@ -6,5 +16,9 @@ namespace ServerCore
     [Serializable]
     public class ProxyRequest : ServerRequest
     {
+        public bool ChannelId { get; set; }
+        public Gardalor.IpDevices.ChannelStreamTypes StreamType { get; set; }
+        public bool IsVideo { get; set; }
+        public bool RequesterId { get; set; }
     }
 }

@@ -1,8 +1,23 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 
 namespace RequestProcessors
 {
     public class RealTimeCameraChannel
     {
+        public object ChDef { get; set; }
+        public bool ChannelId { get; set; }
+        public object CameraService { get; set; }
+        public object EventReceiver { get; set; }
     }
 }

@@ -1,3 +1,9 @@
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,8 +1,26 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 
 namespace ServerCore
 {
     public class ServerInfo
     {
+        public bool IsErrorInDbSaving { get; set; }
+        public bool IsErrorInFramesSaving { get; set; }
+        public bool IsErrorInAllDrivesCorrupted { get; set; }
+        public object SubSystemStates { get; set; }
+        public DateTime ServerLatestRecordTime { get; set; }
+        public object ArchiveWriteBytesPerSecond { get; set; }
+        public string ServerState { get; set; }
+        public long TotalArchiveSizeInMb { get; set; }
     }
 }

@@ -1,8 +1,69 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 
 namespace ServerCore
 {
     public class ServerInfoEx
     {
+        public string IsCloudVersion { get; set; }
+        public object TotalRamBytes { get; set; }
+        public object PerformServerInfo { get; set; }
+        public int CoreNumber { get; set; }
+        public string IpDevicePackVersion { get; set; }
+        public object ClockRate { get; set; }
+        public string ClientUpdateVersion { get; set; }
+        public object UsedLicenses { get; set; }
+        public Guid ConfigId { get; set; }
+        public string ConfigName { get; set; }
+        public Guid ConfigRevId { get; set; }
+        public DateTime ConfigTimeStamp { get; set; }
+        public bool IsReservedModeActivated { get; set; }
+        public bool IsDatabaseUnavailable { get; set; }
+        public string ServerName { get; set; }
+        public int ServerLatestRecordTime { get; set; }
+        public object TotalArchiveSizeInMb { get; set; }
+        public object ArchiveWriteBytesPerSecond { get; set; }
+        public object ArchiveWriteVideoFramesPerSecond { get; set; }
+        public object ArchiveWriteSoundFramesPerSecond { get; set; }
+        public bool IsErrorInFramesSaving { get; set; }
+        public bool IsErrorInDbSaving { get; set; }
+        public bool IsErrorInAllDrivesCorrupted { get; set; }
+        public object ArchiveWritingDriveTypes { get; set; }
+        public object CachedLogicDrives { get; set; }
+        public Guid ServerId { get; set; }
+        public int ServerPort { get; set; }
+        public int SslServerPort { get; set; }
+        public bool IsReplicationServer { get; set; }
+        public bool IsEnableManualReplication { get; set; }
+        public object MacroscopEdition { get; set; }
+        public bool IsClientAutoUpdateEnabled { get; set; }
+        public object UnavailableConfigSynchronization { get; set; }
+        public object ServerInitTime { get; set; }
+        public object ServerState { get; set; }
+        public string ServerArchiveProblemsDescription { get; set; }
+        public string ServerStateDescription { get; set; }
+        public object IncorrectConfigProblem { get; set; }
+        public object ServerProblem { get; set; }
+        public object SubSystemStates { get; set; }
+        public object LicenseParameters { get; set; }
+        public object LicenseInformation { get; set; }
+        public Guid LicenseId { get; set; }
+        public object HardDrivesSMART { get; set; }
+        public int ConfigurationProtocolVersion { get; set; }
+        public string ServerVersion { get; set; }
+        public string IsSpecialVersion { get; set; }
+        public object Is64BitOperatingSystem { get; set; }
+        public object Is64BitProcess { get; set; }
+        public string ClientIp { get; set; }
+        public object BrirarelEdition { get; set; }
     }
 }

@@ -1,4 +1,13 @@
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 using Gardalor;
 
 namespace ServerCore
@@ -9,6 +18,7 @@ namespace ServerCore
     [Serializable]
     public class ServerRequest
     {
+        public Guid ChannelId { get; set; }
         public AuthInfo AuthInfo { get; set; }
     }
 }

@@ -1,3 +1,10 @@
+using System.Collections.Generic;
+using Gardalor;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 using System.Threading;
 using ColorTools;

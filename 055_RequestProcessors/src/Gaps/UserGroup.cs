@@ -1,8 +1,21 @@
+using Gardalor;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 
 namespace Gardalor.Config
 {
     public class UserGroup
     {
+        public object ForbiddenAnaliticModules { get; set; }
+        public bool CanAccessEditingAnalystPluginsInClient { get; set; }
+        public bool CanConfigure { get; set; }
     }
 }

@@ -1,8 +1,19 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using System.Collections.Generic;
 
 namespace ServerCore
 {
     public class WebSocketCloseStatusExtension
     {
+        public bool INTERNAL_SERVER_ERROR_1011 { get; set; }
     }
 }

@@ -415,19 +415,19 @@ namespace RequestProcessors
               // Stopping frees the current record source before a later start can replace it. A
               // start without a preceding stop overwrites the reference without disposing the old
               // one.
-              if (response.haveToDo == ResponseAction.StopFramesSending)
+              if (response.haveToDo == RtspAction.StopFramesSending)
               {
                 streamingWasStarted = false;
                 if (rtspResposeBytes != null)
                   rtspResposeBytes.Dispose();
                 rtspResposeBytes = null;
               }
-              if (response.haveToDo == ResponseAction.StartFramesSending)
+              if (response.haveToDo == RtspAction.StartFramesSending)
               {
                 rtspResposeBytes = response.Bytes;
                 streamingWasStarted = true;
               }
-              if (response.haveToDo == ResponseAction.TerminateSession)
+              if (response.haveToDo == RtspAction.TerminateSession)
               {
                 break;
               }

@@ -1,8 +1,0 @@
-using System;
-
-namespace Gardalor.Config
-{
-    public interface ICommonConfigReader
-    {
-    }
-}

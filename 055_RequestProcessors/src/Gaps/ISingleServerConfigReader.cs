@@ -1,8 +1,0 @@
-using System;
-
-namespace Gardalor.ConfigProviding
-{
-    public interface ISingleServerConfigReader
-    {
-    }
-}

@@ -1,8 +1,0 @@
-using System;
-
-namespace ServerCore
-{
-    public class SecServer
-    {
-    }
-}

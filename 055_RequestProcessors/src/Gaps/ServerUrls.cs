@@ -1,8 +1,0 @@
-using System;
-
-namespace Gardalor.ClientServer
-{
-    public class ServerUrls
-    {
-    }
-}

@@ -1,8 +1,0 @@
-using System;
-
-namespace RequestProcessors
-{
-    public class SingleServerConfig
-    {
-    }
-}

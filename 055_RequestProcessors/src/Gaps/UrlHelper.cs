@@ -1,8 +1,0 @@
-using System;
-
-namespace Gardalor.Util
-{
-    public class UrlHelper
-    {
-    }
-}
