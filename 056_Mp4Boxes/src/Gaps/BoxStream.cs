@@ -241,6 +241,16 @@ namespace Mp4Boxes
             stream.Write(data, offset, count);
         }
 
+        public void WriteBytes(byte[] data, int offset, int count)
+        {
+            stream.Write(data, offset, count);
+        }
+
+        public void Write(byte[] data, int count)
+        {
+            stream.Write(data, 0, count);
+        }
+
         public void Write(byte[] data)
         {
             stream.Write(data, 0, data.Length);

@@ -16,8 +16,26 @@ namespace Mp4Boxes
         /// <summary>The H.263 picture start code.</summary>
         public static readonly byte[] H263StartMarker = { 0x00, 0x00, 0x80 };
 
-        /// <summary>The request for the state of the digital inputs.</summary>
-        public const int DigitalInputStateChanged = 2;
+        /// <summary>
+        /// The picture a channel without video (an I/O module) shows while its inputs are polled:
+        /// a small grey JPEG.
+        /// </summary>
+        public static readonly ByteBuffer DigitalInputStateChanged = new ByteBuffer(MakePlaceholderPicture());
+
+        private static byte[] MakePlaceholderPicture()
+        {
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(16, 16))
+            using (MemoryStream stream = new MemoryStream())
+            {
+                using (System.Drawing.Graphics graphics = System.Drawing.Graphics.FromImage(bitmap))
+                {
+                    graphics.Clear(System.Drawing.Color.Gray);
+                }
+
+                bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Jpeg);
+                return stream.ToArray();
+            }
+        }
 
         private static readonly byte[] JpegLumaQuantizer =
         {

@@ -79,26 +79,29 @@ namespace Mp4Boxes
     /// <summary>Server-wide settings and factories for drivers.</summary>
     public interface ISettings
     {
-        BufferPool CreateBufferPool(int totalSize, int blockSize);
+        BufferPool CreateBufferPool(long totalSize, int blockSize);
 
         RtspTcpClientFactory CreateTcpClientFactory(ConnectionParameters connection);
     }
 
-    /// <summary>Hands out frame buffers, copying the bytes given.</summary>
-    public class BufferPool
+    /// <summary>Hands out byte buffers for frames and packets (a new array per request).</summary>
+    public class BufferPool : IDisposable
     {
         private readonly int blockSize;
 
-        public BufferPool(int totalSize, int blockSize)
+        public BufferPool()
+        {
+        }
+
+        public BufferPool(long totalSize, int blockSize)
         {
             this.blockSize = blockSize;
         }
 
-        public IPixelBuffer Allocate(byte[] data, int offset, int count)
+        /// <summary>A buffer holding a copy of the bytes given.</summary>
+        public ByteBuffer Allocate(byte[] data, int offset, int count)
         {
-            PooledBuffer buffer = new PooledBuffer(count);
-            Buffer.BlockCopy(data, offset, buffer.GetPixels(), 0, count);
-            return buffer;
+            return RentCopy(data, offset, count);
         }
 
         public ByteBuffer Allocate(int size)
@@ -106,84 +109,35 @@ namespace Mp4Boxes
             return new ByteBuffer(new byte[size], 0, size);
         }
 
+        public ByteBuffer WEq57bPHiKh(int size) => Allocate(size);
+
+        public ByteBuffer Copy(byte[] data, int offset, int count) => Allocate(data, offset, count);
+
+        public ByteBuffer AllocateWhenNecessary(byte[] data, int offset, int count) => Allocate(data, offset, count);
+
+        public ByteBuffer RentCopy(byte[] data, int offset, int count)
+        {
+            ByteBuffer buffer = Allocate(count);
+            Buffer.BlockCopy(data, offset, buffer.GetArray(), 0, count);
+            return buffer;
+        }
+
+        /// <summary>An empty buffer with room for size bytes.</summary>
         public ByteBuffer Rent(int size)
         {
             return new ByteBuffer(new byte[Math.Max(size, 0)], 0, 0);
         }
 
-        private sealed class PooledBuffer : IPixelBuffer
+        public void Dispose()
         {
-            private byte[] bytes;
-            private int references = 1;
-
-            public PooledBuffer(int size)
-            {
-                bytes = new byte[size];
-            }
-
-            public int GetWidth()
-            {
-                return bytes.Length;
-            }
-
-            public int GetHeight()
-            {
-                return 1;
-            }
-
-            public byte[] GetPixels()
-            {
-                return bytes;
-            }
-
-            public byte this[int index]
-            {
-                get { return bytes[index]; }
-                set { bytes[index] = value; }
-            }
-
-            public IPixelBuffer Clone()
-            {
-                PooledBuffer copy = new PooledBuffer(bytes.Length);
-                Buffer.BlockCopy(bytes, 0, copy.bytes, 0, bytes.Length);
-                return copy;
-            }
-
-            public IPixelBuffer Crop(int offset, int length)
-            {
-                PooledBuffer copy = new PooledBuffer(length);
-                Buffer.BlockCopy(bytes, offset, copy.bytes, 0, length);
-                return copy;
-            }
-
-            public void AddRef()
-            {
-                Interlocked.Increment(ref references);
-            }
-
-            public void Release()
-            {
-                if (Interlocked.Decrement(ref references) == 0)
-                {
-                    bytes = new byte[0];
-                }
-            }
-
-            public IReferencedData CreateReferencedCopy()
-            {
-                AddRef();
-                return this;
-            }
-
-            public void Dispose()
-            {
-                Release();
-            }
         }
     }
 
-    /// <summary>A window (array, offset, count) of bytes.</summary>
-    public class ByteBuffer : IDisposable
+    /// <summary>
+    /// A window (array, offset, count) of bytes, as the host's buffer pool hands them out. The kit
+    /// reaches its parts under several names.
+    /// </summary>
+    public class ByteBuffer : IPixelBuffer
     {
         private byte[] array;
         private int offset;
@@ -204,50 +158,47 @@ namespace Mp4Boxes
             this.count = count;
         }
 
-        public byte[] GetArray()
-        {
-            return array;
-        }
+        public byte[] GetArray() => array;
 
-        public byte[] GetBuffer()
-        {
-            return array;
-        }
+        public byte[] GetBuffer() => array;
 
-        public int GetOffset()
-        {
-            return offset;
-        }
+        public byte[] GetBinary() => array;
 
-        public int GetCount()
-        {
-            return count;
-        }
+        public byte[] ReadWholeBuffer() => array;
 
-        public int GetLength()
-        {
-            return count;
-        }
+        public byte[] deH5jI4JgjW() => array;
 
-        public void SetBuffer(byte[] value)
-        {
-            array = value;
-        }
+        public byte[] he0l1y8052u() => array;
 
-        public void SetOffset(int value)
-        {
-            offset = value;
-        }
+        public int GetOffset() => offset;
 
-        public void SetCount(int value)
-        {
-            count = value;
-        }
+        public int GetFirstPosition() => offset;
 
-        public void SetLength(int value)
-        {
-            count = value;
-        }
+        public int GTu5jC1LPke() => offset;
+
+        public int Dlgl1SoLPTI() => offset;
+
+        public int GetCount() => count;
+
+        public int GetLength() => count;
+
+        public int Mps5js1VKyL() => count;
+
+        public int YGfl1c7v8aL() => count;
+
+        public void SetBuffer(byte[] value) => array = value;
+
+        public void zQml11pDiBl(byte[] value) => array = value;
+
+        public void SetOffset(int value) => offset = value;
+
+        public void FXBl1Ltb73F(int value) => offset = value;
+
+        public void SetCount(int value) => count = value;
+
+        public void SetLength(int value) => count = value;
+
+        public void a0ol1rTcgLh(int value) => count = value;
 
         public void SetStartPointAndReset(int value)
         {
@@ -255,7 +206,15 @@ namespace Mp4Boxes
             count = 0;
         }
 
+        public byte[] Buffer
+        {
+            get { return array; }
+            set { array = value; }
+        }
+
         public byte[] BufferBytes => array;
+
+        public byte[] Array => array;
 
         public int Offset
         {
@@ -263,15 +222,19 @@ namespace Mp4Boxes
             set { offset = value; }
         }
 
+        public int StartPoint => offset;
+
         public int Count
         {
             get { return count; }
             set { count = value; }
         }
 
-        public int Length => count;
-
-        public byte[] Array => array;
+        public int Length
+        {
+            get { return count; }
+            set { count = value; }
+        }
 
         public byte this[int index]
         {
@@ -279,22 +242,97 @@ namespace Mp4Boxes
             set { array[offset + index] = value; }
         }
 
+        public byte o7Yl18P9UM3(int index) => this[index];
+
+        public void hE35jS7UiGs(int index, byte value) => this[index] = value;
+
+        /// <summary>A window over count bytes of this one from index, sharing the array.</summary>
+        public ByteBuffer CreateFromBufferOffset(int index, int length) => new ByteBuffer(array, offset + index, length);
+
+        /// <summary>A copy of count bytes of this window from index.</summary>
+        public ByteBuffer TakeRange(int index, int length)
+        {
+            byte[] copy = new byte[length];
+            System.Buffer.BlockCopy(array, offset + index, copy, 0, length);
+            return new ByteBuffer(copy, 0, length);
+        }
+
+        /// <summary>Another holder of the same bytes.</summary>
+        public ByteBuffer Share() => new ByteBuffer(array, offset, count);
+
+        /// <summary>This window's bytes followed by the other's, as a new buffer.</summary>
+        public ByteBuffer InsertPortionOfMessage(ByteBuffer other)
+        {
+            byte[] joined = new byte[count + other.count];
+            System.Buffer.BlockCopy(array, offset, joined, 0, count);
+            System.Buffer.BlockCopy(other.array, other.offset, joined, count, other.count);
+            return new ByteBuffer(joined, 0, joined.Length);
+        }
+
+        public byte[] ToArray()
+        {
+            byte[] copy = new byte[count];
+            System.Buffer.BlockCopy(array, offset, copy, 0, count);
+            return copy;
+        }
+
+        public int GetWidth() => count;
+
+        public int GetHeight() => 1;
+
+        public byte[] GetPixels() => array;
+
+        public IPixelBuffer Clone() => TakeRange(0, count);
+
+        public IPixelBuffer Crop(int index, int length) => TakeRange(index, length);
+
+        public IReferencedData CreateReferencedCopy() => Share();
+
         public void Dispose()
         {
         }
     }
 
+    /// <summary>The window of a frame's data: a ByteBuffer's own window, else the whole pixel array.</summary>
+    public static class PixelBufferExtensions
+    {
+        public static byte[] GetArray(this IPixelBuffer buffer) => buffer.GetPixels();
+
+        public static int GetOffset(this IPixelBuffer buffer) => buffer is ByteBuffer b ? b.GetOffset() : 0;
+
+        public static int GetLength(this IPixelBuffer buffer) => buffer is ByteBuffer b ? b.GetCount() : buffer.GetPixels().Length;
+    }
+
     /// <summary>Opens the TCP connections and UDP sockets a driver needs.</summary>
     public class RtspTcpClientFactory
     {
-        public virtual RtspTcpClient Create()
+        /// <summary>A TCP client; without keep-alive for narrow channels, dual-stack when IPv6 is on.</summary>
+        public virtual RtspTcpClient CreateClient(bool disableKeepAlive, bool ipv6Enabled)
         {
-            return new RtspTcpClient();
+            RtspTcpClient client = ipv6Enabled ? new RtspTcpClient(AddressFamily.InterNetworkV6) : new RtspTcpClient();
+            if (ipv6Enabled)
+            {
+                client.Client.DualMode = true;
+            }
+
+            client.Client.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.KeepAlive, !disableKeepAlive);
+            return client;
         }
 
-        public virtual TcpClient CreateTcpClient()
+        public virtual RtspTcpClient Create()
         {
-            return new TcpClient();
+            return CreateClient(false, false);
+        }
+
+        /// <summary>A client for a camera: without keep-alive for narrow channels, IPv6 as its settings say.</summary>
+        public virtual RtspTcpClient Create(ConnectionParameters connection)
+        {
+            return CreateClient(connection.IsNarrow, connection.IsIpv6Enabled);
+        }
+
+        public virtual RtspTcpClient CreateTcpClient()
+        {
+            return CreateClient(false, false);
         }
 
         public virtual Socket OpenUdpSocket(int port)
@@ -307,6 +345,23 @@ namespace Mp4Boxes
 
     public class RtspTcpClient : TcpClient
     {
+        public RtspTcpClient()
+        {
+        }
+
+        public RtspTcpClient(AddressFamily family) : base(family)
+        {
+        }
+
+        public void SetReceiveTimeout(int milliseconds)
+        {
+            ReceiveTimeout = milliseconds;
+        }
+
+        public void SetSendTimeout(int milliseconds)
+        {
+            SendTimeout = milliseconds;
+        }
     }
 
     public delegate void FrameEventHandler(object sender, ChannelFrameBase e);
@@ -422,7 +477,7 @@ namespace Mp4Boxes
     /// <summary>State of one digital input or output port.</summary>
     public class ChannelStatus
     {
-        public ChannelStatus(int index, bool value)
+        public ChannelStatus(int index, int value)
         {
             Index = index;
             Value = value;
@@ -430,7 +485,8 @@ namespace Mp4Boxes
 
         public int Index { get; private set; }
 
-        public bool Value { get; set; }
+        /// <summary>0 off, 1 on.</summary>
+        public int Value { get; set; }
     }
 
     public class DigitalOutputCommand
@@ -440,14 +496,6 @@ namespace Mp4Boxes
         public bool State { get; set; }
 
         public TimeSpan Duration { get; set; }
-    }
-
-    /// <summary>How an archive stream is carried (RTSP over TCP or UDP, with its client ports).</summary>
-    public class TransportOptions
-    {
-        public bool UseTcp { get; set; }
-
-        public int ClientPort { get; set; }
     }
 
     /// <summary>A network port a driver uses and how it is exposed.</summary>

@@ -59,7 +59,7 @@ namespace Mp4Boxes
     /// <summary>Receives the payload of a depacketised RTP media unit (null at a loss), its marker bit and its time in ms.</summary>
     public delegate void MarkerEventHandler(ByteBuffer payload, bool marker, double time);
 
-    public delegate void PortValueHandler(int port, bool value);
+    public delegate void PortValueHandler(int port, int value);
 
     /// <summary>A queue end that takes items.</summary>
     public interface IWriter<T>
@@ -258,6 +258,26 @@ namespace Mp4Boxes
     {
     }
 
+    /// <summary>The camera stream lost RTP packets.</summary>
+    public class PacketLostPayload : IPayload
+    {
+    }
+
+    /// <summary>
+    /// Holds camera streams back until the host is ready for their frames; the host closes it while
+    /// it starts and opens it when it is ready. Open unless the host closes it.
+    /// </summary>
+    public static class StreamStartGate
+    {
+        private static volatile bool isReady = true;
+
+        public static bool IsReady
+        {
+            get { return isReady; }
+            set { isReady = value; }
+        }
+    }
+
     public class PriorityPayload : IPayload
     {
         public PriorityPayload(int priority)
@@ -306,6 +326,10 @@ namespace Mp4Boxes
         {
             return Interlocked.Decrement(ref counter);
         }
+
+        public int AddReference() => IncreaseCounter();
+
+        public int RemoveReference() => DecreaseCounter();
     }
 
     /// <summary>Runs HTTP requests against a camera and gives the answer in the form asked.</summary>
@@ -503,6 +527,11 @@ namespace Mp4Boxes
             Report(tag, message, always);
         }
 
+        public void LogAndReport(string tag, string message, bool always)
+        {
+            Report(tag, message, always);
+        }
+
         public void ReportWarning(string tag, string message, bool always)
         {
             Report(tag, message, always);
@@ -519,6 +548,23 @@ namespace Mp4Boxes
         public void WriteThrottled(string tag, string message)
         {
             Report(tag, message, false);
+        }
+
+        public void WriteThrottled(string tag, string message, bool always)
+        {
+            Report(tag, message, always);
+        }
+    }
+}
+
+namespace Mp4Boxes
+{
+    /// <summary>A NAL unit names a parameter set that is out of range or not known.</summary>
+    [Serializable]
+    public class WrongNalTypeException : Basic.Exceptions.ParsingException
+    {
+        public WrongNalTypeException(string message) : base(message)
+        {
         }
     }
 }

@@ -47,6 +47,7 @@ namespace Basic.Parsing.ContentLevel.Hevc
     /// <summary>RTP payload structures of RFC 7798 by NAL type.</summary>
     public enum RtspHevcPacketizationMode
     {
+        SingleNalUnit = 0,
         AP = 48,
         FU = 49,
         PACI = 50
@@ -58,19 +59,24 @@ namespace Basic.Protocols.Tcp.CrossPlatformSocketOptions.LibC
     /// <summary>Linux (libc) socket option numbers for TCP keep-alive.</summary>
     public enum CrossPlatformSocketOptionName
     {
-        SO_KEEPALIVE = 9,
-        TCP_KEEPIDLE = 4,
-        TCP_KEEPINTVL = 5,
-        TCP_KEEPCNT = 6
+        LINUX_TCP_KEEPIDLE = 4,
+        LINUX_TCP_KEEPINTVL = 5,
+        LINUX_TCP_KEEPCNT = 6,
+        OSX_TCP_KEEPIDLE = 0x10,
+        OSX_TCP_KEEPINTVL = 0x101,
+        OSX_TCP_KEEPCNT = 0x102
     }
 }
 
 namespace Basic.Deprecated.SharedPlace
 {
+    [System.Flags]
     public enum SharedDictionaryKeyFieldType
     {
-        Address,
-        Id
+        None = 0,
+        ChannelId = 1,
+        AdressHash = 2,
+        StreamType = 4
     }
 }
 
@@ -466,6 +472,9 @@ namespace Mp4Boxes
         {
             return buffer;
         }
+
+        /// <summary>The char at index within this window.</summary>
+        public char this[int index] => buffer[StartPoint + index];
 
         public void SetBuffer(char[] value)
         {

@@ -22,6 +22,8 @@ namespace Mp4Boxes
         private static readonly Regex ControlRegex = new Regex("a\\s?=\\s?control\\s?:\\s?(?<url>[^\\r\\n]+)", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
         private static readonly Regex ContentBaseRegex = new Regex("Content-Base\\s*:\\s*(?<url>[^\\r\\n]+)", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
         private static readonly Regex SessionRegex = new Regex("\\r?\\nSession\\s*:\\s*(?<id>[^;\\r\\n]+)", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+        private static readonly Regex BandwidthRegex = new Regex("b\\s?=\\s?AS\\s?:\\s?(?<kbps>\\d+)", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+        private static readonly Regex TimeoutRegex = new Regex("\\r?\\nSession\\s*:[^\\r\\n]*;\\s*timeout\\s*=\\s*(?<seconds>\\d+)", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
         private static readonly Regex MediaLineRegex = new Regex("m\\s?=\\s?\\w+\\s+\\d+\\s+[\\w/]+\\s+(?<pt>\\d+)", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 
         /// <summary>Finds the codec name and clock rate of an rtpmap line.</summary>
@@ -56,7 +58,8 @@ namespace Mp4Boxes
         /// <summary>Parameter sets of the fmtp line are split into their parts.</summary>
         protected bool _advancedRtpParsing = true;
 
-        public event EventHandler Disconnected;
+        /// <summary>Raised when the camera ends the session; the connection that owns the session may clear it.</summary>
+        public EventHandler Disconnected;
 
         public void RaiseDisconnected()
         {
@@ -140,6 +143,42 @@ namespace Mp4Boxes
         public int InterleavedChannel { get; set; }
 
         public RtspConnectionSettings ConnectionSettings { get; private set; }
+
+        /// <summary>The session timeout the camera gave in its SETUP answer, in seconds (60 when it gave none).</summary>
+        public int SessionTimeout { get; set; } = 60;
+
+        /// <summary>The bandwidth the SDP gave (b=AS), in kbit/s; 0 when it gave none.</summary>
+        public int Bitrate { get; set; }
+
+        public bool UseSecureTransport { get; set; }
+
+        public bool UseKeepAlive { get; set; } = true;
+
+        public bool KeepAliveDisabled => !UseKeepAlive;
+
+        public bool DisableRtcp { get; set; }
+
+        public bool RtcpReportsDisabled => DisableRtcp;
+
+        public bool ReportsEnabled => !DisableRtcp;
+
+        public bool SendReports => !DisableRtcp;
+
+        /// <summary>RTCP sent through an HTTP tunnel is base64 text.</summary>
+        public bool EncodeRtcpBase64 => UseHttpTunnel;
+
+        /// <summary>The RTP clock rate of each payload type the SDP named.</summary>
+        public System.Collections.Generic.Dictionary<int, int> ClockRates { get; } = new System.Collections.Generic.Dictionary<int, int>();
+
+        public string RequestUri => Url;
+
+        public string RequestPath => Path;
+
+        public string ServerHost => Host;
+
+        public int ServerPort => Port;
+
+        public string UserName => Login;
 
         public void ApplySettings(RtspConnectionSettings settings)
         {
@@ -326,6 +365,12 @@ namespace Mp4Boxes
                 ContentBase = Url;
             }
 
+            Match bandwidth = BandwidthRegex.Match(response);
+            if (bandwidth.Success)
+            {
+                Bitrate = int.Parse(bandwidth.Groups["kbps"].Value, CultureInfo.InvariantCulture);
+            }
+
             string video = GetSection(response, videoSectionRegex);
             string audio = GetSection(response, audioSectionRegex);
             string metadata = GetSection(response, MetadataSectionRegex);
@@ -444,6 +489,12 @@ namespace Mp4Boxes
                 return false;
             }
 
+            Match timeout = TimeoutRegex.Match(response);
+            if (timeout.Success)
+            {
+                SessionTimeout = int.Parse(timeout.Groups["seconds"].Value, CultureInfo.InvariantCulture);
+            }
+
             Match channels = TransportChannelsRegex.Match(response);
             if (channels.Success)
             {
@@ -480,6 +531,11 @@ namespace Mp4Boxes
             if (rtpmap.Success && payloadType < 0)
             {
                 payloadType = int.Parse(rtpmap.Groups["pt"].Value, CultureInfo.InvariantCulture);
+            }
+
+            if (payloadType >= 0)
+            {
+                ClockRates[payloadType] = clockRate;
             }
         }
 

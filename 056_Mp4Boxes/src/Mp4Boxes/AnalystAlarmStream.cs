@@ -70,8 +70,8 @@ namespace Mp4Boxes
 		protected override ParserParametersBase CreateFrameSource()
 		{
 			return new SerializableParserParameters(
-				AlarmHttpClient.ResponseStream(),
-				AlarmHttpClient.ResponseHeaders(),
+				AlarmHttpClient.ResponseStream,
+				AlarmHttpClient.ResponseHeaders,
 				ParserSettings );
 		}
 
@@ -81,7 +81,7 @@ namespace Mp4Boxes
 		/// </summary>
 		protected override void _ReceiveFrames( CancellationToken cancellationToken )
 		{
-			PayloadParser = ParserFactory.CreateParser<MultipartHttpPayloadParser>( Source );
+			PayloadParser = EntityFactory.CreateEntity<MultipartHttpPayloadParser>(Source);
 
 			base._ReceiveFrames( cancellationToken );
 		}

@@ -104,7 +104,7 @@ namespace Mp4Boxes
             ThrowEndOfArchive();
         }
 
-        protected override RtspConnectionBase CreateTcpTransport(RtspConnectionSettings settings) => new RangedPlayRequest(settings, TransportConfig, PlaybackStart, ArchiveEnd, Scale);
+        protected override RtspConnectionBase CreateTcpTransport(RtspConnectionSettings settings) => new RangedPlayRequest(settings, ClientFactory, PlaybackStart, ArchiveEnd, Scale);
 
         protected override RtspConnectionBase CreateHttpTransport(RtspConnectionSettings settings) => new RtspPlayRequest(settings, PlaybackStart, ArchiveEnd, Scale);
         
@@ -135,7 +135,7 @@ namespace Mp4Boxes
                 // time base jumps to the next fragment start.
                 if (System.Math.Abs((next.StartTime - current.EndTime).TotalMilliseconds - PlaybackOffset) > 10000.0)
                 {
-                    ((RtpProcessingParser)rtspConnection).EnableProcessing();
+                    ((RtpStream)rtspConnection).EnableProcessing();
                     PlaybackStart = next.StartTime;
                 }
             }

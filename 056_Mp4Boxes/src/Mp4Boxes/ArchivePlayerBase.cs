@@ -248,7 +248,7 @@ namespace Mp4Boxes
             // FrameReceived while DecodeChunk is still running, before the next chunk overwrites
             // it.
             frameOffset = timestamp;
-            decoder.DecodeChunk(data, true, codecSettings);
+            decoder.DecodeChunk(new ByteBuffer(data), true, codecSettings);
         }
 
         /// <summary>

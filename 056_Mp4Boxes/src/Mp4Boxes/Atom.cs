@@ -4,7 +4,7 @@ namespace Mp4Boxes{
 		private uint typeCode;
 		private byte reserved;
 		private ulong largeSize;
-		private ContainerBox15 parent;
+		private Mp4ContainerBox parent;
 
 		public abstract void WriteContent(BoxStream p0);
 		public Atom(uint a, uint b): this(a, b, 0) {}
@@ -47,11 +47,11 @@ namespace Mp4Boxes{
 			}
 		}
 
-		public ContainerBox15 GetParent() {
+		public Mp4ContainerBox GetParent() {
 			return parent;
 		}
 
-		public void SetParent(ContainerBox15 a) {
+		public void SetParent(Mp4ContainerBox a) {
 			parent = a;
 		}
 

@@ -117,12 +117,12 @@ namespace Mp4Boxes
             }
 
             DecoderConfigDescriptor decoderConfig = esDescriptor.GetDecoderConfig();
-            if (decoderConfig == null || decoderConfig.GetObjectTypeIndication() != Mp4ObjectTypeIndication.MPEG4_AUDIO)
+            if (decoderConfig == null || decoderConfig.GetObjectType() != Mp4ObjectTypeIndication.MPEG4_AUDIO)
             {
                 return Mp4Mpeg4AudioObjectType.Null;
             }
 
-            DecoderSpecificInfoDescriptor specificInfo = decoderConfig.GetDecoderSpecificInfo();
+            DecoderSpecificInfo specificInfo = decoderConfig.GetDecoderSpecificInfo();
             byte[] config = specificInfo?.GetData();
             if (config == null || config.Length < 1)
             {

@@ -177,27 +177,27 @@ namespace Mp4Boxes
                         // An externally defined mapping for the well-known RTSP port 554 takes
                         // precedence over GetRtspPort(). In the same way, a mapping for port 80
                         // takes precedence over GetHttpPort() in the HTTP branches.
-                        session.Port = Connection.ExternalNetworkPortStorage.GetPort(554).IsExternallyDefined ? Connection.ExternalNetworkPortStorage.GetPort(554).PortValue : GetRtspPort();
+                        session.Port = Connection.ExternalNetworkPortStorage[554].IsExternallyDefined ? Connection.ExternalNetworkPortStorage[554].PortValue : GetRtspPort();
                         transport = CreateTransport(session, ConnectionType.Tcp);
                         connected = transport.Connect();
                         break;
                     }
                 case RtspProtocolConnectionOrder.OnlyHTTP:
                     {
-                        session.Port = Connection.ExternalNetworkPortStorage.GetPort(80).IsExternallyDefined ? Connection.ExternalNetworkPortStorage.GetPort(80).PortValue : GetHttpPort();
+                        session.Port = Connection.ExternalNetworkPortStorage[80].IsExternallyDefined ? Connection.ExternalNetworkPortStorage[80].PortValue : GetHttpPort();
                         transport = CreateTransport(session, ConnectionType.Http);
                         connected = transport.Connect();
                         break;
                     }
                 case RtspProtocolConnectionOrder.FirstHTTPThenTCP:
                     {
-                        session.Port = Connection.ExternalNetworkPortStorage.GetPort(80).IsExternallyDefined ? Connection.ExternalNetworkPortStorage.GetPort(80).PortValue : GetHttpPort();
+                        session.Port = Connection.ExternalNetworkPortStorage[80].IsExternallyDefined ? Connection.ExternalNetworkPortStorage[80].PortValue : GetHttpPort();
                         transport = CreateTransport(session, ConnectionType.Http);
                         connected = transport.Connect();
                         if (!connected)
                         {
                             LogHelper.LogWarning("Error connecting to the camera via RTP OVER HTTP, an attempt to connect to RTP OVER TCP will be performed.");
-                            session.Port = Connection.ExternalNetworkPortStorage.GetPort(554).IsExternallyDefined ? Connection.ExternalNetworkPortStorage.GetPort(554).PortValue : GetRtspPort();
+                            session.Port = Connection.ExternalNetworkPortStorage[554].IsExternallyDefined ? Connection.ExternalNetworkPortStorage[554].PortValue : GetRtspPort();
                             transport = CreateTransport(session, ConnectionType.Tcp);
                             connected = transport.Connect();
                         }
@@ -205,13 +205,13 @@ namespace Mp4Boxes
                     }
                 case RtspProtocolConnectionOrder.FirstTCPThenHTTP:
                     {
-                        session.Port = Connection.ExternalNetworkPortStorage.GetPort(554).IsExternallyDefined ? Connection.ExternalNetworkPortStorage.GetPort(554).PortValue : GetRtspPort();
+                        session.Port = Connection.ExternalNetworkPortStorage[554].IsExternallyDefined ? Connection.ExternalNetworkPortStorage[554].PortValue : GetRtspPort();
                         transport = CreateTransport(session, ConnectionType.Tcp);
                         connected = transport.Connect();
                         if (!connected)
                         {
                             LogHelper.LogWarning("Error connecting to the RTP OVER TCP camera, now an attempt to connect to RTP OVER HTTP.");
-                            session.Port = Connection.ExternalNetworkPortStorage.GetPort(80).IsExternallyDefined ? Connection.ExternalNetworkPortStorage.GetPort(80).PortValue : GetHttpPort();
+                            session.Port = Connection.ExternalNetworkPortStorage[80].IsExternallyDefined ? Connection.ExternalNetworkPortStorage[80].PortValue : GetHttpPort();
                             transport = CreateTransport(session, ConnectionType.Http);
                             connected = transport.Connect();
                         }
@@ -293,7 +293,7 @@ namespace Mp4Boxes
 
         protected virtual RtpStreamParserBase CreateRtspConnection()
         {
-            return ParserFactory.Create<RtpStreamParser>(Source);
+            return EntityFactory.CreateEntity<RtpStream>(Source);
         }
 
         protected RtspConnectionBase CreateTransport(RtspConnectionSettings settings, ConnectionType connectionType)
@@ -324,12 +324,12 @@ namespace Mp4Boxes
 
         protected virtual RtspConnectionBase CreateUdpTransport(RtspConnectionSettings settings)
         {
-            return new UdpTransport(settings, TcpClientFactory);
+            return new UdpTransport(settings, ClientFactory);
         }
 
         protected virtual RtspConnectionBase CreateTcpTransport(RtspConnectionSettings settings)
         {
-            return new TcpTransport(settings, TcpClientFactory);
+            return new TcpTransport(settings, ClientFactory);
         }
 
         protected virtual RtspConnectionBase CreateHttpTransport(RtspConnectionSettings settings)
@@ -346,7 +346,7 @@ namespace Mp4Boxes
         {
             // The video stream is wrapped in a DelayMeasuringStream only when the substream has
             // the stats parameter. The audio and metadata streams are always passed as they are.
-            RtpParserParameters parameters = new RtpParserParameters(SubStreamExtensions.HasStatsParameter(SubStream) ? new DelayMeasuringStream(transport.GetVideoStream()) : transport.GetVideoStream(), transport.GetAudioStream(), transport.GetMetadataStream(), rtpChannels, transport.GetSession(), transport.GetTransportParser());
+            RtpParserParameters parameters = new RtpParserParameters(SubStreamExtensions.HasStatsParameter(SubStream) ? new DelayMeasuringStream(transport.GetVideoStream()) : transport.GetVideoStream(), transport.GetAudioStream(), transport.GetMetadataStream(), rtpChannels, transport.GetSession(), transport.GetAuthenticationType());
             parameters.IsEnabled = LogDelaysEnabled;
             return parameters;
         }

@@ -9,7 +9,7 @@ namespace Mp4Boxes
     /// instances of chosen type and put ot into queue
     /// </summary>
     /// <typeparam name="T">type of object to produce and put in queue</typeparam>
-    public abstract class BoundedQueue<T> : IWriter<T>, IAsyncOperation<T>
+    public abstract partial class BoundedQueue<T> : IWriter<T>, IAsyncOperation<T>
     {
         /// <summary>
         /// Upper bound on stored items; once a write pushes the count past it, TrimToLimit is asked

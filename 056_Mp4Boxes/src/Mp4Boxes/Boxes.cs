@@ -116,7 +116,7 @@ namespace Mp4Boxes
 			else
 			{
 				// Add the composition time offset of the sample.
-				decode_time = this.GetCompositionOffsets ().GetCompositionOffset
+				decode_time = this.GetCompositionOffsets ().GetOffsetForSample
 					((uint) index);
 
 				r.SetCompositionTime (decode_time_offset + decode_time);

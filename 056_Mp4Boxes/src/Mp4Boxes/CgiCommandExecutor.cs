@@ -55,7 +55,7 @@ namespace Mp4Boxes
                     encoding = Encoding.GetEncoding(Regex.Replace(response.ContentEncoding, "\"", ""));
                     // Code page 28591 from the device is read as code page 1251 instead.
                     if (encoding.CodePage == 28591)
-                        encoding = EncodingProvider.GetEncodingByCodePage(1251);
+                        encoding = Encoding.GetEncoding(1251);
                 }
                 catch (ArgumentException exception)
                 {

@@ -8,7 +8,7 @@ namespace Mp4Boxes
     /// <summary>
     /// Класс, который содержит в себе требуемые команды и перемнные для формирования и отправки HttpWebRequest запроса на IP камеру. 
     /// </summary>
-    public class CgiRequestOptions
+    public partial class CgiRequestOptions
     {
         private int f_Port;
         private string f_Method;

@@ -141,7 +141,7 @@ namespace Mp4Boxes
                 // The channel is added to the list only by the worker after ConnectChannel
                 // returns, so two callers racing on a new index can both reach here.
                 request.Wait();
-                if (!request.WaitSucceeded())
+                if (!request.WaitSucceeded)
                 {
                     throw new SubStreamException($"Could not connect the index channel: {lookup.ChannelIndex} F52DC42C-36E1-4076-A86B-097652F5AEF8");
                 }
@@ -243,11 +243,11 @@ namespace Mp4Boxes
                     {
                         foreach (var request in list)
                         {
-                            request.SetConfig(null);
+                            request.Config = null;
                             request.Release();
                         }
                     }
-                    requestQueue.Clear();
+                    requestQueue.Reset();
                     // Resetting these lets the next GetOrConnectChannel start processing again.
                     isStarted = false;
                     initializedEvent.Reset();
@@ -278,7 +278,7 @@ namespace Mp4Boxes
                         {
                             // A failing request is logged and the loop continues with the next
                             // one.
-                            LogHelper.LogError(exception, $"Error executing a type of type {request.RequestType()} channel {request.Config().ChannelIndex()} Type of flow {request.Config().SubStream().StreamType}");
+                            LogHelper.LogError(exception, $"Error executing a type of type {request.RequestType} channel {request.Config.ChannelIndex} Type of flow {request.Config.SubStream.StreamType}");
                         }
                     }
                 }
@@ -292,18 +292,18 @@ namespace Mp4Boxes
         private void HandleRequest(ChannelRequest request, out bool stopRequested)
         {
             stopRequested = false;
-            var requestType = request.RequestType();
+            var requestType = request.RequestType;
             switch (requestType)
             {
                 case ChannelRequestType.Connect:
                     {
                         // If ConnectChannel throws, Release is skipped and the caller's Wait
                         // decides the outcome.
-                        ConnectChannel(request.Config());
+                        ConnectChannel(request.Config);
                         request.Release();
                         lock (syncRoot)
                         {
-                            channels.Add(request.Config());
+                            channels.Add(request.Config);
                         }
                         return;
                     }
@@ -312,14 +312,14 @@ namespace Mp4Boxes
                         // The channel is removed from the list even if DisconnectChannel throws.
                         try
                         {
-                            DisconnectChannel(request.Config());
+                            DisconnectChannel(request.Config);
                         }
                         finally
                         {
                             var flag = false;
                             lock (syncRoot)
                             {
-                                channels.Remove(request.Config());
+                                channels.Remove(request.Config);
                                 if (channels.Count == 0)
                                 {
                                     flag = true;
@@ -345,7 +345,7 @@ namespace Mp4Boxes
 
             internal bool MatchesIndex(ChannelConfig channel)
             {
-                return channel.ChannelIndex() == ChannelIndex;
+                return channel.ChannelIndex == ChannelIndex;
             }
         }
 
@@ -355,7 +355,7 @@ namespace Mp4Boxes
 
             internal bool MatchesIndex(ChannelConfig channel)
             {
-                return channel.ChannelIndex() == ChannelIndex;
+                return channel.ChannelIndex == ChannelIndex;
             }
         }
     }

@@ -33,7 +33,7 @@ namespace Mp4Boxes
 
         public override void WritePayload(BoxStream stream)
         {
-            GetChildBox()?.Save(stream);
+            GetChildBox()?.Write2(stream);
         }
 
         public ContainerBox GetChildBox()

@@ -461,7 +461,7 @@ namespace Mp4Boxes
 
         public override int GetByteLength() => base.GetByteLength() + ((Chunks != null) ? Chunks.Sum((ModbusPacket x) =>
         {
-            return x.ByteCount();
+            return x.ByteCount;
         }) : 0);
 
         public override void SetItemCount(int count)

@@ -19,7 +19,7 @@ namespace Mp4Boxes
         private UdpClient keepAliveClient1CL;
         private UdpClient keepAliveClient2CL;
 
-        public UdpTransport(RtspConnectionSettings a, TransportOptions b)
+        public UdpTransport(RtspConnectionSettings a, RtspTcpClientFactory b)
             : base(a, b)
         {
         }

@@ -74,7 +74,7 @@ namespace Mp4Boxes
         /// </summary>
         public static int GetExternalNetworkPort(this ConnectionParameters parameters, ArchiveReadContext.PortDescriptor portDescriptor)
         {
-            return parameters.ExternalNetworkPortStorage.FindPort(portDescriptor.GetPortType()).PortValue;
+            return parameters.ExternalNetworkPortStorage[portDescriptor.DefaultPort].PortValue;
         }
 
         #region ChannelNum related calculations

@@ -105,7 +105,7 @@ namespace Mp4Boxes
 
                 if (FrameHandler != null)
                 {
-                    FrameHandler.Invoke(_currentPacket.GetHeader(), _currentPacket.GetPayload());
+                    FrameHandler.Invoke(_currentPacket.GetHeader(), _currentPacket.GetData());
                 }
 
             }
@@ -159,8 +159,8 @@ namespace Mp4Boxes
                 }
 
                 // Если заголовок корректный, создаем новый пакет
-                _currentPacket.GetPayload().Offset = readPosition + _chead.HeaderLength;
-                _currentPacket.GetPayload().Count = _chead.PayloadLength;
+                _currentPacket.GetData().Offset = readPosition + _chead.HeaderLength;
+                _currentPacket.GetData().Count = _chead.PayloadLength;
                 // The payload offset was taken before this line, from the start of the header.
                 // Moving it earlier would skip the header twice.
                 readPosition += _chead.PacketLength;

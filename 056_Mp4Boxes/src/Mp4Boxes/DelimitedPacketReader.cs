@@ -52,13 +52,13 @@ namespace Mp4Boxes
                 {
                     buffer.SetOffset(readPosition);
                     buffer.SetLength(availableBytes);
-                    package = packageSelector.Invoke(buffer);
+                    package = headerParser.Invoke(buffer);
 
-                    if (ByteSearch.ArrayEquals(package.GetMarker(), startMarker))
+                    if (ByteSearch.ArrayEquals(package.Prefix, marker))
                     {
                         // The whole package must be in memory before it is handed on; data is read
                         // until TotalLength bytes are available.
-                        while (availableBytes < package.TotalLength())
+                        while (availableBytes < package.TotalLength)
                         {
                             // When less than one 100 KB read fits behind the write position, the
                             // unread tail is moved to the start of the buffer first.
@@ -91,21 +91,21 @@ namespace Mp4Boxes
                         {
                             // Archive clients get only the payload without its header; live
                             // clients get data from the package start.
-                            tempReaded += package.PayloadOffset();
+                            tempReaded += package.PayloadOffset;
                         }
                         buffer.SetOffset(tempReaded);
-                        buffer.SetLength(package.PayloadLength());
-                        packageHandler.Invoke(buffer, package.GetPackageType());
+                        buffer.SetLength(package.PayloadLength);
+                        packageHandler.Invoke(buffer, package.StreamType);
                         // TotalLength, not PayloadLength, is skipped, so the header is consumed in
                         // both modes.
-                        readPosition += package.TotalLength();
+                        readPosition += package.TotalLength;
                         availableBytes = writePosition - readPosition;
                     }
                     else
                     {
                         // A bad header means the stream lost sync; reading resumes at the next
                         // start marker in the buffered data.
-                        var markerPosition = ByteSearch.IndexOfPattern(rawBuffer, startMarker, readPosition, availableBytes);
+                        var markerPosition = ByteSearch.IndexOfPattern(rawBuffer, marker, readPosition, availableBytes);
                         if (markerPosition != -1)
                         {
                             readPosition = markerPosition;
@@ -116,9 +116,9 @@ namespace Mp4Boxes
                             var found = false;
                             // The last marker-length bytes are kept, so a marker cut across two
                             // reads is still found.
-                            Buffer.BlockCopy(rawBuffer, writePosition - startMarker.Length, rawBuffer, 0, startMarker.Length);
+                            Buffer.BlockCopy(rawBuffer, writePosition - marker.Length, rawBuffer, 0, marker.Length);
                             readPosition = 0;
-                            writePosition = availableBytes = startMarker.Length;
+                            writePosition = availableBytes = marker.Length;
 
                             // The search stops when the stream ends or the buffer is too full for
                             // another 100 KB read; either way without a marker an exception is
@@ -143,7 +143,7 @@ namespace Mp4Boxes
 
                                 writePosition += bytesRead;
                                 availableBytes = writePosition - readPosition;
-                                markerPosition = ByteSearch.IndexOfPattern(rawBuffer, startMarker, readPosition, availableBytes);
+                                markerPosition = ByteSearch.IndexOfPattern(rawBuffer, marker, readPosition, availableBytes);
                                 if (markerPosition != -1)
                                 {
                                     readPosition = markerPosition;

@@ -245,7 +245,7 @@ namespace Mp4Boxes
 
             _isStopped = true;
             // Drops queued files so the worker is not left waiting behind a full queue.
-            priorityQueue.Clear();
+            priorityQueue.Reset();
             // Для остановки потока загрузки сразу
             eventWork.Set();
             // Waits up to 15 seconds, then stops the worker forcibly.
@@ -294,7 +294,7 @@ namespace Mp4Boxes
 
             var fileReader = _fileAccumulator.ToSegment();
             // Copies the accumulated bytes into a pooled buffer.
-            return _pool.AllocateWhenNecessary(fileReader.BufferBytes(), fileReader.GetFirstPosition(),
+            return _pool.AllocateWhenNecessary(fileReader.BufferBytes, fileReader.GetFirstPosition(),
                 fileReader.GetLength());
         }
 

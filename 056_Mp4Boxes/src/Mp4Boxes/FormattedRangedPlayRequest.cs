@@ -7,7 +7,7 @@ namespace Mp4Boxes
     /// </summary>
     public class FormattedRangedPlayRequest : RangedPlayRequest
     {
-        public FormattedRangedPlayRequest(RtspConnectionSettings connectionParameters, ArchiveReadContext.TransportOptions transportOptions, DateTime startTime, DateTime stopTime, string scale = "1.000", string userAgent = null, IRangeHeader rangeHeader = null)
+        public FormattedRangedPlayRequest(RtspConnectionSettings connectionParameters, ArchiveReadContext.RtspTcpClientFactory transportOptions, DateTime startTime, DateTime stopTime, string scale = "1.000", string userAgent = null, IRangeHeader rangeHeader = null)
             : base(connectionParameters, transportOptions, startTime, stopTime, scale, userAgent, rangeHeader)
         {
         }

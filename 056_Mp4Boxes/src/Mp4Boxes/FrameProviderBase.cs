@@ -56,13 +56,13 @@ namespace Mp4Boxes
         {
             // The regions flag is set before each regions message, including clearing messages.
             StreamFlags[ChannelStreamTypes.MotionDetection] = true;
-            OnMessageReceived(new ChannelMessage(channelIndex, new CameraStreamInfo(rects)));
+            RaiseNotified(new ChannelMessage(channelIndex, new CameraStreamInfo(rects)));
         }
 
         protected void ClearRects(int channelIndex)
         {
             StreamFlags[ChannelStreamTypes.MotionDetection] = true;
-            OnMessageReceived(new ChannelMessage(channelIndex, new CameraMetadataInfo()));
+            RaiseNotified(new ChannelMessage(channelIndex, new CameraMetadataInfo()));
         }
 
         protected VideoDecoder GetVideoStream(int index)

@@ -80,7 +80,7 @@ namespace Mp4Boxes
                     {
                         for (int jj = 0; jj < timeToSampleEntry.SampleCount(); jj++)
                         {
-                            startTsList.Add(TimeSpan.FromSeconds((double)startTsSumValue / mediaHeaderBox.TimeScale()));
+                            startTsList.Add(TimeSpan.FromSeconds((double)startTsSumValue / mediaHeaderBox.GetTimescale()));
                             startTsSumValue += timeToSampleEntry.SampleDelta();
                         }
                     }

@@ -68,7 +68,7 @@ namespace Mp4Boxes
         {
             UpdateClassState(connectionParams, uploadMethod);
             UpdateConnectionString(FtpDefaults.BuildFtpUrl(connectionParams.Address,
-                                   connectionParams.ExternalNetworkPortStorage.GetNetworkPort(21).PortValue));
+                                   connectionParams.ExternalNetworkPortStorage[21].PortValue));
         }
 
         public FtpRequestSettings(ConnectionParameters connectionParams,
@@ -77,7 +77,7 @@ namespace Mp4Boxes
             UpdateClassState(connectionParams, uploadMethod);
             // The file name is appended after "/" as given, with no escaping.
             UpdateConnectionString(FtpDefaults.BuildFtpUrl(connectionParams.Address,
-                                                                              connectionParams.ExternalNetworkPortStorage.GetNetworkPort(21).PortValue) + "/" + destinationFileName);
+                                                                              connectionParams.ExternalNetworkPortStorage[21].PortValue) + "/" + destinationFileName);
         }
 
         /// <summary>

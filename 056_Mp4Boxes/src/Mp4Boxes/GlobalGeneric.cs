@@ -725,10 +725,10 @@ namespace Mp4Boxes
 			// First throws on an empty profile list; the first profile is the starting candidate,
 			// so on equal distances the earliest profile wins.
 			ILegacyProfileSelection appropriateFormat = GetProfiles().First();
-			int diff = Math.Abs(appropriateFormat.ProfileSettings.GetWidth() * appropriateFormat.ProfileSettings.GetHeight() - requestedResolutionSquare);
+			int diff = Math.Abs(appropriateFormat.ProfileSettings.Width * appropriateFormat.ProfileSettings.Height - requestedResolutionSquare);
 			foreach (ILegacyProfileSelection profile in GetProfiles())
 			{
-				int currDiff = Math.Abs(profile.ProfileSettings.GetWidth() * profile.ProfileSettings.GetHeight() - requestedResolutionSquare);
+				int currDiff = Math.Abs(profile.ProfileSettings.Width * profile.ProfileSettings.Height - requestedResolutionSquare);
 				if (currDiff < diff)
 				{
 					diff = currDiff;

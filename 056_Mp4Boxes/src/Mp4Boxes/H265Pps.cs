@@ -46,14 +46,14 @@ namespace Mp4Boxes
             }
 
             CodingTreeReader profileParser = new CodingTreeReader(parser);
-            pps.ScalingList = profileParser.Read(pps.NumRefIdxL1Default);
+            pps.ScalingList = profileParser.ReadCodingTree(pps.NumRefIdxL1Default);
 
             pps.TilesEnabled = parser.ReadBit() != 0;
             for (int i = pps.TilesEnabled ? 0 : pps.NumRefIdxL1Default - 1; i < pps.NumRefIdxL1Default; i++)
             {
-                parser.ReadUe();
-                parser.ReadUe();
-                parser.ReadUe();
+                parser.ReadUnsignedExpGolomb();
+                parser.ReadUnsignedExpGolomb();
+                parser.ReadUnsignedExpGolomb();
             }
 
             return pps;

@@ -56,15 +56,15 @@ namespace Mp4Boxes
             sps.TemporalIdNesting = parser.ReadBit() != 0;
 
             CodingTreeReader profileParser = new CodingTreeReader(parser);
-            sps.ScalingList = profileParser.Read(sps.MaxSubLayers);
+            sps.ScalingList = profileParser.ReadCodingTree(sps.MaxSubLayers);
 
-            sps.SpsId = parser.ReadUe();
+            sps.SpsId = parser.ReadUnsignedExpGolomb();
             if (sps.SpsId > 32)
             {
                 throw new ParameterOutOfRangeException(string.Format("sps_seq_parameter_set_id id out of range {0}", sps.SpsId));
             }
 
-            sps.ChromaFormatIdc = parser.ReadUe();
+            sps.ChromaFormatIdc = parser.ReadUnsignedExpGolomb();
             if (sps.ChromaFormatIdc == 3)
             {
                 sps.SeparateColourPlane = parser.ReadBit() != 0;
@@ -74,20 +74,20 @@ namespace Mp4Boxes
                 sps.ChromaFormatIdc = 0;
             }
 
-            sps.PicWidth = parser.ReadUe(); // pic_width_in_luma_samples
-            sps.PicHeight = parser.ReadUe(); // pic_height_in_luma_samples
+            sps.PicWidth = parser.ReadUnsignedExpGolomb(); // pic_width_in_luma_samples
+            sps.PicHeight = parser.ReadUnsignedExpGolomb(); // pic_height_in_luma_samples
             sps.ConformanceWindow = (parser.ReadBit() != 0);
             if (sps.ConformanceWindow)
             {
-                sps.ConformanceLeft = parser.ReadUe(); // left
-                sps.ConformanceRight = parser.ReadUe(); // right
-                sps.ConformanceTop = parser.ReadUe(); // top
-                sps.ConformanceBottom = parser.ReadUe(); // bottom
+                sps.ConformanceLeft = parser.ReadUnsignedExpGolomb(); // left
+                sps.ConformanceRight = parser.ReadUnsignedExpGolomb(); // right
+                sps.ConformanceTop = parser.ReadUnsignedExpGolomb(); // top
+                sps.ConformanceBottom = parser.ReadUnsignedExpGolomb(); // bottom
             }
 
-            sps.BitDepthLuma = parser.ReadUe() + 8;
-            sps.BitDepthChroma = parser.ReadUe() + 8;
-            sps.Log2MaxPocLsb = parser.ReadUe() + 4;
+            sps.BitDepthLuma = parser.ReadUnsignedExpGolomb() + 8;
+            sps.BitDepthChroma = parser.ReadUnsignedExpGolomb() + 8;
+            sps.Log2MaxPocLsb = parser.ReadUnsignedExpGolomb() + 4;
             if (sps.Log2MaxPocLsb > 16)
             {
                 throw new ParameterOutOfRangeException(string.Format("log2_max_pic_order_cnt_lsb_minus4 out range {0}",
@@ -97,13 +97,13 @@ namespace Mp4Boxes
             sps.SubLayerOrderingInfo = parser.ReadBit() != 0;
             for (int i = sps.SubLayerOrderingInfo ? 0 : sps.MaxSubLayers - 1; i < sps.MaxSubLayers; i++)
             {
-                parser.ReadUe(); // sps_max_dec_pic_buffering_minus1[i]
-                parser.ReadUe(); // sps_max_num_reorder_pics[i]
-                parser.ReadUe(); // sps_max_latency_increase_plus1[i]
+                parser.ReadUnsignedExpGolomb(); // sps_max_dec_pic_buffering_minus1[i]
+                parser.ReadUnsignedExpGolomb(); // sps_max_num_reorder_pics[i]
+                parser.ReadUnsignedExpGolomb(); // sps_max_latency_increase_plus1[i]
             }
 
-            sps.Log2MinCbSize = parser.ReadUe() + 3;
-            sps.Log2DiffMaxMinCb = parser.ReadUe();
+            sps.Log2MinCbSize = parser.ReadUnsignedExpGolomb() + 3;
+            sps.Log2DiffMaxMinCb = parser.ReadUnsignedExpGolomb();
 
             int log2_ctb_size = sps.Log2MinCbSize + sps.Log2DiffMaxMinCb;
             if ((log2_ctb_size < 4) || (log2_ctb_size > 6))

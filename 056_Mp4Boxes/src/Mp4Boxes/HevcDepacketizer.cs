@@ -191,7 +191,7 @@ namespace Mp4Boxes
 		{
 			this.FlushFrame();
 			HevcPictureParameterSet parameterSet = HevcPpsReader.ReadPps(data, offset, length);
-			this.UpdateParameterSet(parameterSet, parameterSet.GetId(), this.videoParameterSets);
+			this.UpdateParameterSet(parameterSet, parameterSet.PpsId, this.videoParameterSets);
 			this.frameBuffer.Append(StartCodeLong);
 			this.frameBuffer.AppendRange(data, offset, length);
 		}
@@ -229,7 +229,7 @@ namespace Mp4Boxes
 			}
 
 			SliceHeader header = SliceHeaderParser.ParseSliceHeader(data, offset, length, this.pictureParameterSets, this.sequenceParameterSets, this.errorReporter);
-			if (header.IsFirstSliceInPicture())
+			if (header.GetFirstSliceSegmentInPic())
 			{
 				if (this.heldBuffer != null && !this.sliceSplitMode)
 				{
@@ -253,7 +253,7 @@ namespace Mp4Boxes
 				return;
 			}
 
-			byte[] startCode = header.IsFirstSliceInPicture() ? StartCodeLong : StartCodeShort;
+			byte[] startCode = header.GetFirstSliceSegmentInPic() ? StartCodeLong : StartCodeShort;
 			this.frameBuffer.Append(startCode);
 			this.frameBuffer.AppendRange(data, offset, length);
 			this.hasPendingData = true;
@@ -323,7 +323,7 @@ namespace Mp4Boxes
 				return null;
 			}
 
-			if (firstSliceHeader?.IsFirstSliceInPicture() == false)
+			if (firstSliceHeader?.GetFirstSliceSegmentInPic() == false)
 			{
 				this.sliceSplitMode = true;
 			}

@@ -55,7 +55,7 @@ namespace Mp4Boxes
             // milliseconds.
             var timeout = options.GetPort() == 0 ? 15000 : options.GetPort();
 
-            if (QueryStringBuilder.IsEnabled())
+            if (QueryStringBuilder.IsEnabled)
             {
                 request.Proxy = null;
             }

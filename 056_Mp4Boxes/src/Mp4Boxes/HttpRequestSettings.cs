@@ -3,7 +3,7 @@ using Basic.Protocols.Http;
 
 namespace Mp4Boxes
 {
-    public class HttpRequestSettings
+    public partial class HttpRequestSettings
     {
         public HttpRequestType Method { get; set; }
         public string Path { get; set; }

@@ -205,9 +205,9 @@ namespace Mp4Boxes
             webreq.KeepAlive = false;
             webreq.Accept = "*/*";
 
-            if (QueryStringBuilder.IsEnabled())
+            if (QueryStringBuilder.IsEnabled)
             {
-                // The proxy is switched off only while QueryStringBuilder.IsEnabled() returns
+                // The proxy is switched off only while QueryStringBuilder.IsEnabled returns
                 // true; otherwise the default proxy configuration applies.
                 webreq.Proxy = null;
             }
@@ -431,7 +431,7 @@ namespace Mp4Boxes
             req.ContentLength = postParChars.Length;
             req.ContentType = contentType;
 
-            if (QueryStringBuilder.IsEnabled())
+            if (QueryStringBuilder.IsEnabled)
             {
                 req.Proxy = null;
             }
@@ -693,7 +693,7 @@ namespace Mp4Boxes
             // contentType is sent as given, for example "application/xml" from PutXmlSettings.
             req.ContentType = contentType;
 
-            if (QueryStringBuilder.IsEnabled())
+            if (QueryStringBuilder.IsEnabled)
             {
                 req.Proxy = null;
             }
@@ -2057,7 +2057,7 @@ namespace Mp4Boxes
                 // Тип контента - веб форма
                 req.ContentType = "application/x-www-form-urlencoded";
 
-                if (QueryStringBuilder.IsEnabled())
+                if (QueryStringBuilder.IsEnabled)
                 {
                     req.Proxy = null;
                 }
@@ -2232,7 +2232,7 @@ namespace Mp4Boxes
                 webreq.ContentType = "application/x-www-form-urlencoded";
 
                 // Unlike the helpers above, this method always bypasses the proxy, whatever
-                // QueryStringBuilder.IsEnabled() returns.
+                // QueryStringBuilder.IsEnabled returns.
                 webreq.Proxy = null;
                 
                 webreq.Timeout = 30 * 1000;

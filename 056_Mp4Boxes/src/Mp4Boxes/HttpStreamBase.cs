@@ -46,7 +46,7 @@ namespace Mp4Boxes
         protected virtual int GetDefaultPort()
         {
             // Falls back to port 80 when the connection gives none.
-            return ConnectionParameterExtensions.GetPort(GetConnectionParameters(), 80);
+            return ConnectionParameterExtensions.GetPort(Parameters, 80);
         }
 
         protected override bool _ConnectRoutine(CancellationToken token)

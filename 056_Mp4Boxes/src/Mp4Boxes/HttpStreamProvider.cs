@@ -47,7 +47,7 @@ namespace Mp4Boxes
                     Request.Timeout = TimeoutMs;
                     Request.ReadWriteTimeout = TimeoutMs;
 
-                    if (QueryStringBuilder.IsEnabled())
+                    if (QueryStringBuilder.IsEnabled)
                         Request.Proxy = null;
                     
                     LogHelper.LogWarning("Installing the HTTP connection with the host.Get-query: " + BaseUrl);
@@ -84,7 +84,7 @@ namespace Mp4Boxes
                     Request.Timeout = TimeoutMs;
                     Request.ReadWriteTimeout = TimeoutMs;
 
-                    if (QueryStringBuilder.IsEnabled())
+                    if (QueryStringBuilder.IsEnabled)
                         Request.Proxy = null;
 
                     // The Basic header is added up front without waiting for a challenge; it is
@@ -124,7 +124,7 @@ namespace Mp4Boxes
                     Request.Timeout = TimeoutMs;
                     Request.ReadWriteTimeout = TimeoutMs;
 
-                    if (QueryStringBuilder.IsEnabled())
+                    if (QueryStringBuilder.IsEnabled)
                         Request.Proxy = null;
 
 

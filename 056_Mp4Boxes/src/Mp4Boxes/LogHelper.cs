@@ -6,7 +6,7 @@ using Gardalor.RealTimeFrameProviding;
 
 namespace Mp4Boxes
 {
-    public static class LogHelper
+    public static partial class LogHelper
     {
         /// <summary>
         /// Set by BasicPlugin.Initialize; every logging method here uses it without a null check.

@@ -19,7 +19,7 @@ namespace Mp4Boxes
         #endregion
         public ModbusAlarmStream(ConnectionParameters connectionParameters, SubStreamParameters subStreamParameters) : base(connectionParameters, subStreamParameters)
         {
-            IOHelper = new ModbusDigitalInputsHelper(AlarmStateChanged);
+            IOHelper = new ModbusDigitalInputsHelper(NotifyInputChanged);
         }
         #region Connect/Disconnect routines
         /// <summary>
@@ -30,7 +30,7 @@ namespace Mp4Boxes
             try
             {
                 ActiveVestaAlarmInputSubstreamConfiguration = ReadModbusParameters();
-                modbusMaster = new ModbusClient(Connection, ActiveVestaAlarmInputSubstreamConfiguration, TcpClientFactory, FramePool);
+                modbusMaster = new ModbusClient(Connection, ActiveVestaAlarmInputSubstreamConfiguration, ClientFactory, FramePool);
                 modbusMaster.Connect();
                 return true;
             }
@@ -93,7 +93,7 @@ namespace Mp4Boxes
             // At most once every 1000 ms a frame info request is sent alongside the poll.
             if (Timeouts.CheckTimeout(ref currentDigitalInputsCall, 1000, false))
             {
-                videoFrameInfoProvider.RequestFrameInfo(CommandCodes.DigitalInputStateChanged, true, alarmControlState);
+                videoFrameInfoProvider.DecodeChunk(CommandCodes.DigitalInputStateChanged, true, alarmControlState);
             }
 
             // Every call polls the discrete inputs; the helper turns the statuses into state
@@ -105,7 +105,7 @@ namespace Mp4Boxes
         {
             // Shares the live client, so output writes and coil reads go over the same connection
             // as the input polling.
-            return new ModbusAlarmSource(modbusMaster, GetConnectionParameters(), ActiveVestaAlarmInputSubstreamConfiguration);
+            return new ModbusAlarmSource(modbusMaster, Parameters, ActiveVestaAlarmInputSubstreamConfiguration);
         }
     }
 }

@@ -34,7 +34,7 @@ namespace Mp4Boxes
         {
             // The socket is unbound (null local endpoint). The flag meanings belong to
             // UdpClientFactory.
-            udpClient = UdpClientFactory.OpenUdpSocket(null, GetTimeToLive(), false, true, false, true);
+            udpClient = UdpClientFactory.Create(null, GetTimeToLive(), false, true, false, true);
         }
 
         // Send to each broadcast address in turn

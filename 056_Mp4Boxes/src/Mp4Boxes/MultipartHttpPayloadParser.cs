@@ -11,7 +11,7 @@ namespace Mp4Boxes
     /// <summary>
     /// Parser to extracts HTTP messages from an incoming data stream
     /// </summary>
-    public class MultipartHttpPayloadParser : PatternParser2
+    public partial class MultipartHttpPayloadParser : PatternParser2
     {
         private const int ReadChunkSize = 102400;
 
@@ -382,7 +382,7 @@ namespace Mp4Boxes
         private void SetCheckingSettings(ByteBuffer head, ByteBuffer tail, bool useDelayedStart, bool useDelayedEnd)
         {
             this.searchingFirst = useDelayedStart;
-            this._checkForContentEnd = useDelayedEnd;
+            this.searchingLast = useDelayedEnd;
 
             firstPattern = head.ReadWholeBuffer();
             lastPattern = tail.ReadWholeBuffer();

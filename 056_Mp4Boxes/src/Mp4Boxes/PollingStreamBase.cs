@@ -26,7 +26,7 @@ namespace Mp4Boxes
         /// </summary>
         protected override void _ReceiveFrames(CancellationToken token)
         {
-            var parser = TransportParserExtensions.GetParser<MultipartHttpPayloadParser>(Source);
+            var parser = EntityFactory.CreateEntity<MultipartHttpPayloadParser>(Source);
             while (!token.IsCancellationRequested && !StopRequested)
             {
                 var data = parser.ReadFrame(token);

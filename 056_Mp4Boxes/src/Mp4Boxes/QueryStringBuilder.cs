@@ -4,7 +4,7 @@ using System.Web;
 
 namespace Mp4Boxes
 {
-    public static class QueryStringBuilder
+    public static partial class QueryStringBuilder
     {
         public static string BuildQueryString(NameValueCollection nvc)
         {

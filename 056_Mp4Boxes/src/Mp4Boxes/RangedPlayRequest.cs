@@ -17,7 +17,7 @@ namespace Mp4Boxes
         /// </summary>
         public double Ratio => double.Parse(ScaleText, CultureInfo.InvariantCulture);
 
-        public RangedPlayRequest(RtspConnectionSettings connectionParameters, ArchiveReadContext.TransportOptions transportOptions, DateTime startTime, DateTime stopTime, string scale = "1.000", string userAgent = null, IRangeHeader rangeHeader = null)
+        public RangedPlayRequest(RtspConnectionSettings connectionParameters, ArchiveReadContext.RtspTcpClientFactory transportOptions, DateTime startTime, DateTime stopTime, string scale = "1.000", string userAgent = null, IRangeHeader rangeHeader = null)
             : base(connectionParameters, transportOptions)
         {
             ScaleText = scale;

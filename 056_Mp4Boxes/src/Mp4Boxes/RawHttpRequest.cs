@@ -112,7 +112,7 @@ namespace Mp4Boxes
                 return f_NetworkStream;
             }
 
-            f_Client = TcpClientFactory.CreateTcpClient(f_ConnectionParameters.IsNarrow, false);
+            f_Client = TcpClientFactory.Create(f_ConnectionParameters.IsNarrow, false);
             // Port 80 is used when the connection parameters give none.
             f_Client.Connect(ConnectionParameterExtensions.GetHost(f_ConnectionParameters),
                 ConnectionParameterExtensions.GetPort(f_ConnectionParameters, 80));
@@ -169,7 +169,7 @@ namespace Mp4Boxes
 
         public void CloseConnection()
         {
-            StreamExtensions2.DisposeTcpClient(f_Client);
+            StreamExtensions2.CloseSafely(f_Client);
         }
     }
 }

@@ -10,7 +10,7 @@ using Basic.Protocols.RtspRtp.Rtsp;
 
 namespace Mp4Boxes
 {
-	public abstract class RtpStreamParserBase : ITransportParser
+	public abstract partial class RtpStreamParserBase : ITransportParser
 	{
 		#region Private data
 
@@ -328,7 +328,7 @@ namespace Mp4Boxes
 						Jitter = rr.Jitter,
 						CumulativeLost = lostPackages,
 						LastSenderReport = lsr,
-						DelaySinceLastReport = dlsr
+						DelaySinceLastSenderReport = dlsr
 					}
 				});
 

@@ -47,7 +47,7 @@ namespace Mp4Boxes
 
             int bitrate = ((Settings.Bitrate == 0) ? 500 : Settings.Bitrate);
 
-            rtcpBandwidth = 0.05 * (double)bitrate * 1024.0 / 8.0;
+            _standardBytes = 0.05 * (double)bitrate * 1024.0 / 8.0;
 
             rtcpIntervalMs = 2500;
 
@@ -165,7 +165,7 @@ namespace Mp4Boxes
 
                 offset += packet.HeaderLength;
 
-                int channelId = ((UdpClientStream)dataStream).GetChannelId();
+                int channelId = ((UdpClientStream)dataStream).GetLocalPort();
 
                 RtpStatistics channelStatistics = null;
 
@@ -328,7 +328,7 @@ namespace Mp4Boxes
 
                     if (logTimestamps)
                     {
-                        rtpLogger.RecordActivity(DateTime.UtcNow);
+                        rtpLogger.RegisterEventNow(DateTime.UtcNow);
                     }
 
                     break;

@@ -343,7 +343,7 @@ namespace Mp4Boxes
             AacAudioFormat aacFormat = codec as AacAudioFormat;
             if ( aacFormat != null )
             {
-                EmitFrame( new RawAACFrame( FrameFactory.Allocate( payload, offset, count ), aacFormat.Profile, aacFormat.SampleRate, aacFormat.Channels, aacFormat.Bitrate, aacFormat.Configuration ) );
+                EmitFrame( new RawAACFrame( FrameFactory.Allocate( payload, offset, count ), aacFormat.Profile, aacFormat.SampleRate, aacFormat.Channels, aacFormat.Bitrate, aacFormat.FrameLength ) );
                 return;
             }
 

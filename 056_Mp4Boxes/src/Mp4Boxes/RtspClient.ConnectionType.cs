@@ -44,7 +44,7 @@ namespace Mp4Boxes
         {
             // Secure connections always use HTTPS only. The order from the options is ignored for
             // them further down.
-            if (ConnectionParameterExtensions.IsSecure(GetConnectionParameters()))
+            if (ConnectionParameterExtensions.IsSecure(Parameters))
             {
                 ConnectionTypes = new List<ConnectionType> {ConnectionType.Https};
             }
@@ -74,7 +74,7 @@ namespace Mp4Boxes
             }
 
             var connectionTypes = GetConnectionTypes(s, ConnectionOrderRequired);
-            if (connectionTypes.Any() && !ConnectionParameterExtensions.IsSecure(GetConnectionParameters()))
+            if (connectionTypes.Any() && !ConnectionParameterExtensions.IsSecure(Parameters))
             {
                 ConnectionTypes = connectionTypes;
             }
@@ -170,9 +170,9 @@ namespace Mp4Boxes
 
             // A port defined externally for the protocol's well-known port (554, 80 or 443) takes
             // precedence over the configured default.
-            session.Port = Connection.ExternalNetworkPortStorage.GetPort(defaultPort)
+            session.Port = Connection.ExternalNetworkPortStorage[defaultPort]
                 .IsExternallyDefined
-                    ? Connection.ExternalNetworkPortStorage.GetPort(defaultPort).PortValue
+                    ? Connection.ExternalNetworkPortStorage[defaultPort].PortValue
                     : GetDefaultPort(a);
             transport = CreateTransport(session, a);
         }
@@ -193,10 +193,10 @@ namespace Mp4Boxes
             // interleaved on the control connection.
             if (GetConnectionType() == ConnectionType.Udp)
             {
-                return ParserFactory.Create<RtpStreamReceiver>(Source);
+                return EntityFactory.CreateEntity<RtpStreamReceiver>(Source);
             }
                 
-            return ParserFactory.Create<InterleavedRtpStreamReceiver>(Source);
+            return EntityFactory.CreateEntity<RtpStream>(Source);
         }
 
         protected override ParserParametersBase CreateFrameSource()

@@ -768,7 +768,7 @@ namespace Mp4Boxes
             if (list.Count > 0)
             {
                 RtpParserParameters parameters = new RtpParserParameters(GetVideoStream(), GetAudioStream(), GetMetadataStream(), list, CurrentSession, AuthenticationMode);
-                RtpStreamParser parser = new RtpStreamParser();
+                RtpStream parser = new RtpStream();
                 parser.Parse(parameters);
                 parser.RunAsync(token);
                 return;

@@ -31,6 +31,7 @@ namespace Mp4Boxes {
   public class RtpChannel {
     public uint? Ssrc;
     public long Timestamp;
+    public uint? LastTimestamp;
 
     public int ChannelId;
     public int ClockRate;
@@ -275,6 +276,10 @@ namespace Mp4Boxes {
 
     public RtpStatistics(UInt32 ssrc) {
       this.ssrc = ssrc;
+    }
+
+    public UInt32 GetSsrc() {
+      return ssrc;
     }
 
     public UInt32 PacketsInInterval {

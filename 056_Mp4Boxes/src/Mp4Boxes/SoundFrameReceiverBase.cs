@@ -73,7 +73,7 @@ namespace Mp4Boxes
         /// </summary>
         protected void ClearSoundBuffer()
         {
-            soundFrameBuffer.Clear();
+            soundFrameBuffer.Reset();
         }
         #endregion
     }

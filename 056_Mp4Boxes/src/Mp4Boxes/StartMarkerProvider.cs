@@ -19,9 +19,9 @@ namespace Mp4Boxes
             if (format.ToString() == "H263")
                 return CommandCodes.H263StartMarker;
             else if (format == VideoStreamFormats.MPEG4_Part2)
-                return Mpeg4FrameParser.Mpeg4StartMarker;
+                return Mpeg4FrameParser.StartCode;
             else if (format == VideoStreamFormats.H264)
-                return H264FrameAssembler.H264StartMarker;
+                return H264FrameAssembler.StartCode;
 
             return null;
         }

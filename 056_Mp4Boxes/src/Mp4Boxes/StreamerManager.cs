@@ -12,7 +12,7 @@ using Basic.Protocols.RtspRtp.Rtsp;
 
 namespace Mp4Boxes
 {
-	public sealed class RtspConnectionSettings
+	public sealed partial class RtspConnectionSettings
 	{
 		public GBitOrder BitOrder;
 
@@ -164,9 +164,9 @@ namespace Mp4Boxes
 		protected override void _ReceiveFrames(CancellationToken cancellationToken)
 		{
 			frameParser = CreateFrameParser();
-			frameParser.VideoFrameParsed += GetVideoFrameHandler();
+			frameParser.FrameReceived += GetVideoFrameHandler();
 			audioParser = CreateAudioParser();
-			audioParser.AudioFrameParsed += GetAudioFrameHandler();
+			audioParser.FrameReceived += GetAudioFrameHandler();
 
 			// Each pass plays one archive fragment over a fresh source and RTSP connection; the
 			// previous connection is disconnected before the next fragment is selected.
@@ -212,7 +212,8 @@ namespace Mp4Boxes
 		{
 			// Elapsed wall time is scaled by playback speed, so at speed 2.0 and 1500 ms elapsed
 			// the frame is stamped PlaybackStart + 3000 ms.
-			double milliseconds = PlaybackElapsedMilliseconds *
+			double milliseconds = PlaybackOffset *
+
 				SubStreamParameters.Speed;
 			return PlaybackStart.AddMilliseconds(milliseconds);
 		}
@@ -230,8 +231,8 @@ namespace Mp4Boxes
 			CurrentIndex++;
 			if(Fragments.Count <= CurrentIndex)
 			{
-				Cursor.Advance();
-				Fragments = Cursor.GetFragments();
+				Cursor.UpdatePosition();
+				Fragments = Cursor.Fragments;
 				if(Fragments.Count <= CurrentIndex){
 					return false;
 				}

@@ -271,7 +271,7 @@ namespace Mp4Boxes
                         .Length, H264FrameAssembler.StartCode );
                     if ( flag2 )
                     {
-                        h264Assembler.AddParameterSet( settings.ParameterSets.Sps, (H264FrameAssembler.StartCode)
+                        h264Assembler.ProcessNalUnit( settings.ParameterSets.Sps, (H264FrameAssembler.StartCode)
                             .Length, (settings.ParameterSets.Sps)
                             .Length - (H264FrameAssembler.StartCode)
                             .Length );
@@ -279,7 +279,7 @@ namespace Mp4Boxes
                     else if ( (settings.ParameterSets.Sps)
                         .Length != 0 )
                     {
-                        h264Assembler.AddParameterSet( settings.ParameterSets.Sps, 0, (settings.ParameterSets.Sps)
+                        h264Assembler.ProcessNalUnit( settings.ParameterSets.Sps, 0, (settings.ParameterSets.Sps)
                             .Length );
                     }
 
@@ -287,14 +287,14 @@ namespace Mp4Boxes
                         .ParameterSets.Pps.Length, H264FrameAssembler.StartCode );
                     if ( flag3 )
                     {
-                        h264Assembler.AddParameterSet( settings.ParameterSets.Pps, H264FrameAssembler.StartCode
+                        h264Assembler.ProcessNalUnit( settings.ParameterSets.Pps, H264FrameAssembler.StartCode
                             .Length, settings.ParameterSets.Pps.Length - H264FrameAssembler.StartCode
                             .Length );
                     }
                     else if ( (settings.ParameterSets.Pps)
                         .Length != 0 )
                     {
-                        h264Assembler.AddParameterSet( settings.ParameterSets.Pps, 0, (settings.ParameterSets.Pps)
+                        h264Assembler.ProcessNalUnit( settings.ParameterSets.Pps, 0, (settings.ParameterSets.Pps)
                             .Length );
                     }
                 }
