@@ -14,6 +14,7 @@ namespace ServerCore
 {
     public class ArchiveConfig
     {
-        public bool ArchiveId { get; set; }
+        public Guid ArchiveId { get; set; }
+        public List<ArchiveDriveSettings> archiveDrivesList { get; set; } = new List<ArchiveDriveSettings>();
     }
 }

@@ -29,6 +29,11 @@ namespace Logging
 
         public string Name { get; }
 
+        /// <summary>Messages meant for the operator: the main server log.</summary>
+        public static void DisplayInfo(string message) => ServerCore.LoggerFactory.GetLogger(ServerCore.LoggerFactory.MainLogName).Info(message);
+        public static void DisplayError(string message) => ServerCore.LoggerFactory.GetLogger(ServerCore.LoggerFactory.MainLogName).Error(message);
+        public static void DisplayException(Exception exception, string message) => ServerCore.LoggerFactory.GetLogger(ServerCore.LoggerFactory.MainLogName).Error(exception, message);
+
         public void Trace(string message) { if (AppServices.Logger.IsDebugEnabled()) target.Info("TRACE " + message); }
         public void Debug(string message) { if (AppServices.Logger.IsDebugEnabled()) target.Info("DEBUG " + message); }
         public void LogDebug(string message) => Debug(message);

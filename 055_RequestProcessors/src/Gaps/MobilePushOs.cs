@@ -1,18 +1,10 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using Gardalor.ClientServer.Rtsp.Responses;
-using System;
-
 namespace ServerCore
 {
+    /// <summary>Platform of a mobile device registered for push messages.</summary>
     public enum MobilePushOs
     {
+        Android,
+        iOS,
+        IOSDebug
     }
 }

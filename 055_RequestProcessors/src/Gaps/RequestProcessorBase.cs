@@ -20,7 +20,7 @@ namespace ServerCore
     /// the request with Attach, then calls AfterConstruct and ProcessRequest. Without an override the
     /// processor answers 200 with an empty body.
     /// </summary>
-    public abstract class RequestProcessorBase
+    public abstract partial class RequestProcessorBase
     {
         private ServerRequestInfo request;
         private ResponseWrapper response;

@@ -61,6 +61,30 @@ namespace ServerCore
         public Stream GetOutputStream() => body;
         public Stream GetResponseStream() => body;
 
+        public void UseChunkedResponse(bool chunked) => SendChunked = chunked;
+        public void SendChunkedInternal(bool chunked) => SendChunked = chunked;
+        public void SetHeaderIn(bool keepAlive) => KeepAlive = keepAlive;
+        public void AddHeaders(string name, string value) => Headers[name] = value;
+
+        /// <summary>The status line and headers as they go on the wire.</summary>
+        public string BuildHeader()
+        {
+            var sb = new StringBuilder();
+            sb.Append("HTTP/1.1 ").Append(StatusCode).Append(' ').Append(((HttpStatusCode)StatusCode).ToString()).Append("\r\n");
+            if (ContentType != null)
+                sb.Append("Content-Type: ").Append(ContentType).Append("\r\n");
+            if (SendChunked)
+                sb.Append("Transfer-Encoding: chunked\r\n");
+            else if (ContentLength64 >= 0)
+                sb.Append("Content-Length: ").Append(ContentLength64).Append("\r\n");
+            if (!KeepAlive)
+                sb.Append("Connection: close\r\n");
+            foreach (string key in Headers.AllKeys)
+                sb.Append(key).Append(": ").Append(Headers[key]).Append("\r\n");
+            sb.Append("\r\n");
+            return sb.ToString();
+        }
+
         public void Redirect(string url)
         {
             StatusCode = (int)HttpStatusCode.Redirect;
@@ -73,8 +97,7 @@ namespace ServerCore
             if (completed)
                 return;
             completed = true;
-            WriteHeaders();
-            output.Flush();
+            body.Close();
         }
 
         public void Close()
@@ -87,19 +110,9 @@ namespace ServerCore
             if (HeadersSent)
                 return;
             HeadersSent = true;
-            var sb = new StringBuilder();
-            sb.Append("HTTP/1.1 ").Append(StatusCode).Append(' ').Append(((HttpStatusCode)StatusCode).ToString()).Append("\r\n");
-            if (ContentType != null)
-                sb.Append("Content-Type: ").Append(ContentType)
-                  .Append(ContentEncoding != null && !ContentType.Contains("charset") ? "; charset=" + ContentEncoding.WebName : "").Append("\r\n");
-            if (ContentLength64 >= 0 && !SendChunked)
-                sb.Append("Content-Length: ").Append(ContentLength64).Append("\r\n");
-            if (!KeepAlive)
-                sb.Append("Connection: close\r\n");
-            foreach (string key in Headers.AllKeys)
-                sb.Append(key).Append(": ").Append(Headers[key]).Append("\r\n");
-            sb.Append("\r\n");
-            var bytes = Encoding.ASCII.GetBytes(sb.ToString());
+            if (ContentType != null && ContentEncoding != null && !ContentType.Contains("charset"))
+                ContentType += "; charset=" + ContentEncoding.WebName;
+            var bytes = Encoding.ASCII.GetBytes(BuildHeader());
             output.Write(bytes, 0, bytes.Length);
         }
 
@@ -130,14 +143,33 @@ namespace ServerCore
                 if (closed)
                     throw new ObjectDisposedException("response");
                 owner.WriteHeaders();
-                inner.Write(buffer, offset, count);
+                if (count == 0)
+                    return;
+                if (owner.SendChunked)
+                {
+                    var head = Encoding.ASCII.GetBytes(count.ToString("X") + "\r\n");
+                    inner.Write(head, 0, head.Length);
+                    inner.Write(buffer, offset, count);
+                    inner.Write(CrLf, 0, 2);
+                }
+                else
+                {
+                    inner.Write(buffer, offset, count);
+                }
             }
+
+            private static readonly byte[] CrLf = { 13, 10 };
 
             public override void Close()
             {
                 if (closed)
                     return;
                 owner.WriteHeaders();
+                if (owner.SendChunked)
+                {
+                    var end = Encoding.ASCII.GetBytes("0\r\n\r\n");
+                    inner.Write(end, 0, end.Length);
+                }
                 inner.Flush();
                 closed = true;
             }

@@ -1,25 +1,17 @@
+using Action = Gardalor.ClientServer.Rtsp.Responses.Action;
 using System;
 using Gardalor.ClientServer.Rtsp.Responses;
 using RequestProcessors;
 
 namespace Gardalor
 {
-    /// <summary>What the RTSP session does after a request, besides sending the response.</summary>
-    internal enum RtspAction
-    {
-        None,
-        StartFramesSending,
-        StopFramesSending,
-        TerminateSession
-    }
-
     /// <summary>
     /// The outcome of one RTSP request: the response to send, whether the client was authorised, what to
     /// do next, the records to stream (PLAY), and the channel and time the stream starts from.
     /// </summary>
     internal class RtspResult
     {
-        public RtspResult(ResponseBase response, HandlingResult handlingResult, RtspAction haveToDo, IRecordSource bytes,
+        public RtspResult(ResponseBase response, HandlingResult handlingResult, Action haveToDo, IRecordSource bytes,
             Guid? channelId, DateTime? readyToReadTimestamp)
         {
             Response = response;
@@ -32,7 +24,7 @@ namespace Gardalor
 
         public ResponseBase Response { get; }
         public HandlingResult handlingResult { get; }
-        public RtspAction haveToDo { get; }
+        public Action haveToDo { get; }
         public IRecordSource Bytes { get; }
         public Guid? ChannelId { get; }
         public DateTime? ReadyToReadTimestamp { get; }

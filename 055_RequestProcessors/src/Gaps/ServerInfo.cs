@@ -17,7 +17,7 @@ namespace ServerCore
         public bool IsErrorInDbSaving { get; set; }
         public bool IsErrorInFramesSaving { get; set; }
         public bool IsErrorInAllDrivesCorrupted { get; set; }
-        public object SubSystemStates { get; set; }
+        public Dictionary<string, string> SubSystemStates { get; set; }
         public DateTime ServerLatestRecordTime { get; set; }
         public object ArchiveWriteBytesPerSecond { get; set; }
         public string ServerState { get; set; }

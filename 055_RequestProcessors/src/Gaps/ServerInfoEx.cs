@@ -47,23 +47,23 @@ namespace ServerCore
         public object MacroscopEdition { get; set; }
         public bool IsClientAutoUpdateEnabled { get; set; }
         public object UnavailableConfigSynchronization { get; set; }
-        public object ServerInitTime { get; set; }
-        public object ServerState { get; set; }
+        public DateTime ServerInitTime { get; set; }
+        public ServerStates ServerState { get; set; }
         public string ServerArchiveProblemsDescription { get; set; }
         public string ServerStateDescription { get; set; }
-        public object IncorrectConfigProblem { get; set; }
-        public object ServerProblem { get; set; }
-        public object SubSystemStates { get; set; }
+        public string IncorrectConfigProblem { get; set; }
+        public string ServerProblem { get; set; }
+        public Dictionary<string, string> SubSystemStates { get; set; }
         public object LicenseParameters { get; set; }
         public object LicenseInformation { get; set; }
         public Guid LicenseId { get; set; }
-        public object HardDrivesSMART { get; set; }
+        public List<string> HardDrivesSMART { get; set; }
         public int ConfigurationProtocolVersion { get; set; }
         public string ServerVersion { get; set; }
         public string IsSpecialVersion { get; set; }
         public object Is64BitOperatingSystem { get; set; }
         public object Is64BitProcess { get; set; }
         public string ClientIp { get; set; }
-        public object BrirarelEdition { get; set; }
+        public string BrirarelEdition { get; set; }
     }
 }

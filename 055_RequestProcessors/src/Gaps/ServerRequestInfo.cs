@@ -61,6 +61,21 @@ namespace ServerCore
         public Guid GetSessionId() => SessionId;
         public bool ItsSecurityConnection() => IsSecure;
         public bool ItsHttpConnection() => !IsSecure;
+        public NameValueCollection HttpHeaders() => Headers;
+        public Stream QueryParams() => InputStream;
+        public IPEndPoint GetClientSocketAddress() => RemoteEndPoint;
+        public string GetQueryInRawFormat() => url.Query;
+
+        /// <summary>The query string as a dictionary, names in lower case (the last value of a repeated name wins).</summary>
+        public System.Collections.Generic.Dictionary<string, string> GetParameters()
+        {
+            var result = new System.Collections.Generic.Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            foreach (string key in Params.AllKeys)
+                if (key != null)
+                    result[key.ToLowerInvariant()] = Params[key];
+            return result;
+        }
+
         public string GetContextDescription() => HttpMethod + " " + RawUrl + " from " + RemoteEndPoint;
     }
 }

@@ -43,6 +43,12 @@ namespace Gardalor.ClientServer
             AuthInfo = authInfo;
         }
 
+        /// <summary>Called after a wrong login or password: slows the next attempt from the same client.</summary>
+        protected void CheckAntiFloodWhenIncorrectLoginOrPassword()
+        {
+            AntiFlood.Register(ClientData?.ClientAddress);
+        }
+
         /// <summary>Returns the reason to refuse the request, or null to run it.</summary>
         protected virtual Exception _ValidateRequestSafe(TRequest request)
         {

@@ -12,6 +12,7 @@ using Gardalor.ClientServer.RawProcessors;
 using Gardalor.ClientServer.RawProcessors.Queues;
 using ServerCore;
 
+using TimeHelper = AppServices.TimeHelper;
 namespace RequestProcessors
 {
     [RawRequestProcessorRegInfo(RequestName = "data", NeedAuth = true, RequestProcessorType = typeof(ArchiveStreamProcessor))]

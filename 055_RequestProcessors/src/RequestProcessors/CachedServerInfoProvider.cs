@@ -8,6 +8,7 @@ using Gardalor.ClientServer;
 using Gardalor.Config;
 using Gardalor.NewArchive;
 
+using TimeHelper = AppServices.TimeHelper;
 namespace RequestProcessors
 {
 	public class CachedServerInfoProvider : IServerInfoProvider

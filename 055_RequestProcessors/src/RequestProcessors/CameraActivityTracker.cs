@@ -1,6 +1,7 @@
 using System;
 using ServerCore;
 
+using TimeHelper = AppServices.TimeHelper;
 namespace RequestProcessors
 {
     internal sealed class CameraActivityTracker

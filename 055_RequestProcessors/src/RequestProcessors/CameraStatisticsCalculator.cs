@@ -60,19 +60,19 @@ namespace RequestProcessors
                 {
                     status = CameraStatus.Ok;
                 }
-                else if (dictionary[StreamTypes.PrimaryStream].IsErrorOnVideo)
+                else if (dictionary[StreamTypes.Main].IsErrorOnVideo)
                 {
                     status = CameraStatus.PrimStreamVideoError;
                 }
-                else if (dictionary[StreamTypes.SecondaryStream].IsErrorOnVideo)
+                else if (dictionary[StreamTypes.Alternative].IsErrorOnVideo)
                 {
                     status = CameraStatus.SecStreamVideoError;
                 }
-                else if (dictionary[StreamTypes.ThirdStream].IsErrorOnVideo)
+                else if (dictionary[StreamTypes.SecondAlternative].IsErrorOnVideo)
                 {
                     status = CameraStatus.ThirdStreamVideoError;
                 }
-                else if (dictionary[StreamTypes.FourthStream].IsErrorOnVideo)
+                else if (dictionary[StreamTypes.ThirdAlternative].IsErrorOnVideo)
                 {
                     status = CameraStatus.FourthStreamVideoError;
                 }

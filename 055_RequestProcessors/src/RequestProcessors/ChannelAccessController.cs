@@ -6,6 +6,7 @@ using Gardalor.ConfigProviding;
 using Logging;
 using ServerCore;
 
+using TimeHelper = AppServices.TimeHelper;
 namespace RequestProcessors
 {
     internal class ChannelAccessController : IStreamRegistry

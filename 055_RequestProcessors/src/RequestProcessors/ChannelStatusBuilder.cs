@@ -43,8 +43,8 @@ namespace RequestProcessors
                 Id = statuses.Id,
                 Name = statuses.Name,
                 AltEnabled = statuses.AltEnabled,
-                ReceiveVideoMbps = statuses.StreamsStatuses[StreamTypes.MainStream].VideoMbps,
-                ReceiveAltVideoMbps = statuses.StreamsStatuses[StreamTypes.AltStream].VideoMbps,
+                ReceiveVideoMbps = statuses.StreamsStatuses[StreamTypes.Main].VideoMbps,
+                ReceiveAltVideoMbps = statuses.StreamsStatuses[StreamTypes.Alternative].VideoMbps,
                 StreamsStatuses = streamsStatuses,
                 WriteVideoMbps = statuses.WriteVideoMbps,
                 Status = statuses.Status

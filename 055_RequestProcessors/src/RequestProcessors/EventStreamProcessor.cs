@@ -14,6 +14,7 @@ using Gardalor.RealTimeFrameProviding;
 using Gardalor.Util;
 using ServerCore;
 
+using TimeHelper = AppServices.TimeHelper;
 namespace RequestProcessors
 {
     /// <summary>

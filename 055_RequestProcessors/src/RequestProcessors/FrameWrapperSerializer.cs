@@ -5,6 +5,7 @@ using System;
 using System.IO;
 using System.Linq;
 
+using BinarySerializer = StreamBuffers.BinarySerializer;
 namespace RequestProcessors
 {
     public static class FrameWrapperSerializer

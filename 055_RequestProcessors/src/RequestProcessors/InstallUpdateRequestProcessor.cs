@@ -11,6 +11,7 @@ using Gardalor.Config;
 using Gardalor.ClientServer;
 using Gardalor.Util;
 
+using UpdaterConstants = AppServices.UpdaterConstants;
 namespace RequestProcessors
 {
     [RequestProcessorRegInfo(NeedAuth = true, NeedConfig = false, NeedLicense = false, NeedSameVersion = false, CanExecuteWhenIncorrectState = true)]

@@ -179,11 +179,11 @@ namespace RequestProcessors
             if (!archiveMode)
             {
                 RealTimeCameraChannel channel = AddressEncoder.GetRealTimeCamera(channelId);
-                channel.AttachFrameQueue(ChannelStreamTypes.First, queueId, frameQueue);
+                channel.AttachFrameQueue(ChannelStreamTypes.MainVideo, queueId, frameQueue);
 
                 if (soundEnabled)
                 {
-                    channel.AttachFrameQueue(ChannelStreamTypes.Sound, queueId, frameQueue);
+                    channel.AttachFrameQueue(ChannelStreamTypes.MainSound, queueId, frameQueue);
                 }
             }
 
@@ -248,11 +248,11 @@ namespace RequestProcessors
 
             if (channel != null)
             {
-                channel.DetachFrameQueue(ChannelStreamTypes.First, queueId);
+                channel.DetachFrameQueue(ChannelStreamTypes.MainVideo, queueId);
 
                 if (soundEnabled)
                 {
-                    channel.DetachFrameQueue(ChannelStreamTypes.Sound, queueId);
+                    channel.DetachFrameQueue(ChannelStreamTypes.MainSound, queueId);
                 }
             }
 

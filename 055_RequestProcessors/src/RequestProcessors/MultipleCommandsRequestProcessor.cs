@@ -13,6 +13,8 @@ using Gardalor.Util;
 using Logging;
 using StreamBuffers;
 using ServerCore;
+using AppPaths = Gardalor.Common.AppPaths;
+using BinarySerializer = StreamBuffers.BinarySerializer;
 namespace RequestProcessors
 {    [RequestProcessorRegInfoAttribute(NeedAuth = true, NeedConfig = true, NeedLicense = true, NeedSameVersion = false)]
     class MultipleCommandsRequestProcessor : RequestProcessor<MultipleCommandsRequest>

@@ -238,10 +238,10 @@ namespace RequestProcessors
 
             // Streams are tried in a fixed order, Master, then Slave, MSlave1 and MSlave2; the
             // first one that has statistics supplies both the size and the stream type.
-            if (!chStreamsStatistics.TryGetStreamStatistics(ChannelStreamTypes.Master, out StreamStatistics streamStatistics) &&
-                !chStreamsStatistics.TryGetStreamStatistics(ChannelStreamTypes.Slave, out streamStatistics) &&
-                !chStreamsStatistics.TryGetStreamStatistics(ChannelStreamTypes.MSlave1, out streamStatistics) &&
-                !chStreamsStatistics.TryGetStreamStatistics(ChannelStreamTypes.MSlave2, out streamStatistics))
+            if (!chStreamsStatistics.TryGetStreamStatistics(ChannelStreamTypes.MainVideo, out StreamStatistics streamStatistics) &&
+                !chStreamsStatistics.TryGetStreamStatistics(ChannelStreamTypes.AlternativeVideo, out streamStatistics) &&
+                !chStreamsStatistics.TryGetStreamStatistics(ChannelStreamTypes.SecondAlternativeVideo, out streamStatistics) &&
+                !chStreamsStatistics.TryGetStreamStatistics(ChannelStreamTypes.ThirdAlternativeVideo, out streamStatistics))
             {
                 throw new UnsupportedEventException("Couldn't to get stream statisctic collector");
             }

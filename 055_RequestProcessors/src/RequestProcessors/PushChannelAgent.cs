@@ -63,9 +63,9 @@ namespace RequestProcessors
                 DevTypeId = channel.DevTypeId,
                 PushDeviceChannel = true,
                 MainStreamFormat = channel.StreamsSettings[StreamTypes.Main].Parameters.StreamFormat,
-                AltStreamFormat = channel.StreamsSettings[StreamTypes.Alt].Parameters.StreamFormat,
-                SecondAltStreamFormat = channel.StreamsSettings[StreamTypes.Alt2].Parameters.StreamFormat,
-                ThirdAltStreamFormat = channel.StreamsSettings[StreamTypes.Alt3].Parameters.StreamFormat
+                AltStreamFormat = channel.StreamsSettings[StreamTypes.Alternative].Parameters.StreamFormat,
+                SecondAltStreamFormat = channel.StreamsSettings[StreamTypes.SecondAlternative].Parameters.StreamFormat,
+                ThirdAltStreamFormat = channel.StreamsSettings[StreamTypes.ThirdAlternative].Parameters.StreamFormat
             }; 
         }
 

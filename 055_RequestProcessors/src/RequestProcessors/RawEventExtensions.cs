@@ -3,6 +3,7 @@ using Gardalor.IpDevices.Commands;
 using Gardalor.RealTimeFrameProviding;
 using ServerCore;
 
+using TimeHelper = AppServices.TimeHelper;
 namespace RequestProcessors
 {
     static class RawEventExtensions

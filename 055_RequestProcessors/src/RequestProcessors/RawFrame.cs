@@ -39,34 +39,34 @@ namespace RequestProcessors {
     static class MediaFrameExtensions {
         public static FrameEncodingFormats ToEncodingFormat(this MediaFrame frm) {
             if (frm.ContentType.Contains("video, h264, I-frame"))
-                return FrameEncodingFormats.H264_KeyFrame;
+                return FrameEncodingFormats.H264_I;
             if (frm.ContentType.Contains("video, h264, P-frame"))
-                return FrameEncodingFormats.H264_Frame;
+                return FrameEncodingFormats.H264_P;
             if (frm.ContentType.Contains("video, h264, B-frame"))
-                return FrameEncodingFormats.H264_BFrame;
+                return FrameEncodingFormats.H264_B;
             if (frm.ContentType.Contains("video, hevc, I-frame"))
-                return FrameEncodingFormats.H265_KeyFrame;
+                return FrameEncodingFormats.HevcI;
             if (frm.ContentType.Contains("video, hevc, P-frame"))
-                return FrameEncodingFormats.H265_Frame;
+                return FrameEncodingFormats.HevcP;
             if (frm.ContentType.Contains("video, hevc, B-frame"))
-                return FrameEncodingFormats.H265_BFrame;
+                return FrameEncodingFormats.HevcB;
             if (frm.ContentType.Contains("video, mpeg4, I-frame"))
-                return FrameEncodingFormats.MPEG4_KeyFrame;
+                return FrameEncodingFormats.MPEG4_I;
             if (frm.ContentType.Contains("video, mpeg4, P-frame"))
-                return FrameEncodingFormats.MPEG4_Frame;
+                return FrameEncodingFormats.MPEG4_P;
             if (frm.ContentType.Contains("video, mxpeg, I-frame"))
-                return FrameEncodingFormats.MxPEG_KeyFrame;
+                return FrameEncodingFormats.MxPegI;
             if (frm.ContentType.Contains("video, mxpeg, P-frame"))
-                return FrameEncodingFormats.MxPEG_Frame;
+                return FrameEncodingFormats.MxPegP;
             if (frm.ContentType.Contains("audio, PCMU") || frm.ContentType.Contains("audio, G711U"))
-                return FrameEncodingFormats.MxPEG_audioG711u;
+                return FrameEncodingFormats.G711U;
             if (frm.ContentType.Contains("audio, PCM"))
-                return FrameEncodingFormats.MxPEG_audioPCM;
+                return FrameEncodingFormats.PCM;
             if (frm.ContentType.Contains("audio, G711A"))
-                return FrameEncodingFormats.MxPEG_audioG711a;
+                return FrameEncodingFormats.G711A;
             if (frm.ContentType.Contains("audio, IMA"))
-                return FrameEncodingFormats.MxPEG_audioIMA;
-            return FrameEncodingFormats.Unknown;
+                return FrameEncodingFormats.IMA;
+            return FrameEncodingFormats.Undefined;
         }
     }
 }

@@ -8,6 +8,7 @@ using Gardalor.Util;
 using ServerCore;
 using StreamBuffers;
 
+using BinarySerializer = StreamBuffers.BinarySerializer;
 namespace RequestProcessors
 {
     // Удаленный приемник событий, получает события удаленных каналов с помощью подключения к GW через HTTP

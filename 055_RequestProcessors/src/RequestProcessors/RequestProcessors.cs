@@ -1,3 +1,4 @@
+using TimeHelper = AppServices.TimeHelper;
 namespace RequestProcessors
 {
   using System;
@@ -131,9 +132,9 @@ namespace RequestProcessors
       };
       cameraChannel.StartEventsProcessing();
       cameraChannel.CameraService.jTL56b5idu7().Lo15cmDmcaH(request.StartTime, request.DvrSearchMode, request.Forward, request.Speed);
-      cameraChannel.AttachFrameQueue(ChannelStreamTypes.Audio, queueId, frameQueue);
+      cameraChannel.AttachFrameQueue(ChannelStreamTypes.MainSound, queueId, frameQueue);
       cameraChannel.AttachEventQueue(queueId, eventQueue);
-      cameraChannel.StartReceivingFrames(ChannelStreamTypes.Audio);
+      cameraChannel.StartReceivingFrames(ChannelStreamTypes.MainSound);
     }
 
     protected override void _PrepareDataForSending(ProxyDeviceArchiveFramesRequest request)
@@ -161,8 +162,8 @@ namespace RequestProcessors
       if (cameraChannel != null)
       {
         cameraChannel.DetachEventQueue(queueId);
-        cameraChannel.DetachFrameQueue(ChannelStreamTypes.Audio, queueId);
-        cameraChannel.StopReceivingFrames(ChannelStreamTypes.Audio);
+        cameraChannel.DetachFrameQueue(ChannelStreamTypes.MainSound, queueId);
+        cameraChannel.StopReceivingFrames(ChannelStreamTypes.MainSound);
         cameraChannel.CameraService.v1956z1LViZ();
         cameraChannel.StopEventsProcessing();
         cameraChannel = null;

@@ -10,6 +10,7 @@ using ServerCore;
 using System;
 using System.Linq;
 using System.Threading;
+using TimeHelper = AppServices.TimeHelper;
 namespace RequestProcessors
 {
 	internal class RtspMediaSource : IDisposable, IChannelCounterSource

@@ -415,19 +415,19 @@ namespace RequestProcessors
               // Stopping frees the current record source before a later start can replace it. A
               // start without a preceding stop overwrites the reference without disposing the old
               // one.
-              if (response.haveToDo == RtspAction.StopFramesSending)
+              if (response.haveToDo == ResponseAction.StopFramesSending)
               {
                 streamingWasStarted = false;
                 if (rtspResposeBytes != null)
                   rtspResposeBytes.Dispose();
                 rtspResposeBytes = null;
               }
-              if (response.haveToDo == RtspAction.StartFramesSending)
+              if (response.haveToDo == ResponseAction.StartFramesSending)
               {
                 rtspResposeBytes = response.Bytes;
                 streamingWasStarted = true;
               }
-              if (response.haveToDo == RtspAction.TerminateSession)
+              if (response.haveToDo == ResponseAction.TerminateSession)
               {
                 break;
               }

@@ -7,6 +7,7 @@ using Gardalor.Util;
 using Logging;
 using ServerCore;
 
+using AppPaths = Gardalor.Common.AppPaths;
 namespace RequestProcessors
 {
     /// <summary>

@@ -5,6 +5,7 @@ using Gardalor.Config;
 using Gardalor.ConfigProviding;
 using Gardalor.ClientServer;
 
+using TimeHelper = AppServices.TimeHelper;
 namespace RequestProcessors
 {
     public static class ServerInfoProvider2

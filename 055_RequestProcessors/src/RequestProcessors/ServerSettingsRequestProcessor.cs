@@ -7,6 +7,7 @@ using Gardalor.ClientServer;
 using Gardalor.Config;
 using ServerCore;
 
+using AppPaths = Gardalor.Common.AppPaths;
 namespace RequestProcessors
 {
     /// <summary>

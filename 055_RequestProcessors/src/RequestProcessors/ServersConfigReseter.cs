@@ -12,6 +12,7 @@ using Gardalor.Util;
 using Gardalor.VideoAnalyticsServer;
 using ServerCore;
 
+using AppPaths = Gardalor.Common.AppPaths;
 namespace RequestProcessors
 {
     /// <summary>

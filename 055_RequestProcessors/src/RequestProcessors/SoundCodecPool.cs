@@ -6,6 +6,7 @@ using Gardalor.IpDevices.OutputSoundCodecs;
 using Gardalor.Sound;
 using ServerCore;
 
+using TimeHelper = AppServices.TimeHelper;
 namespace RequestProcessors
 {
     /// <summary>

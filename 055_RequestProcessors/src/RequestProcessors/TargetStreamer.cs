@@ -43,8 +43,8 @@ namespace RequestProcessors
         {
             // Subscribes to the Main and Alt3 streams before connecting so frames are already
             // queued when sending starts.
-            _frameProvider.Subscribe(_camera, ChannelStreamTypes.Main);
-            _frameProvider.Subscribe(_camera, ChannelStreamTypes.Alt3);
+            _frameProvider.Subscribe(_camera, ChannelStreamTypes.MainVideo);
+            _frameProvider.Subscribe(_camera, ChannelStreamTypes.ThirdAlternativeVideo);
             _session.Connect(_host, _port);
             _session.SendChannelId(_camera.ChannelId);
             // The ack result is ignored; a rejected connection surfaces later as a send error in

@@ -1,3 +1,4 @@
+using AppPaths = Gardalor.Common.AppPaths;
 namespace RequestProcessors {
 	using Gardalor;
 	using Gardalor.Config;

@@ -21,7 +21,7 @@ namespace Gardalor.Network.WebSockets.Dto
 			RequestId = Guid.NewGuid();
 			ServerId = serverId;
 			CurrentClientConnections = currentClientConnections;
-			CommandType = CommandType.ForceAddClientConnectionsCommand;
+			CommandType = CommandType.ForceAddClientConnections;
 		}
 
 		public Guid ServerId { get; }

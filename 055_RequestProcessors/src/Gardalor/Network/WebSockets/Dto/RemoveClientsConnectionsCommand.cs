@@ -21,7 +21,7 @@ namespace Gardalor.Network.WebSockets.Dto
 			RequestId = Guid.NewGuid();
 			ServerId = serverId;
 			ExpiredClientConnections = expiredClientConnections;
-			CommandType = CommandType.RemoveClientsConnectionsCommand;
+			CommandType = CommandType.RemoveClientsConnections;
 		}
 
 		public Guid ServerId { get; }

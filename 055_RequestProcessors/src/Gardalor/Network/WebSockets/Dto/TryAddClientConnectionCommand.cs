@@ -21,7 +21,7 @@ namespace Gardalor.Network.WebSockets.Dto
 			ServerId = serverId;
 			ClientId = clientId;
 			User = user;
-			CommandType = CommandType.TryAddClientConnectionCommand;
+			CommandType = CommandType.TryAddClientConnection;
 		}
 
 		public Guid ServerId { get; }
