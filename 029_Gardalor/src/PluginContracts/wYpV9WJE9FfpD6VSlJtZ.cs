@@ -1,4 +1,5 @@
 using System;
+using Gardalor.Common;
 using Localization;
 
 namespace G4EFVDJVMq4VsLsUOiIq
@@ -19,6 +20,12 @@ namespace G4EFVDJVMq4VsLsUOiIq
         /// and feeds it that channel's frames.
         /// </summary>
         void StN54qb1Yxn(Type analystType);
+
+        /// <summary>
+        /// Registers the converter that turns events of a type into the DTOs clients and the
+        /// HTTP API receive.
+        /// </summary>
+        void rQv54QUi2j6(Type eventType, IEventConverter converter);
 
         /// <summary>
         /// Registers a video filter type (a detector the server runs on a channel's frames).

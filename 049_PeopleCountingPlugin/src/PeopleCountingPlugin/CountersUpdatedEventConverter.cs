@@ -8,7 +8,7 @@ using Tracking.Common.Events;
 
 namespace PeopleCountingPlugin
 {
-    class CountersUpdatedEventConverter : kXH1cgJMDcK9QoOTJSIU
+    class CountersUpdatedEventConverter : Gardalor.Common.IEventConverter
     {
         /// <summary>
         /// Accepts only CountersUpdatedEvent. Any other event type throws rather than returning

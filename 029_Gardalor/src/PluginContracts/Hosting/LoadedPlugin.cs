@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Gardalor.Common;
 
 namespace Gardalor.PluginHosting
 {
@@ -34,6 +35,8 @@ namespace Gardalor.PluginHosting
         public List<Type> EventTypes { get; } = new List<Type>();
 
         public List<Type> AnalystTypes { get; } = new List<Type>();
+
+        public Dictionary<Type, IEventConverter> EventConverters { get; } = new Dictionary<Type, IEventConverter>();
 
         public List<Type> VideoFilterTypes { get; } = new List<Type>();
 

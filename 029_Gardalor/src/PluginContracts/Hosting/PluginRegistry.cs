@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using G4EFVDJVMq4VsLsUOiIq;
+using Gardalor.Common;
 using Localization;
 
 namespace Gardalor.PluginHosting
@@ -74,6 +75,19 @@ namespace Gardalor.PluginHosting
         public void StN54qb1Yxn(Type analystType)
         {
             Current.AnalystTypes.Add(analystType);
+        }
+
+        /// <summary>
+        /// The converter registered for an event's type, or null.
+        /// </summary>
+        public IEventConverter FindEventConverter(Type eventType)
+        {
+            return _plugins.Values.Select(p => p.EventConverters.TryGetValue(eventType, out var c) ? c : null).FirstOrDefault(c => c != null);
+        }
+
+        public void rQv54QUi2j6(Type eventType, IEventConverter converter)
+        {
+            Current.EventConverters[eventType] = converter;
         }
 
         public void Efr54W4fb9I(Type videoFilterType)
