@@ -129,7 +129,7 @@ namespace App.Client
     private AppServices.IChannelsManager _channelsManager;
     private AppServices.IBotService _botService;
     private AppServices.IExternalDataSync _externalDataSync;
-    private ServerServices.IWatchdogDevice _watchdog;
+    private aXDAXIdGllOaXcuGlAAu.IWatchdogDevice _watchdog;
     private ISingleServerConfigReader _singleServerConfigReader;
     private ServerServices.IServerConfigService _serverConfigService;
     private ServerServices.IServerSettingsStorage _serverSettingsStorage;
@@ -2320,7 +2320,7 @@ namespace App.Client
       _rtChannelsController.RtChannelStarted += OnRtChannelStarted;
       
       _cameraFrameAttacher = new CameraFrameAttacher(_rtChannelsController, _channelsConfigReader);
-      _watchdog = services.GetService<ServerServices.IWatchdogDevice>();
+      _watchdog = services.GetService<aXDAXIdGllOaXcuGlAAu.IWatchdogDevice>();
       _sslCertificateManager = services.GetService<AppServices.ISslCertificateManager>();
       _portsPublisher = services.GetService<AppServices.IPortsPublisher>();
       

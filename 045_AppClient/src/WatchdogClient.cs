@@ -1,6 +1,6 @@
 using Gardalor.ClientServer.Watchdog;
 using MelteRo.Watchdog;
-using App.Watchdog;
+using aXDAXIdGllOaXcuGlAAu;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -14,7 +14,7 @@ namespace App.Client
         readonly WatchdogCommandBuilder _CommandBuilder;
         readonly string _PortName;
 
-        public string Name => _PortName;
+        public string Name() => _PortName;
         
         public event EventHandler<WatchdogCommandEventArgs> StatusChanged;
 
@@ -24,7 +24,7 @@ namespace App.Client
             _Config = config;
             _CommandBuilder = commandBuilder;
 
-            var logger = new Logger();
+            var logger = new WatchdogCommandManager();
             _WatchdogSerialPort = new WatchdogPort(portName, logger);
         }
 
@@ -107,7 +107,7 @@ namespace App.Client
                 }
                 catch (TimeoutException ex)
                 {
-                    AppServices.Logger.GetLogger("Watchdog").Exception(ex, "Timeout expired");
+                    AppServices.Logger.GetLogger("Watchdog").Error(ex, "Timeout expired");
                 }
             }
             // Response is null here, so it must only be read after checking Success.

@@ -151,7 +151,7 @@ namespace App.Client
         /// <param name="checkSum">Last 2 bytes</param>
         private bool CheckIfCorrectSumIsRight(byte[] bytes, byte[] checkSum)
         {
-            return ArrayComparer.AreEqual(bytes, checkSum);
+            return WatchdogCommandManager.ComputeChecksum(bytes).SequenceEqual(checkSum);
         }
     }
 }
