@@ -209,5 +209,7 @@ namespace Gardalor.Config
         /// <summary>MxPeg формат кодека видеопотока </summary>
         [System.ComponentModel.Description("Configurator.ChannelSettingsEditor.StreamFormatMxPeg")]
         MxPeg,
+        /// <summary>The camera's own RTP stream, taken as it comes.</summary>
+        RTP,
     };
 }

@@ -22,6 +22,12 @@ namespace Gardalor.Config
 
         MobileClient = 4,
 
+        MainStream = 5,
+
+        SubStream = 6,
+
+        Audio = 7,
+
     };
 
     public enum RotationModes
