@@ -153,4 +153,29 @@ namespace Analysis.Bricks
             }
         }
     }
+
+    /// <summary>
+    /// Classifier input: the picture and the work area (relative rectangles; none means the whole picture).
+    /// </summary>
+    public class SafeClassificationData : SafeData<ClassificationData>
+    {
+        private GCHandle _pin;
+
+        public unsafe SafeClassificationData(SafeImage image, RelRect[] workArea)
+        {
+            _pin = GCHandle.Alloc(workArea, GCHandleType.Pinned);
+            Target = new ClassificationData
+            {
+                Frame = image.Target,
+                IsFullImageWorkArea = (byte)(workArea.Length == 0 ? 1 : 0),
+                WorkArea = new RectArray { RectsCount = workArea.Length, Rects = (RelRect*)_pin.AddrOfPinnedObject() }
+            };
+        }
+
+        public override void Dispose()
+        {
+            if (_pin.IsAllocated)
+                _pin.Free();
+        }
+    }
 }

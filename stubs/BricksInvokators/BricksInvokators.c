@@ -8,6 +8,8 @@
  *  - CVLaplacianVarianceProcessor: variance of the 4-neighbour Laplacian of the grey picture.
  *  - CVCosineSimilarity: cosine of two float vectors.
  *  - CVImageAbsSubtractor: per-pixel absolute difference of two pictures.
+ *  - CVHogSvmHumanClassifier / CVCascadeClassifier: no trained model; the objects "found" are the
+ *    4-connected regions of one marker colour (saturated red, BGR pixels) inside the work area.
  * Other creators return a block whose Process/Update leaves an empty result.
  */
 #include <stdlib.h>
@@ -33,8 +35,13 @@ typedef struct { int type; FloatImage Emb1, Emb2; } EmbeddingData;
 typedef struct { int type; double Cosine; } CosineResult;
 typedef struct { int type; Image Frame1, Frame2; } BinaryData;
 typedef struct { int type; Image *OperationResult; } BinaryResult;
+typedef struct { float X, Y, W, H; } RelRect;
+typedef struct { int RectsCount; RelRect *Rects; } RectArray;
+typedef struct { int type; Image Frame; unsigned char IsFullImageWorkArea; RectArray WorkArea; } ClassificationData;
+typedef struct { double Weight; RelRect Rect; } Response;
+typedef struct { int type; int ResponsesCount; Response *Responses; } ClassificationResult;
 
-enum { OTHER, MOSSE, KMEAN, VOL, COSINE, ABSDIFF };
+enum { OTHER, MOSSE, KMEAN, VOL, COSINE, ABSDIFF, MARKERS };
 
 typedef struct {
     int kind;
@@ -132,6 +139,59 @@ static void kmeans(const KMeanData *d, KMeanResult *r)
     free(lab); free(px);
 }
 
+static int is_marker(const unsigned char *p) { return p[2] > 180 && p[1] < 80 && p[0] < 80; }
+
+static int in_area(const ClassificationData *d, float x, float y)
+{
+    if (d->IsFullImageWorkArea || d->WorkArea.RectsCount == 0) return 1;
+    for (int i = 0; i < d->WorkArea.RectsCount; i++) {
+        RelRect r = d->WorkArea.Rects[i];
+        if (x >= r.X && y >= r.Y && x <= r.X + r.W && y <= r.Y + r.H) return 1;
+    }
+    return 0;
+}
+
+/* Boxes of the marker-colour regions of at least 4 pixels whose centre lies in the work area. */
+static void find_markers(const ClassificationData *d, ClassificationResult *r)
+{
+    const Image *im = &d->Frame;
+    int w = im->width, h = im->height, cap = 8;
+    r->ResponsesCount = 0;
+    r->Responses = malloc(sizeof(Response) * cap);
+    if (w <= 0 || h <= 0) return;
+    unsigned char *seen = calloc((size_t)w * h, 1);
+    int *stack = malloc(sizeof(int) * (size_t)w * h);
+    for (int y = 0; y < h; y++)
+        for (int x = 0; x < w; x++) {
+            int idx = y * w + x;
+            if (seen[idx] || !is_marker(im->Data + (size_t)y * im->stride + x * 3)) continue;
+            int top = 0, minx = x, maxx = x, miny = y, maxy = y, count = 0;
+            stack[top++] = idx; seen[idx] = 1;
+            while (top > 0) {
+                int cur = stack[--top], cx = cur % w, cy = cur / w;
+                count++;
+                if (cx < minx) minx = cx;
+                if (cx > maxx) maxx = cx;
+                if (cy < miny) miny = cy;
+                if (cy > maxy) maxy = cy;
+                int nb[4][2] = { { cx + 1, cy }, { cx - 1, cy }, { cx, cy + 1 }, { cx, cy - 1 } };
+                for (int k = 0; k < 4; k++) {
+                    int nx = nb[k][0], ny = nb[k][1];
+                    if (nx < 0 || ny < 0 || nx >= w || ny >= h) continue;
+                    int n = ny * w + nx;
+                    if (!seen[n] && is_marker(im->Data + (size_t)ny * im->stride + nx * 3)) { seen[n] = 1; stack[top++] = n; }
+                }
+            }
+            RelRect box = { (float)minx / w, (float)miny / h, (float)(maxx - minx + 1) / w, (float)(maxy - miny + 1) / h };
+            if (count < 4 || !in_area(d, box.X + box.W / 2, box.Y + box.H / 2)) continue;
+            if (r->ResponsesCount == cap) { cap *= 2; r->Responses = realloc(r->Responses, sizeof(Response) * cap); }
+            r->Responses[r->ResponsesCount].Weight = (double)count / ((maxx - minx + 1) * (maxy - miny + 1));
+            r->Responses[r->ResponsesCount].Rect = box;
+            r->ResponsesCount++;
+        }
+    free(seen); free(stack);
+}
+
 static void createBlock(intptr_t *out, int kind) { *out = (intptr_t)block(kind); }
 
 void CreateCVMosseTracker(intptr_t *out, void *opt) { createBlock(out, MOSSE); }
@@ -143,8 +203,8 @@ void CreateCVContourCalculator(intptr_t *out, void *opt) { createBlock(out, OTHE
 void CreateCVContourRateCalculator(intptr_t *out, void *opt) { createBlock(out, OTHER); }
 void CreateCVColorComparator(intptr_t *out, void *opt) { createBlock(out, OTHER); }
 void CreateCVBackgroundModel(intptr_t *out, void *opt) { createBlock(out, OTHER); }
-void CreateCVHogSvmHumanClassifier(intptr_t *out, void *opt) { createBlock(out, OTHER); }
-void CreateCVCascadeClassifier(intptr_t *out, void *opt) { createBlock(out, OTHER); }
+void CreateCVHogSvmHumanClassifier(intptr_t *out, void *opt) { createBlock(out, MARKERS); }
+void CreateCVCascadeClassifier(intptr_t *out, void *opt) { createBlock(out, MARKERS); }
 void CreateCVDenseOpticalFlowCalculator(intptr_t *out, void *opt) { createBlock(out, OTHER); }
 void CreateCVOpticalFlowLineProcessor(intptr_t *out, void *opt) { createBlock(out, OTHER); }
 void CreateCVRectExtractor(intptr_t *out, void *opt) { createBlock(out, OTHER); }
@@ -163,6 +223,7 @@ void Process(intptr_t target, void *data, void *result)
     Block *b = (Block *)target;
     switch (b->kind) {
     case KMEAN: kmeans((KMeanData *)data, (KMeanResult *)result); break;
+    case MARKERS: find_markers((ClassificationData *)data, (ClassificationResult *)result); break;
     case VOL: {
         const Image *im = &((VoLData *)data)->Frame;
         double s = 0, s2 = 0; long n = 0;
@@ -198,6 +259,7 @@ void DisposeResult(intptr_t target, void *result)
 {
     Block *b = (Block *)target;
     if (b->kind == KMEAN) { free(((KMeanResult *)result)->Colors); ((KMeanResult *)result)->Colors = NULL; }
+    if (b->kind == MARKERS) { free(((ClassificationResult *)result)->Responses); ((ClassificationResult *)result)->Responses = NULL; }
     if (b->kind == ABSDIFF) { Image *o = ((BinaryResult *)result)->OperationResult; if (o) { free(o->Data); free(o); } }
 }
 

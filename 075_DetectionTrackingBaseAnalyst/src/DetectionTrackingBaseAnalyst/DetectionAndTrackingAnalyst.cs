@@ -21,8 +21,10 @@ using Gardalor.Analysis.VideoAnalysts;
 using Gardalor.Services;
 using CommonTools.Algorithms.Tracking;
 using CommonTools.DetectionAndTracking;
-using CommonTools.Imaging;
 using DetectionTrackingBaseAnalyst.Utils;
+using NeuralInference;
+using MotionMap = Gardalor.Common.FrameMetadata;
+using MotionObject = Gardalor.Common.MotionObject;
 
 namespace DetectionTrackingBaseAnalyst {
     [Guid("8D265EBF-BE7A-4370-A131-4EDEB60E12C3")]
@@ -85,8 +87,8 @@ namespace DetectionTrackingBaseAnalyst {
                 }
 
                 // _status is only ever OR-ed, so errors stick for the life of the analyst.
-                if (networkStatus.HasFlag(ModelInvokers.StatusCodes.EXECUTE_NETWORK_ERROR)) {
-                    _status |= AnalystStatusCodes.ErrorsInAnalystPipeline;
+                if (networkStatus.HasFlag(ModelInvokers.StatusCodes.InitializeFail)) {
+                    _status |= AnalystStatusCodes.InitializeFailed;
                 }
 
                 return _status;
@@ -132,32 +134,32 @@ namespace DetectionTrackingBaseAnalyst {
                 float minObjWidth = mdZones.Select(zone => zone.MinObjWidth).Min();
                 float minObjHeight = mdZones.Select(zone => zone.MinObjHeight).Min();
 
-                _trackingEnabled = requiredOptions.HasFlag(DetectionAndTrackingOptions.TrackObjects);
+                _trackingEnabled = requiredOptions.HasFlag(DetectionAndTrackingOptions.Tracking);
                 if (_trackingEnabled) {
                     // The detected-object tracker is built only when a detector is enabled.
                     // Tracking with no detector leaves it null, and Process skips it.
-                    if (_enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectCarAndPersonWithYolo3) ||
-                        _enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectPersonWithCvAlgorithm)) {
+                    if (_enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectingYolo) ||
+                        _enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectingHumanOpenCv)) {
                         _detectedObjTrajectoryBuilder = new TrajectoryBuilder(true, _imageResizer, minObjWidth, minObjHeight);
                     }
                 }
 
-                _motionObjectTrackingEnabled = requiredOptions.HasFlag(DetectionAndTrackingOptions.TrackMotionObjects);
+                _motionObjectTrackingEnabled = requiredOptions.HasFlag(DetectionAndTrackingOptions.TrackingMotionObjects);
                 // Motion tracking needs both flags. In Process it also runs only when TrackObjects
                 // is set.
-                if (_motionObjectTrackingEnabled && _enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectMotionObjects)) {
+                if (_motionObjectTrackingEnabled && _enabledOptions.HasFlag(DetectionAndTrackingOptions.MotionObjects)) {
                     _motionObjTrajectoryBuilder = new TrajectoryBuilder(false, _imageResizer, minObjWidth, minObjHeight);
                 }
 
             } catch (Exception e) {
                 DetectionTrackingBaseAnalystCommon.Logger?.LogException(e, $"DetectionTrackingBaseAnalyst: Failed to initialize analyst.");
-                _status |= AnalystStatusCodes.ErrorsInAnalystPipeline;
+                _status |= AnalystStatusCodes.InitializeFailed;
             }
         }
 
         public override IVideoAnalystBaseData Process(ImageData image, MotionMap motionMap, double fps) {
             // Returning null means this frame produces no result at all, not even an empty one.
-            if (Status.HasFlag(AnalystStatusCodes.ErrorsInAnalystPipeline) || Status.HasFlag(AnalystStatusCodes.NeuralNetworkModuleError) || Status.HasFlag(AnalystStatusCodes.NeuralNetworksVersionError)) {
+            if (Status.HasFlag(AnalystStatusCodes.InitializeFailed) || Status.HasFlag(AnalystStatusCodes.NotInstalled) || Status.HasFlag(AnalystStatusCodes.LoadResourceFailed)) {
                 // disable analytics module
                 return null;
             }
@@ -173,13 +175,13 @@ namespace DetectionTrackingBaseAnalyst {
             var skeletons = new Dictionary<BoundingBox, Skeleton>();
 
             // A missing motion map is treated as no motion objects.
-            List<MotionObject> motionObjects = motionMap?.motionObjects ?? new List<MotionObject>();
+            List<MotionObject> motionObjects = motionMap?.Objects ?? new List<MotionObject>();
             var motionTrajectories = new List<Trajectory>();
 
             try {
                 var detectedObjs = GetDetectedObjects(image, motionMap);
                 var croppedPeople = detectedObjs.Where(box => box.Label == "person").ToList();
-                var croppedVehicles = detectedObjs.Where(box => BoundingBoxUtils.VehicleClasses.Contains(box.Label)).ToList();
+                var croppedVehicles = detectedObjs.Where(box => ClassMapping.VehicleLabels.Contains(box.Label)).ToList();
 
                 // calc indices + colors
                 var humans = PrepareHumanDetectionDataBatch(image, croppedPeople);
@@ -215,7 +217,7 @@ namespace DetectionTrackingBaseAnalyst {
 
                 // Boxes that are neither people nor vehicles go through unchanged, after the
                 // people and vehicles.
-                resultedObjects.AddRange(detectedObjs.Where(box => box.Label != "person" && !BoundingBoxUtils.VehicleClasses.Contains(box.Label)));
+                resultedObjects.AddRange(detectedObjs.Where(box => box.Label != "person" && !ClassMapping.VehicleLabels.Contains(box.Label)));
 
                 if (_trackingEnabled) {
                     if (_detectedObjTrajectoryBuilder != null) {
@@ -299,52 +301,52 @@ namespace DetectionTrackingBaseAnalyst {
 
         private void LoadNnsFromParameters(DetectionAndTrackingOptions requiredOptions, IImageResizer resizer) {
             try {
-                if (_enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectCarAndPersonWithYolo3) ||
-                    _enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectPersonWithCvAlgorithm)) {
+                if (_enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectingYolo) ||
+                    _enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectingHumanOpenCv)) {
                     // This must match the Guid attribute on the class, because it identifies the
                     // module's install folder.
                     var moduleGuid = Guid.Parse("8D265EBF-BE7A-4370-A131-4EDEB60E12C3");
 
-                    if (!NeuralNetworksLoader.IsModuleInstalled(moduleGuid)) {
+                    if (!FrameworkLocator.IsAvailable(moduleGuid)) {
                         DetectionTrackingBaseAnalystCommon.Logger?.LogError("DetectionTrackingBaseAnalyst: Folder with module not found. The module might not have been installed.");
                         // With the module missing, no networks are created, and Process is
                         // disabled by this status.
-                        _status |= AnalystStatusCodes.NeuralNetworkModuleError;
+                        _status |= AnalystStatusCodes.NotInstalled;
                     }
                     else {
-                        DeviceProperties deviceProperties = new DeviceQueue(moduleGuid, DebugUtils.IsSingleGpuMode()).GetDevice();
+                        ComputeDevice deviceProperties = new DevicePool(moduleGuid, DebugUtils.IsSingleGpuMode()).NextDevice();
 
-                        if (_enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectCarAndPersonWithYolo3)) {
+                        if (_enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectingYolo)) {
                             // The neural detector always comes with the vehicle filter, and
                             // vehicle batches depend on that filter existing.
                             _yoloDetector = new Detector5Network(deviceProperties, 0.45f);
                             _vehicleFilter = new VehicleFilterNetwork(deviceProperties, resizer);
                         }
-                        else if (_enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectPersonWithCvAlgorithm)) {
+                        else if (_enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectingHumanOpenCv)) {
                             _legacyHumanDetector = new LegacyHumanDetector(resizer);
                         }
 
-                        _humanColorIndexingEnabled = requiredOptions.HasFlag(DetectionAndTrackingOptions.ExtractColorsForHuman);
+                        _humanColorIndexingEnabled = requiredOptions.HasFlag(DetectionAndTrackingOptions.HumanColorIndexing);
                         if (_humanColorIndexingEnabled) {
                             _kMeanColorExtractor = new KMeanColorExtractor();
                         }
 
-                        _humanEmbeddingIndexingEnabled = requiredOptions.HasFlag(DetectionAndTrackingOptions.ExtractEmbeddingsForHuman);
+                        _humanEmbeddingIndexingEnabled = requiredOptions.HasFlag(DetectionAndTrackingOptions.HumanEmbeddingIndexing);
                         if (_humanEmbeddingIndexingEnabled) {
                             _humanIndexer = new HumanEmbeddingNetwork(deviceProperties, resizer);
                         }
 
-                        _vehicleColorIndexingEnabled = requiredOptions.HasFlag(DetectionAndTrackingOptions.ExtractAttributesForVehicle);
+                        _vehicleColorIndexingEnabled = requiredOptions.HasFlag(DetectionAndTrackingOptions.VehicleAttribIndexing);
                         if (_vehicleColorIndexingEnabled) {
                             _vehicleAttribExtractor = new VehicleAttribNetwork(deviceProperties, resizer);
                         }
 
-                        _vehicleEmbeddingIndexingEnabled = requiredOptions.HasFlag(DetectionAndTrackingOptions.ExtractEmbeddingsForVehicle);
+                        _vehicleEmbeddingIndexingEnabled = requiredOptions.HasFlag(DetectionAndTrackingOptions.VehicleEmbeddingIndexing);
                         if (_vehicleEmbeddingIndexingEnabled) {
                             _vehicleIndexer = new VehicleEmbeddingNetwork(deviceProperties, resizer);
                         }
 
-                        _skeletonExtractorEnabled = requiredOptions.HasFlag(DetectionAndTrackingOptions.ExtractSkeleton);
+                        _skeletonExtractorEnabled = requiredOptions.HasFlag(DetectionAndTrackingOptions.SkeletonDetectAndFilter);
                         if (_skeletonExtractorEnabled) {
                             _skeletonExtractor = new SkeletonNetwork(deviceProperties);
                         }
@@ -353,7 +355,7 @@ namespace DetectionTrackingBaseAnalyst {
             }
             catch (Exception e) {
                 DetectionTrackingBaseAnalystCommon.Logger?.LogException(e, $"DetectionTrackingBaseAnalyst: Failed to read neural networks. Check version of neural networks package.");
-                _status |= AnalystStatusCodes.NeuralNetworksVersionError;
+                _status |= AnalystStatusCodes.LoadResourceFailed;
                 // The exception is rethrown so Initialize does not set up tracking on a partly
                 // loaded pipeline.
                 throw;
@@ -363,13 +365,13 @@ namespace DetectionTrackingBaseAnalyst {
         private IReadOnlyList<BoundingBox> GetDetectedObjects(ImageData image, MotionMap motionMap) {
             var detectedObjects = new List<BoundingBox>();
 
-            if (_enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectCarAndPersonWithYolo3) || _enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectPersonWithCvAlgorithm)) {
+            if (_enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectingYolo) || _enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectingHumanOpenCv)) {
                 // Detection is throttled by frame timestamp: at most one run every 0.65 s with the
                 // neural detector and every 0.25 s with the classic one. Frames in between return
                 // no detections.
                 var timeOffset = image.Timestamp - _lastDetectionTimeStamp;
 
-                var frequency = _enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectCarAndPersonWithYolo3) ? 0.65f : 0.25f;
+                var frequency = _enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectingYolo) ? 0.65f : 0.25f;
                 if (timeOffset < TimeSpan.FromSeconds(frequency)) {
                     return detectedObjects;
                 }
@@ -378,7 +380,7 @@ namespace DetectionTrackingBaseAnalyst {
                 // waits a full interval before trying again.
                 _lastDetectionTimeStamp = image.Timestamp;
 
-                var boxes = _enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectCarAndPersonWithYolo3)
+                var boxes = _enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectingYolo)
                     ? _yoloDetector.GetBoxes(image)
                     : _legacyHumanDetector.GetBoxesOpenCv(image, motionMap);
                 detectedObjects.AddRange(boxes);
@@ -403,7 +405,7 @@ namespace DetectionTrackingBaseAnalyst {
             if (_skeletonExtractorEnabled) {
                 // Only detector boxes are enlarged, by 1.1 in width and 1.2 in height, before
                 // skeleton extraction. Boxes from the classic detector are used as they are.
-                List<Rect> enlargedRects = boxes.Select(box => _enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectCarAndPersonWithYolo3) ? GeometryUtils.EnlargeRect(box, 1.1, 1.2) : box).ToList();
+                List<Rect> enlargedRects = boxes.Select(box => _enabledOptions.HasFlag(DetectionAndTrackingOptions.DetectingYolo) ? GeometryUtils.EnlargeRect(box, 1.1, 1.2) : box).ToList();
                 List<ImageData> croppedImages = enlargedRects.Select(box => GetImageForSkeleton(image, box)).ToList();
 
                 List<Skeleton> skeletons = _skeletonExtractor.GetSkeleton(croppedImages);
@@ -501,7 +503,7 @@ namespace DetectionTrackingBaseAnalyst {
             List<ObjectColor> objectColors = null;
             List<float[]> indices = null;
             if (_vehicleColorIndexingEnabled) {
-                vehicleCategories = boxes.Select(box => BoundingBoxUtils.GetVehicleTypeFromClass(box.Label)).ToList();
+                vehicleCategories = boxes.Select(box => ClassMapping.GetVehicleCategory(box.Label)).ToList();
                 objectColors = _vehicleAttribExtractor.GetAttribs(allImages);
             }
 
@@ -512,7 +514,7 @@ namespace DetectionTrackingBaseAnalyst {
             for (int i = 0; i < boxes.Count; i++) {
                 // When attribute extraction is on, every vehicle gets a tuple, even if a value
                 // inside it is null.
-                Tuple<ObjectColor, VehicleCategories> attribs = _vehicleColorIndexingEnabled ? new Tuple<ObjectColor, VehicleCategories>(objectColors?[i], vehicleCategories?[i] ?? VehicleCategories.Unknown) : null;
+                Tuple<ObjectColor, VehicleCategories> attribs = _vehicleColorIndexingEnabled ? new Tuple<ObjectColor, VehicleCategories>(objectColors?[i], vehicleCategories?[i] ?? VehicleCategories.None) : null;
                 vehicles.Add(new VehicleDetectionData(allImages[i], boxes[i], attribs, indices?[i]));
             }
 
@@ -553,7 +555,7 @@ namespace DetectionTrackingBaseAnalyst {
                 vehicleAttribs.TryGetValue(box, out Tuple<ObjectColor, VehicleCategories> attribs);
                 vehicleEmbeddings.TryGetValue(box, out float[] vehicleIndex);
 
-                trackerDatas.Add(new DetectionAndTrackingData(box.Label, box.GetHashCode(), colorsData, personIndex, attribs?.Item1, attribs?.Item2 ?? VehicleCategories.Unknown, vehicleIndex));
+                trackerDatas.Add(new DetectionAndTrackingData(box.Label, box.GetHashCode(), colorsData, personIndex, attribs?.Item1, attribs?.Item2 ?? VehicleCategories.None, vehicleIndex));
             }
 
             _detectedObjTrajectoryBuilder.UpdateTrajectories(frame, detectedObjects, trackerDatas);
@@ -579,7 +581,7 @@ namespace DetectionTrackingBaseAnalyst {
                 var trajectoryObject = new BoundingBox((float) response.X, (float) response.Y, (float) response.Width, (float) response.Height, "", 1);
                 boxes.Add(trajectoryObject);
                 motionTrackerDatas.Add(new DetectionAndTrackingData(trajectoryObject.Label, trajectoryObject.GetHashCode(),
-                    null, null, null, VehicleCategories.Unknown, null));
+                    null, null, null, VehicleCategories.None, null));
             }
 
             _motionObjTrajectoryBuilder.UpdateTrajectories(frame, boxes, motionTrackerDatas);
@@ -615,9 +617,9 @@ namespace DetectionTrackingBaseAnalyst {
         /// embedding extraction.
         /// </summary>
         private static DetectionAndTrackingOptions GetDefaultDetectionAndTrackingOptions() {
-            return DetectionAndTrackingOptions.DetectPersonWithCvAlgorithm |
-                   DetectionAndTrackingOptions.TrackObjects |
-                   DetectionAndTrackingOptions.ExtractSkeleton;
+            return DetectionAndTrackingOptions.DetectingHumanOpenCv |
+                   DetectionAndTrackingOptions.Tracking |
+                   DetectionAndTrackingOptions.SkeletonDetectAndFilter;
         }
     }
 }

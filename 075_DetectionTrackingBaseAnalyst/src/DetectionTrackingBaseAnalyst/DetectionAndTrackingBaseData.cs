@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using AnalyseTools.Entities;
 using Gardalor.Analysis;
-using CommonTools.Algorithms.IDG;
 using CommonTools.Algorithms.Tracking;
-using Gardalor.Analysis.Tracking;
 using Gardalor.Analysis.VideoAnalysts;
+using MotionObject = Gardalor.Common.MotionObject;
 
 namespace DetectionTrackingBaseAnalyst
 {

@@ -10,6 +10,7 @@ using AnalyseTools.Entities;
 using Gardalor.Analysis;
 using Gardalor.Services;
 using CommonTools.Indexing;
+using MotionMap = Gardalor.Common.FrameMetadata;
 
 namespace DetectionTrackingBaseAnalyst
 {

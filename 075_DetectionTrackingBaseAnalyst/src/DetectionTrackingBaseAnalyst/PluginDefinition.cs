@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using Gardalor;
+using G4EFVDJVMq4VsLsUOiIq;
 
 namespace DetectionTrackingBaseAnalyst
 {
@@ -8,13 +9,13 @@ namespace DetectionTrackingBaseAnalyst
     /// The attribute GUID must match Id.
     /// </summary>
     [Guid("C543A6BC-CCA8-449A-8652-3C9D32DB7459")]
-    sealed class PluginDefinition : IPlugin
+    sealed class PluginDefinition : BFsp1SJEkBwEHxQCyGl7
     {
         public Guid Id => new Guid("C543A6BC-CCA8-449A-8652-3C9D32DB7459");
         public string Name => "DetectionTrackingBaseAnalyst";
 
         public string Manufacturer => "Contoso Vision Inc.";
-        public void Initialize(IPluginHost host)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
         {
             DetectionTrackingBaseAnalystCommon.Initialize(host);
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Gardalor;
 using AnalyseTools.Entities;
 using Gardalor.Analysis;
-using AnalyseTools.GpuColor;
 using Analysis.Bricks;
 
 namespace DetectionTrackingBaseAnalyst.Utils
@@ -41,7 +40,7 @@ namespace DetectionTrackingBaseAnalyst.Utils
                     double v;
                     // The extractor returns channels in 0..1; they are scaled to 0..255 for the
                     // HSV conversion.
-                    ColorUtils.RGB2HSV(colors[i].R * 255, colors[i].G * 255, colors[i].B * 255, out h, out s, out v);
+                    ColorTools.ColorMath.RgbToHsv(colors[i].R * 255, colors[i].G * 255, colors[i].B * 255, out h, out s, out v);
                     // Saturation and brightness are raised by 20% and capped at 1, e.g. v=0.9
                     // becomes 1.0.
                     s = Math.Min(s * 1.2, 1);
@@ -49,7 +48,7 @@ namespace DetectionTrackingBaseAnalyst.Utils
                     byte r;
                     byte g;
                     byte b;
-                    ColorUtils.HSV2RGB(h, s, v, out r, out g, out b);
+                    ColorTools.ColorMath.HsvToRgb(h, s, v, out r, out g, out b);
                     objectColors.Add(new ObjectColor(r / 255f, g / 255f, b / 255f));
                 }
                 
