@@ -38,7 +38,13 @@ namespace Tests.NeuralInference
         }
     }
 
-    public class NeuralInferenceTests : IClassFixture<NeuralInferenceFixture>
+    [CollectionDefinition("NeuralNetworks")]
+    public class NeuralNetworksCollection : ICollectionFixture<NeuralInferenceFixture>
+    {
+    }
+
+    [Collection("NeuralNetworks")]
+    public class NeuralInferenceTests
     {
         private readonly NeuralInferenceFixture fixture;
 
