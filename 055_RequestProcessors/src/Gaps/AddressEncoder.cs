@@ -29,12 +29,14 @@ namespace ServerCore
         string GetArchiveProblemsDescription();
         Dictionary<string, string> GetSubSystemStates();
         List<string> GetSmartState();
-        ArchiveConfig GetLastConfigCopy();
+        ServerSettings GetLastConfigCopy();
         bool IsReplicationMode();
         bool IsEnableManualReplication();
         void SetManualReplication(bool enabled);
         Gardalor.ClientServer.ReplicationInfo CreateReplicationInfo();
         bool CheckIfApplyingConfig();
+        void StopServer();
+        void RestartServer();
         /// <summary>Leaves the watchdog (blocked) state and restarts the server's work.</summary>
         void UnblockServer();
         ServerInfoEx GetEditionInfo();
@@ -76,7 +78,7 @@ namespace ServerCore
         public static Dictionary<string, string> fafEIpOYs3() => GetSubSystemStates();
         public static List<string> GetSmartState() => GetInstance().GetSmartState();
         public static List<string> TvBE1U7Go0() => GetSmartState();
-        public static ArchiveConfig GetLastConfigCopy() => GetInstance().GetLastConfigCopy();
+        public static ServerSettings GetLastConfigCopy() => GetInstance().GetLastConfigCopy();
         public static bool IsReplicationMode() => GetInstance().IsReplicationMode();
         public static bool f8nE8Q0a00() => IsReplicationMode();
         public static bool IsEnableManualReplication() => GetInstance().IsEnableManualReplication();

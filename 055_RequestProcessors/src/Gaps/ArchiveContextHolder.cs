@@ -14,6 +14,6 @@ namespace ServerCore
 {
     public class ArchiveContextHolder
     {
-        public bool ArchivesSnapshot { get; set; }
+        public Dictionary<Guid, ArchiveServerInfo> ArchivesSnapshot { get; set; }
     }
 }

@@ -17,7 +17,7 @@ namespace ServerCore
     public class ArchiveFramesRequest : ServerRequest
     {
         public Guid ChannelId { get; set; }
-        public bool ReceiverParams { get; set; }
+        public ArchiveFramesReceiverParams ReceiverParams { get; set; }
         public object MaxBufferedVideoFrames { get; set; }
         public bool ArchiveType { get; set; }
     }

@@ -15,7 +15,7 @@ namespace ServerCore
     public class ArchiveSearchNotification
     {
         public bool IsSearchFinished { get; set; }
-        public bool EndOfStreamDateTimeUTC { get; set; }
-        public bool CompletedAt { get; set; }
+        public DateTime? EndOfStreamDateTimeUTC { get; set; }
+        public DateTime? CompletedAt { get; set; }
     }
 }

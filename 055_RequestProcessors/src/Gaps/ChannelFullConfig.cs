@@ -14,6 +14,6 @@ namespace ServerCore
 {
     public class ChannelFullConfig
     {
-        public object Bindings { get; set; }
+        public ChannelBindings Bindings { get; set; }
     }
 }

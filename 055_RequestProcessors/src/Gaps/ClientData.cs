@@ -1,22 +1,29 @@
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
-using System.Collections.Generic;
 
 namespace Logging
 {
+    /// <summary>
+    /// The connected client of a request: its address and port, its id, and the address as it is
+    /// written in events (KYi3fsycUEY).
+    /// </summary>
+    [Serializable]
     public class ClientData
     {
-        public Guid ClientAddress { get; set; }
-        public bool ClientPort { get; set; }
-        public bool ClientIp { get; set; }
-        public bool KYi3fsycUEY { get; set; }
+        public ClientData()
+        {
+        }
+
+        public ClientData(string clientIp, int clientPort, Guid clientId)
+        {
+            ClientIp = clientIp;
+            ClientPort = clientPort;
+            ClientId = clientId;
+        }
+
+        public Guid ClientId { get; set; }
+        public string ClientIp { get; set; }
+        public int ClientPort { get; set; }
+        public string ClientAddress => ClientIp;
+        public string KYi3fsycUEY => ClientIp;
     }
 }

@@ -16,6 +16,6 @@ namespace ServerCore
     [Serializable]
     public class ExecutePluginCommandRequest : ServerRequest
     {
-        public object Command { get; set; }
+        public PluginCommand Command { get; set; }
     }
 }

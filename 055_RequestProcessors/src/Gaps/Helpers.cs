@@ -153,18 +153,6 @@ namespace ServerCore
         ErrorOnSound
     }
 
-    public enum ArchiveDriveStatus
-    {
-        Unchecked,
-        Ok,
-        DriveUnavailable,
-        ConfigIsMissing,
-        LogicDriveNotConfigured,
-        AnotherArchive,
-        NonConsistentDrive,
-        NonStandartDrive
-    }
-
     public enum ServerUpdateStates
     {
         Idle,

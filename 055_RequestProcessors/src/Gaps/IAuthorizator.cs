@@ -1,18 +1,21 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using Gardalor;
 
 namespace Gardalor.Config
 {
+    /// <summary>
+    /// Checks a caller's credentials against the users of the config, and their rights to channels.
+    /// </summary>
     public interface IAuthorizator
     {
+        /// <summary>The user the credentials sign in, or null when they are wrong.</summary>
+        User TryGetAuthenticatedUser(AuthInfo authInfo);
+        bool AuthenticateSuperUser(AuthInfo authInfo);
+        bool CanConfigure(AuthInfo authInfo);
+        bool CanConfigure(User user);
+        bool IsGrantedRtForUser(User user, Guid channelId);
+        bool IsGrantedRtForUser(AuthInfo authInfo, Guid channelId);
+        bool IsGrantedArchiveForUser(User user, Guid channelId);
+        bool IsGrantedArchiveForUser(AuthInfo authInfo, Guid channelId);
     }
 }

@@ -14,7 +14,7 @@ namespace Gardalor.Config
 {
     public interface ILicenseParametersReader
     {
-        bool LicenseParameters { get; set; }
-        object LicenseInformation { get; set; }
+        LicParams LicenseParameters { get; }
+        LicenseInformation LicenseInformation { get; }
     }
 }

@@ -1,18 +1,8 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
-using System;
-
 namespace Gardalor.Config
 {
+    /// <summary>Gives the servers config (null while none can be read).</summary>
     public interface IServersConfigReader
     {
+        ServersConfig GetConfig();
     }
 }

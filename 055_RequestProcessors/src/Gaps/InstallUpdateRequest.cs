@@ -17,7 +17,7 @@ namespace ServerCore
     public class InstallUpdateRequest : ServerRequest
     {
         public bool IsFirstPacket { get; set; }
-        public object Bytes { get; set; }
+        public byte[] Bytes { get; set; }
         public long BytesOffset { get; set; }
         public bool IsLastPacket { get; set; }
     }

@@ -1,18 +1,10 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using Gardalor.ClientServer.Rtsp.Responses;
-using System;
-
 namespace ServerCore
 {
-    public enum InternalServerState
+    /// <summary>Stops or restarts the running server (the host carries it out).</summary>
+    public class InternalServerState
     {
+        public virtual void Stop() => AddressEncoder.GetInstance().StopServer();
+
+        public virtual void Restart() => AddressEncoder.GetInstance().RestartServer();
     }
 }

@@ -14,13 +14,13 @@ namespace Gardalor
 {
     public class MobilePushMessage
     {
-        public bool UsersToSend { get; set; }
+        public List<MobilePushDeviceInfo> UsersToSend { get; set; }
         public string InitiatorName { get; set; }
         public object EventType { get; set; }
         public Guid ServerId { get; set; }
         public Guid ChannelId { get; set; }
-        public bool ChannelName { get; set; }
-        public bool MessageToSend { get; set; }
-        public object DateTime { get; set; }
+        public string ChannelName { get; set; }
+        public string MessageToSend { get; set; }
+        public DateTime DateTime { get; set; }
     }
 }

@@ -17,6 +17,6 @@ namespace RequestProcessors
     {
         public Guid ChannelId { get; set; }
         public object StartTimeUtc { get; set; }
-        public object EndTimeUtc { get; set; }
+        public DateTime EndTimeUtc { get; set; }
     }
 }

@@ -16,7 +16,7 @@ namespace ServerCore
     {
         public string ServiceName { get; set; }
         public string MacAddress { get; set; }
-        public bool IsDhcpEnabled { get; set; }
+        public bool? IsDhcpEnabled { get; set; }
         public object ConfIpAddresses { get; set; }
         public object ConfIpSubnets { get; set; }
         public object ConfDefaultIpGateways { get; set; }

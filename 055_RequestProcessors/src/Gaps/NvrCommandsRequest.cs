@@ -18,6 +18,6 @@ namespace ServerCore
     {
         public NvrCommandsRequest CommandType1 { get; set; }
         public object CommandType { get; set; }
-        public object Bytes { get; set; }
+        public byte[] Bytes { get; set; }
     }
 }

@@ -16,6 +16,6 @@ namespace ServerCore
     [Serializable]
     public class PluginCommandRequest : ServerRequest
     {
-        public object Command { get; set; }
+        public PluginCommand Command { get; set; }
     }
 }

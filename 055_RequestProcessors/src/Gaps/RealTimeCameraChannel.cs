@@ -15,7 +15,7 @@ namespace RequestProcessors
 {
     public class RealTimeCameraChannel
     {
-        public object ChDef { get; set; }
+        public SecChannel ChDef { get; set; }
         public bool ChannelId { get; set; }
         public object CameraService { get; set; }
         public object EventReceiver { get; set; }

@@ -16,6 +16,6 @@ namespace ServerCore
     [Serializable]
     public class ReplicationInfoRequest : ServerRequest
     {
-        public bool EnableManualReplication { get; set; }
+        public bool? EnableManualReplication { get; set; }
     }
 }

@@ -14,14 +14,24 @@ namespace Gardalor.Config
 {
     public class ServerSettings
     {
-        public bool GatewaySettings { get; set; }
+        public GatewaySettings GatewaySettings { get; set; }
         public bool IsDortevikIntegrationEnabled { get; set; }
         public MacroscopEditionCapabilities.ServerEdition MacroscopEdition { get; set; }
         public bool IsServerRunNotAsSystem { get; set; }
         public int ServerPort { get; set; }
-        public bool archiveDrivesList { get; set; }
         public Guid VersionId { get; set; }
         public bool networkDrives { get; set; }
         public bool SslCertificate { get; set; }
+    }
+}
+
+namespace ServerCore
+{
+    /// <summary>Whether clients may reach cameras through this server's gateway or proxy.</summary>
+    [Serializable]
+    public class GatewaySettings
+    {
+        public bool ForbidGateway { get; set; }
+        public bool ForbidProxy { get; set; }
     }
 }

@@ -1,20 +1,14 @@
-using Gardalor;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 using System.Collections.Generic;
+using ServerCore;
 
 namespace Gardalor.Config
 {
+    /// <summary>The servers of the system and the server each channel is bound to.</summary>
+    [Serializable]
     public class ServersConfig
     {
-        public bool ChannelBindings { get; set; }
-        public bool Servers { get; set; }
+        public Dictionary<Guid, ChannelBindings> ChannelBindings { get; set; } = new Dictionary<Guid, ChannelBindings>();
+        public List<SecServer> Servers { get; set; } = new List<SecServer>();
     }
 }

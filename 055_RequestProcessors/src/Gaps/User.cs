@@ -14,7 +14,7 @@ namespace Gardalor.Config
 {
     public class User
     {
-        public bool Group { get; set; }
+        public UserGroup Group { get; set; }
         public string Name { get; set; }
         public string DisplayName { get; set; }
         public bool Id { get; set; }

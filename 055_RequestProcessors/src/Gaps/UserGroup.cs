@@ -1,21 +1,19 @@
-using Gardalor;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 using System.Collections.Generic;
 
 namespace Gardalor.Config
 {
+    /// <summary>A group of users and the rights the group gives.</summary>
+    [Serializable]
     public class UserGroup
     {
-        public object ForbiddenAnaliticModules { get; set; }
-        public bool CanAccessEditingAnalystPluginsInClient { get; set; }
+        public Guid Id { get; set; }
+        public string Name { get; set; }
         public bool CanConfigure { get; set; }
+        public bool CanTransmitSound { get; set; }
+        public bool CanAccessEditingAnalystPluginsInClient { get; set; }
+        public bool IsLimitOfClientConnectionsPerUserEnabled { get; set; }
+        public int LimitOfClientConnectionsPerUser { get; set; }
+        public List<Guid> ForbiddenAnaliticModules { get; set; } = new List<Guid>();
     }
 }

@@ -15,7 +15,18 @@ namespace RequestProcessors
 {
     public class VideoFragment
     {
-        public object begLink { get; set; }
-        public object endLink { get; set; }
+        public VideoFragmentLink begLink { get; set; }
+        public VideoFragmentLink endLink { get; set; }
+    }
+}
+
+namespace RequestProcessors
+{
+    /// <summary>One end of a video fragment: the channel and the frame's time.</summary>
+    [Serializable]
+    public class VideoFragmentLink
+    {
+        public Guid srcid { get; set; }
+        public DateTimeOffset timestmp { get; set; }
     }
 }

@@ -17,7 +17,7 @@ namespace RequestProcessors
     /// Keeps the connection list per client id for this server, refreshes it when a client's
     /// address or type changes, and raises authorization events for web logins.
     /// </summary>
-    internal class
+    internal partial class
         RemoteConnectionTracker : ServerCore.ConnectionRegistry,
                                                      Logging.IAnalyticsLifecycle
     {
