@@ -1,5 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using App.Client.PluginLoading;
+using Gardalor.PluginHosting;
 using System.Linq;
 using AnalyseTools.Entities;
 using CommonTools.DetectionAndTracking;
@@ -103,6 +106,36 @@ namespace Tests.DetectionTrackingBaseAnalyst
                 Assert.True(trajectory.Nodes.Count >= 10);
                 Assert.InRange(trajectory.Nodes.Last().ObjRect.X * 320, 40 + 66 - 6, 40 + 66 + 6);
                 Assert.All(results.Skip(1), r => Assert.Equal(trajectory.Id, Assert.Single(r.Trajectories).Id));
+            }
+        }
+
+        [Fact]
+        public void ServerLoaderRegistersTheAnalystOfThePlugin()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "gardalor-plugins-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "075_DetectionTrackingBaseAnalyst.dll"), Path.Combine(folder, "075_DetectionTrackingBaseAnalyst.dll"));
+            var log = new List<string>();
+            var registry = new PluginRegistry(null);
+
+            var loaded = Assert.Single(new PluginLoader(registry, log.Add).LoadFolder(folder));
+
+            Assert.Contains(new Guid("C543A6BC-CCA8-449A-8652-3C9D32DB7459"), registry.Plugins.Keys);
+            Assert.Equal(typeof(DetectionAndTrackingAnalyst), registry.FindType(registry.AnalystTypes, new Guid("8D265EBF-BE7A-4370-A131-4EDEB60E12C3")));
+            Assert.Contains(log, l => l.StartsWith("Plug-in registered: DetectionTrackingBaseAnalyst (c543a6bc"));
+        }
+
+        [Fact]
+        public void SinglePictureDetectionUsesTheClassicDetector()
+        {
+            var settings = new List<object> { new Settings { GetDetectionAndTrackingOptions = DetectionAndTrackingOptions.DetectingHumanOpenCv } };
+            using (var analyst = new DetectionAndTrackingAnalyst())
+            {
+                analyst.Initialize(Guid.NewGuid(), new ToolSet(), Environment(settings));
+                var box = Assert.Single(analyst.DetectObjects(Picture(100, DateTime.Now)));
+                Assert.Equal("person", box.Label);
+                Assert.Equal(100 / 320f, box.X, 2);
+                Assert.Equal(40 / 240f, box.Height, 2);
             }
         }
 
