@@ -39,8 +39,8 @@ namespace NeuralInference
         /// The mappings are as follows.
         /// 1) Human -> Class "person".
         /// 2) Vehicle -> Class "car", "motorbike", "bus", "truck", "train", "bicycle", "large truck".
-        /// 3) MiscObject -> Animal, weapon and bag classes.
-        /// 4) Unknown -> Unsupported classes.
+        /// 3) Misc -> Animal, weapon and bag classes.
+        /// 4) NoClass -> Unsupported classes.
         /// </summary>
         public static Tuple<Gardalor.Analysis.PossibleClasses, int> ClassifyLabel(string label)
         {
@@ -78,7 +78,7 @@ namespace NeuralInference
                 case "train":
                     return VehicleCategories.Train;
                 case "motorbike":
-                    // "motorbike" and "bicycle" both map to Bicycle, so the reverse mapping cannot
+                    // "motorbike" and "bicycle" both map to Motorbike, so the reverse mapping cannot
                     // tell them apart.
                     return VehicleCategories.Motorbike;
                 case "bicycle":
@@ -87,7 +87,7 @@ namespace NeuralInference
                     return VehicleCategories.LargeTruck;
                 default:
                     // "airplane" and "boat" are in VehicleLabelArray but give 0 here, so
-                    // ClassifyLabel reports them as Unknown.
+                    // ClassifyLabel reports them as NoClass.
                     return 0;
             }
         }
@@ -103,7 +103,7 @@ namespace NeuralInference
             if (detectionClasses.HasFlag(DetectionClasses.Person)) labels.Add("person");
 
             // The Animal flag alone adds animal labels, while ClassifyLabel reports animals as
-            // MiscObject.
+            // Misc.
             if (detectionClasses.HasFlag(DetectionClasses.Animal)) labels.UnionWith(AnimalLabels);
 
             if (detectionClasses.HasFlag(DetectionClasses.Misc))
@@ -122,7 +122,7 @@ namespace NeuralInference
 
                 if (vehicleSubClasses.HasFlag(DetectionSubClasses.Train)) labels.Add("train");
 
-                // The Bicycle subclass adds only "motorbike", not "bicycle".
+                // The Motorbike subclass adds only "motorbike", not "bicycle".
                 if (vehicleSubClasses.HasFlag(DetectionSubClasses.Motorbike)) labels.Add("motorbike");
 
                 if (vehicleSubClasses.HasFlag(DetectionSubClasses.LargeTruck)) labels.Add("large truck");
@@ -136,7 +136,7 @@ namespace NeuralInference
             if (AnimalLabels.Contains(label))
                 return MiscObjectsSubClasses.Animal;
 
-            // Every hand-object label, such as "bottle" or "fork", is reported as Weapon.
+            // Every hand-object label, such as "bottle" or "fork", is reported as Danger.
             if (HandObjectLabels.Contains(label))
                 return MiscObjectsSubClasses.Danger;
 

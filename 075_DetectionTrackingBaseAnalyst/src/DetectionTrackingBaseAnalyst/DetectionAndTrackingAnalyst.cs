@@ -55,8 +55,8 @@ namespace DetectionTrackingBaseAnalyst {
         public DetectionAndTrackingOptions Options => _enabledOptions;
 
         /// <summary>
-        /// Reading this property can set ErrorsInAnalystPipeline permanently when any loaded
-        /// network reports an execute error. Once set, Process returns null for every later frame.
+        /// Reading this property can set InitializeFailed permanently when any loaded
+        /// network reports a failed initialisation. Once set, Process returns null for every later frame.
         /// </summary>
         private AnalystStatusCodes Status {
             get {
@@ -145,7 +145,7 @@ namespace DetectionTrackingBaseAnalyst {
                 }
 
                 _motionObjectTrackingEnabled = requiredOptions.HasFlag(DetectionAndTrackingOptions.TrackingMotionObjects);
-                // Motion tracking needs both flags. In Process it also runs only when TrackObjects
+                // Motion tracking needs both flags. In Process it also runs only when Tracking
                 // is set.
                 if (_motionObjectTrackingEnabled && _enabledOptions.HasFlag(DetectionAndTrackingOptions.MotionObjects)) {
                     _motionObjTrajectoryBuilder = new TrajectoryBuilder(false, _imageResizer, minObjWidth, minObjHeight);
