@@ -88,7 +88,7 @@ namespace AnalystConfiguration
                             StorageUrl);
                 
                 serviceHost.StorageConnector().
-                    ModifyStorageLocation(
+                    ConnectStorage(
                         request.AuthInfo, 
                         serverLocationForExternalEcc
                     );

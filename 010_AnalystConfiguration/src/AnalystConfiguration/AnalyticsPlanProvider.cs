@@ -18,7 +18,7 @@ namespace AnalystConfiguration
 			try
 			{
 				// A new storage session is opened for each request.
-				return storageConnector.CreateStorageSession().LoadAnalyticsPlan(planId);
+				return storageConnector.CreateStorageSession().GetServerSnapshot(planId);
 			}
 			catch (ConfigStorageException ex)
 			{

@@ -33,7 +33,7 @@ namespace AnalystConfiguration
                         string.Format("{0}: Incorrect authorization on the repository.", this));
                 }
 
-                serverConfigObserver.AttachConfig(
+                serverConfigObserver.UpdateUserConfig(
                     request.AttachedConfig, 
                     User);
             }

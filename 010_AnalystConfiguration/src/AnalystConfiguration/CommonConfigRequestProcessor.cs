@@ -1,3 +1,4 @@
+using CommonTools.DataQueue;
 using System;
 using Gardalor;
 using Gardalor.Config;
@@ -64,7 +65,7 @@ namespace AnalystConfiguration
             try
             {
                 // ClientsHigh asks the auth client to prefer the clients' config copy.
-                var config = host.AuthConfigClient().GetCommonConfig(request.AuthInfo, request.ServerUrl,
+                var config = host.AuthConfigClient().GetAuthConfig(request.AuthInfo, request.ServerUrl,
                     request.ClientsConfigPriority == ClientsConfigPriority.ClientsHigh);
 
                 if (config == null)

@@ -64,7 +64,7 @@ namespace AnalystConfiguration
             {
                 try
                 {
-                    var client = _host.StorageConnector().CreateClient();
+                    var client = _host.StorageConnector().CreateStorageSession();
                     BackupPlansAndVideowall(client, config);
                 }
                 catch (Exception ex)
@@ -89,7 +89,7 @@ namespace AnalystConfiguration
                 }
                 try
                 {
-                    var imageData = client.GetFileData(plan.ImageId);
+                    var imageData = client.GetServerSnapshot(plan.ImageId);
                     if (imageData != null)
                     {
                         SaveServerData(plan.ImageId.ToString(), imageData);

@@ -68,7 +68,7 @@ namespace AnalystConfiguration
             {
                 // An empty server URL with the clients-high priority set. Failures return null
                 // instead of throwing.
-                commonConfig = host.AuthConfigClient().GetCommonConfig(GetAuthInfo(), string.Empty, true);
+                commonConfig = host.AuthConfigClient().GetAuthConfig(GetAuthInfo(), string.Empty, true);
             }
 
             catch (Exception exception)

@@ -76,7 +76,7 @@ namespace AnalystConfiguration
 			CommonConfig lol = null;
 			try
 			{
-				lol = _configStorageService.ConfigDataProvider().GetCommonConfigOrNull();
+				lol = _configStorageService.ConfigDataProvider().GetCommonConfig();
 			}catch(Exception){}
 			if(lol==null)
 				lol=_claudette.VideowallConfigStore().GetConfig();

@@ -244,7 +244,7 @@ namespace AnalystConfiguration
 
         private void UpdateServerFromStorageIfNeed()
         {
-            var storageCommonConfigInfo = storageLocationService.CreateStorageSession().GetConfigInfo();
+            var storageCommonConfigInfo = storageLocationService.CreateStorageSession().GetCommonConfigInfo();
             // Ready is reported as soon as the storage answers, before the revision is compared.
             serverController.NotifyAvailabilityChanged(AvailabilityStatus.Ready);
 
@@ -259,7 +259,7 @@ namespace AnalystConfiguration
         {
             // The backup data is deserialized twice. One copy is saved as the common config, and a
             // separate copy is cut down to this server's single-server config.
-            byte[] clientConfig = storageLocationService.CreateStorageSession().GetCommonConfigBackupData();
+            byte[] clientConfig = storageLocationService.CreateStorageSession().GetConfigBytes();
             CommonConfig commonConfig = ConfigSerializer.Deserialize(clientConfig);
             var singleServerConfig = CommonConfigExtensions.ToSingleServerConfig(ConfigSerializer.Deserialize(clientConfig), staticServerId);
 

@@ -54,7 +54,7 @@ namespace AnalystConfiguration
                 Logger.Trace("Start (" + this.Request.RawUrl + " | " + this.Request.HttpMethod + ")");
                 // Without an active licence this server does not serve configuration itself; it
                 // only checks whether the request could be proxied.
-                if (!this.mConfigury.ConfigDataProvider().GetLicense().IsActive)
+                if (!this.mConfigury.ConfigDataProvider().GetStorageStatus().IsActive)
                 {
                     // Returning here skips SendResult, so nothing is sent from this branch unless
                     // SendProcessingResult throws, and that exception lands in the generic
@@ -63,7 +63,7 @@ namespace AnalystConfiguration
                     return;
                 }
 
-                var commonConfig = this.mConfigury.ConfigDataProvider().GetConfig();
+                var commonConfig = this.mConfigury.ConfigDataProvider().GetCommonConfig();
                 var user = commonConfig.GetAuthorizedUser(this.GetCurrentUserName());
 
                 // Only admin groups pass; everyone else gets 403 before any routing or body
@@ -224,7 +224,7 @@ namespace AnalystConfiguration
                 Logger.Trace("Saving config");
                 commonConfig.NotifyChannelsConfigChanged(null);
                 this.CheckSave(commonConfig, user);
-                this.mConfigury.ConfigObserver().UpdateConfig(commonConfig);
+                this.mConfigury.ConfigObserver().UpdateCommonConfig(commonConfig);
             }
 
             return responseObject;

@@ -37,7 +37,7 @@ namespace AnalystConfiguration
             }
 
             // Only reached once IsAuthorized has passed for the request's AuthInfo.
-            return configStore.GetPlan(request.PlanId);
+            return configStore.GetServerSnapshot(request.PlanId);
         }
     }
 }

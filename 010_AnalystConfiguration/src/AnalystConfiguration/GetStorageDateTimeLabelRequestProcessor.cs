@@ -1,3 +1,4 @@
+using CommonTools.DataQueue;
 using Gardalor.ClientServer;
 using Gardalor.ConfigProviding;
 using ConfigStorage.Common;
@@ -15,7 +16,7 @@ namespace AnalystConfiguration
         public   GetStorageDateTimeLabelRequestProcessor(IVideowallServerContext context)
         {
             dataQueue = 
-                new Gardalor.DataQueue<DateTimeLabel>(
+                new CommonTools.DataQueue.DataQueue<DateTimeLabel>(
                     1, false, false);
             
             authorizationChecker = context.VideowallStateTracker();
@@ -40,7 +41,7 @@ namespace AnalystConfiguration
             dataQueue = null;
         }
         
-        private Gardalor.DataQueue<DateTimeLabel> dataQueue;
+        private CommonTools.DataQueue.DataQueue<DateTimeLabel> dataQueue;
         private bool workDone;
         private DateTimeLabel dateTimeLabel;
 

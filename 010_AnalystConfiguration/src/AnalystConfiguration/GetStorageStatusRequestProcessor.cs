@@ -1,3 +1,4 @@
+using CommonTools.DataQueue;
 using System;
 using Gardalor;
 using Gardalor.ClientServer;

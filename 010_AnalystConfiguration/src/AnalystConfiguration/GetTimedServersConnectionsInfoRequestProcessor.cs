@@ -41,7 +41,7 @@ namespace AnalystConfiguration
 
             // Read from configStore, which the base class gets from the config data provider
             // passed to it.
-            return configStore.GetTimedServersConnectionsInfo();
+            return configStore.GetServersConnections();
         }
     }
 }

@@ -1,3 +1,4 @@
+using CommonTools.DataQueue;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -440,7 +441,7 @@ namespace AnalystConfiguration
 				throw new ConfigStorageNoRigthsToConfigureException(string.Format("{0}: The user has no rights to configuration.", this));
 			}
 
-			return configStore.GetConfigForConfigure(request.AuthInfo);
+			return configStore.GetConfigForAuth(request.AuthInfo);
 		}
 	}
 
@@ -483,7 +484,7 @@ namespace AnalystConfiguration
 				throw new ConfigStorageNoRigthsToConfigureException(string.Format("{0}: The user has no rights to configuration.", this));
 			}
 
-			return configStore.GetFullZippedConfig();
+			return configStore.GetConfigBytes();
 
 		}
 	}
@@ -521,7 +522,7 @@ namespace AnalystConfiguration
 				throw new ConfigStorageAuthException(string.Format("{0}: Incorrect authorization on the repository.", this));
 			}
 
-			return configStore.GetNonExistedPlans(request.PlansIds);
+			return configStore.FilterServerIds(request.PlansIds);
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using Gardalor.Config;
 
 using AccessRules;
+using Gardalor.Config.ConfigHash;
 
 namespace AnalystConfiguration
 {
@@ -9,7 +10,7 @@ namespace AnalystConfiguration
         /// <summary>
         /// Gives one user's config hash, looked up by user and hash string.
         /// </summary>
-        ConfigHash.SingleUserConfigHash GetUserConfigHash(User user, string hashString);
+        SingleUserConfigHash GetUserConfigHash(User user, string hashString);
 
         void Initialize();
     }

@@ -36,7 +36,7 @@ namespace  AnalystConfiguration
             var authInfo = user.GetAuthInfo();
             // The config is fetched under the user's own auth rather than the shared reader, so it
             // reflects what this user may see.
-            var config = m_csService.AuthConfigClient().GetCommonConfig(authInfo, string.Empty, true);
+            var config = m_csService.AuthConfigClient().GetAuthConfig(authInfo, string.Empty, true);
             if (config == null)
                 throw new ExecuteException($@"Failed to get config for user {authInfo.UserName}");
 

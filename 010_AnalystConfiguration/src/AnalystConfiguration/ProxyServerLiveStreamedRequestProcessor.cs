@@ -3,6 +3,7 @@ namespace AnalystConfiguration
     using System;
     using System.Collections.Generic;
     using Common;
+    using CommonTools.DataQueue;
     using global::AppEnvironment;
     using Gardalor;
     using Gardalor.Config;

@@ -12,7 +12,7 @@ namespace AnalystConfiguration
     /// </summary>
     internal class ProxyServerStreamedRequestProcessor : StreamedRequestProcessor<ProxyServerStreamedRequest, object>
     {
-        private Gardalor.DataQueue<object> m_dataReceiver;
+        private CommonTools.DataQueue.DataQueue<object> m_dataReceiver;
 
         private ProxyRequestSession requestProcessor;
 
@@ -22,7 +22,7 @@ namespace AnalystConfiguration
         {
             // The queue holds up to 512 chunks. The base class reads from queueReader, so both
             // fields must point at the same queue.
-            m_dataReceiver = new Gardalor.DataQueue<object>(512, false, false);
+            m_dataReceiver = new CommonTools.DataQueue.DataQueue<object>(512, false, false);
             queueReader = m_dataReceiver;
         }
 

@@ -21,7 +21,7 @@ namespace AnalystConfiguration
         /// </summary>
         private readonly IStorageConnector consulter;
         protected readonly IConfigDataProvider configStore;
-        private Gardalor.DataQueue<TResponseData> m_dataReceiver;
+        private CommonTools.DataQueue.DataQueue<TResponseData> m_dataReceiver;
         private TResponseData s_receivedObject;
         private bool m_workDone;
 
@@ -34,7 +34,7 @@ namespace AnalystConfiguration
         {
             // The single-slot queue and MaxSentObjects of 1 mean the response is exactly one
             // object, sent once.
-            m_dataReceiver = new Gardalor.DataQueue<TResponseData>(1, false, false);
+            m_dataReceiver = new CommonTools.DataQueue.DataQueue<TResponseData>(1, false, false);
             this.consulter = consulter;
             this.configStore = configStore;
             queueReader = m_dataReceiver;

@@ -158,7 +158,7 @@ namespace AnalystConfiguration
         {
             try
             {
-                var centralServerLocation = _serverProvidingService.StorageConnector().GetConfigCacheService().StorageLocation;
+                var centralServerLocation = _serverProvidingService.StorageConnector().GetStorageInfo().StorageLocation;
                 var protocol = NetworkProtocolProvider.GetNetworkProtocol();
 
                 return ProxyRequestSession.ReceiveObject(

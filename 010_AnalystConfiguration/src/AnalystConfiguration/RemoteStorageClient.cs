@@ -197,7 +197,7 @@ namespace AnalystConfiguration
             
             return status;
         }
-        public byte[] GetServerData(Guid serverId)
+        public byte[] GetServerSnapshot(Guid serverId)
         {
             byte[] data;
             try

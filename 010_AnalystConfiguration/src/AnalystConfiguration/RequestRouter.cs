@@ -124,7 +124,7 @@ namespace AnalystConfiguration
 
                         if (param2 == "users")
                         {
-                            return new GroupUsersEndpoint(guid1, guid2, mUserMapper);
+                            return new SingleGroupsUsersHandler(guid1, guid2, mUserMapper);
                         }
 
                         break;

@@ -190,24 +190,24 @@ namespace AnalystConfiguration
 
             if (IsStreamSettingsFieldExists(streamsSettings?.AlternativeStreamSettings))
             {
-                config.StreamsSettings[StreamTypes.AlternativeStream].IsEnabled =
+                config.StreamsSettings[StreamTypes.Alternative].IsEnabled =
                     streamsSettings.AlternativeStreamSettings.VideoStreamEnabled.Value;
             }
             else if (restConnectionSettings.AltVideoStreamEnabled.HasValue)
             {
-                config.StreamsSettings[StreamTypes.AlternativeStream].IsEnabled =
+                config.StreamsSettings[StreamTypes.Alternative].IsEnabled =
                     restConnectionSettings.AltVideoStreamEnabled.Value;
             }
 
             if (IsStreamSettingsFieldExists(streamsSettings?.SecondAlternativeStreamSettings))
             {
-                config.StreamsSettings[StreamTypes.SecondAlternativeStream].IsEnabled =
+                config.StreamsSettings[StreamTypes.SecondAlternative].IsEnabled =
                     streamsSettings.SecondAlternativeStreamSettings.VideoStreamEnabled.Value;
             }
 
             if (IsStreamSettingsFieldExists(streamsSettings?.ThirdAlternativeStreamSettings))
             {
-                config.StreamsSettings[StreamTypes.ThirdAlternativeStream].IsEnabled =
+                config.StreamsSettings[StreamTypes.ThirdAlternative].IsEnabled =
                     streamsSettings.ThirdAlternativeStreamSettings.VideoStreamEnabled.Value;
             }
 
@@ -224,34 +224,34 @@ namespace AnalystConfiguration
             }
             if (IsStreamFormatExists(streamsSettings?.MainStreamSettings))
             {
-                config.StreamsSettings[StreamTypes.MainStream].Parameters.StreamFormat = streamsSettings.MainStreamSettings.VideoFormat.Value;
+                config.StreamsSettings[StreamTypes.Main].Parameters.StreamFormat = streamsSettings.MainStreamSettings.VideoFormat.Value;
             }
             else if (restConnectionSettings.MainVideoStreamFormat.HasValue)
             {
-                config.StreamsSettings[StreamTypes.MainStream].Parameters.StreamFormat = restConnectionSettings.MainVideoStreamFormat.Value;
+                config.StreamsSettings[StreamTypes.Main].Parameters.StreamFormat = restConnectionSettings.MainVideoStreamFormat.Value;
             }
 
             
 
             if (IsStreamFormatExists(streamsSettings?.AlternativeStreamSettings))
             {
-                config.StreamsSettings[StreamTypes.AlternativeStream].Parameters.StreamFormat = streamsSettings.AlternativeStreamSettings.VideoFormat.Value;
+                config.StreamsSettings[StreamTypes.Alternative].Parameters.StreamFormat = streamsSettings.AlternativeStreamSettings.VideoFormat.Value;
             }
             else if (restConnectionSettings.AltVideoStreamFormat.HasValue)
             {
-                config.StreamsSettings[StreamTypes.AlternativeStream].Parameters.StreamFormat = restConnectionSettings.AltVideoStreamFormat.Value;
+                config.StreamsSettings[StreamTypes.Alternative].Parameters.StreamFormat = restConnectionSettings.AltVideoStreamFormat.Value;
             }
             
             
             
             if (IsStreamFormatExists(streamsSettings?.SecondAlternativeStreamSettings))
             {
-                config.StreamsSettings[StreamTypes.SecondAlternativeStream].Parameters.StreamFormat = streamsSettings.SecondAlternativeStreamSettings.VideoFormat.Value;
+                config.StreamsSettings[StreamTypes.SecondAlternative].Parameters.StreamFormat = streamsSettings.SecondAlternativeStreamSettings.VideoFormat.Value;
             }
 
             if (IsStreamFormatExists(streamsSettings?.ThirdAlternativeStreamSettings))
             {
-                config.StreamsSettings[StreamTypes.ThirdAlternativeStream].Parameters.StreamFormat = streamsSettings.ThirdAlternativeStreamSettings.VideoFormat.Value;
+                config.StreamsSettings[StreamTypes.ThirdAlternative].Parameters.StreamFormat = streamsSettings.ThirdAlternativeStreamSettings.VideoFormat.Value;
             }
 
 
@@ -260,30 +260,30 @@ namespace AnalystConfiguration
             // including an empty one, which then overwrites the stored parameters.
             if (streamsSettings?.MainStreamSettings?.VideoAdditionalParams != null)
             {
-                config.StreamsSettings[StreamTypes.MainStream].Parameters.AdditionalParams = streamsSettings.MainStreamSettings.VideoAdditionalParams;
+                config.StreamsSettings[StreamTypes.Main].Parameters.AdditionalParams = streamsSettings.MainStreamSettings.VideoAdditionalParams;
             }
             else if (restConnectionSettings.MainVideoAdditionalParams != null)
             {
-                config.StreamsSettings[StreamTypes.MainStream].Parameters.AdditionalParams = restConnectionSettings.MainVideoAdditionalParams;;
+                config.StreamsSettings[StreamTypes.Main].Parameters.AdditionalParams = restConnectionSettings.MainVideoAdditionalParams;;
             }
 
             if (streamsSettings?.AlternativeStreamSettings?.VideoAdditionalParams != null)
             {
-                config.StreamsSettings[StreamTypes.AlternativeStream].Parameters.AdditionalParams = streamsSettings.AlternativeStreamSettings.VideoAdditionalParams;
+                config.StreamsSettings[StreamTypes.Alternative].Parameters.AdditionalParams = streamsSettings.AlternativeStreamSettings.VideoAdditionalParams;
             }
             else if (restConnectionSettings.AltVideoAdditionalParams != null)
             {
-                config.StreamsSettings[StreamTypes.AlternativeStream].Parameters.AdditionalParams = restConnectionSettings.AltVideoAdditionalParams;;
+                config.StreamsSettings[StreamTypes.Alternative].Parameters.AdditionalParams = restConnectionSettings.AltVideoAdditionalParams;;
             }
 
             if (streamsSettings?.SecondAlternativeStreamSettings?.VideoAdditionalParams != null)
             {
-                config.StreamsSettings[StreamTypes.SecondAlternativeStream].Parameters.AdditionalParams = streamsSettings.SecondAlternativeStreamSettings.VideoAdditionalParams;
+                config.StreamsSettings[StreamTypes.SecondAlternative].Parameters.AdditionalParams = streamsSettings.SecondAlternativeStreamSettings.VideoAdditionalParams;
             }
 
             if (streamsSettings?.ThirdAlternativeStreamSettings?.VideoAdditionalParams != null)
             {
-                config.StreamsSettings[StreamTypes.ThirdAlternativeStream].Parameters.AdditionalParams = streamsSettings.ThirdAlternativeStreamSettings.VideoAdditionalParams;
+                config.StreamsSettings[StreamTypes.ThirdAlternative].Parameters.AdditionalParams = streamsSettings.ThirdAlternativeStreamSettings.VideoAdditionalParams;
             }
             
             
@@ -298,32 +298,32 @@ namespace AnalystConfiguration
             }
             if (IsRotationModeExists(streamsSettings?.MainStreamSettings))
             {
-                config.StreamsSettings[StreamTypes.MainStream].RotationMode = streamsSettings.MainStreamSettings.RotationMode.Value;
+                config.StreamsSettings[StreamTypes.Main].RotationMode = streamsSettings.MainStreamSettings.RotationMode.Value;
             }
             else if (restConnectionSettings.MainStreamRotationMode.HasValue)
             {
-                config.StreamsSettings[StreamTypes.MainStream].RotationMode =
+                config.StreamsSettings[StreamTypes.Main].RotationMode =
                     restConnectionSettings.MainStreamRotationMode.Value;
             }
 
             if (IsRotationModeExists(streamsSettings?.AlternativeStreamSettings))
             {
-                config.StreamsSettings[StreamTypes.AlternativeStream].RotationMode =  streamsSettings.AlternativeStreamSettings.RotationMode.Value;
+                config.StreamsSettings[StreamTypes.Alternative].RotationMode =  streamsSettings.AlternativeStreamSettings.RotationMode.Value;
             }
             else if (restConnectionSettings.AltStreamRotationMode.HasValue)
             {
-                config.StreamsSettings[StreamTypes.AlternativeStream].RotationMode =
+                config.StreamsSettings[StreamTypes.Alternative].RotationMode =
                     restConnectionSettings.AltStreamRotationMode.Value;
             }
 
             if (IsRotationModeExists(streamsSettings?.SecondAlternativeStreamSettings))
             {
-                config.StreamsSettings[StreamTypes.SecondAlternativeStream].RotationMode =  streamsSettings.SecondAlternativeStreamSettings.RotationMode.Value;
+                config.StreamsSettings[StreamTypes.SecondAlternative].RotationMode =  streamsSettings.SecondAlternativeStreamSettings.RotationMode.Value;
             }
 
             if (IsRotationModeExists(streamsSettings?.ThirdAlternativeStreamSettings))
             {
-                config.StreamsSettings[StreamTypes.ThirdAlternativeStream].RotationMode =  streamsSettings.ThirdAlternativeStreamSettings.RotationMode.Value;
+                config.StreamsSettings[StreamTypes.ThirdAlternative].RotationMode =  streamsSettings.ThirdAlternativeStreamSettings.RotationMode.Value;
             }
 
 
@@ -331,26 +331,26 @@ namespace AnalystConfiguration
             // that stream, while a null list keeps the current roles.
             if (streamsSettings?.MainStreamSettings?.Roles != null)
             {
-                config.StreamsSettings[StreamTypes.MainStream].StreamRoles.Clear();
-                streamsSettings.MainStreamSettings.Roles.ForEach(x => config.StreamsSettings[StreamTypes.MainStream].StreamRoles.Add(x));
+                config.StreamsSettings[StreamTypes.Main].StreamRoles.Clear();
+                streamsSettings.MainStreamSettings.Roles.ForEach(x => config.StreamsSettings[StreamTypes.Main].StreamRoles.Add(x));
             }
             if (streamsSettings?.AlternativeStreamSettings?.Roles != null)
             {
-                config.StreamsSettings[StreamTypes.AlternativeStream].StreamRoles.Clear();
+                config.StreamsSettings[StreamTypes.Alternative].StreamRoles.Clear();
                 streamsSettings.AlternativeStreamSettings.Roles.ForEach(x =>
-                    config.StreamsSettings[StreamTypes.AlternativeStream].StreamRoles.Add(x));
+                    config.StreamsSettings[StreamTypes.Alternative].StreamRoles.Add(x));
             }
             if (streamsSettings?.SecondAlternativeStreamSettings?.Roles != null)
             {
-                config.StreamsSettings[StreamTypes.SecondAlternativeStream].StreamRoles.Clear();
+                config.StreamsSettings[StreamTypes.SecondAlternative].StreamRoles.Clear();
                 streamsSettings.SecondAlternativeStreamSettings.Roles.ForEach(x =>
-                    config.StreamsSettings[StreamTypes.SecondAlternativeStream].StreamRoles.Add(x));
+                    config.StreamsSettings[StreamTypes.SecondAlternative].StreamRoles.Add(x));
             }
             if (streamsSettings?.ThirdAlternativeStreamSettings?.Roles != null)
             {
-                config.StreamsSettings[StreamTypes.ThirdAlternativeStream].StreamRoles.Clear();
+                config.StreamsSettings[StreamTypes.ThirdAlternative].StreamRoles.Clear();
                 streamsSettings.ThirdAlternativeStreamSettings.Roles.ForEach(x =>
-                    config.StreamsSettings[StreamTypes.ThirdAlternativeStream].StreamRoles.Add(x));
+                    config.StreamsSettings[StreamTypes.ThirdAlternative].StreamRoles.Add(x));
             }
         }
         
@@ -387,9 +387,9 @@ namespace AnalystConfiguration
             // The reported name is the flat field's name whenever that field was sent, even if the
             // nested value was the one used.
             var fieldName = restConnectionSettings.AltVideoStreamEnabled.HasValue ? nameof(RestConnectionSettings.AltVideoStreamEnabled) : $"{nameof(RestStreamSettings.VideoStreamEnabled)}"; 
-            AlternativeStreamEnabled_ApplyConfiguration_If_CorrectField_And_DevTypeSupported(StreamTypes.AlternativeStream, config, fieldValue, fieldName);
-            AlternativeStreamEnabled_ApplyConfiguration_If_CorrectField_And_DevTypeSupported(StreamTypes.SecondAlternativeStream, config, restConnectionSettings.StreamsSettings?.SecondAlternativeStreamSettings?.VideoStreamEnabled, $"{nameof(RestStreamSettings.VideoStreamEnabled)}");
-            AlternativeStreamEnabled_ApplyConfiguration_If_CorrectField_And_DevTypeSupported(StreamTypes.ThirdAlternativeStream, config, restConnectionSettings.StreamsSettings?.ThirdAlternativeStreamSettings?.VideoStreamEnabled, $"{nameof(RestStreamSettings.VideoStreamEnabled)}");
+            AlternativeStreamEnabled_ApplyConfiguration_If_CorrectField_And_DevTypeSupported(StreamTypes.Alternative, config, fieldValue, fieldName);
+            AlternativeStreamEnabled_ApplyConfiguration_If_CorrectField_And_DevTypeSupported(StreamTypes.SecondAlternative, config, restConnectionSettings.StreamsSettings?.SecondAlternativeStreamSettings?.VideoStreamEnabled, $"{nameof(RestStreamSettings.VideoStreamEnabled)}");
+            AlternativeStreamEnabled_ApplyConfiguration_If_CorrectField_And_DevTypeSupported(StreamTypes.ThirdAlternative, config, restConnectionSettings.StreamsSettings?.ThirdAlternativeStreamSettings?.VideoStreamEnabled, $"{nameof(RestStreamSettings.VideoStreamEnabled)}");
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace AnalystConfiguration
             var fieldValue = restConnectionSettings.StreamsSettings?.MainStreamSettings?.VideoFormat ?? restConnectionSettings.MainVideoStreamFormat;
             var fieldName = restConnectionSettings.MainVideoStreamFormat.HasValue ? nameof(RestConnectionSettings.MainVideoStreamFormat) : $"{nameof(RestStreamSettings.VideoFormat)}";
             MainStreamFormat_ApplyConfiguration_If_CorrectValue_And_FormatSupported(
-                StreamTypes.MainStream,
+                StreamTypes.Main,
                 config,
                 fieldValue,
                 fieldName);
@@ -430,7 +430,7 @@ namespace AnalystConfiguration
         {
             var fieldValue = restConnectionSettings.StreamsSettings?.AlternativeStreamSettings?.VideoFormat ?? restConnectionSettings.AltVideoStreamFormat;
             var fieldName = restConnectionSettings.AltVideoStreamFormat.HasValue ? nameof(RestConnectionSettings.AltVideoStreamFormat) : $"{nameof(RestStreamSettings.VideoFormat)}";
-            MainStreamFormat_ApplyConfiguration_If_CorrectValue_And_FormatSupported(StreamTypes.AlternativeStream,
+            MainStreamFormat_ApplyConfiguration_If_CorrectValue_And_FormatSupported(StreamTypes.Alternative,
                 config,
                 fieldValue,
                 fieldName
@@ -442,7 +442,7 @@ namespace AnalystConfiguration
             var fieldValue = restConnectionSettings.StreamsSettings?.SecondAlternativeStreamSettings?.VideoFormat;
             var fieldName = $"{nameof(RestStreamSettings.VideoFormat)}";
             MainStreamFormat_ApplyConfiguration_If_CorrectValue_And_FormatSupported(
-                StreamTypes.SecondAlternativeStream,
+                StreamTypes.SecondAlternative,
                 config,
                 fieldValue,
                 fieldName
@@ -453,7 +453,7 @@ namespace AnalystConfiguration
         {
             var fieldValue = restConnectionSettings.StreamsSettings?.ThirdAlternativeStreamSettings?.VideoFormat;
             var fieldName = $"{nameof(RestStreamSettings.VideoFormat)}";
-            MainStreamFormat_ApplyConfiguration_If_CorrectValue_And_FormatSupported(StreamTypes.ThirdAlternativeStream,
+            MainStreamFormat_ApplyConfiguration_If_CorrectValue_And_FormatSupported(StreamTypes.ThirdAlternative,
                 config,
                 fieldValue,
                 fieldName
@@ -483,8 +483,8 @@ namespace AnalystConfiguration
                     return;
                 }
                 config.StreamsSettings[streamType].Parameters.StreamFormat =
-                    supportedFormats.Contains(VideoStreamFormats.JPEG)
-                        ? VideoStreamFormats.JPEG
+                    supportedFormats.Contains(VideoStreamFormats.MJPEG)
+                        ? VideoStreamFormats.MJPEG
                         : supportedFormats.First();
             }
             else

@@ -1,3 +1,4 @@
+using CommonTools.DataQueue;
 using System.Collections.Generic;
 using System.Linq;
 using Gardalor;

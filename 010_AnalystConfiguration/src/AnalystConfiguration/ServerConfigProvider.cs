@@ -169,7 +169,7 @@ namespace AnalystConfiguration
             {
                 var ecc = _configProvider.StorageConnector();
                 var kas = ecc.CreateStorageSession();
-                return kas.LoadConfig();
+                return kas.GetCommonConfig();
             }
             catch (ConfigStorageException configStorageException)
             {

@@ -155,7 +155,7 @@ namespace AnalystConfiguration
         {
             try
             {
-                var remoteClients = _serverProvidingService.StorageConnector().GetClientsProvidingService().GetSystemRemoteClientsInfo();
+                var remoteClients = _serverProvidingService.StorageConnector().CreateStorageSession().GetRemoteClientsInfo();
 
                 var desktopClients = remoteClients.
                                      GetAllDesktopClientsInfo().

@@ -43,7 +43,7 @@ namespace AnalystConfiguration
 			videowallStateTracker = value;
 		}
 
-		public void Initialize(IVideowallConfigStore videowallConfigStore, ServerConnectionTracker connectionTracker, VideowallLicenseGuard licenseGuard, AppEnvironment.AppSettings settings, StorageReaderOptions options)
+		public void Initialize(IVideowallConfigStore videowallConfigStore, ServerConnectionTracker connectionTracker, VideowallLicenseGuard licenseGuard, AppEnvironment.AppSettings settings, IConfigValidator options)
 		{
 			// The storage reader must exist before the tracker, because the tracker is built from
 			// ConfigDataProvider, which returns that reader.

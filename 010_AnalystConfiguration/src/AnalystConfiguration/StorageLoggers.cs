@@ -45,6 +45,11 @@ namespace AnalystConfiguration
 			ErrorLogger().Error(string.Format("{0}\r\n{1}", message, exception));
 		}
 
+		public static void LogException(Exception exception, string message) => LogError(exception, message);
+		public static void Gifoi4RG2bX(Exception exception, string message) => LogError(exception, message);
+		public static void ExceptionInfo(Exception exception, string message) => LogError(exception, message);
+		public static void Warning(Exception exception, string message) => MainLogger().Warning(string.Format("{0}\r\n{1}", message, exception));
+
 		private static readonly Logger mainLogger = ErrorLog.GetLogger("ConfigStorage");
 
 		private static readonly Logger configLogger = ErrorLog.GetLogger("ConfigStorage_config");

@@ -22,7 +22,7 @@ namespace AnalystConfiguration
         private readonly ServerConnectionTracker _serverInfo;
         private readonly VideowallLicenseGuard _licenceChecker;
         private readonly ConfigurationStore _sqlConnectionFactory;
-        private readonly IConfigProviderWriter _writer;
+        private readonly IConfigValidator _writer;
         private readonly AppEnvironment.AppSettings _serverConfigProvider;
         private byte[] _xmlCommonConfig;
 
@@ -35,7 +35,7 @@ namespace AnalystConfiguration
             new Dictionary<Guid, ServerRemoteClientsInfo>();
 
         public StorageReader(ServerConnectionTracker serverInfo, IVideowallConfigStore configProvider, 
-            VideowallLicenseGuard licenceChecker, ConfigurationStore sqlConnectionFactory, IConfigProviderWriter writer, AppEnvironment.AppSettings serverConfigProvider)
+            VideowallLicenseGuard licenceChecker, ConfigurationStore sqlConnectionFactory, IConfigValidator writer, AppEnvironment.AppSettings serverConfigProvider)
         {
             _serverInfo = serverInfo;
             _sqlConnectionFactory = sqlConnectionFactory;
@@ -235,7 +235,7 @@ namespace AnalystConfiguration
         /// Only a server present in the current config gets its last-connection time stamped, in
         /// UTC.
         /// </summary>
-        public ServerAttachmentStatus ConsiderServerActivity(Guid serverId)
+        public ServerAttachmentStatus GetServerAttachmentStatus(Guid serverId)
         {
             if (DoHasIdInCurrentConfig(serverId))
             {                
@@ -743,7 +743,7 @@ namespace AnalystConfiguration
             return currLicParams.IsLicenseParamsChanged(licParams);
         }
 
-        public void AttachSystemAndSaveConfig(CommonConfig attachConfig, User user)
+        public void UpdateUserConfig(CommonConfig attachConfig, User user)
         {
             if (attachConfig == null)
             {

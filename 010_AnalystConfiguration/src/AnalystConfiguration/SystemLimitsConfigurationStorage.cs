@@ -36,19 +36,19 @@ namespace AnalystConfiguration
                     {
                         Id = model,
                         Name = AppEnvironment.AnalystRegistry.GetEventRegistry().Models[model],
-                        AltStreamSupported = _gardalorSvrConfigProvider.RTSPModelSupportsStream(model, StreamTypes.AltStream),
-                        SecondAltStreamSupported = _gardalorSvrConfigProvider.RTSPModelSupportsStream(model, StreamTypes.SecondAltStream),
-                        ThirdAltStreamSupported = _gardalorSvrConfigProvider.RTSPModelSupportsStream(model, StreamTypes.ThirdAltStream),
+                        AltStreamSupported = _gardalorSvrConfigProvider.RTSPModelSupportsStream(model, StreamTypes.Alternative),
+                        SecondAltStreamSupported = _gardalorSvrConfigProvider.RTSPModelSupportsStream(model, StreamTypes.SecondAlternative),
+                        ThirdAltStreamSupported = _gardalorSvrConfigProvider.RTSPModelSupportsStream(model, StreamTypes.ThirdAlternative),
                         MultiChannelServerSupported = _gardalorSvrConfigProvider.RTSPModelSupportsMultiChannelServer(model),
                         DeviceArchiveSupported = _gardalorSvrConfigProvider.RTSPModelSupportsDeviceArchive(model),
                         PtzSupported = _gardalorSvrConfigProvider.RTSPModelSupportsPTZ(model),
                         SoundReceivingSupported = _gardalorSvrConfigProvider.RTSPModelSupportsSoundReceiving(model),
                         SoundTransmittingSupported = _gardalorSvrConfigProvider.RTSPModelSupportsSoundTransmit(model),
                         IoProcessingEnabledSupported = _gardalorSvrConfigProvider.RTSPModelSupportsIoProcessingEnabled(model),
-                        MainVideoStreamFormatsSupported = _gardalorSvrConfigProvider.RTSPModelSupportsVideoStreamFormats(model, StreamTypes.MainStream),
-                        AltVideoStreamFormatsSupported = _gardalorSvrConfigProvider.RTSPModelSupportsVideoStreamFormats(model, StreamTypes.AltStream),
-                        SecondAltVideoStreamFormatsSupported = _gardalorSvrConfigProvider.RTSPModelSupportsVideoStreamFormats(model, StreamTypes.SecondAltStream),
-                        ThirdAltVideoStreamFormatsSupported = _gardalorSvrConfigProvider.RTSPModelSupportsVideoStreamFormats(model, StreamTypes.ThirdAltStream),
+                        MainVideoStreamFormatsSupported = _gardalorSvrConfigProvider.RTSPModelSupportsVideoStreamFormats(model, StreamTypes.Main),
+                        AltVideoStreamFormatsSupported = _gardalorSvrConfigProvider.RTSPModelSupportsVideoStreamFormats(model, StreamTypes.Alternative),
+                        SecondAltVideoStreamFormatsSupported = _gardalorSvrConfigProvider.RTSPModelSupportsVideoStreamFormats(model, StreamTypes.SecondAlternative),
+                        ThirdAltVideoStreamFormatsSupported = _gardalorSvrConfigProvider.RTSPModelSupportsVideoStreamFormats(model, StreamTypes.ThirdAlternative),
                         DefaultExternalNetworkPorts = GetPortsFromPortDescriptors(model)
                     };
                     restManufacturer.DeviceModels.Add(restModel);

@@ -44,7 +44,7 @@ namespace AnalystConfiguration
 
             // Read through the server context's provider, not through the base-class configStore
             // field.
-            return serverContext.ConfigDataProvider().GetSystemRemoteClientsInfo();
+            return serverContext.ConfigDataProvider().GetRemoteClientsInfo();
         }
     }
 }

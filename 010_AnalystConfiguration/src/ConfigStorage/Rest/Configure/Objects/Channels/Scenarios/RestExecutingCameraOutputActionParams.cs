@@ -1,5 +1,5 @@
 using System;
-using Action_;
+using Gardalor.Action_;
 using Gardalor.Scenario;
 
 namespace ConfigStorage.Rest.Configure.Objects.Channels.Scenarios

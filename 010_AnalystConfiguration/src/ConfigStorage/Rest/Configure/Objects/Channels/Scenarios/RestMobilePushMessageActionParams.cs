@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Action_;
+using Gardalor.Action_;
 using Gardalor.Rest.Exceptions;
 using Gardalor.Scenario;
 using Gardalor.Services;

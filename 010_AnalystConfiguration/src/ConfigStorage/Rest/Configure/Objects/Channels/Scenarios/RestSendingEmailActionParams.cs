@@ -1,5 +1,5 @@
 using System;
-using Action_;
+using Gardalor.Action_;
 using Gardalor;
 using Gardalor.Rest.Exceptions;
 using Gardalor.Scenario;

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ActiveDirectory
+{
+    [Serializable]
+
+    public class ActiveDirectoryUser
+    {
+        // <gen>
+        public string FullUserName { get; set; }
+        // </gen>
+    }
+}

@@ -1,0 +1,15 @@
+using Gardalor.Config;
+using System;
+using System.Collections.Generic;
+
+namespace AppEnvironment
+{
+    [Serializable]
+
+    public class AnalystSettingsFactory
+    {
+        // <gen>
+        public object GetChannelSettings(Guid pluginId, SecChannel channel) { throw new NotImplementedException(); }
+        // </gen>
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace AppEnvironment
+{
+    [Serializable]
+
+    public class ArchiveFrameResult
+    {
+        // <gen>
+        public bool? Offline { get; set; }
+        public Frame Frame { get; set; }
+        // </gen>
+    }
+}

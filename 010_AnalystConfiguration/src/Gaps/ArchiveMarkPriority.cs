@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.Serialization
+{
+    [Serializable]
+
+    public class ArchiveMarkPriority
+    {
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace AppEnvironment
+{
+    [Serializable]
+
+    public class ArchiveSource
+    {
+        // <gen>
+        public object QueryEvents(EventQuery eventQuery) { throw new NotImplementedException(); }
+        // </gen>
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ConfigProviding.Requests.ConfigWriter
+{
+    [Serializable]
+
+    public class ChangeUserPasswordRequest : Gardalor.ClientServer.CommandRequest
+    {
+        // <gen>
+        public AuthInfo OldAuthInfo { get; set; }
+        public string NewPassword { get; set; }
+        // </gen>
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.Monitoring
+{
+    [Serializable]
+
+    public class ChannelsBindingsDictionary
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using Gardalor.ClientServer;
+using System;
+using System.Collections.Generic;
+
+namespace AppEnvironment
+{
+    [Serializable]
+
+    public class ClientConnection
+    {
+        // <gen>
+        public Exception ValidateRequest(ProxyServerStreamedRequest request, object clientData) { throw new NotImplementedException(); }
+        // </gen>
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ConfigProviding
+{
+   public enum ClientsConfigPriority
+    {
+        // <gen>
+        ClientsHigh,
+        // </gen>
+    }
+}

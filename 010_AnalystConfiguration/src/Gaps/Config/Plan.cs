@@ -1,0 +1,18 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ConfigProviding
+{
+    [Serializable]
+
+    public class Plan
+    {
+        // <gen>
+        public Guid Id { get; set; }
+        public int ChildrenCount { get; set; }
+        public List<Guid> Children { get; set; }
+        public Guid Parent { get; set; }
+        public Guid ImageId { get; set; }
+        // </gen>
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ClientServer.RemoteClientControl
+{
+    [Serializable]
+
+    public class ConfigStorageCreationException : Exception
+    {
+        public ConfigStorageCreationException()
+        {
+        }
+
+        public ConfigStorageCreationException(string message) : base(message)
+        {
+        }
+
+        public ConfigStorageCreationException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ClientServer.RemoteClientControl
+{
+    [Serializable]
+
+    public class ConfigStorageDemoSaveException : Exception
+    {
+        public ConfigStorageDemoSaveException()
+        {
+        }
+
+        public ConfigStorageDemoSaveException(string message) : base(message)
+        {
+        }
+
+        public ConfigStorageDemoSaveException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+
+    }
+}

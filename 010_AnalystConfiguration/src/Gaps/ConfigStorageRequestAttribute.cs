@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace AccessRules
+{
+    [Serializable]
+
+    public class ConfigStorageRequestAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ClientServer.RemoteClientControl.Processors
+{
+    [Serializable]
+
+    public class ConfirmMessageRequest : Gardalor.ClientServer.ServerRequest
+    {
+        // <gen>
+        public Guid MonitorId { get; set; }
+        public Guid MessageId { get; set; }
+        public Guid ReceiverId { get; set; }
+        // </gen>
+    }
+}

@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using AccessRules;
+using Gardalor;
+using Gardalor.Config;
+
+namespace AppEnvironment
+{
+    /// <summary>
+    /// Base of the raw HTTP request processors: one instance per request. The server hands it the
+    /// request, the response and the caller (Attach), calls AfterConstruct, then ProcessRequest,
+    /// which writes the response.
+    /// </summary>
+    [Serializable]
+
+    public abstract class DateTimeParser
+    {
+        private RawHttpRequest _request;
+        private RawHttpResponse _response;
+        private AuthInfo _authInfo;
+        private User _user;
+        private Dictionary<string, string> _parameters;
+        private bool _responseStarted;
+
+        protected Logger LoggerInstance { get; } = ErrorLog.GetLogger("RawRequests");
+
+        public void Attach(RawHttpRequest request, RawHttpResponse response, AuthInfo authInfo, User user)
+        {
+            _request = request;
+            _response = response;
+            _authInfo = authInfo;
+            _user = user;
+            _parameters = request.GetQueryParameters();
+            AfterConstruct();
+        }
+
+        protected virtual void AfterConstruct()
+        {
+        }
+
+        public abstract void ProcessRequest();
+
+        /// <summary>
+        /// Reads a time stamp of a request: ISO 8601 ("2026-12-13T10:00:00Z") or
+        /// "yyyy-MM-dd HH:mm:ss"; a time without zone is taken as UTC.
+        /// </summary>
+        public static bool X5B3ZN7ZIZd(string timeStamp, out DateTime dateTime)
+        {
+            var styles = System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal;
+            if (DateTime.TryParseExact(timeStamp, new[] { "yyyy-MM-dd'T'HH:mm:ss.FFFFFFFK", "yyyy-MM-dd HH:mm:ss", "dd.MM.yyyy HH:mm:ss" }, System.Globalization.CultureInfo.InvariantCulture, styles, out dateTime))
+                return true;
+            return DateTime.TryParse(timeStamp, System.Globalization.CultureInfo.InvariantCulture, styles, out dateTime);
+        }
+
+        public RawHttpRequest GetRequest() => _request;
+        public RawHttpRequest GetHttpRequest() => _request;
+        public RawHttpResponse GetResponse() => _response;
+        protected RawHttpRequest Request => _request;
+        protected RawHttpResponse Response => _response;
+        public AuthInfo GetAuthInfo() => _authInfo;
+        public User GetCurrentUser() => _user;
+        public User GetStoredUser() => _user;
+        protected string GetCurrentUserName() => _authInfo?.UserName;
+        public Dictionary<string, string> GetParameters() => _parameters;
+        public Dictionary<string, string> RequestOptions() => _parameters;
+        public Dictionary<string, string> GetQueryParameters() => _parameters;
+        public Dictionary<string, string> GetRequestParameters() => _parameters;
+        public RawHttpRequest GetConnection() => _request;
+
+        /// <summary>"json" when the path ends in .json or the format parameter asks for it, else "xml".</summary>
+        protected string GetRequestedFormat()
+        {
+            string format;
+            if (_parameters.TryGetValue("format", out format) && !string.IsNullOrEmpty(format))
+                return format.ToLowerInvariant();
+            var extension = _request.GetExtension();
+            return string.IsNullOrEmpty(extension) ? "xml" : extension;
+        }
+
+        protected void CompleteConstruction()
+        {
+        }
+
+        protected void InitializeResponse()
+        {
+            _response.StatusCode = HttpStatusCode.OK;
+        }
+
+        protected void BeginResponse()
+        {
+            _responseStarted = true;
+        }
+
+        public bool ResponseStarted => _responseStarted;
+
+        public void SendRawTextResponse(HttpStatusCode status, string text, bool close)
+        {
+            _response.StatusCode = status;
+            if (_response.ContentType == null)
+                _response.ContentType = "text/plain; charset=utf-8";
+            var bytes = _response.ContentEncoding.GetBytes(text ?? string.Empty);
+            _response.OutputStream.Write(bytes, 0, bytes.Length);
+            _responseStarted = true;
+        }
+
+        public void SendTextResponse(HttpStatusCode status, string text, bool close)
+        {
+            SendRawTextResponse(status, text, close);
+        }
+
+        protected void AnswerNotOk(string message)
+        {
+            SendRawTextResponse(HttpStatusCode.BadRequest, message, true);
+        }
+
+        protected void RedirectTo(HttpStatusCode status, string message)
+        {
+            SendRawTextResponse(status, message, true);
+        }
+
+        // The forms the PTZ handler calls.
+        public RawHttpResponse kcP35GQZXTo() => _response;
+        public RawHttpRequest i0C35Q5YgIZ() => _request;
+        public Dictionary<string, string> TLe35BysijP() => _parameters;
+        public User P2Wdrmktl5r() => _user;
+        protected void WOW35Pb2jDa() => BeginResponse();
+        protected void d6b3ZDbrL6o(string text) => SendRawTextResponse(HttpStatusCode.OK, text, true);
+
+        public void SendError(string message)
+        {
+            SendRawTextResponse(HttpStatusCode.BadRequest, message, true);
+        }
+    }
+}

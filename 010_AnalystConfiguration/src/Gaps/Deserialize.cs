@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace ConfigSerializer
+{
+    [Serializable]
+
+    public class Deserialize
+    {
+    }
+}

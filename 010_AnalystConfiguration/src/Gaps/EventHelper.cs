@@ -1,0 +1,16 @@
+using Gardalor.HttpApi;
+using System;
+using System.Collections.Generic;
+
+namespace AppEnvironment
+{
+    [Serializable]
+
+    public class EventHelper
+    {
+        // <gen>
+        public static bool IsEventVisible(object eventType) { throw new NotImplementedException(); }
+        public static List<HttpEventAvailabilityMode> GetAvailabilityModes(object saveMode) { throw new NotImplementedException(); }
+        // </gen>
+    }
+}

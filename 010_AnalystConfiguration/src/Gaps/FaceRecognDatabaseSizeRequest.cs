@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ClientServer.FaceRecognitionLicense
+{
+    [Serializable]
+
+    public class FaceRecognDatabaseSizeRequest : Gardalor.ClientServer.ServerRequest
+    {
+    }
+}

@@ -1,0 +1,15 @@
+using Gardalor.RealTimeFrameProviding;
+using System;
+using System.Collections.Generic;
+
+namespace AppEnvironment
+{
+    [Serializable]
+
+    public class Frame
+    {
+        // <gen>
+        public RawFrameWrapper FrameWrapper { get; set; }
+        // </gen>
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
+{
+    [Serializable]
+
+    public class GetArchiveInfoRequest : Gardalor.ClientServer.ServerRequest
+    {
+        // <gen>
+        public string ServerUrl { get; set; }
+        // </gen>
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ClientServer.RemoteClientControl.Processors
+{
+    [Serializable]
+
+    public class GetMonitorInfoProcessor
+    {
+        // <gen>
+        public Guid MonitorId { get; set; }
+        public string Hostname { get; set; }
+        // </gen>
+    }
+}

@@ -1,0 +1,15 @@
+using Gardalor.ClientServer;
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.Config.ConfigHash.Requests
+{
+    [Serializable]
+
+    public class GetSingleUserConfigHashRequest
+    {
+        // <gen>
+        public ServerUrls ServerUrls { get; set; }
+        // </gen>
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ClientServer.Videowall
+{
+    [Serializable]
+
+    public class GetVideowallConfigRequest : Gardalor.ClientServer.ServerRequest
+    {
+        public GetVideowallConfigRequest()
+        {
+        }
+
+        public GetVideowallConfigRequest(ServerUrls _serverUrls, AuthInfo _authInfo)
+        {
+            _serverUrls = _serverUrls;
+            _authInfo = _authInfo;
+        }
+
+        public ServerUrls _serverUrls { get; set; }
+        public AuthInfo _authInfo { get; set; }
+
+        // <gen>
+        public string ServerUrl { get; set; }
+        public int TimeoutMs { get; set; }
+        // </gen>
+    }
+}

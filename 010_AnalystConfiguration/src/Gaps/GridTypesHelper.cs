@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace ConfigStorage.Rest.Configure.Objects.System
+{
+    [Serializable]
+
+    public class GridTypesHelper
+    {
+        // <gen>
+        public static int TypeCapacity(object gridType) { throw new NotImplementedException(); }
+        // </gen>
+    }
+}

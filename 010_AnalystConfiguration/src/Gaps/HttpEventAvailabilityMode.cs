@@ -1,0 +1,6 @@
+namespace Gardalor.HttpApi
+{
+    public enum HttpEventAvailabilityMode
+    {
+    }
+}

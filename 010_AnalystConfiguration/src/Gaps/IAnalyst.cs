@@ -1,0 +1,14 @@
+using System;
+using Newtonsoft.Json.Linq;
+using System.Collections.Generic;
+
+namespace AccessRules
+{
+    public interface IAnalyst
+    {
+        // <gen>
+        JObject GetSettingsJson(AnalystConfigHolder settings, SerializerBase serializer);
+        AnalystConfigHolder ParseSettingsJson(String sentData, AnalystConfigHolder settings, SerializerBase serializer);
+        // </gen>
+    }
+}

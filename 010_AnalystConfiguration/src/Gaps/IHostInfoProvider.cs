@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ConfigProviding
+{
+    public interface IHostInfoProvider
+    {
+        // <gen>
+        object GetPlatformInformation();
+        object CreatePlatformInformation();
+        // </gen>
+    }
+}

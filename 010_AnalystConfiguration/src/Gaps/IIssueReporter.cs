@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.SelfDiagnostics.Issues
+{
+    public interface IIssueReporter
+    {
+        // <gen>
+        object AddSelfDiagnosticsIssue(IssueState arg0);
+        object RegisterSelfDiagnosticsStateIfChanged(IssueState arg0);
+        // </gen>
+    }
+}

@@ -1,0 +1,14 @@
+using Gardalor.Config;
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.Util.TaskUtility
+{
+    public interface IPortRecordStore
+    {
+        // <gen>
+        bool HasChanges(CommonConfig config);
+        void ApplyTo(CommonConfig config);
+        // </gen>
+    }
+}

@@ -1,0 +1,6 @@
+namespace Gardalor.ConfigProviding
+{
+    public interface IReplicationArchiveProvider
+    {
+    }
+}

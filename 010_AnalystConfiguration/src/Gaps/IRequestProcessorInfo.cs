@@ -1,0 +1,15 @@
+using Gardalor.ClientServer.RemoteClientControl.Processors;
+using System;
+using System.Collections.Generic;
+
+namespace AppEnvironment
+{
+    public interface IRequestProcessorInfo
+    {
+        // <gen>
+        string GetRemoteIp();
+        Guid GetClientId();
+        void SendEventSafe(CoreEvent commandEvent);
+        // </gen>
+    }
+}

@@ -1,0 +1,7 @@
+namespace EventUtilities
+{
+    public interface IServerConfigProviderSource
+    {
+        IServerConfigProvider GetProvider();
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.Config
+{
+    public interface IServerReserving
+    {
+        // <gen>
+        void UpdateServerUnavailableStatus(System.Guid serverId, object needFinishReservation);
+        // </gen>
+    }
+}

@@ -1,0 +1,15 @@
+using Gardalor.ConfigProviding;
+using System;
+using System.Collections.Generic;
+
+namespace EventUtilities
+{
+    public interface ISingleServerConfigWriter
+    {
+        // <gen>
+        Guid GetServerId();
+        void SaveConfig(SingleServerConfig config);
+        void UpdateSingleServerConfigStorageServerUrl(SingleServerConfig localSingleServerConfig);
+        // </gen>
+    }
+}

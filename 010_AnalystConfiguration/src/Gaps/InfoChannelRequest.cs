@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ClientServer
+{
+    [Serializable]
+
+    public class InfoChannelRequest
+    {
+    }
+}

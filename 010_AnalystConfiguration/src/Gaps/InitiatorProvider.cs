@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace AppEnvironment
+{
+    [Serializable]
+
+    public class InitiatorProvider
+    {
+        // <gen>
+        public static object i5ng1xR8Tb() { throw new NotImplementedException(); }
+        // </gen>
+    }
+}

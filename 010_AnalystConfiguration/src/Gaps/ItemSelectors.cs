@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace AppEnvironment
+{
+    [Serializable]
+
+    public class ItemSelectors
+    {
+        // <gen>
+        public static object Strict(List<Guid> channelsList) { throw new NotImplementedException(); }
+        // </gen>
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ConfigProviding
+{
+    [Serializable]
+
+    public class MDXUE230CxxvLbFuxdbP
+    {
+    }
+}

@@ -1,0 +1,26 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.IpDevices.Commands
+{
+    [Serializable]
+
+    public class MoveToPtzCommand : Gardalor.IpDevices.Commands.PtzCommand
+    {
+        public MoveToPtzCommand()
+        {
+        }
+
+        public MoveToPtzCommand(object main, Point point, Size size)
+        {
+            Main = main;
+            Point = point;
+            Size = size;
+        }
+
+        public object Main { get; set; }
+        public Point Point { get; set; }
+        public Size Size { get; set; }
+
+    }
+}

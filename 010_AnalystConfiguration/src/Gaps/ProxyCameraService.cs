@@ -1,0 +1,31 @@
+using Gardalor.RealTimeFrameProviding;
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.Config.ConfigProviding
+{
+    [Serializable]
+
+    public class ProxyCameraService
+    {
+        public ProxyCameraService()
+        {
+        }
+
+        public ProxyCameraService(IServerForChannelResolver serverForChannelResolver, IMultiServerConfigReader m_serversConfigReader, ConnectionParameters parameters, SubStreamParameters[] subStreams, object authInfo)
+        {
+            ServerForChannelResolver = serverForChannelResolver;
+            M_serversConfigReader = m_serversConfigReader;
+            Parameters = parameters;
+            SubStreams = subStreams;
+            AuthInfo = authInfo;
+        }
+
+        public IServerForChannelResolver ServerForChannelResolver { get; set; }
+        public IMultiServerConfigReader M_serversConfigReader { get; set; }
+        public ConnectionParameters Parameters { get; set; }
+        public SubStreamParameters[] SubStreams { get; set; }
+        public AuthInfo AuthInfo { get; set; }
+
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
+{
+    [Serializable]
+
+    public class ProxyDeviceArchiveFramesRequest
+    {
+        // <gen>
+        public AuthInfo AuthInfo { get; set; }
+        public Guid ChannelId { get; set; }
+        // </gen>
+    }
+}

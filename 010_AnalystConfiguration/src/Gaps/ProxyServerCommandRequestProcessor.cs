@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace AppEnvironment
+{
+    [Serializable]
+
+    public class ProxyServerCommandRequestProcessor
+    {
+    }
+}

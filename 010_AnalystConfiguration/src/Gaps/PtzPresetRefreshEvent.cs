@@ -1,0 +1,15 @@
+using Gardalor.ClientServer.RawProcessors;
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.RealTimeFrameProviding.Statistics
+{
+    [Serializable]
+
+    public class PtzPresetRefreshEvent
+    {
+        // <gen>
+        public CameraCapabilities PresetsNames { get; set; }
+        // </gen>
+    }
+}

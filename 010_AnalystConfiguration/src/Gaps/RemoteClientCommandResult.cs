@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ClientServer.RemoteClientControl.Processors
+{
+    [Serializable]
+
+    public class RemoteClientCommandResult
+    {
+        // <gen>
+        public Exception ExecutionException { get; set; }
+        public object ResultObject { get; set; }
+        public Guid RemoteClientCommandId { get; set; }
+        // </gen>
+    }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+
+namespace AppEnvironment
+{
+    [Serializable]
+
+    public class RequestProcessorLocator
+    {
+        public RequestProcessorLocator()
+        {
+        }
+
+        public RequestProcessorLocator(IRequestProcessorLocator requestProcessorLocator)
+        {
+            Locator = requestProcessorLocator;
+        }
+
+        public IRequestProcessorLocator Locator { get; set; }
+
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.RealTimeFrameProviding.SaveableEvents.UserActions
+{
+    [Serializable]
+
+    public class RunUserScenarioRequest
+    {
+        // <gen>
+        public Guid ChannelId { get; set; }
+        public Guid ScenarioId { get; set; }
+        // </gen>
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ConfigProviding
+{
+    [Serializable]
+
+    public class SaveServerIpRequest : Gardalor.ClientServer.CommandRequest
+    {
+        // <gen>
+        public string ServerUrl { get; set; }
+        public Guid ChangedServerId { get; set; }
+        public string ChangedServerIp { get; set; }
+        // </gen>
+    }
+}

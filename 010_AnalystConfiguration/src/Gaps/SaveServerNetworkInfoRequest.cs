@@ -1,0 +1,17 @@
+using Gardalor.ClientServer.Videowall;
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ConfigProviding.Requests.ConfigWriter
+{
+    [Serializable]
+
+    public class SaveServerNetworkInfoRequest : Gardalor.ClientServer.CommandRequest
+    {
+        // <gen>
+        public string ServerUrl { get; set; }
+        public Guid ChangedServerId { get; set; }
+        public ServerNetworkInfo ServerNetworkInfo { get; set; }
+        // </gen>
+    }
+}

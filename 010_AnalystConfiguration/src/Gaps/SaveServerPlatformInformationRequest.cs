@@ -1,0 +1,34 @@
+using Gardalor.ClientServer;
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ConfigProviding
+{
+    [Serializable]
+
+    public class SaveServerPlatformInformationRequest : Gardalor.ClientServer.CommandRequest
+    {
+        public SaveServerPlatformInformationRequest()
+        {
+        }
+
+        public SaveServerPlatformInformationRequest(ServerUrls _serverUrls, Guid serverId, PlatformInformation platformInformation, AuthInfo _authInfo)
+        {
+            _serverUrls = _serverUrls;
+            ServerId = serverId;
+            PlatformInformation = platformInformation;
+            _authInfo = _authInfo;
+        }
+
+        public ServerUrls _serverUrls { get; set; }
+        public Guid ServerId { get; set; }
+        public AuthInfo _authInfo { get; set; }
+
+        // <gen>
+        public int TimeoutMs { get; set; }
+        public string ServerUrl { get; set; }
+        public object PlatformInformation { get; set; }
+        public Guid ChangedServerId { get; set; }
+        // </gen>
+    }
+}

@@ -1,0 +1,16 @@
+using Gardalor.ClientServer.Videowall;
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ConfigProviding
+{
+    [Serializable]
+
+    public class SaveVideowallConfigRequest : Gardalor.ClientServer.CommandRequest
+    {
+        // <gen>
+        public string ServerUrl { get; set; }
+        public VideowallConfig NewVideowallConfig { get; set; }
+        // </gen>
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.Scenario
+{
+    [Serializable]
+
+    public class ScenarioConditionComparisonProvider
+    {
+        // <gen>
+        public bool IsComparisonAvailable(Gardalor.Scenario.ScenarioConditionComparison comparison, object fieldDescription) { throw new NotImplementedException(); }
+        // </gen>
+    }
+}

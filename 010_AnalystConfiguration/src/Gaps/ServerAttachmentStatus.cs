@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ClientServer
+{
+   public enum ServerAttachmentStatus
+    {
+        // <gen>
+        Attached,
+        NotFound,
+        // </gen>
+    }
+}

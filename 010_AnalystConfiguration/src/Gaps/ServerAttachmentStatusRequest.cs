@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ClientServer
+{
+    [Serializable]
+
+    public class ServerAttachmentStatusRequest : Gardalor.ClientServer.ServerRequest
+    {
+        public ServerAttachmentStatusRequest()
+        {
+        }
+
+        public ServerAttachmentStatusRequest(ServerUrls _serverUrls, AuthInfo _authInfo, Guid serverId)
+        {
+            _serverUrls = _serverUrls;
+            _authInfo = _authInfo;
+            ServerId = serverId;
+        }
+
+        public ServerUrls _serverUrls { get; set; }
+        public AuthInfo _authInfo { get; set; }
+
+        // <gen>
+        public int TimeoutMs { get; set; }
+        public Guid ServerId { get; set; }
+        // </gen>
+    }
+}

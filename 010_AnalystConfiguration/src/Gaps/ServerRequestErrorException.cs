@@ -1,0 +1,23 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
+{
+    [Serializable]
+
+    public class ServerRequestErrorException : Exception
+    {
+        public ServerRequestErrorException()
+        {
+        }
+
+        public ServerRequestErrorException(string message) : base(message)
+        {
+        }
+
+        public ServerRequestErrorException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ClientServer.RemoteClientControl.Processors
+{
+    [Serializable]
+
+    public class SetGridInfoRemoteClientCommandRequest : Gardalor.ClientServer.ServerRequest
+    {
+        // <gen>
+        public object GridInfo { get; set; }
+        public Guid MonitorId { get; set; }
+        // </gen>
+    }
+}

@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ClientServer.RemoteClientControl.Processors
+{
+    [Serializable]
+
+    public class SetMessageOnMonitorRequest : Gardalor.ClientServer.ServerRequest
+    {
+        // <gen>
+        public Guid MonitorId { get; set; }
+        public string Message { get; set; }
+        // </gen>
+    }
+}

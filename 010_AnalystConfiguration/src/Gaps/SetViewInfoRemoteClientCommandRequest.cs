@@ -1,0 +1,15 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ClientServer.RemoteClientControl.Processors
+{
+    [Serializable]
+
+    public class SetViewInfoRemoteClientCommandRequest : Gardalor.ClientServer.ServerRequest
+    {
+        // <gen>
+        public object ViewInfo { get; set; }
+        public Guid MonitorId { get; set; }
+        // </gen>
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ClientServer.RemoteClientControl
+{
+    [Serializable]
+
+    public class SubSystemStates
+    {
+        // <gen>
+        public bool ClientServerOverload { get; set; }
+        public bool AnalyseSystemOverload { get; set; }
+        public bool ArchiveOverload { get; set; }
+        // </gen>
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+
+namespace AppEnvironment
+{
+    [Serializable]
+
+    public class TaskRunner
+    {
+        // <gen>
+        public static void NotifyCompleted(System.Threading.Thread thread) { }
+        // </gen>
+    }
+}

@@ -1,0 +1,137 @@
+using Gardalor.Scenario;
+using System;
+using System.Threading;
+using AppEnvironment;
+using ColorTools;
+using Gardalor.Config;
+
+namespace Gardalor.ClientServer
+{
+    /// <summary>
+    /// A processor of the binary client protocol as the network layer calls it: one request object in,
+    /// zero or more result objects out through send.
+    /// </summary>
+    public interface ITypedRequestProcessor
+    {
+        Type RequestType { get; }
+        void Attach(ClientData clientData, User user, AuthInfo authInfo);
+        /// <summary>Validates and runs the request; returns the validation error, if any (then nothing ran).</summary>
+        Exception Execute(object request, Action<object> send);
+    }
+
+    /// <summary>
+    /// Shared part of the typed processors: the caller, and the validation hook.
+    /// </summary>
+    [Serializable]
+
+    public abstract class TypedRequestProcessor<TRequest> : ITypedRequestProcessor
+    {
+        public ClientData ClientData { get; private set; }
+        public User User { get; private set; }
+        public AuthInfo AuthInfo { get; private set; }
+        public Type RequestType => typeof(TRequest);
+
+        public void Attach(ClientData clientData, User user, AuthInfo authInfo)
+        {
+            ClientData = clientData;
+            User = user;
+            AuthInfo = authInfo;
+        }
+
+        /// <summary>Returns the reason to refuse the request, or null to run it.</summary>
+        protected virtual Exception _ValidateRequestSafe(TRequest request)
+        {
+            return null;
+        }
+
+        public Exception Execute(object request, Action<object> send)
+        {
+            var typed = (TRequest)request;
+            var error = _ValidateRequestSafe(typed);
+            if (error != null)
+                return error;
+            Run(typed, send);
+            return null;
+        }
+
+        protected abstract void Run(TRequest request, Action<object> send);
+    }
+
+    /// <summary>A request that is carried out and answered with no data.</summary>
+    [Serializable]
+
+    public abstract class RequestProcessor<TRequest> : TypedRequestProcessor<TRequest>
+    {
+        // <gen>
+        public Value Value { get; set; }
+        // </gen>
+        protected abstract void ProcessRequestInternal(TRequest request);
+
+        protected override void Run(TRequest request, Action<object> send)
+        {
+            ProcessRequestInternal(request);
+        }
+    }
+
+    /// <summary>A request answered with one result object.</summary>
+    [Serializable]
+
+    public abstract class SingleObjectRequestProcessor<TRequest, TResult> : TypedRequestProcessor<TRequest>
+    {
+        protected abstract TResult ProcessAndGetResult(TRequest request);
+
+        protected override void Run(TRequest request, Action<object> send)
+        {
+            send(ProcessAndGetResult(request));
+        }
+    }
+
+    /// <summary>
+    /// A request answered with a stream of objects: _Initialize once, then _PrepareDataForSending fills
+    /// queueReader until _WorkDone; every queued object is sent, at most MaxSentObjects per round; _Release at the end.
+    /// </summary>
+    [Serializable]
+
+    public abstract class StreamedRequestProcessor<TRequest, TResult> : TypedRequestProcessor<TRequest>
+    {
+        protected IDataQueue<TResult> queueReader;
+
+        /// <summary>False when the queued objects are already serialized bytes, sent as they are.</summary>
+        protected virtual bool NeedSerializeResponseData => true;
+        protected byte MaxSentObjects = 1;
+
+        /// <summary>How long one round waits for queued data before checking _WorkDone again.</summary>
+        protected int WaitTimeout = 100;
+
+        protected abstract void _Initialize(TRequest request);
+        protected abstract void _PrepareDataForSending(TRequest request);
+        protected abstract bool _WorkDone { get; }
+        protected abstract void _Release();
+
+        protected override void Run(TRequest request, Action<object> send)
+        {
+            try
+            {
+                _Initialize(request);
+                while (true)
+                {
+                    _PrepareDataForSending(request);
+                    int sent = 0;
+                    while (queueReader != null && queueReader.HasData && sent < Math.Max((byte)1, MaxSentObjects))
+                    {
+                        send(queueReader.Dequeue());
+                        sent++;
+                    }
+                    if (_WorkDone && (queueReader == null || !queueReader.HasData))
+                        break;
+                    if (sent == 0)
+                        Thread.Sleep(WaitTimeout);
+                }
+            }
+            finally
+            {
+                _Release();
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace AppEnvironment
+{
+   public enum UserScenarioStatus
+    {
+        // <gen>
+        InvalidCommand,
+        Sended,
+        // </gen>
+    }
+}

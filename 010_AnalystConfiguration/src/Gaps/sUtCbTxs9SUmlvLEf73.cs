@@ -1,0 +1,29 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ConfigProviding
+{
+    [Serializable]
+
+    public class sUtCbTxs9SUmlvLEf73
+    {
+        public sUtCbTxs9SUmlvLEf73()
+        {
+        }
+
+        public sUtCbTxs9SUmlvLEf73(Gardalor.Config.CommonConfigHolder commonConfigHolder, YlpCpC30jGW3GrFD3iyJ ylpCpC30jGW3GrFD3iyJ, MDXUE230CxxvLbFuxdbP mDXUE230CxxvLbFuxdbP)
+        {
+            CommonConfigHolder = commonConfigHolder;
+            YlpCpC30jGW3GrFD3iyJ = ylpCpC30jGW3GrFD3iyJ;
+            MDXUE230CxxvLbFuxdbP = mDXUE230CxxvLbFuxdbP;
+        }
+
+        public Gardalor.Config.CommonConfigHolder CommonConfigHolder { get; set; }
+        public YlpCpC30jGW3GrFD3iyJ YlpCpC30jGW3GrFD3iyJ { get; set; }
+        public MDXUE230CxxvLbFuxdbP MDXUE230CxxvLbFuxdbP { get; set; }
+
+        // <gen>
+        public bool IsUserBlocked(Gardalor.AuthInfo authInfo) { throw new NotImplementedException(); }
+        // </gen>
+    }
+}
