@@ -153,15 +153,6 @@ namespace ServerCore
         ErrorOnSound
     }
 
-    public enum ServerUpdateStates
-    {
-        Idle,
-        DownloadingPackage,
-        PackageReceived,
-        Installing,
-        RevertingInstall
-    }
-
     public enum NetworkType
     {
         Local,

@@ -14,6 +14,6 @@ namespace ServerCore
 {
     public class NetworkDriveSettings
     {
-        public bool DriveLetter { get; set; }
+        public string DriveLetter { get; set; }
     }
 }

@@ -20,6 +20,7 @@ namespace ServerCore
         private RequestProcessors.RequestParameters parsedParameters;
 
         protected ResponseWrapper MyResponse => Response;
+        protected ResponseWrapper ResponseStream => Response;
         protected HttpResponseView HttpContext_ => new HttpResponseView(Response);
         protected ServerRequestInfo Request_ => Request;
         protected ServerRequestInfo GetRequestInfo() => Request;

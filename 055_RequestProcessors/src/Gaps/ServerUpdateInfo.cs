@@ -1,18 +1,19 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
+using Gardalor.ServerUpdate;
 
 namespace ServerCore
 {
+    /// <summary>The server's update state as the update requests report it.</summary>
+    [Serializable]
     public class ServerUpdateInfo
     {
+        public Guid ServerId { get; set; }
+        public string ServerName { get; set; }
+        public string ServerVersion { get; set; }
+        public ServerUpdateStates ServerUpdateState { get; set; }
+        public string DownloadedUpdateVersion { get; set; }
+        public string RevertVersion { get; set; }
+        public bool IsRevertPossible { get; set; }
+        public ServerUpdateErrors Error { get; set; }
     }
 }
