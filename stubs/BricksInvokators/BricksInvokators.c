@@ -5,12 +5,14 @@
  *    absolute differences) in a window around the last position; lost when nothing matches.
  *  - CVKMeanColorExtractor: k-means (k = 4) over pixels sampled around the given relative points;
  *    colours returned largest cluster first, channels 0..1.
- *  - CVLaplacianVarianceProcessor: variance of the 4-neighbour Laplacian of the grey picture.
+ *  - CVLaplacianVarianceProcessor: variance of the 4-neighbour Laplacian of the grey picture;
+ *    CVFaceLaplacianVarianceProcessor the same inside the face ellipse.
  *  - CVCosineSimilarity: cosine of two float vectors.
  *  - CVImageAbsSubtractor: per-pixel absolute difference of two pictures.
  *  - CVHogSvmHumanClassifier / CVCascadeClassifier: no trained model; the objects "found" are the
  *    4-connected regions of one marker colour (saturated red, BGR pixels) inside the work area.
- * Other creators return a block whose Process/Update leaves an empty result.
+ * The library's other blocks (background, contours, clusters, optical flow, fire, transforms,
+ * denoising, colour comparison) are not provided: their creators are not exported.
  */
 #include <stdlib.h>
 #include <string.h>
@@ -31,6 +33,7 @@ typedef struct { int type; Image Frame; PointArray Points; } KMeanData;
 typedef struct { int type; int ColorCount; ClusterColor *Colors; } KMeanResult;
 typedef struct { int type; Image Frame; } VoLData;
 typedef struct { int type; float Variance; } VoLResult;
+typedef struct { int type; Image Frame; int CenterX, CenterY; int HalfWidth, HalfHeight; } FaceVoLData;
 typedef struct { int type; FloatImage Emb1, Emb2; } EmbeddingData;
 typedef struct { int type; double Cosine; } CosineResult;
 typedef struct { int type; Image Frame1, Frame2; } BinaryData;
@@ -41,7 +44,7 @@ typedef struct { int type; Image Frame; unsigned char IsFullImageWorkArea; RectA
 typedef struct { double Weight; RelRect Rect; } Response;
 typedef struct { int type; int ResponsesCount; Response *Responses; } ClassificationResult;
 
-enum { OTHER, MOSSE, KMEAN, VOL, COSINE, ABSDIFF, MARKERS };
+enum { MOSSE, KMEAN, VOL, FACEVOL, COSINE, ABSDIFF, MARKERS };
 
 typedef struct {
     int kind;
@@ -199,24 +202,9 @@ void CreateCVKMeanColorExtractor(intptr_t *out, void *opt) { createBlock(out, KM
 void CreateCVLaplacianVarianceProcessor(intptr_t *out, void *opt) { createBlock(out, VOL); }
 void CreateCVCosineSimilarity(intptr_t *out, void *opt) { createBlock(out, COSINE); }
 void CreateCVImageAbsSubtractor(intptr_t *out, void *opt) { createBlock(out, ABSDIFF); }
-void CreateCVContourCalculator(intptr_t *out, void *opt) { createBlock(out, OTHER); }
-void CreateCVContourRateCalculator(intptr_t *out, void *opt) { createBlock(out, OTHER); }
-void CreateCVColorComparator(intptr_t *out, void *opt) { createBlock(out, OTHER); }
-void CreateCVBackgroundModel(intptr_t *out, void *opt) { createBlock(out, OTHER); }
 void CreateCVHogSvmHumanClassifier(intptr_t *out, void *opt) { createBlock(out, MARKERS); }
 void CreateCVCascadeClassifier(intptr_t *out, void *opt) { createBlock(out, MARKERS); }
-void CreateCVDenseOpticalFlowCalculator(intptr_t *out, void *opt) { createBlock(out, OTHER); }
-void CreateCVOpticalFlowLineProcessor(intptr_t *out, void *opt) { createBlock(out, OTHER); }
-void CreateCVRectExtractor(intptr_t *out, void *opt) { createBlock(out, OTHER); }
-void CreateCVClustererContours(intptr_t *out, void *opt) { createBlock(out, OTHER); }
-void CreateCVFastNlMeansDenoisingFilter(intptr_t *out, void *opt) { createBlock(out, OTHER); }
-void CreateCustomDepthMapSmootherBlock(intptr_t *out, void *opt) { createBlock(out, OTHER); }
-void CreateCVContourIntersectionProcessor(intptr_t *out, void *opt) { createBlock(out, OTHER); }
-void CreateCVContourMaskProcessor(intptr_t *out, void *opt) { createBlock(out, OTHER); }
-void CreateCVAffineTransformProcessor(intptr_t *out, void *opt) { createBlock(out, OTHER); }
-void CreateCVRotationTransformProcessor(intptr_t *out, void *opt) { createBlock(out, OTHER); }
-void CreateCVFaceLaplacianVarianceProcessor(intptr_t *out, void *opt) { createBlock(out, VOL); }
-void CreateCVPixelwiseFireProcessor(intptr_t *out, void *opt) { createBlock(out, OTHER); }
+void CreateCVFaceLaplacianVarianceProcessor(intptr_t *out, void *opt) { createBlock(out, FACEVOL); }
 
 void Process(intptr_t target, void *data, void *result)
 {
@@ -224,11 +212,18 @@ void Process(intptr_t target, void *data, void *result)
     switch (b->kind) {
     case KMEAN: kmeans((KMeanData *)data, (KMeanResult *)result); break;
     case MARKERS: find_markers((ClassificationData *)data, (ClassificationResult *)result); break;
-    case VOL: {
+    case VOL:
+    case FACEVOL: {
         const Image *im = &((VoLData *)data)->Frame;
+        const FaceVoLData *face = b->kind == FACEVOL ? (FaceVoLData *)data : NULL;
         double s = 0, s2 = 0; long n = 0;
         for (int y = 1; y + 1 < im->height; y++)
             for (int x = 1; x + 1 < im->width; x++) {
+                if (face) {
+                    double dx = face->HalfWidth > 0 ? (double)(x - face->CenterX) / face->HalfWidth : 2;
+                    double dy = face->HalfHeight > 0 ? (double)(y - face->CenterY) / face->HalfHeight : 2;
+                    if (dx * dx + dy * dy > 1) continue;
+                }
                 double l = grey(im, x - 1, y) + grey(im, x + 1, y) + grey(im, x, y - 1) + grey(im, x, y + 1) - 4.0 * grey(im, x, y);
                 s += l; s2 += l * l; n++;
             }
