@@ -16,6 +16,12 @@ namespace Gardalor.ClientServer
 			ExternalUrl = externalUrl;
 		}
 
+		/// <summary>The URLs of a server location for the protocol (https ones for a secure protocol).</summary>
+		public ServerUrls(ServerLocation location, Gardalor.Network.NetworkProtocol protocol)
+			: this(location?.GetServerUrl(protocol), location?.GetExternalServerUrl(protocol))
+		{
+		}
+
 		public string LocalUrl { get; set; }
 
 		public string ExternalUrl { get; set; }
