@@ -16,6 +16,8 @@ namespace Mp4Boxes
         public GenericRtspCamera(ConnectionParameters connectionParameters, SubStreamParameters subStreamParameters)
             : base(connectionParameters, subStreamParameters)
         {
+            ResolveAddress(554);
+            RelativePath = AddressHelper.GetAddressPart(connectionParameters.Address, AddressPart.MediaPath, "/");
         }
     }
 

@@ -1008,10 +1008,9 @@ namespace Mp4Boxes
 		/// <returns></returns>
 		public static bool IsAbsoluteUrl(string url)
 		{
-			// On Unix-like systems a path starting with "/" parses as an absolute file URI, so
-			// such a relativeUrl is rejected there.
+			// A path starting with "/" is relative here, also where it would parse as a file URI.
 			Uri uri = new Uri(url, UriKind.RelativeOrAbsolute);
-			return uri.IsAbsoluteUri;
+			return uri.IsAbsoluteUri && !url.StartsWith("/", StringComparison.Ordinal);
 		}
 		/// <summary>
 		/// Возвращает адрес без схемы rtsp и учетных данных

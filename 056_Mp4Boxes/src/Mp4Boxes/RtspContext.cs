@@ -163,8 +163,6 @@ namespace Mp4Boxes {
 
     public Stream ResponseStream { get; set; }
 
-    public Stream InputStream { get; set; }
-
     public Stream OutputStream { get; set; }
 
     public bool IsEnabled { get; set; }

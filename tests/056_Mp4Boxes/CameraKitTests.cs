@@ -1,0 +1,229 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.Frames;
+using Gardalor.Frames.Video;
+using Gardalor.IpDevices;
+using Gardalor.RealTimeFrameProviding;
+using IpCamera;
+using Mp4Boxes;
+using Xunit;
+
+namespace Tests.CameraKit
+{
+    public class CameraKitTests
+    {
+        public CameraKitTests()
+        {
+            CameraKitHost.EnsurePlugin();
+        }
+
+        /// <summary>Starts one stream of a channel and collects what it sends until the condition holds.</summary>
+        private static List<object> RunChannel(ConnectionParameters camera, ChannelStreamTypes kind, Type driver, Func<List<object>, bool> enough, string options = null, VideoStreamFormats format = VideoStreamFormats.NotSelected)
+        {
+            SubStreamParameters subStream = new SubStreamParameters(StreamTypes.Main) { AdditionalParams = options, StreamFormat = format };
+            StreamingChannel channel = new StreamingChannel(camera, new[] { subStream });
+            channel.ChannelTypeMap[kind] = driver;
+            List<object> received = new List<object>();
+            channel.AddFrameReceived((sender, e) => { lock (received) { received.Add(e.GetFrame()); } });
+            channel.AddStatusChanged((sender, e) => { lock (received) { received.Add(e.Content); } });
+            channel.EnsureStream(kind);
+            try
+            {
+                DateTime end = DateTime.UtcNow.AddSeconds(20);
+                while (DateTime.UtcNow < end)
+                {
+                    lock (received)
+                    {
+                        if (enough(received))
+                        {
+                            return received.ToList();
+                        }
+                    }
+
+                    Thread.Sleep(100);
+                }
+
+                lock (received)
+                {
+                    return received.ToList();
+                }
+            }
+            finally
+            {
+                channel.StopAllStreams();
+            }
+        }
+
+        [Fact]
+        public void RtspCameraDeliversDepacketisedH264Pictures()
+        {
+            using (StandInCamera camera = new StandInCamera(CameraKitHost.H264(), null, "admin", "secret"))
+            {
+                ConnectionParameters connection = CameraKitHost.Camera("127.0.0.1:" + camera.RtspPort, "admin", "secret");
+                List<object> got = RunChannel(connection, ChannelStreamTypes.MainVideo, typeof(GenericRtspCamera),
+                    r => r.OfType<RawH264Frame>().Count() >= 3, "mediapath=\"/live\"", VideoStreamFormats.H264);
+
+                RawH264Frame[] frames = got.OfType<RawH264Frame>().ToArray();
+                Assert.True(frames.Length >= 3, "H.264 pictures received: " + frames.Length);
+                byte[] first = frames[0].UndecodedRefData.GetArray();
+                int offset = frames[0].UndecodedRefData.GetOffset();
+                Assert.Equal(new byte[] { 0, 0, 0, 1 }, first.Skip(offset).Take(4).ToArray());
+                Assert.Contains("DESCRIBE", camera.RtspMethods);
+                Assert.Contains("PLAY", camera.RtspMethods);
+            }
+        }
+
+        [Fact]
+        public void HttpCameraDeliversMjpegPictures()
+        {
+            using (StandInCamera camera = new StandInCamera(null, CameraKitHost.Mjpeg()))
+            {
+                ConnectionParameters connection = CameraKitHost.Camera("127.0.0.1:" + camera.HttpPort);
+                List<object> got = RunChannel(connection, ChannelStreamTypes.MainVideo, typeof(GenericMjpegCamera),
+                    r => r.OfType<RawMJPEGFrame>().Count() >= 2);
+
+                RawMJPEGFrame[] frames = got.OfType<RawMJPEGFrame>().ToArray();
+                Assert.True(frames.Length >= 2, "MJPEG pictures received: " + frames.Length);
+                byte[] picture = frames[0].UndecodedRefData.GetArray().Skip(frames[0].UndecodedRefData.GetOffset()).Take(frames[0].UndecodedRefData.GetLength()).ToArray();
+                Assert.Equal(new byte[] { 0xFF, 0xD8 }, picture.Take(2).ToArray());
+                Assert.Equal(new byte[] { 0xFF, 0xD9 }, picture.Skip(picture.Length - 2).ToArray());
+            }
+        }
+
+        [Fact]
+        public void PtzMovesAndGoesToNamedPositions()
+        {
+            using (StandInCamera camera = new StandInCamera(null, null))
+            {
+                camera.Presets[3] = "Gate";
+                camera.Presets[7] = "Door";
+                IPtzExtended ptz = new GenericCgiPtz(CameraKitHost.Camera("127.0.0.1:" + camera.HttpPort, ptz: true));
+                ptz.Initialize();
+
+                Assert.Equal(new[] { "Gate", "Door" }, ptz.GetPresets());
+                ptz.GoToPreset(1);
+                ptz.Move(1, 0);
+                ptz.Stop();
+
+                Assert.Contains("gotopreset=7", camera.PtzCalls);
+                Assert.Contains(camera.PtzCalls, c => c.StartsWith("move=MoveRight", StringComparison.Ordinal));
+                Assert.Contains("move=StopMove", camera.PtzCalls);
+            }
+        }
+
+        [Fact]
+        public void ModbusInputsRaiseAlarmsAndOutputsAreSet()
+        {
+            using (StandInCamera camera = new StandInCamera(null, null))
+            {
+                Dictionary<int, ExternalNetworkPortInfo> ports = new Dictionary<int, ExternalNetworkPortInfo> { { 502, new ExternalNetworkPortInfo(camera.ModbusPort, true) } };
+                ConnectionParameters connection = CameraKitHost.Camera("127.0.0.1", io: true, ports: ports);
+                camera.DiscreteInputs[2] = true;
+                List<object> got = RunChannel(connection, ChannelStreamTypes.IO, typeof(ModbusAlarmStream),
+                    r => r.OfType<IoStreamInfo>().Any(i => i.Input == 3));
+
+                IoStreamInfo alarm = got.OfType<IoStreamInfo>().First(i => i.Input == 3);
+                Assert.Equal(1, alarm.State);
+
+                ModbusClient client = new ModbusClient(connection, new ModbusParameters(), new RtspTcpClientFactory(), new BufferPool());
+                client.Connect();
+                CameraDeviceContract outputs = new ModbusAlarmSource(client, connection, new ModbusParameters());
+                outputs.SetOutput(4, 1);
+                Assert.True(camera.Coils[4]);
+                Assert.Equal(1, outputs.GetOutputs().First(o => o.Index == 4).Value);
+                client.Dispose();
+            }
+        }
+
+        [Fact]
+        public void Mp4BoxesAreReadAndWritten()
+        {
+            BoxParser file = new BoxParser(new BoxStream(CameraKitHost.Mp4()));
+            Mp4Boxes.SampleDescriptionBox moov = file.GetFileBox().GetMoovBox();
+            ContainerBox02 track = Assert.Single(moov.GetTrackBoxes());
+            Assert.Equal(160u, track.GetChildren().OfType<LeafBox04>().Single().GetWidth());
+            ContainerBox15 sampleTable = track.FindChild<ContainerBox15>("mdia/minf/stbl");
+            Assert.Equal(10u, sampleTable.GetChild<SampleSizeBox>(BoxTypes.StszType).GetSampleCount());
+
+            MemoryStream written = new MemoryStream();
+            new TrackExtendsBox(1, 1, 512, 0, 0x10000).Save(new BoxStream(written));
+            TrackExtendsBox read = (TrackExtendsBox)new BoxParser().ReadBox(new BoxStream(written.ToArray()));
+            Assert.Equal(32, written.Length);
+            Assert.Equal(512u, read.DefaultSampleDuration());
+            Assert.Equal(0x10000u, read.DefaultSampleFlags());
+        }
+
+        [Fact]
+        public void CameraArchiveFileIsDownloadedAndReadFrameByFrame()
+        {
+            using (StandInCamera camera = new StandInCamera(null, null))
+            {
+                camera.ArchiveFiles["clip.mp4"] = CameraKitHost.Mp4();
+                ConnectionParameters connection = CameraKitHost.Camera("127.0.0.1:" + camera.HttpPort);
+                byte[] file = CgiRequests.GetBytesByUrl(CgiExecutorHolder.GetDefault(), connection, "/archive/clip.mp4");
+
+                FrameSequenceReader reader = FrameReaderFactory.CreateFromSource(new ByteBuffer(file));
+                List<TimedPacket> frames = new List<TimedPacket>();
+                while (reader.TryReadFrame(out TimedPacket packet) != Basic.Parsing.ContentLevel.ReadFrameStatus.EndOfFile)
+                {
+                    frames.Add(new TimedPacket { Packet = packet.Packet.TakeRange(0, packet.Packet.GetCount()), Timestamp = packet.Timestamp });
+                }
+
+                Assert.Equal(10, frames.Count);
+                Assert.Equal(TimeSpan.FromSeconds(0.9), frames[9].Timestamp);
+                Assert.Equal(new byte[] { 0, 0, 0, 1 }, frames[0].Packet.GetArray().Take(4).ToArray());
+            }
+        }
+
+        [Fact]
+        public void UpnpDiscoveryFindsTheCamera()
+        {
+            using (StandInCamera camera = new StandInCamera(null, null))
+            {
+                camera.StartSsdp();
+                ConcurrentBag<IDiscoveryResponse> found = new ConcurrentBag<IDiscoveryResponse>();
+                CredentialedDiscoverer discovery = new CredentialedDiscoverer(new UpnpFinder());
+                discovery.DeviceFound += (sender, e) => found.Add(e.Response);
+                discovery.Start();
+                discovery.Stop();
+
+                IDiscoveryResponse device = Assert.Single(found, d => d.Mfr == "StandIn");
+                Assert.Equal("IPC-1", device.Model);
+                Assert.Equal("127.0.0.1", device.NetAddress);
+                Assert.Equal("Stand-in camera", device.Параметры["FriendlyName"]);
+            }
+        }
+
+        [Fact]
+        public void TcpSenderStreamsBytesOut()
+        {
+            TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            byte[] payload = { 1, 2, 3, 4, 5 };
+            Thread sender = new Thread(() => TcpMessageSender.Send(new ByteBuffer(payload, 1, 3), "127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, false, false));
+            sender.Start();
+            using (TcpClient client = listener.AcceptTcpClient())
+            {
+                byte[] got = new byte[3];
+                int read = 0;
+                while (read < 3)
+                {
+                    read += client.GetStream().Read(got, read, 3 - read);
+                }
+
+                Assert.Equal(new byte[] { 2, 3, 4 }, got);
+            }
+
+            sender.Join();
+            listener.Stop();
+        }
+    }
+}
