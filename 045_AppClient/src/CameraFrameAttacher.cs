@@ -6,6 +6,7 @@ using Gardalor.Config;
 using Gardalor.Config.CameraStreams;
 using Gardalor.RealTimeFrameProviding;
 using AppServices;
+using CommonTools.DataQueue;
 
 namespace App.Client
 {

@@ -21,6 +21,7 @@ using Gardalor.Scenario;
 using Gardalor.Security;
 using Gardalor.Util;
 using Gardalor.Util.TaskUtility;
+using CommonTools.DataQueue;
 
 namespace App.Client
 {
