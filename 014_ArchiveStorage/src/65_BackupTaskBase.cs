@@ -27,7 +27,7 @@ namespace ArchiveStorage
 		public abstract void Activate(IFileEntryInfo p0, int p1 = 0);
 		public abstract void Deactivate(IFileEntryInfo p0, int p1 = 0);
 		public abstract bool Exists(IFileEntryInfo p0);
-		public abstract void Apply(IFileEntryInfo p0, int p1 = 0);
+		public abstract void ReleaseLock(IFileEntryInfo p0, int p1 = 0);
 		public abstract void Unlock(IFileEntryInfo p0, int p1 = 0);
 
 		protected BackupTaskBase(ILogicDriveService archiveManager, Gardalor.Archiving.ArchiveConfig config)

@@ -25,7 +25,7 @@ namespace ArchiveStorage
 			// Ages that are zero or below, and ages above the last bound, both land in the last
 			// bucket.
 			int num = bounds.Count;
-			double age = file.FileHeader.AgePoint.Y;
+			double age = file.FileHeader.Attributes.Y;
 			if (Point2D.IsNonPositive(age))
 			{
 				return num;

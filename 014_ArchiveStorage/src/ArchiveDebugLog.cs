@@ -39,7 +39,7 @@ namespace ArchiveStorage
             }
             // One tab-separated line: source id, sequence number, file id, first and last frame
             // times, then the message in brackets.
-            var text = $"SrcId:{pointer.Container.FileInitializer.Description.Source.Id:N}\t" + $"N:({pointer.Container.FileInitializer.Description.Number})\t" + $"FID {pointer.Container.FileInitializer.FileId:N}\t" + $"FFS [{pointer.Container.FileHeader.FirstFrame.Time():G}]\t" + $"FLS [{pointer.Container.FileHeader.LastFrame.Time():G}]\t" + $"[{message}]";
+            var text = $"SrcId:{pointer.Container.FileInitializer.Description.Media.Id:N}\t" + $"N:({pointer.Container.FileInitializer.Description.Index})\t" + $"FID {pointer.Container.FileInitializer.FileId:N}\t" + $"FFS [{pointer.Container.FileHeader.Name.Time:G}]\t" + $"FLS [{pointer.Container.FileHeader.Category.Time:G}]\t" + $"[{message}]";
             ArchiveLogger.Log(text);
         }
         public static void LogItem(IFrameSequence sequence, string message)
@@ -48,10 +48,10 @@ namespace ArchiveStorage
             {
                 return;
             }
-            var number = sequence.Folder().Number;
-            var sourceType = (int)sequence.Folder().Source.SourceType;
-            var streamType = (int)sequence.Folder().Source.StreamType;
-            ArchiveLogger.Log($"N: ({number}/{sourceType}/{streamType}) " + $"ID: ({sequence.Folder().Source.Id:N}) " + $"[{message}]");
+            var number = sequence.Folder().Index;
+            var sourceType = (int)sequence.Folder().Media.ArchiveType;
+            var streamType = (int)sequence.Folder().Media.MediaType;
+            ArchiveLogger.Log($"N: ({number}/{sourceType}/{streamType}) " + $"ID: ({sequence.Folder().Media.Id:N}) " + $"[{message}]");
         }
 
         /// <summary>
@@ -78,17 +78,17 @@ namespace ArchiveStorage
                 double remainingTimeInDays = 0;
                 double minRetentionPeriodForSegmentInDays = 0;
                 double narrowingFactor = 0;
-                var number = sequence.Folder().Number;
-                var sourceType = (int)sequence.Folder().Source.SourceType;
-                var streamType = (int)sequence.Folder().Source.StreamType;
+                var number = sequence.Folder().Index;
+                var sourceType = (int)sequence.Folder().Media.ArchiveType;
+                var streamType = (int)sequence.Folder().Media.MediaType;
                 // The sequence is read under its owner's lock so the count and the file walk see
                 // the same state.
                 lock ( sequence.Owner() )
                 {
-                    count = sequence.FrameCount();
+                    count = sequence.FrameCount;
                     if ( count > 0 )
                     {
-                        foreach (ArchivePointer pointer in sequence.ForwardFrames())
+                        foreach (ArchivePointer pointer in sequence.ForwardFrames)
                         {
                             // Busy files are skipped, so the reported file is the first non-busy
                             // one in forward order, not necessarily the first file.
@@ -96,19 +96,19 @@ namespace ArchiveStorage
                             {
                                 continue;
                             }
-                            minFfsTime = pointer.Container.FileHeader.FirstFrame.Time();
-                            minFlsTime = pointer.Container.FileHeader.LastFrame.Time();
+                            minFfsTime = pointer.Container.FileHeader.Name.Time;
+                            minFlsTime = pointer.Container.FileHeader.Category.Time;
                             bestDateFileId = pointer.Container.FileInitializer.FileId;
                             // Days since the file's last frame; for example, a last frame 36 hours
                             // before now gives 1.5000.
                             remainingTimeInDays = (now - minFlsTime).TotalDays;
-                            minRetentionPeriodForSegmentInDays = sequence.Frames().MinRetentionDays;
-                            narrowingFactor = sequence.Frames().NarrowingFactor;
+                            minRetentionPeriodForSegmentInDays = sequence.Frames().X;
+                            narrowingFactor = sequence.Frames().Y;
                             break;
                         }
                     }
                 }
-                builder.AppendLine($"N: ({number}/{sourceType}/{streamType}/{count:D5}) MT({minFlsTime:G}) " + $"Deep: ({minRetentionPeriodForSegmentInDays:F4} {remainingTimeInDays:F4} {narrowingFactor:F4}) " + $"ID: ({sequence.Folder().Source.Id:N}) " + $"FFT: ([{minFfsTime:G} -- {minFlsTime:G}]) FFID {bestDateFileId:N} ");
+                builder.AppendLine($"N: ({number}/{sourceType}/{streamType}/{count:D5}) MT({minFlsTime:G}) " + $"Deep: ({minRetentionPeriodForSegmentInDays:F4} {remainingTimeInDays:F4} {narrowingFactor:F4}) " + $"ID: ({sequence.Folder().Media.Id:N}) " + $"FFT: ([{minFfsTime:G} -- {minFlsTime:G}]) FFID {bestDateFileId:N} ");
             }
             ArchiveLogger.Log(builder.ToString());
         }
@@ -134,25 +134,25 @@ namespace ArchiveStorage
                 double remainingTimeInDays = 0;
                 double minRetentionPeriodForSegmentInDays = 0;
                 double narrowingFactor = 0;
-                var number = segment.Folder().Number;
-                var sourceType = (int)segment.Folder().Source.SourceType;
-                var streamType = (int)segment.Folder().Source.StreamType;
+                var number = segment.Folder().Index;
+                var sourceType = (int)segment.Folder().Media.ArchiveType;
+                var streamType = (int)segment.Folder().Media.MediaType;
                 lock ( segment.Owner() )
                 {
-                    count = segment.FrameCount();
+                    count = segment.FrameCount;
                     if ( count > 0 )
                     {
-                        foreach (ArchivePointer pointer in segment.ForwardFrames())
+                        foreach (ArchivePointer pointer in segment.ForwardFrames)
                         {
                             if ( !ArchiveChecks.IsFileBusy(pointer)
                                 && ArchiveChecks.HasStorageDrive(pointer, storages) )
                             {
-                                minFfsTime = pointer.Container.FileHeader.FirstFrame.Time();
-                                minFlsTime = pointer.Container.FileHeader.LastFrame.Time();
+                                minFfsTime = pointer.Container.FileHeader.Name.Time;
+                                minFlsTime = pointer.Container.FileHeader.Category.Time;
                                 bestDateFileId = pointer.Container.FileInitializer.FileId;
                                 remainingTimeInDays = (now - minFlsTime).TotalDays;
-                                minRetentionPeriodForSegmentInDays = segment.Frames().MinRetentionDays;
-                                narrowingFactor = segment.Frames().NarrowingFactor;
+                                minRetentionPeriodForSegmentInDays = segment.Frames().X;
+                                narrowingFactor = segment.Frames().Y;
                                 break;
                             }
                         }
@@ -160,7 +160,7 @@ namespace ArchiveStorage
                 }
                 // CUR > MIN compares the file's age in days with the sequence's minimum retention;
                 // with no eligible file both are 0, so it prints False.
-                builder.AppendLine($"N: ({number}/{sourceType}/{streamType}/{count:D5}) MT({minFlsTime:G}) " + $"Deep: ({minRetentionPeriodForSegmentInDays:F4} {remainingTimeInDays:F4} {narrowingFactor:F4}) CUR > MIN ({remainingTimeInDays > minRetentionPeriodForSegmentInDays}) " + $"ID: ({segment.Folder().Source.Id:N}) " + $"FFT: ([{minFfsTime:G} -- {minFlsTime:G}]) FFID {bestDateFileId:N} ");
+                builder.AppendLine($"N: ({number}/{sourceType}/{streamType}/{count:D5}) MT({minFlsTime:G}) " + $"Deep: ({minRetentionPeriodForSegmentInDays:F4} {remainingTimeInDays:F4} {narrowingFactor:F4}) CUR > MIN ({remainingTimeInDays > minRetentionPeriodForSegmentInDays}) " + $"ID: ({segment.Folder().Media.Id:N}) " + $"FFT: ([{minFfsTime:G} -- {minFlsTime:G}]) FFID {bestDateFileId:N} ");
             }
             ArchiveLogger.Log(builder.ToString());
         }

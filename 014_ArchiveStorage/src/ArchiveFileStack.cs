@@ -8,7 +8,7 @@ namespace ArchiveStorage
     /// _neighborNodes maps each address to the next, _bidirectionalLinks maps each to the previous,
     /// and _checksumsHash gives fast membership tests.
     /// </summary>
-    internal class ArchiveFileStack : IItemCollection
+    internal class ArchiveFileStack
     {
         #region Fields
 
@@ -116,9 +116,9 @@ namespace ArchiveStorage
         /// <summary>
         /// Oldest file (the head), or null when the sequence is empty.
         /// </summary>
-        public ArchivePointer Items()
+        public ArchivePointer Items
         {
-            {
+            get {
                 if ( _checksums.Count == 0 )
                 {
                     return null;
@@ -131,9 +131,9 @@ namespace ArchiveStorage
         /// <summary>
         /// Newest file (the tail), or null when the sequence is empty.
         /// </summary>
-        public ArchivePointer Parent()
+        public ArchivePointer Parent
         {
-            {
+            get {
                 if ( _checksums.Count == 0 )
                 {
                     return null;
@@ -144,9 +144,9 @@ namespace ArchiveStorage
             }
         }
 
-        public int FrameCount()
+        public int FrameCount
         {
-            {
+            get {
                 return _checksums.Count;
             }
         }
@@ -155,9 +155,9 @@ namespace ArchiveStorage
         /// Yields files from oldest to newest, silently skipping any whose drive has no lock in the
         /// lock manager.
         /// </summary>
-        public IEnumerable<ArchivePointer> ForwardFrames()
+        public IEnumerable<ArchivePointer> ForwardFrames
         {
-            {
+            get {
                 foreach (IntPtr address in _checksums)
                 {
                     var container = (IFileContainer)EntryRecord.Read(address);
@@ -175,9 +175,9 @@ namespace ArchiveStorage
         /// <summary>
         /// Newest to oldest, with the same drive-lock filter as ForwardFrames.
         /// </summary>
-        public IEnumerable<ArchivePointer> BackwardFrames()
+        public IEnumerable<ArchivePointer> BackwardFrames
         {
-            {
+            get {
                 for (var index = _checksums.Count - 1; index >= 0; index--)
                 {
                     IntPtr chunkId = _checksums[index];

@@ -21,7 +21,7 @@ namespace ArchiveStorage
         {
             // Size is the header, the key, an int count and every entry record in turn; an index
             // with no pointers is just the first three.
-            int v = ArchiveDescriptionInfos.Primitives.GetHeaderSize()
+            int v = ArchiveCommon.HeaderCodec.GetHeaderSize()
                     + this.Key.GetSize()
                     + sizeof(int)
                     + this

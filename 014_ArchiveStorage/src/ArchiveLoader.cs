@@ -370,9 +370,9 @@ namespace ArchiveStorage
 		/// </summary>
 		private static int CompareByFileDate(ArchivePointer first, ArchivePointer second)
 		{
-			TimedPosition header = first.File.FileHeader.StartPosition;
-			DateTime time = header.Time();
-			return time.CompareTo(second.File.FileHeader.StartPosition.Time());
+			TimedPosition header = first.Container.FileHeader.Name;
+			DateTime time = header.Time;
+			return time.CompareTo(second.Container.FileHeader.Name.Time);
 		}
 	}
 }

@@ -34,7 +34,7 @@ namespace ArchiveStorage
         public int GetSize()
         {
             // Header size plus 32 bytes for the two 16-byte GUIDs.
-            return ArchiveDescriptionInfos.Primitives.GetHeaderSize() + 32;
+            return ArchiveCommon.HeaderCodec.GetHeaderSize() + 32;
         }
 
         /// <summary>

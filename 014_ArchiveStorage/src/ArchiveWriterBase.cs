@@ -224,9 +224,9 @@ namespace ArchiveStorage
 			Repository().Insert(createResult.Result);
             // The offset and the size tracker both receive the new file's creation ticks for its
             // drive.
-            var lastFileCreationGlobalTicks = createResult.Result.Data.FileHeader.CreationTicks;
-            FileIndex.SetOffset(createResult.Result.Data.FileInitializer.DriveId, lastFileCreationGlobalTicks);
-            DriveSizeTracker.SetSize(createResult.Result.Data.FileInitializer.DriveId, lastFileCreationGlobalTicks);
+            var lastFileCreationGlobalTicks = createResult.Result.Container.FileHeader.Length;
+            FileIndex.SetOffset(createResult.Result.Container.FileInitializer.DriveId, lastFileCreationGlobalTicks);
+            DriveSizeTracker.SetSize(createResult.Result.Container.FileInitializer.DriveId, lastFileCreationGlobalTicks);
             stopwatch.Stop("FilesCache.AddFile(createResult.File)");
             return createResult;
         }
@@ -246,7 +246,7 @@ namespace ArchiveStorage
             var expiredFiles = Repository().Query(GetRetentionPeriod(), storageDrives);
             // Expired files are grouped by drive so each drive's executor deletes only its own
             // files. Files on a drive without an executor are left in place.
-            foreach (var driveFiles in expiredFiles.GroupBy((ArchivePointer file) => file.Data.FileInitializer.DriveId))
+            foreach (var driveFiles in expiredFiles.GroupBy((ArchivePointer file) => file.Container.FileInitializer.DriveId))
             {
                 var driveId = driveFiles.Key;
                 // The list is built before the lambda captures it, because the deletion runs later

@@ -157,8 +157,8 @@ namespace ArchiveStorage {
         /// </summary>
         public static int WriteArchiveKey(ArchiveKey key, byte[] buffer, int offset) {
             int position = offset;
-            ArchiveDescriptionInfos.Primitives.WriteHeader(buffer, ref position, ArchiveKey.GetSerializedSize());
-            ArchiveDescriptionInfos.DriveKey media = key.Media;
+            ArchiveCommon.HeaderCodec.WriteHeader(buffer, ref position, ArchiveKey.GetSerializedSize());
+            ArchiveCommon.ArchiveKey media = key.Media;
             position += WriteInt((int)media.ArchiveType, buffer, position);
             position += WriteInt((int)media.MediaType, buffer, position);
             position += WriteGuid(media.Id, buffer, position);
@@ -172,7 +172,7 @@ namespace ArchiveStorage {
         public static int ReadArchiveKey(byte[] buffer, int offset, out ArchiveKey key) {
             int position = offset;
             int size=default;
-            ArchiveDescriptionInfos.Primitives.ReadHeader(buffer, ref position, ref size);
+            ArchiveCommon.HeaderCodec.ReadHeader(buffer, ref position, ref size);
             int archiveTypeValue;
             position += ReadInt(buffer, position, out archiveTypeValue);
             // Enum values are cast without a range check, so unknown numbers pass through as they
@@ -195,7 +195,7 @@ namespace ArchiveStorage {
         }
         public static int WriteFileDescriptor(FileLocation location, byte[] buffer, int offset) {
             int position = offset;
-            ArchiveDescriptionInfos.Primitives.WriteHeader(buffer, ref position, FileLocation.ComputeSize());
+            ArchiveCommon.HeaderCodec.WriteHeader(buffer, ref position, FileLocation.ComputeSize());
             position += WriteGuid(location.FileId, buffer, position);
             position += WriteArchiveKey(location.Description, buffer, position);
             position += WriteGuid(location.DriveId, buffer, position);
@@ -205,7 +205,7 @@ namespace ArchiveStorage {
         public static int ReadFileDescriptor(byte[] buffer, int offset, out FileLocation location) {
             int position = offset;
             int size=default;
-            ArchiveDescriptionInfos.Primitives.ReadHeader(buffer, ref position, ref size);
+            ArchiveCommon.HeaderCodec.ReadHeader(buffer, ref position, ref size);
             Guid fileId;
             position += ReadGuid(buffer, position, out fileId);
             ArchiveKey description;
@@ -222,7 +222,7 @@ namespace ArchiveStorage {
         /// </summary>
         public static int WriteDateStamp(TimedPosition stamp, byte[] buffer, int offset) {
             int position = offset;
-            position += WriteLong(stamp.Time().ToBinary(), buffer, position);
+            position += WriteLong(stamp.Time.ToBinary(), buffer, position);
             position += WriteLong(stamp.Offset, buffer, position);
             return position - offset;
         }
@@ -238,7 +238,7 @@ namespace ArchiveStorage {
         }
         public static int WritePoint(Point2D point, byte[] buffer, int offset) {
             int position = offset;
-            ArchiveDescriptionInfos.Primitives.WriteHeader(buffer, ref position, point.SerializedSize());
+            ArchiveCommon.HeaderCodec.WriteHeader(buffer, ref position, point.SerializedSize());
             position += WriteDouble(point.X, buffer, position);
             position += WriteDouble(point.Y, buffer, position);
             return position - offset;
@@ -246,7 +246,7 @@ namespace ArchiveStorage {
         public static int ReadPoint(byte[] buffer, int offset, out Point2D point) {
             int position = offset;
             int size=default;
-            ArchiveDescriptionInfos.Primitives.ReadHeader(buffer, ref position, ref size);
+            ArchiveCommon.HeaderCodec.ReadHeader(buffer, ref position, ref size);
             double x;
             position += ReadDouble(buffer, position, out x);
             double y;
@@ -260,7 +260,7 @@ namespace ArchiveStorage {
         /// </summary>
         public static int WriteFileHeader(HeaderInfo header, byte[] buffer, int offset) {
             int position = offset;
-            ArchiveDescriptionInfos.Primitives.WriteHeader(buffer, ref position, header.ComputeSize());
+            ArchiveCommon.HeaderCodec.WriteHeader(buffer, ref position, header.ComputeSize());
             position += WriteDateStamp(header.Name, buffer, position);
             position += WriteDateStamp(header.Category, buffer, position);
             position += WriteLong(header.Length, buffer, position);
@@ -272,7 +272,7 @@ namespace ArchiveStorage {
         public static int ReadFileHeader(byte[] buffer, int offset, out HeaderInfo header) {
             int position = offset;
             int size=default;
-            ArchiveDescriptionInfos.Primitives.ReadHeader(buffer, ref position, ref size);
+            ArchiveCommon.HeaderCodec.ReadHeader(buffer, ref position, ref size);
             TimedPosition name;
             position += ReadDateStamp(buffer, position, out name);
             TimedPosition category;
@@ -296,7 +296,7 @@ namespace ArchiveStorage {
         /// </summary>
         public static int WriteFileBody(ArchiveDirectory directory, byte[] buffer, int offset) {
             int position = offset;
-            ArchiveDescriptionInfos.Primitives.WriteHeader(buffer, ref position, directory.ComputeSize());
+            ArchiveCommon.HeaderCodec.WriteHeader(buffer, ref position, directory.ComputeSize());
             position += WriteInt(directory.Names.Length, buffer, position);
             foreach (TimedPosition name in directory.Names) {
                 position += WriteDateStamp(name, buffer, position);
@@ -310,7 +310,7 @@ namespace ArchiveStorage {
         public static int ReadFileBody(byte[] buffer, int offset, out ArchiveDirectory directory) {
             int position = offset;
             int size=default;
-            ArchiveDescriptionInfos.Primitives.ReadHeader(buffer, ref position, ref size);
+            ArchiveCommon.HeaderCodec.ReadHeader(buffer, ref position, ref size);
             int nameCount;
             position += ReadInt(buffer, position, out nameCount);
             // Each name stamp takes 16 bytes, two longs, so 16 is the smallest possible footprint
@@ -336,7 +336,7 @@ namespace ArchiveStorage {
             int position = offset;
             // A record block holds both the entry and its directory, so the header size is the sum
             // of the two.
-            ArchiveDescriptionInfos.Primitives.WriteHeader(buffer, ref position, record.ComputeSize() + directory.ComputeSize());
+            ArchiveCommon.HeaderCodec.WriteHeader(buffer, ref position, record.ComputeSize() + directory.ComputeSize());
             position += WriteFileDescriptor(record.FileInitializer, buffer, position);
             position += WriteInt((int)record.GetStatus(), buffer, position);
             position += WriteFileHeader(record.FileHeader, buffer, position);
@@ -350,7 +350,7 @@ namespace ArchiveStorage {
         public static int ReadFileRecord(byte[] buffer, int offset, out nint handle, out ArchiveDirectory directory, out Guid driveId) {
             int position = offset;
             int size=default;
-            ArchiveDescriptionInfos.Primitives.ReadHeader(buffer, ref position, ref size);
+            ArchiveCommon.HeaderCodec.ReadHeader(buffer, ref position, ref size);
             FileLocation location;
             position += ReadFileDescriptor(buffer, position, out location);
             driveId = location.DriveId;
@@ -365,7 +365,7 @@ namespace ArchiveStorage {
         }
         public static int WriteGuidPair(IndexKey key, byte[] buffer, int offset) {
             int position = offset;
-            ArchiveDescriptionInfos.Primitives.WriteHeader(buffer, ref position, key.GetSize());
+            ArchiveCommon.HeaderCodec.WriteHeader(buffer, ref position, key.GetSize());
             position += WriteGuid(key.indexId, buffer, position);
             position += WriteGuid(key.folderId, buffer, position);
             return position - offset;
@@ -373,7 +373,7 @@ namespace ArchiveStorage {
         public static int ReadGuidPair(byte[] buffer, int offset, out IndexKey key) {
             int position = offset;
             int size=default;
-            ArchiveDescriptionInfos.Primitives.ReadHeader(buffer, ref position, ref size);
+            ArchiveCommon.HeaderCodec.ReadHeader(buffer, ref position, ref size);
             Guid indexId;
             position += ReadGuid(buffer, position, out indexId);
             Guid folderId;
@@ -389,7 +389,7 @@ namespace ArchiveStorage {
             int position = offset;
             // The declared size adds the index size to the sum of every directory's size, because
             // the directories are written inside the same block.
-            ArchiveDescriptionInfos.Primitives.WriteHeader(buffer, ref position, index.CalculateSerializedSize() + directories.Sum((ArchiveDirectory fileLink) => fileLink.ComputeSize()));
+            ArchiveCommon.HeaderCodec.WriteHeader(buffer, ref position, index.CalculateSerializedSize() + directories.Sum((ArchiveDirectory fileLink) => fileLink.ComputeSize()));
             position += WriteGuidPair(index.Key, buffer, position);
             position += WriteInt(index.GetFilePointers().Length, buffer, position);
             for (int fileIndex=0;fileIndex<index.GetFilePointers().Length;fileIndex++) {
@@ -401,7 +401,7 @@ namespace ArchiveStorage {
         public static int ReadFileCollection(byte[] buffer, int offset, Guid driveId, out ArchiveIndex index, out ArchiveDirectory[] directories) {
             int position = offset;
             int size=default;
-            ArchiveDescriptionInfos.Primitives.ReadHeader(buffer, ref position, ref size);
+            ArchiveCommon.HeaderCodec.ReadHeader(buffer, ref position, ref size);
             IndexKey key;
             position += ReadGuidPair(buffer, position, out key);
             int count;
@@ -427,7 +427,7 @@ namespace ArchiveStorage {
         }
         public static int WriteMediaCatalog(SerializedCache cache, byte[] buffer, int offset) {
             int position = offset;
-            ArchiveDescriptionInfos.Primitives.WriteHeader(buffer, ref position, cache.GetSerializedSize());
+            ArchiveCommon.HeaderCodec.WriteHeader(buffer, ref position, cache.GetSerializedSize());
             position += WriteInt(cache.GetEntries().Length, buffer, position);
             // Entries are written as key and value pairs in enumeration order, and
             // ReadMediaCatalog restores them in that same order.
@@ -442,7 +442,7 @@ namespace ArchiveStorage {
         public static int ReadMediaCatalog(byte[] buffer, int offset, out SerializedCache cache) {
             int position = offset;
             int size=default;
-            ArchiveDescriptionInfos.Primitives.ReadHeader(buffer, ref position, ref size);
+            ArchiveCommon.HeaderCodec.ReadHeader(buffer, ref position, ref size);
             int count;
             position += ReadInt(buffer, position, out count);
             // Negative counts are rejected here, before the array is allocated.
@@ -460,7 +460,7 @@ namespace ArchiveStorage {
         }
         public static int WriteMediaEntry(StreamInfo stream, byte[] buffer, int offset) {
             int position = offset;
-            ArchiveDescriptionInfos.Primitives.WriteHeader(buffer, ref position, stream.GetSerializedSize());
+            ArchiveCommon.HeaderCodec.WriteHeader(buffer, ref position, stream.GetSerializedSize());
             position += WritePoint(stream.ArchiveType, buffer, position);
             position += WriteGuid(stream.MediaId, buffer, position);
             position += WriteString(stream.Name, buffer, position);
@@ -469,7 +469,7 @@ namespace ArchiveStorage {
         public static int ReadMediaEntry(byte[] buffer, int offset, out StreamInfo stream) {
             int position = offset;
             int size=default;
-            ArchiveDescriptionInfos.Primitives.ReadHeader(buffer, ref position, ref size);
+            ArchiveCommon.HeaderCodec.ReadHeader(buffer, ref position, ref size);
             Point2D archiveType;
             position += ReadPoint(buffer, position, out archiveType);
             Guid mediaId;
@@ -483,7 +483,7 @@ namespace ArchiveStorage {
         }
         public static int WriteArchiveReference(FolderLocation location, byte[] buffer, int offset) {
             int position = offset;
-            ArchiveDescriptionInfos.Primitives.WriteHeader(buffer, ref position, location.GetSerializedSize());
+            ArchiveCommon.HeaderCodec.WriteHeader(buffer, ref position, location.GetSerializedSize());
             position += WriteArchiveKey(location.Drive, buffer, position);
             position += WriteGuid(location.FolderId, buffer, position);
             return position - offset;
@@ -491,7 +491,7 @@ namespace ArchiveStorage {
         public static int ReadArchiveReference(byte[] buffer, int offset, out FolderLocation location) {
             int position = offset;
             int size=default;
-            ArchiveDescriptionInfos.Primitives.ReadHeader(buffer, ref position, ref size);
+            ArchiveCommon.HeaderCodec.ReadHeader(buffer, ref position, ref size);
             ArchiveKey drive;
             position += ReadArchiveKey(buffer, position, out drive);
             Guid folderId;
@@ -504,7 +504,7 @@ namespace ArchiveStorage {
         /// </summary>
         public static int WriteArchiveIndex(FolderIndex index, byte[] buffer, int offset) {
             int position = offset;
-            ArchiveDescriptionInfos.Primitives.WriteHeader(buffer, ref position, index.GetByteLength());
+            ArchiveCommon.HeaderCodec.WriteHeader(buffer, ref position, index.GetByteLength());
             position += WriteArchiveReference(index.Folder, buffer, position);
             position += WriteInt(index.FileIds.Length, buffer, position);
             foreach (Guid fileId in index.FileIds) {
@@ -515,7 +515,7 @@ namespace ArchiveStorage {
         public static int ReadArchiveIndex(byte[] buffer, int offset, out FolderIndex index) {
             int position = offset;
             int size=default;
-            ArchiveDescriptionInfos.Primitives.ReadHeader(buffer, ref position, ref size);
+            ArchiveCommon.HeaderCodec.ReadHeader(buffer, ref position, ref size);
             FolderLocation folder;
             position += ReadArchiveReference(buffer, position, out folder);
             int count;
@@ -611,7 +611,7 @@ namespace ArchiveStorage {
         /// Gives the header size plus two 8-byte doubles.
         /// </summary>
         public int SerializedSize() {
-            return ArchiveDescriptionInfos.Primitives.HeaderSize()+16;
+            return ArchiveCommon.HeaderCodec.HeaderSize()+16;
         }
         /// <summary>
         /// The comparison is exact, through double.Equals, and Tolerance is not used. double.Equals

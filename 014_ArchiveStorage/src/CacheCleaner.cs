@@ -119,7 +119,7 @@ namespace ArchiveStorage
 		{
 			lock (pendingLocker)
 			{
-				var size = infoForDelete.FileData.FileHeader.FileSize;
+				var size = infoForDelete.Container.FileHeader.Length;
 				usageTally.AddUsage(drive, size);
 
 				pendingDeletions.Add(new PendingDeletion
@@ -211,7 +211,7 @@ namespace ArchiveStorage
 				// before removing a frame.
 				lock (cacheForDescription.Owner())
 				{
-					foreach(var info in cacheForDescription.ForwardFrames())
+					foreach(var info in cacheForDescription.ForwardFrames)
 					{
 						if(ArchiveChecks.IsFileBusy(info))
 							continue;
@@ -220,7 +220,7 @@ namespace ArchiveStorage
 							continue;
 
 						var time = DateTime.UtcNow;
-						var createTime = info.FileData.FileHeader.CreateTime.ToDateTime();
+						var createTime = info.Container.FileHeader.Name.Time;
 
 						var thisCacheTimeIsOverdue = IsTimeOverdue(createTime, time, cacheForDescription.Frames());
 
@@ -249,7 +249,7 @@ namespace ArchiveStorage
 
 			lock (cacheForDescription.Owner())
 			{
-				foreach(var info in cacheForDescription.ForwardFrames())
+				foreach(var info in cacheForDescription.ForwardFrames)
 				{
 					if(ArchiveChecks.IsFileBusy(info))
 						continue;
@@ -257,7 +257,7 @@ namespace ArchiveStorage
 						continue;
 
 					var time = DateTime.UtcNow;
-					var createTime = info.FileData.FileHeader.CreateTime.ToDateTime();
+					var createTime = info.Container.FileHeader.Name.Time;
 
 					var thisCacheTimeIsOverdue = IsTimeOverdue(createTime, time, cacheForDescription.Frames());
 
@@ -265,7 +265,7 @@ namespace ArchiveStorage
 					if(onlyUncompressed != thisCacheTimeIsOverdue)
 						break;
 
-					var drive = drives.FirstOrDefault(storage => storage.Drive().DriveId == info.FileData.FileInitializer.DriveId);
+					var drive = drives.FirstOrDefault(storage => storage.Drive().DriveId == info.Container.FileInitializer.DriveId);
 
 					// Without a matching drive the file cannot be credited, so the attempt fails
 					// rather than trying later frames.

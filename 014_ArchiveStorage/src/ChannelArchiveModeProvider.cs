@@ -34,7 +34,7 @@ namespace ArchiveStorage
 				if (_commonConfig == null)
 					return Gardalor.Config.ChannelArchiveModes.Standart;
 
-				SecChannel channel = _commonConfig.ChannelsConfig.GetChannel(archiveKey.ChannelId);
+				SecChannel channel = _commonConfig.ChannelsConfig.GetChannel(archiveKey.Id);
 				if (channel == null)
 					return Gardalor.Config.ChannelArchiveModes.Standart;
 

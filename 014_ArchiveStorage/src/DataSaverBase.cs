@@ -5,6 +5,7 @@ using Gardalor;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
 using Gardalor.Archiving.InteractiveSearch;
+using CommonTools.DataQueue;
 
 namespace ArchiveStorage
 {

@@ -29,12 +29,12 @@ namespace ArchiveStorage
 
             if (!CheckDatabaseState(_Maintance))
             {
-                throw new BackupStepException("Failed to check database state on file " + _Maintance.Name());
+                throw new BackupStepException("Failed to check database state on file " + _Maintance.Name);
             }
 
             if (!CreateDatabaseBackup(_Maintance))
             {
-                throw new BackupStepException("Failed to backup database file " + _Maintance.Name());
+                throw new BackupStepException("Failed to backup database file " + _Maintance.Name);
             }
         }
 
@@ -46,7 +46,7 @@ namespace ArchiveStorage
             }
             catch (Exception ex)
             {
-                _Log.LogErrorFormat(ex, "Error occured during old backups remove " + a.Name());
+                _Log.LogErrorFormat(ex, "Error occured during old backups remove " + a.Name);
             }
         }
 
@@ -63,7 +63,7 @@ namespace ArchiveStorage
 
                 if (needRecover)
                 {
-                    _Log.LogInfo("Check database files completed.The file needs recovery: " + a.Name());
+                    _Log.LogInfo("Check database files completed.The file needs recovery: " + a.Name);
 
                     return false;
                 }
@@ -72,22 +72,22 @@ namespace ArchiveStorage
             }
             catch (DatabaseBackupException ex)
             {
-                _Log.LogErrorFormat(ex, string.Format("State corrupted for file {0} : {1}", a.Name(), ex.Type()));
+                _Log.LogErrorFormat(ex, string.Format("State corrupted for file {0} : {1}", a.Name, ex.Type()));
 
                 var result = TryFixCorruptedState(a, ex);                
 
-                _Log.LogTraceFormat(string.Format("File {0} restored from state {1} with result : {2}", a.Name(), ex.Type(), result));
+                _Log.LogTraceFormat(string.Format("File {0} restored from state {1} with result : {2}", a.Name, ex.Type(), result));
 
                 if (!result)
                 {
-                    _Log.LogInfo("Check database files completed.The file needs recovery: " + a.Name());
+                    _Log.LogInfo("Check database files completed.The file needs recovery: " + a.Name);
 
                     return false;
                 }
             }
             catch (Exception ex)
             {
-                _Log.LogErrorFormat(ex, "An error occurred when checking the file " + a.Name());
+                _Log.LogErrorFormat(ex, "An error occurred when checking the file " + a.Name);
             }
 
             _Log.LogWarningFormatDefault("Check the database files completed successfully");
@@ -101,7 +101,7 @@ namespace ArchiveStorage
         /// </summary>
         private bool CreateDatabaseBackup(IFileEntryInfo a)
         {
-            if (a.IsEncrypted())
+            if (a.IsEncrypted)
             {
                 try
                 {
@@ -121,11 +121,11 @@ namespace ArchiveStorage
                         throw;
                     }
 
-                    _Log.LogErrorFormat(ex, string.Format("State corrupted for file {0} : {1}", a.Name(), ex.Type()));
+                    _Log.LogErrorFormat(ex, string.Format("State corrupted for file {0} : {1}", a.Name, ex.Type()));
 
                     var result = TryFixCorruptedState(a, ex);
 
-                    _Log.LogTraceFormat(string.Format("File {0} restored from state {1} with result : {2}", a.Name(), ex.Type(), result));
+                    _Log.LogTraceFormat(string.Format("File {0} restored from state {1} with result : {2}", a.Name, ex.Type(), result));
 
                     // A successful repair counts as a successful backup even though the backup
                     // steps did not finish.
@@ -136,7 +136,7 @@ namespace ArchiveStorage
                 }
                 catch (Exception ex)
                 {
-                    _Log.LogErrorFormat(ex, "Could not execute a backup procedure for a file " + a.Name());
+                    _Log.LogErrorFormat(ex, "Could not execute a backup procedure for a file " + a.Name);
 
                     return false;
                 }
@@ -149,15 +149,15 @@ namespace ArchiveStorage
 
         private void BackupLevelFileBeforeBackup(IFileEntryInfo a)
         {
-            if (a.IsCompressed()) { a.CanShare(0); }
+            if (a.IsCompressed) { a.CanShare(0); }
 
             if (!_Backup.CanOpen(a)) { return; }
 
             _Backup.RemoveBackupsWithEmptyLevel(a, 0);
 
-            if (!a.IsShared()) { return; }
+            if (!a.IsShared) { return; }
 
-            if (a.IsShared()) { a.CanRead(0); }
+            if (a.IsShared) { a.CanRead(0); }
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace ArchiveStorage
                 }
                 catch (Exception ex1)
                 {
-                    _Log.LogErrorFormat(ex1, "Failed to restore state for file " + a.Name());
+                    _Log.LogErrorFormat(ex1, "Failed to restore state for file " + a.Name);
 
                     return false;
                 }
@@ -247,7 +247,7 @@ namespace ArchiveStorage
                 }
                 catch (Exception ex1)
                 {
-                    _Log.LogErrorFormat(ex1, "Failed to restore state for file " + a.Name());
+                    _Log.LogErrorFormat(ex1, "Failed to restore state for file " + a.Name);
 
                     return false;
                 }

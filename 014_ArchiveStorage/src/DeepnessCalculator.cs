@@ -52,7 +52,7 @@ namespace ArchiveStorage
 
                 _totalInternalGapSize += GetFileDeepnessInDays(lastFile);
 
-                var gap = GetGapInDays(lastFile, fileName.File, _maxGap);
+                var gap = GetGapInDays(lastFile, fileName.Container, _maxGap);
 
                 _totalInternalGapSize += gap;
             }
@@ -60,7 +60,7 @@ namespace ArchiveStorage
 
         public void RemoveFile(ArchivePointer fileName)
         {
-            var file = fileName.File;
+            var file = fileName.Container;
 
             var fileId = _fileHandles.IndexOf(fileName.Address);
             if (fileId == -1)
@@ -106,8 +106,8 @@ namespace ArchiveStorage
         {
             try
             {
-                var dtEndTime = a.FileHeader.EndTime.Time();
-                double numer = dtEndTime.Subtract(a.FileHeader.BeginTime.Time()).TotalDays;
+                var dtEndTime = a.FileHeader.Category.Time;
+                double numer = dtEndTime.Subtract(a.FileHeader.Name.Time).TotalDays;
                 return Math.Max(0, numer);
             }
             catch (ArgumentOutOfRangeException exception)
@@ -127,8 +127,8 @@ namespace ArchiveStorage
         {
             try
             {
-                var dt2BeginTime = dr2.FileHeader.BeginTime.Time();
-                var numer = dt2BeginTime.Subtract(dr1.FileHeader.EndTime.Time()).TotalDays;
+                var dt2BeginTime = dr2.FileHeader.Name.Time;
+                var numer = dt2BeginTime.Subtract(dr1.FileHeader.Category.Time).TotalDays;
                 numer = Math.Max(0, numer);
                 if (numer >= maxGap)
                     numer = 0;
@@ -147,7 +147,7 @@ namespace ArchiveStorage
         {
             try
             {
-                var numer = dtNow.Subtract(a.FileHeader.EndTime.Time()).TotalDays;
+                var numer = dtNow.Subtract(a.FileHeader.Category.Time).TotalDays;
                 numer = Math.Max(0, numer);
                 if (numer >= maxGap)
                     numer = 0;

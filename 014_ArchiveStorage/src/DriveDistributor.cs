@@ -135,7 +135,7 @@ namespace ArchiveStorage
 
             // GetEarliest may return null; the method then falls back to MinValue, the same marker
             // used for "unknown".
-            var resultTime = ArchiveDescriptionInfos.ExpiryRules.GetEarliest(driveIndexTime, driveRecordingTime);
+            var resultTime = ArchiveCommon.TimeHelper.MinTime(driveIndexTime, driveRecordingTime);
             if (resultTime != null)
             {
                 return (DateTime)resultTime;

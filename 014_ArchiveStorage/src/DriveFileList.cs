@@ -35,7 +35,7 @@ namespace ArchiveStorage
             if ( Enumerable.Any(_checksums) )
             {
                 var chunk = EntryRecord.Read(_checksums[0]);
-                minFfs = chunk.FileHeader.FirstFrame.Time();
+                minFfs = chunk.FileHeader.Name.Time;
                 return true;
             }
 

@@ -938,6 +938,13 @@ namespace ArchiveStorage
             return 0;
         }
 
+        public override int SearchFramePartsToArray(Guid aLogicalDriveId, InteractiveSearchParams aParams, out FramePartLink[] aArray)
+        {
+            int count = SearchFrameParts(aLogicalDriveId, aParams, out var list);
+            aArray = list.ToArray();
+            return count;
+        }
+
         private List<FramePartLink> SearchForMovingObjectTrajectoriesMult(Guid aLogicalDriveId, InteractiveSearchParams aParams)
         {
             InteractiveSearchChannelParams tmpChannelParams = aParams.ChannelParams[0];
@@ -1005,7 +1012,7 @@ namespace ArchiveStorage
                 {
                     var trackSearch = TrackSearchProvider.Create(false);
                     var createMDataTable = EventRecordConverter.ToStoredEvents(
-                        ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EcptRs[trackSearch.EventTypeId()]), true);
+                        ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EcptRs[trackSearch.EventTypeId]), true);
 
                     if (EnsureTablePrepared(cmd, srcId, createMDataTable) == false)
                     {
@@ -1019,7 +1026,7 @@ namespace ArchiveStorage
                     // The search procedure is installed only if EnsureIndexCreated cannot find it.
                     // The name is not cached after installation, so the next call checks the
                     // database again.
-                    if (EnsureIndexCreated(cmd, srcId, createMDataTable, trackSearch.ProcedureName()) == false)
+                    if (EnsureIndexCreated(cmd, srcId, createMDataTable, trackSearch.ProcedureName) == false)
                     {
                         trackSearch.InstallProcedure(cmd, srcId, createMDataTable);
                     }
@@ -1039,7 +1046,7 @@ namespace ArchiveStorage
                         while (createMDataTable.ReadNextRow(dr))
                         {
                             var rec = EventRecordConverter.ToRecordSet(createMDataTable);
-                            CoreEvent aFrame = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EcptRs[trackSearch.EventTypeId()],
+                            CoreEvent aFrame = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EcptRs[trackSearch.EventTypeId],
                                                                                                    rec, true);
                             var mObj = (TrackElementEvent) aFrame.RawEvent;
                             // The stored X and Y are the rectangle centre, so this converts them

@@ -112,8 +112,8 @@ namespace ArchiveStorage
 				if (GetVerboseLogging())
 				{
 					// This lookup throws if the file's key is not in the dictionary.
-					IFrameSequence current = archives[file.File.FileInitializer.Description];
-					ArchiveLogs.DebugLog.Debug($"Delete {file.File.FileInitializer.FileId}, Depness={current.Frames().X:F1}, TotalFiles={current.FrameCount()}, File LiveTime={(DateTime.UtcNow-file.File.FileHeader.EndTime.ToDateTime()).TotalDays:f1}");
+					IFrameSequence current = archives[file.Container.FileInitializer.Description];
+					ArchiveLogs.DebugLog.Debug($"Delete {file.Container.FileInitializer.FileId}, Depness={current.Frames().X:F1}, TotalFiles={current.FrameCount}, File LiveTime={(DateTime.UtcNow-file.Container.FileHeader.Category.Time).TotalDays:f1}");
 				}
 			}
 		}
@@ -128,7 +128,7 @@ namespace ArchiveStorage
 			IFrameSequence files;
 			lock (syncLock)
 			{
-				ArchiveKey desctiption = file.File.FileInitializer.Description;
+				ArchiveKey desctiption = file.Container.FileInitializer.Description;
 				// Files of unknown keys are ignored rather than registered.
 				if (this.archives.TryGetValue(desctiption, out files) == false)
 				{
@@ -148,7 +148,7 @@ namespace ArchiveStorage
 				files.AddFrame(file);
 				if (GetVerboseLogging())
 				{
-					ArchiveLogs.DebugLog.Debug($"Add {file.File.FileInitializer.FileId}, Depness={files.Frames().X:F1}, TotalFiles={files.FrameCount()}");
+					ArchiveLogs.DebugLog.Debug($"Add {file.Container.FileInitializer.FileId}, Depness={files.Frames().X:F1}, TotalFiles={files.FrameCount}");
 				}
 			}
 		}
@@ -172,7 +172,7 @@ namespace ArchiveStorage
 				TimeSpan timer = TimeSpan.MaxValue;
 				// Files are scanned newest first; the first file outside the range in the search
 				// direction ends the search at once.
-				foreach (var file in files.BackwardFrames())
+				foreach (var file in files.BackwardFrames)
 				{
 					if (SearchRangeHelper.IsOutsideRange(file, time, direction))
 					{
@@ -199,7 +199,7 @@ namespace ArchiveStorage
 				// file is returned instead of the closest match.
 				if (SearchRangeHelper.IsNoLimit(direction) == false)
 				{
-					return files.ForwardFrames().FirstOrDefault();
+					return files.ForwardFrames.FirstOrDefault();
 				}
 				watch.Stop($"FilesCache.TryFindFile");
 				return nextFile;
@@ -211,7 +211,7 @@ namespace ArchiveStorage
 			IFrameSequence directoryInfo;
 			lock (syncLock)
 			{
-				if (this.archives.TryGetValue(file.File.FileInitializer.Description, out directoryInfo) == false)
+				if (this.archives.TryGetValue(file.Container.FileInitializer.Description, out directoryInfo) == false)
 				{
 					return null;
 				}
@@ -231,7 +231,7 @@ namespace ArchiveStorage
 			IFrameSequence directoryInfo;
 			lock (syncLock)
 			{
-				if (this.archives.TryGetValue(file.File.FileInitializer.Description,out directoryInfo) == false)
+				if (this.archives.TryGetValue(file.Container.FileInitializer.Description,out directoryInfo) == false)
 				{
 					return null;
 				}
@@ -247,11 +247,11 @@ namespace ArchiveStorage
 		}
 		/// <summary>
 		/// Метод на основе данных о файлах, лежащих в памяти, формирует коллекцию описаний сценариев.
-		/// Для каждого сценария, к которому принадлежит хоть один файл, находящийся в памяти, создаётся свой экземпляр <see cref="ArchiveDescriptionInfos.ArchiveDescriptionInfo"/>
+		/// Для каждого сценария, к которому принадлежит хоть один файл, находящийся в памяти, создаётся свой экземпляр <see cref="ArchiveCommon.ArchiveRange"/>
 		/// Данная коллекция чаще всего используется для расчёта архивной глубины и свободного места.
 		/// </summary>
 		/// <returns></returns>
-		public IEnumerable<ArchiveDescriptionInfos.ArchiveDescriptionInfo> Enumerate()
+		public IEnumerable<ArchiveCommon.ArchiveRange> Enumerate()
 		{
 			// Sequences are copied under syncLock so the lazy enumeration below does not hold the
 			// dictionary lock between yields.
@@ -266,7 +266,7 @@ namespace ArchiveStorage
 			{
 				// Empty sequences yield nothing; each info reports first start, latest end, byte
 				// offset and depth relative to now.
-				if (DescriptionInfoWrapper(item, out ArchiveDescriptionInfos.ArchiveDescriptionInfo info))
+				if (DescriptionInfoWrapper(item, out ArchiveCommon.ArchiveRange info))
 				{
 					yield return info;
 				}
@@ -357,7 +357,7 @@ namespace ArchiveStorage
 				// is taken past it.
 				do
 				{
-					if (info.FrameCount() == 0) { break; }
+					if (info.FrameCount == 0) { break; }
 					if (ArchiveChecks.IsFileBusy(info.FirstFrame())) { break; }
 					if (info.GetTimeRatio(DateTime.UtcNow) < maxDeep) { break; }
 					var file = info.FirstFrame();
@@ -370,18 +370,18 @@ namespace ArchiveStorage
 			return files.Any();
 		}
 
-		private static bool DescriptionInfoWrapper(IFrameSequence files, out ArchiveDescriptionInfos.ArchiveDescriptionInfo info)
+		private static bool DescriptionInfoWrapper(IFrameSequence files, out ArchiveCommon.ArchiveRange info)
 		{
 			lock (files.Owner())
 			{
 				info = null;
-				if (files.FrameCount() == 0)
+				if (files.FrameCount == 0)
 				{
 					return false;
 				}
-				DateTime start = files.FirstFrame().File.FileHeader.StartTime.ToDateTime();
-				DateTime end = files.LatestFrame().File.FileHeader.EndTime.ToDateTime();
-				info = new ArchiveDescriptionInfos.ArchiveDescriptionInfo(files.Folder().Media, files.Folder().Index, start, end, files.ByteOffset(), files.GetTimeRatio(DateTime.UtcNow));
+				DateTime start = files.FirstFrame().Container.FileHeader.Name.Time;
+				DateTime end = files.LatestFrame().Container.FileHeader.Category.Time;
+				info = new ArchiveCommon.ArchiveRange(files.Folder().Media, files.Folder().Index, start, end, files.ByteOffset(), files.GetTimeRatio(DateTime.UtcNow));
 				return true;
 			}
 		}
@@ -391,7 +391,7 @@ namespace ArchiveStorage
 			IFrameSequence files;
 			lock (syncLock)
 			{
-				ArchiveKey description = file.File.FileInitializer.Description;
+				ArchiveKey description = file.Container.FileInitializer.Description;
 				// A new key gets its sequence created and registered in the dictionary before the
 				// file is added, all under syncLock, so two threads cannot create two sequences
 				// for one key.
@@ -428,7 +428,7 @@ namespace ArchiveStorage
 			{
 				SlowOperationLogger watch = new SlowOperationLogger(1500);
 				watch.Start();
-				if (mediaDescriptionFiles.FrameCount() == 0)
+				if (mediaDescriptionFiles.FrameCount == 0)
 				{
 					return fragments;
 				}
@@ -436,11 +436,11 @@ namespace ArchiveStorage
 				// startTime and one for files before it.
 				double minDiff = double.MaxValue;
 				double negativeMinDiff = double.MaxValue;
-				foreach (var file in mediaDescriptionFiles.ForwardFrames())
+				foreach (var file in mediaDescriptionFiles.ForwardFrames)
 				{
 					try
 					{
-						double total = file.File.FileHeader.StartTime.ToDateTime().Subtract(startTime).TotalDays;
+						double total = file.Container.FileHeader.Name.Time.Subtract(startTime).TotalDays;
 						if (total >= 0)
 						{
 							minDiff = Math.Min(minDiff, Math.Abs(total));
@@ -460,18 +460,18 @@ namespace ArchiveStorage
 				// away admits later files up to 1.4 days away.
 				minDiff += 1;
 				negativeMinDiff += 1;
-				foreach (var file in mediaDescriptionFiles.ForwardFrames())
+				foreach (var file in mediaDescriptionFiles.ForwardFrames)
 				{
 					try
 					{
-						var archivefile = file.File;
-						double total = archivefile.FileHeader.StartTime.ToDateTime().Subtract(startTime).TotalDays;
+						var archivefile = file.Container;
+						double total = archivefile.FileHeader.Name.Time.Subtract(startTime).TotalDays;
 						// Only files within those windows become fragments, merged with a 120
 						// tolerance passed to AddFragment.
 						if ((total >= 0) && (Math.Abs(total) <= minDiff) || ((total < 0) && (Math.Abs(total) <= negativeMinDiff)))
 						{
-							var archivefragment = new RecordFragment(archivefile.FileHeader.StartTime.ToDateTime(),
-																			archivefile.FileHeader.EndTime.ToDateTime(), ftype);
+							var archivefragment = new RecordFragment(archivefile.FileHeader.Name.Time,
+																			archivefile.FileHeader.Category.Time, ftype);
 							FragmentMerger.AddFragment(fragments, archivefragment, 120d);
 						}
 					}
@@ -507,15 +507,15 @@ namespace ArchiveStorage
 			{
 				SlowOperationLogger watch = new SlowOperationLogger(1500);
 				watch.Start();
-				if (mediaDescriptionFiles.FrameCount() == 0)
+				if (mediaDescriptionFiles.FrameCount == 0)
 				{
 					return archiveDateTimeIntervals;
 				}
-				foreach (var file in mediaDescriptionFiles.ForwardFrames())
+				foreach (var file in mediaDescriptionFiles.ForwardFrames)
 				{
-					var f = file.File;
-					var fstart = f.FileHeader.StartTime.ToDateTime();
-					var fend = f.FileHeader.EndTime.ToDateTime();
+					var f = file.Container;
+					var fstart = f.FileHeader.Name.Time;
+					var fend = f.FileHeader.Category.Time;
 					// A file whose header times are reversed is normalised before the overlap
 					// test.
 					if (fstart > fend)
@@ -615,12 +615,12 @@ namespace ArchiveStorage
 			}
 			lock (fileInfo.Owner())
 			{
-				if (fileInfo.FrameCount() == 0)
+				if (fileInfo.FrameCount == 0)
 				{
 					return false;
 				}
 				// Despite the name, the start time of the first file is returned.
-				startime = fileInfo.FirstFrame().File.FileHeader.StartTime.ToDateTime();
+				startime = fileInfo.FirstFrame().Container.FileHeader.Name.Time;
 			}
 			return true;
 

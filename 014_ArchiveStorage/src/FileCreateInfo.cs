@@ -126,7 +126,7 @@ namespace ArchiveStorage
         public int ComputeSize()
         {
             // The 4 bytes hold the status value between the location and the header.
-            return ArchiveDescriptionInfos.Primitives.GetPrefixSize() + FileLocation.ComputeSize() + 4 + fileHeader.ComputeSize();
+            return ArchiveCommon.HeaderCodec.GetPrefixSize() + FileLocation.ComputeSize() + 4 + fileHeader.ComputeSize();
         }
 
         /// <summary>
@@ -204,7 +204,7 @@ namespace ArchiveStorage
         public int ComputeSize()
         {
             // The 8 bytes hold Length and the two 16s hold FolderId and FileId.
-            return ArchiveDescriptionInfos.Primitives.GetPrefixSize() + Name.Size() + Category.Size() + 8 + 16 + 16 + Attributes.SerializedSize();
+            return ArchiveCommon.HeaderCodec.GetPrefixSize() + Name.Size + Category.Size + 8 + 16 + 16 + Attributes.SerializedSize();
         }
 
         public bool MatchesHeader(object a)

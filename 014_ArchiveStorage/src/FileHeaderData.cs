@@ -23,12 +23,12 @@ namespace ArchiveStorage
         public int ComputeSize()
         {
             // The 4 bytes are the element count written before the names.
-            int num = 0 + ArchiveDescriptionInfos.Primitives.GetPrefixSize() + 4;
+            int num = 0 + ArchiveCommon.HeaderCodec.GetPrefixSize() + 4;
             if (Names.Length != 0)
             {
                 // Every name is assumed to serialize to the size of the first one; for example, 3
                 // names of 12 bytes add 36.
-                num += Names.Length * Names[0].Size();
+                num += Names.Length * Names[0].Size;
             }
 
             // The 4 bytes are the element count written before the blocks.
@@ -76,7 +76,7 @@ namespace ArchiveStorage
         }
     }
 
-    internal class ArchiveHeader : ArchiveDescriptionInfos.RecordBase
+    internal class ArchiveHeader : ArchiveCommon.HeaderRecord
     {
         private int headerTotalLength;
 
@@ -173,7 +173,7 @@ namespace ArchiveStorage
         public void WriteTo(byte[] a, int b)
         {
             int offset = b;
-            ArchiveDescriptionInfos.Primitives.WritePrefix(a, ref offset, GetByteCount());
+            ArchiveCommon.HeaderCodec.WritePrefix(a, ref offset, GetByteCount());
             Buffer.BlockCopy(BitConverter.GetBytes(headerTotalLength), 0, a, offset, 4);
             offset += 4;
             Buffer.BlockCopy(BitConverter.GetBytes(flags), 0, a, offset, 4);
@@ -196,7 +196,7 @@ namespace ArchiveStorage
         {
             int offset = b;
             // The prefix is read only to advance the offset; the field layout after it is fixed.
-            ArchiveDescriptionInfos.Primitives.ReadPrefix(a, ref offset, out int prefixLength);
+            ArchiveCommon.HeaderCodec.ReadPrefix(a, ref offset, out int prefixLength);
             headerTotalLength = BitConverter.ToInt32(a, offset);
             offset += 4;
             flags = BitConverter.ToInt32(a, offset);
@@ -218,7 +218,7 @@ namespace ArchiveStorage
         {
             // The prefix plus 48 bytes of fields: two ints, four longs (position, next position,
             // data offset, timestamp), then two ints.
-            return ArchiveDescriptionInfos.Primitives.GetPrefixSize() + 4 + 4 + 8 + 8 + 8 + 8 + 4 + 4;
+            return ArchiveCommon.HeaderCodec.GetPrefixSize() + 4 + 4 + 8 + 8 + 8 + 8 + 4 + 4;
         }
 
         public bool IsEqualTo(object a)

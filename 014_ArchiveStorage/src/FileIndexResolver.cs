@@ -93,7 +93,7 @@ namespace ArchiveStorage
 		{
 			ArchiveDirectory result = null;
 			IndexKey indexKey;
-			if (archiveIndexGenerator.TryLookup(targetFile.File.FileInitializer, out indexKey))
+			if (archiveIndexGenerator.TryLookup(targetFile.Container.FileInitializer, out indexKey))
 			{
 				ArchiveIndex index = null;
 				try

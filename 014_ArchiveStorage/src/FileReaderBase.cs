@@ -105,7 +105,7 @@ namespace ArchiveStorage
 
 					// Later reads continue from the first segment's head, so ReadNextChunks can
 					// resume from this position.
-					lastReadChunkHeader = currentReader.Segments()[0].
+					lastReadChunkHeader = currentReader.Segments[0].
 						Head.Header;
 
 					return currentReader;
@@ -348,8 +348,8 @@ namespace ArchiveStorage
 
             foreach (var fragment in fragments)
             {
-                if (isForward && (fragment.Time() <= time) ||
-                    !isForward && (fragment.Time() >= time))
+                if (isForward && (fragment.Time <= time) ||
+                    !isForward && (fragment.Time >= time))
                 {
                     // ImportantData returns the first readable header of the matching fragment and
                     // does no timestamp scan.
@@ -496,7 +496,7 @@ namespace ArchiveStorage
                 {
                     // Jump whole fragments until one is at least minIntervalMs from the previous
                     // frame.
-                    if (Math.Abs(previousTime.Value.Subtract(position.Time()).TotalMilliseconds) <
+                    if (Math.Abs(previousTime.Value.Subtract(position.Time).TotalMilliseconds) <
                         minIntervalMs)
                     {
                         if (!TryGetNextPosition(position.Offset, isForward, session,
@@ -595,23 +595,23 @@ namespace ArchiveStorage
 
             // A forward search past the file's last record cannot match here, except for no-limit
             // types.
-            if (time > fileInfo.Category.Time() && isForward &&
+            if (time > fileInfo.Category.Time && isForward &&
                 !SearchRangeHelper.IsNoLimit(type)) {
                 return false;
             }
 
             // Exactly at an edge, plain Forward/Backward need a strictly later or earlier record,
             // so this file is skipped.
-            if (time == fileInfo.Category.Time() && isForward)
+            if (time == fileInfo.Category.Time && isForward)
                 if (type == SearchTypes.Forward || type == SearchTypes.Backward)
                     return false;
 
-            if (time < fileInfo.Name.Time()
+            if (time < fileInfo.Name.Time
                 && !isForward && !SearchRangeHelper.IsNoLimit(type)) {
                 return false;
             }
 
-            if (time == fileInfo.Name.Time() && !isForward)
+            if (time == fileInfo.Name.Time && !isForward)
                 if (type == SearchTypes.Forward || type == SearchTypes.Backward)
                     return false;
 

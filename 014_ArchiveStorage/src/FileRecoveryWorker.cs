@@ -35,16 +35,16 @@ namespace ArchiveStorage
 
             if(!databaseBackupManager.IsHidden(databaseInformation))
             {
-                logger.Info("The file does not require recovery: " + databaseInformation.Name());
+                logger.Info("The file does not require recovery: " + databaseInformation.Name);
                 return;
             }
 
             // Marking as damaged must succeed before restore; otherwise the original could be
             // overwritten unmarked.
             if(!databaseInformation.IsPending()
-                && databaseInformation.IsEncrypted())
+                && databaseInformation.IsEncrypted)
             {
-                logger.Info("Failed to mention the file as damaged: " + databaseInformation.Name());
+                logger.Info("Failed to mention the file as damaged: " + databaseInformation.Name);
                 throw new BackupStepException("Failed to mark original file as corrupted");
             }
 
@@ -54,7 +54,7 @@ namespace ArchiveStorage
             if(checkResult)
             {
                 logger.Warn("We did not have time to go through the entire check cycle." +
-                    "Stopped on " + databaseInformation.Name());
+                    "Stopped on " + databaseInformation.Name);
                 throw new TimeoutException();
             }
 
@@ -68,7 +68,7 @@ namespace ArchiveStorage
             }
             catch(Exception)
             {
-                logger.Info("Failed to restore the file: " + databaseInformation.Name());
+                logger.Info("Failed to restore the file: " + databaseInformation.Name);
                 // A failed or corrupted restore is cleaned up before the exception leaves, so no
                 // half-restored file stays in place.
                 databaseInformation.CanDelete(0);
@@ -79,7 +79,7 @@ namespace ArchiveStorage
 
             if(!databaseBackupManager.IsLocked(databaseInformation))
             {
-                logger.Info("The file is restored with damage: " + databaseInformation.Name());
+                logger.Info("The file is restored with damage: " + databaseInformation.Name);
                 databaseInformation.CanDelete(0);
 
                 throw new BackupStepException("Restored file was corrupted");
@@ -89,11 +89,11 @@ namespace ArchiveStorage
 
             if(!databaseBackupManager.Exists(databaseInformation))
             {
-                logger.Info("Failed to finalize recovery for the file " + databaseInformation.Name());
+                logger.Info("Failed to finalize recovery for the file " + databaseInformation.Name);
                 throw new BackupStepException("Failed to finalize backup");
             }
 
-            logger.Info("The file has been successfully restored: " + databaseInformation.Name());
+            logger.Info("The file has been successfully restored: " + databaseInformation.Name);
         }
 
         private int calculateRemainingTime(int timeout, DateTime startTime)

@@ -22,7 +22,7 @@ namespace ArchiveStorage
         public override void Activate(IFileEntryInfo file, int timeOnFix = 0)
         {
             // Files for which IsEncrypted returns false are skipped without a backup.
-            if(!file.IsEncrypted())
+            if(!file.IsEncrypted)
             {
                 return;
             }
@@ -42,7 +42,7 @@ namespace ArchiveStorage
             }
             catch(Exception ex)
             {
-                logger.Error(ex, $"Failed to create a backup file {file.Name()}");
+                logger.Error(ex, $"Failed to create a backup file {file.Name}");
                 throw;
             }
         }
@@ -50,7 +50,7 @@ namespace ArchiveStorage
         private void CreateIncrementalBackup(IFileEntryInfo file, int timeOnFix)
         {
             string sourceFilePath = file.GetBackupPath();
-            logger.Debug($"We make backup file {file.Name()} ==> {sourceFilePath}");
+            logger.Debug($"We make backup file {file.Name} ==> {sourceFilePath}");
 
             int backupLevel = GetLastBackupLevel(file) + 1;
             var backupFileExtension = file.GetBackupPath();
@@ -66,9 +66,9 @@ namespace ArchiveStorage
             // The level-0 backup is written first to a ".temp" file next to the database and only
             // moved to the backup path after the tool succeeds, so a failed run leaves no partial
             // file at the backup path.
-            string fileBackupPath = file.Name() + ".temp";
+            string fileBackupPath = file.Name + ".temp";
 
-            logger.Debug($"We make backup file {file.Name()} ==> {fileBackupPath}");
+            logger.Debug($"We make backup file {file.Name} ==> {fileBackupPath}");
 
             var backupArguments = BuildBackupArguments(file, fileBackupPath, backupLevel);
             var gbakPath = GetToolPath();
@@ -92,7 +92,7 @@ namespace ArchiveStorage
             {
                 string backupPath = file.GetMimeType();
 
-                logger.Debug($"We restore the file {file.Owner()} <== {backupPath}");
+                logger.Debug($"We restore the file {file.Owner} <== {backupPath}");
 
                 List<string> gbakArguments = BuildRestoreArguments(file);
                 string gbakPath = GetToolPath();
@@ -104,7 +104,7 @@ namespace ArchiveStorage
             }
             catch(Exception ex)
             {
-                logger.Error(ex, $"Could not restore the file {file.Owner()}");
+                logger.Error(ex, $"Could not restore the file {file.Owner}");
                 throw;
             }
         }
@@ -119,7 +119,7 @@ namespace ArchiveStorage
             file.CanWrite(0);
             Activate(file);
 
-            if(file.IsCompressed())
+            if(file.IsCompressed)
             {
                 file.CanShare(0);
             }
@@ -154,14 +154,14 @@ namespace ArchiveStorage
         {
             try
             {
-                logger.Debug($"Unlocking file {file.Name()}");
+                logger.Debug($"Unlocking file {file.Name}");
                 List<string> gfixArguments = BuildUnlockArguments(file);
                 var gfixPath = GetToolPath();
                 RunProcess(gfixPath, gfixArguments, timeOnFix);
             }
             catch(Exception ex)
             {
-                logger.Error(ex, $"File unlock failed: {file.Owner()}");
+                logger.Error(ex, $"File unlock failed: {file.Owner}");
                 throw;
             }
         }
@@ -173,14 +173,14 @@ namespace ArchiveStorage
         {
             try
             {
-                logger.Debug($"Fixating file {file.Name()}");
+                logger.Debug($"Fixating file {file.Name}");
                 List<string> gfixArguments = BuildFixupArguments(file);
                 var gfixPath = GetToolPath();
                 RunProcess(gfixPath, gfixArguments, timeOnFix);
             }
             catch(Exception ex)
             {
-                logger.Error(ex, $"File fixate failed {file.Owner()}");
+                logger.Error(ex, $"File fixate failed {file.Owner}");
                 throw;
             }
         }
@@ -193,7 +193,7 @@ namespace ArchiveStorage
             List<string> arguments = new List<string>();
             arguments.Add("-B");
             arguments.Add(backupLevel.ToString());
-            arguments.Add(file.Name());
+            arguments.Add(file.Name);
             arguments.Add(path);
 
             // Arguments are logged before the user name and password are prepended, so the
@@ -212,7 +212,7 @@ namespace ArchiveStorage
             List<string> arguments = new List<string>();
 
             arguments.Add("-R");
-            arguments.Add(file.Owner());
+            arguments.Add(file.Owner);
 
             var filesForRecovery = file.GetTags();
             // The backup files are ordered by length first and then case-insensitively, so "b.2"
@@ -237,7 +237,7 @@ namespace ArchiveStorage
 
             List<string> arguments = new List<string>();
             arguments.Add("-N");
-            arguments.Add(file.Name());
+            arguments.Add(file.Name);
 
             logger.Debug(string.Format("Unlock options formed: {0}", string.Join(" ", arguments)));
 
@@ -252,7 +252,7 @@ namespace ArchiveStorage
         {
             List<string> arguments = new List<string>();
             arguments.Add("-F");
-            arguments.Add(file.Name());
+            arguments.Add(file.Name);
 
             logger.Debug($"Unlock options formed: {string.Join(" ", arguments)}");
 

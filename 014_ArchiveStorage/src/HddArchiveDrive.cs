@@ -14,7 +14,7 @@ namespace ArchiveStorage
         private readonly Gardalor.NewArchive.StorageDriveInfo storageDriveInfo;
         private readonly IDriveUsageProvider driveUsage;
         private readonly bool isReadonly;
-        private readonly ArchiveDescriptionInfos.StorageContext storageContext;
+        private readonly ArchiveCommon.ArchiveSettings storageContext;
         private readonly int recordingBufferSize;
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace ArchiveStorage
         /// <param name="readonly">Работать с диском исключительно в "чтении"</param>
         /// <exception cref="System.ArgumentNullException">Пустой указатель на любой параметр.</exception>
         public HddArchiveDrive(StorageDriveInfo storageDriveInfo, IDriveUsageProvider occupiedSpace,
-            ArchiveDescriptionInfos.StorageContext storageOccupanceCalculator, int recordingBufferSize, bool @readonly = false)
+            ArchiveCommon.ArchiveSettings storageOccupanceCalculator, int recordingBufferSize, bool @readonly = false)
         {
             if (storageDriveInfo == null)
             {
@@ -493,7 +493,7 @@ namespace ArchiveStorage
             {
                 path = Path.Combine(Drive().StoragePath, archiveUid.ToString("N"),
                     ((int)archiveType).ToString(CultureInfo.InvariantCulture),
-                    mediaType.FormatKey());
+                    mediaType.FormatKey);
                 if (!Directory.Exists(path))
                 {
                     return result;
@@ -530,7 +530,7 @@ namespace ArchiveStorage
             {
                 fidxpath = Path.Combine(Drive().StoragePath, archiveUid.ToString("N"),
                     ((int)archiveType).ToString(CultureInfo.InvariantCulture),
-                    mediaType.FormatKey(),
+                    mediaType.FormatKey,
                     sourceId.ToString("N") + ".fidx");
                 // The folder index is tried first; if it is missing or unreadable, the code falls
                 // back to scanning files in the source folder below.
@@ -563,7 +563,7 @@ namespace ArchiveStorage
             {
                 path = Path.Combine(Drive().StoragePath, archiveUid.ToString("N"),
                     ((int)archiveType).ToString(CultureInfo.InvariantCulture),
-                    mediaType.FormatKey(),
+                    mediaType.FormatKey,
                     sourceId.ToString("N"));
 
                 if (!Directory.Exists(path))

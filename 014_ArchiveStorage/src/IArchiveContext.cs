@@ -7,11 +7,11 @@ namespace ArchiveStorage
    /// </summary>
    internal interface IArchiveContext
    {
-      Guid ContextId { get; }
+      Guid ContextId();
 
-      IArchiveRepository Repository { get; }
+      IArchiveRepository Repository();
 
-      IHandleTable HandleTable { get; }
+      IHandleTable HandleTable();
 
       IArchiveSession OpenSession(ArchivePointer pointer);
 

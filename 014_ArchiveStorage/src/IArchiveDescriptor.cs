@@ -10,12 +10,12 @@ namespace ArchiveStorage
         /// <summary>
         /// Archive ID
         /// </summary>
-        Guid ArchiveId { get; }
+        Guid ArchiveId();
 
         /// <summary>
         /// Is it enabled?
         /// </summary>
-        bool IsEnabled { get; }
+        bool IsEnabled();
 
         /// <summary>
         /// Priority

@@ -22,12 +22,6 @@ namespace ArchiveStorage
       /// Returns the item found for the key near the given time, or creates one.
       /// </summary>
       ArchivePointer FindOrCreate(ArchiveKey key, DateTime time, Gardalor.NewArchive.SearchTypes searchType);
-
-      /// <summary>
-      /// Reload and Copy return a new pointer; callers should use that pointer from then on.
-      /// </summary>
-      ArchivePointer Reload(ArchivePointer pointer);
-
       ArchivePointer Copy(ArchivePointer pointer);
 
       IEnumerable<ArchiveCommon.ArchiveRange> Enumerate();

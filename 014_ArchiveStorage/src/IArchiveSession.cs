@@ -7,7 +7,7 @@ namespace ArchiveStorage
    /// </summary>
    internal interface IArchiveSession : IDisposable
    {
-      ArchivePointer Root { get; }
+      ArchivePointer Root();
 
       /// <summary>
       /// The forward flag sets which way the search runs from the given time.

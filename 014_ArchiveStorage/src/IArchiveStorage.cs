@@ -8,17 +8,17 @@ namespace ArchiveStorage
         /// <summary>
         /// Drive of the storage
         /// </summary>
-        Gardalor.NewArchive.StorageDriveInfo Drive { get; }
+        Gardalor.NewArchive.StorageDriveInfo Drive();
 
         /// <summary>
         /// Access to the drive usage information
         /// </summary>
-        IDriveUsageProvider DriveUsage { get; }
+        IDriveUsageProvider DriveUsage();
 
         /// <summary>
         /// Is the storage available?
         /// </summary>
-        bool IsStorageAvailable { get; }
+        bool IsStorageAvailable();
 
         /// <summary>
         /// Available space in bytes
@@ -70,13 +70,6 @@ namespace ArchiveStorage
         /// </summary>
         /// <param name="databaseFile">File structure</param>
         bool CanRemoveFolder(IndexKey databaseFile);
-
-        /// <summary>
-        /// Checks if the directory is in this storage
-        /// </summary>
-        /// <param name="databaseDirectory">Directory structure</param>
-        bool ContainsFolder(FolderLocation databaseDirectory);
-
         /// <summary>
         /// Checks if the tag type is in this storage
         /// </summary>

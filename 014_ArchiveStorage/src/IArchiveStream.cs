@@ -7,9 +7,11 @@ namespace ArchiveStorage
    /// </summary>
    internal interface IArchiveStream : IDisposable
    {
-      long Position { get; set; }
+      long Position();
 
-      long Capacity { get; }
+      void SetPosition(long value);
+
+      long Capacity();
 
       /// <summary>
       /// Position is a long but count is an int, so one call reads at most int.MaxValue bytes.

@@ -10,12 +10,14 @@ namespace ArchiveStorage
         /// <summary>
         /// Position.
         /// </summary>
-        long Position { get; set; }
+        long Position();
+
+        void SetPosition(long value);
 
         /// <summary>
         /// Capacity.
         /// </summary>
-        long Capacity { get; }
+        long Capacity();
 
         /// <summary>
         /// Write the buffer.

@@ -7,7 +7,7 @@ namespace ArchiveStorage
    /// </summary>
    internal interface IExpirationToken : IDisposable
    {
-      bool IsExpired { get; }
+      bool IsExpired();
 
       /// <summary>
       /// Passing null clears the expiry.

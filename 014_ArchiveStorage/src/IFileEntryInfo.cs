@@ -40,9 +40,6 @@ namespace ArchiveStorage
       bool CanDelete(int flags = 0);
 
       bool CanShare(int flags = 0);
-
-      string GetDisplayName();
-
       List<string> GetTags();
 
       int GetRevision();

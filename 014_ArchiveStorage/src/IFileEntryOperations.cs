@@ -6,23 +6,20 @@ namespace ArchiveStorage
    public interface IFileEntryOperations
    {
       /// <summary>
-      /// Activate and Deactivate are a pair, and so are Lock and Unlock; callers should keep each
+      /// Activate and Deactivate are a pair, and so are ReleaseLock and Unlock; callers should keep each
       /// pair balanced.
       /// </summary>
       void Activate(IFileEntryInfo entry, int flags = 0);
 
       void Deactivate(IFileEntryInfo entry, int flags = 0);
 
-      void Lock(IFileEntryInfo entry, int flags = 0);
+      void ReleaseLock(IFileEntryInfo entry, int flags = 0);
 
       void Unlock(IFileEntryInfo entry, int flags = 0);
 
       bool IsLocked(IFileEntryInfo entry);
 
       bool IsReadOnly(IFileEntryInfo entry);
-
-      void Refresh(IFileEntryInfo entry);
-
       bool Exists(IFileEntryInfo entry);
 
       /// <summary>

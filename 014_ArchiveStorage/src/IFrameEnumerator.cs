@@ -10,12 +10,12 @@ namespace ArchiveStorage
         /// <summary>
         /// Current frame.
         /// </summary>
-        ArchivePointer Current { get; }
+        ArchivePointer Current();
 
         /// <summary>
         /// Is the end of stream reached?
         /// </summary>
-        bool IsEndOfStream { get; }
+        bool IsEndOfStream();
 
         /// <summary>
         /// Open an entry.

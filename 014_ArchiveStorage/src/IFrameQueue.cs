@@ -11,7 +11,9 @@ namespace ArchiveStorage
         /// <summary>
         /// Frame event
         /// </summary>
-        event Action<ArchivePointer, ArchiveDirectory> FrameListener;
+        void AddFrameListener(Action<ArchivePointer, ArchiveDirectory> listener);
+
+        void RemoveFrameListener(Action<ArchivePointer, ArchiveDirectory> listener);
 
         /// <summary>
         /// Enqueue the frame

@@ -11,12 +11,12 @@ namespace ArchiveStorage
         /// <summary>
         /// Frames.
         /// </summary>
-        Point2D Frames { get; }
+        Point2D Frames();
 
         /// <summary>
         /// Folder of the sequence.
         /// </summary>
-        ArchiveKey Folder { get; }
+        ArchiveKey Folder();
 
         /// <summary>
         /// Number of frames.
@@ -24,14 +24,9 @@ namespace ArchiveStorage
         int FrameCount { get; }
 
         /// <summary>
-        /// Current frame.
-        /// </summary>
-        ArchivePointer CurrentFrame { get; }
-
-        /// <summary>
         /// Owner.
         /// </summary>
-        object Owner { get; }
+        object Owner();
 
         /// <summary>
         /// Frames forward.
@@ -46,12 +41,12 @@ namespace ArchiveStorage
         /// <summary>
         /// First frame.
         /// </summary>
-        ArchivePointer FirstFrame { get; }
+        ArchivePointer FirstFrame();
 
         /// <summary>
         /// Latest frame.
         /// </summary>
-        ArchivePointer LatestFrame { get; }
+        ArchivePointer LatestFrame();
 
         /// <summary>
         /// Next frame after the given one.
@@ -66,7 +61,7 @@ namespace ArchiveStorage
         /// <summary>
         /// Byte offset.
         /// </summary>
-        long ByteOffset { get; }
+        long ByteOffset();
 
         /// <summary>
         /// Add frame.

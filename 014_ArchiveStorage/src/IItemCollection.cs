@@ -25,7 +25,7 @@ namespace ArchiveStorage
 
       IEnumerable<ArchivePointer> BackwardFrames { get; }
 
-      long ByteOffset { get; }
+      long ByteOffset();
 
       /// <summary>
       /// Next and previous steps assume that the frame is in the collection; check with Contains.

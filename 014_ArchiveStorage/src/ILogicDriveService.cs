@@ -25,9 +25,6 @@ namespace ArchiveStorage
       Guid CreateArchive(DateTime time, bool isActive, Gardalor.NewArchive.ArchiveTypes archiveType);
 
       void SetCutoff(DateTime cutoff);
-
-      bool TryGetLastArchivedAt(Guid driveId, out DateTime archivedAt);
-
       List<Gardalor.Archiving.ArchiveLogicDrivePart> ListDriveParts();
 
       /// <summary>

@@ -8,11 +8,5 @@ namespace ArchiveStorage
         /// <summary>
         /// Checks that the folder can be archived.
         /// </summary>
-        bool CanArchiveFile(FolderLocation folder);
-
-        /// <summary>
-        /// Checks that the folder is contained.
-        /// </summary>
-        bool ContainsFolder(FolderLocation folder);
-    }
+        bool CanArchiveFile(FolderLocation folder);    }
 }

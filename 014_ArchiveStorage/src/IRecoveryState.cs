@@ -8,11 +8,11 @@ namespace ArchiveStorage
         /// <summary>
         /// Is the processing paused?
         /// </summary>
-        bool IsPaused { get; }
+        bool IsPaused();
 
         /// <summary>
         /// Can the recovery be performed?
         /// </summary>
-        bool CanRecover { get; }
+        bool CanRecover();
     }
 }

@@ -8,7 +8,7 @@ namespace ArchiveStorage
         /// <summary>
         /// Context
         /// </summary>
-        object Context { get; }
+        object Context();
 
         /// <summary>
         /// Reset

@@ -16,7 +16,7 @@ namespace ArchiveStorage
         /// <summary>
         /// Get the segments
         /// </summary>
-        List<ITimeRange> GetSegments();
+        List<ITimeRange> GetIntervals();
 
         /// <summary>
         /// Add segment

@@ -10,7 +10,9 @@ namespace ArchiveStorage
         /// <summary>
         /// State event.
         /// </summary>
-        event Action<WriteSynchronizer> StateListener;
+        void AddStateListener(Action<WriteSynchronizer> listener);
+
+        void RemoveStateListener(Action<WriteSynchronizer> listener);
 
         /// <summary>
         /// Apply the registry.

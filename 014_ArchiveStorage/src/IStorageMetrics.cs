@@ -8,17 +8,17 @@ namespace ArchiveStorage
         /// <summary>
         /// Total bytes.
         /// </summary>
-        long TotalBytes { get; }
+        long TotalBytes();
 
         /// <summary>
         /// Used bytes.
         /// </summary>
-        long UsedBytes { get; }
+        long UsedBytes();
 
         /// <summary>
         /// Free bytes.
         /// </summary>
-        long FreeBytes { get; }
+        long FreeBytes();
 
         /// <summary>
         /// Archive type.

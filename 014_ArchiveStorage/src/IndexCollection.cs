@@ -56,8 +56,8 @@ namespace ArchiveStorage
                 // its files, so merges gather files in time order.
                 candidates.Sort((first, second) =>
                 {
-                    DateTime firstDate = first.GetFilePointers().Min(filePtr => EntryRecord.Read(filePtr).FileHeader.Name.GetDateTime());
-                    DateTime secondDate = second.GetFilePointers().Min(filePtr => EntryRecord.Read(filePtr).FileHeader.Name.GetDateTime());
+                    DateTime firstDate = first.GetFilePointers().Min(filePtr => EntryRecord.Read(filePtr).FileHeader.Name.Time);
+                    DateTime secondDate = second.GetFilePointers().Min(filePtr => EntryRecord.Read(filePtr).FileHeader.Name.Time);
 
                     return firstDate.CompareTo(secondDate);
                 });

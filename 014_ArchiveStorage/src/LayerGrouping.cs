@@ -75,23 +75,23 @@ namespace ArchiveStorage
             lock (lowerLayer.Owner())
             {
                 // An empty layer on either side never counts as overlapping.
-                if (lowerLayer.FrameCount() == 0)
+                if (lowerLayer.FrameCount == 0)
                 {
                     return false;
                 }
 
-                lowerBegin = lowerLayer.FirstFrame().File.FileHeader.BeginTime.ToDateTime();
-                lowerEnd = lowerLayer.FirstFrame().File.FileHeader.EndTime.ToDateTime();
+                lowerBegin = lowerLayer.FirstFrame().Container.FileHeader.Name.Time;
+                lowerEnd = lowerLayer.FirstFrame().Container.FileHeader.Category.Time;
             }
 
             lock (layer.Owner())
             {
-                if (layer.FrameCount() == 0)
+                if (layer.FrameCount == 0)
                 {
                     return false;
                 }
 
-                layerEnd = layer.FirstFrame().File.FileHeader.EndTime.ToDateTime();
+                layerEnd = layer.FirstFrame().Container.FileHeader.Category.Time;
             }
 
             // True whenever the lower layer begins or ends no later than this layer's end, e.g.

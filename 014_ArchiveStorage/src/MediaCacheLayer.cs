@@ -96,13 +96,13 @@ namespace ArchiveStorage
         public ArchivePointer
             FirstFrame()
         {
-            return Items();
+            return Items;
         }
 
         public ArchivePointer
             LatestFrame()
         {
-            return Parent();
+            return Parent;
         }
     }
 }

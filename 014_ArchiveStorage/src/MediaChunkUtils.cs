@@ -15,15 +15,15 @@ namespace ArchiveStorage
 		public static bool NeedsDependencies(IFileReaderSession session)
 		{
 			// Success and NeedDependens both mean data was delivered and more can be requested.
-			return session.ReadingStatus() == FileReadingStatuses.Success || 
-			session.ReadingStatus() == FileReadingStatuses.NeedDependens;
+			return session.ReadingStatus == FileReadingStatuses.Success || 
+			session.ReadingStatus == FileReadingStatuses.NeedDependens;
 		}
 
 		public static bool IsFinished(IFileReaderSession session)
 		{
-			return session.ReadingStatus() ==
+			return session.ReadingStatus ==
 			FileReadingStatuses.ReachEndOfFile ||
-			session.ReadingStatus() ==
+			session.ReadingStatus ==
 			FileReadingStatuses.ReadErrorOccured;
 		}
 
@@ -123,7 +123,7 @@ namespace ArchiveStorage
 		{
 			// Opens from this file's first record when going forward and its last when going
 			// backward.
-			return reader.OpenSession(mediaParams.IsForward ? reader.Root().Entry.FileHeader.Name.Time(): reader.Root().Entry.FileHeader.Category.Time(), SearchTypes.Nearest, false);
+			return reader.OpenSession(mediaParams.IsForward ? reader.Root().Container.FileHeader.Name.Time: reader.Root().Container.FileHeader.Category.Time, SearchTypes.Nearest, false);
 		}
 
 		public static IArchiveSession ReplaceReader(bool cache, IArchiveSession tempFileReader,

@@ -74,7 +74,7 @@ namespace ArchiveStorage
 			
 		}
 		
-		public MediaChunkWithDependencies[] ReadFrames(ChunkRequest readParams, out MediaStreamStatuses status)
+		public MediaChunkWithDependencies[] ReadChunks(ChunkRequest readParams, out MediaStreamStatuses status)
 		{
 			lock (sync)
 			{
@@ -242,14 +242,14 @@ namespace ArchiveStorage
 				reader = session.OpenSession(time, searchType, true);
 
 				// A status of 0 means the segment is readable without extra frames.
-				if (reader.ReadingStatus() == 0)
+				if (reader.ReadingStatus == 0)
 				{
 					UpdateChunks();
 
 					return true;
 				}
 
-				if (reader.ReadingStatus() == FileReadingStatuses.NeedDependens)
+				if (reader.ReadingStatus == FileReadingStatuses.NeedDependens)
 				{
 					if (TryLoadDependencies())
 					{
@@ -264,9 +264,9 @@ namespace ArchiveStorage
 
 					reader = session.OpenSession(time, SearchTypes.Exact, false);
 
-					if (reader.ReadingStatus() == 0)
+					if (reader.ReadingStatus == 0)
 					{
-						ChunkDependencyLoader.FillDependencySlots(ref reader.Segments()[0]);
+						ChunkDependencyLoader.FillDependencySlots(ref reader.Segments[0]);
 
 						UpdateChunks();
 
@@ -288,7 +288,7 @@ namespace ArchiveStorage
 		/// </summary>
 		private bool TryLoadDependencies()
 		{
-			var first = reader.Segments()[0];
+			var first = reader.Segments[0];
 
 			int free = first.TotalCount - first.PresentCount;
 
@@ -305,13 +305,13 @@ namespace ArchiveStorage
 					return false;
 
 				var current = previous;
-				var end = previous.Root().Info.FileHeader.EndPosition;
+				var end = previous.Root().Container.FileHeader.Category;
 
 				previousReader = current.OpenSession(end.Time, SearchTypes.Moment, true);
 
 				try
 				{
-					var last = previousReader.Segments()[0];
+					var last = previousReader.Segments[0];
 
 					if (last.Head.Header.SequenceId != first.Head.Header.SequenceId)
 					{
@@ -375,7 +375,7 @@ namespace ArchiveStorage
 		}
 		private void UpdateChunks()
 		{
-			var result = MediaChunkUtils.ToStreamData(reader.Segments());
+			var result = MediaChunkUtils.ToStreamData(reader.Segments);
 
 			streamStatus = result.Status;
 			chunks = result.Chunks;
@@ -429,7 +429,7 @@ namespace ArchiveStorage
 
 					if (MediaChunkUtils.NeedsDependencies(reader))
 					{
-						MediaChunkUtils.AppendChunks(ref lastChunk, chunks, reader.Segments(), request, ref readCount);
+						MediaChunkUtils.AppendChunks(ref lastChunk, chunks, reader.Segments, request, ref readCount);
 					}
 				}
 				else
@@ -448,7 +448,7 @@ namespace ArchiveStorage
 
 					reader.ApplyOptions(remainingRequest);
 
-					MediaChunkUtils.AppendChunks(ref lastChunk, chunks, reader.Segments(), request, ref readCount);
+					MediaChunkUtils.AppendChunks(ref lastChunk, chunks, reader.Segments, request, ref readCount);
 				}
 			}
 
@@ -488,10 +488,10 @@ namespace ArchiveStorage
 					var lastTime = readChunks[readCount - 1].Chunk.Descriptor.Frame.Time;
 
 					var toStart =
-						Math.Abs(lastTime.Subtract(next.Info.FileHeader.StartPosition.Time)
+						Math.Abs(lastTime.Subtract(next.Container.FileHeader.Name.Time)
 							.TotalMilliseconds);
 					var toEnd =
-						Math.Abs(lastTime.Subtract(next.Info.FileHeader.EndPosition.Time)
+						Math.Abs(lastTime.Subtract(next.Container.FileHeader.Category.Time)
 							.TotalMilliseconds);
 					if (Math.Max(toStart, toEnd) < request.SkipMilliseconds)
 					{

@@ -32,6 +32,14 @@ namespace ArchiveStorage
         }
 
 
+        ArchiveKey ILayerSource<ArchiveKey>.GetSource() => GetClient();
+
+        ArchiveStream ILayerSource<ArchiveKey>.CreateReader(DateTime time, SearchTypes searchType) => BeginRead(time, searchType);
+
+        List<RecordFragment> ILayerSource<ArchiveKey>.FindFragmentsAt(DateTime at) => FindFragments(at, at);
+
+        List<ArchiveDateTimeInterval> ILayerSource<ArchiveKey>.GetDateTimeIntervals(DateTime from, DateTime to) => GetDateIntervals(from, to);
+
         public ArchiveKey GetClient()
         {
             if (disposed)
@@ -116,7 +124,7 @@ namespace ArchiveStorage
                     step++;
                     // Creation times are converted from server time to UTC before being compared
                     // with the UTC range.
-                    DateTime recordCreationDateTime = pointer.Record.FileHeader.FileCreationTime.ToUtcFromServerTime();
+                    DateTime recordCreationDateTime = pointer.Container.FileHeader.Name.Time;
                     // Files are visited in forward order, so once one is created after the end of
                     // the range the rest are skipped.
                     if (recordCreationDateTime > till)
@@ -130,7 +138,7 @@ namespace ArchiveStorage
                         break;
                     }
                 
-                    Guid fileID = pointer.Record.FileInitializer.FileId;
+                    Guid fileID = pointer.Container.FileInitializer.FileId;
 
                     // A file ID seen a second time means the forward chain has looped back, so the
                     // walk stops here.

@@ -17,7 +17,7 @@ namespace ArchiveStorage {
         /// Both maps are replaced together under the lock, so a concurrent Resolve never sees names
         /// from one Store and blocks from another.
         /// </summary>
-        public void Store(IntPtr handle, ArchiveDirectory directory) {
+        public void Register(IntPtr handle, ArchiveDirectory directory) {
             lock (syncRoot) {
                 namesByHandle[handle] = PackedTimedItem.FromTimedArray(directory.Names);
                 blocksByHandle[handle] = PackedDateRange.PackAll(directory.Blocks);

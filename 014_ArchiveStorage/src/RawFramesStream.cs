@@ -40,7 +40,7 @@ namespace ArchiveStorage
 			{
 				ArchiveCommon.ChunkRequest nextRequest = new ArchiveCommon.ChunkRequest(){Position = request.Position, Count = request.Count - offset, Direction = request.Direction, Flags = request.Flags};
 				
-				MediaChunkWithDependencies[] chunks = ((ArchiveCommon.IChunkReader<MediaChunkWithDependencies>)_archiveStream).ReadRawFrames(nextRequest, out status);
+				MediaChunkWithDependencies[] chunks = ((ArchiveCommon.IChunkReader<MediaChunkWithDependencies>)_archiveStream).ReadChunks(nextRequest, out status);
 				
 				// An empty read ends the loop immediately, even if fewer than Count frames were
 				// collected.
@@ -110,6 +110,8 @@ namespace ArchiveStorage
 			
 			return success;
 		}
+
+		ArchiveCommon.RawFrameChunk[] ArchiveCommon.IChunkReader<ArchiveCommon.RawFrameChunk>.ReadChunks(ArchiveCommon.ChunkRequest request, out MediaStreamStatuses status) => ReadRawFrames(request, out status);
 
 		public void Dispose()
 		{

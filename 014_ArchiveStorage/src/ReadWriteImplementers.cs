@@ -77,15 +77,12 @@ namespace ArchiveStorage
         readonly ArchivePointer root;
         readonly IChunkProvider chunkProvider;
 
-        public override ArchivePointer Root
+        public override ArchivePointer Root()
         {
-            get
+            lock (locker)
             {
-                lock (locker)
-                {
-                    if (IsDisposed) { throw new ObjectDisposedException("FileReader"); }
-                    return root;
-                }
+                if (IsDisposed) { throw new ObjectDisposedException("FileReader"); }
+                return root;
             }
         }
 
@@ -171,7 +168,7 @@ namespace ArchiveStorage
             }
 
             // Root is read through its property, so this throws once the reader has been disposed.
-            chunk.Media = Root.Source.FileInitializer.Description.Media;
+            chunk.Media = Root().Container.FileInitializer.Description.Media;
             chunk.Info.Timestamp = header.GetTimestamp();
             chunk.Info.EntryCount = header.GetEntryCount();
             // The header checksum field is what fills ChannelIndex.

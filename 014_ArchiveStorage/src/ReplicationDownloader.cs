@@ -5,6 +5,7 @@ using Gardalor;
 using Gardalor.Archiving.ExternalSync;
 using Gardalor.RealTimeFrameProviding;
 using ArchiveCommon;
+using CommonTools.DataQueue;
 
 namespace ArchiveStorage {
     /// <summary>

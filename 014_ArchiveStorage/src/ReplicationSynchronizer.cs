@@ -55,9 +55,9 @@ namespace ArchiveStorage
             return syncContext;
         }
 
-        protected override double MaxIdleMs()
+        protected override double MaxIdleMs
         {
-            return 60000;
+            get { return 60000; }
         }
 
         /// <summary>

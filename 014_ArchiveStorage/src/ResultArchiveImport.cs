@@ -66,7 +66,7 @@ namespace ArchiveStorage
 
         public static bool IsUnresolved(ChunkGroup source)
         {
-            return source.Head.Chunk.Record.Info.HasDependency();
+            return source.Head.Chunk.Reader.Info.HasDependency();
         }
 
         /// <summary>

@@ -30,14 +30,14 @@ namespace ArchiveStorage
             // equality already counts as outside.
             if ( searchType == SearchTypes.LeftBoundNotNull || searchType == SearchTypes.LeftAndRightBounds )
             {
-                if ( time > container.FileHeader.FirstFrame.Time() )
+                if ( time > container.FileHeader.Name.Time )
                 {
                     return true;
                 }
             }
             else
             {
-                if ( time >= container.FileHeader.FirstFrame.Time() )
+                if ( time >= container.FileHeader.Name.Time )
                 {
                     return true;
                 }
@@ -58,13 +58,13 @@ namespace ArchiveStorage
             {
                 var container = pointer.Container;
 
-                if ( container.FileHeader.FirstFrame.Time() <= time && time <= container.FileHeader.LastFrame.Time() )
+                if ( container.FileHeader.Name.Time <= time && time <= container.FileHeader.Category.Time )
                 {
                     return ( TimeSpan.Zero );
                 }
 
-                var toFirst = container.FileHeader.FirstFrame.Time().Subtract(time).Duration();
-                var toLast = container.FileHeader.LastFrame.Time().Subtract(time).Duration();
+                var toFirst = container.FileHeader.Name.Time.Subtract(time).Duration();
+                var toLast = container.FileHeader.Category.Time.Subtract(time).Duration();
                 return toFirst < toLast ? toFirst : toLast;
             }
             catch (ArgumentOutOfRangeException e)

@@ -79,20 +79,20 @@ namespace ArchiveStorage
         /// </summary>
         private const string ChannelsInfoFileName = "06cfa7e917964f50ae1c0e39395ee808.dsc";
 
-        public override IArchiveRepository Repository {
-            get { return filesCache; }
+        public override IArchiveRepository Repository() {
+            return filesCache;
         }
 
-        public override Guid ContextId {
-            get { return storageContainerId; }
+        public override Guid ContextId() {
+            return storageContainerId;
         }
 
-        protected override long GetRetentionPeriod {
-            get { return storageContainerThresholdInDaysForDelete; }
+        protected override long GetRetentionPeriod() {
+            return storageContainerThresholdInDaysForDelete;
         }
 
-        protected override ITimestampRegistry GetRetentionManager {
-            get { return externalArchiveFreeSpaceCleaner; }
+        protected override ITimestampRegistry GetRetentionManager() {
+            return externalArchiveFreeSpaceCleaner;
         }
 
         /// <summary>
@@ -213,7 +213,7 @@ namespace ArchiveStorage
                 string strDrives = string.Empty;
                 foreach (var item in storageDriveHandlingQueues)
                 {
-                    strDrives += item.GetDrive().Drive.StoragePath + Environment.NewLine;
+                    strDrives += item.GetDrive().Drive().StoragePath + Environment.NewLine;
                 }
                 ArchiveLogs.InfoLog.LogInfo(string.Format("The next set of disks for loading in one thread: \n{0}", strDrives));
             }
@@ -238,7 +238,7 @@ namespace ArchiveStorage
             // Drive ids must be unique, because Dictionary.Add throws on a duplicate key.
             driveManagerDictionary.Clear();
             foreach (var storageDriveHandlingQueue in indexDataReadedDrives) {
-                driveManagerDictionary.Add(storageDriveHandlingQueue.GetStorageDrive().Drive.DriveId, storageDriveHandlingQueue);
+                driveManagerDictionary.Add(storageDriveHandlingQueue.GetStorageDrive().Drive().DriveId, storageDriveHandlingQueue);
             }
 
             ISyncController t = new ExecutionTimeLogger(ArchiveLogs.InfoLog, true);
@@ -269,7 +269,7 @@ namespace ArchiveStorage
                     var fileInfo = new ArchivePointer((IFileContainer)entry, handle);
                     filesCache.Insert(fileInfo);
                     // Counts each loaded file's length against its drive's space accounting.
-                    SpaceChecker.SetLimit(entry.FileInitializer.DriveId, entry.FileHeader.FileLength64);
+                    SpaceChecker.SetLimit(entry.FileInitializer.DriveId, entry.FileHeader.Length);
 
                     StreamInfo descriptionInfo;
                     ArchiveKey description = entry.FileInitializer.Description;
@@ -277,7 +277,7 @@ namespace ArchiveStorage
                     // value, and the record is still stored with this container's id and no
                     // thinning.
                     Format.TryGetInfo(description, out descriptionInfo);
-                    var fileParameters = new StreamInfo(entry.FileHeader.FilePathForValidation, storageContainerId,
+                    var fileParameters = new StreamInfo(entry.FileHeader.Attributes, storageContainerId,
                                                         descriptionInfo.Name, ThinningRule.None);
 
                     Format.StoreRecord(description, fileParameters);
@@ -341,7 +341,7 @@ namespace ArchiveStorage
                     indexDataReadedDrives.Add(driveForDictionary);
                 }
             } catch (Exception e) {
-                ArchiveLogs.ErrorLog.LogException(e, string.Format("An unexpected error when loading the archive from the disk {0}", driveHandlingQueue.GetDrive().Drive.StoragePath));
+                ArchiveLogs.ErrorLog.LogException(e, string.Format("An unexpected error when loading the archive from the disk {0}", driveHandlingQueue.GetDrive().Drive().StoragePath));
             } finally {
                 MemoryUtil.Collect();
             }
@@ -381,7 +381,7 @@ namespace ArchiveStorage
                 string indexChannelPath = string.Empty;
                 try
                 {
-                    indexChannelPath = Path.Combine(drive.Drive.StoragePath, ChannelsInfoFileName);
+                    indexChannelPath = Path.Combine(drive.Drive().StoragePath, ChannelsInfoFileName);
                     SerializedCache dataList = Format.CreateSnapshot();
                     var dataBytes = new byte[dataList.GetSerializedSize()];
                     BinarySerializer.WriteMediaCatalog(dataList, dataBytes, 0);
@@ -398,7 +398,7 @@ namespace ArchiveStorage
         /// Returns null on failure. The drive lock is taken only after the stream is obtained, and
         /// the catch releases it so a failed open leaves no lock held.
         /// </summary>
-        public override IArchiveSession CreateIFileReader(ArchivePointer archivedFile)
+        public override IArchiveSession OpenSession(ArchivePointer archivedFile)
         {
             try
             {
@@ -427,7 +427,7 @@ namespace ArchiveStorage
             FileIndexResolver driveManager = GetDriveManager(pathInDriveForNewFile);
             ArchiveDirectory file = driveManager.LoadIndexForFile(pathInDriveForNewFile, cacheMemoryAttributesUpdater);
             if (file != null) {
-                HandleTable.Register(pathInDriveForNewFile.Address, file);
+                HandleTable().Register(pathInDriveForNewFile.Address, file);
                 driveManager.GetCachedManager().HandleEvent(pathInDriveForNewFile, file);
             }
             return file;
@@ -482,9 +482,9 @@ namespace ArchiveStorage
             lock (indexDataReadSyncLocker)
             {
                 foreach (var item in driveManagerDictionary) {
-                    ArchiveTypes fileType = info.GetArchiveState().ContainedData.Media.ArchiveType;
-                    if ((fileType == ArchiveTypes.Duplicate && item.Value.GetStorageDrive().Drive.DuplicateDrive)
-                        || (fileType != ArchiveTypes.Duplicate && !item.Value.GetStorageDrive().Drive.DuplicateDrive)) {
+                    ArchiveTypes fileType = info.GetArchiveState().Link.Media.ArchiveType;
+                    if ((fileType == ArchiveTypes.Duplicate && item.Value.GetStorageDrive().Drive().DuplicateDrive)
+                        || (fileType != ArchiveTypes.Duplicate && !item.Value.GetStorageDrive().Drive().DuplicateDrive)) {
                         anotherDrivesSatisfy.Add(item.Key, item.Value);
                     }
                 }
@@ -494,8 +494,8 @@ namespace ArchiveStorage
             var emergency = new List<IArchiveStorage>();
             foreach (var datum in anotherDrivesSatisfy) {
                 IArchiveStorage drive = datum.Value.GetStorageDrive();
-                if (Settings.HasLock(drive.Drive.DriveId, true)) {
-                    if (drive.Drive.EmergencyDrive) {
+                if (Settings.HasLock(drive.Drive().DriveId, true)) {
+                    if (drive.Drive().EmergencyDrive) {
                         emergency.Add(drive);
                     } else {
                         main.Add(drive);
@@ -537,9 +537,9 @@ namespace ArchiveStorage
                     performance.Start(string.Empty);
                     filesCache.Remove(file);
                     performance.Stop("_filesCache.DeleteFile(file);");
-                    HandleTable.Release(file.Address);
+                    HandleTable().Release(file.Address);
                     if (fileDeletedNow) {
-                        SpaceChecker.Trim(container.FileInitializer.DriveId, container.FileHeader.FileLength64);
+                        SpaceChecker.Trim(container.FileInitializer.DriveId, container.FileHeader.Length);
                         performance.Start(string.Empty);
                         GetDriveManager(file).GetArchiveIndexGenerator().Dequeue(file);
                         performance.Stop("GetDriveManager(file).ArchiveIndexGenerator.DelFileFromIndex(file);");
@@ -622,7 +622,7 @@ namespace ArchiveStorage
                 if (!DriveDistributor.IsArchiveUsable(localizedDriveStatistics, false)) {
                     // The indexer throws if the drive is not in the lookup, which sends the
                     // failure to the caller.
-                    _ = driveManagerDictionary[storageDrive.Drive.DriveId];
+                    _ = driveManagerDictionary[storageDrive.Drive().DriveId];
                     if (!fileDeleterForAllDrivesWasExecutedAtLeastOnce) {
                         fileDeleteAsyncExecutor.ExecuteAsync(() => ReleaseOldFiles(sortedByPriorityStorageDrives, fileLength));
                         localizedDriveStatistics = SpaceChecker.CreateReader(storageDrive, fileLength);
@@ -654,12 +654,12 @@ namespace ArchiveStorage
             DateTime minimumTimeInChannelFileLastDate = DateTime.MinValue;
             var storageDriveToTimeInChannel = new Dictionary<IArchiveStorage, DateTime>();
             foreach (var storageDrive in anotherDrivesSatisfy) {
-                DateTime timeInChannelFileLastDate = DriveDistributor.GetEarliestDate(storageDrive.Drive.DriveId, Repository, externalArchiveFreeSpaceCleaner);
+                DateTime timeInChannelFileLastDate = DriveDistributor.GetEarliestDate(storageDrive.Drive().DriveId, Repository, externalArchiveFreeSpaceCleaner);
                 // MinValue marks "not set yet", so the first drive always sets the minimum.
                 if (minimumTimeInChannelFileLastDate == DateTime.MinValue || timeInChannelFileLastDate < minimumTimeInChannelFileLastDate) {
                     minimumTimeInChannelFileLastDate = timeInChannelFileLastDate;
                 }
-                DriveSizeTracker.AddDriveStatisticAboutTimeInChannelFileLastDate(storageDrive.Drive.DriveId, timeInChannelFileLastDate);
+                DriveSizeTracker.AddDriveStatisticAboutTimeInChannelFileLastDate(storageDrive.Drive().DriveId, timeInChannelFileLastDate);
                 storageDriveToTimeInChannel[storageDrive] = timeInChannelFileLastDate;
             }
             performance.Stop("Sorting Drives Step 1");
@@ -680,7 +680,7 @@ namespace ArchiveStorage
                 }
                 if (willWriteToEmergency) {
                     emergencyStorage.Add(storageDrive);
-                    DriveSizeTracker.AddDriveToEmergency(storageDrive.Drive.DriveId);
+                    DriveSizeTracker.AddDriveToEmergency(storageDrive.Drive().DriveId);
                 } else {
                     mainStorage.Add(storageDrive);
                 }
@@ -715,7 +715,7 @@ namespace ArchiveStorage
             var ret = new FileHolder();
             try {
                 FileContext fileCreateInfo = fileCreateInfoWithSize.GetContext();
-                ArchiveKey arhv = fileCreateInfoWithSize.GetContext().GetArchiveState().ContainedData;
+                ArchiveKey arhv = fileCreateInfoWithSize.GetContext().GetArchiveState().Link;
                 var remainingSizeExceptionCaseArchive = new[] {
                     fileCreateInfoWithSize, new WriteContext(
                         new FileContext(fileCreateInfo.GetArchiveState(), null, fileCreateInfo.GetIndexOptions(),
@@ -741,7 +741,7 @@ namespace ArchiveStorage
                         performance.Start(string.Empty);
                         // The folder counter advances only after the file opened successfully.
                         storageDriveFolderParameterIfAnyRetreive.Increment();
-                        SpaceChecker.SetLimit(driveForWriting.DriveId, ret.Result.Container.FileHeader.FileLength64);
+                        SpaceChecker.SetLimit(driveForWriting.DriveId, ret.Result.Container.FileHeader.Length);
                         Guid folderIndexIdAfterAdd = storageDriveFolderParameterIfAnyRetreive.Peek();
                         // If the increment moved to a new folder, the folder just filled is handed
                         // to the folder index generator.
@@ -754,7 +754,7 @@ namespace ArchiveStorage
                         return ret;
                     }
                     EntryRecord.Release(ret.Result.Address);
-                    HandleTable.Release(ret.Result.Address);
+                    HandleTable().Release(ret.Result.Address);
                 }
             } catch (Exception e) {
                 ArchiveLogs.ErrorLog.LogException(e, string.Format("Error when creating a file on the selected disk {0}", driveForWriting.StoragePath));
@@ -775,7 +775,7 @@ namespace ArchiveStorage
         {
             result = null;
             try {
-                IArchiveWriter writer = GetDriveManager(compiledFile).GetStorageDrive().OpenWriteStream((IItemLocation)compiledFile.Container.FileInitializer, compiledFile.Container.FileHeader.FileLength64, false);
+                IArchiveWriter writer = GetDriveManager(compiledFile).GetStorageDrive().OpenWriteStream((IItemLocation)compiledFile.Container.FileInitializer, compiledFile.Container.FileHeader.Length, false);
                 StreamInfo arhv;
                 Format.TryGetInfo(compiledFile.Container.FileInitializer.Description, out arhv);
                 result = new StreamMediaWriter(compiledFile, writer, cacheReservedMemory, HandleTable);
@@ -813,7 +813,7 @@ namespace ArchiveStorage
                         WriteSynchronizer manager = i.Value;
                         lock (manager.LockObject) {
                             manager.NeedStopFileWriteProcessor = true;
-                            ArchivePointer desc = Repository.GetItem(key);
+                            ArchivePointer desc = Repository().GetItem(key);
                             if (manager.FileWriter != null) { // if unprocessed file left - save it
                                 ProcessFileForBackgroundWriterUnderLock(manager);
                             }
@@ -847,10 +847,10 @@ namespace ArchiveStorage
             try {
                 long countOfWrittenBytes; // if for some reason fileWriter opened - close and shorten it
                 manager.FileWriter.GetPosition(out countOfWrittenBytes);
-                SpaceChecker.Trim(manager.FileWriter.Current.Container.FileInitializer.DriveId, countOfWrittenBytes);
+                SpaceChecker.Trim(manager.FileWriter.Current().Container.FileInitializer.DriveId, countOfWrittenBytes);
                 SetFileStatusAsReading(manager.FileWriter.Current);
                 // The size is changed by minus the number of bytes written.
-                Repository.SetSize(manager.FileWriter.Current, -countOfWrittenBytes);
+                Repository().SetSize(manager.FileWriter.Current, -countOfWrittenBytes);
             } catch (Exception ex) {
                 ArchiveLogs.ErrorLog.LogException(ex, "Error shortening and closing the file.");
             } finally {
@@ -934,7 +934,7 @@ namespace ArchiveStorage
                 return;
             }
             if (GetDirectoryWithAllFilesOrAfterDays() >= directoryToNull) {
-                GetRetentionManager.SetSpeed(directoryToNull);
+                GetRetentionManager().SetSpeed(directoryToNull);
             }
         }
 
@@ -946,7 +946,7 @@ namespace ArchiveStorage
         {
             string indexChannelPath = string.Empty;
             try {
-                indexChannelPath = Path.Combine(drive.Drive.StoragePath, ChannelsInfoFileName);
+                indexChannelPath = Path.Combine(drive.Drive().StoragePath, ChannelsInfoFileName);
                 if (!FileHelper.FileExists(indexChannelPath)) {
                     return;
                 }
@@ -967,7 +967,7 @@ namespace ArchiveStorage
         private double GetDeadlineFromDirectory()
         {
             double retThreshold = 0;
-            foreach (ArchiveRange path in Repository.Enumerate()) {
+            foreach (ArchiveRange path in Repository().Enumerate()) {
                 ArchiveCommon.ArchiveKey driveKey = path.Key;
                 var description = new ArchiveKey(driveKey, path.Media);
                 Point2D deepness = GetDeepness(description);
@@ -990,7 +990,7 @@ namespace ArchiveStorage
         private double GetValueMatchTimeInDrive()
         {
             double retVal = 0;
-            foreach (ArchiveRange pair in Repository.Enumerate()) {
+            foreach (ArchiveRange pair in Repository().Enumerate()) {
                 retVal = Math.Max(retVal, pair.MaxTimeInChannel);
             }
             return retVal;
@@ -1007,7 +1007,7 @@ namespace ArchiveStorage
             foreach (var pair in driveManagerDictionary) {
                 Guid driveId = pair.Key;
                 DateTime firstFileDateTimeInStorageDrive;
-                if (GetRetentionManager.TryGetTimestamp(driveId, out firstFileDateTimeInStorageDrive)) {
+                if (GetRetentionManager().TryGetTimestamp(driveId, out firstFileDateTimeInStorageDrive)) {
                     retVal = Math.Max(retVal, (DateTime.UtcNow - firstFileDateTimeInStorageDrive).TotalDays);
                 }
             }

@@ -47,13 +47,13 @@ namespace ArchiveStorage
             for (int i = 0; i < _filesStorages.Count - 1; i++)
             {
                 lsSumm += DeepnessCalculator.GetGapInDays(
-                    _filesStorages[i].Parent.File,
-                    _filesStorages[i + 1].Items.File,
+                    _filesStorages[i].Parent.Container,
+                    _filesStorages[i + 1].Items.Container,
                     consStat);
             }
 
             sw.Stop("GetSourceDeepnessInDays 2");
-            lsSumm += DeepnessCalculator.GetTailDeepness(_filesStorages.Last().Parent.File,
+            lsSumm += DeepnessCalculator.GetTailDeepness(_filesStorages.Last().Parent.Container,
                 dtNow,
                 consStat);
 
@@ -69,8 +69,8 @@ namespace ArchiveStorage
         /// </summary>
         public void Add(ArchivePointer a)
         {
-            var file = a.File;
-            _fileSize += file.FileHeader.CsvAll;
+            var file = a.Container;
+            _fileSize += file.FileHeader.Length;
 
             if (TryAddToExistStorages(a))
             {
@@ -87,7 +87,7 @@ namespace ArchiveStorage
 
         private void AddToNewFilesStorage(ArchivePointer a)
         {
-            var file = a.File;
+            var file = a.Container;
             var address = a.Address;
 
             var pos = _filesStorages.Count;
@@ -96,7 +96,7 @@ namespace ArchiveStorage
             // existing stack.
             for (; pos > 0; pos--)
             {
-                if (file.FileHeader.BeginTime.Time() >= _filesStorages[pos - 1].Items.File.FileHeader.BeginTime.Time())
+                if (file.FileHeader.Name.Time >= _filesStorages[pos - 1].Items.Container.FileHeader.Name.Time)
                 {
                     break;
                 }
@@ -104,7 +104,7 @@ namespace ArchiveStorage
 
             var deepness = GetDeepnessLimit();
             var fs = new ArchiveFileStack(_lockManager, deepness);
-            _fileToStorageId[address] = fs.Id;
+            _fileToStorageId[address] = fs.Id();
             _filesStorages.Insert(pos, fs);
             _filesStorages[pos].Add(a);
             // Later files are tried first against this stack through TryAddToPrevFilesStorage.
@@ -113,7 +113,7 @@ namespace ArchiveStorage
 
         private bool TryAddToPrevFilesStorage(ArchivePointer a)
         {
-            var file = a.File;
+            var file = a.Container;
             var address = a.Address;
 
             // A stack is open for more files only below 50000 frames and only while it has a
@@ -122,8 +122,8 @@ namespace ArchiveStorage
 
             if (b)
             {
-                var dt = file.FileHeader.BeginTime.Time();
-                var dtt = _fsToAddFile.Parent.File.FileHeader.EndTime.Time();
+                var dt = file.FileHeader.Name.Time;
+                var dtt = _fsToAddFile.Parent.Container.FileHeader.Category.Time;
 
                 // The two checks together accept only files whose begin time is within 10 minutes
                 // either side of the end of the stack's Parent.
@@ -141,7 +141,7 @@ namespace ArchiveStorage
             if (b)
             {
                 _fsToAddFile.Add(a);
-                _fileToStorageId[address] = _fsToAddFile.Id;
+                _fileToStorageId[address] = _fsToAddFile.Id();
                 return true;
             }
 
@@ -162,8 +162,8 @@ namespace ArchiveStorage
             {
                 if (fileStack.FrameCount < 50000)
                 {
-                    var dtt = fileStack.Parent.File.FileHeader.BeginTime.Time();
-                    var minutes = a.File.FileHeader.BeginTime.Time().Subtract(dtt).TotalMinutes;
+                    var dtt = fileStack.Parent.Container.FileHeader.Name.Time;
+                    var minutes = a.Container.FileHeader.Name.Time.Subtract(dtt).TotalMinutes;
                     if (minutes >= 0
                         && b > minutes)
                     {
@@ -177,7 +177,7 @@ namespace ArchiveStorage
                 && b < 24 * 60)
             {
                 fs.Add(a);
-                _fileToStorageId[a.Address] = fs.Id;
+                _fileToStorageId[a.Address] = fs.Id();
                 return true;
             }
 
@@ -191,10 +191,10 @@ namespace ArchiveStorage
         /// </summary>
         public void RemoveFrame(ArchivePointer a)
         {
-            var file = a.File;
+            var file = a.Container;
             var address = a.Address;
 
-            _fileSize -= file.FileHeader.CsvAll;
+            _fileSize -= file.FileHeader.Length;
 
             if (!_fileToStorageId.TryGetValue(address, out var storageGuid))
                 return;
@@ -205,7 +205,7 @@ namespace ArchiveStorage
             for (var i = 0; i < fss.Count; i++)
             {
                 var obj = fss[i];
-                if (obj.Id.Equals(storageGuid))
+                if (obj.Id().Equals(storageGuid))
                 {
                     obj.RemoveFrame(a);
                     if (obj.FrameCount == 0)
@@ -217,8 +217,8 @@ namespace ArchiveStorage
 
             fss.Sort((storage1, storage2) =>
             {
-                var dt = storage1.Items.File.FileHeader.BeginTime.Time();
-                return dt.CompareTo(storage2.Items.File.FileHeader.BeginTime.Time());
+                var dt = storage1.Items.Container.FileHeader.Name.Time;
+                return dt.CompareTo(storage2.Items.Container.FileHeader.Name.Time);
             });
         }
 
@@ -255,7 +255,7 @@ namespace ArchiveStorage
             }
         }
 
-        public long ByteOffset => _fileSize;
+        public long ByteOffset() => _fileSize;
 
         /// <summary>
         /// An unknown pointer falls back to the first frame that begins strictly later. A known one
@@ -268,11 +268,11 @@ namespace ArchiveStorage
             {
                 return ForwardFrames
                     .FirstOrDefault(sortedFile =>
-                        sortedFile.File.FileHeader.BeginTime.Time() >
-                        fs.File.FileHeader.BeginTime.Time());
+                        sortedFile.Container.FileHeader.Name.Time >
+                        fs.Container.FileHeader.Name.Time);
             }
 
-            var storageId = _filesStorages.FindIndex(storage => storage.Id.Equals(storageGuid));
+            var storageId = _filesStorages.FindIndex(storage => storage.Id().Equals(storageGuid));
             if (storageId >= 0)
             {
                 var fn = _filesStorages[storageId].GetNextFrame(fs);
@@ -301,10 +301,10 @@ namespace ArchiveStorage
             {
                 return BackwardFrames
                     .FirstOrDefault(sortedFile =>
-                        sortedFile.File.FileHeader.BeginTime.Time() < fs.File.FileHeader.BeginTime.Time());
+                        sortedFile.Container.FileHeader.Name.Time < fs.Container.FileHeader.Name.Time);
             }
 
-            var storageId = _filesStorages.FindIndex(storage => storage.Id.Equals(storageGuid));
+            var storageId = _filesStorages.FindIndex(storage => storage.Id().Equals(storageGuid));
             if (storageId >= 0)
             {
                 var fn = _filesStorages[storageId].GetPreviousFrame(fs);

@@ -38,9 +38,9 @@ namespace ArchiveStorage
             // numbers in invariant culture, so the listing methods can parse the names back.
             return Path.Combine(
                 path,
-                sourceDesc.ArchiveId.ToString("N"),
+                sourceDesc.Id.ToString("N"),
                 ((int)sourceDesc.ArchiveType).ToString(CultureInfo.InvariantCulture),
-                new MediaKey(sourceDesc.MediaType, fileId.Description.Index).FormatKey(),
+                new MediaKey(sourceDesc.MediaType, fileId.Description.Index).FormatKey,
                 fileId.FolderId.ToString("N"),
                 fileId.FileId.ToString("N")
                 );
@@ -58,9 +58,9 @@ namespace ArchiveStorage
             var sourceDesc = fileId.Drive.Media;
             return Path.Combine(
                 path,
-                sourceDesc.ArchiveId.ToString("N"),
+                sourceDesc.Id.ToString("N"),
                 ((int)sourceDesc.ArchiveType).ToString(CultureInfo.InvariantCulture),
-                new MediaKey(sourceDesc.MediaType, fileId.Drive.Index).FormatKey(),
+                new MediaKey(sourceDesc.MediaType, fileId.Drive.Index).FormatKey,
                 fileId.FolderId.ToString("N") + ".fidx"
                 );
         }
@@ -120,9 +120,9 @@ namespace ArchiveStorage
             // this folder.
             return Path.Combine(
                 path,
-                dtype.ArchiveId.ToString("N"),
+                dtype.Id.ToString("N"),
                 ((int)dtype.ArchiveType).ToString(CultureInfo.InvariantCulture),
-                new MediaKey(dtype.MediaType, t.Index).FormatKey(),
+                new MediaKey(dtype.MediaType, t.Index).FormatKey,
                 folderId.ToString("N")
                 );
         }

@@ -229,7 +229,7 @@ namespace ArchiveStorage
             // On the first chunk only, the Name position keeps its time but takes this chunk's
             // offset. Name then marks where media starts in the file.
             if (this.isFirstRecord) {
-                this.Header = new HeaderInfo(new TimedPosition(this.Header.Name.Time(), offset), this.Header.Category, this.Header.Length, this.Header.FileId, this.Header.FolderId, this.Header.Attributes);
+                this.Header = new HeaderInfo(new TimedPosition(this.Header.Name.Time, offset), this.Header.Category, this.Header.Length, this.Header.FileId, this.Header.FolderId, this.Header.Attributes);
             }
             this.isFirstRecord = false;
             // Category always holds the latest chunk's time and offset, delta frames included.
@@ -255,7 +255,7 @@ namespace ArchiveStorage
             // stay within 3 s of that anchor, the last entry keeps sliding forward. For example,
             // with an anchor at 10.0 s, frames at 11 s and 12.5 s both overwrite the last slot,
             // and a frame at 13.5 s appends a new one.
-            if (Math.Abs((segments[segments.Length - 2].Time() - time).TotalSeconds) < 3) {
+            if (Math.Abs((segments[segments.Length - 2].Time - time).TotalSeconds) < 3) {
                 segments[segments.Length - 1] = position;
                 return;
             }
@@ -410,7 +410,7 @@ namespace ArchiveStorage
 
 		protected MediaFileWriterBase(ArchivePointer pointer, ArchiveKeys.IChunkAllocator allocator, IHandleTable handleTable)
 		{
-			this.linkBuilder = new FileLinkBuilder(pointer.Entry.FileHeader);
+			this.linkBuilder = new FileLinkBuilder(pointer.Container.FileHeader);
 			this.pointer = pointer;
 			this.allocator = allocator;
 			this.handleTable = handleTable;
@@ -438,7 +438,7 @@ namespace ArchiveStorage
                 if (this.writePosition > 0L) {
                     ref readonly System.DateTime chunkTime = ref info.Timestamp;
                     TimedPosition lastPosition = this.linkBuilder.Header.Category;
-                    System.TimeSpan offset = chunkTime.Subtract(lastPosition.Time());
+                    System.TimeSpan offset = chunkTime.Subtract(lastPosition.Time);
                     // A jump of more than 20 minutes in either direction from the last recorded
                     // chunk rejects this chunk. The directory is saved first, but the file is not
                     // marked closed.
@@ -487,7 +487,7 @@ namespace ArchiveStorage
 
                     // The block offset is captured before the write advances writePosition, so the
                     // result and lastBlockOffset point at this chunk's start.
-                    result = new WriteOutcome2(WritingStatuses.Success, new BlockInfo(this.writePosition, chunk.Length(), this.pointer.Entry.FileInitializer));
+                    result = new WriteOutcome2(WritingStatuses.Success, new BlockInfo(this.writePosition, chunk.Length(), this.pointer.Container.FileInitializer));
                     long blockOffset = this.writePosition;
                     logger.Start("");
                     this.writePosition = this.WriteMediaHeaderAndPayload(chunk.Buffer(), chunk.Offset(), chunk.Length());
