@@ -1,22 +1,32 @@
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
-using System.Collections.Generic;
 
 namespace Gardalor
 {
+    /// <summary>
+    /// A caller's credentials: user name and password (a password hash where the protocol sends one),
+    /// and whether the user comes from an outside directory.
+    /// </summary>
+    [Serializable]
     public class AuthInfo
     {
-        public bool UserName { get; set; }
+        private static AuthInfo current;
+
+        public string UserName { get; set; }
         public string Password { get; set; }
         public bool IsExternalUser { get; set; }
-        public object UserType { get; set; }
+        public string UserType { get; set; }
+
+        public static AuthInfo CreateFromStrings(string userName, string password)
+        {
+            return new AuthInfo { UserName = userName, Password = password };
+        }
+
+        /// <summary>The built-in administrator's name with no password.</summary>
+        public static AuthInfo GetDefault() => new AuthInfo { UserName = "root", Password = string.Empty };
+
+        /// <summary>The credentials this server uses towards other servers (set by the host; the default until then).</summary>
+        public static AuthInfo GetCurrent() => current ?? GetDefault();
+
+        public static void SetCurrent(AuthInfo authInfo) => current = authInfo;
     }
 }

@@ -1,18 +1,13 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
-using System;
+using RequestProcessors;
 
 namespace Logging
 {
+    /// <summary>Gives byte segments for packets and frames (new arrays; Wrap takes an existing one).</summary>
     public class BufferAllocator
     {
+        public ByteSegment Allocate(int size) => new ByteSegment(size);
+        public ByteSegment AllocArraySlice(int size) => new ByteSegment(size);
+        public ByteSegment WEq57bPHiKh(int size) => new ByteSegment(size);
+        public ByteSegment Wrap(byte[] data) => new ByteSegment(data);
     }
 }

@@ -44,6 +44,10 @@ namespace ServerCore
         public CommandType GetCommandType() => commandType;
         public MessageCode GetMessageCode() => messageCode;
         public byte[] GetPayload() => payload;
+        public byte[] GetData() => payload;
+        public byte[] Payload() => payload;
+        /// <summary>Bytes this message takes on the wire.</summary>
+        public int CalculateCommandLength() => GetTotalLength();
         public int GetPayloadLength() => payload.Length;
         public int GetTotalLength() => HeaderLength + payload.Length;
         public static byte[] GetHash() => Hash;

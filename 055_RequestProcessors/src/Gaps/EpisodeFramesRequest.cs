@@ -16,5 +16,8 @@ namespace ServerCore
     [Serializable]
     public class EpisodeFramesRequest : ServerRequest
     {
+        public ArchiveFramesReceiverParams ReceiverParams { get; set; }
+        public int MaxBufferedVideoFrames { get; set; }
+        public long EpisodeId { get; set; }
     }
 }

@@ -1,18 +1,9 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using Gardalor.ClientServer.Rtsp.Responses;
-using System;
-
 namespace ServerCore
 {
+    /// <summary>Describes this server: its basic info, and the extended info for a client name.</summary>
     public interface IServerInfoProvider
     {
+        ServerInfo GetServerInfo();
+        ServerInfoEx CreateServerInfoEx(string clientIp);
     }
 }

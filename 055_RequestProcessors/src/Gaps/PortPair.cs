@@ -1,18 +1,21 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 
 namespace ServerCore
 {
+    /// <summary>The server's HTTP and HTTPS ports.</summary>
+    [Serializable]
     public class PortPair
     {
+        private readonly int serverPort;
+        private readonly int sslServerPort;
+
+        public PortPair(int serverPort, int sslServerPort)
+        {
+            this.serverPort = serverPort;
+            this.sslServerPort = sslServerPort;
+        }
+
+        public int GetServerPort() => serverPort;
+        public int GetSslServerPort() => sslServerPort;
     }
 }

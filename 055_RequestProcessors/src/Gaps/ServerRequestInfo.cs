@@ -76,6 +76,12 @@ namespace ServerCore
             return result;
         }
 
+        /// <summary>The Host header, else the local address the request came to.</summary>
+        public string GetHost() => Headers["Host"] ?? LocalEndPoint?.ToString();
+
+        /// <summary>The first path segment: the name of the requested object.</summary>
+        public string GetObjectName() => url.AbsolutePath.Trim('/').Split('/')[0];
+
         public string GetContextDescription() => HttpMethod + " " + RawUrl + " from " + RemoteEndPoint;
     }
 }

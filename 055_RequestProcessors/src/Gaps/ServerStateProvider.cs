@@ -1,18 +1,12 @@
-using System.Collections.Generic;
 using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using Gardalor.ClientServer.Rtsp.Responses;
-using System;
 
 namespace ServerCore
 {
+    /// <summary>The server's current state (from the running core).</summary>
     public class ServerStateProvider
     {
+        public virtual ServerStates GetState() => AddressEncoder.GetServerState();
+
+        public ServerStates UUr5RkVaEU7() => GetState();
     }
 }

@@ -14,6 +14,16 @@ namespace Gardalor.Config
         public bool CanAccessEditingAnalystPluginsInClient { get; set; }
         public bool IsLimitOfClientConnectionsPerUserEnabled { get; set; }
         public int LimitOfClientConnectionsPerUser { get; set; }
+        public bool CanAccessArchiveEpisodes { get; set; }
         public List<Guid> ForbiddenAnaliticModules { get; set; } = new List<Guid>();
+
+        /// <summary>The rights a new group starts with: viewing and sound, but no configuring.</summary>
+        public void GrantDefaultPermissions()
+        {
+            CanConfigure = false;
+            CanTransmitSound = true;
+            CanAccessArchiveEpisodes = true;
+            CanAccessEditingAnalystPluginsInClient = false;
+        }
     }
 }

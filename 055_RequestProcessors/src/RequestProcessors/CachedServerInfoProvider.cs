@@ -24,9 +24,9 @@ namespace RequestProcessors
 			_inner = inner;
 		}
 
-		public ServerInfoEx GetServerInfoEx(string name)
+		public ServerInfoEx CreateServerInfoEx(string name)
 		{
-			return _inner.GetServerInfoEx(name);
+			return _inner.CreateServerInfoEx(name);
 		}
 
 		public ServerInfo GetServerInfo()

@@ -4,6 +4,7 @@ using Gardalor.ClientServer.RawProcessors;
 using Gardalor.Config;
 using ServerCore;
 
+using ClientType = Logging.ClientType;
 namespace RequestProcessors
 {
     /// <summary>

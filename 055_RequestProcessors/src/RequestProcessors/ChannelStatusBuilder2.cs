@@ -5,6 +5,7 @@ using Gardalor.Config;
 using Gardalor.Monitoring;
 using Gardalor.RealTimeFrameProviding;
 
+using CameraStatus = ServerCore.CameraStatus;
 namespace RequestProcessors
 {
     class ChannelStatusBuilder2

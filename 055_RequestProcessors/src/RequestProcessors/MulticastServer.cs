@@ -7,6 +7,7 @@ using Gardalor.Config;
 using Gardalor.Config.CameraStreams;
 using ServerCore;
 
+using Logger = Logging.Logger;
 namespace RequestProcessors
 {
     /// <summary>

@@ -8,6 +8,7 @@ using Gardalor.Config;
 using Gardalor.ConfigProviding;
 using Gardalor.DataStructures;
 using Gardalor.RealTimeFrameProviding;
+using ClientType = Logging.ClientType;
 using UserInitiator = Gardalor.RealTimeFrameProviding.UserInitiator;
 
 namespace RequestProcessors

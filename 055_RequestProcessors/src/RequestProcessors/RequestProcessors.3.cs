@@ -6,6 +6,7 @@ using Gardalor.Rest.Exceptions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using MdConfigModes = Logging.MdConfigModes;
 using JsonObjects = Gardalor.ClientServer.Rest.Channels.JsonObjects;
 
 namespace RequestProcessors

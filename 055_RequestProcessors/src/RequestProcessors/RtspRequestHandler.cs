@@ -8,6 +8,7 @@ using Gardalor;
 using Gardalor.ClientServer.Rtsp.Exceptions;
 using Gardalor.ClientServer.Rtsp.Requests;
 using Gardalor.ClientServer.Rtsp.Responses;
+using CSeqParser = Logging.CSeqParser;
 using RtspAction = Gardalor.ClientServer.Rtsp.Responses.Action;
 
 namespace RequestProcessors

@@ -4,6 +4,7 @@ using Gardalor;
 using Gardalor.MobilePush;
 using System;
 
+using MobilePushOs = ServerCore.MobilePushOs;
 namespace RequestProcessors
 {
     /// <summary>
