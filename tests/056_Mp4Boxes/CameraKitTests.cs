@@ -82,6 +82,21 @@ namespace Tests.CameraKit
         }
 
         [Fact]
+        public void RtspCameraWithWrongPasswordReportsFailedAuthorisation()
+        {
+            using (StandInCamera camera = new StandInCamera(CameraKitHost.H264(), null, "admin", "secret"))
+            {
+                ConnectionParameters connection = CameraKitHost.Camera("127.0.0.1:" + camera.RtspPort + "/live", "admin", "wrong");
+                List<object> got = RunChannel(connection, ChannelStreamTypes.MainVideo, typeof(GenericRtspCamera),
+                    r => r.OfType<AuthorizationFailedPayload>().Any(), null, VideoStreamFormats.H264);
+
+                Assert.Contains(got, r => r is AuthorizationFailedPayload);
+                Assert.DoesNotContain(got, r => r is RawH264Frame);
+                Assert.DoesNotContain("PLAY", camera.RtspMethods);
+            }
+        }
+
+        [Fact]
         public void HttpCameraDeliversMjpegPictures()
         {
             using (StandInCamera camera = new StandInCamera(null, CameraKitHost.Mjpeg()))
@@ -159,6 +174,9 @@ namespace Tests.CameraKit
             Assert.Equal(32, written.Length);
             Assert.Equal(512u, read.DefaultSampleDuration());
             Assert.Equal(0x10000u, read.DefaultSampleFlags());
+
+            Exception tooSmall = Assert.Throws<Exception>(() => new BoxParser().ReadBox(new BoxStream(new byte[] { 0, 0, 0, 4, (byte)'f', (byte)'r', (byte)'e', (byte)'e' })));
+            Assert.Equal("INVALID_FORMAT", tooSmall.Message);
         }
 
         [Fact]
