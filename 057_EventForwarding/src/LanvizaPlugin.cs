@@ -17,7 +17,7 @@ namespace EventForwarding
 	[PluginName("Plugins.Integration.Lanviza.PluginName")]
 	[Guid("611D1426-E27A-41C4-A555-CD9427598F08")]
 	internal class LanvizaPlugin
-		: PluginBase
+		: BFsp1SJEkBwEHxQCyGl7
 	{
 		#region Simple properties
 
@@ -40,7 +40,7 @@ namespace EventForwarding
 
 		#region Methods
 
-		public void Initialize(PluginInitializer host)
+		public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
 		{
 			host.c5954m0prJ4(typeof(LanvizaEventProcessor));
 		}

@@ -5,6 +5,7 @@ using ZkBioSecurity.Common;
 using PluginSdk;
 using ConnectorSharing;
 using System;
+using G4EFVDJVMq4VsLsUOiIq;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
@@ -114,7 +115,7 @@ namespace ZkBioSecurityPlugin
 
     [Guid("114B786D-7C4C-48A0-B09D-12EB4573B4C5")]
     [PluginInfo("Plugins.Integration.ZkBioSecurity.PluginName")]
-    internal class ZkBioSecurityPluginInfo : PluginInfoBase
+    internal class ZkBioSecurityPluginInfo : BFsp1SJEkBwEHxQCyGl7
     {
         private readonly Guid id = new Guid("2378D6DE-203A-473C-A523-E5370E223A56");
         private readonly string name = "Plugins.Integration.ZkBioSecurity.PluginName";
@@ -126,7 +127,7 @@ namespace ZkBioSecurityPlugin
 
         public string Manufacturer => manufacturer;
 
-        public void Initialize(AppPluginProviderBase provider)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ provider)
         {
             provider.Register(typeof(ZkBioSecurityEventProcessor));
         }

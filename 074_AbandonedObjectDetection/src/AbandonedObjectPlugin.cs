@@ -1,5 +1,6 @@
 using MacroscopSdk;
 using System;
+using G4EFVDJVMq4VsLsUOiIq;
 using System.Runtime.InteropServices;
 using System.Windows;
 using AbandonedObject.Common;
@@ -7,12 +8,12 @@ using AbandonedObject.Common;
 namespace AbandonedObjectDetection
 {
     /// <summary>
-    /// This Guid must match the one returned by PluginId.
+    /// This Guid must match the one returned by Id.
     /// </summary>
     [Guid("FE9E559D-B9A8-496E-AA15-86715C864B11")]
-    public class AbandonedObjectPlugin : IPluginModelFactory
+    public class AbandonedObjectPlugin : BFsp1SJEkBwEHxQCyGl7
     {
-        public Guid PluginId
+        public Guid Id
         {
             get
             {
@@ -38,7 +39,7 @@ namespace AbandonedObjectDetection
             }
         }
 
-        public void Initialize(ISdkMediaServerPlugin plugin)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ plugin)
         {
             // Registers the analysis plugin type; the server creates and initializes its
             // instances.
