@@ -160,11 +160,6 @@ namespace ServerCore
         Internet
     }
 
-    public enum NetworkProtocol
-    {
-        Http,
-        Https
-    }
 }
 
 namespace Gardalor

@@ -40,6 +40,7 @@ namespace Logging
         public void Ycx57EqdO0J(string message) => Debug(message);
 
         public void Info(string message) => target.Info(message);
+        public void Verbose(string message) => Debug(message);
         public void LogInfo(string message) => Info(message);
         public void LogInformation(string message) => Info(message);
         public void Write(string message) => Info(message);

@@ -54,6 +54,49 @@ namespace ServerCore
             }
         }
 
+        /// <summary>The request and response of this exchange together (as the helpers take them).</summary>
+        protected HttpExchange SenderInfo => new HttpExchange(Request, Response);
+        protected HttpExchange MyCommunication => SenderInfo;
+        protected HttpExchange GetContext() => SenderInfo;
+
+        protected Gardalor.Config.User GetUser() => User;
+        protected Gardalor.Config.User Login => User;
+        protected Guid GetSessionId() => Request.SessionId;
+        protected Dictionary<string, string> Parameters => InputParameters;
+        protected Dictionary<string, string> GetRequestUrlParams() => InputParameters;
+        protected Dictionary<string, string> GetQueryParameters() => InputParameters;
+        protected Stream OutputStream => Response.OutputStream;
+        protected Logger LoggerInstance => LoggerFactory.GetLogger("HttpServer");
+
+        protected string Localize(string text) => Localization.LocalizationStore.GetInstance().Translate(text);
+
+        /// <summary>
+        /// A date-time query parameter (invariant culture, taken as UTC). When it is missing or malformed the
+        /// request is answered 400 with the reason and false is returned.
+        /// </summary>
+        protected bool TryGetDateTimeParameter(string name, out DateTime value)
+        {
+            value = default(DateTime);
+            if (!InputParameters.TryGetValue(name.ToLowerInvariant(), out var text))
+            {
+                SendBadRequest("Parameter \"" + name + "\" is required");
+                return false;
+            }
+            if (!DateTime.TryParse(text, System.Globalization.CultureInfo.InvariantCulture,
+                    System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal, out value))
+            {
+                SendBadRequest("Can't parse " + name + " parameter");
+                return false;
+            }
+            value = DateTime.SpecifyKind(value, DateTimeKind.Utc);
+            return true;
+        }
+
+        protected bool GetDate(string name, out DateTime value) => TryGetDateTimeParameter(name, out value);
+
+        protected void PrintErrorAndStatus(string text) => WriteResultAndClose(HttpStatusCode.BadRequest, text);
+        protected void WriteResult205AndClose(string text) => WriteResultAndClose(HttpStatusCode.ResetContent, text);
+
         protected void SendResponse(HttpStatusCode statusCode, string text) => WriteResultAndClose(statusCode, text);
 
         protected void SendResponse(HttpStatusCode statusCode, string json, bool isJson)
@@ -69,6 +112,21 @@ namespace ServerCore
         protected void SendErrorMessage(string text) => WriteResultAndClose(HttpStatusCode.InternalServerError, text);
         protected void SendBadRequest(string text) => WriteResultAndClose(HttpStatusCode.BadRequest, text);
         protected void DenyAccessWithReason(string text) => WriteResultAndClose(HttpStatusCode.Forbidden, text);
+    }
+
+    /// <summary>A request with its response.</summary>
+    public class HttpExchange
+    {
+        public HttpExchange(ServerRequestInfo request, ResponseWrapper response)
+        {
+            Request = request;
+            Response = response;
+        }
+
+        public ServerRequestInfo Request { get; }
+        public ResponseWrapper Response { get; }
+        public ServerRequestInfo GetRequest() => Request;
+        public ResponseWrapper GetResponse() => Response;
     }
 
     /// <summary>Setter-style view of a response (the form some processors use).</summary>
