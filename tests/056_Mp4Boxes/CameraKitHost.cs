@@ -74,11 +74,11 @@ namespace Tests.CameraKit
         }
 
         /// <summary>Pictures made by ffmpeg from its test pattern: H.264 (Annex-B or MP4) or MJPEG.</summary>
-        public static byte[] MakeVideo(string codecArguments, string format, int frames)
+        public static byte[] MakeVideo(string codecArguments, string format, int frames, string size = "160x120")
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + "." + format);
             ProcessStartInfo start = new ProcessStartInfo("ffmpeg",
-                "-hide_banner -loglevel error -y -f lavfi -i testsrc=size=160x120:rate=10 -frames:v " + frames + " " + codecArguments + " -f " + format + " " + file)
+                "-hide_banner -loglevel error -y -f lavfi -i testsrc=size=" + size + ":rate=10 -frames:v " + frames + " " + codecArguments + " -f " + format + " " + file)
             {
                 UseShellExecute = false,
                 RedirectStandardError = true
@@ -98,7 +98,7 @@ namespace Tests.CameraKit
             return data;
         }
 
-        public static byte[] H264() => MakeVideo("-c:v libx264 -g 5 -bf 0 -pix_fmt yuv420p", "h264", 10);
+        public static byte[] H264(string size = "160x120") => MakeVideo("-c:v libx264 -g 5 -bf 0 -pix_fmt yuv420p", "h264", 10, size);
 
         public static byte[] Mjpeg() => MakeVideo("-c:v mjpeg", "mjpeg", 5);
 

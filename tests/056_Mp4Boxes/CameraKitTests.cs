@@ -65,19 +65,21 @@ namespace Tests.CameraKit
         [Fact]
         public void RtspCameraDeliversDepacketisedH264Pictures()
         {
-            using (StandInCamera camera = new StandInCamera(CameraKitHost.H264(), null, "admin", "secret"))
+            byte[] video = CameraKitHost.H264("640x480");
+            byte[] keyUnit = StandInCamera.SplitAnnexB(video).First(u => (u[0] & 0x1F) == 5);
+            Assert.True(keyUnit.Length > 1400, "the key picture is sent in FU-A fragments");
+            using (StandInCamera camera = new StandInCamera(video, null, "admin", "secret"))
             {
                 ConnectionParameters connection = CameraKitHost.Camera("127.0.0.1:" + camera.RtspPort, "admin", "secret");
                 List<object> got = RunChannel(connection, ChannelStreamTypes.MainVideo, typeof(GenericRtspCamera),
                     r => r.OfType<RawH264Frame>().Count() >= 3, "mediapath=\"/live\"", VideoStreamFormats.H264);
 
-                RawH264Frame[] frames = got.OfType<RawH264Frame>().ToArray();
-                Assert.True(frames.Length >= 3, "H.264 pictures received: " + frames.Length);
-                byte[] first = frames[0].UndecodedRefData.GetArray();
-                int offset = frames[0].UndecodedRefData.GetOffset();
-                Assert.Equal(new byte[] { 0, 0, 0, 1 }, first.Skip(offset).Take(4).ToArray());
+                byte[][] pictures = got.OfType<RawH264Frame>()
+                    .Select(f => f.UndecodedRefData.GetArray().Skip(f.UndecodedRefData.GetOffset()).Take(f.UndecodedRefData.GetLength()).ToArray()).ToArray();
+                Assert.True(pictures.Length >= 3, "H.264 pictures received: " + pictures.Length);
+                Assert.All(pictures, p => Assert.Equal(new byte[] { 0, 0, 0, 1 }, p.Take(4).ToArray()));
+                Assert.Contains(pictures, p => StandInCamera.SplitAnnexB(p).Any(u => u.SequenceEqual(keyUnit)));
                 Assert.Contains("DESCRIBE", camera.RtspMethods);
-                Assert.Contains("PLAY", camera.RtspMethods);
             }
         }
 

@@ -122,10 +122,10 @@ namespace Mp4Boxes
             return buffer;
         }
 
-        /// <summary>An empty buffer with room for size bytes.</summary>
+        /// <summary>A buffer of size bytes.</summary>
         public ByteBuffer Rent(int size)
         {
-            return new ByteBuffer(new byte[Math.Max(size, 0)], 0, 0);
+            return Allocate(Math.Max(size, 0));
         }
 
         public void Dispose()
