@@ -44,6 +44,11 @@ namespace Gardalor.Archiving
             return pos?.ToByteArray();
         }
 
+        public static byte[] GetBytesFromPos(Guid fileId, long filePos)
+        {
+            return new ArchivePos(fileId, filePos).ToByteArray();
+        }
+
         public override bool Equals(object obj)
         {
             return obj is ArchivePos other && other.FileId == FileId && other.FilePos == FilePos;
