@@ -163,12 +163,21 @@ namespace Tests.CameraKit
         [Fact]
         public void Mp4BoxesAreReadAndWritten()
         {
-            BoxParser file = new BoxParser(new BoxStream(CameraKitHost.Mp4()));
+            BoxStream data = new BoxStream(CameraKitHost.Mp4());
+            BoxParser file = new BoxParser(data);
             Mp4Boxes.SampleDescriptionBox moov = file.GetFileBox().GetMoovBox();
             ContainerBox02 track = Assert.Single(moov.GetTrackBoxes());
             Assert.Equal(160u, track.GetChildren().OfType<LeafBox04>().Single().GetWidth());
             ContainerBox15 sampleTable = track.FindChild<ContainerBox15>("mdia/minf/stbl");
-            Assert.Equal(10u, sampleTable.GetChild<SampleSizeBox>(BoxTypes.StszType).GetSampleCount());
+            SampleSizeBox sizes = sampleTable.GetChild<SampleSizeBox>(BoxTypes.StszType);
+            Assert.Equal(10u, sizes.GetSampleCount());
+
+            SampleInfo third = new Mp4Track(sampleTable, data).GetSampleInfo(2);
+            uint timescale = track.FindChild<MediaHeaderBox>("mdia/mdhd").GetTimescale();
+            Assert.Equal(sizes.GetSampleSize(3), (uint)third.GetSize());
+            Assert.Equal(2ul * timescale / 10, third.Dts());
+            byte[] sample = third.ReadData();
+            Assert.InRange((sample[0] << 24) | (sample[1] << 16) | (sample[2] << 8) | sample[3], 1, sample.Length - 4);
 
             MemoryStream written = new MemoryStream();
             new TrackExtendsBox(1, 1, 512, 0, 0x10000).Save(new BoxStream(written));

@@ -190,8 +190,8 @@ namespace Mp4Boxes
         }
 
         /// <summary>
-        /// For a one-based sample index: its one-based chunk, how many samples of that chunk come before it
-        /// (counting itself), and the sample description index.
+        /// For a one-based sample index: its one-based chunk, how many samples of that chunk come before it,
+        /// and the sample description index.
         /// </summary>
         public void GetChunkForSample(uint sample, out uint chunk, out uint samplesBefore, out uint descriptionIndex)
         {
@@ -209,7 +209,7 @@ namespace Mp4Boxes
                 {
                     uint offset = sample - firstSample;
                     chunk = entry.GetFirstChunk() + offset / perChunk;
-                    samplesBefore = offset % perChunk + 1;
+                    samplesBefore = offset % perChunk;
                     descriptionIndex = entry.GetSampleDescriptionIndex();
                     return;
                 }
