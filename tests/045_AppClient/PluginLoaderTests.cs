@@ -28,6 +28,8 @@ namespace Tests.PluginLoading
             Assert.Equal(new[] { "AutoZoomPlugin" }, registry.AnalystTypes.Select(t => t.Name));
             Assert.Equal(new[] { "MotionBlurMaskHandler" }, registry.FunctionTypes.Select(t => t.Name));
 
+            Assert.Equal(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins"), PluginLoader.GetPluginsFolder(null));
+            Assert.Equal(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "custom"), PluginLoader.GetPluginsFolder("custom"));
             var none = new PluginLoader(new PluginRegistry(null), log.Add).LoadFolder(Path.Combine(folder, "missing"));
             Assert.Empty(none);
             Assert.Contains(log, l => l.Contains("does not exist"));
