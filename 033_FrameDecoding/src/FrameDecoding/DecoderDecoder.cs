@@ -1,6 +1,8 @@
 using Gardalor;
 using Gardalor.Decoders.Decoders.Video.Common;
 using BufferContracts;
+// The decoded-frame chain (BitmapFrame over FrameDecoderCore) does not build yet; the callback is held untyped until it does.
+using DecodedFrameBase = System.Object;
 
 namespace FrameDecoding
 {
@@ -30,11 +32,11 @@ namespace FrameDecoding
 
         public abstract byte[] GetSpecInitData();
 
-        public abstract bool IsInitialized { get; }
+        public abstract bool IsInitialized();
 
         public abstract int Init (byte[] specInitData);
 
-        public abstract DecodeStatus Decode (EncodedVideoFrame p,
+        public abstract DecodeStatus DecodeMain (EncodedVideoFrame p,
             VideoDecodingParams vdp, ref VideoConversionRequest d);
 
         public abstract DecodeStatus DecodeAlternative (EncodedVideoFrame p,

@@ -53,7 +53,7 @@ public FfmpegVariantDecoder(McPixelFormats pixelFormat, IppScaleQuality scaleQua
 
        public override int Init(byte[] specData)
        {
-           return decoder.Initialize(specData);
+           return decoder.Init(specData);
        }
        
        public override DecodeStatus DecodeMain(EncodedVideoFrame frame, VideoDecodingParams parameters, ref VideoConversionRequest request)

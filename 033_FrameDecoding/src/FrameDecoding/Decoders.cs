@@ -14,7 +14,7 @@ namespace FrameDecoding
         public override Boolean IsInitialized => decoder.IsInitialized();
         public FfmpegH264Decoder(McPixelFormats pixelFormat
         , IppScaleQuality scaleQuality
-        , FrameGeometry.Dimensions frameSize)
+        , BufferContracts.FrameSize frameSize)
         {
             // Only the three BGR-family formats are accepted. Any other format throws before a
             // native decoder is created.
@@ -41,7 +41,7 @@ namespace FrameDecoding
         {
             return decoder.Decode(rawUndecodedVideoData, videoDataDecodingParams, ref decodedVideoData);
         }
-        public override Boolean TryCopyDecodedFrame(ref Byte[] buffer, ref Int32 length, FrameGeometry.Dimensions frameSize)
+        public override Boolean TryCopyDecodedFrame(ref Byte[] buffer, ref Int32 length, BufferContracts.FrameSize frameSize)
         {
             // Frames are always copied as BGRa, whatever pixel format was given to the
             // constructor.
@@ -103,7 +103,7 @@ namespace FrameDecoding
                 {
                     fixed (Byte* data = p)
                     {
-                        status = H264Native.InitH264Decoder(
+                        status = H264Native.InitializeH264DecoderEx(
                             data, (UInt32)p.Length, &newDecoderHandle, &newFrameInfoHandle, &newBufferHandle, &newOutputHandle,
                             deinterlacingMethod);
                     }

@@ -19,7 +19,7 @@ using Gardalor;
 public FfmpegLockedDecoder(McPixelFormats pixelFormat, IppScaleQuality scaleQuality,  BufferContracts.FrameSize frameSize) 
 {
     
-    decoder = new FfmpegVideoDecoder2(Gardalor.PlatformInvoke.FFmpeg.FFmpegCodecId.AV_CODEC_ID_H263, pixelFormat, scaleQuality, frameSize);
+    decoder = new FfmpegVideoDecoder2(Gardalor.PlatformInvoke.FFmpeg.FFmpegCodecId.AV_CODEC_ID_MJPEG, pixelFormat, scaleQuality, frameSize);
     decoder.InitDefault( );
 }
         

@@ -48,10 +48,9 @@ namespace FrameDecoding
         /// Инициализирован ли декодер всеми необходимыми
         /// данными
         /// </summary>
-        public bool IsInitialized
+        public bool IsInitialized()
         {
-            get { return isInit; }
-            private set { isInit = value; }
+            return isInit;
         }
 
         /// <summary>
@@ -177,7 +176,7 @@ namespace FrameDecoding
                 // above already cleared them. The native handle in locDecoder is not stored.
                 if (error == 0)
                 {
-                    IsInitialized = true;
+                    isInit = true;
                     decoder = locDecoder;
                 }
 
@@ -195,12 +194,12 @@ namespace FrameDecoding
             {
                 // A second call finds IsInitialized false and does nothing, so release is
                 // idempotent.
-                if (IsInitialized)
+                if (isInit)
                 {
                     IntPtr locDecoder = decoder;
                     McLibavNative.FreeDecoder(ref locDecoder);
 
-                    IsInitialized = false;
+                    isInit = false;
                     decoder = IntPtr.Zero;
                 }
             }
@@ -355,7 +354,7 @@ namespace FrameDecoding
                 // already filled. Every other case copies from the native back buffer.
                 if (d.SourceFormat == McPixelFormats.YUY420 && targetSize.IsFlex
                     && d.RequiredTypes.HasFlag(VideoRequiredTypes.ImageBgrBuffer)) {
-                    FrameConverter.Initialize(ref d);
+                    FrameConverter.ScaleToAlignedSize(ref d);
                 }
                 else {
                     FrameBufferAllocator.AllocateFrameBuffer(ref d, locDecoder);

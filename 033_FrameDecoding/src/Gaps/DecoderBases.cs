@@ -1,0 +1,59 @@
+using System;
+using BufferContracts;
+using Gardalor;
+using Gardalor.Decoders.Decoders.Video.Common;
+
+namespace FrameDecoding
+{
+    /// <summary>Base of every decoder the factory creates.</summary>
+    public abstract class DecoderBase
+    {
+        /// <summary>Whether callers must serialise access to the decoder.</summary>
+        public virtual bool NeedLock => false;
+
+        /// <summary>Releases the native decoder.</summary>
+        public virtual void FreeUnmanaged()
+        {
+        }
+    }
+
+    /// <summary>Base of the H.264 decoders with three decode paths (main, B-frames, alternative).</summary>
+    public abstract class VideoDecoderBase2 : VideoDecoderBase
+    {
+        public abstract byte[] SpecInitData { get; }
+        public abstract bool IsInitialized { get; }
+        public McPixelFormats OutputPixelFormat { get; protected set; }
+        public int FrameWidth { get; protected set; }
+        public int FrameHeight { get; protected set; }
+        public int AlignedWidth { get; protected set; }
+        public int AlignedHeight { get; protected set; }
+
+        public abstract int Init(byte[] specInitData);
+
+        public virtual DecodeStatus Decode_A(EncodedVideoFrame frame, VideoDecodingParams decodingParams, ref VideoConversionRequest request)
+        {
+            return Decode_B(frame, decodingParams, ref request);
+        }
+
+        public abstract DecodeStatus Decode_B(EncodedVideoFrame frame, VideoDecodingParams decodingParams, ref VideoConversionRequest request);
+
+        public virtual DecodeStatus Decode_C(EncodedVideoFrame frame, VideoDecodingParams decodingParams, ref VideoConversionRequest request)
+        {
+            return Decode_B(frame, decodingParams, ref request);
+        }
+
+        public virtual bool TryCopyDecodedFrame(ref byte[] buffer, ref int length, FrameSize frameSize)
+        {
+            return TryDecodeFrame(ref buffer, ref length, frameSize);
+        }
+    }
+
+    /// <summary>Whether the process runs with the big-memory option (the 8x8-block output is then always filled from BGR).</summary>
+    internal static class RuntimeInfo
+    {
+        public static bool IsMemoryAllocated()
+        {
+            return Environment.Is64BitProcess;
+        }
+    }
+}
