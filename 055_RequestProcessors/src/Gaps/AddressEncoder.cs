@@ -1,3 +1,8 @@
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.Archiving;
+using Logging;
 using System;
 using System.Collections.Generic;
 using Gardalor;

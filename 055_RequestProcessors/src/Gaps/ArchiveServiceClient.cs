@@ -1,3 +1,11 @@
+using System.Collections.Generic;
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
 using System;
 using System.Net.Http;
 using System.Net.Http.Headers;

@@ -8,7 +8,6 @@ using Gardalor.PluginsLicensing;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
 using Logging;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 using ServerCore;

@@ -6,7 +6,6 @@ using Gardalor.PluginsLicensing;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
 using Logging;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +13,7 @@ namespace ServerCore
 {
     public class ChannelFullConfig
     {
+        public object ChDef { get; set; }
         public ChannelBindings Bindings { get; set; }
     }
 }

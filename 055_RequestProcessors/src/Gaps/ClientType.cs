@@ -8,7 +8,6 @@ using Gardalor.PluginsLicensing;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
 using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 namespace Logging
 {
     /// <summary>Kind of client program on a connection.</summary>

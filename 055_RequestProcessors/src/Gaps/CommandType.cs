@@ -9,7 +9,6 @@ using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
 using Logging;
 using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 namespace Gardalor.ClientServer.WebSockets
 {
     /// <summary>

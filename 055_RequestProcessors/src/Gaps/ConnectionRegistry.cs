@@ -1,3 +1,10 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
 using System;
 using System.Collections.Generic;
 using Gardalor.ClientServer.RemoteClientControl;

@@ -9,7 +9,6 @@ using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
 using Logging;
 using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 namespace RequestProcessors
 {
     /// <summary>A part of an array: Array, Offset, Count.</summary>

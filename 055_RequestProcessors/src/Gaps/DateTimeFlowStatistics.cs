@@ -1,3 +1,11 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
 using System;
 using System.Collections.Generic;
 
@@ -9,6 +17,7 @@ namespace ServerCore
     /// </summary>
     public class DateTimeFlowStatistics
     {
+        public object Avg { get; set; }
         private readonly int windowMs;
         private readonly int minItems;
         private readonly Queue<DateTime> items = new Queue<DateTime>();

@@ -1,3 +1,11 @@
+using System.Collections.Generic;
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.Archiving;
+using Logging;
 using System;
 using Gardalor.RealTimeFrameProviding;
 

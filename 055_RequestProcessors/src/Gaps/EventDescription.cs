@@ -6,7 +6,6 @@ using Gardalor.PluginsLicensing;
 using Gardalor.Archiving;
 using Logging;
 using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 using System.Collections.Generic;
 

@@ -6,7 +6,6 @@ using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
 using Logging;
 using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 using System.Collections.Generic;
 

@@ -7,7 +7,6 @@ using Gardalor.NewArchive;
 using Gardalor.PluginsLicensing;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
-using Gardalor.ClientServer.Rtsp.Responses;
 using Logging;
 
 namespace ServerCore

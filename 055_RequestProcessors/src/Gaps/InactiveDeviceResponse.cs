@@ -7,7 +7,6 @@ using Gardalor.PluginsLicensing;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
 using Logging;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 
 namespace ServerCore

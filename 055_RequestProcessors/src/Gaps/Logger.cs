@@ -7,7 +7,6 @@ using Gardalor.PluginsLicensing;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
 using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 using Abstractions;
 

@@ -6,7 +6,6 @@ using Gardalor.NewArchive;
 using Gardalor.PluginsLicensing;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 using System.Collections.Concurrent;
 using System.Diagnostics;

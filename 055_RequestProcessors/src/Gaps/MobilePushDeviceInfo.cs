@@ -6,7 +6,6 @@ using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
 using Logging;
 using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +13,7 @@ namespace Gardalor
 {
     public class MobilePushDeviceInfo
     {
+        public string DeviceName { get; set; }
         public bool UserName { get; set; }
         public bool MobileOs { get; set; }
         public bool Token { get; set; }

@@ -1,24 +1,29 @@
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
-using System.Collections.Generic;
+using Logging;
 
 namespace Gardalor.ClientServer.RemoteClientControl
 {
+    /// <summary>A client connection of a user: its client id, the user, where it comes from and the client kind.</summary>
+    [Serializable]
     public class RemoteConnectionInfo
     {
+        public RemoteConnectionInfo(Guid clientId, string userName)
+        {
+            ClientId = clientId;
+            UserName = userName;
+        }
+
+        public RemoteConnectionInfo(string ipAddress, Guid clientId, string userName, ClientType clientType)
+            : this(clientId, userName)
+        {
+            IpAddress = ipAddress;
+            ClientType = clientType;
+        }
+
         public Guid ClientId { get; set; }
         public string UserName { get; set; }
         public string DisplayName { get; set; }
-        public object ClientType { get; set; }
-        public bool IpAddress { get; set; }
+        public ClientType ClientType { get; set; }
+        public string IpAddress { get; set; }
     }
 }

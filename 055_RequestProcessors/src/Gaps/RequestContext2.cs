@@ -1,3 +1,9 @@
+using System.Collections.Generic;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
 using System;
 using System.Reflection;
 using Gardalor;

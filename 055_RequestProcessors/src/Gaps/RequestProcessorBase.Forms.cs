@@ -1,3 +1,9 @@
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

@@ -1,18 +1,13 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 
 namespace Gardalor.ClientServer
 {
-    public class RequestProcessorException
+    /// <summary>A request processor could not serve the request; the message says why.</summary>
+    [Serializable]
+    public class RequestProcessorException : Exception
     {
+        public RequestProcessorException() { }
+        public RequestProcessorException(string message) : base(message) { }
+        public RequestProcessorException(string message, Exception inner) : base(message, inner) { }
     }
 }

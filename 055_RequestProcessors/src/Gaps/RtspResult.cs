@@ -1,3 +1,12 @@
+using System.Collections.Generic;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
 using Action = Gardalor.ClientServer.Rtsp.Responses.Action;
 using System;
 using Gardalor.ClientServer.Rtsp.Responses;

@@ -6,7 +6,6 @@ using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
 using Logging;
 using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +13,8 @@ namespace Gardalor.Config
 {
     public class ServerSettings
     {
+        public bool archiveDrivesList { get; set; }
+        public bool IsClientAutoUpdateEnabled { get; set; }
         public GatewaySettings GatewaySettings { get; set; }
         public bool IsDortevikIntegrationEnabled { get; set; }
         public MacroscopEditionCapabilities.ServerEdition MacroscopEdition { get; set; }

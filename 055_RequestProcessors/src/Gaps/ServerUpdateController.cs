@@ -1,3 +1,13 @@
+using System;
+using System.Collections.Generic;
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
 using Gardalor.ServerUpdate;
 
 namespace ServerCore

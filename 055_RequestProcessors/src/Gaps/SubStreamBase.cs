@@ -6,7 +6,6 @@ using Gardalor.NewArchive;
 using Gardalor.PluginsLicensing;
 using Gardalor.Archiving;
 using Logging;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 using System.Threading;
 using Gardalor.RealTimeFrameProviding;

@@ -1,3 +1,11 @@
+using System.Collections.Generic;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
 using System;
 using Gardalor;
 using Gardalor.Common;

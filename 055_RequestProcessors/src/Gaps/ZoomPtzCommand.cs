@@ -7,7 +7,6 @@ using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
 using Logging;
 using ServerCore;
-using Gardalor.ClientServer.Rtsp.Responses;
 using System;
 
 namespace Gardalor.ClientServer

@@ -1,3 +1,4 @@
+using FdModes = Logging.FdModes;
 namespace RequestProcessors
 {
     using System;

@@ -6,6 +6,7 @@ using Gardalor.ArchiveEpisodes;
 using Gardalor.Config;
 using Gardalor.Config.Services;
 
+using BasicAuthorizationCredentials = Logging.BasicAuthorizationCredentials;
 namespace RequestProcessors
 {
     /// <summary>

@@ -1,3 +1,4 @@
+using ChannelBindings = ServerCore.ChannelBindings;
 namespace RequestProcessors
 {
     using System;

@@ -2,6 +2,7 @@ using System;
 using Gardalor.ClientServer;
 using Gardalor.Config;
 
+using ServerAccessDeniedException = ServerCore.ServerAccessDeniedException;
 namespace RequestProcessors
 {
     /// <summary>

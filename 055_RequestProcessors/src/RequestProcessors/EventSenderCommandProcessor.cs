@@ -12,6 +12,7 @@ using Gardalor.Util.TaskUtility;
 using Gardalor.ConfigProviding;
 
 
+using ConfigProvider = ServerCore.ConfigProvider;
 namespace RequestProcessors
 {
 	class EventSenderCommandProcessor : IEventSubscriptionClient, Logging.IAnalyticsLifecycle, System.IDisposable

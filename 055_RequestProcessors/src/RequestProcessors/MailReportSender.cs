@@ -162,7 +162,7 @@ namespace RequestProcessors
             var stream = new MemoryStream(TextEncoding.GetBytes(s)) { Position = 0 };
             var text = string.Format("{0} ({1}).html", _reportName, number);
 
-            var mimePart = new MimePart("text", "html") { ContentObject = new ContentObject(stream) };
+            var mimePart = new MimePart("text", "html") { Content = new MimeContent(stream) };
             mimePart.ContentDisposition = new ContentDisposition("attachment");
             mimePart.ContentTransferEncoding = ContentEncoding.Base64;
             mimePart.FileName = text;
@@ -181,7 +181,7 @@ namespace RequestProcessors
 	            var uniqueName = UniqueNameFormatter.G1GJEKPZiNf(csvReport.CameraName, source, " ({0})");
                 var text = _reportName + " " + uniqueName + ".csv";
 
-                var mimePart = new MimePart("text", "csv") { ContentObject = new ContentObject(stream) };
+                var mimePart = new MimePart("text", "csv") { Content = new MimeContent(stream) };
 	            mimePart.ContentDisposition = new ContentDisposition("attachment");
                 mimePart.ContentTransferEncoding = ContentEncoding.Base64;
                 mimePart.FileName = text;
@@ -199,7 +199,7 @@ namespace RequestProcessors
                 // the second.
                 var text = $"{_reportName} ({++num}).xlsx";
 
-                var mimePart = new MimePart("text", "xlsx") { ContentObject = new ContentObject(stream) };
+                var mimePart = new MimePart("text", "xlsx") { Content = new MimeContent(stream) };
 	            mimePart.ContentDisposition = new ContentDisposition("attachment");
                 mimePart.ContentTransferEncoding = ContentEncoding.Base64;
                 mimePart.FileName = text;

@@ -3,6 +3,7 @@ using Gardalor.ClientServer;
 using Gardalor.Config.ConfigProviding;
 using Gardalor.MobilePush;
 
+using MobilePushDeviceInfo = Gardalor.MobilePushDeviceInfo;
 namespace RequestProcessors
 {
     /// <summary>

@@ -5,6 +5,7 @@ using Gardalor.Util;
 using Gardalor.Util.TaskUtility;
 using ServerCore;
 
+using BasicAuthorizationCredentials = Logging.BasicAuthorizationCredentials;
 namespace RequestProcessors
 {
     abstract class ProxyRequestProcessorBase : RequestProcessorBase

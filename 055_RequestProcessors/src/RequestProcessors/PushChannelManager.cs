@@ -8,6 +8,7 @@ using System.Net.Sockets;
 using System.Threading;
 
 
+using ChannelFullConfig = ServerCore.ChannelFullConfig;
 namespace RequestProcessors
 {
     /// <summary>

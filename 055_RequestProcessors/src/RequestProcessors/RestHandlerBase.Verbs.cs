@@ -8,6 +8,12 @@ namespace RequestProcessors
     /// </summary>
     public abstract partial class RestHandlerBase
     {
+        /// <summary>Handlers that name no logger log to the REST log.</summary>
+        protected RestHandlerBase()
+            : this(ServerCore.LoggerFactory.GetLogger("Rest"))
+        {
+        }
+
         public virtual object Execute()
         {
             throw new RestNotFoundException();

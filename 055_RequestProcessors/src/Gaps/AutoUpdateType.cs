@@ -1,0 +1,19 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using System;
+using System.Collections.Generic;
+
+namespace ServerCore
+{
+    public class AutoUpdateType
+    {
+        public object EXTERNAL_EXE_PACK { get; set; }
+        public object OS { get; set; }
+    }
+}

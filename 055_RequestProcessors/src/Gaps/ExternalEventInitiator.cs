@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using ServerCore;
+using System;
+
+namespace Logging
+{
+    public class ExternalEventInitiator
+    {
+    }
+}

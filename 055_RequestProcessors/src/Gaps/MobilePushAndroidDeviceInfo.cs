@@ -1,0 +1,19 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
+using System;
+using System.Collections.Generic;
+
+namespace RequestProcessors
+{
+    public class MobilePushAndroidDeviceInfo
+    {
+        public object Token { get; set; }
+    }
+}

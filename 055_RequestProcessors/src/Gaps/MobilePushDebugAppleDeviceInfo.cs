@@ -1,0 +1,17 @@
+using System.Collections.Generic;
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
+using System;
+
+namespace Gardalor.ClientServer
+{
+    public class MobilePushDebugAppleDeviceInfo
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
+using System;
+using System.Collections.Generic;
+
+namespace RequestProcessors
+{
+    public class MotionDetectedEvent
+    {
+        public DateTime StartMotionTimeUtc { get; set; }
+        public DateTime EndMotionTimeUtc { get; set; }
+    }
+}

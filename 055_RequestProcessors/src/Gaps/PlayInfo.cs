@@ -1,0 +1,18 @@
+using System.Collections.Generic;
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
+using System;
+
+namespace RequestProcessors
+{
+    public class PlayInfo
+    {
+    }
+}

@@ -1,0 +1,18 @@
+using Gardalor;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.Config
+{
+    public class SecObject
+    {
+        public Guid Id { get; set; }
+    }
+}

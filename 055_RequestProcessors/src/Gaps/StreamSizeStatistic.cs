@@ -1,0 +1,18 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using ServerCore;
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.ClientServer
+{
+    public class StreamSizeStatistic
+    {
+        public int Size { get; set; }
+    }
+}

@@ -1,0 +1,20 @@
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ClientServer;
+using Gardalor.NewArchive;
+using Gardalor.PluginsLicensing;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Archiving;
+using Logging;
+using System;
+using System.Collections.Generic;
+
+namespace ServerCore
+{
+    public class UpdateType
+    {
+        public object UpdateLevel { get; set; }
+        public object Is64Bit { get; set; }
+        public object UpdateTargetType { get; set; }
+    }
+}
