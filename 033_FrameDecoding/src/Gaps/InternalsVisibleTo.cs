@@ -1,0 +1,2 @@
+// Lets the test project reach the decoding internals it tests.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]

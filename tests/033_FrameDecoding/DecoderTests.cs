@@ -1,0 +1,65 @@
+using BufferContracts;
+using FrameDecoding;
+using Gardalor;
+using Gardalor.Decoders.Decoders.Video.Common;
+using Gardalor.Decoders.Frames;
+using Xunit;
+
+namespace Tests.FrameDecoding
+{
+    public class DecoderTests
+    {
+        private static DecodeStatus Decode(object decoder, byte[] data, FrameSize target, ref VideoConversionRequest request)
+        {
+            var frame = new EncodedVideoFrame(new UndecodedData(data), VideoCodecFrameType.Iframe);
+            var parameters = new VideoDecodingParams(target, VideoRequiredTypes.ImageBgrBuffer);
+            return decoder is FfmpegH264Decoder h264
+                ? h264.Decode_A(frame, parameters, ref request)
+                : ((FfmpegLockedDecoder) decoder).DecodeFrame(frame, parameters, ref request);
+        }
+
+        [Fact]
+        public void H264AndMjpegFramesDecodeToBgrPicturesOfTheAskedSize()
+        {
+            using (var h264 = new FfmpegH264Decoder(McPixelFormats.BGR, IppScaleQuality.ippCubic, FrameSize.Empty))
+            using (var mjpeg = new FfmpegLockedDecoder(McPixelFormats.BGR, IppScaleQuality.ippCubic, FrameSize.Empty)) {
+                Assert.Equal(0, h264.Init(new byte[3]));
+                Assert.True(h264.IsInitialized);
+
+                var request = new VideoConversionRequest();
+                Assert.Equal(DecodeStatus.Success, Decode(h264, FrameSamples.H264(320, 240), FrameSize.Flex, ref request));
+                Assert.Equal(new FrameSize(320, 240), request.Source);
+                Assert.Equal(new FrameSize(320, 240), request.Target);
+                Assert.Equal(McPixelFormats.BGR, request.SourceFormat);
+                Assert.True(request.RequiredTypes.HasFlag(VideoRequiredTypes.ImageBgrBuffer));
+                Assert.Equal(320 * 240 * 3, request.SourceBuffer.Length);
+                // a red picture: blue and green low, red high (BGR order)
+                Assert.True(request.SourceBuffer[0] < 40 && request.SourceBuffer[1] < 40 && request.SourceBuffer[2] > 200);
+
+                // a target size makes the decoder scale; the original size is still reported
+                var scaled = new VideoConversionRequest();
+                Assert.Equal(DecodeStatus.Success, Decode(mjpeg, FrameSamples.Mjpeg(352, 288, "blue"), new FrameSize(176, 144), ref scaled));
+                Assert.Equal(new FrameSize(352, 288), scaled.Source);
+                Assert.Equal(new FrameSize(176, 144), scaled.Target);
+                Assert.Equal(176 * 144 * 3, scaled.SourceBuffer.Length);
+                Assert.True(scaled.SourceBuffer[0] > 200 && scaled.SourceBuffer[2] < 40);
+            }
+        }
+
+        [Fact]
+        public void BadDataFailsAndAReleasedDecoderCopiesNothing()
+        {
+            using (var mjpeg = new FfmpegLockedDecoder(McPixelFormats.BGR24, IppScaleQuality.ippCubic, FrameSize.Empty)) {
+                var request = new VideoConversionRequest();
+                Assert.Equal(DecodeStatus.Fail, Decode(mjpeg, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, FrameSize.Flex, ref request));
+                Assert.Null(request.SourceBuffer);
+
+                byte[] buffer = null;
+                int length = -1;
+                mjpeg.FreeUnmanaged();
+                Assert.False(mjpeg.TryDecodeFrame(ref buffer, ref length, FrameSize.Flex));
+                Assert.Equal(0, length);
+            }
+        }
+    }
+}
