@@ -26,5 +26,11 @@ namespace Gardalor.Monitoring
 		public bool IsReplicationServer { get; set; }
 
 		public int Threads { get; set; }
+
+		public System.Collections.Generic.List<ConnectedClientInfo> Clients { get; set; } = new System.Collections.Generic.List<ConnectedClientInfo>();
+
+		public System.Collections.Generic.List<CameraStatistic> Cameras { get; set; } = new System.Collections.Generic.List<CameraStatistic>();
+
+		public ServerProblemsInfo Problems { get; set; } = new ServerProblemsInfo();
 	}
 }
