@@ -14,36 +14,6 @@ using System.Threading.Tasks;
 using Logging;
 using Newtonsoft.Json;
 
-namespace Gardalor.Util.TaskUtility
-{
-    /// <summary>Starts a background task whose failure is logged, not lost.</summary>
-    public static class TaskLauncher
-    {
-        public static Task LaunchTask(Func<Task> action, string errorMessage)
-        {
-            return Task.Run(async () =>
-            {
-                try
-                {
-                    await action().ConfigureAwait(false);
-                }
-                catch (OperationCanceledException)
-                {
-                }
-                catch (Exception ex)
-                {
-                    ServerCore.LoggerFactory.LogError(ex, errorMessage);
-                }
-            });
-        }
-
-        public static Task LaunchTask(Action action, string errorMessage)
-        {
-            return LaunchTask(() => { action(); return Task.FromResult(0); }, errorMessage);
-        }
-    }
-}
-
 namespace ServerCore
 {
     /// <summary>Logs on behalf of an object: the line starts with the object's type name.</summary>

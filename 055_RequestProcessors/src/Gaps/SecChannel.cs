@@ -13,6 +13,15 @@ namespace Gardalor.Config
 {
     public class SecChannel
     {
+        public void AddZone(MDZoneDef zone)
+        {
+            if (Zones == null)
+                Zones = new List<MDZoneDef>();
+            Zones.Add(zone);
+        }
+
+        public bool RemoveZone(MDZoneDef zone) => Zones != null && Zones.Remove(zone);
+
         public bool IsIndexatorEnabled { get; set; }
         public bool IsMotionDetectorEnabled { get; set; }
         public float MaxIxObjWidth { get; set; }

@@ -16,6 +16,14 @@ namespace RequestProcessors
         {
         }
 
+        public byte this[int index]
+        {
+            get => GetAt(index);
+            set => SetAt(index, value);
+        }
+
+        public void hE35jS7UiGs(int index, byte value) => SetAt(index, value);
+
         public byte[] Array => GetBuffer();
         public byte[] Buffer => GetBuffer();
         public int Offset => GetOffset();

@@ -114,7 +114,7 @@ namespace RequestProcessors
         // the request thread stays here for the whole proxied session.
         while (!_isDisposed)
         {
-          bool hasDataFromClient = remoteRtspServerProxy.GetMessagesCount() > 0;
+          bool hasDataFromClient = remoteRtspServerProxy.GetAvailableBytes() > 0;
           if (hasDataFromClient)
           {
             using (var bytesContainer = remoteRtspServerProxy.GetState(_bytesMemoryManager))
@@ -123,7 +123,7 @@ namespace RequestProcessors
             }
           }
 
-          var hasDataFromRemoteServer = _netClient.GetMessagesCount() > 0;
+          var hasDataFromRemoteServer = _netClient.GetAvailableBytes() > 0;
           if (hasDataFromRemoteServer)
           {
             using (var bytesContainer = _netClient.GetState(_bytesMemoryManager))
@@ -192,7 +192,7 @@ namespace RequestProcessors
       {
         CheckNotDisposed();
         // The whole request runs on its own below-normal priority thread; Start returns at once.
-        ThreadWrapper.Run(Run, "RtspRequest: " + _params.NetClient.SessionKey(), System.Threading.ThreadPriority.BelowNormal, ThreadUtils.ThreadMaxStackSize);
+        ThreadWrapper.Run(Run, "RtspRequest: " + _params.NetClient.SessionKey, System.Threading.ThreadPriority.BelowNormal, ThreadUtils.ThreadMaxStackSize);
       }
       catch (Exception)
       {
@@ -217,7 +217,7 @@ namespace RequestProcessors
         {
           MediaLog.LogDebugTrace("+++Request started");
 
-          if (_params.AntiFlooder.IsBanned(_params.NetClient.SessionKey()))
+          if (_params.AntiFlooder.IsBanned(_params.NetClient.SessionKey))
           {
             MediaLog.LogDebugMessage("Antiflood ban.");
             return;
@@ -339,7 +339,7 @@ namespace RequestProcessors
     /// </summary>
     public void Process(CancellationToken cancellationToken)
     {
-      if (_antiFlooder.IsBanned(_netClient.SessionKey()))
+      if (_antiFlooder.IsBanned(_netClient.SessionKey))
         return;
 
       string rtspCommand;
@@ -381,7 +381,7 @@ namespace RequestProcessors
 
         ///create request handler
 
-        _requestHandler = new RtspRequestHandler(_bytesMemoryManager, _mediaSourcesStorage, _videoArchive, _authorizer, _config, _netClient.IsActive());
+        _requestHandler = new RtspRequestHandler(_bytesMemoryManager, _mediaSourcesStorage, _videoArchive, _authorizer, _config, _netClient.IsActive);
 
         bool streamingWasStarted = false;
         IRecordSource rtspResposeBytes = null;
@@ -438,11 +438,11 @@ namespace RequestProcessors
                 // Each failed authorization is counted for this session key; once the count
                 // reaches the ban limit the loop ends and later connections from the key are
                 // refused at the start of Run and Process.
-                _antiFlooder.DetectAuthorizationTry(_netClient.SessionKey(), "RTSP auth fail");
+                _antiFlooder.DetectAuthorizationTry(_netClient.SessionKey, "RTSP auth fail");
 
-                if (_antiFlooder.IsBanned(_netClient.SessionKey())) // check if we got antiflood
+                if (_antiFlooder.IsBanned(_netClient.SessionKey)) // check if we got antiflood
                 {
-                  MediaLog.LogDebugMessage(string.Format("Client {0} was banned.", _netClient.SessionKey()));
+                  MediaLog.LogDebugMessage(string.Format("Client {0} was banned.", _netClient.SessionKey));
                   break;
                 }
               }

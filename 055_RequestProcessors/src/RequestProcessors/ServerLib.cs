@@ -427,7 +427,6 @@ namespace RequestProcessors
     /// A view of length bytes starting at offset inside a shared array; writes through SetAt change
     /// the underlying array.
     /// </summary>
-    [DefaultMember("Item")]
     public partial class ByteSegment : IEnumerable<byte>
     {
         private byte[] buffer;
