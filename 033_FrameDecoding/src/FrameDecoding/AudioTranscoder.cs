@@ -110,7 +110,7 @@ namespace FrameDecoding
             Gardalor.Frames.RawFrame silenceFrame = new RawPCMFrame (
                 new ByteArrayData (buffer), source.GetSampleRate (),
                 source.GetBitsPerSample (), source.GetChannels (),
-                GBitOrder.MSB);
+                GBitOrder.BigEndian);
 
             Gardalor.RealTimeFrameProviding.FrameRef frameRef = new Gardalor.RealTimeFrameProviding.FrameRef (
                 Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame (silenceFrame),
@@ -151,7 +151,7 @@ namespace FrameDecoding
             BufferContracts.UndecodedData encoded = g711Encoder.Encode (
                 new RawPCMFrame (
                     ArrayConverter.FromByteArray (samples),
-                    8000, 16, 1, GBitOrder.MSB)) [0].UndecodedRefData;
+                    8000, 16, 1, GBitOrder.BigEndian)) [0].UndecodedRefData;
 
             return ArrayConverter.FromByteArray (blocksReader.ProcessData (encoded.GetBuffer (), encoded.GetOffset (), encoded.GetLength ()));
         }
@@ -182,7 +182,7 @@ namespace FrameDecoding
                     encoder = new PCMEncoder (8000, 16, 1, 0);
                     break;
                 case Gardalor.FrameEncodingFormats.IMAud:
-                    encoder = new IMAEncoder (GBitOrder.MSB, 0);
+                    encoder = new IMAEncoder (GBitOrder.BigEndian, 0);
                     break;
                 default: //Gardalor.FrameEncodingFormats.G711U
                     encoder = new G711UEncoder (8000, 0);
@@ -191,7 +191,7 @@ namespace FrameDecoding
             RawSoundFrame [] encodedFrames = encoder.Encode (
                 new RawPCMFrame (
                     ArrayConverter.FromByteArray (samples),
-                    8000, 16, 1, GBitOrder.MSB));
+                    8000, 16, 1, GBitOrder.BigEndian));
 
             // A null result from the encoder is passed on as null.
             if (encodedFrames == null)

@@ -79,7 +79,7 @@ namespace Gardalor.Sound
 
 		/// <param name="bitOrder">порядок записи 4х битных данных в байте</param>
 		/// <param name="desiredPortionSize">ожидаемый размер сжатого блока вместе с заголовком</param>
-		public IMAEncoder(GBitOrder bitOrder = GBitOrder.BitLeftRight, int desiredPortionSize = 0)
+		public IMAEncoder(GBitOrder bitOrder = GBitOrder.LittleEndian, int desiredPortionSize = 0)
 		{
 			// IMA output here is always 8 kHz, 16-bit mono before compression.
 			_samplesRate = 8000;
@@ -201,7 +201,7 @@ namespace Gardalor.Sound
 			// так мы определяем, нужен ли нам сдвиг or not 
 			int compressedNibble1 = 0;
 			int compressedNibble2 = 1;
-			if (_bitOrder == GBitOrder.BitRightLeft)
+			if (_bitOrder == GBitOrder.BigEndian)
 			{
 				compressedNibble1 = 1;
 				compressedNibble2 = 0;

@@ -46,7 +46,7 @@ namespace Gardalor.Sound
 			{
 				// Format is taken from the resampler's destination values rather than the
 				// constructor arguments.
-				return new RawSoundFrame[] { new RawPCMFrame(ArrayConverter.CreateWithoutCopy(dest), _resampler.DestSamplesRate, _resampler.DestBitsPerSample, _resampler.DestChannels, GBitOrder.BitLeftRight) };
+				return new RawSoundFrame[] { new RawPCMFrame(ArrayConverter.CreateWithoutCopy(dest), _resampler.DestSamplesRate, _resampler.DestBitsPerSample, _resampler.DestChannels, GBitOrder.LittleEndian) };
 			}
 			else
 			{
@@ -57,7 +57,7 @@ namespace Gardalor.Sound
 					RawSoundFrame[] frames = new RawSoundFrame[blocks.Length];
 					for (int i = 0; i < frames.Length; i++)
 					{
-						frames[i] = new RawPCMFrame(ArrayConverter.CreateWithoutCopy(blocks[i]), _resampler.DestSamplesRate, _resampler.DestBitsPerSample, _resampler.DestChannels, GBitOrder.BitLeftRight);
+						frames[i] = new RawPCMFrame(ArrayConverter.CreateWithoutCopy(blocks[i]), _resampler.DestSamplesRate, _resampler.DestBitsPerSample, _resampler.DestChannels, GBitOrder.LittleEndian);
 					}
 					return frames;
 				}
