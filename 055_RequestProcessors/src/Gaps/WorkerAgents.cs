@@ -39,6 +39,21 @@ namespace ServerCore
         public string ObjectName { get; }
 
         public bool IsRunning => thread != null && thread.IsAlive;
+        public bool IsActive => IsRunning;
+
+        /// <summary>Raised when the worker has stopped (Stop), and when a pass failed and the worker gave up.</summary>
+        public event EventHandler Stopped;
+        public event EventHandler Failed;
+        /// <summary>Raised by a worker that receives frames, for each frame it takes in.</summary>
+        public event EventHandler FrameReceived;
+
+        public void AddStoppedHandler(EventHandler handler) => Stopped += handler;
+        public void AddFailedHandler(EventHandler handler) => Failed += handler;
+
+        protected void OnFrameReceived() => FrameReceived?.Invoke(this, EventArgs.Empty);
+
+        /// <summary>How many passes in a row may fail before the worker gives up (0: never).</summary>
+        protected int MaxFailedPasses { get; set; }
 
         protected bool IsStopping => stopping;
 
@@ -58,19 +73,28 @@ namespace ServerCore
             if (t != null && t != Thread.CurrentThread)
                 t.Join(5000);
             thread = null;
+            Stopped?.Invoke(this, EventArgs.Empty);
         }
 
         private void Loop()
         {
+            int failedPasses = 0;
             while (!stopping)
             {
                 try
                 {
                     DoWork();
+                    failedPasses = 0;
                 }
                 catch (Exception ex)
                 {
                     LoggerFactory.LogError(ex, ObjectName + ": worker pass failed");
+                    if (MaxFailedPasses > 0 && ++failedPasses >= MaxFailedPasses)
+                    {
+                        stopping = true;
+                        Failed?.Invoke(this, EventArgs.Empty);
+                        return;
+                    }
                     Thread.Sleep(100);
                 }
             }

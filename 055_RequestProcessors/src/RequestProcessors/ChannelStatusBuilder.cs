@@ -27,7 +27,7 @@ namespace RequestProcessors
         {
             ArchiveManager camConnManager = _connectionManger.GetArchiveManager();
 
-            var statuses = CameraStatisticsCalculator.Calculate(channel, camConnManager, _rtChannelsManager);
+            var statuses = CameraStatisticsCalculator.GetStatistic(channel, camConnManager, _rtChannelsManager);
             // Lazily evaluated; the selection runs when the result is serialized, not here.
             var streamsStatuses = statuses.StreamsStatuses
                 .Select(keyValuePair =>

@@ -25,7 +25,7 @@ namespace RequestProcessors
             var number = 0;
             foreach (var channel in channels.Where(c => !c.IsDisabled))
             {
-                var connectionStatus = CameraStatisticsCalculator.Calculate(channel, null, channelsProvider).ConnectionStatus;
+                var connectionStatus = CameraStatisticsCalculator.GetStatistic(channel, null, channelsProvider).ConnectionStatus;
                 var status = (ChannelStatus)(connectionStatus == CameraStatus.WasOnline ||
                                         connectionStatus == CameraStatus.Online
                                             ? 1

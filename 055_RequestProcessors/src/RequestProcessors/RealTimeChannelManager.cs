@@ -123,7 +123,7 @@ namespace RequestProcessors
             foreach (var item in _mSubscriptionSet.Values.Where(x => x.ChannelId == id).ToList())
             {
                 IsAuthorized(item.QueryId);
-                CanViewArchive(item.QueryId, item.ChannelId, item.Mved5iTWuhM(), item.IsRemote);
+                CanViewArchive(item.QueryId, item.ChannelId, item.AuthInfo, item.IsRemote);
             }
         }
     }

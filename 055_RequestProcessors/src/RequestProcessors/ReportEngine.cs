@@ -110,10 +110,10 @@ namespace RequestProcessors
 
                 // This only affects the log message. In both cases the new settings are added to
                 // the existing ones, not swapped in for them.
-                string reportMode = _ReportData.Any(r => r.GetActionId() == ActionId) ? "replaced" : "added";
+                string reportMode = _ReportData.Any(r => r.ReportId == ActionId) ? "replaced" : "added";
                 _Logger.Trace("Report settings is " + reportMode);
 
-                var ReportData = _ReportData.FirstOrDefault(r => r.GetActionId() == ActionId);
+                var ReportData = _ReportData.FirstOrDefault(r => r.ReportId == ActionId);
 
                 if(ReportData is null)
                 {
@@ -231,7 +231,7 @@ namespace RequestProcessors
                     continue;
                 }
 
-                var ReportData = _ReportData.FirstOrDefault(r => r.GetActionId() == ActionId);
+                var ReportData = _ReportData.FirstOrDefault(r => r.ReportId == ActionId);
 
                 // A runner is added only when the batch is first created. Later matches for the
                 // same action, such as a second analyst, add no runner.
@@ -293,7 +293,7 @@ namespace RequestProcessors
         {
             var wrapReportIntegration =
                 _ReportData
-                .FirstOrDefault(r => r.GetActionId() == ActionId);
+                .FirstOrDefault(r => r.ReportId == ActionId);
 
             if (wrapReportIntegration is null)
             {

@@ -527,7 +527,7 @@ namespace RequestProcessors
 				FrameRef frameRef;
 				try
 				{
-					frameRef = state.soundTranscoder.Transcode(frame);
+					frameRef = state.soundTranscoder.TranscodeSound(frame);
 				}
 				catch (Exception ex)
 				{

@@ -36,7 +36,7 @@ namespace RequestProcessors {
                 buffer = ms.ToArray();
             }
             #endregion
-            soundSession.Send(buffer);
+            soundSession.SendFrame(buffer);
         }
 
         bool CheckCanSendSound() {

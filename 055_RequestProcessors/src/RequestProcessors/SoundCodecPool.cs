@@ -67,7 +67,7 @@ namespace RequestProcessors
             // by the cleanup timer.
             lock (_syncRoot)
             {
-                _sessions[id].Close();
+                _sessions[id].Release();
                 _sessions.Remove(id);
                 if (_sessions.Count == 0)
                 {
@@ -105,7 +105,7 @@ namespace RequestProcessors
                     ClientSession session = sessions[id];
                     // A session counts as expired when more than 5000 ms have passed since its
                     // last access.
-                    if (TimeHelper.IsTimeoutExceeded(DateTime.UtcNow, session.GetLastAccessTime(), 5000d, true))
+                    if (TimeHelper.IsTimeoutExceeded(DateTime.UtcNow, session.LastPacketSendTime, 5000d, true))
                     {
                         expiredIds.Add(id);
                     }
