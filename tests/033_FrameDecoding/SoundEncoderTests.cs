@@ -1,0 +1,63 @@
+using System.Linq;
+using FrameDecoding;
+using Gardalor.Frames.Sound;
+using Gardalor.IpDevices.OutputSoundCodecs;
+using Gardalor.Util;
+using Xunit;
+
+namespace Tests.FrameDecoding
+{
+    public class SoundEncoderTests
+    {
+        /// <summary>16-bit little-endian PCM frame of one repeated sample value.</summary>
+        private static RawPCMFrame Pcm(int frames, int rate, int channels, short value)
+        {
+            var data = new byte[frames * channels * 2];
+            for (int i = 0; i < data.Length; i += 2) {
+                data[i] = (byte) value;
+                data[i + 1] = (byte) (value >> 8);
+            }
+            return new RawPCMFrame(ArrayConverter.CreateWithoutCopy(data), rate, 16, channels, GBitOrder.LittleEndian);
+        }
+
+        [Fact]
+        public void EncodersFromTheFactoryResampleToEightKilohertzMonoAndCompress()
+        {
+            var factory = new SoundEncoderFactory();
+
+            // G.711 A-law: silence is 0xD5, one byte per 8 kHz sample; 16 kHz stereo halves twice
+            var alaw = factory.CreateFrom(new G711AOutputSoundCodec(0)).Encode(Pcm(320, 16000, 2, 0));
+            Assert.IsType<RawG711AFrame>(Assert.Single(alaw));
+            Assert.Equal(Enumerable.Repeat((byte) 0xD5, 160), alaw[0].UndecodedRefData.GetPixels());
+
+            // G.711 mu-law: silence is 0xFF
+            var ulaw = factory.CreateFrom(new G711UOutputSoundCodec(0)).Encode(Pcm(160, 8000, 1, 0));
+            Assert.Equal(Enumerable.Repeat((byte) 0xFF, 160), Assert.IsType<RawG711UFrame>(Assert.Single(ulaw)).UndecodedRefData.GetPixels());
+
+            // PCM out: 8 kHz, 16 bit, mono keeps the sample value
+            var pcm = factory.CreateFrom(new PCMOutputSoundCodec(8000, 16, 1)).Encode(Pcm(320, 16000, 2, 1000));
+            byte[] pcmBytes = Assert.IsType<RawPCMFrame>(Assert.Single(pcm)).UndecodedRefData.GetPixels();
+            Assert.Equal(320, pcmBytes.Length);
+            Assert.Equal(1000, (short) (pcmBytes[0] | (pcmBytes[1] << 8)));
+
+            // IMA ADPCM: about four bits per sample
+            var ima = factory.CreateFrom(new IMAOutputSoundCodec(0)).Encode(Pcm(320, 8000, 1, 1000));
+            int imaLength = Assert.IsType<RawIMAFrame>(Assert.Single(ima)).UndecodedRefData.GetPixels().Length;
+            Assert.InRange(imaLength, 150, 180);
+        }
+
+        [Fact]
+        public void APortionSizeCutsTheOutputIntoWholePortionsAndKeepsTheRest()
+        {
+            var encoder = new SoundEncoderFactory().CreateFrom(new G711AOutputSoundCodec(100));
+            Assert.Equal(100 * 1000 / 8000, encoder.GetPortionLengthMs());
+
+            // 160 bytes out: one portion, 60 kept; 60 + 30 is not yet a portion; 90 + 160: two more
+            Assert.Single(encoder.Encode(Pcm(160, 8000, 1, 0)));
+            Assert.Null(encoder.Encode(Pcm(30, 8000, 1, 0)));
+            var two = encoder.Encode(Pcm(160, 8000, 1, 0));
+            Assert.Equal(2, two.Length);
+            Assert.All(two, f => Assert.Equal(100, f.UndecodedRefData.GetPixels().Length));
+        }
+    }
+}
