@@ -13,6 +13,6 @@ namespace Gardalor.Config
 {
     public class AnalyticScheduledTask
     {
-        public object Actions { get; set; }
+        public List<object> Actions { get; set; } = new List<object>();
     }
 }

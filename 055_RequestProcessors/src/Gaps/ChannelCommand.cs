@@ -14,6 +14,6 @@ namespace ServerCore
     public class ChannelCommand
     {
         public Guid ClientId { get; set; }
-        public object ChannelIds { get; set; }
+        public List<Guid> ChannelIds { get; set; } = new List<Guid>();
     }
 }

@@ -13,7 +13,7 @@ namespace ServerCore
 {
     public interface IFrameSearchResult
     {
-        object FoundFrame { get; set; }
-        bool Frame { get; set; }
+        FrameRef FoundFrame { get; }
+        FrameRef Frame { get; }
     }
 }

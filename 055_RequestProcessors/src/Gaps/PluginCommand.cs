@@ -16,6 +16,6 @@ namespace Gardalor
         public bool ObjectBytes { get; set; }
         public Guid ClientId { get; set; }
         public Guid PluginId { get; set; }
-        public System.Guid ChannelIds { get; set; }
+        public List<Guid> ChannelIds { get; set; } = new List<Guid>();
     }
 }

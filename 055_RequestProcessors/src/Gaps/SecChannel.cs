@@ -33,7 +33,7 @@ namespace Gardalor.Config
         public FdModes LegacyFaceDetectorMode { get; set; }
         public bool IsInteractiveSearchEnabled { get; set; }
         public Dictionary<Guid, byte[]> AnalystsSettings { get; set; }
-        public object AttachedAnalysts { get; set; }
+        public List<Guid> AttachedAnalysts { get; set; } = new List<Guid>();
         public bool ArchiveEnabled { get; set; }
         public ChannelArchiveModes ArchiveMode { get; set; }
         public StreamTypes ArchiveStreamType { get; set; }
