@@ -13,14 +13,22 @@ namespace Tests.FrameDecoding
         {
             var frame = new EncodedVideoFrame(new UndecodedData(data), VideoCodecFrameType.Iframe);
             var parameters = new VideoDecodingParams(target, VideoRequiredTypes.ImageBgrBuffer);
-            return decoder is FfmpegH264Decoder h264
-                ? h264.Decode_A(frame, parameters, ref request)
+            return decoder is VideoDecoderBase2 h26x
+                ? h26x.Decode_A(frame, parameters, ref request)
                 : ((FfmpegLockedDecoder) decoder).DecodeFrame(frame, parameters, ref request);
         }
 
         [Fact]
-        public void H264AndMjpegFramesDecodeToBgrPicturesOfTheAskedSize()
+        public void H264HevcAndMjpegFramesDecodeToBgrPicturesOfTheAskedSize()
         {
+            using (var hevc = new FFmpegHevcDecoder(McPixelFormats.BGR, IppScaleQuality.ippCubic, FrameSize.Empty)) {
+                Assert.Equal(0, hevc.Init(new byte[3]));
+                var picture = new VideoConversionRequest();
+                Assert.Equal(DecodeStatus.Success, Decode(hevc, FrameSamples.Hevc(320, 240, "lime"), new FrameSize(160, 120), ref picture));
+                Assert.Equal(new FrameSize(160, 120), picture.Target);
+                Assert.True(picture.SourceBuffer[1] > 200 && picture.SourceBuffer[2] < 40);
+            }
+
             using (var h264 = new FfmpegH264Decoder(McPixelFormats.BGR, IppScaleQuality.ippCubic, FrameSize.Empty))
             using (var mjpeg = new FfmpegLockedDecoder(McPixelFormats.BGR, IppScaleQuality.ippCubic, FrameSize.Empty)) {
                 Assert.Equal(0, h264.Init(new byte[3]));

@@ -13,6 +13,12 @@ namespace Tests.FrameDecoding
             return Make(width, height, color, "-c:v libx264 -tune zerolatency -pix_fmt yuv420p -bsf:v h264_mp4toannexb -f h264", "h264");
         }
 
+        /// <summary>One HEVC access unit (VPS, SPS, PPS, IDR) in Annex-B form.</summary>
+        public static byte[] Hevc(int width, int height, string color = "red")
+        {
+            return Make(width, height, color, "-c:v libx265 -tune zerolatency -x265-params log-level=none:bframes=0 -pix_fmt yuv420p -f hevc", "hevc");
+        }
+
         /// <summary>One JPEG picture, as an MJPEG camera sends it.</summary>
         public static byte[] Mjpeg(int width, int height, string color = "red")
         {
