@@ -779,7 +779,7 @@ namespace App.Client
             this.installationType = installationType;
         }
 
-        public MelteRo.InstallationTypes x1o5ROewIvH()
+        public override MelteRo.InstallationTypes x1o5ROewIvH()
         {
             return installationType;
         }

@@ -154,7 +154,7 @@ namespace App.Client
             }
             catch (Exception exception)
             {
-                m_applyLog.WriteException(exception, "An error occurred when applying the configuration.");
+                m_applyLog.Error(exception, "An error occurred when applying the configuration.");
             }
             finally
             {

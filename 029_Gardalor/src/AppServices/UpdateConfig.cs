@@ -35,7 +35,7 @@ namespace AppServices
 	}
 
 	/// <summary>
-	/// Opens ports for the server. Rules are only kept and logged: this host has no firewall the
+	/// Opens ports for the server. Rules are only logged: this host has no firewall the
 	/// server manages.
 	/// </summary>
 	public class Firewall
@@ -43,6 +43,11 @@ namespace AppServices
 		public virtual void OpenTcpPort(int port, string ruleName)
 		{
 			Logger.Info("Firewall rule " + ruleName + ": TCP port " + port + " open");
+		}
+
+		public virtual void OpenUdpPort(int port, string ruleName)
+		{
+			Logger.Info("Firewall rule " + ruleName + ": UDP port " + port + " open");
 		}
 	}
 

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using AppServices;
+using Gardalor.PluginHosting;
 
 namespace ServiceHosting
 {
@@ -61,6 +63,20 @@ namespace ServiceHosting
 		public CommandRequest GetRequest()
 		{
 			return _request;
+		}
+
+		/// <summary>
+		/// The plug-ins loaded by the host's modules (the registered PluginRegistry), by id; empty
+		/// when no module loads plug-ins.
+		/// </summary>
+		public IReadOnlyDictionary<Guid, LoadedPlugin> Plugins
+		{
+			get
+			{
+				if (_provider == null || !_provider.IsRegistered(typeof(PluginRegistry)))
+					return new Dictionary<Guid, LoadedPlugin>();
+				return _provider.GetService<PluginRegistry>().Plugins;
+			}
 		}
 
 		internal void Attach(ServiceProvider provider, RequestProcessorRegistry requestProcessors, hmxTE7Vzd6mMBPOFLPd context)
