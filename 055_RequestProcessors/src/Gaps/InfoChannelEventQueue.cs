@@ -1,17 +1,13 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
 using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using System;
 
 namespace ServerCore
 {
-    public class InfoChannelEventQueue
+    /// <summary>The bounded queue of core events one event sender delivers (oldest dropped when full).</summary>
+    public class InfoChannelEventQueue : DataQueue<CoreEvent>
     {
+        public InfoChannelEventQueue(int capacity)
+            : base(capacity)
+        {
+        }
     }
 }

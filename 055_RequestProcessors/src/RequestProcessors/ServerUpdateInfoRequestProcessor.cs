@@ -8,6 +8,7 @@ using Gardalor.ServerUpdate.Exceptions;
 using Gardalor.ServerUpdate.Requests;
 using ServerCore;
 
+using ApplicationInfo = ServerCore.ApplicationInfo;
 #endregion
 
 namespace RequestProcessors

@@ -9,6 +9,7 @@ using Gardalor.Config;
 using ServerCore;
 using Logging;
 
+using ApplicationInfo = ServerCore.ApplicationInfo;
 namespace Gardalor.ClientServer.XmlProcessors
 {
     [Serializable]

@@ -5,6 +5,7 @@ using Gardalor;
 using Logging;
 using ServerCore;
 
+using ApplicationInfo = ServerCore.ApplicationInfo;
 namespace Gardalor.ClientServer.XmlProcessors
 {
     /// <summary>
