@@ -12,7 +12,7 @@ using Gardalor.ClientServer.RawProcessors;
 using Gardalor.ClientServer.RawProcessors.Queues;
 using ServerCore;
 
-using TimeHelper = AppServices.TimeHelper;
+using TimeHelper = ServerCore.TimeHelper;
 namespace RequestProcessors
 {
     [RawRequestProcessorRegInfo(RequestName = "data", NeedAuth = true, RequestProcessorType = typeof(ArchiveStreamProcessor))]

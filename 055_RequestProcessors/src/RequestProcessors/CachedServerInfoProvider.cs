@@ -8,7 +8,7 @@ using Gardalor.ClientServer;
 using Gardalor.Config;
 using Gardalor.NewArchive;
 
-using TimeHelper = AppServices.TimeHelper;
+using TimeHelper = ServerCore.TimeHelper;
 namespace RequestProcessors
 {
 	public class CachedServerInfoProvider : IServerInfoProvider

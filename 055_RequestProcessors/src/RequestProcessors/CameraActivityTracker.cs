@@ -1,7 +1,7 @@
 using System;
 using ServerCore;
 
-using TimeHelper = AppServices.TimeHelper;
+using TimeHelper = ServerCore.TimeHelper;
 namespace RequestProcessors
 {
     internal sealed class CameraActivityTracker

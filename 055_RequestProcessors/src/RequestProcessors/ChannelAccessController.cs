@@ -6,7 +6,7 @@ using Gardalor.ConfigProviding;
 using Logging;
 using ServerCore;
 
-using TimeHelper = AppServices.TimeHelper;
+using TimeHelper = ServerCore.TimeHelper;
 namespace RequestProcessors
 {
     internal class ChannelAccessController : IStreamRegistry

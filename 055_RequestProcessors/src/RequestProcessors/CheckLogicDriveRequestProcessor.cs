@@ -8,7 +8,7 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
-using AppPaths = Gardalor.Common.AppPaths;
+using AppPaths = ServerCore.AppPaths;
 using Result = Gardalor.ClientServer.CheckLogicDriveRequest.CheckLogicDriveAnswerResult;
 
 namespace RequestProcessors

@@ -14,7 +14,7 @@ using System.Web;
 using RealTimeChannel = Gardalor.Config.SecChannel;
 using Gardalor.Util;
 
-using TimeHelper = AppServices.TimeHelper;
+using TimeHelper = ServerCore.TimeHelper;
 namespace RequestProcessors
 {
     internal abstract class DortevikRequestProcessorBase : RequestProcessorBase

@@ -14,7 +14,7 @@ using Gardalor.RealTimeFrameProviding;
 using Gardalor.Util;
 using ServerCore;
 
-using TimeHelper = AppServices.TimeHelper;
+using TimeHelper = ServerCore.TimeHelper;
 namespace RequestProcessors
 {
     /// <summary>

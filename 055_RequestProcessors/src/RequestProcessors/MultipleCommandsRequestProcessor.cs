@@ -13,7 +13,7 @@ using Gardalor.Util;
 using Logging;
 using StreamBuffers;
 using ServerCore;
-using AppPaths = Gardalor.Common.AppPaths;
+using AppPaths = ServerCore.AppPaths;
 using BinarySerializer = StreamBuffers.BinarySerializer;
 namespace RequestProcessors
 {    [RequestProcessorRegInfoAttribute(NeedAuth = true, NeedConfig = true, NeedLicense = true, NeedSameVersion = false)]

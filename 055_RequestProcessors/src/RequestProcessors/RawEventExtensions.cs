@@ -3,7 +3,7 @@ using Gardalor.IpDevices.Commands;
 using Gardalor.RealTimeFrameProviding;
 using ServerCore;
 
-using TimeHelper = AppServices.TimeHelper;
+using TimeHelper = ServerCore.TimeHelper;
 namespace RequestProcessors
 {
     static class RawEventExtensions

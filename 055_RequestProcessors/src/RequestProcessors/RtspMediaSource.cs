@@ -10,7 +10,7 @@ using ServerCore;
 using System;
 using System.Linq;
 using System.Threading;
-using TimeHelper = AppServices.TimeHelper;
+using TimeHelper = ServerCore.TimeHelper;
 namespace RequestProcessors
 {
 	internal class RtspMediaSource : IDisposable, IChannelCounterSource

@@ -7,7 +7,7 @@ using Gardalor.Util;
 using Logging;
 using ServerCore;
 
-using AppPaths = Gardalor.Common.AppPaths;
+using AppPaths = ServerCore.AppPaths;
 namespace RequestProcessors
 {
     /// <summary>

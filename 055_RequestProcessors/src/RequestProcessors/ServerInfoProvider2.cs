@@ -5,7 +5,7 @@ using Gardalor.Config;
 using Gardalor.ConfigProviding;
 using Gardalor.ClientServer;
 
-using TimeHelper = AppServices.TimeHelper;
+using TimeHelper = ServerCore.TimeHelper;
 namespace RequestProcessors
 {
     public static class ServerInfoProvider2

@@ -7,7 +7,7 @@ using Gardalor.ClientServer;
 using Gardalor.Config;
 using ServerCore;
 
-using AppPaths = Gardalor.Common.AppPaths;
+using AppPaths = ServerCore.AppPaths;
 namespace RequestProcessors
 {
     /// <summary>

@@ -12,7 +12,7 @@ using Gardalor.Util;
 using Gardalor.VideoAnalyticsServer;
 using ServerCore;
 
-using AppPaths = Gardalor.Common.AppPaths;
+using AppPaths = ServerCore.AppPaths;
 namespace RequestProcessors
 {
     /// <summary>

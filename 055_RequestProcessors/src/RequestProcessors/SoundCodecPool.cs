@@ -6,7 +6,7 @@ using Gardalor.IpDevices.OutputSoundCodecs;
 using Gardalor.Sound;
 using ServerCore;
 
-using TimeHelper = AppServices.TimeHelper;
+using TimeHelper = ServerCore.TimeHelper;
 namespace RequestProcessors
 {
     /// <summary>

@@ -1,4 +1,4 @@
-using AppPaths = Gardalor.Common.AppPaths;
+using AppPaths = ServerCore.AppPaths;
 namespace RequestProcessors {
 	using Gardalor;
 	using Gardalor.Config;
