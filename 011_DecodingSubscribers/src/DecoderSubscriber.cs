@@ -1,6 +1,5 @@
 using Gardalor.Decoders.CodecWrapper;
 using Decoding;
-using Modules;
 
 namespace DecodingSubscribers
 {
@@ -11,7 +10,7 @@ namespace DecodingSubscribers
     internal class DecoderSubscriber : DecodingSubscriberBase
     {
         public DecoderSubscriber(IDecodingContext context, IDecodingSettings settings, ICodecWrapperDecoderFabric decoderFabric) 
-        : base(context, settings)
+        : base(context, settings, decoderFabric)
         {
         }
     }

@@ -1,30 +1,35 @@
 using Gardalor.Decoders.CodecWrapper;
 using Decoding;
 using Infrastructure;
-using Modules;
+using AppServices;
+using Gardalor;
 
 namespace DecodingSubscribers
 {
-    internal class DecodingModule : ModuleBase
+    internal class DecodingModule : L4nNO4Boe8MBstod2C5
     {
         /// <summary>
         /// This module adds no sub-modules.
         /// </summary>
-        public override void RegisterSubModules(ISubModuleRegistry registry, ModuleContext context)
+        public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ registry, hmxTE7Vzd6mMBPOFLPd context)
         {
         }
 
-        public override void RegisterServices(IServiceRegistry registry, ModuleContext context)
+        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registry, hmxTE7Vzd6mMBPOFLPd context)
         {
             // DecoderSubscriber takes an ICodecWrapperDecoderFabric, and this registration is what
             // the container resolves for it.
-            registry.Register<ICodecWrapperDecoderFabric, H264DecoderFactory>();
-            registry.Register<IDecodingSubscriber, DecoderSubscriber>();
-            registry.Register<IStartupHook, AppStartupHook>();
+            registry.x065Mp1dD55<ICodecWrapperDecoderFabric, H264DecoderFactory>();
+            registry.x065Mp1dD55<IDecodingSubscriber, DecoderSubscriber>();
+            registry.x065Mp1dD55<IStartupHook, AppStartupHook>();
         }
 
         private class H264DecoderFactory : ICodecWrapperDecoderFabric, IComponent
         {
+            public ICodecWrapperH264HwDecoder CreateDecoderInstance(DecodingSubscriberParams decodingParametrs)
+            {
+                return new CodecWrapperH264Decoder(decodingParametrs);
+            }
         }
 
         private class AppStartupHook : IStartupHook, IComponent
