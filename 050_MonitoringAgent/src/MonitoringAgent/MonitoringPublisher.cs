@@ -48,8 +48,8 @@ namespace MonitoringAgent
 
             var commonConfig = _commonConfigReader.GetCommonConfig();
             // Clamped here and again whenever the configured value changes, so the runner never
-            // waits less than MIN_CONFIG_INTERVAL.
-            _monitoringPushIntervalMs = Math.Max(commonConfig.MonitoringInfo.MonitoringPushIntervalMs, MIN_CONFIG_INTERVAL);
+            // waits less than MIN_CONFIG_INTERVAL; with no settings readable yet it starts at the minimum.
+            _monitoringPushIntervalMs = Math.Max(commonConfig?.MonitoringInfo.MonitoringPushIntervalMs ?? 0, MIN_CONFIG_INTERVAL);
 
             _periodicSender = new PeriodicTaskRunner(StartSending, _monitoringPushIntervalMs);
         }
@@ -77,7 +77,7 @@ namespace MonitoringAgent
         private async Task SendAsync()
         {
             var commonConfig = _commonConfigReader.GetCommonConfig();
-            var mic = commonConfig.MonitoringInfo;
+            var mic = commonConfig?.MonitoringInfo;
 
             var snapshot = _monitoringOptions.GetSnapshot();
             if (!CachedConfigReader.IsMonitoringActive(commonConfig, snapshot))
