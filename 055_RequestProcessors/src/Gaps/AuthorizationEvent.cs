@@ -11,7 +11,8 @@ using System;
 
 namespace Gardalor.ClientServer
 {
-    public class AuthorizationEvent
+    [Serializable]
+    public class AuthorizationEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
     }
 }

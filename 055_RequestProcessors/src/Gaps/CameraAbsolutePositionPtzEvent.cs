@@ -11,7 +11,8 @@ using System.Collections.Generic;
 
 namespace Gardalor.ClientServer
 {
-    public class CameraAbsolutePositionPtzEvent
+    [Serializable]
+    public class CameraAbsolutePositionPtzEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
         public int AbsoluteCameraPosition { get; set; }
     }

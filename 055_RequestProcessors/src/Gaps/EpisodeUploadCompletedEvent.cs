@@ -11,7 +11,8 @@ using System;
 
 namespace ServerCore
 {
-    public class EpisodeUploadCompletedEvent
+    [Serializable]
+    public class EpisodeUploadCompletedEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
     }
 }

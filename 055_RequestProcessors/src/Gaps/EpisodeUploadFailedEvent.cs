@@ -11,7 +11,8 @@ using System;
 
 namespace ServerCore
 {
-    public class EpisodeUploadFailedEvent
+    [Serializable]
+    public class EpisodeUploadFailedEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
     }
 }

@@ -11,7 +11,8 @@ using System.Collections.Generic;
 
 namespace ServerCore
 {
-    public class KeepAliveEvent
+    [Serializable]
+    public class KeepAliveEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
         public string Comment { get; set; }
     }

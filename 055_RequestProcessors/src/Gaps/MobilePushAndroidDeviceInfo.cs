@@ -12,7 +12,7 @@ using System.Collections.Generic;
 
 namespace RequestProcessors
 {
-    public class MobilePushAndroidDeviceInfo
+    public class MobilePushAndroidDeviceInfo : Gardalor.MobilePushDeviceInfo
     {
         public object Token { get; set; }
     }

@@ -12,7 +12,7 @@ using System.Collections.Generic;
 
 namespace RequestProcessors
 {
-    public class MobilePushAppleDeviceInfo
+    public class MobilePushAppleDeviceInfo : Gardalor.MobilePushDeviceInfo
     {
         public object Token { get; set; }
     }

@@ -11,7 +11,7 @@ using System;
 
 namespace Gardalor.ClientServer
 {
-    public class MobilePushDebugAppleDeviceInfo
+    public class MobilePushDebugAppleDeviceInfo : Gardalor.MobilePushDeviceInfo
     {
     }
 }

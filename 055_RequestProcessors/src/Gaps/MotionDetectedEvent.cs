@@ -12,7 +12,8 @@ using System.Collections.Generic;
 
 namespace RequestProcessors
 {
-    public class MotionDetectedEvent
+    [Serializable]
+    public class MotionDetectedEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
         public DateTime StartMotionTimeUtc { get; set; }
         public DateTime EndMotionTimeUtc { get; set; }

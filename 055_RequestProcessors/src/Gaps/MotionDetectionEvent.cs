@@ -11,7 +11,8 @@ using System;
 
 namespace ServerCore
 {
-    public class MotionDetectionEvent
+    [Serializable]
+    public class MotionDetectionEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
     }
 }

@@ -11,7 +11,8 @@ using System;
 
 namespace ServerCore
 {
-    public class NoMotionDetectionEvent
+    [Serializable]
+    public class NoMotionDetectionEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
     }
 }

@@ -11,7 +11,8 @@ using System;
 
 namespace ServerCore
 {
-    public class ServerConfigApplyEvent
+    [Serializable]
+    public class ServerConfigApplyEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
     }
 }

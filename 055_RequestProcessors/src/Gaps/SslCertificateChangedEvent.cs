@@ -11,7 +11,8 @@ using System;
 
 namespace ServerCore
 {
-    public class SslCertificateChangedEvent
+    [Serializable]
+    public class SslCertificateChangedEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
     }
 }

@@ -11,7 +11,8 @@ using System;
 
 namespace ServerCore
 {
-    public class VideoAnalyticsServerConnectedEvent
+    [Serializable]
+    public class VideoAnalyticsServerConnectedEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
     }
 }

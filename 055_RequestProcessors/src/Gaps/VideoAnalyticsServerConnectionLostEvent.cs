@@ -11,7 +11,8 @@ using System;
 
 namespace ServerCore
 {
-    public class VideoAnalyticsServerConnectionLostEvent
+    [Serializable]
+    public class VideoAnalyticsServerConnectionLostEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
     }
 }

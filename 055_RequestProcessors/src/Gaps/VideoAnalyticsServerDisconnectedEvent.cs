@@ -11,7 +11,8 @@ using System;
 
 namespace ServerCore
 {
-    public class VideoAnalyticsServerDisconnectedEvent
+    [Serializable]
+    public class VideoAnalyticsServerDisconnectedEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
     }
 }
