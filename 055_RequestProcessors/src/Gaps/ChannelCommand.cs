@@ -1,19 +1,13 @@
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
 using System.Collections.Generic;
 
 namespace ServerCore
 {
+    /// <summary>A command to one or more channels' devices; ClientId tells apart the clients that send them.</summary>
+    [Serializable]
     public class ChannelCommand
     {
-        public Guid ClientId { get; set; }
+        public int ClientId { get; set; }
         public List<Guid> ChannelIds { get; set; } = new List<Guid>();
     }
 }
