@@ -1368,7 +1368,7 @@ namespace ArchiveStorage {
 					}
 					if(followingCount > 0 && followingFrames != null) {
 						if(followingFrames[0].PrevFrameId != null) {
-							dependencyCount = ReadFrames(new Gardalor.Archiving.ArchivePos(followingLinks[0].physicLink), 1, followingFrames[0].DependenciesCount, false, out dependencyFrames, out dependencyLinks);
+							dependencyCount = ReadFrames(new Gardalor.Archiving.ArchivePos(followingLinks[0].PhysicLink), 1, followingFrames[0].DependenciesCount, false, out dependencyFrames, out dependencyLinks);
 							if(dependencyCount != followingFrames[0].DependenciesCount) {
 								return 0;
 							}
@@ -1468,7 +1468,7 @@ namespace ArchiveStorage {
 			links = null;
 			try {
 				if(link != null) {
-					Gardalor.Archiving.ArchivePos position = new Gardalor.Archiving.ArchivePos(link.physicLink);
+					Gardalor.Archiving.ArchivePos position = new Gardalor.Archiving.ArchivePos(link.PhysicLink);
 					int readCount = ReadFramesWithSkip(position, offset, count, forward, skipFrames, speed, keyFramesOnly, out Gardalor.RealTimeFrameProviding.RawFrameWrapper[] readFrames, out Gardalor.Archiving.FrameLink[] readLinks);
 					frames = readFrames;
 					links = readLinks;
@@ -1484,7 +1484,7 @@ namespace ArchiveStorage {
 		public int ReadFramesWithDependencies(Gardalor.Archiving.FrameLink link, int offset, int count, bool forward, Gardalor.RealTimeFrameProviding.RawFrameWrapper[] cachedFrames, Gardalor.Archiving.FrameLink[] cachedLinks, bool seekKeyFrame, out int mainIndex, out Gardalor.RealTimeFrameProviding.RawFrameWrapper[] frames, out Gardalor.Archiving.FrameLink[] links) {
 			mainIndex = 0;
 			try {
-				_ = ReadFrameWithDependencies(new Gardalor.Archiving.ArchivePos(link.physicLink), offset, count, forward, cachedFrames, cachedLinks, seekKeyFrame, out mainIndex, out frames, out links);
+				_ = ReadFrameWithDependencies(new Gardalor.Archiving.ArchivePos(link.PhysicLink), offset, count, forward, cachedFrames, cachedLinks, seekKeyFrame, out mainIndex, out frames, out links);
 			} catch(Exception e) {
 				ArchiveCommon.LogManager.LogException(e, "");
 				frames = null;
@@ -1616,10 +1616,10 @@ namespace ArchiveStorage {
 				if(link == null) {
 					return null;
 				}
-				ArchiveCommon.ArchiveHeaderRecord header = GetFrameInfo(new Gardalor.Archiving.ArchivePos(link.physicLink));
+				ArchiveCommon.ArchiveHeaderRecord header = GetFrameInfo(new Gardalor.Archiving.ArchivePos(link.PhysicLink));
 				if(header == null) {
 					Gardalor.Archiving.ArchivePos foundPosition;
-					header = FindFrameInfo(link.srcid, link.timestmp, forward, frameType, out foundPosition);
+					header = FindFrameInfo(link.Srcid, link.Timestmp, forward, frameType, out foundPosition);
 					if(header == null) {
 						return null;
 					}
@@ -1632,7 +1632,7 @@ namespace ArchiveStorage {
 				if(nextHeader == null) {
 					// If the chain ends, search again one tick past the current frame, possibly in
 					// another file.
-					nextHeader = FindFrameInfo(link.srcid, forward ? header.Timestamp.AddTicks(1) : header.Timestamp.AddTicks(-1), forward, frameType, out nextPos);
+					nextHeader = FindFrameInfo(link.Srcid, forward ? header.Timestamp.AddTicks(1) : header.Timestamp.AddTicks(-1), forward, frameType, out nextPos);
 				}
 				return (nextHeader == null || nextPos == null) ? null : new Gardalor.Archiving.FrameLink(nextHeader.SourceId, nextHeader.Timestamp, nextPos.ToByteArray());
 			} catch(Exception e) {
@@ -1672,7 +1672,7 @@ namespace ArchiveStorage {
 								link = FindNextLink(channelId, time, true, frameType);
 							}
 						}
-						ArchiveCommon.LogManager.GetLogger("ArchiveServerSelects").Info(link != null ? $"la FindLinkNearestToTime found, time={link.timestmp.ToString(ArchiveCommon.TimeFormats.Precise)}: srcId={channelId}, time={time.ToString(ArchiveCommon.TimeFormats.Precise)}, searchType={"accurate"}, frameType={frameType}" : $"la FindLinkNearestToTime not found: srcId={channelId}, time={time.ToString(ArchiveCommon.TimeFormats.Precise)}, searchType={"accurate"}, frameType={frameType}");
+						ArchiveCommon.LogManager.GetLogger("ArchiveServerSelects").Info(link != null ? $"la FindLinkNearestToTime found, time={link.Timestmp.ToString(ArchiveCommon.TimeFormats.Precise)}: srcId={channelId}, time={time.ToString(ArchiveCommon.TimeFormats.Precise)}, searchType={"accurate"}, frameType={frameType}" : $"la FindLinkNearestToTime not found: srcId={channelId}, time={time.ToString(ArchiveCommon.TimeFormats.Precise)}, searchType={"accurate"}, frameType={frameType}");
 						return link;
 					} else {
 						ArchiveFileBase dbFile = DataManager.FindDbFileForFrame(LocalArchiveId, channelId, time, true, frameType);

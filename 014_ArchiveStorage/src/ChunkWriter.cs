@@ -225,7 +225,7 @@ namespace ArchiveStorage
         {
             // BeginWrite and EndWrite are always paired: the finally runs EndWrite even when the
             // loop throws.
-            context.Tracks().BeginWrite(context.FileId(), queue.key);
+            context.Tracks().AddPermission(context.FileId(), queue.key);
             // Default id reported to EndWrite if no chunk gets written.
             var cameraId = context.FileId();
 
@@ -240,7 +240,7 @@ namespace ArchiveStorage
             }
             finally
             {
-                context.Tracks().EndWrite(cameraId, queue.key);
+                context.Tracks().RemovePermission(cameraId, queue.key);
             }
         }
 

@@ -56,6 +56,14 @@ namespace ArchiveStorage
         /// 60 s have passed since the last mark and 180 s since the last successful open. Both
         /// fields are static, so all instances share them.
         /// </summary>
+        private void searcher_OnFinish(string message, Guid archiveId, InteractiveSearchParams searchParams, Exception error)
+        {
+            if (error != null)
+                ArchiveCommon.LogManager.TryToLog(error, message + ", archive " + archiveId);
+            else
+                ArchiveCommon.LogManager.GetLogger("ArchiveServerSelects").Info(message + ", archive " + archiveId);
+        }
+
         static void IncreaseLastException()
         {
             if (LastExceptionTicks == 0)
@@ -498,7 +506,7 @@ namespace ArchiveStorage
                     // at a time.
                     if (!m_mapLDriveIdToDbCeName.ContainsKey(atableRecord.SrcId))
                     {
-                        var alDriveConf = LogicDriveService.GetDriveConfig(atableRecord.SrcId);
+                        var alDriveConf = logicDriveService.GetDriveConfig(atableRecord.SrcId);
                         if (alDriveConf == null)
                         {
                             ArchiveCommon.LogManager.DoSmartLog("arfgdksuw");
@@ -629,7 +637,7 @@ namespace ArchiveStorage
             try
             {
                 var num = options.Limit;
-                var lDriveConfig = LogicDriveService.GetDriveConfig(dbId);
+                var lDriveConfig = logicDriveService.GetDriveConfig(dbId);
                 if (lDriveConfig == null)
                 {
                     return 0;
@@ -685,7 +693,7 @@ namespace ArchiveStorage
                     // and a fixed floor. They are added as separate comparisons, so the latest of
                     // them takes effect. The floor is used only when no archive start time is
                     // known.
-                    DateTime? minMaxTimeInDb = GetArchiveStartTime(dbId, LogicDriveService, options.SelectedEventTypes.Items);
+                    DateTime? minMaxTimeInDb = GetArchiveStartTime(dbId, logicDriveService, options.SelectedEventTypes.Items);
                     if (minMaxTimeInDb != null)
                     {
                         cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan, minMaxTimeInDb.Value);
@@ -792,7 +800,7 @@ namespace ArchiveStorage
                 }
 
                 int num = opts.Limit;
-                ArchiveLogicDriveConfig driveConfig = LogicDriveService.GetDriveConfig(srcId);
+                ArchiveLogicDriveConfig driveConfig = logicDriveService.GetDriveConfig(srcId);
                 if (driveConfig == null)
                 {
                     return 0;
@@ -864,7 +872,7 @@ namespace ArchiveStorage
                         query.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan, opts.StartTime.Value);
                     }
 
-                    DateTime? minMaxTimeInDb = GetArchiveStartTime(srcId, LogicDriveService, opts.SelectedChannels.Items);
+                    DateTime? minMaxTimeInDb = GetArchiveStartTime(srcId, logicDriveService, opts.SelectedChannels.Items);
                     if (minMaxTimeInDb != null)
                     {
                         query.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan,
@@ -1032,7 +1040,7 @@ namespace ArchiveStorage
                     }
 
                     var chl1 = new List<Guid> {selParams.Channel};
-                    DateTime? minMaxTimeInDb = GetArchiveStartTime(srcId, LogicDriveService, chl1);
+                    DateTime? minMaxTimeInDb = GetArchiveStartTime(srcId, logicDriveService, chl1);
                     // Without a known archive start time, the search returns no results.
                     if (minMaxTimeInDb == null)
                     {
@@ -1073,7 +1081,7 @@ namespace ArchiveStorage
 
         private string GetFullFilePath(Guid srcId)
         {
-            var driveConfig = LogicDriveService.GetDriveConfig(srcId);
+            var driveConfig = logicDriveService.GetDriveConfig(srcId);
             if (driveConfig == null)
             {
                 return null;
@@ -1142,7 +1150,7 @@ namespace ArchiveStorage
                     }
                     var chl1 = new List<Guid> {srcId};
 
-                    DateTime? minMaxTimeInDb = GetArchiveStartTime(logicalDriveId, LogicDriveService, chl1);
+                    DateTime? minMaxTimeInDb = GetArchiveStartTime(logicalDriveId, logicDriveService, chl1);
                     if (minMaxTimeInDb != null)
                     {
                         cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan,
@@ -1248,7 +1256,7 @@ namespace ArchiveStorage
                     }
 
                     var chls = new List<Guid> {srcId};
-                    DateTime? minMaxTimeInDb = GetArchiveStartTime(logicalDriveId, LogicDriveService, chls);
+                    DateTime? minMaxTimeInDb = GetArchiveStartTime(logicalDriveId, logicDriveService, chls);
                     if (minMaxTimeInDb != null)
                     {
                         cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan, minMaxTimeInDb.Value);
@@ -1366,7 +1374,7 @@ namespace ArchiveStorage
                     }
 
                     var chls = new List<Guid> {srcId};
-                    DateTime? minMaxTimeInDb = GetArchiveStartTime(logicalDriveId, LogicDriveService, chls);
+                    DateTime? minMaxTimeInDb = GetArchiveStartTime(logicalDriveId, logicDriveService, chls);
                     if (minMaxTimeInDb != null)
                     {
                         cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan, minMaxTimeInDb.Value);
@@ -1473,7 +1481,7 @@ namespace ArchiveStorage
                     }
 
                     var chls = new List<Guid> {srcId};
-                    DateTime? minMaxTimeInDb = GetArchiveStartTime(logicalDriveId, LogicDriveService, chls);
+                    DateTime? minMaxTimeInDb = GetArchiveStartTime(logicalDriveId, logicDriveService, chls);
                     if (minMaxTimeInDb != null)
                     {
                         cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan, minMaxTimeInDb.Value);

@@ -297,8 +297,8 @@ namespace ArchiveStorage
 
             foreach(var argument in arguments)
             {
-                // Null arguments become empty strings because ArgumentList rejects null.
-                startInfo.ArgumentList.Add(argument ?? string.Empty);
+                // Null arguments become empty strings; each one is quoted on the command line.
+                startInfo.Arguments += (startInfo.Arguments.Length > 0 ? " " : "") + "\"" + (argument ?? string.Empty).Replace("\"", "\\\"") + "\"";
             }
 
             using(var process = new Process

@@ -7,8 +7,8 @@ namespace ArchiveStorage {
     /// one lock.
     /// </summary>
     class NativeBufferCache : IHandleTable {
-        private readonly Gardalor.Util.UnmanagedArrayDictionary<IntPtr, PackedTimedItem> namesByHandle =
-            new Gardalor.Util.UnmanagedArrayDictionary<IntPtr, PackedTimedItem>();
+        private readonly Gardalor.Util.UnmanagedArrayDictionary<IntPtr, TimedPositionRecord> namesByHandle =
+            new Gardalor.Util.UnmanagedArrayDictionary<IntPtr, TimedPositionRecord>();
         private readonly Gardalor.Util.UnmanagedArrayDictionary<IntPtr, PackedDateRange> blocksByHandle =
             new Gardalor.Util.UnmanagedArrayDictionary<IntPtr, PackedDateRange>();
         private readonly object syncRoot = new object();
@@ -19,7 +19,7 @@ namespace ArchiveStorage {
         /// </summary>
         public void Register(IntPtr handle, ArchiveDirectory directory) {
             lock (syncRoot) {
-                namesByHandle[handle] = PackedTimedItem.FromTimedArray(directory.Names);
+                namesByHandle[handle] = TimedPositionRecord.FromTimedArray(directory.Names);
                 blocksByHandle[handle] = PackedDateRange.PackAll(directory.Blocks);
             }
         }
@@ -29,7 +29,7 @@ namespace ArchiveStorage {
         /// </summary>
         public ArchiveDirectory Resolve(IntPtr handle) {
             lock (syncRoot) {
-                PackedTimedItem[] names;
+                TimedPositionRecord[] names;
                 if (!namesByHandle.TryGetValue(handle, out names)) {
                     return null;
                 }
@@ -39,7 +39,7 @@ namespace ArchiveStorage {
                     return null;
                 }
 
-                return new ArchiveDirectory(PackedTimedItem.ToTimedArray(names),
+                return new ArchiveDirectory(TimedPositionRecord.ToTimedArray(names),
                     PackedDateRange.UnpackAll(blocks));
             }
         }

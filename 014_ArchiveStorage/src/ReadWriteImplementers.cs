@@ -79,7 +79,7 @@ namespace ArchiveStorage
 
         public override ArchivePointer Root()
         {
-            lock (locker)
+            lock (syncRoot)
             {
                 if (IsDisposed) { throw new ObjectDisposedException("FileReader"); }
                 return root;
@@ -88,7 +88,7 @@ namespace ArchiveStorage
 
         public override ArchiveDirectory Handle()
         {
-            lock (locker)
+            lock (syncRoot)
             {
                 if (IsDisposed) { throw new ObjectDisposedException("FileReader"); }
                 // The directory is resolved once and cached under the lock until Dispose clears
@@ -178,7 +178,7 @@ namespace ArchiveStorage
 
         public override void Dispose()
         {
-            lock (locker)
+            lock (syncRoot)
             {
                 // Repeated Dispose calls do nothing; the stream is closed only once.
                 if (IsDisposed) { return; }

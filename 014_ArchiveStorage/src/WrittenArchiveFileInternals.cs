@@ -17,7 +17,7 @@ namespace ArchiveStorage
 		private IArchiveRepository metadata;
 		private WriteSynchronizerRegistry streams;
 		private IChannelScheduler chunks;
-		private ITrackRegistry tracks;
+		private IListenerRegistry tracks;
 		private IOwnershipUpdater items;
 		private IItemMapper segments;
 		private ArchiveLoad stamp;
@@ -67,12 +67,12 @@ namespace ArchiveStorage
 			this.chunks = value;
 		}
 
-		public ITrackRegistry Tracks()
+		public IListenerRegistry Tracks()
 		{
 			return this.tracks;
 		}
 
-		private void SetTracks(ITrackRegistry value)
+		private void SetTracks(IListenerRegistry value)
 		{
 			this.tracks = value;
 		}
@@ -157,7 +157,7 @@ namespace ArchiveStorage
 			this.callbacks = value;
 		}
 
-        public ArchiveFile(System.Guid fileId, IArchiveRepository metadata, WriteSynchronizerRegistry streams, IChannelScheduler chunks, ITrackRegistry tracks, IOwnershipUpdater items, IItemMapper segments, ArchiveLoad stamp, IHandleTable initializer, IRecordIndex settings, ArchiveCallbacks callbacks, int sequence, ThinningDecider identity)
+        public ArchiveFile(System.Guid fileId, IArchiveRepository metadata, WriteSynchronizerRegistry streams, IChannelScheduler chunks, IListenerRegistry tracks, IOwnershipUpdater items, IItemMapper segments, ArchiveLoad stamp, IHandleTable initializer, IRecordIndex settings, ArchiveCallbacks callbacks, int sequence, ThinningDecider identity)
         {
             this.SetFileId(fileId);
             this.SetMetadata(metadata);

@@ -90,6 +90,10 @@ namespace ArchiveKeys
 
         public void TryToLog(Exception exception, string message) => Write("ERROR", message, exception);
 
+        public void WriteError(Exception exception, string message) => Write("ERROR", message, exception);
+
+        public void DoSmartLog(string message) => Write("DEBUG", message);
+
         public void LogCritical(Exception exception, string message) => Write("CRITICAL", message, exception);
 
         /// <summary>

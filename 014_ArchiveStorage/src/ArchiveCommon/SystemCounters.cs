@@ -7,13 +7,13 @@ namespace ArchiveCommon
     /// </summary>
     public static class SystemCounters
     {
-        public static long WriteLogCounter;
+        public static int WriteLogCounter;
 
-        public static long WriteDbTaskCounter;
+        public static int WriteDbTaskCounter;
 
-        private static long updateIndexTaskCounter;
+        private static int updateIndexTaskCounter;
 
-        public static long GetUpdateIndexTaskCounter() => Interlocked.Read(ref updateIndexTaskCounter);
+        public static int GetUpdateIndexTaskCounter() => Volatile.Read(ref updateIndexTaskCounter);
 
         public static void CountUpdateIndexTask() => Interlocked.Increment(ref updateIndexTaskCounter);
     }

@@ -1,0 +1,64 @@
+using System;
+using System.Collections.Concurrent;
+using System.IO;
+
+namespace ArchiveCommon
+{
+    /// <summary>
+    /// Settings of the archive that come from the machine: the drives and where the Firebird
+    /// tools are (FirebirdToolsFolder; empty means the given default folder).
+    /// </summary>
+    public class ArchiveSettings
+    {
+        private readonly ConcurrentDictionary<string, DateTime> directoriesToWait = new ConcurrentDictionary<string, DateTime>(StringComparer.OrdinalIgnoreCase);
+
+        public string FirebirdToolsFolder { get; set; }
+
+        public virtual DriveInfo[] GetDrives() => DriveInfo.GetDrives();
+
+        /// <summary>
+        /// The drive that holds the path.
+        /// </summary>
+        public virtual DriveInfo GetDriveInfo(string path)
+        {
+            string full = Path.GetFullPath(path);
+            DriveInfo best = null;
+            foreach (var drive in GetDrives())
+            {
+                string root = drive.RootDirectory.FullName;
+                if (full.StartsWith(root, StringComparison.OrdinalIgnoreCase) && (best == null || root.Length > best.RootDirectory.FullName.Length))
+                    best = drive;
+            }
+            return best ?? new DriveInfo(Path.GetPathRoot(full));
+        }
+
+        /// <summary>
+        /// A folder the databases need that does not exist yet (a drive not mounted); it is
+        /// remembered so that it can be checked again.
+        /// </summary>
+        public void AddDirectoryToWait(string directory)
+        {
+            if (!string.IsNullOrEmpty(directory))
+                directoriesToWait[directory] = DateTime.UtcNow;
+        }
+
+        public string[] GetDirectoriesToWait()
+        {
+            var result = new string[directoriesToWait.Count];
+            directoriesToWait.Keys.CopyTo(result, 0);
+            return result;
+        }
+
+        /// <summary>
+        /// The path of a Firebird tool (nbackup, gbak, gfix) in the tools folder.
+        /// </summary>
+        public string GetToolPath(string defaultFolder, string tool)
+        {
+            string folder = string.IsNullOrEmpty(FirebirdToolsFolder) ? defaultFolder : FirebirdToolsFolder;
+            string name = Path.DirectorySeparatorChar == '\\' ? tool + ".exe" : tool;
+            return Path.Combine(folder, name);
+        }
+
+        public string GetNbackupPath(string defaultFolder) => GetToolPath(defaultFolder, "nbackup");
+    }
+}
