@@ -55,7 +55,7 @@ namespace CameraStreamsStatistics
                         string.Format("Incorrect command line parameters: {0}", Environment.CommandLine));
                     // Any bad argument ends the process with exit code 0 after the full command
                     // line is logged.
-                    ApplicationHost.Exit(0);
+                    AppServices.ApplicationControl.Exit(0);
                 }
             }
 

@@ -7,7 +7,7 @@ using Gardalor.Network.WebSockets.Dto;
 using Gardalor.RealTimeFrameProviding;
 using Frames2;
 using Imaging;
-using RequestHandling;
+using ServerCore;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -13,12 +13,12 @@ namespace CameraStreamsStatistics
     /// </summary>
     [RawRequestProcessorRegInfo(NeedAuth = true, NeedLicense = false, RequestName = "archivefragments",
         RequestProcessorType = typeof(ArchiveFragmentsProcessor))]
-    public class ArchiveFragmentsProcessor : RequestHandling.RequestProcessorBase
+    public class ArchiveFragmentsProcessor : ServerCore.RequestProcessorBase
     {
         private readonly ArchiveTimeRangeProcessor _timeRange;
         private readonly Imaging.IArchiveProvider _archiveProvider;
 
-        public ArchiveFragmentsProcessor(Imaging.RequestContext context, IAuthorizator authorizator,
+        public ArchiveFragmentsProcessor(ServerCore.RequestContext context, IAuthorizator authorizator,
             IChannelsConfigReader channelsConfig,
             Imaging.IArchiveProvider archiveProvider) : base(context, authorizator, channelsConfig)
         {
@@ -66,7 +66,7 @@ namespace CameraStreamsStatistics
             // use.
             GetRequest().GetInputStream().Close();
 
-            RequestHandling.ResponseContext responseContext;
+            ServerCore.ResponseContext responseContext;
             byte[] data;
 
             try
@@ -86,8 +86,8 @@ namespace CameraStreamsStatistics
             // values here.
             var fragmentsList = BuildFragmentsList(_timeRange.FromTime, _timeRange.ToTime);
 
-            responseContext = RequestHandling.ResponseContext.Create(GetParameters(), GetRequest().GetAcceptTypes(), true);
-            data = RequestHandling.RequestProcessorBase.SerializeXml(fragmentsList, responseContext);
+            responseContext = ServerCore.ResponseContext.Create(GetParameters(), GetRequest().GetAcceptTypes(), true);
+            data = ServerCore.RequestProcessorBase.SerializeXml(fragmentsList, responseContext);
 
             GetResponse().SetContentType(responseContext.GetContentType());
             // The body is serialized in full before writing, so the exact length is known and no
@@ -127,7 +127,7 @@ namespace SymeZo.RequestProcessors
 {
     [Serializable]
     [XmlType("ArchiveFragmentsList")]
-    [Frames2.DataContract]
+    [Gardalor.Common.SerializationMarker]
     public class XmlFragmentsList
     {
         [XmlArray]
@@ -136,7 +136,7 @@ namespace SymeZo.RequestProcessors
 
     [Serializable]
     [XmlType("ArchiveFragment")]
-    [Frames2.DataContract]
+    [Gardalor.Common.SerializationMarker]
     public class XmlFragment
     {
         public Guid Id;

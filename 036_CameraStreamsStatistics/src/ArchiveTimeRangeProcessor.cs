@@ -5,7 +5,7 @@ using Gardalor.Config;
 
 namespace CameraStreamsStatistics
 {
-    internal class ArchiveTimeRangeProcessor : RequestHandling.RequestProcessor
+    internal class ArchiveTimeRangeProcessor : ServerCore.RequestProcessor
     {
         public DateTime FromTime;
         public DateTime ToTime;

@@ -12,7 +12,7 @@ namespace CameraStreamsStatistics
     /// </summary>
     [RawRequestProcessorRegInfo(NeedAuth = true, NeedLicense = false, RequestName = "cameraevents",
         RequestProcessorType = typeof(CameraEventsProcessor))]
-    internal class CameraEventsProcessor : RequestHandling.RequestProcessorBase
+    internal class CameraEventsProcessor : ServerCore.RequestProcessorBase
     {
         private readonly RtChannelsProvider _channelsProvider;
         /// <summary>
@@ -25,7 +25,7 @@ namespace CameraStreamsStatistics
 
         private RealTimeCameraChannel _channel;
 
-        public CameraEventsProcessor(Imaging.RequestContext context, IAuthorizator authorizator,
+        public CameraEventsProcessor(ServerCore.RequestContext context, IAuthorizator authorizator,
             IChannelsConfigReader channelsConfig, RtChannelsProvider channelsProvider,
             Imaging.CameraSource cameraSource) : base(context, authorizator, channelsConfig)
         {
@@ -98,7 +98,7 @@ namespace CameraStreamsStatistics
             eReceiver?.DetachEventQueue(_queueId);
         }
 
-        private Frames2.EventStreamChunk CreateEventChunk(CoreEvent eEvent)
+        private EventStreamChunk CreateEventChunk(CoreEvent eEvent)
         {
             var eventData = Buffers.EventSerializer.Serialize(eEvent);
 

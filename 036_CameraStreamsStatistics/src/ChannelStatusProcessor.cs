@@ -5,7 +5,7 @@ using Gardalor.ClientServer;
 using Gardalor.ClientServer.XmlStructures;
 using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
-using RequestHandling;
+using ServerCore;
 using Imaging;
 using System;
 using System.Collections.Generic;

@@ -6,7 +6,7 @@ namespace CameraStreamsStatistics
     /// </summary>
     [Gardalor.ClientServer.RawRequestProcessorRegInfoAttribute(NeedAuth = false, NeedLicense = false, RequestName = "crossdomain.xml",
                     RequestProcessorType = typeof(CameraStreamsStatistics.CrossDomainPolicyProcessor))]
-    internal class CrossDomainPolicyProcessor : RequestHandling.PolicyRequestProcessorBase
+    internal class CrossDomainPolicyProcessor : ServerCore.PolicyRequestProcessorBase
     {
     }
 }

@@ -13,7 +13,7 @@ namespace CameraStreamsStatistics
     /// </summary>
     [RawRequestProcessorRegInfo(NeedAuth = true, NeedLicense = false, RequestName = "events",
         RequestProcessorType = typeof(EventsProcessor))]
-    internal class EventsProcessor : RequestHandling.RequestProcessorBase
+    internal class EventsProcessor : ServerCore.RequestProcessorBase
     {
         private readonly RtChannelsProvider _channelsProvider;
         private readonly DataQueue<CoreEvent> _eventQueue = new DataQueue<CoreEvent>(10, false, false);
@@ -21,9 +21,9 @@ namespace CameraStreamsStatistics
         private readonly Guid _queueId = Guid.NewGuid();
 
         private RealTimeCameraChannel _channel;
-        private RequestHandling.ResponseContext _responseContext;
+        private ServerCore.ResponseContext _responseContext;
 
-        public EventsProcessor(Imaging.RequestContext context, IAuthorizator authorizator, IChannelsConfigReader channelsConfig,
+        public EventsProcessor(ServerCore.RequestContext context, IAuthorizator authorizator, IChannelsConfigReader channelsConfig,
             RtChannelsProvider channelsProvider,
             Imaging.CameraSource cameraSource) : base(context, authorizator, channelsConfig)
         {
@@ -80,7 +80,7 @@ namespace CameraStreamsStatistics
                 }
 
                 // Built before attaching so every event part uses the format the client asked for.
-                _responseContext = RequestHandling.ResponseContext.Create(GetParameters(),
+                _responseContext = ServerCore.ResponseContext.Create(GetParameters(),
                     GetRequest().GetAcceptTypes(),
                     true);
                 AttachToChannel();
@@ -145,7 +145,7 @@ namespace CameraStreamsStatistics
 
         private byte[] BuildEventPacket(SymeZo.RequestProcessors.Event eEvent)
         {
-            var eventData = RequestHandling.RequestProcessorBase.SerializeXml(eEvent, _responseContext);
+            var eventData = ServerCore.RequestProcessorBase.SerializeXml(eEvent, _responseContext);
 
             // The part header carries the event's creation time, not the time it was sent.
             var header = Imaging.DateParser.BuildPartHeader("text/xml", eventData.Length,

@@ -8,7 +8,7 @@ using Gardalor.NewArchive;
 using Gardalor.RealTimeFrameProviding;
 using Frames2;
 using Imaging;
-using RequestHandling;
+using ServerCore;
 
 namespace CameraStreamsStatistics
 {

@@ -12,8 +12,9 @@ using Gardalor.Network;
 using Gardalor.Util;
 using Frames2;
 using Imaging;
-using RequestHandling;
+using ServerCore;
 using ServerConnection;
+using AppServices;
 
 namespace CameraStreamsStatistics
 {
@@ -21,7 +22,7 @@ namespace CameraStreamsStatistics
     /// Hosted service that loads the server configuration, starts the mobile network server and the
     /// local info channel, and restarts camera channels whose settings change.
     /// </summary>
-    public class GatewayService : IHostBuilder
+    public class GatewayService : CommandHandler
     {
         private readonly object _settingsUpdateLockObject = new object();
         private readonly Random _random = new Random(Environment.TickCount);
@@ -64,21 +65,21 @@ namespace CameraStreamsStatistics
 
         public GatewaySettings Settings { get; set; }
 
-        public void ConfigureServices(ServiceContainer services)
+        public void Handle(ServiceProvider services)
         {
             _instance = this;
-            ServerRequestReader.ServerForChannelResolver = services.Resolve<IServerForChannelResolver>();
-            ServerRequestReader.RequestSender = services.Resolve<RequestSender>();
-            services.Resolve<IChannelsConfigReader>();
-            _authorizator = services.Resolve<IAuthorizator>();
-            _settingsReader = services.Resolve<ISingleServerConfigReader>();
-            _commonConfigUpdateController = services.Resolve<ConfigUpdateController>();
-            _realTimeChannelsProviderDevice = services.Resolve<RtChannelsProvider>();
-            _requestProcessorLocator = services.Resolve<IRequestProcessorLocator>();
-            _cameraSource = services.Resolve<CameraSource>();
-            _sdkServerController = services.Resolve<SdkServerController>();
-            _sdkConnectionController = services.Resolve<SdkConnectionController>();
-            _cameraStreamsSource = services.Resolve<CameraStreamsSource>();
+            ServerRequestReader.ServerForChannelResolver = services.GetService<IServerForChannelResolver>();
+            ServerRequestReader.RequestSender = services.GetService<RequestSender>();
+            services.GetService<IChannelsConfigReader>();
+            _authorizator = services.GetService<IAuthorizator>();
+            _settingsReader = services.GetService<ISingleServerConfigReader>();
+            _commonConfigUpdateController = services.GetService<ConfigUpdateController>();
+            _realTimeChannelsProviderDevice = services.GetService<RtChannelsProvider>();
+            _requestProcessorLocator = services.GetService<IRequestProcessorLocator>();
+            _cameraSource = services.GetService<CameraSource>();
+            _sdkServerController = services.GetService<SdkServerController>();
+            _sdkConnectionController = services.GetService<SdkConnectionController>();
+            _cameraStreamsSource = services.GetService<CameraStreamsSource>();
             _logger = Log.GetMainLogger();
         }
 
@@ -91,14 +92,14 @@ namespace CameraStreamsStatistics
             return _instance != null;
         }
 
-        public void Start(HostControl host)
+        public void Dispatch(CommandRequest host)
         {
-            CommandLineOptions options = CommandLineOptions.Read();
+            CommandLineOptions options = CommandLineOptions.Parse();
             Settings = options.Settings;
             if (Settings == null)
             {
                 Log.Write("No settings are specified on the command line.");
-                host.Exit(1, "");
+                host.Terminate(1, "");
                 return;
             }
             try
@@ -145,7 +146,7 @@ namespace CameraStreamsStatistics
             // Only a positive port is registered; zero or negative ports are skipped.
             if (Settings.Port > 0)
             {
-                ModuleLoader.GetInstance().GetPortRegistry().RegisterPort(Settings.Port, "GATEWAY_PORT");
+                ServiceHostFactory.GetInstance().GetPortRegistry().RegisterPort(Settings.Port, "GATEWAY_PORT");
             }
 
             try
@@ -162,7 +163,7 @@ namespace CameraStreamsStatistics
             catch (Exception exception)
             {
                 Log.Error(exception, string.Empty);
-                host.Exit(1, "");
+                host.Terminate(1, "");
             }
 
             try
@@ -194,7 +195,7 @@ namespace CameraStreamsStatistics
             catch (Exception exception)
             {
                 Log.Error(exception, string.Empty);
-                host.Exit(1, "");
+                host.Terminate(1, "");
             }
 
             _cameraStreamsSource.Start();

@@ -31,7 +31,7 @@ namespace CameraStreamsStatistics
             timeMapper = new TimeMapper(timeBase);
         }
 
-        public void ProcessFrame(FrameRef frameRef)
+        public void EnqueueFrame(FrameRef frameRef)
         {
             var frame = frameRef.FrameWrapper;
             // Only H.264 video and A-law audio are accepted; any other frame type aborts

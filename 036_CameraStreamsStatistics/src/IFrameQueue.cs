@@ -11,7 +11,7 @@ namespace CameraStreamsStatistics
         event Action<HlsChunk> ChunkReady;
         event Action Finished;
 
-        void Enqueue(FrameRef frame);
+        void EnqueueFrame(FrameRef frame);
         void RaiseFinished();
     }
 }

@@ -784,7 +784,7 @@ namespace CameraStreamsStatistics
                 Buffer.BlockCopy(array, 0, array2, 0, array.Length);
                 Buffer.BlockCopy(chunk.GetBuffer(), chunk.GetOffset(), array2,
                   array.Length, chunk.GetCount());
-                return ChunkFactory.Create(array2);
+                return EventStreamChunkFactory.Create(array2);
             }
             byte[] array3 = DateParser.BuildFrameHeader("image/jpeg",
               chunk.GetCount(), frame.FrameWrapper.TimeStamp);
@@ -792,7 +792,7 @@ namespace CameraStreamsStatistics
             Buffer.BlockCopy(array3, 0, array4, 0, array3.Length);
             Buffer.BlockCopy(chunk.GetBuffer(), chunk.GetOffset(),
               array4, array3.Length, chunk.GetCount());
-            return ChunkFactory.Create(array4);
+            return EventStreamChunkFactory.Create(array4);
         }
 
         private void OnArchiveFrameReceived(Guid channelId, ArchiveFrameMessage message)

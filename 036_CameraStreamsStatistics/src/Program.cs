@@ -1,8 +1,11 @@
+using System;
 using Gardalor;
 using Gardalor.Config;
 using Gardalor.ConfigProviding;
 using Gardalor.RealTimeFrameProviding;
 using Imaging;
+using AppServices;
+using ServiceHosting;
 
 
 namespace CameraStreamsStatistics
@@ -17,58 +20,58 @@ namespace CameraStreamsStatistics
             HostIdentity identity = new HostIdentity("SymeZo");
             // WaitUntilFinish blocks the process until the host built around GatewayService stops
             // running.
-            ModuleLoader.Run<MacroscopModule>(new Hosting.ServiceHostBuilder(new GatewayService(), identity)).WaitUntilFinish();
+            ServiceHostFactory.Start<MacroscopModule>(new ServiceHost(new GatewayService(), identity), new StartupArguments(Environment.GetCommandLineArgs(), true)).RunUntilStopped();
             return 0;
         }
     }
 
-    internal class MacroscopModule : ApplicationModule
+    internal class MacroscopModule : L4nNO4Boe8MBstod2C5
     {
         /// <summary>
         /// Sub-modules are registered in this listed order; keep it in mind when adding one that
         /// relies on another being present.
         /// </summary>
-        public override void RegisterSubModules(IModuleRegistrator registrator, IConfigurationProvider configurationProvider)
+        public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ registrator, hmxTE7Vzd6mMBPOFLPd configurationProvider)
         {
-            registrator.RegisterApplicationSubModule<MobileServerConfigurationModule>();
-            registrator.RegisterApplicationSubModule<MacroscopSubModule>();
-            registrator.RegisterApplicationSubModule<ServerMainModule>();
-            registrator.RegisterApplicationSubModule<LocalStreamServer>();
-            registrator.RegisterApplicationSubModule<Licensing.LicenseModule>();
-            registrator.RegisterApplicationSubModule<CommonConfigModule<CommonConfigReader>>();
-            registrator.RegisterApplicationSubModule<GatewayConfigService>();
-            registrator.RegisterApplicationSubModule<RequestProcessorRegistrationModule>();
-            registrator.RegisterApplicationSubModule<UserInterfaceModule>();
-            registrator.RegisterApplicationSubModule<ConfigBackupKeeper>();
+            registrator.XgS5MVwNXHo<MobileServerConfigurationModule>();
+            registrator.XgS5MVwNXHo<MacroscopSubModule>();
+            registrator.XgS5MVwNXHo<ServerMainModule>();
+            registrator.XgS5MVwNXHo<LocalStreamServer>();
+            registrator.XgS5MVwNXHo<Licensing.LicenseModule>();
+            registrator.XgS5MVwNXHo<CommonConfigModule<CommonConfigReader>>();
+            registrator.XgS5MVwNXHo<GatewayConfigService>();
+            registrator.XgS5MVwNXHo<RequestProcessorRegistrationModule>();
+            registrator.XgS5MVwNXHo<UserInterfaceModule>();
+            registrator.XgS5MVwNXHo<ConfigBackupKeeper>();
         }
 
         /// <summary>
         /// Services the request processors take through their constructors are registered here.
         /// </summary>
-        public override void RegisterServices(IServiceRegistrator registrator, IConfigurationProvider configurationProvider)
+        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registrator, hmxTE7Vzd6mMBPOFLPd configurationProvider)
         {
-            registrator.RegisterService<RequestContext, RequestAuthorizer>();
+            registrator.x065Mp1dD55<RequestContext, RequestAuthorizer>();
             
             // One SingleServerConfigReader instance is built here and handed out to every consumer
             // of ISingleServerConfigReader.
             var singleServerConfigReader = new SingleServerConfigReader();
-            registrator.RegisterServiceInstance<ISingleServerConfigReader>(singleServerConfigReader);
+            registrator.ory5MHSQobW<ISingleServerConfigReader>(singleServerConfigReader);
             
             // RtChannelsProvider is registered under both its interface and its concrete type, so
             // either can be requested.
-            registrator.RegisterService<IRtChannelsProvider, RtChannelsProvider>();
-            registrator.RegisterService<RtChannelsProvider, RtChannelsProvider>();
+            registrator.x065Mp1dD55<IRtChannelsProvider, RtChannelsProvider>();
+            registrator.x065Mp1dD55<RtChannelsProvider, RtChannelsProvider>();
             
-            registrator.RegisterService<IServerTimeProvider, ServerTimeProvider>();
-            registrator.RegisterService<IUserInterfaceInformationProvider, UserInterfaceInformationProvider>();
-            registrator.RegisterService<IServerEventsManager, ServerEventsManager>();
-            registrator.RegisterService<IRequestProcessorsRegistry, RequestProcessorsRegistry>();
-            registrator.RegisterService<ICommandsProcessorsRegistry, CommandsProcessorsRegistry>();
-            registrator.RegisterService<CameraStreamsSource, CameraStreamsSettingsProvider>(); 
-            registrator.RegisterService<ServerUrlMonitor, CameraOnlineController>(); 
+            registrator.x065Mp1dD55<IServerTimeProvider, ServerTimeProvider>();
+            registrator.x065Mp1dD55<IUserInterfaceInformationProvider, UserInterfaceInformationProvider>();
+            registrator.x065Mp1dD55<IServerEventsManager, ServerEventsManager>();
+            registrator.x065Mp1dD55<IRequestProcessorsRegistry, RequestProcessorsRegistry>();
+            registrator.x065Mp1dD55<ICommandsProcessorsRegistry, CommandsProcessorsRegistry>();
+            registrator.x065Mp1dD55<CameraStreamsSource, CameraStreamsSettingsProvider>(); 
+            registrator.x065Mp1dD55<ServerUrlMonitor, CameraOnlineController>(); 
         }
 
-        public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, IConfigurationProvider configurationProvider)
+        public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd configurationProvider)
         {
             // Every request processor in the assembly is registered by reflection, so a new
             // processor only needs its registration attribute.

@@ -4,7 +4,7 @@ using System.Net;
 using System.Text;
 
 using Imaging;
-using RequestHandling;
+using ServerCore;
 using Frames2;
 using Buffers;
 

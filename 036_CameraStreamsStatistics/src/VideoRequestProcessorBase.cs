@@ -2,7 +2,7 @@ using System;
 using Gardalor.ClientServer;
 using Gardalor.Config;
 using Imaging;
-using RequestHandling;
+using ServerCore;
 
 namespace CameraStreamsStatistics
 {

@@ -8,7 +8,7 @@ namespace SymeZo.Hls
     /// boundaries.
     /// </summary>
     [Serializable]
-    [Frames2.DataContract]
+    [Gardalor.Common.SerializationMarker]
     internal class HlsException : Gardalor.GardalorException
     {
         public HlsException()

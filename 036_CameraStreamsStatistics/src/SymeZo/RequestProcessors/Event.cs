@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 namespace SymeZo.RequestProcessors
 {
     [Serializable]
-    [Frames2.DataContract]
+    [Gardalor.Common.SerializationMarker]
     public class Event
     {
         /// <summary>
@@ -14,7 +14,7 @@ namespace SymeZo.RequestProcessors
     }
 
     [Serializable]
-    [Frames2.DataContract]
+    [Gardalor.Common.SerializationMarker]
     public class ArchiveRecChangedEvent : Event
     {
         public ArchiveRecState ArchiveRecState;

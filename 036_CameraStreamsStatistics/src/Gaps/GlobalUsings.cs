@@ -1,0 +1,8 @@
+// The request layer, DTOs and channel types this program shares with the server live in
+// 055_RequestProcessors under these namespaces.
+global using ServerCore;
+global using RequestProcessors;
+global using Gardalor.ClientServer.Dto;
+// A frame's undecoded data (RawFrameWrapper.UndecodedRefData) is the 029 pixel buffer; the gateway
+// calls it an event stream chunk.
+global using EventStreamChunk = Gardalor.Common.IPixelBuffer;
