@@ -1,19 +1,13 @@
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
-using System.Collections.Generic;
+using Gardalor.Config;
 
 namespace ServerCore
 {
+    /// <summary>A channel's settings together with its bindings (server, rights).</summary>
+    [Serializable]
     public class ChannelFullConfig
     {
-        public object ChDef { get; set; }
+        public SecChannel ChDef { get; set; }
         public ChannelBindings Bindings { get; set; }
     }
 }

@@ -1,19 +1,15 @@
-using Gardalor;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
 using System;
 using System.Collections.Generic;
+using ServerCore;
 
 namespace Gardalor.Config
 {
+    /// <summary>Reads the channels of the config: each channel's settings with its bindings.</summary>
     public interface IChannelsConfigReader
     {
-        bool SecChannels { get; set; }
-        bool ConfigExists { get; set; }
+        bool ConfigExists { get; }
+        IEnumerable<SecChannel> SecChannels { get; }
+        ChannelFullConfig FindChannelConfig(Guid channelId);
+        IEnumerable<ChannelFullConfig> GetAllConfigs();
     }
 }

@@ -1,18 +1,8 @@
-using Gardalor;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
-using System;
-using System.Collections.Generic;
-
 namespace Gardalor.Config
 {
+    /// <summary>Gives the shared config for reading or changing.</summary>
     public interface ICommonConfigController
     {
-        object ConfigOnServerChanged { get; set; }
+        CommonConfig GetCommonConfig();
     }
 }

@@ -1,17 +1,10 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
 
 namespace ServerCore
 {
+    /// <summary>Reads the servers of a multi-server system.</summary>
     public interface IMultiServerConfigReader
     {
+        string GetServerName(Guid serverId);
     }
 }

@@ -1,17 +1,8 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using ServerCore;
-using System;
-
 namespace Logging
 {
+    /// <summary>Finds the REST handler for a path, when the path is one of its routes.</summary>
     public interface IRestMessageUriRouter
     {
+        bool TryResolveRoute(string path, out RequestProcessors.RestHandlerBase handler);
     }
 }

@@ -1,21 +1,10 @@
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
 using System;
-using System.Collections.Generic;
 
 namespace RequestProcessors
 {
+    /// <summary>The running channels of this server.</summary>
     public interface IRtChannelsProvider
     {
-        object RtChannelAdded { get; set; }
-        object RtChannelStarted { get; set; }
-        object RtChannelRemoved { get; set; }
+        RealTimeCameraChannel GetRealTimeCameraChannel(Guid channelId);
     }
 }

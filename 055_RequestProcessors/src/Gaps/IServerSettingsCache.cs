@@ -1,18 +1,10 @@
-using System.Collections.Generic;
-using Gardalor;
 using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
-using System;
 
 namespace RequestProcessors
 {
+    /// <summary>The server settings as last read (null while there are none).</summary>
     public interface IServerSettingsCache
     {
+        ServerSettings GetCachedServerSettings();
     }
 }

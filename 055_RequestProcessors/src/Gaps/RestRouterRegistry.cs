@@ -1,17 +1,18 @@
 using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
 using Logging;
-using System;
 
 namespace ServerCore
 {
+    /// <summary>The REST routers in the order they are tried (the first match wins).</summary>
     public class RestRouterRegistry
     {
+        private readonly List<IRestMessageUriRouter> routers = new List<IRestMessageUriRouter>();
+
+        public RestRouterRegistry(IEnumerable<IRestMessageUriRouter> routers)
+        {
+            this.routers.AddRange(routers);
+        }
+
+        public IReadOnlyList<IRestMessageUriRouter> GetRouters() => routers;
     }
 }
