@@ -1,17 +1,16 @@
 using System.Collections.Generic;
 using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using System;
+using Gardalor.MobilePush;
 
 namespace ServerCore
 {
-    public class MobilePushService
+    /// <summary>Sends push messages to subscribed mobile devices, and keeps the subscriptions.</summary>
+    public interface MobilePushService
     {
+        void SendMessage(MobilePushRunnableMessage message);
+        void SendMessage(List<MobilePushRunnableMessage> messages);
+        bool SubscribeDevice(MobilePushDeviceInfo device);
+        bool UnsubscribeDevice(MobilePushDeviceInfo device);
+        bool IsDeviceSubscribed(MobilePushDeviceInfo device);
     }
 }

@@ -143,7 +143,7 @@ namespace RequestProcessors
 				if (d != null && !c.IsCancellationRequested)
 				{
 					// Events the dispatcher declines produce no message to the client.
-					if (_eventDispatcher.TryDispatchEvent(d.ChannelId(), CommandType.Event, d.Event(), _eventFormat, out f))
+					if (_eventDispatcher.TryDispatchEvent(d.ChannelId, CommandType.Event, d.Event, _eventFormat, out f))
 					{
 						await _context.SendAsync(f);
 					}
@@ -235,7 +235,7 @@ namespace RequestProcessors
 			foreach (System.Guid cameraId in c)
 			{
 				IEnumerable<EventSubscription> v2Subscribers =
-					currentSubscribersList.Where((EventSubscription si) => si.ChannelId() == cameraId);
+					currentSubscribersList.Where((EventSubscription si) => si.ChannelId == cameraId);
 				cameraNoAccessV2Subscribers.AddRange(v2Subscribers);
 			}
 
@@ -243,13 +243,13 @@ namespace RequestProcessors
 			{
 				// A subscriber that is still authorized gets a no-access response for its query.
 				// Any other subscriber gets a "subscriber not found" error instead.
-				if (_eventSource.IsAuthorized(s.QueryId()))
+				if (_eventSource.IsAuthorized(s.QueryId))
 				{
-					await SendCameraResponseAsync(s.QueryId());
+					await SendCameraResponseAsync(s.QueryId);
 				}
 				else
 				{
-					await SendNotFoundResponseAsync(s.QueryId());
+					await SendNotFoundResponseAsync(s.QueryId);
 				}
 			}
 		}
