@@ -55,6 +55,26 @@ namespace Tests.FrameDecoding
         }
 
         [Fact]
+        public void TheBlockBufferIsYuv420AlignedToEightPixelBlocks()
+        {
+            using (var h264 = new FfmpegH264Decoder(McPixelFormats.BGR, IppScaleQuality.ippCubic, FrameSize.Empty)) {
+                h264.Init(new byte[3]);
+                var frame = new EncodedVideoFrame(new UndecodedData(FrameSamples.H264(318, 238, "white")), VideoCodecFrameType.Iframe);
+                var request = new VideoConversionRequest();
+                Assert.Equal(DecodeStatus.Success, h264.Decode_A(frame, new VideoDecodingParams(FrameSize.Flex, VideoRequiredTypes.Image8X8Buffer), ref request));
+
+                Assert.True(request.RequiredTypes.HasFlag(VideoRequiredTypes.Image8X8Buffer));
+                Assert.Equal(McPixelFormats.YUV420, request.TargetFormat);
+                Assert.Equal(320, request.Width);
+                Assert.Equal(240, request.Height);
+                Assert.Equal(320 * 240 * 3 / 2, request.TargetBuffer.Length);
+                // the picture's own luma rows are copied in (white), the padding columns stay empty
+                Assert.True(request.TargetBuffer[317] > 230);
+                Assert.Equal(0, request.TargetBuffer[318]);
+            }
+        }
+
+        [Fact]
         public void BadDataFailsAndAReleasedDecoderCopiesNothing()
         {
             using (var mjpeg = new FfmpegLockedDecoder(McPixelFormats.BGR24, IppScaleQuality.ippCubic, FrameSize.Empty)) {
