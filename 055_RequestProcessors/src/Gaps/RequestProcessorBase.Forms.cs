@@ -66,6 +66,15 @@ namespace ServerCore
         protected HttpExchange GetContext() => SenderInfo;
 
         protected Gardalor.Config.User GetUser() => User;
+        protected Gardalor.Config.User CurrentUser() => User;
+        protected Gardalor.Config.User LoggedUser => User;
+        protected HttpExchange GetHttpContext() => SenderInfo;
+
+        /// <summary>A wrong sign-in: counted for the anti-flood pause.</summary>
+        protected void RegisterFailedAuthentication() => CheckAntiFloodWhenIncorrectLoginOrPassword();
+
+        protected void NotFoundResponse() => WriteResultAndClose(HttpStatusCode.NotFound, "Not found");
+        protected void SetErrorMessage(string text) => WriteResultAndClose(HttpStatusCode.InternalServerError, text);
         protected Gardalor.Config.User Login => User;
         protected Guid GetSessionId() => Request.SessionId;
         protected Dictionary<string, string> Parameters => InputParameters;
@@ -133,6 +142,7 @@ namespace ServerCore
         public ResponseWrapper Response { get; }
         public ServerRequestInfo GetRequest() => Request;
         public ResponseWrapper GetResponse() => Response;
+        public Stream GetRequestStream() => Request.InputStream;
     }
 
     /// <summary>Setter-style view of a response (the form some processors use).</summary>
