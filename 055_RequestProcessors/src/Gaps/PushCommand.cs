@@ -1,22 +1,31 @@
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
 using System;
-using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace Gardalor.ClientServer
 {
-    public class PushCommand
+    /// <summary>A command the push server sends to a push channel agent.</summary>
+    public enum PushCommand
     {
-        public bool Redirect { get; set; }
-        public bool Configuration { get; set; }
-        public bool Connect { get; set; }
-        public bool Authenticate { get; set; }
-        public object Error { get; set; }
+        Error,
+        Configuration,
+        Connect,
+        Redirect,
+        Authenticate
+    }
+
+    /// <summary>What the agent reports to the push server about its link.</summary>
+    public enum ConnectionState
+    {
+        AwaitingCommand,
+        AwaitingStreams
+    }
+
+    /// <summary>A push server's request for a stream; it comes as JSON text.</summary>
+    [Serializable]
+    public class PushRequest
+    {
+        public Guid Id { get; set; }
+
+        public static explicit operator PushRequest(string json) => JsonConvert.DeserializeObject<PushRequest>(json);
     }
 }
