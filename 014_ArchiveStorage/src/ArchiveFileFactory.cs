@@ -26,7 +26,7 @@ namespace ArchiveStorage
             var handle = EntryRecord.Allocate(location, Gardalor.NewArchive.FileStatuses.WritingAndReading, header);
             // The handle is added before the pointer is returned, so readers can find the entry as
             // soon as the caller has it.
-            handleTable.Add(handle, directory);
+            handleTable.Register(handle, directory);
             return new ArchivePointer((IFileContainer) EntryRecord.Read(handle), handle);
         }
     }

@@ -326,7 +326,7 @@ namespace ArchiveStorage
 					for (int j = 0; j < result.GetFilePointers().Length; j++)
 					{
 						IntPtr filePtr = result.GetFilePointers()[j];
-						filesKeeper.SetFileLink(filePtr, fileContents[j]);
+						filesKeeper.Register(filePtr, fileContents[j]);
 						size += fileContents[j].ComputeSize();
 					}
 

@@ -1834,7 +1834,7 @@ namespace ArchiveStorage {
 		}
 		public Dictionary<Guid, string> GetChannelNames() {
 			Dictionary<Guid, string> names = new Dictionary<Guid, string>();
-			foreach(var record in _recordIndex.CreateSnapshot().GetRecords()) {
+			foreach(var record in _recordIndex.CreateSnapshot().GetEntries()) {
 				Guid channelId = record.Key.Media.ChannelId;
 				string name = record.Value.Name;
 				names[channelId] = name;

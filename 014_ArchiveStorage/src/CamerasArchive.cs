@@ -392,7 +392,7 @@ namespace ArchiveStorage
 
         private bool TryGetDeviceThinningLayerStartWriteTime(ArchiveKey index, out DateTime startWrite)
         {
-            return _dsTimeReader.Repository().TryFind(index, out startWrite);
+            return _dsTimeReader.Repository().TryGetLastModified(index, out startWrite);
         }
 
 #endregion

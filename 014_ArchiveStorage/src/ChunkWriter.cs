@@ -55,8 +55,8 @@ namespace ArchiveStorage
 
             context = chunkWriterContext;
 
-            Failed += chunkWriterContext.Callbacks().OnError;
-            ChunkWritten += chunkWriterContext.Callbacks().OnChunkWritten;
+            Failed += chunkWriterContext.Callbacks().OnCompleted;
+            ChunkWritten += chunkWriterContext.Callbacks().OnMediaWritten;
 
             ThreadWrapper.Run(DoWork, "ChunksWriter driveId = " + context.FileId());
         }
@@ -75,7 +75,7 @@ namespace ArchiveStorage
                 var sum = 0;
                 foreach (var mediaType in context.GetItems())
                 {
-                    var queue = context.Chunks().GetChannelQueue(mediaType);
+                    var queue = context.Chunks().GetSchedule(mediaType);
                     sum = sum + queue.queue.Count;
                 }
 
@@ -188,7 +188,7 @@ namespace ArchiveStorage
                 queue = null;
                 foreach (var mediaType in context.GetItems())
                 {
-                    var currentQueue = context.Chunks().GetChannelQueue(mediaType);
+                    var currentQueue = context.Chunks().GetSchedule(mediaType);
                     // Keeps the queue whose head chunk is earliest, so channels are written in
                     // time order across media types.
                     queue = ChunkQueues.SelectEarlierQueue(queue, currentQueue);
@@ -377,14 +377,14 @@ namespace ArchiveStorage
                     StopwatchInfo.Stop("Lock on writeSynchronizer.ObjLocker");
 
                     // A faulted synchronizer refuses writes; the caller then creates a new file.
-                    if (writeSynchronizer.IsFaulted)
+                    if (writeSynchronizer.IsMarked)
                     {
                         return new WriteResult(WriteStatus.WriteUnknownException);
                     }
 
                     // Это индекс куска (не нумерация. Он лучше), а не его номер.
                     // Он может быть равен 0. Это значить, что номер текущего чанка не известен.
-                    if (currentMetaData.Index == 0)
+                    if (currentMetaData.EntryCount == 0)
                     {
                         // Unnumbered chunks get their order from this counter, used below as
                         // ChannelIndex.
@@ -393,9 +393,9 @@ namespace ArchiveStorage
 
                     // Numbered chunks must continue LastFrameIndex exactly; e.g. last 41 accepts
                     // only 42, and 43 is reported lost.
-                    if (currentMetaData.Index > 0
+                    if (currentMetaData.EntryCount > 0
                         &&
-                        writeSynchronizer.LastFrameIndex + 1 != currentMetaData.Index)
+                        writeSynchronizer.LastFrameIndex + 1 != currentMetaData.EntryCount)
                     {
                         // Пропущен номер чанка.
                         // Они записываться не должны.
@@ -411,7 +411,7 @@ namespace ArchiveStorage
                     };
 
                     StopwatchInfo.Start("");
-                    var fileHolderData = context.Metadata().TryGetLastFile(fileKey);
+                    var fileHolderData = context.Metadata().GetItem(fileKey);
                     StopwatchInfo.Stop("Lock FilesCache.TryGetLastFile");
 
                     // Appends only if a last file is known, its entry status is 0 and a writer is
@@ -428,7 +428,7 @@ namespace ArchiveStorage
                         try
                         {
                             StopwatchInfo.Start("");
-                            result = writeSynchronizer.FileWriter.WriteChunk(chunkKey);
+                            result = writeSynchronizer.FileWriter.OpenEntry(chunkKey);
                             StopwatchInfo.Stop("writerSynchronizer.FileWriter.WriteChunk");
                         }
                         catch (Exception exception)
@@ -444,7 +444,7 @@ namespace ArchiveStorage
                         if (!ok && result.Status == 0)
                         {
                             // Пришедшие чанки записаны последовательно.
-                            writeSynchronizer.LastFrameIndex = currentMetaData.Index;
+                            writeSynchronizer.LastFrameIndex = currentMetaData.EntryCount;
 
                             return new WriteResult(WriteStatus.Success, result.Info);
                         }
@@ -453,7 +453,7 @@ namespace ArchiveStorage
                         // ones return NoChunkNumber, which triggers a new file.
                         if (ok)
                         {
-                            if (currentMetaData.Index > 0)
+                            if (currentMetaData.EntryCount > 0)
                             {
                                 // Пропущен номер чанка.
                                 // Они записываться не должны.
@@ -475,7 +475,7 @@ namespace ArchiveStorage
                                 writeSynchronizer.FileWriter = null;
                             }
 
-                            if (currentMetaData.Index > 0)
+                            if (currentMetaData.EntryCount > 0)
                             {
                                 // Пропущен номер чанка.
                                 // Они записываться не должны.
@@ -520,12 +520,12 @@ namespace ArchiveStorage
                     }
 
                     OnChunkWritten(
-                        result.Key.CameraId,
+                        result.Key.Id,
                         result.Key.MediaType,
                         result.Data.GetLength());
 
                     context.Items()
-                        .Add(ArchiveId(), result);
+                        .SetOwner(ArchiveId(), result);
                 }
 
                 // Released for every dequeued chunk, successful or not.
@@ -542,7 +542,7 @@ namespace ArchiveStorage
         {
             // A new file is created here rather than deleted; a null result is reported as a
             // failure.
-            if (context.Segments().CreateFile(fileMetaData) == null)
+            if (context.Segments().MapItem(fileMetaData) == null)
             {
                 OnFailed();
                 ArchiveLogs.ErrorLog.LogErrorMessage(

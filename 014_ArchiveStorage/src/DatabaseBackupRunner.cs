@@ -42,7 +42,7 @@ namespace ArchiveStorage
         {
             try
             {
-                _Backup.RemoveBackups(a);
+                _Backup.DeleteStaleBackups(a);
             }
             catch (Exception ex)
             {
@@ -153,7 +153,7 @@ namespace ArchiveStorage
 
             if (!_Backup.CanOpen(a)) { return; }
 
-            _Backup.RemoveBackupsWithEmptyLevel(a, 0);
+            _Backup.DeleteStaleBackups(a);
 
             if (!a.IsShared) { return; }
 

@@ -36,7 +36,7 @@ namespace ArchiveStorage
             recoveryService = new DatabaseRecoveryService(backupProcessor, sourceRegistry);
             registry.AddStopped(new CompletionCallback(StartRestore));
             backupManager.AddCompletedHandler(new CompletionCallback(StartRestore));
-            backupManager.AddStopHandler(new CompletionCallback(OnStopRequested));
+            backupManager.AddCompletedHandler(new CompletionCallback(OnStopRequested));
             logger = ArchiveCommon.LogManager.GetLogger("DatabaseBackup");
         }
 
@@ -82,7 +82,7 @@ namespace ArchiveStorage
                 // Timeouts are not checked; restore proceeds even if writers or backup did not
                 // stop in time.
                 registry.TryWaitAll(30000);
-                backupManager.WaitForCompletion(30000);
+                backupManager.StopAndWait(30000);
                 // Allows the restore up to fifteen minutes.
                 restored = recoveryService.RestoreDatabases(900000);
             }

@@ -148,7 +148,7 @@ namespace ArchiveStorage
 					if (!_isActive)
 						return false;
 					
-					if (!_logicDriveService.TryGetOldestTime(storageId, out oldestFileTimeUtc))
+					if (!_logicDriveService.TryGetFirstDataTime(storageId, out oldestFileTimeUtc))
 						return false;
 
 					return true;

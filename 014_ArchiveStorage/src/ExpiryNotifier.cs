@@ -42,7 +42,7 @@ namespace ArchiveStorage
                         {
                             if (value.FileWriter == null)
                                 continue;
-                            if (value.FileWriter.IsExpired())
+                            if (value.FileWriter.HasMore())
                                 Notify(value);
                         }
                     }

@@ -86,7 +86,7 @@ namespace ArchiveStorage
 				watch.Stop($"TryGetLastFile Step 2");
 				// Returns the first file of the sequence, or whatever GetFirstFile gives when it
 				// is empty.
-				return mediaDescriptionFiles.GetFirstFile();
+				return mediaDescriptionFiles.FirstFrame();
 			}
 		}
 
@@ -556,6 +556,26 @@ namespace ArchiveStorage
 					{
 						// Sequences are emptied but their keys stay in the dictionary.
 						mdInfo.Clear();
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// Forgets the stream's last file without deleting it, so the next write starts a new file.
+		/// </summary>
+		public void RemoveLastFile(ArchiveKey mediaDescriptionId)
+		{
+			var last = GetItem(mediaDescriptionId);
+			if (last == null)
+				return;
+			lock (syncLock)
+			{
+				if (this.archives.TryGetValue(mediaDescriptionId, out IFrameSequence mediaDescriptionFiles))
+				{
+					lock (mediaDescriptionFiles.Owner())
+					{
+						mediaDescriptionFiles.RemoveFrame(last);
 					}
 				}
 			}

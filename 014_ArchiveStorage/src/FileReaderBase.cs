@@ -97,11 +97,9 @@ namespace ArchiveStorage
 
 					currentReader = new ContinuousFileReader (ReadNextChunks);
 
-					currentReader.set_ReadingStatus (
-						framesInformation.Status);
+					currentReader.ReadingStatus = framesInformation.Status;
 
-					currentReader.set_Chunks (
-						framesInformation.Chunks);
+					currentReader.Segments = framesInformation.Chunks;
 
 					// Later reads continue from the first segment's head, so ReadNextChunks can
 					// resume from this position.
@@ -152,7 +150,7 @@ namespace ArchiveStorage
 
 				// The array is handed over before it is filled, so the session sees partial
 				// results if the loop returns early.
-				currentReader.set_Chunks (frames);
+				currentReader.Segments = frames;
 
 				int errors = 0;
 				int i = 0;
@@ -163,7 +161,7 @@ namespace ArchiveStorage
 					// Checked on each frame because the file can be marked for deletion while a
 					// long read is in progress.
 					if (EntryRecord.Read (Root ().Address).GetStatus () == FileStatuses.WaitingDeletion) {
-						currentReader.set_ReadingStatus (FileReadingStatuses.ReadErrorOccured);
+						currentReader.ReadingStatus = FileReadingStatuses.ReadErrorOccured;
 						return;
 					}
 
@@ -171,7 +169,7 @@ namespace ArchiveStorage
 
 					if (i > 0)
 						time = frames[i - 1].Head.Chunk
-							.Data.Info.Timestamp;
+							.Reader.Info.Timestamp;
 
 					// The previous frame's timestamp lets FindChunkHeader skip chunks closer than
 					// MinIntervalMs.
@@ -194,7 +192,7 @@ namespace ArchiveStorage
 					if (i > 0)
 						timeNeedScipData =
 							Math.Abs (frames[i - 1].Head.Chunk
-								.Data.Info.Timestamp.Subtract (
+								.Reader.Info.Timestamp.Subtract (
 									lastReadChunkHeader.GetTimestamp ()).TotalSeconds) * 1000
 							< mediaReadParams.MinIntervalMs;
 
@@ -229,7 +227,7 @@ namespace ArchiveStorage
 				else
 					status = FileReadingStatuses.ReachEndOfFile;
 
-				currentReader.set_ReadingStatus (status);
+				currentReader.ReadingStatus = status;
 			}
 		}
 
@@ -239,8 +237,7 @@ namespace ArchiveStorage
 		{
 			currentReader = new ContinuousFileReader (ReadNextChunks);
 
-			currentReader.set_ReadingStatus (
-				FileReadingStatuses.ReachEndOfFile);
+			currentReader.ReadingStatus = FileReadingStatuses.ReachEndOfFile;
 
 			return currentReader;
 		}
@@ -249,8 +246,7 @@ namespace ArchiveStorage
 		{
 			currentReader = new ContinuousFileReader (ReadNextChunks);
 
-			currentReader.set_ReadingStatus (
-				FileReadingStatuses.ReadErrorOccured);
+			currentReader.ReadingStatus = FileReadingStatuses.ReadErrorOccured;
 
 			return currentReader;
 		}

@@ -49,11 +49,11 @@ namespace ArchiveStorage
 
         private void CreateIncrementalBackup(IFileEntryInfo file, int timeOnFix)
         {
-            string sourceFilePath = file.GetBackupPath();
+            string sourceFilePath = file.GetNextLevelPath();
             logger.Debug($"We make backup file {file.Name} ==> {sourceFilePath}");
 
             int backupLevel = GetLastBackupLevel(file) + 1;
-            var backupFileExtension = file.GetBackupPath();
+            var backupFileExtension = file.GetNextLevelPath();
             List<string> backupArguments = BuildBackupArguments(file, backupFileExtension, backupLevel);
             string gbakPath = GetToolPath();
 
@@ -77,7 +77,7 @@ namespace ArchiveStorage
 
             file.HasChildren();
 
-            string backupFilePath = file.GetBackupPath();
+            string backupFilePath = file.GetNextLevelPath();
             // File.Move throws if the destination already exists, so HasChildren is expected to
             // clear it beforehand.
             File.Move(fileBackupPath, backupFilePath);

@@ -42,6 +42,8 @@ namespace ArchiveStorage
 
       void Purge(ArchiveKey key);
 
+      void RemoveLastFile(ArchiveKey key);
+
       /// <summary>
       /// Both Try methods fill their out value only when they return true.
       /// </summary>

@@ -70,6 +70,8 @@ namespace ArchiveStorage
         /// </summary>
         /// <param name="databaseFile">File structure</param>
         bool CanRemoveFolder(IndexKey databaseFile);
+
+        bool RemoveFolderIndex(FolderLocation folder);
         /// <summary>
         /// Checks if the tag type is in this storage
         /// </summary>

@@ -55,6 +55,8 @@ namespace ArchiveStorage
 
       string GetMimeType();
 
+      string GetNextLevelPath();
+
       long GetOffset();
 
       bool IsPending();

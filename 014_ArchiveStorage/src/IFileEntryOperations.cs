@@ -30,5 +30,7 @@ namespace ArchiveStorage
       bool IsHidden(IFileEntryInfo entry);
 
       bool CanOpen(IFileEntryInfo entry);
+
+      void DeleteStaleBackups(IFileEntryInfo entry);
    }
 }

@@ -38,5 +38,7 @@ namespace ArchiveStorage
       /// Returns null when there is no sync time.
       /// </summary>
       DateTime? GetLastSyncTime(Guid driveId);
+
+      bool TryGetFirstDataTime(Guid logicDriveId, out DateTime firstTime);
    }
 }

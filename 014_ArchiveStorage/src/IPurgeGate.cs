@@ -8,5 +8,7 @@ namespace ArchiveStorage
         /// <summary>
         /// Checks that the folder can be archived.
         /// </summary>
-        bool CanArchiveFile(FolderLocation folder);    }
+        bool CanArchiveFile(FolderLocation folder);
+
+        bool CanDeleteFolder(FolderLocation folder);    }
 }

@@ -199,7 +199,7 @@ namespace ArchiveStorage
                         // A file that cannot be recovered sends its folder to the purge gate.
                         FolderLocation folder = new FolderLocation(location.Description, location.FolderId);
 
-                        gate.AddFolder(folder);
+                        gate.CanArchiveFile(folder);
                         recovered = false;
                     }
                 }

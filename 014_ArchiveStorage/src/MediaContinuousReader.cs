@@ -106,7 +106,7 @@ namespace ArchiveStorage
 					{
 						// A non-zero GOP index means the found frame is not a key frame, so its
 						// first dependency is returned in its place.
-						if (chunks[0].Chunk.Descriptor.Frame.GopIndex == 0)
+						if (chunks[0].Chunk.Reader.Info.FrameIndex == 0)
 						{
 							ch = chunks[0];
 						}
@@ -313,12 +313,12 @@ namespace ArchiveStorage
 				{
 					var last = previousReader.Segments[0];
 
-					if (last.Head.Header.SequenceId != first.Head.Header.SequenceId)
+					if (last.Head.Header.GetChecksum != first.Head.Header.GetChecksum)
 					{
 						if (!ChunkDependencyLoader.IsUnresolved(first))
 							return false;
 
-						if (!first.items.Any(chunk => chunk != null && chunk.Header.SequenceId == last.Head.Header.SequenceId))
+						if (!first.items.Any(chunk => chunk != null && chunk.Header.GetChecksum == last.Head.Header.GetChecksum))
 							return false;
 					}
 
@@ -336,8 +336,8 @@ namespace ArchiveStorage
 
 						var present = first.items.Where(chunk => chunk != null).ToList();
 
-						if (first.Head.Header.FrameIndex == 0 && first.items.Length == missing ||
-							first.items.Any(ch => ch != null && ch.Header.FrameIndex == 0))
+						if (first.Head.Header.GetEntryCount == 0 && first.items.Length == missing ||
+							first.items.Any(ch => ch != null && ch.Header.GetEntryCount == 0))
 						{
 							var list = new ItemSnapshot[last.TotalCount].ToList();
 							
@@ -485,7 +485,7 @@ namespace ArchiveStorage
 
 				if (readCount > 0)
 				{
-					var lastTime = readChunks[readCount - 1].Chunk.Descriptor.Frame.Time;
+					var lastTime = readChunks[readCount - 1].Chunk.Reader.Info.Time;
 
 					var toStart =
 						Math.Abs(lastTime.Subtract(next.Container.FileHeader.Name.Time)

@@ -82,7 +82,7 @@ namespace ArchiveStorage
                
                 // When the stream is disposed, OnReadCompleted removes it from the list of open
                 // streams.
-                drainer.AddDisposing(OnReadCompleted);
+                drainer.Disposing += OnReadCompleted;
 
                 listOfDrainers.Add(drainer);
                

@@ -74,32 +74,32 @@ namespace ArchiveStorage
 
         protected override ArchivePointer GetStartEntry(DateTime requestTime, SearchTypes searchType)
         {
-            return storage.Repository().GetStartEntry(GetClient(), requestTime, searchType);
+            return storage.Repository().FindOrCreate(GetClient(), requestTime, searchType);
         }
 
         public override ArchivePointer Resolve(ArchivePointer pointer)
         {
-            return storage.Repository().FindNextLocalRecordForward(pointer);
+            return storage.Repository().TryNextFile(pointer);
         }
 
         public override ArchivePointer Normalize(ArchivePointer pointer)
         {
-            return storage.Repository().FindNextLocalRecordBackward(pointer);
+            return storage.Repository().Copy(pointer);
         }
 
         public override IArchiveSession FindFrame(ArchivePointer pointer)
         {
-            return storage.ReadRecordFromFile(pointer);
+            return storage.OpenSession(pointer);
         }
 
         public override List<RecordFragment> GetDayFragments(DateTime day)
         {
-            return storage.Repository().GetDayFragments(GetClient(), day);
+            return storage.Repository().GetRecordFragments(GetClient(), day);
         }
 
         public override List<ArchiveDateTimeInterval> GetDateIntervals(DateTime from, DateTime till)
         {
-            return storage.Repository().GetDateIntervals(GetClient(), from, till);
+            return storage.Repository().GetIntervals(GetClient(), from, till);
         }
     }
 }

@@ -157,7 +157,7 @@ namespace ArchiveStorage
                 BinarySerializer.ReadShortcutLink(chunk.Signature.GetBuffer(), chunk.Signature.GetOffset(), out link);
                 // Throws KeyNotFoundException if the linked drive id is not among the
                 // dependencies.
-                using (IArchiveStream linkedStream = Dependencies[link.Initializer.DriveId].GetStorageDrive().OpenStream((IItemLocation)link.Initializer))
+                using (IArchiveStream linkedStream = Dependencies[link.Initializer.DriveId].GetStorageDrive().GetFileState((IItemLocation)link.Initializer))
                 {
                     linkedStream.SetPosition(link.Offset + ArchiveHeader.GetByteCount());
                     data = linkedStream.ReadBytes((int)link.Length - ArchiveHeader.GetByteCount());

@@ -527,7 +527,7 @@ namespace ArchiveStorage
                 IPurgeGate folderIndexGenerator = GetFolderIndexGenerator(container.FileInitializer.DriveId);
                 performance.Stop("GetFolderIndexGenerator(file.FileInitializer.DriveId)");
                 performance.Start(string.Empty);
-                folderIndexGenerator.TryDeleteFolderIndex(folderIndexInitializer);
+                folderIndexGenerator.CanDeleteFolder(folderIndexInitializer);
                 performance.Stop("folderIndexGenerator.TryDeleteFolderIndex(folderIndexInitializer)");
                 performance.Start(string.Empty);
                 bool fileDeletedNow;
@@ -659,7 +659,7 @@ namespace ArchiveStorage
                 if (minimumTimeInChannelFileLastDate == DateTime.MinValue || timeInChannelFileLastDate < minimumTimeInChannelFileLastDate) {
                     minimumTimeInChannelFileLastDate = timeInChannelFileLastDate;
                 }
-                DriveSizeTracker.AddDriveStatisticAboutTimeInChannelFileLastDate(storageDrive.Drive().DriveId, timeInChannelFileLastDate);
+                DriveSizeTracker.SetModified(storageDrive.Drive().DriveId, timeInChannelFileLastDate);
                 storageDriveToTimeInChannel[storageDrive] = timeInChannelFileLastDate;
             }
             performance.Stop("Sorting Drives Step 1");
@@ -680,7 +680,7 @@ namespace ArchiveStorage
                 }
                 if (willWriteToEmergency) {
                     emergencyStorage.Add(storageDrive);
-                    DriveSizeTracker.AddDriveToEmergency(storageDrive.Drive().DriveId);
+                    DriveSizeTracker.MarkDeleted(storageDrive.Drive().DriveId);
                 } else {
                     mainStorage.Add(storageDrive);
                 }
@@ -691,7 +691,7 @@ namespace ArchiveStorage
             // Weights are regenerated at most once every 10 minutes (600000 ms), not on every file
             // creation.
             if (TimeHelper.TimeElapsedFromNow(ref lastWeightRegenerationTick, 600000d)) {
-                FileIndex.RegenerateWeights();
+                FileIndex.Commit();
             }
             IEnumerable<IArchiveStorage> sortedMainStorage = DriveDistributor.BuildDriveWritePlan(mainStorage, DriveWriters, FileIndex);
             performance.Stop("Sorting Drives Step 3");
@@ -805,14 +805,14 @@ namespace ArchiveStorage
         /// </summary>
         private void StopAsyncExecutor()
         {
-            using (IEnumerator<KeyValuePair<ArchiveKey, WriteSynchronizer>> enumerator = WriteSynchronizers.GetSynchronizerEnumerator()) {
+            using (IEnumerator<KeyValuePair<ArchiveKey, WriteSynchronizer>> enumerator = WriteSynchronizers.GetEnumerator()) {
                 while (enumerator.MoveNext()) {
                     var i = enumerator.Current;
                     try {
                         ArchiveKey key = i.Key;
                         WriteSynchronizer manager = i.Value;
                         lock (manager.LockObject) {
-                            manager.NeedStopFileWriteProcessor = true;
+                            manager.IsMarked = true;
                             ArchivePointer desc = Repository().GetItem(key);
                             if (manager.FileWriter != null) { // if unprocessed file left - save it
                                 ProcessFileForBackgroundWriterUnderLock(manager);

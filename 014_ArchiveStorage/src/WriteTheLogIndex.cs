@@ -116,13 +116,13 @@ namespace ArchiveStorage
 
         public bool CanDeleteFolder(FolderLocation folder)
         {
-            return storage.CanDeleteFolder(folder);
+            return storage.RemoveFolderIndex(folder);
         }
 
         private FolderIndex BuildIndex(FolderLocation folder)
         {
             var media = folder.Drive.Media;
-            return new FolderIndex(storage.GetArchiveIdsInRange(media.ChannelId, media.ArchiveType, new MediaKey(media.MediaType, folder.Drive.Index), folder.FolderId).ToArray(), folder);
+            return new FolderIndex(storage.GetArchiveIdsInRange(media.Id, media.ArchiveType, new MediaKey(media.MediaType, folder.Drive.Index), folder.FolderId).ToArray(), folder);
         }
     }
 

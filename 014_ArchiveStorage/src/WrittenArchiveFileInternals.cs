@@ -516,7 +516,7 @@ namespace ArchiveStorage
         private void UpdateDirectory()
         {
             this.isDirectoryUpdated = true;
-            this.handleTable.Update(this.pointer.Address, new ArchiveDirectory(this.linkBuilder.Segments, this.linkBuilder.Samples));
+            this.handleTable.Register(this.pointer.Address, new ArchiveDirectory(this.linkBuilder.Segments, this.linkBuilder.Samples));
         }
 
 		/// <summary>
