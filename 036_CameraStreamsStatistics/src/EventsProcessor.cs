@@ -110,7 +110,7 @@ namespace CameraStreamsStatistics
 
                         packet = BuildEventPacket(new ArchiveRecChangedEvent { ArchiveRecState = archiveRecState });
                     }
-                    else if (Imaging.TimeUtil.IntervalElapsed(ref lastTimeSend,
+                    else if (AppServices.TimeHelper.xHYMlHla6A(ref lastTimeSend,
                                  2500d))
                     {
                         packet = BuildIdlePacket();

@@ -48,7 +48,7 @@ namespace CameraStreamsStatistics
         {
             // A resource never started never expires. Duration is in seconds and is turned into
             // milliseconds for the elapsed check, e.g. 12.5 s becomes 12500 ms.
-            return packingTime != null && TimeUtil.IsElapsed(packingTime.Value, GetDuration() * 1000.0d);
+            return packingTime != null && AppServices.TimeHelper.IsElapsed(packingTime.Value, GetDuration() * 1000.0d);
         }
 
         /// <summary>

@@ -164,7 +164,7 @@ namespace CameraStreamsStatistics
 
             // Measured from the last received frame, not from the switch, so a fallback that also
             // stays empty keeps the flag false.
-            if (frameRef == null && TimeUtil.HasElapsed(_tickAtLastSucceedFrameGet, 10000d))
+            if (frameRef == null && AppServices.TimeHelper.IsElapsed(_tickAtLastSucceedFrameGet, 10000d))
             {
                 _successFrameWasAttempted = false;
             }
