@@ -8,6 +8,14 @@ namespace Gardalor.Archiving
         Schedule,
         Motion,
         Sound,
-        Export
+        Export,
+
+        /// <summary>
+        /// The kind of channel the archive engine keeps: a camera (video) or a sound channel.
+        /// </summary>
+        undefined = 100,
+        Camera = 101,
+        video = Camera,
+        audio = Sound
     }
 }
