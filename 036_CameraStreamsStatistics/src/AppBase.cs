@@ -126,7 +126,7 @@ namespace CameraStreamsStatistics
             if (!GatewayService.TryGetInstance(out var service))
                 throw new GardalorException("null reference gateway server builder, get nearest resolution");
 
-            var settings = service.Settings();
+            var settings = service.Settings;
             // The differences are widened to long before squaring, so a size of 50000 by 50000
             // still gives squared distances that fit.
             var highDistance = ((long)settings.HighResolution.Width - width) * ((long)settings.HighResolution.Width - width) +
@@ -169,7 +169,7 @@ namespace CameraStreamsStatistics
             if (!GatewayService.TryGetInstance(out var service))
                 throw new GardalorException("null reference gateway server builder,get nearest gateway resolution");
 
-            var settings = service.Settings();
+            var settings = service.Settings;
             var highDistance = ((long)settings.HighResolution.Width - width) * ((long)settings.HighResolution.Width - width) +
                                ((long)settings.HighResolution.Height - height) * ((long)settings.HighResolution.Height - height);
             var middleDistance = ((long)settings.MiddleResolution.Width - width) * ((long)settings.MiddleResolution.Width - width) +
@@ -471,7 +471,7 @@ namespace CameraStreamsStatistics
         public CommonConfig GetCommonConfig()
         {
             return !GatewayService.TryGetInstance(out var service) ? null :
-                (CommonConfig) service.CurrentConfig();
+                (CommonConfig) service.CurrentConfig;
         }
     }
 }

@@ -44,7 +44,7 @@ namespace CameraStreamsStatistics
 		out var gatewayService))
 		throw new GardalorException("null reference gateway server builder, construct archive session");
 
-	    var settings = gatewayService.Settings();
+	    var settings = gatewayService.Settings;
 
 	    mFrameEncoderChannel = new RotatingFramePipeline(
 		frameSourceFactory,

@@ -165,7 +165,7 @@ namespace CameraStreamsStatistics
 			out gatewayService))
 			throw new GardalorException("null reference gateway server builder, init realtime");
 
-		    var settings = gatewayService.Settings();
+		    var settings = gatewayService.Settings;
 
 		    var channel = mRtChannelsProvider.
 			GetOrCreateChannel(GetChannelId(),
