@@ -73,6 +73,9 @@ namespace ServerCore
         /// <summary>A wrong sign-in: counted for the anti-flood pause.</summary>
         protected void RegisterFailedAuthentication() => CheckAntiFloodWhenIncorrectLoginOrPassword();
 
+        /// <summary>Answers a request that cannot be served as asked: 400 with the reason.</summary>
+        protected void WriteError(string text) => WriteResultAndClose(HttpStatusCode.BadRequest, text);
+
         protected void NotFoundResponse() => WriteResultAndClose(HttpStatusCode.NotFound, "Not found");
         protected void SetErrorMessage(string text) => WriteResultAndClose(HttpStatusCode.InternalServerError, text);
         protected Gardalor.Config.User Login => User;

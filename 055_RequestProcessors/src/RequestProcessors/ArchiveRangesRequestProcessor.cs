@@ -51,8 +51,8 @@ namespace RequestProcessors
 
             foreach (VideoFragment videoFrag in videoFragments)
             {
-                long begTimestamp = videoFrag.begLink.timestmp.ToUnixTimeSeconds();
-                long endTimestamp = videoFrag.endLink.timestmp.ToUnixTimeSeconds();
+                long begTimestamp = new DateTimeOffset(DateTime.SpecifyKind(videoFrag.begLink.Timestmp, DateTimeKind.Utc)).ToUnixTimeSeconds();
+                long endTimestamp = new DateTimeOffset(DateTime.SpecifyKind(videoFrag.endLink.Timestmp, DateTimeKind.Utc)).ToUnixTimeSeconds();
 
                 var range = new TimeRangeDto {StartRangeUnixTimeSeconds = begTimestamp, EndRangeUnixTimeSeconds = endTimestamp};
 

@@ -138,8 +138,8 @@ namespace RequestProcessors
             if ((request.ArchiveType != ArchiveTypes.Bf06Hlsv1) || (fragments.Any() == false))
                 return;
 
-            var start = fragments.First().begLink.timestmp;
-            var end = fragments.Last().endLink.timestmp;
+            var start = fragments.First().begLink.Timestmp;
+            var end = fragments.Last().endLink.Timestmp;
             if (start > end)
             {
                 var tmp = start;

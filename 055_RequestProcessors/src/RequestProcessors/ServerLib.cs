@@ -164,8 +164,8 @@ namespace RequestProcessors
             List<VideoFragment> result = new List<VideoFragment>();
             for (int i = 0; i < fragments.Count - 3; i += 3)
             {
-                TimeSpan firstGap = fragments[i+1].begLink.timestmp - fragments[i].endLink.timestmp;
-                TimeSpan secondGap = fragments[i+2].begLink.timestmp - fragments[i+1].endLink.timestmp;
+                TimeSpan firstGap = fragments[i+1].begLink.Timestmp - fragments[i].endLink.Timestmp;
+                TimeSpan secondGap = fragments[i+2].begLink.Timestmp - fragments[i+1].endLink.Timestmp;
                 VideoFragment merged;
                 // On equal gaps the second pair is merged.
                 if (firstGap < secondGap)
@@ -221,7 +221,7 @@ namespace RequestProcessors
             // Each range is formatted as clock=begin-end in the compact yyyyMMddTHHmmssZ form, for
             // example clock=20200101T120000Z-20200101T130000Z.
             IEnumerable<string> ranges = FragmentLimiter.LimitFragmentCount(fragments)
-                .Select(archiveFragment => string.Format("clock={0:yyyyMMddTHHmmssZ}-{1:yyyyMMddTHHmmssZ}", archiveFragment.begLink.timestmp, archiveFragment.endLink.timestmp));
+                .Select(archiveFragment => string.Format("clock={0:yyyyMMddTHHmmssZ}-{1:yyyyMMddTHHmmssZ}", archiveFragment.begLink.Timestmp, archiveFragment.endLink.Timestmp));
             // An empty archive yields an empty string.
             return string.Join(";", ranges);
         }
