@@ -344,7 +344,7 @@ namespace ArchiveStorage
         {
             // Despite the method name, this sums the free space of each volume in whole MB; each
             // volume's value is truncated before summing.
-            return this.customArchive.DataManager.GetLogicDrives().Sum((ArchiveVolume drive) => drive.FreeSpaceSizeInBytes / 1048576);
+            return this.customArchive.DataManager.GetLogicDrives().Sum((ArchiveVolume drive) => drive.GetFreeCapacity() / 1048576);
         }
     }
 }

@@ -234,7 +234,7 @@ namespace ArchiveStorage {
 							long fileNumber = volume.FileNumber();
 							// Available space is the lesser of (free + reserved - used - pending)
 							// and FileNumber(), in whole GiB, rounded down.
-							long availableGb = Math.Min(systemDrive.AvailableFreeSpace + volume.ReservedBytes - usedSize - volume.PendingBytes(), fileNumber) / (1024L * 1024L * 1024L);
+							long availableGb = Math.Min(systemDrive.AvailableFreeSpace + volume.ReservedSize - usedSize - volume.CurrentSize(), fileNumber) / (1024L * 1024L * 1024L);
 							long fileSizeLimit;
 							// Tiers: >= 4096 GiB gives 16 GiB files, >= 2048 gives 8, >= 1024
 							// gives 4, >= 8 gives 2, >= 4 gives 1 GiB, >= 2 gives 512 MiB, and
@@ -254,7 +254,7 @@ namespace ArchiveStorage {
 							} else {
 								fileSizeLimit = 256L * 1024L * 1024L;
 							}
-							volume.SetFileSizeLimit(fileSizeLimit);
+							volume.SetMaxFileSize(fileSizeLimit);
 						}
 					}
 				}
@@ -347,7 +347,7 @@ namespace ArchiveStorage {
 			bool backupsEnabled = !ArchiveCommon.EditionInfo.IsLightEdition() && !Gardalor.DebugParams.Instance.DebugServerParams.DisableDbBackups;
 			_search = new SearchCoordinator(DataManager, Config, _archiveSettings, backupsEnabled);
 			foreach(ArchiveFileManager info in Archives.Values) {
-				info.SetSearchCoordinator(_search);
+				info.SetDriveLocator(_search);
 			}
 			_search.Start();
 			return true;
@@ -659,7 +659,7 @@ namespace ArchiveStorage {
 						LastActivityTick = Environment.TickCount;
 
 						if(ArchiveCommon.TimeHelper.CheckAndResetInterval(ref speedEventTick, 3600 * 1000)) {
-							ArchiveCommon.ArchiveTimeSourceProvider.PublishEvent(Gardalor.RealTimeFrameProviding.CoreEvent.CreateSystemEvent(new Gardalor.RealTimeFrameProviding.ArchiveWriteSpeedEvent(GetWriteSpeed() / 1024.0D / 1024.0D), ArchiveCommon.InitiatorFactory.Create(Gardalor.SystemInitiatorTypes.SystemInTheProgram), Gardalor.RealTimeFrameProviding.EventCategories.General));
+							ArchiveCommon.ArchiveTimeSourceProvider.PublishEvent(Gardalor.RealTimeFrameProviding.CoreEvent.CreateSystemEvent(new Gardalor.RealTimeFrameProviding.ArchiveWriteSpeedEvent(GetWriteSpeed() / 1024.0D / 1024.0D), ArchiveCommon.InitiatorFactory.Create(Gardalor.SystemInitiatorTypes.SystemInTheProgram), Gardalor.RealTimeFrameProviding.EventCategories.Info));
 						}
 						// Drive configs are written asynchronously about every 30 s. The database
 						// error flag is read only after the first minute, to leave time for
@@ -1826,7 +1826,7 @@ namespace ArchiveStorage {
 			ContainerCatalog catalog = _catalog;
 			// The queue memory estimate assumes 100 KiB per event, in MiB; for example 2048 events
 			// give 200 MiB.
-			ArchiveCommon.ArchiveQueueSizes sizes = new ArchiveCommon.ArchiveQueueSizes(_eventsQueue.Count(), (int)(_eventsQueue.Count() * (100 * 1024) / 1024.0D / 1024.0D));
+			ArchiveCommon.ArchiveQueueSizes sizes = new ArchiveCommon.ArchiveQueueSizes(_eventsQueue.Count, (int)(_eventsQueue.Count * (100 * 1024) / 1024.0D / 1024.0D));
 			if(catalog != null) {
 				sizes.AddContainerStatistics(catalog.CollectStatistics());
 			}
@@ -1835,7 +1835,7 @@ namespace ArchiveStorage {
 		public Dictionary<Guid, string> GetChannelNames() {
 			Dictionary<Guid, string> names = new Dictionary<Guid, string>();
 			foreach(var record in _recordIndex.CreateSnapshot().GetEntries()) {
-				Guid channelId = record.Key.Media.ChannelId;
+				Guid channelId = record.Key.Media.Id;
 				string name = record.Value.Name;
 				names[channelId] = name;
 			}

@@ -1364,7 +1364,7 @@ namespace ArchiveStorage
                 {
                     this.filesByDrive[driveId].Add(file.GetFileId(), file);
                     this.fileListsByDrive[driveId].Add(file);
-                    this.logicDrives[file.Header.LogicDriveId].UsedSize += file.GetSize();
+                    this.logicDrives[file.Header.LogicDriveId].SetCurrentSize(this.logicDrives[file.Header.LogicDriveId].CurrentSize() + file.GetSize());
 
                     if (!this.filesByPart.ContainsKey(file.Header.DbId))
                     {
@@ -1401,8 +1401,8 @@ namespace ArchiveStorage
 
                 if (this.logicDrives.ContainsKey(this.filesByDrive[driveId][fileId].Header.LogicDriveId))
                 {
-                    this.logicDrives[this.filesByDrive[driveId][fileId].Header.LogicDriveId].UsedSize -=
-                        this.filesByDrive[driveId][fileId].GetSize();
+                    var volume = this.logicDrives[this.filesByDrive[driveId][fileId].Header.LogicDriveId];
+                    volume.SetCurrentSize(volume.CurrentSize() - this.filesByDrive[driveId][fileId].GetSize());
                 }
 
                 this.fileListsByDrive[driveId].Remove(this.filesByDrive[driveId][fileId]);

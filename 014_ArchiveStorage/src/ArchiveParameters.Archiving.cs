@@ -34,6 +34,24 @@ namespace ArchiveStorage
             _archiveType = type;
         }
 
+        /// <summary>
+        /// Folder on the drive that takes frames replicated from a peer server.
+        /// </summary>
+        public string ReplicationFolder { get; private set; }
+
+        public void SetReplicationFolder(string folder)
+        {
+            ReplicationFolder = folder;
+        }
+
+        /// <summary>
+        /// Keeps space for replicated frames out of what the archive may fill.
+        /// </summary>
+        public void ReserveReplicationSpace(long bytes)
+        {
+            ReservedSize += bytes;
+        }
+
         public long CurrentSize()
         {
             return _currentSize;

@@ -70,7 +70,7 @@ namespace ArchiveStorage
 				ArchiveVolume cameraSetStorage = _archiveManager.GetLogicDrives().Find(IsOwnDrive);
 				if (cameraSetStorage != null)
 				{
-					result += cameraSetStorage.OccupiedBytes;
+					result += cameraSetStorage.CurrentSize();
 					if (result < 0)
 						result = 0;
 					

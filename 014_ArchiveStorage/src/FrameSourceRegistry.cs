@@ -64,9 +64,9 @@ namespace ArchiveStorage
         {
             return frequency switch
             {
-                Gardalor.RealTimeFrameProviding.EventGenerationFrequency.Frames => FindFdb2(),
-                Gardalor.RealTimeFrameProviding.EventGenerationFrequency.Ticks => FindFdb1(),
-                Gardalor.RealTimeFrameProviding.EventGenerationFrequency.FramesAndTicks => FindFdbMf(),
+                Gardalor.RealTimeFrameProviding.EventGenerationFrequency.High => FindFdb2(),
+                Gardalor.RealTimeFrameProviding.EventGenerationFrequency.Middle => FindFdb1(),
+                Gardalor.RealTimeFrameProviding.EventGenerationFrequency.MotionFragments => FindFdbMf(),
                 _ => FindFdb0(),
             };
         }

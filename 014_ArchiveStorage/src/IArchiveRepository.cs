@@ -24,6 +24,8 @@ namespace ArchiveStorage
       ArchivePointer FindOrCreate(ArchiveKey key, DateTime time, Gardalor.NewArchive.SearchTypes searchType);
       ArchivePointer Copy(ArchivePointer pointer);
 
+      ArchivePointer TryNextFile(ArchivePointer pointer);
+
       IEnumerable<ArchiveCommon.ArchiveRange> Enumerate();
 
       /// <summary>

@@ -336,8 +336,8 @@ namespace ArchiveStorage
 
 						var present = first.items.Where(chunk => chunk != null).ToList();
 
-						if (first.Head.Header.GetEntryCount == 0 && first.items.Length == missing ||
-							first.items.Any(ch => ch != null && ch.Header.GetEntryCount == 0))
+						if (first.Head.Header.GetEntryCount() == 0 && first.items.Length == missing ||
+							first.items.Any(ch => ch != null && ch.Header.GetEntryCount() == 0))
 						{
 							var list = new ItemSnapshot[last.TotalCount].ToList();
 							

@@ -9,5 +9,10 @@ namespace ArchiveStorage
         public static bool DemoMode { get; set; }
 
         public static bool IsDemoMode() => DemoMode;
+
+        /// <summary>
+        /// The server's data folder (the archive's state and synchronisation files).
+        /// </summary>
+        public static string GetDataDirectory() => ArchiveCommon.ArchivePaths.DataFolder;
     }
 }

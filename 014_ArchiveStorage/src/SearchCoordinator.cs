@@ -34,13 +34,13 @@ namespace ArchiveStorage
             {
                 // A null busy state from the registry is passed through as null, so callers can
                 // tell "unknown" apart from "idle".
-                var state = _registry.GetBusyState();
+                var state = _registry.GetSaveResult();
                 if (!state.HasValue)
                     return null;
                 // The registry state is read again after the restorer check, so the result
                 // reflects the most recent registry state. The single '|' evaluates both operands.
                 var restoring = _restorer != null && _restorer.IsRestoring();
-                state = _registry.GetBusyState();
+                state = _registry.GetSaveResult();
                 return restoring | state.Value;
             }
         }
@@ -116,7 +116,7 @@ namespace ArchiveStorage
                     var el = EventRecordConverter.ToStoredEvents(record, true);
                     // The target manager is chosen by the Frequency configured for this event
                     // type.
-                    _registry.GetFdb(ConfigHub.GetInstance().EventTypeSettings[record.GetEventTypeId()].Frequency)
+                    _registry.GetByFrequency(ConfigHub.GetInstance().EventTypeSettings[record.GetEventTypeId()].Frequency)
                         .EnqueueRecord(el);
                 }
 
@@ -335,7 +335,7 @@ namespace ArchiveStorage
                         // Links are read from the manager configured for OldArchiveLinksEvent. A
                         // missing configuration entry throws, and that throw is logged by the
                         // outer handler.
-                        if (!_registry.GetFdb(ConfigHub.GetInstance().EventTypeSettings
+                        if (!_registry.GetByFrequency(ConfigHub.GetInstance().EventTypeSettings
                                     [typeof(Gardalor.RealTimeFrameProviding.OldArchiveLinksEvent).GUID]
                                     .Frequency)
                                 .FindLinkNearest(l1.LogicDriveId, l1.Id, channelId, objectId, time, forward, frameType,
@@ -400,7 +400,7 @@ namespace ArchiveStorage
                                 continue;
                         }
 
-                        var k = _registry.GetFdb(ConfigHub.GetInstance().EventTypeSettings
+                        var k = _registry.GetByFrequency(ConfigHub.GetInstance().EventTypeSettings
                                 [typeof(Gardalor.RealTimeFrameProviding.OldArchiveLinksEvent).GUID]
                                 .Frequency)
                             .FindLinks(lop.LogicDriveId, lop.Id, channelId, objectId, startTime, forward, count, frameType,
@@ -450,9 +450,9 @@ namespace ArchiveStorage
                         // Once count fragments are collected, a part is skipped if it starts after
                         // the last collected fragment begins.
                         if (need <= 0 && res.Last() != null &&
-                            res.Last().begLink != null && res.Last().begLink.timestmp < l1.StartTime)
+                            res.Last().begLink != null && res.Last().begLink.Timestmp < l1.StartTime)
                             continue;
-                        var k = _registry.GetFdb(ConfigHub.GetInstance().EventTypeSettings
+                        var k = _registry.GetByFrequency(ConfigHub.GetInstance().EventTypeSettings
                                 [typeof(Gardalor.RealTimeFrameProviding.OldArchiveFragmentsEvent).GUID]
                                 .Frequency)
                             .FindFragments(l1.LogicDriveId, l1.Id, channelId, objectId, fromTime, toTime, count, out var rs);
@@ -465,7 +465,7 @@ namespace ArchiveStorage
                             f1 != f2
                                 ? f1 != null && f1.begLink != null
                                     ? f2 != null && f2.begLink != null
-                                        ? DateTime.Compare(f1.begLink.timestmp, f2.begLink.timestmp)
+                                        ? DateTime.Compare(f1.begLink.Timestmp, f2.begLink.Timestmp)
                                         : 1
                                     : -1
                                 : 0);
@@ -524,7 +524,7 @@ namespace ArchiveStorage
                             }
                         }
                         // Frame parts are read from the manager configured for TrackElementEvent.
-                        var k = _registry.GetFdb(ConfigHub.GetInstance().EventTypeSettings
+                        var k = _registry.GetByFrequency(ConfigHub.GetInstance().EventTypeSettings
                                 [typeof(Gardalor.Analysis.TrackerNS.TrackElementEvent).GUID]
                                 .Frequency)
                             .SearchFrameParts(l.Id, searchParams, out var rs);
@@ -568,7 +568,7 @@ namespace ArchiveStorage
                 fromSpecEventOptions.Comment, fromSpecEventOptions.ArchiveType,
                 fromSpecEventOptions.QueryOptions, fromSpecEventOptions.NeedOptionalFields,
                 fromSpecEventOptions.SelectedEventTypeIds);
-            var k = _registry.GetFdb(ConfigHub.GetInstance().EventTypeSettings[eventType]
+            var k = _registry.GetByFrequency(ConfigHub.GetInstance().EventTypeSettings[eventType]
                     .Frequency)
                 .FindSpecialEvents(part.Id, so,
                     out var rs);
@@ -737,7 +737,7 @@ namespace ArchiveStorage
                                     continue;
                             }
                         }
-                        var k = _registry.GetFdb(ConfigHub.GetInstance().EventTypeSettings
+                        var k = _registry.GetByFrequency(ConfigHub.GetInstance().EventTypeSettings
                                 [typeof(Gardalor.RealTimeFrameProviding.FaceDetectedEvent).GUID]
                                 .Frequency)
                             .SearchFramePartsToArray(l.Id, searchParams, out var rs);
@@ -794,7 +794,7 @@ namespace ArchiveStorage
                             continue;
                         // Face searches use the manager for FaceDetectedEvent, and other searches
                         // use the one for MotionObjectEvent.
-                        var k = _registry.GetFdb(isFace
+                        var k = _registry.GetByFrequency(isFace
                                     ? ConfigHub.GetInstance().EventTypeSettings[typeof(Gardalor.RealTimeFrameProviding.FaceDetectedEvent).GUID].Frequency
                                     : ConfigHub.GetInstance().EventTypeSettings[typeof(Gardalor.RealTimeFrameProviding.MotionObjectEvent).GUID].Frequency)
                             .FindFramePart(l.Id, objectId, sourceId, time, isFace, forward, out link);

@@ -13,7 +13,7 @@ namespace ArchiveCommon
 
         public static byte[] ReadAllBytes(string path) => File.ReadAllBytes(path);
 
-        public static void WriteAllBytes(string path, byte[] bytes)
+        public static bool WriteAllBytes(string path, byte[] bytes)
         {
             string directory = Path.GetDirectoryName(path);
             if (!string.IsNullOrEmpty(directory))
@@ -23,6 +23,7 @@ namespace ArchiveCommon
             if (File.Exists(path))
                 File.Delete(path);
             File.Move(temp, path);
+            return true;
         }
 
         public static bool TryWriteAllBytes(string path, byte[] bytes)
