@@ -47,6 +47,45 @@ namespace Tests.FrameDecoding
         }
 
         [Fact]
+        public void G726EncodesFourBitsPerSampleThatDecodeBackToTheSameSound()
+        {
+            // one second of a 440 Hz tone, 8 kHz 16-bit mono
+            var pcm = new byte[16000];
+            for (int i = 0; i < 8000; i++) {
+                short v = (short) (8000 * System.Math.Sin(2 * System.Math.PI * 440 * i / 8000));
+                pcm[2 * i] = (byte) v;
+                pcm[2 * i + 1] = (byte) (v >> 8);
+            }
+            var encoder = new SoundEncoderFactory().CreateFrom(new G726OutputSoundCodec(32000, GBitOrder.LittleEndian));
+            var frame = Assert.IsType<RawG726Frame>(Assert.Single(encoder.Encode(
+                new RawPCMFrame(ArrayConverter.CreateWithoutCopy(pcm), 8000, 16, 1, GBitOrder.LittleEndian))));
+            byte[] g726 = frame.UndecodedRefData.GetPixels();
+            // whole codec frames of 2048 samples at 4 bits each; the rest waits for the next call
+            Assert.Equal(3 * 2048 / 2, g726.Length);
+
+            System.IntPtr decoder = SpeechDecoderNative.DecoderInit(global::Gardalor.Decoders.PlatformInvoke.GStandart.G726, 8000, 1, GBitOrder.LittleEndian);
+            var pinned = System.Runtime.InteropServices.GCHandle.Alloc(g726, System.Runtime.InteropServices.GCHandleType.Pinned);
+            try {
+                Assert.Equal(0, SpeechDecoderNative.DecoderGetframe(decoder, pinned.AddrOfPinnedObject(), g726.Length, out System.IntPtr output, out int size));
+                Assert.Equal(3 * 2048 * 2, size);
+                var decoded = new byte[size];
+                System.Runtime.InteropServices.Marshal.Copy(output, decoded, 0, size);
+                double error = 0, signal = 0;
+                for (int i = 1000; i < 6000; i++) {
+                    short original = (short) (pcm[2 * i] | (pcm[2 * i + 1] << 8));
+                    short back = (short) (decoded[2 * i] | (decoded[2 * i + 1] << 8));
+                    error += (original - back) * (double) (original - back);
+                    signal += original * (double) original;
+                }
+                Assert.True(signal / error > 100, "signal-to-noise " + signal / error);
+            }
+            finally {
+                pinned.Free();
+                SpeechDecoderNative.DecoderFinalize(decoder);
+            }
+        }
+
+        [Fact]
         public void APortionSizeCutsTheOutputIntoWholePortionsAndKeepsTheRest()
         {
             var encoder = new SoundEncoderFactory().CreateFrom(new G711AOutputSoundCodec(100));
