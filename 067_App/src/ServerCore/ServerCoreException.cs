@@ -9,7 +9,7 @@ namespace ServerCore
     /// Standard exception shape: the serialization constructor at the end is needed for the
     /// Serializable attribute to round-trip.
     /// </summary>
-    [Serializable, PIvZFiJVCxbvBblq5HLd]
+    [Serializable, Gardalor.Common.SerializationMarker]
     public class ServerCoreException : GardalorException
     {
         public ServerCoreException()

@@ -38,17 +38,17 @@ namespace App.Licensing
         public List<LicenseKeyInfo> CollectKeys(bool needUpdates)
         {
             var licenseKeyInfos = new List<LicenseKeyInfo>();
-            var keysFromDisk = _diskLicenseKeyLoader.GetKeyInfos();
+            var keysFromDisk = _diskLicenseKeyLoader.GetLicenseKeys();
             licenseKeyInfos.AddRange(keysFromDisk);
 
             // Software keys are read first without updates. When updates are requested, they are
             // added afterwards, so the result may contain both entries for the same source.
-            var keysFromProt = _licenseKeyDownloader.GetKeyInfos(false);
+            var keysFromProt = _licenseKeyDownloader.GetLicenseKeys(false);
             licenseKeyInfos.AddRange(keysFromProt);
 
             if (needUpdates)
             {
-                var updatesFromProt = _licenseKeyDownloader.GetKeyInfos(true);
+                var updatesFromProt = _licenseKeyDownloader.GetLicenseKeys(true);
                 licenseKeyInfos.AddRange(updatesFromProt);
             }
 

@@ -1,3 +1,4 @@
+using AppServices;
 using Gardalor;
 using Gardalor.Config;
 using LicenseHost;

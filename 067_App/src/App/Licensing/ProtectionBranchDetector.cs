@@ -67,7 +67,7 @@ namespace App.Licensing
             for (int i = 0; i < 30; ++i)
             {
                 KeyLoginStatus loginStatus = _haspKeyManager.CheckLoginStatus(currentKey.vR5J0Bla8J2());
-                if (loginStatus == KeyLoginStatus.Ok)
+                if (loginStatus == KeyLoginStatus.Success)
                     return true;
 
                 if (loginStatus == KeyLoginStatus.KeyExpired)

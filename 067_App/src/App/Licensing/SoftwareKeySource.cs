@@ -144,7 +144,7 @@ namespace App.Licensing
                 "\t\t\t<element name=\"concurrency\" />" +
                 "\t\t</feature>" +
                 "</hasp>" +
-                "</haspformat>", _haspKeyManager.VendorCode(), ref response);
+                "</haspformat>", _haspKeyManager.VendorCode, ref response);
 
             if (status == HaspStatus.StatusOk)
                 return true;
