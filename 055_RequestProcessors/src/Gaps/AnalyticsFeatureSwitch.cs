@@ -59,6 +59,12 @@ namespace ServerCore
         public const string PlatformField = "Platform";
         public const int ArchiveMediaType = 1;
         public const int MtsQuery = 1;
+        /// <summary>The address a search started by the server itself is made from.</summary>
+        public const string LocalAddress = "127.0.0.1";
+
+        /// <summary>How a client's address is shown: its host name with the IP, or the IP alone.</summary>
+        public static string BuildDisplayAddress(string ipAddress, string hostName) =>
+            string.IsNullOrEmpty(hostName) || hostName == ipAddress ? ipAddress : hostName + " (" + ipAddress + ")";
 
         /// <summary>The 4-byte little-endian length that precedes a piece of a large result.</summary>
         public static byte[] VHO3GtSXJDi(int count) => BitConverter.GetBytes(count);

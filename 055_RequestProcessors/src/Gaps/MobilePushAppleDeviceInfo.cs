@@ -1,19 +1,11 @@
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
 using System;
-using System.Collections.Generic;
+using ServerCore;
 
 namespace RequestProcessors
 {
+    [Serializable]
     public class MobilePushAppleDeviceInfo : Gardalor.MobilePushDeviceInfo
     {
-        public object Token { get; set; }
+        public override MobilePushOs MobileOs => MobilePushOs.iOS;
     }
 }

@@ -1,17 +1,11 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
 using System;
+using ServerCore;
 
 namespace Gardalor.ClientServer
 {
+    [Serializable]
     public class MobilePushDebugAppleDeviceInfo : Gardalor.MobilePushDeviceInfo
     {
+        public override MobilePushOs MobileOs => MobilePushOs.IOSDebug;
     }
 }

@@ -1,22 +1,16 @@
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
 using System;
-using System.Collections.Generic;
+using ServerCore;
 
 namespace Gardalor
 {
-    public class MobilePushDeviceInfo
+    /// <summary>A mobile device registered for push messages: its id, name, push token, user and OS.</summary>
+    [Serializable]
+    public abstract class MobilePushDeviceInfo
     {
+        public string DeviceId { get; set; }
         public string DeviceName { get; set; }
-        public bool UserName { get; set; }
-        public bool MobileOs { get; set; }
-        public bool Token { get; set; }
-        public Guid DeviceId { get; set; }
+        public string Token { get; set; }
+        public string UserName { get; set; }
+        public abstract MobilePushOs MobileOs { get; }
     }
 }

@@ -26,5 +26,7 @@ namespace ServerCore
 
         public int GetServerPort() => serverPort;
         public int GetSslServerPort() => sslServerPort;
+        public int B6j3QNFRYFE() => serverPort;
+        public int hnx3QKjFJ7B() => sslServerPort;
     }
 }

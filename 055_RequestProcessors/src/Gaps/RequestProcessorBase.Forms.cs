@@ -23,7 +23,7 @@ namespace ServerCore
     public abstract partial class RequestProcessorBase
     {
         private Dictionary<string, string> parameters;
-        private RequestProcessors.RequestParameters parsedParameters;
+        private QueryParamsParser queryParamsParser;
 
         protected ResponseWrapper MyResponse => Response;
         protected ResponseWrapper ResponseStream => Response;
@@ -39,9 +39,11 @@ namespace ServerCore
         protected Dictionary<string, string> GetParams => InputParameters;
         protected Dictionary<string, string> GetQueryStringParams() => InputParameters;
 
-        /// <summary>The query parsed as a stream request (channel, login, archive position...).</summary>
-        internal RequestProcessors.RequestParameters GetQueryParamsParser() =>
-            parsedParameters ?? (parsedParameters = RequestProcessors.RequestParameters.Parse(Request.RawUrl, AuthInfo));
+        /// <summary>The query parameters (editable) and the host the client reached this server by.</summary>
+        protected QueryParamsParser GetQueryParamsParser() => queryParamsParser ?? (queryParamsParser = new QueryParamsParser(Request));
+
+        /// <summary>The query string parameters as a dictionary (the form some processors read).</summary>
+        protected Dictionary<string, string> RequestParameters => InputParameters;
 
         /// <summary>A query parameter converted to the default's type, or the default when absent or malformed.</summary>
         protected T GetParameter<T>(string name, T defaultValue)
@@ -67,8 +69,10 @@ namespace ServerCore
 
         protected Gardalor.Config.User GetUser() => User;
         protected Gardalor.Config.User CurrentUser() => User;
+        protected Gardalor.Config.User GetCurrentUser() => User;
         protected Gardalor.Config.User LoggedUser => User;
         protected HttpExchange GetHttpContext() => SenderInfo;
+        protected HttpExchange HttpListenerContext => SenderInfo;
 
         /// <summary>A wrong sign-in: counted for the anti-flood pause.</summary>
         protected void RegisterFailedAuthentication() => CheckAntiFloodWhenIncorrectLoginOrPassword();
@@ -132,6 +136,32 @@ namespace ServerCore
         protected void DenyAccessWithReason(string text) => WriteResultAndClose(HttpStatusCode.Forbidden, text);
     }
 
+    /// <summary>The query of a request as an editable collection, and the host it was sent to.</summary>
+    public class QueryParamsParser
+    {
+        private readonly ServerRequestInfo request;
+        private readonly NameValueCollection parameters;
+
+        public QueryParamsParser(ServerRequestInfo request)
+        {
+            this.request = request;
+            parameters = new NameValueCollection(request.Params);
+        }
+
+        /// <summary>The parameters; a missing one reads as null.</summary>
+        public NameValueCollection GetParameters() => parameters;
+
+        /// <summary>The host the client addressed (the Host header without its port, else the local address).</summary>
+        public string GetRtspChannelId()
+        {
+            var host = request.Headers["Host"];
+            if (string.IsNullOrEmpty(host))
+                return request.LocalEndPoint?.Address.ToString();
+            var colon = host.LastIndexOf(':');
+            return colon > 0 && host.IndexOf(']') < colon ? host.Substring(0, colon) : host;
+        }
+    }
+
     /// <summary>A request with its response.</summary>
     public class HttpExchange
     {
@@ -146,6 +176,9 @@ namespace ServerCore
         public ServerRequestInfo GetRequest() => Request;
         public ResponseWrapper GetResponse() => Response;
         public Stream GetRequestStream() => Request.InputStream;
+        public string RawUrl => Request.RawUrl;
+        /// <summary>The request's headers.</summary>
+        public NameValueCollection HttpParameters => Request.Headers;
     }
 
     /// <summary>Setter-style view of a response (the form some processors use).</summary>
