@@ -1,3 +1,6 @@
+using CommonTools.DataQueue;
+using G4EFVDJVMq4VsLsUOiIq;
+using m7PtxAxH3O98Jrwsbct;
 using System;
 using System.Security.Permissions;
 using System.Threading;
@@ -47,7 +50,7 @@ namespace ActiveDirectoryAuth
                     {
                         // Logged rather than rethrown, so one failing action does not end the
                         // loop.
-                        AppLog.LogException(exception, "Error when performing another action");
+                        AppLog.ExmRWlpQOA(exception, "Error when performing another action");
                     }
                 }
             }

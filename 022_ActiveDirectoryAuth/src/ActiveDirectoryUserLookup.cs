@@ -268,12 +268,12 @@ namespace ActiveDirectoryAuth
 		{
 			Regex regex = new Regex(@"Result: (?<errorCode>\d+)", RegexOptions.IgnoreCase);
 			MatchCollection matches = regex.Matches(exception.Message);
-			if (!matches.Any())
+			if (!matches.Cast<Match>().Any())
 			{
 				return LdapErrorCode.UnknowError;
 			}
 
-			if (!int.TryParse(matches.First().Groups["errorCode"].Value, out int code))
+			if (!int.TryParse(matches.Cast<Match>().First().Groups["errorCode"].Value, out int code))
 			{
 				return LdapErrorCode.UnknowError;
 			}

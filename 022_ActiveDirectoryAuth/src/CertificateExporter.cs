@@ -1,3 +1,5 @@
+using G4EFVDJVMq4VsLsUOiIq;
+using m7PtxAxH3O98Jrwsbct;
 using System;
 using System.IO;
 using System.Security.Cryptography.X509Certificates;
@@ -14,7 +16,7 @@ namespace ActiveDirectoryAuth
         private readonly string _tempCertificateFilePath = $"/etc/ssl/Brirarel-certificate_{default(Guid)}.pfx";
         private readonly string _sslCertificateKeyPath = "/etc/ssl/private/Brirarel-ssl.key";
         private readonly string _sslCertificatePath = "/etc/ssl/certs/Brirarel-ssl.crt";
-        private readonly Logger _log = AppLog.GetLogger("OpenSsl");
+        private readonly Logger _log = AppLog.P5eRGA8CXg("OpenSsl");
 
         public NameValuePair Export(X509Certificate2 certificate)
         {
@@ -51,7 +53,7 @@ namespace ActiveDirectoryAuth
             }
             catch (ShellCommandExecutionException exception)
             {
-                _log.Error(exception, "Could not execute the certificate file generation command");
+                _log.f9y57Vlv7Ml(exception, "Could not execute the certificate file generation command");
             }
         }
     }

@@ -1,3 +1,4 @@
+using m7PtxAxH3O98Jrwsbct;
 using System;
 using System.Buffers.Binary;
 using System.Collections.Generic;

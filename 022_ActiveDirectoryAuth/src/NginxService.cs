@@ -1,3 +1,5 @@
+using G4EFVDJVMq4VsLsUOiIq;
+using m7PtxAxH3O98Jrwsbct;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -15,7 +17,7 @@ namespace ActiveDirectoryAuth
     {
         [NotNull] private readonly NginxConfigFile _configurationFileService;
         [NotNull] private Lazy<string> _nginxSecureConnectionParamLazy;
-        [NotNull] private readonly Logger _log = AppLog.GetLogger("Nginx");
+        [NotNull] private readonly Logger _log = AppLog.P5eRGA8CXg("Nginx");
         private readonly object _lockObject = new object();
 
         public NginxService()
@@ -158,7 +160,7 @@ namespace ActiveDirectoryAuth
             }
             catch (ShellCommandExecutionException exception)
             {
-                _log.Error(exception, "Could not execute the NGINX service restart command");
+                _log.f9y57Vlv7Ml(exception, "Could not execute the NGINX service restart command");
             }
         }
 

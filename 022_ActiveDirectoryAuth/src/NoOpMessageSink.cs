@@ -1,3 +1,5 @@
+using G4EFVDJVMq4VsLsUOiIq;
+using m7PtxAxH3O98Jrwsbct;
 namespace ActiveDirectoryAuth
 {
     /// <summary>

@@ -11,18 +11,18 @@ namespace ActiveDirectoryAuth
     internal class SslCertificateProvider : ICertificateCallback, IDbPasswordProvider
     {
         private readonly IEntryProcessor _processor;
-        private readonly CertificateInfoFactory _certificateInfoFactory;
+        private readonly CertificateExporter _certificateInfoFactory;
 
         public SslCertificateProvider(IEntryProcessor processor)
         {
             _processor = processor;
-            _certificateInfoFactory = new CertificateInfoFactory();
+            _certificateInfoFactory = new CertificateExporter();
         }
 
         public void OnCertificate(int id, X509Certificate2 certificate)
         {
             // The factory is created once per provider and reused for every certificate.
-            var pair = _certificateInfoFactory.OFy9PK0XKf(certificate);
+            var pair = _certificateInfoFactory.Export(certificate);
             _processor.ProcessEntry(id, pair);
         }
     }

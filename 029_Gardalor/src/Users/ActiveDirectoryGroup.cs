@@ -1,0 +1,23 @@
+using System;
+using Gardalor.Config;
+
+namespace Gardalor.ActiveDirectory
+{
+    /// <summary>A directory group given rights in the config: its name, domain and security identifier.</summary>
+    [Serializable]
+    public class ActiveDirectoryGroup : User
+    {
+        public ActiveDirectoryGroup(string groupName, string domain, string objectSid)
+        {
+            GroupName = groupName;
+            Domain = domain;
+            ObjectSid = objectSid;
+            Name = string.IsNullOrEmpty(domain) ? groupName : domain + "\\" + groupName;
+            IsExternal = true;
+        }
+
+        public string GroupName { get; set; }
+        public string Domain { get; set; }
+        public string ObjectSid { get; set; }
+    }
+}
