@@ -54,6 +54,14 @@ namespace Gardalor.Archiving
             FilePath = filePath;
         }
 
+        public ArchiveLogicDriveConfig(string filePath, Guid archiveId, Guid ringId, string archiveBaseDirectory)
+            : this(filePath)
+        {
+            ArchiveId = archiveId;
+            RingId = ringId;
+            ArchiveBaseDirectory = archiveBaseDirectory;
+        }
+
         public void CurInit(Guid id, DateTime startTime, DateTime finishTime)
         {
             CurId = id;
