@@ -10,6 +10,7 @@ namespace Gardalor.Config
 	public class LicParams
 	{
 		public ProductEditions ProductEdition { get; set; }
+		public SystemEditions SystemEdition { get; set; }
 		public int MaxCameras { get; set; }
 		public int MaxClients { get; set; }
 		public int MaxSoundChannels { get; set; }
