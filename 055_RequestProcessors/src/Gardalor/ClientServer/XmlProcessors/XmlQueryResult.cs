@@ -37,7 +37,7 @@ namespace Gardalor.ClientServer.XmlProcessors
 
         public Dictionary<string, string> AdditionalFields { get => additionalFields; set => additionalFields = value; }
 
-        public XmlQueryResult(string queryName, Boolean isOk, string msg, Dictionary<string, string> additionalFields)
+        public XmlQueryResult(string queryName, Boolean isOk, string msg, Dictionary<string, string> additionalFields = null)
         {
             this.queryName = queryName;
             this.isOk = isOk;
