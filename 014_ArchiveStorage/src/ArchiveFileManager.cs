@@ -140,7 +140,7 @@ namespace ArchiveStorage
                     av.IsVerified = true;
                 }
                 if (succeeded)
-                    _manager.RegisterFile(ArchiveId, av);
+                    _manager.AddDbFile(ArchiveId, av);
             }
             return succeeded;
         }

@@ -107,7 +107,7 @@ namespace ArchiveStorage
 			// never has two files in Writing at once.
 			if (lastFile != null)
 			{
-				if (EntryRecord.Read(lastFile.Address).GetStatus() == FileStatuses.Writing)
+				if (EntryRecord.Read(lastFile.Address).GetStatus() == FileStatuses.WritingAndReading)
 				{
 					SetFileStatusAsReading(lastFile);
 				}

@@ -153,7 +153,7 @@ namespace ArchiveStorage
             {
                 var request = new ThinningRequest(
                     new ArchiveKey(chunk.Key, rule.Layer),
-                    chunk.GetDataSize(),
+                    chunk.GetDataSize() == 0,
                     chunk.Info.Time);
                 if (decider.ShouldProcess(request))
                 {

@@ -529,7 +529,7 @@ namespace ArchiveStorage
                 }
 
                 // Released for every dequeued chunk, successful or not.
-                context.Stamp().Release(result);
+                context.Stamp().RemoveChunk(result);
             }
 
             result?.Dispose();

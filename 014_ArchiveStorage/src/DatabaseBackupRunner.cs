@@ -72,11 +72,11 @@ namespace ArchiveStorage
             }
             catch (DatabaseBackupException ex)
             {
-                _Log.LogErrorFormat(ex, string.Format("State corrupted for file {0} : {1}", a.Name, ex.Type()));
+                _Log.LogErrorFormat(ex, string.Format("State corrupted for file {0} : {1}", a.Name, ex.ErrorType));
 
                 var result = TryFixCorruptedState(a, ex);                
 
-                _Log.LogTraceFormat(string.Format("File {0} restored from state {1} with result : {2}", a.Name, ex.Type(), result));
+                _Log.LogTraceFormat(string.Format("File {0} restored from state {1} with result : {2}", a.Name, ex.ErrorType, result));
 
                 if (!result)
                 {
@@ -116,16 +116,16 @@ namespace ArchiveStorage
                 {
                     // A WinApiError is passed on to the caller unchanged instead of being treated
                     // as repairable damage.
-                    if (ex.Type() == BackupErrorType.WinApiError)
+                    if (ex.ErrorType == BackupErrorType.WinApiError)
                     {
                         throw;
                     }
 
-                    _Log.LogErrorFormat(ex, string.Format("State corrupted for file {0} : {1}", a.Name, ex.Type()));
+                    _Log.LogErrorFormat(ex, string.Format("State corrupted for file {0} : {1}", a.Name, ex.ErrorType));
 
                     var result = TryFixCorruptedState(a, ex);
 
-                    _Log.LogTraceFormat(string.Format("File {0} restored from state {1} with result : {2}", a.Name, ex.Type(), result));
+                    _Log.LogTraceFormat(string.Format("File {0} restored from state {1} with result : {2}", a.Name, ex.ErrorType, result));
 
                     // A successful repair counts as a successful backup even though the backup
                     // steps did not finish.
@@ -221,7 +221,7 @@ namespace ArchiveStorage
         /// </summary>
         private bool TryFixCorruptedState(IFileEntryInfo a, DatabaseBackupException ex)
         {
-            if (ex.Type() == BackupErrorType.LevelMissing)
+            if (ex.ErrorType == BackupErrorType.LevelMissing)
             {
                 try
                 {
@@ -238,7 +238,7 @@ namespace ArchiveStorage
 
             }
 
-            if (ex.Type() == BackupErrorType.DeltaMissing)
+            if (ex.ErrorType == BackupErrorType.DeltaMissing)
             {
                 try
                 {

@@ -44,7 +44,7 @@ namespace ArchiveStorage
                 indexInitId = default(IndexKey);
 
                 IndexAssociation archiveIndexIdSet;
-                if (ArchiveHolder.Associations.TryGetAggregationResult(messageInitializerId, out archiveIndexIdSet) == false)
+                if (ArchiveHolder.Associations.TryRetrieve(messageInitializerId, out archiveIndexIdSet) == false)
                 {
                     timer.Stop("TryGetIndexInitializer return false 1");
                     return false;
@@ -548,7 +548,7 @@ namespace ArchiveStorage
                         var match = fileForDelete.Item.Container.FileInitializer;
                         IndexAssociation archiveIndexIdSet;
                         //получаем индексы, в которых файл можно найти
-                        if (ArchiveHolder.Associations.TryGetAggregationResult(match, out archiveIndexIdSet))
+                        if (ArchiveHolder.Associations.TryRetrieve(match, out archiveIndexIdSet))
                         {
                             foreach (var indexId in archiveIndexIdSet)
                             {
@@ -571,8 +571,8 @@ namespace ArchiveStorage
                             }
                             // The file's whole association entry is dropped once every listed
                             // index has been handled, whether or not a match was found in each.
-                            ArchiveHolder.Associations.RemoveInitializer(match);
-                            if (ArchiveHolder.Associations.GetIndexesCountForDataId(match.Description, match.FolderId) == 0)
+                            ArchiveHolder.Associations.Remove(match);
+                            if (ArchiveHolder.Associations.CountFiles(match.Description, match.FolderId) == 0)
                             {
                                 StorageDrive.HasFolderEntry(match.Description, match.FolderId);
                             }
@@ -605,7 +605,7 @@ namespace ArchiveStorage
 
         private void RemoveIndexFromAssociation(IItemLocation initializer, ArchiveIndex archiveIndex)
         {
-            if (!ArchiveHolder.Associations.TryGetAggregationResult(initializer, out var indexIds))
+            if (!ArchiveHolder.Associations.TryRetrieve(initializer, out var indexIds))
             {
                 return;
             }
@@ -620,11 +620,11 @@ namespace ArchiveStorage
             // for this initializer.
             if (indexIds.GetCount() == 0)
             {
-                ArchiveHolder.Associations.RemoveInitializer(initializer);
+                ArchiveHolder.Associations.Remove(initializer);
             }
             else
             {
-                ArchiveHolder.Associations.SetAggregationResult(initializer, indexIds);
+                ArchiveHolder.Associations.Store(initializer, indexIds);
             }
         }
 
@@ -632,12 +632,12 @@ namespace ArchiveStorage
         {                
             // Creates the association on first use, so a file with no entry yet still gets linked
             // to the index.
-            if (!ArchiveHolder.Associations.TryGetAggregationResult(initializer, out var indexIds))
+            if (!ArchiveHolder.Associations.TryRetrieve(initializer, out var indexIds))
             {
                 indexIds = new IndexAssociation();
             }
-            indexIds.SetNewIndexId(archiveIndexId);
-            ArchiveHolder.Associations.SetAggregationResult(initializer, indexIds);
+            indexIds.Add(archiveIndexId);
+            ArchiveHolder.Associations.Store(initializer, indexIds);
 
             if (!ArchiveHolder.Indexes.Contains(archiveIndexId))
             {

@@ -323,7 +323,7 @@ namespace ArchiveStorage
                 TryInitializeStorageContainerFolderIndex(driveHandlingQueue.GetDrive(), Format); 
 
                 var folderIndexGenerator = new FolderIndexStore(driveHandlingQueue.GetDrive());
-                var archiveLoader = new ArchiveLoader(driveHandlingQueue.GetDrive(), folderIndexGenerator, HandleTable, eventListener, true);
+                var archiveLoader = new ArchiveLoader(driveHandlingQueue.GetDrive(), folderIndexGenerator, HandleTable(), eventListener, true);
                 List<IntPtr> filesForAdd;
                 IndexlessFileRestorer fileRestorer;
                 IFrameQueue fileManager = archiveLoader.Plan(eventListener, out filesForAdd, out fileRestorer);
@@ -408,7 +408,7 @@ namespace ArchiveStorage
                 using (cacheMemoryAttributesUpdater.Chunk())
                     readBufferData = GetDriveManager(archivedFile).GetStorageDrive().GetFileState((IItemLocation)archivedFile.Container.FileInitializer);
                 Settings.AcquireLock(archivedFile.Container.FileInitializer.DriveId);
-                return new ArchiveFileReader(readBufferData, archivedFile, this, cacheMemoryAttributesUpdater, HandleTable, driveManagerDictionary);
+                return new ArchiveFileReader(readBufferData, archivedFile, this, cacheMemoryAttributesUpdater, HandleTable(), driveManagerDictionary);
             }
             catch (Exception ex)
             {
@@ -631,7 +631,7 @@ namespace ArchiveStorage
                 }
                 if (DriveDistributor.IsArchiveUsable(localizedDriveStatistics, true)) {
                     performance.Start(string.Empty);
-                    FileHolder storageFileDescriptor = TryCreateFileOnDrive(fileCreateInfoWithSize, storageDrive.Drive);
+                    FileHolder storageFileDescriptor = TryCreateFileOnDrive(fileCreateInfoWithSize, storageDrive.Drive());
                     performance.Stop("TryCreateFileOnDrive");
                     if (storageFileDescriptor != null) {
                         return storageFileDescriptor;
@@ -654,7 +654,7 @@ namespace ArchiveStorage
             DateTime minimumTimeInChannelFileLastDate = DateTime.MinValue;
             var storageDriveToTimeInChannel = new Dictionary<IArchiveStorage, DateTime>();
             foreach (var storageDrive in anotherDrivesSatisfy) {
-                DateTime timeInChannelFileLastDate = DriveDistributor.GetEarliestDate(storageDrive.Drive().DriveId, Repository, externalArchiveFreeSpaceCleaner);
+                DateTime timeInChannelFileLastDate = DriveDistributor.GetEarliestDate(storageDrive.Drive().DriveId, Repository(), externalArchiveFreeSpaceCleaner);
                 // MinValue marks "not set yet", so the first drive always sets the minimum.
                 if (minimumTimeInChannelFileLastDate == DateTime.MinValue || timeInChannelFileLastDate < minimumTimeInChannelFileLastDate) {
                     minimumTimeInChannelFileLastDate = timeInChannelFileLastDate;
@@ -719,7 +719,7 @@ namespace ArchiveStorage
                 var remainingSizeExceptionCaseArchive = new[] {
                     fileCreateInfoWithSize, new WriteContext(
                         new FileContext(fileCreateInfo.GetArchiveState(), null, fileCreateInfo.GetIndexOptions(),
-                                        fileCreateInfo.IsReadOnly),
+                                        fileCreateInfo.IsReadOnly()),
                         fileCreateInfoWithSize.GetFileLength()),
                     new WriteContext(
                         new FileContext(fileCreateInfo.GetArchiveState(), null, fileCreateInfo.GetIndexOptions(),
@@ -732,7 +732,7 @@ namespace ArchiveStorage
                     GuidRotator storageDriveFolderParameterIfAnyRetreive = TryGetStorageDriveFolderParametersId(driveForWriting.DriveId, arhv);
                     Guid folderiId = storageDriveFolderParameterIfAnyRetreive.Peek();
 
-                    ret.Result = ArchiveFileFactory.CreateFileEntry(fileCreateInfo1, driveForWriting, storageDriveFolderParameterIfAnyRetreive, HandleTable);
+                    ret.Result = ArchiveFileFactory.CreateFileEntry(fileCreateInfo1, driveForWriting, storageDriveFolderParameterIfAnyRetreive, HandleTable());
                     
                     var performance = new SlowOperationLogger(1500);
                     performance.Start(string.Empty);
@@ -778,7 +778,7 @@ namespace ArchiveStorage
                 IArchiveWriter writer = GetDriveManager(compiledFile).GetStorageDrive().OpenWriteStream((IItemLocation)compiledFile.Container.FileInitializer, compiledFile.Container.FileHeader.Length, false);
                 StreamInfo arhv;
                 Format.TryGetInfo(compiledFile.Container.FileInitializer.Description, out arhv);
-                result = new StreamMediaWriter(compiledFile, writer, cacheReservedMemory, HandleTable);
+                result = new StreamMediaWriter(compiledFile, writer, cacheReservedMemory, HandleTable());
             } catch (Exception ex) {
                 ArchiveLogs.ErrorLog.LogException(ex, "Error when creating a file.");
                 return false;
@@ -818,7 +818,7 @@ namespace ArchiveStorage
                                 ProcessFileForBackgroundWriterUnderLock(manager);
                             }
                             if (desc != null) {
-                                if (EntryRecord.Read(desc.Address).GetStatus() == FileStatuses.Writing) {
+                                if (EntryRecord.Read(desc.Address).GetStatus() == FileStatuses.WritingAndReading) {
                                     SetFileStatusAsReading(desc);
                                 }
                             }

@@ -54,6 +54,8 @@ namespace ArchiveKeys
 
         public void Write(string message) => Write("INFO", message);
 
+        public void Write(Exception exception, string message) => Write("ERROR", message, exception);
+
         public void WriteLine(string message) => Write("INFO", message);
 
         public void WriteLog(string message) => Write("INFO", message);

@@ -10,11 +10,15 @@ namespace ArchiveCommon
         int GetQueuedMegabytes();
     }
 
+}
+
+namespace ArchiveStorage
+{
     public static class ArchiveCursorExtensions
     {
         /// <summary>
         /// Items waiting in the queue (what the statistics call wait objects).
         /// </summary>
-        public static int GetWaitObjectsCount(this ArchiveCursor cursor) => cursor?.GetQueuedCount() ?? 0;
+        public static int GetWaitObjectsCount(this ArchiveCommon.ArchiveCursor cursor) => cursor?.GetQueuedCount() ?? 0;
     }
 }

@@ -15,7 +15,7 @@ namespace ArchiveCommon
 
         public bool OnlyKeyFrames { get; set; }
 
-        public double SkipMilliseconds { get; set; }
+        public int SkipMilliseconds { get; set; }
 
         /// <summary>
         /// Where the read starts, when it does not go on from the last one.
@@ -43,6 +43,6 @@ namespace ArchiveCommon
 
         public bool Flags { get => OnlyKeyFrames; set => OnlyKeyFrames = value; }
 
-        public double MinIntervalMs { get => SkipMilliseconds; set => SkipMilliseconds = value; }
+        public int MinIntervalMs { get => SkipMilliseconds; set => SkipMilliseconds = value; }
     }
 }

@@ -49,6 +49,10 @@ namespace ArchiveCommon
 
         public static bool IsTimeElapsed(int tick, double intervalMs) => HasElapsed(tick, intervalMs);
 
+        public static bool IsElapsed(int tick, double intervalMs) => HasElapsed(tick, intervalMs);
+
+        public static bool IsElapsed(ref int tick, double intervalMs) => CheckAndResetInterval(ref tick, intervalMs);
+
         public static bool IsIntervalElapsed(int tick, double intervalMs) => HasElapsed(tick, intervalMs);
 
         public static bool dUBMPBa0hl(int tick, double intervalMs) => HasElapsed(tick, intervalMs);
@@ -83,18 +87,18 @@ namespace ArchiveCommon
         /// True when at least timeoutMs passed from start to now; with orClockBack also when the
         /// clock went back before start.
         /// </summary>
-        public static bool IsTimeoutExpired(DateTime now, DateTime start, double timeoutMs, bool orClockBack)
+        public static bool IsTimeoutExpired(DateTime now, DateTime start, double timeoutMs, bool orClockBack = false)
         {
             double passed = (now - start).TotalMilliseconds;
             return passed >= timeoutMs || (orClockBack && passed < 0);
         }
 
-        public static bool IsElapsed(DateTime now, DateTime start, double timeoutMs, bool orClockBack) => IsTimeoutExpired(now, start, timeoutMs, orClockBack);
+        public static bool IsElapsed(DateTime now, DateTime start, double timeoutMs, bool orClockBack = false) => IsTimeoutExpired(now, start, timeoutMs, orClockBack);
 
-        public static bool IsTimeEvent(DateTime now, DateTime start, double timeoutMs, bool orClockBack) => IsTimeoutExpired(now, start, timeoutMs, orClockBack);
+        public static bool IsTimeEvent(DateTime now, DateTime start, double timeoutMs, bool orClockBack = false) => IsTimeoutExpired(now, start, timeoutMs, orClockBack);
 
-        public static bool IsNextDayFinal(DateTime now, DateTime start, double timeoutMs, bool orClockBack) => IsTimeoutExpired(now, start, timeoutMs, orClockBack);
+        public static bool IsNextDayFinal(DateTime now, DateTime start, double timeoutMs, bool orClockBack = false) => IsTimeoutExpired(now, start, timeoutMs, orClockBack);
 
-        public static bool wgrMvmycGa(DateTime now, DateTime start, double timeoutMs, bool orClockBack) => IsTimeoutExpired(now, start, timeoutMs, orClockBack);
+        public static bool wgrMvmycGa(DateTime now, DateTime start, double timeoutMs, bool orClockBack = false) => IsTimeoutExpired(now, start, timeoutMs, orClockBack);
     }
 }
