@@ -12,6 +12,7 @@ namespace Gardalor.Config
         public string Password { get; set; }
         public string Comment { get; set; }
         public bool IsExternal { get; set; }
+        public UserGroup Group { get; set; }
         public bool IsBlocked { get; set; }
         public string UserName => Name;
 
