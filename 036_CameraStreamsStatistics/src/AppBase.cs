@@ -261,7 +261,7 @@ namespace CameraStreamsStatistics
     }
 
     // ReSharper disable once ClassNeverInstantiated.Local
-    class RequestAuthorizer : RequestContext, IConfigChangeNotifier
+    partial class RequestAuthorizer : RequestContext, IConfigChangeNotifier
     {
         private readonly IAuthorizator _authorizator = null;
         private readonly IChannelsConfigReader _channelsConfigReader = null;

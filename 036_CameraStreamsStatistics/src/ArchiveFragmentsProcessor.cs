@@ -55,7 +55,7 @@ namespace CameraStreamsStatistics
 
             // Only reached after the channel and archive permission checks pass, so parse errors
             // are reported to a caller already allowed to see the archive.
-            return _timeRange.TryParse(GetParameters(), SendError);
+            return _timeRange.TryParseParameters(GetParameters(), SendError);
         }
 
         public override void ProcessRequest()

@@ -103,10 +103,9 @@ namespace CameraStreamsStatistics
                         !Equals(lastArchiveRec, newEvent.ChannelState.ArchiveRec))
                     {
                         lastArchiveRec = newEvent.ChannelState.ArchiveRec;
-                        // Recording on is reported as WaitForStart, not as a started state.
                         var archiveRecState = newEvent.ChannelState.ArchiveRec
-                            ? ArchiveRecState.WaitForStart
-                            : ArchiveRecState.Stop;
+                            ? ArchiveRecState.On
+                            : ArchiveRecState.Off;
 
                         packet = BuildEventPacket(new ArchiveRecChangedEvent { ArchiveRecState = archiveRecState });
                     }

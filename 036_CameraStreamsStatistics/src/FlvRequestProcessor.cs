@@ -165,12 +165,12 @@ namespace CameraStreamsStatistics
 				channelParameters.SetUsesGop(IsArchive);
 				channelParameters.SetStreamType(streamType);
 				channelParameters.SetUser(base.GetUser());
-				FlvStreamWriter flvWriter = TimeSourceFactory.CreateFlvWriter(channelParameters);
+				FlvStreamWriter flvWriter = TimeSourceFactory.CreateWriter(channelParameters);
 				// The FLV header and metadata go out before any frame, even if no video ever
 				// follows.
-				byte[] buffer = FlvStreamWriter.GetHeader();
+				byte[] buffer = FlvStreamWriter.FlvHeader();
 				responseStream.Write(buffer, 0, buffer.Length, false);
-				byte[] buffer2 = FlvStreamWriter.GetMetadata();
+				byte[] buffer2 = FlvStreamWriter.MetaBytes();
 				responseStream.Write(buffer2, 0, buffer2.Length, false);
 				while (!IsStopped)
 				{
@@ -192,7 +192,7 @@ namespace CameraStreamsStatistics
 								// written instead of a normal one.
 								if (archiveFramesQueueReader.IsCompleted() && lastFrameTime == DateTime.MinValue)
 								{
-									byte[] buffer3 = flvWriter.GetEmptyStreamEnd(DateTime.UtcNow);
+									byte[] buffer3 = flvWriter.KeepAliveTag(DateTime.UtcNow);
 									responseStream.Write(buffer3, 0, buffer3.Length, false);
 									IsStopped = true;
 									break;
@@ -201,7 +201,7 @@ namespace CameraStreamsStatistics
 								// done and the queue is drained, so no queued frames are lost.
 								if (archiveFramesQueueReader.IsCompleted() && !frameRefQueue.HasData)
 								{
-									byte[] buffer4 = flvWriter.GetStreamEnd(DateTime.UtcNow);
+									byte[] buffer4 = flvWriter.MetaKeepAliveTag(DateTime.UtcNow);
 									responseStream.Write(buffer4, 0, buffer4.Length, false);
 									IsStopped = true;
 									break;
@@ -229,7 +229,7 @@ namespace CameraStreamsStatistics
 								continue;
 							}
 							sequenceHeaderSent = true;
-							byte[] buffer5 = FlvStreamWriter.GetVideoConfigTag(((RawH264IFrame)frameRef.FrameWrapper.Frame).SpecInitData);
+							byte[] buffer5 = FlvStreamWriter.VideoConfigurationTag(((RawH264IFrame)frameRef.FrameWrapper.Frame).SpecInitData);
 							responseStream.Write(buffer5, 0, buffer5.Length, false);
 						}
 						DateTime moment = frameRef.FrameWrapper.TimeStamp;
@@ -339,7 +339,7 @@ namespace CameraStreamsStatistics
 
 		private static bool WriteAudioChunk(IResponseStream stream, FlvStreamWriter flvWriter, EventStreamChunk data, DateTime moment)
 		{
-			byte[] buffer = flvWriter.GetAudioTag(data, moment);
+			byte[] buffer = flvWriter.AudioTag(data, moment);
 			if (!stream.Write(buffer, 0, buffer.Length, false))
 			{
 				return false;
@@ -349,14 +349,14 @@ namespace CameraStreamsStatistics
 
 		private static bool WriteVideoFrame(IResponseStream stream, FlvStreamWriter flvWriter, FrameRef frameRef, DateTime moment)
 		{
-			byte[] buffer = flvWriter.GetTagHeader(moment);
+			byte[] buffer = flvWriter.SequenceNumber(moment);
 			if (!stream.Write(buffer, 0, buffer.Length, false))
 			{
 				return false;
 			}
 			EventStreamChunk undecodedRefData = frameRef.FrameWrapper.UndecodedRefData;
 			bool isIFrame = frameRef.FrameWrapper.IsIFrame();
-			buffer = flvWriter.GetVideoTag(undecodedRefData, isIFrame, moment);
+			buffer = flvWriter.VideoTag(undecodedRefData, isIFrame, moment);
 			if (!stream.Write(buffer, 0, buffer.Length, false))
 			{
 				return false;

@@ -160,8 +160,8 @@ namespace CameraStreamsStatistics
                     writer.writeIntHigh24(frameDuration);
                     // A 4-byte length prefix before the chunk, matching the 4-byte NAL lengths
                     // announced in the configuration record.
-                    writer.writeIntHigh(chunk.Length);
-                    writer.Write(chunk.Buffer, chunk.Offset, chunk.Length);
+                    writer.writeIntHigh(chunk.GetLength());
+                    writer.Write(chunk.GetBuffer(), chunk.GetOffset(), chunk.GetLength());
                 }
 
                 return memoryStream.ToArray();
@@ -175,7 +175,7 @@ namespace CameraStreamsStatistics
             {
                 // Integer division: a 160-byte chunk gives 50 chunks per second; a chunk longer
                 // than 8000 bytes gives 0, and an empty chunk throws.
-                var chunksPerSecond = 8000 / chunk.Length;
+                var chunksPerSecond = 8000 / chunk.GetLength();
                 _audioTimeSource = new CorrectedTimeSource(chunksPerSecond);
             }
 
@@ -222,7 +222,7 @@ namespace CameraStreamsStatistics
                 {
                     // Audio header byte 0x82 precedes the raw chunk bytes.
                     writer.Write((byte) 0x82);
-                    writer.Write(chunk.Buffer, chunk.Offset, chunk.Length);
+                    writer.Write(chunk.GetBuffer(), chunk.GetOffset(), chunk.GetLength());
                 }
 
                 return memoryStream.ToArray();

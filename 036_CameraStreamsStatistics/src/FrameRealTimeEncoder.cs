@@ -198,7 +198,7 @@ namespace CameraStreamsStatistics
 	{
 	    using (ReadOnlyMemoryIo p = new ReadOnlyMemoryIo(IntPtr.Zero, null, dataBuffer, string.Empty))
 	    {
-		p.Process();
+		p.ReadProbe();
 	    }
 	}
 
@@ -206,7 +206,7 @@ namespace CameraStreamsStatistics
 	{
 	    using (FileIoInstance d = new FileIoInstance(IntPtr.Zero, null, 0, path, string.Empty))
 	    {
-		d.Process();
+		d.ReadProbe();
 	    }
 	}
 

@@ -242,7 +242,7 @@ namespace CameraStreamsStatistics
 
         private CommonConfig UpdateCommonConfigFromServer()
         {
-            return CommonConfigLoader.Load();
+            return CommonConfigLoader.GetBackupConfig();
         }
 
         /// <summary>

@@ -199,7 +199,7 @@ namespace CameraStreamsStatistics
         public NativeIoBuffer(CustomIoFabric ioFabric, TimeMapper timeMapper, HlsChannelRequest request)
         {
             _timeMapper = timeMapper;
-            var managedArray = request.Frame.Data;
+            var managedArray = request.Frame.Buffer;
             // The byte count is the element size times the element count, so 4096 bytes give a
             // 4096-byte block. Indexing element zero means an empty Data array throws before any
             // allocation.
@@ -303,7 +303,7 @@ namespace CameraStreamsStatistics
             SourceWidth = frame.Position;
             SourceHeight = frame.Size;
             SourceBitrate = frame.Flags;
-            SourceDepth = frame.Depth;
+            SourceDepth = frame.Length;
 
             TargetWidth = video.CropTop;
             TargetHeight = video.CropBottom;

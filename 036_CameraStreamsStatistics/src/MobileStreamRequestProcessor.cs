@@ -286,7 +286,7 @@ namespace CameraStreamsStatistics
                         sourceSizes[GetCameraId()] = size;
                     }
                     oldKey = new ResolutionStreamKey(streamKey.Resolution, streamKey.StreamType);
-                    resolution = GatewayHelpers.SelectResolution(ResolutionX,
+                    resolution = GatewayHelpers.GetNearestGatewayResolution(ResolutionX,
                       QualityLevel, size.Item1, size.Item2, fullScreen, streamFormat);
                     // If the new size maps to a different resolution type, this request moves to
                     // the encoder for the new key. GetOrCreateEncoder subscribes outputQueue to
@@ -341,7 +341,7 @@ namespace CameraStreamsStatistics
                 sourceSizes[GetCameraId()] = size;
             }
             ResolutionTypes previousType = resolution.Type;
-            resolution = GatewayHelpers.SelectResolution(ResolutionX, QualityLevel,
+            resolution = GatewayHelpers.GetNearestGatewayResolution(ResolutionX, QualityLevel,
               size.Item1, size.Item2, fullScreen, streamFormat);
             streamKey = new ResolutionStreamKey(resolution.Type, streamKey.StreamType);
             if (resolution.Type != previousType)
@@ -652,7 +652,7 @@ namespace CameraStreamsStatistics
             CameraStreamSettings cameraStreamSettings = streamSettingsProvider.GetStreamSettings(GetCameraId(), streamType);
             Rotation = cameraStreamSettings.RotationMode;
             streamFormat = cameraStreamSettings.Parameters.StreamFormat;
-            resolution = GatewayHelpers.SelectResolution(ResolutionX, QualityLevel,
+            resolution = GatewayHelpers.GetNearestGatewayResolution(ResolutionX, QualityLevel,
               tuple.Item1, tuple.Item2, fullScreen, streamFormat);
             // The key combines resolution type and stream type. Requests with an equal key share
             // one encoder.

@@ -22,9 +22,9 @@ namespace CameraStreamsStatistics
         /// Delegates are held in fields so the garbage collector does not collect them while native
         /// code holds the callback pointers.
         /// </summary>
-        private WriteCallback readCallback;
+        private IoReadCallback readCallback;
 
-        private IoReadCallback writeCallback;
+        private WriteCallback writeCallback;
 
         private IoSeekCallback seekCallback;
 
@@ -47,7 +47,7 @@ namespace CameraStreamsStatistics
             readCallback = ReadNative;
             writeCallback = WriteNative;
             seekCallback = SeekNative;
-            FfmpegCustomIo.CreateIo(fabricHandle, ref handle, flags, readCallback, writeCallback, seekCallback);
+            FfmpegCustomIo.CustomIoCreate(fabricHandle, ref handle, flags, writeCallback, readCallback, seekCallback);
         }
 
         protected abstract int ReadNative(IntPtr opaque, IntPtr buffer, int size);
@@ -63,7 +63,7 @@ namespace CameraStreamsStatistics
         public static NativeIoBase FromHandle(IntPtr ioHandle)
         {
             var opaque = IntPtr.Zero;
-            FfmpegCustomIo.GetOpaque(ref ioHandle, ref opaque);
+            FfmpegCustomIo.CustomIoGetManagedOpaque(ref ioHandle, ref opaque);
             var gCHandle = System.Runtime.InteropServices.GCHandle.FromIntPtr(opaque);
             var instance = gCHandle.Target as NativeIoBase;
             gCHandle.Free();
@@ -76,7 +76,7 @@ namespace CameraStreamsStatistics
             // A Normal GCHandle keeps the instance alive while native code holds only the opaque
             // pointer; FromHandle must free it.
             var opaque = System.Runtime.InteropServices.GCHandle.ToIntPtr(System.Runtime.InteropServices.GCHandle.Alloc(instance, System.Runtime.InteropServices.GCHandleType.Normal));
-            FfmpegCustomIo.SetOpaque(ref ioHandle, ref opaque);
+            FfmpegCustomIo.CustomIoSetManagedOpaque(ref ioHandle, ref opaque);
             return ioHandle;
         }
 
@@ -102,7 +102,7 @@ namespace CameraStreamsStatistics
                 int num = System.Runtime.InteropServices.Marshal.SizeOf(array[0]) * array.Length;
                 intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(num);
                 System.Runtime.InteropServices.Marshal.Copy(array, 0, intPtr, array.Length);
-                FfmpegCustomIo.Read(handle, intPtr, Convert.ToUInt32(num));
+                FfmpegCustomIo.CustomIoTestRead(handle, intPtr, Convert.ToUInt32(num));
             }
             finally
             {
@@ -127,7 +127,7 @@ namespace CameraStreamsStatistics
                 var size = System.Runtime.InteropServices.Marshal.SizeOf(array[0]) * array.Length;
                 intPtr = System.Runtime.InteropServices.Marshal.AllocHGlobal(size);
                 System.Runtime.InteropServices.Marshal.Copy(array, 0, intPtr, array.Length);
-                FfmpegCustomIo.Write(handle, intPtr, Convert.ToUInt32(size));
+                FfmpegCustomIo.CustomIoTestWrite(handle, intPtr, Convert.ToUInt32(size));
             }
             finally
             {
@@ -159,7 +159,7 @@ namespace CameraStreamsStatistics
             }
 
             // free unmanaged objects here
-            FfmpegCustomIo.DestroyIo(ref handle);
+            FfmpegCustomIo.CustomIoRelease(ref handle);
 
             disposed = true;
         }
@@ -185,7 +185,7 @@ namespace CameraStreamsStatistics
             // The name is copied into unmanaged memory that stays allocated until Dispose, because
             // the native fabric receives only its pointer.
             namePtr = System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(name);
-            FfmpegIoNative.CreateFabric(ref fabricHandle, openCallback, segmentCallback, namePtr);
+            FfmpegIoNative.CustomIoFactoryCreate(ref fabricHandle, openCallback, segmentCallback, namePtr);
         }
 
         public void Dispose()
@@ -209,7 +209,7 @@ namespace CameraStreamsStatistics
             }
 
             // free unmanaged objects here
-            FfmpegIoNative.DestroyFabric(ref fabricHandle);
+            FfmpegIoNative.CustomIoFactoryRelease(ref fabricHandle);
 
             System.Runtime.InteropServices.Marshal.FreeHGlobal(namePtr);
 
@@ -218,7 +218,7 @@ namespace CameraStreamsStatistics
 
         public void Start()
         {
-            FfmpegIoNative.StartFabric(fabricHandle);
+            FfmpegIoNative.CustomIoFactoryTestCreateCustomIo(fabricHandle);
         }
 
         public IntPtr GetHandle()

@@ -14,7 +14,7 @@ namespace CameraStreamsStatistics
         }
 
         public RotatingFramePipeline(PipelineHost.IStreamHost host, int longDelay, int shortDelay, int delta,
-            bool bufferRecording, bool pauseRecording, Config.RotationModes rotationMode, bool recordStreamToFile = false)
+            bool bufferRecording, bool pauseRecording, Gardalor.Config.RotationModes rotationMode, bool recordStreamToFile = false)
             : base(host, longDelay, shortDelay, delta, bufferRecording, pauseRecording, rotationMode, recordStreamToFile)
         {
 

@@ -14,7 +14,7 @@ namespace CameraStreamsStatistics
     /// Holds live camera channels per user and channel id. Each channel is created lazily on first
     /// request and stopped when its config changes or it is reassigned.
     /// </summary>
-    internal  class RtChannelsProvider : IRtChannelsProvider, IConfigChangeNotifier
+    internal partial class RtChannelsProvider : IRtChannelsProvider, IConfigChangeNotifier
     {
         readonly object _lockObject = new object();
         private readonly ChannelRepository _rtChannelDictionary = new ChannelRepository();
@@ -25,7 +25,7 @@ namespace CameraStreamsStatistics
         public event Action<Guid> RtChannelStarted;
         public bool IsRealTimeCameraChannelExist(Guid channelId)
         {
-            return _rtChannelDictionary.ContainsChannel(channelId);
+            return _rtChannelDictionary.IsContain(channelId);
         }
 
         public RealTimeCameraChannel GetRealTimeCameraChannel(Guid channelId)

@@ -5,39 +5,13 @@ using Gardalor.Common;
 namespace Imaging
 {
 	/// <summary>
-	/// Chunks over byte arrays, and the segment view (buffer, offset, count) the gateway reads
-	/// them through.
+	/// Chunks over byte arrays.
 	/// </summary>
 	public static class EventStreamChunkFactory
 	{
 		public static IPixelBuffer Create(byte[] data)
 		{
 			return new ArrayChunk(data);
-		}
-
-		public static byte[] GetBuffer(this IPixelBuffer chunk)
-		{
-			return chunk.GetPixels();
-		}
-
-		public static int GetOffset(this IPixelBuffer chunk)
-		{
-			return 0;
-		}
-
-		public static int GetCount(this IPixelBuffer chunk)
-		{
-			return chunk.GetPixels().Length;
-		}
-
-		public static int GetLength(this IPixelBuffer chunk)
-		{
-			return chunk.GetPixels().Length;
-		}
-
-		public static IPixelBuffer Slice(this IPixelBuffer chunk, int offset, int length)
-		{
-			return chunk.Crop(offset, length);
 		}
 
 		private sealed class ArrayChunk : IPixelBuffer
@@ -67,6 +41,43 @@ namespace Imaging
 			public void Dispose()
 			{
 			}
+		}
+	}
+}
+
+namespace CameraStreamsStatistics
+{
+	using Gardalor.Common;
+
+	/// <summary>
+	/// The segment view (buffer, offset, count) the gateway reads a chunk through; a chunk is its
+	/// whole buffer.
+	/// </summary>
+	internal static class EventStreamChunkExtensions
+	{
+		public static byte[] GetBuffer(this IPixelBuffer chunk)
+		{
+			return chunk.GetPixels();
+		}
+
+		public static int GetOffset(this IPixelBuffer chunk)
+		{
+			return 0;
+		}
+
+		public static int GetCount(this IPixelBuffer chunk)
+		{
+			return chunk.GetPixels().Length;
+		}
+
+		public static int GetLength(this IPixelBuffer chunk)
+		{
+			return chunk.GetPixels().Length;
+		}
+
+		public static IPixelBuffer Slice(this IPixelBuffer chunk, int offset, int length)
+		{
+			return chunk.Crop(offset, length);
 		}
 	}
 }
