@@ -23,6 +23,14 @@ namespace LicenseHost
         public string BranchName { get; }
 
         /// <summary>
+        /// The provider binds itself, so the server can ask the chosen branch for its components.
+        /// </summary>
+        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+        {
+            services.ory5MHSQobW(this);
+        }
+
+        /// <summary>
         /// The branch's component types that are T or derive from it, in the order given.
         /// </summary>
         public IEnumerable<Type> GetTypes<T>()
