@@ -1,23 +1,27 @@
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
-using System.Collections.Generic;
 using Gardalor;
+using Gardalor.ClientServer;
 
 namespace ServerCore
 {
     /// <summary>
-    /// Base of the requests of the binary client protocol: every request carries its caller's credentials.
+    /// Base of the requests of the binary client protocol: every request carries its caller's credentials
+    /// and, when it is sent on to another server, that server's URLs.
     /// </summary>
     [Serializable]
     public class ServerRequest
     {
-        public Guid ChannelId { get; set; }
+        public ServerRequest()
+        {
+        }
+
+        public ServerRequest(ServerUrls serverUrls, AuthInfo authInfo)
+        {
+            ServerUrls = serverUrls;
+            AuthInfo = authInfo;
+        }
+
         public AuthInfo AuthInfo { get; set; }
+        public ServerUrls ServerUrls { get; set; }
     }
 }

@@ -1,19 +1,23 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
-using ServerCore;
+using Gardalor;
+using Gardalor.ClientServer;
 
 namespace ServerCore
 {
+    /// <summary>A request about one object (a channel, a server...), by its id.</summary>
     [Serializable]
     public class SingleObjectRequest : ServerRequest
     {
+        public SingleObjectRequest()
+        {
+        }
+
+        public SingleObjectRequest(ServerUrls serverUrls, Guid objectId, AuthInfo authInfo)
+            : base(serverUrls, authInfo)
+        {
+            ObjectId = objectId;
+        }
+
+        public Guid ObjectId { get; set; }
     }
 }
