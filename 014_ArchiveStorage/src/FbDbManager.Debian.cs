@@ -686,7 +686,7 @@ namespace ArchiveStorage
 
                     if (options.StartTime != null)
                     {
-                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan, options.StartTime.Value);
+                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.BiggerOrEqual, options.StartTime.Value);
                     }
 
                     // Three lower bounds can apply on column 0: StartTime, the archive start time
@@ -696,49 +696,49 @@ namespace ArchiveStorage
                     DateTime? minMaxTimeInDb = GetArchiveStartTime(dbId, logicDriveService, options.SelectedEventTypes.Items);
                     if (minMaxTimeInDb != null)
                     {
-                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan, minMaxTimeInDb.Value);
+                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.BiggerOrEqual, minMaxTimeInDb.Value);
                     }
                     else
                     {
-                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan,
+                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.BiggerOrEqual,
                                               new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc));
                     }
 
                     if (options.FinishTime != null)
                     {
-                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrLessThan, options.FinishTime.Value);
+                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.SmallerOrEqual, options.FinishTime.Value);
                     }
 
-                    ArchiveKeys.ComparisonAppender.AddQueryComparisons(cbEqqUi, 1,
-                                        ArchiveDbDataComparisonTypes.EqualToAnyFromList, options.SelectedChannels);
+                    Gardalor.Common.RawQueryOptionsExtensions.AddSelectionComparisons(cbEqqUi, 1,
+                                        ArchiveDbDataComparisonTypes.Equal, options.SelectedChannels);
 
                     if (!string.IsNullOrEmpty(options.Comment))
                     {
-                        cbEqqUi.AddComparison(2, ArchiveDbDataComparisonTypes.FuzzySearchStr, options.Comment);
+                        cbEqqUi.AddComparison(2, ArchiveDbDataComparisonTypes.Containing, options.Comment);
                     }
 
-                    ArchiveKeys.ComparisonAppender.AddQueryComparisons(cbEqqUi, 4,
-                                        ArchiveDbDataComparisonTypes.EqualToAnyFromList,
+                    Gardalor.Common.RawQueryOptionsExtensions.AddSelectionComparisons(cbEqqUi, 4,
+                                        ArchiveDbDataComparisonTypes.Equal,
                                         options.SelectedInitiatorTypes);
-                    ArchiveKeys.ComparisonAppender.AddQueryComparisons(cbEqqUi, 5,
-                                        ArchiveDbDataComparisonTypes.EqualToAnyFromList, options.SelectedInitiators);
+                    Gardalor.Common.RawQueryOptionsExtensions.AddSelectionComparisons(cbEqqUi, 5,
+                                        ArchiveDbDataComparisonTypes.Equal, options.SelectedInitiators);
 
                     // Under Or, category (3) and event type (7) go into one bracketed group, so
                     // either may match. Otherwise both filters must match.
                     if (options.TypeAndCategoryComparisonType == ComparisonType.Or)
                     {
-                        var cbssGrUi = new ArchiveKeys.ComparisonGroup();
-                        cbssGrUi.AddComparisons(3, ArchiveDbDataComparisonTypes.EqualToAnyFromList, options.SelectedCategories);
-                        cbssGrUi.AddComparisons(7, ArchiveDbDataComparisonTypes.EqualToAnyFromList, options.SelectedEventTypes);
-                        ArchiveKeys.ComparisonAppender.AddBracketedQuery(cbEqqUi, cbssGrUi);
+                        var cbssGrUi = new Gardalor.Common.ComparisonBatch();
+                        cbssGrUi.AddSelection(3, ArchiveDbDataComparisonTypes.Equal, options.SelectedCategories);
+                        cbssGrUi.AddSelection(7, ArchiveDbDataComparisonTypes.Equal, options.SelectedEventTypes);
+                        Gardalor.Common.RawQueryOptionsExtensions.AddComparisons(cbEqqUi, cbssGrUi);
                     }
                     else
                     {
-                        ArchiveKeys.ComparisonAppender.AddQueryComparisons(cbEqqUi, 3,
-                                            ArchiveDbDataComparisonTypes.EqualToAnyFromList,
+                        Gardalor.Common.RawQueryOptionsExtensions.AddSelectionComparisons(cbEqqUi, 3,
+                                            ArchiveDbDataComparisonTypes.Equal,
                                             options.SelectedCategories);
-                        ArchiveKeys.ComparisonAppender.AddQueryComparisons(cbEqqUi, 7,
-                                            ArchiveDbDataComparisonTypes.EqualToAnyFromList, options.SelectedEventTypes);
+                        Gardalor.Common.RawQueryOptionsExtensions.AddSelectionComparisons(cbEqqUi, 7,
+                                            ArchiveDbDataComparisonTypes.Equal, options.SelectedEventTypes);
                     }
 
                     if (options.Limit > 0)
@@ -855,7 +855,7 @@ namespace ArchiveStorage
                     for (int i = 0; i < opts.SelectedChannels.Items.Count; i++)
                     {
                         list.Add(1);
-                        list2.Add(ArchiveDbDataComparisonTypes.EqualToAnyFromList);
+                        list2.Add(ArchiveDbDataComparisonTypes.Equal);
                         list3.Add(opts.SelectedChannels.Items[i]);
                     }
 
@@ -869,30 +869,30 @@ namespace ArchiveStorage
 
                     if (opts.StartTime != null)
                     {
-                        query.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan, opts.StartTime.Value);
+                        query.AddComparison(0, ArchiveDbDataComparisonTypes.BiggerOrEqual, opts.StartTime.Value);
                     }
 
                     DateTime? minMaxTimeInDb = GetArchiveStartTime(srcId, logicDriveService, opts.SelectedChannels.Items);
                     if (minMaxTimeInDb != null)
                     {
-                        query.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan,
+                        query.AddComparison(0, ArchiveDbDataComparisonTypes.BiggerOrEqual,
                                             minMaxTimeInDb.Value);
                     }
                     else
                     {
-                        query.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan,
+                        query.AddComparison(0, ArchiveDbDataComparisonTypes.BiggerOrEqual,
                                             new DateTime(2000, 1, 1, 0, 0, 0, DateTimeKind.Utc));
                     }
 
                     if (opts.FinishTime != null)
                     {
-                        query.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrLessThan, opts.FinishTime.Value);
+                        query.AddComparison(0, ArchiveDbDataComparisonTypes.SmallerOrEqual, opts.FinishTime.Value);
                     }
                     if (string.IsNullOrEmpty(opts.Comment) == false)
                     {
-                        query.AddComparison(2, ArchiveDbDataComparisonTypes.FuzzySearchStr, opts.Comment);
+                        query.AddComparison(2, ArchiveDbDataComparisonTypes.Containing, opts.Comment);
                     }
-                    ArchiveKeys.ComparisonAppender.AddQueryComparisons(query, 3, ArchiveDbDataComparisonTypes.EqualToAnyFromList, opts.SelectedCategories);
+                    Gardalor.Common.RawQueryOptionsExtensions.AddSelectionComparisons(query, 3, ArchiveDbDataComparisonTypes.Equal, opts.SelectedCategories);
                     if (opts.Limit > 0)
                     {
                         query.Limit = opts.Limit;
@@ -1146,14 +1146,14 @@ namespace ArchiveStorage
 
                     if (srcId != Guid.Empty)
                     {
-                        cbEqqUi.AddComparison(1, ArchiveDbDataComparisonTypes.EqualToAnyFromList, srcId);
+                        cbEqqUi.AddComparison(1, ArchiveDbDataComparisonTypes.Equal, srcId);
                     }
                     var chl1 = new List<Guid> {srcId};
 
                     DateTime? minMaxTimeInDb = GetArchiveStartTime(logicalDriveId, logicDriveService, chl1);
                     if (minMaxTimeInDb != null)
                     {
-                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan,
+                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.BiggerOrEqual,
                                               minMaxTimeInDb.Value);
                     }
                     else
@@ -1163,11 +1163,11 @@ namespace ArchiveStorage
 
                     // A second comparison on column 0 takes evtId, alongside the time bound on the
                     // same column.
-                    cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.EqualToArgument, evtId);
+                    cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.Equal, evtId);
 
                     if (isFace)
                     {
-                        cbEqqUi.AddComparison(8, ArchiveDbDataComparisonTypes.EqualToArgument, null);
+                        cbEqqUi.AddComparison(8, ArchiveDbDataComparisonTypes.Equal, null);
                     }
                     cbEqqUi.Limit = 1;
                     using (FbDataReader dr = recOne.SelectWithOptionalFieldsAsCursor(cmd, cbEqqUi))
@@ -1252,14 +1252,14 @@ namespace ArchiveStorage
 
                     if (srcId != Guid.Empty)
                     {
-                        cbEqqUi.AddComparison(1, ArchiveDbDataComparisonTypes.EqualToAnyFromList, srcId);
+                        cbEqqUi.AddComparison(1, ArchiveDbDataComparisonTypes.Equal, srcId);
                     }
 
                     var chls = new List<Guid> {srcId};
                     DateTime? minMaxTimeInDb = GetArchiveStartTime(logicalDriveId, logicDriveService, chls);
                     if (minMaxTimeInDb != null)
                     {
-                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan, minMaxTimeInDb.Value);
+                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.BiggerOrEqual, minMaxTimeInDb.Value);
                     }
                     else
                     {
@@ -1274,9 +1274,9 @@ namespace ArchiveStorage
 
                     cbEqqUi.AddComparison(0,
                                           isForward
-                                              ? ArchiveDbDataComparisonTypes.EqualOrGreaterThan
-                                              : ArchiveDbDataComparisonTypes.EqualOrLessThan, targetTime);
-                    cbEqqUi.AddComparison(4, ArchiveDbDataComparisonTypes.EqualToAnyFromList,
+                                              ? ArchiveDbDataComparisonTypes.BiggerOrEqual
+                                              : ArchiveDbDataComparisonTypes.SmallerOrEqual, targetTime);
+                    cbEqqUi.AddComparison(4, ArchiveDbDataComparisonTypes.Equal,
                                           (int) ftype);
 
                     // The sort direction follows isForward, so the single row returned is the
@@ -1370,14 +1370,14 @@ namespace ArchiveStorage
 
                     if (srcId != Guid.Empty)
                     {
-                        cbEqqUi.AddComparison(1, ArchiveDbDataComparisonTypes.EqualToAnyFromList, srcId);
+                        cbEqqUi.AddComparison(1, ArchiveDbDataComparisonTypes.Equal, srcId);
                     }
 
                     var chls = new List<Guid> {srcId};
                     DateTime? minMaxTimeInDb = GetArchiveStartTime(logicalDriveId, logicDriveService, chls);
                     if (minMaxTimeInDb != null)
                     {
-                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan, minMaxTimeInDb.Value);
+                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.BiggerOrEqual, minMaxTimeInDb.Value);
                     }
                     else
                     {
@@ -1392,9 +1392,9 @@ namespace ArchiveStorage
 
                     cbEqqUi.AddComparison(0,
                                           isForward
-                                              ? ArchiveDbDataComparisonTypes.EqualOrGreaterThan
-                                              : ArchiveDbDataComparisonTypes.EqualOrLessThan, targetTime);
-                    cbEqqUi.AddComparison(4, ArchiveDbDataComparisonTypes.EqualToAnyFromList,
+                                              ? ArchiveDbDataComparisonTypes.BiggerOrEqual
+                                              : ArchiveDbDataComparisonTypes.SmallerOrEqual, targetTime);
+                    cbEqqUi.AddComparison(4, ArchiveDbDataComparisonTypes.Equal,
                                           (int) ftype);
                     cbEqqUi.AddOrderBy(0, isForward);
                     // When limit is zero or less, it is treated as 1.
@@ -1477,14 +1477,14 @@ namespace ArchiveStorage
 
                     if (srcId != Guid.Empty)
                     {
-                        cbEqqUi.AddComparison(1, ArchiveDbDataComparisonTypes.EqualToAnyFromList, srcId);
+                        cbEqqUi.AddComparison(1, ArchiveDbDataComparisonTypes.Equal, srcId);
                     }
 
                     var chls = new List<Guid> {srcId};
                     DateTime? minMaxTimeInDb = GetArchiveStartTime(logicalDriveId, logicDriveService, chls);
                     if (minMaxTimeInDb != null)
                     {
-                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrGreaterThan, minMaxTimeInDb.Value);
+                        cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.BiggerOrEqual, minMaxTimeInDb.Value);
                     }
                     else
                     {
@@ -1499,9 +1499,9 @@ namespace ArchiveStorage
 
                     // The start bound applies to column 5 and the end bound to column 0, so
                     // fragments overlapping the range are selected.
-                    cbEqqUi.AddComparison(5, ArchiveDbDataComparisonTypes.EqualOrGreaterThan,
+                    cbEqqUi.AddComparison(5, ArchiveDbDataComparisonTypes.BiggerOrEqual,
                                           fromTime);
-                    cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.EqualOrLessThan,
+                    cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.SmallerOrEqual,
                                           toTime);
                     cbEqqUi.AddOrderBy(0, true);
 
