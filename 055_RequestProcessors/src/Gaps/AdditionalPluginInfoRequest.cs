@@ -15,7 +15,7 @@ namespace ServerCore
     [Serializable]
     public class AdditionalPluginInfoRequest : ServerRequest
     {
-        public bool PluginId { get; set; }
-        public bool CmdObject { get; set; }
+        public Guid PluginId { get; set; }
+        public object CmdObject { get; set; }
     }
 }

@@ -15,8 +15,8 @@ namespace ServerCore
     [Serializable]
     public class ApplyServerSettingsRequest : ServerRequest
     {
-        public object ServerSettings { get; set; }
-        public bool ServerSettingsSchemaVersion { get; set; }
-        public bool Login { get; set; }
+        public Gardalor.Config.ServerSettings ServerSettings { get; set; }
+        public int ServerSettingsSchemaVersion { get; set; }
+        public string Login { get; set; }
     }
 }

@@ -14,9 +14,9 @@ namespace Gardalor.ClientServer
     [Serializable]
     public class ArchiveDateTimeIntervalsRequest : ServerRequest
     {
-        public bool ChannelIds { get; set; }
-        public object ArchiveType { get; set; }
-        public object FromTime { get; set; }
-        public bool ToTime { get; set; }
+        public List<Guid> ChannelIds { get; set; } = new List<Guid>();
+        public ArchiveTypes ArchiveType { get; set; }
+        public DateTime FromTime { get; set; }
+        public DateTime ToTime { get; set; }
     }
 }

@@ -15,7 +15,7 @@ namespace ServerCore
     {
         public string Name { get; set; }
         public int TotalSize { get; set; }
-        public object FreeSpace { get; set; }
-        public object DriveType { get; set; }
+        public int FreeSpace { get; set; }
+        public System.IO.DriveType DriveType { get; set; }
     }
 }

@@ -17,7 +17,7 @@ namespace ServerCore
     {
         public Guid ChannelId { get; set; }
         public ArchiveFramesReceiverParams ReceiverParams { get; set; }
-        public object MaxBufferedVideoFrames { get; set; }
-        public bool ArchiveType { get; set; }
+        public int MaxBufferedVideoFrames { get; set; }
+        public ArchiveTypes ArchiveType { get; set; }
     }
 }

@@ -15,6 +15,6 @@ namespace ServerCore
     [Serializable]
     public class ArchiveServerInfoRequest : ServerRequest
     {
-        public object ArchiveChannelType { get; set; }
+        public ArchiveChannelType ArchiveChannelType { get; set; }
     }
 }

@@ -16,6 +16,6 @@ namespace ServerCore
     public class AutoUpdateStatusRequest : ServerRequest
     {
         public string ProductTypeVersion { get; set; }
-        public object Is64Bit { get; set; }
+        public bool Is64Bit { get; set; }
     }
 }

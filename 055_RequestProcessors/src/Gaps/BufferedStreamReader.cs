@@ -19,6 +19,12 @@ namespace ServerCore
     /// </summary>
     public abstract class BufferedStreamReader
     {
+        /// <summary>An integer in a header line (lengths).</summary>
+        protected static readonly System.Text.RegularExpressions.Regex intRegEx = new System.Text.RegularExpressions.Regex(@"\d+");
+        /// <summary>A date and time in a header line (timestamps), with optional fraction of a second.</summary>
+        protected static readonly System.Text.RegularExpressions.Regex dateTimeRegEx =
+            new System.Text.RegularExpressions.Regex(@"\d{1,4}[-./]\d{1,2}[-./]\d{1,4}[ T]\d{1,2}:\d{2}:\d{2}(\.\d+)?");
+
         private readonly Stream inputStream;
         private readonly Stopwatch readTimer = new Stopwatch();
 

@@ -14,6 +14,6 @@ namespace ServerCore
     public class CameraRegistrationRequest
     {
         public Guid CameraId { get; set; }
-        public object AnalyticModuleIds { get; set; }
+        public List<Guid> AnalyticModuleIds { get; set; }
     }
 }

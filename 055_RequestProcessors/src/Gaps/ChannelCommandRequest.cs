@@ -15,6 +15,6 @@ namespace ServerCore
     [Serializable]
     public class ChannelCommandRequest : ServerRequest
     {
-        public object ChannelCommand { get; set; }
+        public ChannelCommand ChannelCommand { get; set; }
     }
 }

@@ -18,6 +18,6 @@ namespace Logging
         public bool IsSoundOn { get; set; }
         public bool ArchiveEnabled { get; set; }
         public bool IsSoundRecOn { get; set; }
-        public bool Id { get; set; }
+        public Guid Id { get; set; }
     }
 }

@@ -15,6 +15,6 @@ namespace ServerCore
     [Serializable]
     public class ChannelStatisticsRequest : ServerRequest
     {
-        public bool ChannelId { get; set; }
+        public Guid ChannelId { get; set; }
     }
 }

@@ -13,6 +13,6 @@ namespace Gardalor.ClientServer
 {
     public class CheckCanConfigureCommand
     {
-        public bool AuthInfo { get; set; }
+        public new Gardalor.AuthInfo AuthInfo { get; set; }
     }
 }

@@ -15,6 +15,6 @@ namespace ServerCore
     [Serializable]
     public class DownloadUpdateRequest : ServerRequest
     {
-        public bool UpdateType { get; set; }
+        public UpdateType UpdateType { get; set; }
     }
 }

@@ -13,8 +13,8 @@ namespace ServerCore
 {
     public class FileChunk
     {
-        public object Chunk { get; set; }
+        public byte[] Chunk { get; set; }
         public int FileSize { get; set; }
-        public object Offset { get; set; }
+        public long Offset { get; set; }
     }
 }

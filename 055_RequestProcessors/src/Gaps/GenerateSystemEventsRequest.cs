@@ -15,6 +15,6 @@ namespace ServerCore
     [Serializable]
     public class GenerateSystemEventsRequest : ServerRequest
     {
-        public bool CoreEvents { get; set; }
+        public List<Gardalor.RealTimeFrameProviding.CoreEvent> CoreEvents { get; set; } = new List<Gardalor.RealTimeFrameProviding.CoreEvent>();
     }
 }

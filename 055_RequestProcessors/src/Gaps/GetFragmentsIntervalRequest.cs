@@ -15,10 +15,10 @@ namespace ServerCore
     [Serializable]
     public class GetFragmentsIntervalRequest : ServerRequest
     {
-        public object ToTime { get; set; }
-        public object MaxObjectsNum { get; set; }
-        public bool ArchiveType { get; set; }
+        public DateTime ToTime { get; set; }
+        public int MaxObjectsNum { get; set; }
+        public ArchiveTypes ArchiveType { get; set; }
         public Guid ChannelId { get; set; }
-        public object FromTime { get; set; }
+        public DateTime FromTime { get; set; }
     }
 }

@@ -15,7 +15,7 @@ namespace ServerCore
     [Serializable]
     public class GetFragmentsRudeRequest : ServerRequest
     {
-        public bool QueryTimeUtc { get; set; }
+        public DateTime QueryTimeUtc { get; set; }
         public System.Guid ChannelId { get; set; }
         public ArchiveTypes ArchiveType { get; set; }
         public object MediaType { get; set; }

@@ -13,6 +13,6 @@ namespace ServerCore
 {
     public class IpDevicePackInfo
     {
-        public object Version { get; set; }
+        public Version Version { get; set; }
     }
 }

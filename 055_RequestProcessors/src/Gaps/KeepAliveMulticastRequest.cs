@@ -16,7 +16,7 @@ namespace ServerCore
     public class KeepAliveMulticastRequest : ServerRequest
     {
         public Guid ChannelId { get; set; }
-        public bool StreamType { get; set; }
-        public bool ClientId { get; set; }
+        public StreamTypes StreamType { get; set; }
+        public Guid ClientId { get; set; }
     }
 }

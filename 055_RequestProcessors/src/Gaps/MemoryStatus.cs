@@ -13,6 +13,6 @@ namespace ServerCore
 {
     public class MemoryStatus
     {
-        public object TotalPhysicalMemory { get; set; }
+        public ulong TotalPhysicalMemory { get; set; }
     }
 }

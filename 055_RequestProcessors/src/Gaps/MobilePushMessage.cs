@@ -15,7 +15,7 @@ namespace Gardalor
     {
         public List<MobilePushDeviceInfo> UsersToSend { get; set; }
         public string InitiatorName { get; set; }
-        public object EventType { get; set; }
+        public string EventType { get; set; }
         public Guid ServerId { get; set; }
         public Guid ChannelId { get; set; }
         public string ChannelName { get; set; }

@@ -14,6 +14,6 @@ namespace Gardalor.ClientServer
     [Serializable]
     public class MobilePushRequest : ServerRequest
     {
-        public bool MessagesToSend { get; set; }
+        public List<Gardalor.MobilePush.MobilePushRunnableMessage> MessagesToSend { get; set; } = new List<Gardalor.MobilePush.MobilePushRunnableMessage>();
     }
 }

@@ -15,7 +15,7 @@ namespace RequestProcessors
     public class MotionFragment
     {
         public Guid ChannelId { get; set; }
-        public object StartTimeUtc { get; set; }
+        public DateTime StartTimeUtc { get; set; }
         public DateTime EndTimeUtc { get; set; }
     }
 }

@@ -15,6 +15,6 @@ namespace ServerCore
     [Serializable]
     public class MultipleCommandsRequest : ServerRequest
     {
-        public bool MultipleCommands { get; set; }
+        public List<GenerateEventCommand> MultipleCommands { get; set; } = new List<GenerateEventCommand>();
     }
 }

@@ -16,11 +16,11 @@ namespace ServerCore
         public string ServiceName { get; set; }
         public string MacAddress { get; set; }
         public bool? IsDhcpEnabled { get; set; }
-        public object ConfIpAddresses { get; set; }
-        public object ConfIpSubnets { get; set; }
-        public object ConfDefaultIpGateways { get; set; }
-        public bool ConfDnsServers { get; set; }
+        public List<string> ConfIpAddresses { get; set; } = new List<string>();
+        public List<string> ConfIpSubnets { get; set; } = new List<string>();
+        public List<string> ConfDefaultIpGateways { get; set; } = new List<string>();
+        public List<string> ConfDnsServers { get; set; } = new List<string>();
         public string Description { get; set; }
-        public object IpAddresses { get; set; }
+        public List<string> IpAddresses { get; set; } = new List<string>();
     }
 }

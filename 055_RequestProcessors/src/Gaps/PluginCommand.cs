@@ -13,7 +13,7 @@ namespace Gardalor
 {
     public class PluginCommand
     {
-        public bool ObjectBytes { get; set; }
+        public byte[] ObjectBytes { get; set; }
         public Guid ClientId { get; set; }
         public Guid PluginId { get; set; }
         public List<Guid> ChannelIds { get; set; } = new List<Guid>();

@@ -15,8 +15,8 @@ namespace ServerCore
     [Serializable]
     public class ProxyContiniousInputSoundRequest : ServerRequest
     {
-        public bool ChannelId { get; set; }
+        public Guid ChannelId { get; set; }
         public bool Frame { get; set; }
-        public bool OutputSoundSessionId { get; set; }
+        public Guid OutputSoundSessionId { get; set; }
     }
 }

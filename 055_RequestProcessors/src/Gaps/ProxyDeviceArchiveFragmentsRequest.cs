@@ -15,8 +15,8 @@ namespace ServerCore
     [Serializable]
     public class ProxyDeviceArchiveFragmentsRequest : ServerRequest
     {
-        public bool ChannelId { get; set; }
-        public object EndTime { get; set; }
-        public object StartTime { get; set; }
+        public Guid ChannelId { get; set; }
+        public DateTime EndTime { get; set; }
+        public DateTime StartTime { get; set; }
     }
 }

@@ -15,10 +15,10 @@ namespace ServerCore
     [Serializable]
     public class ProxyDeviceArchiveFramesRequest : ServerRequest
     {
-        public bool ChannelId { get; set; }
-        public object Forward { get; set; }
-        public bool Speed { get; set; }
-        public object StartTime { get; set; }
+        public Guid ChannelId { get; set; }
+        public bool Forward { get; set; }
+        public double Speed { get; set; }
+        public DateTime StartTime { get; set; }
         public object DvrSearchMode { get; set; }
     }
 }

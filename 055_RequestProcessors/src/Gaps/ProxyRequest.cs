@@ -15,9 +15,9 @@ namespace ServerCore
     [Serializable]
     public class ProxyRequest : ServerRequest
     {
-        public bool ChannelId { get; set; }
+        public Guid ChannelId { get; set; }
         public Gardalor.IpDevices.ChannelStreamTypes StreamType { get; set; }
         public bool IsVideo { get; set; }
-        public bool RequesterId { get; set; }
+        public Guid RequesterId { get; set; }
     }
 }

@@ -15,7 +15,7 @@ namespace RequestProcessors
     public class RealTimeCameraChannel
     {
         public SecChannel ChDef { get; set; }
-        public bool ChannelId { get; set; }
+        public Guid ChannelId { get; set; }
         public object CameraService { get; set; }
         public object EventReceiver { get; set; }
     }

@@ -18,7 +18,7 @@ namespace ServerCore
         public bool IsErrorInAllDrivesCorrupted { get; set; }
         public Dictionary<string, string> SubSystemStates { get; set; }
         public DateTime ServerLatestRecordTime { get; set; }
-        public object ArchiveWriteBytesPerSecond { get; set; }
+        public double ArchiveWriteBytesPerSecond { get; set; }
         public string ServerState { get; set; }
         public long TotalArchiveSizeInMb { get; set; }
     }

@@ -14,11 +14,11 @@ namespace ServerCore
     public class ServerInfoEx
     {
         public string IsCloudVersion { get; set; }
-        public object TotalRamBytes { get; set; }
-        public object PerformServerInfo { get; set; }
+        public ulong TotalRamBytes { get; set; }
+        public PerformanceServerInfo PerformServerInfo { get; set; }
         public int CoreNumber { get; set; }
         public string IpDevicePackVersion { get; set; }
-        public object ClockRate { get; set; }
+        public uint ClockRate { get; set; }
         public string ClientUpdateVersion { get; set; }
         public object UsedLicenses { get; set; }
         public Guid ConfigId { get; set; }
@@ -29,10 +29,10 @@ namespace ServerCore
         public bool IsDatabaseUnavailable { get; set; }
         public string ServerName { get; set; }
         public int ServerLatestRecordTime { get; set; }
-        public object TotalArchiveSizeInMb { get; set; }
-        public object ArchiveWriteBytesPerSecond { get; set; }
-        public object ArchiveWriteVideoFramesPerSecond { get; set; }
-        public object ArchiveWriteSoundFramesPerSecond { get; set; }
+        public long TotalArchiveSizeInMb { get; set; }
+        public double ArchiveWriteBytesPerSecond { get; set; }
+        public double ArchiveWriteVideoFramesPerSecond { get; set; }
+        public double ArchiveWriteSoundFramesPerSecond { get; set; }
         public bool IsErrorInFramesSaving { get; set; }
         public bool IsErrorInDbSaving { get; set; }
         public bool IsErrorInAllDrivesCorrupted { get; set; }

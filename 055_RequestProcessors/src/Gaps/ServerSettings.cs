@@ -13,7 +13,7 @@ namespace Gardalor.Config
 {
     public class ServerSettings
     {
-        public bool archiveDrivesList { get; set; }
+        public List<ArchiveDriveSettings> archiveDrivesList { get; set; } = new List<ArchiveDriveSettings>();
         public bool IsClientAutoUpdateEnabled { get; set; }
         public GatewaySettings GatewaySettings { get; set; }
         public bool IsDortevikIntegrationEnabled { get; set; }
@@ -21,8 +21,8 @@ namespace Gardalor.Config
         public bool IsServerRunNotAsSystem { get; set; }
         public int ServerPort { get; set; }
         public Guid VersionId { get; set; }
-        public bool networkDrives { get; set; }
-        public bool SslCertificate { get; set; }
+        public List<NetworkDriveSettings> networkDrives { get; set; } = new List<NetworkDriveSettings>();
+        public SslCertificate SslCertificate { get; set; }
     }
 }
 

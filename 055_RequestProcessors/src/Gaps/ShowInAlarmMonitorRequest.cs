@@ -15,7 +15,7 @@ namespace ServerCore
     [Serializable]
     public class ShowInAlarmMonitorRequest : ServerRequest
     {
-        public bool Msg { get; set; }
+        public string Msg { get; set; }
         public Guid ChId { get; set; }
     }
 }
