@@ -684,7 +684,7 @@ namespace CameraStreamsStatistics
                 // The response stream wraps the HTTP output. Disposing it at the end of the using
                 // block happens before ReleaseResources.
                 using (IResponseStream responseStream =
-                  cameraSource.GetResponseStreamFactory().Create(
+                  cameraSource.GetStreamFactory().CreateStream(
                   GetResponse().GetOutputStream(), IsLocalRequest ? 1 : 3, 0
                 ))
                 {

@@ -188,7 +188,7 @@ namespace CameraStreamsStatistics
 
             using (
                 var data =
-                    cameraSource.GetStreamFactory().CreateResponseStream(
+                    cameraSource.GetStreamFactory().CreateStream(
                         GetResponse().GetOutputStream(), IsLocalRequest ? 1 : 3, 1000)
                 )
             {
