@@ -855,7 +855,7 @@ namespace ArchiveStorage {
 				foreach(var archiveType in archiveTypes) {
 					if(eventRecord != null) {
 						durationLogger.Start();
-						_ = _search.SaveEvent(item.Timestamp, eventRecord, archiveType);
+						_search.SaveEvent(item.Timestamp, eventRecord, archiveType);
 						durationLogger.Stop($"_db.SaveArchiveDbData archiveType = {archiveType}");
 					}
 				}

@@ -488,7 +488,7 @@ namespace ArchiveStorage
             var csFilePath = String.Empty;
             try
             {
-                table.Flush(DateTime.UtcNow);
+                table.SetLastClearedAt(DateTime.UtcNow);
                 if (table.GetFrames().Count < 1)
                 {
                     return true;

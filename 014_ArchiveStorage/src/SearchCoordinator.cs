@@ -71,6 +71,16 @@ namespace ArchiveStorage
             _registry.Register(fdbm);
         }
 
+        /// <summary>
+        /// Whether the last saves into the event databases failed (null: nothing known yet); the
+        /// registry reports success, so its answer is turned round.
+        /// </summary>
+        public bool? GetSaveErrorState()
+        {
+            var saved = _registry.GetSaveResult();
+            return saved.HasValue ? !saved.Value : (bool?)null;
+        }
+
         public void Start()
         {
             _registry.StopAll();

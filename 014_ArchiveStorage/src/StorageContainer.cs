@@ -848,9 +848,9 @@ namespace ArchiveStorage
                 long countOfWrittenBytes; // if for some reason fileWriter opened - close and shorten it
                 manager.FileWriter.GetPosition(out countOfWrittenBytes);
                 SpaceChecker.Trim(manager.FileWriter.Current().Container.FileInitializer.DriveId, countOfWrittenBytes);
-                SetFileStatusAsReading(manager.FileWriter.Current);
+                SetFileStatusAsReading(manager.FileWriter.Current());
                 // The size is changed by minus the number of bytes written.
-                Repository().SetSize(manager.FileWriter.Current, -countOfWrittenBytes);
+                Repository().SetSize(manager.FileWriter.Current(), -countOfWrittenBytes);
             } catch (Exception ex) {
                 ArchiveLogs.ErrorLog.LogException(ex, "Error shortening and closing the file.");
             } finally {

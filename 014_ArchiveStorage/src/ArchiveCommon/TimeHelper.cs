@@ -51,6 +51,8 @@ namespace ArchiveCommon
 
         public static bool IsElapsed(int tick, double intervalMs) => HasElapsed(tick, intervalMs);
 
+        public static bool IsTimeElapsed(ref int tick, double intervalMs) => CheckAndResetInterval(ref tick, intervalMs);
+
         public static bool IsElapsed(ref int tick, double intervalMs) => CheckAndResetInterval(ref tick, intervalMs);
 
         public static bool IsIntervalElapsed(int tick, double intervalMs) => HasElapsed(tick, intervalMs);
