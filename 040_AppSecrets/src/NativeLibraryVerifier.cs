@@ -73,7 +73,7 @@ namespace App.Secrets
         static string GetLibraryPath(string a)
         {
             // Paths resolve against the application directory, not the working directory.
-            return Path.Combine(HostHelpers.AppDirectoryProvider.GetAppDirectory(), a);
+            return Path.Combine(AppServices.AppInfo.GetAppDirectory(), a);
         }
     }
 }
