@@ -15,7 +15,6 @@ namespace ServerCore
     [Serializable]
     public class ArchiveFramesRequest : ServerRequest
     {
-        public Guid ChannelId { get; set; }
         public ArchiveFramesReceiverParams ReceiverParams { get; set; }
         public int MaxBufferedVideoFrames { get; set; }
         public ArchiveTypes ArchiveType { get; set; }

@@ -15,6 +15,5 @@ namespace ServerCore
     [Serializable]
     public class ChannelStatisticsRequest : ServerRequest
     {
-        public Guid ChannelId { get; set; }
     }
 }

@@ -32,6 +32,8 @@ namespace Logging
         public Guid ClientId { get; set; }
         public string ClientIp { get; set; }
         public int ClientPort { get; set; }
+        /// <summary>What network the client reaches the server over (set by the network layer).</summary>
+        public ServerCore.NetworkType NetworkType { get; set; }
         public string ClientAddress => ClientIp;
         public string KYi3fsycUEY => ClientIp;
     }

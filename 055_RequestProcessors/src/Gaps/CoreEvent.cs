@@ -28,7 +28,7 @@ namespace Gardalor.RealTimeFrameProviding
         public DateTime TimestampUtc { get; set; }
         public bool IsSystemEvent => ChannelId == SystemEventId;
 
-        public static CoreEvent CreateChannelEvent(Guid channelId, RawEvent rawEvent, EventInitiator initiator, EventCategories category)
+        public static CoreEvent CreateChannelEvent(Guid channelId, RawEvent rawEvent, EventInitiator initiator, EventCategories category = default(EventCategories))
         {
             return new CoreEvent
             {

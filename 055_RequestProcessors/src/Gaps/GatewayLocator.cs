@@ -1,17 +1,13 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using System;
-
 namespace ServerCore
 {
+    /// <summary>
+    /// Where this server's HTTP gateway answers for a given local address: host and port (the port is
+    /// set by the host from the server settings).
+    /// </summary>
     public class GatewayLocator
     {
+        public int GatewayPort { get; set; } = 8080;
+
+        public string GetGatewayHost(string address) => address + ":" + GatewayPort;
     }
 }

@@ -18,7 +18,6 @@ namespace ServerCore
         public DateTime ToTime { get; set; }
         public int MaxObjectsNum { get; set; }
         public ArchiveTypes ArchiveType { get; set; }
-        public Guid ChannelId { get; set; }
         public DateTime FromTime { get; set; }
     }
 }

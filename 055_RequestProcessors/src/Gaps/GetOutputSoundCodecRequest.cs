@@ -15,6 +15,5 @@ namespace ServerCore
     [Serializable]
     public class GetOutputSoundCodecRequest : ServerRequest
     {
-        public Guid ChannelId { get; set; }
     }
 }

@@ -1,17 +1,10 @@
-using System.Collections.Generic;
 using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using System;
 
 namespace ServerCore
 {
+    /// <summary>The settings of the cameras' streams the server sends on: the multicast port of a stream.</summary>
     public interface ICameraStreamSettingsProvider
     {
+        int GetMulticastPort(StreamTypes streamType);
     }
 }

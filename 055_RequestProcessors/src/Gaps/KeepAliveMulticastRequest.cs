@@ -15,7 +15,6 @@ namespace ServerCore
     [Serializable]
     public class KeepAliveMulticastRequest : ServerRequest
     {
-        public Guid ChannelId { get; set; }
         public StreamTypes StreamType { get; set; }
         public Guid ClientId { get; set; }
     }

@@ -1,17 +1,13 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using System;
-
 namespace ServerCore
 {
+    /// <summary>
+    /// Whether a connection came through the secured (COPS) transport: a secure connection does when the
+    /// server requires it (set by the host from its settings).
+    /// </summary>
     public class NetworkChecker
     {
+        public bool SecureTransportRequired { get; set; }
+
+        public bool IsCopsTransport(bool isSecureConnection) => isSecureConnection && SecureTransportRequired;
     }
 }

@@ -15,7 +15,6 @@ namespace ServerCore
     [Serializable]
     public class ProxyContiniousInputSoundRequest : ServerRequest
     {
-        public Guid ChannelId { get; set; }
         public bool Frame { get; set; }
         public Guid OutputSoundSessionId { get; set; }
     }

@@ -15,7 +15,6 @@ namespace ServerCore
     [Serializable]
     public class ProxyDeviceArchiveFragmentsRequest : ServerRequest
     {
-        public Guid ChannelId { get; set; }
         public DateTime EndTime { get; set; }
         public DateTime StartTime { get; set; }
     }

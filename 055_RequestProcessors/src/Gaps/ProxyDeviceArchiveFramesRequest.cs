@@ -15,7 +15,6 @@ namespace ServerCore
     [Serializable]
     public class ProxyDeviceArchiveFramesRequest : ServerRequest
     {
-        public Guid ChannelId { get; set; }
         public bool Forward { get; set; }
         public double Speed { get; set; }
         public DateTime StartTime { get; set; }

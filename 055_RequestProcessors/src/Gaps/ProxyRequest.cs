@@ -15,7 +15,6 @@ namespace ServerCore
     [Serializable]
     public class ProxyRequest : ServerRequest
     {
-        public Guid ChannelId { get; set; }
         public Gardalor.IpDevices.ChannelStreamTypes StreamType { get; set; }
         public bool IsVideo { get; set; }
         public Guid RequesterId { get; set; }

@@ -13,6 +13,8 @@ namespace Gardalor.Config
 {
     public class SecChannel
     {
+        public bool MulticastEnabled { get; set; }
+        public string MulticastGroup { get; set; }
         public void AddZone(MDZoneDef zone)
         {
             if (Zones == null)

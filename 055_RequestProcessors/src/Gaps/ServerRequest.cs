@@ -23,5 +23,8 @@ namespace ServerCore
 
         public AuthInfo AuthInfo { get; set; }
         public ServerUrls ServerUrls { get; set; }
+
+        /// <summary>The channel the request is about (empty when it is about none).</summary>
+        public Guid ChannelId { get; set; }
     }
 }

@@ -35,6 +35,9 @@ namespace Gardalor.ClientServer
         public AuthInfo AuthInfo { get; private set; }
         public Type RequestType => typeof(TRequest);
 
+        /// <summary>The network the caller is on (local when unknown).</summary>
+        protected NetworkType NetworkType => ClientData?.NetworkType ?? NetworkType.Local;
+
         public void Attach(ClientData clientData, User user, AuthInfo authInfo)
         {
             ClientData = clientData;

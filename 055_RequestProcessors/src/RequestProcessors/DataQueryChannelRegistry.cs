@@ -98,8 +98,8 @@ namespace RequestProcessors
             // Evaluated lazily: the filter runs when the caller enumerates, against the map's
             // contents at that moment.
             return _queues
-                .Where(x => x.Value.ChannelId() == connectionId)
-                .Select(x => new QueryConnectionInfo(x.Key, x.Value.ChannelId(), x.Value.IsRunning()));
+                .Where(x => x.Value.ChannelId == connectionId)
+                .Select(x => new QueryConnectionInfo(x.Key, x.Value.ChannelId, x.Value.IsRunning));
         }
     
         /// <inheritdoc />

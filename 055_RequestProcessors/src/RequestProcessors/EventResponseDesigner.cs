@@ -49,7 +49,7 @@ namespace RequestProcessors
 
                 // Events the converter does not support return false with no log entry, unlike
                 // conversion errors, which are logged.
-                if (!designer.EventTypes.Contains(e.RawEvent.GetType()))
+                if (!designer.EventTypes().Contains(e.RawEvent.GetType()))
                     return false;
 
                 EventDtoBase eventDto = designer.ConvertEvent(e);

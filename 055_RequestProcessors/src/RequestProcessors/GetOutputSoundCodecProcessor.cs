@@ -30,7 +30,7 @@ namespace RequestProcessors
         public GetOutputSoundCodecProcessor(IChannelsConfigReader channelsConfig)
             : base()
         {
-            codecQueue = new DataQueue<OutputSoundCodec>(1, needReNumerate: false, false);
+            codecQueue = new DataQueue<OutputSoundCodec>(1, needFullDecode: false, false);
             channelsConfigReader = channelsConfig;
 
             queueReader = codecQueue;

@@ -13,7 +13,7 @@ namespace RequestProcessors
 		/// Read-only view of devices; the interface changes the set only through Subscribe and
 		/// Unsubscribe.
 		/// </summary>
-		IEnumerable<MobilePushDeviceInfo> Devices { get; }
+		IEnumerable<MobilePushDeviceInfo> Devices();
 
 		/// <summary>
 		/// Interface parameters have no body that could use them, so these three suppressions

@@ -316,7 +316,7 @@ namespace Gardalor.Network.WebSockets
             {
                 // OnClosedAsync always runs last, after the close attempt, whichever way the loop
                 // ended.
-                await OnClosedAsync(_webSocket.CloseStatus(), _webSocket.CloseStatusDescription());
+                await OnClosedAsync(_webSocket.CloseStatus, _webSocket.CloseStatusDescription);
             }
             catch (Exception ex)
             {

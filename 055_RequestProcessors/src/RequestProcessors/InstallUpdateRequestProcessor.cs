@@ -62,7 +62,7 @@ namespace RequestProcessors
             logger = LoggerFactory.d0TR5lCTKu();
             updateSettings = context.UlK521WOfso();
             MaxSentObjects = 5;
-            sendQueue = new DataQueue<object>(32, needReNumerate: false);
+            sendQueue = new DataQueue<object>(32, needFullDecode: false);
             queueReader = sendQueue;
             requestContext = context;
             eventLogger = events;
