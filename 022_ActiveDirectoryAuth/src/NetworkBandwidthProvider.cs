@@ -30,7 +30,8 @@ namespace ActiveDirectoryAuth
 
         public double GetBandwidthMbps(NetworkInterface x)
         {
-            var networkInterfaceStatistics = x.GetIPStatistics();
+            // Mono on Linux implements the interface counters (all protocols) as GetIPv4Statistics only.
+            var networkInterfaceStatistics = x.GetIPv4Statistics();
             var currentDateRecieveSum = networkInterfaceStatistics.BytesReceived;
             var currentDateSendSum = networkInterfaceStatistics.BytesSent;
             // The byte total is divided by 131072 (1024*1024/8), which gives megabits. For

@@ -27,6 +27,7 @@ namespace ActiveDirectoryAuth
 
                 process.StartInfo.FileName = programName;
                 process.StartInfo.Arguments = parameters;
+                Gardalor.Util.ProcessHelper.BeforeStart?.Invoke(process.StartInfo);
 
                 process.Start();
 

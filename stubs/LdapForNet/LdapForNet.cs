@@ -162,7 +162,7 @@ namespace LdapForNet
 				constraints.ServerTimeLimit = (int)search.TimeLimit.TotalSeconds;
 				constraints.BatchSize = 0;
 				constraints.setControls(search.Controls
-					.Select(control => new LdapControl(control.Type, control.IsCritical, (sbyte[])(Array)control.GetValue()))
+					.Select(control => new LdapControl(control.Type, control.IsCritical, Array.ConvertAll(control.GetValue(), b => (sbyte)b)))
 					.ToArray());
 				var attributes = search.Attributes.Count == 0 ? null : search.Attributes.ToArray();
 				var results = connection.Search(search.DistinguishedName, (int)search.Scope, search.Filter, attributes, search.AttributesOnly, constraints);
@@ -192,7 +192,7 @@ namespace LdapForNet
 			var entry = new DirectoryEntry { Dn = ldapEntry.DN };
 			foreach (LdapAttribute attribute in ldapEntry.getAttributeSet())
 			{
-				var values = attribute.ByteValueArray.Cast<sbyte[]>().Select(value => (byte[])(Array)value).ToList();
+				var values = attribute.ByteValueArray.Cast<sbyte[]>().Select(value => Array.ConvertAll(value, b => (byte)b)).ToList();
 				entry.Attributes[attribute.Name] = new DirectoryAttribute(attribute.Name, values);
 			}
 

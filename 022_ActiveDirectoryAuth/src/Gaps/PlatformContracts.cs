@@ -17,6 +17,7 @@ using Gardalor.ActiveDirectory;
 using Gardalor.Config;
 using Gardalor.PlatformDependent;
 using Gardalor.PlatformDependent.PlatformInfo;
+using Gardalor;
 using ActiveDirectoryAuth;
 
 namespace MbC6LMPmWhuqQH9iHviO

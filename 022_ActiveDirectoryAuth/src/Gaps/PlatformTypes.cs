@@ -170,7 +170,7 @@ namespace FPuwtrlniVJtOi8EbWOB
 namespace m7PtxAxH3O98Jrwsbct
 {
 	/// <summary>The platform layer's log: named loggers and the main log.</summary>
-	public static class AppLog
+	internal static class AppLog
 	{
 		private static readonly Abstractions.ComponentLogger Main = new Abstractions.ComponentLogger("Platform");
 
@@ -182,7 +182,7 @@ namespace m7PtxAxH3O98Jrwsbct
 	}
 
 	/// <summary>Logs the errors of one source, each key at most once per interval.</summary>
-	public class ErrorReporter
+	internal class ErrorReporter
 	{
 		private readonly G4EFVDJVMq4VsLsUOiIq.Logger logger;
 		private readonly int intervalMs;
@@ -219,7 +219,7 @@ namespace m7PtxAxH3O98Jrwsbct
 		}
 	}
 
-	public static class LogHelper
+	internal static class LogHelper
 	{
 		public static void YKl2xahDsT(IErrorLogger source, Exception exception, string message)
 		{
@@ -227,19 +227,19 @@ namespace m7PtxAxH3O98Jrwsbct
 		}
 	}
 
-	public static class TimeConverter
+	internal static class TimeConverter
 	{
 		/// <summary>Seconds since 1970-01-01 UTC.</summary>
 		public static long m3oMQ2lXQ9(DateTime utc) => (long)(utc - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
 	}
 
 	/// <summary>Gives the user's password from the credentials (kept as given).</summary>
-	public static class t1BOUcmMRSAwoxRJcON
+	internal static class t1BOUcmMRSAwoxRJcON
 	{
 		public static string MU6mhy6biT(Gardalor.AuthInfo authInfo) => authInfo.Password;
 	}
 
-	public static class ServerConstants
+	internal static class ServerConstants
 	{
 		/// <summary>The server's instance name.</summary>
 		public const string DKDepxfYQ2 = "Gardalor";
@@ -248,7 +248,7 @@ namespace m7PtxAxH3O98Jrwsbct
 		public const string jMMegVDX5I = "Gardalor.Server";
 	}
 
-	public static class AppPaths
+	internal static class AppPaths
 	{
 		/// <summary>The program's folder.</summary>
 		public static string OxsA2qekox() => AppDomain.CurrentDomain.BaseDirectory;
@@ -376,7 +376,10 @@ namespace m7PtxAxH3O98Jrwsbct
 		public string SslCertPath { get; set; }
 		public string SslCertKeyPath { get; set; }
 	}
+}
 
+namespace Gardalor
+{
 	public class NetworkAdapterInfo
 	{
 		public string Description { get; set; }
@@ -411,7 +414,7 @@ namespace Gardalor.Util
 	}
 
 	/// <summary>Runs programs without a window, optionally waiting and reading their output.</summary>
-	public static class ProcessHelper
+	internal static class ProcessHelper
 	{
 		/// <summary>Called with each start info before the program starts (may change it).</summary>
 		public static Action<ProcessStartInfo> BeforeStart;
@@ -466,7 +469,7 @@ namespace Gardalor.Util
 		}
 	}
 
-	public static class DriveHelper
+	internal static class DriveHelper
 	{
 		/// <summary>Whether the drive answers as ready within the timeout.</summary>
 		public static bool utW3C2Jp5qs(DriveInfo drive, int timeoutMs)

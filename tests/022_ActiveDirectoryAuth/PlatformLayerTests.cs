@@ -1,0 +1,236 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using ActiveDirectoryAuth;
+using Gardalor;
+using Gardalor.ActiveDirectory;
+using Gardalor.ActiveDirectory.Exceptions;
+using Gardalor.Config;
+using Gardalor.PlatformDependent.Daemon.Exceptions;
+using Gardalor.PlatformDependent.HardwareDiskDrive.Exceptions;
+using Gardalor.Util;
+using m7PtxAxH3O98Jrwsbct;
+using Xunit;
+
+namespace Tests.ActiveDirectoryAuth
+{
+    /// <summary>
+    /// The Linux platform layer (022). One class, so the tests that swap the program runner run one at a time.
+    /// Commands that would change this machine are recorded and run as a harmless program instead.
+    /// </summary>
+    public class PlatformLayerTests : IDisposable
+    {
+        private readonly List<string> commands = new List<string>();
+
+        public void Dispose() => ProcessHelper.BeforeStart = null;
+
+        /// <summary>Records each command line; programs not named in <paramref name="allowed"/> run as `echo` with the same arguments.</summary>
+        private void Intercept(params string[] allowed)
+        {
+            ProcessHelper.BeforeStart = startInfo =>
+            {
+                lock (commands)
+                    commands.Add(startInfo.FileName + " " + startInfo.Arguments);
+                if (!allowed.Contains(startInfo.FileName))
+                    startInfo.FileName = "echo";
+            };
+        }
+
+        // Job 1: directory login against the test directory (slapd on 127.0.0.1:3389, started by .ci/run).
+        [Fact]
+        public void DirectoryLoginFindsTheUserAndTheGroupByItsSid()
+        {
+            DebugParams.Instance.DebugServerParams.ActiveDirectoryParams = new DebugActiveDirectoryParams
+            {
+                Host = "127.0.0.1", Port = 3389, DomainDistinguishedName = "dc=example,dc=org"
+            };
+            const string alice = "cn=alice,dc=example,dc=org";
+
+            var session = new AuthenticatedSession(new AuthInfo { UserName = alice, Password = "alice-pw" });
+
+            Assert.Equal("S-1-5-21-1-2-3-1001", session.GetCurrentUser().ObjectSid);
+            var guests = new ActiveDirectoryGroup("guests", "", "S-1-5-21-1-2-3-2002");
+            var blocked = new ActiveDirectoryGroup("operators", "", "S-1-5-21-1-2-3-2001") { IsBlocked = true };
+            var operators = new ActiveDirectoryGroup("operators", "", "S-1-5-21-1-2-3-2001");
+            Assert.Same(operators, session.FindMatchingUser(new List<User> { guests, blocked, operators }));
+            Assert.Null(session.FindMatchingUser(new List<User> { guests, blocked }));
+
+            Assert.Throws<WrongCredentialsActiveDirectoryException>(() => new AuthenticatedSession(new AuthInfo { UserName = alice, Password = "wrong" }));
+        }
+
+        // Job 2: metrics sampled from /proc.
+        [Fact]
+        public void PerformanceProviderSamplesProcessAndMemory()
+        {
+            var provider = new PerformanceProviderFactory().CreateProvider();
+            var deadline = DateTime.UtcNow.AddSeconds(10);
+            while (provider.GetSharedLoad() == null && DateTime.UtcNow < deadline)
+                Thread.Sleep(100);
+
+            var shared = provider.GetSharedLoad();
+            Assert.True(shared.TotalMemoryBytes > 0 && shared.FreeMemoryBytes > 0 && shared.FreeMemoryBytes <= shared.TotalMemoryBytes);
+            Assert.True(provider.GetProcessSample().PrivateMemoryKb > 0);
+            Assert.NotNull(provider.GetNetworkLoads());
+            ((IDisposable)provider).Dispose();
+        }
+
+        // Job 3: disks from fdisk output, on a loop-device image only; nothing else is formatted or mounted.
+        [Fact]
+        public void DiskManagerListsTheLoopImageAndRefusesUnknownDisks()
+        {
+            var image = Path.Combine(Path.GetTempPath(), "gardalor-disk-" + Guid.NewGuid().ToString("N") + ".img");
+            File.WriteAllBytes(image, new byte[0]);
+            Run("truncate", "-s 32M " + image);
+            Run("parted", "-s " + image + " mklabel msdos mkpart primary ext4 1MiB 100%");
+            var loop = Run("losetup", "-f --show " + image).Trim();
+            try
+            {
+                Intercept("fdisk", "parted", "blkid", "df");
+                var manager = new DiskManager();
+
+                var disk = manager.GetDrives().Single(d => d.Name == loop);
+                Assert.Contains(Run("blkid", "-s PTUUID -o value " + loop).Trim(), disk.Id);
+                Assert.Equal(loop + "p1", disk.Partitions.Single().Name);
+
+                Assert.Throws<HardwareDiskDriveFormatException>(() => manager.FormatDrive("/dev/gardalor-none", CancellationToken.None));
+                Assert.DoesNotContain(commands, c => c.StartsWith("mkfs") || c.StartsWith("mount"));
+            }
+            finally
+            {
+                ProcessHelper.BeforeStart = null;
+                Run("losetup", "-d " + loop);
+                File.Delete(image);
+            }
+        }
+
+        // Job 4: the nginx front end's config file (a temp file named by NGINX_CONFIG_FILE).
+        [Fact]
+        public void NginxServiceRewritesPortsAndCertificateEntries()
+        {
+            var file = Path.GetTempFileName();
+            Environment.SetEnvironmentVariable("NGINX_CONFIG_FILE", file);
+            try
+            {
+                Intercept();
+                new NginxConfigFile().Save(new VolumeRecord(80, 443, 8080, 8081, "", "", Guid.Empty));
+                var nginx = new NginxService();
+
+                nginx.UpdatePorts(new PortsUpdateRequest(81, 8443));
+                nginx.RemoveEntry(9000);
+                nginx.SelectEntry(9001);
+                nginx.ProcessEntry(8443, new NameValuePair("/tmp/a.crt", "/tmp/a.key"));
+
+                var saved = new NginxConfigFile().Load();
+                Assert.Equal(new[] { 81, 8443, 9000, 9001 }, new[] { saved.MajorNumber(), saved.MinorNumber(), saved.StartSector(), saved.EndSector() });
+                Assert.Contains("ssl_certificate /tmp/a.crt;", File.ReadAllText(file));
+                Assert.True(nginx.IsSecureConnection(new Dictionary<string, string> { { "NginxSecureConnection", saved.UniqueId().ToString() } }));
+                Assert.False(nginx.IsSecureConnection(new Dictionary<string, string> { { "NginxSecureConnection", Guid.NewGuid().ToString() } }));
+                Assert.Equal(4, commands.Count(c => c == "systemctl restart nginx"));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("NGINX_CONFIG_FILE", null);
+                File.Delete(file);
+            }
+        }
+
+        // Job 5: OS control, checked by the command lines it builds (run as echo).
+        [Fact]
+        public void OsControlBuildsTheCommandLines()
+        {
+            Intercept();
+
+            Assert.True(new IptablesPortOpener().OpenTcpPort(8080, "Cam"));
+            Assert.False(new IptablesPortOpener().OpenUdpPort(8080, "-bad"));
+            new PowerController().Reboot();
+            new SystemClockSetter().SetSystemTime(new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc));
+
+            Assert.Equal(new[]
+            {
+                "iptables -L", "iptables -N CamMacroscop", "iptables -A INPUT -j CamMacroscop", "iptables -A OUTPUT -j CamMacroscop",
+                "iptables -A CamMacroscop -p tcp -m multiport --dports 8080 -j ACCEPT", "bash -c reboot", "date +%s -s @1577836800"
+            }, commands);
+
+            if (File.ReadAllText("/proc/cpuinfo").Contains("cpu MHz"))
+                Assert.True(new CpuInfoProvider().GetCpuFrequency() > 0);
+            else
+                Assert.Throws<global::Gardalor.PlatformDependent.SystemDeviceInfo.Exceptions.CpuInfoException>(() => new CpuInfoProvider().GetCpuFrequency());
+        }
+
+        // Job 6: the console daemon starts; an unknown service's status is an error.
+        [Fact]
+        public void ConsoleDaemonRaisesStarted()
+        {
+            var services = new WindowsServiceProvider();
+            var daemon = services.CreateDaemon(new ConnectionInfo());
+            var started = new ManualResetEventSlim();
+            daemon.Started += (sender, args) => started.Set();
+
+            new Thread(daemon.Start) { IsBackground = true }.Start();
+
+            Assert.True(started.Wait(5000));
+            Assert.Throws<DaemonNotFoundException>(() => services.GetServiceStatus("gardalor-no-such-service"));
+        }
+
+        // Job 7: the database password from the file DB_CONFIG names.
+        [Fact]
+        public void FirebirdPasswordComesFromDbConfig()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, "ISC_USER=\"SYSDBA\"\nISC_PASSWORD=\"s3cret\"\n");
+            try
+            {
+                var provider = new FirebirdPasswordProvider();
+                Environment.SetEnvironmentVariable("DB_CONFIG", file);
+                Assert.True(provider.YE25HyEof4D(out var password));
+                Assert.Equal("s3cret", password);
+
+                Environment.SetEnvironmentVariable("DB_CONFIG", file + ".missing");
+                Assert.False(provider.YE25HyEof4D(out password));
+                Assert.Equal(string.Empty, password);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("DB_CONFIG", null);
+                File.Delete(file);
+            }
+        }
+
+        // Job 8: a timer's ticks run on the dispatcher host's single thread.
+        [Fact]
+        public void TimerTicksRunOnTheDispatcherThread()
+        {
+            var host = new DispatcherHostFactory().CreateHost();
+            var ticks = new List<int>();
+            var twoTicks = new CountdownEvent(2);
+            ITimer timer = null;
+            timer = ((ITimerFactory)new TimerFactory()).CreateTimer(TimeSpan.FromMilliseconds(50), null, (sender, args) =>
+            {
+                Assert.IsType<DispatcherSynchronizationContext>(SynchronizationContext.Current);
+                ticks.Add(Thread.CurrentThread.ManagedThreadId);
+                if (twoTicks.CurrentCount > 0)
+                    twoTicks.Signal();
+            }, host);
+
+            Assert.True(twoTicks.Wait(5000));
+            timer.Stop();
+            host.Dispose();
+            Assert.Single(ticks.Distinct());
+            Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, ticks[0]);
+        }
+
+        private static string Run(string program, string arguments)
+        {
+            using (var process = Process.Start(new ProcessStartInfo(program, arguments) { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                var output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                Assert.Equal(0, process.ExitCode);
+                return output;
+            }
+        }
+    }
+}
