@@ -26,7 +26,7 @@ namespace CameraStreamsStatistics
         public ArchiveEventsRequestProcessor(RequestContext httpWebSocketRequest, IAuthorizator authorizator, IChannelsConfigReader channelsConfigReader, IEventArchive archiveIndexerRegistry) : base(httpWebSocketRequest, authorizator, channelsConfigReader)
         {
             _archiveIndexerRegistry = archiveIndexerRegistry;
-            _serializer = new EventDtoMapper();
+            _serializer = new LiveEventDtoConverter();
         }
 
         protected override void AfterConstruct()
@@ -156,10 +156,10 @@ namespace CameraStreamsStatistics
                 var type = item.RawEvent.GetType();
                 // Events whose raw type the mapper cannot convert are skipped silently rather than
                 // failing the whole response.
-                if (!_serializer.GetSupportedTypes().Contains(type)) 
+                if (!_serializer.EventTypes().Contains(type)) 
                     continue;
            
-                var dto = _serializer.ToDto(item);
+                var dto = _serializer.ConvertEvent(item);
                 var params2 = new EventResponseParams()
                 {
                     EventName = dto.EventName,
@@ -176,7 +176,7 @@ namespace CameraStreamsStatistics
         private const string Field_EndTime = "endtime";
         private const string Field_SearchLimit = "searchlimit";
 
-        private readonly EventDtoMapper _serializer;
+        private readonly LiveEventDtoConverter _serializer;
         private readonly IEventArchive _archiveIndexerRegistry;
         /// <summary>
         /// The defaults here are overwritten by RecvParameters before any search runs.
