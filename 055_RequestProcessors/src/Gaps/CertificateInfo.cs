@@ -1,17 +1,14 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
 
 namespace ServerCore
 {
+    /// <summary>What a certificate says: its name (subject), issuer and validity.</summary>
+    [Serializable]
     public class CertificateInfo
     {
+        public string Name { get; set; }
+        public string Issuer { get; set; }
+        public DateTime ValidFrom { get; set; }
+        public DateTime ValidTo { get; set; }
     }
 }

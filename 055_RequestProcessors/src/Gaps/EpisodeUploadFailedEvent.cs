@@ -1,18 +1,18 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
+using Gardalor.ArchiveEpisodes;
+using Gardalor.RealTimeFrameProviding;
 
 namespace ServerCore
 {
+    /// <summary>An archive episode could not be uploaded to the long-term archive: why.</summary>
     [Serializable]
-    public class EpisodeUploadFailedEvent : Gardalor.RealTimeFrameProviding.RawEvent
+    public class EpisodeUploadFailedEvent : RawEvent
     {
+        public EpisodeUploadFailedEvent(ArchiveEpisodeUploadStatus status)
+        {
+            Status = status;
+        }
+
+        public ArchiveEpisodeUploadStatus Status { get; }
     }
 }

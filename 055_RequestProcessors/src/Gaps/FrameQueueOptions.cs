@@ -1,17 +1,16 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
 using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using System;
 
 namespace ServerCore
 {
-    public class FrameQueueOptions
+    /// <summary>A bounded frame queue for one reader (oldest frames dropped when full); the second value is kept for a blocking wait, in frames.</summary>
+    public class FrameQueueOptions : DataQueue<FrameRef>
     {
+        public FrameQueueOptions(int capacity, int waitFrames)
+            : base(capacity)
+        {
+            WaitFrames = waitFrames;
+        }
+
+        public int WaitFrames { get; }
     }
 }

@@ -103,6 +103,7 @@ namespace ServerCore
         public static string Serialize(object value) => JsonConvert.SerializeObject(value);
         public static string Serialize(object value, bool indented) => JsonConvert.SerializeObject(value, indented ? Formatting.Indented : Formatting.None);
         public static string ToJson(object value) => Serialize(value);
+        public static string IYdut7ZDsC(object value) => Serialize(value);
         public static T Deserialize<T>(string json) => JsonConvert.DeserializeObject<T>(json);
         public static T FromJsonTo<T>(string json) => Deserialize<T>(json);
     }

@@ -1,17 +1,10 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
 
 namespace ServerCore
 {
-    public interface IExportClient
+    /// <summary>An archive export job runner: starts a job with its settings; disposing stops it.</summary>
+    public interface IExportClient : IDisposable
     {
+        void StartExport(ExportJobSettings jobSettings);
     }
 }

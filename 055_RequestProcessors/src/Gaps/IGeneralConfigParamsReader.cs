@@ -1,22 +1,14 @@
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
 using System;
-using System.Collections.Generic;
 
 namespace Gardalor.ClientServer
 {
+    /// <summary>The general values of the server's config: whether there is one, its id, revision, time and server name.</summary>
     public interface IGeneralConfigParamsReader
     {
-        bool ConfigExists { get; set; }
-        bool TimeStamp { get; set; }
-        Guid Id { get; set; }
-        Guid RevId { get; set; }
-        string Name { get; set; }
+        bool ConfigExists { get; }
+        Guid Id { get; }
+        Guid RevId { get; }
+        DateTime TimeStamp { get; }
+        string Name { get; }
     }
 }

@@ -1,18 +1,21 @@
-using System.Collections.Generic;
-using Gardalor;
 using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
-using System;
 
 namespace Gardalor.ConfigProviding
 {
+    /// <summary>The shared config as one kind of client needs it (by the priority of its use).</summary>
     public interface ISingleUserConfigProvider
     {
+        CommonConfig GetSingleUserConfig(Gardalor.ClientServer.ClientsConfigPriority priority);
+    }
+}
+
+namespace Gardalor.ClientServer
+{
+    /// <summary>What a client reads the config for (events are served before the rest).</summary>
+    public enum ClientsConfigPriority
+    {
+        Event,
+        Configuration,
+        View
     }
 }

@@ -1,17 +1,11 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
 
 namespace ServerCore
 {
+    /// <summary>Receives the frames of channels for the subscribers it feeds; a channel can leave.</summary>
     public interface ISubject
     {
+        void OnNext(object frame);
+        void UnregisterChannel(Guid channelId);
     }
 }

@@ -11,8 +11,18 @@ using System.Collections.Generic;
 
 namespace Gardalor.Config
 {
+    [Serializable]
     public class MDZoneDef
     {
+        public MDZoneDef()
+        {
+        }
+
+        public MDZoneDef(Guid zoneId)
+        {
+            ZoneId = zoneId;
+        }
+
         public string Name { get; set; }
         public float MinObjWidth { get; set; }
         public float MinObjHeight { get; set; }

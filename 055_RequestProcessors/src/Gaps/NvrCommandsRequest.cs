@@ -1,22 +1,22 @@
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
-using System.Collections.Generic;
-using ServerCore;
 
 namespace ServerCore
 {
+    /// <summary>A command to the recorder itself: restart, shut down, or install a licence (Bytes).</summary>
     [Serializable]
     public class NvrCommandsRequest : ServerRequest
     {
-        public NvrCommandsRequest CommandType1 { get; set; }
-        public object CommandType { get; set; }
+        public enum CommandType
+        {
+            GracefullyRestart,
+            GracefullyShutdown,
+            ForcedRestart,
+            InstallLicence
+        }
+
+        public CommandType CommandType1 { get; set; }
+
+        /// <summary>The licence file for InstallLicence.</summary>
         public byte[] Bytes { get; set; }
     }
 }

@@ -176,6 +176,7 @@ namespace ServerCore
         public ServerRequestInfo GetRequest() => Request;
         public ResponseWrapper GetResponse() => Response;
         public Stream GetRequestStream() => Request.InputStream;
+        public Stream GetInputStream() => Request.InputStream;
         public string RawUrl => Request.RawUrl;
         /// <summary>The request's headers.</summary>
         public NameValueCollection HttpParameters => Request.Headers;

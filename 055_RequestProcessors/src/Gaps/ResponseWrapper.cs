@@ -61,6 +61,25 @@ namespace ServerCore
         public Stream GetResponseStream() => body;
 
         public void UseChunkedResponse(bool chunked) => SendChunked = chunked;
+        public void SetCloseAfterResponse(bool close) => KeepAlive = !close;
+        public void SetHeaderValue(string name, string value) => Headers[name] = value;
+
+        /// <summary>Allows any origin, method and header (CORS).</summary>
+        public void SetEnableCors(bool enable)
+        {
+            if (!enable)
+                return;
+            Headers["Access-Control-Allow-Origin"] = "*";
+            Headers["Access-Control-Allow-Methods"] = "*";
+            Headers["Access-Control-Allow-Headers"] = "*";
+        }
+
+        /// <summary>The body's content type (e.g. application/json), UTF-8.</summary>
+        public void SetResponseFormat(string contentType)
+        {
+            ContentType = contentType;
+            ContentEncoding = Encoding.UTF8;
+        }
         public void SendChunkedInternal(bool chunked) => SendChunked = chunked;
         public void SetHeaderIn(bool keepAlive) => KeepAlive = keepAlive;
         public void AddHeaders(string name, string value) => Headers[name] = value;

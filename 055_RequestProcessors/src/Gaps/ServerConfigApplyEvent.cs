@@ -1,18 +1,17 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
+using Gardalor.RealTimeFrameProviding;
 
 namespace ServerCore
 {
+    /// <summary>The server settings were applied, from the given client host.</summary>
     [Serializable]
-    public class ServerConfigApplyEvent : Gardalor.RealTimeFrameProviding.RawEvent
+    public class ServerConfigApplyEvent : RawEvent
     {
+        public ServerConfigApplyEvent(string clientHost)
+        {
+            ClientHost = clientHost;
+        }
+
+        public string ClientHost { get; }
     }
 }

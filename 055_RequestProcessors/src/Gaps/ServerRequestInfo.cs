@@ -10,6 +10,7 @@ using Logging;
 using System;
 using System.Collections.Specialized;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Web;
 
@@ -51,6 +52,23 @@ namespace ServerCore
         public Guid SessionId { get; }
 
         public string GetRawUrl() => RawUrl;
+        public string GetHttpMethod() => HttpMethod;
+
+        /// <summary>The media types of the Accept header, in order.</summary>
+        public string[] GetAcceptTypes() =>
+            (Headers["Accept"] ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries)
+                .Select(t => t.Split(';')[0].Trim()).ToArray();
+
+        /// <summary>The request body's encoding (charset of Content-Type), UTF-8 when none is given.</summary>
+        public System.Text.Encoding GetContentEncoding()
+        {
+            var contentType = Headers["Content-Type"] ?? string.Empty;
+            var i = contentType.IndexOf("charset=", StringComparison.OrdinalIgnoreCase);
+            if (i < 0)
+                return System.Text.Encoding.UTF8;
+            try { return System.Text.Encoding.GetEncoding(contentType.Substring(i + 8).Trim().Trim('"')); }
+            catch (ArgumentException) { return System.Text.Encoding.UTF8; }
+        }
         public string UriToString() => url.ToString();
         public Stream GetInputStream() => InputStream;
         public Stream GetRequestStream() => InputStream;

@@ -23,11 +23,37 @@ namespace Gardalor.Config
         public Guid VersionId { get; set; }
         public List<NetworkDriveSettings> networkDrives { get; set; } = new List<NetworkDriveSettings>();
         public SslCertificate SslCertificate { get; set; }
+        public RtspServerSettings RtspServerSettings { get; set; } = new RtspServerSettings();
+
+        /// <summary>
+        /// The settings of a new server: HTTP on 8080, RTSP on 554, gateway and proxy allowed, no drives yet.
+        /// The processor count is kept for the analytics load limits the settings carry.
+        /// </summary>
+        public static ServerSettings GetDefaultServerSettings(int processorCount)
+        {
+            return new ServerSettings
+            {
+                ServerPort = 8080,
+                VersionId = Guid.NewGuid(),
+                GatewaySettings = new GatewaySettings(),
+                RtspServerSettings = new RtspServerSettings { Port = 554 },
+                ProcessorCount = processorCount
+            };
+        }
+
+        public int ProcessorCount { get; set; }
     }
 }
 
 namespace ServerCore
 {
+    /// <summary>The server's RTSP server: its port.</summary>
+    [Serializable]
+    public class RtspServerSettings
+    {
+        public int Port { get; set; } = 554;
+    }
+
     /// <summary>Whether clients may reach cameras through this server's gateway or proxy.</summary>
     [Serializable]
     public class GatewaySettings

@@ -1,18 +1,19 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
+using Gardalor.RealTimeFrameProviding;
 
 namespace ServerCore
 {
+    /// <summary>The server's SSL certificate was replaced: the machine and the new certificate's name.</summary>
     [Serializable]
-    public class SslCertificateChangedEvent : Gardalor.RealTimeFrameProviding.RawEvent
+    public class SslCertificateChangedEvent : RawEvent
     {
+        public SslCertificateChangedEvent(string machineName, string certificateName)
+        {
+            MachineName = machineName;
+            CertificateName = certificateName;
+        }
+
+        public string MachineName { get; }
+        public string CertificateName { get; }
     }
 }

@@ -1,21 +1,29 @@
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using System;
-using System.Collections.Generic;
-
 namespace ServerCore
 {
+    /// <summary>
+    /// One stream of a channel as the statistics see it: whether it is configured, its bitrate, and whether
+    /// its video and sound are alive and watched. An existing stream that is not alive is in error.
+    /// </summary>
     public class StreamStatus
     {
-        public bool IsErrorOnSound { get; set; }
-        public bool IsErrorOnVideo { get; set; }
-        public bool IsSoundHasAnySubscribers { get; set; }
-        public bool IsVideoHasAnySubscribers { get; set; }
+        public StreamStatus(bool exist, double bitrateMBPerSec, bool isVideoStreamAlive, bool videoHasAnySubscribers,
+            bool isAudioStreamAlive, bool soundHasAnySubscribers)
+        {
+            Exist = exist;
+            BitrateMBPerSec = bitrateMBPerSec;
+            IsVideoStreamAlive = isVideoStreamAlive;
+            IsVideoHasAnySubscribers = videoHasAnySubscribers;
+            IsAudioStreamAlive = isAudioStreamAlive;
+            IsSoundHasAnySubscribers = soundHasAnySubscribers;
+        }
+
+        public bool Exist { get; }
+        public double BitrateMBPerSec { get; }
+        public bool IsVideoStreamAlive { get; }
+        public bool IsAudioStreamAlive { get; }
+        public bool IsVideoHasAnySubscribers { get; }
+        public bool IsSoundHasAnySubscribers { get; }
+        public bool IsErrorOnVideo => Exist && IsVideoHasAnySubscribers && !IsVideoStreamAlive;
+        public bool IsErrorOnSound => Exist && IsSoundHasAnySubscribers && !IsAudioStreamAlive;
     }
 }

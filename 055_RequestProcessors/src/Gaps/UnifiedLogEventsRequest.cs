@@ -15,6 +15,6 @@ namespace ServerCore
     [Serializable]
     public class UnifiedLogEventsRequest : ServerRequest
     {
-        public object Options { get; set; }
+        public Gardalor.Archiving.FindUnifiedLogEventsOptions Options { get; set; }
     }
 }

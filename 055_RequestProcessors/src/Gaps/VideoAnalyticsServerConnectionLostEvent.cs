@@ -1,18 +1,17 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
+using Gardalor.RealTimeFrameProviding;
 
 namespace ServerCore
 {
+    /// <summary>The channel's remote analytics server link changed (raised on the channel).</summary>
     [Serializable]
-    public class VideoAnalyticsServerConnectionLostEvent : Gardalor.RealTimeFrameProviding.RawEvent
+    public class VideoAnalyticsServerConnectionLostEvent : RawEvent
     {
+        public VideoAnalyticsServerConnectionLostEvent(Guid channelId)
+        {
+            ChannelId = channelId;
+        }
+
+        public Guid ChannelId { get; }
     }
 }

@@ -40,7 +40,7 @@ namespace RequestProcessors
             // An empty channel list still enqueues one empty list.
             foreach(var guid in c.ChannelIds)
             {
-                var archType = new ArchiveQuery(c.ArchiveType, Gardalor.NewArchive.MediaTypes.VideoMedia, guid);
+                var archType = new ArchiveQuery(c.ArchiveType, Gardalor.NewArchive.MediaTypes.Video, guid);
                 // Each reader is disposed before the next channel is opened, so at most one is
                 // open at a time.
                 using(var rdr = archReader.OpenReader(archType))

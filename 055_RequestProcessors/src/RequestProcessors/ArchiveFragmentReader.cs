@@ -32,7 +32,7 @@ namespace RequestProcessors
                     videoFragments = null;
                 }
 
-                using (var dbAccessor = archiveManager.OpenReader(new ArchiveQuery(archiveType, MediaTypes.Live, channleId)))
+                using (var dbAccessor = archiveManager.OpenReader(new ArchiveQuery(archiveType, MediaTypes.Frames, channleId)))
                 {
                     var dbFragments = dbAccessor.FindFragments(fromTimeUtc, toTimeUtc);
 
@@ -48,7 +48,7 @@ namespace RequestProcessors
 
                     foreach (RecordFragment rf in dbFragments)
                     {
-                        result1[k] = new VideoFragment(channleId, new FrameLink(channleId, rf.FromTimeUtc), new FrameLink(channleId, rf.ToTimeUtc), rf.FragmentType);
+                        result1[k] = new VideoFragment(channleId, new FrameLink(channleId, rf.FromTimeUtc, null), new FrameLink(channleId, rf.ToTimeUtc, null), rf.FragmentType);
                         k++;
                     }
 
@@ -74,13 +74,13 @@ namespace RequestProcessors
         public static IEnumerable<VideoFragment> EnumerateArchiveFragments(Guid channleId, DateTime fromTimeUtc, DateTime toTimeUtc)
         {
 
-            using (var dbAccessor = AddressEncoder.GetArchiveService().OpenReader(new ArchiveQuery(ArchiveTypes.MetadataOnFiles, MediaTypes.Live, channleId)))
+            using (var dbAccessor = AddressEncoder.GetArchiveService().OpenReader(new ArchiveQuery(ArchiveTypes.MetadataOnFiles, MediaTypes.Frames, channleId)))
             {
                 // The intervals are mapped with a lazy Select, so the mapping of each fragment
                 // runs only when the caller enumerates the result.
                 var dbFragments = dbAccessor.GetRecordedIntervals(fromTimeUtc, toTimeUtc);
 
-                return dbFragments.Select(videoFragment => new VideoFragment(channleId, new FrameLink(channleId, videoFragment.StartArchiveDateTime), new FrameLink(channleId, videoFragment.EndArchiveDateTime)));
+                return dbFragments.Select(videoFragment => new VideoFragment(channleId, new FrameLink(channleId, videoFragment.StartArchiveDateTime, null), new FrameLink(channleId, videoFragment.EndArchiveDateTime, null)));
             }
         }
     }

@@ -45,7 +45,7 @@ namespace RequestProcessors
             searcher.SetResultHandler((searchId, notification) => OnSearchResult(notification));
             // The search always runs forward from the start time.
             searcher.StartSearch(true, 1.0, false, true, 32,
-                ServerCore.NetworkAddressHelper.LocalAddress, SearchTypes.Forward, start, false, false, false);
+                ServerCore.NetworkAddressHelper.LocalAddress, SearchTypes.AfterTime, start, false, false, false);
         }
 
         public async Task<bool> MoveNextAsync()
@@ -153,7 +153,7 @@ namespace RequestProcessors
 
             // Starts again from the original start time, not from the last frame delivered.
             searcher.StartSearch(true, 1.0, false, true, 32,
-                ServerCore.NetworkAddressHelper.LocalAddress, SearchTypes.Forward, startTime, false, false, false);
+                ServerCore.NetworkAddressHelper.LocalAddress, SearchTypes.AfterTime, startTime, false, false, false);
         }
     }
 }

@@ -100,7 +100,7 @@ namespace RequestProcessors
 
         public VideoStreamFormats GetVideoFormats(ChannelInfo2 c, StreamTypes d)
         {
-            var result = VideoStreamFormats.MJpeg;
+            var result = VideoStreamFormats.MJPEG;
             // Only SecChannel carries per-stream settings; other channels report MJpeg.
             if (!(c is SecChannel dvrChannel))
             {

@@ -8,6 +8,7 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
+using DirectoryHelper = ServerCore.DirectoryHelper;
 using AppPaths = ServerCore.AppPaths;
 using Result = Gardalor.ClientServer.CheckLogicDriveRequest.CheckLogicDriveAnswerResult;
 

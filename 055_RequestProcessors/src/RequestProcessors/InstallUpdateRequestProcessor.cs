@@ -11,6 +11,7 @@ using Gardalor.Config;
 using Gardalor.ClientServer;
 using Gardalor.Util;
 
+using DirectoryHelper = ServerCore.DirectoryHelper;
 using UpdaterConstants = AppServices.UpdaterConstants;
 namespace RequestProcessors
 {

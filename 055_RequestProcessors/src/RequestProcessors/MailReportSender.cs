@@ -73,7 +73,7 @@ namespace RequestProcessors
             // source list.
             switch (type)
             {
-                case ScheduledReportType.HtmlTableReport:
+                case ScheduledReportType.Table:
                     // Each report type must come with its matching result class; a mismatch throws
                     // instead of sending a partial message.
                     if (!(reportResult is HtmlTableReportResult htmlTableReportResult))
@@ -82,21 +82,21 @@ namespace RequestProcessors
                     AddHtmlTableParts(htmlTableReportResult.HtmlFormattedStrings, list);
                     break;
 
-                case ScheduledReportType.ChartReport:
+                case ScheduledReportType.Chart:
                     if (!(reportResult is ChartReportResult chartReportResult))
                         throw new InvalidCastException(
                             $"Recieved {reportResult.GetType()} when expected {nameof(ChartReportResult)}");
                     AddChartParts(chartReportResult, list);
                     break;
 
-                case ScheduledReportType.CsvReport:
+                case ScheduledReportType.Csv:
                     if (!(reportResult is CsvReportResult csvReportResult))
                         throw new InvalidCastException(
                             $"Recieved {reportResult.GetType()} when expected {nameof(CsvReportResult)}");
                     AddCsvAttachments(csvReportResult.CsvReports, list);
                     break;
 
-                case ScheduledReportType.XlsxReport:
+                case ScheduledReportType.Xlsx:
                     if (!(reportResult is XlsxReportResult xlsxReportResult))
                         throw new InvalidCastException(
                             $"Recieved {reportResult.GetType()} when expected {nameof(XlsxReportResult)}");

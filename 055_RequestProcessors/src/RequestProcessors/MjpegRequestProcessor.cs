@@ -194,7 +194,7 @@ namespace RequestProcessors
                 archiveSearcher.SetFrameCallback(OnArchiveFrameReceived);
                 // Speeds of 2 or more pass true in the argument next to the start time, tying that
                 // search option to playback speed.
-                archiveSearcher.StartSearch(true, _realSpeed, true, false, NetworkAddressHelper.MtsQuery, startTimeUtc, _realSpeed >= 2, false, false, SearchTypes.Default);
+                archiveSearcher.StartSearch(true, _realSpeed, true, false, NetworkAddressHelper.MtsQuery, startTimeUtc, _realSpeed >= 2, false, false, SearchTypes.Auto);
 
 
             }

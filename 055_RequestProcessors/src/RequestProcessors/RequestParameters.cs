@@ -123,15 +123,15 @@ namespace RequestProcessors
 				}
 				if (string.Compare(streamTypeParam, "alternative", StringComparison.InvariantCultureIgnoreCase) == 0)
 				{
-					rtspChannelUrl.SetStreamType(Gardalor.StreamTypes.AltStream);
+					rtspChannelUrl.SetStreamType(Gardalor.StreamTypes.Alternative);
 				}
 				if (string.Compare(streamTypeParam, "secondalternative", StringComparison.InvariantCultureIgnoreCase) == 0)
 				{
-					rtspChannelUrl.SetStreamType(Gardalor.StreamTypes.Second);
+					rtspChannelUrl.SetStreamType(Gardalor.StreamTypes.Alternative);
 				}
 				if (string.Compare(streamTypeParam, "thirdalternative", StringComparison.InvariantCultureIgnoreCase) == 0)
 				{
-					rtspChannelUrl.SetStreamType(Gardalor.StreamTypes.Third);
+					rtspChannelUrl.SetStreamType(Gardalor.StreamTypes.SecondAlternative);
 				}
 			}
 		}

@@ -76,8 +76,8 @@ namespace RequestProcessors
         }
       }
 
-      var resultBytes = SerializationHelper.TrySerialize(results);
-      var wrapperBytes = SerializationHelper.TrySerialize(new LargePayloadWrapper((resultBytes.Length + PieceSizeInBytes - 1) / PieceSizeInBytes));
+      var resultBytes = SerializationHelper.Serialize(results);
+      var wrapperBytes = SerializationHelper.Serialize(new LargePayloadWrapper((resultBytes.Length + PieceSizeInBytes - 1) / PieceSizeInBytes));
 
       using (var stream = requestContext.iyF5pYJOeV8().IGJ5Hd0HXT8(MethodResultType.OutputStream, 5, 0))
       {

@@ -180,7 +180,7 @@ namespace RequestProcessors
             // track, and PLAY must present that same id.
             if (lastRtpSessionId == null)
             {
-                lastRtpSessionId = RandomNumberGenerator.GetInt32(int.MaxValue);
+                lastRtpSessionId = ServerCore.SecureRandom.GetInt32(int.MaxValue);
             }
 
             var configuredMediaTrack = new TrackChannels(mediaTrack, cmd.RtpPort, cmd.RtcpPort);

@@ -45,11 +45,11 @@ namespace RequestProcessors
             // A report type that is not listed here writes nothing and logs nothing.
             switch (ScheduledReportResult.ReportType)
             {
-                case ScheduledReportType.CSV:
+                case ScheduledReportType.Csv:
                     await GetCsvFileStreams(filePath, cancellationToken);
                     break;
 
-                case ScheduledReportType.Html:
+                case ScheduledReportType.Table:
                     await GetHtmlTableFileStream(filePath, cancellationToken);
                     break;
 
@@ -57,7 +57,7 @@ namespace RequestProcessors
                     await GetHtmlChartFileStream(filePath, cancellationToken);
                     break;
 
-                case ScheduledReportType.XLSX:
+                case ScheduledReportType.Xlsx:
                     await GetXlsxFileStream(filePath, cancellationToken);
                     break;
             }

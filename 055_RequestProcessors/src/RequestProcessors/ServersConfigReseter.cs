@@ -12,6 +12,7 @@ using Gardalor.Util;
 using Gardalor.VideoAnalyticsServer;
 using ServerCore;
 
+using DirectoryHelper = ServerCore.DirectoryHelper;
 using AppPaths = ServerCore.AppPaths;
 namespace RequestProcessors
 {

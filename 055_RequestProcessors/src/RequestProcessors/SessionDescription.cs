@@ -125,13 +125,13 @@ namespace RequestProcessors
 			var videoFormat = channelsReader.GetVideoFormats(channelInfo, channelParameters.GetStreamType());
 			switch (videoFormat)
 			{
-				case VideoStreamFormats.Mjpeg:
+				case VideoStreamFormats.MJPEG:
 					videoStream = new MjpegTrack("trackID=0");
 					break;
 				case VideoStreamFormats.H264:
 					videoStream = new H264Track("trackID=0", null, null);
 					break;
-				case VideoStreamFormats.H265:
+				case VideoStreamFormats.Hevc:
 					videoStream = new H265Track();
 					break;
 				// For an unknown format the session is still returned, but with no tracks at all,

@@ -7,5 +7,6 @@ namespace Gardalor.ArchiveEpisodes
     {
         RetryLater,
         EpisodeReadyForUpload,
+        Empty,
     }
 }
