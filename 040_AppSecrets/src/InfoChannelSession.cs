@@ -194,9 +194,11 @@ namespace App.Secrets
             if (minutePos == hourPos) minutePos++;
 
             int seed = ServerController.GetTimeSeed(keyTime);
-            // 61 entries of 4 bytes, 244 bytes in all. This is the same size as the key block in
-            // the licence file.
+            // 61 entries of 4 bytes, 244 bytes in all: the licence file's key block as decrypted,
+            // with StartTime its time. Until a licence has been decrypted every entry stays 0, so
+            // the allowance is 0.
             int[] keyValues = new int[61];
+            if (InfoChannelRequestProcessor.SharedKey != null)
             using (BinaryReader reader = new BinaryReader(new MemoryStream(InfoChannelRequestProcessor.SharedKey)))
             {
                 for (int i = 0; i < keyValues.Length; i++)
@@ -640,6 +642,11 @@ namespace App.Secrets
 
                                 keyBlock = ((MemoryStream)keyWriter.BaseStream).ToArray();
                             }
+
+                            // The re-encoded block and its time are the shared key the info channels check
+                            // their client allowance against.
+                            InfoChannelRequestProcessor.SharedKey = (byte[])keyBlock.Clone();
+                            InfoChannelRequestProcessor.StartTime = licenseTime;
 
                             // Encrypting the key block with the hardware key
                             BlockCipher.sCdf5OUuSMX(keyHandle, Guardant.GrdAlgNum.GSII64, keyBlock, Guardant.GrdAM.CFB + Guardant.GrdAM.Encrypt, BitConverter.GetBytes(licenseTime.ToFileTimeUtc()));
