@@ -45,7 +45,7 @@ namespace FrameDecoding
             // Blocks until a command arrives; timeout and cancellation surface as exceptions to
             // the caller.
             byte[] requestBytes = ReadCommandBytes(cancellationToken);
-            CommandRequest request = serializer.Deserialize(requestBytes);
+            CommandRequest request = (CommandRequest)serializer.Deserialize(requestBytes);
             CommandResponse response = commandHandler.HandleRequest(request);
             byte[] responseBytes = serializer.Serialize(response);
             resultsWriter.WriteBuffer(responseBytes, 0, responseBytes.Length, timeoutMs, cancellationToken);

@@ -61,7 +61,7 @@ readonly CommandSerializer serializer = new CommandSerializer();
            }
        }
        
-       public CommandResponse Execute(Command command)
+       public CommandResponse Execute(CommandRequest command)
        {
            if(command == null)
            {
@@ -81,7 +81,7 @@ throw new ArgumentNullException("command");
            
        }
 
-       CommandResponse ExecuteCore(Command command)
+       CommandResponse ExecuteCore(CommandRequest command)
        {
            try
            {
@@ -103,9 +103,9 @@ throw new ArgumentNullException("command");
                    {
                        using(var accessor = stream.GetFrameData())
                        {
-                           r = serializer.Deserialize(NativeBufferExtensions.ToByteArray(accessor));
+                           r = (CommandResponse)serializer.Deserialize(NativeBufferExtensions.ToByteArray(accessor));
                            
-                           if(r.GetCommandId() == command.GetId())
+                           if(r.GetCommandId() == command.GetRequestId())
                            {
                                results = r;
                                break;
@@ -137,7 +137,7 @@ throw new ArgumentNullException("command");
        
        
        
-       CommandResponse ExecuteLocked(Command command)
+       CommandResponse ExecuteLocked(CommandRequest command)
        {
            // The "Global\" prefix makes the mutex visible across sessions, and naming it after the
            // server id serializes every client of that one server.

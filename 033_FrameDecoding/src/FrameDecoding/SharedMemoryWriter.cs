@@ -17,6 +17,9 @@ namespace FrameDecoding
         private readonly object _lock = new object();
         private int _streamState = 1;
 
+        /// <summary>Marks a slot taken by this writer and not yet published.</summary>
+        private static readonly byte[] WritingMarker = new byte[1] { 2 };
+
         public SharedMemoryWriter(
             string prefix,
             int slotSize,
@@ -53,6 +56,34 @@ namespace FrameDecoding
             // Incremented outside the lock, so concurrent calls to WriteBuffer can write the same
             // stamp.
             _streamState += 1;
+        }
+
+        /// <summary>
+        /// Takes a free slot for a frame of the given size; the frame is published to readers with
+        /// the next stamp when its last view is disposed.
+        /// </summary>
+        public IReferencedFrame AcquireFrame(int size, int timeoutMS, CancellationToken ct)
+        {
+            ThrowIfDisposed();
+            if (size > _sm.GetSlotDataSize())
+            {
+                throw new ArgumentOutOfRangeException("size");
+            }
+
+            var i = FindWritebleSlot(timeoutMS, ct);
+            int sequence;
+            lock (_lock)
+            {
+                using (_semaphore.Rent(timeoutMS))
+                {
+                    MarshalUtil.WriteInt32(size, _sm.GetSlotPointer(i));
+                }
+                sequence = _streamState;
+                _streamState += 1;
+            }
+
+            var layout = new FrameSlotLayout(_semaphore, _sm.GetSlotPointer(i) + 4, size, _sm.GetSlotPointer(i));
+            return new FrameSlotView(layout, new SessionReference(Reserve(timeoutMS, sequence, i)));
         }
 
         private Action Reserve(int timeoutMS, int sequence, int slotNo)
@@ -106,6 +137,10 @@ namespace FrameDecoding
                     {
                         _sm.CheckStatus();
                         index = FindFreeSlotWithNewState();
+                        if (index != -1)
+                        {
+                            MarshalUtil.WriteBytes(WritingMarker, _sm.GetSlotStateMarkerPointer(index));
+                        }
                     }
                 }
 

@@ -35,9 +35,9 @@ namespace Contracts
     /// <summary>Reports errors of the decoders to the log; the Safe form never rethrows.</summary>
     public static class ErrorReporter
     {
-        public static Abstractions.ComponentLogger GetLogger(string name)
+        public static Logger GetLogger(string name)
         {
-            return AppServices.Logger.GetLogger(name);
+            return new Logger(name);
         }
 
         public static void SafeThrowException(Exception e, string message)
@@ -69,6 +69,16 @@ namespace SupportServices
         public static void LogMessage(string message)
         {
             Contracts.ErrorReporter.GetLogger("ErrorDecoder").Warn(message);
+        }
+
+        public static void WriteException(Exception e, string message)
+        {
+            LogException(e, message);
+        }
+
+        public static void WriteMessage(string message)
+        {
+            LogMessage(message);
         }
     }
 
