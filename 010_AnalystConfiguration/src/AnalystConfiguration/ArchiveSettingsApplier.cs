@@ -119,5 +119,11 @@ namespace AnalystConfiguration
         }
 
 
+    
+        /// <summary>The channel's archive settings as the REST channel description shows them.</summary>
+        public Gardalor.ClientServer.Rest.Channels.JsonObjects.RestArchiveSettings ToArchiveSettings(SecChannel channel)
+        {
+            return new RequestProcessors.ArchiveSettingsMapper().ToRestArchiveSettings(channel);
+        }
     }
 }

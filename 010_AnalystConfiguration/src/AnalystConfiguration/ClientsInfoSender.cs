@@ -1,6 +1,7 @@
 namespace AnalystConfiguration
 {
     using System;
+    using Gardalor.Monitoring;
     using System.Collections.Concurrent;
     using System.Collections.Generic;
     using System.Linq;

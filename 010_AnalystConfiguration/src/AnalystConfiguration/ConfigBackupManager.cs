@@ -31,7 +31,7 @@ namespace AnalystConfiguration
 
         public void SaveServerData(string name, byte[] data)
         {
-            _store.SaveFileBytes(name, data);
+            _store.KeepPlanFile(name, data);
         }
 
         public void SaveVideowallConfig(VideowallConfig config)

@@ -7,11 +7,11 @@ namespace AnalystConfiguration
 	internal class ConfigLoadTask
 	{
 		public Guid Id => _id;
-	    public Gardalor.AuthInfo AuthInfo => _authInfo;
-	    public string Name => _name;
-	    public ManualResetEvent LoadedSignal => _loadedSignal;
-	    public DateTime CreatedUtc => _createdUtc;
-	    public CommonConfig Config => _config;
+	    public Gardalor.AuthInfo AuthInfo() => _authInfo;
+	    public string Name() => _name;
+	    public ManualResetEvent LoadedSignal() => _loadedSignal;
+	    public DateTime CreatedUtc() => _createdUtc;
+	    public CommonConfig U3boAnwdZA3() => _config;
 	    public Exception error;
 
         private readonly Guid _id = Guid.NewGuid();

@@ -260,8 +260,8 @@ namespace AnalystConfiguration
             // The backup data is deserialized twice. One copy is saved as the common config, and a
             // separate copy is cut down to this server's single-server config.
             byte[] clientConfig = storageLocationService.CreateStorageSession().GetConfigBytes();
-            CommonConfig commonConfig = ConfigSerializer.Deserialize(clientConfig);
-            var singleServerConfig = CommonConfigExtensions.ToSingleServerConfig(ConfigSerializer.Deserialize(clientConfig), staticServerId);
+            CommonConfig commonConfig = AppEnvironment.ConfigSerializer.Deserialize(clientConfig);
+            var singleServerConfig = CommonConfigExtensions.ToSingleServerConfig(AppEnvironment.ConfigSerializer.Deserialize(clientConfig), staticServerId);
 
             multiServerBackuper.SaveCommonConfig(commonConfig);
             clientsConfigGetter.LoadAuthCertificate(clientConfig);

@@ -1,4 +1,5 @@
 using CommonTools.DataQueue;
+using Gardalor.ClientServer.RemoteClientControl;
 using System;
 using Gardalor;
 using Gardalor.ClientServer;

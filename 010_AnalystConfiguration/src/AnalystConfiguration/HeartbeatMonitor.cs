@@ -11,14 +11,14 @@ namespace AnalystConfiguration
     /// </summary>
     class HeartbeatMonitor
     {
-        readonly ConfigValidator configValidator;
+        readonly IConfigValidator configValidator;
         readonly AppSettings appSettings;
         readonly IStorageConnector storageConnector;
         readonly IConfigDataProvider configDataProvider;
         internal HeartbeatMonitor(
                 AppSettings settings,
                 IStorageConnector connector,
-                ConfigValidator validator,
+                IConfigValidator validator,
                 IConfigDataProvider dataProvider)
         {
             this.appSettings = settings;

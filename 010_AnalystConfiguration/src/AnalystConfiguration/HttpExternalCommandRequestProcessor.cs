@@ -263,7 +263,7 @@ namespace AnalystConfiguration
 			{
 				var monitorDiscoveryServerStarter = new RemoteCommandDispatcher(_serverProvidingService,
 					_dataStorageMasterSimple);
-				var commandExecutionResult = monitorDiscoveryServerStarter.ExecuteRemoteCommand(request.ClientSideProcessor, _dataStorageMaster,
+				var commandExecutionResult = monitorDiscoveryServerStarter.ExecuteRemoteCommand((RemoteCommandProcessor)request.ClientSideProcessor, _dataStorageMaster,
 					request.AuthInfo);
 				_dataQueue.Enqueue(commandExecutionResult);
 			}

@@ -51,7 +51,7 @@ namespace AnalystConfiguration
         public override object Get( CommonConfig commonConfig )
         {
             MonitoringInfo monitoringInfo = commonConfig.MonitoringInfo;
-            return _monitoringInfoHandler.GetMonitoringInfo( monitoringInfo );
+            return _monitoringInfoHandler.GetMonitoringDescription( monitoringInfo );
         }
 
         /// <summary>

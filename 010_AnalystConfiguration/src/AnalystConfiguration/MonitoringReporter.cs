@@ -73,7 +73,7 @@ namespace AnalystConfiguration
 		
 		private static string BuildNetworkUrl(string url)
 		{
-			NetworkProtocol networkProtocolFromUrl = UrlHelper.GetNetworkProtocolFromUrl(url);
+			NetworkProtocol networkProtocolFromUrl = string.Equals(UrlHelper.GetNetworkProtocolFromUrl(url), "https", StringComparison.OrdinalIgnoreCase) ? NetworkProtocol.Https : NetworkProtocol.Http;
 			string hostFromUrl = UrlHelper.GetHostFromUrl(url);
 			int portFromUrl = UrlHelper.GetPortFromUrl(url, 8889);
 			return AppEnvironment.PortAddressFormatter.FormatAddress(hostFromUrl, portFromUrl, networkProtocolFromUrl);

@@ -76,7 +76,7 @@ namespace AnalystConfiguration {
 				LineEndY = alertSettings.Points[1].Y,
 				CountingMethod = alertSettings.PCMethod == PeopleCountingMethod.Single
 					? RestPeopleCounterCountingMethod.SinglePeople
-					: RestPeopleCounterCountingMethod.MassPeople,
+					: RestPeopleCounterCountingMethod.MultiplePeople,
 				CountingInversedDirection = !alertSettings.IsFirstDirectionEnter_PeopleCounting,
 				PeopleCountingVariant = alertSettings.PCVariant,
 				Sensitivity = alertSettings.OFSensitivity,
@@ -232,7 +232,7 @@ namespace AnalystConfiguration {
 
 				if (restSettings.IntervalInHours != null)
 				{
-					settings.CountingPeriodType = _periodMapper.GetCountingPeriodType(restSettings.IntervalInHours.Value);
+					settings.CountingPeriodType = _periodMapper.FromHour(restSettings.IntervalInHours.Value);
 				}
 			}
 

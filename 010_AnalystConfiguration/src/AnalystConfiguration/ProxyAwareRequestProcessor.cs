@@ -1,3 +1,4 @@
+using Gardalor.ConfigProviding.Requests.Server.ArchiveInfo;
 using System;
 using System.IO;
 using Gardalor;
@@ -68,7 +69,7 @@ namespace AnalystConfiguration
                 else if (request is MultipleObjectsRequest || request is SingleObjectRequest)
                     processor = new ProxyServerStreamedRequestProcessor();
                 else if (request is CommandRequest)
-                    processor = new ProxyServerCommandRequestProcessor();
+                    processor = new ProxyServerCommandProcessor();
                 else
                     return null;
                 var requestProcessorParams = new StreamedRequestParams(clientData, stream, connection, securitySettings, session, networkType, streamedRequest)

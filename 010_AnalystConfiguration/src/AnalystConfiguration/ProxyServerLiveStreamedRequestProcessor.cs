@@ -1,6 +1,8 @@
 namespace AnalystConfiguration
 {
+    using Gardalor.ConfigProviding.Requests.Server.ArchiveInfo;
     using System;
+    using FrameRef = Gardalor.RealTimeFrameProviding.FrameRef;
     using System.Collections.Generic;
     using Common;
     using CommonTools.DataQueue;

@@ -1,4 +1,6 @@
 using System;
+using Gardalor.ClientServer.RemoteClientControl.Processors;
+using Gardalor.ConfigProviding.Requests.ConfigWriter;
 using Gardalor;
 using Gardalor.ClientServer;
 using Gardalor.ConfigProviding;

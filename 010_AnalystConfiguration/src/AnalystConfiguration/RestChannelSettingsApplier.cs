@@ -667,5 +667,26 @@ namespace AnalystConfiguration
                 throw new RestConfigurationBrokenException($"At least one stream for the {CameraStreamRole.Archive} must be specified");
             }
         }
+    
+        /// <summary>The channel's connection settings as the REST channel description shows them.</summary>
+        public RestConnectionSettings ToConnectionSettings(SecChannel c)
+        {
+            return new RestConnectionSettings
+            {
+                Hostname = c.Ip,
+                IsSecureConnectionEnabled = c.IsSecureConnectionEnabled,
+                Login = c.Login,
+                Password = c.Password,
+                ModelId = c.DevTypeId,
+                SoundReceivingEnabled = c.IsSoundOn,
+                PtzEnabled = c.IsPTZ,
+                Ipv6Enabled = c.IsIpv6Enabled,
+                MultiChannelServerEnabled = c.IsMultiChannelServer,
+                MultiChannelServerChannelNum = c.ChannelNum,
+                IoProcessingEnabled = c.IsIOProcessingOn,
+                SoundTransmittingEnabled = c.IsTransmitSoundOn,
+                SoundVolume = c.SoundVolume
+            };
+        }
     }
 }

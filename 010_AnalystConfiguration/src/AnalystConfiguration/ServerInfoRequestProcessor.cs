@@ -1,3 +1,4 @@
+using Gardalor.ClientServer.RemoteClientControl.Processors;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,3 +1,4 @@
+using Gardalor.ClientServer.Videowall;
 using System;
 using System.Linq;
 using AccessRules;

@@ -486,7 +486,7 @@ namespace AnalystConfiguration
         {
             _logMember.Info($"The preservation of the plan is initiated: {id}");
             GetCommonConfig();
-            _sqlConnectionFactory.SavePlanImageData(id.ToString(), stream);
+            _sqlConnectionFactory.KeepPlanFile(id.ToString(), stream);
         }
 
         public void UpdateVideowallConfig(VideowallConfig videowallConfig)
@@ -703,7 +703,7 @@ namespace AnalystConfiguration
                 // save can be refused if another save changes the revision first.
                 Task.Run(() =>
                 {
-                    var serversToMonitoring = MonitoringServerExtensions.CreateListOfServersToMonitoring(commonConfig);
+                    var serversToMonitoring = MonitoringServerExtensions.GetMonitorServersToAdd(commonConfig);
                     if (serversToMonitoring == null || serversToMonitoring.Count == 0)
                     {
                         return;
@@ -788,7 +788,7 @@ namespace AnalystConfiguration
             lock (_activateStorageLocker)
             {
                 _logMember.Info("Deactivable EHK.");
-                _sqlConnectionFactory.SetStorageStatus(StorageStatus.NonActive);
+                _sqlConnectionFactory.KeepStorageStatus(StorageStatus.NonActive);
             }
             _sqlConnectionFactory.ClearAllStorage();
         }
@@ -829,7 +829,7 @@ namespace AnalystConfiguration
                 else
                 {
                     _logMember.Info("Activate the ECC.");
-                    _sqlConnectionFactory.SetStorageStatus(StorageStatus.Active);
+                    _sqlConnectionFactory.KeepStorageStatus(StorageStatus.Active);
 
                     ActivateStorageWithConfigFromFileBackup();
                 }
@@ -876,7 +876,7 @@ namespace AnalystConfiguration
                 AppEnvironment.ErrorLog.LogToFileAndEventLogIfFirstOccurs(e, "EXK: Error when creating a storage");
                 lock (_activateStorageLocker)
                 {
-                    _sqlConnectionFactory.SetStorageStatus(StorageStatus.NonActive);                    
+                    _sqlConnectionFactory.KeepStorageStatus(StorageStatus.NonActive);                    
                 }
                 throw new ConfigStorageCreationException("Could not create a storage configuration storage.", e);
             }

@@ -5,7 +5,7 @@ namespace Gardalor.ActiveDirectory
 {
     [Serializable]
 
-    public class ActiveDirectoryGroup
+    public class ActiveDirectoryGroup : Gardalor.Config.User
     {
     }
 }

@@ -5,7 +5,7 @@ namespace Gardalor.ActiveDirectory
 {
     [Serializable]
 
-    public class ActiveDirectoryUser
+    public class ActiveDirectoryUser : Gardalor.Config.User
     {
         // <gen>
         public string FullUserName { get; set; }

@@ -8,8 +8,8 @@ namespace AccessRules
     public class AnalystConfigHolder
     {
         // <gen>
-        public object PluginSettings { get; set; }
-        public object ChannelSettings { get; set; }
+        public dynamic PluginSettings { get; set; }
+        public dynamic ChannelSettings { get; set; }
         // </gen>
     }
 }

@@ -32,30 +32,35 @@ namespace AppEnvironment
     public class EventRegistry
     {
         // <gen>
-        public Dictionary<Guid, object> Events { get; set; }
-        public Dictionary<Guid, object> Analysts { get; set; }
-        public object ConvertExternalChannel(SecChannel channel) { throw new NotImplementedException(); }
-        public object EventDescriptions { get; set; }
-        public object RealTimeEvents { get; set; }
+        /// <summary>Descriptions of the events the server knows, by event id.</summary>
+        public Dictionary<Guid, EventDescription> Events { get; } = new Dictionary<Guid, EventDescription>();
+
+        /// <summary>The analysts (plug-ins) installed, by id.</summary>
+        public Dictionary<Guid, AnalystRegistration> Analysts { get; } = new Dictionary<Guid, AnalystRegistration>();
+
+        /// <summary>The event descriptions scenario conditions refer to (the same as Events).</summary>
+        public Dictionary<Guid, EventDescription> EventDescriptions => Events;
+
+        /// <summary>The events live channels raise (those of Events that are not system events).</summary>
+        public Dictionary<Guid, EventDescription> RealTimeEvents => Events;
+        public AccessRules.ICameraService ConvertExternalChannel(SecChannel channel) { throw new NotImplementedException(); }
         // </gen>
         public Dictionary<Guid, DeviceModelInfo> DeviceModels { get; } = new Dictionary<Guid, DeviceModelInfo>();
 
-        /// <summary>Model ids by manufacturer id.</summary>
-        public Dictionary<Guid, List<Guid>> Manufacturers { get; } = new Dictionary<Guid, List<Guid>>();
+        /// <summary>Model ids by manufacturer name.</summary>
+        public Dictionary<string, List<Guid>> Manufacturers { get; } = new Dictionary<string, List<Guid>>();
 
         /// <summary>Model names by model id.</summary>
         public Dictionary<Guid, string> Models { get; } = new Dictionary<Guid, string>();
 
-        /// <summary>Manufacturer names by manufacturer id.</summary>
-        public Dictionary<Guid, string> ManufacturerNames { get; } = new Dictionary<Guid, string>();
 
         public void AddModel(DeviceModelInfo model)
         {
             DeviceModels[model.Id] = model;
             Models[model.Id] = model.Name;
             List<Guid> models;
-            if (!Manufacturers.TryGetValue(model.ManufacturerId, out models))
-                Manufacturers[model.ManufacturerId] = models = new List<Guid>();
+            if (!Manufacturers.TryGetValue(model.ManufacturerName ?? string.Empty, out models))
+                Manufacturers[model.ManufacturerName ?? string.Empty] = models = new List<Guid>();
             if (!models.Contains(model.Id))
                 models.Add(model.Id);
         }
@@ -69,7 +74,27 @@ namespace AppEnvironment
     public class ServerServices
     {
         // <gen>
-        public void GetClockShiftStorage() { throw new NotImplementedException(); }
+        public ClockShiftStorage GetClockShiftStorage() => ClockShift;
+
+        private static readonly ClockShiftStorage ClockShift = new ClockShiftStorage();
         // </gen>
+    }
+
+    /// <summary>
+    /// The server's own time: the machine clock plus the shift set by the settime command.
+    /// </summary>
+    public class ClockShiftStorage
+    {
+        private TimeSpan _shift;
+
+        public TimeSpan Shift => _shift;
+
+        public DateTime UtcNow => DateTime.UtcNow + _shift;
+
+        /// <summary>From now on the server time is the given time (UTC) and runs on from it.</summary>
+        public void ForceSetTime(DateTime time)
+        {
+            _shift = time.ToUniversalTime() - DateTime.UtcNow;
+        }
     }
 }

@@ -9,7 +9,7 @@ namespace AppEnvironment
     public class AnalystSettingsFactory
     {
         // <gen>
-        public object GetChannelSettings(Guid pluginId, SecChannel channel) { throw new NotImplementedException(); }
+        public dynamic GetChannelSettings(Guid pluginId, SecChannel channel) { throw new NotImplementedException(); }
         // </gen>
     }
 }

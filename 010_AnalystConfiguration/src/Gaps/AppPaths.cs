@@ -11,10 +11,10 @@ namespace AppEnvironment
         // <gen>
         public static string GetCommonAppDataPath() { throw new NotImplementedException(); }
         public static string GetExecutablePath() { throw new NotImplementedException(); }
-        public static DirectoryInfo GetBackupsDirPath() { throw new NotImplementedException(); }
+        public static string GetBackupsDirPath() { throw new NotImplementedException(); }
         public static string GetPreservedFilePath() { throw new NotImplementedException(); }
         public static string GetDataPath() { throw new NotImplementedException(); }
-        public static object GetDataDirectory() { throw new NotImplementedException(); }
+        public static dynamic GetDataDirectory() { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -13,7 +13,7 @@ namespace AppEnvironment
         public XmlConfig GetLicenseInfo() { throw new NotImplementedException(); }
         public Settings GetSettings() { throw new NotImplementedException(); }
         public GeneralProjectOptions GetGeneralProjectOptions() { throw new NotImplementedException(); }
-        public CommonConfig GetConfig() { throw new NotImplementedException(); }
+        public LicParams GetConfig() { return GetLicParams(); }
         public LicParams GetLicParams() { throw new NotImplementedException(); }
         // </gen>
     }

@@ -5,13 +5,13 @@ namespace Gardalor.Serialization
 {
     [Serializable]
 
-    public class ArchiveMarkEvent
+    public class ArchiveMarkEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
         public ArchiveMarkEvent()
         {
         }
 
-        public ArchiveMarkEvent(object messageTimeStamp, Guid newGuid, string name, string info, object name2, object categoryId, int priority)
+        public ArchiveMarkEvent(dynamic messageTimeStamp, Guid newGuid, string name, string info, dynamic name2, dynamic categoryId, int priority)
         {
             MessageTimeStamp = messageTimeStamp;
             NewGuid = newGuid;
@@ -22,12 +22,12 @@ namespace Gardalor.Serialization
             Priority = priority;
         }
 
-        public object MessageTimeStamp { get; set; }
+        public dynamic MessageTimeStamp { get; set; }
         public Guid NewGuid { get; set; }
         public string Name { get; set; }
         public string Info { get; set; }
-        public object Name2 { get; set; }
-        public object CategoryId { get; set; }
+        public dynamic Name2 { get; set; }
+        public dynamic CategoryId { get; set; }
         public int Priority { get; set; }
 
     }

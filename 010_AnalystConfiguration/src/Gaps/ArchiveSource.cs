@@ -8,7 +8,7 @@ namespace AppEnvironment
     public class ArchiveSource
     {
         // <gen>
-        public object QueryEvents(EventQuery eventQuery) { throw new NotImplementedException(); }
+        public dynamic QueryEvents(EventQuery eventQuery) { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -1,3 +1,4 @@
+using Gardalor.Config;
 using System;
 using System.Collections.Generic;
 
@@ -9,7 +10,7 @@ namespace Gardalor.ConfigProviding.Requests.ConfigWriter
     {
         // <gen>
         public string ServerUrl { get; set; }
-        public object AttachedConfig { get; set; }
+        public CommonConfig AttachedConfig { get; set; }
         // </gen>
     }
 }

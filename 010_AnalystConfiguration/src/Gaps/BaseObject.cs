@@ -11,4 +11,17 @@ namespace Gardalor.Gis
         public Guid Id { get; set; }
         // </gen>
     }
+
+    /// <summary>The map of the system: the plan and the objects placed on it.</summary>
+    [Serializable]
+    public class GisConfig
+    {
+        public GisPlan GisPlan { get; set; } = new GisPlan();
+    }
+
+    [Serializable]
+    public class GisPlan
+    {
+        public List<BaseObject> Objects { get; set; } = new List<BaseObject>();
+    }
 }

@@ -12,12 +12,12 @@ namespace Gardalor
         {
         }
 
-        public Box(object getServerAttachmentStatus)
+        public Box(dynamic getServerAttachmentStatus)
         {
             GetServerAttachmentStatus = getServerAttachmentStatus;
         }
 
-        public object GetServerAttachmentStatus { get; set; }
+        public dynamic GetServerAttachmentStatus { get; set; }
 
         // <gen>
         public ServerAttachmentStatus Value { get; set; }

@@ -5,7 +5,7 @@ namespace Gardalor.Gis
 {
     [Serializable]
 
-    public class CameraObject
+    public class CameraObject : BaseObject
     {
         // <gen>
         public Guid ChannelId { get; set; }

@@ -1,5 +1,6 @@
 using Gardalor.ClientServer.RemoteClientControl;
 using System;
+using Gardalor.Monitoring;
 using System.Collections.Generic;
 
 namespace AppEnvironment
@@ -9,7 +10,7 @@ namespace AppEnvironment
     public class CameraStatistics
     {
         // <gen>
-        public static object GetStatistic(object secChannel, object channelInfo, IRtChannelsProvider _channelsProvider) { throw new NotImplementedException(); }
+        public static dynamic GetStatistic(dynamic secChannel, dynamic channelInfo, IRtChannelsProvider _channelsProvider) { throw new NotImplementedException(); }
         // </gen>
     }
 }

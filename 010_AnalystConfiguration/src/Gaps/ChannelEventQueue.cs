@@ -20,7 +20,7 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
 
         // <gen>
         public void Dispose() { throw new NotImplementedException(); }
-        public object Dequeue(int arg0) { throw new NotImplementedException(); }
+        public dynamic Dequeue(int arg0) { throw new NotImplementedException(); }
         // </gen>
     }
 }

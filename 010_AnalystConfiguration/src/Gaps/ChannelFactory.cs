@@ -11,7 +11,7 @@ namespace AppEnvironment
     {
         // <gen>
         public RealTimeCameraChannel GetRealTimeCameraChannel(Guid id, AuthInfo authInfo) { throw new NotImplementedException(); }
-        public object FlW57AA3w33(object mPLAJrOlPTt, object p2Wdrmktl5r) { throw new NotImplementedException(); }
+        public dynamic FlW57AA3w33(dynamic mPLAJrOlPTt, dynamic p2Wdrmktl5r) { throw new NotImplementedException(); }
         // </gen>
     }
 }

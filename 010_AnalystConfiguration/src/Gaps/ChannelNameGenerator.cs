@@ -11,16 +11,16 @@ namespace Gardalor.ClientServer.Rest.Channels.JsonObjects
         {
         }
 
-        public ChannelNameGenerator(object channelsConfig)
+        public ChannelNameGenerator(dynamic channelsConfig)
         {
             ChannelsConfig = channelsConfig;
         }
 
-        public object ChannelsConfig { get; set; }
+        public dynamic ChannelsConfig { get; set; }
 
         // <gen>
-        public object AllocateNewChannelName() { throw new NotImplementedException(); }
-        public void AddChannelToChannelToNameMap(object channel) { throw new NotImplementedException(); }
+        public dynamic AllocateNewChannelName() { throw new NotImplementedException(); }
+        public void AddChannelToChannelToNameMap(dynamic channel) { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -9,7 +9,7 @@ namespace AppEnvironment
     public class ClientConnection
     {
         // <gen>
-        public Exception ValidateRequest(ProxyServerStreamedRequest request, object clientData) { throw new NotImplementedException(); }
+        public Exception ValidateRequest(ProxyServerStreamedRequest request, dynamic clientData) { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -8,10 +8,10 @@ namespace AppEnvironment
     public class ClientData
     {
         // <gen>
-        public bool Id { get; set; }
+        public Guid Id { get; set; }
         public string Host { get; set; }
         public string Login { get; set; }
-        public object ClientInfo { get; set; }
+        public dynamic ClientInfo { get; set; }
         public Guid UserId { get; set; }
         // </gen>
     }

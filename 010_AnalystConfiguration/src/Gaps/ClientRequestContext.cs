@@ -10,8 +10,8 @@ namespace AppEnvironment
     public class ClientRequestContext
     {
         // <gen>
-        public object GetResponseTarget() { throw new NotImplementedException(); }
-        public TimeSynchronizer GetTimeService() { throw new NotImplementedException(); }
+        public dynamic GetResponseTarget() { throw new NotImplementedException(); }
+        public ITimeSource GetTimeService() { throw new NotImplementedException(); }
         public IHostInfoProvider GetHostInfoProvider() { throw new NotImplementedException(); }
         // </gen>
     }

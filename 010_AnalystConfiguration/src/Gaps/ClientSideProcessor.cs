@@ -5,14 +5,13 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 {
     [Serializable]
 
-    public class ClientSideProcessor
+    public class ClientSideProcessor : RemoteCommandProcessor
     {
         // <gen>
-        public bool ValidateArguments() { throw new NotImplementedException(); }
         public string Hostname { get; set; }
         public Guid Id { get; set; }
-        public object Monitor { get; set; }
-        public bool ClientLogin { get; set; }
+        public dynamic Monitor { get; set; }
+        public string ClientLogin { get; set; }
         public Guid MonitorId { get; set; }
         public bool DisableDeliveryNotification { get; set; }
         // </gen>

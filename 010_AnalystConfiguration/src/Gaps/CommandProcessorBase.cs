@@ -1,22 +1,15 @@
-using System;
 using AppEnvironment;
 
 namespace Gardalor.ClientServer.RemoteClientControl.Processors
 {
     /// <summary>
-    /// A named command: arguments are checked, then it runs on this server or on the server the command targets.
+    /// A named command run by the server: arguments are checked, then it runs on this server or on
+    /// the server the command targets.
     /// </summary>
-    [Serializable]
-
-    public abstract class CommandProcessorBase
+    public abstract class CommandProcessorBase : RemoteCommandProcessor
     {
-        public abstract bool ExecuteOnTargetServer { get; }
+        public abstract override bool ExecuteOnTargetServer { get; }
 
-        public virtual bool ValidateArguments()
-        {
-            return true;
-        }
-
-        public abstract object Execute(ICommand ctx);
+        public abstract override object Execute(ICommand ctx);
     }
 }

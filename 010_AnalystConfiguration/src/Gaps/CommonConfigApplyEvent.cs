@@ -5,18 +5,18 @@ namespace Gardalor.ConfigProviding.Requests.ConfigWriter
 {
     [Serializable]
 
-    public class CommonConfigApplyEvent
+    public class CommonConfigApplyEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
         public CommonConfigApplyEvent()
         {
         }
 
-        public CommonConfigApplyEvent(object clientInfo)
+        public CommonConfigApplyEvent(dynamic clientInfo)
         {
             ClientInfo = clientInfo;
         }
 
-        public object ClientInfo { get; set; }
+        public dynamic ClientInfo { get; set; }
 
     }
 }

@@ -11,12 +11,12 @@ namespace Gardalor.Config
         {
         }
 
-        public CommonConfigHolder(object videowallConfigStore)
+        public CommonConfigHolder(dynamic videowallConfigStore)
         {
             VideowallConfigStore = videowallConfigStore;
         }
 
-        public object VideowallConfigStore { get; set; }
+        public dynamic VideowallConfigStore { get; set; }
 
     }
 }

@@ -11,16 +11,16 @@ namespace Gardalor.ConfigProviding
         {
         }
 
-        public CommonConfigInfo(object revId, object prevRevId, object timeStamp)
+        public CommonConfigInfo(dynamic revId, dynamic prevRevId, dynamic timeStamp)
         {
             RevId = revId;
             PrevRevId = prevRevId;
             TimeStamp = timeStamp;
         }
 
-        public object RevId { get; set; }
-        public object PrevRevId { get; set; }
-        public object TimeStamp { get; set; }
+        public dynamic RevId { get; set; }
+        public dynamic PrevRevId { get; set; }
+        public dynamic TimeStamp { get; set; }
 
     }
 }

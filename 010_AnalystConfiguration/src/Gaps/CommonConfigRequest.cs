@@ -5,12 +5,11 @@ namespace Gardalor.ConfigProviding
 {
     [Serializable]
 
-    public class CommonConfigRequest
+    public class CommonConfigRequest : Gardalor.ClientServer.ServerRequest
     {
         // <gen>
-        public AuthInfo AuthInfo { get; set; }
         public string ServerUrl { get; set; }
-        public object ClientsConfigPriority { get; set; }
+        public ClientsConfigPriority ClientsConfigPriority { get; set; }
         // </gen>
     }
 }

@@ -11,18 +11,18 @@ namespace Gardalor.ConfigProviding
         {
         }
 
-        public ConfigProvider(object storageConfigUrls, object authInfo)
+        public ConfigProvider(dynamic storageConfigUrls, AuthInfo authInfo)
         {
             StorageConfigUrls = storageConfigUrls;
             AuthInfo = authInfo;
         }
 
-        public object StorageConfigUrls { get; set; }
+        public dynamic StorageConfigUrls { get; set; }
         public AuthInfo AuthInfo { get; set; }
 
         // <gen>
         public Guid GetStorageId() { throw new NotImplementedException(); }
-        public object GetStorageLocation(object arg0) { throw new NotImplementedException(); }
+        public dynamic GetStorageLocation(bool withChecks) { throw new NotImplementedException(); }
         // </gen>
     }
 }

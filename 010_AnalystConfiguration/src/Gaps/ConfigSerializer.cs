@@ -1,19 +1,38 @@
-using Gardalor.ClientServer;
-using Gardalor.Config;
 using System;
-using System.Collections.Generic;
+using System.Text;
+using Gardalor.Config;
 
 namespace AppEnvironment
 {
-    [Serializable]
-
-    public class ConfigSerializer
+    /// <summary>
+    /// The serialized form of a system config that is handed out to clients: the binary form
+    /// (or base64 text of it).
+    /// </summary>
+    public static class ConfigSerializer
     {
-        // <gen>
-        public static ServerRequest RequestConverter { get; set; }
-        public static byte[] Serialize(CommonConfig config) { throw new NotImplementedException(); }
-        public static object Deserialize(byte[] _xmlCommonConfig) { throw new NotImplementedException(); }
-        public static Gardalor.Config.CommonConfig ekt3a4Oif8T(byte[] hashBytes) { throw new NotImplementedException(); }
-        // </gen>
+        public static byte[] Serialize(CommonConfig config) => ConfigSerializer.BinarySerializer.Serialize(config);
+
+        public static CommonConfig Deserialize(string text) => global::ConfigSerializer.BinarySerializer.Deserialize<CommonConfig>(Convert.FromBase64String(text));
+
+        public static CommonConfig Deserialize(byte[] bytes) => global::ConfigSerializer.BinarySerializer.Deserialize<CommonConfig>(bytes);
+
+        /// <summary>The config from its bytes.</summary>
+        public static CommonConfig ekt3a4Oif8T(byte[] bytes) => Deserialize(bytes);
+
+        /// <summary>The binary serializer, for callers that reach it through this class.</summary>
+        public static class BinarySerializer
+        {
+            public static byte[] Serialize(object value) => global::ConfigSerializer.BinarySerializer.Serialize(value);
+            public static T Deserialize<T>(System.IO.Stream stream) => global::ConfigSerializer.BinarySerializer.Deserialize<T>(stream);
+            public static T Deserialize<T>(byte[] data) => global::ConfigSerializer.BinarySerializer.Deserialize<T>(data);
+        }
+
+        /// <summary>The request copier, for callers that reach it through this class.</summary>
+        public static class RequestConverter
+        {
+            public static T DeepClone<T>(T value) => global::ConfigSerializer.RequestConverter.DeepClone(value);
+            public static T CloneRequest<T>(T request) where T : Gardalor.ClientServer.ServerRequest => global::ConfigSerializer.RequestConverter.CloneRequest(request);
+            public static T Impersonate<T>(object request) => global::ConfigSerializer.RequestConverter.Impersonate<T>(request);
+        }
     }
 }

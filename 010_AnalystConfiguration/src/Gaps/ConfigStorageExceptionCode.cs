@@ -8,7 +8,7 @@ namespace AppEnvironment
     public class ConfigStorageExceptionCode
     {
         // <gen>
-        public static object ProtocolError { get; set; }
+        public static dynamic ProtocolError { get; set; }
         // </gen>
     }
 }

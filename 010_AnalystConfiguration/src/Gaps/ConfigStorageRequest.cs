@@ -5,7 +5,7 @@ namespace AccessRules
 {
     [Serializable]
 
-    public class ConfigStorageRequest
+    public class ConfigStorageRequest : Gardalor.ClientServer.ServerRequest
     {
     }
 }

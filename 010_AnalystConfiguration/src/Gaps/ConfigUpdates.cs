@@ -59,10 +59,11 @@ namespace ConfigUpdates
         public bool IsIOSupported(Guid devTypeId) => Has(devTypeId, m => m.Io);
         public bool IsPTZSupported(Guid devTypeId) => Has(devTypeId, m => m.Ptz);
 
-        public List<ExternalNetworkPortInfo> GetExternalNetworkPortInfo(Guid devTypeId, ChannelPortContext channelPorts)
+        /// <summary>The model's ports by port number.</summary>
+        public Dictionary<int, ExternalNetworkPortInfo> GetExternalNetworkPortInfo(Guid devTypeId, ChannelPortContext channelPorts)
         {
             var ports = GetPortListFromModel(devTypeId) ?? new List<DevicePortDescriptor>();
-            return ports.Select(p => new ExternalNetworkPortInfo(p.Id, p.IsExternallyDefined)).ToList();
+            return ports.GroupBy(p => p.Id).ToDictionary(g => g.Key, g => new ExternalNetworkPortInfo(g.Key, g.First().IsExternallyDefined));
         }
 
         public bool IsSecureConnectionSupported(Guid devTypeId) => Has(devTypeId, m => m.SecureConnection);

@@ -5,7 +5,7 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 {
     [Serializable]
 
-    public class ConfirmMessageCommandProcessor
+    public class ConfirmMessageCommandProcessor : ClientSideProcessor
     {
         // <gen>
         public Guid MonitorId { get; set; }

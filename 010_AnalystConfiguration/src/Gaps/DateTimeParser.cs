@@ -106,6 +106,12 @@ namespace AppEnvironment
             _responseStarted = true;
         }
 
+        /// <summary>Writes the text as the answer with the status.</summary>
+        protected void SendResponse(HttpStatusCode status, string text)
+        {
+            SendRawTextResponse(status, text, true);
+        }
+
         public void SendTextResponse(HttpStatusCode status, string text, bool close)
         {
             SendRawTextResponse(status, text, close);

@@ -5,13 +5,11 @@ namespace Gardalor.Config.ConfigProviding
 {
     [Serializable]
 
-    public class DependentFrameQueue
+    public class DependentFrameQueue : CommonTools.DataQueue.DataQueue<Gardalor.RealTimeFrameProviding.FrameRef>
     {
-        public DependentFrameQueue()
-        {
-        }
+        
 
-        public DependentFrameQueue(int arg0, int arg1, bool arg2)
+        public DependentFrameQueue(int arg0, int arg1, bool arg2) : base(arg0 > 0 ? arg0 : 1)
         {
             Arg0 = arg0;
             Arg1 = arg1;

@@ -18,7 +18,7 @@ namespace Gardalor.Config
         bool IsTransmitSoundSupported(Guid devTypeId);
         bool IsIOSupported(Guid devTypeId);
         bool IsPTZSupported(Guid devTypeId);
-        List<ExternalNetworkPortInfo> GetExternalNetworkPortInfo(Guid devTypeId, ChannelPortContext channelPorts);
+        Dictionary<int, ExternalNetworkPortInfo> GetExternalNetworkPortInfo(Guid devTypeId, ChannelPortContext channelPorts);
         bool IsSecureConnectionSupported(Guid devTypeId);
         bool IsMultiChannelServerSupported(Guid devTypeId);
         bool IsChannelNumberSupported(Guid devTypeId);
@@ -65,8 +65,8 @@ namespace Gardalor.Config
     {
         public Guid Id { get; set; }
         public string Name { get; set; }
-        public Guid ManufacturerId { get; set; }
-        public List<StreamTypes> Streams { get; set; } = new List<StreamTypes> { StreamTypes.MainStream };
+        public string ManufacturerName { get; set; }
+        public List<StreamTypes> Streams { get; set; } = new List<StreamTypes> { StreamTypes.Main };
         public Dictionary<StreamTypes, List<VideoStreamFormats>> VideoFormats { get; set; } = new Dictionary<StreamTypes, List<VideoStreamFormats>>();
         public bool DeviceArchive { get; set; }
         public bool SoundReceiving { get; set; }

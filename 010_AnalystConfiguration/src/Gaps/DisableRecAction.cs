@@ -5,18 +5,31 @@ namespace Gardalor.Action_
 {
     [Serializable]
 
-    public class DisableRecAction
+    public class DisableRecAction : IAction
     {
+        public void Initialize(IActionHost host)
+        {
+            Host = host;
+        }
+
+        public IActionHost Host { get; private set; }
+
+        public bool IsConfigurated => true;
+
+        public string Description => "DisableRecAction";
+
+        public bool IsChannelIndependent => false;
+
         public DisableRecAction()
         {
         }
 
-        public DisableRecAction(object scenario)
+        public DisableRecAction(dynamic scenario)
         {
             Scenario = scenario;
         }
 
-        public object Scenario { get; set; }
+        public dynamic Scenario { get; set; }
 
     }
 }

@@ -11,14 +11,14 @@ namespace Gardalor.Serialization
         {
         }
 
-        public DisableRecordingCommand(Guid channelId, object unknown)
+        public DisableRecordingCommand(Guid channelId, dynamic unknown)
         {
             ChannelId = channelId;
             Unknown = unknown;
         }
 
         public Guid ChannelId { get; set; }
-        public object Unknown { get; set; }
+        public dynamic Unknown { get; set; }
 
     }
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 
@@ -8,7 +9,7 @@ namespace AppEnvironment
     public class DisabledFeaturesInfoFactory
     {
         // <gen>
-        public static void CreateMultiserverInfo(object videowallConfigStore) { throw new NotImplementedException(); }
+        public static object CreateMultiserverInfo(IEnumerable<dynamic> serversDisabledFeatures) { return new { Servers = serversDisabledFeatures.ToList() }; }
         // </gen>
     }
 }

@@ -6,10 +6,9 @@ namespace Gardalor.ConfigProviding
 {
     [Serializable]
 
-    public class EmergencyCreateStorageRequest
+    public class EmergencyCreateStorageRequest : Gardalor.ClientServer.ServerRequest
     {
         // <gen>
-        public AuthInfo AuthInfo { get; set; }
         public ServerUrls NewServerUrls { get; set; }
         public Guid NewStorageId { get; set; }
         // </gen>

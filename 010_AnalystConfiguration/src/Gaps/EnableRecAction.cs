@@ -5,18 +5,31 @@ namespace Gardalor.Action_
 {
     [Serializable]
 
-    public class EnableRecAction
+    public class EnableRecAction : IAction
     {
+        public void Initialize(IActionHost host)
+        {
+            Host = host;
+        }
+
+        public IActionHost Host { get; private set; }
+
+        public bool IsConfigurated => true;
+
+        public string Description => "EnableRecAction";
+
+        public bool IsChannelIndependent => false;
+
         public EnableRecAction()
         {
         }
 
-        public EnableRecAction(object scenario)
+        public EnableRecAction(dynamic scenario)
         {
             Scenario = scenario;
         }
 
-        public object Scenario { get; set; }
+        public dynamic Scenario { get; set; }
 
         // <gen>
         public int TimeInterval { get; set; }

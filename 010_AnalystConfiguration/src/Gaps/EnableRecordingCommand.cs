@@ -11,7 +11,7 @@ namespace Gardalor.Serialization
         {
         }
 
-        public EnableRecordingCommand(Guid channelId, object unknown, object arg2)
+        public EnableRecordingCommand(Guid channelId, dynamic unknown, dynamic arg2)
         {
             ChannelId = channelId;
             Unknown = unknown;
@@ -19,8 +19,8 @@ namespace Gardalor.Serialization
         }
 
         public Guid ChannelId { get; set; }
-        public object Unknown { get; set; }
-        public object Arg2 { get; set; }
+        public dynamic Unknown { get; set; }
+        public dynamic Arg2 { get; set; }
 
     }
 }

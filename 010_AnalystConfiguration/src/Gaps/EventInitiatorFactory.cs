@@ -10,8 +10,8 @@ namespace AppEnvironment
     public class EventInitiatorFactory
     {
         // <gen>
-        public static CoreEvent MYCgUZDTBf(object external) { throw new NotImplementedException(); }
-        public static EventInitiator CreateSystemInitiator(object remoteStorageServer) { throw new NotImplementedException(); }
+        public static CoreEvent MYCgUZDTBf(dynamic external) { throw new NotImplementedException(); }
+        public static EventInitiator CreateSystemInitiator(dynamic remoteStorageServer) { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -11,7 +11,7 @@ namespace AppEnvironment
         {
         }
 
-        public EventQuery(object strict, Guid plateEventId, object createAll, DateTime startTime, DateTime finishTime, bool arg5, int pageBegin, int pageSize, object arg8, object arg9, bool arg10, object arg11)
+        public EventQuery(dynamic strict, Guid plateEventId, dynamic createAll, DateTime startTime, DateTime finishTime, bool arg5, int pageBegin, int pageSize, dynamic arg8, dynamic arg9, bool arg10, dynamic arg11)
         {
             Strict = strict;
             PlateEventId = plateEventId;
@@ -27,18 +27,18 @@ namespace AppEnvironment
             Arg11 = arg11;
         }
 
-        public object Strict { get; set; }
+        public dynamic Strict { get; set; }
         public Guid PlateEventId { get; set; }
-        public object CreateAll { get; set; }
+        public dynamic CreateAll { get; set; }
         public DateTime StartTime { get; set; }
         public DateTime FinishTime { get; set; }
         public bool Arg5 { get; set; }
         public int PageBegin { get; set; }
         public int PageSize { get; set; }
-        public object Arg8 { get; set; }
-        public object Arg9 { get; set; }
+        public dynamic Arg8 { get; set; }
+        public dynamic Arg9 { get; set; }
         public bool Arg10 { get; set; }
-        public object Arg11 { get; set; }
+        public dynamic Arg11 { get; set; }
 
     }
 }

@@ -5,7 +5,7 @@ namespace AppEnvironment
 {
     [Serializable]
 
-    public class ExternalAlarmEndEvent
+    public class ExternalAlarmEndEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
     }
 }

@@ -5,7 +5,7 @@ namespace AppEnvironment
 {
     [Serializable]
 
-    public class ExternalAlarmStartEvent
+    public class ExternalAlarmStartEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
     }
 }

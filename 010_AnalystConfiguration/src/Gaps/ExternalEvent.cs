@@ -5,12 +5,12 @@ namespace AppEnvironment
 {
     [Serializable]
 
-    public class ExternalEvent
+    public class ExternalEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
         // <gen>
         public string SystemName { get; set; }
-        public object Information { get; set; }
-        public object EventCode { get; set; }
+        public dynamic Information { get; set; }
+        public dynamic EventCode { get; set; }
         // </gen>
     }
 }

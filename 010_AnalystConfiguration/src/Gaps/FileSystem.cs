@@ -8,11 +8,11 @@ namespace AppEnvironment
     public class FileSystem
     {
         // <gen>
-        public static bool FileExists(object path) { throw new NotImplementedException(); }
-        public static void WriteAllBytes(object combine, byte[] fileContent) { throw new NotImplementedException(); }
-        public static byte[] ReadAllBytes(object planFilePath) { throw new NotImplementedException(); }
-        public static void SaveData(string _filePath, object xBytes) { throw new NotImplementedException(); }
-        public static object LoadData(string _filePath) { throw new NotImplementedException(); }
+        public static bool FileExists(dynamic path) { throw new NotImplementedException(); }
+        public static void WriteAllBytes(dynamic combine, byte[] fileContent) { throw new NotImplementedException(); }
+        public static byte[] ReadAllBytes(dynamic planFilePath) { throw new NotImplementedException(); }
+        public static void SaveData(string _filePath, dynamic xBytes) { throw new NotImplementedException(); }
+        public static dynamic LoadData(string _filePath) { throw new NotImplementedException(); }
         public static void DeleteFile(string oldConfigPath) { throw new NotImplementedException(); }
         // </gen>
     }

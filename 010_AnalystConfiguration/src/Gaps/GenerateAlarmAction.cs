@@ -5,7 +5,20 @@ namespace Gardalor.Action_
 {
     [Serializable]
 
-    public class GenerateAlarmAction
+    public class GenerateAlarmAction : IAction
     {
+        public void Initialize(IActionHost host)
+        {
+            Host = host;
+        }
+
+        public IActionHost Host { get; private set; }
+
+        public bool IsConfigurated => true;
+
+        public string Description => "GenerateAlarmAction";
+
+        public bool IsChannelIndependent => false;
+
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using Gardalor;
 using System.Collections.Generic;
 
 namespace Gardalor.ClientServer.RemoteClientControl.Processors
@@ -8,7 +9,13 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
     public class GetFullZippedConfigRequest : Gardalor.ClientServer.ServerRequest
     {
         // <gen>
-        public string ServerUrl { get; set; }
+        public GetFullZippedConfigRequest()
+        {
+        }
+
+        public GetFullZippedConfigRequest(ServerUrls serverUrls, AuthInfo authInfo) : base(serverUrls, authInfo)
+        {
+        }
         // </gen>
     }
 }

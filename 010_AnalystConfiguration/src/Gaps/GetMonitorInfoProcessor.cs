@@ -5,7 +5,7 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 {
     [Serializable]
 
-    public class GetMonitorInfoProcessor
+    public class GetMonitorInfoProcessor : ClientSideProcessor
     {
         // <gen>
         public Guid MonitorId { get; set; }

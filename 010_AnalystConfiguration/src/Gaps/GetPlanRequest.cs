@@ -26,7 +26,6 @@ namespace Gardalor.ConfigProviding
         // <gen>
         public string ServerUrl { get; set; }
         public Guid PlanId { get; set; }
-        public int TimeoutMs { get; set; }
         // </gen>
     }
 }

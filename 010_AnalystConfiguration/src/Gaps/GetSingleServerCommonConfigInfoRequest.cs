@@ -5,7 +5,7 @@ namespace Gardalor.ConfigProviding
 {
     [Serializable]
 
-    public class GetSingleServerCommonConfigInfoRequest
+    public class GetSingleServerCommonConfigInfoRequest : Gardalor.ClientServer.ServerRequest
     {
     }
 }

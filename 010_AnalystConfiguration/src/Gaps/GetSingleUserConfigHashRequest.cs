@@ -6,10 +6,9 @@ namespace Gardalor.Config.ConfigHash.Requests
 {
     [Serializable]
 
-    public class GetSingleUserConfigHashRequest
+    public class GetSingleUserConfigHashRequest : Gardalor.ClientServer.ServerRequest
     {
         // <gen>
-        public ServerUrls ServerUrls { get; set; }
         // </gen>
     }
 }

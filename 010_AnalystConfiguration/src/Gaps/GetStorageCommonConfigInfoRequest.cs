@@ -23,7 +23,6 @@ namespace Gardalor.ConfigProviding
 
         // <gen>
         public string ServerUrl { get; set; }
-        public int TimeoutMs { get; set; }
         // </gen>
     }
 }

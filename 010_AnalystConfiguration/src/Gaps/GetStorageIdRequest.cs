@@ -5,7 +5,7 @@ namespace Gardalor.ConfigProviding
 {
     [Serializable]
 
-    public class GetStorageIdRequest
+    public class GetStorageIdRequest : Gardalor.ClientServer.ServerRequest
     {
     }
 }

@@ -5,7 +5,7 @@ namespace Gardalor.ConfigProviding
 {
     [Serializable]
 
-    public class GetStorageLocationRequest
+    public class GetStorageLocationRequest : Gardalor.ClientServer.ServerRequest
     {
     }
 }

@@ -6,7 +6,7 @@ namespace Gardalor.ConfigProviding
 {
     [Serializable]
 
-    public class GetStorageStatusRequest
+    public class GetStorageStatusRequest : Gardalor.ClientServer.ServerRequest
     {
         public GetStorageStatusRequest()
         {
@@ -22,9 +22,6 @@ namespace Gardalor.ConfigProviding
         public AuthInfo _authInfo { get; set; }
 
         // <gen>
-        public object Lifetime { get; set; }
-        public int TimeoutMs { get; set; }
-        public void SetServerUrls(object serverUrls) { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -5,7 +5,7 @@ namespace Gardalor.ConfigProviding
 {
     [Serializable]
 
-    public class GetStorageUrlRequest
+    public class GetStorageUrlRequest : Gardalor.ClientServer.ServerRequest
     {
     }
 }

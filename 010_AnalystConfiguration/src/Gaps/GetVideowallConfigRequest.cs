@@ -22,7 +22,6 @@ namespace Gardalor.ClientServer.Videowall
 
         // <gen>
         public string ServerUrl { get; set; }
-        public int TimeoutMs { get; set; }
         // </gen>
     }
 }

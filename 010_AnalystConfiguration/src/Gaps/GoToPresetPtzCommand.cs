@@ -11,12 +11,12 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
         {
         }
 
-        public GoToPresetPtzCommand(object index)
+        public GoToPresetPtzCommand(dynamic index)
         {
             Index = index;
         }
 
-        public object Index { get; set; }
+        public dynamic Index { get; set; }
 
     }
 }

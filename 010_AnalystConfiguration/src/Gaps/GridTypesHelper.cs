@@ -8,7 +8,7 @@ namespace ConfigStorage.Rest.Configure.Objects.System
     public class GridTypesHelper
     {
         // <gen>
-        public static int TypeCapacity(object gridType) { throw new NotImplementedException(); }
+        public static int TypeCapacity(dynamic gridType) { throw new NotImplementedException(); }
         // </gen>
     }
 }

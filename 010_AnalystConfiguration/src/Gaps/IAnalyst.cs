@@ -7,7 +7,7 @@ namespace AccessRules
     public interface IAnalyst
     {
         // <gen>
-        JObject GetSettingsJson(AnalystConfigHolder settings, SerializerBase serializer);
+        string GetSettingsJson(AnalystConfigHolder settings, SerializerBase serializer);
         AnalystConfigHolder ParseSettingsJson(String sentData, AnalystConfigHolder settings, SerializerBase serializer);
         // </gen>
     }

@@ -6,7 +6,7 @@ namespace Gardalor.ConfigProviding
     public interface ICommonConfigController
     {
         // <gen>
-        event EventHandler CommonConfigChanging;
+        event Action<Gardalor.ConfigProviding.CommonConfigChangingEventArgs> CommonConfigChanging;
         // </gen>
     }
 }

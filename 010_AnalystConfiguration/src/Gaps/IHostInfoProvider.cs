@@ -6,8 +6,8 @@ namespace Gardalor.ConfigProviding
     public interface IHostInfoProvider
     {
         // <gen>
-        object GetPlatformInformation();
-        object CreatePlatformInformation();
+        Gardalor.ClientServer.PlatformInformation GetPlatformInformation();
+        Gardalor.ClientServer.PlatformInformation CreatePlatformInformation();
         // </gen>
     }
 }

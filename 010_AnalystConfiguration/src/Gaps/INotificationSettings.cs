@@ -6,7 +6,7 @@ namespace AppEnvironment
     public interface INotificationSettings
     {
         // <gen>
-        object PreferExternalUrl(object localUrl);
+        bool PreferExternalUrl(string localUrl);
         bool IsUrlBlocked(string localUrl);
         void BlockUrl(string localUrl);
         // </gen>

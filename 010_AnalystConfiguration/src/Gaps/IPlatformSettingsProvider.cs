@@ -6,7 +6,14 @@ namespace AppEnvironment
     public interface IPlatformSettingsProvider
     {
         // <gen>
-        object GetCurrentServerConfig();
+        ServerConfigurationInfo GetCurrentServerConfig();
         // </gen>
+    }
+
+    /// <summary>This server's own settings as the platform keeps them.</summary>
+    public class ServerConfigurationInfo
+    {
+        /// <summary>Password hash of the super user of a new system.</summary>
+        public string RootPassHash { get; set; }
     }
 }

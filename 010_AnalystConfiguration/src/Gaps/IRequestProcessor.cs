@@ -1,12 +1,8 @@
-using System;
-using System.Collections.Generic;
-
 namespace AppEnvironment
 {
+    /// <summary>A request processor as the server's connection layer holds it.</summary>
     public interface IRequestProcessor
     {
-        // <gen>
-        void SetParameters(object requestProcessorParams);
-        // </gen>
+        void SetParameters(IRequestProcessorParams parameters);
     }
 }

@@ -1,3 +1,4 @@
+using Gardalor.RealTimeFrameProviding;
 using Gardalor.ClientServer.RemoteClientControl.Processors;
 using System;
 using System.Collections.Generic;
@@ -10,6 +11,7 @@ namespace AppEnvironment
         string GetRemoteIp();
         Guid GetClientId();
         void SendEventSafe(CoreEvent commandEvent);
+        dynamic GetMonitorInfo();
         // </gen>
     }
 }

@@ -6,7 +6,7 @@ namespace AppEnvironment
     public interface IRequestProcessorLocator
     {
         // <gen>
-        object GetCommandProcessor(string commandName);
+        Gardalor.ClientServer.RemoteClientControl.Processors.RemoteCommandProcessor GetCommandProcessor(string commandName);
         // </gen>
     }
 }

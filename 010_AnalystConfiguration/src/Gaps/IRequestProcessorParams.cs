@@ -1,13 +1,11 @@
-using System;
-using System.Collections.Generic;
+using Gardalor.Config;
 
 namespace AppEnvironment
 {
+    /// <summary>What a request processor is given besides the request: the caller and the kind of network it came over.</summary>
     public interface IRequestProcessorParams
     {
-        // <gen>
-        object User { get; set; }
-        object NetworkType { get; set; }
-        // </gen>
+        User User { get; set; }
+        NetworkType NetworkType { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace Gardalor.Config
     public interface IServerReserving
     {
         // <gen>
-        void UpdateServerUnavailableStatus(System.Guid serverId, object needFinishReservation);
+        void UpdateServerUnavailableStatus(System.Guid serverId, dynamic needFinishReservation);
         // </gen>
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace AppEnvironment
 {
-    public interface ISpecializingRequestProcessor<T>
+    public interface ISpecializingRequestProcessor<T> : IRequestProcessor
     {
     }
 }

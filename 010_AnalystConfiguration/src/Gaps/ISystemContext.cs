@@ -6,8 +6,14 @@ namespace AppEnvironment
     public interface ISystemContext
     {
         // <gen>
-        object GetLicenseParameters();
-        bool GetSettings();
+        Gardalor.Config.LicParams GetLicenseParameters();
+        SystemSettings GetSettings();
         // </gen>
+    }
+
+    /// <summary>Server-wide settings the REST layer reads.</summary>
+    public class SystemSettings
+    {
+        public bool IsRestConfigurationDisabled { get; set; }
     }
 }

@@ -6,7 +6,7 @@ namespace AppEnvironment
     public interface ITimeSource
     {
         // <gen>
-        void SetUtcTime(object averageDateTimeOfServer);
+        void SetUtcTime(dynamic averageDateTimeOfServer);
         // </gen>
     }
 }

@@ -5,7 +5,7 @@ namespace Gardalor.ClientServer
 {
     [Serializable]
 
-    public class InfoChannelRequest
+    public class InfoChannelRequest : Gardalor.ClientServer.ServerRequest
     {
     }
 }

@@ -1,3 +1,4 @@
+using Gardalor.RealTimeFrameProviding;
 using System;
 using System.Collections.Generic;
 
@@ -8,7 +9,7 @@ namespace AppEnvironment
     public class InitiatorProvider
     {
         // <gen>
-        public static object i5ng1xR8Tb() { throw new NotImplementedException(); }
+        public static EventInitiator i5ng1xR8Tb() { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -5,11 +5,10 @@ namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
 {
     [Serializable]
 
-    public class InteractiveSearchRequest
+    public class InteractiveSearchRequest : Gardalor.ClientServer.ServerRequest
     {
         // <gen>
-        public AuthInfo AuthInfo { get; set; }
-        public List<SearchParam> SearchParams { get; set; }
+        public SearchParameters SearchParams { get; set; } = new SearchParameters();
         // </gen>
     }
 }

@@ -5,7 +5,7 @@ namespace Gardalor.Gis
 {
     [Serializable]
 
-    public class IoObject
+    public class IoObject : BaseObject
     {
         // <gen>
         public Guid ChannelId { get; set; }

@@ -8,9 +8,9 @@ namespace AppEnvironment
     public class IssueCode
     {
         // <gen>
-        public static object ArchiveIsBroken { get; set; }
-        public static object OsHighLoadCpu { get; set; }
-        public static object OsHighLoadMem { get; set; }
+        public static dynamic ArchiveIsBroken { get; set; }
+        public static dynamic OsHighLoadCpu { get; set; }
+        public static dynamic OsHighLoadMem { get; set; }
         // </gen>
     }
 }

@@ -11,16 +11,19 @@ namespace Gardalor.SelfDiagnostics.Issues
         {
         }
 
-        public IssueState(object osHighLoadMem)
+        public IssueState(dynamic osHighLoadMem)
         {
             OsHighLoadMem = osHighLoadMem;
         }
 
-        public object OsHighLoadMem { get; set; }
+        public dynamic OsHighLoadMem { get; set; }
 
         // <gen>
         public string ObjectId { get; set; }
-        public object Status { get; set; }
+        public Guid IssueId { get; set; }
+        public Guid ServerId { get; set; }
+        public Guid StateId { get; set; }
+        public dynamic Status { get; set; }
         public string Parameter { get; set; }
         // </gen>
     }

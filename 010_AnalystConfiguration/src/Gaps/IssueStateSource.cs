@@ -1,3 +1,4 @@
+using System.Linq;
 using System;
 using System.Collections.Generic;
 
@@ -5,12 +6,14 @@ namespace AppEnvironment
 {
     [Serializable]
 
-    public class IssueStateSource
+    public class IssueStateSource : Gardalor.SelfDiagnostics.Issues.IssueReporter
     {
         // <gen>
-        public void RemoveSdIssueState(object issueId, object serverId, object stateId) { throw new NotImplementedException(); }
-        public object GetSelfDiagnosticsIssues() { throw new NotImplementedException(); }
-        public object GetLocalServerSdIssuesStates() { throw new NotImplementedException(); }
+        public void RemoveSdIssueState(Guid issueId, Guid serverId, Guid stateId) => States.RemoveAll(s => s.IssueId == issueId && s.ServerId == serverId && s.StateId == stateId);
+        public List<Gardalor.SelfDiagnostics.Issues.IssueState> GetSelfDiagnosticsIssues() => States.ToList();
+
+        public List<Gardalor.SelfDiagnostics.Issues.IssueState> States { get; } = new List<Gardalor.SelfDiagnostics.Issues.IssueState>();
+        public List<Gardalor.SelfDiagnostics.Issues.IssueState> GetLocalServerSdIssuesStates() => States.ToList();
         // </gen>
     }
 }

@@ -8,7 +8,7 @@ namespace AppEnvironment
     public class ItemSelectors
     {
         // <gen>
-        public static object Strict(List<Guid> channelsList) { throw new NotImplementedException(); }
+        public static dynamic Strict(List<Guid> channelsList) { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -8,7 +8,7 @@ namespace AppEnvironment
     public class LicParamsExtension
     {
         // <gen>
-        public static object GetDisabledFeaturesInfo(object licParams) { throw new NotImplementedException(); }
+        public static dynamic GetDisabledFeaturesInfo(dynamic licParams) { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -8,7 +8,7 @@ namespace Gardalor.Config
     public class LicenseCheckHelper
     {
         // <gen>
-        public static object GetUsedLicParams(CommonConfig config, Guid id) { throw new NotImplementedException(); }
+        public static dynamic GetUsedLicParams(CommonConfig config, Guid id) { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -11,7 +11,7 @@ namespace AppEnvironment
         {
         }
 
-        public LimitArchiveRecordRateCommand(Guid channelId, object unknown, int interval, bool arg3)
+        public LimitArchiveRecordRateCommand(Guid channelId, dynamic unknown, int interval, bool arg3)
         {
             ChannelId = channelId;
             Unknown = unknown;
@@ -20,7 +20,7 @@ namespace AppEnvironment
         }
 
         public Guid ChannelId { get; set; }
-        public object Unknown { get; set; }
+        public dynamic Unknown { get; set; }
         public int Interval { get; set; }
         public bool Arg3 { get; set; }
 

@@ -31,4 +31,44 @@ namespace AnalystConfiguration
         ExtendedLowQualityVideo,
         ExtendedLowQualitySound
     }
+
+    public static class ChannelStreamTypesExtensions
+    {
+        /// <summary>The video stream a requested stream is served from.</summary>
+        public static ChannelStreamTypes ToVideoChannelStreamType(this ChannelStreamTypes type)
+        {
+            switch (type)
+            {
+                case ChannelStreamTypes.Archive:
+                case ChannelStreamTypes.Summary:
+                case ChannelStreamTypes.ExtendedHighQualityVideo:
+                case ChannelStreamTypes.ExtendedLowQualityVideo:
+                case ChannelStreamTypes.Motion:
+                case ChannelStreamTypes.ServerMotionDetector:
+                    return type;
+                case ChannelStreamTypes.ExtendedLowQualitySound:
+                    return ChannelStreamTypes.ExtendedLowQualityVideo;
+                default:
+                    return ChannelStreamTypes.Main;
+            }
+        }
+
+        /// <summary>The sound stream that goes with a requested stream.</summary>
+        public static ChannelStreamTypes ToSoundChannelStreamType(this ChannelStreamTypes type)
+        {
+            switch (type)
+            {
+                case ChannelStreamTypes.Archive:
+                case ChannelStreamTypes.ArchiveMixedSound:
+                    return ChannelStreamTypes.ArchiveMixedSound;
+                case ChannelStreamTypes.ArchiveSoundSignal:
+                    return ChannelStreamTypes.ArchiveSoundSignal;
+                case ChannelStreamTypes.ExtendedLowQualityVideo:
+                case ChannelStreamTypes.ExtendedLowQualitySound:
+                    return ChannelStreamTypes.ExtendedLowQualitySound;
+                default:
+                    return ChannelStreamTypes.ExtendedHighQualitySound;
+            }
+        }
+    }
 }

@@ -35,6 +35,7 @@ namespace AccessRules
         public void AddError(string message) { _log.Error(message); }
         public void AddException(Exception exception, string message) { _log.Error(exception, message); }
         public void Error(string message) { _log.Error(message); }
+        public void LogError(Exception exception, string message) { _log.Error(exception, message); }
         public void Error(Exception exception, string message) { _log.Error(exception, message); }
         public void JKJ57BlyxgT(string message) { _log.Info(message); }
         public void VeK570Na9GU(string message) { _log.Info(message); }

@@ -5,12 +5,32 @@ namespace Gardalor.Action_
 {
     [Serializable]
 
-    public class MobilePushServiceAction
+    public class MobilePushServiceAction : IAction
     {
+        public void Initialize(IActionHost host)
+        {
+            Host = host;
+        }
+
+        public IActionHost Host { get; private set; }
+
+        public bool IsConfigurated => true;
+
+        public string Description => "MobilePushServiceAction";
+
+        public bool IsChannelIndependent => false;
+
         // <gen>
-        public List<object> UsersList { get; set; }
+        public List<MobilePushUser> UsersList { get; set; } = new List<MobilePushUser>();
         public string TextToSend { get; set; }
-        public void AddUserByName(object userName) { throw new NotImplementedException(); }
+        public void AddUserByName(string userName) { UsersList.Add(new MobilePushUser { UserForPush = new Gardalor.Config.User { Name = userName } }); }
         // </gen>
+    }
+
+    /// <summary>One user a push message goes to.</summary>
+    [Serializable]
+    public class MobilePushUser
+    {
+        public Gardalor.Config.User UserForPush { get; set; }
     }
 }

@@ -6,14 +6,13 @@ namespace Gardalor.ConfigProviding
 {
     [Serializable]
 
-    public class ModifyStorageLocationRequest
+    public class ModifyStorageLocationRequest : Gardalor.ClientServer.ServerRequest
     {
         // <gen>
         public ServerLocation StorageLocation { get; set; }
         public Guid StorageId { get; set; }
         public AuthInfo StorageSuperAuthInfo { get; set; }
         public string InitiatorName { get; set; }
-        public AuthInfo AuthInfo { get; set; }
         // </gen>
     }
 }

@@ -11,16 +11,16 @@ namespace Gardalor.Monitoring
         {
         }
 
-        public MonitoringCameraInfo(object name, object ip, object id)
+        public MonitoringCameraInfo(dynamic name, dynamic ip, dynamic id)
         {
             Name = name;
             Ip = ip;
             Id = id;
         }
 
-        public object Name { get; set; }
-        public object Ip { get; set; }
-        public object Id { get; set; }
+        public dynamic Name { get; set; }
+        public dynamic Ip { get; set; }
+        public dynamic Id { get; set; }
 
     }
 }

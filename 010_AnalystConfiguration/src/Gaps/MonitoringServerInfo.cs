@@ -11,7 +11,7 @@ namespace Gardalor.Monitoring
         {
         }
 
-        public MonitoringServerInfo(object name, object getServerUrl, object id, List<MonitoringCameraInfo> cameraInfos)
+        public MonitoringServerInfo(dynamic name, dynamic getServerUrl, dynamic id, List<MonitoringCameraInfo> cameraInfos)
         {
             Name = name;
             GetServerUrl = getServerUrl;
@@ -19,9 +19,9 @@ namespace Gardalor.Monitoring
             CameraInfos = cameraInfos;
         }
 
-        public object Name { get; set; }
-        public object GetServerUrl { get; set; }
-        public object Id { get; set; }
+        public dynamic Name { get; set; }
+        public dynamic GetServerUrl { get; set; }
+        public dynamic Id { get; set; }
         public List<MonitoringCameraInfo> CameraInfos { get; set; }
 
     }

@@ -11,17 +11,17 @@ namespace Gardalor.Monitoring
         {
         }
 
-        public MonitoringStructureInfo(object id, List<MonitoringServerInfo> list)
+        public MonitoringStructureInfo(dynamic id, List<MonitoringServerInfo> list)
         {
             Id = id;
             List = list;
         }
 
-        public object Id { get; set; }
+        public dynamic Id { get; set; }
         public List<MonitoringServerInfo> List { get; set; }
 
         // <gen>
-        public List<object> Servers { get; set; }
+        public List<dynamic> Servers { get; set; }
         // </gen>
     }
 }

@@ -11,16 +11,16 @@ namespace Gardalor.IpDevices.Commands
         {
         }
 
-        public MovePtzCommand(object main, object xstep, object ystep)
+        public MovePtzCommand(dynamic main, dynamic xstep, dynamic ystep)
         {
             Main = main;
             Xstep = xstep;
             Ystep = ystep;
         }
 
-        public object Main { get; set; }
-        public object Xstep { get; set; }
-        public object Ystep { get; set; }
+        public dynamic Main { get; set; }
+        public dynamic Xstep { get; set; }
+        public dynamic Ystep { get; set; }
 
     }
 }

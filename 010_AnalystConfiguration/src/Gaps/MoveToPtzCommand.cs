@@ -1,4 +1,5 @@
 using System;
+using System.Windows;
 using System.Collections.Generic;
 
 namespace Gardalor.IpDevices.Commands
@@ -11,14 +12,14 @@ namespace Gardalor.IpDevices.Commands
         {
         }
 
-        public MoveToPtzCommand(object main, Point point, Size size)
+        public MoveToPtzCommand(dynamic main, Point point, Size size)
         {
             Main = main;
             Point = point;
             Size = size;
         }
 
-        public object Main { get; set; }
+        public dynamic Main { get; set; }
         public Point Point { get; set; }
         public Size Size { get; set; }
 

@@ -5,18 +5,18 @@ namespace AppEnvironment
 {
     [Serializable]
 
-    public class MultiServerConfigReader
+    public class MultiServerConfigReader : Gardalor.Config.ConfigProviding.IMultiServerConfigReader
     {
         public MultiServerConfigReader()
         {
         }
 
-        public MultiServerConfigReader(object configHolder)
+        public MultiServerConfigReader(dynamic configHolder)
         {
             ConfigHolder = configHolder;
         }
 
-        public object ConfigHolder { get; set; }
+        public dynamic ConfigHolder { get; set; }
 
     }
 }

@@ -5,7 +5,7 @@ namespace AppEnvironment
 {
     [Serializable]
 
-    public class MultipleObjectsRequest
+    public class MultipleObjectsRequest : Gardalor.ClientServer.ServerRequest
     {
     }
 }

@@ -9,7 +9,7 @@ namespace AppEnvironment
     public class NetworkProtocolProvider
     {
         // <gen>
-        public static object GetProtocol() { throw new NotImplementedException(); }
+        public static dynamic GetProtocol() { throw new NotImplementedException(); }
         public static NetworkProtocol GetNetworkProtocol() { throw new NotImplementedException(); }
         // </gen>
     }

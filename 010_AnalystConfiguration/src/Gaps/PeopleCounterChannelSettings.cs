@@ -33,6 +33,17 @@ namespace Gardalor.Analysis.TrackerNS
     [Serializable]
     public class AlertSettings
     {
+        public AlertSettings()
+        {
+        }
+
+        public AlertSettings(AlertType type)
+        {
+            Type = type;
+        }
+
+        public AlertType Type { get; set; }
+
         public List<Point> Points { get; set; } = new List<Point> { new Point(0.5, 0.1), new Point(0.5, 0.9) };
         public float ObjWidth_PC { get; set; } = 0.1f;
         public float ObjHeight_PC { get; set; } = 0.2f;

@@ -8,8 +8,8 @@ namespace Gardalor.ClientServer.RemoteClientControl
     public class PerformServerInfo
     {
         // <gen>
-        public object MacroscopCpu { get; set; }
-        public object MacroscopRam { get; set; }
+        public dynamic MacroscopCpu { get; set; }
+        public dynamic MacroscopRam { get; set; }
         public int ThreadsCount { get; set; }
         // </gen>
     }

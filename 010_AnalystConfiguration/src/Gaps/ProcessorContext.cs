@@ -9,7 +9,7 @@ namespace AppEnvironment
     public class ProcessorContext
     {
         // <gen>
-        public AutoVprsSourceImport GetArchiveSource() { throw new NotImplementedException(); }
+        public ArchiveSource GetArchiveSource() { throw new NotImplementedException(); }
         // </gen>
     }
 }

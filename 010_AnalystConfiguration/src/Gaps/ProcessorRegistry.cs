@@ -10,7 +10,27 @@ namespace AppEnvironment
     {
         // <gen>
         public static IEnumerable<RequestProcessor<InfoChannelRequest>> GetActiveChannelRequestWorkers() { throw new NotImplementedException(); }
-        public static object GetAllSessions() { throw new NotImplementedException(); }
+        public static Dictionary<Guid, ClientSession> GetAllSessions()
+        {
+            lock (Sessions)
+                return new Dictionary<Guid, ClientSession>(Sessions);
+        }
+
+        /// <summary>The client sessions open on this server, by id.</summary>
+        public static readonly Dictionary<Guid, ClientSession> Sessions = new Dictionary<Guid, ClientSession>();
         // </gen>
+    }
+
+    /// <summary>One client connected to this server; its event translator is the info channel of the client.</summary>
+    public class ClientSession
+    {
+        private readonly object _eventTranslator;
+
+        public ClientSession(object eventTranslator)
+        {
+            _eventTranslator = eventTranslator;
+        }
+
+        public object GetEventTranslator() => _eventTranslator;
     }
 }

@@ -6,13 +6,13 @@ namespace Gardalor.Config.ConfigProviding
 {
     [Serializable]
 
-    public class ProxyCameraService
+    public class ProxyCameraService : AccessRules.ICameraService
     {
         public ProxyCameraService()
         {
         }
 
-        public ProxyCameraService(IServerForChannelResolver serverForChannelResolver, IMultiServerConfigReader m_serversConfigReader, ConnectionParameters parameters, SubStreamParameters[] subStreams, object authInfo)
+        public ProxyCameraService(IServerForChannelResolver serverForChannelResolver, IMultiServerConfigReader m_serversConfigReader, ConnectionParameters parameters, SubStreamParameters[] subStreams, AuthInfo authInfo)
         {
             ServerForChannelResolver = serverForChannelResolver;
             M_serversConfigReader = m_serversConfigReader;
@@ -26,6 +26,12 @@ namespace Gardalor.Config.ConfigProviding
         public ConnectionParameters Parameters { get; set; }
         public SubStreamParameters[] SubStreams { get; set; }
         public AuthInfo AuthInfo { get; set; }
+
+        /// <summary>Recording-mode commands go to the hosting server, which this server cannot reach here.</summary>
+        public AccessRules.RecordModeController TRE56refPUp()
+        {
+            throw new NotSupportedException("The camera is hosted by another server.");
+        }
 
     }
 }

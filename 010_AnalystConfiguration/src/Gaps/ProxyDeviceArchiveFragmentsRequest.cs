@@ -5,10 +5,9 @@ namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
 {
     [Serializable]
 
-    public class ProxyDeviceArchiveFragmentsRequest
+    public class ProxyDeviceArchiveFragmentsRequest : Gardalor.ClientServer.ServerRequest
     {
         // <gen>
-        public AuthInfo AuthInfo { get; set; }
         public Guid ChannelId { get; set; }
         // </gen>
     }

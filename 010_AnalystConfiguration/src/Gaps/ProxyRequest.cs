@@ -5,11 +5,12 @@ namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
 {
     [Serializable]
 
-    public class ProxyRequest
+    public class ProxyRequest : Gardalor.ClientServer.ServerRequest
     {
         // <gen>
-        public AuthInfo AuthInfo { get; set; }
         public Guid ChannelId { get; set; }
+        public bool IsVideo { get; set; }
+        public AnalystConfiguration.ChannelStreamTypes StreamType { get; set; }
         // </gen>
     }
 }

@@ -8,7 +8,7 @@ namespace AppEnvironment
     public class ProxyRequestSender
     {
         // <gen>
-        public static void Send(object getRequest, object responseTarget, object externalUrl, int forwardTimeout, object none) { throw new NotImplementedException(); }
+        public static void Send(dynamic getRequest, dynamic responseTarget, dynamic externalUrl, int forwardTimeout, dynamic none) { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -1,32 +1,91 @@
-using Gardalor.ClientServer;
-using Gardalor.ConfigProviding;
 using System;
 using System.Collections.Generic;
+using Gardalor.ClientServer;
+using Gardalor.ConfigProviding;
 
 namespace AppEnvironment
 {
-    [Serializable]
-
-    public class ProxyRequestSession
+    /// <summary>
+    /// Sends a request of the binary client protocol to the server its ServerUrls name and reads
+    /// the answer. The wire is the server's client connection, set in Transport; while none is
+    /// set, every other server counts as unreachable (the request fails with ConfigStorageException).
+    /// </summary>
+    public class ProxyRequestSession : IDisposable
     {
-        public ProxyRequestSession()
+        /// <summary>Carries one request to its server and returns the answer objects, in order.</summary>
+        public static Func<ServerRequest, IEnumerable<object>> Transport { get; set; }
+
+        private readonly ServerRequest _request;
+        private IEnumerator<object> _answers;
+
+        public ProxyRequestSession(ServerRequest request)
         {
+            _request = request;
         }
 
-        public ProxyRequestSession(ServerRequest serverRequest)
+        public ServerRequest ServerRequest => _request;
+
+        private static IEnumerable<object> Send(ServerRequest request)
         {
-            ServerRequest = serverRequest;
+            var transport = Transport;
+            if (transport == null)
+                throw new ConfigStorageException("No connection to " + (request.ServerUrl ?? "the server"));
+            return transport(request);
         }
 
-        public ServerRequest ServerRequest { get; set; }
+        /// <summary>The next answer chunk, or null when the answer is complete.</summary>
+        public byte[] FetchResponse()
+        {
+            if (_answers == null)
+                _answers = Send(_request).GetEnumerator();
+            return _answers.MoveNext() ? _answers.Current as byte[] : null;
+        }
 
-        // <gen>
-        public void TryReceiveObject(ServerInfoRequest serverInfoRequest) { throw new NotImplementedException(); }
-        public static object ReceiveObject(object getServerRequestProcessorStorageStatusRequest) { throw new NotImplementedException(); }
-        public Byte[] FetchResponse() { throw new NotImplementedException(); }
-        public void Dispose() { throw new NotImplementedException(); }
-        public static Exception ExecuteServerCommand<TRequest>(TRequest newRequest) { throw new NotImplementedException(); }
-        public static Gardalor.ClientServer.ServerIsAvailableInfo SendRequest(Gardalor.ClientServer.ServerIsAvailableRequest serverIsAvailableRequest) { throw new NotImplementedException(); }
-        // </gen>
+        /// <summary>The first answer object of the request.</summary>
+        public static object ReceiveObject(ServerRequest request)
+        {
+            foreach (var answer in Send(request))
+            {
+                var error = answer as Exception;
+                if (error != null)
+                    throw error;
+                return answer;
+            }
+            return null;
+        }
+
+        /// <summary>The first answer object, or null when the server could not be reached.</summary>
+        public static object TryReceiveObject(ServerRequest request)
+        {
+            try
+            {
+                return ReceiveObject(request);
+            }
+            catch (Exception)
+            {
+                return null;
+            }
+        }
+
+        /// <summary>Runs a command request; the error it ended with, or null.</summary>
+        public static Exception ExecuteServerCommand<TRequest>(TRequest request) where TRequest : ServerRequest
+        {
+            try
+            {
+                ReceiveObject(request);
+                return null;
+            }
+            catch (Exception e)
+            {
+                return e;
+            }
+        }
+
+        public static object SendRequest(ServerRequest request) => TryReceiveObject(request);
+
+        public void Dispose()
+        {
+            _answers?.Dispose();
+        }
     }
 }

@@ -5,27 +5,24 @@ namespace Gardalor.ClientServer
 {
     [Serializable]
 
-    public class ProxyServerStreamedRequest
+    public class ProxyServerStreamedRequest : Gardalor.ClientServer.ServerRequest
     {
         public ProxyServerStreamedRequest()
         {
         }
 
-        public ProxyServerStreamedRequest(object serverUrls, object channelId, object authInfo, TRequest request)
+        public ProxyServerStreamedRequest(ServerUrls serverUrls, Guid channelId, AuthInfo authInfo, ServerRequest request)
         {
             ServerUrls = serverUrls;
             ChannelId = channelId;
             AuthInfo = authInfo;
             Request = request;
         }
-
-        public ServerUrls ServerUrls { get; set; }
-        public TRequest Request { get; set; }
+        public ServerRequest Request { get; set; }
 
         // <gen>
-        public AuthInfo AuthInfo { get; set; }
         public Guid ChannelId { get; set; }
-        public object SubRequest { get; set; }
+        public dynamic SubRequest { get; set; }
         // </gen>
     }
 }

@@ -5,10 +5,10 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
 {
     [Serializable]
 
-    public class PtzCapabilitiesEvent
+    public class PtzCapabilitiesEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
         // <gen>
-        public object Capabilities { get; set; }
+        public dynamic Capabilities { get; set; }
         // </gen>
     }
 }

@@ -8,8 +8,8 @@ namespace Gardalor.IpDevices.Commands
     public class PtzCommand : Gardalor.RealTimeFrameProviding.ChannelCommand
     {
         // <gen>
-        public int PtzPriorityLevel { get; set; }
-        public object PtzPriorityToken { get; set; }
+        public ConfigStorage.Rest.Configure.Objects.DeviceManufacturers.PtzPriorityLevel PtzPriorityLevel { get; set; }
+        public dynamic PtzPriorityToken { get; set; }
         // </gen>
     }
 }

@@ -1,12 +1,8 @@
-using System;
-using System.Collections.Generic;
-
 namespace Gardalor.IpDevices.Commands
 {
-   public enum PtzCommandDirection
+    /// <summary>The directions a PTZ command may move in, as the camera's capabilities give them.</summary>
+    public static class PtzCommandDirection
     {
-        // <gen>
-        None,
-        // </gen>
+        public const Gardalor.IpDevices.PTZ.PanTiltDirection None = Gardalor.IpDevices.PTZ.PanTiltDirection.None;
     }
 }

@@ -6,7 +6,7 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
 {
     [Serializable]
 
-    public class PtzPresetRefreshEvent
+    public class PtzPresetRefreshEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
         // <gen>
         public CameraCapabilities PresetsNames { get; set; }

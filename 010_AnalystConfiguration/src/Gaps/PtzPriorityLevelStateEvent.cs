@@ -5,10 +5,10 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
 {
     [Serializable]
 
-    public class PtzPriorityLevelStateEvent
+    public class PtzPriorityLevelStateEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
         // <gen>
-        public int PriorityLevel { get; set; }
+        public ConfigStorage.Rest.Configure.Objects.DeviceManufacturers.PtzPriorityLevel PriorityLevel { get; set; }
         // </gen>
     }
 }

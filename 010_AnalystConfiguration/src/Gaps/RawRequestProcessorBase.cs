@@ -13,7 +13,7 @@ namespace EventUtilities
 
     public abstract class RawRequestProcessorBase : DateTimeParser
     {
-        protected RawRequestProcessorBase(ClientConnection connection, IAuthorizator authorizator, IChannelsConfigReader channelsConfigReader)
+        protected RawRequestProcessorBase(ClientConnection connection, IAuthorizator authorizator, AnalystConfiguration.IChannelsConfigReader channelsConfigReader)
         {
         }
 

@@ -23,20 +23,20 @@ namespace Gardalor.RealTimeFrameProviding
         public bool Arg1 { get; set; }
 
         // <gen>
-        public void ExecCommand(ChannelCommand channelCommand, bool arg1) { throw new NotImplementedException(); }
-        public object EventReceiver { get; set; }
-        public void DisableAutoStart(object serverMotionDetector) { throw new NotImplementedException(); }
-        public void DisableStreamType(object summary) { throw new NotImplementedException(); }
-        public void EnableAutoStart(object archive) { throw new NotImplementedException(); }
-        public void AttachFrameQueue(ChannelStreamTypes streamType, Guid m_requestId, DataQueue<FrameRef> m_frameReceiver) { throw new NotImplementedException(); }
-        public void DetachFrameQueue(ChannelStreamTypes streamType, Guid m_requestId) { throw new NotImplementedException(); }
+        public void ExecCommand(ChannelCommand channelCommand, bool waitForResult = false) { throw new NotImplementedException(); }
+        public dynamic EventReceiver { get; set; }
+        public void DisableAutoStart(dynamic serverMotionDetector) { throw new NotImplementedException(); }
+        public void DisableStreamType(dynamic summary) { throw new NotImplementedException(); }
+        public void EnableAutoStart(dynamic archive) { throw new NotImplementedException(); }
+        public void AttachFrameQueue(AnalystConfiguration.ChannelStreamTypes streamType, Guid m_requestId, DataQueue<FrameRef> m_frameReceiver) { throw new NotImplementedException(); }
+        public void DetachFrameQueue(AnalystConfiguration.ChannelStreamTypes streamType, Guid m_requestId) { throw new NotImplementedException(); }
         public AccessRules.ICameraService CameraService { get; set; }
         public Guid ChannelId { get; set; }
         public string Name { get; set; }
-        public void AttachEventQueue(object queueId, object eventQueue) { throw new NotImplementedException(); }
-        public void DetachEventQueue(object queueId) { throw new NotImplementedException(); }
-        public void FullDetachFrameQueue(object queueId) { throw new NotImplementedException(); }
-        public bool GetStreamsStatistics() { throw new NotImplementedException(); }
+        public void AttachEventQueue(dynamic queueId, dynamic eventQueue) { throw new NotImplementedException(); }
+        public void DetachEventQueue(dynamic queueId) { throw new NotImplementedException(); }
+        public void FullDetachFrameQueue(dynamic queueId) { throw new NotImplementedException(); }
+        public Gardalor.RealTimeFrameProviding.Statistics.StreamsStatistics GetStreamsStatistics() { throw new NotImplementedException(); }
         public State State { get; set; }
         // </gen>
     }

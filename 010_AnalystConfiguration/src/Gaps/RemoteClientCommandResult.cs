@@ -9,7 +9,7 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
     {
         // <gen>
         public Exception ExecutionException { get; set; }
-        public object ResultObject { get; set; }
+        public dynamic ResultObject { get; set; }
         public Guid RemoteClientCommandId { get; set; }
         // </gen>
     }

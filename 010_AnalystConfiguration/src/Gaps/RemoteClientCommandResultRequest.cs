@@ -5,7 +5,7 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 {
     [Serializable]
 
-    public class RemoteClientCommandResultRequest
+    public class RemoteClientCommandResultRequest : Gardalor.ClientServer.ServerRequest
     {
         // <gen>
         public RemoteClientCommandResult RemoteClientCommandResult { get; set; }

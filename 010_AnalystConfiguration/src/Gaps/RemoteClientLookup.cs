@@ -1,17 +1,18 @@
 using System;
-using System.Collections.Generic;
+using Newtonsoft.Json;
 
 namespace AppEnvironment
 {
-    [Serializable]
-
-    public class RemoteClientLookup
+    /// <summary>JSON form of the objects servers and clients exchange about each other.</summary>
+    public static class RemoteClientLookup
     {
-        // <gen>
-        public static object IYdut7ZDsC(object serverRemoteClientsInfo) { throw new NotImplementedException(); }
-        public static T Deserialize<T>(object result) { throw new NotImplementedException(); }
-        public static object SerializeObject(object createMultiserverInfo) { throw new NotImplementedException(); }
-        public static T BuildObject<T>(string json) { throw new NotImplementedException(); }
-        // </gen>
+        public static string SerializeObject(object value) => JsonConvert.SerializeObject(value);
+
+        /// <summary>The JSON form of a server's clients info, as stored in the storage.</summary>
+        public static string IYdut7ZDsC(object value) => SerializeObject(value);
+
+        public static T Deserialize<T>(string json) => JsonConvert.DeserializeObject<T>(json);
+
+        public static T BuildObject<T>(string json) => Deserialize<T>(json);
     }
 }

@@ -8,8 +8,8 @@ namespace AppEnvironment
     public class RequestLog
     {
         // <gen>
-        public static void Warning(object arg0, string arg1) { throw new NotImplementedException(); }
-        public static void Error(object arg0, object message) { throw new NotImplementedException(); }
+        public static void Warning(dynamic arg0, string arg1) { throw new NotImplementedException(); }
+        public static void Error(dynamic arg0, dynamic message) { throw new NotImplementedException(); }
         // </gen>
     }
 }

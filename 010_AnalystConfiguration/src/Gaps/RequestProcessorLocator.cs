@@ -5,7 +5,7 @@ namespace AppEnvironment
 {
     [Serializable]
 
-    public class RequestProcessorLocator
+    public class RequestProcessorLocator : ServerIdProvider
     {
         public RequestProcessorLocator()
         {

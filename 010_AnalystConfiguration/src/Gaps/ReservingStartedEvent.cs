@@ -5,7 +5,7 @@ namespace Gardalor.RealTimeFrameProviding
 {
     [Serializable]
 
-    public class ReservingStartedEvent
+    public class ReservingStartedEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
         public ReservingStartedEvent()
         {

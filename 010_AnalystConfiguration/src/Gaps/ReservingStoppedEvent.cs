@@ -5,7 +5,7 @@ namespace Gardalor.RealTimeFrameProviding
 {
     [Serializable]
 
-    public class ReservingStoppedEvent
+    public class ReservingStoppedEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
         public ReservingStoppedEvent()
         {

@@ -47,7 +47,7 @@ namespace EventUtilities
         public string Serialize(object value)
         {
             if (_json)
-                return JsonConvert.SerializeObject(value, _indent ? Formatting.Indented : Formatting.None, new StringEnumConverter());
+                return JsonConvert.SerializeObject(value, _indent ? Newtonsoft.Json.Formatting.Indented : Newtonsoft.Json.Formatting.None, new StringEnumConverter());
             if (value == null)
                 return string.Empty;
             var serializer = new XmlSerializer(value.GetType());

@@ -5,7 +5,7 @@ namespace Gardalor.RealTimeFrameProviding.SaveableEvents.UserActions
 {
     [Serializable]
 
-    public class RunUserScenarioRequest
+    public class RunUserScenarioRequest : Gardalor.ClientServer.ServerRequest
     {
         // <gen>
         public Guid ChannelId { get; set; }

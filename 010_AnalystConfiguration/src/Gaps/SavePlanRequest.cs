@@ -1,4 +1,6 @@
+using Gardalor.ClientServer;
 using System;
+using Gardalor;
 using System.Collections.Generic;
 
 namespace Gardalor.ConfigProviding.Requests.ConfigWriter
@@ -8,7 +10,15 @@ namespace Gardalor.ConfigProviding.Requests.ConfigWriter
     public class SavePlanRequest : Gardalor.ClientServer.CommandRequest
     {
         // <gen>
-        public string ServerUrl { get; set; }
+        public SavePlanRequest()
+        {
+        }
+
+        public SavePlanRequest(ServerUrls serverUrls, AuthInfo authInfo, Guid planId, byte[] data) : base(serverUrls, Guid.Empty, authInfo)
+        {
+            PlanId = planId;
+            DataArray = data;
+        }
         public byte[] DataArray { get; set; }
         public Guid PlanId { get; set; }
         // </gen>

@@ -25,9 +25,8 @@ namespace Gardalor.ConfigProviding
         public AuthInfo _authInfo { get; set; }
 
         // <gen>
-        public int TimeoutMs { get; set; }
         public string ServerUrl { get; set; }
-        public object PlatformInformation { get; set; }
+        public dynamic PlatformInformation { get; set; }
         public Guid ChangedServerId { get; set; }
         // </gen>
     }

@@ -12,7 +12,7 @@ namespace Gardalor.ConfigProviding
         {
         }
 
-        public SaveServerPortRequest(ServerUrls _serverUrls, Guid serverId, object getHttpPort, object getHttpsPort, AuthInfo _authInfo)
+        public SaveServerPortRequest(ServerUrls _serverUrls, Guid serverId, dynamic getHttpPort, dynamic getHttpsPort, AuthInfo _authInfo)
         {
             _serverUrls = _serverUrls;
             ServerId = serverId;
@@ -23,12 +23,11 @@ namespace Gardalor.ConfigProviding
 
         public ServerUrls _serverUrls { get; set; }
         public Guid ServerId { get; set; }
-        public object GetHttpPort { get; set; }
-        public object GetHttpsPort { get; set; }
+        public dynamic GetHttpPort { get; set; }
+        public dynamic GetHttpsPort { get; set; }
         public AuthInfo _authInfo { get; set; }
 
         // <gen>
-        public int TimeoutMs { get; set; }
         public string ServerUrl { get; set; }
         public int ChangedServerPort { get; set; }
         public int ChangedSslServerPort { get; set; }

@@ -10,7 +10,7 @@ namespace Gardalor.Scenario
         // <gen>
         public Guid OwnerChannelId { get; set; }
         public List<Guid> ChannelIdList { get; set; }
-        public object Action { get; set; }
+        public dynamic Action { get; set; }
         public int RepeatIntervalMs { get; set; }
         public List<Gardalor.Scenario.ScenarioCondition> Conditions { get; set; }
         // </gen>

@@ -8,7 +8,13 @@ namespace AccessRules
     public class ScenarioActionRegistry
     {
         // <gen>
-        public static void GetInstance() { throw new NotImplementedException(); }
+        public static ScenarioActionRegistry GetInstance() => Instance;
+
+        private static readonly ScenarioActionRegistry Instance = new ScenarioActionRegistry();
+
+        public List<object> Actions { get; } = new List<object>();
+
+        public void RegisterAction(object action) => Actions.Add(action);
         // </gen>
     }
 }

@@ -6,9 +6,9 @@ namespace Gardalor.Scenario
     public class ScenarioCondition
     {
         // <gen>
-        public object FieldOrderNum { get; set; }
-        public object Comparison { get; set; }
-        public Value Value { get; set; }
+        public dynamic FieldOrderNum { get; set; }
+        public dynamic Comparison { get; set; }
+        public object Value { get; set; }
         // </gen>
     }
 }

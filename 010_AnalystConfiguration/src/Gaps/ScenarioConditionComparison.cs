@@ -8,7 +8,7 @@ namespace Gardalor.Scenario
     public class ScenarioConditionComparison
     {
         // <gen>
-        public static object Equal { get; set; }
+        public static dynamic Equal { get; set; }
         // </gen>
     }
 }

@@ -8,7 +8,7 @@ namespace Gardalor.Scenario
     public class ScenarioConditionComparisonProvider
     {
         // <gen>
-        public bool IsComparisonAvailable(Gardalor.Scenario.ScenarioConditionComparison comparison, object fieldDescription) { throw new NotImplementedException(); }
+        public bool IsComparisonAvailable(Gardalor.Scenario.ScenarioConditionComparison comparison, dynamic fieldDescription) { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -5,10 +5,10 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 {
     [Serializable]
 
-    public class SelfDiagnosticsForceRemoveIssueRequest
+    public class SelfDiagnosticsForceRemoveIssueRequest : Gardalor.ClientServer.ServerRequest
     {
         // <gen>
-        public object SelfDiagnosticsIssue { get; set; }
+        public dynamic SelfDiagnosticsIssue { get; set; }
         // </gen>
     }
 }

@@ -5,7 +5,7 @@ namespace Gardalor.ClientServer.SelfDiagnostics
 {
     [Serializable]
 
-    public class SelfDiagnosticsGetIssuesRequest
+    public class SelfDiagnosticsGetIssuesRequest : Gardalor.ClientServer.ServerRequest
     {
     }
 }

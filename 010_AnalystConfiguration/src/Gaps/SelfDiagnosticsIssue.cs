@@ -7,5 +7,11 @@ namespace Gardalor.ClientServer.SelfDiagnostics
 
     public class SelfDiagnosticsIssue
     {
+        public Guid IssueId { get; set; }
+        public Guid ServerId { get; set; }
+        public Guid StateId { get; set; }
+        public string ObjectId { get; set; }
+        public string Status { get; set; }
+        public string Parameter { get; set; }
     }
 }

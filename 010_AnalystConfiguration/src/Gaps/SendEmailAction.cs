@@ -5,8 +5,21 @@ namespace Gardalor.Action_
 {
     [Serializable]
 
-    public class SendEmailAction
+    public class SendEmailAction : IAction
     {
+        public void Initialize(IActionHost host)
+        {
+            Host = host;
+        }
+
+        public IActionHost Host { get; private set; }
+
+        public bool IsConfigurated => true;
+
+        public string Description => "SendEmailAction";
+
+        public bool IsChannelIndependent => false;
+
         // <gen>
         public String AdressFrom { get; set; }
         public String AdressTo { get; set; }

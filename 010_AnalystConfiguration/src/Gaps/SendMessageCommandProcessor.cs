@@ -5,11 +5,11 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 {
     [Serializable]
 
-    public class SendMessageCommandProcessor
+    public class SendMessageCommandProcessor : ClientSideProcessor
     {
         // <gen>
         public Guid MonitorId { get; set; }
-        public string Message { get; set; }
+        public MessengerMessage Message { get; set; }
         // </gen>
     }
 }

@@ -8,8 +8,22 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
     public class SendMessageRequest : Gardalor.ClientServer.ServerRequest
     {
         // <gen>
-        public IEnumerable<Guid> Message { get; set; }
+        public MessengerMessage Message { get; set; }
         public Guid MonitorId { get; set; }
         // </gen>
+    }
+
+    /// <summary>A message for operator workstations: its text and who gets it.</summary>
+    [Serializable]
+    public class MessengerMessage
+    {
+        public string Text { get; set; }
+        public List<MessageRecipient> Recipients { get; set; } = new List<MessageRecipient>();
+    }
+
+    [Serializable]
+    public class MessageRecipient
+    {
+        public Guid Id { get; set; }
     }
 }

@@ -11,14 +11,14 @@ namespace Gardalor.Monitoring
         {
         }
 
-        public SerializedDataWithAuth(object monitoringUserName, string text, MonitoringStructureInfo structureInfo)
+        public SerializedDataWithAuth(dynamic monitoringUserName, string text, MonitoringStructureInfo structureInfo)
         {
             MonitoringUserName = monitoringUserName;
             Text = text;
             StructureInfo = structureInfo;
         }
 
-        public object MonitoringUserName { get; set; }
+        public dynamic MonitoringUserName { get; set; }
         public string Text { get; set; }
         public MonitoringStructureInfo StructureInfo { get; set; }
 

@@ -22,7 +22,6 @@ namespace Gardalor.ClientServer
         public AuthInfo _authInfo { get; set; }
 
         // <gen>
-        public int TimeoutMs { get; set; }
         public Guid ServerId { get; set; }
         // </gen>
     }

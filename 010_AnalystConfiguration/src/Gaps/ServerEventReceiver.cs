@@ -1,3 +1,4 @@
+using Gardalor.RealTimeFrameProviding;
 using Gardalor.ClientServer.RemoteClientControl.Processors;
 using System;
 using System.Collections.Generic;

@@ -1,15 +1,18 @@
 using System;
-using System.Collections.Generic;
 
 namespace AppEnvironment
 {
-    [Serializable]
-
+    /// <summary>Finds the processor of a request.</summary>
     public class ServerIdProvider
     {
-        // <gen>
-        public IRequestProcessor CreateProcessor<T>(T request, IRequestProcessorParams parameters) { throw new NotImplementedException(); }
-        public IRequestProcessor CreateDirectProcessor<T>(T request) { throw new NotImplementedException(); }
-        // </gen>
+        public virtual IRequestProcessor CreateProcessor<T>(T request, IRequestProcessorParams parameters) where T : RequestBase
+        {
+            throw new NotSupportedException("No processor for " + typeof(T).Name);
+        }
+
+        public virtual IRequestProcessor CreateDirectProcessor<T>(T request) where T : RequestBase
+        {
+            throw new NotSupportedException("No processor for " + typeof(T).Name);
+        }
     }
 }

@@ -6,18 +6,16 @@ namespace Gardalor.ConfigProviding
 {
     [Serializable]
 
-    public class ServerInfoRequest
+    public class ServerInfoRequest : Gardalor.ClientServer.ServerRequest
     {
         public ServerInfoRequest()
         {
         }
 
-        public ServerInfoRequest(object serverUrls)
+        public ServerInfoRequest(ServerUrls serverUrls)
         {
             ServerUrls = serverUrls;
         }
-
-        public ServerUrls ServerUrls { get; set; }
 
     }
 }

@@ -5,21 +5,20 @@ namespace Gardalor.ClientServer
 {
     [Serializable]
 
-    public class ServerIsAvailableRequest
+    public class ServerIsAvailableRequest : Gardalor.ClientServer.ServerRequest
     {
         public ServerIsAvailableRequest()
         {
         }
 
-        public ServerIsAvailableRequest(object getServerUrls)
+        public ServerIsAvailableRequest(dynamic getServerUrls)
         {
             GetServerUrls = getServerUrls;
         }
 
-        public object GetServerUrls { get; set; }
+        public dynamic GetServerUrls { get; set; }
 
         // <gen>
-        public int TimeoutMs { get; set; }
         // </gen>
     }
 }

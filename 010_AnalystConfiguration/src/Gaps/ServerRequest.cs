@@ -9,7 +9,7 @@ namespace Gardalor.ClientServer
     /// (ServerUrls), its id, and how often it has been forwarded (Lifetime).
     /// </summary>
     [Serializable]
-    public class ServerRequest
+    public class ServerRequest : AppEnvironment.RequestBase
     {
         // <gen>
         public ServerRequest Impersonate<T>(object subRequest) { throw new NotImplementedException(); }
@@ -41,7 +41,6 @@ namespace Gardalor.ClientServer
         public Guid ChannelId { get; set; }
         public Guid ProxyServerId { get; set; }
         public ServerUrls ProxyRedirectUrls { get; set; }
-        public bool IsProxy { get; set; }
 
         public void SetServerUrls(ServerUrls serverUrls)
         {

@@ -8,18 +8,22 @@ namespace AppEnvironment
     public class ServerRestProvider
     {
         // <gen>
-        public bool CanProxyRequestAsync(object serverUrls, object arg1) { throw new NotImplementedException(); }
+        public System.Threading.Tasks.Task<bool> CanProxyRequestAsync(Gardalor.ClientServer.ServerUrls serverUrls, object options)
+        {
+            // A request can be proxied when the other server answers at its URL.
+            return System.Threading.Tasks.Task.FromResult(AppEnvironment.ProxyRequestSession.TryReceiveObject(new Gardalor.ClientServer.ServerIsAvailableRequest(serverUrls)) != null);
+        }
         // </gen>
         public ServerRestProvider()
         {
         }
 
-        public ServerRestProvider(object certificate)
+        public ServerRestProvider(dynamic certificate)
         {
             Certificate = certificate;
         }
 
-        public object Certificate { get; set; }
+        public dynamic Certificate { get; set; }
 
     }
 }

@@ -1,3 +1,4 @@
+using Gardalor;
 using System;
 using System.Collections.Generic;
 
@@ -8,7 +9,7 @@ namespace AppEnvironment
     public class ServerStateSource
     {
         // <gen>
-        public bool GetState() { throw new NotImplementedException(); }
+        public ServerStates GetState() { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -11,7 +11,7 @@ namespace AppEnvironment
     public class ServerStatusProviderHelper
     {
         // <gen>
-        public static object GetServerInfo(ISingleServerConfigReader _serverConfigReader, IServerStatusService _serverStatusService, IServerReserving _serverReserving, ClientRequestContext _platformServicesProvider) { throw new NotImplementedException(); }
+        public static dynamic GetServerInfo(ISingleServerConfigReader _serverConfigReader, IServerStatusService _serverStatusService, IServerReserving _serverReserving, ClientRequestContext _platformServicesProvider) { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -11,12 +11,12 @@ namespace Gardalor.ConfigProviding
         {
         }
 
-        public ServersConfig(object videowallConfigStore)
+        public ServersConfig(dynamic videowallConfigStore)
         {
             VideowallConfigStore = videowallConfigStore;
         }
 
-        public object VideowallConfigStore { get; set; }
+        public dynamic VideowallConfigStore { get; set; }
 
     }
 }

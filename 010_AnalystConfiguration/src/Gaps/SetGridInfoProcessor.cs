@@ -5,18 +5,18 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 {
     [Serializable]
 
-    public class SetGridInfoProcessor
+    public class SetGridInfoProcessor : ClientSideProcessor
     {
         public SetGridInfoProcessor()
         {
         }
 
-        public SetGridInfoProcessor(object gridInfo)
+        public SetGridInfoProcessor(dynamic gridInfo)
         {
             GridInfo = gridInfo;
         }
 
-        public object GridInfo { get; set; }
+        public dynamic GridInfo { get; set; }
 
         // <gen>
         public Guid MonitorId { get; set; }

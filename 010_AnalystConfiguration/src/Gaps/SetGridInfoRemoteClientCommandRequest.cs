@@ -8,7 +8,7 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
     public class SetGridInfoRemoteClientCommandRequest : Gardalor.ClientServer.ServerRequest
     {
         // <gen>
-        public object GridInfo { get; set; }
+        public dynamic GridInfo { get; set; }
         public Guid MonitorId { get; set; }
         // </gen>
     }

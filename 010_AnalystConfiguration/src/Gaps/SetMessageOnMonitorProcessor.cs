@@ -5,7 +5,7 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 {
     [Serializable]
 
-    public class SetMessageOnMonitorProcessor
+    public class SetMessageOnMonitorProcessor : ClientSideProcessor
     {
         // <gen>
         public Guid MonitorId { get; set; }

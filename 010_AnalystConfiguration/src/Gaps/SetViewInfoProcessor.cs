@@ -5,18 +5,18 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 {
     [Serializable]
 
-    public class SetViewInfoProcessor
+    public class SetViewInfoProcessor : ClientSideProcessor
     {
         public SetViewInfoProcessor()
         {
         }
 
-        public SetViewInfoProcessor(object viewInfo)
+        public SetViewInfoProcessor(dynamic viewInfo)
         {
             ViewInfo = viewInfo;
         }
 
-        public object ViewInfo { get; set; }
+        public dynamic ViewInfo { get; set; }
 
         // <gen>
         public Guid MonitorId { get; set; }

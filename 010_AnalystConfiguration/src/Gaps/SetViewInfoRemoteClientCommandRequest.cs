@@ -8,7 +8,7 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
     public class SetViewInfoRemoteClientCommandRequest : Gardalor.ClientServer.ServerRequest
     {
         // <gen>
-        public object ViewInfo { get; set; }
+        public dynamic ViewInfo { get; set; }
         public Guid MonitorId { get; set; }
         // </gen>
     }

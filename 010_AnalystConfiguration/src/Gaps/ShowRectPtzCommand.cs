@@ -1,4 +1,5 @@
 using System;
+using System.Windows;
 using System.Collections.Generic;
 
 namespace Gardalor.IpDevices.Commands
@@ -11,14 +12,14 @@ namespace Gardalor.IpDevices.Commands
         {
         }
 
-        public ShowRectPtzCommand(object main, Rect rect, Size size)
+        public ShowRectPtzCommand(dynamic main, Rect rect, Size size)
         {
             Main = main;
             Rect = rect;
             Size = size;
         }
 
-        public object Main { get; set; }
+        public dynamic Main { get; set; }
         public Rect Rect { get; set; }
         public Size Size { get; set; }
 

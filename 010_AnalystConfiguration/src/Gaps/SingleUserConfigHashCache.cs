@@ -11,16 +11,16 @@ namespace Gardalor.ConfigProviding
         {
         }
 
-        public SingleUserConfigHashCache(object getDataDirectory)
+        public SingleUserConfigHashCache(dynamic getDataDirectory)
         {
             GetDataDirectory = getDataDirectory;
         }
 
-        public object GetDataDirectory { get; set; }
+        public dynamic GetDataDirectory { get; set; }
 
         // <gen>
-        public string GetConfigHash(Guid configId, object id) { throw new NotImplementedException(); }
-        public void SaveConfigHash(string hash, object id, object id2) { throw new NotImplementedException(); }
+        public string GetConfigHash(Guid configId, dynamic id) { throw new NotImplementedException(); }
+        public void SaveConfigHash(string hash, dynamic id, dynamic id2) { throw new NotImplementedException(); }
         public void ClearCache() { throw new NotImplementedException(); }
         // </gen>
     }

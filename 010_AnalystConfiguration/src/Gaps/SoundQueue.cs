@@ -5,13 +5,11 @@ namespace Gardalor.Config.ConfigProviding
 {
     [Serializable]
 
-    public class SoundQueue
+    public class SoundQueue : CommonTools.DataQueue.DataQueue<Gardalor.RealTimeFrameProviding.FrameRef>
     {
-        public SoundQueue()
-        {
-        }
+        
 
-        public SoundQueue(int arg0, int arg1, bool arg2)
+        public SoundQueue(int arg0, int arg1, bool arg2) : base(arg0 > 0 ? arg0 : 1)
         {
             Arg0 = arg0;
             Arg1 = arg1;

@@ -11,16 +11,16 @@ namespace Gardalor.IpDevices.Commands
         {
         }
 
-        public StartMovePtzCommand(object main, object panspeed, object tiltspeed)
+        public StartMovePtzCommand(dynamic main, dynamic panspeed, dynamic tiltspeed)
         {
             Main = main;
             Panspeed = panspeed;
             Tiltspeed = tiltspeed;
         }
 
-        public object Main { get; set; }
-        public object Panspeed { get; set; }
-        public object Tiltspeed { get; set; }
+        public dynamic Main { get; set; }
+        public dynamic Panspeed { get; set; }
+        public dynamic Tiltspeed { get; set; }
 
     }
 }

@@ -11,12 +11,12 @@ namespace Gardalor.IpDevices.Commands
         {
         }
 
-        public StartZoomPtzCommand(object speed)
+        public StartZoomPtzCommand(dynamic speed)
         {
             Speed = speed;
         }
 
-        public object Speed { get; set; }
+        public dynamic Speed { get; set; }
 
     }
 }

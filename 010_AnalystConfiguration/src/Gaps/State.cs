@@ -9,7 +9,9 @@ namespace Gardalor.RealTimeFrameProviding
     {
         // <gen>
         public bool ArchiveRec { get; set; }
-        public object GetStreamStateCopy() { throw new NotImplementedException(); }
+        public Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.ClientServer.RemoteClientControl.Processors.StreamState> GetStreamStateCopy() => new Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.ClientServer.RemoteClientControl.Processors.StreamState>(StreamStates);
+
+        public Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.ClientServer.RemoteClientControl.Processors.StreamState> StreamStates { get; } = new Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.ClientServer.RemoteClientControl.Processors.StreamState>();
         public bool IsAnalogCameraConnected { get; set; }
         // </gen>
     }

@@ -8,8 +8,7 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
     public class StopPtzCommand : Gardalor.IpDevices.Commands.PtzCommand
     {
         // <gen>
-        public int PtzPriorityLevel { get; set; }
-        public object PtzPriorityToken { get; set; }
+        public dynamic PtzPriorityToken { get; set; }
         // </gen>
     }
 }

@@ -7,13 +7,13 @@ namespace AppEnvironment
 {
     [Serializable]
 
-    public class StreamedRequestParams
+    public class StreamedRequestParams : IRequestProcessorParams
     {
         public StreamedRequestParams()
         {
         }
 
-        public StreamedRequestParams(ClientData clientData, Stream stream, ConnectionContext connection, SecuritySettings securitySettings, SessionContext session, NetworkType networkType, object streamedRequest)
+        public StreamedRequestParams(ClientData clientData, Stream stream, ConnectionContext connection, SecuritySettings securitySettings, SessionContext session, NetworkType networkType, dynamic streamedRequest)
         {
             ClientData = clientData;
             Stream = stream;
@@ -29,7 +29,7 @@ namespace AppEnvironment
         public SecuritySettings SecuritySettings { get; set; }
         public SessionContext Session { get; set; }
         public NetworkType NetworkType { get; set; }
-        public object StreamedRequest { get; set; }
+        public dynamic StreamedRequest { get; set; }
 
         // <gen>
         public Stream GetStream() { throw new NotImplementedException(); }

@@ -5,7 +5,10 @@ namespace Gardalor.ClientServer
 {
     [Serializable]
 
-    public class SubscribeEventsRequest
+    public class SubscribeEventsRequest : Gardalor.ClientServer.ServerRequest
     {
+        // <gen>
+        public dynamic ReverseInfoChannelIdAndLastSentRequestId() { throw new NotImplementedException(); }
+        // </gen>
     }
 }

@@ -9,8 +9,8 @@ namespace AppEnvironment
     public class SyncChecks
     {
         // <gen>
-        public static bool ClassifyException(ConfigStorageException configException) { throw new NotImplementedException(); }
-        public static bool IsRevisionMismatch(object revId, SingleServerConfig? singleConfigCached) { throw new NotImplementedException(); }
+        public static dynamic ClassifyException(ConfigStorageException configException) { throw new NotImplementedException(); }
+        public static bool IsRevisionMismatch(dynamic revId, SingleServerConfig? singleConfigCached) { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -21,7 +21,6 @@ namespace Gardalor.ClientServer.RemoteClientControl
         public AuthInfo _authInfo { get; set; }
 
         // <gen>
-        public int TimeoutMs { get; set; }
         public string ServerUrl { get; set; }
         // </gen>
     }

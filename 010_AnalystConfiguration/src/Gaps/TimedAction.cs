@@ -11,18 +11,26 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
         {
         }
 
-        public TimedAction(string channelId, object arg1)
+        public TimedAction(string channelId, Action arg1)
         {
             ChannelId = channelId;
             Arg1 = arg1;
         }
 
         public string ChannelId { get; set; }
-        public object Arg1 { get; set; }
+        public Action Arg1 { get; set; }
 
         // <gen>
-        public void h45BBkYxMk(object intTimeout) { throw new NotImplementedException(); }
-        public void Bf8BErETFf() { throw new NotImplementedException(); }
+        /// <summary>Runs the action once after the timeout (ms), unless cancelled before.</summary>
+        public void h45BBkYxMk(int timeoutMs)
+        {
+            _timer?.Dispose();
+            _timer = new System.Threading.Timer(_ => Arg1?.Invoke(), null, timeoutMs, System.Threading.Timeout.Infinite);
+        }
+
+        private System.Threading.Timer _timer;
+        /// <summary>Cancels the pending run.</summary>
+        public void Bf8BErETFf() { _timer?.Dispose(); _timer = null; }
         // </gen>
     }
 }

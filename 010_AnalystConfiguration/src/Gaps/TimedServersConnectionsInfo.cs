@@ -11,13 +11,13 @@ namespace Gardalor.ConfigProviding
         {
         }
 
-        public TimedServersConnectionsInfo(object lastConnections, DateTime utcNow)
+        public TimedServersConnectionsInfo(dynamic lastConnections, DateTime utcNow)
         {
             LastConnections = lastConnections;
             UtcNow = utcNow;
         }
 
-        public object LastConnections { get; set; }
+        public dynamic LastConnections { get; set; }
         public DateTime UtcNow { get; set; }
 
     }

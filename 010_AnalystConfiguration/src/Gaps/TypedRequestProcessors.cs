@@ -24,18 +24,39 @@ namespace Gardalor.ClientServer
     /// </summary>
     [Serializable]
 
-    public abstract class TypedRequestProcessor<TRequest> : ITypedRequestProcessor
+    public abstract class TypedRequestProcessor<TRequest> : ITypedRequestProcessor, IRequestProcessor, ISpecializingRequestProcessor<TRequest>
     {
         public ClientData ClientData { get; private set; }
         public User User { get; private set; }
         public AuthInfo AuthInfo { get; private set; }
         public Type RequestType => typeof(TRequest);
 
+        /// <summary>The caller's parameters, as the connection layer set them.</summary>
+        public IRequestProcessorParams Parameters { get; private set; }
+
+        public void SetParameters(IRequestProcessorParams parameters)
+        {
+            Parameters = parameters;
+        }
+
         public void Attach(ClientData clientData, User user, AuthInfo authInfo)
         {
             ClientData = clientData;
             User = user;
             AuthInfo = authInfo;
+        }
+
+        private static readonly System.Collections.Concurrent.ConcurrentDictionary<string, int> FailedLogins = new System.Collections.Concurrent.ConcurrentDictionary<string, int>();
+
+        /// <summary>
+        /// Slows down a caller that keeps sending wrong credentials: each failure of the same
+        /// user name waits 200 ms longer, up to 3 s.
+        /// </summary>
+        protected void CheckAntiFloodWhenIncorrectLoginOrPassword()
+        {
+            var key = AuthInfo?.UserName ?? string.Empty;
+            var failures = FailedLogins.AddOrUpdate(key, 1, (k, n) => n + 1);
+            Thread.Sleep(Math.Min(3000, 200 * failures));
         }
 
         /// <summary>Returns the reason to refuse the request, or null to run it.</summary>
@@ -92,7 +113,7 @@ namespace Gardalor.ClientServer
     /// </summary>
     [Serializable]
 
-    public abstract class StreamedRequestProcessor<TRequest, TResult> : TypedRequestProcessor<TRequest>
+    public abstract class StreamedRequestProcessor<TRequest, TResult> : RequestProcessor<TRequest>
     {
         protected IDataQueue<TResult> queueReader;
 
@@ -102,6 +123,10 @@ namespace Gardalor.ClientServer
 
         /// <summary>How long one round waits for queued data before checking _WorkDone again.</summary>
         protected int WaitTimeout = 100;
+
+        protected sealed override void ProcessRequestInternal(TRequest request)
+        {
+        }
 
         protected abstract void _Initialize(TRequest request);
         protected abstract void _PrepareDataForSending(TRequest request);

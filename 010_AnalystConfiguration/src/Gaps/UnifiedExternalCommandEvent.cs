@@ -5,22 +5,22 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 {
     [Serializable]
 
-    public class UnifiedExternalCommandEvent
+    public class UnifiedExternalCommandEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
         public UnifiedExternalCommandEvent()
         {
         }
 
-        public UnifiedExternalCommandEvent(bool id, ClientSideProcessor clientSideProcessor, object monitorId)
+        public UnifiedExternalCommandEvent(Guid id, ClientSideProcessor clientSideProcessor, dynamic monitorId)
         {
             Id = id;
             ClientSideProcessor = clientSideProcessor;
             MonitorId = monitorId;
         }
 
-        public bool Id { get; set; }
+        public Guid Id { get; set; }
         public ClientSideProcessor ClientSideProcessor { get; set; }
-        public object MonitorId { get; set; }
+        public dynamic MonitorId { get; set; }
 
     }
 }

@@ -5,12 +5,12 @@ namespace Gardalor.ActiveDirectory
 {
     [Serializable]
 
-    public class UnionUser
+    public class UnionUser : Gardalor.Config.User
     {
         // <gen>
         public Guid Id { get; set; }
         public string AccountName { get; set; }
-        public object Group { get; set; }
+        public dynamic Group { get; set; }
         // </gen>
     }
 }

@@ -5,20 +5,20 @@ namespace Gardalor.ConfigProviding.Requests.ConfigWriter
 {
     [Serializable]
 
-    public class UserGroupChangedRightsEvent
+    public class UserGroupChangedRightsEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
         public UserGroupChangedRightsEvent()
         {
         }
 
-        public UserGroupChangedRightsEvent(object clientInfo, object name)
+        public UserGroupChangedRightsEvent(dynamic clientInfo, dynamic name)
         {
             ClientInfo = clientInfo;
             Name = name;
         }
 
-        public object ClientInfo { get; set; }
-        public object Name { get; set; }
+        public dynamic ClientInfo { get; set; }
+        public dynamic Name { get; set; }
 
     }
 }

@@ -11,7 +11,7 @@ namespace Gardalor.RealTimeFrameProviding.SaveableEvents.UserActions
         {
         }
 
-        public UserInitiator(object userGuid, object userExternalSystemId, object empty, int arg3, object userExternalDisplayName)
+        public UserInitiator(dynamic userGuid, dynamic userExternalSystemId, dynamic empty, int arg3, dynamic userExternalDisplayName)
         {
             UserGuid = userGuid;
             UserExternalSystemId = userExternalSystemId;
@@ -20,11 +20,11 @@ namespace Gardalor.RealTimeFrameProviding.SaveableEvents.UserActions
             UserExternalDisplayName = userExternalDisplayName;
         }
 
-        public object UserGuid { get; set; }
-        public object UserExternalSystemId { get; set; }
-        public object Empty { get; set; }
+        public dynamic UserGuid { get; set; }
+        public dynamic UserExternalSystemId { get; set; }
+        public dynamic Empty { get; set; }
         public int Arg3 { get; set; }
-        public object UserExternalDisplayName { get; set; }
+        public dynamic UserExternalDisplayName { get; set; }
 
     }
 }

@@ -9,7 +9,8 @@ namespace Gardalor.Scenario
     {
         // <gen>
         public Guid Id { get; set; }
-        public object ScenarioActions { get; set; }
+        public dynamic ScenarioActions { get; set; }
+        public string Name { get; set; }
         // </gen>
     }
 }

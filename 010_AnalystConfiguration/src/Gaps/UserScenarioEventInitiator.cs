@@ -11,7 +11,7 @@ namespace Gardalor.RealTimeFrameProviding.SaveableEvents.UserActions
         {
         }
 
-        public UserScenarioEventInitiator(object channelId, object userGuid, object userName, object userExternalSystemId, object userExternalDisplayName)
+        public UserScenarioEventInitiator(dynamic channelId, dynamic userGuid, dynamic userName, dynamic userExternalSystemId, dynamic userExternalDisplayName)
         {
             ChannelId = channelId;
             UserGuid = userGuid;
@@ -20,11 +20,11 @@ namespace Gardalor.RealTimeFrameProviding.SaveableEvents.UserActions
             UserExternalDisplayName = userExternalDisplayName;
         }
 
-        public object ChannelId { get; set; }
-        public object UserGuid { get; set; }
-        public object UserName { get; set; }
-        public object UserExternalSystemId { get; set; }
-        public object UserExternalDisplayName { get; set; }
+        public dynamic ChannelId { get; set; }
+        public dynamic UserGuid { get; set; }
+        public dynamic UserName { get; set; }
+        public dynamic UserExternalSystemId { get; set; }
+        public dynamic UserExternalDisplayName { get; set; }
 
     }
 }

@@ -11,12 +11,12 @@ namespace Gardalor.RealTimeFrameProviding.SaveableEvents.UserActions
         {
         }
 
-        public UserScenarioStatusResponse(object sended)
+        public UserScenarioStatusResponse(dynamic sended)
         {
             Sended = sended;
         }
 
-        public object Sended { get; set; }
+        public dynamic Sended { get; set; }
 
     }
 }

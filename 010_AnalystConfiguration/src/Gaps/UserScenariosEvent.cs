@@ -5,11 +5,11 @@ namespace Gardalor.RealTimeFrameProviding.SaveableEvents.UserActions
 {
     [Serializable]
 
-    public class UserScenariosEvent
+    public class UserScenariosEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
         // <gen>
-        public object UserScenario { get; set; }
-        public object UserInitiator { get; set; }
+        public dynamic UserScenario { get; set; }
+        public dynamic UserInitiator { get; set; }
         // </gen>
     }
 }

@@ -8,7 +8,7 @@ namespace Gardalor.Scenario
     public class Value
     {
         // <gen>
-        public object GetRequestProcessor() { throw new NotImplementedException(); }
+        public dynamic GetRequestProcessor() { throw new NotImplementedException(); }
         // </gen>
     }
 }

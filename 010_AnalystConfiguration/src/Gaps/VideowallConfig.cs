@@ -1,31 +1,30 @@
+using Gardalor.ClientServer.RemoteClientControl;
 using System;
 using System.Collections.Generic;
 
 namespace Gardalor.ClientServer.Videowall
 {
+    /// <summary>
+    /// The video wall: which monitor (by number) shows which client, the grid, and when it was changed.
+    /// </summary>
     [Serializable]
-
     public class VideowallConfig
     {
         public VideowallConfig()
         {
         }
 
-        public VideowallConfig(object @int, object arg1, DateTime minValue, object arg3)
+        public VideowallConfig(Dictionary<int, Guid> monitors, DateTime changeTime, VideowallGridTypes gridType)
         {
-            Int = @int;
-            Arg1 = arg1;
-            MinValue = minValue;
-            Arg3 = arg3;
+            Monitors = monitors ?? new Dictionary<int, Guid>();
+            ChangeTime = changeTime;
+            VideowallGridType = gridType;
         }
 
-        public object Int { get; set; }
-        public object Arg1 { get; set; }
-        public DateTime MinValue { get; set; }
-        public object Arg3 { get; set; }
+        public Dictionary<int, Guid> Monitors { get; set; } = new Dictionary<int, Guid>();
 
-        // <gen>
-        public object VideowallGridType { get; set; }
-        // </gen>
+        public DateTime ChangeTime { get; set; }
+
+        public VideowallGridTypes VideowallGridType { get; set; }
     }
 }

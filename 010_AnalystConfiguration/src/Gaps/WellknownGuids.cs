@@ -1,12 +1,11 @@
 using System;
-using System.Collections.Generic;
 
 namespace AppEnvironment
 {
-   public enum WellknownGuids
+    /// <summary>Ids with a fixed meaning.</summary>
+    public static class WellknownGuids
     {
-        // <gen>
-        LocalAnalyticsServerId,
-        // </gen>
+        /// <summary>The analytics server id meaning "this server runs its own analytics".</summary>
+        public static readonly Guid LocalAnalyticsServerId = new Guid("00000000-0000-0000-0000-000000000001");
     }
 }

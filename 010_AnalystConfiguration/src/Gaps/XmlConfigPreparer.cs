@@ -8,7 +8,7 @@ namespace Gardalor.Config.XmlSerialization
     public class XmlConfigPreparer
     {
         // <gen>
-        public static XmlConfig CreateXmlConfig(CommonConfig commonConfig, User user, object licenseProvider) { throw new NotImplementedException(); }
+        public static XmlConfig CreateXmlConfig(CommonConfig commonConfig, User user, dynamic licenseProvider) { throw new NotImplementedException(); }
         // </gen>
     }
 }

@@ -11,12 +11,12 @@ namespace Gardalor.IpDevices.Commands
         {
         }
 
-        public ZoomPtzCommand(object zoomValue)
+        public ZoomPtzCommand(dynamic zoomValue)
         {
             ZoomValue = zoomValue;
         }
 
-        public object ZoomValue { get; set; }
+        public dynamic ZoomValue { get; set; }
 
     }
 }

@@ -26,6 +26,9 @@ namespace Gardalor.ClientServer
 
 		public string ExternalUrl { get; set; }
 
+		/// <summary>The server a proxied request is meant for, when it goes through another one.</summary>
+		public System.Guid DestinationServerId { get; set; }
+
 		public override string ToString()
 		{
 			return string.IsNullOrEmpty(ExternalUrl) ? LocalUrl : LocalUrl + " / " + ExternalUrl;

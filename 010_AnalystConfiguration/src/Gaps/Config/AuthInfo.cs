@@ -8,7 +8,7 @@ namespace Gardalor
     public class AuthInfo
     {
         // <gen>
-        public static AuthInfo CreateFromStrings(object superUser, object superPass) { throw new NotImplementedException(); }
+        public static AuthInfo CreateFromStrings(string userName, string password) { return new AuthInfo { UserName = userName, Password = password }; }
         public string UserName { get; set; }
         public string Password { get; set; }
         public UserType UserType { get; set; }

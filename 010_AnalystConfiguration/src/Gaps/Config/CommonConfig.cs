@@ -16,11 +16,6 @@ namespace Gardalor.Config
 	[Serializable]
 	public class CommonConfig
 	{
-        // <gen>
-        public bool IsJuniorAdminDisabled { get; set; }
-        public bool IsMonitoringDisabled { get; set; }
-        public bool IsVideoWallDisabled { get; set; }
-        // </gen>
 		public CommonConfig()
 		{
 			Id = Guid.NewGuid();
@@ -37,7 +32,7 @@ namespace Gardalor.Config
 			SuperPass = rootPassHash ?? string.Empty;
 		}
 
-		public List<SecServer> Servers { get; set; } = new List<SecServer>();
+		public IList<SecServer> Servers { get; set; } = new List<SecServer>();
 
 		public MonitoringInfo MonitoringInfo { get; set; } = new MonitoringInfo();
 
@@ -56,7 +51,7 @@ namespace Gardalor.Config
 		public List<SecMap> SecMaps { get; set; } = new List<SecMap>();
 		public List<SecMapsSwitcher> SecMapsSwitchers { get; set; } = new List<SecMapsSwitcher>();
 		public List<Plan> Plans { get; set; } = new List<Plan>();
-		public List<BaseObject> GisConfig { get; set; } = new List<BaseObject>();
+		public GisConfig GisConfig { get; set; } = new GisConfig();
 		public List<ArchiveMarkCategory> ArchiveMarkCategories { get; set; } = new List<ArchiveMarkCategory>();
 		public Dictionary<Guid, byte[]> PluginSettings { get; set; }
 		public ArchiveServiceSettings ArchiveServiceSettings { get; set; } = new ArchiveServiceSettings();
@@ -110,7 +105,8 @@ namespace Gardalor.Config
 		/// <summary>Removes the server and the channels bound to it.</summary>
 		public void RemoveServer(SecServer server)
 		{
-			Servers.RemoveAll(s => s.Id == server.Id);
+			foreach (var s in Servers.Where(s => s.Id == server.Id).ToList())
+				Servers.Remove(s);
 			var channels = ChannelsBindings.Where(b => b.Value.ServerId == server.Id).Select(b => b.Key).ToList();
 			foreach (var channelId in channels)
 			{
@@ -119,6 +115,20 @@ namespace Gardalor.Config
 			}
 			foreach (var group in UserGroups)
 				group.ForbiddenServersToConfigure.Remove(server.Id);
+		}
+
+		/// <summary>Gives a server a new id, in the server list and in the channel bindings.</summary>
+		public void ReplaceServerId(Guid oldServerId, Guid newServerId)
+		{
+			foreach (var server in Servers.Where(s => s.Id == oldServerId))
+				server.Id = newServerId;
+			foreach (var bindings in ChannelsBindings.Values)
+			{
+				if (bindings.ServerId == oldServerId) bindings.ServerId = newServerId;
+				if (bindings.ReservedServerId == oldServerId) bindings.ReservedServerId = newServerId;
+				if (bindings.ReplicationServerId == oldServerId) bindings.ReplicationServerId = newServerId;
+				if (bindings.VideoAnalyticsServerId == oldServerId) bindings.VideoAnalyticsServerId = newServerId;
+			}
 		}
 
 		public string GetServerUrl(Guid serverId) => GetServer(serverId).GetServerUrl();
@@ -277,6 +287,13 @@ namespace Gardalor.Config
 			return user.PassHash == authInfo.Password || user.PassHash == AccessRules.PasswordHasher.HashString(authInfo.Password) ? user : null;
 		}
 
+		/// <summary>The user of that name, unless blocked (the caller has checked the credentials).</summary>
+		public User GetAuthorizedUser(string userName)
+		{
+			var user = GetUserByName(userName);
+			return user == null || user.IsBlocked ? null : user;
+		}
+
 		public User GetUserById(Guid id) => Users.FirstOrDefault(u => u.Id == id);
 		public User GetUserByName(string name) => Users.FirstOrDefault(u => string.Equals(u.Name, name, StringComparison.OrdinalIgnoreCase));
 		public bool UserExists(Guid id) => GetUserById(id) != null;
@@ -338,7 +355,7 @@ namespace Gardalor.Config
 		{
 			SecMaps.RemoveAll(m => m.Id == map.Id);
 			foreach (var switcher in SecMapsSwitchers)
-				switcher.Maps.RemoveAll(m => m == map.Id);
+				switcher.Maps.RemoveAll(m => m.Id == map.Id);
 		}
 
 		public void AddMapSwitcher(SecMapsSwitcher switcher)

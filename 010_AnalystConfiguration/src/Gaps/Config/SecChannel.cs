@@ -15,7 +15,7 @@ namespace Gardalor.Config
         public bool DeviceArchiveSynchronization { get; set; }
         public bool ArchiveEnabled { get; set; }
         public ChannelArchiveModes ArchiveMode { get; set; }
-        public object ArchiveStreamType { get; set; }
+        public StreamTypes ArchiveStreamType { get; set; }
         public double ArchiveMinDeepnessInDays { get; set; }
         public double ArchiveMaxDeepnessInDays { get; set; }
         public bool IsSoundRecOn { get; set; }
@@ -51,7 +51,7 @@ namespace Gardalor.Config
         public bool IsUseDXVA { get; set; }
         public bool IsUseAlternativeDecoder { get; set; }
         public bool IsSecureConnectionEnabled { get; set; }
-        public List<ExternalNetworkPortInfo> ExternalNetworkPorts { get; set; } = new List<ExternalNetworkPortInfo>();
+        public Dictionary<int, ExternalNetworkPortInfo> ExternalNetworkPorts { get; set; } = new Dictionary<int, ExternalNetworkPortInfo>();
         public Dictionary<StreamTypes, CameraStreamSettings> StreamsSettings { get; set; } = new Dictionary<StreamTypes, CameraStreamSettings>();
         public string Ip { get; set; }
         public bool IsPTZ { get; set; }
@@ -61,7 +61,7 @@ namespace Gardalor.Config
         public int ChannelNum { get; set; }
         public bool IsIpv6Enabled { get; set; }
         public Dictionary<Guid, List<ScenarioAction>> EventHandlers { get; set; } = new Dictionary<Guid, List<ScenarioAction>>();
-        public List<object> SheduledTasksList { get; set; }
+        public List<ScheduledTask> SheduledTasksList { get; set; } = new List<ScheduledTask>();
         public object EventProcessorsSettings { get; set; }
         public object ArchiveSheduleWeekIntervals { get; set; }
         public object ExternalDeviceInformation { get; set; }
@@ -73,5 +73,18 @@ namespace Gardalor.Config
         public object SoundDetectorSettings { get; set; }
         public string Description { get; set; }
         // </gen>
+    }
+
+    /// <summary>A task the channel runs on a schedule.</summary>
+    [Serializable]
+    public class ScheduledTask
+    {
+        public Guid Id { get; set; }
+        public string TaskName { get; set; }
+
+        public void SetUniqId()
+        {
+            Id = Guid.NewGuid();
+        }
     }
 }

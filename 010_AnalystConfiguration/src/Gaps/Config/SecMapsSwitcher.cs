@@ -8,7 +8,7 @@ namespace Gardalor.Config
     public class SecMapsSwitcher
     {
         // <gen>
-        public List<object> Maps { get; set; }
+        public List<SecMap> Maps { get; set; } = new List<SecMap>();
         public Guid Id { get; set; }
         public string Name { get; set; }
         // </gen>

@@ -56,7 +56,7 @@ namespace Gardalor.Config
 			return "http://" + ServerNetworkInfo.Ip + ":" + ServerNetworkInfo.Port;
 		}
 
-		public ServerUrls GetServerUrls(NetworkProtocol protocol)
+		public ServerUrls GetServerUrls(NetworkProtocol protocol = NetworkProtocol.Tcp)
 		{
 			return SecServerExtensions.GetServerUrls(this, protocol);
 		}

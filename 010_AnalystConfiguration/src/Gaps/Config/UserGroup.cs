@@ -35,7 +35,7 @@ namespace Gardalor.Config
         public bool CanAccessSearch { get; set; }
         public bool CanAccessToAllUsersInUnifiedLog { get; set; }
         public bool CanAccessPlans { get; set; }
-        public object ForbiddenEventTypesInUnifiedLog { get; set; }
+        public Gardalor.Archiving.EventRootTypes? ForbiddenEventTypesInUnifiedLog { get; set; }
         public bool CanChangePassword { get; set; }
         public bool CanDelayedClientReload { get; set; }
         public bool CanRemoveBlurring { get; set; }
@@ -46,8 +46,8 @@ namespace Gardalor.Config
         public bool CanAcceptAlarmWithoutConfirmation { get; set; }
         public bool CanCreateViews { get; set; }
         public bool CanBrowsingVideowall { get; set; }
-        public object MessengerCanReceiveMessages { get; set; }
-        public object MessengerCanSendMessages { get; set; }
+        public bool MessengerCanReceiveMessages { get; set; }
+        public bool MessengerCanSendMessages { get; set; }
         public PtzPriorityLevel PtzPriority { get; set; }
         public List<GridTypes> GridTypesAllowed { get; set; }
         public List<Guid> ForbiddenAnaliticModules { get; set; }

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 
-namespace AccessRules
+namespace Gardalor
 {
-    public interface IRouteMatcher
+    public class FrameRef
     {
     }
 }

@@ -1,6 +1,0 @@
-namespace Gardalor.Config
-{
-    public enum ChannelArchiveModes
-    {
-    }
-}
