@@ -12,6 +12,12 @@ using Xunit;
 
 namespace Tests.Licensing
 {
+    // The key stand-ins and the current host are process-wide: these tests run alone.
+    [CollectionDefinition("Licensing", DisableParallelization = true)]
+    public class LicensingCollection
+    {
+    }
+
     [Collection("Licensing")]
     public class LicensingTests
     {
