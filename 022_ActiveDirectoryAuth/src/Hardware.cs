@@ -243,13 +243,12 @@ namespace ActiveDirectoryAuth
                                                             while (!string.IsNullOrEmpty(partitionPath))
                                                             {
                                                                 // Make sure partition exists.
-                                                                var finalPartitionPath = diskInfo + partitionPath;
+                                                                var finalPartitionPath = diskInfo + (char.IsDigit(diskInfo[diskInfo.Length - 1]) ? "p" : "") + partitionPath;
                                                                 // parted -m prints only the partition number, so the
                                                                 // full name is built by appending it to the disk
-                                                                // path; "/dev/sda" plus "1" gives "/dev/sda1". This
-                                                                // does not match names that need a "p" separator,
-                                                                // such as NVMe devices, and those partitions are
-                                                                // added as new entries.
+                                                                // path; "/dev/sda" plus "1" gives "/dev/sda1", and a
+                                                                // disk name ending in a digit takes a "p" separator
+                                                                // ("/dev/nvme0n1p1", "/dev/loop0p1"), as the kernel names them.
                                                                 var partition = disk.Partitions.FirstOrDefault(x => x.Name == finalPartitionPath);
                                                                 if (partition == null)
                                                                 {

@@ -77,30 +77,50 @@ namespace Tests.ActiveDirectoryAuth
             ((IDisposable)provider).Dispose();
         }
 
-        // Job 3: disks from fdisk output, on a loop-device image only; nothing else is formatted or mounted.
+        // Job 3: disks from fdisk/parted/blkid/df output, formatted and mounted on a loop-device image only:
+        // parted's listing is asked of the image alone, and any other command naming no image runs as echo.
         [Fact]
-        public void DiskManagerListsTheLoopImageAndRefusesUnknownDisks()
+        public void DiskManagerListsFormatsAndMountsTheLoopImage()
         {
             var image = Path.Combine(Path.GetTempPath(), "gardalor-disk-" + Guid.NewGuid().ToString("N") + ".img");
             File.WriteAllBytes(image, new byte[0]);
             Run("truncate", "-s 32M " + image);
             Run("parted", "-s " + image + " mklabel msdos mkpart primary ext4 1MiB 100%");
             var loop = Run("losetup", "-f --show " + image).Trim();
+            Run("partx", "-a " + loop);
+            string mountPoint = null;
             try
             {
-                Intercept("fdisk", "parted", "blkid", "df");
+                ProcessHelper.BeforeStart = startInfo =>
+                {
+                    commands.Add(startInfo.FileName + " " + startInfo.Arguments);
+                    if (startInfo.FileName == "parted" && startInfo.Arguments == "-l -m")
+                        startInfo.Arguments = "-m " + loop + " print";
+                    else if (!new[] { "fdisk", "blkid", "df" }.Contains(startInfo.FileName) && !startInfo.Arguments.Contains(loop))
+                        startInfo.FileName = "echo";
+                };
                 var manager = new DiskManager();
 
                 var disk = manager.GetDrives().Single(d => d.Name == loop);
                 Assert.Contains(Run("blkid", "-s PTUUID -o value " + loop).Trim(), disk.Id);
                 Assert.Equal(loop + "p1", disk.Partitions.Single().Name);
-
                 Assert.Throws<HardwareDiskDriveFormatException>(() => manager.FormatDrive("/dev/gardalor-none", CancellationToken.None));
-                Assert.DoesNotContain(commands, c => c.StartsWith("mkfs") || c.StartsWith("mount"));
+
+                manager.FormatDrive(loop, CancellationToken.None);
+
+                mountPoint = manager.GetDrives().Single(d => d.Name == loop).Partitions.Single().Mountpoint;
+                Assert.StartsWith("/mnt/", mountPoint);
+                Assert.Contains("mkfs -t ext4 -m 0 " + loop + "p1", commands);
             }
             finally
             {
                 ProcessHelper.BeforeStart = null;
+                if (mountPoint != null)
+                {
+                    Run("umount", mountPoint);
+                    Directory.Delete(mountPoint);
+                }
+                Run("partx", "-d " + loop);
                 Run("losetup", "-d " + loop);
                 File.Delete(image);
             }
