@@ -1,28 +1,32 @@
 using Gardalor.Config;
 using Gardalor.Util;
-using HostFramework;
+using AppServices;
+using Contracts;
+using ServiceHosting;
 using System;
 using System.Threading;
+using System.Threading.Tasks;
 
 namespace DecodingServerHost
 {
-    class DecodingServerWorker : IHostedModule
+    class DecodingServerWorker : CommandHandler
     {
         private readonly CancellationTokenSource cancellationTokenSource = new CancellationTokenSource();
-        private IDecodingServer decodingServer;
-        private IDecodingServerFactory decodingServerFactory;
+        private IServer decodingServer;
+        private IChannelService decodingServerFactory;
 
-        public void ResolveDependencies(IDependencyResolver resolver)
+        public void Handle(ServiceProvider resolver)
         {
-            decodingServerFactory = resolver.W0L5M2GNERc<IDecodingServerFactory>();
+            decodingServerFactory = resolver.GetService<IChannelService>();
         }
 
-        public void Start(IHostContext context)
+        public void Dispatch(CommandRequest context)
         {
-            decodingServer = decodingServerFactory.Evh5sGDvBcg();
+            decodingServer = decodingServerFactory.CreateDefaultServer();
 
-            // This blocks until a stop reason is logged or Release cancels the loop.
-            MonitorApps(context);
+            // The watch runs beside the host, which waits for the stop reason it gives or for
+            // Release, which cancels the loop.
+            Task.Run(() => MonitorApps(context));
         }
 
         public void Release()
@@ -32,7 +36,7 @@ namespace DecodingServerHost
             ((IDisposable)decodingServer)?.Dispose();
         }
 
-        private void MonitorApps(IHostContext context)
+        private void MonitorApps(CommandRequest context)
         {
             while (!cancellationTokenSource.Token.IsCancellationRequested)
             {
@@ -41,14 +45,14 @@ namespace DecodingServerHost
                 // does not.
                 if (AppMutexChecker.IsAppRunning("Global\\DecodingServerEmbeddedMutex"))
                 {
-                    context.avL5MZlojCx(0, "Reason to stop decoding server - we find build-in decoding server.");
+                    context.Terminate(0, "Reason to stop decoding server - we find build-in decoding server.");
                     return;
                 }
 
                 // if no client app is running - also stop this decoder
                 if (!AppMutexChecker.IsAppRunning("DecodingClientAppMutex"))
                 {
-                    context.avL5MZlojCx(0, "Reason to stop decoding server - there no active clients apps.");
+                    context.Terminate(0, "Reason to stop decoding server - there no active clients apps.");
                     return;
                 }
 
@@ -59,11 +63,11 @@ namespace DecodingServerHost
         }
     }
 
-    class DecodingServerModule : ModuleBase
+    class DecodingServerModule : L4nNO4Boe8MBstod2C5
     {
-        public override void RegisterSubModules(ISubModuleRegistry registry, IRegistrationContext context)
+        public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ registry, hmxTE7Vzd6mMBPOFLPd context)
         {
-            registry.XgS5MVwNXHo<IModuleOne>();
+            registry.XgS5MVwNXHo<FrameDecoding.DecodingModule2>();
             registry.XgS5MVwNXHo<IModuleTwo>();
             registry.XgS5MVwNXHo<IModuleThree>();
             registry.XgS5MVwNXHo<CommonConfigModule<CommonConfigHolder>>();
@@ -71,7 +75,7 @@ namespace DecodingServerHost
             registry.XgS5MVwNXHo<IModuleFour>();
         }
 
-        public override void RegisterServices(IServiceRegistry registry, IRegistrationContext context)
+        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registry, hmxTE7Vzd6mMBPOFLPd context)
         {
             registry.ory5MHSQobW<IServiceContract>(new DefaultServiceContract());
 
@@ -88,12 +92,12 @@ namespace DecodingServerHost
                 return;
             }
 
-            var app = IServiceHost.KSC0ftVYxb<DecodingServerModule>(new DecodingServerWorker());
+            var app = ServiceHostFactory.Start<DecodingServerModule>(new ServiceHost(new DecodingServerWorker(), new DecodingServerService()), new StartupArguments(Environment.GetCommandLineArgs(), true));
             // The mutex must stay referenced until shutdown. Disposing it here releases the
             // single-instance lock.
-            app.SHA5Mf0pYo7(() => serverMutex.Dispose());
+            app.AddWorkingChangedHandler((sender, e) => serverMutex.Dispose());
 
-            app.rcw0ApcR8c();
+            app.Run();
         }
 
         static bool TryCreateServerMutex(out Mutex mutex)

@@ -41,7 +41,7 @@ namespace FrameDecoding
             }
             else
             {
-                memoryMappedFile = MemoryMappedFile.OpenExisting(name, MemoryMappedFileRights.ReadWrite, HandleInheritability.Inheritable);
+                memoryMappedFile = SupportServices.ServiceLocator.GetCurrent().GetSystemObjectsFactory().OpenMemoryMappedFile(name, size);
             }
             byte* viewPointer = null;
             viewStream = memoryMappedFile.CreateViewStream(0L, size, MemoryMappedFileAccess.ReadWrite);

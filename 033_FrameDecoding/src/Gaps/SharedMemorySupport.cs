@@ -1,4 +1,6 @@
 using System;
+using System.Configuration;
+using System.IO;
 using System.IO.MemoryMappedFiles;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -88,11 +90,50 @@ namespace SupportServices
     /// <summary>
     /// Creates the named system objects of the decoding server (shared memory, events).
     /// </summary>
+    /// <remarks>
+    /// Named shared memory is not shared between processes under Mono, so there (or wherever the
+    /// SharedMemoryFolder setting names a folder) a map is a file of that name in that folder,
+    /// by default GardalorSharedMemory in the temporary folder.
+    /// </remarks>
     internal class SystemObjectsFactory
     {
         public virtual MemoryMappedFile CreateMemoryMappedFile(string name, int size)
         {
+            string path = GetBackingFile(name);
+            if (path != null)
+            {
+                return MemoryMappedFile.CreateFromFile(path, FileMode.OpenOrCreate, null, size, MemoryMappedFileAccess.ReadWrite);
+            }
             return MemoryMappedFile.CreateOrOpen(name, size, MemoryMappedFileAccess.ReadWrite);
+        }
+
+        public virtual MemoryMappedFile OpenMemoryMappedFile(string name, int size)
+        {
+            string path = GetBackingFile(name);
+            if (path != null)
+            {
+                if (!File.Exists(path))
+                {
+                    throw new FileNotFoundException("No shared memory " + name, path);
+                }
+                return MemoryMappedFile.CreateFromFile(path, FileMode.Open, null, size, MemoryMappedFileAccess.ReadWrite);
+            }
+            return MemoryMappedFile.OpenExisting(name, MemoryMappedFileRights.ReadWrite, HandleInheritability.Inheritable);
+        }
+
+        private static string GetBackingFile(string name)
+        {
+            string folder = ConfigurationManager.AppSettings["SharedMemoryFolder"];
+            if (string.IsNullOrEmpty(folder))
+            {
+                if (Type.GetType("Mono.Runtime") == null)
+                {
+                    return null;
+                }
+                folder = Path.Combine(Path.GetTempPath(), "GardalorSharedMemory");
+            }
+            Directory.CreateDirectory(folder);
+            return Path.Combine(folder, name.Replace('\\', '_').Replace('/', '_'));
         }
 
         public virtual EventWaitHandle CreateEventWaitHandle(string name, bool initialState)
