@@ -1,20 +1,35 @@
-using System.IO;
 using System;
-using System.Collections.Generic;
+using System.IO;
 
 namespace AppEnvironment
 {
-    [Serializable]
-
-    public class AppPaths
+    /// <summary>
+    /// The server's folders. The data folder is GARDALOR_DATA when set, else
+    /// &lt;common application data&gt;/Gardalor; it can also be set by the host (DataPath).
+    /// </summary>
+    public static class AppPaths
     {
-        // <gen>
-        public static string GetCommonAppDataPath() { throw new NotImplementedException(); }
-        public static string GetExecutablePath() { throw new NotImplementedException(); }
-        public static string GetBackupsDirPath() { throw new NotImplementedException(); }
-        public static string GetPreservedFilePath() { throw new NotImplementedException(); }
-        public static string GetDataPath() { throw new NotImplementedException(); }
-        public static dynamic GetDataDirectory() { throw new NotImplementedException(); }
-        // </gen>
+        private static string _dataPath;
+
+        /// <summary>Sets the data folder (before anything reads a path).</summary>
+        public static string DataPath
+        {
+            get { return _dataPath ?? (_dataPath = Environment.GetEnvironmentVariable("GARDALOR_DATA") ?? Path.Combine(GetCommonAppDataPath(), "Gardalor")); }
+            set { _dataPath = value; }
+        }
+
+        public static string GetCommonAppDataPath() => Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData);
+
+        public static string GetExecutablePath() => AppDomain.CurrentDomain.BaseDirectory;
+
+        public static string GetDataPath() => DataPath;
+
+        public static string GetDataDirectory() => DataPath;
+
+        /// <summary>Where old config copies are kept before an upgrade.</summary>
+        public static string GetBackupsDirPath() => Path.Combine(DataPath, "Backups");
+
+        /// <summary>The file the previous server version's config is preserved in.</summary>
+        public static string GetPreservedFilePath() => Path.Combine(DataPath, "Preserved", "Config.CmnConf");
     }
 }

@@ -1,19 +1,31 @@
 using System;
-using System.Collections.Generic;
+using System.IO;
 
 namespace AppEnvironment
 {
-    [Serializable]
-
-    public class FileSystem
+    /// <summary>File access of the config storage (plans, push settings).</summary>
+    public static class FileSystem
     {
-        // <gen>
-        public static bool FileExists(dynamic path) { throw new NotImplementedException(); }
-        public static void WriteAllBytes(dynamic combine, byte[] fileContent) { throw new NotImplementedException(); }
-        public static byte[] ReadAllBytes(dynamic planFilePath) { throw new NotImplementedException(); }
-        public static void SaveData(string _filePath, dynamic xBytes) { throw new NotImplementedException(); }
-        public static dynamic LoadData(string _filePath) { throw new NotImplementedException(); }
-        public static void DeleteFile(string oldConfigPath) { throw new NotImplementedException(); }
-        // </gen>
+        public static bool FileExists(string path) => File.Exists(path);
+
+        public static void WriteAllBytes(string path, byte[] content)
+        {
+            var directory = Path.GetDirectoryName(Path.GetFullPath(path));
+            if (!string.IsNullOrEmpty(directory))
+                Directory.CreateDirectory(directory);
+            File.WriteAllBytes(path, content);
+        }
+
+        public static byte[] ReadAllBytes(string path) => File.ReadAllBytes(path);
+
+        public static void SaveData(string path, byte[] content) => WriteAllBytes(path, content);
+
+        public static byte[] LoadData(string path) => File.ReadAllBytes(path);
+
+        public static void DeleteFile(string path)
+        {
+            if (File.Exists(path))
+                File.Delete(path);
+        }
     }
 }

@@ -4,6 +4,7 @@ namespace Gardalor.ClientServer
 	/// The two addresses of a server: the one inside its network (local) and the one from outside
 	/// (external, may be empty).
 	/// </summary>
+	[System.Serializable]
 	public class ServerUrls
 	{
 		public ServerUrls()

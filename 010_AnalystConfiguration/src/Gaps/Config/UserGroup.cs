@@ -58,7 +58,22 @@ namespace Gardalor.Config
         public bool CanAccessVideoViaWeb { get; set; }
         public bool CanReceiveMobilePush { get; set; }
         public string Comment { get; set; }
-        public void GrantDefaultPermissions() { throw new NotImplementedException(); }
+        /// <summary>A new group may watch live and archive video, use PTZ and sound, and configure nothing.</summary>
+        public void GrantDefaultPermissions()
+        {
+            if (Id == Guid.Empty)
+                Id = Guid.NewGuid();
+            CanPTZ = true;
+            CanReceiveSound = true;
+            CanReceiveMainStream = true;
+            CanUseArchiveExport = true;
+            CanAccessArchiveMarks = true;
+            CanAccessSearch = true;
+            CanChangePassword = true;
+            CanConfigure = false;
+            IsAdmin = false;
+            IsJuniorAdmin = false;
+        }
         public bool CanConfigure { get; set; }
         public bool FullConfigAccess { get; set; }
         public bool IsAdmin { get; set; }

@@ -1,0 +1,80 @@
+extern alias cfg010;
+using System;
+using System.IO;
+using System.Linq;
+using Gardalor.Rest.Exceptions;
+using Xunit;
+using cfg010::AnalystConfiguration;
+using cfg010::AppEnvironment;
+using cfg010::Gardalor.ClientServer.Rest.Channels.JsonObjects;
+using cfg010::Gardalor.Config;
+using ArchiveLimits = cfg010::EventUtilities.ArchiveConstants.RecordingLimits;
+using ConfigStorageAdapter = cfg010::ConfigUpdates.ConfigStorageAdapter;
+
+namespace Tests.AnalystConfiguration
+{
+    public class ConfigStorageTests
+    {
+        static ConfigStorageTests()
+        {
+            // The storage paths are fixed when first read; they go under a folder of the test.
+            AppPaths.DataPath = Path.Combine(Path.GetTempPath(), "gardalor-010-" + Guid.NewGuid().ToString("N"));
+        }
+
+        [Fact]
+        public void SavedConfigIsReadBackAndAnOlderCopySurvivesADamagedFile()
+        {
+            var store = new ConfigurationStore(StoragePaths2.AlternatePaths, ErrorLog.GetLogger("test"));
+            var first = new CommonConfig("hash") { Name = "first" };
+            var second = new CommonConfig("hash") { Name = "second" };
+            second.Servers.Add(new SecServer { Id = Guid.NewGuid(), Name = "srv", Ip = "127.0.0.1", Port = 8080 });
+
+            store.SaveCommonConfig(first);
+            store.SaveCommonConfig(second);
+
+            var read = store.GetCommonConfigFromFile();
+            Assert.Equal("second", read.Name);
+            Assert.Equal(second.RevId, read.RevId);
+            Assert.Equal("127.0.0.1", read.Servers.Single().Ip);
+
+            // The newest file is damaged: the copy kept before it is read instead.
+            var file = Path.Combine(StoragePaths2.AlternatePaths.GetDataDirectory(), StoragePaths2.AlternatePaths.GetConfigFilePath());
+            File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
+            Assert.Equal("first", store.GetCommonConfigFromFile().Name);
+        }
+
+        [Fact]
+        public void ArchiveSettingsAreClampedAndUnsupportedDeviceArchiveIsRejected()
+        {
+            var applier = new ArchiveSettingsApplier(new ConfigStorageAdapter(new EventRegistry()));
+            var channel = new SecChannel { Id = Guid.NewGuid() };
+
+            applier.ApplyArchiveSettings(channel, new RestArchiveSettings { PreMotionDetectionRecSecs = 1000, PostMotionDetectionRecSecs = -5 }, false);
+            Assert.Equal(ArchiveLimits.MaxPreMotionRecSecs, channel.ArcPreMDRecTime);
+            Assert.Equal(ArchiveLimits.MinPostMotionRecSecs, channel.ArcPostMDRecTime);
+
+            // The camera model is unknown to the device catalogue, so it has no archive of its own.
+            Assert.Throws<RestParsingException>(() =>
+                applier.ApplyArchiveSettings(channel, new RestArchiveSettings { DeviceArchiveEnabled = true }, false));
+        }
+
+        [Fact]
+        public void RestGroupsAreAddedListedAndDuplicatesRefused()
+        {
+            var router = new RequestRouter(new ConfigStorageAdapter(new EventRegistry()));
+            var config = new CommonConfig("hash");
+
+            var endpoint = router.Route("http://127.0.0.1:8080/configure/groups");
+            var json = "[{\"Name\":\"Operators\",\"ConfiguringType\":\"Operator\"}]";
+            var created = (RestObjectsCreated)endpoint.Post(config, json);
+
+            Assert.Single(config.UserGroups);
+            Assert.Equal("Operators", config.UserGroups[0].Name);
+            var listed = endpoint.Get(config) as System.Collections.IEnumerable;
+            Assert.Single(listed.Cast<object>());
+
+            Assert.Throws<RestParsingException>(() => endpoint.Post(config, json));
+            Assert.Throws<RestNotFoundException>(() => router.Route("http://127.0.0.1:8080/configure/groups/not-a-guid"));
+        }
+    }
+}
