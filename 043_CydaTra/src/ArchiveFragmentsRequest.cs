@@ -50,8 +50,10 @@ namespace CydaTra
                         uri = "http://" + uri;
                     }
 
+#if SILVERLIGHT
                     WebRequest.RegisterPrefix("http://", System.Net.Browser.WebRequestCreator.ClientHttp);
                     WebRequest.RegisterPrefix("http:", System.Net.Browser.WebRequestCreator.ClientHttp);
+#endif
 
                     string requestUriString = string.Format("{0}/archivefragments?login={1}&password={2}&channelid={3}&fromtime={4}&totime={5}&usertype={6}",
                                            uri, username, password, channelId, fromTime.ToString("dd.MM.yyyy H:mm:ss.fff"), toTime.ToString("dd.MM.yyyy H:mm:ss.fff"), userType);

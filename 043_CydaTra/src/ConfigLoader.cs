@@ -8,6 +8,7 @@ using System.Windows;
 using System.Xml;
 
 using CydaTra.ConfigObjects;
+using Gardalor.Config;
 using System.Net;
 using CydaTra.Utils;
 using System.Xml.Serialization;
@@ -63,10 +64,12 @@ namespace CydaTra
 			HttpWebRequest request = null;
 			try
 			{
+#if SILVERLIGHT
 				WebRequest.RegisterPrefix("http://", System.Net.Browser.WebRequestCreator.ClientHttp);
 				WebRequest.RegisterPrefix("http:", System.Net.Browser.WebRequestCreator.ClientHttp);
 				WebRequest.RegisterPrefix("https://", System.Net.Browser.WebRequestCreator.ClientHttp);
 				WebRequest.RegisterPrefix("https:", System.Net.Browser.WebRequestCreator.ClientHttp);
+#endif
 				
 				string requestUriString = GetConfigRequestUrl(serveraddress, port, username, company, password, scheme, userSessionId, networkId, userType);
 				Uri serverUri = new Uri(requestUriString);

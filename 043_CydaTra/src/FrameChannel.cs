@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using CydaTra.ConfigObjects;
+using Gardalor.Config;
 using CydaTra.BrirarelManagerFiles;
 using CydaTra.Utils;
 

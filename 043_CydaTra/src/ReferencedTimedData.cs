@@ -1,6 +1,7 @@
 using CydaTra.Stat;
 using CydaTra.Utils;
 using System;
+using Gardalor;
 
 using CydaTra.Logger;
 

@@ -1,4 +1,5 @@
 using System.Linq;
+using CydaTra.ConfigObjects;
 
 namespace CydaTra.BrirarelManagerFiles
 {

@@ -1,4 +1,5 @@
 using System;
+using Gardalor;
 namespace CydaTra.BrirarelManagerFiles
 {
     public class FrameInfo : IReferencedData, IDisposable

@@ -6,6 +6,7 @@ using System.Net;
 using System.Threading;
 using System.Xml;
 using System.Xml.Serialization;
+using Gardalor.IpDevices.PTZ;
 
 namespace CydaTra.PTZ
 {

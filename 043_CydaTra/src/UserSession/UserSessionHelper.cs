@@ -80,10 +80,12 @@ namespace CydaTra.UserSession
                 {
                     try
                     {
+#if SILVERLIGHT
                         WebRequest.RegisterPrefix("http://", System.Net.Browser.WebRequestCreator.ClientHttp);
                         WebRequest.RegisterPrefix("http:", System.Net.Browser.WebRequestCreator.ClientHttp);
                         WebRequest.RegisterPrefix("https://", System.Net.Browser.WebRequestCreator.ClientHttp);
                         WebRequest.RegisterPrefix("https:", System.Net.Browser.WebRequestCreator.ClientHttp);
+#endif
 
                         var uri = new Uri(serverUrl);
                         var request = (HttpWebRequest)WebRequestFactory.Create(uri);

@@ -4,7 +4,9 @@ using System.IO.IsolatedStorage;
 using System.IO;
 using System.Diagnostics;
 using System.Net;
+#if SILVERLIGHT
 using System.Net.Browser;
+#endif
 using System.Collections.Generic;
 using System.Linq;
 using CydaTra.BrirarelManagerFiles;
