@@ -11,5 +11,7 @@ namespace Gardalor.Config
 		public string Name { get; set; }
 
 		public bool IsDisabled { get; set; }
+
+		public bool MulticastEnabled { get; set; }
 	}
 }
