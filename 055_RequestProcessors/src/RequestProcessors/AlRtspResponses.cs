@@ -93,7 +93,7 @@ namespace RequestProcessors
                                         "t=0 0\r\n" +
                                         "a=range:" + range + "\r\n");
             // One media section is added per track, in the order the session lists its channels.
-            foreach (var track in session.Channels)
+            foreach (var track in session.Channels())
             {
                 sdp.Append(track.BuildSdp());
             }

@@ -164,7 +164,7 @@ namespace RequestProcessors
          {
             ThrowIfDisposed();
             RtpPacketsReader Listener = new RtpPacketsReader(filteredDetectorInfos, detectorsPack, _mediaSource);
-            Listener.Disposed += OnListenerDisposed;
+            Listener.Disposed(OnListenerDisposed);
             _listeners.Add(Listener);
             return Listener;
          }

@@ -26,7 +26,7 @@ namespace RequestProcessors
         {
             // One slot and one sent object: each request answers with exactly one
             // ServerConfigurationInfo.
-            this.dataQueue = new DataQueue<ServerConfigurationInfo>(queueCapacity: 1, popIsBlocked: false, enqueueIsBlocked: false);
+            this.dataQueue = new DataQueue<ServerConfigurationInfo>(1, false, false);
             this.configParamsReader = generalConfigParamsReader;
             this.queueReader = dataQueue;
 

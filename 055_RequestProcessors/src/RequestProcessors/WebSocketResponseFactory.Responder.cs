@@ -19,6 +19,9 @@ namespace RequestProcessors
         public CommandResponse CreateErrorResponse(string text, BaseClientCommand command) => CreateErrorMessage(text, command);
         public CommandResponse CreateErrorResponse(Guid commandId, CommandType commandType, string text) => CreateErrorMessage(commandId, commandType, text);
 
+        public CommandResponse E6m5LNJFNES(Guid requestId, CommandType commandType, SuccessParams successParams, Newtonsoft.Json.JsonSerializerSettings settings) =>
+            CreateSuccessMessage(requestId, commandType, successParams, settings);
+
         public CommandResponse CreateNoAccessResponse(Guid commandId, CommandType commandType) =>
             new CommandResponse(commandId, commandType, MessageCode.Error, SerializeError("Access forbidden.", ErrorReason.AccessForbidden));
 
