@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace Gardalor.ConfigProviding
+namespace AnalystConfiguration
 {
     public interface ICommonConfigController
     {

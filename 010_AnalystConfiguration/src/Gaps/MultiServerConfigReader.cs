@@ -5,7 +5,7 @@ namespace AppEnvironment
 {
     [Serializable]
 
-    public class MultiServerConfigReader : Gardalor.Config.ConfigProviding.IMultiServerConfigReader
+    public class MultiServerConfigReader : AnalystConfiguration.IMultiServerConfigReader
     {
         public MultiServerConfigReader()
         {
