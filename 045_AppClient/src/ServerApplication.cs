@@ -22,6 +22,8 @@ using Gardalor.Security;
 using Gardalor.Util;
 using Gardalor.Util.TaskUtility;
 using CommonTools.DataQueue;
+// ServerServices is the server-services namespace the other files name aXDAXIdGllOaXcuGlAAu (IEnableable, UpdateServices, ServerInfoGetter, ServerConfigProvider)
+using ServerServices = aXDAXIdGllOaXcuGlAAu;
 
 namespace App.Client
 {
