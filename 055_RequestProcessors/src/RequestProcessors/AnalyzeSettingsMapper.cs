@@ -1,3 +1,4 @@
+using ServerIds = ServerCore.ServerIds;
 using FdModes = Logging.FdModes;
 namespace RequestProcessors
 {

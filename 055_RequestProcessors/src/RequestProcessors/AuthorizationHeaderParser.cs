@@ -3,6 +3,7 @@ using System.Text.RegularExpressions;
 using Gardalor;
 using ServerCore;
 
+using Authenticator = ServerCore.Authenticator;
 namespace RequestProcessors
 {
 	internal class AuthorizationHeaderParser
