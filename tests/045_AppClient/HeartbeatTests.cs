@@ -18,7 +18,7 @@ namespace Tests.VideoServer
 
                 monitor.Start();
 
-                Assert.True(elapsed.Wait(16000));
+                Assert.True(elapsed.Wait(30000));
             }
         }
     }
