@@ -91,10 +91,10 @@ namespace AppEnvironment
 
         public DateTime UtcNow => DateTime.UtcNow + _shift;
 
-        /// <summary>From now on the server time is the given time (UTC) and runs on from it.</summary>
+        /// <summary>From now on the server time is the given time (taken as UTC, as given) and runs on from it.</summary>
         public void ForceSetTime(DateTime time)
         {
-            _shift = time.ToUniversalTime() - DateTime.UtcNow;
+            _shift = time - DateTime.UtcNow;
         }
     }
 }
