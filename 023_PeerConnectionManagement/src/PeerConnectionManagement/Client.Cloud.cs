@@ -29,8 +29,8 @@ namespace PeerConnectionManagement
         {
             // Paths start with "/", so the base URL is expected to have no trailing slash.
             // Otherwise the URL gets a doubled separator.
-            var url = this.cc.GetCloudBaseApiUrl() + "/api/v1/system";
-            var r = await this.client.SendRequest< SystemInformation>(credentials, url, HttpRequestMethod.POST, cancellationToken);
+            var url = this.cc.CloudUrl + "/api/v1/system";
+            var r = await this.client.SendRequest< SystemInformation>(credentials, url, HttpRequestMethod.Post, cancellationToken);
             return r;
         }
 
@@ -41,15 +41,15 @@ namespace PeerConnectionManagement
         /// </summary>
         public async Task<CloudResponse<SystemInformation>> GetSystemInformationAsync(CloudAccountCredentials credentials)
         {
-            var url = this.cc.GetCloudBaseApiUrl() + "/api/v1/system";
-            var r = await this.client.SendRequest< SystemInformation>(credentials, url, HttpRequestMethod.GET);
+            var url = this.cc.CloudUrl + "/api/v1/system";
+            var r = await this.client.SendRequest< SystemInformation>(credentials, url, HttpRequestMethod.Get, CancellationToken.None);
             return r;
         }
 
         public async Task<CloudResponse> DeleteSystemAsync(CloudAccountCredentials credentials, int systemId, CancellationToken cancellationToken)
         {
-            var url = $"{this.cc.GetCloudBaseApiUrl()}/api/v1/system/{systemId}";
-            var r = await this.client.SendRequest(credentials, url, HttpRequestMethod.DELETE,cancellationToken);
+            var url = $"{this.cc.CloudUrl}/api/v1/system/{systemId}";
+            var r = await this.client.SendRequest(credentials, url, HttpRequestMethod.Delete,cancellationToken);
             return r;
         }
 
@@ -57,8 +57,8 @@ namespace PeerConnectionManagement
         {
             // A Guid in string interpolation uses its default "D" format: 32 lowercase hex digits
             // in hyphenated groups.
-            var url = $"{this.cc.GetCloudBaseApiUrl()}/api/v1/system/{systemId}/server/{serverId}/signalserver";
-            var r = await this.client.SendRequest<SignalServerInformation>(credentials, url, HttpRequestMethod.POST);
+            var url = $"{this.cc.CloudUrl}/api/v1/system/{systemId}/server/{serverId}/signalserver";
+            var r = await this.client.SendRequest<SignalServerInformation>(credentials, url, HttpRequestMethod.Post, CancellationToken.None);
             return r;
         }
  
@@ -69,8 +69,8 @@ namespace PeerConnectionManagement
         /// </summary>
         public async Task<CloudResponse<SignalServerInformation>> GetServerSignalInformationAsync(CloudAccountCredentials credentials, Guid serverId)
         {
-            var url = $"{this.cc.GetCloudBaseApiUrl()}/api/v1/system/server/{serverId}/signalserver";
-            var r = await this.client.SendRequest<SignalServerInformation>(credentials, url, HttpRequestMethod.GET);
+            var url = $"{this.cc.CloudUrl}/api/v1/system/server/{serverId}/signalserver";
+            var r = await this.client.SendRequest<SignalServerInformation>(credentials, url, HttpRequestMethod.Get, CancellationToken.None);
             return r;
         }
 
@@ -81,15 +81,15 @@ namespace PeerConnectionManagement
         /// </summary>
         public async Task<CloudResponse> UpdateSystemServersAsync(CloudAccountCredentials credentials, SystemInformation systemInformation)
         {
-            var url = this.cc.GetCloudBaseApiUrl() + "/api/v1/system/servers";
-            var r = await this.client.SendRequest(credentials, url, HttpRequestMethod.PUT,CancellationToken.None, systemInformation);
+            var url = this.cc.CloudUrl + "/api/v1/system/servers";
+            var r = await this.client.SendRequest(credentials, url, HttpRequestMethod.Put,CancellationToken.None, systemInformation);
             return r;
         }
 
         public async Task<CloudResponse<CloudUserConnectionInformation>> GetConnectionInformationAsync(CloudAccountCredentials credentials)
         {
-            var url = this.cc.GetCloudBaseApiUrl() + "/api/v1/connection";
-            var r = await this.client.SendRequest<CloudUserConnectionInformation>(credentials, url, HttpRequestMethod.GET);
+            var url = this.cc.CloudUrl + "/api/v1/connection";
+            var r = await this.client.SendRequest<CloudUserConnectionInformation>(credentials, url, HttpRequestMethod.Get, CancellationToken.None);
             return r;
         }
     }   

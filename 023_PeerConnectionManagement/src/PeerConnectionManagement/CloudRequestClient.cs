@@ -15,7 +15,7 @@ namespace PeerConnectionManagement
     public class CloudRequestClient : ICloudApiClient, Contracts.IBackgroundWorker
     {
         /// <summary>The logger.</summary>
-        private readonly Contracts.IErrorLogger logger = AppLog.P5eRGA8CXg("CloudRequestExecutor");
+        private readonly Contracts.IErrorLogger logger = AppLog.GetLogger("CloudRequestExecutor");
 
         /// <summary>The send request async method with headers.</summary>
         /// <param name="credentials">The credentials.</param>
@@ -45,7 +45,7 @@ namespace PeerConnectionManagement
         {
             // This overload always sends the request under EmptyCredentials.
             var credentials = CloudAccountCredentials.EmptyCredentials;
-            return await this.SendRequest<T>(credentials, route, method, CancellationToken.None, body);
+            return await this.SendRequest<T>(credentials, route, method, token, body);
         }
 
         /// <summary>The send request async method with serialize body and headers.</summary>
@@ -169,7 +169,7 @@ namespace PeerConnectionManagement
             }
             catch (Exception exception)
             {
-                this.logger.f9y57Vlv7Ml(exception, "Error during " + method.ToString() + " http-request process by route " + route + ".");
+                this.logger.Error(exception, "Error during " + method.ToString() + " http-request process by route " + route + ".");
                 // Any exception, cancellation included, is logged and reported as 408
                 // RequestTimeout, so callers see a status code and never the exception. The
                 // returned message is the fresh one created above, not a reply from the server.

@@ -74,7 +74,7 @@ namespace PeerConnectionManagement
 			CloudSettings cloudSettings)
 		{
 			CloudAccountCredentials cloudAccountCredentials = cloudSettings.CloudAccountCredentials;
-			await this.authClient.sjY5X4TugYl(cloudAccountCredentials, cloudSettings.PeerToPeerSettings.SystemId, CancellationToken.None);
+			await this.authClient.DeleteSystemAsync(cloudAccountCredentials, cloudSettings.PeerToPeerSettings.SystemId, CancellationToken.None);
 		}
 
 		private static async Task<CommonConfig?> FetchConfigAsync(
@@ -101,14 +101,14 @@ namespace PeerConnectionManagement
 			CloudAccountCredentials credentials,
 			SystemInformation systemInfo)
 		{
-			CloudResponse response = await this.authClient.nm05Xj3mdKB(credentials, systemInfo);
+			CloudResponse response = await this.authClient.UpdateSystemServersAsync(credentials, systemInfo);
 			// Only status 200 counts as accepted; any other status makes the caller retry.
 			if (response.Status == HttpStatusCode.OK)
 			{
-				FeatureFlags.Logger.VeK570Na9GU("Sending system information process done successfully");
+				FeatureFlags.CloudIntegration.Info("Sending system information process done successfully");
 				return true;
 			}
-			FeatureFlags.Logger.JKJ57BlyxgT("Error during sending update system information");
+			FeatureFlags.CloudIntegration.Error("Error during sending update system information");
 			return false;
 		}
 

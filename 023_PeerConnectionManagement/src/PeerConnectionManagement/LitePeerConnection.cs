@@ -57,9 +57,8 @@ namespace PeerConnectionManagement
             _channelPool = channelProvider;
             _externalEndPoint = externalEndPoint;
             _internalEndPoint = internalEndPoint;
-            // The channel count must cover every channel id a message may carry, since SendMessage
-            // passes ChannelId straight through.
-            _netManager.ChannelsCount = 2000;
+            // LiteNetLib 2.x allows at most 64 channels: SendMessage maps the channel id onto them.
+            _netManager.ChannelsCount = 64;
             _netManager.ReconnectDelay = 200;
             _netManager.MaxConnectAttempts = 50;
             // Listener events are raised only from PollEvents, so every handler below runs on the
@@ -198,7 +197,7 @@ namespace PeerConnectionManagement
             // the confirmed message.
             _netPeer.SendWithDeliveryEvent(
                 withSectorTransferObject.GetBuffer(),
-                peerMessageBase.ChannelId,
+                (byte)(peerMessageBase.ChannelId % _netManager.ChannelsCount),
                 DeliveryMethod.ReliableOrdered,
                 peerMessageBase);
 
@@ -216,7 +215,7 @@ namespace PeerConnectionManagement
 
             _netPeer = peer;
             this._peerConnected = true;
-            _logger.LogDebug($"PeerConnected: EndPoint={peer.EndPoint}");
+            _logger.LogDebug($"PeerConnected: EndPoint={(IPEndPoint)peer}");
             PeerConnected?.Invoke(this, EventArgs.Empty);
         }
 
@@ -244,13 +243,13 @@ namespace PeerConnectionManagement
             }
 
             _logger.LogDebug(
-                $"PeerDisconnected: EndPoint={peer.EndPoint}, " + $"Reason={disconnectInfo.Reason}");
+                $"PeerDisconnected: EndPoint={(IPEndPoint)peer}, " + $"Reason={disconnectInfo.Reason}");
 
             _peerConnected = false;
 
             _netPeer = null;
 
-            _logger.LogDebug($"PeerDisconnected: EndPoint={peer.EndPoint} invoke");
+            _logger.LogDebug($"PeerDisconnected: EndPoint={(IPEndPoint)peer} invoke");
 
             var closedEventArgs = new PeerClosedEventArgs(
                 GetPeerCloseStatusCode(disconnectInfo));
@@ -295,7 +294,7 @@ namespace PeerConnectionManagement
             }
         }
         private void NetEventListenerNetworkReceiveEvent(NetPeer peer, NetPacketReader reader,
-            DeliveryMethod deliveryMethod)
+            byte channel, DeliveryMethod deliveryMethod)
         {
             // A decode or deserialize failure here throws into PollEvents and is logged by the
             // poll loop.
@@ -328,7 +327,7 @@ namespace PeerConnectionManagement
                 throw new InvalidOperationException("Peer not connected");
             }
 
-            return _netPeer.EndPoint;
+            return _netPeer;
         }
 
         private void PeerPollEventsWorkFunc(Gardalor.Util.ThreadArgs p)

@@ -94,18 +94,18 @@ namespace PeerConnectionManagement
         /// <param name="delay">Server connection delay.</param>
         public async Task<IPeer> ConnectAsync(IPEndPoint clientInternalEndPoint, IPEndPoint clientExternalEndPoint, EncryptionInfo encryptionInfo, ServerConnectionDelayInfo delay)
         {
-            if (this.peerServers.Keys.Any(existingPeer => existingPeer.RemoteInternalIpEndPoint.Equals(clientInternalEndPoint) ||
-                                                          existingPeer.RemoteInternalIpEndPoint.Equals(clientExternalEndPoint)))
+            if (this.peerServers.Keys.Any(existingPeer => existingPeer.GetRemoteEndPoint().Equals(clientInternalEndPoint) ||
+                                                          existingPeer.GetRemoteEndPoint().Equals(clientExternalEndPoint)))
             {
                 throw new PeerConnectionException("Peer with same client end point exist:" +
                                                   $"clientInternalEndPoint={clientInternalEndPoint}," +
                                                   $"clientExternalEndPoint={clientExternalEndPoint}");
             }
 
-            var peer = await this.peerInitializer.ConnectAsync(clientInternalEndPoint, clientExternalEndPoint, encryptionInfo, delay);
+            var peer = await this.peerInitializer.PunchNatAsync(clientInternalEndPoint, clientExternalEndPoint, encryptionInfo, delay);
 
-            peer.MessageReceived += this.OnMessageReceived;
-            peer.PeerDisconnected += OnPeerDisconnected;
+            peer.SubscribeMessageReceived(this.OnMessageReceived);
+            peer.SubscribePeerClosed(OnPeerDisconnected);
             return peer;
         }
 
@@ -146,7 +146,7 @@ namespace PeerConnectionManagement
                 return;
             }
 
-            peer.Close(code);
+            peer.Disconnect(code);
             this.peerServers.TryRemove(peer, out var removedServers);
             foreach (var server in removedServers)
             {
@@ -161,8 +161,8 @@ namespace PeerConnectionManagement
                 }
             }
 
-            peer.MessageReceived -= OnMessageReceived;
-            peer.PeerDisconnected -= this.OnPeerDisconnected;
+            peer.UnsubscribeMessageReceived(OnMessageReceived);
+            peer.UnsubscribePeerClosed(this.OnPeerDisconnected);
         }
 
         /// <summary>
@@ -185,7 +185,7 @@ namespace PeerConnectionManagement
                 return;
             }
 
-            requestMessage.PeerRequestData.RemoteEndPoint = peer.RemoteInternalIpEndPoint;
+            requestMessage.PeerRequestData.RemoteEndPoint = peer.GetRemoteEndPoint();
             var source = new PeerChannelStream(
                 NetworkConfigs.CreateMemoryStore(16777216L, 524288),
                 peer, message.ChannelId, message.RequestId)

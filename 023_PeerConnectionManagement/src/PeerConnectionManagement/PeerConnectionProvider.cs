@@ -58,7 +58,7 @@ namespace PeerConnectionManagement
         {
             if (_cloudMainServerConnectionInformation == null)
             {
-                var cloudConnectionInformation = _cloudConnectionController.GetConnectionInformation();
+                var cloudConnectionInformation = _cloudConnectionController.GetConnectionInfo();
                 _cloudMainServerConnectionInformation = cloudConnectionInformation.MainServerConnectionInformation;
             }
 
@@ -143,7 +143,7 @@ namespace PeerConnectionManagement
 
             var natClient = await _natTraversalProvider.AcceptAsync(udpClient.Socket);
 
-            if (!natClient.UseProxy())
+            if (!natClient.UseProxy)
             {
                 throw new PunchFailedException($"Failed punch nat for serverId={serverId}");
             }
@@ -158,13 +158,13 @@ namespace PeerConnectionManagement
 
             var peerClientConnectionInfo = new PeerClientConnectionInfo
             {
-                ClientExternalAddress = new AddressInfo(natClient.ProxyEndPoint()),
-                ClientInternalAddress = new AddressInfo(natClient.FallbackEndPoint()),
+                ClientExternalAddress = new AddressInfo(natClient.ProxyEndPoint),
+                ClientInternalAddress = new AddressInfo(natClient.FallbackEndPoint),
                 ServerConnectionDelayInfo = serverConnectionDelayToPeer
             };
 
             var peerInfo = await _peerServerClient
-                .GetServerConnectionInfoForClientAsync(credentials, serverId, peerClientConnectionInfo);
+                .RequestPeerServerConnection(credentials, serverId, peerClientConnectionInfo);
 
             var encryptionInfo = peerInfo.EncryptionInfo;
             udpClient.ExtraPacketLayer = new XorEncryptLayer(encryptionInfo.Key);
@@ -173,7 +173,7 @@ namespace PeerConnectionManagement
 
             var p2Manager = new LitePeerConnection(
                 udpClient, listener, requestProvider, messageCodec,
-                natClient.FallbackEndPoint(), natClient.ProxyEndPoint());
+                natClient.FallbackEndPoint, natClient.ProxyEndPoint);
 
             var serverConnectionInfo = peerInfo.ServerConnectionInfo;
             var serverExternalEndPoint = serverConnectionInfo.ServerExternalAddress.GetEndPoint();

@@ -40,19 +40,19 @@ namespace PeerConnectionManagement
 			NetManager netManager = new NetManager(listener, encryptLayer);
 			netManager.Start();
 
-			FeatureFlags.Logger.Info($"Start punch NAT for client {clientExternalEndPoint} {clientInternalEndPoint}");
+			FeatureFlags.PeerToPeer.Info($"Start punch NAT for client {clientExternalEndPoint} {clientInternalEndPoint}");
 
 			NetworkSettings networkSettings = await connectionAcceptor.AcceptAsync(netManager.Socket);
 
-			if (!networkSettings.UseProxy())
+			if (!networkSettings.UseProxy)
 			{
 				throw new PunchFailedException("Failed punch nat for " +
 				                               $"clientInternalEndPoint={clientInternalEndPoint}," +
 				                               $"clientExternalEndPoint={clientExternalEndPoint}");
 			}
 
-			FeatureFlags.Logger.Info($"NAT for client {clientExternalEndPoint} {clientInternalEndPoint} punched." +
-			                        $"Result: {networkSettings.ProxyEndPoint()} {networkSettings.FallbackEndPoint()}");
+			FeatureFlags.PeerToPeer.Info($"NAT for client {clientExternalEndPoint} {clientInternalEndPoint} punched." +
+			                        $"Result: {networkSettings.ProxyEndPoint} {networkSettings.FallbackEndPoint}");
 
 			ChannelPool channelPool = new ChannelPool(2000);
 
@@ -60,8 +60,8 @@ namespace PeerConnectionManagement
 
 			LitePeerConnection peerConnection = new LitePeerConnection(netManager,
 				listener, channelPool, messageCodec,
-				networkSettings.FallbackEndPoint(),
-				networkSettings.ProxyEndPoint());
+				networkSettings.FallbackEndPoint,
+				networkSettings.ProxyEndPoint);
 
 			async Task ConnectPeer()
 			{
@@ -76,7 +76,7 @@ namespace PeerConnectionManagement
 			(IPeer peer, IPEndPoint clientInternalEndPoint,
 				IPEndPoint clientExternalEndPoint, ServerConnectionDelayInfo delayInfo)
 		{
-			FeatureFlags.Logger.Info($"Start connect peer for client {clientExternalEndPoint} {clientInternalEndPoint}");
+			FeatureFlags.PeerToPeer.Info($"Start connect peer for client {clientExternalEndPoint} {clientInternalEndPoint}");
 
 			if (delayInfo.IsNeedDelayServerConnection)
 			{
@@ -86,7 +86,7 @@ namespace PeerConnectionManagement
 
 			peer.ConnectToPeer(clientInternalEndPoint, clientExternalEndPoint);
 
-			FeatureFlags.Logger.Info($"Connection started for peer {clientExternalEndPoint} {clientInternalEndPoint}");
+			FeatureFlags.PeerToPeer.Info($"Connection started for peer {clientExternalEndPoint} {clientInternalEndPoint}");
 		}
 	}
 
@@ -135,7 +135,7 @@ namespace PeerConnectionManagement
 				queryTasks.Remove(completedTask);
 
 				NetworkSettings result = await completedTask;
-				if (result.UseProxy())
+				if (result.UseProxy)
 				{
 					cancellationSource.Cancel();
 					cancellationSource.Dispose();
@@ -163,9 +163,9 @@ namespace PeerConnectionManagement
 					}
 
 					NetworkSettings settings = new NetworkSettings();
-					settings.UseProxy(true);
-					settings.ProxyEndPoint(stunResult.PublicEndPoint);
-					settings.FallbackEndPoint(GetLocalEndPoint(socket));
+					settings.UseProxy = true;
+					settings.ProxyEndPoint = stunResult.PublicEndPoint;
+					settings.FallbackEndPoint = GetLocalEndPoint(socket);
 					return settings;
 				}
 				catch (Exception )
@@ -208,7 +208,7 @@ namespace PeerConnectionManagement
 
 		public async Task<CloudResponse<StunServerInformation>> GetStunServerAsync()
 		{
-			string url = apiEndpointProvider.GetBaseUrl() + "/api/v1/stun-server";
+			string url = apiEndpointProvider.CloudUrl + "/api/v1/stun-server";
 
 			CloudResponse<StunServerInformation> response =
 				await cloudApiClient.SendRequest<StunServerInformation>(url,

@@ -29,7 +29,7 @@ namespace PeerConnectionManagement
             // The first call's server URL is needed for the second, so the two can't run in
             // parallel.
             var signalServerResponse =
-                await _cloudClientHandler.GetSignalServerInformationAsync(cloudAccountCredentials, licenseId);
+                await _cloudClientHandler.GetServerSignalInformationAsync(cloudAccountCredentials, licenseId);
             // Any status but 200 OK stops the lookup; the response data is not read in that case.
             if (signalServerResponse.Status != System.Net.HttpStatusCode.OK)
             {

@@ -36,7 +36,7 @@ namespace PeerConnectionManagement
                 updateCancellation?.Cancel();
                 updateCancellation?.Dispose();
                 updateCancellation = new CancellationTokenSource();
-                await cloudClient.MergeCloudSettingsAsync(newConfig, cloudSettings, updateCancellation.Token);
+                await cloudClient.SynchronizeAsync(newConfig, cloudSettings, updateCancellation.Token);
                 // This is computed before cloudSettings is replaced on the next line, so it
                 // compares the previous SystemId with the new one.
                 var systemIdChanged = cloudSettings.PeerToPeerSettings.SystemId != newConfig.CloudSettings.PeerToPeerSettings.SystemId;
@@ -47,7 +47,7 @@ namespace PeerConnectionManagement
                     // When the feature is off, the signal session is stopped and all peer links
                     // are closed. isStarted is left as it was.
                     await DisconnectSignalServerAsync();
-                    peerConnection.CloseAll(PeerCloseStatusCode.Normal);
+                    peerConnection.CloseAllPeers(PeerCloseStatusCode.Normal);
                     return;
                 }
                 // An existing link is kept unless the SystemId changed. A new SystemId forces a
@@ -76,7 +76,7 @@ namespace PeerConnectionManagement
             try
             {
                 await DisconnectSignalServerAsync();
-                peerConnection.CloseAll(PeerCloseStatusCode.Normal);
+                peerConnection.CloseAllPeers(PeerCloseStatusCode.Normal);
                 isStarted = false;
             }
             catch (Exception e)

@@ -5,9 +5,9 @@ namespace PeerConnectionManagement
     /// Binds each service contract of the cloud connectivity module to its implementation in the
     /// application's service container.
     /// </summary>
-    class ServiceRegistrationModule : ServiceModuleBase
+    class ServiceRegistrationModule : AppServices.L4nNO4Boe8MBstod2C5
     {
-        public override void RegisterServices(CloudMergeUtilities.ServiceRegistry registry, CloudMergeUtilities.ModuleContext context)
+        public override void RegisterServices(AppServices.cOnbdTBlwhmpOD3QC0k registry, AppServices.hmxTE7Vzd6mMBPOFLPd context)
         {
             registry.Register<CloudMergeUtilities.ApiEndpointProvider, CloudUrlProvider>();
             registry.Register<CloudMergeUtilities.CloudAuthClient, CloudSystemClient>();
@@ -22,7 +22,7 @@ namespace PeerConnectionManagement
             registry.Register<CloudMergeUtilities.PeerConnection, PeerConnectionManager>();
             registry.Register<IPeerSessionControl, SignalServerConnection> ();
             registry.Register<CloudMergeUtilities.PeerClientBase, PeerToPeerController>();
-            registry.Register<CloudMergeUtilities.CloudClient, CloudSyncService>();
+            // Held out until its class compiles (README): registry.Register<CloudMergeUtilities.CloudClient, CloudSyncService>();
             registry.Register<CloudMergeUtilities.IStunServerProvider, StunServerProvider>();
             registry.Register<CloudMergeUtilities.ICriticalConfigChangeHandler, CriticalConfigChangeHandler>();
             // CloudConnectionStore is registered under two contracts, IConnectionInfoHolder and
@@ -30,15 +30,15 @@ namespace PeerConnectionManagement
             // registry's lifetime rules, not on these lines.
             registry.Register<CloudMergeUtilities.IConnectionInfoHolder, CloudConnectionStore>();
             registry.Register<IUserConnectionListener, CloudConnectionStore>();
-            registry.Register<ISignalServerSelector, CloudConfigMerger>();
-            registry.Register<CloudMergeUtilities.ICloudConnectionService, CloudConnectionService>();
-            registry.Register<Plans.IPlanRegistry, Plans.PlanRegistry>();
+            // Held out until its class compiles (README): registry.Register<ISignalServerSelector, CloudConfigMerger>();
+            // Held out until its class compiles (README): registry.Register<CloudMergeUtilities.ICloudConnectionService, CloudConnectionService>();
+            // Held out until its class compiles (README): registry.Register<Plans.IPlanRegistry, Plans.PlanRegistry>();
         }
 
         /// <summary>
         /// This module registers no sub-modules.
         /// </summary>
-        public override void RegisterSubModules(SubModuleRegistry registry, ModuleContext context)
+        public override void RegisterSubModules(AppServices.w2ZBIiBYEDikaJUGLvQ registry, AppServices.hmxTE7Vzd6mMBPOFLPd context)
         {
         }
     }

@@ -39,7 +39,7 @@ namespace PeerConnectionManagement
         /// </summary>
         public async Task StartSessionAsync(CloudAccountCredentials credentials, int serverOption, Guid serverId)
         {
-            var serverResult = await authClient.GetSignalServerInformationAsync(credentials, serverOption, serverId);
+            var serverResult = await authClient.GetSystemServerSignalInformationAsync(credentials, serverOption, serverId);
             if (serverResult.Status != HttpStatusCode.OK)
                 throw new SignalServerConnectionException("Error during receive signal server url. " +
                                                           $"Status code: {serverResult.Status}");
@@ -85,7 +85,7 @@ namespace PeerConnectionManagement
                 case WebSocketCloseStatusExtension.PeersDisabled:
                     // Peers are closed with PeersDisabled, but no Disconnected is raised for this
                     // status.
-                    peerConnection.ClosePeers(PeerCloseStatusCode.PeersDisabled);
+                    peerConnection.CloseAllPeers(PeerCloseStatusCode.PeersDisabled);
                     return;
             }
 
@@ -120,7 +120,7 @@ namespace PeerConnectionManagement
         {
             var readMessage = Encoding.UTF8.GetString(data);
             FeatureFlags.PeerToPeer.FullInfoUp("Received request for create peer from client");
-            var serverRequest = JsonHelper.DeserializeFromJsonNewtonsoft<SignalServerRequest>(readMessage);
+            var serverRequest = Newtonsoft.Json.JsonConvert.DeserializeObject<SignalServerRequest>(readMessage);
             var peerClientInfoForServer = serverRequest.InfoForServer;
             var peerClientInfo = peerClientInfoForServer.ClientConnectionInfo;
             var clientInternalAddress = peerClientInfo.ClientInternalAddress.GetEndPoint();
@@ -129,25 +129,25 @@ namespace PeerConnectionManagement
                 $"Start create Peer for client {clientExternalAddress} {clientInternalAddress}");
             // The peer is created before any reply is sent, since the reply carries the addresses
             // this call returns.
-            var createResult = await peerConnection.CreatePeer(
+            var createResult = await peerConnection.ConnectAsync(
                 clientInternalAddress,
                 clientExternalAddress,
                 peerClientInfoForServer.EncryptionInfo,
                 peerClientInfo.ServerConnectionDelayInfo);
-            FeatureFlags.PeerToPeer.FullInfoUp($"Peer created {createResult.GetExternalAddress()} {createResult.GetInternalAddress()}");
+            FeatureFlags.PeerToPeer.FullInfoUp($"Peer created {createResult.GetRemoteEndPoint()} {createResult.GetLocalEndPoint()}");
 
             var response = new SignalServerResponse()
             {
                 RequestId = serverRequest.RequestId,
                 ServerInfo = new PeerServerConnectionInfo()
                 {
-                    ServerExternalAddress = new AddressInfo(createResult.GetExternalAddress()),
-                    ServerInternalAddress = new AddressInfo(createResult.GetInternalAddress())
+                    ServerExternalAddress = new AddressInfo(createResult.GetRemoteEndPoint()),
+                    ServerInternalAddress = new AddressInfo(createResult.GetLocalEndPoint())
                 }
             };
             FeatureFlags.PeerToPeer.FullInfoUp(
-                $"Send response for client with server info {createResult.GetExternalAddress()} {createResult.GetInternalAddress()}");
-            var serializedResponse = JsonHelper.SerializeToJsonNewtonsoft((object) response);
+                $"Send response for client with server info {createResult.GetRemoteEndPoint()} {createResult.GetLocalEndPoint()}");
+            var serializedResponse = Newtonsoft.Json.JsonConvert.SerializeObject((object) response);
             await signalServerClient.SendData(serializedResponse);
         }
 
@@ -157,7 +157,7 @@ namespace PeerConnectionManagement
         /// </summary>
         private void OnSignalServerMessage(byte[] obj)
         {
-            TaskUtility.TaskLauncher.LaunchTask(() => OnSignalServerRequestReceive(obj)
+            Gardalor.Util.TaskUtility.TaskLauncher.LaunchTask(() => OnSignalServerRequestReceive(obj)
                 ,"Exception during task execution");
         }
     }

@@ -6,7 +6,7 @@ namespace Gardalor.Config
 	/// The shared settings of the system: its servers (this server first in a single-server
 	/// config) and the monitoring settings.
 	/// </summary>
-	public class CommonConfig
+	public partial class CommonConfig
 	{
 		public List<SecServer> Servers { get; set; } = new List<SecServer>();
 

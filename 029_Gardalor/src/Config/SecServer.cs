@@ -5,7 +5,7 @@ namespace Gardalor.Config
 	/// <summary>
 	/// A server of the system: its id, name, address and HTTP port.
 	/// </summary>
-	public class SecServer
+	public partial class SecServer
 	{
 		public Guid Id { get; set; }
 

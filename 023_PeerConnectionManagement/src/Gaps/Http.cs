@@ -1,0 +1,91 @@
+// Gap types of 023 (defined nowhere else): the HTTP and JSON helpers of the cloud request client,
+// kept under the names its calls use.
+using System;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Gardalor.Config;
+using Gardalor.ConfigProviding;
+
+namespace PeerConnectionManagement
+{
+	/// <summary>Headers of one request and the HTTP calls made with them.</summary>
+	internal class RequestHeaders
+	{
+		private static readonly HttpClient Client = new HttpClient();
+		private readonly WebHeaderCollection _headers = new WebHeaderCollection();
+
+		/// <summary>The headers.</summary>
+		public WebHeaderCollection vlb3kS0bBRB()
+		{
+			return _headers;
+		}
+
+		/// <summary>GET.</summary>
+		public Task<HttpResponseMessage> usG3kFcVuSv(string route, CancellationToken token)
+		{
+			return Send(new HttpRequestMessage(HttpMethod.Get, route), token);
+		}
+
+		/// <summary>PUT.</summary>
+		public Task<HttpResponseMessage> BhH3kVJfAnQ(string route, HttpContent content, CancellationToken token)
+		{
+			return Send(new HttpRequestMessage(HttpMethod.Put, route) { Content = content }, token);
+		}
+
+		/// <summary>POST.</summary>
+		public Task<HttpResponseMessage> vBk3kEsFhT2(string route, HttpContent content, CancellationToken token)
+		{
+			return Send(new HttpRequestMessage(HttpMethod.Post, route) { Content = content }, token);
+		}
+
+		/// <summary>OPTIONS.</summary>
+		public Task<HttpResponseMessage> hyH3kpMedjj(string route, CancellationToken token)
+		{
+			return Send(new HttpRequestMessage(HttpMethod.Options, route), token);
+		}
+
+		private Task<HttpResponseMessage> Send(HttpRequestMessage request, CancellationToken token)
+		{
+			foreach (string name in _headers.AllKeys)
+				request.Headers.TryAddWithoutValidation(name, _headers[name]);
+			return Client.SendAsync(request, token);
+		}
+	}
+
+	internal static class BasicAuthHelper
+	{
+		/// <summary>The Basic authorization value of a user and password.</summary>
+		public static string BOimw596NT(string user, string password)
+		{
+			return "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password));
+		}
+	}
+
+	internal static class JsonHelper
+	{
+		/// <summary>Reads JSON.</summary>
+		public static T NO3uCR35FN<T>(string text)
+		{
+			return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(text);
+		}
+
+		/// <summary>Writes JSON.</summary>
+		public static string IYdut7ZDsC(object value)
+		{
+			return Newtonsoft.Json.JsonConvert.SerializeObject(value);
+		}
+	}
+
+	internal static class SingleServerConfigReaderExtensions
+	{
+		/// <summary>This server's id: the first server of its stored config, or empty.</summary>
+		public static Guid TryGetServerId(this ISingleServerConfigReader reader)
+		{
+			var servers = reader.TryGetSingleServerConfig()?.Config?.Servers;
+			return servers != null && servers.Count > 0 ? servers[0].Id : Guid.Empty;
+		}
+	}
+}

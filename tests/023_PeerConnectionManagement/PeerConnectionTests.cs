@@ -1,0 +1,200 @@
+extern alias p2p023;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using CloudServices;
+using Gardalor.CloudIntegration;
+using Gardalor.Config;
+using Newtonsoft.Json.Linq;
+using p2p023::CloudMergeUtilities;
+using p2p023::Gardalor.ClientServer.ClientLib;
+using p2p023::Gardalor.CloudIntegration.DataTransferObjects;
+using p2p023::Gardalor.CloudIntegration.PeerToPeer;
+using p2p023::PeerConnectionManagement;
+using Xunit;
+
+namespace Tests.PeerConnectionManagement
+{
+	public class PeerConnectionTests
+	{
+		private static readonly CloudAccountCredentials ServerAccount = new CloudAccountCredentials { UserEmail = "server@example.org", Password = "server-pass" };
+		private static readonly CloudAccountCredentials ClientAccount = new CloudAccountCredentials { UserEmail = "client@example.org", Password = "client-pass" };
+
+		/// <summary>
+		/// Done test of issue 11: the server signs in and holds a signal session, the client signs
+		/// in, gets a peer link to the server through STUN and the signal server, and a request sent
+		/// over it comes back answered by the server.
+		/// </summary>
+		[Fact]
+		public async Task ClientReachesServerOverPeerLinkAndExchangesAMessage()
+		{
+			using (var cloud = new CloudStandIn())
+			{
+				cloud.AddAccount(ServerAccount.UserEmail, ServerAccount.Password);
+				cloud.AddAccount(ClientAccount.UserEmail, ClientAccount.Password);
+				var serverId = Guid.NewGuid();
+				cloud.ConnectionInformation = JObject.FromObject(new CloudUserConnectionInformation
+				{
+					MainServerConnectionInformation = new SystemServerConnectionInformation { SystemServerInformation = new SystemServerInformation { ServerGuid = serverId, IsMainServer = true } }
+				});
+
+				// Server side.
+				var serverCloud = CloudClients(cloud, out var serverApi, out var serverAuth);
+				var peers = new PeerConnectionManager(new PeerConnector(new StunEndPointResolver(new StunServerProvider(serverApi, serverCloud))), null, new PeerWorkerFactory(), new PeerTransportSettings());
+				peers.SetMessageSink(new EchoHandler());
+				var signal = new SignalServerConnection(serverAuth, peers);
+				await signal.StartSessionAsync(ServerAccount, 7, serverId);
+				Assert.True(cloud.HasSession(serverId));
+
+				// Client side: sign-in, then the peer link.
+				var clientCloud = CloudClients(cloud, out var clientApi, out var clientAuth);
+				var connection = await clientAuth.GetConnectionInformationAsync(ClientAccount);
+				Assert.Equal(HttpStatusCode.OK, connection.Status);
+				var store = new CloudConnectionStore();
+				store.OnUserConnectionInfo(connection.Data);
+				var provider = new PeerConnectionProvider(new StunEndPointResolver(new StunServerProvider(clientApi, clientCloud)),
+					new PeerServerClient2(new PeerServerClient(clientApi), clientAuth), new NoMultiServerConfig(), new CountingCriticalChange(), store);
+				var peer = provider.GetOrCreatePeer(ClientAccount, "http://127.0.0.1:8080");
+
+				var answer = new TaskCompletionSource<DataPeerMessage>();
+				peer.SubscribeMessageReceived((sender, e) => { if (e.Message is DataPeerMessage data) answer.TrySetResult(data); });
+				var requestId = Guid.NewGuid();
+				peer.SendMessage(new InitializeRequestPeerMessage { ChannelId = 3, RequestId = requestId, PeerRequestData = new PeerRequestData { Data = Encoding.UTF8.GetBytes("ping") } });
+				Assert.Same(answer.Task, await Task.WhenAny(answer.Task, Task.Delay(20000)));
+				Assert.Equal(requestId, answer.Task.Result.RequestId);
+				Assert.Equal("pong ping", Encoding.UTF8.GetString(answer.Task.Result.Data));
+
+				// The same server gives the same link.
+				Assert.Same(peer, provider.GetOrCreatePeer(ClientAccount, "http://127.0.0.1:8080"));
+				peer.Disconnect(PeerCloseStatusCode.Normal);
+				peers.CloseAllPeers(PeerCloseStatusCode.Normal);
+				await signal.StopSessionAsync();
+			}
+		}
+
+		/// <summary>
+		/// Job 2: settings with peer-to-peer on start the signal session for this server; turned
+		/// off, the session is stopped (the cloud sees it go) and the peers are closed.
+		/// </summary>
+		[Fact]
+		public async Task PeerToPeerSettingsStartAndStopTheSignalSession()
+		{
+			using (var cloud = new CloudStandIn())
+			{
+				cloud.AddAccount(ServerAccount.UserEmail, ServerAccount.Password);
+				var endpoint = CloudClients(cloud, out var api, out var auth);
+				var peers = new PeerConnectionManager(new PeerConnector(new StunEndPointResolver(new StunServerProvider(api, endpoint))), null, new PeerWorkerFactory(), new PeerTransportSettings());
+				var serverId = Guid.NewGuid();
+				var config = new CommonConfig { Servers = { new SecServer { Id = serverId, Name = "main" } } };
+				config.CloudSettings = new CloudSettings { IsConnected = true, CloudAccountCredentials = ServerAccount, PeerToPeerSettings = new PeerToPeerSettings { IsPeerToPeerEnabled = true, SystemId = 7 } };
+				var controller = new PeerToPeerController(new SignalServerConnection(auth, peers), new ThisServerConfig(config), new NoCloudSync(), peers);
+
+				await controller.UpdateSettingsAsync(config);
+				Assert.True(cloud.HasSession(serverId));
+
+				config.CloudSettings.PeerToPeerSettings = new PeerToPeerSettings { IsPeerToPeerEnabled = false, SystemId = 7 };
+				await controller.UpdateSettingsAsync(config);
+				for (var i = 0; i < 50 && cloud.HasSession(serverId); i++)
+					await Task.Delay(100);
+				Assert.False(cloud.HasSession(serverId));
+			}
+		}
+
+		/// <summary>Job 6: a wrong password is refused by the cloud (401), an unknown route is not mistaken for success.</summary>
+		[Fact]
+		public async Task CloudRequestsCarryTheAccountAndReportTheStatus()
+		{
+			using (var cloud = new CloudStandIn())
+			{
+				cloud.AddAccount(ServerAccount.UserEmail, ServerAccount.Password);
+				CloudClients(cloud, out _, out var auth);
+				var system = new SystemInformation { SystemId = 7, ServersInformation = new List<SystemServerInformation> { new SystemServerInformation { Name = "main", ServerGuid = Guid.NewGuid(), IsMainServer = true } } };
+				Assert.Equal(HttpStatusCode.OK, (await auth.UpdateSystemServersAsync(ServerAccount, system)).Status);
+				Assert.Equal("main", (string)cloud.LastSystemInformation["ServersInformation"][0]["Name"]);
+				var wrong = new CloudAccountCredentials { UserEmail = ServerAccount.UserEmail, Password = "other" };
+				Assert.Equal(HttpStatusCode.Unauthorized, (await auth.GetConnectionInformationAsync(wrong)).Status);
+				var signal = await auth.GetServerSignalInformationAsync(ServerAccount, Guid.NewGuid());
+				Assert.Equal(cloud.CloudUrl, signal.Data.ServerUrl);
+			}
+		}
+
+		/// <summary>Job 8: the cloud URL comes from the CloudUrl file, an override wins until Reset, no file gives the default.</summary>
+		[Fact]
+		public void CloudUrlComesFromItsFileWithTheDefault()
+		{
+			var directory = Path.Combine(Path.GetTempPath(), "p2p023-" + Guid.NewGuid());
+			Directory.CreateDirectory(directory);
+			var saved = AppPaths.DataDirectory;
+			try
+			{
+				AppPaths.DataDirectory = directory;
+				Assert.Equal("https://video-portal.example", new CloudUrlProvider().CloudUrl);
+				File.WriteAllText(Path.Combine(directory, "CloudUrl"), "http://127.0.0.1:5000");
+				var provider = new CloudUrlProvider();
+				Assert.Equal("http://127.0.0.1:5000", provider.CloudUrl);
+				provider.CloudUrl = "http://127.0.0.1:6000";
+				Assert.Equal("http://127.0.0.1:6000", provider.CloudUrl);
+				Assert.Equal("http://127.0.0.1:5000/personal-account?utm_source=configP2P", provider.GetPersonalAccountUrl());
+				provider.Reset();
+				Assert.Equal("http://127.0.0.1:5000", provider.CloudUrl);
+			}
+			finally
+			{
+				AppPaths.DataDirectory = saved;
+				Directory.Delete(directory, true);
+			}
+		}
+
+		private static ApiEndpointProvider CloudClients(CloudStandIn cloud, out ICloudApiClient api, out CloudAuthClient auth)
+		{
+			var endpoint = new CloudUrlProvider { CloudUrl = cloud.CloudUrl };
+			api = new CloudRequestClient();
+			auth = new CloudSystemClient(api, endpoint);
+			return endpoint;
+		}
+
+		/// <summary>The server's request handling, as the test plays it.</summary>
+		private class EchoHandler : IPeerMessageHandler
+		{
+			public byte[] HandleRequest(PeerRequestData request)
+			{
+				return Encoding.UTF8.GetBytes("pong " + Encoding.UTF8.GetString(request.Data));
+			}
+		}
+
+		private class ThisServerConfig : global::Gardalor.ConfigProviding.ISingleServerConfigReader
+		{
+			private readonly CommonConfig _config;
+
+			public ThisServerConfig(CommonConfig config) => _config = config;
+
+			public global::Gardalor.ConfigProviding.SingleServerConfig TryGetSingleServerConfig() => new global::Gardalor.ConfigProviding.SingleServerConfig { Config = _config };
+		}
+
+		/// <summary>The cloud sync of the server (CloudSyncService) is held out of the build; the test's does nothing.</summary>
+		private class NoCloudSync : CloudClient
+		{
+			public Task SynchronizeAsync(CommonConfig config, CloudSettings cloudSettings, CancellationToken cancellationToken) => Task.CompletedTask;
+		}
+
+		private class NoMultiServerConfig : IMultiServerConfigReader
+		{
+			public bool ConfigExists => false;
+
+			public IEnumerable<SecServer> Servers => new SecServer[0];
+
+			public string GetServerName(Guid serverId) => null;
+		}
+
+		private class CountingCriticalChange : ICriticalConfigChangeHandler
+		{
+			public int Count;
+
+			public void HandleCriticalConfigChange() => Count++;
+		}
+	}
+}
