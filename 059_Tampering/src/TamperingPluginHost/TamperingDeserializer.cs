@@ -1,10 +1,10 @@
 using System.Runtime.Serialization;
 using BinarySerialization;
-using PluginCore;
+using Gardalor.Common;
 
 namespace TamperingPluginHost
 {
-    public class TamperingDeserializer : SerializerBase
+    public class TamperingDeserializer : BinderDeserializerAttribute
     {
         public override object Deserialize(byte[] data, SerializationBinder binder = null)
         {

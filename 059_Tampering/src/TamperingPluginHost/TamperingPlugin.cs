@@ -1,13 +1,13 @@
 using System;
 using System.Runtime.InteropServices;
-using PluginCore;
+using G4EFVDJVMq4VsLsUOiIq;
 using Resources.Localization;
 using Tampering.Common;
 
 namespace TamperingPluginHost
 {
     [Guid("2da2778d-cb72-4117-a486-40286100893a")]
-    internal class TamperingPlugin : PluginBase
+    internal class TamperingPlugin : BFsp1SJEkBwEHxQCyGl7
     {
         public Guid Id => new Guid("2da2778d-cb72-4117-a486-40286100893a");
 
@@ -15,7 +15,7 @@ namespace TamperingPluginHost
 
         public string Manufacturer => "Example Vision Ltd";
 
-        public void Initialize(IPluginContext context)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
         {
             TamperingServices.InitializeServices(context);
             context.RegisterEventType(typeof(TamperingAlertEvent));

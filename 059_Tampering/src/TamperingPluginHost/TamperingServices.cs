@@ -1,4 +1,4 @@
-using PluginCore;
+using G4EFVDJVMq4VsLsUOiIq;
 
 namespace TamperingPluginHost
 {
@@ -16,7 +16,7 @@ namespace TamperingPluginHost
             _hostServices = value;
         }
 
-        public static void InitializeServices(IPluginContext context)
+        public static void InitializeServices(wYpV9WJE9FfpD6VSlJtZ context)
         {
             SetHostServices(context.GetServiceRegistry().GetServices("Tampering"));
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;
 using PluginCore;
 using Resources.Localization;
@@ -21,7 +22,7 @@ namespace Tampering.Common
     [EventLocalizedName("Plugins.Tampering.EventName")]
     [Guid("1EA1D5E9-5D33-4BFC-8C29-C934B0DBCEFB")]
     [Plugin]
-    [EventSaveable(mode: (EventSaveMode)1, folder: "Tampering", generationFrequency: (EventGenerationFrequency)1)]
+    [EventSaveable(saveMode: (EventSaveMode)1, databaseUniqueName: "Tampering", generationFrequency: (EventGenerationFrequency)1)]
     [EventGeneratesAlarmByDefault]
     public class TamperingAlertEvent : RawEvent
     {
@@ -34,9 +35,9 @@ namespace Tampering.Common
             TamperingType = tamperingType;
         }
 
-        public override Description2 GetDescription(IToStringConverter converter)
+        public override TextCollection GetDescription(IToStringConverter converter)
         {
-            return new Description2(PluginStrings.GetEventDescription());
+            return new TextCollection(PluginStrings.GetEventDescription());
         }
     }
 }

@@ -1,0 +1,69 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
+
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// A named bag of host services a plug-in keeps from its Initialize call.
+    /// </summary>
+    public interface IHostServices
+    {
+        string Name { get; }
+
+        /// <summary>
+        /// The host the services came from.
+        /// </summary>
+        wYpV9WJE9FfpD6VSlJtZ Host { get; }
+    }
+
+    /// <summary>
+    /// The host's service bags, one per name: asking twice for a name gives the same bag.
+    /// </summary>
+    public class PluginServiceRegistry
+    {
+        private readonly Dictionary<string, IHostServices> _services = new Dictionary<string, IHostServices>(StringComparer.OrdinalIgnoreCase);
+        private readonly wYpV9WJE9FfpD6VSlJtZ _host;
+
+        public PluginServiceRegistry(wYpV9WJE9FfpD6VSlJtZ host)
+        {
+            _host = host;
+        }
+
+        public IHostServices GetServices(string name)
+        {
+            lock (_services)
+            {
+                if (!_services.TryGetValue(name, out var services))
+                    _services[name] = services = new HostServices(name, _host);
+                return services;
+            }
+        }
+
+        private class HostServices : IHostServices
+        {
+            public HostServices(string name, wYpV9WJE9FfpD6VSlJtZ host)
+            {
+                Name = name;
+                Host = host;
+            }
+
+            public string Name { get; }
+
+            public wYpV9WJE9FfpD6VSlJtZ Host { get; }
+        }
+    }
+
+    public static class PluginServiceRegistryExtensions
+    {
+        private static readonly ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, PluginServiceRegistry> Registries = new ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, PluginServiceRegistry>();
+
+        /// <summary>
+        /// The service registry of a host (one per host).
+        /// </summary>
+        public static PluginServiceRegistry GetServiceRegistry(this wYpV9WJE9FfpD6VSlJtZ host)
+        {
+            return Registries.GetValue(host, h => new PluginServiceRegistry(h));
+        }
+    }
+}
