@@ -13,12 +13,14 @@ namespace Gardalor.Config
         public string PassHash { get; set; }
         public string DisplayName { get; set; }
         public Guid Id { get; set; }
-        public AuthInfo GetAuthInfo() { throw new NotImplementedException(); }
+        /// <summary>The user's credentials as the server passes them on (name and password hash).</summary>
+        public AuthInfo GetAuthInfo() { return new AuthInfo { UserName = Name, Password = PassHash, UserType = UserType.User }; }
         public bool IsExternal { get; set; }
         public string Comment { get; set; }
         public bool IsBlocked { get; set; }
         public bool IsUnionUser { get; set; }
-        public void ApplyPassword(string newPassword) { throw new NotImplementedException(); }
+        /// <summary>Stores the new password hash (the observer is handed the hash, not the password).</summary>
+        public void ApplyPassword(string newPasswordHash) { PassHash = newPasswordHash; }
         // </gen>
     }
 }

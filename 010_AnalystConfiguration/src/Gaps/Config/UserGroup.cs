@@ -80,7 +80,18 @@ namespace Gardalor.Config
         public bool IsJuniorAdmin { get; set; }
         public bool CanAccessGis { get; set; }
         public List<object> ForbiddenServersToConfigure { get; set; }
-        public bool HasSameRights(UserGroup group) { throw new NotImplementedException(); }
+        /// <summary>True when every right (the Can* and Is* flags) is the same in both groups.</summary>
+        public bool HasSameRights(UserGroup group)
+        {
+            foreach (var property in typeof(UserGroup).GetProperties())
+            {
+                if (property.PropertyType != typeof(bool) || !(property.Name.StartsWith("Can") || property.Name.StartsWith("Is")))
+                    continue;
+                if (!Equals(property.GetValue(this), property.GetValue(group)))
+                    return false;
+            }
+            return true;
+        }
         public List<object> ForbiddenMaps { get; set; }
         // </gen>
     }
