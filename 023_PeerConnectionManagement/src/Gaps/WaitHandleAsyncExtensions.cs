@@ -1,9 +1,10 @@
+// Gap member of 023: an awaitable WaitOne (055 keeps the same one as ServerCore.WaitHandleExtensions).
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace Gardalor.Util
+namespace PeerConnectionManagement
 {
-	public static class WaitHandleAsyncExtensions
+	internal static class WaitHandleAsyncExtensions
 	{
 		/// <summary>
 		/// Completes with true once the handle is signalled; a cancelled token cancels the task
