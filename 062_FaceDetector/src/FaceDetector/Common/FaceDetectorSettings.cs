@@ -1,5 +1,6 @@
 using System;
 using PluginFramework;
+using ChannelDescriptor = Gardalor.Common.ICameraSettings;
 
 namespace FaceDetector.Common
 {

@@ -8,6 +8,8 @@ namespace FaceDetector.Common
     {
         Basic,
         OptimizedQuality,
-        OptimizedSuperQuality
+        OptimizedSuperQuality,
+        SimpleDetection,
+        FitToFace
     }
 }

@@ -1,0 +1,24 @@
+using System;
+using G4EFVDJVMq4VsLsUOiIq;
+
+namespace PluginFramework
+{
+    /// <summary>
+    /// Marks a class as a plug-in's settings object, stored with the channel settings.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class SettingsAttribute : Attribute
+    {
+    }
+
+    public static class PluginContextExtensions
+    {
+        /// <summary>
+        /// The host a plug-in's Initialize receives is also its service locator.
+        /// </summary>
+        public static wYpV9WJE9FfpD6VSlJtZ GetHostServices(this wYpV9WJE9FfpD6VSlJtZ context)
+        {
+            return context;
+        }
+    }
+}
