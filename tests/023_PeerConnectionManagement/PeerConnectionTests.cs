@@ -122,6 +122,46 @@ namespace Tests.PeerConnectionManagement
 			}
 		}
 
+		/// <summary>
+		/// Job 4 rules: a frame is the key prefix and the payload; a frame with another prefix or
+		/// shorter than it is refused; the channel pool hands out 0..count and then reports busy.
+		/// </summary>
+		[Fact]
+		public void PeerFramesCarryTheKeyPrefixAndChannelsRunOut()
+		{
+			var pool = p2p023::Contracts.NetworkConfigs.CreateBufferPool(16777216L, 524288);
+			var codec = new KeyedMessageCodec(pool, Convert.ToBase64String(new byte[] { 1, 2, 3 }));
+			var frame = codec.Encode(new byte[] { 9, 8 }).GetBuffer();
+			Assert.Equal(new byte[] { 1, 2, 3, 9, 8 }, frame);
+			Assert.Equal(new byte[] { 9, 8 }, codec.Decode(frame).GetBuffer());
+			Assert.Throws<ArgumentException>(() => codec.Decode(new byte[] { 1, 2, 4, 9 }));
+			Assert.Throws<ArgumentException>(() => codec.Decode(new byte[] { 1, 2 }));
+
+			var channels = new ChannelPool(2);
+			Assert.Equal(0, channels.Rent());
+			Assert.Equal(1, channels.Rent());
+			Assert.Equal(2, channels.Rent());
+			Assert.Throws<ChannelBusyException>(() => channels.Rent());
+			channels.Return(1);
+			Assert.Equal(1, channels.Rent());
+		}
+
+		/// <summary>Job 5 error path: a server that holds no signal session gives the client a cloud error, no peer.</summary>
+		[Fact]
+		public void ClientPeerToAServerWithoutSessionFails()
+		{
+			using (var cloud = new CloudStandIn())
+			{
+				cloud.AddAccount(ClientAccount.UserEmail, ClientAccount.Password);
+				var endpoint = CloudClients(cloud, out var api, out var auth);
+				var store = new CloudConnectionStore();
+				store.OnUserConnectionInfo(new CloudUserConnectionInformation { MainServerConnectionInformation = new SystemServerConnectionInformation { SystemServerInformation = new SystemServerInformation { ServerGuid = Guid.NewGuid() } } });
+				var provider = new PeerConnectionProvider(new StunEndPointResolver(new StunServerProvider(api, endpoint)),
+					new PeerServerClient2(new PeerServerClient(api), auth), new NoMultiServerConfig(), new CountingCriticalChange(), store);
+				Assert.Throws<p2p023::Gardalor.CloudIntegration.CloudRequestException>(() => provider.GetOrCreatePeer(ClientAccount, "http://127.0.0.1:8080"));
+			}
+		}
+
 		/// <summary>Job 8: the cloud URL comes from the CloudUrl file, an override wins until Reset, no file gives the default.</summary>
 		[Fact]
 		public void CloudUrlComesFromItsFileWithTheDefault()
