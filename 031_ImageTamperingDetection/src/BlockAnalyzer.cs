@@ -263,7 +263,7 @@ namespace ImageTampering.Detection
         {
             switch (sensitivity)
             {
-                case TamperingSensitivity.Lowest:
+                case TamperingSensitivity.Minimum:
                     return 0.7;
                 case TamperingSensitivity.Low:
                     return 0.85;
@@ -271,7 +271,7 @@ namespace ImageTampering.Detection
                     return 1.0;
                 case TamperingSensitivity.High:
                     return 1.15;
-                case TamperingSensitivity.Highest:
+                case TamperingSensitivity.Maximum:
                     return 1.3;
                 default:
                     throw new ArgumentException("Unknown  tampering detector sensitivity value " + sensitivity);

@@ -104,14 +104,14 @@ namespace ImageTampering.Detection
 
 		protected override TamperingType Result(bool detected)
 		{
-            return detected ? TamperingType.Lighting : TamperingType.None;
+            return detected ? TamperingType.Lightering : TamperingType.None;
 		}
 
 		private static double GetSensitivityFactor(TamperingSensitivity sensitivity)
 		{
 			switch (sensitivity)
 			{
-			case TamperingSensitivity.VeryLow:
+			case TamperingSensitivity.Minimum:
 				return 0.5;
 			case TamperingSensitivity.Low:
 				return 0.75;
@@ -119,7 +119,7 @@ namespace ImageTampering.Detection
 				return 1.0;
 			case TamperingSensitivity.High:
 				return 1.5;
-			case TamperingSensitivity.VeryHigh:
+			case TamperingSensitivity.Maximum:
 				return 2.0;
 			default:
 				throw new ArgumentException("Unknown tampering detector sensitivity value " + sensitivity);

@@ -68,7 +68,7 @@ namespace ImageTampering.Detection
 
 		protected override TamperingType Result(bool detected)
 		{
-            return detected ? TamperingType.Defocus : TamperingType.None;
+            return detected ? TamperingType.Defocusing : TamperingType.None;
 		}
     }
 }

@@ -13,26 +13,26 @@ namespace ImageTampering.Detection
             if (ImageMath.IsFlagSet(TamperingType.Defocusing, enabled))
             {
                 // Each detector falls back to Normal sensitivity when settings are null.
-                var d = settings?.DefocusingSensitivity ?? TamperingSensitivity.Normal;
+                var d = settings?.DefocusingSensitivity ?? TamperingSensitivity.Medium;
                 // All detectors share a 5 s window, matching the FrameAnalyzer interval.
                 all.Add(new ContrastDetector(TimeSpan.FromSeconds(5), d, debug));
             }
 
             if (ImageMath.IsFlagSet(TamperingType.Lightering, enabled))
             {
-                var l = settings?.LighteringSensitivity ?? TamperingSensitivity.Normal;
+                var l = settings?.LighteringSensitivity ?? TamperingSensitivity.Medium;
                 all.Add(new BrightnessDetector(TimeSpan.FromSeconds(5), l, debug));
             }
 
-            if (ImageMath.IsFlagSet(TamperingType.Covered, enabled))
+            if (ImageMath.IsFlagSet(TamperingType.CoveredCamera, enabled))
             {
-                var c = settings?.CoveredCameraSensitivity ?? TamperingSensitivity.Normal;
+                var c = settings?.CoveredCameraSensitivity ?? TamperingSensitivity.Medium;
                 all.Add(new HistogramDetector(TimeSpan.FromSeconds(5), c, debug));
             }
 
-            if (ImageMath.IsFlagSet(TamperingType.Moved, enabled))
+            if (ImageMath.IsFlagSet(TamperingType.MovedCamera, enabled))
             {
-                var m = settings?.MovedCameraSensitivity ?? TamperingSensitivity.Normal;
+                var m = settings?.MovedCameraSensitivity ?? TamperingSensitivity.Medium;
                 all.Add(new ExposureDetector(TimeSpan.FromSeconds(5), m, debug));
             }
 

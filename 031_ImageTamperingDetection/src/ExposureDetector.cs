@@ -130,14 +130,14 @@ namespace ImageTampering.Detection
 
 		protected override TamperingType Result(bool detected)
 		{
-            return detected ? TamperingType.Displacement : TamperingType.None;
+            return detected ? TamperingType.MovedCamera : TamperingType.None;
 		}
 
 		private static double GetSensitivityFactor(TamperingSensitivity sensitivity)
 		{
 			switch (sensitivity)
 			{
-			case TamperingSensitivity.VeryLow:
+			case TamperingSensitivity.Minimum:
 				return 0.9;
 			case TamperingSensitivity.Low:
 				return 0.95;
@@ -145,7 +145,7 @@ namespace ImageTampering.Detection
 				return 1.0;
 			case TamperingSensitivity.High:
 				return 1.05;
-			case TamperingSensitivity.VeryHigh:
+			case TamperingSensitivity.Maximum:
 				return 1.1;
 			default:
 				throw new ArgumentException("Unknown tampering detector sensitivity value " + sensitivity);

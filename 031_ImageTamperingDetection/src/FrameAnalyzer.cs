@@ -29,7 +29,7 @@ namespace ImageTampering.Detection
             ConvertToGray(frame, _grayBkg);
             // The frame-data image is stored at motion-grid size, since _grayFrm is sized columns
             // × rows.
-            ConvertToGray(frameData.Image, _grayFrm);
+            ConvertToGray(frameData.Header, _grayFrm);
             _mask = ImageMath.GetBlockMask(frameData);
             float bkgMaskRatio = ImageMath.GetRatioOfTrue(_mask);
 
@@ -38,7 +38,7 @@ namespace ImageTampering.Detection
             // The gray copy is 8 bits per pixel with stride equal to width.
             var grayFrame = new FrameHeader(frame.Width, frame.Height, _grayBkg, frame.Timestamp, 8, frame.Width);
             FrameData smoothed = _rollingMotionCollector.Smooth(grayFrame);
-            byte[] gB = smoothed.Image.GetData();
+            byte[] gB = smoothed.Header.GetData();
             RegionStats[] bkgPracticalGrad =
                 BlockAnalyzer.BuildBlocks(_grayBkg, _mapBkg, frameData.Mask, width, height, out var cnt);
             RegionStats[] frmPracticalGrad =

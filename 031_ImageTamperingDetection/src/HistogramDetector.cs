@@ -81,14 +81,14 @@ namespace ImageTampering.Detection
 
 		protected override TamperingType Result(bool detected)
 		{
-            return detected ? TamperingType.Covering : TamperingType.None;
+            return detected ? TamperingType.CoveredCamera : TamperingType.None;
 		}
 
 		private static double GetSensitivityFactor(TamperingSensitivity sensitivity)
 		{
 			switch (sensitivity)
 			{
-			case TamperingSensitivity.VeryLow:
+			case TamperingSensitivity.Minimum:
 				return 0.8;
 			case TamperingSensitivity.Low:
 				return 0.9;
@@ -96,7 +96,7 @@ namespace ImageTampering.Detection
 				return 1.0;
 			case TamperingSensitivity.High:
 				return 1.1;
-			case TamperingSensitivity.VeryHigh:
+			case TamperingSensitivity.Maximum:
 				return 1.2;
 			default:
 				throw new ArgumentException("Unknown tampering detector sensitivity value " + sensitivity);

@@ -72,7 +72,7 @@ namespace ImageTampering.Detection
                     {
                         // BinSize is used here as a linear pixel index; negative means no marker
                         // for that region.
-                        int pos2 = pBkgMedGradd[pos].BinSize;
+                        int pos2 = pBkgMedGradd[pos].BinSize();
                         if (pos2 >= 0)
                         {
                             // Linear index to coordinates, e.g. width 320 and index 650 gives x
@@ -82,7 +82,7 @@ namespace ImageTampering.Detection
                             imgBkg.SetPixel(x, y, Color.Yellow);
                         }
 
-                        pos2 = pFrmMedGradd[pos].BinSize;
+                        pos2 = pFrmMedGradd[pos].BinSize();
                         if (pos2 >= 0)
                         {
                             var x = pos2 % blockSize.Width;
@@ -118,12 +118,12 @@ namespace ImageTampering.Detection
                                 10);
                         // Green when the background mean is below 0.625 × sensitivity factor ×
                         // frame mean, red otherwise; this mirrors a threshold only for display.
-                        bool isFocused = pBkgMedGradd[pos].Mean < 0.5 * thr1 * 1.25 * pFrmMedGradd[pos].Mean;
+                        bool isFocused = pBkgMedGradd[pos].Mean() < 0.5 * thr1 * 1.25 * pFrmMedGradd[pos].Mean();
                         g.FillRectangle((isFocused ? onBrush : offBrush), rect);
 
                         // Gray outline marks regions where under 10% of samples were positive,
                         // aqua the rest.
-                        g.DrawRectangle((pBkgMedGradd[pos].PositiveRatio < 0.1f ? penNoMotion : penMotion), rect);
+                        g.DrawRectangle((pBkgMedGradd[pos].PositiveRatio() < 0.1f ? penNoMotion : penMotion), rect);
 
                         pos++;
                     }
@@ -137,8 +137,8 @@ namespace ImageTampering.Detection
 
                 for (int i = 0; i < 24; i++)
                 {
-                    strBkg += ((int)pBkgMedGradd[i].Mean).ToString() + " ";
-                    strFrm += ((int)pFrmMedGradd[i].Mean).ToString() + " ";
+                    strBkg += ((int)pBkgMedGradd[i].Mean()).ToString() + " ";
+                    strFrm += ((int)pFrmMedGradd[i].Mean()).ToString() + " ";
                 }
 
                 g.DrawString(strBkg, new Font("Lucida Console", 10, GraphicsUnit.Pixel), new SolidBrush(Color.Black), 5f, blockSize.Height + 18);
@@ -271,7 +271,7 @@ namespace ImageTampering.Detection
                     string s = string.Empty;
                     for (int j = 0; j < 6; j++)
                     {
-                        s += $@"{pBkgMedGradd[pos].Mean:00000} ";
+                        s += $@"{pBkgMedGradd[pos].Mean():00000} ";
                         pos++;
                     }
 
@@ -280,7 +280,7 @@ namespace ImageTampering.Detection
 
                     for (int j = 0; j < 6; j++)
                     {
-                        s += $@"{pFrmMedGradd[pos].Mean:00000} ";
+                        s += $@"{pFrmMedGradd[pos].Mean():00000} ";
                         pos++;
                     }
 
@@ -295,7 +295,7 @@ namespace ImageTampering.Detection
                     string s = string.Empty;
                     for (int j = 0; j < 6; j++)
                     {
-                        s += $@"{pBkgMedGradd[pos].Mean:00000} ";
+                        s += $@"{pBkgMedGradd[pos].Mean():00000} ";
                         pos++;
                     }
 
@@ -304,7 +304,7 @@ namespace ImageTampering.Detection
                     for (int j = 0; j < 6; j++)
                     {
                         // The mean is truncated to int before halving, so 101.9 becomes 50.5.
-                        var halfMean = (int)pFrmMedGradd[pos].Mean * 0.5f;
+                        var halfMean = (int)pFrmMedGradd[pos].Mean() * 0.5f;
                         s += $@"{halfMean:00000} ";
                         pos++;
                     }

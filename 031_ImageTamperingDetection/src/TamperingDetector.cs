@@ -6,7 +6,7 @@ using CommonTools;
 using Diagnostics;
 using GUISDK;
 using Tampering.Common;
-using Loc = Localization.Resources.TamperingStrings;
+using Loc = Localization.PluginStrings.TamperingStrings;
 
 namespace ImageTampering.Detection
 {
@@ -136,7 +136,7 @@ namespace ImageTampering.Detection
         {
             var reason = new System.Text.StringBuilder();
             // Any detected flag yields the detected text; the specific types are not listed.
-            reason.Append(!ImageMath.IsFlagSet(tt, TamperingType.All) ? Loc.TamperingNotDetected : Loc.TamperingDetected);
+            reason.Append(!ImageMath.IsFlagSet(tt, TamperingType.All) ? Loc.TamperingNotDetectedMessage : Loc.TamperingDetectedMessage);
             return reason.ToString();
         }
 
@@ -174,7 +174,7 @@ namespace ImageTampering.Detection
                 _last |= cur;
                 _firstTimestamp = now;
 
-                var tamperingAlertEvent = new TamperingAlertEvent(Loc.TamperingDetected, cur);
+                var tamperingAlertEvent = new TamperingAlertEvent(Loc.TamperingDetectedMessage, cur);
                 SendEvent(tamperingAlertEvent, true);
                 PluginLog.GetLogger()?.Debug($@"Tampering alert! {tamperingAlertEvent.TamperingType}; ch: {_id}");
             }

@@ -2,24 +2,25 @@ using System;
 using System.Runtime.InteropServices;
 using Capture;
 using Diagnostics;
-using Loc = Localization.Resources.TamperingStrings;
+using G4EFVDJVMq4VsLsUOiIq;
+using Loc = Localization.PluginStrings.TamperingStrings;
 
 namespace ImageTampering.Detection
 {
     [Guid("9F59DE23-32AB-4E39-A540-1B14D22CEA59")]
-    internal class TamperingPlugin : IPlugin
+    internal class TamperingPlugin : BFsp1SJEkBwEHxQCyGl7
     {
         /// <summary>
         /// The identifier must equal the class Guid attribute above so the registry and the
         /// reported id agree.
         /// </summary>
-        public Guid PluginId => new Guid("9F59DE23-32AB-4E39-A540-1B14D22CEA59");
+        public Guid Id => new Guid("9F59DE23-32AB-4E39-A540-1B14D22CEA59");
 
         public string Name => Loc.TamperingPluginName;
 
         public string Manufacturer => "Northwind Vision, Inc.";
 
-        public void Initialize(IPluginRegistry registry)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ registry)
         {
             // Logging is set up before registration so instances created afterwards can log.
             PluginLog.Initialize(registry);

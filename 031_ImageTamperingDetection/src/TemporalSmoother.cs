@@ -25,9 +25,9 @@ namespace ImageTampering.Detection
         {
             // A size change, including the first frame, drops the history and seeds the
             // accumulator with this frame. The blend after that then repeats the same frame.
-            if (frame.Width() != frameSize.Width || frame.Height() != frameSize.Height)
+            if (frame.Width != frameSize.Width || frame.Height != frameSize.Height)
             {
-                Reset(frame.Width(), frame.Height());
+                Reset(frame.Width, frame.Height);
                 Blend(frame, 1.0);
             }
 
@@ -35,15 +35,15 @@ namespace ImageTampering.Detection
             // lastTimestamp is MinValue, which gives a weight of 1. A zero time constant divides
             // to infinity and is clamped to 1; a timestamp going backwards gives a negative
             // weight.
-            double weight = Math.Min(1.0, (frame.Timestamp() - lastTimestamp).TotalSeconds / timeConstant.TotalSeconds);
+            double weight = Math.Min(1.0, (frame.Timestamp - lastTimestamp).TotalSeconds / timeConstant.TotalSeconds);
             Blend(frame, weight);
-            lastTimestamp = frame.Timestamp();
+            lastTimestamp = frame.Timestamp;
             // The header wraps the live accumulator, not a copy, so the next Smooth call changes
             // what the caller holds.
             return new Capture.FrameData
             {
-                Header = new Capture.FrameHeader(frameSize.Width, frameSize.Height, accumulator, frame.Timestamp(), 8, frameSize.Width),
-                ValidMask = validMask
+                Header = new Capture.FrameHeader(frameSize.Width, frameSize.Height, accumulator, frame.Timestamp, 8, frameSize.Width),
+                Mask = validMask
             };
         }
 
@@ -61,12 +61,12 @@ namespace ImageTampering.Detection
 
         private void Blend(Capture.FrameHeader frame, double weight)
         {
-            for (int i = 0; i < frame.Data().Length; i++)
+            for (int i = 0; i < frame.GetData().Length; i++)
             {
                 // Rounding to a byte each frame means small weights may never move a pixel. For
                 // example, with weight 0.05, a pixel at 100 blended with 110 gives 100.5, which
                 // rounds back to 100.
-                accumulator[i] = (byte) Math.Round(weight * (double) frame.Data()[i] + (1.0 - weight) * (double) accumulator[i]);
+                accumulator[i] = (byte) Math.Round(weight * (double) frame.GetData()[i] + (1.0 - weight) * (double) accumulator[i]);
             }
         }
     }
