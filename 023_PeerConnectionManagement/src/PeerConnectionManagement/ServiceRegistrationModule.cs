@@ -5,7 +5,7 @@ namespace PeerConnectionManagement
     /// Binds each service contract of the cloud connectivity module to its implementation in the
     /// application's service container.
     /// </summary>
-    class ServiceRegistrationModule : AppServices.L4nNO4Boe8MBstod2C5
+    public class ServiceRegistrationModule : AppServices.L4nNO4Boe8MBstod2C5
     {
         public override void RegisterServices(AppServices.cOnbdTBlwhmpOD3QC0k registry, AppServices.hmxTE7Vzd6mMBPOFLPd context)
         {
