@@ -45,7 +45,9 @@ namespace Gardalor.RealTimeFrameProviding
     Often,
     OncePerStarting,
     Rare,
-    MediumRateEnergetic
+    MediumRateEnergetic,
+    // Frequency the mask module's alarm declares.
+    ManyTimesAtSec
   }
 
   [Serializable]
@@ -72,7 +74,12 @@ namespace Gardalor.RealTimeFrameProviding
     Always = 4,
     AndFireEvent = 8,
     Save = 16,
-    SaveOmitSimilarForward = 32
+    SaveOmitSimilarForward = 32,
+    // Save modes plug-in events declare: kept in the archive, written at once for the second.
+    Archive = 64,
+    ArchiveImmediately = 128,
+    // Save mode the mask module's alarm declares.
+    AlwaysBeforeStopAndAfterEnd = 256
   }
 
   public delegate void ExecuteCommandDelegate(RawChannelCommand channelCommand);

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using MacroscopSdk;
+using ShelfFullness.Sdk;
 
 namespace ShelfFullness.Common
 {

@@ -1,7 +1,8 @@
 using System;
 using System.Drawing;
-using MacroscopSdk;
+using ShelfFullness.Sdk;
 using Point = System.Windows.Point;
+using ImageFrame = SerializationMarkers.PixelImage;
 
 namespace ShelfFullness.Common
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using MacroscopSdk;
+using ShelfFullness.Sdk;
 
 namespace ShelfFullness.Common
 {

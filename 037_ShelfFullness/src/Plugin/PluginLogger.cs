@@ -1,5 +1,5 @@
 using System;
-using MacroscopSdk;
+using ShelfFullness.Sdk;
 
 namespace ShelfFullness.Plugin
 {
@@ -9,7 +9,7 @@ namespace ShelfFullness.Plugin
 	/// </summary>
 	public static class PluginLogger
 	{
-		private static MacroscopSdk.ILogger _logger;
+		private static ILogger _logger;
 
 		public static void LogInfo(string message)
 		{

@@ -1,7 +1,10 @@
 using System;
 using System.Runtime.InteropServices;
 using Localization;
-using MacroscopSdk;
+using ShelfFullness.Sdk;
+using G4EFVDJVMq4VsLsUOiIq;
+using PluginBase = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
+using IPluginContext = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
 using ShelfFullness.Common.Events;
 
 namespace ShelfFullness.Plugin
@@ -12,9 +15,9 @@ namespace ShelfFullness.Plugin
 		/// <summary>
 		/// Must match the Guid attribute on the class; the two literals are kept in step by hand.
 		/// </summary>
-		public Guid PluginId => Guid.Parse("109292DA-8B30-45B7-8A4E-A742D8999D5F");
+		public Guid Id => Guid.Parse("109292DA-8B30-45B7-8A4E-A742D8999D5F");
 
-		public string Name => Localizer.PluginName();
+		public string Name => PluginStrings.ShelfFullnessKeys.PluginName();
 
 		public string Manufacturer => "Contoso Vision Ltd.";
 

@@ -1,8 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
 using Gardalor.RealTimeFrameProviding;
+using Gardalor.Common;
 using Localization;
-using MacroscopSdk;
+using ShelfFullness.Sdk;
 
 namespace ShelfFullness.Common.Events
 {
@@ -57,15 +58,15 @@ namespace ShelfFullness.Common.Events
 		/// Output example: "&lt;ShelfName&gt;: Bakery. &lt;Fullness&gt;: 35%", with the labels
 		/// taken from the localizer.
 		/// </summary>
-		public override EventDescription GetDescription(
+		public override TextCollection GetDescription(
 			IToStringConverter converter)
 		{
-			return new EventDescription(
+			return new TextCollection(
 				string.Format(
 					"{0}: {1}. {2}: {3}%",
-					Localizer.ShelfName(),
+					PluginStrings.ShelfFullnessKeys.ShelfName(),
 					ZoneName,
-					Localizer.Fullness(),
+					PluginStrings.ShelfFullnessKeys.Fullness(),
 					FullnessPercent));
 		}
 	}

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using Gardalor.RealTimeFrameProviding;
-using MacroscopSdk;
+using ShelfFullness.Sdk;
 using ShelfFullness.Common;
 
 namespace ShelfFullness.Common.Events
