@@ -96,7 +96,7 @@ namespace FrameDecoding
 				AttachSubscriberCommand attachCommand = command as AttachSubscriberCommand;
 				if(attachCommand != null)
 				{
-					logger.Info("Received a command to add a subscriber with an identifier " + string.Format("{0} ", attachCommand.GetParameters().GetSubscriber().Id) + string.Format("on the channel with id {0} ", attachCommand.GetParameters().GetChannelId()) + string.Format("from client with id {0}", attachCommand.GetClientId()));
+					logger.Info("Received a command to add a subscriber with an identifier " + string.Format("{0} ", attachCommand.GetSubscriptionParameters().GetSubscriber().Id) + string.Format("on the channel with id {0} ", attachCommand.GetSubscriptionParameters().GetChannelId()) + string.Format("from client with id {0}", attachCommand.GetClientId()));
 					return processor.AttachSubscriber(attachCommand);
 				}
 				DetachSubscriberCommand detachCommand = command as DetachSubscriberCommand;

@@ -11,6 +11,7 @@ namespace BufferContracts
 namespace Gardalor.DecodingSystem
 {
     /// <summary>Conversion applied to decoded pictures: output size, pixel format and scaling quality.</summary>
+    [Serializable]
     public class VideoConvertorParameters
     {
         public int ScaledWidth { get; set; }
@@ -24,12 +25,29 @@ namespace Gardalor.DecodingSystem
 namespace Gardalor
 {
     /// <summary>What a decoding subscriber asks of the decoder.</summary>
+    [Serializable]
     public class DecodingSubscriberParams
     {
+        public VideoRequiredFramesSkippingModes VideoRequiredFramesSkippingMode { get; set; } = VideoRequiredFramesSkippingModes.Auto;
+        /// <summary>DecodingFps limits MJPEG streams only.</summary>
+        public bool DecodingFpsLimitOnlyForMjpeg { get; set; }
         public VideoRequiredTypes VideoRequiredType { get; set; } = VideoRequiredTypes.ImageBgrBuffer;
         public DecodingSystem.VideoConvertorParameters PostDecodingParameters { get; set; }
         public bool UsingHardwareAcceleration { get; set; }
         public double DecodingFps { get; set; }
+    }
+}
+
+namespace Gardalor
+{
+    /// <summary>Which frames a subscriber lets the decoder skip when decoding falls behind.</summary>
+    public enum VideoRequiredFramesSkippingModes
+    {
+        Auto,
+        Dependent,
+        OnLowFps,
+        DynamicallyOnLowFps,
+        OnlyKeyFrames
     }
 }
 

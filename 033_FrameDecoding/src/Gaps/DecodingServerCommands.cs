@@ -102,6 +102,65 @@ namespace FrameDecoding
     }
 
     /// <summary>
+    /// Attaches a decoding subscriber to a channel stream of the server.
+    /// </summary>
+    [Serializable]
+    internal class AttachSubscriberCommand : CommandRequest
+    {
+        private readonly SubscriptionParameters parameters;
+
+        public AttachSubscriberCommand(Guid requestId, Guid clientId, SubscriptionParameters parameters)
+            : base(requestId, clientId)
+        {
+            this.parameters = parameters;
+        }
+
+        public override CommandType GetCommandType()
+        {
+            return CommandType.Attach;
+        }
+
+        public SubscriptionParameters GetSubscriptionParameters()
+        {
+            return parameters;
+        }
+    }
+
+    /// <summary>
+    /// The server's answer to an attach: the raw-frame writer the client feeds (Guid.Empty when
+    /// the server has the channel's frames already), and the decoded-frame buffers it reads.
+    /// </summary>
+    [Serializable]
+    internal class AttachSubscriberResponse : CommandResponse
+    {
+        private readonly Guid writerId;
+        private readonly Guid buffersId;
+        private readonly int bufferSize;
+
+        public AttachSubscriberResponse(Guid commandId, Guid writerId, Guid buffersId, int bufferSize) : base(commandId)
+        {
+            this.writerId = writerId;
+            this.buffersId = buffersId;
+            this.bufferSize = bufferSize;
+        }
+
+        public Guid GetWriterId()
+        {
+            return writerId;
+        }
+
+        public Guid GetBuffersId()
+        {
+            return buffersId;
+        }
+
+        public int GetBufferSize()
+        {
+            return bufferSize;
+        }
+    }
+
+    /// <summary>
     /// Keep-alive of a client: a client silent for longer than the server's inactivity timeout
     /// loses its subscribers.
     /// </summary>
