@@ -1,5 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
+using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;
 using G4EFVDJVMq4VsLsUOiIq;
 using t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT;
@@ -15,7 +16,7 @@ namespace MaskDetection.Common
     [EventTreePath("EventTree.Analysers")]
     [EventLocalizedName("Plugins.MaskDetection.ViolationTitle")]
     [EventIsUsedInHttpApi]
-    [DistributeEventOnArchiveServer(multiOccurrenceSupport: true, checkIgnoreOnArchiveFlags: false)]
+    [DistributeEventOnArchiveServer(distributeAsEvent: true, sendToInitiator: false)]
     [Guid("657129CA-CA95-4C20-8869-40E8FC910F50")]
     [Serializable]
     [EventSaveable(EventSaveMode.AlwaysBeforeStopAndAfterEnd, "MaskDetection", EventGenerationFrequency.ManyTimesAtSec)]
@@ -33,9 +34,9 @@ namespace MaskDetection.Common
         /// <summary>
         /// Every alarm gets the same localized text, and the rect is not part of it.
         /// </summary>
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override TextCollection GetDescription(IToStringConverter converter)
         {
-            return new EventDescription(LocalizationStrings.R23vjS7tP8R());
+            return new TextCollection(LocalizationStrings.R23vjS7tP8R());
         }
     }
 }

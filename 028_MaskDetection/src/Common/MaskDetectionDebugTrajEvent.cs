@@ -12,7 +12,7 @@ namespace MaskDetection.Common
     /// still goes to the archive server.
     /// </summary>
     [ModuleMarker]
-    [DistributeEventOnArchiveServer(multiOccurrenceSupport: true, checkIgnoreOnArchiveFlags: false)]
+    [DistributeEventOnArchiveServer(distributeAsEvent: true, sendToInitiator: false)]
     [Guid("39BA0563-6BD4-4C19-93E8-036D0BA43B2E")]
     [Serializable]
     public class MaskDetectionDebugTrajEvent : RawEvent

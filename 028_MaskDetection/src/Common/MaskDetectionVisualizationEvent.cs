@@ -11,7 +11,7 @@ namespace MaskDetection.Common
     /// </summary>
     [ModuleMarker]
     [EventNotUseInScenarios]
-    [DistributeEventOnArchiveServer(multiOccurrenceSupport: true, checkIgnoreOnArchiveFlags: false)]
+    [DistributeEventOnArchiveServer(distributeAsEvent: true, sendToInitiator: false)]
     [Guid("9CF749CE-766C-499F-A137-9668AF63676B")]
     [Serializable]
     [EventSource("2C3CA5DE-0BDA-41E5-AF97-8E226BA4E444")]

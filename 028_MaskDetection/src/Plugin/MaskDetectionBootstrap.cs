@@ -7,11 +7,11 @@ namespace MaskDetection.Plugin
     /// </summary>
     public static class MaskDetectionBootstrap
     {
-        public static EventHost Host { get; private set; }
-        public static EventTreeNode EventTree { get; private set; }
-        public static ModuleConfiguration Configuration { get; private set; }
+        public static CdTh9gJB64knQveR4Kcs Host { get; private set; }
+        public static G66krxJEfKt2cnMCrSS6 EventTree { get; private set; }
+        public static pLJ1LxJEG8k5pgjwL7cC Configuration { get; private set; }
 
-        public static void ApplyPluginContext(PluginContext context)
+        public static void ApplyPluginContext(wYpV9WJE9FfpD6VSlJtZ context)
         {
             Host = context.CRy54xYyBKR();
             // Child node named "MaskDetection" in the event tree the host provides.

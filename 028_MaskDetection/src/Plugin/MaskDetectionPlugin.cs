@@ -5,7 +5,7 @@ using G4EFVDJVMq4VsLsUOiIq;
 namespace MaskDetection.Plugin
 {
     [Guid("6BD43794-EB8D-4531-BDA2-1660793BD025")]
-    internal sealed class MaskDetectionPlugin : PluginBase
+    internal sealed class MaskDetectionPlugin : BFsp1SJEkBwEHxQCyGl7
     {
         /// <summary>
         /// Must match the Guid attribute on the class.
@@ -14,7 +14,7 @@ namespace MaskDetection.Plugin
         public string Name => "MaskDetection.Common";
         public string Manufacturer => "Northwind Vision, LLC";
 
-        public void Initialize(PluginContext context)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
         {
             // The bootstrap statics are filled before any event type is registered.
             MaskDetectionBootstrap.ApplyPluginContext(context);

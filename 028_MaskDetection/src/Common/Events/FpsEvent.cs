@@ -11,7 +11,7 @@ namespace MaskDetection.Common.Events
     /// computed here.
     /// </summary>
     [ModuleMarker]
-    [DistributeEventOnArchiveServer(multiOccurrenceSupport: true, checkIgnoreOnArchiveFlags: false)]
+    [DistributeEventOnArchiveServer(distributeAsEvent: true, sendToInitiator: false)]
     [Guid("79C2E8AD-EA2E-4EAB-94A1-C9C20D6A1817")]
     [Serializable]
     public class FpsEvent : RawEvent

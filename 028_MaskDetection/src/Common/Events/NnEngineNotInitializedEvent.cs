@@ -10,7 +10,7 @@ namespace MaskDetection.Common.Events
     /// server.
     /// </summary>
     [ModuleMarker]
-    [DistributeEventOnArchiveServer(multiOccurrenceSupport: true, checkIgnoreOnArchiveFlags: false)]
+    [DistributeEventOnArchiveServer(distributeAsEvent: true, sendToInitiator: false)]
     [Guid("987043D5-398C-4869-8A2C-728905D10777")]
     [Serializable]
     public sealed class NnEngineNotInitializedEvent : RawEvent

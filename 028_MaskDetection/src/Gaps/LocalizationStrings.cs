@@ -1,0 +1,12 @@
+using Localization;
+
+namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT
+{
+    /// <summary>
+    /// The mask module's texts, from 008's keys the events name.
+    /// </summary>
+    internal static class LocalizationStrings
+    {
+        public static string R23vjS7tP8R() => LocalizationStore.Instance().GetString("Plugins.MaskDetection.ViolationTitle");
+    }
+}

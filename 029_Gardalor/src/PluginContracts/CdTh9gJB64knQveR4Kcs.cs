@@ -1,0 +1,17 @@
+using System;
+
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// The host's environment as a plug-in sees it (taken with host.CRy54xYyBKR()): the folder the server runs from.
+    /// </summary>
+    public class CdTh9gJB64knQveR4Kcs
+    {
+        public CdTh9gJB64knQveR4Kcs(string baseDirectory)
+        {
+            BaseDirectory = baseDirectory;
+        }
+
+        public string BaseDirectory { get; }
+    }
+}

@@ -1,0 +1,15 @@
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// A plug-in's named log, handed out by the host's log factory (host.Wlx54dQPvha().Nlg572n0Abe(name)).
+    /// </summary>
+    public class G66krxJEfKt2cnMCrSS6
+    {
+        public G66krxJEfKt2cnMCrSS6(string name)
+        {
+            Name = name;
+        }
+
+        public string Name { get; }
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// The host's settings store for plug-ins (host.TwY54JEUoNd()): values by key.
+    /// </summary>
+    public class pLJ1LxJEG8k5pgjwL7cC
+    {
+        public Dictionary<string, string> Values { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+    }
+}
