@@ -459,7 +459,9 @@ namespace CydaTra
                         // A 2 s pause keeps a server that refuses every connection from being
                         // retried in a tight loop.
                         Thread.Sleep(2000);
-                        Start();
+                        // A stream that ends after Stop is not reopened.
+                        if (_frameReceiverActive.StreamActive)
+                            Start();
                     }
                     catch (Exception e)
                     {

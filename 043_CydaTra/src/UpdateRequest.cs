@@ -56,6 +56,14 @@ namespace CydaTra
 
         private static void UpdateResponseReady(IAsyncResult asyncResult)
         {
+            try
+            {
+                ((WebRequest)asyncResult.AsyncState).EndGetResponse(asyncResult).Close();
+            }
+            catch (Exception ex)
+            {
+                SLogger.LogException(ex);
+            }
         }
     }
 }

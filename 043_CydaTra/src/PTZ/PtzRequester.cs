@@ -15,6 +15,7 @@ namespace CydaTra.PTZ
         private class RequestState
         {
             public bool Aborted;
+            public WebRequest Request;
             public string Uri;
             public string StopUri;
             public readonly ManualResetEvent GotResponse = new ManualResetEvent(false);
@@ -180,7 +181,7 @@ namespace CydaTra.PTZ
                 "&command=move" + "&tiltstep=" + tiltStep + "&panstep=" + panStep;
 
             WebRequest req = WebRequestFactory.Create(requestStr);
-            req.BeginGetResponse(OnGetResponse, null);
+            req.BeginGetResponse(OnGetResponse, req);
         }
 
         public void Zoom(int speed)
@@ -196,7 +197,7 @@ namespace CydaTra.PTZ
                 string requestStr = _serverUri + "/ptz?login=" + _login + "&password=" + _password + "&usertype=" + _userType +
                                     "&channelid=" + _channelId + "&command=zoom" + "&zoomstep=" + speed;
                 WebRequest req = WebRequestFactory.Create(requestStr);
-                req.BeginGetResponse(OnGetResponse, null);
+                req.BeginGetResponse(OnGetResponse, req);
             }
         }
 
@@ -229,6 +230,7 @@ namespace CydaTra.PTZ
             {
                 WebRequest req = WebRequestFactory.Create(reqState.Uri);
                 reqState.GotResponse.Reset();
+                reqState.Request = req;
                 req.BeginGetResponse(OnGetResponse, reqState);
                 reqState.GotResponse.WaitOne();
                 
@@ -238,13 +240,23 @@ namespace CydaTra.PTZ
             if (reqState != null)
             {
                 WebRequest req = WebRequestFactory.Create(reqState.StopUri);
-                req.BeginGetResponse(OnGetResponse, null);
+                req.BeginGetResponse(OnGetResponse, req);
             }
         }
 
         private static void OnGetResponse(IAsyncResult ar)
         {
             var state = ar.AsyncState as RequestState;
+            // The response is closed so that its connection is free for the next command.
+            var request = state != null ? state.Request : ar.AsyncState as WebRequest;
+            try
+            {
+                request.EndGetResponse(ar).Close();
+            }
+            catch (Exception ex)
+            {
+                SLogger.LogException(ex);
+            }
             if (state != null)
             {
                 state.GotResponse.Set();
@@ -272,7 +284,7 @@ namespace CydaTra.PTZ
             string requestStr = _serverUri + "/ptz?login=" + _login + "&password=" + _password + "&usertype=" + _userType + "&channelid=" + _channelId +
                 "&command=moveto" + "&x=" + x + "&y=" + y + "&width=" + Width + "&height=" + Height;
             WebRequest req = WebRequestFactory.Create(requestStr);
-            req.BeginGetResponse(OnGetResponse, null);
+            req.BeginGetResponse(OnGetResponse, req);
         }
 
         public void SetAutoFocus()
@@ -281,7 +293,7 @@ namespace CydaTra.PTZ
             string requestStr = _serverUri + "/ptz?login=" + _login + "&password=" + _password + "&usertype=" + _userType + "&channelid=" + _channelId +
                 "&command=setautofocus";
             WebRequest req = WebRequestFactory.Create(requestStr);
-            req.BeginGetResponse(OnGetResponse, null);
+            req.BeginGetResponse(OnGetResponse, req);
         }
 
         public void GoHome()
@@ -289,7 +301,7 @@ namespace CydaTra.PTZ
             string requestStr = _serverUri + "/ptz?login=" + _login + "&password=" + _password + "&usertype=" + _userType + "&channelid=" + _channelId +
                                 "&command=gohome";
             WebRequest req = WebRequestFactory.Create(requestStr);
-            req.BeginGetResponse(OnGetResponse, null);
+            req.BeginGetResponse(OnGetResponse, req);
         }
 
         public void GoToPreset(int presetIndex)
@@ -297,7 +309,7 @@ namespace CydaTra.PTZ
             string requestStr = _serverUri + "/ptz?login=" + _login + "&password=" + _password + "&usertype=" + _userType + "&channelid=" + _channelId +
                                 "&command=gotopreset"+"&index="+(presetIndex+1);
             WebRequest req = WebRequestFactory.Create(requestStr);
-            req.BeginGetResponse(OnGetResponse, null);
+            req.BeginGetResponse(OnGetResponse, req);
         }
 
         public void Move(int tilt, int pan)

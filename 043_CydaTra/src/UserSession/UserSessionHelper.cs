@@ -113,6 +113,8 @@ namespace CydaTra.UserSession
                 rs.ResponseStream = responseStream;
                 if (responseStream != null) responseStream.BeginRead(rs.BufferRead, 0, BufferSize, result =>
                 {
+                    // The answer is not used; closing it frees the connection.
+                    response.Close();
                 }, rs);
             }
             catch (Exception ex)
