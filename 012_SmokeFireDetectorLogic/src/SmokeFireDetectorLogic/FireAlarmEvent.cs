@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
+using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;
 using G4EFVDJVMq4VsLsUOiIq;
 
@@ -30,9 +31,9 @@ namespace SmokeFireDetectorLogic
         /// The description text comes from a localized resource, so no per-event data such as the
         /// rectangle appears in it.
         /// </summary>
-        public override Jt75gKJMjlaDmZf2Rrr2 GetDescription(IToStringConverter converter)
+        public override TextCollection GetDescription(IToStringConverter converter)
         {
-            return new Jt75gKJMjlaDmZf2Rrr2(string.Format(t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.KxnYu7vtYB89veZInQAF.QqGvtlRdsga()));
+            return new TextCollection(string.Format(t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.KxnYu7vtYB89veZInQAF.QqGvtlRdsga()));
         }
     }
 }

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
+using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;
 using G4EFVDJVMq4VsLsUOiIq;
 
@@ -29,9 +30,9 @@ namespace SmokeFireDetectorLogic
         /// <summary>
         /// Text comes from a localized resource and does not include the rectangle.
         /// </summary>
-        public override Jt75gKJMjlaDmZf2Rrr2 GetDescription(IToStringConverter converter)
+        public override TextCollection GetDescription(IToStringConverter converter)
         {
-            return new Jt75gKJMjlaDmZf2Rrr2(string.Format(t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.KxnYu7vtYB89veZInQAF.RDuvtRg1RsT()));
+            return new TextCollection(string.Format(t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.KxnYu7vtYB89veZInQAF.RDuvtRg1RsT()));
         }
     }
 }

@@ -20,10 +20,11 @@ namespace SmokeFirePlugins
             // The context is set up before the events are registered.
             PluginContext.InitializeContext(context);
 
-            // Only these three event types are registered here.
+            // The event types the detector raises.
             context.HYv54fBohts(typeof(SmokeFireDetectorLogic.SmokeAlarmEvent));
             context.HYv54fBohts(typeof(SmokeFireDetectorLogic.SmokeFireVisualisationEvent));
             context.HYv54fBohts(typeof(SmokeFireDetectorLogic.FireAlarmEvent));
+            context.HYv54fBohts(typeof(SmokeFireDetectorLogic.FireDebugEvent));
         }
     }
 }

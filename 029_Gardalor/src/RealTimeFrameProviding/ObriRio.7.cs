@@ -47,7 +47,9 @@ namespace Gardalor.RealTimeFrameProviding
     Rare,
     MediumRateEnergetic,
     // Frequency the mask module's alarm declares.
-    ManyTimesAtSec
+    ManyTimesAtSec,
+    // Frequency the smoke and fire alarms declare.
+    LessThanOnceOnSecond
   }
 
   [Serializable]
@@ -79,7 +81,9 @@ namespace Gardalor.RealTimeFrameProviding
     Archive = 64,
     ArchiveImmediately = 128,
     // Save mode the mask module's alarm declares.
-    AlwaysBeforeStopAndAfterEnd = 256
+    AlwaysBeforeStopAndAfterEnd = 256,
+    // Save mode the smoke and fire alarms declare: the event with its objects.
+    EventsAndObjects = 512
   }
 
   public delegate void ExecuteCommandDelegate(RawChannelCommand channelCommand);
