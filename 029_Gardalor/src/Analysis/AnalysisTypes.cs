@@ -54,7 +54,10 @@ namespace Gardalor.Analysis
         SUCCESS = 0,
         RES_INDEX_OUT_OF_RANGE = 1,
         RES_DETECTOR_NOT_READY = 2,
-        RES_INTERNAL_ERROR = 4
+        RES_INTERNAL_ERROR = 4,
+        // The motion detector's names: success, and a frame it cannot read.
+        EV_MD_ERROR_SUCCESS = SUCCESS,
+        EV_MD_ERROR_FORMAT = 8
     }
 
     public enum MiscObjectsSubClasses
