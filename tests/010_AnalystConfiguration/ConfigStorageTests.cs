@@ -1,15 +1,14 @@
-extern alias cfg010;
 using System;
 using System.IO;
 using System.Linq;
 using Gardalor.Rest.Exceptions;
 using Xunit;
-using cfg010::AnalystConfiguration;
-using cfg010::AppEnvironment;
-using cfg010::Gardalor.ClientServer.Rest.Channels.JsonObjects;
-using cfg010::Gardalor.Config;
-using ArchiveLimits = cfg010::EventUtilities.ArchiveConstants.RecordingLimits;
-using ConfigStorageAdapter = cfg010::ConfigUpdates.ConfigStorageAdapter;
+using AnalystConfiguration;
+using AppEnvironment;
+using Gardalor.ClientServer.Rest.Channels.JsonObjects;
+using Gardalor.Config;
+using ArchiveLimits = EventUtilities.ArchiveConstants.RecordingLimits;
+using ConfigStorageAdapter = ConfigUpdates.ConfigStorageAdapter;
 
 namespace Tests.AnalystConfiguration
 {

@@ -1,9 +1,8 @@
-extern alias cfg010;
 using System;
 using Xunit;
-using cfg010::AnalystConfiguration;
-using cfg010::AppEnvironment;
-using cfg010::Gardalor.ClientServer.RemoteClientControl.Processors;
+using AnalystConfiguration;
+using AppEnvironment;
+using Gardalor.ClientServer.RemoteClientControl.Processors;
 
 namespace Tests.AnalystConfiguration
 {

@@ -10,6 +10,7 @@ using Gardalor;
 using Gardalor.ClientServer;
 using Gardalor.Config;
 using AppEnvironment;
+using Gardalor.ConfigProviding;
 using ConfigStorage.RequestProcessors.RawProcessors.PlateRecognizedEventExport;
 
 namespace AnalystConfiguration

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Collections.Generic;
 using Gardalor.ClientServer;
 using Gardalor;
+using Gardalor.ConfigProviding;
 
 namespace AnalystConfiguration
 {

@@ -1,4 +1,5 @@
 using System.Linq;
+using Gardalor.ConfigProviding;
 
 namespace AnalystConfiguration
 {

@@ -939,7 +939,7 @@ namespace AnalystConfiguration
         private bool DoHasIdInCurrentConfig(Guid id)
         {
             var commonConfig = this.GetCommonConfig();
-            var servers = commonConfig.Servers;
+            IList<SecServer> servers = commonConfig.Servers;
             // The servers are copied to an array only when they are not one already.
             return (servers as SecServer[] ?? servers.ToArray()).Any(secServer => secServer.Id == id);
         }

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
+using Gardalor.ClientServer;
 
 namespace Gardalor.Config
 {
-	/// <summary>
-	/// Monitoring settings: whether the servers report to the monitoring server, which of them do,
-	/// where and how often they push, and the account they push with.
-	/// </summary>
+	[Serializable]
 	public class MonitoringInfo
 	{
 		public bool MonitoringIsEnabled { get; set; }
@@ -22,5 +20,19 @@ namespace Gardalor.Config
 		public List<Guid> ServerForMonitoring { get; set; } = new List<Guid>();
 
 		public MonitoringProxySettings ProxySettings { get; set; } = new MonitoringProxySettings();
+
+		/// <summary>Whether a server joining the system is monitored from the start.</summary>
+		public bool MonitoringNewServerEnabled { get; set; }
+	}
+
+	[Serializable]
+	public class MonitoringProxySettings
+	{
+		public bool IsProxyServerEnabled { get; set; }
+
+		public ServerUrls ProxyServerUrls { get; set; }
+
+		/// <summary>The server of the system the monitoring reports go through.</summary>
+		public Guid ProxyServerId { get; set; }
 	}
 }

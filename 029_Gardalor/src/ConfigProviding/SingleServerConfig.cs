@@ -1,3 +1,4 @@
+using System;
 using Gardalor.Config;
 
 namespace Gardalor.ConfigProviding
@@ -5,8 +6,20 @@ namespace Gardalor.ConfigProviding
 	/// <summary>
 	/// The stored settings of one server: the shared config as this server holds it.
 	/// </summary>
+	[Serializable]
 	public class SingleServerConfig
 	{
+		public SingleServerConfig()
+		{
+		}
+
+		public SingleServerConfig(object commonConfig)
+		{
+			CommonConfig = commonConfig;
+		}
+
+		public object CommonConfig { get; set; }
+
 		public CommonConfig Config { get; set; }
 	}
 }

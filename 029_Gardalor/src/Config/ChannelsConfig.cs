@@ -1,4 +1,5 @@
 using System;
+using System.Xml.Serialization;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -18,8 +19,10 @@ namespace Gardalor.Config
 
         public SecObject RootSecObject { get; set; }
 
+        [XmlIgnore]
         public List<SecChannel> SecChannels => RootSecObject.AllChannels().ToList();
 
+        [XmlIgnore]
         public List<SecObject> SecObjects => RootSecObject.AllObjects().ToList();
 
         public int SecChannelsCount => SecChannels.Count;
@@ -74,8 +77,6 @@ namespace Gardalor.Config
             target.childObjects.AddRange(other.RootSecObject.childObjects);
             target.channels.AddRange(channelFilter == null ? other.RootSecObject.channels : other.RootSecObject.channels.Where(channelFilter));
         }
-
-        public ChannelsConfig GetDeepCopy() => ConfigSerializer.BinarySerializer.DeepCopy(this);
     }
 
     /// <summary>A folder of the channel tree.</summary>
