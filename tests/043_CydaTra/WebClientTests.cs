@@ -202,8 +202,51 @@ namespace Tests.CydaTraClient
                 // the update named the channel for the session the stream was opened with
                 Assert.Equal(data.StreamSessions.Single(), data.UpdatedSessions.First());
                 Assert.Contains(cam, data.QueriedChannels);
+
+                // a lost stream is opened again under a new session, which the next update names
+                data.EndFirstStream = true;
+                Assert.True(WaitFor(() => data.StreamSessions.Count == 2 && data.UpdatedSessions.Contains(data.StreamSessions.Last()), 8000));
+                queue.Clear();
+                Assert.True(WaitFor(() => queue.Count > 0, 5000));
                 mgr.ClearFrameReciever();
             }
+        }
+
+        [Fact]
+        public void TooLargeH264TurnsTheChannelToTheAlternativeStream()
+        {
+            var description = new CydaTra.ConfigObjects.ChannelDescription { Id = Guid.NewGuid(), Name = "Gate", MainStreamFormat = global::Gardalor.Config.VideoStreamFormats.H264 };
+            var channel = new FrameChannel(description, 100);
+            var unsupported = 0;
+            channel.VideoNotSupported += (s, e) => unsupported++;
+            var queue = new FrameQueue<FrameInfo>(100);
+            channel.AttachVideoQueue(Guid.NewGuid(), queue, null, 0, 0, true);
+            var main = channel.GetQueriedChannels().First(q => q.QueryId == channel.RealTimeQueryId);
+            Assert.Equal("main", main.streamtype);
+            Assert.Equal("true", main.rawh264);
+
+            // SPS of a 1920x1080 (1088 rows cropped by 8) and of a 2560x1440 baseline stream
+            channel.SetVideoFrame(new FrameInfo { ContentType = "video, h264, I-frame", Frame = Sps(120, 68, 4), QueryId = channel.RealTimeQueryId });
+            Assert.Equal(0, unsupported);
+            Assert.True(WaitFor(() => queue.Count == 1, 3000));
+            channel.GetQueriedChannels();
+            channel.SetVideoFrame(new FrameInfo { ContentType = "video, h264, I-frame", Frame = Sps(160, 90, 0), QueryId = channel.RealTimeQueryId });
+
+            Assert.Equal(1, unsupported);
+            Assert.True(description.DisableH264);
+            var alternative = channel.GetQueriedChannels().First(q => q.QueryId == channel.RealTimeQueryId);
+            Assert.Equal("alternative", alternative.streamtype);
+            Assert.Equal("false", alternative.rawh264);
+        }
+
+        private static byte[] Sps(int widthMbs, int heightMbs, int cropBottom)
+        {
+            Func<int, string> ue = v => new string('0', Convert.ToString(v + 1, 2).Length - 1) + Convert.ToString(v + 1, 2);
+            var bits = Convert.ToString(66, 2).PadLeft(8, '0') + "0000000000101000" + ue(0) + ue(0) + ue(0) + ue(0) + ue(1) + "0" +
+                       ue(widthMbs - 1) + ue(heightMbs - 1) + "11" + (cropBottom > 0 ? "1" + ue(0) + ue(0) + ue(0) + ue(cropBottom) : "0") + "01";
+            bits = bits.PadRight((bits.Length + 7) / 8 * 8, '0');
+            var nal = Enumerable.Range(0, bits.Length / 8).Select(i => Convert.ToByte(bits.Substring(i * 8, 8), 2));
+            return new byte[] { 0, 0, 0, 1, 0x67 }.Concat(nal).Concat(new byte[] { 0, 0, 0, 1, 0x65, 0x88 }).ToArray();
         }
 
         [Fact]
@@ -352,6 +395,7 @@ namespace Tests.CydaTraClient
             public readonly ConcurrentQueue<string> StreamSessions = new ConcurrentQueue<string>();
             public readonly ConcurrentQueue<string> UpdatedSessions = new ConcurrentQueue<string>();
             public readonly ConcurrentQueue<Guid> QueriedChannels = new ConcurrentQueue<Guid>();
+            public volatile bool EndFirstStream;
             private readonly ConcurrentDictionary<string, List<Guid>> _queries = new ConcurrentDictionary<string, List<Guid>>();
 
             public DataRoute(LoopbackServer srv, byte mark)
@@ -372,6 +416,7 @@ namespace Tests.CydaTraClient
                         return;
                     }
                     StreamSessions.Enqueue(session);
+                    var first = StreamSessions.Count == 1;
                     ctx.Response.SendChunked = true;
                     ctx.Response.ContentType = "multipart/x-mixed-replace; boundary=myboundary";
                     var output = ctx.Response.OutputStream;
@@ -379,7 +424,7 @@ namespace Tests.CydaTraClient
                     var keepAlive = Encoding.ASCII.GetBytes("--myboundary\r\nContent-Type: text/html\r\nContent-Length: 10\r\n\r\nkeep-alive\r\n");
                     output.Write(keepAlive, 0, keepAlive.Length);
                     output.Flush();
-                    while (srv.IsListening)
+                    while (srv.IsListening && !(first && EndFirstStream))
                     {
                         List<Guid> ids;
                         if (_queries.TryGetValue(session, out ids))
@@ -397,6 +442,7 @@ namespace Tests.CydaTraClient
                         }
                         Thread.Sleep(40);
                     }
+                    ctx.Response.Close();
                 };
             }
         }
