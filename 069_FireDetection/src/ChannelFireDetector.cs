@@ -84,6 +84,7 @@ namespace FireDetection
 		{
 			// Unsubscribing keeps the shared engine from calling into a disposed tracker.
 			_engine.DetectionCompleted -= OnDetectionCompleted;
+			_engine.RemoveChannel(_channelId);
 			_zoneTracker.Dispose();
 		}
 

@@ -79,10 +79,10 @@ namespace FireDetection
 			_stopwatches[2].Stop();
 			// The motion stage compares against the previous frame, so both are saved after the
 			// pipeline runs; on the first frame they are null.
-			ProbabilityMap motionMap = _pipeline.PassThroughFilterThree(_previousContext, _previousColorMap, request.Context, colorMap);
+			ProbabilityMap motionMap = _pipeline.PassThroughFilterThree(request.Context, colorMap, _previousContext, _previousColorMap);
 			ProbabilityMap fireMap = _pipeline.ApplyTemporalFilter(request.Image, colorMap, temporalMap, spatialMap, motionMap, detectionMask);
 			_fireBounds = _pipeline.GetBoundingBox(fireMap);
-			_fireDetected = _pipeline.IsFireDetected(fireMap);
+			_fireDetected = _pipeline.IsFireSignificant(fireMap);
 			_debugDumper.Dump(request.Image, colorMap, temporalMap, spatialMap, fireMap, _fireBounds);
 			_previousContext = request.Context;
 			_previousColorMap = colorMap;
@@ -98,22 +98,22 @@ namespace FireDetection
 
 		private DetectionResult CreateResult(bool fireDetected, Rect bounds)
 		{
-			SmokeFireDetectorLogic.DetectorState detectorState = fireDetected ? SmokeFireDetectorLogic.DetectorState.FireDetected : SmokeFireDetectorLogic.DetectorState.FireNotDetected;
+			SmokeFireDetectorLogic.DetectorState detectorState = fireDetected ? SmokeFireDetectorLogic.DetectorState.Alarm : SmokeFireDetectorLogic.DetectorState.Nothing;
 			bool stateChanged = detectorState != _state;
 			_state = detectorState;
 			// While no fire continues, an empty result is returned and bounds are dropped.
-			if (!stateChanged && detectorState == SmokeFireDetectorLogic.DetectorState.FireNotDetected)
+			if (!stateChanged && detectorState == SmokeFireDetectorLogic.DetectorState.Nothing)
 			{
 				return new DetectionResult(Rect.Empty, false, true);
 			}
-			if (!stateChanged && detectorState == SmokeFireDetectorLogic.DetectorState.FireDetected)
+			if (!stateChanged && detectorState == SmokeFireDetectorLogic.DetectorState.Alarm)
 			{
 				// Ongoing fire refreshes the timestamp, so a gap is measured from the last fire
 				// frame, not from the first alarm.
 				_lastFireTime = DateTime.UtcNow;
 			}
 			bool raiseAlarm = false;
-			if (stateChanged && detectorState == SmokeFireDetectorLogic.DetectorState.FireDetected)
+			if (stateChanged && detectorState == SmokeFireDetectorLogic.DetectorState.Alarm)
 			{
 				// A new fire raises an alarm only if more than 30 s passed since fire was last
 				// seen; shorter flicker stays silent.
