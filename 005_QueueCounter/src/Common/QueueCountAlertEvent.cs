@@ -1,3 +1,4 @@
+using Gardalor.Common;
 using System;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
@@ -23,20 +24,20 @@ namespace QueueCounter.Common
     {
         // The numbers in these attributes set the order of the fields in saved events and
         // scenarios. Keep them unique and stable so stored data still lines up.
-        [EventFieldSaveableOrScenariesUsable(0)]
+        [EventFieldSaveableOrScenariesUsable(0, false)]
         [EventFieldIsUsedInHttpApi] public string ZoneName;
 
         // OptionalField lets serialized events that lack this field still deserialize; ZoneId is
         // then left as an empty Guid.
         [OptionalField][EventFieldIsUsedInHttpApi]
         [EventGuidDescriptionForVideoAnalystZones("35FC4843-AE5F-4954-8C38-B899224ED576")]
-        [EventFieldLocalizedName("MacroscopSDK.ZoneDefaultName")] [EventFieldSaveableOrScenariesUsable(1)]
+        [EventFieldLocalizedName("MacroscopSDK.ZoneDefaultName")] [EventFieldSaveableOrScenariesUsable(1, false)]
         public Guid ZoneId;
 
         [EventFieldIsUsedInHttpApi]
         [EventFieldLocalizedName("Plugins.QueueCounter.GUI.Report.Count")]
         [OptionalField]
-        [EventFieldSaveableOrScenariesUsable(2)]
+        [EventFieldSaveableOrScenariesUsable(2, false)]
         public readonly int CurrentCount;
 
         public QueueCountAlertEvent(Guid zoneId, string zoneName, int currentCount, DateTime eventTime)
@@ -48,9 +49,9 @@ namespace QueueCounter.Common
         }
 
         // The description shows only the zone name in quotes, not the count.
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override TextCollection GetDescription(IToStringConverter converter)
         {
-            return new EventDescription(PluginStrings.QueueCountingZone() + ": \"" + ZoneName + "\"");
+            return new TextCollection(PluginStrings.QueueCountingZone() + ": \"" + ZoneName + "\"");
         }
     }
 }

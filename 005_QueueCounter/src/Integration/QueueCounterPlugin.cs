@@ -8,7 +8,7 @@ using t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT;
 namespace QueueCounter.Integration
 {
     [Guid("b2cf10dc-70e2-49a8-a88e-4dada259e575")]
-    internal sealed class QueueCounterPlugin : IPlugin
+    internal sealed class QueueCounterPlugin : BFsp1SJEkBwEHxQCyGl7
     {
         public Guid Id => new Guid("b2cf10dc-70e2-49a8-a88e-4dada259e575");
 
@@ -26,7 +26,7 @@ namespace QueueCounter.Integration
         /// Services must be configured before anything that reads PluginServices runs. Every event
         /// type the plugin raises has to be registered here, or the host will not know it.
         /// </summary>
-        public void Initialize(IPluginHost host)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
         {
             PluginServices.ConfigureServices(host);
             host.RegisterEventType(typeof(QueueCountEvent));

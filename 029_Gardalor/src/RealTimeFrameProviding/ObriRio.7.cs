@@ -49,7 +49,9 @@ namespace Gardalor.RealTimeFrameProviding
     // Frequency the mask module's alarm declares.
     ManyTimesAtSec,
     // Frequency the smoke and fire alarms declare.
-    LessThanOnceOnSecond
+    LessThanOnceOnSecond,
+    // Frequency the queue counter's events declare.
+    LongInterval
   }
 
   [Serializable]
@@ -83,7 +85,10 @@ namespace Gardalor.RealTimeFrameProviding
     // Save mode the mask module's alarm declares.
     AlwaysBeforeStopAndAfterEnd = 256,
     // Save mode the smoke and fire alarms declare: the event with its objects.
-    EventsAndObjects = 512
+    EventsAndObjects = 512,
+    // Save modes the queue counter's events declare: a moment, or a value over a time range.
+    Point = 1024,
+    Range = 2048
   }
 
   public delegate void ExecuteCommandDelegate(RawChannelCommand channelCommand);

@@ -1,0 +1,22 @@
+using Localization;
+
+namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT
+{
+    /// <summary>
+    /// The queue counter's texts, from 008.
+    /// </summary>
+    internal static class PluginStrings
+    {
+        public static string PluginName() => Localization.PluginStrings.QueueCounterKeys.QueueCounterPluginName();
+
+        public static string QueueCountingZone() => LocalizationStore.GetInstance().GetString("Plugins.QueueCounter.QueueCountingZone");
+    }
+}
+
+namespace t9kiZkoDsmlwZSpCin08
+{
+    internal static class ZoneNameResources
+    {
+        public static string DefaultZoneName() => LocalizationStore.GetInstance().GetString("Plugins.QueueCounter.DefaultZoneName");
+    }
+}
