@@ -22,12 +22,22 @@ namespace AppEnvironment
         /// <summary>Resolves which server hosts a channel.</summary>
         public Gardalor.Config.ConfigProviding.IServerForChannelResolver ServerForChannelResolver { get; set; }
 
+        /// <summary>The channels of the holder's current config (none while it has no config).</summary>
+        public IEnumerable<Gardalor.Config.SecChannel> SecChannels
+        {
+            get
+            {
+                Gardalor.Config.CommonConfig config = ConfigHolder?.GetConfig();
+                return config == null ? new List<Gardalor.Config.SecChannel>() : config.ChannelsConfig.SecChannels;
+            }
+        }
+
         /// <summary>The channel in the holder's current config, or null.</summary>
-        public AnalystConfiguration.ChannelConfigEntry FindChannelConfig(Guid channelId)
+        public ServerCore.ChannelFullConfig FindChannelConfig(Guid channelId)
         {
             Gardalor.Config.CommonConfig config = ConfigHolder?.GetConfig();
             var channel = config?.ChannelsConfig.GetChannel(channelId);
-            return channel == null ? null : new AnalystConfiguration.ChannelConfigEntry(channel);
+            return channel == null ? null : new ServerCore.ChannelFullConfig { ChDef = channel };
         }
 
         public ConnectionParameters ExtractProxyConnectionParameters(dynamic channelId)

@@ -4,23 +4,15 @@ using System.Collections.Generic;
 
 namespace AnalystConfiguration
 {
-    public interface IChannelsConfigReader
+    /// <summary>
+    /// 029's channels config reader with what the proxy processors of 010 also ask of it: which
+    /// server hosts a channel, and how to reach a channel through its hosting server.
+    /// </summary>
+    public interface IChannelsConfigReader : Gardalor.Config.IChannelsConfigReader
     {
         // <gen>
-        ChannelConfigEntry FindChannelConfig(Guid channelId);
         Gardalor.Config.ConfigProviding.IServerForChannelResolver ServerForChannelResolver { get; set; }
         ConnectionParameters ExtractProxyConnectionParameters(dynamic id);
         // </gen>
-    }
-
-    /// <summary>A channel as the channels config reader finds it.</summary>
-    public class ChannelConfigEntry
-    {
-        public ChannelConfigEntry(Gardalor.Config.SecChannel chDef)
-        {
-            ChDef = chDef;
-        }
-
-        public Gardalor.Config.SecChannel ChDef { get; }
     }
 }

@@ -5,7 +5,7 @@ namespace AppEnvironment
 {
     [Serializable]
 
-    public class MultiServerConfigReader : AnalystConfiguration.IMultiServerConfigReader
+    public class MultiServerConfigReader : Gardalor.Config.IMultiServerConfigReader
     {
         public MultiServerConfigReader()
         {
@@ -18,5 +18,14 @@ namespace AppEnvironment
 
         public dynamic ConfigHolder { get; set; }
 
+        private Gardalor.Config.CommonConfig Config => ConfigHolder?.GetConfig();
+
+        public bool ConfigExists => Config != null;
+
+        /// <summary>The servers of the holder's current config (none while it has no config).</summary>
+        public IEnumerable<Gardalor.Config.SecServer> Servers => Config?.Servers ?? new List<Gardalor.Config.SecServer>();
+
+        /// <summary>The name of the server with the id, or null when the config has no such server.</summary>
+        public string GetServerName(Guid serverId) => Config?.GetServerOrNull(serverId)?.Name;
     }
 }

@@ -12,7 +12,7 @@ namespace Gardalor.Config.ConfigProviding
         {
         }
 
-        public ProxyCameraService(IServerForChannelResolver serverForChannelResolver, AnalystConfiguration.IMultiServerConfigReader m_serversConfigReader, ConnectionParameters parameters, SubStreamParameters[] subStreams, AuthInfo authInfo)
+        public ProxyCameraService(IServerForChannelResolver serverForChannelResolver, Gardalor.Config.IMultiServerConfigReader m_serversConfigReader, ConnectionParameters parameters, SubStreamParameters[] subStreams, AuthInfo authInfo)
         {
             ServerForChannelResolver = serverForChannelResolver;
             M_serversConfigReader = m_serversConfigReader;
@@ -22,7 +22,7 @@ namespace Gardalor.Config.ConfigProviding
         }
 
         public IServerForChannelResolver ServerForChannelResolver { get; set; }
-        public AnalystConfiguration.IMultiServerConfigReader M_serversConfigReader { get; set; }
+        public Gardalor.Config.IMultiServerConfigReader M_serversConfigReader { get; set; }
         public ConnectionParameters Parameters { get; set; }
         public SubStreamParameters[] SubStreams { get; set; }
         public AuthInfo AuthInfo { get; set; }
