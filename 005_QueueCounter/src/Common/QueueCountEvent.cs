@@ -43,7 +43,7 @@ namespace QueueCounter.Common
                 }
 
                 var stringData = zone.Split(':');
-                if (int.TryParse(stringData[0], out var zoneNumber) && int.TryParse(stringData[1], out var count))
+                if (stringData.Length > 1 && int.TryParse(stringData[0], out var zoneNumber) && int.TryParse(stringData[1], out var count))
                 {
                     var data = new QueueZone
                     {
