@@ -1,3 +1,4 @@
+using Frame = Gardalor.Common.FrameData;
 using Gardalor.Services;
 using AnalyseTools.NeuralNetworks.Invokers.FaceComplete.Mask;
 using FrameCoordinateMapper;
@@ -128,7 +129,7 @@ namespace FaceMaskDetection
 			statusCodes |= this.faceDetector.GetStatus();
 			statusCodes |= this.coverageClassifier.GetStatus();
 			statusCodes |= this.featuresExtractor.GetStatus();
-			return !statusCodes.HasFlag(StatusCodes.ServiceNotFound);
+			return !statusCodes.HasFlag(StatusCodes.NotFound);
 		}
 
 		public void Dispose()
@@ -179,12 +180,12 @@ namespace FaceMaskDetection
 			for (int i = 0; i < candidates.Count; i++)
 			{
 				Rect item = candidates[i].GetBox();
-				DetectionResultType resultType = DetectionResultType.WithMask;
+				DetectionResultType resultType = DetectionResultType.FaceInMask;
 				// A mask worn under the chin counts as no mask; every other coverage value counts
 				// as wearing one.
 				if (list2[i] == FaceMaskCoverage.NoMask || list2[i] == FaceMaskCoverage.UnderChin)
 				{
-					resultType = DetectionResultType.WithoutMask;
+					resultType = DetectionResultType.FaceWithoutMask;
 				}
 				FrameDetection item2 = new FrameDetection(list3[i], item, frame.GetTimestamp(), resultType);
 				list4.Add(item2);

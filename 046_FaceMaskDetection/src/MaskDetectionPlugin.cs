@@ -1,3 +1,7 @@
+using IPluginInfo = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
+using IPluginHost = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
+using G4EFVDJVMq4VsLsUOiIq;
+using Frame = Gardalor.Common.FrameData;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

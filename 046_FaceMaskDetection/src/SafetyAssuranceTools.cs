@@ -1,3 +1,4 @@
+using Frame = Gardalor.Common.FrameData;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -1,3 +1,4 @@
+using Frame = Gardalor.Common.FrameData;
 using FrameProcessing;
 using MaskDetection.Common;
 using System;
@@ -227,9 +228,9 @@ namespace FaceMaskDetection
 				DetectionResultType resultType = detections[i].resultType;
 				// A result with a mask resets the run, while any result that is neither type
 				// leaves the count unchanged.
-				if (resultType != DetectionResultType.WithMask)
+				if (resultType != DetectionResultType.FaceInMask)
 				{
-					if (resultType == DetectionResultType.WithoutMask)
+					if (resultType == DetectionResultType.FaceWithoutMask)
 					{
 						num3++;
 					}

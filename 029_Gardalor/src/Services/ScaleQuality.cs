@@ -13,5 +13,6 @@ namespace Gardalor.Services
     HighQuality,
     ModerateHigh,
     BILINEAR,
+    DifferentProportions,
   }
 }

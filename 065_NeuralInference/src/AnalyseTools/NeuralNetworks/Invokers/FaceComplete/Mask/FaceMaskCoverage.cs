@@ -7,6 +7,8 @@ namespace AnalyseTools.NeuralNetworks.Invokers.FaceComplete.Mask
         /// </summary>
         NoMask = 0,
         FullFaceMask = 1,
-        HalfFaceMask = 2
+        HalfFaceMask = 2,
+        // Mask worn under the chin; the mask detector counts it as no mask.
+        UnderChin = 3
     }
 }
