@@ -51,7 +51,11 @@ namespace Gardalor.RealTimeFrameProviding
     // Frequency the smoke and fire alarms declare.
     LessThanOnceOnSecond,
     // Frequency the queue counter's events declare.
-    LongInterval
+    LongInterval,
+    // Frequency the crowd counter's events declare.
+    OnceInPeriod,
+    // Frequency the activity monitor's events declare.
+    Onetime
   }
 
   [Serializable]
@@ -88,7 +92,13 @@ namespace Gardalor.RealTimeFrameProviding
     EventsAndObjects = 512,
     // Save modes the queue counter's events declare: a moment, or a value over a time range.
     Point = 1024,
-    Range = 2048
+    Range = 2048,
+    // Save modes the crowd counter's events declare: an alarm, or a plain event, in the archive.
+    ArchiveAlarm = 4096,
+    ArchiveEvent = 8192,
+    // Save modes the activity monitor's events declare: with the event's time, or the event alone.
+    EventTimestamp = 16384,
+    EventOnly = 32768
   }
 
   public delegate void ExecuteCommandDelegate(RawChannelCommand channelCommand);

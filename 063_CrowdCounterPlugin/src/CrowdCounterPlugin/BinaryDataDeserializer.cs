@@ -1,8 +1,9 @@
 namespace CrowdCounterPlugin
 {
     using System.Runtime.Serialization;
+    using Gardalor.Common;
 
-    public class BinaryDataDeserializer : SerializedDataReader
+    public class BinaryDataDeserializer : BinderDeserializerAttribute
     {
         public override object Deserialize(byte[] data, SerializationBinder binder = null)
         {

@@ -1,3 +1,6 @@
+using G4EFVDJVMq4VsLsUOiIq;
+using Gardalor.Common;
+
 namespace CrowdCounterPlugin
 {
     public static class CrowdCounterBootstrap 
@@ -38,7 +41,7 @@ namespace CrowdCounterPlugin
 
         private static ILogWriter logger;
 
-        public static void Configure(IEventRegistrar registrar)
+        public static void Configure(wYpV9WJE9FfpD6VSlJtZ registrar)
         {
             SetHost(registrar.GetHost());
             SetSettings(registrar.GetSettingsProvider().GetStore("CrowdCounter"));

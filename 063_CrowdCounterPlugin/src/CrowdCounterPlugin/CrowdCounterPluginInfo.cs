@@ -3,16 +3,17 @@ namespace CrowdCounterPlugin
     using System;
     using System.Runtime.InteropServices;
     using CrowdCounter.Common;
-    using static Localization.LocalizedStrings;
+    using G4EFVDJVMq4VsLsUOiIq;
+    using static CrowdCounterPlugin.CrowdCounterStrings;
 
     [Guid("7abf184f-6ec2-44b5-9b16-f227169381b3")]
-    internal class CrowdCounterPluginInfo : IPluginInfo
+    internal class CrowdCounterPluginInfo : BFsp1SJEkBwEHxQCyGl7
     {
         public Guid Id { get { return new Guid("7abf184f-6ec2-44b5-9b16-f227169381b3"); } }
         public string Name { get { return PluginName(); } }
         public string Manufacturer { get { return "Northwind Vision"; } }
 
-        public void Initialize(IEventRegistrar registrar)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ registrar)
         {
             CrowdCounterBootstrap.Configure(registrar);
             registrar.RegisterEvent(typeof(CrowdCountEvent));

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
-using static Localization.LocalizedStrings;
+using static CrowdCounterPlugin.CrowdCounterStrings;
 
 namespace CrowdCounterPlugin
 {

@@ -1,3 +1,4 @@
+using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;
 using System;
 using System.Collections.Generic;
@@ -36,9 +37,9 @@ namespace CrowdCounter.Common
         [EventFieldSaveableOrScenariesUsable(1, false, true)]
         public int ZoneCnt;
 
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override TextCollection GetDescription(IToStringConverter converter)
         {
-            return new EventDescription(Localization.LocalizedStrings.CrowdCountAlertDescription() + ": \"" + ZoneName + "\"");
+            return new TextCollection(CrowdCounterPlugin.CrowdCounterStrings.CrowdCountAlertDescription() + ": \"" + ZoneName + "\"");
         }
     }
 

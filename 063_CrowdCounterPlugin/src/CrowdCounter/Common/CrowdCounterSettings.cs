@@ -122,7 +122,7 @@ namespace CrowdCounter.Common
             var zone = new DetectZoneDef()
             {
                 Zone = new Rect(0, 0, 1, 1),
-                Name = Localization.LocalizedStrings.DefaultZoneName() + " 0",
+                Name = CrowdCounterPlugin.CrowdCounterStrings.DefaultZoneName() + " 0",
                 CntMax = 100
             };
             return new List<DetectZoneDef>() { zone };
