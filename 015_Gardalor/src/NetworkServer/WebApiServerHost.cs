@@ -1,6 +1,7 @@
 using System;
 
 using Microsoft.AspNetCore.Hosting;
+using Gardalor.WebApiServer.Kestrel;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Gardalor.NetworkServer
@@ -19,6 +20,17 @@ namespace Gardalor.NetworkServer
 
             _webApiServerDependencyResolver = webApiServerDependencyResolver;
             _externalProxyConnectionChecker = externalProxyConnectionChecker;
+        }
+
+        public void Start(int port)
+        {
+            _webHost = new WebHostBuilder()
+                .UseKestrel(options => options.ListenAnyIP(port))
+                .ConfigureServices(ConfigureAdditionalServices)
+                .UseStartup<Startup>()
+                .Build();
+            _webHost.Start();
+            _started = true;
         }
 
         public void StopHost()

@@ -1,3 +1,9 @@
+using Gardalor.Network;
+using ServiceModule = AppServices.L4nNO4Boe8MBstod2C5;
+using SubModuleRegistry = AppServices.w2ZBIiBYEDikaJUGLvQ;
+using ModuleContext = AppServices.hmxTE7Vzd6mMBPOFLPd;
+using IServiceRegistrar = AppServices.cOnbdTBlwhmpOD3QC0k;
+
 namespace Gardalor.NetworkServer
 {
     class WebApiServerModule : ServiceModule
@@ -8,7 +14,7 @@ namespace Gardalor.NetworkServer
 
         public override void RegisterServices(IServiceRegistrar services, ModuleContext configuration)
         {
-            services.RegisterService<INetworkServer, NetworkServerService>();
+            services.x065Mp1dD55<INetworkServer, NetworkServerService>();
         }
     }
 }
