@@ -1,11 +1,11 @@
-using Archiving2;
+using Gardalor.Common;
 using System.Runtime.Serialization;
 
 namespace ActivityReporting
 {
-	public class ActivityMonitoringDeserializer : SerializerBase
+	public class ActivityMonitoringDeserializer : BinderDeserializerAttribute
 	{
-		public override object e335KkFJHjQ(byte[] data, SerializationBinder binder = null)
+		public override object Deserialize(byte[] data, SerializationBinder binder = null)
 		{
 			// Ignores the binder passed in, so only types accepted by ActivityMonitoringTypeBinder
 			// can be read back.

@@ -1,3 +1,4 @@
+using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;
 using System;
 using System.Runtime.InteropServices;
@@ -25,7 +26,7 @@ namespace ActivityMonitoring.Common
 		}
 
 		// Shows the zone name for ZoneId, or a fallback text when the converter cannot resolve it.
-		public override Archiving2.EventDescription GetDescription(IToStringConverter converter)
+		public override TextCollection GetDescription(IToStringConverter converter)
 		{
 			string value;
 			// The name lookup relies on the converter to supply the channel, since only ZoneId is
@@ -35,7 +36,7 @@ namespace ActivityMonitoring.Common
 				value = SdkResources.FallbackTexts.TCfWqvhWD1F();
 			}
 			// The output looks like: Label: "Zone name".
-			return new Archiving2.EventDescription(string.Format("{0}: \"{1}\"", SdkResources.Texts.PluginTexts.EAKvHhoGutL(), value));
+			return new TextCollection(string.Format("{0}: \"{1}\"", SdkResources.Texts.PluginTexts.EAKvHhoGutL(), value));
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;
 using System;
 using System.Runtime.InteropServices;
@@ -25,7 +26,7 @@ namespace ActivityMonitoring.Common
 		}
 
 		// Same as the active event, but uses the inactive label text.
-		public override Archiving2.EventDescription GetDescription(IToStringConverter converter)
+		public override TextCollection GetDescription(IToStringConverter converter)
 		{
 			string value;
 			// When the zone name cannot be resolved, the fallback text is used instead.
@@ -34,7 +35,7 @@ namespace ActivityMonitoring.Common
 				value = SdkResources.FallbackTexts.TCfWqvhWD1F();
 			}
 			// The output looks like: InactiveLabel: "Zone name".
-			return new Archiving2.EventDescription(string.Format("{0}: \"{1}\"", SdkResources.Texts.PluginTexts.iykvHSU2OIX(), value));
+			return new TextCollection(string.Format("{0}: \"{1}\"", SdkResources.Texts.PluginTexts.iykvHSU2OIX(), value));
 		}
 	}
 }
