@@ -19,7 +19,7 @@ namespace Tracking.Common
         public TrackingAlertZone(AlertZoneType type) : base(type)
         {
             _time = 30;
-            _detectionClasses = DetectionClasses.Person | DetectionClasses.Car;
+            _detectionClasses = DetectionClasses.Person | DetectionClasses.Vehicle;
             _detectionSubClasses = DetectionSubClasses.Person | DetectionSubClasses.Face | DetectionSubClasses.Car | DetectionSubClasses.Motion | DetectionSubClasses.Suspicious_Bag | DetectionSubClasses.Пожар | DetectionSubClasses.Дым;
         }
 

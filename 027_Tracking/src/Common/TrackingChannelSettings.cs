@@ -33,7 +33,7 @@ namespace Tracking.Common
         public static TrackingChannelSettings GetDefaultSettings()
         {
             var alertList = new List<TrackingAlertZone>();
-            alertList.Add(new TrackingAlertZone(AlertZoneType.Lessen));
+            alertList.Add(new TrackingAlertZone(AlertZoneType.MovingInZone));
 
             Rect minObjectSize = new Rect(0.1f, 0.1f, 0.05f, 0.05f);
             Rect maxObjectSize = new Rect(0.2f, 0.2f, 0.7f, 0.7f);
@@ -51,8 +51,8 @@ namespace Tracking.Common
             var alertList = new List<TrackingAlertZone>();
             foreach (AlertSettings alertSettings in oldSettings.Alerts)
             {
-                AlertZoneType alertZoneType = alertSettings.AlertType;
-                AlertZoneDirection alertZoneDirection = alertSettings.Direction;
+                AlertZoneType alertZoneType = (AlertZoneType)alertSettings.AlertType;
+                AlertZoneDirection alertZoneDirection = (AlertZoneDirection)alertSettings.Direction;
                 alertList.Add(new TrackingAlertZone(alertSettings.ProcessorGuid,
                     alertSettings.Name, alertZoneType, alertSettings.Points,
                     alertZoneDirection, alertSettings.Time, Convert(oldSettings.ObjectClasses), DetectionSubClasses.Person | DetectionSubClasses.Face | DetectionSubClasses.Car | DetectionSubClasses.Motion | DetectionSubClasses.Suspicious_Bag | DetectionSubClasses.Пожар | DetectionSubClasses.Дым));
@@ -61,7 +61,7 @@ namespace Tracking.Common
             if(oldSettings.Alerts.Count == 0)
             {
                 DetectionClasses detectionClasses = Convert(oldSettings.ObjectClasses);
-                var trackingZone = new TrackingAlertZone(AlertZoneType.Lessen, detectionClasses, DetectionSubClasses.Person | DetectionSubClasses.Face | DetectionSubClasses.Car | DetectionSubClasses.Motion | DetectionSubClasses.Suspicious_Bag | DetectionSubClasses.Пожар | DetectionSubClasses.Дым);
+                var trackingZone = new TrackingAlertZone(AlertZoneType.MovingInZone, detectionClasses, DetectionSubClasses.Person | DetectionSubClasses.Face | DetectionSubClasses.Car | DetectionSubClasses.Motion | DetectionSubClasses.Suspicious_Bag | DetectionSubClasses.Пожар | DetectionSubClasses.Дым);
                 alertList.Add(trackingZone);
             }
 
@@ -81,13 +81,13 @@ namespace Tracking.Common
         {
             get
             {
-                var options = DetectionAndTrackingOptions.UseDrawings;
+                var options = DetectionAndTrackingOptions.DetectingYolo;
                 if (UseAdvancedTracking)
-                    options |= DetectionAndTrackingOptions.UserTracking;
+                    options |= DetectionAndTrackingOptions.Tracking;
                 else
                 {
-                    options |= DetectionAndTrackingOptions.PersonHeadTracking |
-                               DetectionAndTrackingOptions.HumanReindefication;
+                    options |= DetectionAndTrackingOptions.DetectingHumanOpenCv |
+                               DetectionAndTrackingOptions.HumanEmbeddingIndexing;
                 }
 
                 return options;

@@ -6,7 +6,7 @@ using Tracking.Common;
 
 namespace Tracking.Runtime
 {
-    public class LegacySettingsSerializer : BinarySerializer
+    public class LegacySettingsSerializer : Gardalor.Common.BinderDeserializerAttribute
     {
         /// <summary>
         /// Десериализует объект; устаревшие ChannelSettings преобразуются в TrackingChannelSettings.

@@ -6,9 +6,14 @@ using System.Runtime.InteropServices;
 using Gardalor.Analysis.TrackerNS;
 using Gardalor.Analysis.VideoAnalysts;
 using Alrelin.IntDet;
+using G4EFVDJVMq4VsLsUOiIq;
 using Tracking.Common;
 using Tracking.Common.Events;
 using Tracking.Common.Events.StatusEvents;
+using IPluginModule = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
+using IPluginContext = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
+using IPluginHost = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
+using IServiceRegistry = G4EFVDJVMq4VsLsUOiIq.PluginServiceRegistry;
 
 namespace Tracking.Runtime
 {
@@ -84,6 +89,7 @@ namespace Tracking.Runtime
             SetHost(context.GetHost());
             SetLogger(context.GetLogManager().GetLogger("Tracking"));
             SetServices(context.GetServices());
+            LogFacade.backend = _logger;
         }
     }
 }

@@ -55,7 +55,11 @@ namespace Gardalor.RealTimeFrameProviding
     // Frequency the crowd counter's events declare.
     OnceInPeriod,
     // Frequency the activity monitor's events declare.
-    Onetime
+    Onetime,
+    // Frequency the tracking zone event declares.
+    OneTimeForPeriod,
+    // Frequency the abandoned-object alert declares.
+    AlmostEveryFrame
   }
 
   [Serializable]
@@ -98,7 +102,15 @@ namespace Gardalor.RealTimeFrameProviding
     ArchiveEvent = 8192,
     // Save modes the activity monitor's events declare: with the event's time, or the event alone.
     EventTimestamp = 16384,
-    EventOnly = 32768
+    EventOnly = 32768,
+    // Save mode the tracking zone event declares: one record in the database.
+    OneToDb = 65536,
+    // Save modes the safety-gear alarm declares: the index and message stores, written by the async server.
+    Index = 131072,
+    Message = 262144,
+    AsyncServer = 524288,
+    // Save mode the abandoned-object alert declares: unified log and special store.
+    Both = 1048576
   }
 
   public delegate void ExecuteCommandDelegate(RawChannelCommand channelCommand);

@@ -97,7 +97,14 @@ namespace Gardalor.Analysis.TrackerNS
         /// All is the sum of every subclass flag: 2+4+8+16+32+64 = 126. A new subclass flag must be
         /// added to this sum as well.
         /// </summary>
-        All = 126
+        All = 126,
+        // Subclasses the tracking zones declare beside the vehicle ones (not part of All).
+        Person = 1,
+        Face = 128,
+        Motion = 256,
+        Suspicious_Bag = 512,
+        Пожар = 1024,
+        Дым = 2048
     }
 
     /// <summary>

@@ -29,6 +29,9 @@ namespace Gardalor.Analysis.VideoAnalysts
         Vehicle = 2,
         Misc = 4,
         [System.ComponentModel.Description("Plugins.InteractiveSearch.Filters.AnimalCategory")]
-        Animal = 8
+        Animal = 8,
+        // Smoke classes the tracking settings declare: old settings' smoke is read as the neural one.
+        Smoke = 16,
+        NN_Smoke = 32
     }
 }

@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Windows;
+using CommonTools.Algorithms.Tracking;
+using G4EFVDJVMq4VsLsUOiIq;
+using Gardalor.Analysis.VideoAnalysts;
+using Gardalor.RealTimeFrameProviding;
+
+// Gap types written from their callers in 027, 049, 051 and 052 (defined nowhere in the parts).
+
+/// <summary>
+/// Marker the tracking model's serializable types carry.
+/// </summary>
+[AttributeUsage(AttributeTargets.All)]
+public class IsZkAttribute : Attribute
+{
+}
+
+namespace Gardalor.Analysis.TrackerNS
+{
+    /// <summary>
+    /// Base of a tracking analyst's per-channel settings.
+    /// </summary>
+    [Serializable]
+    public abstract class ChannelSettingsBase
+    {
+    }
+
+    /// <summary>
+    /// Object classes of the old (stored) tracker settings; Smoke is read as the neural smoke class.
+    /// </summary>
+    [Serializable]
+    [Flags]
+    public enum ObjectClasses
+    {
+        Nothing = 0,
+        Person = 1,
+        Vehicle = 2,
+        Misc = 4,
+        Animal = 8,
+        Smoke = 16
+    }
+
+    /// <summary>
+    /// One alert of the old tracker settings.
+    /// </summary>
+    [Serializable]
+    public class AlertSettings
+    {
+        public Guid ProcessorGuid;
+        public string Name;
+        public AlertType AlertType;
+        public Direction Direction;
+        public List<Point> Points = new List<Point>();
+        public int Time;
+    }
+
+    /// <summary>
+    /// Old tracker channel settings, read back from stored channels and converted by TrackingChannelSettings.
+    /// </summary>
+    [Serializable]
+    public class ChannelSettings : ChannelSettingsBase
+    {
+        public List<AlertSettings> Alerts = new List<AlertSettings>();
+        public ObjectClasses ObjectClasses;
+        public bool UseAdvancedTracking;
+    }
+
+    /// <summary>
+    /// Commands a client sends to a tracking module.
+    /// </summary>
+    public enum CommandType
+    {
+        GetGeneralSettings,
+        GetChannelSettings
+    }
+}
+
+namespace Tracking.Common.Events
+{
+    /// <summary>
+    /// One tracked element (object box on a trajectory) sent to clients.
+    /// </summary>
+    [Serializable]
+    [EventSource("86C4DA90-11F3-4EF6-9420-8EAEB1D565A0")]
+    [IsZkAttribute]
+    public class TrackElementEvent : RawEvent
+    {
+        public Guid TrajectoryId;
+        public ushort XLib;
+        public ushort YLib;
+        public ushort WLib;
+        public ushort HLib;
+    }
+
+    /// <summary>
+    /// A tracked element with its detection class.
+    /// </summary>
+    [Serializable]
+    [EventSource("86C4DA90-11F3-4EF6-9420-8EAEB1D565A0")]
+    [IsZkAttribute]
+    public class TrackElementExEvent : TrackElementEvent
+    {
+        public DetectionClasses DetectionClass;
+        public int DetectionSubClass;
+    }
+
+    /// <summary>
+    /// An alert zone fired for an object on a trajectory.
+    /// </summary>
+    [Serializable]
+    [EventSource("86C4DA90-11F3-4EF6-9420-8EAEB1D565A0")]
+    [DistributeEventOnArchiveServer(true, false)]
+    [IsZkAttribute]
+    public class TrackAlertEvent : RawEvent
+    {
+        public Guid AlertID;
+        public Guid TrajectoryId;
+        public Guid AlertZoneID;
+        public AlertZone AlertSettings;
+        public AlertZoneType AlertType;
+        public long AlertTime;
+        public DetectionClasses DetectionClass;
+        public int DetectionSubClass;
+        public ushort XLib;
+        public ushort YLib;
+        public ushort WLib;
+        public ushort HLib;
+    }
+
+    /// <summary>
+    /// A zone alert that is kept in the archive with its picture.
+    /// </summary>
+    [Serializable]
+    [EventSource("86C4DA90-11F3-4EF6-9420-8EAEB1D565A0")]
+    [DistributeEventOnArchiveServer(true, false)]
+    [IsZkAttribute]
+    public class TrackAlertSaveableEvent : TrackAlertEvent
+    {
+    }
+}
+
+namespace Tracking.Runtime
+{
+    /// <summary>
+    /// Log the tracking code writes to (ModuleHost.GetLogger(), LogFacade.backend).
+    /// </summary>
+    public interface ILogBackend
+    {
+        void Error(Exception exception, string message);
+        void Error(string message);
+        void Info(string message);
+        void Exception(Exception exception, string message);
+    }
+
+    /// <summary>
+    /// The host's named log (host.Wlx54dQPvha()) as the tracking code's log: lines go to Trace under its name.
+    /// </summary>
+    public class HostLogBackend : ILogBackend
+    {
+        private readonly G66krxJEfKt2cnMCrSS6 _log;
+
+        public HostLogBackend(G66krxJEfKt2cnMCrSS6 log)
+        {
+            _log = log;
+        }
+
+        public void Error(Exception exception, string message) => Trace.TraceError("{0}: {1} {2}", _log.Name, message, exception);
+        public void Error(string message) => Trace.TraceError("{0}: {1}", _log.Name, message);
+        public void Info(string message) => Trace.TraceInformation("{0}: {1}", _log.Name, message);
+        public void Exception(Exception exception, string message) => Trace.TraceError("{0}: {1} {2}", _log.Name, message, exception);
+    }
+
+    public class PluginLogManager
+    {
+        private readonly PluginLogFactory _factory;
+
+        public PluginLogManager(PluginLogFactory factory)
+        {
+            _factory = factory;
+        }
+
+        public ILogBackend GetLogger(string name) => new HostLogBackend(_factory.Nlg572n0Abe(name));
+    }
+
+    /// <summary>
+    /// What the module asks of its Initialize argument, on the 029 plug-in host.
+    /// </summary>
+    public static class PluginContextExtensions
+    {
+        public static wYpV9WJE9FfpD6VSlJtZ GetHost(this wYpV9WJE9FfpD6VSlJtZ context) => context;
+
+        public static PluginLogManager GetLogManager(this wYpV9WJE9FfpD6VSlJtZ context) => new PluginLogManager(context.Wlx54dQPvha());
+
+        public static PluginServiceRegistry GetServices(this wYpV9WJE9FfpD6VSlJtZ context) => context.GetServiceRegistry();
+    }
+}
