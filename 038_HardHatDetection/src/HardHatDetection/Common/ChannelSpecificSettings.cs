@@ -77,7 +77,7 @@ namespace HardHatDetection.Common
         private static AlertInfo GetDefaultAlertInfo()
         {
             var id = Guid.NewGuid();
-            var name = Localization.UnifiedLog.AlarmEventInfoTypeName();
+            var name = Localization.UnifiedLogKeys.AlarmEventInfoTypeName();
             // Unit square corners cover the whole frame, so the default zone has the entire
             // picture as its area.
             var points = new List<Point>
@@ -87,7 +87,7 @@ namespace HardHatDetection.Common
                 new Point(1, 1),
                 new Point(0, 1)
             };
-            var alertZone = new AlertZone(id, name, AlertZoneType.EnterAlert, points, AlertZoneDirection.BothDirections);
+            var alertZone = new AlertZone(id, name, AlertZoneType.MovingInZone, points, AlertZoneDirection.Both);
 
             List<Color> clothesColors = new List<Color>() { Color.White };
             // Only the hard-hat check is on by default; the White colour is used only if the

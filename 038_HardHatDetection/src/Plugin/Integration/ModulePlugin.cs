@@ -1,6 +1,6 @@
 using System;
 using Gardalor.RealTimeFrameProviding;
-using Gardalor.RealTimeFrameProviding.LocalizationSupport;
+using G4EFVDJVMq4VsLsUOiIq;
 using HardHatDetection.Common.Events;
 using System.Runtime.InteropServices;
 
@@ -8,7 +8,7 @@ namespace Plugin.Integration
 {
     // Do not change GUID
     [Guid("C06A8906-7E9B-446B-B0DC-2D9FF537919C")]
-    internal sealed class ModulePlugin : IPlugin
+    internal sealed class ModulePlugin : BFsp1SJEkBwEHxQCyGl7
     {
         /// <summary>
         /// Must match the Guid attribute above; the host identifies the plugin by this id.
@@ -20,7 +20,7 @@ namespace Plugin.Integration
         /// <summary>
         /// Registrar runs first so its static accessors are filled before any event type is used.
         /// </summary>
-        public void Initialize(IApplication application)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ application)
         {
             SafetyGearRegistrar.Register(application);
 

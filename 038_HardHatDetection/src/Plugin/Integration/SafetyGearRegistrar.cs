@@ -1,5 +1,6 @@
 using Gardalor.RealTimeFrameProviding;
-using Gardalor.RealTimeFrameProviding.LocalizationSupport;
+using G4EFVDJVMq4VsLsUOiIq;
+using Localization;
 
 namespace Plugin.Integration
 {
@@ -8,31 +9,31 @@ namespace Plugin.Integration
     /// </summary>
     public static class SafetyGearRegistrar
     {
-        private static IResourceProvider _resourceProvider;
-        private static ISoftwarePaths _softwarePaths;
-        private static LocalizationManager _localizationManager;
+        private static CdTh9gJB64knQveR4Kcs _resourceProvider;
+        private static string _softwarePaths;
+        private static ILocalizationService _localizationManager;
 
-        public static IResourceProvider GetHost()
+        public static CdTh9gJB64knQveR4Kcs GetHost()
         {
             return _resourceProvider;
         }
 
-        public static ISoftwarePaths GetSafetyGear()
+        public static string GetSafetyGear()
         {
             return _softwarePaths;
         }
 
-        public static LocalizationManager GetEvents()
+        public static ILocalizationService GetEvents()
         {
             return _localizationManager;
         }
 
-        public static void Register(IApplication application)
+        public static void Register(wYpV9WJE9FfpD6VSlJtZ application)
         {
-            _resourceProvider = application.ResourceProvider;
+            _resourceProvider = application.CRy54xYyBKR();
             // Paths are resolved from the software entry named "SafetyGear".
-            _softwarePaths = application.SoftwarePaths.GetSoftwarePath("SafetyGear");
-            _localizationManager = application.LocalizationManager;
+            _softwarePaths = application.CRy54xYyBKR().GetSoftwarePath("SafetyGear");
+            _localizationManager = application.GetLocalizationService();
         }
     }
 }

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Windows;
 using Gardalor.RealTimeFrameProviding;
-using Gardalor.RealTimeFrameProviding.LocalizationSupport;
+using Gardalor.Common;
 using CommonTools.Algorithms.Tracking;
 using Plugin.Integration;
 
@@ -54,7 +54,7 @@ namespace HardHatDetection.Common.Events
             ViolationType = (int) violationType;
         }
 
-        public override LocalizableString GetDescription(IToStringConverter converter)
+        public override TextCollection GetDescription(IToStringConverter converter)
         {
             string zoneName;
             // If the zone id no longer resolves to a name, a localized placeholder is shown
@@ -67,7 +67,7 @@ namespace HardHatDetection.Common.Events
             var type = ((AlertZoneType) AlertType).GetDescription();
             var detectionType = ((ViolationType) ViolationType).GetDescription();
             // Result reads as: violation description, then zone type, then the quoted zone name.
-            return new LocalizableString($"{detectionType}. {type}: \"{zoneName}\"");
+            return new TextCollection($"{detectionType}. {type}: \"{zoneName}\"");
         }
     }
 }

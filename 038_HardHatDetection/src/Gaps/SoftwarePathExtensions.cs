@@ -1,0 +1,15 @@
+using System.IO;
+
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// Software folders (installed modules such as the "SafetyGear" networks) under the folder the server runs from.
+    /// </summary>
+    internal static class SoftwarePathExtensions
+    {
+        public static string GetSoftwarePath(this CdTh9gJB64knQveR4Kcs environment, string name)
+        {
+            return Path.Combine(environment.BaseDirectory, name);
+        }
+    }
+}
