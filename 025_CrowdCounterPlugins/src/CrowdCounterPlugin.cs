@@ -32,7 +32,7 @@ namespace CrowdCounterPlugins
             CrowdCounterSettings settings = initialisation.qT9JVNwE5NN.h2RJVDOJYbT as CrowdCounterSettings ?? CrowdCounterSettings.DefaultSettings();
             CrowdCounterSettings trSettings = settings;
             Gardalor.Analysis.BasePerspectiveInitialiseSettings initialiseSettings = initialisation.bgNJV8U245m.EXfJVrFIFTu;
-            trSettings.PerspectiveSettings = (initialiseSettings != null ? G4EFVDJVMq4VsLsUOiIq.SyKmbeJjUMn1bn6s1pi4.xCVJjCkZ7ot(initialiseSettings) : null);
+            trSettings.PerspectiveSettings = (initialiseSettings != null ? Gardalor.Common.PerspectiveSettingsExtensions.ToPerspectiveSettings(initialiseSettings) : null);
 
             perspectiveMapper = new FPuwtrlniVJtOi8EbWOB.PerspectiveMapper(settings.PerspectiveSettings);
             // Zones are copied from the settings list, but the alert and visualisation code index
@@ -107,7 +107,7 @@ namespace CrowdCounterPlugins
                 }
                 // Merges one count array per enabled method into one count per zone; cntsList
                 // holds only enabled methods, so its length may be below countMethods.Count.
-                int[] cnts = RobustAverager.BJZZE9Ba6Ir(cntsList, detectionZones.Count);
+                int[] cnts = RobustAverager.Average(cntsList, detectionZones.Count);
                 int totalCnt = 0;
                 foreach (int cnt in cnts)
                 {

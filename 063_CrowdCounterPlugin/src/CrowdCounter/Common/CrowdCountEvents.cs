@@ -95,5 +95,6 @@ namespace CrowdCounter.Common
         Nothing,
         Crowd,
         Queue,
+        Precise,
     }
 }

@@ -1,0 +1,33 @@
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// A region the frame processor found, in grid cells: its box (left, top, right, bottom),
+    /// its size and its area (the cells it covers).
+    /// </summary>
+    public class monXKLJj3rFPgg4MY7tI
+    {
+        private readonly int _left, _top, _right, _bottom, _size, _area;
+
+        public monXKLJj3rFPgg4MY7tI(int left, int top, int right, int bottom, int size, int area)
+        {
+            _left = left;
+            _top = top;
+            _right = right;
+            _bottom = bottom;
+            _size = size;
+            _area = area;
+        }
+
+        public int hEkJjaVqDRt() => _left;
+
+        public int wRZJj9kQIR4() => _top;
+
+        public int XPWJjQeu46t() => _right;
+
+        public int V2KJjxt5rja() => _bottom;
+
+        public int xhCJjvjyLIY() => _size;
+
+        public int VCHJjeNiVtu() => _area;
+    }
+}

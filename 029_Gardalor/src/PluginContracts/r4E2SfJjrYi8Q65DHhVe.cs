@@ -1,0 +1,31 @@
+using System;
+using Gardalor.RealTimeFrameProviding;
+
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// How an analyst raises an event: the event, and whether it is an alarm.
+    /// </summary>
+    public delegate void AnalystEventHandler(RawEvent rawEvent, bool isAlarm = false);
+
+    /// <summary>
+    /// A video analyst (registered with host.StN54qb1Yxn): the server creates one per channel,
+    /// initialises it with the channel's settings, feeds it the channel's frames with the frame
+    /// processor's results, and takes the events it raises through HcFJjN9jIkZ.
+    /// </summary>
+    public abstract class r4E2SfJjrYi8Q65DHhVe : IDisposable
+    {
+        /// <summary>
+        /// Set by the host before the first frame; the analyst raises its events through it.
+        /// </summary>
+        public AnalystEventHandler HcFJjN9jIkZ;
+
+        public abstract void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation);
+
+        public abstract void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output);
+
+        public abstract OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output);
+
+        public abstract void Dispose();
+    }
+}
