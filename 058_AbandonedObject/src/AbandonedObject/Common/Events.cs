@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using Gardalor.RealTimeFrameProviding;
+using Gardalor.Common;
 using G4EFVDJVMq4VsLsUOiIq;
 using t9kiZkoDsmlwZSpCin08;
 
@@ -148,12 +149,12 @@ namespace AbandonedObject.Common
         /// </summary>
         /// <param name="converter">Конвертер</param>
         /// <returns>Описание события</returns>
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override TextCollection GetDescription(IToStringConverter converter)
         {
             if (!converter.TryConvertToVideoAnalystZoneNameWithPredifiendChannelId(ZoneId, out var zoneName))
                 zoneName = Fallbacks.TCfWqvhWD1F();
 
-            return new EventDescription($"{Strings.ZoneNames.Nryvp1kBxre()}: \"{zoneName}\"");
+            return new TextCollection($"{Strings.ZoneNames.Nryvp1kBxre()}: \"{zoneName}\"");
         }
     }
 
