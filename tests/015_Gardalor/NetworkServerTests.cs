@@ -1,0 +1,127 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Gardalor;
+using Gardalor.Network;
+using Gardalor.Network.WebSockets;
+using Gardalor.NetworkServer;
+using Xunit;
+
+namespace Tests.NetworkServer
+{
+    [WebSocketRoute("/echo")]
+    class EchoController : WebSocketController
+    {
+        protected override async Task RunAsync(IWebSocketConnection connection)
+        {
+            var buffer = new byte[256];
+            var received = await connection.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+            var text = Encoding.UTF8.GetString(buffer, 0, received.Count);
+            var answer = Encoding.UTF8.GetBytes((Context.IsAuthorized() ? "ok:" : "no:") + text);
+            await connection.SendTextAsync(new ArraySegment<byte>(answer), true, CancellationToken.None);
+            await connection.CloseAsync(WebSocketCloseStatus.NormalClosure, "done", CancellationToken.None);
+        }
+    }
+
+    class Resolver : IWebApiDependencyResolver, IWebSocketControllerResolver
+    {
+        public IEnumerable<Type> GetImplementations(Type serviceType) => new[] { typeof(EchoController) };
+        public object GetWebSocketControllerType(Type controllerType) => Activator.CreateInstance(controllerType);
+    }
+
+    class Ports : IPortRegistry
+    {
+        public int Client, WebApi;
+        public void SetPortClient(int port) => Client = port;
+        public void SetPortKestrelWebApiServer(int port) => WebApi = port;
+        public bool CheckConnection(IReadOnlyDictionary<string, string> parameters) =>
+            parameters.TryGetValue("token", out var t) && t == "secret";
+    }
+
+    class Factory : IRequestProcessorsFactory { }
+
+    public class NetworkServerTests
+    {
+        [Fact]
+        public async Task Start_OpensTcpServerAndWebApi_ControllerAnswersOnItsRoute()
+        {
+            var ports = new Ports();
+            var service = new NetworkServerService(null, new Resolver(), ports, null);
+            Assert.Throws<GardalorException>(() => service.Start(new ServerStartOptions(Guid.NewGuid())));
+
+            service.SetRequestProcessorsFactory(new Factory());
+            service.Start(new ServerStartOptions(Guid.NewGuid()));
+            try
+            {
+                Assert.InRange(ports.Client, 8100, 8999);
+                Assert.InRange(ports.WebApi, 8100, 8999);
+                Assert.NotEqual(ports.Client, ports.WebApi);
+
+                using (var client = new ClientWebSocket())
+                {
+                    await client.ConnectAsync(new Uri($"ws://127.0.0.1:{ports.WebApi}/webapi/echo?token=secret"), CancellationToken.None);
+                    await client.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes("hi")), WebSocketMessageType.Text, true, CancellationToken.None);
+                    var buffer = new byte[256];
+                    var result = await client.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
+                    Assert.Equal("ok:hi", Encoding.UTF8.GetString(buffer, 0, result.Count));
+                }
+
+                using (var tcp = new System.Net.Sockets.TcpClient("127.0.0.1", ports.WebApi))
+                {
+                    var stream = tcp.GetStream();
+                    var request = Encoding.ASCII.GetBytes("GET /webapi/echo HTTP/1.1\r\nHost: localhost\r\nConnection: close\r\n\r\n");
+                    await stream.WriteAsync(request, 0, request.Length);
+                    var reply = await new System.IO.StreamReader(stream).ReadToEndAsync();
+                    Assert.StartsWith("HTTP/1.1 400", reply);
+                    Assert.Contains("Websocket request is not valid", reply);
+                }
+            }
+            finally
+            {
+                service.Stop();
+            }
+        }
+
+        class RecordingSocket : WebSocket
+        {
+            private int _inside;
+            public int MaxInside;
+            public readonly List<string> Sent = new List<string>();
+
+            public override async Task SendAsync(ArraySegment<byte> buffer, WebSocketMessageType messageType, bool endOfMessage, CancellationToken cancellationToken)
+            {
+                MaxInside = Math.Max(MaxInside, Interlocked.Increment(ref _inside));
+                await Task.Delay(20);
+                lock (Sent) Sent.Add(Encoding.UTF8.GetString(buffer.Array, buffer.Offset, buffer.Count));
+                Interlocked.Decrement(ref _inside);
+            }
+
+            public override WebSocketCloseStatus? CloseStatus => null;
+            public override string CloseStatusDescription => null;
+            public override WebSocketState State => WebSocketState.Open;
+            public override string SubProtocol => null;
+            public override void Abort() { }
+            public override Task CloseAsync(WebSocketCloseStatus closeStatus, string statusDescription, CancellationToken cancellationToken) => Task.CompletedTask;
+            public override Task CloseOutputAsync(WebSocketCloseStatus closeStatus, string statusDescription, CancellationToken cancellationToken) => Task.CompletedTask;
+            public override void Dispose() { }
+            public override Task<WebSocketReceiveResult> ReceiveAsync(ArraySegment<byte> buffer, CancellationToken cancellationToken) => throw new NotSupportedException();
+        }
+
+        [Fact]
+        public async Task ConcurrentSends_GoOutOneAtATimeInOrder()
+        {
+            var socket = new RecordingSocket();
+            var connection = new WebSocketConnection(socket);
+            var sends = Enumerable.Range(0, 5)
+                .Select(i => connection.SendTextAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes("m" + i)), true, CancellationToken.None))
+                .ToArray();
+            await Task.WhenAll(sends);
+            Assert.Equal(1, socket.MaxInside);
+            Assert.Equal(new[] { "m0", "m1", "m2", "m3", "m4" }, socket.Sent);
+        }
+    }
+}
