@@ -9,6 +9,7 @@ using Gardalor.Rest.Exceptions;
 using Newtonsoft.Json;
 using QueueCounter.Common;
 using QueueCounter.Integration;
+using Tests.PluginLoading;
 using Xunit;
 
 namespace Tests.QueueCounter
@@ -26,13 +27,8 @@ namespace Tests.QueueCounter
         [Fact]
         public void ServerLoadsTheQueueCounterPluginWithItsEventTypes()
         {
-            var dir = Path.Combine(Path.GetTempPath(), "gardalor-queue-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "005_QueueCounter.dll"), Path.Combine(dir, "005_QueueCounter.dll"));
             var log = new List<string>();
-            var registry = new PluginRegistry(new PluginLocalization());
-
-            new PluginLoader(registry, log.Add).LoadFolder(dir);
+            var registry = PluginFolder.Load(log, "005_QueueCounter");
 
             Assert.Contains(log, l => l.StartsWith("Plug-in registered: Queue counter (b2cf10dc-70e2-49a8-a88e-4dada259e575, Brightline Systems Inc)"));
             Assert.Equal(new[] { "QueueCountEvent", "VisualizationEvent", "QueueCountAlertEvent", "ModuleNotInstalledEvent", "NnEngineNotInitializedEvent" },

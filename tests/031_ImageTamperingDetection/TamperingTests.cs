@@ -8,6 +8,7 @@ using Capture;
 using Gardalor.PluginHosting;
 using Gardalor.RealTimeFrameProviding;
 using Tampering.Common;
+using Tests.PluginLoading;
 using Xunit;
 
 namespace Tests.Tampering
@@ -24,13 +25,7 @@ namespace Tests.Tampering
 
         internal static PluginRegistry Load(List<string> log)
         {
-            var dir = Path.Combine(Path.GetTempPath(), "gardalor-tampering-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            foreach (var plugin in new[] { "059_Tampering", "031_ImageTamperingDetection" })
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, plugin + ".dll"), Path.Combine(dir, plugin + ".dll"));
-            var registry = new PluginRegistry(new PluginLocalization());
-            new PluginLoader(registry, log.Add).LoadFolder(dir);
-            return registry;
+            return PluginFolder.Load(log, "059_Tampering", "031_ImageTamperingDetection");
         }
 
         // Blocks of varied grey on a diagonal ramp; "turned" mirrors the view (the camera pointed elsewhere).

@@ -5,6 +5,7 @@ using App.Client.PluginLoading;
 using FaceDetector.Common;
 using FaceDetectorPlugins;
 using Gardalor.PluginHosting;
+using Tests.PluginLoading;
 using Xunit;
 
 namespace Tests.FaceDetector
@@ -16,13 +17,7 @@ namespace Tests.FaceDetector
         /// </summary>
         internal static PluginRegistry LoadPlugins(params string[] plugins)
         {
-            var dir = Path.Combine(Path.GetTempPath(), "gardalor-plugins-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            foreach (var plugin in plugins)
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, plugin + ".dll"), Path.Combine(dir, plugin + ".dll"));
-            var registry = new PluginRegistry(new PluginLocalization());
-            new PluginLoader(registry, m => { }).LoadFolder(PluginLoader.GetPluginsFolder(dir));
-            return registry;
+            return PluginFolder.Load(null, plugins);
         }
 
         [Fact]

@@ -11,6 +11,7 @@ using DetectionTrackingBaseAnalyst.Utils;
 using Gardalor.Common;
 using NeuralInference;
 using Tests.NeuralInference;
+using Tests.PluginLoading;
 using Xunit;
 using ScaleQuality = global::Gardalor.Services.ScaleQuality;
 
@@ -112,9 +113,7 @@ namespace Tests.DetectionTrackingBaseAnalyst
         [Fact]
         public void ServerLoaderRegistersTheAnalystOfThePlugin()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "gardalor-plugins-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "075_DetectionTrackingBaseAnalyst.dll"), Path.Combine(folder, "075_DetectionTrackingBaseAnalyst.dll"));
+            var folder = PluginFolder.Create("075_DetectionTrackingBaseAnalyst");
             var log = new List<string>();
             var registry = new PluginRegistry(null);
 
