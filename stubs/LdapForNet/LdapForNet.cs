@@ -183,8 +183,17 @@ namespace LdapForNet
 
 		public void Dispose()
 		{
-			if (connection.Connected)
+			if (!connection.Connected)
+				return;
+			try
+			{
 				connection.Disconnect();
+			}
+			catch (NullReferenceException)
+			{
+				// Mono's Novell client can race its own reader thread while shutting the socket down;
+				// the connection is closed either way.
+			}
 		}
 
 		private static DirectoryEntry ToEntry(LdapEntry ldapEntry)
