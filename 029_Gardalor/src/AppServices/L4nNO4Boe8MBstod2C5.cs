@@ -17,5 +17,13 @@ namespace AppServices
 		public virtual void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd context)
 		{
 		}
+
+		public virtual void RegisterClientProcs(ClientProcRegistrar registrar, hmxTE7Vzd6mMBPOFLPd context)
+		{
+		}
+
+		public virtual void RegisterDbClientProducts(DbClientProductRegistrar registrar, hmxTE7Vzd6mMBPOFLPd context)
+		{
+		}
 	}
 }

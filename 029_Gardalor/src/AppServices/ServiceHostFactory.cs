@@ -25,8 +25,11 @@ namespace AppServices
 			var context = new hmxTE7Vzd6mMBPOFLPd(arguments);
 			var provider = new ServiceProvider();
 			var requestProcessors = new RequestProcessorRegistry();
-			LoadModules(new TModule(), provider, requestProcessors, context);
+			var clientProcs = new ClientProcRegistrar();
+			var dbClientProducts = new DbClientProductRegistrar();
+			LoadModules(new TModule(), provider, requestProcessors, context, clientProcs, dbClientProducts);
 			host.Attach(provider, requestProcessors, context);
+			host.AttachClientRegistrars(clientProcs, dbClientProducts);
 			_current = host;
 			return host;
 		}
@@ -49,23 +52,28 @@ namespace AppServices
 		}
 
 		internal static void LoadModules(L4nNO4Boe8MBstod2C5 root, ServiceProvider provider,
-			RequestProcessorRegistry requestProcessors, hmxTE7Vzd6mMBPOFLPd context)
+			RequestProcessorRegistry requestProcessors, hmxTE7Vzd6mMBPOFLPd context,
+			ClientProcRegistrar clientProcs = null, DbClientProductRegistrar dbClientProducts = null)
 		{
 			var modules = new w2ZBIiBYEDikaJUGLvQ();
 			var services = new cOnbdTBlwhmpOD3QC0k(provider);
 			modules.MarkRegistered(root.GetType());
-			Load(root, modules, services, requestProcessors, context);
+			Load(root, modules, services, requestProcessors, context,
+				clientProcs ?? new ClientProcRegistrar(), dbClientProducts ?? new DbClientProductRegistrar());
 		}
 
 		private static void Load(L4nNO4Boe8MBstod2C5 module, w2ZBIiBYEDikaJUGLvQ modules, cOnbdTBlwhmpOD3QC0k services,
-			RequestProcessorRegistry requestProcessors, hmxTE7Vzd6mMBPOFLPd context)
+			RequestProcessorRegistry requestProcessors, hmxTE7Vzd6mMBPOFLPd context,
+			ClientProcRegistrar clientProcs, DbClientProductRegistrar dbClientProducts)
 		{
 			module.RegisterSubModules(modules, context);
 			List<L4nNO4Boe8MBstod2C5> subModules = modules.TakeAdded();
 			foreach (var subModule in subModules)
-				Load(subModule, modules, services, requestProcessors, context);
+				Load(subModule, modules, services, requestProcessors, context, clientProcs, dbClientProducts);
 			module.RegisterServices(services, context);
 			module.RegisterRequestProcessors(requestProcessors, context);
+			module.RegisterClientProcs(clientProcs, context);
+			module.RegisterDbClientProducts(dbClientProducts, context);
 		}
 	}
 }

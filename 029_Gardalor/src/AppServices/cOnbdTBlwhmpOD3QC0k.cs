@@ -33,5 +33,10 @@ namespace AppServices
 		{
 			_provider.AddType(typeof(TService), typeof(TImplementation));
 		}
+
+		public void AddSingleton<TService, TImplementation>() where TImplementation : TService
+		{
+			x065Mp1dD55<TService, TImplementation>();
+		}
 	}
 }

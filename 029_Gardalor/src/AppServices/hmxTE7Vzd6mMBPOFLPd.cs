@@ -18,5 +18,18 @@ namespace AppServices
 		{
 			return _arguments;
 		}
+
+		/// <summary>
+		/// True when the host runs as a cloud server: started with the -cloud switch.
+		/// </summary>
+		public bool IsCloudMode()
+		{
+			return _arguments.HasSwitch("cloud");
+		}
+
+		public bool c5h5M0sl8Fq()
+		{
+			return IsCloudMode();
+		}
 	}
 }

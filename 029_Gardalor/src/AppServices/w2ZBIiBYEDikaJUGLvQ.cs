@@ -21,6 +21,11 @@ namespace AppServices
 				_modules.Add(new T());
 		}
 
+		public void AddModule<T>() where T : L4nNO4Boe8MBstod2C5, new()
+		{
+			XgS5MVwNXHo<T>();
+		}
+
 		/// <summary>
 		/// Adds a sub-module instance built by the caller.
 		/// </summary>

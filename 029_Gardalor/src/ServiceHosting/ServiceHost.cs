@@ -19,6 +19,8 @@ namespace ServiceHosting
 		private ServiceProvider _provider;
 		private RequestProcessorRegistry _requestProcessors;
 		private hmxTE7Vzd6mMBPOFLPd _context;
+		private ClientProcRegistrar _clientProcs = new ClientProcRegistrar();
+		private DbClientProductRegistrar _dbClientProducts = new DbClientProductRegistrar();
 
 		private event EventHandler InterruptRequested;
 		private event EventHandler WorkingChanged;
@@ -77,6 +79,28 @@ namespace ServiceHosting
 					return new Dictionary<Guid, LoadedPlugin>();
 				return _provider.GetService<PluginRegistry>().Plugins;
 			}
+		}
+
+		/// <summary>
+		/// The assemblies whose client procedures the modules registered.
+		/// </summary>
+		public ClientProcRegistrar GetClientProcs()
+		{
+			return _clientProcs;
+		}
+
+		/// <summary>
+		/// The database client products the modules registered.
+		/// </summary>
+		public DbClientProductRegistrar GetDbClientProducts()
+		{
+			return _dbClientProducts;
+		}
+
+		internal void AttachClientRegistrars(ClientProcRegistrar clientProcs, DbClientProductRegistrar dbClientProducts)
+		{
+			_clientProcs = clientProcs;
+			_dbClientProducts = dbClientProducts;
 		}
 
 		internal void Attach(ServiceProvider provider, RequestProcessorRegistry requestProcessors, hmxTE7Vzd6mMBPOFLPd context)
