@@ -1,32 +1,31 @@
 using Lanviza.Settings.GeneralSettings;
 using FPuwtrlniVJtOi8EbWOB;
+using FtpFileSync;
 using System.Threading;
 using System.Threading.Tasks;
 
 namespace EventForwarding
 {
-    using hrjlpr5erxFUAtjfVvjY;
-
     /// <summary>
     /// Keys pollers by general settings, so channels with equal connection settings share one
     /// EventSource.
     /// </summary>
     internal class ConsumerManager
-        : ConsumerRegistry<EventSource, LanvizaGeneralSettings, EventSourceFactory>
+        : diNTjao37e074qFM69Dr<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>
     {
 
     }
 
     internal class EventSourceFactory
-        : EventSourceFactoryBase<EventSource, LanvizaGeneralSettings>
+        : XgDhKJo3hcv8Q4F4YIBM<EventReceiver, LanvizaGeneralSettings>
     {
         /// <summary>
         /// Completes synchronously; the cancellation token is not observed here.
         /// </summary>
-        public Task<EventSource> CreateEventSource(LanvizaGeneralSettings settings, CancellationToken cancellationToken)
+        public Task<EventReceiver> LoadAsync(LanvizaGeneralSettings settings, CancellationToken cancellationToken)
         {
-            var options = new EventSourceOptions(settings);
-            return Task.FromResult(new EventSource(settings.PollingPeriodMs, options));
+            var options = new FtpConnector(settings);
+            return Task.FromResult(new EventReceiver(settings.PollingPeriodMs, options));
         }
     }
 }

@@ -2,6 +2,8 @@ using Gardalor.Action_;
 using Gardalor.RealTimeFrameProviding;
 using Lanviza;
 using FPuwtrlniVJtOi8EbWOB;
+using FtpFileSync;
+using Gardalor.Common;
 using G4EFVDJVMq4VsLsUOiIq;
 using Lanviza.Settings.ChannelSpecificSettings;
 using Lanviza.Settings.GeneralSettings;
@@ -12,9 +14,7 @@ using System.Threading;
 
 namespace EventForwarding
 {
-    using hrjlpr5erxFUAtjfVvjY;
-
-	[PluginName("Plugins.Integration.Lanviza.PluginName")]
+	[udllnqJEwZ6KCTvLhuXh("Plugins.Integration.Lanviza.PluginName")]
 	[Guid("611D1426-E27A-41C4-A555-CD9427598F08")]
 	internal class LanvizaPlugin
 		: BFsp1SJEkBwEHxQCyGl7
@@ -58,9 +58,9 @@ namespace EventForwarding
 		#endregion
 	}
 
-	[PluginName("Plugins.Integration.Lanviza.PluginName")]
+	[udllnqJEwZ6KCTvLhuXh("Plugins.Integration.Lanviza.PluginName")]
 	[Guid("3C2C4E88-48C3-4B5C-A9F5-2FF8954AD928")]
-	[PluginMarker]
+	[FoFRbcJuY4LSEgsUkZLF]
 	internal class LanvizaEventProcessor
 		: EventProcessor
 	{
@@ -70,13 +70,13 @@ namespace EventForwarding
 		/// Async void: exceptions are caught below, since an escaping one could not be observed by
 		/// the caller.
 		/// </summary>
-		public async override void Initialize(PluginConfiguration settings)
+		public async override void Initialize(ContextPair settings)
 		{
 			// Both general and channel settings are required; without either the processor stays
 			// uninitialized and Dispose does nothing.
-			if (settings.gxUJVnKUniX == null || settings.h2RJVDOJYbT == null)
+			if (settings.First == null || settings.Second == null)
 			{
-				U0yJhs5ebp2VSRrGtQD3.ky75ey74k9K().JKJ57BlyxgT("An error occured while initialize Lanviza plugin. Empty configuration..");
+				FtpFileSync.LanvizaPlugin.GetLogger().JKJ57BlyxgT("An error occured while initialize Lanviza plugin. Empty configuration..");
 				return;
 			}
 
@@ -87,30 +87,30 @@ namespace EventForwarding
 			try
 			{
 				_cancellationTokenSource = new CancellationTokenSource();
-				var generalSettings = rFlkOD5idjeZXAmn42OL.DMR5iPdhdOO<LanvizaGeneralSettings>(settings.gxUJVnKUniX);
-				var channelSettings = rFlkOD5idjeZXAmn42OL.DMR5iPdhdOO<LanvizaChannelSpecificSettings>(settings.h2RJVDOJYbT).EventReceivingSettings;
+				var generalSettings = ConfigurationHelper.Resolve<LanvizaGeneralSettings>(settings.First);
+				var channelSettings = ConfigurationHelper.Resolve<LanvizaChannelSpecificSettings>(settings.Second).EventReceivingSettings;
 				// The relay must exist before subscribing, because OnEvent forwards to it
 				// unconditionally.
 				_consumer = new EventRelay(GenerateEvent, channelSettings);
 
 				// May return a poller already shared with other channels that have the same
 				// general settings.
-				_connector = await ConsumerRegistry<EventSource, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.Rhvo34lelNT(generalSettings, _cancellationTokenSource.Token);
-				_connector.IAF5iRrxwsK(OnEvent);
+				_connector = await diNTjao37e074qFM69Dr<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.Rhvo34lelNT(generalSettings, _cancellationTokenSource.Token);
+				_connector.AddEventReceived(OnEvent);
 
-				U0yJhs5ebp2VSRrGtQD3.ky75ey74k9K().VeK570Na9GU($"Lanviza event processor initialized. Current number of active consumers = {ConsumerRegistry<EventSource, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
+				FtpFileSync.LanvizaPlugin.GetLogger().VeK570Na9GU($"Lanviza event processor initialized. Current number of active consumers = {diNTjao37e074qFM69Dr<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
 			}
 			catch (OperationCanceledException e)
 			{
-				U0yJhs5ebp2VSRrGtQD3.ky75ey74k9K().Ntt57u78P7q(e, "Lanviza plugin was stopped while trying to initialize");
+				FtpFileSync.LanvizaPlugin.GetLogger().Ntt57u78P7q(e, "Lanviza plugin was stopped while trying to initialize");
 			}
 			catch (Exception e)
 			{
-				U0yJhs5ebp2VSRrGtQD3.ky75ey74k9K().f9y57Vlv7Ml(e, "An error occured while initializing Lanviza plugin");
+				FtpFileSync.LanvizaPlugin.GetLogger().f9y57Vlv7Ml(e, "An error occured while initializing Lanviza plugin");
 			}
 		}
 
-		public override PluginConfiguration SetSettings(PluginConfiguration rawSettings)
+		public override ContextPair SetSettings(ContextPair rawSettings)
 		{
 			// Always throws; settings are not applied through this processor.
 			throw new NotImplementedException("SetSettings moved to IEventProcessorConfigurator");
@@ -123,13 +123,13 @@ namespace EventForwarding
 
 			// Cancels an initialization that may still be awaiting the shared poller.
 			_cancellationTokenSource?.Cancel();
-			ConsumerRegistry<EventSource, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.fkPo3jQ5NH0();
+			diNTjao37e074qFM69Dr<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.fkPo3jQ5NH0();
 
 			// Null when initialization failed or was cancelled before the poller was obtained.
 			if (_connector != null)
-				_connector.FPT5i2YYLAP(OnEvent);
+				_connector.RemoveEventReceived(OnEvent);
 
-			U0yJhs5ebp2VSRrGtQD3.ky75ey74k9K().Ycx57EqdO0J($"Lanviza stopped event processor. Current number of active consumers = {ConsumerRegistry<EventSource, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
+			FtpFileSync.LanvizaPlugin.GetLogger().Ycx57EqdO0J($"Lanviza stopped event processor. Current number of active consumers = {diNTjao37e074qFM69Dr<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
 		}
 
 		#endregion
@@ -148,7 +148,7 @@ namespace EventForwarding
 
 		#region Variables
 
-		private EventSource _connector;
+		private EventReceiver _connector;
 
 		private bool _isInitialized = false;
 		private CancellationTokenSource _cancellationTokenSource;
@@ -168,7 +168,7 @@ namespace EventForwarding
 		public EventRelay(GenerateEventDelegate generateEvent, LanvizaEventReceivingSettings eventReceivingSettings)
 		{
 			_generateEvent = generateEvent;
-			TypeFiltering = new EventFilter(eventReceivingSettings);
+			TypeFiltering = new ObjectNameEventFilter(eventReceivingSettings);
 		}
 		
 		#endregion
@@ -177,8 +177,8 @@ namespace EventForwarding
 
 		public void HandleEvent(LanvizaEventDto dto)
 		{
-			// Events whose type is not enabled for this channel are dropped silently.
-			if (!TypeFiltering.YBT5i0dr2TK(dto))
+			// Events from objects not monitored on this channel are dropped silently.
+			if (!TypeFiltering.IsEventAccepted(dto))
 				return;
 
 			// Ids are converted to strings for the platform event.
@@ -197,7 +197,7 @@ namespace EventForwarding
 
 		#region Variables
 
-		private readonly EventFilter TypeFiltering; 
+		private readonly ObjectNameEventFilter TypeFiltering; 
 
 		#endregion
 	}

@@ -59,7 +59,9 @@ namespace Gardalor.RealTimeFrameProviding
     // Frequency the tracking zone event declares.
     OneTimeForPeriod,
     // Frequency the abandoned-object alert declares.
-    AlmostEveryFrame
+    AlmostEveryFrame,
+    // Frequency the Lanviza integration event declares.
+    OnceInFewSeconds
   }
 
   [Serializable]

@@ -3,6 +3,9 @@ using System.Runtime.InteropServices;
 using G4EFVDJVMq4VsLsUOiIq;
 using Lanviza;
 using Gardalor.RealTimeFrameProviding;
+using Logger = G4EFVDJVMq4VsLsUOiIq.G66krxJEfKt2cnMCrSS6;
+using PluginBase = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
+using PluginContext = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
 
 namespace FtpFileSync
 {

@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using Gardalor.RealTimeFrameProviding;
 using G4EFVDJVMq4VsLsUOiIq;
+using Gardalor.Common;
 
 namespace Lanviza
 {
@@ -43,7 +44,7 @@ namespace Lanviza
 
         // The description is the summary line, then a details line that is added only when at
         // least one of the text fields is non-empty.
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override TextCollection GetDescription(IToStringConverter converter)
         {
             var descriptionDesc = GetEventDescription();
             var eventDescription = GetEventDetailsString();
@@ -56,7 +57,7 @@ namespace Lanviza
                 fullDesc.AppendLine(eventDescription);
             }
 
-            return new EventDescription(fullDesc.ToString());
+            return new TextCollection(fullDesc.ToString());
         }
 
         private string GetEventDescription()

@@ -1,0 +1,31 @@
+using System;
+using AppServices;
+
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// The lines plug-ins write to their named log (host.Wlx54dQPvha().Nlg572n0Abe(name)); they go to the
+    /// server's log under that name.
+    /// </summary>
+    public static class PluginLogMethods
+    {
+        // Information.
+        public static void VeK570Na9GU(this G66krxJEfKt2cnMCrSS6 log, string message) => Logger.GetLogger(log.Name).Info(message);
+
+        // Detail: written only with the server's debug log on.
+        public static void Ycx57EqdO0J(this G66krxJEfKt2cnMCrSS6 log, string message)
+        {
+            if (Logger.DebugEnabled)
+                Logger.GetLogger(log.Name).Info(message);
+        }
+
+        // Error without an exception.
+        public static void JKJ57BlyxgT(this G66krxJEfKt2cnMCrSS6 log, string message) => Logger.GetLogger(log.Name).Error(message);
+
+        // Error with its exception.
+        public static void f9y57Vlv7Ml(this G66krxJEfKt2cnMCrSS6 log, Exception exception, string message) => Logger.GetLogger(log.Name).Error(exception, message);
+
+        // Warning with its exception.
+        public static void Ntt57u78P7q(this G66krxJEfKt2cnMCrSS6 log, Exception exception, string message) => Logger.GetLogger(log.Name).Warn(exception, message);
+    }
+}
