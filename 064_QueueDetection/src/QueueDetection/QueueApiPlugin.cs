@@ -1,11 +1,13 @@
 using System;
+using G4EFVDJVMq4VsLsUOiIq;
+using PluginHost;
 
 namespace QueueDetection
 {
 /// <summary>
 /// Plugin entry point; the host calls Initialize once to register the queues REST handler.
 /// </summary>
-internal class QueueApiPlugin : PluginHost.PluginBase
+internal class QueueApiPlugin : BFsp1SJEkBwEHxQCyGl7
 {
 	public Guid Id
 	{
@@ -22,7 +24,7 @@ internal class QueueApiPlugin : PluginHost.PluginBase
 	/// <summary>
 	/// The handler is built with the server context, so it must come from this call.
 	/// </summary>
-	public void Initialize(PluginHost.PluginContext placebo)
+	public void Initialize(wYpV9WJE9FfpD6VSlJtZ placebo)
 	{
 		QueueRouteHandler endpointProvider = new QueueRouteHandler(placebo.GetServerContext());
 		placebo.RegisterRequestHandler(endpointProvider);

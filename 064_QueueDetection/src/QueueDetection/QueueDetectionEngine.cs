@@ -6,8 +6,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Timers;
 
-using Log = AppServices.Log;
-
 namespace QueueDetection
 {
     internal sealed class QueueDetectionEngine

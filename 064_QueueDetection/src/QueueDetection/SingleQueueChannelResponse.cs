@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Gardalor.Rest.Exceptions;
 using QueueCounter.Server;
 using QueueCounter.Server.Rest.JsonObjects;

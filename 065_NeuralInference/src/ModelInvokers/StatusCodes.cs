@@ -12,6 +12,8 @@ namespace ModelInvokers
         Initialized = 2,
         InitializeFail = 4,
         GpuError = 8,
-        NotFound = 16
+        NotFound = 16,
+        Error = 32,
+        GpuActive = 64
     }
 }
