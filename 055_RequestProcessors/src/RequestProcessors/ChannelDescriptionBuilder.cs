@@ -1,4 +1,3 @@
-using ChannelBindings = ServerCore.ChannelBindings;
 namespace RequestProcessors
 {
     using System;

@@ -4,7 +4,6 @@ using Gardalor.Config;
 using Gardalor.ConfigProviding;
 using Gardalor.Rest.Exceptions;
 
-using SystemEditions = ServerCore.SystemEditions;
 namespace RequestProcessors
 {
     public class ConfigDescriptionHandler : RequestProcessors.RestHandlerBase
