@@ -71,7 +71,7 @@ namespace FireDetection
 			}
 
 			var rectList = GetRectListToProcess(frDescription.FrameDateTime);
-			var rectangles = m_fireDetectorLogic.Process(frDescription, rectList);
+			var rectangles = m_fireDetectorLogic.FilterRegions(frDescription, rectList);
 			// A region counts as new only if it intersects none of the regions returned for the
 			// previous frame.
 			foreach(var item in rectangles)

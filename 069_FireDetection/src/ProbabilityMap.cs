@@ -16,6 +16,8 @@ namespace FireDetection
 
 		public readonly double[] Values;
 
+		public double[] Data => Values;
+
 		public ProbabilityMap(int width, int height)
 		{
 			Width = width;

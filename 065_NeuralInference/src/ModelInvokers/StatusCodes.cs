@@ -14,6 +14,7 @@ namespace ModelInvokers
         GpuError = 8,
         NotFound = 16,
         Error = 32,
-        GpuActive = 64
+        GpuActive = 64,
+        ResponceExceptionRetried = 128
     }
 }
