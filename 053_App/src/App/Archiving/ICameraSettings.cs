@@ -13,110 +13,54 @@ public interface ICameraSettings
 	/// <summary>
 	/// Read only; there is no setter for the identity.
 	/// </summary>
-	[System.Runtime.CompilerServices.SpecialName]
-	IDeviceIdentity Identity();
+	IDeviceIdentity Identity { get; }
 
 	/// <summary>
 	/// Read only; PTZ values are changed through the returned object.
 	/// </summary>
-	[System.Runtime.CompilerServices.SpecialName]
-	IPtzSettings PtzState();
+	IPtzSettings PtzState { get; }
 
 	/// <summary>
 	/// Write only; the id is read back through Identity.
 	/// </summary>
-	[System.Runtime.CompilerServices.SpecialName]
-	void DeviceId(Guid value);
+	Guid DeviceId { set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	int ZoneId();
+	int ZoneId { get; set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	void ZoneId(int value);
+	bool IsFlipped { get; set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	bool IsFlipped();
+	bool IsMirrored { get; set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	void IsFlipped(bool value);
-
-	[System.Runtime.CompilerServices.SpecialName]
-	bool IsMirrored();
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void IsMirrored(bool value);
-
-	[System.Runtime.CompilerServices.SpecialName]
-	string Username();
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void Username(string value);
+	string Username { get; set; }
 
 	/// <summary>
 	/// Read only; this interface gives no way to set the password.
 	/// </summary>
-	[System.Runtime.CompilerServices.SpecialName]
-	string Password();
+	string Password { get; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	string Hostname();
+	string Hostname { get; set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	void Hostname(string value);
+	string Path { get; set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	string Path();
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void Path(string value);
-
-	[System.Runtime.CompilerServices.SpecialName]
-	OnvifSettings Onvif();
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void Onvif(OnvifSettings value);
+	OnvifSettings Onvif { get; set; }
 
 	/// <summary>
 	/// Null is allowed here as a separate state, apart from true and false.
 	/// </summary>
-	[System.Runtime.CompilerServices.SpecialName]
-	bool? IsAudioEnabled();
+	bool? IsAudioEnabled { get; set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	void IsAudioEnabled(bool? value);
+	bool? IsPtzEnabled { get; set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	bool? IsPtzEnabled();
+	bool? IsAnalyticsEnabled { get; set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	void IsPtzEnabled(bool? value);
+	bool? IsRecordingAllowed { get; set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	bool? IsAnalyticsEnabled();
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void IsAnalyticsEnabled(bool? value);
-
-	[System.Runtime.CompilerServices.SpecialName]
-	bool? IsRecordingAllowed();
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void IsRecordingAllowed(bool? value);
-
-	[System.Runtime.CompilerServices.SpecialName]
-	bool? TourEnabled();
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void TourEnabled(bool? value);
+	bool? TourEnabled { get; set; }
 
 	/// <summary>
 	/// Keyed by int; the key's meaning is set by whoever fills the map.
 	/// </summary>
-	[System.Runtime.CompilerServices.SpecialName]
-	Dictionary<int, ExternalNetworkPortInfo> PortInfos();
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void PortInfos(Dictionary<int, ExternalNetworkPortInfo> value);
+	Dictionary<int, ExternalNetworkPortInfo> PortInfos { get; set; }
 
 	/// <summary>
 	/// Values derived from the settings above.

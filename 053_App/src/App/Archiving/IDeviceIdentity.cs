@@ -9,17 +9,13 @@ namespace App.Archiving;
 /// </summary>
 public interface IDeviceIdentity
 {
-	[System.Runtime.CompilerServices.SpecialName]
-	Guid Id();
+	Guid Id { get; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	bool IsEnabled();
+	bool IsEnabled { get; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	Guid GroupId();
+	Guid GroupId { get; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	bool IsLocked();
+	bool IsLocked { get; }
 
 	/// <summary>
 	/// These two are plain methods, unlike the accessors above.

@@ -10,65 +10,29 @@ namespace App.Archiving;
 /// </summary>
 public interface IPtzSettings
 {
-	[System.Runtime.CompilerServices.SpecialName]
-	PanoramicMode PanoramicMode();
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void PanoramicMode(PanoramicMode value);
+	PanoramicMode PanoramicMode { get; set; }
 
 	/// <summary>
 	/// Null is a separate state for every bool? toggle in this interface.
 	/// </summary>
-	[System.Runtime.CompilerServices.SpecialName]
-	bool? AutoFocusEnabled();
+	bool? AutoFocusEnabled { get; set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	void AutoFocusEnabled(bool? value);
+	int ZoomLevel { get; set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	int ZoomLevel();
+	bool? AutoExposureEnabled { get; set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	void ZoomLevel(int value);
+	bool? AutoWhiteBalanceEnabled { get; set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	bool? AutoExposureEnabled();
+	WasherParameters WasherSettings { get; set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	void AutoExposureEnabled(bool? value);
-
-	[System.Runtime.CompilerServices.SpecialName]
-	bool? AutoWhiteBalanceEnabled();
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void AutoWhiteBalanceEnabled(bool? value);
-
-	[System.Runtime.CompilerServices.SpecialName]
-	WasherParameters WasherSettings();
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void WasherSettings(WasherParameters value);
-
-	[System.Runtime.CompilerServices.SpecialName]
-	bool? WiperEnabled();
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void WiperEnabled(bool? value);
+	bool? WiperEnabled { get; set; }
 
 	/// <summary>
 	/// Replaces the whole tour list; the returned list may be the live one.
 	/// </summary>
-	[System.Runtime.CompilerServices.SpecialName]
-	List<PtzTour> Tours();
+	List<PtzTour> Tours { get; set; }
 
-	[System.Runtime.CompilerServices.SpecialName]
-	void Tours(List<PtzTour> value);
-
-	[System.Runtime.CompilerServices.SpecialName]
-	bool? TourEnabled();
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void TourEnabled(bool? value);
+	bool? TourEnabled { get; set; }
 
 	/// <summary>
 	/// These values are read only and have no setters.
@@ -86,11 +50,7 @@ public interface IPtzSettings
 	/// <summary>
 	/// Built-in analytics settings are reached from here too, apart from camera settings.
 	/// </summary>
-	[System.Runtime.CompilerServices.SpecialName]
-	CameraBuiltInAnalystSettingsHolder AnalystSettings();
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void AnalystSettings(CameraBuiltInAnalystSettingsHolder value);
+	CameraBuiltInAnalystSettingsHolder AnalystSettings { get; set; }
 
 	int ChannelCount();
 }

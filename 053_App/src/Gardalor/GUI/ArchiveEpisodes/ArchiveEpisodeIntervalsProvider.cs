@@ -99,8 +99,8 @@ namespace Gardalor.GUI.ArchiveEpisodes
 
             foreach (var archiveEpisodeFragment in archiveEpisodeFragments)
             {
-                var startFramelLink = new FrameLink(srcId, archiveEpisodeFragment.FromTimeUtc);
-                var endFrameLink    = new FrameLink(srcId, archiveEpisodeFragment.ToTimeUtc);
+                var startFramelLink = new FrameLink(srcId, archiveEpisodeFragment.FromTimeUtc, null);
+                var endFrameLink    = new FrameLink(srcId, archiveEpisodeFragment.ToTimeUtc, null);
                 // Each call makes new fragment ids, so the same span fetched twice gives fragments
                 // that do not compare as equal by id.
                 var videoFragment   = new VideoFragment(Guid.NewGuid(), startFramelLink, endFrameLink);

@@ -1,0 +1,89 @@
+using Gardalor;
+using Gardalor.ClientServer;
+using Gardalor.Network;
+
+namespace AppServices
+{
+    /// <summary>
+    /// The operator client's login to its working server: the address it connected to, who logged
+    /// in, the index of the working server among that user's servers and the transport used.
+    /// </summary>
+    public class ClientSession
+    {
+        private readonly string _serverAddress;
+        private readonly AuthInfo _authInfo;
+        private readonly NetworkProtocol _networkProtocol;
+
+        public ClientSession(string serverAddress, AuthInfo authInfo, int workingServerIndex = 0, NetworkProtocol networkProtocol = NetworkProtocol.Tcp)
+        {
+            _serverAddress = serverAddress;
+            _authInfo = authInfo;
+            WorkingServerIndex = workingServerIndex;
+            _networkProtocol = networkProtocol;
+        }
+
+        public string UserLogin => _authInfo?.UserName;
+
+        public int WorkingServerIndex { get; }
+
+        public AuthInfo GetAuthInfo() => _authInfo;
+
+        public string GetServerAddress() => _serverAddress;
+
+        public NetworkProtocol GetNetworkProtocol() => _networkProtocol;
+    }
+
+    /// <summary>
+    /// The client's current login (none until <see cref="Start"/>), read by the services that talk to
+    /// the servers.
+    /// </summary>
+    public static class AppSession
+    {
+        private static volatile ClientSession _current;
+
+        public static void Start(ClientSession session)
+        {
+            _current = session;
+            AuthInfo.SetCurrent(session?.GetAuthInfo());
+        }
+
+        public static ClientSession GetCurrentSession() => _current;
+
+        public static ClientSession GetConnectionInfo() => _current;
+
+        public static NetworkProtocol GetNetworkProtocol() => _current?.GetNetworkProtocol() ?? NetworkProtocol.Tcp;
+
+        public static ConfigRequestContext GetConfigRequestContext() => new ConfigRequestContext(_current);
+    }
+
+    /// <summary>Who asks for the config, and from which server address.</summary>
+    public class ConfigRequestContext
+    {
+        private readonly ClientSession _session;
+
+        public ConfigRequestContext(ClientSession session)
+        {
+            _session = session;
+        }
+
+        public string GetServerCloudIp() => _session?.GetServerAddress();
+
+        public string GetUserName() => _session?.UserLogin;
+    }
+}
+
+namespace Gardalor.ServerWeb.Interfaces.Auth
+{
+    using AppServices;
+
+    /// <summary>
+    /// The user authentication service of the client: the current session and the context of the
+    /// last successful login (both the session <see cref="AppSession"/> holds).
+    /// </summary>
+    public class ArchiveServices
+    {
+        public ClientSession CurrentSession() => AppSession.GetCurrentSession();
+
+        public ClientSession GetLastLoginSuccessLoginContext() => AppSession.GetCurrentSession();
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+
+namespace AppServices
+{
+    /// <summary>
+    /// The client's error log: named logs and the default one ("Application"), errors, warnings
+    /// and information written through the host's logs.
+    /// </summary>
+    public static class ErrorLogger
+    {
+        public static DeviceTypes.Logger GetLogger(string name) => new DeviceTypes.Logger(name);
+
+        public static DeviceTypes.Logger GetDefaultLogger() => new DeviceTypes.Logger(Logger_MainName);
+
+        private const string Logger_MainName = AppServices.Logger.MainLoggerName;
+
+        public static void LogError(Exception exception, string message) => GetDefaultLogger().Error(exception, message);
+
+        public static void ShowWarning(Exception exception, string message) => GetDefaultLogger().Warn(exception, message);
+
+        public static void LogInformation(string message) => GetDefaultLogger().Info(message);
+
+        public static void ErrorInOperation(Exception exception, string message) => GetDefaultLogger().Error(exception, message);
+    }
+}

@@ -1,0 +1,124 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading.Tasks;
+using Gardalor;
+using Gardalor.ClientServer;
+
+namespace AppServices
+{
+    /// <summary>
+    /// Sends one HTTP request to a server: to its local URL, and to its external URL when the
+    /// local one cannot be reached. Credentials go as Basic authorisation; with proxy info the
+    /// request goes to the proxy server's URLs with the same path.
+    /// </summary>
+    public class HttpRequestSender
+    {
+        private static readonly HttpClient Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+
+        private AuthInfo _authInfo;
+        private ServerUrls _proxyServerUrls;
+
+        public HttpRequestSender WithAuthInfo(AuthInfo authInfo)
+        {
+            _authInfo = authInfo;
+            return this;
+        }
+
+        public HttpRequestSender WithProxyInfo(ServerUrls proxyServerUrls)
+        {
+            _proxyServerUrls = proxyServerUrls;
+            return this;
+        }
+
+        public Task<HttpResponseMessage> GetRequest(ServerUrls serverUrls) => Send(HttpMethod.Get, serverUrls, null);
+
+        public Task<HttpResponseMessage> PostRequest(ServerUrls serverUrls, HttpContent content) => Send(HttpMethod.Post, serverUrls, content);
+
+        public Task<HttpResponseMessage> PutRequest(ServerUrls serverUrls, HttpContent content) => Send(HttpMethod.Put, serverUrls, content);
+
+        public Task<HttpResponseMessage> DeleteRequest(ServerUrls serverUrls, HttpContent content) => Send(HttpMethod.Delete, serverUrls, content);
+
+        private async Task<HttpResponseMessage> Send(HttpMethod method, ServerUrls serverUrls, HttpContent content)
+        {
+            HttpRequestException lastError = null;
+            foreach (string url in GetUrls(serverUrls))
+            {
+                var request = new HttpRequestMessage(method, url) { Content = content };
+                if (_authInfo != null)
+                {
+                    string credentials = Convert.ToBase64String(Encoding.UTF8.GetBytes(_authInfo.UserName + ":" + _authInfo.Password));
+                    request.Headers.Authorization = new AuthenticationHeaderValue("Basic", credentials);
+                }
+                try
+                {
+                    return await Client.SendAsync(request).ConfigureAwait(false);
+                }
+                catch (HttpRequestException e)
+                {
+                    lastError = e;
+                }
+            }
+            throw lastError ?? new HttpRequestException("The server has no URL.");
+        }
+
+        private IEnumerable<string> GetUrls(ServerUrls serverUrls)
+        {
+            foreach (string url in new[] { serverUrls.LocalUrl, serverUrls.ExternalUrl })
+            {
+                if (string.IsNullOrEmpty(url))
+                    continue;
+                yield return _proxyServerUrls == null ? url : ToProxyUrl(url);
+            }
+        }
+
+        private string ToProxyUrl(string url)
+        {
+            var target = new Uri(url);
+            string proxyBase = string.IsNullOrEmpty(_proxyServerUrls.LocalUrl) ? _proxyServerUrls.ExternalUrl : _proxyServerUrls.LocalUrl;
+            return proxyBase.TrimEnd('/') + target.PathAndQuery;
+        }
+    }
+
+    /// <summary>
+    /// The client's connection settings: whether the servers are reached through a proxy server,
+    /// and that proxy's URLs per destination server.
+    /// </summary>
+    public static class ArchiveConnection
+    {
+        private static readonly Dictionary<Guid, ServerUrls> ProxyServerUrls = new Dictionary<Guid, ServerUrls>();
+
+        public static void SetProxyServerUrls(Guid serverId, ServerUrls proxyServerUrls)
+        {
+            lock (ProxyServerUrls)
+            {
+                if (proxyServerUrls == null)
+                    ProxyServerUrls.Remove(serverId);
+                else
+                    ProxyServerUrls[serverId] = proxyServerUrls;
+            }
+        }
+
+        public static bool IsUsedProxyForConnection()
+        {
+            lock (ProxyServerUrls)
+                return ProxyServerUrls.Count > 0;
+        }
+
+        public static ServerUrls GetProxyServerUrls(Guid serverId)
+        {
+            lock (ProxyServerUrls)
+                return ProxyServerUrls.TryGetValue(serverId, out var urls) ? urls : null;
+        }
+    }
+
+    /// <summary>The client's JSON form of its data objects (Newtonsoft.Json).</summary>
+    public static class JsonSerializer
+    {
+        public static string SerializeObject(object value) => Newtonsoft.Json.JsonConvert.SerializeObject(value);
+
+        public static T DeserializeObject<T>(string json) => Newtonsoft.Json.JsonConvert.DeserializeObject<T>(json);
+    }
+}
