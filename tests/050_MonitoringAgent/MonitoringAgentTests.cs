@@ -1,13 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Gardalor.ClientServer;
+using Gardalor.ClientServer.RemoteClientControl;
 using Gardalor.Config;
 using Gardalor.ConfigProviding;
 using Gardalor.Monitoring;
@@ -75,59 +75,98 @@ namespace Tests.MonitoringAgentJobs
             return condition();
         }
 
+        private class ServerCore : AppServices.IServerCore
+        {
+            public object SettingsLock { get; } = new object();
+            public object MulticastServer => null;
+            public global::Gardalor.ServerStates ServerState => global::Gardalor.ServerStates.Ok;
+            public ServerStateSaveable GetSaveableState(global::Gardalor.ServerStateAccess access) { return null; }
+            public void ResetState() { }
+        }
+
+        private class Reserving : IServerReserving
+        {
+            public void UpdateServerUnavailableStatus(Guid serverId, dynamic needFinishReservation) { }
+            public bool IsReservedModeActived => false;
+        }
+
+        private class Licence : ILicenseParametersReader
+        {
+            public LicParams LicenseParameters { get; set; }
+            public LicenseInformation LicenseInformation => null;
+        }
+
+        private class ConfigWriter : EventUtilities.ISingleServerConfigWriter
+        {
+            public Guid GetServerId() { return ServerId; }
+            public void SaveConfig(SingleServerConfig config) { }
+            public void UpdateSingleServerConfigStorageServerUrl(SingleServerConfig config) { }
+        }
+
+        private class Platform : AppEnvironment.IPlatformSettingsProvider
+        {
+            public AppEnvironment.ServerConfigurationInfo GetCurrentServerConfig() { return new AppEnvironment.ServerConfigurationInfo(); }
+        }
+
         [Fact]
-        public void PollerReadsServerInfoFromServerAndClearsItWhenServerIsGone()
+        public void PollerReadsServerInfoFromTheServersOwnProcessorAndClearsItWhenRefused()
         {
             var port = FreePort();
-            var json = "{\"ServerVersion\":\"3.1\",\"ServerState\":\"Working\",\"Threads\":40}";
-            string body;
-            using (var buffer = new MemoryStream())
-            {
-                using (var gzip = new GZipStream(buffer, CompressionMode.Compress, true))
-                {
-                    var bytes = Encoding.UTF8.GetBytes(json);
-                    gzip.Write(bytes, 0, bytes.Length);
-                }
-                body = Convert.ToBase64String(buffer.ToArray());
-            }
+            // The agent and the server read the same stored server config, as on one machine.
+            var path = Path.Combine(Path.GetTempPath(), "agent050-" + Guid.NewGuid() + ".xml");
+            SingleServerConfigReader.Save(new SingleServerConfig { Config = Config(port) }, path);
+            var reader = new SingleServerConfigReader(path);
+            var licence = new Licence { LicenseParameters = new LicParams() };
+            var host = new global::AnalystConfiguration.ConfigServiceContainer(reader, new ConfigWriter(),
+                new global::AnalystConfiguration.StorageManager(reader), new AppEnvironment.AppSettings(licence), new Platform());
 
+            // The server's HTTP side for this one request name: 010's serverinfo processor answers it.
             var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/serverinfo/");
             listener.Start();
             var serving = new Thread(() =>
             {
                 try
                 {
-                    var context = listener.GetContext();
-                    var reply = Encoding.ASCII.GetBytes(context.Request.Url.AbsolutePath == "/serverinfo" ? body : "");
-                    context.Response.OutputStream.Write(reply, 0, reply.Length);
-                    context.Response.Close();
+                    while (true)
+                    {
+                        var context = listener.GetContext();
+                        var response = new AppEnvironment.RawHttpResponse();
+                        var processor = new global::AnalystConfiguration.ServerInfoRequestProcessor(host, reader, new ServerCore(),
+                            new Reserving(), new AppEnvironment.ClientRequestContext(), null);
+                        processor.Attach(new AppEnvironment.RawHttpRequest(context.Request.HttpMethod, context.Request.Url), response, null, null);
+                        processor.ProcessRequest();
+                        context.Response.StatusCode = (int)response.StatusCode;
+                        var body = ((MemoryStream)response.OutputStream).ToArray();
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
                 }
                 catch (Exception) { }
             });
             serving.Start();
 
-            // The agent reads the server's port from the server's stored config, as in the program.
-            var path = Path.Combine(Path.GetTempPath(), "agent050-" + Guid.NewGuid() + ".xml");
-            SingleServerConfigReader.Save(new SingleServerConfig { Config = Config(port) }, path);
             var state = new MonitoringState();
-            var poller = new ServerInfoPoller(state, new CachedConfigReader(new SingleServerConfigReader(path)), new MonitoringOptions());
+            var poller = new ServerInfoPoller(state, new CachedConfigReader(reader), new MonitoringOptions());
             try
             {
                 poller.FetchServerInfo();
-                serving.Join(5000);
                 var info = state.BuildWorkstationInfo(ServerId, "Local", "").ServerInfo;
-                Assert.Equal("3.1", info.ServerVersion);
-                Assert.Equal("Working", info.ServerState);
-                Assert.Equal(40, info.Threads);
+                Assert.Equal("Ok", info.ServerState);
+                Assert.Equal("Unknown", info.ServerEdition);
+                Assert.True(info.Threads > 0 && info.RamMb > 0 && info.UptimeHours > 0);
+                // No licence could be read: the server reports the licence problem.
+                Assert.True(info.Problems.LicenseProblem);
 
-                listener.Stop();
+                // A licence that disables monitoring: 403, and the agent drops the last reply.
+                licence.LicenseParameters = new LicParams { IsMonitoringDisabled = true };
                 poller.FetchServerInfo();
                 Assert.Null(state.BuildWorkstationInfo(ServerId, "Local", "").ServerInfo);
             }
             finally
             {
                 listener.Close();
+                serving.Join(5000);
                 File.Delete(path);
             }
         }

@@ -10,7 +10,23 @@ namespace AppEnvironment
     public class CameraStatistics
     {
         // <gen>
-        public static dynamic GetStatistic(dynamic secChannel, dynamic channelInfo, IRtChannelsProvider _channelsProvider) { throw new NotImplementedException(); }
+        /// <summary>
+        /// One camera as monitoring sees it: connected while a live channel runs for it on this
+        /// server, recording while that channel writes the archive.
+        /// </summary>
+        public static CameraStatistic GetStatistic(Gardalor.Config.SecChannel secChannel, Dictionary<Guid, Gardalor.RealTimeFrameProviding.RealTimeCameraChannel> channelInfo, IRtChannelsProvider _channelsProvider)
+        {
+            Gardalor.RealTimeFrameProviding.RealTimeCameraChannel channel;
+            if (!channelInfo.TryGetValue(secChannel.Id, out channel) && _channelsProvider != null)
+                channel = _channelsProvider.GetRealTimeCameraChannel(secChannel.Id);
+            return new CameraStatistic
+            {
+                Id = secChannel.Id,
+                Name = secChannel.Name,
+                IsConnected = channel != null,
+                IsRecording = channel?.State != null && channel.State.ArchiveRec
+            };
+        }
         // </gen>
     }
 }

@@ -11,14 +11,29 @@ namespace AppEnvironment
     {
         // <gen>
         public static void s5gEFM0nFP(dynamic createChannelEvent) { throw new NotImplementedException(); }
-        public static RealTimeCameraChannel FindChannel(Guid id) { throw new NotImplementedException(); }
+        /// <summary>The live channels running on this server, by id; the server's channel core adds and removes them.</summary>
+        private static readonly Dictionary<Guid, RealTimeCameraChannel> LiveChannels = new Dictionary<Guid, RealTimeCameraChannel>();
+
+        public static void AddChannel(RealTimeCameraChannel channel) { lock (LiveChannels) LiveChannels[channel.ChannelId] = channel; }
+        public static void RemoveChannel(Guid id) { lock (LiveChannels) LiveChannels.Remove(id); }
+
+        public static RealTimeCameraChannel FindChannel(Guid id)
+        {
+            lock (LiveChannels)
+                return LiveChannels.TryGetValue(id, out var channel) ? channel : null;
+        }
         public static bool IsLocalChannel(dynamic getChannelId) { throw new NotImplementedException(); }
         public static bool IF3EEo43iI(Guid channelId) { throw new NotImplementedException(); }
         public static Guid GetServerId() { throw new NotImplementedException(); }
         public static void Publish(CoreEvent coreEvent) { throw new NotImplementedException(); }
         public static MobilePushConfig GetMobilePushConfig() { throw new NotImplementedException(); }
         public static Guid GetCurrentAppGuid() { throw new NotImplementedException(); }
-        public static dynamic GetChannelInfo() { throw new NotImplementedException(); }
+        /// <summary>A copy of the live channels of this server, by id.</summary>
+        public static Dictionary<Guid, RealTimeCameraChannel> GetChannelInfo()
+        {
+            lock (LiveChannels)
+                return new Dictionary<Guid, RealTimeCameraChannel>(LiveChannels);
+        }
         // </gen>
     }
 }

@@ -7,6 +7,8 @@ namespace Gardalor.Config
     {
         // <gen>
         void UpdateServerUnavailableStatus(System.Guid serverId, dynamic needFinishReservation);
+        /// <summary>True while this server works as the reserve of a failed server.</summary>
+        bool IsReservedModeActived { get; }
         // </gen>
     }
 }

@@ -6,6 +6,8 @@ namespace AppEnvironment
    public enum ServerProblems
     {
         // <gen>
+        /// <summary>No problem (the server works).</summary>
+        None,
         NoAnalyticsLicense,
         LicenseIsExpired,
         LicenseInstalledForAnotherMotherboard,
