@@ -9,7 +9,7 @@ namespace AppEnvironment
     public class ProcessorRegistry
     {
         // <gen>
-        public static IEnumerable<RequestProcessor<InfoChannelRequest>> GetActiveChannelRequestWorkers() { throw new NotImplementedException(); }
+        public static IEnumerable<KeyValuePair<Guid, Gardalor.Scenario.Value>> GetActiveChannelRequestWorkers() { throw new NotImplementedException(); }
         public static Dictionary<Guid, ClientSession> GetAllSessions()
         {
             lock (Sessions)

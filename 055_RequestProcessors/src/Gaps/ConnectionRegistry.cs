@@ -1,3 +1,4 @@
+using AppEnvironment;
 using Gardalor;
 using Gardalor.Config;
 using Gardalor.ClientServer;

@@ -133,13 +133,6 @@ namespace ServerCore
         ErrorOnSound
     }
 
-    public enum NetworkType
-    {
-        Local,
-        Public,
-        Internet
-    }
-
 }
 
 namespace Gardalor

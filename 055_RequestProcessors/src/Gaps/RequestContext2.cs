@@ -1,3 +1,4 @@
+using AppEnvironment;
 using System.Collections.Generic;
 using Gardalor.ClientServer;
 using Gardalor.NewArchive;

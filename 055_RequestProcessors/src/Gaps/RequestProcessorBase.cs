@@ -1,3 +1,4 @@
+using AppEnvironment;
 using Gardalor.ClientServer;
 using Gardalor.NewArchive;
 using Gardalor.PluginsLicensing;

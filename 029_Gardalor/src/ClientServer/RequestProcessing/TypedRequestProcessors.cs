@@ -1,4 +1,3 @@
-using Gardalor.Scenario;
 using System;
 using System.Threading;
 using AppEnvironment;
@@ -46,17 +45,13 @@ namespace Gardalor.ClientServer
             AuthInfo = authInfo;
         }
 
-        private static readonly System.Collections.Concurrent.ConcurrentDictionary<string, int> FailedLogins = new System.Collections.Concurrent.ConcurrentDictionary<string, int>();
+        /// <summary>The network the caller is on (local when unknown).</summary>
+        protected NetworkType NetworkType => ClientData?.NetworkType ?? NetworkType.Local;
 
-        /// <summary>
-        /// Slows down a caller that keeps sending wrong credentials: each failure of the same
-        /// user name waits 200 ms longer, up to 3 s.
-        /// </summary>
+        /// <summary>Called after a wrong login or password: slows the next attempt from the same client.</summary>
         protected void CheckAntiFloodWhenIncorrectLoginOrPassword()
         {
-            var key = AuthInfo?.UserName ?? string.Empty;
-            var failures = FailedLogins.AddOrUpdate(key, 1, (k, n) => n + 1);
-            Thread.Sleep(Math.Min(3000, 200 * failures));
+            ServerCore.AntiFlood.Register(ClientData?.ClientAddress);
         }
 
         /// <summary>Returns the reason to refuse the request, or null to run it.</summary>
@@ -83,9 +78,6 @@ namespace Gardalor.ClientServer
 
     public abstract class RequestProcessor<TRequest> : TypedRequestProcessor<TRequest>
     {
-        // <gen>
-        public Value Value { get; set; }
-        // </gen>
         protected abstract void ProcessRequestInternal(TRequest request);
 
         protected override void Run(TRequest request, Action<object> send)
@@ -101,8 +93,19 @@ namespace Gardalor.ClientServer
     {
         protected abstract TResult ProcessAndGetResult(TRequest request);
 
+        /// <summary>Whether the result may be large: the network layer then sends it in pieces.</summary>
+        protected virtual bool IsBigResult => false;
+
+        public bool SendsBigResult => IsBigResult;
+
+        /// <summary>Prepares the request before ProcessAndGetResult; a failure refuses it.</summary>
+        protected virtual void Initialize(TRequest request)
+        {
+        }
+
         protected override void Run(TRequest request, Action<object> send)
         {
+            Initialize(request);
             send(ProcessAndGetResult(request));
         }
     }

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Threading;
 
-using SerializationMarkers;
 
 namespace ColorTools
 {
