@@ -85,6 +85,9 @@ namespace DecodingServerHost
 
     class Program
     {
+        // The single-instance lock other processes see where named mutexes stay in one process (Mono).
+        private static NamedFileLock serverLock;
+
         static void Main()
         {
             if (!TryCreateServerMutex(out var serverMutex))
@@ -109,6 +112,11 @@ namespace DecodingServerHost
                 // Only the instance that creates the mutex owns it. If another instance already
                 // holds the name, createdNew is false and this process exits.
                 mutex = new Mutex(initiallyOwned: true, name: "DecodingServerAppMutex", out var createdNew);
+                if (createdNew && NamedFileLock.IsNeeded)
+                {
+                    serverLock = NamedFileLock.Hold("DecodingServerAppMutex", true);
+                    createdNew = serverLock != null;
+                }
                 if (createdNew)
                 {
                     // Mutex created, app open once

@@ -4,7 +4,8 @@ namespace Gardalor.Util
 {
 	/// <summary>
 	/// Tells whether a program is running by the named mutex it holds while it runs (the decoding
-	/// server, its clients and the embedded server mark themselves this way).
+	/// server, its clients and the embedded server mark themselves this way). Where named mutexes
+	/// stay inside one process (Mono), they also hold the NamedFileLock of that name, which is checked.
 	/// </summary>
 	public static class AppMutexChecker
 	{
@@ -12,7 +13,7 @@ namespace Gardalor.Util
 		{
 			Mutex mutex;
 			if (!Mutex.TryOpenExisting(mutexName, out mutex))
-				return false;
+				return NamedFileLock.IsNeeded && NamedFileLock.IsHeld(mutexName);
 			mutex.Dispose();
 			return true;
 		}

@@ -11,7 +11,7 @@ namespace FrameDecoding
     {
         public static AccessGuard CreateEmpty()
         {
-            return new AccessGuard(null);
+            return new AccessGuard((EventWaitHandle)null);
         }
 
         public void AddReference()
@@ -30,6 +30,7 @@ namespace FrameDecoding
         }
 
         private readonly EventWaitHandle _eventWaitHandle;
+        private readonly Gardalor.Util.NamedFileLock _fileLock;
         private readonly object _lock = new object();
         private bool _disposed = false;
         private int _pid;
@@ -37,6 +38,11 @@ namespace FrameDecoding
         public AccessGuard(EventWaitHandle eventWaitHandle)
         {
             _eventWaitHandle = eventWaitHandle;
+        }
+
+        public AccessGuard(Gardalor.Util.NamedFileLock fileLock)
+        {
+            _fileLock = fileLock;
         }
 
         public void Dispose()
@@ -53,6 +59,7 @@ namespace FrameDecoding
 
                 _disposed = true;
                 _eventWaitHandle?.Set();
+                _fileLock?.Release();
             }
         }
     }

@@ -27,6 +27,9 @@ namespace FrameDecoding
 
 		private Mutex _clientMutex;
 
+		// The client mark other processes see where named mutexes stay in one process (Mono).
+		private NamedFileLock _clientLock;
+
 		public DecodingServerHost(IPlatformServicesProvider platformServicesProvider, ChannelDescriptor videoRenderParams, IDecoderFactory decodersFactory, IChannelsConfigReader channelsConfigReader)
 		{
 			if (platformServicesProvider == null)
@@ -111,6 +114,7 @@ namespace FrameDecoding
 					if (TryOpenClientMutex(out Mutex mutex))
 					{
 						_clientMutex = mutex;
+						_clientLock = NamedFileLock.IsNeeded ? NamedFileLock.Hold("DecodingClientAppMutex", false) : null;
 						break;
 					}
 					await Task.Delay(5000, _cancellation.Token).ConfigureAwait(false);
@@ -152,6 +156,7 @@ namespace FrameDecoding
 			{
 				// Null when the mutex was never obtained before disposal.
 				_clientMutex?.Dispose();
+				_clientLock?.Dispose();
 			}
 			catch (Exception ex)
 			{

@@ -30,7 +30,7 @@ namespace FrameDecoding
 
             _decodedAsyncDistributor = decodedAsyncDistributor;
             _videoConvertor = new ResizingVideoConvertor(subscriberParams.PostDecodingParameters);
-            _frameWriter = new DecodedFrameWriter(Id, subscriberParams.PostDecodingParameters.DecodingBuffersCount, ChannelDefaults.FrameTimeout, _videoConvertor, sharedMemoryBuffersFactory);
+            _frameWriter = new DecodedFrameWriter(Id, subscriberParams.PostDecodingParameters.DecodingBuffersCount, ChannelDefaults.ShortTimeout, _videoConvertor, sharedMemoryBuffersFactory);
             // This is the writer's byte size per buffer, passed on as BufferCount.
             BufferCount = _frameWriter.BufferSize;
             _errorsLogger = errorsLogger;

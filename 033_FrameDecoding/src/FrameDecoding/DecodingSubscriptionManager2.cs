@@ -269,7 +269,7 @@ namespace FrameDecoding
         private static RawFrameWriter CreateFrameWriter(Guid writerId)
         {
             ISharedMemoryFactory factory = DecodingSubscriptionManager2.CreateSharedMemoryFactory();
-            return new RawFrameWriter(writerId, 262144, 5, ChannelDefaults.WriterTimeout, factory);
+            return new RawFrameWriter(writerId, 262144, 5, ChannelDefaults.ShortTimeout, factory);
         }
 
         private static DecodedFrameReader CreateFrameReader(Guid buffersId, int bufferSize, int poolSize)

@@ -16,6 +16,8 @@ namespace FrameDecoding
 		/// stops on cancellation.
 		/// </summary>
 		private Mutex embeddedMutex;
+		// The mark other processes see where named mutexes stay in one process (Mono).
+		private Gardalor.Util.NamedFileLock embeddedLock;
 		private readonly CancellationTokenSource cancellation = new CancellationTokenSource();
 
 		public EmbeddedDecodingServer()
@@ -32,6 +34,7 @@ namespace FrameDecoding
 			try
 			{
 				embeddedMutex?.Dispose();
+				embeddedLock?.Dispose();
 			}
 			catch(Exception e)
 			{
@@ -49,6 +52,7 @@ namespace FrameDecoding
 					if(TryOpenMutex(out mutex))
 					{
 						embeddedMutex = mutex;
+						embeddedLock = Gardalor.Util.NamedFileLock.IsNeeded ? Gardalor.Util.NamedFileLock.Hold("Global\\DecodingServerEmbeddedMutex", false) : null;
 						return;
 					}
 					// Retries every 5 s until the mutex opens or the object is disposed.

@@ -44,7 +44,7 @@ namespace FrameDecoding
 		/// Twice the default interval; if no decoded frame arrives for longer than this, the
 		/// connection is rebuilt.
 		/// </summary>
-		private readonly double framesReadingSpeedThreshold = ChannelDefaults.eaOosueWjde.TotalMilliseconds * 2;
+		private readonly double framesReadingSpeedThreshold = ChannelDefaults.ShortTimeout.TotalMilliseconds * 2;
 		private readonly Guid channelId;
 		private DecodingSubscriptionManager2 dispatcher;
 		private int mediaProvidingCount;

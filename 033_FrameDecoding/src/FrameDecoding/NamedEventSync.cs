@@ -1,19 +1,27 @@
 using Gardalor.Decoders.DecodingServer.Common.SharedMemory;
 using System;
 using System.Threading;
+using Gardalor.Util;
 
 namespace FrameDecoding
 {
     /// <summary>
     /// Cross-process lock built on a named event: signaled means free, and a Rent takes it by
-    /// resetting the event.
+    /// resetting the event. Where named events stay inside one process (Mono), the lock is a
+    /// NamedFileLock of the same name instead.
     /// </summary>
     class NamedEventSync : IFrameBufferPool, IDisposable
     {
         private readonly EventWaitHandle _eventWaitHandle;
+        private readonly NamedFileLock _fileLock;
 
         public NamedEventSync(string name, SharedMemoryFileMode fileMode)
         {
+            if (NamedFileLock.IsNeeded)
+            {
+                _fileLock = new NamedFileLock(name);
+                return;
+            }
             // Only the creating side starts the event as signaled; the other side opens the
             // existing one.
             _eventWaitHandle = fileMode == SharedMemoryFileMode.Create
@@ -26,6 +34,14 @@ namespace FrameDecoding
             bool r;
             try
             {
+                if (_fileLock != null)
+                {
+                    if (!_fileLock.TryAcquire(timeout))
+                    {
+                        throw new TimeoutException("Opening the synchronization object.");
+                    }
+                    return new AccessGuard(_fileLock);
+                }
                 r = _eventWaitHandle.WaitOne(timeout);
             }
             catch (ObjectDisposedException)
@@ -48,7 +64,8 @@ namespace FrameDecoding
 
         public void Dispose()
         {
-            _eventWaitHandle.Dispose();
+            _eventWaitHandle?.Dispose();
+            _fileLock?.Dispose();
         }
     }
 }

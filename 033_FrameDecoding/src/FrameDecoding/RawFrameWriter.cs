@@ -7,7 +7,7 @@ namespace FrameDecoding
 	/// Writes raw frames into the shared memory segment named after the writer id. The segment must
 	/// already exist, because it is opened with OpenExisting.
 	/// </summary>
-	class RawFrameWriter
+	partial class RawFrameWriter
 	{
 		private readonly int gzipThreshold;
 		private readonly RawFrameSerializer pool;
@@ -27,7 +27,7 @@ namespace FrameDecoding
 			this.gzipThreshold = gzipThreshold;
 			this.timeout = (int)timeout.TotalMilliseconds;
 			// The layout is built from a 16 MiB total and a 512 KiB block size.
-			var layout = Contracts.drRB4uHd0ZWvaLXWfEA.m1HHP7Tky3(16777216L, 524288);
+			var layout = MemoryLayoutFactory.Create(16777216L, 524288);
 			this.pool = new RawFrameSerializer(layout);
 			this.tuning = buffersFactory.OpenWriter($"RawFrames_{writerId:N}", SharedMemoryFileMode.OpenExisting, gzipThreshold, canWriteRememberer);
 		}

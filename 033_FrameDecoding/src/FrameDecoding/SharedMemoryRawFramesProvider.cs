@@ -43,7 +43,7 @@ namespace FrameDecoding
             _sourceId = sourceId;
             _bufferSize = bufferSize;
             _errorsLogger = errorsLogger;
-            _readTimeoutMs = (int)ChannelDefaults.FrameTimeout.TotalMilliseconds;
+            _readTimeoutMs = (int)ChannelDefaults.ShortTimeout.TotalMilliseconds;
 
             // The reader thread starts here, so every field it uses must be assigned before this
             // line.
