@@ -4,6 +4,8 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using System.IO;
+using System.Xml.Serialization;
 using FluentFTP;
 using FtpFileSync;
 using Gardalor.Common;
@@ -57,13 +59,19 @@ namespace Tests.Lanviza
                 var channel = new LanvizaChannelSpecificSettings();
                 channel.EventReceivingSettings.IsFilteringByObjects = true;
                 channel.EventReceivingSettings.DeviceNames.Add("DOOR 1");
-                processor.Initialize(new ContextPair { First = Ftp(), Second = channel });
+                // The channel settings as the server stores them: XML text.
+                var text = new StringWriter();
+                new XmlSerializer(typeof(LanvizaChannelSpecificSettings)).Serialize(text, channel);
+                processor.Initialize(new ContextPair { First = Ftp(), Second = text.ToString() });
 
                 Put(client, FileName(now.AddSeconds(2)), Json(16, now, "Gate 9", 4));
                 Put(client, FileName(now.AddSeconds(3)), Json(17, now, "Door 1", 4));
                 for (var i = 0; i < 100 && (events.Count == 0 || client.FileExists("/DATA/" + old)); i++)
                     Thread.Sleep(100);
                 processor.Dispose();
+                // Stopped: a later file is not forwarded.
+                Put(client, FileName(now.AddSeconds(4)), Json(18, now, "Door 1", 4));
+                Thread.Sleep(1000);
 
                 var raised = (LanvizaRawEvent)Assert.Single(events);
                 Assert.Equal(("17", "5", "Door 1", 4, "Forced open"), (raised.EventId, raised.ObjectId, raised.Name, raised.EventTypeCode, raised.Message));
