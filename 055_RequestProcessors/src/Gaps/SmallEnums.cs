@@ -20,17 +20,6 @@ namespace Gardalor.MobilePush
     }
 }
 
-namespace Gardalor.Config
-{
-    /// <summary>Where the server's SSL certificate comes from.</summary>
-    public enum CertificateType
-    {
-        None,
-        SelfSigned,
-        Imported
-    }
-}
-
 namespace ServerCore
 {
     /// <summary>What a watchdog request asks of the server's watchdog.</summary>

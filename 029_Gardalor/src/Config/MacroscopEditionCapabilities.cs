@@ -2,12 +2,6 @@ using System;
 using System.Collections.Generic;
 using Gardalor;
 using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 namespace ServerCore
 {
     /// <summary>

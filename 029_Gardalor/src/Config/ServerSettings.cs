@@ -1,19 +1,13 @@
-using Gardalor;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
 using System;
 using System.Collections.Generic;
+using ServerCore;
 
 namespace Gardalor.Config
 {
-    public class ServerSettings
+    /// <summary>The server's own settings (ports, drives, gateway, RTSP server, certificate, edition).</summary>
+    [Serializable]
+    public partial class ServerSettings
     {
-        public List<ArchiveDriveSettings> archiveDrivesList { get; set; } = new List<ArchiveDriveSettings>();
         public bool IsClientAutoUpdateEnabled { get; set; }
         public GatewaySettings GatewaySettings { get; set; }
         public bool IsDortevikIntegrationEnabled { get; set; }
