@@ -94,10 +94,10 @@ namespace ArchiveStorage
             {
                 try
                 {
-                    var memInfo = ArchiveCommon.ConfigHub.GetCurrent().GetMachine().GetSystemInfo().GetMemoryInfo();
+                    var memInfo = ArchiveCommon.ConfigHub.GetInstance().GetSystemInfo().GetPerformanceInfo();
                     // Uses one sixteenth of total physical memory in MB; for example, 16 GB gives
                     // 1024 MB.
-                    mediaQueueSizeForCurrentInstance = (int)(memInfo.TotalPhysicalMemory / 16 / 1024 / 1024);
+                    mediaQueueSizeForCurrentInstance = (int)(memInfo.PhysicalTotalBytes / 16 / 1024 / 1024);
                 }
                 catch (Exception)
                 {
@@ -131,10 +131,10 @@ namespace ArchiveStorage
                 {
                     try
                     {
-                        var info = ArchiveCommon.ConfigHub.GetCurrent().GetMachine().GetSystemInfo().GetMemoryInfo();
+                        var info = ArchiveCommon.ConfigHub.GetInstance().GetSystemInfo().GetPerformanceInfo();
                         // Despite the variable name, this is total physical memory, not free
                         // memory.
-                        long freePhysicalMemoryInBytes = info.TotalPhysicalMemory;
+                        long freePhysicalMemoryInBytes = info.PhysicalTotalBytes;
                         const long availableRamVolume32bit = 4L * 1024 * 1024 * 1024;
                         const long defaultArchiveQueueSize = 6000;
                         const long availableRamVolume64bitMax = 120L * 1024 * 1024 * 1024;

@@ -49,7 +49,7 @@ namespace ArchiveStorage
 				return false;
 			}
 
-			path = ArchiveTable.GetDatabasePath (driveConfig.ArchiveBaseDirectory, archiveId, instanceName);
+			path = ArchiveTable.GetFullFilePath (driveConfig.ArchiveBaseDirectory, archiveId, instanceName);
 
 			return true;
 		}

@@ -657,7 +657,7 @@ namespace ArchiveStorage
             // drives loaded.
             if (duplicateDriveNames.Count > 0)
             {
-                ArchiveTimeSourceProvider.AddEvent(CoreEvent.CreateSystemEvent(new DetectedProblemsWithFunctioningHddsEvent(duplicateDriveNames), SystemInitiatorHelper.CreateSystemInitiator(Gardalor.SystemInitiatorTypes.ArchiveModule), EventCategories.Error));
+                ArchiveTimeSourceProvider.PublishEvent(CoreEvent.CreateSystemEvent(new DetectedProblemsWithFunctioningHddsEvent(duplicateDriveNames), new Gardalor.RealTimeFrameProviding.SystemInitiator(Gardalor.SystemInitiatorTypes.ArchiveModule), EventCategories.Error));
             }
 
             // Archiving starts even if some drives, or all of them, failed to load. It receives

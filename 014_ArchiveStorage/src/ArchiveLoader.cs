@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Gardalor.NewArchive;
-using Common;
 using MacroscopSdk;
-using MacroscopSdk.Common.Services.Storage;
 
 namespace ArchiveStorage
 {

@@ -1,4 +1,3 @@
-using Common;
 using Gardalor.NewArchive;
 using System;
 using System.Collections.Generic;

@@ -74,7 +74,7 @@ namespace ArchiveStorage {
 		}
 
 		private void OnNewChannelEvent(object sender, Gardalor.RealTimeFrameProviding.NewChannelEventEventArgs e) {
-			if(ArchiveCommon.ConfigHub.Instance().EventDescriptions.TryGetValue(e.ChEvent.RawEvent.GetType().GUID, out var eventDescription) && eventDescription.SaveMode != Gardalor.RealTimeFrameProviding.EventSaveMode.DontSave) {
+			if(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions.TryGetValue(e.ChEvent.RawEvent.GetType().GUID, out var eventDescription) && eventDescription.SaveMode != Gardalor.RealTimeFrameProviding.EventSaveMode.None) {
 				_eventsQueue.Enqueue(new ArchiveCommon.EventQueueItem(e.ChEvent));
 			}
 		}
@@ -659,7 +659,7 @@ namespace ArchiveStorage {
 						LastActivityTick = Environment.TickCount;
 
 						if(ArchiveCommon.TimeHelper.CheckAndResetInterval(ref speedEventTick, 3600 * 1000)) {
-							ArchiveCommon.ArchiveTimeSourceProvider.PublishEvent(Gardalor.RealTimeFrameProviding.CoreEvent.CreateSystemEvent(new Gardalor.RealTimeFrameProviding.ArchiveWriteSpeedEvent(GetWriteSpeed() / 1024.0D / 1024.0D), ArchiveCommon.InitiatorFactory.Create(Gardalor.SystemInitiatorTypes.SystemInTheProgram), Gardalor.RealTimeFrameProviding.EventCategories.Info));
+							ArchiveCommon.ArchiveTimeSourceProvider.PublishEvent(Gardalor.RealTimeFrameProviding.CoreEvent.CreateSystemEvent(new Gardalor.RealTimeFrameProviding.ArchiveWriteSpeedEvent(GetWriteSpeed() / 1024.0D / 1024.0D), new Gardalor.RealTimeFrameProviding.SystemInitiator(Gardalor.SystemInitiatorTypes.SystemInTheProgram), Gardalor.RealTimeFrameProviding.EventCategories.Info));
 						}
 						// Drive configs are written asynchronously about every 30 s. The database
 						// error flag is read only after the first minute, to leave time for
@@ -838,7 +838,7 @@ namespace ArchiveStorage {
 		}
 		private void SaveEvent(ArchiveCommon.EventQueueItem item) {
 			var coreEvent = item.Event;
-			if(ArchiveCommon.ConfigHub.Instance().EventDescriptions.TryGetValue(coreEvent.RawEvent.GetType().GUID, out var configurationEventInfo) && configurationEventInfo.SaveMode != Gardalor.RealTimeFrameProviding.EventSaveMode.DontSave) {
+			if(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions.TryGetValue(coreEvent.RawEvent.GetType().GUID, out var configurationEventInfo) && configurationEventInfo.SaveMode != Gardalor.RealTimeFrameProviding.EventSaveMode.None) {
 				SlowOperationLogger durationLogger = new SlowOperationLogger(1500);
 				durationLogger.Start();
 				var eventRecord = ArchiveCommon.CoreEventFactory.TryConvertToArchiveDbData(coreEvent);

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Common;
 #pragma warning disable 1591
 
 namespace ArchiveStorage

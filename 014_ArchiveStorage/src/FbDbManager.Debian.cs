@@ -653,7 +653,7 @@ namespace ArchiveStorage
                 {
                     var cbEqqUi = new RawQueryOptions();
                     var recOne = EventRecordConverter.ToUnifiedLogEvents(
-                        ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EcptRs[typeof(UnifiedLogEvent).GUID]));
+                        ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(UnifiedLogEvent).GUID]));
 
                     if (EnsureTablePrepared(cmd, dbId, recOne) == false)
                     {
@@ -753,7 +753,7 @@ namespace ArchiveStorage
                         while (num > 0 && recOne.ReadNextRow(rec))
                         {
                             var obj = EventRecordConverter.ToRecordSet(recOne);
-                            var eve = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EcptRs[typeof(UnifiedLogEvent).GUID], obj, true);
+                            var eve = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(UnifiedLogEvent).GUID], obj, true);
                             events.Add(eve);
 
                             num--;
@@ -815,7 +815,7 @@ namespace ArchiveStorage
                 using (var cmd = new FbCommand("", con))
                 {
                     var table = EventRecordConverter.ToStoredEvents(
-                        ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EcptRs[opts.SelectedEventTypeId]),
+                        ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[opts.SelectedEventTypeId]),
                         opts.NeedOptionalFields);
                     if (EnsureTablePrepared(cmd, srcId, table) == false)
                     {
@@ -905,7 +905,7 @@ namespace ArchiveStorage
                         while (num > 0 && table.ReadNextRow(rec))
                         {
                             var obj = EventRecordConverter.ToRecordSet(table);
-                            CoreEvent coreEvent = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EcptRs[opts.SelectedEventTypeId], obj, opts.NeedOptionalFields);
+                            CoreEvent coreEvent = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[opts.SelectedEventTypeId], obj, opts.NeedOptionalFields);
                             eventList.Add(coreEvent);
                             num--;
                         }
@@ -1020,7 +1020,7 @@ namespace ArchiveStorage
                 {
                     var trackSearch = TrackSearchProvider.Create(false);
                     var createMDataTable = EventRecordConverter.ToStoredEvents(
-                        ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EcptRs[trackSearch.EventTypeId]), true);
+                        ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[trackSearch.EventTypeId]), true);
 
                     if (EnsureTablePrepared(cmd, srcId, createMDataTable) == false)
                     {
@@ -1054,7 +1054,7 @@ namespace ArchiveStorage
                         while (createMDataTable.ReadNextRow(dr))
                         {
                             var rec = EventRecordConverter.ToRecordSet(createMDataTable);
-                            CoreEvent aFrame = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EcptRs[trackSearch.EventTypeId],
+                            CoreEvent aFrame = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[trackSearch.EventTypeId],
                                                                                                    rec, true);
                             var mObj = (TrackElementEvent) aFrame.RawEvent;
                             // The stored X and Y are the rectangle centre, so this converts them
@@ -1120,7 +1120,7 @@ namespace ArchiveStorage
                     if (isBack)
                     {
                         recOne = EventRecordConverter.ToStoredEvents(
-                            ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EcptRs[typeof(MotionObjectEvent).GUID]), true);
+                            ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(MotionObjectEvent).GUID]), true);
                         if (EnsureTablePrepared(cmd, logicalDriveId, recOne) == false)
                         {
                             return 0;
@@ -1133,7 +1133,7 @@ namespace ArchiveStorage
                     else
                     {
                         recOne = EventRecordConverter.ToStoredEvents(
-                            ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EcptRs[typeof(FaceDetectedEvent).GUID]), true);
+                            ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(FaceDetectedEvent).GUID]), true);
                         if (EnsureTablePrepared(cmd, logicalDriveId, recOne) == false)
                         {
                             return 0;
@@ -1177,7 +1177,7 @@ namespace ArchiveStorage
                             var rec = EventRecordConverter.ToRecordSet(recOne);
                             if (isBack)
                             {
-                                CoreEvent aFrame = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EcptRs[typeof(FaceDetectedEvent).GUID], rec, true);
+                                CoreEvent aFrame = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(FaceDetectedEvent).GUID], rec, true);
                                 var mObj = (FaceDetectedEvent) aFrame.RawEvent;
                                 aLi = new FramePartLink(mObj.Id, aFrame.ChannelId, mObj.EventTime, null,
                                                         new Rect(new Point(mObj.L, mObj.T),
@@ -1186,7 +1186,7 @@ namespace ArchiveStorage
                             }
                             else
                             {
-                                CoreEvent aFrame = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EcptRs[typeof(MotionObjectEvent).GUID], rec, true);
+                                CoreEvent aFrame = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(MotionObjectEvent).GUID], rec, true);
                                 var mObj = (MotionObjectEvent) aFrame.RawEvent;
                                 aLi = new FramePartLink(mObj.Id, aFrame.ChannelId, mObj.EventTime, null,
                                                         new Rect(new Point(mObj.L, mObj.T),
@@ -1240,7 +1240,7 @@ namespace ArchiveStorage
                 {
                     var cbEqqUi = new RawQueryOptions();
                     ArchiveTable recOne = EventRecordConverter.ToStoredEvents(
-                        ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EcptRs[typeof(OldArchiveLinksEvent).GUID]), true);
+                        ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(OldArchiveLinksEvent).GUID]), true);
                     if (EnsureTablePrepared(cmd, logicalDriveId, recOne) == false)
                     {
                         return false;
@@ -1289,7 +1289,7 @@ namespace ArchiveStorage
                         if (recOne.ReadNextRow(reader))
                         {
                             var rec = EventRecordConverter.ToRecordSet(recOne);
-                            CoreEvent coreEvt = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EcptRs[typeof(OldArchiveLinksEvent).GUID], rec, true);
+                            CoreEvent coreEvt = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(OldArchiveLinksEvent).GUID], rec, true);
                             OldArchiveLinksEvent evt = coreEvt.RawEvent as OldArchiveLinksEvent;
 
                             if (evt == null)
@@ -1361,7 +1361,7 @@ namespace ArchiveStorage
                 {
                     var cbEqqUi = new RawQueryOptions();
                     ArchiveTable rec = EventRecordConverter.ToStoredEvents(
-                        ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EcptRs[typeof(OldArchiveLinksEvent).GUID]), true);
+                        ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(OldArchiveLinksEvent).GUID]), true);
                     // Unlike the other searches, this one does not run EnsurePlatesSchema.
                     if (EnsureTablePrepared(cmd, logicalDriveId, rec) == false)
                     {
@@ -1405,7 +1405,7 @@ namespace ArchiveStorage
                         while (rec.ReadNextRow(reader))
                         {
                             var record = EventRecordConverter.ToRecordSet(rec);
-                            CoreEvent coreEvt = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EcptRs[typeof(OldArchiveLinksEvent).GUID], record, true);
+                            CoreEvent coreEvt = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(OldArchiveLinksEvent).GUID], record, true);
                             OldArchiveLinksEvent evt = coreEvt.RawEvent as OldArchiveLinksEvent;
 
                             if (evt != null)
@@ -1465,7 +1465,7 @@ namespace ArchiveStorage
                 {
                     var cbEqqUi = new RawQueryOptions();
                     ArchiveTable rec = EventRecordConverter.ToStoredEvents(
-                        ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EcptRs[typeof(OldArchiveFragmentsEvent).GUID]), true);
+                        ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(OldArchiveFragmentsEvent).GUID]), true);
                     if (EnsureTablePrepared(cmd, logicalDriveId, rec) == false)
                     {
                         return 0;
@@ -1520,7 +1520,7 @@ namespace ArchiveStorage
                         while (rec.ReadNextRow(reader))
                         {
                             var record = EventRecordConverter.ToRecordSet(rec);
-                            CoreEvent core = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EcptRs[typeof(OldArchiveFragmentsEvent).GUID], record, true);
+                            CoreEvent core = ArchiveCommon.CoreEventFactory.MaterializeCoreEvent(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(OldArchiveFragmentsEvent).GUID], record, true);
                             OldArchiveFragmentsEvent evt = core.RawEvent as OldArchiveFragmentsEvent;
 
                             if (evt != null)

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Common;
 using MacroscopSdk;
-using MacroscopSdk.Common.Services.Storage;
 
 namespace ArchiveStorage
 {

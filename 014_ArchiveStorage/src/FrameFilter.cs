@@ -160,7 +160,7 @@ namespace ArchiveStorage
                 return result;
             }
 
-            ArchiveThinningSettings settings = secChannel.ArchiveThinningSettings;
+            ArchiveThinningSettings settings = secChannel.ArchiveThinningSettings as ArchiveThinningSettings;
 
             // Первый слой утончения это исходные кадры.
             var fullRange = new Point2D(secChannel.ArchiveMinDeepnessInDays, secChannel.ArchiveMinDeepnessInDays);
@@ -189,7 +189,7 @@ namespace ArchiveStorage
 
         private static bool IsRulesNotExists(SecChannel secChannel)
         {
-            ArchiveThinningSettings settings = secChannel.ArchiveThinningSettings;
+            ArchiveThinningSettings settings = secChannel.ArchiveThinningSettings as ArchiveThinningSettings;
 
             if (settings == null)
             {

@@ -11,9 +11,7 @@ using FirebirdSql.Data.FirebirdClient;
 using MacroscopSdk;
 using Gardalor.Analysis.TrackerNS;
 using Gardalor.Archiving;
-using Gardalor.Archiving.IndexDataStorage;
 using ArchiveCommon;
-using Common;
 namespace ArchiveStorage
 {
     /// <summary>
@@ -64,7 +62,7 @@ namespace ArchiveStorage
             // omitted when limit is 0 or negative. Rows are ordered by timestamp and id so the
             // order stays the same between runs.
             command.CommandText = String.Format("select {7} * from {0} WHERE timestmp <= @endtime {1} AND ({2}) {5} {9} {10} ORDER BY timestmp, id;"
-                , ConfigHub.GetConfig().EventDescriptions[typeof(FaceDetectedEvent).GUID]
+                , ConfigHub.GetInstance().EventDescriptions[typeof(FaceDetectedEvent).GUID]
                     .DatabaseName, 
                     
                   " AND timestmp >= @archiveMinTime", 
@@ -121,10 +119,10 @@ namespace ArchiveStorage
             {
                 // table.Read fills the table's current row from the reader. The converter then
                 // reads from the table, not from the reader.
-                while (table.Read(reader))
+                while (table.ReadNextRow(reader))
                 {
                     var record    = EventRecordConverter.ToRecordSet(table);
-                    var coreEvent = CoreEventFactory.CreateEvent(ConfigHub.GetConfig().EventDescriptions[typeof(FaceDetectedEvent).GUID], record, true);
+                    var coreEvent = CoreEventFactory.MaterializeCoreEvent(ConfigHub.GetInstance().EventDescriptions[typeof(FaceDetectedEvent).GUID], record, true);
                     var face      = (FaceDetectedEvent)(coreEvent).RawEvent;
 
                     var link = new FramePartLink(face.Id, coreEvent.ChannelId, face.EventTime, null, new Rect(new Point(face.L, face.T), new Point(face.R, face.B)), 

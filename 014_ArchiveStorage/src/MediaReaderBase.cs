@@ -5,7 +5,6 @@ using System.Linq;
 using Gardalor.Archiving;
 using Gardalor.NewArchive;
 using ArchiveCommon;
-using Common;
 
 namespace ArchiveStorage
 {

@@ -43,7 +43,7 @@ namespace ArchiveStorage
             var result = new ArchiveTable(option.HasFlag(EventSaveOptions.UnifiedLog) ?
                     typeof(UnifiedLogEvent).GUID : source.DbGuid(), 
                 source.Id, option.HasFlag(EventSaveOptions.UnifiedLog) ? 
-                        ConfigHub.GetInstance().DefaultTypes[typeof(UnifiedLogEvent).GUID].DatabaseName : 
+                        ConfigHub.GetInstance().EventDescriptions[typeof(UnifiedLogEvent).GUID].DatabaseName : 
                         source.GetName());
 
             // ii counts only the kept rows, so the result is packed densely from index 0 with no

@@ -116,21 +116,21 @@ namespace ArchiveStorage
                 return;
             record.LogicDriveId = id;
             if (_logicDriveService.GetDriveConfig(id) != null &&
-                ConfigHub.GetInstance().EventTypeSettings.ContainsKey(record.GetEventTypeId()))
+                ConfigHub.GetInstance().EventDescriptions.ContainsKey(record.GetEventTypeId()))
             {
                 // TimeCluster matches both storage blocks below, so such an event is stored as a
                 // special event and also as a unified log event.
-                if (record.StorageMode == EventSaveMode.TimeCluster ||
-                    record.StorageMode == EventSaveMode.EventVideoRetentionNotChangeTitle)
+                if (record.StorageMode == EventSaveMode.SpecialAndUnifiedLog ||
+                    record.StorageMode == EventSaveMode.Special)
                 {
                     var el = EventRecordConverter.ToStoredEvents(record, true);
                     // The target manager is chosen by the Frequency configured for this event
                     // type.
-                    _registry.GetByFrequency(ConfigHub.GetInstance().EventTypeSettings[record.GetEventTypeId()].Frequency)
+                    _registry.GetByFrequency(ConfigHub.GetInstance().EventDescriptions[record.GetEventTypeId()].Frequency)
                         .EnqueueRecord(el);
                 }
 
-                if (record.StorageMode == EventSaveMode.TimeCluster || record.StorageMode == EventSaveMode.EventCluster)
+                if (record.StorageMode == EventSaveMode.SpecialAndUnifiedLog || record.StorageMode == EventSaveMode.UnifiedLog)
                 {
                     var el = EventRecordConverter.ToUnifiedLogEvents(record);
                     _registry.FindFdbU().EnqueueRecord(el);
@@ -345,7 +345,7 @@ namespace ArchiveStorage
                         // Links are read from the manager configured for OldArchiveLinksEvent. A
                         // missing configuration entry throws, and that throw is logged by the
                         // outer handler.
-                        if (!_registry.GetByFrequency(ConfigHub.GetInstance().EventTypeSettings
+                        if (!_registry.GetByFrequency(ConfigHub.GetInstance().EventDescriptions
                                     [typeof(Gardalor.RealTimeFrameProviding.OldArchiveLinksEvent).GUID]
                                     .Frequency)
                                 .FindLinkNearest(l1.LogicDriveId, l1.Id, channelId, objectId, time, forward, frameType,
@@ -410,7 +410,7 @@ namespace ArchiveStorage
                                 continue;
                         }
 
-                        var k = _registry.GetByFrequency(ConfigHub.GetInstance().EventTypeSettings
+                        var k = _registry.GetByFrequency(ConfigHub.GetInstance().EventDescriptions
                                 [typeof(Gardalor.RealTimeFrameProviding.OldArchiveLinksEvent).GUID]
                                 .Frequency)
                             .FindLinks(lop.LogicDriveId, lop.Id, channelId, objectId, startTime, forward, count, frameType,
@@ -462,7 +462,7 @@ namespace ArchiveStorage
                         if (need <= 0 && res.Last() != null &&
                             res.Last().begLink != null && res.Last().begLink.Timestmp < l1.StartTime)
                             continue;
-                        var k = _registry.GetByFrequency(ConfigHub.GetInstance().EventTypeSettings
+                        var k = _registry.GetByFrequency(ConfigHub.GetInstance().EventDescriptions
                                 [typeof(Gardalor.RealTimeFrameProviding.OldArchiveFragmentsEvent).GUID]
                                 .Frequency)
                             .FindFragments(l1.LogicDriveId, l1.Id, channelId, objectId, fromTime, toTime, count, out var rs);
@@ -534,7 +534,7 @@ namespace ArchiveStorage
                             }
                         }
                         // Frame parts are read from the manager configured for TrackElementEvent.
-                        var k = _registry.GetByFrequency(ConfigHub.GetInstance().EventTypeSettings
+                        var k = _registry.GetByFrequency(ConfigHub.GetInstance().EventDescriptions
                                 [typeof(Gardalor.Analysis.TrackerNS.TrackElementEvent).GUID]
                                 .Frequency)
                             .SearchFrameParts(l.Id, searchParams, out var rs);
@@ -578,7 +578,7 @@ namespace ArchiveStorage
                 fromSpecEventOptions.Comment, fromSpecEventOptions.ArchiveType,
                 fromSpecEventOptions.QueryOptions, fromSpecEventOptions.NeedOptionalFields,
                 fromSpecEventOptions.SelectedEventTypeIds);
-            var k = _registry.GetByFrequency(ConfigHub.GetInstance().EventTypeSettings[eventType]
+            var k = _registry.GetByFrequency(ConfigHub.GetInstance().EventDescriptions[eventType]
                     .Frequency)
                 .FindSpecialEvents(part.Id, so,
                     out var rs);
@@ -747,7 +747,7 @@ namespace ArchiveStorage
                                     continue;
                             }
                         }
-                        var k = _registry.GetByFrequency(ConfigHub.GetInstance().EventTypeSettings
+                        var k = _registry.GetByFrequency(ConfigHub.GetInstance().EventDescriptions
                                 [typeof(Gardalor.RealTimeFrameProviding.FaceDetectedEvent).GUID]
                                 .Frequency)
                             .SearchFramePartsToArray(l.Id, searchParams, out var rs);
@@ -805,8 +805,8 @@ namespace ArchiveStorage
                         // Face searches use the manager for FaceDetectedEvent, and other searches
                         // use the one for MotionObjectEvent.
                         var k = _registry.GetByFrequency(isFace
-                                    ? ConfigHub.GetInstance().EventTypeSettings[typeof(Gardalor.RealTimeFrameProviding.FaceDetectedEvent).GUID].Frequency
-                                    : ConfigHub.GetInstance().EventTypeSettings[typeof(Gardalor.RealTimeFrameProviding.MotionObjectEvent).GUID].Frequency)
+                                    ? ConfigHub.GetInstance().EventDescriptions[typeof(Gardalor.RealTimeFrameProviding.FaceDetectedEvent).GUID].Frequency
+                                    : ConfigHub.GetInstance().EventDescriptions[typeof(Gardalor.RealTimeFrameProviding.MotionObjectEvent).GUID].Frequency)
                             .FindFramePart(l.Id, objectId, sourceId, time, isFace, forward, out link);
                         // link is overwritten by each attempt, so it holds the last part's output
                         // if none returns a hit.

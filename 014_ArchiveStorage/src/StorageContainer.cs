@@ -164,7 +164,7 @@ namespace ArchiveStorage
 
             if (storagePhysicalMemoryRamInMbytesForCachedFiles == 0) {
                 try {
-                    PerformanceInfo performanceData = ConfigHub.GetInstance().GetServices().GetSystemInfo().GetPerformanceInfo();
+                    PerformanceInfo performanceData = ConfigHub.GetInstance().GetSystemInfo().GetPerformanceInfo();
                     long physicalMemory = performanceData.PhysicalTotalBytes;
                     long freePhysicalMemory = performanceData.PhysicalAvailableBytes;
 

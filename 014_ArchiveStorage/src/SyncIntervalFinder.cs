@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Gardalor.Archiving.ExternalSync;
-using Common;
 using Localization;
 namespace ArchiveStorage
 {

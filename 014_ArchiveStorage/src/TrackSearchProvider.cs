@@ -1,7 +1,6 @@
 using System;
 using Gardalor.Analysis;
 using Gardalor.Analysis.TrackerNS;
-using Gardalor.Archiving.IndexDataStorage;
 using Gardalor.RealTimeFrameProviding;
 using FirebirdSql.Data.FirebirdClient;
 namespace ArchiveStorage
@@ -40,6 +39,21 @@ namespace ArchiveStorage
         }
 
         protected abstract string CreateScript { get; }
+
+        /// <summary>
+        /// The procedure call for a search: the searched area (line X1,Y1-X2,Y2), any direction, the
+        /// time range in ticks from fromTime, the number of elements, and the position and size limits,
+        /// all in library units (0..65000 of the frame side). The channel goes in as @srcid.
+        /// </summary>
+        public string GetSqlCmdSelectGroup(Gardalor.Archiving.InteractiveSearch.InteractiveSearchParams searchParams, DateTime fromTime)
+        {
+            Func<double, int> lib = v => (int)Math.Min(Math.Max(v * 65000.0, 0.0), 65000.0);
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, CommandFormat,
+                lib(searchParams.place.Left), lib(searchParams.place.Top), lib(searchParams.place.Right), lib(searchParams.place.Bottom),
+                0, fromTime.Ticks, searchParams.toTime.Ticks, searchParams.objectsNum,
+                0, 65000, 0, 65000,
+                lib(searchParams.minSizeW), lib(searchParams.maxSizeW), lib(searchParams.minSizeH), lib(searchParams.maxSizeH));
+        }
     }
 
     internal class 

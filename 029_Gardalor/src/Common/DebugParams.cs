@@ -4,14 +4,14 @@ namespace Gardalor
     /// Settings that override the program's defaults, for debugging and for test set-ups (one
     /// instance, set by the host from its settings).
     /// </summary>
-    public class DebugParams
+    public partial class DebugParams
     {
         public static DebugParams Instance { get; set; } = new DebugParams();
 
         public DebugServerParams DebugServerParams { get; set; } = new DebugServerParams();
     }
 
-    public class DebugServerParams
+    public partial class DebugServerParams
     {
         /// <summary>The directory server to use instead of the user's domain; null: the domain.</summary>
         public DebugActiveDirectoryParams ActiveDirectoryParams { get; set; }

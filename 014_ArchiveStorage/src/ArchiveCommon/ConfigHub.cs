@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Gardalor.RealTimeFrameProviding;
+
+namespace ArchiveCommon
+{
+    /// <summary>
+    /// What the archive knows of an event type: its class, the database table name, how it is saved
+    /// and how often it comes (which Firebird database it goes to).
+    /// </summary>
+    public class ArchiveEventDescription
+    {
+        public Guid Id { get; set; }
+        public Type EventType { get; set; }
+        public string DatabaseName { get; set; }
+        public EventSaveMode SaveMode { get; set; }
+        public EventGenerationFrequency Frequency { get; set; }
+    }
+
+    /// <summary>
+    /// The archive's view of the server configuration: the event types it stores (the host registers
+    /// its event types here) and the machine's memory.
+    /// </summary>
+    public class ConfigHub
+    {
+        private static readonly ConfigHub instance = new ConfigHub();
+
+        private readonly SystemInfo systemInfo = new SystemInfo();
+
+        private ConfigHub()
+        {
+            Register(typeof(UnifiedLogEvent), EventSaveMode.None, EventGenerationFrequency.Low, "UNIFIEDLOG");
+            Register(typeof(FaceDetectedEvent), EventSaveMode.Special, EventGenerationFrequency.Middle);
+            Register(typeof(MotionObjectEvent), EventSaveMode.Special, EventGenerationFrequency.MotionFragments);
+            Register(typeof(OldArchiveLinksEvent), EventSaveMode.Special, EventGenerationFrequency.High);
+            Register(typeof(OldArchiveFragmentsEvent), EventSaveMode.Special, EventGenerationFrequency.Low);
+            Register(typeof(ArchiveWriteSpeedEvent), EventSaveMode.UnifiedLog, EventGenerationFrequency.Low);
+            Register(typeof(DetectedProblemsWithFunctioningHddsEvent), EventSaveMode.UnifiedLog, EventGenerationFrequency.Low);
+        }
+
+        public static ConfigHub GetInstance() => instance;
+
+        public Dictionary<Guid, ArchiveEventDescription> EventDescriptions { get; } = new Dictionary<Guid, ArchiveEventDescription>();
+
+        /// <summary>Adds or replaces an event type; the table name defaults to the class name.</summary>
+        public ArchiveEventDescription Register(Type eventType, EventSaveMode saveMode, EventGenerationFrequency frequency, string databaseName = null)
+        {
+            var description = new ArchiveEventDescription
+            {
+                Id = eventType.GUID,
+                EventType = eventType,
+                DatabaseName = databaseName ?? eventType.Name.ToUpperInvariant(),
+                SaveMode = saveMode,
+                Frequency = frequency
+            };
+            lock (EventDescriptions)
+                EventDescriptions[description.Id] = description;
+            return description;
+        }
+
+        public SystemInfo GetSystemInfo() => systemInfo;
+    }
+
+    /// <summary>The machine's memory, as the archive sizes its queues and caches by it.</summary>
+    public class SystemInfo
+    {
+        /// <summary>Reads /proc/meminfo; where there is none, the managed heap limits stand in.</summary>
+        public PerformanceInfo GetPerformanceInfo()
+        {
+            var info = new PerformanceInfo();
+            if (File.Exists("/proc/meminfo"))
+            {
+                foreach (var line in File.ReadAllLines("/proc/meminfo"))
+                {
+                    var parts = line.Split(new[] { ' ', ':' }, StringSplitOptions.RemoveEmptyEntries);
+                    if (parts.Length < 2 || !long.TryParse(parts[1], out var kb))
+                        continue;
+                    if (parts[0] == "MemTotal")
+                        info.PhysicalTotalBytes = kb * 1024;
+                    else if (parts[0] == "MemAvailable")
+                        info.PhysicalAvailableBytes = kb * 1024;
+                }
+            }
+            else
+            {
+                info.PhysicalTotalBytes = Environment.WorkingSet;
+                info.PhysicalAvailableBytes = Environment.WorkingSet;
+            }
+            return info;
+        }
+    }
+
+    public class PerformanceInfo
+    {
+        public long PhysicalTotalBytes { get; set; }
+        public long PhysicalAvailableBytes { get; set; }
+    }
+}
