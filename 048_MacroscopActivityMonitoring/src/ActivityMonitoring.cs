@@ -10,6 +10,7 @@ using Gardalor.Analysis;
 using ActivityMonitoring.Common;
 using G4EFVDJVMq4VsLsUOiIq;
 using MZsVJXm1JG16hIYv0Zve;
+using px1kqvJ4XvW0FDs9Ftef = G4EFVDJVMq4VsLsUOiIq.FrameProcessor;
 
 namespace MacroscopActivityMonitoring
 {
@@ -125,8 +126,8 @@ namespace MacroscopActivityMonitoring
                         }
 
                         break;
-                    case Activity.InActive:
-                        if (lastState != Activity.InActive)
+                    case Activity.Inactive:
+                        if (lastState != Activity.Inactive)
                         {
                             var e = new ActivityMonitoringInactiveEvent(zone.ZoneRect, zone.Id);
                             HcFJjN9jIkZ.Invoke(e, true);
@@ -231,9 +232,9 @@ namespace MacroscopActivityMonitoring
                 // the gap reaches it, the zone is InActive. If no motion was ever seen, the gap is
                 // measured from the default LastMotionTime.
                 if (time - zone.LastMotionTime < zone.InactiveTime)
-                    result = Activity.StandBy;
+                    result = Activity.LowActive;
                 else
-                    result = Activity.InActive;
+                    result = Activity.Inactive;
             }
 
             return result;

@@ -1,0 +1,130 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using ActivityReporting;
+using G4EFVDJVMq4VsLsUOiIq;
+using Gardalor.Analysis;
+using Gardalor.ScheduledReports;
+using Localization;
+
+// Gaps of 048: the report-generating analyst base on the 029 analyst contract, the frame with
+// its time the analyst reads, the plug-in environment, the analyst marker, its name text and
+// the report service and capability (021's under the names 048 calls).
+namespace MZsVJXm1JG16hIYv0Zve
+{
+    /// <summary>
+    /// A channel frame as the analyst gets it, with the frame's time.
+    /// </summary>
+    public class q8jPRnJBGafIgttPjK4a
+    {
+        private readonly ImageFrame _frame;
+        private readonly DateTime _time;
+
+        public q8jPRnJBGafIgttPjK4a(ImageFrame frame, DateTime time)
+        {
+            _frame = frame;
+            _time = time;
+        }
+
+        public ImageFrame Frame => _frame;
+
+        public DateTime bVgJBiyYhJW() => _time;
+    }
+
+    /// <summary>
+    /// The analyst's environment: the channel host it runs in, with the archive and the plug-in
+    /// settings reports read.
+    /// </summary>
+    public class FrameContext
+    {
+        private readonly kkOAA6J7YFaks5XeAgZu _host;
+
+        public FrameContext(kkOAA6J7YFaks5XeAgZu host)
+        {
+            _host = host;
+        }
+
+        public kkOAA6J7YFaks5XeAgZu Host => _host;
+
+        public object zu15742UUY0() => null;
+
+        public object zCS57hVWpTg() => null;
+    }
+
+    /// <summary>
+    /// Marks a video analyst that produces data for scheduled reports.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class IcDcq1m1PfZdUoLWc6je : Attribute
+    {
+    }
+
+    /// <summary>
+    /// A video analyst that keeps data for reports, on the 029 analyst contract: the host's
+    /// initialisation starts it, frames come with their time (the time they reach it when the host
+    /// gives none), output configuration is its post-processing.
+    /// </summary>
+    public abstract class ReportGeneratorBase : r4E2SfJjrYi8Q65DHhVe
+    {
+        public abstract void OnStart(Guid instanceId, FrameContext pluginEnvironment, S1XxOKJV12VVLeRsrxc4 panelConfiguration);
+
+        public abstract void ProcessFrame(q8jPRnJBGafIgttPjK4a frameData, FrameProcessor frameConfig, PYHK4OJhDKwoeOqxU7C8 metadata);
+
+        public abstract OCvUKUJVKdOIOq1UGVwb PostProcess(Guid instanceId, z6xQPBJ7JgJrRZUyMq3J info, OCvUKUJVKdOIOq1UGVwb originalBitmaps);
+
+        public abstract bool IsThreadSafe { get; }
+
+        public abstract List<VideoAnalystZone> CreateAnalystZones(object setup);
+
+        public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation) => OnStart(id, new FrameContext(host), initialisation);
+
+        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output) => ProcessFrame(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, output);
+
+        public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => PostProcess(id, request, output);
+    }
+
+    public static class FoundRegionExtensions
+    {
+        /// <summary>
+        /// The region's box in the change map's cells.
+        /// </summary>
+        public static Rect zMhJjPg8VW6(this monXKLJj3rFPgg4MY7tI region) =>
+            new Rect(region.hEkJjaVqDRt(), region.wRZJj9kQIR4(), region.XPWJjQeu46t() - region.hEkJjaVqDRt() + 1, region.V2KJjxt5rja() - region.wRZJj9kQIR4() + 1);
+    }
+}
+
+namespace MacroscopActivityMonitoring
+{
+    /// <summary>
+    /// 021's report capability under the name 048 calls.
+    /// </summary>
+    public class ReportCapability : ActivityMonitoringReportCapability
+    {
+    }
+
+    /// <summary>
+    /// 021's scheduled report provider under the names 048 calls. 021 holds that provider out of
+    /// its build (it needs EPPlus and the archive), so a report request ends here with that reason.
+    /// </summary>
+    public class ReportService
+    {
+        private static readonly ReportService Instance = new ReportService();
+
+        public static ReportService TGLm1v2XL07() => Instance;
+
+        public Task<IScheduledReportResult> X5em1oNA3SG(IScheduledReportSettings settings, object archive, object settingsProvider, CancellationToken token)
+        {
+            throw new NotSupportedException("The activity monitoring report provider (021 ScheduledReportProvider) is not built");
+        }
+    }
+}
+
+namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT
+{
+    internal static class lDp3ZWvHM948ZFoJrlfC
+    {
+        public static string YlCvHzihHvj() => LocalizationStore.Instance().GetString("Plugins.ActivityMonitoring.PluginName");
+    }
+}
