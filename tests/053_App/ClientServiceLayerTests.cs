@@ -147,6 +147,64 @@ namespace Tests.ClientServiceLayer
             }
         }
 
+        private class IntervalsSource : IRemoteArchiveIntervalsReceiver
+        {
+            public readonly List<string> Asked = new List<string>();
+            public List<ArchiveDateTimeInterval> Answer = new List<ArchiveDateTimeInterval>();
+
+            public Task<List<ArchiveDateTimeInterval>> GetIntervalsAsync(List<Guid> sourceIds, DateTime from, DateTime to)
+            {
+                Asked.Add(sourceIds.Count + ":" + from.Day + "-" + to.Day);
+                return Task.FromResult(Answer);
+            }
+        }
+
+        [Fact]
+        public async Task ArchiveIntervals_AskedOncePerRange_MergedByDay()
+        {
+            Guid cam = Guid.NewGuid(), other = Guid.NewGuid();
+            var source = new IntervalsSource();
+            DateTime D(int day, int hour) => new DateTime(2026, 3, day, hour, 0, 0);
+            source.Answer = new List<ArchiveDateTimeInterval>
+            {
+                new ArchiveDateTimeInterval(D(1, 10), D(1, 12), cam), new ArchiveDateTimeInterval(D(1, 18), D(2, 3), cam),
+                new ArchiveDateTimeInterval(D(4, 8), D(4, 9), cam), new ArchiveDateTimeInterval(D(2, 8), D(2, 9), other),
+            };
+            var provider = new RemoteArchiveIntervalsProvider(source, new NoFeatures());
+
+            var days = await provider.GetArchiveIntervalsAsync(new List<Guid> { cam, other }, D(1, 0), D(5, 0));
+            // Whole days: day 1 to day 2 and day 4 for the camera, day 2 for the other channel.
+            Assert.Equal(new[] { "1-2 " + cam, "2-2 " + other, "4-4 " + cam },
+                days.Select(i => i.StartArchiveDateTime.Day + "-" + i.EndArchiveDateTime.Day + " " + i.ChannelId));
+
+            // The same days again come from the cache; a wider range or a new channel asks the servers.
+            source.Answer = new List<ArchiveDateTimeInterval>();
+            Assert.Equal(1, Assert.Single(await provider.GetArchiveIntervalsAsync(new List<Guid> { cam }, D(2, 0), D(3, 0))).StartArchiveDateTime.Day);
+            await provider.GetArchiveIntervalsAsync(new List<Guid> { cam }, D(1, 0), D(9, 0));
+            await provider.GetArchiveIntervalsAsync(new List<Guid> { Guid.NewGuid(), cam }, D(2, 0), D(3, 0));
+            Assert.Equal(new[] { "2:1-5", "1:1-9", "1:2-3" }, source.Asked);
+            Assert.Throws<ArgumentNullException>(() => new RemoteArchiveIntervalsProvider(source, null));
+        }
+
+        private class NoFeatures : IServersFeaturesProvider
+        {
+        }
+
+        [Fact]
+        public void SystemInfo_SystemOfAServer()
+        {
+            var systems = new SystemInfoProvider();
+            CommonConfig first = Config(1), second = Config(2);
+            systems.SaveConfig("Head office", first);
+            systems.SaveConfig("Branch", second);
+            systems.SaveConfig("Renamed", first);   // a known system keeps its first name
+
+            Assert.Equal(first.Id, systems.GetSystemIdByServer(first.Servers[0].Id));
+            Assert.Equal("Head office", systems.GetSystemName(first.Id));
+            Assert.Equal("Branch", systems.GetSystemName(systems.GetSystemIdByServer(second.Servers[0].Id)));
+            Assert.Throws<InvalidOperationException>(() => systems.GetSystemIdByServer(Guid.NewGuid()));
+        }
+
         /// <summary>Loopback HTTP server of the episode routes (answers as the archive service does).</summary>
         private sealed class EpisodeServer : IDisposable
         {
