@@ -16,8 +16,9 @@ using tr027::Tracking.Common;
 using tr027::Tracking.Common.Events;
 using tr027::Tracking.Runtime;
 using TrackingHost = tr027::Tracking.Runtime.ModuleHost;
-using ChannelSettings = tr027::Gardalor.Analysis.TrackerNS.ChannelSettings;
-using AlertSettings = tr027::Gardalor.Analysis.TrackerNS.AlertSettings;
+using ChannelSettings = Gardalor.Analysis.TrackerNS.ChannelSettings;
+using AlertSettings = Gardalor.Analysis.TrackerNS.AlertSettings;
+using ObjectClasses = Gardalor.Analysis.TrackerNS.ObjectClasses;
 using Xunit;
 
 namespace Tests.Tracking

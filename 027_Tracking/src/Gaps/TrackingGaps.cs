@@ -19,53 +19,7 @@ public class IsZkAttribute : Attribute
 
 namespace Gardalor.Analysis.TrackerNS
 {
-    /// <summary>
-    /// Base of a tracking analyst's per-channel settings.
-    /// </summary>
-    [Serializable]
-    public abstract class ChannelSettingsBase
-    {
-    }
-
-    /// <summary>
-    /// Object classes of the old (stored) tracker settings; Smoke is read as the neural smoke class.
-    /// </summary>
-    [Serializable]
-    [Flags]
-    public enum ObjectClasses
-    {
-        Nothing = 0,
-        Person = 1,
-        Vehicle = 2,
-        Misc = 4,
-        Animal = 8,
-        Smoke = 16
-    }
-
-    /// <summary>
-    /// One alert of the old tracker settings.
-    /// </summary>
-    [Serializable]
-    public class AlertSettings
-    {
-        public Guid ProcessorGuid;
-        public string Name;
-        public AlertType AlertType;
-        public Direction Direction;
-        public List<Point> Points = new List<Point>();
-        public int Time;
-    }
-
-    /// <summary>
-    /// Old tracker channel settings, read back from stored channels and converted by TrackingChannelSettings.
-    /// </summary>
-    [Serializable]
-    public class ChannelSettings : ChannelSettingsBase
-    {
-        public List<AlertSettings> Alerts = new List<AlertSettings>();
-        public ObjectClasses ObjectClasses;
-        public bool UseAdvancedTracking;
-    }
+    // ChannelSettingsBase, ObjectClasses, AlertSettings and ChannelSettings: one copy in 029 (Analysis/TrackerNS), shared with 010.
 
     /// <summary>
     /// Commands a client sends to a tracking module.
