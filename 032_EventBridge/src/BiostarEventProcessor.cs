@@ -3,7 +3,9 @@ using Gardalor.RealTimeFrameProviding;
 using Gardalor.Action_;
 using FPuwtrlniVJtOi8EbWOB;
 using G4EFVDJVMq4VsLsUOiIq;
-using wLo1eu5araHSxWtGUsXV;
+using q79Qc35TYxDWjap76FV4 = BioStar.Rest.Models.EventReceiver;
+using TFLufS5TbP0ybfeI6fbX = BioStar.Rest.Models.Event;
+using OCvUKUJVKdOIOq1UGVwb = Gardalor.Common.ContextPair;
 using Torvinix.Biostar2;
 using Torvinix.Biostar2.Settings;
 using Torvinix.Biostar2.Settings.ChannelSettings;
@@ -30,7 +32,7 @@ namespace EventBridge
         /// </summary>
         public override async void Initialize(OCvUKUJVKdOIOq1UGVwb a)
         {
-            if (!(a.gxUJVnKUniX != null && a.h2RJVDOJYbT != null))
+            if (!(a.First != null && a.Second != null))
             {
                 f14NlP5abNcvNrxaO0KO.smb5ayypjQA().JKJ57BlyxgT("An error occured while initialize Biostar plugin. Empty configuration..");
                 return;
@@ -44,8 +46,8 @@ namespace EventBridge
             {
                 _initializeTaskCancellationToken = new CancellationTokenSource();
 
-                var generalSettings = (BiostarGeneralSettings)a.gxUJVnKUniX;
-                _consumerSettings = (BiostarChannelSettings)a.h2RJVDOJYbT;
+                var generalSettings = (BiostarGeneralSettings)a.First;
+                _consumerSettings = (BiostarChannelSettings)a.Second;
 
                 _eventReceiver = new RawEventForwarder(GenerateEvent, _consumerSettings.EventReceivingSettings);
                 // This awaits a shared connection for these general settings. Cancelling the token
@@ -54,7 +56,7 @@ namespace EventBridge
 
                 // The handler is subscribed only after the forwarder exists, so events never reach
                 // a null forwarder.
-                _eventHandler.nkl5TdOMUyP(OnEventReceived);
+                _eventHandler.Received += OnEventReceived;
                 
                 f14NlP5abNcvNrxaO0KO.smb5ayypjQA().VeK570Na9GU($"Torvinix.Biostar event processor initialized. Current number of active consumers = {diNTjao37e074qFM69Dr<q79Qc35TYxDWjap76FV4, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
             }
@@ -90,7 +92,7 @@ namespace EventBridge
             // subscription to remove.
             if (_eventHandler != null)
             {
-                _eventHandler.dE05TPocDIb(OnEventReceived);
+                _eventHandler.Received -= OnEventReceived;
                 f14NlP5abNcvNrxaO0KO.smb5ayypjQA().Ycx57EqdO0J($"Torvinix.Biostar stopped event processor. Current number of active consumers = {diNTjao37e074qFM69Dr<q79Qc35TYxDWjap76FV4, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
             }
         }

@@ -1,7 +1,8 @@
 using Torvinix.Biostar2.Settings;
 using System.Threading;
 using System.Threading.Tasks;
-using wLo1eu5araHSxWtGUsXV;
+using q79Qc35TYxDWjap76FV4 = BioStar.Rest.Models.EventReceiver;
+using GTs1RH5TvDb7pwyqmyHf = BioStar.Rest.Models.BiostarWebSocketClient;
 
 namespace EventBridge
 {

@@ -1,5 +1,5 @@
 using Torvinix.Biostar2.Settings;
-using wLo1eu5araHSxWtGUsXV;
+using q79Qc35TYxDWjap76FV4 = BioStar.Rest.Models.EventReceiver;
 
 namespace EventBridge
 {

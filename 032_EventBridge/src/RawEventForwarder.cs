@@ -2,7 +2,11 @@ using System;
 using System.Linq;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Action_;
-using wLo1eu5araHSxWtGUsXV;
+using TFLufS5TbP0ybfeI6fbX = BioStar.Rest.Models.Event;
+using vVaLbY5QTIZv2SeLtWeE = BioStar.Rest.Models.EventType;
+using G5b56y5Qvsgq9tChPkau = BioStar.Rest.Models.Door;
+using BjmJkD5QoxNIcijOD6NW = BioStar.Rest.Models.Device;
+using QuEG4k5QH189W3vv8sMq = BioStar.Rest.Models.User;
 using Torvinix.Biostar2;
 using Torvinix.Biostar2.Settings.ChannelSettings;
 

@@ -112,7 +112,9 @@ namespace Gardalor.RealTimeFrameProviding
     Message = 262144,
     AsyncServer = 524288,
     // Save mode the abandoned-object alert declares: unified log and special store.
-    Both = 1048576
+    Both = 1048576,
+    // Save mode the BioStar event declares: the plug-in's own output table.
+    WriteLocalOutputTable = 2097152
   }
 
   public delegate void ExecuteCommandDelegate(RawChannelCommand channelCommand);

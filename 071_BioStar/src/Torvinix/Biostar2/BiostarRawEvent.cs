@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using Gardalor.RealTimeFrameProviding;
 using PluginSdk;
+using ProtoBuf;
 using Torvinix.Biostar2.Biostar;
 using Localization;
 using Localization.Plugins.Integration.Biostar2;
@@ -82,7 +83,7 @@ namespace Torvinix.Biostar2
         /// First line is time and event type; the details line is appended only when at least one
         /// name is set.
         /// </summary>
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
         {
             string eventDescription = GetEventDescription();
             string eventDetailsString = GetEventDetailsString();
@@ -94,7 +95,7 @@ namespace Torvinix.Biostar2
                 descriptionBuilder.AppendLine(eventDetailsString);
             }
 
-            return new EventDescription(descriptionBuilder.ToString());
+            return new Gardalor.Common.TextCollection(descriptionBuilder.ToString());
         }
 
         /// <summary>

@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 namespace BioStar.Rest.Models
 {
     /// <summary>
-    /// A paged list reply: a total count plus one page of GroupItem rows.
+    /// A paged list reply: a total count plus one page of DeviceModel rows.
     /// </summary>
     internal class PagedResult
     {
@@ -28,7 +28,7 @@ namespace BioStar.Rest.Models
         private string _total;
 
         [JsonProperty("rows", NullValueHandling = NullValueHandling.Ignore)]
-        public List<GroupItem> Rows
+        public List<DeviceModel> Rows
         {
             get
             {
@@ -44,7 +44,7 @@ namespace BioStar.Rest.Models
         /// null. A "rows": null value is also skipped by NullValueHandling.Ignore and keeps this
         /// empty list.
         /// </summary>
-        private List<GroupItem> _rows = new List<GroupItem>();
+        private List<DeviceModel> _rows = new List<DeviceModel>();
     }
 
     #region Get Doorgroup

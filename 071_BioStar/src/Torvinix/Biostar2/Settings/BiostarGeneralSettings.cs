@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using PluginSdk;
+using ProtoBuf;
 
 namespace Torvinix.Biostar2.Settings
 {

@@ -1,5 +1,6 @@
 using System;
 using PluginSdk;
+using ProtoBuf;
 
 namespace Torvinix.Biostar2.Settings.ChannelSettings
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using PluginSdk;
+using ProtoBuf;
 
 namespace Torvinix.Biostar2.Settings.ChannelSettings
 {
