@@ -44,9 +44,16 @@ namespace AppServices
         private async Task<HttpResponseMessage> Send(HttpMethod method, ServerUrls serverUrls, HttpContent content)
         {
             HttpRequestException lastError = null;
+            // The body is read once: a request that failed to reach the local URL disposes its content.
+            byte[] body = content == null ? null : await content.ReadAsByteArrayAsync().ConfigureAwait(false);
             foreach (string url in GetUrls(serverUrls))
             {
-                var request = new HttpRequestMessage(method, url) { Content = content };
+                var request = new HttpRequestMessage(method, url);
+                if (body != null)
+                {
+                    request.Content = new ByteArrayContent(body);
+                    request.Content.Headers.ContentType = content.Headers.ContentType;
+                }
                 if (_authInfo != null)
                 {
                     string credentials = Convert.ToBase64String(Encoding.UTF8.GetBytes(_authInfo.UserName + ":" + _authInfo.Password));
