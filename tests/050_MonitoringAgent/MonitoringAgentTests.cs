@@ -86,8 +86,10 @@ namespace Tests.MonitoringAgentJobs
 
         private class Reserving : IServerReserving
         {
-            public void UpdateServerUnavailableStatus(Guid serverId, dynamic needFinishReservation) { }
+            public void UpdateServerUnavailableStatus(Guid serverId, bool isAvailable) { }
             public bool IsReservedModeActived => false;
+            public IEnumerable<SecChannel> AllReservedChannels => new SecChannel[0];
+            public IEnumerable<SecChannel> ChangedReservedChannels => new SecChannel[0];
         }
 
         private class Licence : ILicenseParametersReader

@@ -203,7 +203,7 @@ namespace AnalystConfiguration
         private void ApplyConfigAndRaiseEvents(CommonConfig oldConfig, CommonConfig newConfig)
         {
             CommonConfigApplyEvent commonConfigApplyEvent = new CommonConfigApplyEvent(ClientData.ClientInfo);
-            EventInitiator eventInitiator = EventInitiatorFactory.CreateSystemInitiator(global::AppEnvironment.SystemInitiatorTypes.RemoteStorageServer);
+            EventInitiator eventInitiator = EventInitiatorFactory.CreateSystemInitiator(SystemInitiatorTypes.RemoteStorageServer);
             storeEvent(commonConfigApplyEvent, eventInitiator);
 
             // Without the previous config the changed group rights cannot be compared, so only the
