@@ -6,7 +6,7 @@ using Gardalor.RealTimeFrameProviding;
 namespace App.Archiving;
 
 /// <summary>
-/// Settings for one camera. Each method pair reads and writes one value, much like a property.
+/// Settings for one camera. Each property reads and writes one value.
 /// </summary>
 public interface ICameraSettings
 {

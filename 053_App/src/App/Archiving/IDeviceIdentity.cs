@@ -18,7 +18,7 @@ public interface IDeviceIdentity
 	bool IsLocked { get; }
 
 	/// <summary>
-	/// These two are plain methods, unlike the accessors above.
+	/// These two are plain methods, unlike the properties above.
 	/// </summary>
 	int ChannelCount();
 

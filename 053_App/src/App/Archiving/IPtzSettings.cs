@@ -6,7 +6,7 @@ using Gardalor.Tour;
 namespace App.Archiving;
 
 /// <summary>
-/// PTZ and image settings. Each method pair reads and writes one value.
+/// PTZ and image settings. Each property reads and writes one value.
 /// </summary>
 public interface IPtzSettings
 {
