@@ -7,6 +7,7 @@ using Gardalor.Analysis.VideoAnalysts;
 using Gardalor.RealTimeFrameProviding;
 using CommonTools.Algorithms.Tracking;
 using Tracking.Common;
+using Tracking.Common.Events;
 
 namespace TrackingPlugin
 {
@@ -66,7 +67,7 @@ namespace TrackingPlugin
     {
       if (this.HasNoDetectionClasses())
       {
-        mainClass = DetectionClasses.None;
+        mainClass = DetectionClasses.Nothing;
         subClass = 0;
         // With no configured classes any trajectory is accepted and reported with class None.
         return true;
@@ -86,7 +87,7 @@ namespace TrackingPlugin
       // moving trajectories never skip it.
       if (this.HasNoDetectionClasses())
         return false;
-      return trajectory.StuckStatus != StuckStatus.InfinitelyStucked;
+      return trajectory.StuckStatus != StuckStatus.Stuck;
     }
 
     protected RawEvent CreateAlertEvent(

@@ -14,9 +14,9 @@ namespace TrackingPlugin
       // handler.
       switch (((AlertZone) settings).Type)
       {
-        case AlertZoneType.Line:
+        case AlertZoneType.LineIntersection:
           return new LineCrossAlertHandler(settings, useAdvancedTracking);
-        case AlertZoneType.LostObjects:
+        case AlertZoneType.LongTimeZoneMoving:
           return new DwellAlertHandler(settings, useAdvancedTracking);
         default:
           return new ZoneAlertHandler(settings, useAdvancedTracking);

@@ -33,8 +33,8 @@ namespace TrackingPlugin
       }
       else
       {
-        // Direction0 maps to LineCrossDir1; any other single direction maps to LineCrossDir2.
-        if (this.Settings().Direction == AlertZoneDirection.Direction0)
+        // DirectionOne maps to LineCrossDir1; any other single direction maps to LineCrossDir2.
+        if (this.Settings().Direction == AlertZoneDirection.DirectionOne)
           this._mode = RequestMode.LineCrossDir1;
         else
           this._mode = RequestMode.LineCrossDir2;

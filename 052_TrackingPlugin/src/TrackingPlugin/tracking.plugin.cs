@@ -51,7 +51,7 @@ namespace TrackingPlugin
     [SpecialName]
     public override VAPixelFormat GetPixelFormat()
     {
-      return VAPixelFormat.BGRA;
+      return VAPixelFormat.BGRA32;
     }
 
     [SpecialName]
@@ -106,7 +106,7 @@ namespace TrackingPlugin
 
     public override void ProcessTrajectories(
       G4EFVDJVMq4VsLsUOiIq.q8jPRnJBGafIgttPjK4a channel,
-      G4EFVDJVMq4VsLsUOiIq.px1kqvJ4XvW0FDs9Ftef tracker,
+      G4EFVDJVMq4VsLsUOiIq.FrameProcessor tracker,
       G4EFVDJVMq4VsLsUOiIq.kIlsIoJjc7jRXgBbF4XP output)
     {
       try
@@ -194,17 +194,17 @@ namespace TrackingPlugin
     {
       // Corrupted files and handler errors stop processing for the frame; a GPU failure only
       // raises an event and processing goes on.
-      if (state.HasFlag(AnalystStatusCodes.ModuleFilesCorrupted))
+      if (state.HasFlag(AnalystStatusCodes.NotInstalled))
       {
         EventSource.HcFJjN9jIkZ.Invoke(new ModuleNotInstalledEvent(), false);
         return false;
       }
-      if (state.HasFlag(AnalystStatusCodes.NotificationHandlerError))
+      if (state.HasFlag(AnalystStatusCodes.InitializeFailed))
       {
         EventSource.HcFJjN9jIkZ.Invoke(new NnEngineNotInitializedEvent(), false);
         return false;
       }
-      if (_settings.UseAdvancedTracking && state.HasFlag(AnalystStatusCodes.GpuAcceleratorFailed))
+      if (_settings.UseAdvancedTracking && state.HasFlag(AnalystStatusCodes.GpuNotFound))
         EventSource.HcFJjN9jIkZ.Invoke(new GpuNotWorkingEvent(), false);
       return true;
     }
@@ -212,7 +212,7 @@ namespace TrackingPlugin
     private static bool IsGpuDeviceUsed()
     {
       return new AYrsISfN9j123jjSfTl2.AWbessmPjEVbNwvU3wt7(NeuralNetworkId, true).GaDmPUDE2Xh().YaCmPEChQWc() ==
-        DeviceQueue.DeviceType.CUDA;
+        AnalyseTools.NeuralNetworks.Invokers.DeviceQueue.DeviceType.GPU;
     }
 
     private static bool IsTrajectoryPointFitZone(Trajectory trajectory, ZoneBase zone)

@@ -1,0 +1,303 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using AnalyseTools.NeuralNetworks.Invokers.DeviceQueue;
+using CommonTools.Algorithms.Tracking;
+using Gardalor.Analysis;
+using Gardalor.Analysis.TrackerNS;
+using Gardalor.Analysis.VideoAnalysts;
+using AnalyseTools.NeuralNetworks;
+using NeuralInference;
+
+// Gaps of 052, written from its callers: the trajectory-analyst contract it overrides (on the
+// 029 analyst contract), the tracking output it reads, its module host, the label/class map, the
+// neural-network checks and the geometry it calls.
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// A channel frame with its time.
+    /// </summary>
+    internal class q8jPRnJBGafIgttPjK4a
+    {
+        private readonly ImageFrame _frame;
+        private readonly DateTime _time;
+
+        public q8jPRnJBGafIgttPjK4a(ImageFrame frame, DateTime time)
+        {
+            _frame = frame;
+            _time = time;
+        }
+
+        public ImageFrame Frame => _frame;
+
+        public DateTime bVgJBiyYhJW() => _time;
+    }
+
+    /// <summary>
+    /// The channel's analyst container (the other analysts the channel runs).
+    /// </summary>
+    internal class yI1Z8FJjSSXsc56IxyGB
+    {
+    }
+
+    /// <summary>
+    /// The output a trajectory analyst gets for a frame: the detection/tracking module's status and frame rate.
+    /// </summary>
+    internal class kIlsIoJjc7jRXgBbF4XP : PYHK4OJhDKwoeOqxU7C8
+    {
+        private readonly AnalystStatusCodes _status;
+        private readonly double _fps;
+
+        public kIlsIoJjc7jRXgBbF4XP(AnalystStatusCodes status, double fps)
+        {
+            _status = status;
+            _fps = fps;
+        }
+
+        public AnalystStatusCodes cO85KK8LSJo() => _status;
+
+        public double BK55KNswb1v() => _fps;
+    }
+
+    /// <summary>
+    /// An analyst working on the trajectories of the detection and tracking module, on the 029
+    /// analyst contract: the host's initialisation configures the channel, a frame whose output
+    /// carries trajectories is processed with its time (the time it reaches the analyst).
+    /// </summary>
+    internal abstract class xthO7wJjLCIU5UmmN9GT : r4E2SfJjrYi8Q65DHhVe
+    {
+        public abstract Guid GetModuleId();
+
+        public abstract VAPixelFormat GetPixelFormat();
+
+        public abstract bool ShouldProcessEveryFrame();
+
+        public abstract bool IsExclusive();
+
+        public abstract TimeSpan GetFrameInterval();
+
+        public abstract void ConfigureChannel(Guid framesSourceId, kkOAA6J7YFaks5XeAgZu config, S1XxOKJV12VVLeRsrxc4 typedConfig, yI1Z8FJjSSXsc56IxyGB container);
+
+        public abstract void ProcessTrajectories(q8jPRnJBGafIgttPjK4a channel, FrameProcessor tracker, kIlsIoJjc7jRXgBbF4XP output);
+
+        public abstract object GetHealthStatus();
+
+        public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation) => ConfigureChannel(id, host, initialisation, new yI1Z8FJjSSXsc56IxyGB());
+
+        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output)
+        {
+            if (output is kIlsIoJjc7jRXgBbF4XP trajectories)
+                ProcessTrajectories(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, trajectories);
+        }
+
+        public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => output;
+    }
+}
+
+namespace idExp9m5mIvsOYwvewAL
+{
+    /// <summary>
+    /// The detection and tracking module's output for a frame: the neural-network trajectories
+    /// (advanced tracking) and the motion trajectories.
+    /// </summary>
+    internal class xZciRmm5yu9kG3X2slxg : G4EFVDJVMq4VsLsUOiIq.kIlsIoJjc7jRXgBbF4XP
+    {
+        private readonly IReadOnlyList<Trajectory> _detected;
+        private readonly IReadOnlyList<Trajectory> _motion;
+
+        public xZciRmm5yu9kG3X2slxg(AnalystStatusCodes status, double fps, IReadOnlyList<Trajectory> detected, IReadOnlyList<Trajectory> motion)
+            : base(status, fps)
+        {
+            _detected = detected;
+            _motion = motion;
+        }
+
+        public IReadOnlyList<Trajectory> HCam58R75qa() => _detected;
+
+        public IReadOnlyList<Trajectory> r28mAOe7aeJ() => _motion;
+    }
+}
+
+namespace yI6FRpZqqNm4FL2f6fjB
+{
+    /// <summary>
+    /// The tracking module's host: kept from the plug-in's Initialize, with its log.
+    /// </summary>
+    internal static class VD13ypZqXamufgLcCBMe
+    {
+        private static G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ _host;
+        private static ModuleLog _log;
+
+        public static void QOZZqILjvbw(G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ host)
+        {
+            _host = host;
+            _log = new ModuleLog(G4EFVDJVMq4VsLsUOiIq.PluginHostServiceExtensions.Wlx54dQPvha(host).Nlg572n0Abe("Tracking"));
+        }
+
+        public static G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ GetHost() => _host;
+
+        public static ModuleLog OnBZqcZ3dBk() => _log;
+    }
+
+    /// <summary>
+    /// The module's named log of its host.
+    /// </summary>
+    internal class ModuleLog
+    {
+        private readonly G4EFVDJVMq4VsLsUOiIq.G66krxJEfKt2cnMCrSS6 _log;
+
+        public ModuleLog(G4EFVDJVMq4VsLsUOiIq.G66krxJEfKt2cnMCrSS6 log)
+        {
+            _log = log;
+        }
+
+        public void f9y57Vlv7Ml(Exception exception, string message) => G4EFVDJVMq4VsLsUOiIq.PluginLogMethods.f9y57Vlv7Ml(_log, exception, message);
+    }
+
+    /// <summary>
+    /// Marks an analyst of the tracking module.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    internal class ubLKgiZqnKD8as6jacpa : Attribute
+    {
+    }
+}
+
+namespace AYrsISfN9j123jjSfTl2
+{
+    /// <summary>
+    /// The detector's labels and the classes they stand for: persons, vehicles by kind, other objects.
+    /// </summary>
+    internal static class Jhb7ctf8qvC6DqIUCEZY
+    {
+        private static readonly Dictionary<string, Tuple<PossibleClasses, int>> Labels = new Dictionary<string, Tuple<PossibleClasses, int>>
+        {
+            { "person", Tuple.Create(PossibleClasses.Human, 0) },
+            { "car", Tuple.Create(PossibleClasses.Vehicle, (int)DetectionSubClasses.Car) },
+            { "bus", Tuple.Create(PossibleClasses.Vehicle, (int)DetectionSubClasses.Bus) },
+            { "truck", Tuple.Create(PossibleClasses.Vehicle, (int)DetectionSubClasses.Truck) },
+            { "train", Tuple.Create(PossibleClasses.Vehicle, (int)DetectionSubClasses.Train) },
+            { "motorbike", Tuple.Create(PossibleClasses.Vehicle, (int)DetectionSubClasses.Motorbike) },
+            { "large_truck", Tuple.Create(PossibleClasses.Vehicle, (int)DetectionSubClasses.LargeTruck) },
+        };
+
+        /// <summary>
+        /// The labels of the classes (persons; vehicles of the subclasses, all when none is named).
+        /// </summary>
+        public static HashSet<string> liyf8kvnSgo(DetectionClasses classes, DetectionSubClasses subClasses)
+        {
+            var labels = new HashSet<string>();
+            foreach (var label in Labels)
+            {
+                var mainClass = Heaf8aMMgot(label.Value.Item1);
+                if ((classes & mainClass) == 0)
+                    continue;
+                var vehicleKinds = subClasses & DetectionSubClasses.All;
+                if (mainClass == DetectionClasses.Vehicle && vehicleKinds != 0 && ((int)vehicleKinds & label.Value.Item2) == 0)
+                    continue;
+                labels.Add(label.Key);
+            }
+            return labels;
+        }
+
+        /// <summary>
+        /// The class and subclass of a label; an unknown label is of no class.
+        /// </summary>
+        public static Tuple<PossibleClasses, int> B9of8TYcHCS(string label)
+        {
+            return label != null && Labels.TryGetValue(label, out var value) ? value : Tuple.Create(PossibleClasses.NoClass, 0);
+        }
+
+        public static DetectionClasses Heaf8aMMgot(PossibleClasses possibleClass)
+        {
+            switch (possibleClass)
+            {
+                case PossibleClasses.Human: return DetectionClasses.Person;
+                case PossibleClasses.Vehicle: return DetectionClasses.Vehicle;
+                case PossibleClasses.Misc: return DetectionClasses.Misc;
+                default: return DetectionClasses.Nothing;
+            }
+        }
+    }
+
+    internal static class gqi7UlfNN2hU6SO37qRT
+    {
+        /// <summary>
+        /// Whether the neural network's module is installed.
+        /// </summary>
+        public static bool WTZfN8uf0VO(Guid networkId) => FrameworkLocator.FindLibraryPath(networkId) != null;
+    }
+
+    /// <summary>
+    /// The device a neural network runs on.
+    /// </summary>
+    internal class AWbessmPjEVbNwvU3wt7
+    {
+        private readonly Guid _networkId;
+        private readonly bool _preferGpu;
+
+        public AWbessmPjEVbNwvU3wt7(Guid networkId, bool preferGpu)
+        {
+            _networkId = networkId;
+            _preferGpu = preferGpu;
+        }
+
+        public DeviceInfo GaDmPUDE2Xh()
+        {
+            var gpu = _preferGpu && gqi7UlfNN2hU6SO37qRT.WTZfN8uf0VO(_networkId) && FrameworkLocator.GetFramework() == FrameworkType.TensorRT;
+            return new DeviceInfo(gpu ? DeviceType.GPU : DeviceType.CPU);
+        }
+
+        internal class DeviceInfo
+        {
+            private readonly DeviceType _type;
+
+            public DeviceInfo(DeviceType type)
+            {
+                _type = type;
+            }
+
+            public DeviceType YaCmPEChQWc() => _type;
+        }
+    }
+}
+
+namespace FPuwtrlniVJtOi8EbWOB
+{
+    internal static class HVdREXoPN4gqrgxkH7ov
+    {
+        /// <summary>
+        /// Whether the point lies inside the polygon (even-odd rule).
+        /// </summary>
+        public static bool yJfoPKRyXep(Point point, IReadOnlyList<Point> polygon)
+        {
+            var inside = false;
+            for (int i = 0, j = polygon.Count - 1; i < polygon.Count; j = i++)
+            {
+                if ((polygon[i].Y > point.Y) != (polygon[j].Y > point.Y) &&
+                    point.X < (polygon[j].X - polygon[i].X) * (point.Y - polygon[i].Y) / (polygon[j].Y - polygon[i].Y) + polygon[i].X)
+                    inside = !inside;
+            }
+            return inside;
+        }
+
+        /// <summary>
+        /// Whether the segment from a to b crosses the line from start to end: 0 when it does not,
+        /// otherwise 1 when it crosses from the line's left to its right (as seen from start to
+        /// end, y down), -1 the other way.
+        /// </summary>
+        public static int sdroP8k5768(Point a, Point b, Point start, Point end)
+        {
+            double Side(Point p) => (end.X - start.X) * (p.Y - start.Y) - (end.Y - start.Y) * (p.X - start.X);
+            double Cross(Point p, Point q, Point r) => (q.X - p.X) * (r.Y - p.Y) - (q.Y - p.Y) * (r.X - p.X);
+            var sideA = Side(a);
+            var sideB = Side(b);
+            if (sideA == 0 || sideB == 0 || Math.Sign(sideA) == Math.Sign(sideB))
+                return 0;
+            if (Math.Sign(Cross(a, b, start)) == Math.Sign(Cross(a, b, end)))
+                return 0;
+            return sideA < 0 ? 1 : -1;
+        }
+    }
+}
