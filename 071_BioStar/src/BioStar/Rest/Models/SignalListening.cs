@@ -113,8 +113,9 @@ namespace BioStar.Rest.Models
         public void Dispose()
         {
             // Blocks until the close handshake ends; the listeners are told only after the socket
-            // is disposed.
-            _ws.CloseAsync(WebSocketCloseStatus.NormalClosure, "Normal", CancellationToken.None).Wait();
+            // is disposed. A socket aborted by a cancelled receive has no handshake left to do.
+            if (_ws.State == WebSocketState.Open || _ws.State == WebSocketState.CloseReceived)
+                _ws.CloseAsync(WebSocketCloseStatus.NormalClosure, "Normal", CancellationToken.None).Wait();
             _ws.Dispose();
             OnDisposed();
         }
