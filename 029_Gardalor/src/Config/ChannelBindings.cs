@@ -39,6 +39,8 @@ namespace Gardalor.Config
                 list.Add(group);
         }
 
+        public bool IsUseRemoteVideoAnalyticsServer() => VideoAnalyticsServerId != Guid.Empty;
+
         public bool IsRealTimeForbidden(UserGroup group) => group != null && Has(ForbiddenGroupsRT, group.Id);
         public bool IsArchiveForbidden(UserGroup group) => group != null && Has(ForbiddenGroupsArchive, group.Id);
         public bool IsConfigureForbidden(UserGroup group) => group != null && Has(ForbiddenGroupsConfigure, group.Id);

@@ -24,6 +24,7 @@ namespace Gardalor.Config
 		public bool IsJuniorAdminDisabled { get; set; }
 		public bool IsMonitoringDisabled { get; set; }
 		public int MaxFaceRecognDatabaseSize { get; set; }
+		public bool DortevikIntegration { get; set; }
 
 		/// <summary>
 		/// The licensed count of a counted element.

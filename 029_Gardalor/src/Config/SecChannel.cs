@@ -9,7 +9,7 @@ namespace Gardalor.Config
 {
     [Serializable]
 
-    public class SecChannel
+    public partial class SecChannel
     {
         // <gen>
         public Guid DevTypeId { get; set; }

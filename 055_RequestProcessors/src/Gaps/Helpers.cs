@@ -135,13 +135,3 @@ namespace ServerCore
 
 }
 
-namespace Gardalor
-{
-    /// <summary>Who raised a system event.</summary>
-    public enum SystemInitiatorTypes
-    {
-        None,
-        Server,
-        PseudoDevice
-    }
-}

@@ -16,9 +16,6 @@ namespace ServerCore
     /// </summary>
     public static class SingleServerConfigReaderExtensions
     {
-        public static Guid TryGetServerId(this ISingleServerConfigReader reader) =>
-            reader is IServerIdentity identity ? identity.TryGetServerId() : Guid.Empty;
-
         public static PortPair GetPortSettings(this ISingleServerConfigReader reader) =>
             reader is IServerIdentity identity ? identity.GetPortSettings() : new PortPair(8080, NetworkAddressHelper.DefaultSslPort);
     }

@@ -43,23 +43,6 @@ namespace Gardalor.RealTimeFrameProviding
         }
     }
 
-    /// <summary>An event raised by the server itself (or one of its pseudo devices).</summary>
-    [Serializable]
-    public class SystemInitiator : EventInitiator
-    {
-        public SystemInitiator(SystemInitiatorTypes systemInitiatorType)
-            : base(EventInitiatorTypes.System, Guid.Empty)
-        {
-            SystemInitiatorType = systemInitiatorType;
-        }
-
-        public SystemInitiatorTypes SystemInitiatorType { get; }
-
-        public override TextCollection GetDescription(IToStringConverter converter)
-        {
-            return new TextCollection(SystemInitiatorType.ToString());
-        }
-    }
 }
 
 namespace ServerCore

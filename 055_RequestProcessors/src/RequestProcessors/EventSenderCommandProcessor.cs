@@ -163,7 +163,7 @@ namespace RequestProcessors
 				flag = _config.CheckSuperUser(_context.GetAuthInfo());
 				if (!flag)
 				{
-					User user = _config.FindUserByAuthInfo(_context.GetAuthInfo());
+					User user = _config.GetAuthorizedUser(_context.GetAuthInfo());
 					flag = _config.IsGrantedRtForUser(user, c);
 				}
 			}

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Gardalor.ClientServer.RemoteClientControl;
 using Logging;
+using AppEnvironment;
 
 namespace RequestProcessors
 {

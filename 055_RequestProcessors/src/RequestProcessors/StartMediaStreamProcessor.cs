@@ -125,7 +125,7 @@ namespace RequestProcessors
                 // A user not found by the auth info leads to a null dereference on Group, which is
                 // logged and rethrown the same way.
                 var user = commonConfigController.GetCommonConfig()
-                    .FindUserByAuthInfo(ConnectionController.GetAuthInfo());
+                    .GetAuthorizedUser(ConnectionController.GetAuthInfo());
                 // The indexer throws for a camera missing from the config. The catch logs the
                 // error and rethrows, so an unknown camera fails the command and is not treated as
                 // forbidden.
@@ -152,7 +152,7 @@ namespace RequestProcessors
             // from the config controller.
             var newServerConfig = await TaskLauncher.RunLongRunningTaskAsync(ReadServerConfig);
             var currentUser = commonConfigController.GetCommonConfig()
-                .FindUserByAuthInfo(ConnectionController.GetAuthInfo());
+                .GetAuthorizedUser(ConnectionController.GetAuthInfo());
             if (currentUser != null)
             {
                 var streamParamsToClose = GetStreamInfoWhoseAccessIsGoingToBeClosed(serversConfig,

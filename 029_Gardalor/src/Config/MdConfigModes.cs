@@ -2,12 +2,6 @@ using System;
 using System.Collections.Generic;
 using Gardalor;
 using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using ServerCore;
 namespace Logging
 {
     /// <summary>How a channel's motion detector is set up: one zone for the whole picture, or custom zones.</summary>
