@@ -97,15 +97,21 @@ namespace App.Client
             modules. XgS5MVwNXHo<UwX52s2t3ychfoKWABf>();
             modules. XgS5MVwNXHo<H6bhrN1n68oUeGYEEJv>();
             modules. XgS5MVwNXHo<jdV0JwdKXF8L7qAGX61G>();
+            // The server parts' own modules: licensing (067), cloud peer connections (023), the
+            // network front end (015) and the plug-ins (045).
+            modules. XgS5MVwNXHo<App.Licensing.LicensingModule>();
+            modules. XgS5MVwNXHo<PeerConnectionManagement.ServiceRegistrationModule>();
+            modules. XgS5MVwNXHo<Gardalor.NetworkServer.WebApiServerModule>();
+            modules. XgS5MVwNXHo<App.Client.PluginLoading.PluginsModule>();
         }
 
         public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
         {
-            services. x065Mp1dD55<wL0fhdVSD29m1demo7U, n7eRbJVUSkhwe8Ln70a>();
+            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<wL0fhdVSD29m1demo7U, n7eRbJVUSkhwe8Ln70a>();
             services. x065Mp1dD55<IEnableable, ServerFlagHolder>();
             services. x065Mp1dD55<ComponentBase, ServerUpdater>();
             services. x065Mp1dD55<IUpdateCommands, ServerUpdater>();
-            services. x065Mp1dD55<irJeC1svt060FjfQqZ7, eEx0XdtZsrklec1pK4T>();
+            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<irJeC1svt060FjfQqZ7, eEx0XdtZsrklec1pK4T>();
             services. x065Mp1dD55<ManagedServiceBase, ServerStateManager>();
             services. x065Mp1dD55<Gardalor.Config.IServerReserving, ChannelReservationManager>();
             services. x065Mp1dD55<Gardalor.Config.ICommonConfigController, CommonConfigController>();
@@ -113,18 +119,19 @@ namespace App.Client
             services. x065Mp1dD55<ExternalServices, ServerFacade>();
             services. x065Mp1dD55<ServerEventBase, CoreEventRelay>();
             services. x065Mp1dD55<WrappedCommandHandler, ServerApplication>();
-            services. x065Mp1dD55<Abstractions.dw2uVmJhz1tJTsC1TIp0, fAWn8G31s1NQkF6Hl7SN>();
-            services. x065Mp1dD55<fqY52R67pmfHq4EgHU6, ruNDyK6sL3K5yBUBpQI>();
-            services. x065Mp1dD55<Abstractions.Q4JVbPJ7lJMTYvCGbYXW, fqZuZk3NAx0A5ctEmoSZ>();
-            services. x065Mp1dD55<fo8sLR3Bx31bFaSDDLqQ, iXGG0M3BkEK6kXK0pLSt>();
-            services. x065Mp1dD55<K3yssn3yNgOsOiekx0Ae, IIF91k31dVORPdDAhf1Q>();
-            services. x065Mp1dD55<AvRqg8hVGCNXjJbbnyG, nFt6tLhhtWhk9gAZhHM>();
+            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<Abstractions.dw2uVmJhz1tJTsC1TIp0, fAWn8G31s1NQkF6Hl7SN>();
+            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<fqY52R67pmfHq4EgHU6, ruNDyK6sL3K5yBUBpQI>();
+            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<Abstractions.Q4JVbPJ7lJMTYvCGbYXW, fqZuZk3NAx0A5ctEmoSZ>();
+            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<fo8sLR3Bx31bFaSDDLqQ, iXGG0M3BkEK6kXK0pLSt>();
+            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<K3yssn3yNgOsOiekx0Ae, IIF91k31dVORPdDAhf1Q>();
+            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<AvRqg8hVGCNXjJbbnyG, nFt6tLhhtWhk9gAZhHM>();
             services. x065Mp1dD55<Gardalor.Config.ISystemInfoProvider, Gardalor.Config.SystemInfoProvider>();
+            services. x065Mp1dD55<IChannelsManager, ChannelsManager>();
         }
 
         public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd context)
         {
-            registrator.RegisterRequestProcessor<thOknLdhx8sIdclovncm>();
+            // Held out: the processor is in no part (README): registrator.RegisterRequestProcessor<thOknLdhx8sIdclovncm>();
         }
     }
 }

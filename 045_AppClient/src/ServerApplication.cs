@@ -1517,8 +1517,8 @@ namespace App.Client
         {
           var sslPort = sslEnabled ? _serverPorts.GetSslPort() : -1;
           new AppServices.ServerInfo2(_serverPorts.GetPort(), sslPort);
-          _networkServer.SetRequestHandler(_serverConfigService.GetRequestHandler());
-          _networkServer.Start(_serverPorts);
+          _networkServer.SetRequestProcessorsFactory(_serverConfigService.GetRequestHandler());
+          _networkServer.Start(new Gardalor.Network.ServerStartOptions(_serverId));
           _webServer.SetRequestHandler(_serverConfigService.GetRequestHandler());
         }
         catch (GardalorException ex)

@@ -4,40 +4,14 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading.Tasks;
 
-// Host contracts of the network layer that 015 uses and that no part defines; 015's own.
+// Host contracts of the network layer that 015 uses and that no part defines; 015's own
+// (the network server contract, its start options and request processors factory are 029's).
 namespace Gardalor.Network
 {
-    interface INetworkServer
-    {
-        void SetRequestProcessorsFactory(IRequestProcessorsFactory value);
-        void Start(ServerStartOptions options);
-        void Stop();
-        void SetServerEnabled(bool enabled);
-    }
-
     interface IServerLifecycle
     {
         void Start(ServerStartOptions options);
         void Stop();
-    }
-
-    class ServerStartOptions
-    {
-        private readonly Guid _guid;
-
-        public ServerStartOptions(Guid guid)
-        {
-            _guid = guid;
-        }
-
-        public Guid GetGuid()
-        {
-            return _guid;
-        }
-    }
-
-    interface IRequestProcessorsFactory
-    {
     }
 
     interface IAuthorizator

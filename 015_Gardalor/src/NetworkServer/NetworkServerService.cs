@@ -7,7 +7,7 @@ using Gardalor.Network;
 
 namespace Gardalor.NetworkServer
 {
-    class NetworkServerService : INetworkServer, IServerLifecycle
+    class NetworkServerService : AppServices.INetworkServer, IServerLifecycle
     {
         private readonly IAuthorizator _authorizator;
         private readonly IWebApiDependencyResolver _webApiServerDependencyResolver;
@@ -16,6 +16,7 @@ namespace Gardalor.NetworkServer
         private TcpNetworkServer _client;
         private WebApiServerHost _webApiServerHost;
         private IRequestProcessorsFactory _requestProcessorsFactory;
+        private volatile bool _onlySecureConnectionsAllowed;
 
         public NetworkServerService(IAuthorizator authorizator, IWebApiDependencyResolver webApiServerDependencyResolver, IPortRegistry macroscopIntegration, IConnectionFactory connectionFactory)
         {
@@ -40,6 +41,16 @@ namespace Gardalor.NetworkServer
             _client.SetEnabled(enabled);
         }
 
+        /// <summary>
+        /// The request server's connections are plain: while only secure connections are allowed
+        /// it refuses them.
+        /// </summary>
+        public void SetOnlySecureConnectionsAllowed(bool onlySecure)
+        {
+            _onlySecureConnectionsAllowed = onlySecure;
+            _client?.SetEnabled(!onlySecure);
+        }
+
         public void Start(ServerStartOptions options)
         {
             if(GetRequestProcessorsFactory() == null)
@@ -62,6 +73,7 @@ namespace Gardalor.NetworkServer
             var configurationClient = new TcpNetworkServer(port, options.GetGuid(), 
                 "NetworkServer", _authorizator, (IExternalProxyConnectionChecker)_macroscopIntegration, _connectionFactory);
             configurationClient.SetRequestProcessorsFactory(GetRequestProcessorsFactory());
+            configurationClient.SetEnabled(!_onlySecureConnectionsAllowed);
             client._client = configurationClient;
             if(_client.Connect())
             {

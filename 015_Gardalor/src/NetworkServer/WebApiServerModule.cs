@@ -14,7 +14,7 @@ namespace Gardalor.NetworkServer
 
         public override void RegisterServices(IServiceRegistrar services, ModuleContext configuration)
         {
-            services.x065Mp1dD55<INetworkServer, NetworkServerService>();
+            services.x065Mp1dD55<AppServices.INetworkServer, NetworkServerService>();
         }
     }
 }
