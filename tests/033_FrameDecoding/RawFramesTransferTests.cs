@@ -8,6 +8,7 @@ using Gardalor.IpDevices;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Util;
 using Xunit;
+using FrameRef = Gardalor.RealTimeFrameProviding.FrameRef;
 
 namespace Tests.FrameDecoding
 {

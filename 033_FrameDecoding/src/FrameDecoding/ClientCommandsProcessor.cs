@@ -123,7 +123,7 @@ namespace FrameDecoding
             subscriberChannels[subscriberId] = channelKey;
             SubscriptionHandle subscription = session.OpenStream(subscriptionParameters);
             SetLastActivityTick(Environment.TickCount);
-            return new AttachSubscriberResponse(command.GetRequestId(), providerId, subscription.Id(), subscription.BufferCount());
+            return new AttachSubscriberResponse(command.GetRequestId(), providerId, subscription.Id, subscription.BufferCount);
         }
 
         public DetachSubscriberResponse DetachSubscriber(DetachSubscriberCommand command)

@@ -68,12 +68,12 @@ namespace FrameDecoding
 
 			using (var decodedFrameSizeKestBuffer = p.GetFrameData())
 			{
-				if (decodedFrameSizeKestBuffer.Length() < 4)
+				if (decodedFrameSizeKestBuffer.Length < 4)
 					return new DecodedFrameResult(Gardalor.DecodingSystem.DecodedFrameStatus.ViewingError, null);
 
 				statusViatoKey =
 					(Gardalor.DecodingSystem.DecodedFrameStatus)System.Runtime.InteropServices.Marshal.ReadInt32(
-						decodedFrameSizeKestBuffer.Pointer());
+						decodedFrameSizeKestBuffer.Pointer);
 			}
 
 			if (statusViatoKey == Gardalor.DecodingSystem.DecodedFrameStatus.Success)

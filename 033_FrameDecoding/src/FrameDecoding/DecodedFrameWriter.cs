@@ -30,7 +30,7 @@ namespace FrameDecoding
             _videoConverter = videoFramesConvertor;
             _frameCopier = new FrameCopier();
             // Sized for the largest possible frame, at 32 bpp and the scaled dimensions.
-            var size_tmp = videoFramesConvertor.ConvertorParameters.ScaledHeight * ImageMath.ImageMath.RoundUpTo4(videoFramesConvertor.ConvertorParameters.ScaledWidth, 32);
+            var size_tmp = videoFramesConvertor.ConvertorParameters.ScaledHeight * ImageMath.ImageMath.GetStride(videoFramesConvertor.ConvertorParameters.ScaledWidth, 32);
             // Example: 640x480 gives 480 * 2560 = 1228800 bytes, plus the header size, plus 4
             // bytes for the status.
             _bufferSize = size_tmp + _frameCopier.GetHeaderSize() + 4; //+ sizeof(DecodedFrameStatus)
@@ -39,7 +39,7 @@ namespace FrameDecoding
 
         public void WriteFrame(DecodedFrameStatus info, DecodedFrame projectedFrame, CancellationToken cancelToken)
         {
-            if (info == DecodedFrameStatus.Ok)
+            if (info == DecodedFrameStatus.Success)
             {
                 var size = _frameCopier.GetSerializedSize(projectedFrame, _videoConverter);
 

@@ -32,7 +32,7 @@ namespace FrameDecoding {
         /// so the caller keeps ownership of the one passed in.
         /// </summary>
         public void OnFrameReceived(Gardalor.DecodingSystem.DecodedFrameStatus status, DecodedFrame frame) {
-            if(status == Gardalor.DecodingSystem.DecodedFrameStatus.DfsSuccess) {
+            if(status == Gardalor.DecodingSystem.DecodedFrameStatus.Success) {
                 lock(frameLock) {
                     latestFrame?.Dispose();
                     latestFrame= (DecodedFrame)frame.CreateReferencedCopy();

@@ -9,7 +9,7 @@ namespace FrameDecoding
 {
     class DecodingSubscriber : IDisposable
     {
-        private readonly DecodedAsyncDistributor _decodedAsyncDistributor;
+        private readonly Contracts.DecodedAsyncDistributor _decodedAsyncDistributor;
         private readonly DecodedFrameWriter _frameWriter; 
         private readonly Logger _errorsLogger;
         /// <summary>
@@ -21,7 +21,7 @@ namespace FrameDecoding
         private readonly object _sync = new object();
         private readonly Guid _id = Guid.NewGuid();
 
-        public DecodingSubscriber(DecodedAsyncDistributor decodedAsyncDistributor, DecodingSubscriberParams subscriberParams, ISharedMemoryFactory sharedMemoryBuffersFactory, Logger errorsLogger)
+        public DecodingSubscriber(Contracts.DecodedAsyncDistributor decodedAsyncDistributor, DecodingSubscriberParams subscriberParams, ISharedMemoryFactory sharedMemoryBuffersFactory, Logger errorsLogger)
         {
             if (decodedAsyncDistributor == null) { throw new ArgumentNullException("decodedAsyncDistributor"); }
             if (subscriberParams == null) { throw new ArgumentNullException("subscriberParams"); }
@@ -34,7 +34,7 @@ namespace FrameDecoding
             // This is the writer's byte size per buffer, passed on as BufferCount.
             BufferCount = _frameWriter.BufferSize;
             _errorsLogger = errorsLogger;
-            decodedAsyncDistributor.FrameDecoded2 += OnFrameDecoded;
+            decodedAsyncDistributor.AddFrameHandler(OnFrameDecoded);
         }
 
         public void Dispose()
@@ -44,7 +44,7 @@ namespace FrameDecoding
             // Cancelling first unblocks a WriteFrame that is waiting to acquire a buffer, so the
             // lock below can be taken.
             _cancellation.Cancel();
-            _decodedAsyncDistributor.FrameDecoded2 -= OnFrameDecoded;
+            _decodedAsyncDistributor.RemoveFrameHandler(OnFrameDecoded);
             
             // Setting the flag under the lock waits for a write in progress, so the writer is
             // never disposed mid-write.

@@ -37,7 +37,7 @@ namespace FrameDecoding
             DecoderSubscriber decoderSubscriber = subscriptionParameters.Subscriber;
             // A distributor is created for each subscription and disposed when its subscriber is
             // disposed.
-            DecodedAsyncDistributor decodedAsyncDistributor = _frameDecodingService.DecodeAsync(_rawFramesProvider, subscriptionParameters.StreamType, decoderSubscriber);
+            Contracts.DecodedAsyncDistributor decodedAsyncDistributor = _frameDecodingService.OpenRotatedStream(_rawFramesProvider, subscriptionParameters.StreamType, decoderSubscriber);
             DecodingSubscriber decodingSubscriber = new DecodingSubscriber(decodedAsyncDistributor, decoderSubscriber.SubscriberParams, _buffersFactory, _errorsLogger);
             // Disposing the subscriber raises Disposed, which disposes the distributor of this
             // subscription.
@@ -52,7 +52,7 @@ namespace FrameDecoding
             void DisposeDistributor(object sender, EventArgs args) { decodedAsyncDistributor.Dispose(); }
         }
 
-        public void UnsubscribeFromVideoFrames(Guid subscriberId)
+        public void RemoveSubscriber(Guid subscriberId)
         {
             DecodingSubscriber decodingSubscriber;
             // Only a subscriber that was still registered is disposed, so a repeated call does

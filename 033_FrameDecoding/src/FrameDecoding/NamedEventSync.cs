@@ -14,11 +14,22 @@ namespace FrameDecoding
     {
         private readonly EventWaitHandle _eventWaitHandle;
         private readonly NamedFileLock _fileLock;
+        private readonly NamedFileLock _creatorMark;
 
         public NamedEventSync(string name, SharedMemoryFileMode fileMode)
         {
             if (NamedFileLock.IsNeeded)
             {
+                // The creating side marks that it lives; opening fails without it, as the event
+                // open does when nobody created the event.
+                if (fileMode == SharedMemoryFileMode.Create)
+                {
+                    _creatorMark = NamedFileLock.Hold(name + "_created", false);
+                }
+                else if (!NamedFileLock.IsHeld(name + "_created"))
+                {
+                    throw new WaitHandleCannotBeOpenedException("No synchronization object " + name);
+                }
                 _fileLock = new NamedFileLock(name);
                 return;
             }
@@ -66,6 +77,7 @@ namespace FrameDecoding
         {
             _eventWaitHandle?.Dispose();
             _fileLock?.Dispose();
+            _creatorMark?.Dispose();
         }
     }
 }

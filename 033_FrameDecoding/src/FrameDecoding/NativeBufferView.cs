@@ -7,7 +7,7 @@ namespace FrameDecoding
     /// <summary>
     /// Pointer view into shared memory that keeps its AccessGuard referenced until disposed.
     /// </summary>
-    class NativeBufferView : NativeBufferBase, IReferencedData, IDisposable
+    partial class NativeBufferView : NativeBufferBase, IReferencedData, IDisposable
     {
         readonly IntPtr _pointer;
         readonly int _length;

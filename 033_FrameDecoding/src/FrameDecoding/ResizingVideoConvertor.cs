@@ -9,7 +9,7 @@ namespace FrameDecoding
     /// Holds the target size and pixel format for one subscriber, and a scratch buffer that grows
     /// on demand.
     /// </summary>
-    class ResizingVideoConvertor : IVideoConverter, IDisposable
+    partial class ResizingVideoConvertor : IVideoConverter, IDisposable
     {
         private PixelConverter _pixelConverter;
         private ImageMath.ColorValue _fillColor = ImageMath.ImageMath.CreateColor(0, 0, 24);
@@ -33,8 +33,8 @@ namespace FrameDecoding
         {
             if (decodedVideoFrame == null) { throw new ArgumentNullException("decodedVideoFrame"); }
 
-            int BPP = ConvertorParameters.PixelFormat == McPixelFormats.Bpp32RGBA ? 32 : PixelFormatInfo.BPP(decodedVideoFrame.PixelFormat);
-            return ImageMath.ImageMath.RoundUpTo4(ConvertorParameters.ScaledWidth, BPP);
+            int BPP = ConvertorParameters.PixelFormat == McPixelFormats.Bpp32RGBA ? 32 : SupportServices.PixelFormatInfo.GetPixelSize(decodedVideoFrame.PixelFormat());
+            return ImageMath.ImageMath.GetStride(ConvertorParameters.ScaledWidth, BPP);
         }
 
         public void Dispose()
@@ -57,9 +57,9 @@ namespace FrameDecoding
         {
             // YUV 4:2:0 frames are never converted to RGBA here, only resized when the size
             // differs.
-            if(decodedVideoFrame.PixelFormat == McPixelFormats.YuvP420)
+            if(decodedVideoFrame.PixelFormat() == McPixelFormats.YuvP420)
             {
-                if (decodedVideoFrame.Width == ConvertorParameters.ScaledWidth && decodedVideoFrame.Height == ConvertorParameters.ScaledHeight)
+                if (decodedVideoFrame.Width() == ConvertorParameters.ScaledWidth && decodedVideoFrame.Height() == ConvertorParameters.ScaledHeight)
                 {
                     return ConvertionSequence.None;
                 }
@@ -71,9 +71,9 @@ namespace FrameDecoding
             else
             {
 
-                if (decodedVideoFrame.Width == ConvertorParameters.ScaledWidth && decodedVideoFrame.Height == ConvertorParameters.ScaledHeight)
+                if (decodedVideoFrame.Width() == ConvertorParameters.ScaledWidth && decodedVideoFrame.Height() == ConvertorParameters.ScaledHeight)
                 {
-                    if (ConvertorParameters.PixelFormat == McPixelFormats.Bpp32RGBA && decodedVideoFrame.PixelFormat != McPixelFormats.Bpp32RGBA)
+                    if (ConvertorParameters.PixelFormat == McPixelFormats.Bpp32RGBA && decodedVideoFrame.PixelFormat() != McPixelFormats.Bpp32RGBA)
                     {
                         return ConvertionSequence.ConvertTo32Bpp;
                     }
@@ -82,7 +82,7 @@ namespace FrameDecoding
                 if (ConvertorParameters.PixelFormat != McPixelFormats.Bpp32RGBA) { return ConvertionSequence.Resize; }
                 // When downscaling, resizing first means fewer pixels are converted; when
                 // upscaling, converting first does the same.
-                if (decodedVideoFrame.Width > ConvertorParameters.ScaledWidth || decodedVideoFrame.Height > ConvertorParameters.ScaledHeight) { return ConvertionSequence.ResizeThenConvertTo32Bpp; }
+                if (decodedVideoFrame.Width() > ConvertorParameters.ScaledWidth || decodedVideoFrame.Height() > ConvertorParameters.ScaledHeight) { return ConvertionSequence.ResizeThenConvertTo32Bpp; }
                 return ConvertionSequence.ConvertTo32BppThenResize;
             }
             
@@ -93,7 +93,7 @@ namespace FrameDecoding
         {
             int BPP = dataBytesSizePerRow / 8;
             // The destination stride is computed as for 32-bit pixels, whatever the source format.
-            int destStride = ImageMath.ImageMath.RoundUpTo4(srcStride, 32);
+            int destStride = ImageMath.ImageMath.GetStride(srcStride, 32);
 
             BitmapScaler.LinearCopy(srcData, destData, srcStride, imgheight, BPP, shift, destStride);
         }

@@ -29,11 +29,11 @@ namespace FrameDecoding
         /// Keyed by queue id, so each attached queue receives its own copy of every frame.
         /// </summary>
         readonly ConcurrentDictionary<Guid, IQueueWriter<FrameRef>> _frameQueues = new ConcurrentDictionary<Guid, IQueueWriter<FrameRef>>();
-        readonly Logger _errorsLogger;
+        readonly FrameGeometry.IErrorsLogger _errorsLogger;
         private readonly Guid _sourceId;
         public Guid SourceId { get { return _sourceId; } }
 
-        public SharedMemoryRawFramesProvider(Guid sourceId, Guid readerId, int bufferSize, ISharedMemoryFactory buffersFactory, Logger errorsLogger)
+        public SharedMemoryRawFramesProvider(Guid sourceId, Guid readerId, int bufferSize, ISharedMemoryFactory buffersFactory, FrameGeometry.IErrorsLogger errorsLogger)
         {
             if (sourceId == Guid.Empty) { throw new ArgumentException("sourceId"); }
             if (readerId == Guid.Empty) { throw new ArgumentException("readerId"); }

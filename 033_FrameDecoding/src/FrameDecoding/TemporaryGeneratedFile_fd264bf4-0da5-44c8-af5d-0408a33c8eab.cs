@@ -12,7 +12,7 @@ namespace FrameDecoding
 
         SubscriptionHandle OpenStream(SubscriptionParameters p0);
 
-        void CloseStream(System.Guid p0);
+        void RemoveSubscriber(System.Guid p0);
 
         event System.EventHandler StateChanged;
     }

@@ -51,6 +51,12 @@ namespace FrameDecoding
     /// <summary>Whether the process runs with the big-memory option (the 8x8-block output is then always filled from BGR).</summary>
     internal static class RuntimeInfo
     {
+        /// <summary>Whether the code runs inside a designer, where no server threads are started.</summary>
+        public static bool IsDesignMode()
+        {
+            return System.ComponentModel.LicenseManager.UsageMode == System.ComponentModel.LicenseUsageMode.Designtime;
+        }
+
         public static bool IsMemoryAllocated()
         {
             return Environment.Is64BitProcess;

@@ -34,6 +34,10 @@ namespace Gardalor.RealTimeFrameProviding
         void DetachFrameQueue(ChannelStreamTypes channelStreamType, Guid queueId);
     }
 
+}
+
+namespace Contracts
+{
     /// <summary>The raw-frame providers of the program that embeds the decoding server.</summary>
     public interface IRawFramesProviderSource : SupportServices.IRawFramesCache
     {

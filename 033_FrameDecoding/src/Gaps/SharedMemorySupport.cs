@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace Gardalor.Decoders.DecodingServer.Common.SharedMemory
+namespace Gardalor.DecodingProviding
 {
     /// <summary>A shared-memory buffer was closed by its creating side or cannot be used.</summary>
     [Serializable]
@@ -15,14 +15,6 @@ namespace Gardalor.Decoders.DecodingServer.Common.SharedMemory
         public SharedMemoryAccessException(string message) : base(message)
         {
         }
-    }
-}
-
-namespace Gardalor.DecodingProviding
-{
-    /// <summary>Marker of the decoding-providing namespace the shared-memory classes import.</summary>
-    internal static class DecodingProvidingInfo
-    {
     }
 }
 
@@ -167,6 +159,8 @@ namespace FrameGeometry
     public interface IErrorsLogger
     {
         void LogError(Exception exception, string message);
+
+        void LogWarning(Exception exception, string message);
     }
 }
 
@@ -194,6 +188,11 @@ namespace Contracts
         public void LogError(Exception exception, string message)
         {
             Error(exception, message);
+        }
+
+        public void LogWarning(Exception exception, string message)
+        {
+            Warn(exception, message);
         }
     }
 

@@ -35,6 +35,11 @@ namespace FrameDecoding
             return streamType;
         }
 
+        public ChannelStreamTypes GetReaderId()
+        {
+            return streamType;
+        }
+
         public ChannelStreamTypes GetDecodingMode()
         {
             return streamType;
@@ -86,6 +91,7 @@ namespace Contracts
         public Guid Id => id;
         public Guid Identifier => id;
         public Guid ConsumerId => id;
+        public Guid ClientId => id;
 
         public DecodingSubscriberParams Parameters => parameters;
         public DecodingSubscriberParams SubscriberParams => parameters;

@@ -22,10 +22,33 @@ namespace ImageMath
             return new FrameSize(AlignUp(size.Width, alignment), AlignUp(size.Height, alignment));
         }
 
+        public static ColorValue CreateColor(byte red, byte green, byte blue)
+        {
+            return new ColorValue(red, green, blue);
+        }
+
         /// <summary>Row length in bytes for a width and bits per pixel, rounded up to 4 bytes.</summary>
         public static int GetStride(int width, int bitsPerPixel)
         {
             return ((width * bitsPerPixel + 31) / 32) * 4;
+        }
+    }
+}
+
+namespace ImageMath
+{
+    /// <summary>An opaque colour.</summary>
+    public struct ColorValue
+    {
+        public readonly byte Red;
+        public readonly byte Green;
+        public readonly byte Blue;
+
+        public ColorValue(byte red, byte green, byte blue)
+        {
+            Red = red;
+            Green = green;
+            Blue = blue;
         }
     }
 }
@@ -51,6 +74,16 @@ namespace Contracts
         }
 
         public static void LogException(Exception e, string message)
+        {
+            GetLogger("ErrorDecoder").Error(e, message);
+        }
+
+        public static void ReportException(Exception e, string message)
+        {
+            GetLogger("ErrorDecoder").Error(e, message);
+        }
+
+        public static void LogError(Exception e, string message)
         {
             GetLogger("ErrorDecoder").Error(e, message);
         }
