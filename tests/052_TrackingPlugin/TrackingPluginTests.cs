@@ -1,0 +1,68 @@
+extern alias tr027;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using CommonTools.Algorithms.Tracking;
+using G4EFVDJVMq4VsLsUOiIq;
+using Gardalor.Analysis;
+using Gardalor.Analysis.VideoAnalysts;
+using Gardalor.RealTimeFrameProviding;
+using idExp9m5mIvsOYwvewAL;
+using Tests.PluginLoading;
+using tr027::Tracking.Common;
+using tr027::Tracking.Common.Events;
+using tr027::Tracking.Common.Events.StatusEvents;
+using DetectionSubClasses = Gardalor.Analysis.TrackerNS.DetectionSubClasses;
+using Xunit;
+
+namespace Tests.TrackingPlugin
+{
+    public class TrackingPluginTests
+    {
+        [Fact]
+        public void LoadedTrackerRaisesTrackLineCrossingZoneAndFpsEvents()
+        {
+            var log = new List<string>();
+            var registry = PluginFolder.Load(log, "052_TrackingPlugin");
+            Assert.Contains(log, l => l.StartsWith("Plug-in registered: Tracking.Server (72c46aa5-d44c-44d6-9fcf-45ab8f568274"));
+            var tracker = (xthO7wJjLCIU5UmmN9GT)Activator.CreateInstance(registry.AnalystTypes.Single(), true);
+            Assert.Equal(Guid.Parse("8D265EBF-BE7A-4370-A131-4EDEB60E12C3"), tracker.GetModuleId());
+            Assert.Equal(VAPixelFormat.BGRA32, tracker.GetPixelFormat());
+            Assert.Equal(1, tracker.GetHealthStatus()); // no tracking network installed here
+
+            // A line down the middle (both directions) and a zone over the right part of the frame.
+            var line = new TrackingAlertZone(Guid.NewGuid(), "Middle line", AlertZoneType.LineIntersection,
+                new List<Point> { new Point(0.5, 0), new Point(0.5, 1) }, AlertZoneDirection.Both, 30, DetectionClasses.Nothing, DetectionSubClasses.Nothing);
+            var zone = new TrackingAlertZone(Guid.NewGuid(), "Right side", AlertZoneType.MovingInZone,
+                new List<Point> { new Point(0.6, 0), new Point(1, 0), new Point(1, 1), new Point(0.6, 1) }, AlertZoneDirection.Both, 30, DetectionClasses.Nothing, DetectionSubClasses.Nothing);
+            var settings = new TrackingChannelSettings(new List<TrackingAlertZone> { line, zone }, new Rect(0, 0, 0.01, 0.01), new Rect(0, 0, 0.9, 0.9), new GUISDK.ZoneBase((byte[,])null), false);
+            var init = new S1XxOKJV12VVLeRsrxc4();
+            init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
+            tracker.Initialise(Guid.NewGuid(), new kkOAA6J7YFaks5XeAgZu(), init);
+            var events = new List<Tuple<RawEvent, bool>>();
+            tracker.HcFJjN9jIkZ = (e, alarm) => events.Add(Tuple.Create(e, alarm));
+
+            // An object moving left to right across the line into the zone, at 5 fps.
+            var t0 = new DateTime(2026, 1, 1, 12, 0, 0);
+            var trajectory = new Trajectory();
+            for (var i = 0; i < 5; i++)
+                trajectory.AddNode(new TrajectoryNode(new Rect(0.3 + 0.1 * i, 0.45, 0.1, 0.1), t0.AddMilliseconds(200 * i), null, false), false);
+            var frame = new q8jPRnJBGafIgttPjK4a(new ImageFrame(4, 4, 12, new byte[48]), t0.AddMilliseconds(800));
+            tracker.ProcessTrajectories(frame, null, new xZciRmm5yu9kG3X2slxg(0, 5, new Trajectory[0], new[] { trajectory }));
+
+            Assert.Equal(new[] { "TrackResolveEvent", "TrackAlertSaveableEvent!", "TrackAlertSaveableEvent!", "FpsEvent" },
+                events.Select(e => e.Item1.GetType().Name + (e.Item2 ? "!" : "")));
+            var crossing = (TrackAlertEvent)events[1].Item1;
+            Assert.Equal(AlertZoneType.LineIntersection, crossing.AlertType);
+            Assert.Equal(t0.AddMilliseconds(400), crossing.EventTime); // the node past the line
+            Assert.Equal("Right side", ((TrackAlertEvent)events[2].Item1).Comment);
+            Assert.True(((FpsEvent)events[3].Item1).IsLow); // below 10 fps
+
+            // A module whose files are missing: only its status event, no tracking.
+            events.Clear();
+            tracker.ProcessTrajectories(frame, null, new xZciRmm5yu9kG3X2slxg(AnalystStatusCodes.NotInstalled, 5, new Trajectory[0], new[] { trajectory }));
+            Assert.Equal(new[] { "ModuleNotInstalledEvent" }, events.Select(e => e.Item1.GetType().Name));
+        }
+    }
+}

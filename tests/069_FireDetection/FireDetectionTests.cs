@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Windows;
+using DetectionModels;
+using FireDetection;
+using SmokeFireDetector.Server.Utils;
+using Xunit;
+
+namespace Tests.FireDetection
+{
+    public class FireDetectionTests
+    {
+        // A 32x32 BGR frame, black, with an orange (flame-coloured) block at the given pixels when lit.
+        private static byte[] Frame(bool lit, int x0 = 8, int y0 = 8, int size = 16)
+        {
+            var data = new byte[32 * 32 * 3];
+            if (lit)
+                for (var y = y0; y < y0 + size; y++)
+                    for (var x = x0; x < x0 + size; x++)
+                    {
+                        data[(y * 32 + x) * 3 + 1] = 140;
+                        data[(y * 32 + x) * 3 + 2] = 255;
+                    }
+            return data;
+        }
+
+        [Fact]
+        public void NeuralPathNeedsItsModuleAndTracksZonesScoredAboveThreshold()
+        {
+            // The YOLOv5 module F41B3543 is not installed here: a channel detector cannot be made.
+            Assert.Throws<Exception>(() => new ChannelFireDetector(Guid.NewGuid()));
+
+            // The zone tracker over two tiles (left and right half): the left tile scored above 0.99
+            // three times in a row is a fire zone, located by its flame pixels; the right one is not.
+            var tracker = new FireZoneTracker(new List<Rect> { new Rect(0, 0, 0.5, 1), new Rect(0.5, 0, 0.5, 1) });
+            var frame = new FrameContext(32, 32, 96, Frame(true, 4, 4, 8), new DateTime(2026, 1, 1, 12, 0, 0));
+            Assert.Empty(tracker.ProcessFrame(new[] { 1f, 0.2f }, frame));
+            Assert.Empty(tracker.ProcessFrame(new[] { 0.992f, 0.2f }, frame));
+            var zone = tracker.ProcessFrame(new[] { 0.999f, 0.2f }, frame).Single();
+            Assert.Equal(new Rect(4 / 32.0, 4 / 32.0, 8 / 32.0, 8 / 32.0), zone.Bounds);
+            Assert.True(zone.IsFireConfirmed); // new zone
+            Assert.False(tracker.ProcessFrame(new[] { 1f, 0.2f }, frame).Single().IsFireConfirmed); // the same zone again
+
+            // Debug output: the tiles whose last scores all passed the threshold.
+            Assert.Equal("0: 0.99 1.00 1.00" + Environment.NewLine, tracker.CreateDebugEvent(DateTime.UtcNow).DebugString);
+        }
+
+        [Fact]
+        public unsafe void PixelPathAlarmsOnFlickeringFlameColouredMotion()
+        {
+            var detector = new PixelFireDetector(new ColorDetectionPipeline(), FireDebugFlag.None);
+            Assert.True(detector.Initialize(new Size(32, 32)));
+            var motion = new byte[32, 32];
+            for (var y = 0; y < 32; y++)
+                for (var x = 0; x < 32; x++)
+                    motion[y, x] = 1;
+
+            var results = new List<DetectionResult>();
+            for (var i = 0; i < 12; i++)
+            {
+                var data = Frame(i % 2 == 0);
+                fixed (byte* pixels = data)
+                {
+                    var image = new RgbImage { Pixels = pixels, Width = 32, Height = 32, Stride = 96 };
+                    var context = new FrameContext(32, 32, 96, data, DateTime.UtcNow);
+                    results.Add(detector.Detect(new DetectionRequest(new DetectionFrame(32, 32, motion, new List<Detection>()), image, context)));
+                }
+            }
+
+            // A steady block never flickers; flicker takes several frames to build up, then one alarm
+            // is raised with the block's bounds, and the ongoing fire raises no more.
+            var alarm = results.FindIndex(r => r.IsFireConfirmed);
+            Assert.True(alarm > 4, "alarm at frame " + alarm);
+            Assert.Equal(new Rect(0.25, 0.25, 0.5, 0.5), results[alarm].Bounds);
+            Assert.DoesNotContain(results.Skip(alarm + 1), r => r.IsFireConfirmed);
+        }
+    }
+}
