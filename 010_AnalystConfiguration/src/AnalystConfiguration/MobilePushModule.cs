@@ -4,7 +4,7 @@ using Gardalor.ConfigProviding;
 
 namespace AnalystConfiguration
 {
-    internal class MobilePushModule : AppEnvironment.ApplicationModule
+    public class MobilePushModule : AppEnvironment.ApplicationModule
     {
         /// <summary>
         /// This module adds no submodules.

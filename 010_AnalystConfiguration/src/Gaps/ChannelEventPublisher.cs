@@ -24,7 +24,13 @@ namespace AppEnvironment
         }
         public static bool IsLocalChannel(dynamic getChannelId) { throw new NotImplementedException(); }
         public static bool IF3EEo43iI(Guid channelId) { throw new NotImplementedException(); }
-        public static Guid GetServerId() { throw new NotImplementedException(); }
+        /// <summary>This server's id: the first server of its stored settings (029 SingleServerConfigReader), empty while there are none.</summary>
+        public static Guid GetServerId()
+        {
+            var config = new Gardalor.ConfigProviding.SingleServerConfigReader().TryGetSingleServerConfig();
+            var server = config?.Config?.Servers.Count > 0 ? config.Config.Servers[0] : null;
+            return server?.Id ?? Guid.Empty;
+        }
         public static void Publish(CoreEvent coreEvent) { throw new NotImplementedException(); }
         public static MobilePushConfig GetMobilePushConfig() { throw new NotImplementedException(); }
         public static Guid GetCurrentAppGuid() { throw new NotImplementedException(); }

@@ -5,7 +5,7 @@ namespace AppEnvironment
 {
     [Serializable]
 
-    public class DefaultConfigStores
+    public class DefaultConfigStores : ConfigStores
     {
     }
 }

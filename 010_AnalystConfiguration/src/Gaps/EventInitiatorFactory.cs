@@ -10,8 +10,9 @@ namespace AppEnvironment
     public class EventInitiatorFactory
     {
         // <gen>
-        public static CoreEvent MYCgUZDTBf(dynamic external) { throw new NotImplementedException(); }
-        public static EventInitiator CreateSystemInitiator(dynamic remoteStorageServer) { throw new NotImplementedException(); }
+        /// <summary>The initiator of an event the server raises itself, of the given kind (the form the external-event commands call).</summary>
+        public static EventInitiator MYCgUZDTBf(Gardalor.SystemInitiatorTypes external) => CreateSystemInitiator(external);
+        public static EventInitiator CreateSystemInitiator(Gardalor.SystemInitiatorTypes remoteStorageServer) => new SystemInitiator(remoteStorageServer);
         // </gen>
     }
 }
