@@ -19,6 +19,22 @@ namespace Gardalor.DecodingSystem
         public McPixelFormats PixelFormat { get; set; } = McPixelFormats.BGR;
         public IppScaleQuality ScalingQuality { get; set; } = IppScaleQuality.IPPI_INTER_CUBIC;
         public int DecodingBuffersCount { get; set; } = 1;
+        public Gardalor.Config.RotationModes RotationMode { get; set; }
+
+        public VideoConvertorParameters()
+        {
+        }
+
+        public VideoConvertorParameters(int scaledWidth, int scaledHeight, IppScaleQuality scalingQuality, McPixelFormats pixelFormat,
+            Gardalor.Config.RotationModes rotationMode, int decodingBuffersCount)
+        {
+            ScaledWidth = scaledWidth;
+            ScaledHeight = scaledHeight;
+            ScalingQuality = scalingQuality;
+            PixelFormat = pixelFormat;
+            RotationMode = rotationMode;
+            DecodingBuffersCount = decodingBuffersCount;
+        }
     }
 }
 
@@ -35,6 +51,39 @@ namespace Gardalor
         public DecodingSystem.VideoConvertorParameters PostDecodingParameters { get; set; }
         public bool UsingHardwareAcceleration { get; set; }
         public double DecodingFps { get; set; }
+        /// <summary>Frames the subscriber may hold at once (summed over the subscribers of a decoder).</summary>
+        public int MaxConcurrentUsedDecodedFrame { get; set; }
+        public bool DisableReinitializeDecoder { get; set; }
+        /// <summary>Keeps the average rate at DecodingFps instead of only spacing frames by its interval.</summary>
+        public bool UseAccurateDecodingFps { get; set; }
+        public bool DisablePartlyDecodeForH264AndMpeg4 { get; set; }
+        public FrameDecoding.AdditionalDecodingInfo AdditionalDecodingInfo { get; set; }
+        public bool IsUseVideoCardDecoding { get; set; }
+        public bool ForceUseAltVideoDecoder { get; set; }
+
+        public object Clone()
+        {
+            DecodingSubscriberParams copy = (DecodingSubscriberParams)MemberwiseClone();
+            return copy;
+        }
+
+        /// <summary>Takes every value of the other parameters (the post-decoding parameters by reference).</summary>
+        public void FillValuesFrom(DecodingSubscriberParams other)
+        {
+            VideoRequiredFramesSkippingMode = other.VideoRequiredFramesSkippingMode;
+            DecodingFpsLimitOnlyForMjpeg = other.DecodingFpsLimitOnlyForMjpeg;
+            VideoRequiredType = other.VideoRequiredType;
+            PostDecodingParameters = other.PostDecodingParameters;
+            UsingHardwareAcceleration = other.UsingHardwareAcceleration;
+            DecodingFps = other.DecodingFps;
+            MaxConcurrentUsedDecodedFrame = other.MaxConcurrentUsedDecodedFrame;
+            DisableReinitializeDecoder = other.DisableReinitializeDecoder;
+            UseAccurateDecodingFps = other.UseAccurateDecodingFps;
+            DisablePartlyDecodeForH264AndMpeg4 = other.DisablePartlyDecodeForH264AndMpeg4;
+            AdditionalDecodingInfo = other.AdditionalDecodingInfo;
+            IsUseVideoCardDecoding = other.IsUseVideoCardDecoding;
+            ForceUseAltVideoDecoder = other.ForceUseAltVideoDecoder;
+        }
     }
 }
 

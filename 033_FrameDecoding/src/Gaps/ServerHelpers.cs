@@ -37,5 +37,17 @@ namespace FrameDecoding
         {
             return unchecked(Environment.TickCount - lastActivityTick) > timeoutMs;
         }
+
+        /// <summary>Whether more than intervalMs passed since tick; if so, tick moves to now.</summary>
+        public static bool IsTimeElapsed(ref int tick, double intervalMs)
+        {
+            int now = Environment.TickCount;
+            if (unchecked(now - tick) <= intervalMs)
+            {
+                return false;
+            }
+            tick = now;
+            return true;
+        }
     }
 }

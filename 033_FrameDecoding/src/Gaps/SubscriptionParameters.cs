@@ -97,6 +97,7 @@ namespace Contracts
         public DecodingSubscriberParams SubscriberParams => parameters;
         public DecodingSubscriberParams DecParams => parameters;
         public DecodingSubscriberParams DecodingParameters => parameters;
+        public DecodingSubscriberParams DecodingParams => parameters;
         public DecodingSubscriberParams StreamParameters => parameters;
 
         /// <summary>How many raw frames may wait for this subscriber's decoder.</summary>
