@@ -2,8 +2,12 @@ using Gardalor;
 using Gardalor.Action_;
 using Gardalor.RealTimeFrameProviding;
 using ZkBioSecurity.Common;
-using PluginSdk;
-using ConnectorSharing;
+using AccessEvents;
+using FPuwtrlniVJtOi8EbWOB;
+using Gardalor.Common;
+using ZkBioSecurityConnector = AccessEvents.EventReceiver;
+using ZkBioSecurityApiClient = AccessEvents.ConnectionManager;
+using ZkBioSecurityRealTimeEventArgs = AccessEvents.AccessEvent;
 using System;
 using G4EFVDJVMq4VsLsUOiIq;
 using System.Runtime.InteropServices;
@@ -114,7 +118,7 @@ namespace ZkBioSecurityPlugin
     }
 
     [Guid("114B786D-7C4C-48A0-B09D-12EB4573B4C5")]
-    [PluginInfo("Plugins.Integration.ZkBioSecurity.PluginName")]
+    [udllnqJEwZ6KCTvLhuXh("Plugins.Integration.ZkBioSecurity.PluginName")]
     internal class ZkBioSecurityPluginInfo : BFsp1SJEkBwEHxQCyGl7
     {
         private readonly Guid id = new Guid("2378D6DE-203A-473C-A523-E5370E223A56");
@@ -134,8 +138,8 @@ namespace ZkBioSecurityPlugin
     }
 
     [Guid("D80274FC-04E0-41BC-B3D4-051130F8707D")]
-    [RealTimeFrameProvider]
-    [PluginInfo("Plugins.Integration.ZkBioSecurity.PluginName")]
+    [FoFRbcJuY4LSEgsUkZLF]
+    [udllnqJEwZ6KCTvLhuXh("Plugins.Integration.ZkBioSecurity.PluginName")]
     internal class ZkBioSecurityEventProcessor : EventProcessor
     {
 
@@ -148,9 +152,9 @@ namespace ZkBioSecurityPlugin
         /// async void: exceptions cannot reach the caller, so every failure is caught and logged
         /// here and the processor simply receives no events.
         /// </summary>
-        public override async void Initialize(EventProcessorConfiguration configuration)
+        public override async void Initialize(ContextPair configuration)
         {
-            if ((configuration.GeneralSettings == null || configuration.ChannelSettings == null))
+            if ((configuration.First == null || configuration.Second == null))
             {
                 Logger.GetLogger().Error("An error occured while initialize ZkBioSecurity plugin. Empty configuration..");
                 return;
@@ -161,16 +165,16 @@ namespace ZkBioSecurityPlugin
             try
             {
                 cancellationTokenSource = new CancellationTokenSource();
-                var generalSettings = SettingsConverter.Convert<GeneralSettings>(configuration.GeneralSettings);
-                var channelSettings = SettingsConverter.Convert<ZkBioSecurityChannelSettings>(configuration.ChannelSettings);
+                var generalSettings = ObjectResolver.ResolveInstance<GeneralSettings>(configuration.First);
+                var channelSettings = ObjectResolver.ResolveInstance<ZkBioSecurityChannelSettings>(configuration.Second);
                 eventForwarder = new EventForwarder(GenerateEvent, channelSettings.EventReceivingSettings);
                 // Processors with equal general settings may share one connector; the manager
                 // hands out the shared instance and counts this processor as a consumer.
-                connector = await SharedConnectorManager<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.Instance.AcquireAsync(generalSettings, cancellationTokenSource.Token);
+                connector = await diNTjao37e074qFM69Dr<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.nxqo3Lu4Huu.Rhvo34lelNT(generalSettings, cancellationTokenSource.Token);
                 // Subscribe only after eventForwarder is set, since OnRealTimeEvent uses it
                 // unguarded.
-                connector.Subscribe(OnRealTimeEvent);
-                Logger.GetLogger().Info($"ZkBioSecurity event processor initialized. Current number of active consumers = {SharedConnectorManager<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.Instance.GetConsumerCount()}");
+                connector.EventReceived += OnRealTimeEvent;
+                Logger.GetLogger().Info($"ZkBioSecurity event processor initialized. Current number of active consumers = {diNTjao37e074qFM69Dr<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
             }
             catch (OperationCanceledException ex)
             {
@@ -182,7 +186,7 @@ namespace ZkBioSecurityPlugin
             }
         }
 
-        public override EventProcessorConfiguration SetSettings(EventProcessorConfiguration configuration)
+        public override ContextPair SetSettings(ContextPair configuration)
         {
             // Settings are handled elsewhere; calling this always throws.
             throw new NotImplementedException("SetSettings moved to IEventProcessorConfigurator");
@@ -199,14 +203,14 @@ namespace ZkBioSecurityPlugin
             cancellationTokenSource?.Cancel();
             // Release is called once per initialized processor, pairing with the AcquireAsync in
             // Initialize so the shared connector's consumer count stays balanced.
-            SharedConnectorManager<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.Instance.Release();
+            diNTjao37e074qFM69Dr<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.nxqo3Lu4Huu.fkPo3jQ5NH0();
             if (connector != null)
             {
                 // Only unsubscribe when acquisition finished; connector stays null if Initialize
                 // was cancelled or failed.
-                connector.Unsubscribe(OnRealTimeEvent);
+                connector.EventReceived -= OnRealTimeEvent;
             }
-            Logger.GetLogger().Debug($"ZkBioSecurity stopped event processor. Current number of active consumers = {SharedConnectorManager<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.Instance.GetConsumerCount()}");
+            Logger.GetLogger().Debug($"ZkBioSecurity stopped event processor. Current number of active consumers = {diNTjao37e074qFM69Dr<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
         }
 
         private void OnRealTimeEvent(object sender, ZkBioSecurityRealTimeEventArgs eventArgs)
@@ -216,9 +220,9 @@ namespace ZkBioSecurityPlugin
 
     }
 
-    class ZkBioSecurityConnectorFactory : IConnectorFactory<ZkBioSecurityConnector, GeneralSettings>
+    class ZkBioSecurityConnectorFactory : XgDhKJo3hcv8Q4F4YIBM<ZkBioSecurityConnector, GeneralSettings>
     {
-        public Task<ZkBioSecurityConnector> CreateConnectorAsync(GeneralSettings settings, CancellationToken cancellationToken)
+        public Task<ZkBioSecurityConnector> LoadAsync(GeneralSettings settings, CancellationToken cancellationToken)
         {
             // The connector polls the platform every PollingPeriodMs milliseconds using an API
             // client built from the same settings.
@@ -226,7 +230,7 @@ namespace ZkBioSecurityPlugin
         }
     }
 
-    class ZkBioSecurityConnectorManager : SharedConnectorManager<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>
+    class ZkBioSecurityConnectorManager : diNTjao37e074qFM69Dr<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>
     {
     }
 }

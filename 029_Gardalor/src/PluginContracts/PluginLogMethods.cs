@@ -27,5 +27,14 @@ namespace G4EFVDJVMq4VsLsUOiIq
 
         // Warning with its exception.
         public static void Ntt57u78P7q(this G66krxJEfKt2cnMCrSS6 log, Exception exception, string message) => Logger.GetLogger(log.Name).Warn(exception, message);
+
+        // The readable forms some plug-ins call.
+        public static void LogInfo(this G66krxJEfKt2cnMCrSS6 log, string message) => log.VeK570Na9GU(message);
+
+        public static void LogDebug(this G66krxJEfKt2cnMCrSS6 log, string message) => log.Ycx57EqdO0J(message);
+
+        public static void LogError(this G66krxJEfKt2cnMCrSS6 log, Exception exception, string message) => log.f9y57Vlv7Ml(exception, message);
+
+        public static void LogException(this G66krxJEfKt2cnMCrSS6 log, Exception exception, string message) => log.f9y57Vlv7Ml(exception, message);
     }
 }

@@ -114,7 +114,9 @@ namespace Gardalor.RealTimeFrameProviding
     // Save mode the abandoned-object alert declares: unified log and special store.
     Both = 1048576,
     // Save mode the BioStar event declares: the plug-in's own output table.
-    WriteLocalOutputTable = 2097152
+    WriteLocalOutputTable = 2097152,
+    // Save mode the ZKBioSecurity event declares: kept in its table.
+    Saveable = 4194304
   }
 
   public delegate void ExecuteCommandDelegate(RawChannelCommand channelCommand);

@@ -6,6 +6,7 @@ using Gardalor.RealTimeFrameProviding;
 using Logger = G4EFVDJVMq4VsLsUOiIq.G66krxJEfKt2cnMCrSS6;
 using PluginBase = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
 using PluginContext = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
+using PluginHost = G4EFVDJVMq4VsLsUOiIq.GOGZqwJEWhWetsNeh4u4;
 
 namespace FtpFileSync
 {

@@ -1,39 +1,6 @@
 using System;
 using System.ComponentModel;
-using System.IO;
-using System.Xml.Serialization;
 using G4EFVDJVMq4VsLsUOiIq;
-using Localization;
-
-namespace FtpFileSync
-{
-    /// <summary>
-    /// The host as the Lanviza plug-in keeps it (context.nou57wafeK5()): reads settings the server stored as text.
-    /// </summary>
-    public class PluginHost
-    {
-        public PluginHost(wYpV9WJE9FfpD6VSlJtZ host)
-        {
-            Host = host;
-        }
-
-        public wYpV9WJE9FfpD6VSlJtZ Host { get; }
-
-        /// <summary>
-        /// Settings stored as XML text.
-        /// </summary>
-        public T mbU57i2i5eA<T>(string text)
-        {
-            using (var reader = new StringReader(text))
-                return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
-        }
-    }
-
-    public static class PluginContextExtensions
-    {
-        public static PluginHost nou57wafeK5(this wYpV9WJE9FfpD6VSlJtZ context) => new PluginHost(context);
-    }
-}
 
 namespace G4EFVDJVMq4VsLsUOiIq
 {

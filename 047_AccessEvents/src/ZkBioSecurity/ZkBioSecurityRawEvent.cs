@@ -4,6 +4,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 using ZkBioSecurity.Common.Events;
+using Jt75gKJMjlaDmZf2Rrr2 = Gardalor.Common.TextCollection;
 using LocalizedStrings = t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.EoUUOhqF8uGywp2bSArW;
 
 namespace ZkBioSecurity;
@@ -16,80 +17,80 @@ namespace ZkBioSecurity;
 [EventLocalizedName("Plugins.Integration.ZkBioSecurity.Events.EventTitle")]
 public class ZkBioSecurityRawEvent : RawEvent
 {
-    [EventFieldSaveableOrScenariesUsable(0)]
+    [EventFieldSaveableOrScenariesUsable(0, false)]
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.EventId")]
     public string EventId;
 
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.Pin")]
-    [EventFieldSaveableOrScenariesUsable(1)]
+    [EventFieldSaveableOrScenariesUsable(1, false)]
     public string Pin;
 
-    [EventFieldSaveableOrScenariesUsable(2)]
+    [EventFieldSaveableOrScenariesUsable(2, false)]
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.Name")]
     public string Name;
 
-    [EventFieldSaveableOrScenariesUsable(3)]
+    [EventFieldSaveableOrScenariesUsable(3, false)]
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.LastName")]
     public string LastName;
 
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.DepartmentName")]
-    [EventFieldSaveableOrScenariesUsable(4)]
+    [EventFieldSaveableOrScenariesUsable(4, false)]
     public string DepartmentName;
 
-    [EventFieldSaveableOrScenariesUsable(5)]
+    [EventFieldSaveableOrScenariesUsable(5, false)]
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.AreaName")]
     public string AreaName;
 
-    [EventFieldSaveableOrScenariesUsable(6)]
+    [EventFieldSaveableOrScenariesUsable(6, false)]
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.CardNumber")]
     public string CardNumber;
 
-    [EventFieldSaveableOrScenariesUsable(7)]
+    [EventFieldSaveableOrScenariesUsable(7, false)]
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.DeviceSn")]
     public string DeviceSn;
 
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.VerifyModeName")]
-    [EventFieldSaveableOrScenariesUsable(8)]
+    [EventFieldSaveableOrScenariesUsable(8, false)]
     public string VerifyModeName;
 
-    [EventFieldSaveableOrScenariesUsable(9)]
+    [EventFieldSaveableOrScenariesUsable(9, false)]
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.EventName")]
     public string EventName;
 
-    [EventFieldSaveableOrScenariesUsable(10)]
+    [EventFieldSaveableOrScenariesUsable(10, false)]
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.EventPointName")]
     public string EventPointName;
 
-    [EventFieldSaveableOrScenariesUsable(11)]
+    [EventFieldSaveableOrScenariesUsable(11, false)]
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.ReaderName")]
     public string ReaderName;
 
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.AccZone")]
-    [EventFieldSaveableOrScenariesUsable(12)]
+    [EventFieldSaveableOrScenariesUsable(12, false)]
     public string AccZone;
 
-    [EventFieldSaveableOrScenariesUsable(13)]
+    [EventFieldSaveableOrScenariesUsable(13, false)]
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.DeviceName")]
     public string DeviceName;
 
-    [EventFieldSaveableOrScenariesUsable(14)]
+    [EventFieldSaveableOrScenariesUsable(14, false)]
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.LogId")]
     public string LogId;
 
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.EventNumber")]
-    [EventFieldSaveableOrScenariesUsable(15)]
+    [EventFieldSaveableOrScenariesUsable(15, false)]
     public int EventNumber;
 
-    [EventFieldSaveableOrScenariesUsable(16)]
+    [EventFieldSaveableOrScenariesUsable(16, false)]
     [EventEnumDescriptionForIntField(typeof(ZkBioSecurityEventLevelType))]
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.EventLevel")]
     public int EventLevel;
 
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.DoorName")]
-    [EventFieldSaveableOrScenariesUsable(17)]
+    [EventFieldSaveableOrScenariesUsable(17, false)]
     public string DoorName;
 
-    [EventFieldSaveableOrScenariesUsable(18)]
+    [EventFieldSaveableOrScenariesUsable(18, false)]
     [EventEnumDescriptionForIntField(typeof(ZkBioSecurityEventType))]
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.EventType")]
     public int EventType;

@@ -1,0 +1,26 @@
+using System.IO;
+using System.Xml.Serialization;
+
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// The host's reader of settings stored as text (host.nou57wafeK5()): integration plug-ins get their
+    /// general and channel settings from it when the server hands them text instead of objects.
+    /// </summary>
+    public class GOGZqwJEWhWetsNeh4u4
+    {
+        /// <summary>
+        /// Settings stored as XML text.
+        /// </summary>
+        public T mbU57i2i5eA<T>(string text)
+        {
+            using (var reader = new StringReader(text))
+                return (T)new XmlSerializer(typeof(T)).Deserialize(reader);
+        }
+    }
+
+    public static class SettingsReaderExtensions
+    {
+        public static GOGZqwJEWhWetsNeh4u4 nou57wafeK5(this wYpV9WJE9FfpD6VSlJtZ host) => new GOGZqwJEWhWetsNeh4u4();
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using G4EFVDJVMq4VsLsUOiIq;
+
+namespace ZkBioSecurityPlugin
+{
+    /// <summary>
+    /// The event processor's log: the ZKBioSecurity plug-in's named log.
+    /// </summary>
+    internal class Logger
+    {
+        private static readonly Logger Instance = new Logger(new G66krxJEfKt2cnMCrSS6("ZKBioSecurity"));
+        private readonly G66krxJEfKt2cnMCrSS6 _log;
+
+        private Logger(G66krxJEfKt2cnMCrSS6 log)
+        {
+            _log = log;
+        }
+
+        public static Logger GetLogger() => Instance;
+
+        public void Error(string message) => _log.JKJ57BlyxgT(message);
+
+        public void Error(Exception exception, string message) => _log.f9y57Vlv7Ml(exception, message);
+
+        public void Warning(Exception exception, string message) => _log.Ntt57u78P7q(exception, message);
+
+        public void Info(string message) => _log.VeK570Na9GU(message);
+
+        public void Debug(string message) => _log.Ycx57EqdO0J(message);
+    }
+}
