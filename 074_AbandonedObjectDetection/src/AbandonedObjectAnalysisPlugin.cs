@@ -62,7 +62,7 @@ namespace AbandonedObjectDetection
             Sweep(cameraFrame.FrameTime);
             // Detection always runs at 320x240, so detector bounds are in downsized coordinates,
             // not the camera frame's.
-            var resizedFrame = imageService.Resize(cameraFrame, new System.Drawing.Size(320, 240), ScaleQuality.Bilinear);
+            var resizedFrame = imageService.Resize(cameraFrame, new System.Drawing.Size(320, 240), ScaleQuality.BILINEAR);
             var detected = Detector.ProcessFrame(resizedFrame);
             HandleObjects(detected, cameraFrame.FrameTime);
         }
@@ -156,7 +156,7 @@ namespace AbandonedObjectDetection
             Confidence = 1;
             Stability = 1;
             Priority = 1;
-            State = AbandonedObjectState.New;
+            State = AbandonedObjectState.Checking;
         }
     }
 }

@@ -9,6 +9,7 @@ using FPuwtrlniVJtOi8EbWOB;
 using static AbandonedObjectDetection.DetectorParameterFactory;
 using static FPuwtrlniVJtOi8EbWOB.GrayConverter;
 using static AbandonedObjectDetection.FeatureClassifier;
+using UnAHmrmmjXctOwptY0Vx = AbandonedObjectDetection.BoundingBox;
 
 namespace AbandonedObjectDetection
 {

@@ -20,11 +20,11 @@ namespace AbandonedObjectDetection
             // unknown values fall back to the Normal level.
             switch (settings.Sensitivity)
             {
-                case DetectionSensitivity.Low: staticThreshold = 30.0; break;
-                case DetectionSensitivity.BelowNormal: staticThreshold = 25.0; break;
-                case DetectionSensitivity.Normal: staticThreshold = 20.0; break;
-                case DetectionSensitivity.AboveNormal: staticThreshold = 15.0; break;
-                case DetectionSensitivity.High: staticThreshold = 10.0; break;
+                case DetectionSensitivity.Minimum: staticThreshold = 30.0; break;
+                case DetectionSensitivity.Low: staticThreshold = 25.0; break;
+                case DetectionSensitivity.Medium: staticThreshold = 20.0; break;
+                case DetectionSensitivity.High: staticThreshold = 15.0; break;
+                case DetectionSensitivity.Maximum: staticThreshold = 10.0; break;
                 default: staticThreshold = 20.0; break;
             }
 

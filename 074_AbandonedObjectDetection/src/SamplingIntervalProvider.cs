@@ -13,9 +13,9 @@ namespace AbandonedObjectDetection
         {
             switch (settings.PerfMode)
             {
-                case PerfMode.HightPerformance:
+                case PerfMode.HighPerformance:
                     return TimeSpan.FromMilliseconds(250);
-                case PerfMode.GoodQuality:
+                case PerfMode.HighReliability:
                     return TimeSpan.FromSeconds(1.0);
                 default:
                     // Any mode without an interval fails loudly here, so a new PerfMode value must
