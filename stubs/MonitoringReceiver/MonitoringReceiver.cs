@@ -1,5 +1,5 @@
 // Stand-in for the monitoring server (an outside server): takes the monitoring agent's
-// SaveMonitoringInfo posts on loopback and keeps what it got. Not the real server.
+// SaveMonitoringInfo posts (and the video server's SaveMonitoringServers reports) on loopback and keeps what it got. Not the real server.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -11,8 +11,8 @@ using System.Threading;
 namespace MonitoringReceiverStandIn
 {
 	/// <summary>
-	/// Listens on http://127.0.0.1:port/ for POST api/SaveMonitoringInfo (direct) and
-	/// SaveMonitoringInfo (through a proxy), un-gzips the body when its Content-Encoding says gzip,
+	/// Listens on http://127.0.0.1:port/ for POST api/SaveMonitoringInfo and api/SaveMonitoringServers
+	/// (direct) and SaveMonitoringInfo / SaveMonitoringServers (through a proxy), un-gzips the body when its Content-Encoding says gzip,
 	/// keeps each body (JSON text) with its path, and answers 200.
 	/// </summary>
 	public class MonitoringReceiver : IDisposable
@@ -77,7 +77,7 @@ namespace MonitoringReceiverStandIn
 		{
 			var request = context.Request;
 			var path = request.Url.AbsolutePath.TrimStart('/');
-			if (request.HttpMethod != "POST" || (path != "api/SaveMonitoringInfo" && path != "SaveMonitoringInfo"))
+			if (request.HttpMethod != "POST" || (path != "api/SaveMonitoringInfo" && path != "SaveMonitoringInfo" && path != "api/SaveMonitoringServers" && path != "SaveMonitoringServers"))
 			{
 				context.Response.StatusCode = 404;
 				context.Response.Close();
