@@ -98,10 +98,11 @@ namespace App.Client
             modules. XgS5MVwNXHo<H6bhrN1n68oUeGYEEJv>();
             modules. XgS5MVwNXHo<jdV0JwdKXF8L7qAGX61G>();
             // The server parts' own modules: licensing (067), cloud peer connections (023), the
-            // network front end (015) and the plug-ins (045).
+            // network front end (015), the config storage's HTTP/REST layer (010) and the plug-ins (045).
             modules. XgS5MVwNXHo<App.Licensing.LicensingModule>();
             modules. XgS5MVwNXHo<PeerConnectionManagement.ServiceRegistrationModule>();
             modules. XgS5MVwNXHo<Gardalor.NetworkServer.WebApiServerModule>();
+            modules. XgS5MVwNXHo<AnalystConfiguration.MobilePushModule>();
             modules. XgS5MVwNXHo<App.Client.PluginLoading.PluginsModule>();
         }
 

@@ -79,6 +79,14 @@ namespace Tests.NetworkServer
                     Assert.StartsWith("HTTP/1.1 400", reply);
                     Assert.Contains("Websocket request is not valid", reply);
                 }
+
+                // only secure connections allowed (as the server's config asks): the plain request server closes new connections
+                service.SetOnlySecureConnectionsAllowed(true);
+                using (var tcp = new System.Net.Sockets.TcpClient("127.0.0.1", ports.Client))
+                {
+                    tcp.ReceiveTimeout = 5000;
+                    Assert.Equal(0, tcp.GetStream().Read(new byte[1], 0, 1));
+                }
             }
             finally
             {

@@ -40,6 +40,18 @@ namespace Tests.HostFramework
             {
                 registrator.RegisterRequestProcessor<Processor>();
             }
+
+            public override void RegisterClientProcs(ClientProcRegistrar registrar, hmxTE7Vzd6mMBPOFLPd context)
+            {
+                registrar.RegisterAllFromAssembly(typeof(RootModule).Assembly);
+                registrar.RegisterAllFromAssembly(typeof(RootModule).Assembly);
+            }
+
+            public override void RegisterDbClientProducts(DbClientProductRegistrar registrar, hmxTE7Vzd6mMBPOFLPd context)
+            {
+                if (context.IsCloudMode())
+                    registrar.AddProduct<Processor>();
+            }
         }
 
         class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("Test") { } }
@@ -62,9 +74,11 @@ namespace Tests.HostFramework
         public void ModuleTreeRegistersAndHostRunsHandlerUntilTerminate()
         {
             var handler = new Handler();
-            var host = ServiceHostFactory.Start<RootModule>(new ServiceHost(handler, new Service()), new StartupArguments(new[] { "exe" }, true));
+            var host = ServiceHostFactory.Start<RootModule>(new ServiceHost(handler, new Service()), new StartupArguments(new[] { "exe", "-cloud" }, true));
 
             Assert.Equal(new[] { typeof(Processor) }, host.GetRequestProcessors().GetRequestProcessorTypes());
+            Assert.Single(host.GetClientProcs().GetAssemblies());
+            Assert.Equal(new[] { typeof(Processor) }, host.GetDbClientProducts().GetProducts());
             Assert.Equal(12, host.RunUntilStopped());
             Assert.Equal(new[] { "handle", "dispatch", "stop 12", "release" }, handler.Calls);
             // One instance per implementation, shared by both service types and injected.

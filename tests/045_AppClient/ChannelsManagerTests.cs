@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using App.Client;
+using App.Licensing;
+using AppServices;
+using aXDAXIdGllOaXcuGlAAu;
+using Gardalor;
+using Gardalor.Config;
+using ServerCore;
+using ServiceHosting;
+using Xunit;
+
+namespace Tests.VideoServer
+{
+    // The licence module's key stand-ins and the current host are process-wide.
+    [Collection("Licensing")]
+    public class ChannelsManagerTests
+    {
+        public class Channels : IChannelsConfigReader
+        {
+            public static readonly List<SecChannel> All = new List<SecChannel>();
+            public IEnumerable<SecChannel> SecChannels => All;
+            public ChannelFullConfig FindChannelConfig(Guid channelId) => null;
+        }
+
+        public class Publisher : ServerConfigProvider, IServerStatePublisher
+        {
+            public IServerStatePublisher fiO5SrgOqaR() => this;
+            public void fxSAdxALxEW(ServerStates state) { }
+        }
+
+        // The licence and channel services as the server's module joins them.
+        public class Module : L4nNO4Boe8MBstod2C5
+        {
+            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+            {
+                modules.XgS5MVwNXHo<LicensingModule>();
+            }
+
+            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            {
+                services.x065Mp1dD55<IChannelsConfigReader, Channels>();
+                services.x065Mp1dD55<ServerConfigProvider, Publisher>();
+                services.x065Mp1dD55<ManagedServiceBase, ServerStateManager>();
+                services.x065Mp1dD55<IChannelsManager, ChannelsManager>();
+            }
+        }
+
+        class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("ChannelsTest") { } }
+
+        class Handler : CommandHandler
+        {
+            public void Handle(ServiceProvider serviceProvider) { }
+            public void Dispatch(CommandRequest request) { request.Terminate(0, "test done"); }
+            public void Release() { }
+        }
+
+        [Fact]
+        public void LicenceCheckRefusesNoKeyAndMoreChannelsThanLicensedAndReportsALicenceChange()
+        {
+            Channels.All.Clear();
+            Channels.All.AddRange(new[] { new SecChannel { Id = Guid.NewGuid() }, new SecChannel { Id = Guid.NewGuid() },
+                new SecChannel { Id = Guid.NewGuid(), IsDisabled = true } });
+            var services = ServiceHostFactory.Start<Module>(new ServiceHost(new Handler(), new Service()),
+                new StartupArguments(new string[0], false)).GetServiceProvider();
+            var channels = services.GetService<IChannelsManager>();
+            var state = services.GetService<ManagedServiceBase>();
+            var licence = services.GetService<ILicenseState>();
+            var changes = 0;
+            channels.SetLicenseChangedHandler(() => changes++);
+
+            // no dongle: the licence module finds no licence
+            state.SetServerState(ServerStates.Ok);
+            channels.StartAllChannels();
+            channels.CheckLicense();
+            Assert.Equal(ServerStates.LicenseError, state.GetServerState());
+            Assert.Equal(2, channels.GetChannels().Count);
+            Assert.Single(channels.GetDisabledChannels());
+
+            // a licence for one camera does not cover two enabled channels
+            state.SetServerState(ServerStates.Ok);
+            licence.LicenseInformation = new LicenseInformation { LicenseId = "L1" };
+            licence.LicenseParameters = new LicParams { MaxCameras = 1 };
+            channels.CheckLicense();
+            Assert.Equal(ServerStates.LicenseError, state.GetServerState());
+            Assert.Equal(1, changes);
+
+            // two cameras do
+            state.SetServerState(ServerStates.Ok);
+            licence.LicenseParameters = new LicParams { MaxCameras = 2 };
+            channels.CheckLicense();
+            Assert.Equal(ServerStates.Ok, state.GetServerState());
+            Assert.Equal(2, changes);
+        }
+    }
+}
