@@ -51,7 +51,7 @@ namespace Tests.FrameDecoding
             Assert.Equal(IppScaleQuality.ippCubic, merged.PostDecodingParameters.ScalingQuality);
 
             // subscribers that want the picture turned differently get no common conversion
-            fast.Subscriber.Parameters.PostDecodingParameters.RotationMode = (Gardalor.Config.RotationModes)1;
+            fast.Subscriber.Parameters.PostDecodingParameters.RotationMode = (global::Gardalor.Config.RotationModes)1;
             Assert.Null(coordinator.MergeSubscribers(new List<SubscriberEntry> { wide, fast }).DecodingParams.PostDecodingParameters);
         }
 

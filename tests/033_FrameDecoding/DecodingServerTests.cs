@@ -14,7 +14,7 @@ using Gardalor.IpDevices;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Util;
 using Xunit;
-using FrameRef = Gardalor.RealTimeFrameProviding.FrameRef;
+using FrameRef = global::Gardalor.RealTimeFrameProviding.FrameRef;
 
 namespace Tests.FrameDecoding
 {
@@ -77,7 +77,7 @@ namespace Tests.FrameDecoding
                 var subscriber = new DecoderSubscriber(Guid.NewGuid(), VideoRequiredTypes.ImageBgrBuffer);
                 subscriber.Parameters.PostDecodingParameters = new VideoConvertorParameters { ScaledWidth = 160, ScaledHeight = 120 };
                 Guid channel = Guid.NewGuid();
-                var subscription = new SubscriptionParameters(ChannelStreamTypes.MainVideo, channel, Gardalor.Config.RotationModes.None, subscriber);
+                var subscription = new SubscriptionParameters(ChannelStreamTypes.MainVideo, channel, global::Gardalor.Config.RotationModes.None, subscriber);
                 ReaderBatch batch = null;
                 // the server opens its command channel on a background task
                 var clock = Stopwatch.StartNew();

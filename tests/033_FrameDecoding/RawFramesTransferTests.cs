@@ -8,7 +8,7 @@ using Gardalor.IpDevices;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Util;
 using Xunit;
-using FrameRef = Gardalor.RealTimeFrameProviding.FrameRef;
+using FrameRef = global::Gardalor.RealTimeFrameProviding.FrameRef;
 
 namespace Tests.FrameDecoding
 {
