@@ -9,8 +9,9 @@ namespace AppEnvironment
     public class NetworkProtocolProvider
     {
         // <gen>
-        public static dynamic GetProtocol() { throw new NotImplementedException(); }
-        public static NetworkProtocol GetNetworkProtocol() { throw new NotImplementedException(); }
+        /// <summary>The protocol this server talks to other servers in: plain HTTP (no certificate is set up here).</summary>
+        public static NetworkProtocol GetProtocol() => GetNetworkProtocol();
+        public static NetworkProtocol GetNetworkProtocol() => NetworkProtocol.Http;
         // </gen>
     }
 }

@@ -8,8 +8,9 @@ namespace AppEnvironment
     public class RequestLog
     {
         // <gen>
-        public static void Warning(dynamic arg0, string arg1) { throw new NotImplementedException(); }
-        public static void Error(dynamic arg0, dynamic message) { throw new NotImplementedException(); }
+        /// <summary>Logs for a request processor (its type names the source).</summary>
+        public static void Warning(object arg0, string arg1) { AppServices.Logger.GetLogger("Requests").Warn(arg0?.GetType().Name + ": " + arg1); }
+        public static void Error(object arg0, string message) { AppServices.Logger.GetLogger("Requests").Error(arg0?.GetType().Name + ": " + message); }
         // </gen>
     }
 }
