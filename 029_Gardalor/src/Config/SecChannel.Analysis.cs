@@ -42,7 +42,7 @@ namespace Gardalor.Config
             Zones.Add(zone);
         }
 
-        public bool RemoveZone(MDZoneDef zone) => Zones != null && Zones.Remove(zone);
+        public void RemoveZone(MDZoneDef zone) => Zones?.Remove(zone);
 
         /// <summary>Whether the analytics module is attached to the channel and analytics is on.</summary>
         public bool IsAnalyticEnabled(Guid analyticId) => UseAnalysts && AttachedAnalysts.Contains(analyticId);

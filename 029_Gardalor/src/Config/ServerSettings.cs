@@ -18,6 +18,17 @@ namespace Gardalor.Config
         public List<NetworkDriveSettings> networkDrives { get; set; } = new List<NetworkDriveSettings>();
         public SslCertificate SslCertificate { get; set; }
         public RtspServerSettings RtspServerSettings { get; set; } = new RtspServerSettings();
+        public BrirarelEditions BrirarelEdition { get; set; }
+
+        /// <summary>Whether the server pushes its channels to a push server (unset: not configured).</summary>
+        public bool? PushAgentEnabled { get; set; }
+        public string PushServerAddress { get; set; }
+        public string PushServerLogin { get; set; }
+        public string PushServerPassword { get; set; }
+
+        /// <summary>Whether the server may stream by multicast (unset: not configured), and over which network interface.</summary>
+        public bool? MulticastAllowed { get; set; }
+        public string MulticastInterfaceMacAddress { get; set; }
 
         /// <summary>
         /// The settings of a new server: HTTP on 8080, RTSP on 554, gateway and proxy allowed, no drives yet.
@@ -48,11 +59,12 @@ namespace ServerCore
         public int Port { get; set; } = 554;
     }
 
-    /// <summary>Whether clients may reach cameras through this server's gateway or proxy.</summary>
+    /// <summary>Whether clients may reach cameras through this server's gateway or proxy, and the gateway's port.</summary>
     [Serializable]
     public class GatewaySettings
     {
         public bool ForbidGateway { get; set; }
         public bool ForbidProxy { get; set; }
+        public int Port { get; set; }
     }
 }
