@@ -34,7 +34,7 @@ namespace ArchiveStorage
             this.photoStorage = new RawFrameToChunkConverter(frameDecodingService, new ArchiveCommon.ArchiveKey(type, MediaTypes.Photo, ownerGuid));
         }
 
-        public bool TryArchiveFrame(RawFrameWrapper frame)
+        public override bool TryArchiveFrame(RawFrameWrapper frame)
         {
             return this.TryArchiveFrame(frame, out _);
         }

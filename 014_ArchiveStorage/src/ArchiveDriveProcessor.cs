@@ -204,7 +204,7 @@ namespace ArchiveStorage
                         // wins a shared id or letter.
                         if (bFind)
                         {
-                            driveSett.DriveStatus = ArchiveDriveStatus.Work;
+                            driveSett.DriveStatus = ArchiveDriveStatus.Normal;
                             workingLogicalDrivesIds.Add(driveSett.DriveId);
                             workingDriveNames.Add(driveSett.DriveName);
                         }
@@ -510,7 +510,7 @@ namespace ArchiveStorage
                         {
                             LogManager.Trace("ArchiveActions").WriteSpecial($"Successfully processed logical disk {driveSett.DriveName} (DriveId = {driveSett.DriveId})");
 
-                            driveSett.DriveStatus = ArchiveDriveStatus.Work;
+                            driveSett.DriveStatus = ArchiveDriveStatus.Normal;
                             workingLogicalDrivesIds.Add(driveSett.DriveId);
                             workingDriveNames.Add(driveSett.DriveName);
                         }
@@ -621,10 +621,10 @@ namespace ArchiveStorage
             foreach (ArchiveDriveSettings driveSett in workingLogicalDrives)
             {
                 bool needCreateDrive = true;
-                // Only drives marked Work that have an id are loaded. Every other drive, and any
+                // Only drives marked Normal that have an id are loaded. Every other drive, and any
                 // drive whose file is missing or no longer matches its id, is collected for the
                 // problem event.
-                if (driveSett.DriveStatus == ArchiveDriveStatus.Work && driveSett.DriveId != Guid.Empty)
+                if (driveSett.DriveStatus == ArchiveDriveStatus.Normal && driveSett.DriveId != Guid.Empty)
                 {
                     string confFile = Path.Combine(driveSett.DriveName, driveSett.Path, "ArchiveLogicDrive.xml");
                     if (FileHelper.FileExists(confFile))

@@ -221,9 +221,9 @@ namespace ArchiveStorage
                 ArchiveCommon.LogManager.LogException(e, "Error when creating a directory for storing archive files.");
                 return false;
             }
-            // storArchiveType adds the Storage flag to Archive. Without it, the volume is Archive
-            // only.
-            var scData = new ArchiveVolume(config, diskSpaceSizeLimit, freeSpaceSizeLimit, onlyCurentVersion, storArchiveType ? (Gardalor.NewArchive.ArchiveTypes.Archive | Gardalor.NewArchive.ArchiveTypes.Storage) : Gardalor.NewArchive.ArchiveTypes.Archive);
+            // A volume of a duplicate drive (storArchiveType) keeps the StructuredTextData
+            // databases, any other volume the Video ones.
+            var scData = new ArchiveVolume(config, diskSpaceSizeLimit, freeSpaceSizeLimit, onlyCurentVersion, storArchiveType ? Gardalor.NewArchive.ArchiveTypes.StructuredTextData : Gardalor.NewArchive.ArchiveTypes.Video);
             _manager.AddLogicDrive(scData);
 
             return true;

@@ -341,7 +341,7 @@ namespace ArchiveStorage
                 var enableDrivesData = this.ListDriveParts(archiveType).Where(this.IsEnabledNewPart).ToList();
                 if (!enableDrivesData.Any())
                 {
-                    if (archiveType == ArchiveTypes.Base)
+                    if (archiveType == ArchiveTypes.Video)
                     {
                         DeepLogger.Debug("CreateNextDb reason = newArchiveDbIdList is empty");
                     }
@@ -655,7 +655,7 @@ namespace ArchiveStorage
         /// </summary>
         private void CreateNextDb(DateTime eventTime, bool isInit, ArchiveTypes archiveType)
         {
-            if (archiveType == ArchiveTypes.Base)
+            if (archiveType == ArchiveTypes.Video)
             {
                 DeepLogger.Debug(
                     $"CreatingNextDb evTime={eventTime} isInit={isInit} archiveType={archiveType}");
@@ -1160,8 +1160,8 @@ namespace ArchiveStorage
             lock (this.syncRoot)
             {
                 var archiveTypes = new List<Guid>();
-                archiveTypes.Add(this.CreateArchive(time, false, ArchiveTypes.Base));
-                archiveTypes.Add(this.CreateArchive(time, false, ArchiveTypes.NewSrv));
+                archiveTypes.Add(this.CreateArchive(time, false, ArchiveTypes.Video));
+                archiveTypes.Add(this.CreateArchive(time, false, ArchiveTypes.StructuredTextData));
                 foreach (Guid archiveId in archiveTypes)
                 {
                     if (archiveId == Guid.Empty)

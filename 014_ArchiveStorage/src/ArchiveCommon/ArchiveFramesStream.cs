@@ -5,6 +5,8 @@ namespace ArchiveCommon
     /// </summary>
     public abstract class ArchiveFramesStream
     {
+        /// <summary>Puts a frame of the channel into the archive; false when it could not be stored.</summary>
+        public abstract bool TryArchiveFrame(Gardalor.RealTimeFrameProviding.RawFrameWrapper frame);
     }
 
     /// <summary>

@@ -33,13 +33,26 @@ namespace ArchiveCommon
         }
 
         /// <summary>
-        /// A folder the databases need that does not exist yet (a drive not mounted); it is
-        /// remembered so that it can be checked again.
+        /// A folder the databases need that does not exist yet: it is created; when that fails (a
+        /// drive not mounted) it is remembered so that it can be checked again.
         /// </summary>
         public void AddDirectoryToWait(string directory)
         {
-            if (!string.IsNullOrEmpty(directory))
+            if (string.IsNullOrEmpty(directory))
+                return;
+            try
+            {
+                Directory.CreateDirectory(directory);
+                directoriesToWait.TryRemove(directory, out _);
+            }
+            catch (IOException)
+            {
                 directoriesToWait[directory] = DateTime.UtcNow;
+            }
+            catch (UnauthorizedAccessException)
+            {
+                directoriesToWait[directory] = DateTime.UtcNow;
+            }
         }
 
         public string[] GetDirectoriesToWait()

@@ -14,7 +14,7 @@ namespace Gardalor.Archiving
 
         public string User { get; set; } = "SYSDBA";
 
-        public string Password { get; set; } = "masterkey";
+        public string Password { get; set; }
 
         /// <summary>
         /// The databases are files of this machine (the server opens them by their full path).

@@ -7,7 +7,6 @@ namespace Gardalor.Config
     {
         Unchecked = 0,
         Normal,
-        Work,
         NoExist,
         DriveUnavailable,
         IOError,

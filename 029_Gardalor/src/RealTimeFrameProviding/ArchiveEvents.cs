@@ -9,6 +9,7 @@ namespace Gardalor.RealTimeFrameProviding
     /// The archive's write speed, in MB/s, as the archive publishes it now and then.
     /// </summary>
     [Serializable]
+    [System.Runtime.InteropServices.Guid("113ADAE4-8FB4-5120-BA81-D842211BF1D7")]
     [SerializationMarker]
     public class ArchiveWriteSpeedEvent : RawEvent
     {
@@ -25,6 +26,7 @@ namespace Gardalor.RealTimeFrameProviding
     /// Drives the archive cannot use as configured (the same drive named twice), by name.
     /// </summary>
     [Serializable]
+    [System.Runtime.InteropServices.Guid("95DA4BA7-C3FD-54FB-88F0-682553651325")]
     [SerializationMarker]
     public class DetectedProblemsWithFunctioningHddsEvent : RawEvent
     {
@@ -41,6 +43,7 @@ namespace Gardalor.RealTimeFrameProviding
     /// A row of the unified event log: any event, by its time, channel, category, initiator and type.
     /// </summary>
     [Serializable]
+    [System.Runtime.InteropServices.Guid("2A8C7515-6A80-51BB-8D04-868BBE770CB1")]
     [SerializationMarker]
     public class UnifiedLogEvent : RawEvent
     {
@@ -51,6 +54,7 @@ namespace Gardalor.RealTimeFrameProviding
     /// picture data.
     /// </summary>
     [Serializable]
+    [System.Runtime.InteropServices.Guid("17E19249-B85B-5EB7-B596-49E78422225C")]
     [SerializationMarker]
     public class MotionObjectEvent : RawEvent
     {
@@ -77,6 +81,7 @@ namespace Gardalor.RealTimeFrameProviding
     /// Where a frame of the old (first format) archive lies: file id and position in the file.
     /// </summary>
     [Serializable]
+    [System.Runtime.InteropServices.Guid("173DBE16-05EA-55CB-8160-C8C74599BDB1")]
     [SerializationMarker]
     public class OldArchiveLinksEvent : RawEvent
     {
@@ -91,6 +96,7 @@ namespace Gardalor.RealTimeFrameProviding
     /// A recorded fragment of the old archive: its id, start (time, file, position) and end.
     /// </summary>
     [Serializable]
+    [System.Runtime.InteropServices.Guid("D25B2C25-9B5B-5992-9DFB-121722103CD5")]
     [SerializationMarker]
     public class OldArchiveFragmentsEvent : RawEvent
     {

@@ -9,6 +9,7 @@ namespace Gardalor.RealTimeFrameProviding
 	/// id of the object it belongs to (Guid.Empty when none), with an optional picture.
 	/// </summary>
 	[Serializable]
+	[System.Runtime.InteropServices.Guid("658F77B0-48D6-5949-83C1-2AA56D4DD995")]
 	[SerializationMarker]
 	public class FaceDetectedEvent : RawEvent
 	{

@@ -12,6 +12,7 @@ namespace Gardalor.Analysis.TrackerNS
     /// as fractions of the frame.
     /// </summary>
     [Serializable]
+    [System.Runtime.InteropServices.Guid("2A0656D4-F1D5-5106-A104-75EC8CA402F1")]
     [SerializationMarker]
     public class TrackElementEvent : RawEvent
     {
@@ -35,6 +36,7 @@ namespace Gardalor.Analysis.TrackerNS
 
     /// <summary>A trajectory step with the object's detection class and its search index data.</summary>
     [Serializable]
+    [System.Runtime.InteropServices.Guid("36415614-A925-5AA9-9A7A-2A7CC8CB0550")]
     [SerializationMarker]
     public class TrackElementExEvent : TrackElementEvent
     {
