@@ -16,8 +16,8 @@ namespace Tests.MotionBlur
             var plugin = PluginFolder.Load().Plugins[new Guid("D1DF4D7D-05D4-4895-8327-C095B9ACF7FB")];
 
             Assert.Equal("MotionBlur.Common", plugin.Name);
-            Assert.Equal("MotionBlur", PluginHost.GetContext().Name);
-            Assert.Equal("Zone", PluginHost.GetContext().GetString("Plugins.MotionBlur.ZoneName"));
+            Assert.Equal("MotionBlur", global::MotionBlur.Plugin.PluginHost.GetContext().Name);
+            Assert.Equal("Zone", global::MotionBlur.Plugin.PluginHost.GetContext().GetString("Plugins.MotionBlur.ZoneName"));
         }
 
         [Fact]
