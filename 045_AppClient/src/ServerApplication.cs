@@ -28,7 +28,7 @@ using ServerServices = aXDAXIdGllOaXcuGlAAu;
 namespace App.Client
 {
   public partial class ServerApplication :
-    AppServices.IServerCore, AppServices.WrappedCommandHandler, Abstractions.IServerHost, AppServices.CommandHandler
+    AppServices.IServerCore, AppServices.IServerControl, AppServices.WrappedCommandHandler, Abstractions.IServerHost, AppServices.CommandHandler
   {
     public event EventHandler Started;
 

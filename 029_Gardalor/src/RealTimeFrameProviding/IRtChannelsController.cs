@@ -1,0 +1,28 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gardalor.RealTimeFrameProviding
+{
+	/// <summary>
+	/// The server's real-time channels: each channel's live object by id, their start, stop and
+	/// removal, and the events of a channel being started or stopped.
+	/// </summary>
+	public interface IRtChannelsController
+	{
+		event Action<Guid> RtChannelStoped;
+
+		event Action<Guid> RtChannelStarted;
+
+		bool IsRealTimeCameraChannelExist(Guid channelId);
+
+		RealTimeCameraChannel GetRealTimeCameraChannel(Guid channelId);
+
+		IEnumerable<RealTimeCameraChannel> GetAllRealTimeCameraChannels();
+
+		void StartRtChannel(Guid channelId);
+
+		void StopRtChannel(Guid channelId);
+
+		void RemoveRtChannel(Guid channelId);
+	}
+}
