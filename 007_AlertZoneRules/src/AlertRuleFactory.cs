@@ -17,7 +17,7 @@ namespace AlertZoneRules
         private static SafetyGearRuleBase CreateRule(AlertInfo alertInfo)
         {
             SafetyGearRuleBase rule;
-            if (alertInfo.AlertZone.Type == AlertZoneType.Stroke)
+            if (alertInfo.AlertZone.Type == AlertZoneType.LineIntersection)
             {
                 rule = new LineAlertRule(alertInfo);
             }
@@ -53,25 +53,25 @@ namespace AlertZoneRules
                 throw new ArgumentException("settings.Points.Count != 2");
             }
 
-            lineStart = BKdZo6NhkZm().AlertZone.Points[0];
-            lineEnd = BKdZo6NhkZm().AlertZone.Points[1];
-            direction = BKdZo6NhkZm().AlertZone.Direction;
+            lineStart = AlertInfo.AlertZone.Points[0];
+            lineEnd = AlertInfo.AlertZone.Points[1];
+            direction = AlertInfo.AlertZone.Direction;
         }
 
         public override IReadOnlyList<Gardalor.RealTimeFrameProviding.RawEvent> EvaluateEvents(Trajectory2 trajectory, DateTime time)
         {
             var events = new List<Gardalor.RealTimeFrameProviding.RawEvent>();
             var crossing = FindCrossing(trajectory, out var crossingIndex);
-            var detection = trajectory.ktCZlKaaYqJ()[crossingIndex];
-            var bounds = (System.Windows.Rect)detection.i0XZoVosqCt();
+            var detection = trajectory.HelpersList[crossingIndex];
+            var bounds = (System.Windows.Rect)detection.Data;
             // The sign of the crossing gives its side: positive counts as A to B, negative as B to
             // A.
-            var crossedAToB = direction == AlertZoneDirection.AToB && crossing > 0;
-            var crossedBToA = direction == AlertZoneDirection.BToA && crossing < 0;
+            var crossedAToB = direction == AlertZoneDirection.DirectionOne && crossing > 0;
+            var crossedBToA = direction == AlertZoneDirection.DirectionSecond && crossing < 0;
             // Events are built even when alarm is false, so a non-crossing frame is still passed
             // on with alarm off.
-            var alarm = direction == AlertZoneDirection.Any && crossing != 0 || crossedAToB || crossedBToA;
-            var alertEvents = RnUZoLgRIG2(bounds, trajectory, detection.MJeZohEPtiQ(), alarm);
+            var alarm = direction == AlertZoneDirection.Both && crossing != 0 || crossedAToB || crossedBToA;
+            var alertEvents = CreateEvent(bounds, trajectory, detection.Time, alarm);
             events.AddRange(alertEvents);
             return events;
         }
@@ -81,7 +81,7 @@ namespace AlertZoneRules
             var crossing = 0;
             crossingIndex = 0;
             // With fewer than two points there is no segment to test, so there is no crossing.
-            if (trajectory.ktCZlKaaYqJ().Count <= 1)
+            if (trajectory.HelpersList.Count <= 1)
             {
                 return 0;
             }
@@ -89,10 +89,10 @@ namespace AlertZoneRules
             // Only the last 20 steps are scanned, newest first, so the most recent crossing wins.
             // With 50 detections, index runs 49 down to 30, pairing each point with the one before
             // it.
-            for (int first = Math.Max(1, trajectory.ktCZlKaaYqJ().Count - 20), index = trajectory.ktCZlKaaYqJ().Count - 1; index >= first; index--)
+            for (int first = Math.Max(1, trajectory.HelpersList.Count - 20), index = trajectory.HelpersList.Count - 1; index >= first; index--)
             {
-                var current = trajectory.ktCZlKaaYqJ()[index].wy7Zo412IXf();
-                crossing = FPuwtrlniVJtOi8EbWOB.HVdREXoPN4gqrgxkH7ov.sdroP8k5768(trajectory.ktCZlKaaYqJ()[index - 1].wy7Zo412IXf(), current, lineStart, lineEnd);
+                var current = trajectory.HelpersList[index].Center;
+                crossing = FPuwtrlniVJtOi8EbWOB.HVdREXoPN4gqrgxkH7ov.sdroP8k5768(trajectory.HelpersList[index - 1].Center, current, lineStart, lineEnd);
                 if (crossing != 0)
                 {
                     // Holds the earlier point of the crossing pair. It stays 0 when nothing
@@ -120,21 +120,21 @@ namespace AlertZoneRules
         public override IReadOnlyList<Gardalor.RealTimeFrameProviding.RawEvent> EvaluateEvents(Trajectory2 trajectory, DateTime time)
         {
             var events = new List<Gardalor.RealTimeFrameProviding.RawEvent>();
-            var lastDetection = trajectory.ktCZlKaaYqJ().Last();
-            var inside = FPuwtrlniVJtOi8EbWOB.HVdREXoPN4gqrgxkH7ov.yJfoPKRyXep(lastDetection.wy7Zo412IXf(), BKdZo6NhkZm().AlertZone.Points);
+            var lastDetection = trajectory.HelpersList.Last();
+            var inside = FPuwtrlniVJtOi8EbWOB.HVdREXoPN4gqrgxkH7ov.yJfoPKRyXep(lastDetection.Center, AlertInfo.AlertZone.Points);
             // Once the person is outside, the trajectory's entry for this zone is dropped so the
             // next entry starts fresh, and no events are returned.
             if (!inside)
             {
-                if (trajectory.d3NZlnWKxK3().ContainsKey(BKdZo6NhkZm()))
+                if (trajectory.TrajectoryStates.ContainsKey(AlertInfo))
                 {
-                    trajectory.d3NZlnWKxK3().Remove(BKdZo6NhkZm());
+                    trajectory.TrajectoryStates.Remove(AlertInfo);
                 }
 
                 return events;
             }
 
-            var alertEvents = RnUZoLgRIG2((System.Windows.Rect)lastDetection.i0XZoVosqCt(), trajectory, lastDetection.MJeZohEPtiQ(), inside);
+            var alertEvents = CreateEvent((System.Windows.Rect)lastDetection.Data, trajectory, lastDetection.Time, inside);
             events.AddRange(alertEvents);
             return events;
         }

@@ -63,7 +63,7 @@ namespace AlertZoneRules
 				if (hardHatAlarmCondition)
 				{
 					headDetectionAlarmFrameCount = 1;
-					headDetectionResult = HeadDetectionResultType.HardHatAbsent;
+					headDetectionResult = HeadDetectionResultType.HumanWithoutHardHat;
 				}
 			}
 
@@ -71,7 +71,7 @@ namespace AlertZoneRules
 			if (headDetectionAlarmFrameCount == 1 && !hardHatPresentInLastFrames)
 			{
 				headDetectionAlarmFrameCount = 0;
-				headDetectionResult = HeadDetectionResultType.HardHatPresent;
+				headDetectionResult = HeadDetectionResultType.HumanInHardHat;
 			}
 
 			bool safetyVestPresentInLastFrames = SafetyVestPresentInLastFrames(helpers);
@@ -81,14 +81,14 @@ namespace AlertZoneRules
 				if (vestAlarmCondition)
 				{
 					safetyVestAlarmFrameCount = 1;
-					safetyvestResult = SafetyVestResultType.VestAbsent;
+					safetyvestResult = SafetyVestResultType.WithoutVest;
 				}
 			}
 
 			if (safetyVestAlarmFrameCount == 1 && !safetyVestPresentInLastFrames)
 			{
 				safetyVestAlarmFrameCount = 0;
-				safetyvestResult = SafetyVestResultType.VestPresent;
+				safetyvestResult = SafetyVestResultType.WithVest;
 			}
 
 			var clothesColorPresentInLastFrames = ClothesColorPresentInLastFrames(helpers);
@@ -98,14 +98,14 @@ namespace AlertZoneRules
 				if (clothesColorAlarmCondition)
 				{
 					clothesColorAlarmFrameCount = 1;
-					clothesColorResult = ClothesColorResultType.Warning;
+					clothesColorResult = ClothesColorResultType.NoMatchColor;
 				}
 			}
 
 			if (clothesColorAlarmFrameCount == 1 && !clothesColorPresentInLastFrames)
 			{
 				clothesColorAlarmFrameCount = 0;
-				clothesColorResult = ClothesColorResultType.NoWarning;
+				clothesColorResult = ClothesColorResultType.MatchColor;
 			}
 
 			var alarm = clothesColorAlarmCondition || vestAlarmCondition || hardHatAlarmCondition;
@@ -141,10 +141,10 @@ namespace AlertZoneRules
 			{
 				switch (detectionResult)
 				{
-					case HeadDetectionResultType.HardHatPresent:
+					case HeadDetectionResultType.HumanInHardHat:
 						succeedSequence = 0;
 						break;
-					case HeadDetectionResultType.HardHatAbsent:
+					case HeadDetectionResultType.HumanWithoutHardHat:
 						succeedSequence++;
 						break;
 				}
@@ -165,10 +165,10 @@ namespace AlertZoneRules
 			{
 				switch (detectionResult)
 				{
-					case SafetyVestResultType.VestPresent:
+					case SafetyVestResultType.WithVest:
 						succeedSequence = 0;
 						break;
-					case SafetyVestResultType.VestAbsent:
+					case SafetyVestResultType.WithoutVest:
 						succeedSequence++;
 						break;
 				}

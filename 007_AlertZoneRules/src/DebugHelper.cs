@@ -49,7 +49,7 @@ namespace AlertZoneRules
             foreach (var box in bb)
             {
                 Bitmap pic = FrameBitmapConverter.ConvertToBitmap(
-                    FrameCropper.CropNormalized(frameImage, (System.Windows.Rect) box.BoundingBox()));
+                    FrameCropper.CropNormalized(frameImage, (System.Windows.Rect) box.Data));
                 Graphics g = Graphics.FromImage(pic);
                 // White band along the bottom 20 pixels to hold the label drawn at Height - 15.
                 g.FillRectangle(new SolidBrush(Color.White), new System.Drawing.Rectangle(0, pic.Height - 20, pic.Width, pic.Height));
@@ -57,7 +57,7 @@ namespace AlertZoneRules
                 var textBrush = new SolidBrush(Color.Black);
                 string label;
                 Pen pen;
-                switch (box.ResultType())
+                switch (box.HeadDetectionResult)
                 {
                     case HeadDetectionResultType.Undefined:
                         label = "Undefined";
@@ -84,7 +84,7 @@ namespace AlertZoneRules
                         throw new ArgumentOutOfRangeException();
                 }
 
-                var headRect = box.Head().ToRectangle();
+                var headRect = box.FaceInfo.Region;
                 g.DrawRectangle(pen, headRect);
                 g.DrawString(label, ffDraw, textBrush, 0f, pic.Height - 15);
                 // _index is static and shared, so file names count up across all calls, as

@@ -7,6 +7,7 @@ using System.Windows;
 using Gardalor.Analysis;
 using HardHatDetection.Common;
 using ModelInvokers;
+using IFrameSource = ColorTools.IFrameSource;
 
 namespace AlertZoneRules
 {
@@ -115,7 +116,7 @@ namespace AlertZoneRules
 						// Used as-is when hard hats are off, so downstream code must accept an
 						// empty head candidate.
 						var faceDetectorInfo = new HeadCandidate(VideoFrame.Empty, Rectangle.Empty);
-						var headDetectionResult = HeadDetectionResultType.Unknown;
+						var headDetectionResult = HeadDetectionResultType.Undefined;
 						if (_detectHardHats)
 						{
 							faceDetectorInfo = _classifier.EstimateHeadRegion(personProperties, personRelRect, frame);
@@ -123,7 +124,7 @@ namespace AlertZoneRules
 							headDetectionResult = GetHeadDetectionResultType(hatVale);
 						}
 
-						var safetyVestResult = SafetyVestResultType.Unknown;
+						var safetyVestResult = SafetyVestResultType.Undefined;
 						if (_detectSafetyVests)
 						{
 							float vestValue = _detectionEngineInstanceVest.GetValueByImage(personFrame, personProperties);
@@ -155,14 +156,14 @@ namespace AlertZoneRules
 		{
 			if (vestValue < 0)
 			{
-				return SafetyVestResultType.Unknown;
+				return SafetyVestResultType.Undefined;
 			}
 			if (vestValue > 0.5f)
 			{
-				return SafetyVestResultType.VestPresent;
+				return SafetyVestResultType.WithVest;
 			}
 
-			return SafetyVestResultType.VestAbsent;
+			return SafetyVestResultType.WithoutVest;
 		}
 
 		/// <summary>
@@ -173,14 +174,14 @@ namespace AlertZoneRules
 		{
 			if (hatVale < 0)
 			{
-				return HeadDetectionResultType.HardHatAbsentAtFace;
+				return HeadDetectionResultType.HumanNoHead;
 			}
 			if (hatVale > 0.5f)
 			{
-				return HeadDetectionResultType.HardHatAbsent;
+				return HeadDetectionResultType.HumanWithoutHardHat;
 			}
 
-			return HeadDetectionResultType.HardHatPresent;
+			return HeadDetectionResultType.HumanInHardHat;
 		}
 
 		/// <summary>

@@ -1,10 +1,11 @@
 using System;
 using System.Runtime.InteropServices;
+using G4EFVDJVMq4VsLsUOiIq;
 
 namespace AlertZoneRules
 {
     [Guid("CC375333-EA7B-4A88-BE2D-DF0BF76152DF")]
-    internal sealed class HardHatDetectionPlugin : IModuleServerExtension
+    internal sealed class HardHatDetectionPlugin : BFsp1SJEkBwEHxQCyGl7
     {
         /// <summary>
         /// Must stay equal to the class Guid attribute.
@@ -13,7 +14,7 @@ namespace AlertZoneRules
         public string Name => "HardHatDetection.Server";
         public string Manufacturer => "Example Vendor Ltd";
 
-        public void Initialize(IModuleServerExtensionHost host)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
         {
             // The logger is initialized before registration so the analyst can log from its first
             // call.

@@ -121,9 +121,9 @@ namespace AlertZoneRules
                 // Lazy: the zone filter runs only when UpdateTrajectories enumerates it.
                 var trajectories = moduleFrameAnalyticsData.Trajectories().Where(obj => FindObjectInZone(obj));
 
-                var results = _trackingModule.Process(frame, detectionObjects,
-                    moduleFrameAnalyticsData.ClassificationIsEnabled(),
-                    moduleFrameAnalyticsData.PoseEstimationIsEnabled());
+                var results = _trackingModule.ProcessFrame(frame, detectionObjects,
+                    moduleFrameAnalyticsData.ObjectColors(),
+                    moduleFrameAnalyticsData.HeadInfos());
                 UpdateTrajectories(trajectories, results);
                 // Events are sent for every processed frame, but the fps event is throttled
                 // inside.
@@ -158,14 +158,14 @@ namespace AlertZoneRules
         {
             var firstModelFormat = new ModelSessionFactory(HardHatDetectionGuid, true).DefaultModelFormat()
                 .DefaultUsageDeviceType();
-            return firstModelFormat == DeviceQueue.DeviceType.Ism;
+            return firstModelFormat == AnalyseTools.NeuralNetworks.Invokers.DeviceQueue.DeviceType.Ism;
         }
 
         private bool CheckStatusCode(AnalystStatusCodes status)
         {
             // Checked before the initialization test, because _trackingModule is null when the
             // module is not installed.
-            if (status.HasFlag(AnalystStatusCodes.MtdNotInstalled) || _isModuleNotInstalled)
+            if (status.HasFlag(AnalystStatusCodes.NotInstalled) || _isModuleNotInstalled)
             {
                 RawEventCallback.Invoke(new ModuleNotInstalledEvent(), false);
                 return false;
@@ -173,15 +173,15 @@ namespace AlertZoneRules
 
             // _isNodeInitializeError is tested first so a null _trackingModule after a failed
             // Initialize is never dereferenced.
-            if (_isNodeInitializeError || status.HasFlag(AnalystStatusCodes.MtdNotInitialized) ||
-                !_trackingModule.NodeIsInitialized())
+            if (_isNodeInitializeError || status.HasFlag(AnalystStatusCodes.InitializeFailed) ||
+                !_trackingModule.IsInitialized)
             {
                 RawEventCallback.Invoke(new NnEngineNotInitializedEvent(), false);
                 return false;
             }
 
             // The GPU warning does not stop processing; the frame still goes on.
-            if (_settings.UseAdvancedTracking && status.HasFlag(AnalystStatusCodes.Gpu))
+            if (_settings.UseAdvancedTracking && status.HasFlag(AnalystStatusCodes.GpuNotFound))
                 RawEventCallback.Invoke(new GpuNotWorkingEvent(), false);
 
             return true;
@@ -217,8 +217,8 @@ namespace AlertZoneRules
             var foundTrajectories = new HashSet<Guid>();
             // Detections are matched to trajectories by bounding-box hash; ToDictionary throws on
             // two detections with the same hash, which ProcessFrame logs and the frame is lost.
-            var boxToData = packageDatas.ToDictionary(obj => obj.BoundingBox().GetHashCode());
-            var idToTrajectory = _trackes.ToDictionary(traj => traj.GetTrajectoryID());
+            var boxToData = packageDatas.ToDictionary(obj => ((Rect)obj.Data).GetHashCode());
+            var idToTrajectory = _trackes.ToDictionary(traj => traj.UniqueId);
             foreach (var trajectory in trajectories)
             {
                 // Last throws when no node carries DetectionAndTrackingData.
@@ -232,10 +232,10 @@ namespace AlertZoneRules
                     var packageTrajectory = idToTrajectory[trajectory.Id];
                     var boundingBoxHash = data.BoundingBoxHash;
                     if (boxToData.ContainsKey(boundingBoxHash))
-                        packageTrajectory.AddPackageData(boxToData[boundingBoxHash]);
+                        packageTrajectory.AddItem(boxToData[boundingBoxHash]);
 
                     if (trajectory.IsFinished)
-                        packageTrajectory.PossibleLastNode(trajectory.Nodes.Last());
+                        packageTrajectory.DoGhostMove(trajectory.Nodes.Last());
                 }
                 else
                 {
@@ -244,14 +244,14 @@ namespace AlertZoneRules
                     {
                         var trajectoryToAdd = new Trajectory2(trajectory.Id, boxToData[boundingBoxHash]);
                         _trackes.Add(trajectoryToAdd);
-                        idToTrajectory.Add(trajectoryToAdd.GetTrajectoryID(), trajectoryToAdd);
+                        idToTrajectory.Add(trajectoryToAdd.UniqueId, trajectoryToAdd);
                     }
                 }
             }
 
             // Trajectories missing this frame lose their accumulated data, even if they reappear
             // later.
-            _trackes.RemoveAll(traj => !foundTrajectories.Contains(traj.GetTrajectoryID()));
+            _trackes.RemoveAll(traj => !foundTrajectories.Contains(traj.UniqueId));
         }
 
         private void CalculateFpsAndSendInformationEvents(DateTime time, double fps)
@@ -272,8 +272,8 @@ namespace AlertZoneRules
                 // AnalyzeTrajectory is called twice per trajectory, so values and keys come from
                 // separate calls; states and zones stay paired by index only if both calls give
                 // the same entries in the same order.
-                states.AddRange(trajectory.AnalyzeTrajectory().Values);
-                zones.AddRange(trajectory.AnalyzeTrajectory().Keys.Select(info => info.AlertZone));
+                states.AddRange(trajectory.TrajectoryStates.Values);
+                zones.AddRange(trajectory.TrajectoryStates.Keys.Select(info => info.AlertZone));
             }
 
             var trajectoryStateVisualizationEvent =

@@ -53,17 +53,17 @@ namespace AlertZoneRules
 			var result = new List<RawEvent>();
 			if (AlertInfo.DetectHardHats && alertState.IsHeadDetectionAlarm)
 			{
-				result.Add(new HardHatDetection.Common.Events.HardHatDetectionAlertEvent(rect, AlertInfo.AlertZone.ZoneId, AlertInfo.AlertZone.Type, ViolationType.NoHatInZone) {EventTime = dateTime});
+				result.Add(new HardHatDetection.Common.Events.HardHatDetectionAlertEvent(rect, AlertInfo.AlertZone.ZoneId, AlertInfo.AlertZone.Type, ViolationType.NoHardHat) {EventTime = dateTime});
 			}
 
 			if (AlertInfo.DetectSafetyVests && alertState.IsSafetyVestAlarm)
 			{
-				result.Add(new HardHatDetection.Common.Events.HardHatDetectionAlertEvent(rect, AlertInfo.AlertZone.ZoneId, AlertInfo.AlertZone.Type, ViolationType.NoVestInZone) {EventTime = dateTime});
+				result.Add(new HardHatDetection.Common.Events.HardHatDetectionAlertEvent(rect, AlertInfo.AlertZone.ZoneId, AlertInfo.AlertZone.Type, ViolationType.NoSafetyVest) {EventTime = dateTime});
 			}
 
 			if (AlertInfo.DetectClothesColor && alertState.IsClothesColorAlarm)
 			{
-				result.Add(new HardHatDetection.Common.Events.HardHatDetectionAlertEvent(rect, AlertInfo.AlertZone.ZoneId, AlertInfo.AlertZone.Type, ViolationType.CorrectClothes) {EventTime = dateTime});
+				result.Add(new HardHatDetection.Common.Events.HardHatDetectionAlertEvent(rect, AlertInfo.AlertZone.ZoneId, AlertInfo.AlertZone.Type, ViolationType.UniformColorMismatch) {EventTime = dateTime});
 			}
 
 			return result;

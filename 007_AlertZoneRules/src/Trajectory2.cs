@@ -38,7 +38,7 @@ namespace AlertZoneRules
 		public void DoGhostMove(CommonTools.Algorithms.Tracking.TrajectoryNode trajectoryNode)
 		{
 			var rect = trajectoryNode.ObjRect;
-			var node = new FrameDetection(new DetectedObject((float)rect.X, (float)rect.Y, (float)rect.Width, (float)rect.Height, "", 1f), null, HeadDetectionResultType.Unknown, SafetyVestResultType.Unknown, default, trajectoryNode.Time);
+			var node = new FrameDetection(new DetectedObject((float)rect.X, (float)rect.Y, (float)rect.Width, (float)rect.Height, "", 1f), null, HeadDetectionResultType.Undefined, SafetyVestResultType.Undefined, default, trajectoryNode.Time);
 			_helpersList.Add(node);
 		}
 	}

@@ -50,6 +50,8 @@ namespace Gardalor.Config
         ArchiveServer = 1,
         VideoAnalyticsServer = 2,
         // A server that only runs detection and tracking for others; the base detection analyst stays idle there.
-        DetectionTracking = 3
+        DetectionTracking = 3,
+        // A telephony server; the safety-gear analyst (007) stays idle there.
+        Telephony = 4
     }
 }

@@ -6,6 +6,8 @@ namespace AnalyseTools.NeuralNetworks.Invokers.DeviceQueue
         /// CPU is zero, so an unset value means CPU.
         /// </summary>
         CPU = 0,
-        GPU = 1
+        GPU = 1,
+        // The inference accelerator the safety-gear analyst (007) asks for.
+        Ism = 2
     }
 }
