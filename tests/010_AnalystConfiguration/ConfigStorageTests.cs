@@ -1,14 +1,18 @@
+extern alias a010;
 using System;
 using System.IO;
 using System.Linq;
 using Gardalor.Rest.Exceptions;
+using a010::Gardalor.Rest.Exceptions;
 using Xunit;
-using AnalystConfiguration;
+using a010::AnalystConfiguration;
 using AppEnvironment;
-using Gardalor.ClientServer.Rest.Channels.JsonObjects;
+using a010::AppEnvironment;
+using a010::Gardalor.ClientServer.Rest.Channels.JsonObjects;
 using Gardalor.Config;
-using ArchiveLimits = EventUtilities.ArchiveConstants.RecordingLimits;
-using ConfigStorageAdapter = ConfigUpdates.ConfigStorageAdapter;
+using a010::Gardalor.Config;
+using ArchiveLimits = a010::EventUtilities.ArchiveConstants.RecordingLimits;
+using ConfigStorageAdapter = a010::ConfigUpdates.ConfigStorageAdapter;
 
 namespace Tests.AnalystConfiguration
 {

@@ -1,10 +1,13 @@
+extern alias a010;
 using System;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
-using AnalystConfiguration;
+using a010::AnalystConfiguration;
 using AppEnvironment;
+using a010::AppEnvironment;
 using Gardalor.Config;
+using a010::Gardalor.Config;
 using MonitoringReceiverStandIn;
 using Newtonsoft.Json.Linq;
 using Xunit;

@@ -1,8 +1,10 @@
+extern alias a010;
 using System;
 using Xunit;
-using AnalystConfiguration;
+using a010::AnalystConfiguration;
 using AppEnvironment;
-using Gardalor.ClientServer.RemoteClientControl.Processors;
+using a010::AppEnvironment;
+using a010::Gardalor.ClientServer.RemoteClientControl.Processors;
 
 namespace Tests.AnalystConfiguration
 {

@@ -3,16 +3,21 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
-using AnalystConfiguration;
+using a010::AnalystConfiguration;
 using AppEnvironment;
+using a010::AppEnvironment;
 using AppServices;
-using ConfigStorage.RequestProcessors;
+using a010::ConfigStorage.RequestProcessors;
 using Gardalor.ClientServer;
-using Gardalor.ClientServer.RemoteClientControl;
-using Gardalor.ClientServer.RemoteClientControl.Processors;
+using a010::Gardalor.ClientServer;
+using a010::Gardalor.ClientServer.RemoteClientControl;
+using a010::Gardalor.ClientServer.RemoteClientControl.Processors;
 using Gardalor.ClientServer.Videowall;
+using a010::Gardalor.ClientServer.Videowall;
 using Gardalor.Config;
+using a010::Gardalor.Config;
 using Gardalor.ConfigProviding;
+using a010::Gardalor.ConfigProviding;
 using ServiceHosting;
 using Xunit;
 
@@ -144,7 +149,7 @@ namespace Tests.AnalystConfiguration
             public LicenseInformation LicenseInformation => null;
         }
 
-        private class ConfigWriter : EventUtilities.ISingleServerConfigWriter
+        private class ConfigWriter : a010::EventUtilities.ISingleServerConfigWriter
         {
             public Guid GetServerId() { return Guid.Empty; }
             public void SaveConfig(SingleServerConfig config) { }

@@ -1,3 +1,4 @@
+extern alias a010;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -7,10 +8,14 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Gardalor.ClientServer;
-using Gardalor.ClientServer.RemoteClientControl;
+using a010::Gardalor.ClientServer;
+using a010::Gardalor.ClientServer.RemoteClientControl;
 using Gardalor.Config;
+using a010::Gardalor.Config;
 using Gardalor.ConfigProviding;
+using a010::Gardalor.ConfigProviding;
 using Gardalor.Monitoring;
+using a010::Gardalor.Monitoring;
 using m7PtxAxH3O98Jrwsbct;
 using MonitoringAgent;
 using MonitoringReceiverStandIn;
@@ -98,16 +103,16 @@ namespace Tests.MonitoringAgentJobs
             public LicenseInformation LicenseInformation => null;
         }
 
-        private class ConfigWriter : EventUtilities.ISingleServerConfigWriter
+        private class ConfigWriter : a010::EventUtilities.ISingleServerConfigWriter
         {
             public Guid GetServerId() { return ServerId; }
             public void SaveConfig(SingleServerConfig config) { }
             public void UpdateSingleServerConfigStorageServerUrl(SingleServerConfig config) { }
         }
 
-        private class Platform : AppEnvironment.IPlatformSettingsProvider
+        private class Platform : a010::AppEnvironment.IPlatformSettingsProvider
         {
-            public AppEnvironment.ServerConfigurationInfo GetCurrentServerConfig() { return new AppEnvironment.ServerConfigurationInfo(); }
+            public a010::AppEnvironment.ServerConfigurationInfo GetCurrentServerConfig() { return new a010::AppEnvironment.ServerConfigurationInfo(); }
         }
 
         [Fact]
@@ -119,8 +124,8 @@ namespace Tests.MonitoringAgentJobs
             SingleServerConfigReader.Save(new SingleServerConfig { Config = Config(port) }, path);
             var reader = new SingleServerConfigReader(path);
             var licence = new Licence { LicenseParameters = new LicParams() };
-            var host = new global::AnalystConfiguration.ConfigServiceContainer(reader, new ConfigWriter(),
-                new global::AnalystConfiguration.StorageManager(reader), new AppEnvironment.AppSettings(licence), new Platform());
+            var host = new a010::AnalystConfiguration.ConfigServiceContainer(reader, new ConfigWriter(),
+                new a010::AnalystConfiguration.StorageManager(reader), new a010::AppEnvironment.AppSettings(licence), new Platform());
 
             // The server's HTTP side for this one request name: 010's serverinfo processor answers it.
             var listener = new HttpListener();
@@ -133,10 +138,10 @@ namespace Tests.MonitoringAgentJobs
                     while (true)
                     {
                         var context = listener.GetContext();
-                        var response = new AppEnvironment.RawHttpResponse();
-                        var processor = new global::AnalystConfiguration.ServerInfoRequestProcessor(host, reader, new ServerCore(),
-                            new Reserving(), new AppEnvironment.ClientRequestContext(), null);
-                        processor.Attach(new AppEnvironment.RawHttpRequest(context.Request.HttpMethod, context.Request.Url), response, null, null);
+                        var response = new a010::AppEnvironment.RawHttpResponse();
+                        var processor = new a010::AnalystConfiguration.ServerInfoRequestProcessor(host, reader, new ServerCore(),
+                            new Reserving(), new a010::AppEnvironment.ClientRequestContext(), null);
+                        processor.Attach(new a010::AppEnvironment.RawHttpRequest(context.Request.HttpMethod, context.Request.Url), response, null, null);
                         processor.ProcessRequest();
                         context.Response.StatusCode = (int)response.StatusCode;
                         var body = ((MemoryStream)response.OutputStream).ToArray();
