@@ -1,3 +1,4 @@
+extern alias a010;
 using System.Linq;
 using System.ServiceProcess;
 using AppServices;
@@ -102,7 +103,7 @@ namespace App.Client
             modules. XgS5MVwNXHo<App.Licensing.LicensingModule>();
             modules. XgS5MVwNXHo<PeerConnectionManagement.ServiceRegistrationModule>();
             modules. XgS5MVwNXHo<Gardalor.NetworkServer.WebApiServerModule>();
-            modules. XgS5MVwNXHo<AnalystConfiguration.MobilePushModule>();
+            modules. XgS5MVwNXHo<a010::AnalystConfiguration.MobilePushModule>();
             modules. XgS5MVwNXHo<App.Client.PluginLoading.PluginsModule>();
         }
 

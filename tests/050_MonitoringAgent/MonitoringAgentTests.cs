@@ -87,6 +87,10 @@ namespace Tests.MonitoringAgentJobs
             public global::Gardalor.ServerStates ServerState => global::Gardalor.ServerStates.Ok;
             public ServerStateSaveable GetSaveableState(global::Gardalor.ServerStateAccess access) { return null; }
             public void ResetState() { }
+            public AppServices.DatabaseInfo GetArchive() => null;
+            public global::Gardalor.RealTimeFrameProviding.RealTimeCameraChannel GetRealTimeChannel(Guid channelId) => null;
+            public global::Gardalor.RealTimeFrameProviding.RealTimeCameraChannel GetRealTimeChannel(Guid channelId, int channelsCount) => null;
+            public IEnumerable<global::Gardalor.RealTimeFrameProviding.RealTimeCameraChannel> GetAllRealTimeChannels() => new global::Gardalor.RealTimeFrameProviding.RealTimeCameraChannel[0];
         }
 
         private class Reserving : IServerReserving

@@ -51,7 +51,7 @@ namespace AppServices
 
 		public static ServerStates GetServerState()
 		{
-			return ((IServerCore)Server).ServerState;
+			return Server.ServerState;
 		}
 
 		public static LicParams GetLicense()

@@ -6,11 +6,11 @@ using Gardalor.RealTimeFrameProviding;
 namespace AppServices
 {
 	/// <summary>
-	/// The running server as ConfigLockHelper hands it to the other services: its id, ports,
-	/// state, licence, archive, settings, gateway, its events, and the lock taken while a config
-	/// is applied.
+	/// The running server as ConfigLockHelper hands it to the other services: its core (state,
+	/// archive, channels), id, ports, licence, settings, gateway, its events, and the lock taken
+	/// while a config is applied.
 	/// </summary>
-	public interface IServerControl
+	public interface IServerControl : IServerCore
 	{
 		bool IsRunning { get; }
 
@@ -21,9 +21,6 @@ namespace AppServices
 		LicParams LicenseParameters { get; }
 
 		ServerSettings ServerSettings { get; }
-
-		/// <summary>The server's archive.</summary>
-		DatabaseInfo GetArchive();
 
 		void ApplyServerSettings(ServerSettings settings);
 

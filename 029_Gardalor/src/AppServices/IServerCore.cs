@@ -1,5 +1,8 @@
+using System;
+using System.Collections.Generic;
 using Gardalor;
 using Gardalor.ClientServer;
+using Gardalor.RealTimeFrameProviding;
 
 namespace AppServices
 {
@@ -20,5 +23,17 @@ namespace AppServices
 		ServerStateSaveable GetSaveableState(ServerStateAccess access);
 
 		void ResetState();
+
+		/// <summary>The server's archive.</summary>
+		DatabaseInfo GetArchive();
+
+		RealTimeCameraChannel GetRealTimeChannel(Guid channelId);
+
+		/// <summary>
+		/// The channel among the first channelsCount real-time channels, less the disabled ones.
+		/// </summary>
+		RealTimeCameraChannel GetRealTimeChannel(Guid channelId, int channelsCount);
+
+		IEnumerable<RealTimeCameraChannel> GetAllRealTimeChannels();
 	}
 }
