@@ -12,7 +12,10 @@ using Gardalor.Rbac;
 using Gardalor.RealTimeFrameProviding;
 using System.Runtime.InteropServices;
 using Gardalor.ActionLogging;
-using DorraTro.Common;
+using AccessEvent = mcgOPH50WxQ2bJrSSJ6y.EventMessage;
+using Consumer = DeviceTreeModels.EventReceiver;
+using FrameProviding;
+using FPuwtrlniVJtOi8EbWOB;
 using DorraTro.Settings.GeneralSettings;
 using ExternalSystems.Common.Events;
 using ExternalSystems.Common;
@@ -35,10 +38,10 @@ namespace PluginHost
         private Consumer m_DorraTroProcessorClient;
         private bool m_suppressDisposing;
 
-        public override async void Initialize(IEventProcessorConfigurator configurator)
+        public override async void Initialize(ContextPair configurator)
         {
             // для запуска EventProcessor необходимы оба набора настроек
-            if (configurator.GeneralSettings == null || configurator.ChannelSettings == null)
+            if (configurator.First == null || configurator.Second == null)
             {
                 PluginInfo.Logger.Error("An error occured while initialize Biostar plugin. Empty configuration..");
                 return;
@@ -54,16 +57,16 @@ namespace PluginHost
                 // client.
                 m_cancellationToke = new CancellationTokenSource();
 
-                var generalSettings = SettingsConverter.Convert<DorraTroGeneralSettings>(configurator.GeneralSettings);
-                var channelSettings = SettingsConverter.Convert<DorraTroChannelSettings>(configurator.ChannelSettings);
+                var generalSettings = ObjectResolver.ResolveObject<DorraTroGeneralSettings>(configurator.First);
+                var channelSettings = ObjectResolver.ResolveObject<DorraTroChannelSettings>(configurator.Second);
 
                 m_egsEventReceiver = new EventReceiver(channelSettings.EventReceivingSettings, GenerateEvent);
                 // The client comes from a shared wrapper instance, so several processors may use
                 // one consumer. Each Dispose unregisters once.
-                m_DorraTroProcessorClient = await EventProcessorWrapper<Consumer, DorraTroGeneralSettings, PollingProvider>.Instance.GetClientAsync(generalSettings, m_cancellationToke.Token);
+                m_DorraTroProcessorClient = await diNTjao37e074qFM69Dr<Consumer, DorraTroGeneralSettings, PollingProvider>.nxqo3Lu4Huu.Rhvo34lelNT(generalSettings, m_cancellationToke.Token);
                 // Subscribed only after the receiver is created, so no event reaches a null
                 // receiver.
-                m_DorraTroProcessorClient.Changed += Processor_Changed;
+                m_DorraTroProcessorClient.AddReceivedHandler(Processor_Changed);
             }
             catch (OperationCanceledException ex)
             {
@@ -79,10 +82,10 @@ namespace PluginHost
 
         private void Processor_Changed(object client, AccessEvent e)
         {
-            m_egsEventReceiver.ProcessEvent(e);
+            m_egsEventReceiver.Forward(e);
         }
 
-        public override IEventProcessorConfigurator SetSettings(IEventProcessorConfigurator args)
+        public override ContextPair SetSettings(ContextPair args)
         {
             throw new NotImplementedException("SetSettings moved to IEventProcessorConfigurator");
         }
@@ -95,12 +98,12 @@ namespace PluginHost
             // Cancel first, so a pending GetClientAsync stops before the client is unregistered.
             m_cancellationToke?.Cancel();
 
-            EventProcessorWrapper<Consumer, DorraTroGeneralSettings, PollingProvider>.Instance.UnregisterClient();
+            diNTjao37e074qFM69Dr<Consumer, DorraTroGeneralSettings, PollingProvider>.nxqo3Lu4Huu.fkPo3jQ5NH0();
             // Null when initialization failed or was cancelled before the client arrived.
             if (m_DorraTroProcessorClient != null)
-                m_DorraTroProcessorClient.Changed -= Processor_Changed;
+                m_DorraTroProcessorClient.RemoveReceivedHandler(Processor_Changed);
 
-            PluginInfo.Logger.Debug($"DorraTro stopped event processor. Current number of active consumers = {EventProcessorWrapper<Consumer, DorraTroGeneralSettings, PollingProvider>.Instance.ConsumerNumber}");
+            PluginInfo.Logger.Debug($"DorraTro stopped event processor. Current number of active consumers = {diNTjao37e074qFM69Dr<Consumer, DorraTroGeneralSettings, PollingProvider>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
         }
     }
 }

@@ -1,12 +1,14 @@
 using Gardalor.Action_;
 using ExternalSystems.Common;
 using ExternalSystems.Common.Events;
-using DorraTro.Common;
+using AccessEvent = mcgOPH50WxQ2bJrSSJ6y.EventMessage;
+using Consumer = DeviceTreeModels.EventReceiver;
+using FrameProviding;
 using DorraTro.Settings.ChannelSettings;
 
 namespace PluginHost
 {
-    class EventReceiver : EventReceiver<AccessEvent>
+    class EventReceiver : MonitoredEventForwarder<AccessEvent>
     {
         public EventReceiver(DorraTroEventReceivingSettings rs, GenerateEventDelegate event_callback) : base(rs, DeviceIdSelector.Instance, event_callback)
         {
@@ -16,11 +18,11 @@ namespace PluginHost
     /// <summary>
     /// Matches an access event to the configured channels by its device identifier.
     /// </summary>
-    class DeviceIdSelector : IEventIdDetector<AccessEvent>
+    partial class DeviceIdSelector : IFrameSource<AccessEvent>
     {
         public static readonly DeviceIdSelector Instance = new DeviceIdSelector();
 
-        public bool TryGetDeviceId(AccessEvent value, ExternalSystemObjectTypes type, out string evId)
+        public bool TryResolveSource(AccessEvent value, ExternalSystemObjectTypes type, out string evId)
         {
             evId = value.DeviceId;
             // Always succeeds, for every object type. A null DeviceId is passed on as it is.

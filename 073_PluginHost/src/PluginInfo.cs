@@ -4,6 +4,9 @@ using Gardalor.Localization;
 using Gardalor.Logging;
 using System;
 using System.Runtime.InteropServices;
+using G4EFVDJVMq4VsLsUOiIq;
+using AbstractPlugin = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
+using IGardalorPluginInitializer = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
 
 namespace PluginHost
 {
@@ -43,7 +46,7 @@ namespace PluginHost
         {
             // Must run before any processor is created, because ChannelEventPlugin logs through
             // this static logger.
-            Logger = arg.Heap.GetLogger("DorraTro");
+            Logger = arg.Wlx54dQPvha().GetLogger("DorraTro");
             arg.RegisterType(typeof(ChannelEventPlugin));
         }
 

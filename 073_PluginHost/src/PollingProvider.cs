@@ -1,5 +1,8 @@
 using ExternalSystems.Common.Events;
-using DorraTro.Common;
+using AccessEvent = mcgOPH50WxQ2bJrSSJ6y.EventMessage;
+using Consumer = DeviceTreeModels.EventReceiver;
+using FPuwtrlniVJtOi8EbWOB;
+using mcgOPH50WxQ2bJrSSJ6y;
 using DorraTro.Settings.GeneralSettings;
 using System.Threading;
 using System.Threading.Tasks;
@@ -10,9 +13,9 @@ namespace PluginHost
     /// Builds the consumer that polls the access system every PollingPeriodMs. Creation is
     /// synchronous, so the token is never checked.
     /// </summary>
-    class PollingProvider : IConsumerProvider<Consumer, DorraTroGeneralSettings>
+    class PollingProvider : XgDhKJo3hcv8Q4F4YIBM<Consumer, DorraTroGeneralSettings>
     {
-        public Task<Consumer> PollAsync(DorraTroGeneralSettings generalSettings, CancellationToken cancellationToken)
+        public Task<Consumer> LoadAsync(DorraTroGeneralSettings generalSettings, CancellationToken cancellationToken)
         {
             return Task.FromResult<Consumer>(new Consumer(new DorraTroClient(generalSettings), generalSettings.PollingPeriodMs));
         }

@@ -1,5 +1,7 @@
 using ExternalSystems.Common.Events;
-using DorraTro.Common;
+using AccessEvent = mcgOPH50WxQ2bJrSSJ6y.EventMessage;
+using Consumer = DeviceTreeModels.EventReceiver;
+using FPuwtrlniVJtOi8EbWOB;
 using DorraTro.Settings.GeneralSettings;
 
 namespace PluginHost
@@ -7,7 +9,7 @@ namespace PluginHost
     /// <summary>
     /// Binds the generic wrapper to this plugin's consumer, settings and provider types.
     /// </summary>
-    class PollingRunner : EventProcessorWrapper<Consumer, DorraTroGeneralSettings, PollingProvider>
+    class PollingRunner : diNTjao37e074qFM69Dr<Consumer, DorraTroGeneralSettings, PollingProvider>
     {
     }
 }

@@ -1,6 +1,10 @@
 using System;
 using System.Runtime.InteropServices;
 using G4EFVDJVMq4VsLsUOiIq;
+using IntegrationPluginBase = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
+using IPluginContext = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
+using IExternalSystem = G4EFVDJVMq4VsLsUOiIq.G66krxJEfKt2cnMCrSS6;
+using IObjectStore = G4EFVDJVMq4VsLsUOiIq.GOGZqwJEWhWetsNeh4u4;
 
 namespace FrameProviding
 {

@@ -1,5 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
+using G4EFVDJVMq4VsLsUOiIq;
+using IPlugin = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
 
 namespace DeviceTreeModels
 {
@@ -55,8 +57,9 @@ namespace DeviceTreeModels
         /// <summary>
         /// The logger is set first so it is available during the registration steps that follow.
         /// </summary>
-        public void Initialize(PluginContext context)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
         {
+            var context = new PluginContext(host);
             SetLogger(context.LoggerFactory.Create("DorraTro"));
 
             context.RegisterEvent(typeof(DorraTro.DorraTroRawEvent));

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using mcgOPH50WxQ2bJrSSJ6y;
+using FrameProviding;
 
 
 namespace DeviceTreeModels
@@ -14,7 +15,7 @@ namespace DeviceTreeModels
         private readonly CancellationTokenSource cancellation = new CancellationTokenSource();
         private readonly int interval;
         private EventHandler<EventMessage> received;
-        private readonly EventBuffer<EventMessage> buffer = new EventBuffer<EventMessage>(ReadMode.wGb50VsAGrl);
+        private readonly RecentEventCache<EventMessage> buffer = new RecentEventCache<EventMessage>(SystemClock.Instance);
 
         public EventReceiver(DorraTroClient client, int interval)
         {
@@ -27,23 +28,23 @@ namespace DeviceTreeModels
         private async void ReceiveLoop()
         {
             var token = cancellation.Token;
-            var delay = new DelayTimer(interval);
+            var delay = new MinimumDelayWaiter(interval);
             while (!token.IsCancellationRequested)
                 try
                 {
                     // A fresh REST client per outer iteration; any failure disposes it and the
                     // outer loop reconnects until cancellation.
-                    using (var restClient = await client.qgo5VzC7759(token))
+                    using (var restClient = await client.StartSessionAsync(token))
                     {
-                        var reader = new EventReader<EventMessage>(new ApiEventSource(new RestEventFeed(restClient)), buffer, ReadMode.wGb50VsAGrl);
+                        var reader = new EventSyncService<EventMessage>(new ApiEventSource(new RestEventFeed(restClient)), buffer, SystemClock.Instance);
                         while (!token.IsCancellationRequested)
                         {
                             // Handlers run on the loop's thread; an exception from one ends this
                             // connection and forces a reconnect.
-                            foreach (var message in await reader.z6H50IrKCjn(token)) OnReceived(message);
+                            foreach (var message in await reader.FetchNewEventsAsync(token)) OnReceived(message);
                             // The delay follows each poll, so a poll's duration plus the interval
                             // separates successive requests.
-                            await delay.A3R50AuZCuA(token);
+                            await delay.WaitAsync(token);
                         }
                     }
                 }
@@ -100,7 +101,7 @@ namespace DeviceTreeModels
         }
     }
 
-    internal class ApiEventSource : EventSourceBase<EventMessage>
+    internal class ApiEventSource : IEventFetcher<EventMessage>
     {
         private readonly RestEventFeed feed;
 

@@ -2,6 +2,7 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using ExternalSystems.Common;
+using FrameProviding;
 using Newtonsoft.Json;
 using DorraTro.Session;
 using DorraTro.Settings.GeneralSettings;

@@ -104,7 +104,7 @@ namespace DorraTro
 
         // Builds up to three lines: the type line is always present, the object and attribute
         // lines only when they have text.
-        public override EventDescription GetDescription([NotNull] IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription([NotNull] IToStringConverter converter)
         {
             var mainDescription = GetEventTypeDescription();
             var eventDescription = new StringBuilder();
@@ -120,7 +120,7 @@ namespace DorraTro
             if (!string.IsNullOrEmpty(eventAdditionalAttributes))
                 eventDescription.AppendLine(eventAdditionalAttributes.Trim());
 
-            return new EventDescription(eventDescription.ToString());
+            return new Gardalor.Common.TextCollection(eventDescription.ToString());
         }
 
         // Produces "<EventType>. <EventSubType>: <text>", using the field name labels from the

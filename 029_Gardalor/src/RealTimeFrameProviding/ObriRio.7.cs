@@ -61,7 +61,9 @@ namespace Gardalor.RealTimeFrameProviding
     // Frequency the abandoned-object alert declares.
     AlmostEveryFrame,
     // Frequency the Lanviza integration event declares.
-    OnceInFewSeconds
+    OnceInFewSeconds,
+    // Frequency the DorraTro event declares.
+    Seldom
   }
 
   [Serializable]
@@ -116,7 +118,9 @@ namespace Gardalor.RealTimeFrameProviding
     // Save mode the BioStar event declares: the plug-in's own output table.
     WriteLocalOutputTable = 2097152,
     // Save mode the ZKBioSecurity event declares: kept in its table.
-    Saveable = 4194304
+    Saveable = 4194304,
+    // Save mode the DorraTro event declares: as the user sets it.
+    AllowedByUser = 8388608
   }
 
   public delegate void ExecuteCommandDelegate(RawChannelCommand channelCommand);

@@ -19,5 +19,8 @@ namespace ExternalSystems.Common
         [Description("Plugins.Integration.Common.Settings.ChannelSettings.DoorsTreeSectionName")]
         [Icon(IconName = "Hierarchy26Px")]
         Doors = 2,
+        // The sites DorraTro channels monitor.
+        [Description("Plugins.Integration.Common.Settings.ChannelSettings.SitesTreeSectionName")]
+        Sites = 4,
     }
 }

@@ -1,0 +1,12 @@
+using System;
+
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// Marks the shared integration models the server stores with plug-in settings.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Enum, Inherited = false)]
+    internal class DataContractMarkerAttribute : Attribute
+    {
+    }
+}
