@@ -1,0 +1,140 @@
+extern alias rp055;
+
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Net;
+using System.Net.WebSockets;
+using System.Text;
+using System.Threading.Tasks;
+using Gardalor;
+using Gardalor.ClientServer;
+using Gardalor.Config;
+using Newtonsoft.Json;
+using Xunit;
+using rp = rp055::RequestProcessors;
+using sc = rp055::ServerCore;
+using dto = rp055::Gardalor.Network.WebSockets.Dto;
+using gcs = rp055::Gardalor.ClientServer;
+using ws = rp055::Gardalor.ClientServer.WebSockets;
+
+namespace Tests.RequestProcessors
+{
+    public class RequestProcessorsTests
+    {
+        private class GeneralConfig : gcs.IGeneralConfigParamsReader
+        {
+            public bool ConfigExists { get; set; }
+            public Guid Id { get; set; }
+            public Guid RevId { get; set; }
+            public DateTime TimeStamp { get; set; }
+            public string Name { get; set; }
+        }
+
+        private static List<object> Run<T>(ITypedRequestProcessor processor, T request)
+        {
+            var sent = new List<object>();
+            Assert.Null(processor.Execute(request, sent.Add));
+            return sent;
+        }
+
+        private static string Http(sc.RequestProcessorBase processor, string path)
+        {
+            var body = new MemoryStream();
+            var request = new sc.ServerRequestInfo("GET", new Uri("http://127.0.0.1:8080/" + path), new NameValueCollection(), new MemoryStream(),
+                new IPEndPoint(IPAddress.Loopback, 8080), new IPEndPoint(IPAddress.Loopback, 50000));
+            var response = new sc.ResponseWrapper(body);
+            processor.Attach(request, response, new AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), null, null);
+            processor.Run();
+            Assert.Equal(200, response.StatusCode);
+            return Encoding.UTF8.GetString(body.ToArray());
+        }
+
+        [Fact]
+        public void ServerConfigurationIsStreamedAsOneObject()
+        {
+            var config = new GeneralConfig { ConfigExists = true, Id = Guid.NewGuid(), RevId = Guid.NewGuid(), TimeStamp = new DateTime(2026, 1, 2) };
+            var sent = Run(new rp.ServerConfigurationRequestProcessor(config), new gcs.ServerConfigurationInfoRequest());
+            var info = Assert.IsType<gcs.ServerConfigurationInfo>(Assert.Single(sent));
+            Assert.Equal(config.Id, info.Id);
+            Assert.Equal(config.RevId, info.RevId);
+            Assert.Equal(config.TimeStamp, info.TimeStamp);
+
+            config.ConfigExists = false;
+            info = (gcs.ServerConfigurationInfo)Assert.Single(Run(new rp.ServerConfigurationRequestProcessor(config), new gcs.ServerConfigurationInfoRequest()));
+            Assert.Equal(Guid.Empty, info.Id);
+            Assert.Equal(DateTime.MinValue, info.TimeStamp);
+        }
+
+        [Fact]
+        public void AutoUpdateStatusTellsAnOutdatedClient()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "h055-updates-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var old = sc.ClientUpdateInfo.UpdateDirectory;
+            try
+            {
+                sc.ClientUpdateInfo.UpdateDirectory = dir;
+                var request = new sc.AutoUpdateStatusRequest { ProductTypeVersion = "3.6.80", Is64Bit = true };
+                Assert.Equal(sc.AutoUpdateStatus.UpToDate, ((sc.AutoUpdateStatusResponse)Assert.Single(Run(new rp.AutoUpdateStatusRequestProcessor(), request))).Status);
+
+                File.WriteAllText(Path.Combine(dir, "OS_Release_x64.zip"), "package");
+                File.WriteAllLines(Path.Combine(dir, "version.txt"), new[] { "3.6.84", "3.0" });
+                Assert.Equal(sc.AutoUpdateStatus.UpdateAvailable, ((sc.AutoUpdateStatusResponse)Run(new rp.AutoUpdateStatusRequestProcessor(), request)[0]).Status);
+                request.ProductTypeVersion = "3.6.84";
+                Assert.Equal(sc.AutoUpdateStatus.UpToDate, ((sc.AutoUpdateStatusResponse)Run(new rp.AutoUpdateStatusRequestProcessor(), request)[0]).Status);
+                request.Is64Bit = false;
+                request.ProductTypeVersion = "3.6.80";
+                Assert.Equal(sc.AutoUpdateStatus.UpToDate, ((sc.AutoUpdateStatusResponse)Run(new rp.AutoUpdateStatusRequestProcessor(), request)[0]).Status);
+            }
+            finally
+            {
+                sc.ClientUpdateInfo.UpdateDirectory = old;
+                Directory.Delete(dir, true);
+            }
+        }
+
+        private class Connection : sc.CommandContext
+        {
+            public readonly List<sc.CommandResponse> Sent = new List<sc.CommandResponse>();
+            public AuthInfo GetAuthInfo() => null;
+            public Guid GetAssignedWorkspaceId() => Guid.Empty;
+            public Task SendAsync(sc.CommandResponse response) { Sent.Add(response); return Task.FromResult(0); }
+            public Task SendResponseAsync(sc.CommandResponse response) => SendAsync(response);
+            public Task SendCommandAsync(sc.CommandResponse response) => SendAsync(response);
+            public Task SendMessage(sc.CommandResponse response) => SendAsync(response);
+            public Task JKX56oWlawg(sc.CommandResponse response) => SendAsync(response);
+            public WebSocketCloseStatus? CloseStatus;
+            public Task CloseAsync(WebSocketCloseStatus closeStatus, string message) { CloseStatus = closeStatus; return Task.FromResult(0); }
+            public Task CloseConnectionAsync(WebSocketCloseStatus closeStatus, string message) => CloseAsync(closeStatus, message);
+        }
+
+        [Fact]
+        public void WebSocketKeepAliveIsAnsweredAndItsLackClosesTheConnection()
+        {
+            var connection = new Connection();
+            var processor = new rp.KeepAliveCommandProcessor(connection, new rp.WebSocketResponseFactory(), null, 300);
+            processor.Initialize();
+            var command = new dto.KeepAliveCommand { RequestId = Guid.NewGuid(), CommandType = ws.CommandType.KeepAlive };
+            Assert.True(processor.ProcessCommandAsync(JsonConvert.SerializeObject(command)).Wait(5000));
+            var answer = Assert.Single(connection.Sent);
+            Assert.Equal(command.RequestId, answer.GetRequestId());
+            Assert.Equal(ws.MessageCode.Closed, answer.GetMessageCode());
+
+            for (int i = 0; i < 50 && connection.CloseStatus == null; i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.Equal(WebSocketCloseStatus.ProtocolError, connection.CloseStatus);
+            Assert.Equal(ws.MessageCode.Error, connection.Sent[1].GetMessageCode());
+            Assert.Contains("keep-alive expired", Encoding.UTF8.GetString(connection.Sent[1].GetPayload()));
+            processor.ReleaseAsync().Wait(5000);
+        }
+
+        [Fact]
+        public void PolicyFilesAreServed()
+        {
+            Assert.Contains("<allow-access-from domain=\"*\" />", Http(new rp.CrossDomainRequestProcessor(), "crossdomain.xml"));
+            Assert.Contains("<domain uri=\"https://*\"/>", Http(new rp.ClientAccessPolicyRequestProcessor(), "clientaccesspolicy.xml"));
+        }
+    }
+}
