@@ -18,7 +18,7 @@ namespace FaceDetection
     /// <summary>
     /// Provides logic for detecting faces in frames.
     /// </summary>
-    internal sealed class FaceDetectionEngine : IDisposable
+    internal sealed partial class FaceDetectionEngine : IDisposable
     {
 
         private readonly hNUmnpmqTWTWXE1V4Ler classifier;
@@ -328,7 +328,7 @@ namespace FaceDetection
 
     [Guid("57EA4B56-559B-4AB7-B8A7-80EB116BF56D")]
     [udllnqJEwZ6KCTvLhuXh("Configurator.ChannelTab.FaceDetector")]
-    internal sealed class FaceDetectionChannel : r4E2SfJjrYi8Q65DHhVe
+    internal sealed class FaceDetectionChannel : ChannelComponentBase
     {
         private FaceDetectionEngine engine;
 

@@ -14,5 +14,6 @@ namespace Gardalor.Services
     ModerateHigh,
     BILINEAR,
     DifferentProportions,
+    Standard,
   }
 }

@@ -1,0 +1,33 @@
+using System.Collections.Generic;
+using System.Windows;
+using G4EFVDJVMq4VsLsUOiIq;
+using GB0cfxmvKM8w2bW6njs2;
+
+namespace FaceDetection
+{
+    /// <summary>
+    /// Gap: the engine's entry its channel calls, over its private search: the frame processor's
+    /// map as cells, searched region by region until one gives faces.
+    /// </summary>
+    internal sealed partial class FaceDetectionEngine
+    {
+        public unsafe List<Rect> DetectFaces(q8jPRnJBGafIgttPjK4a coreFrame, px1kqvJ4XvW0FDs9Ftef frame)
+        {
+            int columns = frame.gPjJ4Laroin(), rows = frame.dtPJ4cIDGBW();
+            var map = new short[columns * rows];
+            for (var y = 0; y < rows; y++)
+                for (var x = 0; x < columns; x++)
+                    map[y * columns + x] = frame.HUeJ4D5h4lQ[y, x];
+            fixed (short* cells = map)
+            {
+                foreach (var region in frame.a2cJ4nlLnYj)
+                {
+                    var faces = FindFaces(new MapRegion(region, columns), cells, frame, coreFrame);
+                    if (faces.Count > 0)
+                        return faces;
+                }
+            }
+            return new List<Rect>();
+        }
+    }
+}

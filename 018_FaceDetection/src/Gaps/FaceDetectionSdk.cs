@@ -1,0 +1,519 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+using System.Windows;
+using Analysis.Bricks;
+using G4EFVDJVMq4VsLsUOiIq;
+using Gardalor.Common;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Services;
+using Localization;
+using Size = System.Drawing.Size;
+
+// Gaps of 018, written from its callers: the channel-component contract its face detector
+// overrides (on the 029 analyst contract), the decoded frame with its time and channel, the
+// frame processor's map, the channel host's services (configuration, frame resizer, video quality
+// evaluator), the pooled output buffer, the face events, and the cascade classifier of
+// Analysis.Bricks (066's CascadeClassifier) under the names the engine calls.
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// A decoded channel frame: 24-bit BGR pixels, its time and its channel.
+    /// </summary>
+    internal class q8jPRnJBGafIgttPjK4a
+    {
+        private readonly ImageFrame _frame;
+        private readonly DateTime _time;
+        private readonly Guid _channelId;
+
+        public q8jPRnJBGafIgttPjK4a(ImageFrame frame, DateTime time, Guid channelId)
+        {
+            _frame = frame;
+            _time = time;
+            _channelId = channelId;
+        }
+
+        public ImageFrame Frame => _frame;
+
+        public int yWRJBfJAlO0() => _frame.yWRJBfJAlO0();
+
+        public int fieJBZUDgb3() => _frame.fieJBZUDgb3();
+
+        public int EpFJBByuYPU() => 24;
+
+        public DateTime bVgJBiyYhJW() => _time;
+
+        public Guid kokJBuaj3hK() => _channelId;
+    }
+
+    /// <summary>
+    /// The frame processor's 8x8-cell map of the frame (non-zero cells are worth searching) and its regions.
+    /// </summary>
+    internal class px1kqvJ4XvW0FDs9Ftef : FrameProcessor
+    {
+        public px1kqvJ4XvW0FDs9Ftef(int columns, int rows, byte[,] mask, List<monXKLJj3rFPgg4MY7tI> regions)
+            : base(columns, rows, mask, regions)
+        {
+        }
+    }
+
+    /// <summary>
+    /// A per-channel component on the 029 analyst contract: configured from the channel's stored
+    /// settings, fed the frame with the frame processor's map (the time it reaches it), its
+    /// output settings resolved.
+    /// </summary>
+    internal abstract class ChannelComponentBase : r4E2SfJjrYi8Q65DHhVe
+    {
+        private Guid _channelId;
+        private kkOAA6J7YFaks5XeAgZu _host;
+
+        public abstract TimeSpan PollInterval();
+
+        public abstract void Configure(Guid channelId, kkOAA6J7YFaks5XeAgZu hardware, S1XxOKJV12VVLeRsrxc4 channelSettings);
+
+        public abstract void ProcessFrame(q8jPRnJBGafIgttPjK4a coreFrame, px1kqvJ4XvW0FDs9Ftef frame, PYHK4OJhDKwoeOqxU7C8 result);
+
+        public abstract OCvUKUJVKdOIOq1UGVwb ResolveSettings(Guid channelId, z6xQPBJ7JgJrRZUyMq3J context, OCvUKUJVKdOIOq1UGVwb settings);
+
+        public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation)
+        {
+            _channelId = id;
+            _host = host;
+            Configure(id, host, initialisation);
+        }
+
+        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output)
+        {
+            var core = new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now, _channelId);
+            GB0cfxmvKM8w2bW6njs2.ChannelHostServices.c2d57t8VWdX(_host).SetCurrentFrame(core);
+            var map = processor == null ? null : processor as px1kqvJ4XvW0FDs9Ftef ??
+                new px1kqvJ4XvW0FDs9Ftef(processor.gPjJ4Laroin(), processor.dtPJ4cIDGBW(), processor.HUeJ4D5h4lQ, processor.a2cJ4nlLnYj);
+            ProcessFrame(core, map, output);
+        }
+
+        public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => ResolveSettings(id, request, output);
+    }
+}
+
+namespace GB0cfxmvKM8w2bW6njs2
+{
+    /// <summary>
+    /// The channel host's services, one set per host: the system configuration (none unless the
+    /// server sets it), the video quality evaluator and the frame resizer.
+    /// </summary>
+    internal static class ChannelHostServices
+    {
+        private class Services
+        {
+            public ISystemConfiguration Configuration;
+            public readonly IdyuajJunbp8ntppikjf Evaluator = new IdyuajJunbp8ntppikjf();
+            public readonly ljY83BJuDby7wV3nALQE Resizer = new ljY83BJuDby7wV3nALQE();
+        }
+
+        private static readonly ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services> All = new ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services>();
+
+        private static Services Get(kkOAA6J7YFaks5XeAgZu host) => All.GetValue(host, h => new Services());
+
+        public static void SetConfiguration(this kkOAA6J7YFaks5XeAgZu host, ISystemConfiguration configuration) => Get(host).Configuration = configuration;
+
+        public static ISystemConfiguration zCS57hVWpTg(this kkOAA6J7YFaks5XeAgZu host) => Get(host).Configuration;
+
+        public static IdyuajJunbp8ntppikjf CrD57UxqY24(this kkOAA6J7YFaks5XeAgZu host) => Get(host).Evaluator;
+
+        public static ljY83BJuDby7wV3nALQE c2d57t8VWdX(this kkOAA6J7YFaks5XeAgZu host) => Get(host).Resizer;
+    }
+
+    /// <summary>
+    /// A resized frame in a buffer; locking pins it for native readers.
+    /// </summary>
+    internal sealed class ResizedFrame : IDisposable
+    {
+        private readonly byte[] _data;
+
+        public ResizedFrame(byte[] data, int width, int height, int stride)
+        {
+            _data = data;
+            Width = width;
+            Height = height;
+            Stride = stride;
+        }
+
+        public int Width { get; }
+
+        public int Height { get; }
+
+        public int Stride { get; }
+
+        public byte[] Data => _data;
+
+        public FrameLock WRW5j8lw7JR() => new FrameLock(_data);
+
+        public void Dispose()
+        {
+        }
+    }
+
+    internal sealed class FrameLock : IDisposable
+    {
+        private GCHandle _pin;
+
+        public FrameLock(byte[] data)
+        {
+            _pin = GCHandle.Alloc(data, GCHandleType.Pinned);
+        }
+
+        public IntPtr H765jDvxfYb() => _pin.AddrOfPinnedObject();
+
+        public void Dispose()
+        {
+            if (_pin.IsAllocated)
+                _pin.Free();
+        }
+    }
+
+    /// <summary>
+    /// The channel's frame resizer: scales the channel's current frame (the one of the given
+    /// time) to a size, into the given buffer (nearest pixel).
+    /// </summary>
+    internal sealed class ljY83BJuDby7wV3nALQE
+    {
+        private q8jPRnJBGafIgttPjK4a _current;
+
+        public void SetCurrentFrame(q8jPRnJBGafIgttPjK4a frame) => _current = frame;
+
+        public ResizedFrame lHn5tasyFxx(DateTime time, Size size, int stride, int bitsPerPixel, MemoryStream output)
+        {
+            var frame = _current;
+            if (frame == null || frame.bVgJBiyYhJW() != time)
+                throw new InvalidOperationException("No frame of " + time.ToString("O") + " on the channel");
+            var source = frame.Frame;
+            var bytes = bitsPerPixel / 8;
+            var data = output.GetBuffer();
+            for (var y = 0; y < size.Height; y++)
+            {
+                var sy = y * source.fieJBZUDgb3() / size.Height;
+                for (var x = 0; x < size.Width; x++)
+                {
+                    var sx = x * source.yWRJBfJAlO0() / size.Width;
+                    Buffer.BlockCopy(source.R0yJBAGeUJZ(), sy * source.vnVJB0quWTK() + sx * bytes, data, y * stride + x * bytes, bytes);
+                }
+            }
+            return new ResizedFrame(data, size.Width, size.Height, stride);
+        }
+    }
+
+    /// <summary>
+    /// Tells whether a resized frame is good enough to search: its luma must not be noise, that
+    /// is, neighbouring pixels differ on average by less than the quality allows.
+    /// </summary>
+    internal sealed class IdyuajJunbp8ntppikjf
+    {
+        public bool x7s515yv9rg(q8jPRnJBGafIgttPjK4a frame, ResizedFrame resized, ScaleQuality quality)
+        {
+            double sum = 0;
+            long count = 0;
+            for (var y = 0; y < resized.Height; y++)
+            {
+                for (var x = 1; x < resized.Width; x++)
+                {
+                    var i = y * resized.Stride + x * 3;
+                    sum += Math.Abs(Luma(resized.Data, i) - Luma(resized.Data, i - 3));
+                    count++;
+                }
+            }
+            var allowed = quality == ScaleQuality.Low ? 60 : 40;
+            return count == 0 || sum / count < allowed;
+        }
+
+        private static double Luma(byte[] data, int i) => 0.114 * data[i] + 0.587 * data[i + 1] + 0.299 * data[i + 2];
+    }
+
+    /// <summary>
+    /// A frame region in grid cells, knowing the width (in cells) of the map it is on.
+    /// </summary>
+    internal sealed class MapRegion : monXKLJj3rFPgg4MY7tI
+    {
+        public MapRegion(monXKLJj3rFPgg4MY7tI region, int mapWidth)
+            : base(region.hEkJjaVqDRt(), region.wRZJj9kQIR4(), region.XPWJjQeu46t(), region.V2KJjxt5rja(), region.xhCJjvjyLIY(), region.VCHJjeNiVtu())
+        {
+            MapWidth = mapWidth;
+        }
+
+        public int MapWidth { get; }
+    }
+
+    internal static class RegionExtensions
+    {
+        /// <summary>
+        /// Width of the region in cells.
+        /// </summary>
+        public static int IZ6Jjm1PmiK(this monXKLJj3rFPgg4MY7tI region) => region.XPWJjQeu46t() - region.hEkJjaVqDRt() + 1;
+
+        /// <summary>
+        /// Height of the region in cells.
+        /// </summary>
+        public static int z4nJj5ihxlb(this monXKLJj3rFPgg4MY7tI region) => region.V2KJjxt5rja() - region.wRZJj9kQIR4() + 1;
+
+        /// <summary>
+        /// Cells in a row of the map the region is on.
+        /// </summary>
+        public static int KCfJjWtf3rQ(this monXKLJj3rFPgg4MY7tI region) => (region as MapRegion)?.MapWidth ?? region.XPWJjQeu46t() + 1;
+    }
+
+    // The cascade classifier (066 CascadeClassifier) under the names the engine calls: initialised
+    // with its options, then given the picture and the areas to search, answering the face boxes.
+
+    internal struct Mr5nOamk5EEmyIhnldfO
+    {
+    }
+
+    /// <summary>
+    /// Classifier options.
+    /// </summary>
+    internal sealed class aqUW2LmkVbmtagEmAIal
+    {
+        public ClassificationOptions Options;
+    }
+
+    /// <summary>
+    /// The classifier's configuration: scale step, threshold, preset and model file (kept pinned
+    /// until released).
+    /// </summary>
+    internal sealed class gjcMeQmkp82gd3qR6McJ
+    {
+        private GCHandle _path;
+        private readonly aqUW2LmkVbmtagEmAIal _options;
+
+        public unsafe gjcMeQmkp82gd3qR6McJ(Mr5nOamk5EEmyIhnldfO score, float scaleStep, int threshold, ClassificationPreset preset, string modelPath)
+        {
+            _path = GCHandle.Alloc(System.Text.Encoding.UTF8.GetBytes(modelPath + "\0"), GCHandleType.Pinned);
+            _options = new aqUW2LmkVbmtagEmAIal
+            {
+                Options = new ClassificationOptions { MinHeightRel = 0, MaxHeightRel = 1, ClassifierPreset = (int)preset, ClassifierPath = (byte*)_path.AddrOfPinnedObject() }
+            };
+        }
+
+        public aqUW2LmkVbmtagEmAIal GpOmkgkLos0() => _options;
+
+        public void M0AmkHN2nyJ()
+        {
+            if (_path.IsAllocated)
+                _path.Free();
+        }
+    }
+
+    internal abstract class EuhBIBmQnIH15U78ybyX<TOptions>
+    {
+        public abstract void okF5hUU9xPp(TOptions options);
+    }
+
+    internal abstract class NoM2ACm9HGujFjjG1I61<TOptions, TInput, TOutput> : EuhBIBmQnIH15U78ybyX<TOptions>
+    {
+        public abstract TOutput UJk51E7aGGM(TInput input);
+
+        public abstract void yWmA5cB2D2k(TOutput output);
+    }
+
+    /// <summary>
+    /// The picture to search (pinned pixels) with its time.
+    /// </summary>
+    internal sealed class s2Ge2UmfnnaAXQ9ySuxJ : IDisposable
+    {
+        public s2Ge2UmfnnaAXQ9ySuxJ(IntPtr pixels, int width, int height, int stride, ulong time)
+        {
+            Image = new SafeImage(pixels, width, height, stride);
+        }
+
+        public SafeImage Image { get; }
+
+        public void Dispose() => Image.Dispose();
+    }
+
+    /// <summary>
+    /// The areas to search, relative to the picture.
+    /// </summary>
+    internal sealed class XBRuRVmZlA72fWSgMIak : IDisposable
+    {
+        public XBRuRVmZlA72fWSgMIak(UnAHmrmmjXctOwptY0Vx[] areas)
+        {
+            Areas = areas.Select(a => new RelRect { Pos = new RelPoint { X = a.vULmmU45rOV.Ha9mmemU8Qd, Y = a.vULmmU45rOV.fdCmmisCrIF }, Size = new RelSize { Width = a.Q21mmC8jPjT.w0EmmgBTwqh, Height = a.Q21mmC8jPjT.yj5mmMa50wi } }).ToArray();
+        }
+
+        public RelRect[] Areas { get; }
+
+        public void Dispose()
+        {
+        }
+    }
+
+    internal class NQutU2mTqYoc8QfwV5oe
+    {
+        public SafeClassificationData Data { get; protected set; }
+    }
+
+    /// <summary>
+    /// A classifier request: the picture and the areas to search.
+    /// </summary>
+    internal sealed class m7TvfgmG4MEV4xjnuHWV : NQutU2mTqYoc8QfwV5oe
+    {
+        public m7TvfgmG4MEV4xjnuHWV(s2Ge2UmfnnaAXQ9ySuxJ source, int index, XBRuRVmZlA72fWSgMIak areas)
+        {
+            Data = new SafeClassificationData(source.Image, areas.Areas);
+        }
+    }
+
+    internal class JyT8XJm9CPRMlSMgRWZm
+    {
+        public SafeClassificationResult Result { get; protected set; }
+    }
+
+    internal struct DetectionItem
+    {
+        public UnAHmrmmjXctOwptY0Vx lyJmZQqckn1;
+    }
+
+    /// <summary>
+    /// The classifier's answer: the boxes found, relative to the searched area.
+    /// </summary>
+    internal sealed class q6NG1omxcZVBsBhZmH2F : JyT8XJm9CPRMlSMgRWZm
+    {
+        public q6NG1omxcZVBsBhZmH2F(SafeClassificationResult result)
+        {
+            Result = result;
+        }
+
+        public int nf7mxrfroyW() => Result.ResponsesCount;
+
+        public DetectionItem rUKmxyXK2Ju(int i)
+        {
+            var rect = Result[i].Rect;
+            return new DetectionItem
+            {
+                lyJmZQqckn1 = new UnAHmrmmjXctOwptY0Vx
+                {
+                    vULmmU45rOV = new lOin4SmmADyMwLGKu2mG { Ha9mmemU8Qd = rect.Pos.X, fdCmmisCrIF = rect.Pos.Y },
+                    Q21mmC8jPjT = new NwIsmummHWRY00F1sJtO { w0EmmgBTwqh = rect.Size.Width, yj5mmMa50wi = rect.Size.Height }
+                }
+            };
+        }
+    }
+
+    /// <summary>
+    /// The face cascade classifier (066 CascadeClassifier, native Bricks.Invokators64).
+    /// </summary>
+    internal sealed class hNUmnpmqTWTWXE1V4Ler : NoM2ACm9HGujFjjG1I61<aqUW2LmkVbmtagEmAIal, NQutU2mTqYoc8QfwV5oe, JyT8XJm9CPRMlSMgRWZm>, IDisposable
+    {
+        private readonly CascadeClassifier _classifier = new CascadeClassifier();
+
+        public override void okF5hUU9xPp(aqUW2LmkVbmtagEmAIal options) => _classifier.Initialize(options.Options);
+
+        public override JyT8XJm9CPRMlSMgRWZm UJk51E7aGGM(NQutU2mTqYoc8QfwV5oe input) => new q6NG1omxcZVBsBhZmH2F((SafeClassificationResult)_classifier.Process(input.Data));
+
+        public override void yWmA5cB2D2k(JyT8XJm9CPRMlSMgRWZm output)
+        {
+            _classifier.DisposeResult(output.Result);
+        }
+
+        public void Dispose() => _classifier.Dispose();
+    }
+}
+
+namespace GB0cfxmvKM8w2bW6njs2
+{
+    internal struct lOin4SmmADyMwLGKu2mG
+    {
+        public float Ha9mmemU8Qd;
+
+        public float fdCmmisCrIF;
+    }
+
+    internal struct NwIsmummHWRY00F1sJtO
+    {
+        public float w0EmmgBTwqh;
+
+        public float yj5mmMa50wi;
+    }
+
+    /// <summary>
+    /// A rectangle relative to a picture: its corner and size.
+    /// </summary>
+    internal struct UnAHmrmmjXctOwptY0Vx
+    {
+        public lOin4SmmADyMwLGKu2mG vULmmU45rOV;
+
+        public NwIsmummHWRY00F1sJtO Q21mmC8jPjT;
+    }
+}
+
+namespace il5p2cZCjB7EDG6Bplqj
+{
+    /// <summary>
+    /// The shared pool of output buffers.
+    /// </summary>
+    internal sealed class fAi1cfZCCch3ShtSMAgR
+    {
+        private static readonly fAi1cfZCCch3ShtSMAgR Pool = new fAi1cfZCCch3ShtSMAgR();
+
+        public static fAi1cfZCCch3ShtSMAgR YABZCspHQg0() => Pool;
+
+        /// <summary>
+        /// A buffer request of at most maxSize bytes, starting at size.
+        /// </summary>
+        public BufferRequest RIA57ImH3Vo(int maxSize, int size) => new BufferRequest(maxSize, size);
+
+        internal sealed class BufferRequest
+        {
+            private readonly int _maxSize;
+            private readonly int _size;
+
+            public BufferRequest(int maxSize, int size)
+            {
+                _maxSize = maxSize;
+                _size = size;
+            }
+
+            /// <summary>
+            /// The buffer, as a stream holding capacity bytes.
+            /// </summary>
+            public MemoryStream WEq57bPHiKh(int capacity)
+            {
+                var stream = new MemoryStream(Math.Min(Math.Max(capacity, _size), _maxSize));
+                stream.SetLength(stream.Capacity);
+                return stream;
+            }
+        }
+    }
+}
+
+namespace t9kiZkoDsmlwZSpCin08.RruPXbWYmSVrGxZ76cYW
+{
+    internal static class TlleiYW6WUTlrlq25q6J
+    {
+        public static string FTIWcoTZsNo() => LocalizationStore.Instance().GetString("Plugins.FaceDetection.PluginName");
+    }
+}
+
+namespace Gardalor.RealTimeFrameProviding
+{
+    /// <summary>
+    /// The faces found on a channel's frame, in one event (boxes relative to the frame).
+    /// </summary>
+    [Serializable]
+    public class FacesDetectedResultsEvent : RawEvent
+    {
+        public FacesDetectedResultsEvent(Guid channelId, DateTime time, List<Rect> faces)
+        {
+            ChannelId = channelId;
+            EventTime = time;
+            Faces = faces;
+        }
+
+        public Guid ChannelId { get; }
+
+        public List<Rect> Faces { get; }
+    }
+}
