@@ -1,3 +1,4 @@
+using System.Linq;
 using BufferContracts;
 using FrameDecoding;
 using Gardalor;
@@ -19,7 +20,7 @@ namespace Tests.FrameDecoding
         }
 
         [Fact]
-        public void H264HevcAndMjpegFramesDecodeToBgrPicturesOfTheAskedSize()
+        public void H264HevcMpeg4AndMjpegFramesDecodeToBgrPicturesOfTheAskedSize()
         {
             using (var hevc = new FFmpegHevcDecoder(McPixelFormats.BGR, IppScaleQuality.ippCubic, FrameSize.Empty)) {
                 Assert.Equal(0, hevc.Init(new byte[3]));
@@ -27,6 +28,21 @@ namespace Tests.FrameDecoding
                 Assert.Equal(DecodeStatus.Success, Decode(hevc, FrameSamples.Hevc(320, 240, "lime"), new FrameSize(160, 120), ref picture));
                 Assert.Equal(new FrameSize(160, 120), picture.Target);
                 Assert.True(picture.SourceBuffer[1] > 200 && picture.SourceBuffer[2] < 40);
+            }
+
+            // MPEG-4: the stream's VOL header is the decoder's init data, as a camera's MPEG-4 key frame carries it
+            using (var mpeg4 = new FfmpegVariantDecoder(McPixelFormats.BGR, IppScaleQuality.ippCubic, FrameSize.Empty)) {
+                byte[] data = FrameSamples.Mpeg4(352, 288, "yellow");
+                int vop = 0;
+                while (!(data[vop] == 0 && data[vop + 1] == 0 && data[vop + 2] == 1 && data[vop + 3] == 0xB6))
+                    vop++;
+                Assert.Equal(0, mpeg4.Init(data.Take(vop).ToArray()));
+                var picture = new VideoConversionRequest();
+                var frame = new EncodedVideoFrame(new UndecodedData(data), VideoCodecFrameType.Iframe);
+                Assert.Equal(DecodeStatus.Success, mpeg4.DecodeWithPrimary(frame, new VideoDecodingParams(new FrameSize(176, 144), VideoRequiredTypes.ImageBgrBuffer), ref picture));
+                Assert.Equal(new FrameSize(176, 144), picture.Target);
+                // yellow: green and red high, blue low
+                Assert.True(picture.SourceBuffer[0] < 40 && picture.SourceBuffer[1] > 200 && picture.SourceBuffer[2] > 200);
             }
 
             using (var h264 = new FfmpegH264Decoder(McPixelFormats.BGR, IppScaleQuality.ippCubic, FrameSize.Empty))

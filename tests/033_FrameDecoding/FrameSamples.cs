@@ -19,6 +19,12 @@ namespace Tests.FrameDecoding
             return Make(width, height, color, "-c:v libx265 -tune zerolatency -x265-params log-level=none:bframes=0 -pix_fmt yuv420p -f hevc", "hevc");
         }
 
+        /// <summary>One MPEG-4 part 2 key frame (VOL header and VOP) as an elementary stream.</summary>
+        public static byte[] Mpeg4(int width, int height, string color = "red")
+        {
+            return Make(width, height, color, "-c:v mpeg4 -f m4v", "m4v");
+        }
+
         /// <summary>One JPEG picture, as an MJPEG camera sends it.</summary>
         public static byte[] Mjpeg(int width, int height, string color = "red")
         {

@@ -28,8 +28,8 @@ public abstract DecodeStatus DecodeWithSecondary2(EncodedVideoFrame frame, Video
 	   }   
     
 /// <summary>
-/// H.264 decoder backed by FFmpeg. Unlike the MPEG-4 variant it has no default setup, so Init must
-/// receive the stream init data before decoding.
+/// MPEG-4 decoder backed by FFmpeg (the decoder factory's FFmpeg MPEG-4 type). Unlike the variant for
+/// other streams it has no default setup, so Init must receive the stream init data (VOL header).
 /// </summary>
 internal class FfmpegVariantDecoder: VideoDecoderBase3,  IDisposable
    {
@@ -38,7 +38,7 @@ internal class FfmpegVariantDecoder: VideoDecoderBase3,  IDisposable
 public FfmpegVariantDecoder(McPixelFormats pixelFormat, IppScaleQuality scaleQuality,  BufferContracts.FrameSize frameSize)
 {
    
-    decoder = new FfmpegVideoDecoder2(Gardalor.PlatformInvoke.FFmpeg.FFmpegCodecId.AV_CODEC_ID_H264, pixelFormat, scaleQuality, frameSize);
+    decoder = new FfmpegVideoDecoder2(Gardalor.PlatformInvoke.FFmpeg.FFmpegCodecId.AV_CODEC_ID_MPEG4, pixelFormat, scaleQuality, frameSize);
 }
 
        public override byte[] GetSpecInitData()
