@@ -36,7 +36,7 @@ namespace AnalystConfiguration
 
 		protected override void _Initialize(GetStorageIdRequest args)
 		{
-
+			storageId = storageConnector.GetStorageInfo().StorageId;
 		}
 
 

@@ -1,9 +1,9 @@
-using Gardalor.ClientServer;
 using System;
 using System.Collections.Generic;
 
 namespace Gardalor
 {
+    /// <summary>One value sent as an object (a streamed or proxied answer of a single value).</summary>
     [Serializable]
 
     public class Box<T>
@@ -12,15 +12,13 @@ namespace Gardalor
         {
         }
 
-        public Box(dynamic getServerAttachmentStatus)
+        public Box(T value)
         {
-            GetServerAttachmentStatus = getServerAttachmentStatus;
+            Value = value;
         }
 
-        public dynamic GetServerAttachmentStatus { get; set; }
-
         // <gen>
-        public ServerAttachmentStatus Value { get; set; }
+        public T Value { get; set; }
         // </gen>
     }
 }
