@@ -10,7 +10,7 @@ namespace AppEnvironment
     public class ChannelEventPublisher
     {
         // <gen>
-        public static void s5gEFM0nFP(dynamic createChannelEvent) { throw new NotImplementedException(); }
+        public static void s5gEFM0nFP(CoreEvent createChannelEvent) => Publish(createChannelEvent);
         /// <summary>The live channels running on this server, by id; the server's channel core adds and removes them.</summary>
         private static readonly Dictionary<Guid, RealTimeCameraChannel> LiveChannels = new Dictionary<Guid, RealTimeCameraChannel>();
 
@@ -31,7 +31,10 @@ namespace AppEnvironment
             var server = config?.Config?.Servers.Count > 0 ? config.Config.Servers[0] : null;
             return server?.Id ?? Guid.Empty;
         }
-        public static void Publish(CoreEvent coreEvent) { throw new NotImplementedException(); }
+        /// <summary>The server's event subscribers (the event core, the info channels of clients): each published event reaches every one.</summary>
+        public static event Action<CoreEvent> Published;
+
+        public static void Publish(CoreEvent coreEvent) { Published?.Invoke(coreEvent); }
         public static MobilePushConfig GetMobilePushConfig() { throw new NotImplementedException(); }
         public static Guid GetCurrentAppGuid() { throw new NotImplementedException(); }
         /// <summary>A copy of the live channels of this server, by id.</summary>

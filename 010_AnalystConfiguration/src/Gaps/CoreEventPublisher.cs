@@ -8,7 +8,11 @@ namespace AppEnvironment
     public class CoreEventPublisher
     {
         // <gen>
-        public void Publish(object @event) { throw new NotImplementedException(); }
+        /// <summary>Publishes an event the server raises itself (a system event) to the server's event subscribers.</summary>
+        public void Publish(object @event)
+        {
+            ChannelEventPublisher.Publish(Gardalor.RealTimeFrameProviding.CoreEvent.CreateSystemEvent((Gardalor.RealTimeFrameProviding.RawEvent)@event, EventInitiatorFactory.CreateSystemInitiator(Gardalor.SystemInitiatorTypes.Server)));
+        }
         // </gen>
     }
 }
