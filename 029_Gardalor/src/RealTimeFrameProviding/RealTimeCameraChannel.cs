@@ -13,7 +13,7 @@ namespace Gardalor.RealTimeFrameProviding
 	/// to its streams, keyed by stream type and worker id. Receiving frames and processing events
 	/// run while started; disposing stops both and drops every attached queue.
 	/// </summary>
-	public class RealTimeCameraChannel : IDisposable
+	public partial class RealTimeCameraChannel : IDisposable
 	{
 		private static volatile bool _eventProcessorsRunning;
 
