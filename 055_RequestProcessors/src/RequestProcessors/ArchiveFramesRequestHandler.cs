@@ -11,7 +11,7 @@ namespace RequestProcessors
     using ncQTpl3gLFwb8D0Nb0Vm = ServerCore.ncQTpl3gLFwb8D0Nb0Vm;
     using ntC63O37kRCCb315vN0i = ServerCore.ntC63O37kRCCb315vN0i;
     using wuT5yX3gAX6NPdRUsOQ8 = ServerCore.wuT5yX3gAX6NPdRUsOQ8;
-    using ArchiveManager = ServerCore.ArchiveManager;
+    using ArchiveManager = ArchiveStorage.ArchiveManager;
     using IAnalyticsLifecycle = Logging.IAnalyticsLifecycle;
 
     /// <summary>

@@ -56,9 +56,9 @@ namespace RequestProcessors
                 // A null frame-saving flag falls back to the all-drives-corrupted flag, and when
                 // that is also null the value is false. For example, null and true give true;
                 // false and true give false.
-                info.IsErrorInFramesSaving = archiveInfo.GetIsErrorInFramesSaving() ?? false;
-                if (archiveInfo.GetIsErrorInFramesSaving() == null)
-                    info.IsErrorInFramesSaving = archiveInfo.GetIsErrorInAllDrivesCorrupted() ?? false;
+                info.IsErrorInFramesSaving = archiveInfo.IsErrorInFramesSaving() ?? false;
+                if (archiveInfo.IsErrorInFramesSaving() == null)
+                    info.IsErrorInFramesSaving = archiveInfo.IsErrorInAllDrivesCorrupted() ?? false;
             }
 
             queue.Enqueue(info);

@@ -54,7 +54,7 @@ namespace RequestProcessors
 				List<IArchiveEvent> list2;
 				if (archiveManager.FindSpecialEvents(searchOptions, out list2) > 0 && list2 != null)
 				{
-					DateTime? startedFromTime = archiveManager.GetStartedFromTime();
+					DateTime? startedFromTime = archiveManager.GetArchiveCollection().GetMinTimeArchive();
 					_queue.Enqueue(new FindSpecialEventsResult(startedFromTime, list2.ToArray()));
 				}
 			}

@@ -59,7 +59,7 @@ namespace RequestProcessors
 					request.Options.IsSearchFromBegin, request.Options.Offset, request.Options.Limit, request.Options.Comment, request.Options.ArchiveType,
 					request.Options.TypeAndCategoryComparisonType), out list2) > 0 && list2 != null)
 				{
-					DateTime? startedFromTime = archiveManager.GetStartedFromTime();
+					DateTime? startedFromTime = archiveManager.GetArchiveCollection().GetMinTimeArchive();
 					_queue.Enqueue(new FindUnifiedLogEventsResult(startedFromTime, list2.ToArray()));
 				}
 			}
