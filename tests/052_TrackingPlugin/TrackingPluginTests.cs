@@ -64,5 +64,25 @@ namespace Tests.TrackingPlugin
             tracker.ProcessTrajectories(frame, null, new xZciRmm5yu9kG3X2slxg(AnalystStatusCodes.NotInstalled, 5, new Trajectory[0], new[] { trajectory }));
             Assert.Equal(new[] { "ModuleNotInstalledEvent" }, events.Select(e => e.Item1.GetType().Name));
         }
+
+        [Fact]
+        public void DwellZoneAlertsOnceTheObjectHasStayedItsTime()
+        {
+            var zone = new TrackingAlertZone(Guid.NewGuid(), "Door", AlertZoneType.LongTimeZoneMoving,
+                new List<Point> { new Point(0, 0), new Point(0.5, 0), new Point(0.5, 1), new Point(0, 1) }, AlertZoneDirection.Both, 2, DetectionClasses.Nothing, DetectionSubClasses.Nothing);
+            var settings = new TrackingChannelSettings(new List<TrackingAlertZone> { zone }, new Rect(0, 0, 0.01, 0.01), new Rect(0, 0, 0.9, 0.9), new GUISDK.ZoneBase((byte[,])null), false);
+            var alerts = new global::TrackingPlugin.AlertZoneDispatcher(settings, false);
+
+            // An object standing in the zone, seen every 500 ms: alerts from 2 s on, the first saveable.
+            var t0 = new DateTime(2026, 1, 1, 12, 0, 0);
+            var trajectory = new Trajectory();
+            var raised = new List<string>();
+            for (var i = 0; i < 7; i++)
+            {
+                trajectory.AddNode(new TrajectoryNode(new Rect(0.2, 0.4, 0.1, 0.2), t0.AddMilliseconds(500 * i), null, false), false);
+                raised.Add(string.Join(",", alerts.GetEvents(trajectory).Select(e => e.GetType().Name)));
+            }
+            Assert.Equal(new[] { "", "", "", "", "TrackAlertSaveableEvent", "TrackAlertEvent", "TrackAlertEvent" }, raised);
+        }
     }
 }
