@@ -76,5 +76,40 @@ namespace Tests.FireDetection
             Assert.Equal(new Rect(0.25, 0.25, 0.5, 0.5), results[alarm].Bounds);
             Assert.DoesNotContain(results.Skip(alarm + 1), r => r.IsFireConfirmed);
         }
+
+        [Fact]
+        public unsafe void DebugDumpWritesTheFlameColouredPixelsOfTheFrame()
+        {
+            // The dump goes to folders named after the map, under the working directory.
+            var folder = System.IO.Path.Combine(System.IO.Directory.GetCurrentDirectory(), "ColoredPixels");
+            var map = new ProbabilityMap(32, 32);
+            for (var y = 8; y < 24; y++)
+                for (var x = 8; x < 24; x++)
+                    map.Values[x + y * 32] = 1; // the block's pixels are flame-coloured
+            var data = Frame(true);
+            try
+            {
+                fixed (byte* pixels = data)
+                    new FireDebugDumper(FireDebugFlag.Colors).Dump(new RgbImage { Pixels = pixels, Width = 32, Height = 32, Stride = 96 }, map, null, null, null, default(Int32Rect));
+                using (var dumped = new System.Drawing.Bitmap(System.IO.Path.Combine(folder, "000000.bmp")))
+                {
+                    Assert.Equal(System.Drawing.Color.FromArgb(255, 140, 0).ToArgb(), dumped.GetPixel(16, 16).ToArgb(), new ColourTolerance());
+                    Assert.Equal(System.Drawing.Color.Black.ToArgb(), dumped.GetPixel(2, 2).ToArgb(), new ColourTolerance());
+                }
+            }
+            finally
+            {
+                if (System.IO.Directory.Exists(folder))
+                    System.IO.Directory.Delete(folder, true);
+            }
+        }
+
+        // The dump is saved as JPEG: colours compare within a small tolerance per channel.
+        private sealed class ColourTolerance : IEqualityComparer<int>
+        {
+            public bool Equals(int x, int y) => Enumerable.Range(0, 3).All(i => Math.Abs(((x >> (8 * i)) & 255) - ((y >> (8 * i)) & 255)) <= 24);
+
+            public int GetHashCode(int obj) => 0;
+        }
     }
 }
