@@ -36,12 +36,10 @@ namespace ArchiveStorage
         readonly FileLocation fileInitializer;
         readonly FileStatuses fileStatus;
         readonly HeaderInfo fileHeader;
-        static readonly Type StructType = typeof(EntryRecord);
         /// <summary>
         /// Computed once from the marshalled layout; every block from Allocate has this size, and
         /// Read and Write assume it.
         /// </summary>
-        static readonly int StructSize = Marshal.SizeOf(StructType);
         /// <summary>
         /// One static lock serializes marshalling for all records, so a Write never interleaves
         /// with a Read or Release on any pointer.
@@ -67,12 +65,11 @@ namespace ArchiveStorage
             lock (SyncRoot)
             {
                 EntryRecord value = new EntryRecord(location, status, header);
-                // The caller owns the returned block and must free it only through Release.
-                IntPtr intPtr = Marshal.AllocHGlobal(StructSize);
-                // fDeleteOld is false because freshly allocated memory holds no earlier structure
-                // whose sub-fields could be freed.
-                Marshal.StructureToPtr(value, intPtr, fDeleteOld: false);
-                return intPtr;
+                // The caller owns the returned handle and must free it only through Release. The
+                // record is held by a GC handle: it refers to managed objects (the location's
+                // key), which a copy into unmanaged memory would not keep valid once the GC moves
+                // them.
+                return GCHandle.ToIntPtr(GCHandle.Alloc(value));
             }
         }
 
@@ -85,9 +82,8 @@ namespace ArchiveStorage
         {
             lock (SyncRoot)
             {
-                // The pointer must come from Allocate and not yet be released; otherwise this
-                // reads arbitrary memory.
-                return (EntryRecord)Marshal.PtrToStructure(pointer, StructType);
+                // The pointer must come from Allocate and not yet be released.
+                return (EntryRecord)GCHandle.FromIntPtr(pointer).Target;
             }
         }
 
@@ -100,7 +96,7 @@ namespace ArchiveStorage
             lock (SyncRoot)
             {
                 // After this call the pointer is invalid for Read, Write and Release.
-                Marshal.FreeHGlobal(pointer);
+                GCHandle.FromIntPtr(pointer).Free();
             }
         }
 
@@ -116,10 +112,9 @@ namespace ArchiveStorage
             lock (SyncRoot)
             {
                 EntryRecord value = new EntryRecord(location, status, header);
-                // fDeleteOld is true, so the marshaller frees what the previous record in this
-                // block owns before overwriting it; the block must therefore already hold a record
-                // written by Allocate or Write.
-                Marshal.StructureToPtr(value, pointer, fDeleteOld: true);
+                // The handle must already hold a record written by Allocate or Write.
+                var handle = GCHandle.FromIntPtr(pointer);
+                handle.Target = value;
             }
         }
 

@@ -9,6 +9,10 @@ namespace ArchiveStorage
         Nothing,
         EndOfStream,
         Finished,
-        WriteTimeInFuture
+        /// <summary>
+        /// Nothing more to read because the next record is not written yet: the same end as Nothing
+        /// (the reader reports Nothing, the layered reader stops on WriteTimeInFuture).
+        /// </summary>
+        WriteTimeInFuture = Nothing
     }
 }

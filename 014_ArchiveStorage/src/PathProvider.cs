@@ -4,7 +4,7 @@ namespace ArchiveStorage
     /// How the server runs: in demo mode an archive is temporary, and a later archive may take its
     /// drive over (ArchiveDriveProcessor's rules).
     /// </summary>
-    internal static class PathProvider
+    public static class PathProvider
     {
         public static bool DemoMode { get; set; }
 
