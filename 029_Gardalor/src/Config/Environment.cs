@@ -28,6 +28,12 @@ namespace Gardalor.Config
 
         Audio = 7,
 
+        Live = 8,
+
+        Record = 9,
+
+        ImageSource = 10,
+
     };
 
     public enum RotationModes

@@ -30,6 +30,11 @@ namespace Gardalor.Config
         public bool? MulticastAllowed { get; set; }
         public string MulticastInterfaceMacAddress { get; set; }
 
+        /// <summary>The hardware watchdog board: whether it is used, minutes before it starts watching, its serial port.</summary>
+        public bool IsWatchdogEnabled { get; set; }
+        public int WatchdogStartIntervalMin { get; set; }
+        public string WatchdogSerialPortName { get; set; }
+
         /// <summary>
         /// The settings of a new server: HTTP on 8080, RTSP on 554, gateway and proxy allowed, no drives yet.
         /// The processor count is kept for the analytics load limits the settings carry.
@@ -59,12 +64,18 @@ namespace ServerCore
         public int Port { get; set; } = 554;
     }
 
-    /// <summary>Whether clients may reach cameras through this server's gateway or proxy, and the gateway's port.</summary>
+    /// <summary>Whether clients may reach cameras through this server's gateway or proxy, and the gateway's port, CPU limit, frame rate limit and the picture sizes it offers.</summary>
     [Serializable]
     public class GatewaySettings
     {
         public bool ForbidGateway { get; set; }
         public bool ForbidProxy { get; set; }
         public int Port { get; set; }
+        public int? CpuUsageLimit { get; set; }
+        public int FpsLimit { get; set; }
+        public bool UsePFrames { get; set; }
+        public Gardalor.ClientServer.GatewayResolution HighResolution { get; set; } = new Gardalor.ClientServer.GatewayResolution { Type = Gardalor.ResolutionTypes.UseSettings };
+        public Gardalor.ClientServer.GatewayResolution MiddleResolution { get; set; } = new Gardalor.ClientServer.GatewayResolution { Type = Gardalor.ResolutionTypes.Middle };
+        public Gardalor.ClientServer.GatewayResolution LowResolution { get; set; } = new Gardalor.ClientServer.GatewayResolution { Type = Gardalor.ResolutionTypes.Low };
     }
 }

@@ -15,5 +15,11 @@ namespace Gardalor.ConfigProviding
 			var server = reader.TryGetSingleServerConfig()?.Config?.Servers.FirstOrDefault();
 			return server == null ? Guid.Empty : server.Id;
 		}
+
+		/// <summary>This server's settings, when the reader keeps them (see IServerSettingsSource); else null.</summary>
+		public static Gardalor.Config.ServerSettings TryGetServerSettings(this ISingleServerConfigReader reader)
+		{
+			return (reader as IServerSettingsSource)?.TryGetServerSettings();
+		}
 	}
 }

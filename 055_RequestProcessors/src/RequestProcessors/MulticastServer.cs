@@ -1,3 +1,4 @@
+using Gardalor.Config.CameraStreams;
 using System;
 using System.Collections.Generic;
 using System.Linq;

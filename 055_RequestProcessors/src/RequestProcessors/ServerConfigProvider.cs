@@ -14,7 +14,7 @@ namespace RequestProcessors
     /// Reads and writes the server's config, ID, settings and action config through their own file
     /// keepers, and caches the last settings read.
     /// </summary>
-    internal class ServerConfigProvider : IServerConfigurator, IAnalyticsLifecycle, ISingleServerConfigReader, IServerSettingsCache, IServerIdentity
+    internal class ServerConfigProvider : IServerConfigurator, IAnalyticsLifecycle, ISingleServerConfigReader, IServerSettingsCache, IServerIdentity, IServerSettingsSource
     {
         private readonly CycledFileKeeper<CommonConfig>          mConfigFileKeeper;
         private readonly CycledFileKeeper<string>                mServerIdFileKeeper;

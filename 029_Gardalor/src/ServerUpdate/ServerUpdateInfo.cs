@@ -1,16 +1,6 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
-using Gardalor.ServerUpdate;
 
-namespace ServerCore
+namespace Gardalor.ServerUpdate
 {
     /// <summary>The server's update state as the update requests report it.</summary>
     [Serializable]
