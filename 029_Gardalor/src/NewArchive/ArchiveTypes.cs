@@ -37,6 +37,11 @@ namespace Gardalor.NewArchive
     Backup = 16384,
     Local = 32768,
     Global = 65536,
+    // Stream formats and merged streams the request processors (055) ask the archive for.
+    Bf06Hlsv1 = 131072,
+    FramesJpegMp4V1 = 262144,
+    MotionFragment = 524288,
+    StorageApiMergedMotion = 1048576,
     video = Video,
     audio = Sound,
     AChannel = Sound

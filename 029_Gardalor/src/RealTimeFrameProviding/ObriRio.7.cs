@@ -32,7 +32,11 @@ namespace Gardalor.RealTimeFrameProviding
   {
     Info = 0,
     Alarm = 1,
-    Error = 2
+    Error = 2,
+    // Categories the server's own events (watchdog, authorization) and event filters use.
+    Warning = 3,
+    System = 4,
+    None = 5
   }
 
   public enum EventGenerationFrequency
@@ -120,7 +124,13 @@ namespace Gardalor.RealTimeFrameProviding
     // Save mode the ZKBioSecurity event declares: kept in its table.
     Saveable = 4194304,
     // Save mode the DorraTro event declares: as the user sets it.
-    AllowedByUser = 8388608
+    AllowedByUser = 8388608,
+    // Save modes the request processors (055) read: not saved (None under another name), saved in an
+    // external database at once or only after the event's frame came, saved only in the local database.
+    NotSave = None,
+    SaveInExternalDbImmediately = 16777216,
+    SaveInExternalDbOnlyAfterFrameReceived = 33554432,
+    SaveOnlyInLocalDb = 67108864
   }
 
   public delegate void ExecuteCommandDelegate(RawChannelCommand channelCommand);

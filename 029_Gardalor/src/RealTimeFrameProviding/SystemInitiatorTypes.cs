@@ -10,6 +10,7 @@ namespace Gardalor
         SystemInTheProgram,
         External,
         RemoteStorageServer,
-        Default
+        Default,
+        System
     }
 }
