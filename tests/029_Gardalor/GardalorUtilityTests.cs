@@ -6,7 +6,7 @@ using Gardalor.Common;
 using Gardalor.Util;
 using Xunit;
 
-namespace Tests.Gardalor
+namespace Tests.BaseUtilities
 {
     public class GardalorUtilityTests
     {
