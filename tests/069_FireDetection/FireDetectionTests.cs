@@ -6,6 +6,8 @@ using System.Windows;
 using DetectionModels;
 using FireDetection;
 using SmokeFireDetector.Server.Utils;
+using SmokeFireDetectorLogic;
+using Tests.PluginLoading;
 using Xunit;
 
 namespace Tests.FireDetection
@@ -110,6 +112,46 @@ namespace Tests.FireDetection
             public bool Equals(int x, int y) => Enumerable.Range(0, 3).All(i => Math.Abs(((x >> (8 * i)) & 255) - ((y >> (8 * i)) & 255)) <= 24);
 
             public int GetHashCode(int obj) => 0;
+        }
+
+        [Fact]
+        public void LoadedFireAnalystAlarmsOnAFlickeringFireByItsChannelsLogic()
+        {
+            var log = new List<string>();
+            var registry = PluginFolder.Load(log, "069_FireDetection");
+            Assert.Contains(log, l => l.StartsWith("Plug-in registered: SmokeFireDetector.Server (3d952e8d-a729-4348-9865-da2fb92e5801"));
+            G4EFVDJVMq4VsLsUOiIq.r4E2SfJjrYi8Q65DHhVe Analyst(FireLogicType logic, List<Tuple<Gardalor.RealTimeFrameProviding.RawEvent, bool>> events)
+            {
+                var analyst = (G4EFVDJVMq4VsLsUOiIq.r4E2SfJjrYi8Q65DHhVe)Activator.CreateInstance(registry.AnalystTypes.Single());
+                var init = new G4EFVDJVMq4VsLsUOiIq.S1XxOKJV12VVLeRsrxc4();
+                var settings = SmokeFireDetectorSettings.GetDefaultSettings();
+                settings.FireLogicType = logic;
+                init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
+                analyst.Initialise(Guid.NewGuid(), new G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu(), init);
+                analyst.HcFJjN9jIkZ = (e, alarm) => events.Add(Tuple.Create(e, alarm));
+                return analyst;
+            }
+            var motion = new byte[4, 4];
+            for (var y = 0; y < 4; y++)
+                for (var x = 0; x < 4; x++)
+                    motion[y, x] = 1;
+
+            // Colour logic (the default): a flickering block in a moving picture, then a still dark picture.
+            var colour = new List<Tuple<Gardalor.RealTimeFrameProviding.RawEvent, bool>>();
+            var cv = Analyst(FireLogicType.FireLogicYastr, colour);
+            for (var i = 0; i < 16; i++)
+                cv.ProcessFrame(new G4EFVDJVMq4VsLsUOiIq.ImageFrame(32, 32, 96, Frame(i < 12 && i % 2 == 0)),
+                    new G4EFVDJVMq4VsLsUOiIq.FrameProcessor(4, 4, motion, new List<G4EFVDJVMq4VsLsUOiIq.monXKLJj3rFPgg4MY7tI>()), null);
+            Assert.Equal(16, colour.Count(e => e.Item1 is SmokeFireVisualisationEvent && !e.Item2));
+            var alarm = Assert.Single(colour, e => e.Item1 is FireAlarmEvent);
+            Assert.True(alarm.Item2);
+            Assert.Equal(new Rect(0.25, 0.25, 0.5, 0.5), ((FireAlarmEvent)alarm.Item1).Rect);
+            Assert.Contains(new Rect(0.25, 0.25, 0.5, 0.5), ((SmokeFireVisualisationEvent)colour[colour.IndexOf(alarm) - 1].Item1).FireRects);
+
+            // Neural logic without the YOLOv5 module: the module-not-installed event each frame.
+            var neural = new List<Tuple<Gardalor.RealTimeFrameProviding.RawEvent, bool>>();
+            Analyst(FireLogicType.FireLogicKonst, neural).ProcessFrame(new G4EFVDJVMq4VsLsUOiIq.ImageFrame(32, 32, 96, Frame(true)), null, null);
+            Assert.IsType<SmokeFireDetectorLogic.ModuleNotInstalledEvent>(Assert.Single(neural).Item1);
         }
     }
 }
