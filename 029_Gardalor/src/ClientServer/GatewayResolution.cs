@@ -6,6 +6,20 @@ namespace Gardalor.ClientServer
     [Serializable]
     public class GatewayResolution
     {
+        public GatewayResolution()
+        {
+        }
+
+        public GatewayResolution(GatewayResolution other)
+        {
+            Width = other.Width;
+            Height = other.Height;
+            IsEnabled = other.IsEnabled;
+            FpsLimit = other.FpsLimit;
+            UsePFrames = other.UsePFrames;
+            Type = other.Type;
+        }
+
         public int Width { get; set; }
         public int Height { get; set; }
         public bool IsEnabled { get; set; }
