@@ -5,7 +5,6 @@ using Gardalor;
 using Gardalor.ClientServer;
 using Gardalor.Config;
 using Gardalor.Util;
-using Common;
 using Frames2;
 using Imaging;
 
@@ -188,7 +187,7 @@ namespace CameraStreamsStatistics
                 // is under twice the requested area. For example, a 1920x1080 maximum against a
                 // 1280x720 request gives 2073600 < 1843200, which is false, so the settings are
                 // used.
-                var type = bTranslationByWS && format == VideoStreamFormats.ONVIF_H264 &&
+                var type = bTranslationByWS && format == VideoStreamFormats.H264 &&
                            maxWidth * maxHeight < 2 * width * height
                     ? ResolutionTypes.Custom
                     : ResolutionTypes.UseSettings;
@@ -226,7 +225,7 @@ namespace CameraStreamsStatistics
             // For ONVIF H.264 this check runs after the one above and does not look at the snapped
             // size, so it can set the maximum even when that is larger than the chosen resolution.
             if (maxWidth * maxHeight > 0 && maxWidth * maxHeight < 2 * width * height &&
-                format == VideoStreamFormats.ONVIF_H264)
+                format == VideoStreamFormats.H264)
             {
                 ret.Height = maxHeight;
                 ret.Width = maxWidth;
@@ -247,11 +246,11 @@ namespace CameraStreamsStatistics
             if (streamName.Contains("main"))
                 streamType = StreamTypes.Main;
             else if (streamName.Contains("secondalternative"))
-                streamType = StreamTypes.Alternate2;
+                streamType = StreamTypes.SecondAlternative;
             else if (streamName.Contains("thirdalternative"))
-                streamType = StreamTypes.Alternate3;
+                streamType = StreamTypes.ThirdAlternative;
             else if (streamName.Contains("alternative"))
-                streamType = StreamTypes.Alternate1;
+                streamType = StreamTypes.Alternative;
             
             return streamType;
         }
@@ -278,14 +277,14 @@ namespace CameraStreamsStatistics
             return ValidateChannelAccess(request.AuthInfo, request.ChannelId, cancellationScheduler);
         }
 
-        public Exception ValidateChannelCommand(AuthInfo authInfo, Gardalor.RealTimeFrameProviding.ChannelCommand channelCommand, OperationToken cancellationScheduler)
+        public Exception ValidateChannelCommand(AuthInfo authInfo, ServerCore.ChannelCommand channelCommand, OperationToken cancellationScheduler)
         {
             var u = _authorizator.TryGetAuthenticatedUser(authInfo);
             if (u == null)
                 return new IncorrectLoginOrPasswordException(Language.ErrorMessages.IncorrectLoginOrPassword());
             // ReSharper disable once MergeConditionalExpression
             if (channelCommand is Gardalor.RealTimeFrameProviding.SwitchManualRecCommand && !u.Group.CanManageRec ||
-                channelCommand is Gardalor.IpDevices.Commands.PtzCommand && !u.Group.CanPTZ)
+                channelCommand is RequestProcessors.PtzCommand && !u.Group.CanPTZ)
             {
                 return new ServerRequestErrorException(Language.ErrorMessages.AccessDenied());
             }

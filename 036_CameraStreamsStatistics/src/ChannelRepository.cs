@@ -252,9 +252,9 @@ namespace CameraStreamsStatistics
             string pass;
             // Active Directory users carry their password in DomainPassword, everyone else in
             // PassHash; any other password field on an Active Directory user is not compared.
-            if ( user is ActiveDirectoryUser )
+            if ( user is Gardalor.ActiveDirectory.ActiveDirectoryUser )
             {
-                pass = ( (ActiveDirectoryUser)user ).DomainPassword;
+                pass = ( (Gardalor.ActiveDirectory.ActiveDirectoryUser)user ).DomainPassword;
             }
             else
             {

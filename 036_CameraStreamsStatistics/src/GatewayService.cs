@@ -5,7 +5,6 @@ using System.Net.Sockets;
 using System.Threading;
 using Gardalor;
 using Gardalor.Config;
-using Gardalor.Config.ConfigProviding;
 using Gardalor.ConfigProviding;
 using Gardalor.ConfigProviding.Requests.Server.ArchiveInfo;
 using Gardalor.Network;
@@ -34,6 +33,7 @@ namespace CameraStreamsStatistics
         private NetworkingServer _networkingServer;
         private LogChannel _logger;
         private Mutex _assemblyMutex;
+        private NamedFileLock _instanceLock;
         private int _cpuUsageLimit;
         private ServerSettings _networkingSettings;
         private CommonConfig _commonConfiguration;
@@ -122,7 +122,7 @@ namespace CameraStreamsStatistics
             serverOptions.SetRequestActionProcessor(new SdkRequestActionProcessor(_requestProcessorLocator));
             serverOptions.SetCoreClientConfiguration(SdkCoreClientModuleConfiguration.GetDefault());
             service._networkingServer = serverOptions;
-            _networkingServer.SetAccessForInsecureClients(CurrentConfig.OnlySecureConnectionsAllowedForInternalClients);
+            _networkingServer.SetAccessForInsecureClients(!CurrentConfig.OnlySecureConnectionsAllowedForInternalClients);
 
             // The server id is set only here, so the loopback rewrite in CurrentConfig did not
             // apply to the config loaded above.
@@ -189,6 +189,11 @@ namespace CameraStreamsStatistics
                 // instance on the same port exits with code 1.
                 string mutexName = string.Format("{0}_{1}", ApplicationInfo.Name, Settings.Port);
                 _assemblyMutex = new Mutex(true, mutexName, out instanceWasAlreadyCreated);
+                if (instanceWasAlreadyCreated && NamedFileLock.IsNeeded)
+                {
+                    _instanceLock = NamedFileLock.Hold(mutexName, true);
+                    instanceWasAlreadyCreated = _instanceLock != null;
+                }
                 if (!instanceWasAlreadyCreated) 
                     throw new Exception("Failed to create mutex");
             }
@@ -237,6 +242,7 @@ namespace CameraStreamsStatistics
                 _networkingServer.Stop();
             if (_assemblyMutex != null)
                 _assemblyMutex.Dispose();
+            _instanceLock?.Dispose();
             _cancellationTokenSource.Cancel();
         }
 
@@ -336,7 +342,7 @@ namespace CameraStreamsStatistics
             ForLocalGatewayResolver.Reset();
 
             int infoChannelPort = CurrentConfig.GetServer(_serverId).Port;
-            var networkProtocol = NetworkProtocol.TCP;
+            var networkProtocol = NetworkProtocol.Tcp;
 
             ForLocalGatewayResolver.Configure("127.0.0.1", infoChannelPort, networkProtocol, CurrentConfig);
 
@@ -353,7 +359,7 @@ namespace CameraStreamsStatistics
             };
 
             NetworkProtocolProvider.Register(new MacroscopServerConnectionChannel("127.0.0.1", infoChannelPort, networkProtocol, superUser.Name, superUser.PassHash,
-                UserType.Unregistered, AuthenticationMode.Gardalor), superUser);
+                UserType.SuperUser, AuthenticationMode.Gardalor), superUser);
             ForLocalGatewayResolver.Connect(CurrentConfig, authInfo);
         }
 

@@ -37,7 +37,7 @@ namespace CameraStreamsStatistics
             registrator.XgS5MVwNXHo<MacroscopSubModule>();
             registrator.XgS5MVwNXHo<ServerMainModule>();
             registrator.XgS5MVwNXHo<LocalStreamServer>();
-            registrator.XgS5MVwNXHo<Licensing.LicenseModule>();
+            registrator.XgS5MVwNXHo<App.Licensing.LicensingModule>();
             registrator.XgS5MVwNXHo<CommonConfigModule<CommonConfigReader>>();
             registrator.XgS5MVwNXHo<GatewayConfigService>();
             registrator.XgS5MVwNXHo<RequestProcessorRegistrationModule>();

@@ -143,21 +143,22 @@ namespace CameraStreamsStatistics
             };
 
             // The gateway serves only live video, so all archive streams are turned off.
-            result.DisableStreamType(ChannelStreamTypes.MacroscopArchiveVideo); // Архив
-            result.DisableStreamType(ChannelStreamTypes.VmdaArchiveVideo); // Архив
-            result.DisableStreamType(ChannelStreamTypes.SdkArchiveVideo); // Архив
+            result.DisableStreamType(ChannelStreamTypes.ArchiveVideo); // Архив
+            result.DisableStreamType(ChannelStreamTypes.ArchiveVideo); // Архив
+            result.DisableStreamType(ChannelStreamTypes.ArchiveVideo); // Архив
             
-            result.EventReceiver.ApplyChannelEventTypes(ChannelEventTypes.All);
-            if (!result.EventReceiver.Active)
-                result.EventReceiver.Start();
+            var eventReceiver = (ChannelEventReceiver)result.EventReceiver;
+            eventReceiver.ApplyChannelEventTypes(ChannelEventTypes.All);
+            if (!eventReceiver.Active)
+                eventReceiver.Start();
 
             // When sound is off for the channel, both live and archive audio streams are disabled.
             if (!secChannel.IsSoundOn)
             {
-                result.DisableStreamType(ChannelStreamTypes.MacroscopMultipartSound); //Звук
-                result.DisableStreamType(ChannelStreamTypes.VmdaSound); //Звук 
-                result.DisableStreamType(ChannelStreamTypes.MacroscopArchiveSound); //Звук архива 
-                result.DisableStreamType(ChannelStreamTypes.VmdaArchiveSound); //Звук архива  
+                result.DisableStreamType(ChannelStreamTypes.MainSound); //Звук
+                result.DisableStreamType(ChannelStreamTypes.AlternativeSound); //Звук 
+                result.DisableStreamType(ChannelStreamTypes.ArchiveSound); //Звук архива 
+                result.DisableStreamType(ChannelStreamTypes.ArchiveSound); //Звук архива  
             }
 
             return result;

@@ -104,7 +104,7 @@ namespace CameraStreamsStatistics
 					cameraStatistics = GetCameraStatistics(cameraStreamsInfo);
 				else
 					cameraStatistics =
-						new CameraStatisticsDto(cameraId, StreamsStatisticsStatus.Missing, null);
+						new CameraStatisticsDto(cameraId, StreamsStatisticsStatus.Waiting, null);
 
 				cameraStreamStatistics.Add(cameraStatistics);
 			}
@@ -139,7 +139,7 @@ namespace CameraStreamsStatistics
 				if (!channelStatistics.TryGetStreamStatistics(streamType, out streamStats))
 				{
 					streamStatisticsDto =
-						new StreamStatisticsDto(streamRole, StreamsStatisticsStatus.Missing, null);
+						new StreamStatisticsDto(streamRole, StreamsStatisticsStatus.Waiting, null);
 				}
 				else
 				{
@@ -152,7 +152,7 @@ namespace CameraStreamsStatistics
 			// The camera is Ok whenever its stream info exists, even if every one of its streams
 			// is Missing.
 			var cameraStatistics = new CameraStatisticsDto(cameraId,
-				StreamsStatisticsStatus.Ok,
+				StreamsStatisticsStatus.Ready,
 				streamStatistics);
 
 			return cameraStatistics;
@@ -168,7 +168,7 @@ namespace CameraStreamsStatistics
 
 			// An inactive stream is Missing but still carries its FrameSize dimensions as the
 			// resolution.
-			var status = size == FrameSize.Inactive ? StreamsStatisticsStatus.Missing : StreamsStatisticsStatus.Ok;
+			var status = size == FrameSize.Inactive ? StreamsStatisticsStatus.Waiting : StreamsStatisticsStatus.Ready;
 			var sizeDto = new Resolution(size.Width, size.Height);
 
 			return new StreamStatisticsDto(streamType, status, sizeDto);

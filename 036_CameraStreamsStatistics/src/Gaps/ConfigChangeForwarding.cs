@@ -46,6 +46,6 @@ namespace CameraStreamsStatistics
 			remove { if (ConfigNotifier != null) ConfigNotifier.ConfigOnServerChanged -= value; }
 		}
 
-		public bool ConfigExists => _channelsConfigReader.ConfigExists;
+		public bool ConfigExists => ConfigNotifier != null && ConfigNotifier.ConfigExists;
 	}
 }

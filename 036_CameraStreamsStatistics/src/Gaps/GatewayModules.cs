@@ -1,0 +1,389 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using AppServices;
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ConfigProviding;
+using Gardalor.ConfigProviding.Requests.Server.ArchiveInfo;
+using ServerConnection;
+using Log = Imaging.Log;
+
+namespace CameraStreamsStatistics
+{
+    /// <summary>The gateway's view of the config: its channels, and who may sign in (users and the super user).</summary>
+    internal class MobileServerConfigurationModule : L4nNO4Boe8MBstod2C5
+    {
+        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registrator, hmxTE7Vzd6mMBPOFLPd configurationProvider)
+        {
+            registrator.x065Mp1dD55<IChannelsConfigReader, GatewayChannelsConfigReader>();
+            registrator.x065Mp1dD55<IAuthorizator, ConfigAuthorizator>();
+        }
+    }
+
+    /// <summary>The connection to the main server: which server holds a channel, and how requests go to it.</summary>
+    internal class MacroscopSubModule : L4nNO4Boe8MBstod2C5
+    {
+        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registrator, hmxTE7Vzd6mMBPOFLPd configurationProvider)
+        {
+            registrator.x065Mp1dD55<IServerForChannelResolver, ConfigServerForChannelResolver>();
+            registrator.x065Mp1dD55<RequestSender, RequestSender>();
+        }
+    }
+
+    /// <summary>The gateway server's own parts: request lookup, server and connection control, config updates, system load.</summary>
+    internal class ServerMainModule : L4nNO4Boe8MBstod2C5
+    {
+        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registrator, hmxTE7Vzd6mMBPOFLPd configurationProvider)
+        {
+            registrator.x065Mp1dD55<IRequestProcessorLocator, RequestProcessorLocator>();
+            registrator.x065Mp1dD55<SdkServerController, SdkServerController>();
+            registrator.x065Mp1dD55<SdkConnectionController, SdkConnectionController>();
+            registrator.x065Mp1dD55<ConfigUpdateController, ConfigUpdateController>();
+            registrator.x065Mp1dD55<CameraSource, CameraSource>();
+        }
+    }
+
+    /// <summary>The local stream server (streams to this machine's clients); it adds no services of its own here.</summary>
+    internal class LocalStreamServer : L4nNO4Boe8MBstod2C5
+    {
+    }
+
+    /// <summary>The gateway's stored settings (this server's settings file).</summary>
+    internal class GatewayConfigService : L4nNO4Boe8MBstod2C5
+    {
+    }
+
+    /// <summary>Registration of processors other modules bring; the gateway's own are registered by MacroscopModule.</summary>
+    internal class RequestProcessorRegistrationModule : L4nNO4Boe8MBstod2C5
+    {
+    }
+
+    /// <summary>The user interface (tray) of the gateway; none in a console run.</summary>
+    internal class UserInterfaceModule : L4nNO4Boe8MBstod2C5
+    {
+    }
+
+    /// <summary>The local backup of the common config the gateway loads (CommonConfigLoader).</summary>
+    internal class ConfigBackupKeeper : L4nNO4Boe8MBstod2C5
+    {
+    }
+
+    public interface IServerTimeProvider
+    {
+    }
+
+    public class ServerTimeProvider : IServerTimeProvider
+    {
+    }
+
+    public interface IUserInterfaceInformationProvider
+    {
+    }
+
+    public class UserInterfaceInformationProvider : IUserInterfaceInformationProvider
+    {
+    }
+
+    public interface IServerEventsManager
+    {
+    }
+
+    public class ServerEventsManager : IServerEventsManager
+    {
+    }
+
+    public interface IRequestProcessorsRegistry
+    {
+    }
+
+    public class RequestProcessorsRegistry : IRequestProcessorsRegistry
+    {
+    }
+
+    public interface ICommandsProcessorsRegistry
+    {
+    }
+
+    public class CommandsProcessorsRegistry : ICommandsProcessorsRegistry
+    {
+    }
+
+    /// <summary>The channels of the common config the gateway holds.</summary>
+    public class GatewayChannelsConfigReader : IChannelsConfigReader
+    {
+        private readonly ICommonConfigReader _configReader;
+
+        public GatewayChannelsConfigReader(ICommonConfigReader configReader)
+        {
+            _configReader = configReader;
+        }
+
+        public IEnumerable<SecChannel> SecChannels
+        {
+            get
+            {
+                var config = _configReader.GetCommonConfig();
+                return config == null ? Enumerable.Empty<SecChannel>() : config.ChannelsConfig.SecChannels.ToList();
+            }
+        }
+
+        public ChannelFullConfig FindChannelConfig(Guid channelId)
+        {
+            var config = _configReader.GetCommonConfig();
+            var channel = config?.ChannelsConfig.SecChannels.FirstOrDefault(c => c.Id == channelId);
+            if (channel == null)
+                return null;
+            return new ChannelFullConfig { ChDef = channel, Bindings = config.TryGetBindings(channelId) ?? new ChannelBindings() };
+        }
+    }
+
+    /// <summary>
+    /// Signs callers in against the common config: a user by name and password hash (blocked users
+    /// refused), the super user by the config's super-user name and password.
+    /// </summary>
+    public class ConfigAuthorizator : IAuthorizator
+    {
+        private readonly ICommonConfigReader _configReader;
+
+        public ConfigAuthorizator(ICommonConfigReader configReader)
+        {
+            _configReader = configReader;
+        }
+
+        public User TryGetAuthenticatedUser(AuthInfo authInfo)
+        {
+            var config = _configReader.GetCommonConfig();
+            if (config == null || authInfo == null || string.IsNullOrEmpty(authInfo.UserName))
+                return null;
+            var user = config.Users.FirstOrDefault(u => string.Equals(u.Name, authInfo.UserName, StringComparison.OrdinalIgnoreCase));
+            if (user == null || user.IsBlocked || !string.Equals(user.PassHash ?? string.Empty, authInfo.Password ?? string.Empty, StringComparison.OrdinalIgnoreCase))
+                return null;
+            return user;
+        }
+
+        public bool AuthenticateSuperUser(AuthInfo authInfo)
+        {
+            var config = _configReader.GetCommonConfig();
+            return config != null && authInfo != null && !string.IsNullOrEmpty(config.SuperUser)
+                   && authInfo.UserName == config.SuperUser && authInfo.Password == config.SuperPass;
+        }
+
+        public bool CanConfigure(AuthInfo authInfo) => AuthenticateSuperUser(authInfo) || CanConfigure(TryGetAuthenticatedUser(authInfo));
+
+        public bool CanConfigure(User user) => user?.Group != null && user.Group.CanConfigure;
+
+        public bool IsGrantedRtForUser(User user, Guid channelId)
+        {
+            var bindings = _configReader.GetCommonConfig()?.TryGetBindings(channelId);
+            return user != null && (bindings == null || !bindings.IsRealTimeForbidden(user.Group));
+        }
+
+        public bool IsGrantedRtForUser(AuthInfo authInfo, Guid channelId) => IsGrantedRtForUser(TryGetAuthenticatedUser(authInfo), channelId);
+
+        public bool IsGrantedArchiveForUser(User user, Guid channelId)
+        {
+            var bindings = _configReader.GetCommonConfig()?.TryGetBindings(channelId);
+            return user != null && (bindings == null || !bindings.IsArchiveForbidden(user.Group));
+        }
+
+        public bool IsGrantedArchiveForUser(AuthInfo authInfo, Guid channelId) => IsGrantedArchiveForUser(TryGetAuthenticatedUser(authInfo), channelId);
+    }
+
+    /// <summary>The gateway server's licence: requests that need one are served only while a licence is read.</summary>
+    public class SdkServerController
+    {
+        private readonly ILicenseParametersReader _licence;
+
+        public SdkServerController(ILicenseParametersReader licence)
+        {
+            _licence = licence;
+        }
+
+        public bool IsLicensed()
+        {
+            return _licence != null && _licence.LicenseParameters != null;
+        }
+    }
+
+    /// <summary>The clients' connections to the gateway server.</summary>
+    public class SdkConnectionController
+    {
+        public int ConnectionCount => NetworkingServer.GetDevices().Count;
+    }
+
+    /// <summary>
+    /// Follows the common config for the gateway: while started it reloads and applies it every few
+    /// seconds (the gateway's ApplyConfiguration keeps a config whose id and revision are unchanged).
+    /// </summary>
+    public class ConfigUpdateController
+    {
+        private Timer _timer;
+        private Guid _serverId;
+
+        public int PeriodMs { get; set; } = 5000;
+
+        public void Start(Guid serverId, Func<object> getState, IArchiveInfoRequestCreator archiveInfoRequestCreator)
+        {
+            _serverId = serverId;
+            _timer = new Timer(_ => Update(), null, PeriodMs, PeriodMs);
+        }
+
+        private void Update()
+        {
+            try
+            {
+                if (GatewayService.TryGetInstance(out var gateway))
+                    gateway.ApplyConfiguration();
+            }
+            catch (Exception exception)
+            {
+                Log.Error(exception, "Config update failed");
+            }
+        }
+
+        public void Stop()
+        {
+            _timer?.Dispose();
+            _timer = null;
+        }
+    }
+
+    /// <summary>The machine the gateway runs on: its load.</summary>
+    public class CameraSource
+    {
+        private readonly SystemEnvironment _environment = new SystemEnvironment();
+
+        public SystemEnvironment GetSystemEnvironment() => _environment;
+    }
+
+    public class SystemEnvironment
+    {
+        private readonly LoadMonitor _loadMonitor = new LoadMonitor();
+
+        public LoadMonitor GetLoadMonitor() => _loadMonitor;
+    }
+
+    public struct SystemLoad
+    {
+        public int CpuUsage;
+    }
+
+    /// <summary>
+    /// This machine's CPU use in percent over the last second or so: from /proc/stat where there is
+    /// one, else from this process's processor time.
+    /// </summary>
+    public class LoadMonitor
+    {
+        private readonly object _sync = new object();
+        private long _lastBusy, _lastTotal;
+        private DateTime _lastTime = DateTime.MinValue;
+        private int _last;
+
+        public SystemLoad GetCurrentLoad()
+        {
+            lock (_sync)
+            {
+                if ((DateTime.UtcNow - _lastTime).TotalMilliseconds >= 500)
+                {
+                    long busy, total;
+                    ReadTimes(out busy, out total);
+                    if (_lastTime != DateTime.MinValue && total > _lastTotal)
+                        _last = (int)(100 * (busy - _lastBusy) / (total - _lastTotal));
+                    _lastBusy = busy;
+                    _lastTotal = total;
+                    _lastTime = DateTime.UtcNow;
+                }
+                return new SystemLoad { CpuUsage = Math.Max(0, Math.Min(100, _last)) };
+            }
+        }
+
+        private static void ReadTimes(out long busy, out long total)
+        {
+            if (File.Exists("/proc/stat"))
+            {
+                var fields = File.ReadLines("/proc/stat").First().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)
+                    .Skip(1).Select(long.Parse).ToArray();
+                total = fields.Sum();
+                busy = total - fields[3] - (fields.Length > 4 ? fields[4] : 0);
+                return;
+            }
+            busy = (long)Process.GetCurrentProcess().TotalProcessorTime.TotalMilliseconds;
+            total = (long)(DateTime.UtcNow - new DateTime(2000, 1, 1)).TotalMilliseconds * Environment.ProcessorCount;
+        }
+    }
+
+    /// <summary>The load monitor the program reports from.</summary>
+    public static class SystemInfoProvider
+    {
+        public static LoadMonitor LoadMonitor { get; private set; }
+
+        public static void SetLoadMonitor(LoadMonitor loadMonitor)
+        {
+            LoadMonitor = loadMonitor;
+        }
+    }
+
+    /// <summary>
+    /// The statistics of the cameras' streams the gateway receives: a camera's info appears with the
+    /// first frame of one of its streams (FrameReceived), and carries each stream's last picture size.
+    /// </summary>
+    public class CameraStreamsSettingsProvider : CameraStreamsSource
+    {
+        private readonly Dictionary<Guid, CameraStreamsInfo> _infos = new Dictionary<Guid, CameraStreamsInfo>();
+        private volatile bool _started;
+
+        public override IEnumerable<CameraStreamsInfo> GetAllStreamsInfos()
+        {
+            lock (_infos)
+                return _infos.Values.ToList();
+        }
+
+        public override void Start()
+        {
+            _started = true;
+        }
+
+        public void FrameReceived(Guid channelId, Gardalor.IpDevices.ChannelStreamTypes streamType,
+            Gardalor.RealTimeFrameProviding.Statistics.FrameSize size, DateTime time)
+        {
+            if (!_started)
+                return;
+            CameraStreamsInfo info;
+            lock (_infos)
+                if (!_infos.TryGetValue(channelId, out info))
+                    _infos[channelId] = info = new CameraStreamsInfo(channelId);
+            info.ChannelStatistics.GetOrAddStreamStatistics(streamType).AddFrame(size, time);
+        }
+    }
+}
+
+namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
+{
+    /// <summary>Builds the request for a server's archive information.</summary>
+    public interface IArchiveInfoRequestCreator
+    {
+        Guid GetServerId();
+    }
+
+    /// <summary>The archive-information request of this machine's server, from its stored settings.</summary>
+    public class ServerAppArchiveInfoRequestCreator : IArchiveInfoRequestCreator
+    {
+        private readonly ISingleServerConfigReader _settingsReader;
+
+        public ServerAppArchiveInfoRequestCreator(ISingleServerConfigReader settingsReader)
+        {
+            _settingsReader = settingsReader;
+        }
+
+        public Guid GetServerId()
+        {
+            var config = _settingsReader.TryGetSingleServerConfig();
+            var server = config?.Config?.Servers.FirstOrDefault();
+            return server == null ? Guid.Empty : server.Id;
+        }
+    }
+}
