@@ -18,6 +18,8 @@ using Xunit;
 
 namespace Tests.TrackingPlugin
 {
+    // The health check reads the networks folder the 065 fixture lays out (discovery is process-wide).
+    [Collection("NeuralNetworks")]
     public class TrackingPluginTests
     {
         [Fact]
@@ -29,7 +31,7 @@ namespace Tests.TrackingPlugin
             var tracker = (xthO7wJjLCIU5UmmN9GT)Activator.CreateInstance(registry.AnalystTypes.Single(), true);
             Assert.Equal(Guid.Parse("8D265EBF-BE7A-4370-A131-4EDEB60E12C3"), tracker.GetModuleId());
             Assert.Equal(VAPixelFormat.BGRA32, tracker.GetPixelFormat());
-            Assert.Equal(1, tracker.GetHealthStatus()); // no tracking network installed here
+            Assert.Equal(2, tracker.GetHealthStatus()); // the tracking network (Common36) runs on the CPU here
 
             // A line down the middle (both directions) and a zone over the right part of the frame.
             var line = new TrackingAlertZone(Guid.NewGuid(), "Middle line", AlertZoneType.LineIntersection,

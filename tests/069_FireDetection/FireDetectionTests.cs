@@ -12,6 +12,9 @@ using Xunit;
 
 namespace Tests.FireDetection
 {
+    // The neural path needs the networks folder (FireSmoke36) the 065 fixture lays out; network
+    // discovery is process-wide, so these tests share its collection.
+    [Collection("NeuralNetworks")]
     public class FireDetectionTests
     {
         // A 32x32 BGR frame, black, with an orange (flame-coloured) block at the given pixels when lit.
@@ -31,9 +34,6 @@ namespace Tests.FireDetection
         [Fact]
         public void NeuralPathNeedsItsModuleAndTracksZonesScoredAboveThreshold()
         {
-            // The YOLOv5 module F41B3543 is not installed here: a channel detector cannot be made.
-            Assert.Throws<Exception>(() => new ChannelFireDetector(Guid.NewGuid()));
-
             // The zone tracker over two tiles (left and right half): the left tile scored above 0.99
             // three times in a row is a fire zone, located by its flame pixels; the right one is not.
             var tracker = new FireZoneTracker(new List<Rect> { new Rect(0, 0, 0.5, 1), new Rect(0.5, 0, 0.5, 1) });
@@ -148,10 +148,27 @@ namespace Tests.FireDetection
             Assert.Equal(new Rect(0.25, 0.25, 0.5, 0.5), ((FireAlarmEvent)alarm.Item1).Rect);
             Assert.Contains(new Rect(0.25, 0.25, 0.5, 0.5), ((SmokeFireVisualisationEvent)colour[colour.IndexOf(alarm) - 1].Item1).FireRects);
 
-            // Neural logic without the YOLOv5 module: the module-not-installed event each frame.
+            // Neural logic (the YOLOv5 stand-in scores a tile by its flame-coloured share): the block's
+            // tiles score above 0.99 on three detections in a row (a detection every 9th frame), then a
+            // fire zone comes with its overlay and one alarm.
             var neural = new List<Tuple<Gardalor.RealTimeFrameProviding.RawEvent, bool>>();
-            Analyst(FireLogicType.FireLogicKonst, neural).ProcessFrame(new G4EFVDJVMq4VsLsUOiIq.ImageFrame(32, 32, 96, Frame(true)), null, null);
-            Assert.IsType<SmokeFireDetectorLogic.ModuleNotInstalledEvent>(Assert.Single(neural).Item1);
+            var nn = Analyst(FireLogicType.FireLogicKonst, neural);
+            try
+            {
+                var deadline = DateTime.UtcNow.AddSeconds(20);
+                while (!neural.ToArray().Any(e => e.Item1 is FireAlarmEvent) && DateTime.UtcNow < deadline)
+                {
+                    nn.ProcessFrame(new G4EFVDJVMq4VsLsUOiIq.ImageFrame(32, 32, 96, Frame(true)), null, null);
+                    System.Threading.Thread.Sleep(20);
+                }
+                var fire = (FireAlarmEvent)Assert.Single(neural.ToArray(), e => e.Item1 is FireAlarmEvent && e.Item2).Item1;
+                Assert.True(fire.Rect.Contains(new Point(0.5, 0.5)) && fire.Rect.Width < 0.75, fire.Rect.ToString());
+                Assert.Contains(neural.ToArray(), e => e.Item1 is SmokeFireVisualisationEvent v && v.FireRects.Count == 1);
+            }
+            finally
+            {
+                nn.Dispose();
+            }
         }
     }
 }
