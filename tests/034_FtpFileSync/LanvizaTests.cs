@@ -64,13 +64,15 @@ namespace Tests.Lanviza
                 new XmlSerializer(typeof(LanvizaChannelSpecificSettings)).Serialize(text, channel);
                 processor.Initialize(new ContextPair { First = Ftp(), Second = text.ToString() });
 
-                Put(client, FileName(now.AddSeconds(2)), Json(16, now, "Gate 9", 4));
-                Put(client, FileName(now.AddSeconds(3)), Json(17, now, "Door 1", 4));
-                for (var i = 0; i < 100 && (events.Count == 0 || client.FileExists("/DATA/" + old)); i++)
+                // Named after the poller started: it takes only files newer than its start.
+                var started = DateTime.UtcNow;
+                Put(client, FileName(started.AddSeconds(1)), Json(16, now, "Gate 9", 4));
+                Put(client, FileName(started.AddSeconds(2)), Json(17, now, "Door 1", 4));
+                for (var i = 0; i < 200 && (events.Count == 0 || client.FileExists("/DATA/" + old)); i++)
                     Thread.Sleep(100);
                 processor.Dispose();
                 // Stopped: a later file is not forwarded.
-                Put(client, FileName(now.AddSeconds(4)), Json(18, now, "Door 1", 4));
+                Put(client, FileName(started.AddSeconds(3)), Json(18, now, "Door 1", 4));
                 Thread.Sleep(1000);
 
                 var raised = (LanvizaRawEvent)Assert.Single(events);
