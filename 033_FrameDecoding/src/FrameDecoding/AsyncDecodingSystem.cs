@@ -6,20 +6,13 @@ namespace FrameDecoding {
     using Gardalor;
     using Gardalor.RealTimeFrameProviding;
     using Gardalor.IpDevices;
-    using Gardalor.NetworkFramesStoring;
     using Gardalor.Util;
     using Gardalor.Config;
-    using Gardalor.Decoders.Packeting;
     using Gardalor.DecodingSystem;
-    using Gardalor.RealTimeFrameQueueing;
     using Gardalor.Decoders.Frames;
     using Gardalor.Decoders.Decoders;
     using Gardalor.Decoders.Decoders.Video;
-    using Gardalor.Decoders.Decoders.Video.Mpeg4;
-    using Gardalor.Decoders.Frames.Video;
-    using Gardalor.Decoders.Frames.Video.Mpeg4;
     using Gardalor.Decoders.Decoders.Video.Common;
-    using Gardalor.Decoders.Decoders.VideoBased;
     
     /// <summary>
     /// Decodes queued frames on its own thread, started in the constructor; with throttling on, the

@@ -1,7 +1,6 @@
 namespace FrameDecoding {
     using System.Drawing;
     using Gardalor.Decoders.Decoders.Video.Common;
-    using Gardalor.Decoders.Decoders.VideoBased;
     using Gardalor.Decoders.Frames;
     using Gardalor;
     using Gardalor.Config;
@@ -9,14 +8,8 @@ namespace FrameDecoding {
     using Gardalor.DecodingSystem;
     using Gardalor.Decoders.Decoders;
     using Gardalor.Decoders.Decoders.Video;
-    using Gardalor.Decoders.Decoders.Video.Mpeg4;
-    using Gardalor.Decoders.Frames.Video;
-    using Gardalor.Decoders.Frames.Video.Mpeg4;
-    using Gardalor.Decoders.Packeting;
     using Gardalor.IpDevices;
-    using Gardalor.NetworkFramesStoring;
     using Gardalor.RealTimeFrameProviding;
-    using Gardalor.RealTimeFrameQueueing;
     using Gardalor.Util;
 
 
@@ -75,17 +68,17 @@ namespace FrameDecoding {
             return McPixelFormats.RGB;
         }
 
-        protected BitmapFrame(FrameGeometry.ByteSegment data) : base(data) {
+        protected BitmapFrame(BufferContracts.UndecodedData data) : base(data) {
         }
         
         /// <summary>
         /// Stride is derived from the source width and the bytes per pixel of the format, so the
         /// format must be set together with the size.
         /// </summary>
-        protected void SetFrameInfo(FrameGeometry.Dimensions sourceSize, McPixelFormats format, FrameGeometry.Dimensions targetSize) {
+        protected void SetFrameInfo(BufferContracts.FrameSize sourceSize, McPixelFormats format, BufferContracts.FrameSize targetSize) {
             sourceWidth = sourceSize.Width;
             sourceHeight = sourceSize.Height;
-            stride = ImageMath.ImageMath.CalculateStride(sourceWidth, SupportServices.PixelFormatInfo.GetBytesPerPixel(format));
+            stride = ImageMath.ImageMath.GetStride(sourceWidth, SupportServices.PixelFormatInfo.GetPixelSize(format));
             pixelFormat = format;
             targetWidth = targetSize.Width;
             targetHeight = targetSize.Height;

@@ -9,6 +9,7 @@ using Gardalor.PlatformInvoke;
 using BufferContracts;
 using Contracts;
 using ImageMath;
+using Gardalor.Util;
 namespace FrameDecoding
 {
 	public class BmpFrameDecoder : DecodedFrameBase
@@ -49,8 +50,8 @@ namespace FrameDecoding
 		{
 			RegisterDecoder(colorRoute, new DecodeHandler(DecodeColor));
 			RegisterDecoder(defaultRoute, new DecodeHandler(DecodeDefault));
-			AttachResource(ColorDecodingKeys.ColorDecoding, sharedResource);
-			AttachResource(PartlyDecodingDefaults.DefaultDecodingMode, sharedResource);
+			SetDecodeContext(ColorDecodingKeys.ColorDecoding, sharedResource);
+			SetDecodeContext(PartlyDecodingDefaults.DefaultDecodingMode, sharedResource);
 			frameWidth = width;
 			frameHeight = height;
 		}
@@ -70,7 +71,7 @@ namespace FrameDecoding
 			Rectangle rectangle = new Rectangle(0, 0, bitmap.Width, bitmap.Height);
 			// LockBits with Format24bppRgb hands back pixels as 3 bytes each, whatever format the
 			// file used, so every later step can assume 24 bits per pixel.
-			BitmapData bitmapData = bitmap.LockBits(rectangle, ImageLockMode.ReadWrite, PixelFormat.Format24bppRgb);
+			BitmapData bitmapData = bitmap.LockBits(rectangle, ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 			// Stride includes row padding, so the copy takes whole rows with their padding. A
 			// 10-pixel row is 30 bytes, padded to a 32-byte stride, so 5 rows copy 160 bytes.
 			int length = bitmap.Height * bitmapData.Stride;
@@ -82,18 +83,18 @@ namespace FrameDecoding
 
 		public static BmpFrameDecoder CropFrame(DecodedVideoFrame frame, System.Windows.Int32Rect region)
 		{
-			byte[] sourceData = frame.GetDecodedData();
+			byte[] sourceData = frame.Data();
 			if (sourceData == null)
 			{
 				throw new ArgumentException("baseFrame.DecodedData is null");
 			}
-			ColorValue target = global::ImageMath.ImageMath.AllocateImage(region.Width, region.Height, PixelFormatInfo.GetBitsPerPixel(((DecodedVideoFrameInfo)frame).GetPixelFormat()));
+			ImageBuffer target = global::ImageMath.ImageMath.AllocateImage(region.Width, region.Height, SupportServices.PixelFormatInfo.GetPixelSize(frame.PixelFormat()));
 			int targetStride = target.Stride;
 			byte[] targetData = target.Data;
-			int bytesPerPixel = PixelFormatInfo.GetBitsPerPixel(((DecodedVideoFrameInfo)frame).GetPixelFormat()) / 8;
+			int bytesPerPixel = SupportServices.PixelFormatInfo.GetPixelSize(frame.PixelFormat()) / 8;
 			// The source offset starts at the region's top-left corner. With stride 40, 3 bytes
 			// per pixel, X=2 and Y=3, it is 3*40 + 2*3 = 126.
-			int sourceOffset = region.Y * ((DecodedVideoFrameInfo)frame).GetStride() + region.X * bytesPerPixel;
+			int sourceOffset = region.Y * frame.Stride() + region.X * bytesPerPixel;
 			int targetOffset = 0;
 			int rowLength = region.Width * bytesPerPixel;
 			// Only rowLength bytes are copied per row, while each offset steps by its own stride,
@@ -101,7 +102,7 @@ namespace FrameDecoding
 			for (int i = 0; i < region.Height; i++)
 			{
 				Buffer.BlockCopy((Array)sourceData, sourceOffset, (Array)targetData, targetOffset, rowLength);
-				sourceOffset += ((DecodedVideoFrameInfo)frame).GetStride();
+				sourceOffset += frame.Stride();
 				targetOffset += targetStride;
 			}
 			return new BmpFrameDecoder(ArrayConverter.ToUndecodedData(targetData), region.Width, region.Height);
@@ -109,28 +110,28 @@ namespace FrameDecoding
 
 		public static BmpFrameDecoder ScaleFrame(DecodedVideoFrame frame, System.Windows.Int32Rect region, Size size)
 		{
-			byte[] sourceData = frame.GetDecodedData();
+			byte[] sourceData = frame.Data();
 			if (sourceData == null)
 			{
 				throw new ArgumentException("baseFrame.DecodedData is null");
 			}
-			ColorValue target = global::ImageMath.ImageMath.AllocateImage(size.Width, size.Height, PixelFormatInfo.GetBitsPerPixel(((DecodedVideoFrameInfo)frame).GetPixelFormat()));
+			ImageBuffer target = global::ImageMath.ImageMath.AllocateImage(size.Width, size.Height, SupportServices.PixelFormatInfo.GetPixelSize(frame.PixelFormat()));
 			int targetStride = target.Stride;
 			byte[] targetData = target.Data;
-			int bytesPerPixel = PixelFormatInfo.GetBitsPerPixel(((DecodedVideoFrameInfo)frame).GetPixelFormat()) / 8;
+			int bytesPerPixel = SupportServices.PixelFormatInfo.GetPixelSize(frame.PixelFormat()) / 8;
 			// The scaler reads the region through the source stride, so the region must lie inside
 			// the source frame.
-			int sourceOffset = region.Y * ((DecodedVideoFrameInfo)frame).GetStride() + region.X * bytesPerPixel;
-			if (!BitmapScaler.Scale(sourceData, targetData, sourceOffset, region.Width, region.Height, bytesPerPixel, ((DecodedVideoFrameInfo)frame).GetStride(), size.Width, size.Height, targetStride, IppScaleQuality.ippCubic))
+			int sourceOffset = region.Y * frame.Stride() + region.X * bytesPerPixel;
+			if (!BitmapScaler.Scale(sourceData, targetData, sourceOffset, region.Width, region.Height, bytesPerPixel, frame.Stride(), size.Width, size.Height, targetStride, IppScaleQuality.ippCubic))
 			{
 				throw new ScaleBitmapException();
 			}
 			return new BmpFrameDecoder(ArrayConverter.ToUndecodedData(targetData), size.Width, size.Height);
 		}
 
-		public override FrameTypes FrameType => FrameTypes.Image;
+		public override FrameTypes FrameType => FrameTypes.Picture;
 
-		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.Bmp;
+		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.BMP;
 
 		public override bool IsValid()
 		{
@@ -174,10 +175,10 @@ namespace FrameDecoding
 				// and the image is resampled to that size instead of being padded.
 				alignedWidth = global::ImageMath.ImageMath.AlignUp(frameWidth, 8);
 				alignedHeight = global::ImageMath.ImageMath.AlignUp(frameHeight, 8);
-				int stride = global::ImageMath.ImageMath.GetStride(alignedWidth, PixelFormatInfo.GetBitsPerPixel(McPixelFormats.Bgra32));
+				int stride = global::ImageMath.ImageMath.GetStride(alignedWidth, SupportServices.PixelFormatInfo.GetPixelSize(McPixelFormats.Bgra32));
 				pixelData = new byte[stride * alignedHeight];
 				byte[] sourceData = DecodedPayload as byte[];
-				ColorValue target = global::ImageMath.ImageMath.AllocateImage(alignedWidth, alignedHeight, 24);
+				ImageBuffer target = global::ImageMath.ImageMath.AllocateImage(alignedWidth, alignedHeight, 24);
 				pixelData = target.Data;
 				int targetStride = target.Stride;
 				// The source is read as tightly packed 24-bit rows of frameWidth pixels, which is
@@ -217,8 +218,8 @@ namespace FrameDecoding
 			SetHeight(frameHeight);
 			// Marking both decodings completed stops the decode handlers from running later and
 			// replacing this data with a resampled copy.
-			DecodingStates[(byte)ColorDecodingKeys.ColorDecoding].Completed = true;
-			DecodingStates[(byte)PartlyDecodingDefaults.DefaultDecodingMode].Completed = true;
+			DecodingStates[(byte)ColorDecodingKeys.ColorDecoding].IsDecoded = true;
+			DecodingStates[(byte)PartlyDecodingDefaults.DefaultDecodingMode].IsDecoded = true;
 		}
 
 		public static BmpFrameDecoder FromSource(FrameBuffer buffer)

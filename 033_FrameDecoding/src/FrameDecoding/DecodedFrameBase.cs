@@ -86,10 +86,10 @@ namespace FrameDecoding
                 // A missing first buffer leaves AuxiliaryBytes null before conversion; the result
                 // is then dropped by the null check below.
                 AuxiliaryBytes = GetFirstBuffer()?.Acquire();
-                FrameConverter.Convert(GetWidth(), GetHeight(), Gardalor.McPixelFormats.Rgb24, ref AuxiliaryBytes);
+                FrameConverter.EnsureBufferSize(GetWidth(), GetHeight(), Gardalor.McPixelFormats.Rgb24, ref AuxiliaryBytes);
                 // The buffer is looked up again after conversion, and only that current buffer is
                 // updated.
-                Gardalor.Decoders.Frames.ItemDataBuffer<byte[]> buffer = GetFirstBuffer();
+                BufferContracts.ItemDataBuffer<byte[]> buffer = GetFirstBuffer();
                 if (buffer == null)
                 {
                     return;
@@ -105,8 +105,8 @@ namespace FrameDecoding
                 // Same sequence as the RGB update, but converts to 8-bit gray into the second
                 // buffer.
                 ExtraBytes = GetSecondBuffer()?.Acquire();
-                FrameConverter.Convert(GetWidth(), GetHeight(), Gardalor.McPixelFormats.Gray8, ref ExtraBytes);
-                Gardalor.Decoders.Frames.ItemDataBuffer<byte[]> buffer = GetSecondBuffer();
+                FrameConverter.EnsureBufferSize(GetWidth(), GetHeight(), Gardalor.McPixelFormats.Gray8, ref ExtraBytes);
+                BufferContracts.ItemDataBuffer<byte[]> buffer = GetSecondBuffer();
                 if (buffer == null)
                 {
                     return;

@@ -1,7 +1,6 @@
 namespace FrameDecoding {
     using System;
     using Gardalor.Decoders.Decoders.Video.Common;
-    using Gardalor.Decoders.Decoders.VideoBased;
     using Gardalor.Decoders.Frames;
     using Gardalor;
     using Gardalor.Config;
@@ -9,14 +8,8 @@ namespace FrameDecoding {
     using Gardalor.DecodingSystem;
     using Gardalor.Decoders.Decoders;
     using Gardalor.Decoders.Decoders.Video;
-    using Gardalor.Decoders.Decoders.Video.Mpeg4;
-    using Gardalor.Decoders.Frames.Video;
-    using Gardalor.Decoders.Frames.Video.Mpeg4;
-    using Gardalor.Decoders.Packeting;
     using Gardalor.IpDevices;
-    using Gardalor.NetworkFramesStoring;
     using Gardalor.RealTimeFrameProviding;
-    using Gardalor.RealTimeFrameQueueing;
     using Gardalor.Util;
 
     internal class DecodingInfoProvider {

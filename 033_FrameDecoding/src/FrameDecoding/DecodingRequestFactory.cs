@@ -2,7 +2,6 @@ using Gardalor;
 using Gardalor.Config;
 using Gardalor.DecodingSystem;
 using Gardalor.RealTimeFrameProviding;
-using Gardalor.Realizations;
 
 using BufferContracts;
 using Contracts;

@@ -33,7 +33,7 @@ namespace FrameDecoding
          }
          
          // Shared by every frame and returned as the logger for ILoggable.
-         sLoggerInstanceL = ErrorReporter.Instance("Frame");
+         sLoggerInstanceL = ErrorReporter.GetLogger("Frame");
       }
 
       /// <summary>
@@ -128,7 +128,7 @@ namespace FrameDecoding
       /// </summary>
       public virtual FrameTypes FrameType
       {
-         get { return FrameTypes.X; }
+         get { return FrameTypes.Undefined; }
       }
 
       /// <summary>
@@ -136,7 +136,7 @@ namespace FrameDecoding
       /// </summary>
       public virtual FrameEncodingFormats EncodingFormat
       {
-         get { return FrameEncodingFormats.Unknown; }
+         get { return FrameEncodingFormats.Undefined; }
       }
       #endregion
 
@@ -304,7 +304,7 @@ namespace FrameDecoding
       /// <param name="route">Описание вида декодирования.</param>
       /// <param name="decoder">Декодер.</param>
       /// <returns>Регистрация произведена.</returns>
-      protected bool RegisterDecoder(DecodingRoute route, DecodeBufDelegate decoder)
+      protected bool RegisterDecoder(DecodingRoute route, DecodeHandler decoder)
       {
          // The first registration for a step wins; a second one for the same step returns false
          // and leaves the old decoder in place.
@@ -424,7 +424,7 @@ namespace FrameDecoding
             {
                if (_repeatedDecodingError && !SuppressRepeatWarning)
                {
-                  sLoggerInstanceL.WriteWarning(string.Format("*** Repeated frame decoding: NUMINSEQ ={0}, srcId={1}", FrameIdentity.NumInSeq, SourceId));
+                  sLoggerInstanceL.Warn(string.Format("*** Repeated frame decoding: NUMINSEQ ={0}, srcId={1}", FrameIdentity.NumInSeq, SourceId));
                }
                // After the first Update every later successful decoding of this frame logs a
                // repeat warning, unless SuppressRepeatWarning is set.
@@ -437,7 +437,7 @@ namespace FrameDecoding
             // The failed flag is kept, so later DecodeFrame calls for this step return Fail at
             // once.
             decodingInfo.Failed = true;
-            ErrorReporter.Instance("ErrorDecoder").WriteWarning("Failed to proceed the frame " + FrameIdentity.NumInSeq + ".");
+            ErrorReporter.GetLogger("ErrorDecoder").Warn("Failed to proceed the frame " + FrameIdentity.NumInSeq + ".");
             
             if (GetDataBuffer() != null)
             {
@@ -666,9 +666,9 @@ namespace FrameDecoding
          }
          catch (OutOfMemoryException theException)
          {
-            ErrorReporter.WriteException(theException, "Reset.");
+            ErrorReporter.LogException(theException, "Reset.");
          }
-         catch (Gardalor.FrameException theException)
+         catch (FrameException theException)
          {
             result = DecodeStatus.Fail;
             DecodingStates[(byte)typeOfDecoding].Failed = true;
@@ -768,7 +768,7 @@ namespace FrameDecoding
       /// </summary>
       string ILoggable.GetFormattedLogStr(string msg)
       {
-         int length = Source == null ? 0: Source.GetLength();
+         int length = Source == null ? 0: Source.Length;
          return string.Format("SrcId = {0}, FrameType = {1}, UndecodedLength = {2} SeqId = {3} NumInSeq = {4}\n{5}", 
             SourceId, GetType().Name, length, FrameIdentity.SeqId, FrameIdentity.NumInSeq, msg);
       }
@@ -826,7 +826,7 @@ namespace FrameDecoding
 
          public ManualResetEvent ReadyEvent;
 
-         public DecodeBufDelegate Decoder;
+         public DecodeHandler Decoder;
       }
    }
 }

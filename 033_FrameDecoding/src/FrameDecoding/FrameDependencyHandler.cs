@@ -1,6 +1,5 @@
 using Gardalor;
 using Gardalor.RealTimeFrameProviding;
-using Gardalor.FrameTestSrc;
 
 using System;
 

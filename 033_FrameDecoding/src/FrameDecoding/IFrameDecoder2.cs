@@ -1,6 +1,5 @@
 namespace FrameDecoding {
     using Gardalor.Decoders.Decoders.Video.Common;
-    using Gardalor.Decoders.Decoders.VideoBased;
     using Gardalor.Decoders.Frames;
     using Gardalor;
     using Gardalor.Config;
@@ -9,14 +8,8 @@ namespace FrameDecoding {
     using Gardalor.Decoders.DecodingSystem;
     using Gardalor.Decoders.Decoders;
     using Gardalor.Decoders.Decoders.Video;
-    using Gardalor.Decoders.Decoders.Video.Mpeg4;
-    using Gardalor.Decoders.Frames.Video;
-    using Gardalor.Decoders.Frames.Video.Mpeg4;
-    using Gardalor.Decoders.Packeting;
     using Gardalor.IpDevices;
-    using Gardalor.NetworkFramesStoring;
     using Gardalor.RealTimeFrameProviding;
-    using Gardalor.RealTimeFrameQueueing;
     using Gardalor.Util;
     
     /// <summary>

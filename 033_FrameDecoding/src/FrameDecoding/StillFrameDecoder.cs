@@ -34,7 +34,7 @@ namespace FrameDecoding
         public override FrameTypes FrameType => FrameTypes.Video;
         public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.H264;
 
-        public override bool IsValid => IsDecoded(DecodingDefaults.DefaultDecoding);
+        public override bool IsValid() => IsDecoded(DecodingDefaults.DefaultDecoding);
 
         public StillFrameDecoder(FrameGeometry.ByteSegment source) : base(source)
         {

@@ -5,7 +5,6 @@ using Gardalor.RealTimeFrameProviding;
 using Gardalor.IpDevices;
 
 using System;
-using Gardalor.Realizations;
 
 using Contracts;
 

@@ -5,7 +5,7 @@ namespace FrameDecoding
    /// <summary>
    /// A request that reports it needs no lock and has no unmanaged resources to free.
    /// </summary>
-   public class UnlockedResource: DecodeRequest
+   public class UnlockedResource: DecoderBase
    {
        static int instanceCounter;
        

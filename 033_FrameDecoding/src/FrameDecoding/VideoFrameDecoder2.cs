@@ -36,14 +36,14 @@ namespace FrameDecoding
         /// <summary>
         /// A frame counts as valid once the Partly stage succeeds, even if no image was produced.
         /// </summary>
-        public override bool IsValid => IsDecoded(FrameDecodings.Partly);
+        public override bool IsValid() => IsDecoded(FrameDecodings.Partly);
 
         public override DecodeStatus GetDecodeStatus()
         {
             return DecodeFrame(FrameDecodings.Partly);
         }
 
-        public VideoFrameDecoder2(FrameGeometry.ByteSegment source, bool strictMode = false) : base(source)
+        public VideoFrameDecoder2(BufferContracts.UndecodedData source, bool strictMode = false) : base(source)
         {
             RegisterDecoder(DecodeRequirementsForFullDecoding, DecodeWithVideoData);
             RegisterDecoder(DecodeRequirementsForPartlyDecoding, DecodeWithoutVideoData);
@@ -220,7 +220,7 @@ namespace FrameDecoding
                     PrimaryVideoType |= VideoRequiredTypes.JpegClearFrame;
                     DecodedPayload = decodedImage;
 
-                    var imageSize = new FrameGeometry.Dimensions(imageWidth, imageHeight);
+                    var imageSize = new FrameSize(imageWidth, imageHeight);
                     // A stride equal to the width rounded up to 8 means one byte per pixel. For
                     // example, width 100 gives 104, and a 104 stride is Gray8. Any other stride is
                     // taken as RGB24.

@@ -31,8 +31,7 @@ namespace Contracts
     }
 
     /// <summary>
-    /// A decoded picture: Data() holds Height() rows of ImageMath.GetStride(Width(), bits per pixel)
-    /// bytes (a planar YUV picture: its planes one after another).
+    /// A decoded picture: Data() holds Height() rows of Stride() bytes (a planar YUV picture: its planes one after another).
     /// </summary>
     public interface DecodedVideoFrame : DecodedFrame, DecodedVideoFrameInfo
     {
@@ -43,6 +42,9 @@ namespace Contracts
         McPixelFormats PixelFormat();
 
         byte[] Data();
+
+        /// <summary>Bytes per row of Data().</summary>
+        int Stride();
 
         FrameEncodingFormats EncodingFormat();
     }

@@ -11,6 +11,14 @@ namespace FrameDecoding
         /// <summary>Whether callers must serialise access to the decoder.</summary>
         public virtual bool NeedLock => false;
 
+        /// <summary>Set while a frame decodes on a decoder that needs the lock; frames waiting for it wait on <see cref="CanDecodeWakeEvent"/>.</summary>
+        public bool InDecoding;
+
+        public System.Threading.ManualResetEvent CanDecodeWakeEvent;
+
+        /// <summary>Set when the decoder is being removed: frames then stop decoding on it.</summary>
+        public volatile bool Deleting;
+
         /// <summary>Releases the native decoder.</summary>
         public virtual void FreeUnmanaged()
         {

@@ -161,6 +161,17 @@ namespace Gardalor.Util
             return (byte[]) buffer.GetPixels().Clone();
         }
 
+        public static BufferContracts.UndecodedData ToUndecodedData(byte[] data)
+        {
+            return new BufferContracts.UndecodedData(data);
+        }
+
+        /// <summary>The undecoded bytes as one array (a copy).</summary>
+        public static byte[] ToPayload(BufferContracts.UndecodedData data)
+        {
+            return data.ToArray();
+        }
+
         private sealed class ArrayPixelBuffer : IPixelBuffer
         {
             private readonly byte[] data;

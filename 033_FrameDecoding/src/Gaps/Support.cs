@@ -32,6 +32,13 @@ namespace ImageMath
         {
             return ((width * bitsPerPixel + 31) / 32) * 4;
         }
+
+        /// <summary>A zeroed picture of the size, with rows rounded up to 4 bytes.</summary>
+        public static ImageBuffer AllocateImage(int width, int height, int bitsPerPixel)
+        {
+            int stride = GetStride(width, bitsPerPixel);
+            return new ImageBuffer(stride, new byte[stride * height]);
+        }
     }
 }
 

@@ -49,6 +49,16 @@ namespace FrameDecoding
 
     static class BitmapScaler
     {
+        /// <summary>Scales a packed picture (from sourceOffset on) to the target size; false when a size is empty.</summary>
+        public static bool Scale(byte[] source, byte[] target, int sourceOffset, int sourceWidth, int sourceHeight, int bytesPerPixel, int sourceStride,
+            int targetWidth, int targetHeight, int targetStride, IppScaleQuality quality)
+        {
+            if (sourceWidth <= 0 || sourceHeight <= 0 || targetWidth <= 0 || targetHeight <= 0)
+                return false;
+            ScaleNearest(source, sourceOffset, sourceWidth, sourceHeight, sourceStride, target, 0, targetWidth, targetHeight, targetStride, bytesPerPixel);
+            return true;
+        }
+
         /// <summary>Copies rows from source (from byte shift on) to target, each as far as both strides allow.</summary>
         public static void LinearCopy(IntPtr source, IntPtr target, int sourceStride, int rows, int bytesPerPixel, int shift, int targetStride)
         {
