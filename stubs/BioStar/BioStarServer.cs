@@ -78,6 +78,34 @@ namespace StandIns.BioStar
         }
 
         /// <summary>
+        /// Event sockets authenticated so far.
+        /// </summary>
+        public int StreamsOpened => Volatile.Read(ref _streamsOpened);
+
+        private int _streamsOpened;
+
+        /// <summary>
+        /// Closes every event socket, as a server restart does.
+        /// </summary>
+        public void CloseEventSockets()
+        {
+            List<WebSocket> sockets;
+            lock (_sync)
+                sockets = _sessions.Values.SelectMany(s => s.Sockets).ToList();
+            foreach (var socket in sockets)
+            {
+                try
+                {
+                    socket.CloseOutputAsync(WebSocketCloseStatus.EndpointUnavailable, "Restart", CancellationToken.None).Wait(2000);
+                }
+                catch (Exception)
+                {
+                    // Already gone.
+                }
+            }
+        }
+
+        /// <summary>
         /// Waits until a socket's session has started its events (bounded by the timeout).
         /// </summary>
         public bool WaitForEventStream(TimeSpan timeout)
@@ -238,6 +266,7 @@ namespace StandIns.BioStar
                 }
                 lock (_sync)
                     session.Sockets.Add(socket);
+                Interlocked.Increment(ref _streamsOpened);
                 // Until the client closes: its messages are not needed.
                 while (socket.State == WebSocketState.Open)
                 {

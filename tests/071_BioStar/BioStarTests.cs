@@ -81,6 +81,13 @@ namespace Tests.BioStar
                 Assert.Equal("Event time. Event: Access denied access group\r\nUser: Alice. Door: Main door. Device: Entrance. \r\n".Replace("\r\n", Environment.NewLine),
                     first.GetDescription(null).GetCombinedText());
 
+                // The server drops the stream: the client logs in again and the events go on.
+                var opened = server.StreamsOpened;
+                server.CloseEventSockets();
+                Assert.True(WaitFor(() => server.StreamsOpened > opened) && server.WaitForEventStream(TimeSpan.FromSeconds(10)));
+                server.SendEvent("6401", "Access denied", "541", new string[0], "12", "Alice", "1", "All Users");
+                Assert.True(WaitFor(() => { lock (events) return events.Count == 3; }));
+
                 // Stopped: the socket closes and the session is logged out.
                 processor.Dispose();
                 Assert.True(WaitFor(() => server.OpenSessions == 0));
