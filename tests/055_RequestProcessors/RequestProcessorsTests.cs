@@ -39,10 +39,11 @@ namespace Tests.RequestProcessors
             return sent;
         }
 
-        private static string Http(sc.RequestProcessorBase processor, string path)
+        private static string Http(sc.RequestProcessorBase processor, string path, string post = null)
         {
             var body = new MemoryStream();
-            var request = new sc.ServerRequestInfo("GET", new Uri("http://127.0.0.1:8080/" + path), new NameValueCollection(), new MemoryStream(),
+            var request = new sc.ServerRequestInfo(post == null ? "GET" : "POST", new Uri("http://127.0.0.1:8080/" + path), new NameValueCollection(),
+                new MemoryStream(Encoding.UTF8.GetBytes(post ?? string.Empty)),
                 new IPEndPoint(IPAddress.Loopback, 8080), new IPEndPoint(IPAddress.Loopback, 50000));
             var response = new sc.ResponseWrapper(body);
             processor.Attach(request, response, new AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), null, null);
@@ -135,6 +136,36 @@ namespace Tests.RequestProcessors
         {
             Assert.Contains("<allow-access-from domain=\"*\" />", Http(new rp.CrossDomainRequestProcessor(), "crossdomain.xml"));
             Assert.Contains("<domain uri=\"https://*\"/>", Http(new rp.ClientAccessPolicyRequestProcessor(), "clientaccesspolicy.xml"));
+        }
+
+        [Fact]
+        public void XmlQueriesAreAnswered()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "h055-xml-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            var old = sc.ClientUpdateInfo.UpdateDirectory;
+            try
+            {
+                sc.ClientUpdateInfo.UpdateDirectory = dir;
+                File.WriteAllLines(Path.Combine(dir, "version.txt"), new[] { "3.6.84", "3.5" });
+                string platform = sc.ApplicationInfo.GetInstance().GetPlatform();
+                Func<string, string, string> check = (version, type) => Http(new rp.XmlRequestHandler(null, new sc.ArchiveQueryService()), "xml",
+                    "<query><server_login>root</server_login><server_pass_hash></server_pass_hash><query_name>check_client_version</query_name>" +
+                    "<query_params><client_version>" + version + "</client_version><client_type>" + type + "</client_type></query_params></query>");
+
+                Assert.Contains("<is_allowed>0</is_allowed>", check("3.0.1", platform));
+                Assert.Contains("<is_allowed>1</is_allowed>", check("3.5.2", platform));
+                Assert.Contains("<is_allowed>1</is_allowed>", check("3.0.1", "OtherPlatform"));
+                var unknown = Http(new rp.XmlRequestHandler(null, new sc.ArchiveQueryService()), "xml",
+                    "<query><query_name>no_such_query</query_name><query_params /></query>");
+                Assert.Contains("<query_result>Error</query_result>", unknown);
+                Assert.Contains("Not found handler for request.", unknown);
+            }
+            finally
+            {
+                sc.ClientUpdateInfo.UpdateDirectory = old;
+                Directory.Delete(dir, true);
+            }
         }
     }
 }

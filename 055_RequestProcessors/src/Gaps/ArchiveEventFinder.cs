@@ -11,7 +11,19 @@ using System;
 
 namespace Logging
 {
+    /// <summary>Searches the archive's events (the archive engine of the running server).</summary>
     public class ArchiveEventFinder
     {
+        private readonly Func<ArchiveManager> archive;
+
+        public ArchiveEventFinder(Func<ArchiveManager> archive)
+        {
+            this.archive = archive;
+        }
+
+        public int FindSpecialEvents(FindSpecialEventsOptions options, out List<IArchiveEvent> events)
+        {
+            return archive().FindSpecialEvents(options, out events);
+        }
     }
 }

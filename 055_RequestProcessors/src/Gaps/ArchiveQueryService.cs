@@ -11,7 +11,11 @@ using System;
 
 namespace ServerCore
 {
+    /// <summary>Gives the request processors the event search of the server's archive.</summary>
     public class ArchiveQueryService
     {
+        public ArchiveEventFinder GetArchive() => new ArchiveEventFinder(AddressEncoder.GetArchiveService);
+
+        public ArchiveEventFinder GetServerPurpose() => GetArchive();
     }
 }
