@@ -90,7 +90,7 @@ namespace App.Client
             modules. XgS5MVwNXHo<oAkm3FPZJFOXFVf5ytbQ.GEcvYUP5HFkgpLsCOEZC>();
             modules. XgS5MVwNXHo<Gardalor.ConfigStorageModule>();
             modules. XgS5MVwNXHo<KrqlRL2rW5LyjLQNuwK>();
-            modules. XgS5MVwNXHo<Gardalor.Config.CommonConfigModule<CommonConfigController>>();
+            // Held out until its class compiles (README): modules. XgS5MVwNXHo<Gardalor.Config.CommonConfigModule<CommonConfigController>>();
             modules. XgS5MVwNXHo<Vhs8PW2LAaqjUB1hE4E>();
             modules. XgS5MVwNXHo<BFHKdT2Cfv4fKJmYRpl>();
             modules. XgS5MVwNXHo<i84qjD2y0q1A1ArdYbf>();
@@ -99,8 +99,10 @@ namespace App.Client
             modules. XgS5MVwNXHo<H6bhrN1n68oUeGYEEJv>();
             modules. XgS5MVwNXHo<jdV0JwdKXF8L7qAGX61G>();
             // The server parts' own modules: licensing (067), cloud peer connections (023), the
-            // network front end (015), the config storage's HTTP/REST layer (010) and the plug-ins (045).
+            // network front end (015), the config storage's HTTP/REST layer (010), the Linux
+            // platform layer (022) and the plug-ins (045).
             modules. XgS5MVwNXHo<App.Licensing.LicensingModule>();
+            modules. XgS5MVwNXHo<LinuxPlatformModule>();
             modules. XgS5MVwNXHo<PeerConnectionManagement.ServiceRegistrationModule>();
             modules. XgS5MVwNXHo<Gardalor.NetworkServer.WebApiServerModule>();
             modules. XgS5MVwNXHo<a010::AnalystConfiguration.MobilePushModule>();
@@ -111,23 +113,23 @@ namespace App.Client
         {
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<wL0fhdVSD29m1demo7U, n7eRbJVUSkhwe8Ln70a>();
             services. x065Mp1dD55<IEnableable, ServerFlagHolder>();
-            services. x065Mp1dD55<ComponentBase, ServerUpdater>();
-            services. x065Mp1dD55<IUpdateCommands, ServerUpdater>();
+            // Held out until its class compiles (README): services. x065Mp1dD55<ComponentBase, ServerUpdater>();
+            // Held out until its class compiles (README): services. x065Mp1dD55<IUpdateCommands, ServerUpdater>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<irJeC1svt060FjfQqZ7, eEx0XdtZsrklec1pK4T>();
             services. x065Mp1dD55<ManagedServiceBase, ServerStateManager>();
             services. x065Mp1dD55<Gardalor.Config.IServerReserving, ChannelReservationManager>();
-            services. x065Mp1dD55<Gardalor.Config.ICommonConfigController, CommonConfigController>();
+            // Held out until its class compiles (README): services. x065Mp1dD55<Gardalor.Config.ICommonConfigController, CommonConfigController>();
             services. x065Mp1dD55<IWatchdogDevice, WatchdogService>();
             services. x065Mp1dD55<ExternalServices, ServerFacade>();
             services. x065Mp1dD55<ServerEventBase, CoreEventRelay>();
-            services. x065Mp1dD55<WrappedCommandHandler, ServerApplication>();
+            // Held out until its class compiles (README): services. x065Mp1dD55<WrappedCommandHandler, ServerApplication>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<Abstractions.dw2uVmJhz1tJTsC1TIp0, fAWn8G31s1NQkF6Hl7SN>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<fqY52R67pmfHq4EgHU6, ruNDyK6sL3K5yBUBpQI>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<Abstractions.Q4JVbPJ7lJMTYvCGbYXW, fqZuZk3NAx0A5ctEmoSZ>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<fo8sLR3Bx31bFaSDDLqQ, iXGG0M3BkEK6kXK0pLSt>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<K3yssn3yNgOsOiekx0Ae, IIF91k31dVORPdDAhf1Q>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<AvRqg8hVGCNXjJbbnyG, nFt6tLhhtWhk9gAZhHM>();
-            services. x065Mp1dD55<Gardalor.Config.ISystemInfoProvider, Gardalor.Config.SystemInfoProvider>();
+            // Held out: in no part, only the held-out ServerApplication resolves it (README): services. x065Mp1dD55<Gardalor.Config.ISystemInfoProvider, Gardalor.Config.SystemInfoProvider>();
             services. x065Mp1dD55<IChannelsManager, ChannelsManager>();
         }
 

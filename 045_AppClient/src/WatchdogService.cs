@@ -3,6 +3,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.IO;
 using System.IO.Ports;
+using Gardalor.ConfigProviding;
 using Gardalor.RealTimeFrameProviding;
 using Watchdog = Gardalor.ClientServer.Watchdog;
 
@@ -65,7 +66,7 @@ namespace App.Client
                 return;
             }
 
-			var intervalMinutes = settings.WatchdogStartIntervalMin;
+			var intervalMinutes = (byte)settings.WatchdogStartIntervalMin;
 			var portName = settings.WatchdogSerialPortName;
 
 	        this.watchdogClient = new WatchdogClient(portName, WatchdogConfig.CreateDefault(), new WatchdogCommandBuilder());

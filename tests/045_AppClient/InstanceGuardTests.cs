@@ -17,7 +17,7 @@ using System;
 using System.Reflection;
 class GuardedServer {
     static void Main(string[] args) {
-        var guard = Type.GetType(""App.Client.InstanceGuard, Tests"");
+        var guard = Type.GetType(""App.Client.InstanceGuard, 045_AppClient"");
         var instance = Activator.CreateInstance(guard, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null,
             new object[] { new AppServices.ProcessProvider(), -1, AppServices.Logger.GetLogger(""Guard"") }, null);
         guard.GetMethod(""Run"").Invoke(instance, null);

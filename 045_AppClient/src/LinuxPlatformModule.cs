@@ -1,0 +1,31 @@
+namespace App.Client
+{
+    using AppServices;
+    using ActiveDirectoryAuth;
+
+    /// <summary>
+    /// The server's Linux platform layer (022), bound to its contracts: timers, ports in the
+    /// firewall, power and clock, CPU and performance, disks and drives, nginx, the database
+    /// password, the dispatcher thread and the platform's features and version.
+    /// </summary>
+    internal class LinuxPlatformModule : L4nNO4Boe8MBstod2C5
+    {
+        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+        {
+            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.ITimerFactory, ActiveDirectoryAuth.TimerFactory>();
+            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IPortOpener, IptablesPortOpener>();
+            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IPowerController, PowerController>();
+            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.ISystemClock, SystemClockSetter>();
+            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.ICpuInfo, CpuInfoProvider>();
+            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IPlatformProvider, PlatformProvider>();
+            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.PerformanceProviderFactoryBase, PerformanceProviderFactory>();
+            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IDiskInventory, DiskManager>();
+            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IDriveLocator, DriveLocator>();
+            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.INginxConfigManager, NginxService>();
+            services.x065Mp1dD55<G4EFVDJVMq4VsLsUOiIq.IDbPasswordProvider, FirebirdPasswordProvider>();
+            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IDispatcherHostFactory, DispatcherHostFactory>();
+            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IPlatformInformationProvider, PlatformInformationProvider>();
+            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IVersionProvider, ProductVersionProvider>();
+        }
+    }
+}
