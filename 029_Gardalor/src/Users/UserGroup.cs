@@ -51,7 +51,7 @@ namespace Gardalor.Config
         public PtzPriorityLevel PtzPriority { get; set; }
         public List<GridTypes> GridTypesAllowed { get; set; }
         public List<Guid> ForbiddenAnaliticModules { get; set; } = new List<Guid>();
-        public List<Guid> ForbiddenPlans { get; set; }
+        public List<Guid> ForbiddenPlans { get; set; } = new List<Guid>();
         public bool IsOnePermission { get; set; }
         public bool CanAccessNewCamera { get; set; }
         public bool CanGetTranscodedVideoFromMobileServer { get; set; }
