@@ -5,13 +5,14 @@ namespace Gardalor.RealTimeFrameProviding.SaveableEvents.UserActions
 {
     [Serializable]
 
-    public class UserScenarioEventInitiator
+    public class UserScenarioEventInitiator : Gardalor.RealTimeFrameProviding.EventInitiator
     {
-        public UserScenarioEventInitiator()
+        public UserScenarioEventInitiator() : base(Gardalor.RealTimeFrameProviding.EventInitiatorTypes.UserScenario, Guid.Empty)
         {
         }
 
-        public UserScenarioEventInitiator(dynamic channelId, dynamic userGuid, dynamic userName, dynamic userExternalSystemId, dynamic userExternalDisplayName)
+        public UserScenarioEventInitiator(Guid channelId, Guid userGuid, string userName, dynamic userExternalSystemId, dynamic userExternalDisplayName)
+            : base(Gardalor.RealTimeFrameProviding.EventInitiatorTypes.UserScenario, userGuid)
         {
             ChannelId = channelId;
             UserGuid = userGuid;
@@ -26,5 +27,11 @@ namespace Gardalor.RealTimeFrameProviding.SaveableEvents.UserActions
         public dynamic UserExternalSystemId { get; set; }
         public dynamic UserExternalDisplayName { get; set; }
 
+
+        /// <summary>The user who ran the scenario, and the scenario (UserName holds the scenario name).</summary>
+        public override Gardalor.Common.TextCollection GetDescription(Gardalor.RealTimeFrameProviding.IToStringConverter converter)
+        {
+            return new Gardalor.Common.TextCollection(Convert.ToString(UserName));
+        }
     }
 }
