@@ -22,7 +22,7 @@ namespace Tests.FrameDecoding
         [Fact]
         public void H264HevcMpeg4AndMjpegFramesDecodeToBgrPicturesOfTheAskedSize()
         {
-            using (var hevc = new FFmpegHevcDecoder(McPixelFormats.BGR, IppScaleQuality.ippCubic, FrameSize.Empty)) {
+            using (var hevc = new HevcDecoder(McPixelFormats.BGR, IppScaleQuality.ippCubic, FrameSize.Empty)) {
                 Assert.Equal(0, hevc.Init(new byte[3]));
                 var picture = new VideoConversionRequest();
                 Assert.Equal(DecodeStatus.Success, Decode(hevc, FrameSamples.Hevc(320, 240, "lime"), new FrameSize(160, 120), ref picture));
@@ -48,7 +48,7 @@ namespace Tests.FrameDecoding
             using (var h264 = new FfmpegH264Decoder(McPixelFormats.BGR, IppScaleQuality.ippCubic, FrameSize.Empty))
             using (var mjpeg = new FfmpegLockedDecoder(McPixelFormats.BGR, IppScaleQuality.ippCubic, FrameSize.Empty)) {
                 Assert.Equal(0, h264.Init(new byte[3]));
-                Assert.True(h264.IsInitialized);
+                Assert.True(h264.IsInitialized());
 
                 var request = new VideoConversionRequest();
                 Assert.Equal(DecodeStatus.Success, Decode(h264, FrameSamples.H264(320, 240), FrameSize.Flex, ref request));

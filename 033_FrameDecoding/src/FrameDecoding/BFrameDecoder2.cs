@@ -25,9 +25,9 @@ namespace FrameDecoding
                 new FrameDecodings[0]
             );
 
-        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.sharpJPEG_B;
+        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.HevcB;
 
-        public BFrameDecoder2(FrameGeometry.ByteSegment source) : base(source)
+        public BFrameDecoder2(BufferContracts.UndecodedData source) : base(source)
         {
             // Both routes use the same handler, so Full and Partly produce the same result for B
             // frames.

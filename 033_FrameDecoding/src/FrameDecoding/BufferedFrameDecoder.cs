@@ -10,7 +10,7 @@ namespace FrameDecoding
     /// </summary>
     abstract class BufferedFrameDecoder : DecodedFrameBase
     {
-        protected BufferedFrameDecoder(FrameGeometry.ByteSegment source) : base(source)
+        protected BufferedFrameDecoder(BufferContracts.UndecodedData source) : base(source)
         {
         }
 
@@ -109,17 +109,17 @@ namespace FrameDecoding
             {
                 // Dimensions.Empty leaves the output size to the decoder; it is reported back in
                 // request.Width and request.Height.
-                var parameters = new VideoDecodingParams(FrameGeometry.Dimensions.Empty, PrimaryVideoType);
+                var parameters = new VideoDecodingParams(BufferContracts.FrameSize.Empty, PrimaryVideoType);
                 decodeStatus = isKeyFrame
                     ? decoder.DecodeMain(frame, parameters, ref request)
                     : decoder.DecodeAlternative(frame, parameters, ref request);
             }
             else
             {
-                var parameters = new VideoDecodingParams(FrameGeometry.Dimensions.Empty, PrimaryVideoType);
+                var parameters = new VideoDecodingParams(BufferContracts.FrameSize.Empty, PrimaryVideoType);
                 request.SourceBuffer = decoder.initData;
                 request.Target = decoder.inputSink;
-                request.SourceFormat = decoder.sinkFormat;
+                request.SourceFormat = decoder.pixelFormat;
                 request.Source = decoder.outputSink;
 
                 decodeStatus = isKeyFrame
@@ -128,7 +128,7 @@ namespace FrameDecoding
 
                 decoder.initData = request.SourceBuffer;
                 decoder.inputSink = request.Target;
-                decoder.sinkFormat = request.SourceFormat;
+                decoder.pixelFormat = request.SourceFormat;
                 decoder.outputSink = request.Source;
             }
 

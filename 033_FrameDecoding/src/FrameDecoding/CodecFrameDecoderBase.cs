@@ -19,11 +19,11 @@ namespace FrameDecoding {
     /// conversion.
     /// </summary>
     internal abstract class CodecFrameDecoderBase : DecodedFrameBase {
-        protected CodecFrameDecoderBase(FrameGeometry.ByteSegment data)
+        protected CodecFrameDecoderBase(BufferContracts.UndecodedData data)
             : base(data) {
         }
         
-        public override FrameTypes FrameType => FrameTypes.VideoFrame;
+        public override FrameTypes FrameType => FrameTypes.Picture;
         
         /// <summary>
         /// A frame counts as valid once the partial level is decoded; the full level is not needed.
@@ -129,7 +129,7 @@ namespace FrameDecoding {
             var request = new VideoConversionRequest() { SourceBuffer = DecodedPayload as byte[], TargetBuffer = StreamBytes, TargetFormat = PixelFormat };
             DecodeStatus status;
             if (videoCodecFrameType == VideoCodecFrameType.Iframe) {
-                status = decoder.DecodeKeyFrame(encodedFrame, decodingParams, ref request);
+                status = decoder.DecodeMain(encodedFrame, decodingParams, ref request);
             } else if (videoCodecFrameType == VideoCodecFrameType.Pframe) {
                 status = decoder.DecodeAlternative(encodedFrame, decodingParams, ref request);
             } else if (videoCodecFrameType == VideoCodecFrameType.Bframe) {

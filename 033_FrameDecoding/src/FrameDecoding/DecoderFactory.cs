@@ -75,7 +75,7 @@ namespace FrameDecoding
                 case Gardalor.FrameDecoderTypes.NMjpegDecoder:
                     return CreateMjpegDecoder ();
                 case Gardalor.FrameDecoderTypes.FFmpegHevc:
-                    return new FFmpegHevcDecoder (pixelFormat, scaleQuality, outputSize);
+                    return new HevcDecoder (pixelFormat, scaleQuality, outputSize);
                 case Gardalor.FrameDecoderTypes.FFmpegMjpegDecoder:
                     return new FfmpegLockedDecoder (pixelFormat, scaleQuality, outputSize);
                 case Gardalor.FrameDecoderTypes.IntelMjpegDecoder:

@@ -429,7 +429,7 @@ namespace FrameDecoding
                 {
                     var theMicroStreamerStreamId = TheVideoStreamChannel.ToStreamType();
                     var frameKey = new StreamKey(guidSubscriberQuery, theMicroStreamerStreamId);
-                    var videoCardDecodingInitParams = new ChannelResolution(frameKey, FrameGeometry.Dimensions.HardwareAcceleratedDecodingSafeMode);
+                    var videoCardDecodingInitParams = new ChannelResolution(frameKey, BufferContracts.FrameSize.HardwareAcceleratedDecodingSafeMode);
                     newDecoderInCache = _decodersFactory.CreateDecoderForFrame(videoCardDecodingInitParams, decodingParameters);
                     newDecoderInCacheSecond = _decodersFactory.CreateDecoder(FrameDecoderTypes.FFmpegH264Lav53, decodingParameters);
                 }

@@ -11,7 +11,7 @@ namespace FrameDecoding
     {
         private readonly FfmpegVideoDecoder2 decoder;
         public override Byte[] SpecInitData => decoder.GetSpecInitData();
-        public override Boolean IsInitialized => decoder.IsInitialized();
+        public override Boolean IsInitialized() => decoder.IsInitialized();
         public FfmpegH264Decoder(McPixelFormats pixelFormat
         , IppScaleQuality scaleQuality
         , BufferContracts.FrameSize frameSize)
@@ -63,7 +63,7 @@ namespace FrameDecoding
         private readonly IppDeinterlacingMethod deinterlacingMethod;
 
         private Boolean initialized;
-        public override Boolean IsInitialized => initialized;
+        public override Boolean IsInitialized() => initialized;
         private Byte[] specInitData;
         public override Byte[] SpecInitData => specInitData;
 
@@ -224,7 +224,7 @@ namespace FrameDecoding
         }
     }
 
-    public static class FrameConverter
+    public static partial class FrameConverter
     {
         // We need some methods to prepare videoframe for  display.
         public static void EnsureBufferSize(Int32 width, Int32 height, McPixelFormats format, ref Byte[] buffer)

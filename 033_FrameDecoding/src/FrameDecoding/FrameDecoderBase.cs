@@ -6,7 +6,7 @@ namespace FrameDecoding
     /// </summary>
     abstract class FrameDecoderBase : CodecFrameDecoderBase
     {
-        protected FrameDecoderBase(FrameGeometry.ByteSegment source) : base(source)
+        protected FrameDecoderBase(BufferContracts.UndecodedData source) : base(source)
         {
         }
     }

@@ -61,7 +61,7 @@ namespace FrameDecoding
 
 		private static FrameDecoderCore CreateMjpegDecoder(RawFrameWrapper wrapper)
 		{
-			UndecodedData undecodedData = wrapper.UndecodedRefData;
+			UndecodedData undecodedData = wrapper.UndecodedRefData.ToUndecodedData();
 			// Only RawNMJPEGFrame turns on PTZ support; every other MJPEG frame is decoded with it
 			// off.
 			bool isSupportPTZ = wrapper.Frame is RawNMJPEGFrame;
@@ -70,7 +70,7 @@ namespace FrameDecoding
 
 		private static FrameDecoderCore CreateMxPegDecoder(RawFrameWrapper wrapper)
 		{
-			UndecodedData undecodedData = wrapper.UndecodedRefData;
+			UndecodedData undecodedData = wrapper.UndecodedRefData.ToUndecodedData();
 			bool num = RawFramesExtensions.IsIFrame(wrapper);
 			FrameDecoderCore result;
 			if (num)
@@ -86,7 +86,7 @@ namespace FrameDecoding
 
 		private static FrameDecoderCore CreateMpeg4Decoder(RawFrameWrapper wrapper)
 		{
-			UndecodedData undecodedData = wrapper.UndecodedRefData;
+			UndecodedData undecodedData = wrapper.UndecodedRefData.ToUndecodedData();
 			bool num = RawFramesExtensions.IsIFrame(wrapper);
 			FrameDecoderCore result;
 			if (num)
@@ -110,7 +110,7 @@ namespace FrameDecoding
 
 		private static FrameDecoderCore CreateH264Decoder(RawFrameWrapper wrapper)
 		{
-			UndecodedData undecodedData = wrapper.UndecodedRefData;
+			UndecodedData undecodedData = wrapper.UndecodedRefData.ToUndecodedData();
 			bool num = RawFramesExtensions.IsIFrame(wrapper);
 			FrameDecoderCore result;
 			if (num)
@@ -140,7 +140,7 @@ namespace FrameDecoding
 
 		private static FrameDecoderCore CreateHevcDecoder(RawFrameWrapper wrapper)
 		{
-			UndecodedData undecodedData = wrapper.UndecodedRefData;
+			UndecodedData undecodedData = wrapper.UndecodedRefData.ToUndecodedData();
 			bool num = RawFramesExtensions.IsIFrame(wrapper);
 			FrameDecoderCore result;
 			if (num)

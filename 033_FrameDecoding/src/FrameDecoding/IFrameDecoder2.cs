@@ -24,14 +24,14 @@ namespace FrameDecoding {
             partlyRoute = new DecodingRoute(FrameDecodings.Partly, new FrameDecodings[0], new FrameDecodings[0]);
         }
         
-        public IFrameDecoder2(FrameGeometry.ByteSegment data)
+        public IFrameDecoder2(BufferContracts.UndecodedData data)
             : base(data) {
             // Both routes share one handler, so the full and partial levels run the same decode.
             RegisterDecoder(fullRoute, new DecodeHandler(this.DecodeIFrame));
             RegisterDecoder(partlyRoute, new DecodeHandler(this.DecodeIFrame));
         }
         
-        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.H265;
+        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.MxPegI;
         
         private DecodeStatus DecodeIFrame(DecoderBase decoder) {
             var videoDecoder = decoder as FfmpegVideoDecoder;

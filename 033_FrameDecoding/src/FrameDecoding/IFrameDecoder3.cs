@@ -26,9 +26,9 @@ namespace FrameDecoding
 
         public byte[] SourceBuffer;
 
-        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.sharpJPEG_I;
+        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.HevcI;
 
-        public IFrameDecoder3(FrameGeometry.ByteSegment source) : base(source)
+        public IFrameDecoder3(BufferContracts.UndecodedData source) : base(source)
         {
             RegisterDecoder(DecodeRequirementsForFullDecoding, DecodeIFrame);
             RegisterDecoder(DecodeRequirementsForPartlyDecoding, DecodeIFrame);

@@ -34,7 +34,7 @@ namespace FrameDecoding
 
       public byte[] HeaderBytes;
 
-      public override FrameEncodingFormats EncodingFormat { get { return FrameEncodingFormats.RtspRfc2435; } }
+      public override FrameEncodingFormats EncodingFormat { get { return FrameEncodingFormats.H264_I; } }
 
       /// <summary>
       /// Статический конструктор для I-фрэймов.
@@ -52,8 +52,8 @@ namespace FrameDecoding
       {
          // The color route must be registered before any decoding; a duplicate registration is
          // ignored.
-         RegisterDecoder(FrameDecodingInfo, new DecodeBufDelegate(DecodeAsIFrame));
-         RegisterDecoder(Layer0DecodingInfo, new DecodeBufDelegate(DecodeAsIFrame));
+         RegisterDecoder(FrameDecodingInfo, new DecodeHandler(DecodeAsIFrame));
+         RegisterDecoder(Layer0DecodingInfo, new DecodeHandler(DecodeAsIFrame));
       }
 
       /// <summary>
@@ -88,7 +88,7 @@ namespace FrameDecoding
       private static readonly DecodingRoute FrameDecodingInfo;
       private static readonly DecodingRoute Layer0DecodingInfo;
 
-      public override FrameEncodingFormats EncodingFormat { get { return FrameEncodingFormats.PPPv2; } }
+      public override FrameEncodingFormats EncodingFormat { get { return FrameEncodingFormats.H264_P; } }
 
       /// <summary>
       /// Статический конструктор для P-фрэймов.
@@ -104,8 +104,8 @@ namespace FrameDecoding
       public PFrameDecoder2(UndecodedData undecodedStreamArr)
          : base(undecodedStreamArr)
       {
-         RegisterDecoder(FrameDecodingInfo, new DecodeBufDelegate(DecodeAsPFrame));
-         RegisterDecoder(Layer0DecodingInfo, new DecodeBufDelegate(DecodeAsPFrame));
+         RegisterDecoder(FrameDecodingInfo, new DecodeHandler(DecodeAsPFrame));
+         RegisterDecoder(Layer0DecodingInfo, new DecodeHandler(DecodeAsPFrame));
       }
 
       /// <summary>
@@ -132,7 +132,7 @@ namespace FrameDecoding
       private readonly static DecodingRoute FrameDecodingInfo;
       private readonly static DecodingRoute Layer0DecodingInfo;
 
-      public override FrameEncodingFormats EncodingFormat { get { return FrameEncodingFormats.PPPv3; } }
+      public override FrameEncodingFormats EncodingFormat { get { return FrameEncodingFormats.H264_B; } }
 
       /// <summary>
       /// Статический конструктор для B-фрэймов.
@@ -148,8 +148,8 @@ namespace FrameDecoding
       public BFrameDecoder(UndecodedData undecodedStreamArr)
          : base(undecodedStreamArr)
       {
-         RegisterDecoder(FrameDecodingInfo, new DecodeBufDelegate(DecodeAsBFrame));
-         RegisterDecoder(Layer0DecodingInfo, new DecodeBufDelegate(DecodeAsBFrame));
+         RegisterDecoder(FrameDecodingInfo, new DecodeHandler(DecodeAsBFrame));
+         RegisterDecoder(Layer0DecodingInfo, new DecodeHandler(DecodeAsBFrame));
       }
 
       /// <summary>

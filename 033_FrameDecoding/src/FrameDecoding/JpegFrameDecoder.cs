@@ -57,7 +57,7 @@ int padding;
 jpegMode;
 
 
-int result = Contracts.JpegConverter.ReadHeader(source, data.Length( ), &jpegWidth, &jpegHeight, &jpegChannels, &color, &jpegSampling, &jpegMode, &padding);
+int result = Contracts.JpegConverter.ReadHeader(source, data.Length, &jpegWidth, &jpegHeight, &jpegChannels, &color, &jpegSampling, &jpegMode, &padding);
 
 if(result != 0)
 {
@@ -124,7 +124,7 @@ byte* planesTarget = planesPtr;
 
 int targetStride = stride;
 
-result = Contracts.JpegConverter.Decode(source, data.Length( ), 1, &imageTarget, &jpegWidth, &jpegHeight, &targetStride, &planesTarget, flagsPtr, &quality);
+result = Contracts.JpegConverter.Decode(source, data.Length, 1, &imageTarget, &jpegWidth, &jpegHeight, &targetStride, &planesTarget, flagsPtr, &quality);
 }
 
 // The native code -666 is accepted as success along with 0.
@@ -155,7 +155,7 @@ if(image != null  && h264[0] == 0 )
       
      
             
-            Contracts.BitmapScaler.Resize(image, scaledFrame, 0, width, height, 3, ImageMath.ImageMath.GetStride(width, 24)
+            BitmapScaler.Scale(image, scaledFrame, 0, width, height, 3, ImageMath.ImageMath.GetStride(width, 24)
             
             , alignedWidth, alignedHeight, NbpLineS, IppScaleQuality.ippMedium);
     
@@ -218,7 +218,7 @@ jpegMode;
 byte 
 decodeMode =2;
 
-int result = Contracts.JpegConverter.ReadHeader(source, data.Length( ), &jpegWidth, &jpegHeight, &jpegChannels, &color, &jpegSampling, &jpegMode, &padding);
+int result = Contracts.JpegConverter.ReadHeader(source, data.Length, &jpegWidth, &jpegHeight, &jpegChannels, &color, &jpegSampling, &jpegMode, &padding);
 
 if(result != 0)
 {
@@ -256,7 +256,7 @@ byte* target = bufferPtr;
 
 byte* imageTarget = null;
 
-result = Contracts.JpegConverter.Decode(source, data.Length( ), decodeMode,  &imageTarget, &jpegWidth, &jpegHeight, &stride, &target, flagsPtr, &quality);
+result = Contracts.JpegConverter.Decode(source, data.Length, decodeMode,  &imageTarget, &jpegWidth, &jpegHeight, &stride, &target, flagsPtr, &quality);
 }
 
 if((result != 0) && (result != -666))

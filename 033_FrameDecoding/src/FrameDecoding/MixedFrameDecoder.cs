@@ -22,9 +22,9 @@ namespace FrameDecoding {
         private static readonly DecodingRoute colorRoute;
         private static readonly DecodingRoute defaultRoute;
 
-        public override FrameTypes FrameType => FrameTypes.VideoFrame;
+        public override FrameTypes FrameType => FrameTypes.Picture;
 
-        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.Mpeg4;
+        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.MPEG4_P;
 
         static MixedFrameDecoder() {
             // The colour route lists default decoding in both prerequisite arrays, so colour
@@ -33,7 +33,7 @@ namespace FrameDecoding {
             defaultRoute = new DecodingRoute(DecodingDefaults.DefaultDecoding, new FrameDecodings[0], new FrameDecodings[0]);
         }
         
-        public MixedFrameDecoder(FrameGeometry.ByteSegment data)
+        public MixedFrameDecoder(BufferContracts.UndecodedData data)
             : base(data) {
             RegisterDecoder(colorRoute, new DecodeHandler(this.DecodeColorFrame));
             RegisterDecoder(defaultRoute, new DecodeHandler(this.DecodeDefaultFrame));

@@ -24,9 +24,9 @@ namespace FrameDecoding
                 new FrameDecodings[0]
             );
 
-        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.sharpJPEG_P;
+        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.HevcP;
 
-        public PFrameDecoder(FrameGeometry.ByteSegment source) : base(source)
+        public PFrameDecoder(BufferContracts.UndecodedData source) : base(source)
         {
             RegisterDecoder(DecodeRequirementsForFullDecoding, DecodePFrame);
             RegisterDecoder(DecodeRequirementsForPartlyDecoding, DecodePFrame);

@@ -22,14 +22,14 @@ namespace FrameDecoding {
         private static readonly DecodingRoute fullRoute;
         private static readonly DecodingRoute partlyRoute;
         
-        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.H265P;
+        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.MxPegP;
 
         static PFrameDecoder3() {
             fullRoute = new DecodingRoute(FrameDecodings.Full, new[] { FrameDecodings.Partly }, new[] { FrameDecodings.Partly });
             partlyRoute = new DecodingRoute(FrameDecodings.Partly, new FrameDecodings[0], new FrameDecodings[0]);
         }
         
-        public PFrameDecoder3(FrameGeometry.ByteSegment data)
+        public PFrameDecoder3(BufferContracts.UndecodedData data)
             : base(data) {
             RegisterDecoder(fullRoute, new DecodeHandler(this.DecodePFrame));
             RegisterDecoder(partlyRoute, new DecodeHandler(this.DecodePFrame));

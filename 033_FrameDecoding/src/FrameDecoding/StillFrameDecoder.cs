@@ -32,11 +32,11 @@ namespace FrameDecoding
         public byte[] ReferenceBuffer;
 
         public override FrameTypes FrameType => FrameTypes.Video;
-        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.H264;
+        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.MPEG4_I;
 
         public override bool IsValid() => IsDecoded(DecodingDefaults.DefaultDecoding);
 
-        public StillFrameDecoder(FrameGeometry.ByteSegment source) : base(source)
+        public StillFrameDecoder(BufferContracts.UndecodedData source) : base(source)
         {
             RegisterDecoder(DecodeRequirementsForFullDecoding, DecodeWithVideoData);
             RegisterDecoder(DecodeRequirementsForPartlyDecoding, DecodeWithoutVideoData);

@@ -17,7 +17,7 @@ namespace FrameDecoding {
     /// CodecFrameDecoderBase.
     /// </summary>
     internal abstract class SubFrameDecoderBase : CodecFrameDecoderBase {
-        protected SubFrameDecoderBase(FrameGeometry.ByteSegment data)
+        protected SubFrameDecoderBase(BufferContracts.UndecodedData data)
             : base(data) {
         }
     }

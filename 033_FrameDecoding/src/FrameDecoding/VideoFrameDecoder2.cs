@@ -176,7 +176,7 @@ namespace FrameDecoding
 
             if (withImage)
             {
-                decoded = decoder.TryDecodeFullFrame(Source, ref decodedImage, ref MetaBytes, ref Sampling, ref ChannelCount,
+                decoded = decoder.TryDecodeFullFrame(Source, ref decodedImage, ref MetaBytes, ref JpegSampling, ref ChannelCount,
                                                      ref width, ref height, ref imageWidth, ref imageHeight, ref imageStride);
                 // A successful full decode has to yield an image, so a null buffer here is treated
                 // as an error, not as a failure result.
@@ -187,7 +187,7 @@ namespace FrameDecoding
             }
             else
             {
-                decoded = decoder.TryDecodeCoefficients(Source, ref MetaBytes, ref Sampling, ref ChannelCount, ref width, ref height);
+                decoded = decoder.TryDecodeCoefficients(Source, ref MetaBytes, ref JpegSampling, ref ChannelCount, ref width, ref height);
             }
 
             if (!decoded)
@@ -220,7 +220,7 @@ namespace FrameDecoding
                     PrimaryVideoType |= VideoRequiredTypes.JpegClearFrame;
                     DecodedPayload = decodedImage;
 
-                    var imageSize = new FrameSize(imageWidth, imageHeight);
+                    var imageSize = new BufferContracts.FrameSize(imageWidth, imageHeight);
                     // A stride equal to the width rounded up to 8 means one byte per pixel. For
                     // example, width 100 gives 104, and a 104 stride is Gray8. Any other stride is
                     // taken as RGB24.
@@ -300,7 +300,7 @@ namespace FrameDecoding
 
             // Makes sure AuxiliaryBytes is allocated before the converter writes into it.
             UpdateRgbBuffer();
-            FrameConverter.ConvertToRaw(frameBytes, Sampling, ChannelCount, GetWidth(), GetHeight(), AuxiliaryBytes);
+            FrameConverter.ConvertToRaw(frameBytes, JpegSampling, ChannelCount, GetWidth(), GetHeight(), AuxiliaryBytes);
             return AuxiliaryBytes;
         }
 
@@ -319,11 +319,11 @@ namespace FrameDecoding
 
             UpdateGrayBuffer();
 
-            var sampling = Sampling;
+            var sampling = JpegSampling;
             var channels = ChannelCount;
             // IPP_JPEG_OTHER sampling cannot be converted directly. It goes through the raw data
             // instead, treated as 3-channel 4:4:4.
-            if (Sampling == Ipp_JPEG_SAMPLING.IPP_JPEG_OTHER)
+            if (JpegSampling == Ipp_JPEG_SAMPLING.IPP_JPEG_OTHER)
             {
                 frameBytes = GetJpegRawData();
                 sampling = Ipp_JPEG_SAMPLING.IPP_JPEG_444;
@@ -391,7 +391,7 @@ namespace FrameDecoding
                 return null;
             }
 
-            if (GetJpegProvider() == null)
+            if (GetFullDecodeContext() == null)
             {
                 return null;
             }

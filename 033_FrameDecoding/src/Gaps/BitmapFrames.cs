@@ -45,7 +45,7 @@ namespace Contracts
     }
 
     /// <summary>Raw (planar YUV 4:2:0) data cut from packed 24-bit pictures.</summary>
-    public static class ArraySlicer
+    public static partial class ArraySlicer
     {
         /// <summary>The planar YUV 4:2:0 picture of a 24-bit BGR picture (rows of ImageMath.GetStride(width, 24) bytes).</summary>
         public static byte[] Slice(byte[] bgr, int width, int height)

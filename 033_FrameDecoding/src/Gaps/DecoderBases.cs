@@ -25,25 +25,33 @@ namespace FrameDecoding
         }
     }
 
-    /// <summary>Base of the H.264 decoders with three decode paths (main, B-frames, alternative).</summary>
-    public abstract class VideoDecoderBase2 : VideoDecoderBase
+    /// <summary>Base of the H.264 decoders with three decode paths (main, B-frames, alternative): the managed decoders' key-frame (DecodeMain) and alternative paths are A and C.</summary>
+    public abstract class VideoDecoderBase2 : ManagedVideoDecoderBase
     {
         public abstract byte[] SpecInitData { get; }
-        public abstract bool IsInitialized { get; }
+
+        public override byte[] GetSpecInitData() => SpecInitData;
+
+        public override DecodeStatus DecodeMain(EncodedVideoFrame frame, VideoDecodingParams decodingParams, ref VideoConversionRequest request)
+        {
+            return Decode_A(frame, decodingParams, ref request);
+        }
+
+        public override DecodeStatus DecodeAlternative(EncodedVideoFrame frame, VideoDecodingParams decodingParams, ref VideoConversionRequest request)
+        {
+            return Decode_C(frame, decodingParams, ref request);
+        }
         public McPixelFormats OutputPixelFormat { get; protected set; }
         public int FrameWidth { get; protected set; }
         public int FrameHeight { get; protected set; }
         public int AlignedWidth { get; protected set; }
         public int AlignedHeight { get; protected set; }
 
-        public abstract int Init(byte[] specInitData);
-
         public virtual DecodeStatus Decode_A(EncodedVideoFrame frame, VideoDecodingParams decodingParams, ref VideoConversionRequest request)
         {
             return Decode_B(frame, decodingParams, ref request);
         }
 
-        public abstract DecodeStatus Decode_B(EncodedVideoFrame frame, VideoDecodingParams decodingParams, ref VideoConversionRequest request);
 
         public virtual DecodeStatus Decode_C(EncodedVideoFrame frame, VideoDecodingParams decodingParams, ref VideoConversionRequest request)
         {

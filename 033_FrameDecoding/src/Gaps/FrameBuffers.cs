@@ -157,3 +157,15 @@ namespace FrameDecoding
         }
     }
 }
+
+namespace BufferContracts
+{
+    public static class PixelBufferExtensions
+    {
+        /// <summary>The bytes of a raw frame as the decoders' undecoded data (not copied).</summary>
+        public static UndecodedData ToUndecodedData(this Gardalor.Common.IPixelBuffer buffer)
+        {
+            return buffer == null ? null : new UndecodedData(buffer.GetPixels());
+        }
+    }
+}

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 namespace Contracts
 {
     /// <summary>Picture plane helpers used by the decoders.</summary>
-    public static class JpegConverter
+    public static partial class JpegConverter
     {
         /// <summary>
         /// Copies a decoded YUV 4:2:0 planar picture (plane pointers and strides as FFmpeg gives them)

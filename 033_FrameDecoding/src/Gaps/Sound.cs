@@ -202,3 +202,21 @@ namespace Gardalor.Util
         }
     }
 }
+
+namespace Gardalor.Sound
+{
+    /// <summary>The format of PCM samples: rate, bits per sample, channels.</summary>
+    public class WaveFormat
+    {
+        public WaveFormat(int sampleRate, int bitsPerSample, int channels)
+        {
+            SampleRate = sampleRate;
+            BitsPerSample = bitsPerSample;
+            Channels = channels;
+        }
+
+        public int SampleRate { get; }
+        public int BitsPerSample { get; }
+        public int Channels { get; }
+    }
+}

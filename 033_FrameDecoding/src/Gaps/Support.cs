@@ -165,7 +165,7 @@ namespace SupportServices
     }
 
     /// <summary>Colour conversion of planar JPEG pictures to BGR24.</summary>
-    public static class JpegConverter
+    public static partial class JpegConverter
     {
         public static int YCbCr444ToBgr(byte[] source, int width, int height, byte[] target)
         {
@@ -209,6 +209,6 @@ namespace SupportServices
             return 0;
         }
 
-        private static byte Clamp(double v) => (byte) (v < 0 ? 0 : v > 255 ? 255 : v + 0.5);
+        internal static byte Clamp(double v) => (byte) (v < 0 ? 0 : v > 255 ? 255 : v + 0.5);
     }
 }

@@ -10,12 +10,12 @@ namespace FrameDecoding
     /// HEVC (H.265) decoder backed by FFmpeg, the HEVC twin of FfmpegH264Decoder: Init must receive
     /// the stream init data (or an empty block) before decoding; all decode paths use the same FFmpeg decode.
     /// </summary>
-    class FFmpegHevcDecoder : VideoDecoderBase2, IDisposable
+    class HevcDecoder : VideoDecoderBase2, IDisposable
     {
         private readonly FfmpegVideoDecoder2 decoder;
         private readonly McPixelFormats pixelFormat;
 
-        public FFmpegHevcDecoder(McPixelFormats pixelFormat, IppScaleQuality scaleQuality, FrameSize frameSize)
+        public HevcDecoder(McPixelFormats pixelFormat, IppScaleQuality scaleQuality, FrameSize frameSize)
         {
             this.pixelFormat = pixelFormat;
             OutputPixelFormat = pixelFormat;
@@ -23,7 +23,7 @@ namespace FrameDecoding
         }
 
         public override byte[] SpecInitData => decoder.GetSpecInitData();
-        public override bool IsInitialized => decoder.IsInitialized();
+        public override bool IsInitialized() => decoder.IsInitialized();
 
         public override int Init(byte[] p)
         {
