@@ -95,7 +95,7 @@ namespace CameraStreamsStatistics
         public void Dispatch(CommandRequest host)
         {
             CommandLineOptions options = CommandLineOptions.Parse();
-            Settings = options.Settings;
+            Settings = options?.Settings;
             if (Settings == null)
             {
                 Log.Write("No settings are specified on the command line.");

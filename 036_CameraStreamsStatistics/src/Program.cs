@@ -15,12 +15,12 @@ namespace CameraStreamsStatistics
     {
         private static int Main()
         {
-            // Main always returns 0 once the host has finished, so the exit code does not report
-            // how the host stopped.
+            // The host ends the process with the exit code the service terminated with (1 without
+            // settings or for a second instance on the port); Main's own 0 is not reached.
             HostIdentity identity = new HostIdentity("SymeZo");
             // WaitUntilFinish blocks the process until the host built around GatewayService stops
             // running.
-            ServiceHostFactory.Start<MacroscopModule>(new ServiceHost(new GatewayService(), identity), new StartupArguments(Environment.GetCommandLineArgs(), true)).RunUntilStopped();
+            ServiceHostFactory.Start<MacroscopModule>(new ServiceHost(new GatewayService(), identity), new StartupArguments(Environment.GetCommandLineArgs(), true)).Run();
             return 0;
         }
     }

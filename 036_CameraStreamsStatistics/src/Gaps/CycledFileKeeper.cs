@@ -105,14 +105,24 @@ namespace CameraStreamsStatistics
         }
     }
 
-    /// <summary>This server's own settings as the server keeps them (Config/ServerSettings.xml in the data folder), or null.</summary>
+    /// <summary>This server's own settings as the server keeps them (Config/ServerSettings.xml in the data folder, XML), or null.</summary>
     public static class SingleServerConfigReaderExtensions
     {
         public static Gardalor.Config.ServerSettings TryGetServerSettings(this Gardalor.ConfigProviding.ISingleServerConfigReader reader)
         {
-            Gardalor.Config.ServerSettings settings;
-            return new CycledFileKeeper<Gardalor.Config.ServerSettings>(Path.Combine(PathProvider.GetDataFolder(), "Config", "ServerSettings.xml"), null, false, false)
-                .TryGetData(out settings) ? settings : null;
+            var path = Path.Combine(PathProvider.GetDataFolder(), "Config", "ServerSettings.xml");
+            if (!File.Exists(path))
+                return null;
+            try
+            {
+                using (var stream = File.OpenRead(path))
+                    return (Gardalor.Config.ServerSettings)new System.Xml.Serialization.XmlSerializer(typeof(Gardalor.Config.ServerSettings)).Deserialize(stream);
+            }
+            catch (Exception e)
+            {
+                Log.Error(e, "Could not read " + path);
+                return null;
+            }
         }
     }
 }

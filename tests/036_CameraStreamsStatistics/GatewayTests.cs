@@ -1,0 +1,205 @@
+extern alias gw036;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using Gardalor.Config;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests.CameraStreamsStatistics
+{
+    /// <summary>
+    /// The gateway program run as README starts it (mono, -settings/-serverid), against a config the
+    /// server left in its data folder, answering on a loopback port its settings give.
+    /// </summary>
+    public class GatewayTests : IDisposable
+    {
+        private readonly Guid _serverId = Guid.NewGuid();
+        private readonly Guid _camera = Guid.NewGuid();
+        private readonly Guid _disabledCamera = Guid.NewGuid();
+        private readonly Guid _newCamera = Guid.NewGuid();
+        private readonly string _data = Path.Combine(Path.GetTempPath(), "gw036-" + Guid.NewGuid());
+        private readonly TcpListener _mainServer = new TcpListener(IPAddress.Loopback, 0);
+        private readonly int _port = FreePort();
+        private Process _gateway;
+
+        public GatewayTests()
+        {
+            _mainServer.Start();
+            Directory.CreateDirectory(Path.Combine(_data, "ConfigStorageBackup"));
+            Directory.CreateDirectory(Path.Combine(_data, "Config"));
+            // This server's own settings: with them the gateway opens its info channel to the server.
+            using (var file = File.Create(Path.Combine(_data, "Config", "ServerSettings.xml")))
+                new System.Xml.Serialization.XmlSerializer(typeof(ServerSettings)).Serialize(file, new ServerSettings());
+            SaveConfig(withNewCamera: false);
+        }
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private void SaveConfig(bool withNewCamera)
+        {
+            var config = new CommonConfig { Id = Guid.NewGuid(), RevId = Guid.NewGuid(), SuperUser = "root", SuperPass = "rootHash" };
+            config.Servers.Add(new SecServer { Id = _serverId, Name = "Local", Ip = "127.0.0.1", Port = ((IPEndPoint)_mainServer.LocalEndpoint).Port });
+            config.ChannelsConfig.AddChannel(null, new SecChannel { Id = _camera, Name = "Gate" });
+            config.ChannelsConfig.AddChannel(null, new SecChannel { Id = _disabledCamera, Name = "Old", IsDisabled = true });
+            if (withNewCamera)
+                config.ChannelsConfig.AddChannel(null, new SecChannel { Id = _newCamera, Name = "Yard" });
+            config.Users.Add(new User { Id = Guid.NewGuid(), Name = "operator", PassHash = "hash1" });
+            File.WriteAllBytes(Path.Combine(_data, "ConfigStorageBackup", "BackupConfig.CmnConf"), Gardalor.Util.SerializationHelper.Serialize(config));
+        }
+
+        private Process StartGateway()
+        {
+            var settings = new ServerCore.GatewaySettings { Port = _port };
+            var exe = typeof(gw036::CameraStreamsStatistics.GatewayService).Assembly.Location;
+            var info = new ProcessStartInfo("mono", "\"" + exe + "\" -settings " + Convert.ToBase64String(Gardalor.Util.SerializationHelper.Serialize(settings)) + " -serverid " + _serverId)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                WorkingDirectory = Path.GetDirectoryName(exe)
+            };
+            info.EnvironmentVariables["GARDALOR_DATA"] = _data;
+            var process = Process.Start(info);
+            process.OutputDataReceived += (s, e) => { };
+            process.ErrorDataReceived += (s, e) => { };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            return process;
+        }
+
+        private bool WaitForPort()
+        {
+            for (var i = 0; i < 150; i++)
+            {
+                try
+                {
+                    using (var client = new TcpClient())
+                    {
+                        client.Connect(IPAddress.Loopback, _port);
+                        return true;
+                    }
+                }
+                catch (SocketException)
+                {
+                    System.Threading.Thread.Sleep(200);
+                }
+            }
+            return false;
+        }
+
+        private HttpStatusCode Send(string method, string pathAndQuery, byte[] body, out string answer)
+        {
+            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + _port + pathAndQuery);
+            request.Method = method;
+            request.Timeout = 10000;
+            if (body != null)
+            {
+                request.ContentLength = body.Length;
+                using (var stream = request.GetRequestStream())
+                    stream.Write(body, 0, body.Length);
+            }
+            HttpWebResponse response;
+            try
+            {
+                response = (HttpWebResponse)request.GetResponse();
+            }
+            catch (WebException e) when (e.Response != null)
+            {
+                response = (HttpWebResponse)e.Response;
+            }
+            using (response)
+            using (var reader = new StreamReader(response.GetResponseStream()))
+            {
+                answer = reader.ReadToEnd();
+                return response.StatusCode;
+            }
+        }
+
+        private JArray Statistics(string body)
+        {
+            string answer;
+            Assert.Equal(HttpStatusCode.OK, Send("POST", "/streamsstatistics?login=operator&password=hash1", Encoding.UTF8.GetBytes(body), out answer));
+            var json = JToken.Parse(answer);
+            return (JArray)(json is JArray ? json : json.First(t => t is JProperty p && p.Value is JArray).First);
+        }
+
+        [Fact]
+        public void GatewayStartsFromItsSettingsAndRefusesASecondInstanceOnThePort()
+        {
+            _gateway = StartGateway();
+            Assert.True(WaitForPort(), "the gateway did not listen on its port");
+            // Its info channel reached the main server on loopback.
+            for (var i = 0; i < 50 && !_mainServer.Pending(); i++)
+                System.Threading.Thread.Sleep(200);
+            Assert.True(_mainServer.Pending());
+
+            using (var second = StartGateway())
+            {
+                Assert.True(second.WaitForExit(60000), "the second gateway kept running");
+                Assert.Equal(1, second.ExitCode);
+            }
+            Assert.False(_gateway.HasExited);
+        }
+
+        [Fact]
+        public void StreamsStatisticsListsTheEnabledCamerasAndTheConfigPushAddsOne()
+        {
+            _gateway = StartGateway();
+            Assert.True(WaitForPort());
+            string answer;
+
+            // Sign-in is needed; a bad body is refused.
+            Assert.Equal(HttpStatusCode.Forbidden, Send("POST", "/streamsstatistics?login=operator&password=wrong", Encoding.UTF8.GetBytes("{}"), out answer));
+            Assert.Equal(HttpStatusCode.BadRequest, Send("POST", "/streamsstatistics?login=operator&password=hash1", Encoding.UTF8.GetBytes("{not json"), out answer));
+
+            // All enabled cameras; the disabled one and ids not configured are left out. No stream has
+            // reached the gateway yet, so the camera waits.
+            var cameras = Statistics("{}");
+            Assert.Equal(new[] { _camera }, cameras.Select(c => (Guid)c["CameraId"]).ToArray());
+            Assert.Equal("Waiting", (string)cameras[0]["Status"]);
+            cameras = Statistics("{\"CamerasIds\":[\"" + _disabledCamera + "\",\"" + Guid.NewGuid() + "\"]}");
+            Assert.Empty(cameras);
+
+            // The server saves a new config and tells the gateway (typed request, no sign-in needed).
+            SaveConfig(withNewCamera: true);
+            var push = Gardalor.Util.SerializationHelper.Serialize(new gw036::Gardalor.ClientServer.GatewayApplyCommonConfigRequest());
+            Assert.Equal(HttpStatusCode.OK, Send("POST", "/GatewayApplyCommonConfigRequest", push, out answer));
+            cameras = Statistics("{}");
+            Assert.Equal(new[] { _camera, _newCamera }.OrderBy(g => g), cameras.Select(c => (Guid)c["CameraId"]).OrderBy(g => g));
+
+            // Unknown request names are not served.
+            Assert.Equal(HttpStatusCode.NotFound, Send("GET", "/nosuchrequest", null, out answer));
+        }
+
+        public void Dispose()
+        {
+            if (_gateway != null)
+            {
+                if (!_gateway.HasExited)
+                    _gateway.Kill();
+                _gateway.WaitForExit(10000);
+                _gateway.Dispose();
+            }
+            _mainServer.Stop();
+            try
+            {
+                Directory.Delete(_data, true);
+            }
+            catch (IOException)
+            {
+            }
+        }
+    }
+}
