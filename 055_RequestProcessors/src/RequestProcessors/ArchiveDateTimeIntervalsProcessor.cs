@@ -40,12 +40,12 @@ namespace RequestProcessors
             // An empty channel list still enqueues one empty list.
             foreach(var guid in c.ChannelIds)
             {
-                var archType = new ArchiveQuery(c.ArchiveType, Gardalor.NewArchive.MediaTypes.Video, guid);
+                var archType = new ArchiveCommon.ArchiveKey(c.ArchiveType, Gardalor.NewArchive.MediaTypes.Video, guid);
                 // Each reader is disposed before the next channel is opened, so at most one is
                 // open at a time.
-                using(var rdr = archReader.OpenReader(archType))
+                using(var rdr = archReader.GetEventReader(archType))
                 {
-                    var intervals = rdr.GetIntervals(c.FromTime, c.ToTime);
+                    var intervals = rdr.GetDateTimeIntervals(c.FromTime, c.ToTime);
                     result.AddRange(intervals);
                 }
             }

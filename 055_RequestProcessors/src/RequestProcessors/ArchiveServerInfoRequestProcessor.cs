@@ -32,7 +32,7 @@ namespace RequestProcessors
 			try
 			{
 				ArchiveServerInfo item;
-				if (AddressEncoder.GetArchiveService().TryGetArchiveServerInfo(true, request.ArchiveChannelType, out item) && item != null)
+				if (AddressEncoder.GetArchiveService().TryGetServerInfo(true, request.ArchiveChannelType, out item) && item != null)
 				{
 					FillServerName(item);
 				}
