@@ -161,13 +161,13 @@ namespace Tests.ArchiveStorage
                     Assert.Equal(FrameEncodingFormats.H264_P, chunks[1].Chunk.EncodingFormat);
 
                     // 026's playback session plays the frames read back from 1 s on, to the end.
-                    var played = new ArchiveFrameReaders.ArchiveJobContext(100);
-                    new ArchiveFrameReaders.ArchiveFramesReceiver(new ArchiveFramesReceiverParams(Guid.NewGuid(), channel, new FrameLink(channel, T0.AddSeconds(1), null),
+                    var played = new global::ArchiveFrameReaders.ArchiveJobContext(100);
+                    new global::ArchiveFrameReaders.ArchiveFramesReceiver(new ArchiveFramesReceiverParams(Guid.NewGuid(), channel, new FrameLink(channel, T0.AddSeconds(1), null),
                             null, Guid.NewGuid(), true, 1.0, false, false, false, false, Gardalor.NewArchive.SearchTypes.Nearest, true), played, 8,
-                        new ArchiveFrameReaders.ArchiveSource(new m7PtxAxH3O98Jrwsbct.ArchiveIndexReader(new Dictionary<Guid, IEnumerable<RawFrameWrapper>> { { channel, chunks.Select(c => c.Chunk) } })),
+                        new global::ArchiveFrameReaders.ArchiveSource(new m7PtxAxH3O98Jrwsbct.ArchiveIndexReader(new Dictionary<Guid, IEnumerable<RawFrameWrapper>> { { channel, chunks.Select(c => c.Chunk) } })),
                         ArchiveChannelType.Schedule).Start();
                     Assert.True(played.WaitFinished(20000));
-                    var messages = new List<ArchiveFrameReaders.ArchiveStatusMessage>();
+                    var messages = new List<global::ArchiveFrameReaders.ArchiveStatusMessage>();
                     while (played.TryDequeueResult(out var message))
                         messages.Add(message);
                     Assert.Equal(chunks.Select(c => c.Chunk.TimeStamp), messages.Where(m => m.Frames != null).SelectMany(m => m.Frames.FrameWithDepends).Select(f => f.TimeStamp));
