@@ -160,11 +160,11 @@ namespace Tests.ArchiveStorage
                     Assert.Equal(FrameEncodingFormats.H264_I, chunks[0].Chunk.EncodingFormat);
                     Assert.Equal(FrameEncodingFormats.H264_P, chunks[1].Chunk.EncodingFormat);
 
-                    // 026's playback session plays the frames read back from 1 s on, to the end.
+                    // 026's playback session plays the channel from 1 s on, to the end, through the engine's playback index.
                     var played = new global::ArchiveFrameReaders.ArchiveJobContext(100);
                     new global::ArchiveFrameReaders.ArchiveFramesReceiver(new ArchiveFramesReceiverParams(Guid.NewGuid(), channel, new FrameLink(channel, T0.AddSeconds(1), null),
                             null, Guid.NewGuid(), true, 1.0, false, false, false, false, Gardalor.NewArchive.SearchTypes.Nearest, true), played, 8,
-                        new global::ArchiveFrameReaders.ArchiveSource(new m7PtxAxH3O98Jrwsbct.ArchiveIndexReader(new Dictionary<Guid, IEnumerable<RawFrameWrapper>> { { channel, chunks.Select(c => c.Chunk) } })),
+                        new global::ArchiveFrameReaders.ArchiveSource(new m7PtxAxH3O98Jrwsbct.ArchiveAccessor(new ArchivePlaybackIndex(reloaded))),
                         ArchiveChannelType.Schedule).Start();
                     Assert.True(played.WaitFinished(20000));
                     var messages = new List<global::ArchiveFrameReaders.ArchiveStatusMessage>();
