@@ -6,6 +6,8 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Net;
 using System.Net.WebSockets;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.Text;
 using System.Threading.Tasks;
 using Gardalor;
@@ -165,6 +167,62 @@ namespace Tests.RequestProcessors
             {
                 sc.ClientUpdateInfo.UpdateDirectory = old;
                 Directory.Delete(dir, true);
+            }
+        }
+
+        private class ConfigReader : ICommonConfigReader
+        {
+            public CommonConfig GetCommonConfig() => new CommonConfig("");
+        }
+
+        /// <summary>The running server core as the request layer reads it: each call answered from the table.</summary>
+        private class Core : RealProxy
+        {
+            private readonly Dictionary<string, object> answers;
+
+            public Core(Dictionary<string, object> answers) : base(typeof(sc.IServerCore))
+            {
+                this.answers = answers;
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                return new ReturnMessage(answers[call.MethodName], null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        [Fact]
+        public void ServerAvailabilityComesFromTheCoreAndItsArchive()
+        {
+            var oldFolder = ArchiveCommon.ArchivePaths.DataFolder;
+            ArchiveCommon.ArchivePaths.DataFolder = Path.Combine(Path.GetTempPath(), "h055-archive-" + Guid.NewGuid().ToString("N"));
+            var archive = new ArchiveStorage.ArchiveManager(new Gardalor.Archiving.ArchiveConfig(), false, new ArchiveCommon.ArchiveSettings(),
+                new ArchiveCommon.FrameDecodingService(), new ConfigReader());
+            var answers = new Dictionary<string, object> { { "GetServerId", Guid.NewGuid() }, { "GetServerState", ServerStates.Active },
+                { "CheckIfApplyingConfig", true }, { "GetArchiveService", archive } };
+            try
+            {
+                sc.AddressEncoder.SetCore((sc.IServerCore)new Core(answers).GetTransparentProxy());
+                archive.SetErrorInAllDrivesCorrupted(true);
+                var info = (sc.ServerIsAvailableInfo)Assert.Single(Run(new rp.ServerIsAvailableRequestProcessor(), new sc.ServerIsAvailableRequest()));
+                Assert.Equal(answers["GetServerId"], info.ServerId);
+                Assert.True(info.IsActive);
+                Assert.True(info.IsApplyingSingleServerConfig);
+                Assert.True(info.IsErrorInFramesSaving);
+
+                answers["GetServerState"] = ServerStates.Starting;
+                archive.SetErrorInAllDrivesCorrupted(false);
+                info = (sc.ServerIsAvailableInfo)Run(new rp.ServerIsAvailableRequestProcessor(), new sc.ServerIsAvailableRequest())[0];
+                Assert.False(info.IsActive);
+                Assert.False(info.IsErrorInFramesSaving);
+            }
+            finally
+            {
+                sc.AddressEncoder.SetCore(null);
+                if (Directory.Exists(ArchiveCommon.ArchivePaths.DataFolder))
+                    Directory.Delete(ArchiveCommon.ArchivePaths.DataFolder, true);
+                ArchiveCommon.ArchivePaths.DataFolder = oldFolder;
             }
         }
     }
