@@ -9,9 +9,9 @@ namespace Gardalor.RealTimeFrameProviding
     {
         // <gen>
         public bool ArchiveRec { get; set; }
-        public Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.ClientServer.RemoteClientControl.Processors.StreamState> GetStreamStateCopy() => new Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.ClientServer.RemoteClientControl.Processors.StreamState>(StreamStates);
+        public Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.RealTimeFrameProviding.StreamState> GetStreamStateCopy() => new Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.RealTimeFrameProviding.StreamState>(StreamStates);
 
-        public Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.ClientServer.RemoteClientControl.Processors.StreamState> StreamStates { get; } = new Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.ClientServer.RemoteClientControl.Processors.StreamState>();
+        public Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.RealTimeFrameProviding.StreamState> StreamStates { get; } = new Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.RealTimeFrameProviding.StreamState>();
         public bool IsAnalogCameraConnected { get; set; }
         // </gen>
     }

@@ -78,6 +78,7 @@ namespace ConfigStorage.RequestProcessors.ServerSideCommandsProcessors
 namespace  AnalystConfiguration
 {
     using ConfigStorage.RequestProcessors.ServerSideCommandsProcessors;
+    using ChannelState = ConfigStorage.RequestProcessors.ServerSideCommandsProcessors.ChannelState;
     using Gardalor.ClientServer;
     using Gardalor.ClientServer.RemoteClientControl;
     using Gardalor.ClientServer.RemoteClientControl.Processors;
