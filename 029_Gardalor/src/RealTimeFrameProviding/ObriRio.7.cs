@@ -130,7 +130,9 @@ namespace Gardalor.RealTimeFrameProviding
     NotSave = None,
     SaveInExternalDbImmediately = 16777216,
     SaveInExternalDbOnlyAfterFrameReceived = 33554432,
-    SaveOnlyInLocalDb = 67108864
+    SaveOnlyInLocalDb = 67108864,
+    // Save mode the people counter's zone alerts declare: not saved, and the user cannot change it.
+    DisabledAndCanNotBeChanged = 134217728
   }
 
   public delegate void ExecuteCommandDelegate(RawChannelCommand channelCommand);
