@@ -41,6 +41,9 @@ namespace Tests.SmokeFireDetectorLogic
 
             var dump = Path.Combine(Path.GetTempPath(), "firedebug-" + Guid.NewGuid().ToString("N"));
             File.WriteAllText("FIREDEBUG", dump + Environment.NewLine);
+            // the flag is read once a process; another analyst may have read it first in this test run
+            var cache = typeof(DebugModeProvider).GetField("_debugSettings", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            cache.SetValue(null, null);
             try
             {
                 var debug = DebugModeProvider.ReadDebugSettings();
@@ -51,6 +54,7 @@ namespace Tests.SmokeFireDetectorLogic
             finally
             {
                 File.Delete("FIREDEBUG");
+                cache.SetValue(null, null);
             }
         }
     }
