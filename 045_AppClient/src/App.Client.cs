@@ -90,7 +90,7 @@ namespace App.Client
             modules. XgS5MVwNXHo<oAkm3FPZJFOXFVf5ytbQ.GEcvYUP5HFkgpLsCOEZC>();
             modules. XgS5MVwNXHo<Gardalor.ConfigStorageModule>();
             modules. XgS5MVwNXHo<KrqlRL2rW5LyjLQNuwK>();
-            // Held out until its class compiles (README): modules. XgS5MVwNXHo<Gardalor.Config.CommonConfigModule<CommonConfigController>>();
+            modules. XgS5MVwNXHo<Gardalor.Config.CommonConfigModule<CommonConfigController>>();
             modules. XgS5MVwNXHo<Vhs8PW2LAaqjUB1hE4E>();
             modules. XgS5MVwNXHo<BFHKdT2Cfv4fKJmYRpl>();
             modules. XgS5MVwNXHo<i84qjD2y0q1A1ArdYbf>();
@@ -118,7 +118,7 @@ namespace App.Client
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<irJeC1svt060FjfQqZ7, eEx0XdtZsrklec1pK4T>();
             services. x065Mp1dD55<ManagedServiceBase, ServerStateManager>();
             services. x065Mp1dD55<Gardalor.Config.IServerReserving, ChannelReservationManager>();
-            // Held out until its class compiles (README): services. x065Mp1dD55<Gardalor.Config.ICommonConfigController, CommonConfigController>();
+            services. x065Mp1dD55<Gardalor.Config.ICommonConfigController, CommonConfigController>();
             services. x065Mp1dD55<IWatchdogDevice, WatchdogService>();
             services. x065Mp1dD55<ExternalServices, ServerFacade>();
             services. x065Mp1dD55<ServerEventBase, CoreEventRelay>();

@@ -98,7 +98,7 @@ namespace App.Client
                     {
                         // The licence check runs only when a configuration already exists; the
                         // first configuration is applied unchecked.
-                        var errors = LicenseCheckHelper.GetLicErrorsForServer(m_externalServices.GetServerTypeCode(), config, serverId);
+                        var errors = LicenseCheckHelper.GetLicErrorsForServer(m_externalServices.GetLicense(), config, serverId);
                         if (errors.Any())
                         {
                             var errorsMessage = String.Join(";\r\n", errors);
@@ -213,18 +213,18 @@ namespace App.Client
                 return false;
             }
 
-            var serverId = m_externalServices.GetCurrentServerId();
-            var startupParameters = m_externalServices.GetRunningParameters();
+            var serverId = m_externalServices.GetServerId();
+            var startupParameters = m_externalServices.GetServerInfo();
             // Compared with the ports the running process was started with, not the old
             // configuration, so an earlier change that was not yet applied still forces a restart.
-            var currentWorkingPort = startupParameters.GetRtspServerPort();
-            var currentWorkingSslPort = startupParameters.GetRtspsServerPort();
+            var currentWorkingPort = startupParameters.GetPort();
+            var currentWorkingSslPort = startupParameters.GetSslPort();
 
             var serverNew = configNew.GetServer(serverId);
 
             // Change of the replication schedule. The server is restarted.
-            if (configOld.IsReplicationServer(serverId)
-                && configNew.IsReplicationServer(serverId)
+            if (configOld.GetServer(serverId).IsReplicationServer
+                && configNew.GetServer(serverId).IsReplicationServer
                 && !EqualityHelper.AreObjectsTheSame(configOld.GetServer(serverId).ReplicationSheduler, configNew.GetServer(serverId).ReplicationSheduler))
             {
                 return true;

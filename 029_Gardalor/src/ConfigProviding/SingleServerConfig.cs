@@ -16,6 +16,7 @@ namespace Gardalor.ConfigProviding
 		public SingleServerConfig(object commonConfig)
 		{
 			CommonConfig = commonConfig;
+			Config = commonConfig as CommonConfig;
 		}
 
 		public object CommonConfig { get; set; }

@@ -17,6 +17,16 @@ namespace Gardalor.Util
             return true;
         }
 
+        /// <summary>
+        /// True when both are null, or both serialize to the same bytes.
+        /// </summary>
+        public static bool AreObjectsTheSame(object a, object b)
+        {
+            if (a == null || b == null)
+                return a == b;
+            return AreBytesEquals(SerializationHelper.Serialize(a), SerializationHelper.Serialize(b));
+        }
+
         public static bool AreBytesEquals(byte[] a, byte[] b)
         {
             if (a == null || b == null)

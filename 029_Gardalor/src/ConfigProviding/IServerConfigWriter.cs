@@ -1,0 +1,8 @@
+namespace Gardalor.ConfigProviding
+{
+    /// <summary>Stores the config this server holds.</summary>
+    public interface IServerConfigWriter
+    {
+        void WriteConfig(SingleServerConfig config);
+    }
+}
