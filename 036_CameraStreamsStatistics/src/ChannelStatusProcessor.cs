@@ -92,7 +92,7 @@ namespace CameraStreamsStatistics
 							break;
 						}
 					}
-					statuses.Add(new ChannelStatus(channelId, channel.State.ArchiveRec, isStreaming, true));
+					statuses.Add(new ChannelStatus(channelId, channel.State.ArchiveRec, !isStreaming, true));
 				}
 			}
 			return statuses;

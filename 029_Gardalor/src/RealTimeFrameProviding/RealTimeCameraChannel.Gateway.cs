@@ -24,6 +24,9 @@ namespace Gardalor.RealTimeFrameProviding
 
 		public string Name { get; set; }
 
+		/// <summary>What the channel's streams and recording are doing, as its camera service reports them.</summary>
+		public ChannelState State { get; } = new ChannelState();
+
 		/// <summary>Carries the channel's commands (PTZ, manual recording) to its device; set by its owner.</summary>
 		public object CommandProcessor { get; set; }
 
@@ -35,6 +38,37 @@ namespace Gardalor.RealTimeFrameProviding
 				_disabledStreamTypes.Add(streamType);
 				_frameQueues.Remove(streamType);
 			}
+		}
+	}
+
+	/// <summary>A stream's state: stopped, starting or stopping, or delivering frames.</summary>
+	public enum StreamState
+	{
+		Stopped,
+		Transition,
+		Running
+	}
+
+	/// <summary>
+	/// The state of a channel's streams (by stream type; a stream nothing reported on is stopped) and
+	/// whether its archive is recording, as the channel's camera service sets them.
+	/// </summary>
+	public class ChannelState
+	{
+		private readonly Dictionary<ChannelStreamTypes, StreamState> _streams = new Dictionary<ChannelStreamTypes, StreamState>();
+
+		public bool ArchiveRec { get; set; }
+
+		public StreamState GetStreamState(ChannelStreamTypes streamType)
+		{
+			lock (_streams)
+				return _streams.TryGetValue(streamType, out var state) ? state : StreamState.Stopped;
+		}
+
+		public void SetStreamState(ChannelStreamTypes streamType, StreamState state)
+		{
+			lock (_streams)
+				_streams[streamType] = state;
 		}
 	}
 }

@@ -6,3 +6,5 @@ global using Gardalor.ClientServer.Dto;
 // A frame's undecoded data (RawFrameWrapper.UndecodedRefData) is the 029 pixel buffer; the gateway
 // calls it an event stream chunk.
 global using EventStreamChunk = Gardalor.Common.IPixelBuffer;
+// The processor serving a request is what the gateway's request log names as its host.
+global using RequestHost = ServerCore.RequestProcessorBase;
