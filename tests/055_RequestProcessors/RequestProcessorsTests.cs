@@ -48,7 +48,7 @@ namespace Tests.RequestProcessors
                 new MemoryStream(Encoding.UTF8.GetBytes(post ?? string.Empty)),
                 new IPEndPoint(IPAddress.Loopback, 8080), new IPEndPoint(IPAddress.Loopback, 50000));
             var response = new sc.ResponseWrapper(body);
-            processor.Attach(request, response, new AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), null, null);
+            processor.Attach(request, response, new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), null, null);
             processor.Run();
             Assert.Equal(200, response.StatusCode);
             return Encoding.UTF8.GetString(body.ToArray());
@@ -195,10 +195,10 @@ namespace Tests.RequestProcessors
         [Fact]
         public void ServerAvailabilityComesFromTheCoreAndItsArchive()
         {
-            var oldFolder = ArchiveCommon.ArchivePaths.DataFolder;
-            ArchiveCommon.ArchivePaths.DataFolder = Path.Combine(Path.GetTempPath(), "h055-archive-" + Guid.NewGuid().ToString("N"));
-            var archive = new ArchiveStorage.ArchiveManager(new Gardalor.Archiving.ArchiveConfig(), false, new ArchiveCommon.ArchiveSettings(),
-                new ArchiveCommon.FrameDecodingService(), new ConfigReader());
+            var oldFolder = global::ArchiveCommon.ArchivePaths.DataFolder;
+            global::ArchiveCommon.ArchivePaths.DataFolder = Path.Combine(Path.GetTempPath(), "h055-archive-" + Guid.NewGuid().ToString("N"));
+            var archive = new global::ArchiveStorage.ArchiveManager(new global::Gardalor.Archiving.ArchiveConfig(), false, new global::ArchiveCommon.ArchiveSettings(),
+                new global::ArchiveCommon.FrameDecodingService(), new ConfigReader());
             var answers = new Dictionary<string, object> { { "GetServerId", Guid.NewGuid() }, { "GetServerState", ServerStates.Active },
                 { "CheckIfApplyingConfig", true }, { "GetArchiveService", archive } };
             try
@@ -220,9 +220,9 @@ namespace Tests.RequestProcessors
             finally
             {
                 sc.AddressEncoder.SetCore(null);
-                if (Directory.Exists(ArchiveCommon.ArchivePaths.DataFolder))
-                    Directory.Delete(ArchiveCommon.ArchivePaths.DataFolder, true);
-                ArchiveCommon.ArchivePaths.DataFolder = oldFolder;
+                if (Directory.Exists(global::ArchiveCommon.ArchivePaths.DataFolder))
+                    Directory.Delete(global::ArchiveCommon.ArchivePaths.DataFolder, true);
+                global::ArchiveCommon.ArchivePaths.DataFolder = oldFolder;
             }
         }
     }
