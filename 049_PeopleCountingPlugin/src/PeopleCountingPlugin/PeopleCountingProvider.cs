@@ -71,14 +71,14 @@ namespace PeopleCountingPlugin
             var reportType = settings.ScheduledReportType;
             switch (reportType)
             {
-                // None produces the HTML table report.
-                case ScheduledReportType.None:
+                // Table produces the HTML table report.
+                case ScheduledReportType.Table:
                     return new HtmlTableReportResult(this.peopleCountingReportTableProvider.BuildReportBodies(settings, this.reports, timeZone), subtitle);
 
                 case ScheduledReportType.Csv:
                     return new CsvReportResult(this.peopleCountingReportCsvProvider.BuildCsvReports(settings, this.reports, timeZone), subtitle);
 
-                case ScheduledReportType.Image:
+                case ScheduledReportType.Chart:
                     return new ChartReportResult(this.peopleCountingReportChartProvider.BuildChartReports(settings, this.reports, timeZone), subtitle);
 
                 default:
@@ -92,16 +92,16 @@ namespace PeopleCountingPlugin
     {
         public IEnumerable<ScheduledReportType> AvailableReportTypes => new[]
         {
-            ScheduledReportType.None,
+            ScheduledReportType.Table,
             ScheduledReportType.Csv,
-            ScheduledReportType.Image
+            ScheduledReportType.Chart
         };
     }
 
     internal class ChartReportBuilder
     {
         // ReSharper disable once UnusedMember.Local
-        public ScheduledReportType GetReportType() => ScheduledReportType.Image;
+        public ScheduledReportType GetReportType() => ScheduledReportType.Chart;
 
         public List<ReportFormatting.ChartDataPoint> BuildChartReports(IScheduledReportSettings settings, List<LocationReportData> reports, ReportTimeZone timeZone)
         {

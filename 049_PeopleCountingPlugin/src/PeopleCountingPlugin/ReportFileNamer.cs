@@ -1,4 +1,5 @@
 using System;
+using G4EFVDJVMq4VsLsUOiIq;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;

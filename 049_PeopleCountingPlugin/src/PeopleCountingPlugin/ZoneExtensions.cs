@@ -1,4 +1,5 @@
 using System;
+using DeserializerBase = Gardalor.Common.BinderDeserializerAttribute;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Runtime.Serialization;

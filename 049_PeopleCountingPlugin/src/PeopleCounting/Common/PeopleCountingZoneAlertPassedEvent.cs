@@ -1,4 +1,5 @@
 using System;
+using Jt75gKJMjlaDmZf2Rrr2 = Gardalor.Common.TextCollection;
 using System.Runtime.InteropServices;
 using Gardalor.RealTimeFrameProviding;
 using G4EFVDJVMq4VsLsUOiIq;
@@ -6,7 +7,7 @@ using G4EFVDJVMq4VsLsUOiIq;
 namespace PeopleCounting.Common
 {
     [PIvZFiJVCxbvBblq5HLd]
-    [EventSaveable(EventSaveMode.DisabledAndCanNotBeChanged, "PcZoneExcessPassed", EventGenerationFrequency.Rarely)]
+    [EventSaveable(EventSaveMode.DisabledAndCanNotBeChanged, "PcZoneExcessPassed", EventGenerationFrequency.Rare)]
     [EventLocalizedName("Plugins.PeopleCounting.ZoneAlertPassedEventName")]
     [EventSource("3FD6A594-8795-44F9-B1E1-8D53112E518C")]
     [EventTreePath("EventTree.Analysers")]

@@ -1,4 +1,5 @@
 using System;
+using Gardalor.Common;
 
 namespace PeopleCounting.Common
 {

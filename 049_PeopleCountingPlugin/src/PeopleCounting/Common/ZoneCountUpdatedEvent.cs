@@ -1,4 +1,5 @@
 using System;
+using Gardalor.Common;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Gardalor.Analysis.TrackerNS;
