@@ -154,7 +154,7 @@ namespace Tests.CameraStreamsStatistics
         }
 
         [Fact]
-        public void StreamsStatisticsListsTheEnabledCamerasAndTheConfigPushAddsOne()
+        public void StreamsStatisticsListsTheEnabledCamerasOfTheConfig()
         {
             _gateway = StartGateway();
             Assert.True(WaitForPort());
@@ -172,15 +172,52 @@ namespace Tests.CameraStreamsStatistics
             cameras = Statistics("{\"CamerasIds\":[\"" + _disabledCamera + "\",\"" + Guid.NewGuid() + "\"]}");
             Assert.Empty(cameras);
 
+            // Unknown request names are not served.
+            Assert.Equal(HttpStatusCode.NotFound, Send("GET", "/nosuchrequest", null, out answer));
+        }
+
+        [Fact]
+        public void ChannelStatusTellsConfiguredChannelsFromUnknownOnes()
+        {
+            _gateway = StartGateway();
+            Assert.True(WaitForPort());
+            string answer;
+            var unknown = Guid.NewGuid();
+            var body = Encoding.UTF8.GetBytes("[\"" + _camera + "\",\"" + unknown + "\"]");
+            Assert.Equal(HttpStatusCode.OK, Send("POST", "/channelstatus?login=operator&password=hash1", body, out answer));
+            var response = JObject.Parse(answer);
+            Assert.Equal(0, (int)response["ErrorCode"]);
+            var statuses = ((JArray)response["Statuses"]).ToDictionary(t => (Guid)t["ChannelId"]);
+            // The gateway opened the configured channel for the user; no stream runs on it yet.
+            Assert.True((bool)statuses[_camera]["IsExist"]);
+            Assert.True((bool)statuses[_camera]["IsConError"]);
+            Assert.False((bool)statuses[_camera]["IsRecording"]);
+            Assert.False((bool)statuses[unknown]["IsExist"]);
+
+            // No channel list (GET, or a body that is not one): the empty answer.
+            Assert.Equal(HttpStatusCode.OK, Send("GET", "/channelstatus?login=operator&password=hash1", null, out answer));
+            Assert.Equal(1, (int)JObject.Parse(answer)["ErrorCode"]);
+            Send("POST", "/channelstatus?login=operator&password=hash1", Encoding.UTF8.GetBytes("[1,"), out answer);
+            Assert.Empty((JArray)JObject.Parse(answer)["Statuses"]);
+        }
+
+        [Fact]
+        public void ConfigPushReloadsTheConfigAndThePolicyFileIsServed()
+        {
+            _gateway = StartGateway();
+            Assert.True(WaitForPort());
+            string answer;
+
             // The server saves a new config and tells the gateway (typed request, no sign-in needed).
             SaveConfig(withNewCamera: true);
             var push = Gardalor.Util.SerializationHelper.Serialize(new gw036::Gardalor.ClientServer.GatewayApplyCommonConfigRequest());
             Assert.Equal(HttpStatusCode.OK, Send("POST", "/GatewayApplyCommonConfigRequest", push, out answer));
-            cameras = Statistics("{}");
+            var cameras = Statistics("{}");
             Assert.Equal(new[] { _camera, _newCamera }.OrderBy(g => g), cameras.Select(c => (Guid)c["CameraId"]).OrderBy(g => g));
 
-            // Unknown request names are not served.
-            Assert.Equal(HttpStatusCode.NotFound, Send("GET", "/nosuchrequest", null, out answer));
+            // Flash and Silverlight clients fetch the policy before signing in.
+            Assert.Equal(HttpStatusCode.OK, Send("GET", "/crossdomain.xml", null, out answer));
+            Assert.Contains("<allow-access-from domain=\"*\"", answer);
         }
 
         public void Dispose()
