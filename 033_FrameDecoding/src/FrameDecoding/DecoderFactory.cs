@@ -150,10 +150,10 @@ namespace FrameDecoding
                 case Gardalor.FrameEncodingFormats.PCM:
                     decoder = new Gardalor.Sound.PCMDecoder ();
                     break;
-                case Gardalor.FrameEncodingFormats.IMAud:
+                case Gardalor.FrameEncodingFormats.IMA:
                     decoder = new Gardalor.Sound.IMADecoder (new Gardalor.Sound.IMAFormat (frame.Channels, ((Gardalor.Sound.IMAFrame) frame).BitOrder));
                     break;
-                case Gardalor.FrameEncodingFormats.MPEGAUD:
+                case Gardalor.FrameEncodingFormats.MPEGAudio:
                     decoder = new Gardalor.Sound.MPEGAudioDecoder ();
                     break;
                 case Gardalor.FrameEncodingFormats.MSADPCM:
@@ -231,7 +231,7 @@ namespace FrameDecoding
                         result = CreateSoundDecoder (frame);
                     }
                     break;
-                case Gardalor.FrameEncodingFormats.IMAud:
+                case Gardalor.FrameEncodingFormats.IMA:
                     if (!Gardalor.Sound.IMAFormat.IsEqualParameters (
                         ((Gardalor.Sound.IMADecoder) decoder).Format,
                         new Gardalor.Sound.IMAFormat (frame.Channels, ((Gardalor.Sound.IMAFrame) frame).BitOrder))) {

@@ -77,12 +77,12 @@ namespace FrameDecoding
             // here.
             if (!m_videoRenderParams.UsingHardwareAcceleration())
             {
-                return new DxvaRequirementsStub(subscribedId);
+                return new EmptyWatcher(subscribedId);
             }
 
             if (!needToUseGpu || !m_dxvaControllerParamsProvider.IsEnabled())
             {
-                return new DxvaRequirementsStub(subscribedId);
+                return new EmptyWatcher(subscribedId);
             }
 
             lock (m_syncRoot)
@@ -111,7 +111,7 @@ namespace FrameDecoding
                 return false;
             }
 
-            if (decoderBucket.Format != Gardalor.Config.VideoStreamFormats.Dxva)
+            if (decoderBucket.Format != Contracts.VideoSurfaceFormats.Dxva)
             {
                 return false;
             }

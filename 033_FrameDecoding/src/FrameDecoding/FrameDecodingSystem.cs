@@ -31,7 +31,7 @@ namespace FrameDecoding
         private FramesSequenceDecodingDirection sequenceDirection;//Направление последовательности.
         private readonly DecoderPool decoderPool;
 		public abstract void Write(FrameRef frameRef);
-        public event ChannelStreamChangedHandler ChannelStreamChanged;
+        public event SubscriberStreamChangedHandler ChannelStreamChanged;
         private readonly List<SubscriberEntry> subscribers = new List<SubscriberEntry>(1);
         private readonly object subscribersLock = new object();
         private volatile bool reinitRequested;//Флаг переинициализации декодера из-за изменений списка подписчиков.

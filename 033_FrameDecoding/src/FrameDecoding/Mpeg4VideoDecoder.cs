@@ -53,7 +53,7 @@ auxHandle = IntPtr.Zero;
        
        public Mpeg4VideoDecoder()
        { 
-outputPixelFormat = McPixelFormats.YUV420P;
+pixelFormat = McPixelFormats.YUV420P;
 }
        
        ~Mpeg4VideoDecoder()
@@ -178,7 +178,7 @@ fixed( short* info = blockInfo)
          uint resultLength;
              
  
- result = Mpeg4Native.DecodeMpeg4Frame(source, (uint)packet.Length( ), &decoder, &header, &state, &frameState, &aux, &resultData, &resultLength, 2, info, output, previous, flag);
+ result = Mpeg4Native.DecodeMpeg4Frame(source, (uint)packet.Length, &decoder, &header, &state, &frameState, &aux, &resultData, &resultLength, 2, info, output, previous, flag);
  
  }
 }
@@ -192,7 +192,7 @@ if(result == 0)
  lastFrame = outputBuffer;
 }
 
-FrameConverter.Convert(lastFrame, frameWidth, frameHeight, ref request);
+FrameConverter.ConvertYCbCr420ToBgr(lastFrame, frameWidth, frameHeight, ref request);
 
 request.RequiredTypes = parameters.RequiredTypes | VideoRequiredTypes.VST_VIDEO_DATA;
 

@@ -31,7 +31,7 @@ namespace FrameDecoding
         {
             get
             {
-                return FrameEncodingFormats.MPEG;
+                return FrameEncodingFormats.MPEGAudio;
             }
         }
 

@@ -34,56 +34,56 @@ namespace FrameDecoding
                 {
                     case RawPCMFrame _:
                         RawPCMFrame frame1 = (RawPCMFrame)wrapper.Frame;
-                        result = (FrameDecoderCore)new PCMFrame(((RawFrame)frame1).UndecodedRefData, frame1.SamplesPerSecond, frame1.BitsPerSample, frame1.Channels, frame1.BitOrder);
+                        result = (FrameDecoderCore)new PCMFrame(((RawFrame)frame1).UndecodedRefData.ToUndecodedData(), frame1.SamplesPerSecond, frame1.BitsPerSample, frame1.Channels, frame1.BitOrder);
                         break;
                     case RawIMAFrame _:
                         RawIMAFrame frame2 = (RawIMAFrame)wrapper.Frame;
-                        result = (FrameDecoderCore)new IMAFrame(((RawFrame)frame2).UndecodedRefData, frame2.SamplesPerSecond, frame2.BitsPerSample, frame2.Channels, frame2.BitOrder);
+                        result = (FrameDecoderCore)new IMAFrame(((RawFrame)frame2).UndecodedRefData.ToUndecodedData(), frame2.SamplesPerSecond, frame2.BitsPerSample, frame2.Channels, frame2.BitOrder);
                         break;
                     case RawMPEGAudioFrame _:
-                        result = (FrameDecoderCore)new MpegAudioSoundFrame(((RawFrame)(RawMPEGAudioFrame)wrapper.Frame).UndecodedRefData);
+                        result = (FrameDecoderCore)new MpegAudioSoundFrame(((RawFrame)(RawMPEGAudioFrame)wrapper.Frame).UndecodedRefData.ToUndecodedData());
                         break;
                     case RawMSADPCMFrame _:
                         RawMSADPCMFrame frame3 = (RawMSADPCMFrame)wrapper.Frame;
-                        result = (FrameDecoderCore)new MSADPCMFrame(((RawFrame)frame3).UndecodedRefData, frame3.SamplesPerSecond, frame3.Channels, frame3.BitsPerSample);
+                        result = (FrameDecoderCore)new MSADPCMFrame(((RawFrame)frame3).UndecodedRefData.ToUndecodedData(), frame3.SamplesPerSecond, frame3.Channels, frame3.BitsPerSample);
                         break;
                     // Each Ex case must stay above its base case, because a switch on type takes
                     // the first match. Moving a case below it would make a derived frame match the
                     // base case.
                     case RawG711AFrameEx _:
                         RawG711AFrameEx frame4 = (RawG711AFrameEx)wrapper.Frame;
-                        result = (FrameDecoderCore)new G711AFrame(((RawFrame)frame4).UndecodedRefData, frame4.SamplesPerSecond);
+                        result = (FrameDecoderCore)new G711AFrame(((RawFrame)frame4).UndecodedRefData.ToUndecodedData(), frame4.SamplesPerSecond);
                         break;
                     case RawG711AFrame _:
                         RawG711AFrame frame5 = (RawG711AFrame)wrapper.Frame;
-                        result = (FrameDecoderCore)new G711AFrame(((RawFrame)frame5).UndecodedRefData, frame5.SamplesPerSecond);
+                        result = (FrameDecoderCore)new G711AFrame(((RawFrame)frame5).UndecodedRefData.ToUndecodedData(), frame5.SamplesPerSecond);
                         break;
                     case RawG711UFrameEx _:
                         RawG711UFrameEx frame6 = (RawG711UFrameEx)wrapper.Frame;
-                        result = (FrameDecoderCore)new G711UFrame(((RawFrame)frame6).UndecodedRefData, frame6.SamplesPerSecond);
+                        result = (FrameDecoderCore)new G711UFrame(((RawFrame)frame6).UndecodedRefData.ToUndecodedData(), frame6.SamplesPerSecond);
                         break;
                     case RawG711UFrame _:
                         RawG711UFrame frame7 = (RawG711UFrame)wrapper.Frame;
-                        result = (FrameDecoderCore)new G711UFrame(((RawFrame)frame7).UndecodedRefData, frame7.SamplesPerSecond);
+                        result = (FrameDecoderCore)new G711UFrame(((RawFrame)frame7).UndecodedRefData.ToUndecodedData(), frame7.SamplesPerSecond);
                         break;
                     case RawG7221Frame _:
                         RawG7221Frame frame8 = (RawG7221Frame)wrapper.Frame;
-                        result = (FrameDecoderCore)new G7221Frame(((RawFrame)frame8).UndecodedRefData, frame8.SamplesPerSecond, frame8.Bitrate);
+                        result = (FrameDecoderCore)new G7221Frame(((RawFrame)frame8).UndecodedRefData.ToUndecodedData(), frame8.SamplesPerSecond, frame8.Bitrate);
                         break;
                     case RawG726Frame _:
                         RawG726Frame frame9 = (RawG726Frame)wrapper.Frame;
-                        result = (FrameDecoderCore)new G726Frame(((RawFrame)frame9).UndecodedRefData, frame9.Bitrate, frame9.BitOrder, frame9.SamplesPerSecond);
+                        result = (FrameDecoderCore)new G726Frame(((RawFrame)frame9).UndecodedRefData.ToUndecodedData(), frame9.Bitrate, frame9.BitOrder, frame9.SamplesPerSecond);
                         break;
                     case RawG729AFrame _:
-                        result = (FrameDecoderCore)new G729AFrame(((RawFrame)(RawG729AFrame)wrapper.Frame).UndecodedRefData);
+                        result = (FrameDecoderCore)new G729AFrame(((RawFrame)(RawG729AFrame)wrapper.Frame).UndecodedRefData.ToUndecodedData());
                         break;
                     case RawGSMAMRFrame _:
                         RawGSMAMRFrame frame10 = (RawGSMAMRFrame)wrapper.Frame;
-                        result = (FrameDecoderCore)new GSMAMRFrame(((RawFrame)frame10).UndecodedRefData, frame10.Bitrate);
+                        result = (FrameDecoderCore)new GSMAMRFrame(((RawFrame)frame10).UndecodedRefData.ToUndecodedData(), frame10.Bitrate);
                         break;
                     case RawAACFrame _:
                         RawAACFrame frame11 = (RawAACFrame)wrapper.Frame;
-                        result = (FrameDecoderCore)new AACFrame(((RawFrame)frame11).UndecodedRefData, frame11.Profile, frame11.SamplesPerSecond, frame11.BitsPerSample, frame11.Channels, frame11.Bitrate);
+                        result = (FrameDecoderCore)new AACFrame(((RawFrame)frame11).UndecodedRefData.ToUndecodedData(), frame11.Profile, frame11.SamplesPerSecond, frame11.BitsPerSample, frame11.Channels, frame11.Bitrate);
                         break;
                     case RawRTPAACFrame _:
                         result = SoundFrameFactory.CreateRtpAacFrame(wrapper.Frame as RawRTPAACFrame);
@@ -141,7 +141,7 @@ namespace FrameDecoding
                     return (SoundFrame)null;
                 totalLength += frames[index].GetSource().GetCount();
             }
-            UndecodedData merged = ArrayConverter.FromArray(new byte[totalLength]);
+            UndecodedData merged = Gardalor.Util.ArrayConverter.ToUndecodedData(new byte[totalLength]);
             for (int index = 0; index < frames.Count; ++index)
                 Buffer.BlockCopy((Array)frames[index].GetSource().GetArray(), frames[index].GetSource().GetOffset(), (Array)merged.GetArray(), merged.GetOffset() + frameLength * index, frameLength);
             // A codec type not listed here gives null.
@@ -185,7 +185,7 @@ namespace FrameDecoding
             for (int index = 0; index < count; ++index)
             {
                 SoundFrame soundFrame = (SoundFrame)null;
-                UndecodedData portion = ArrayConverter.FromArray(new byte[frame.PortionLength]);
+                UndecodedData portion = Gardalor.Util.ArrayConverter.ToUndecodedData(new byte[frame.PortionLength]);
                 Buffer.BlockCopy((Array)frame.GetSource().GetArray(), frame.GetSource().GetOffset() + index * frame.PortionLength, (Array)portion.GetArray(), portion.GetOffset(), portion.GetCount());
                 if (frame is PCMFrame)
                     soundFrame = (SoundFrame)new PCMFrame(portion, frame.SamplesPerSecond, frame.BitsPerSample, frame.Channels, (frame as PCMFrame).BitOrder);

@@ -38,7 +38,7 @@ namespace Gardalor.Sound
 		public AACFrame(UndecodedData undecodedData) : base(undecodedData)
 		{
 			// регистрируем маршрут декодирования и функцию декодирования кадра
-			RegisterDecoder(fullDecDef, new SetDecodeRoutineCallback(FullDecodeRoutine));
+			RegisterDecoder(fullDecDef, new DecodeHandler(FullDecodeRoutine));
 		}
 
 
@@ -46,7 +46,7 @@ namespace Gardalor.Sound
 		{
 			_profile = profile;
 			// регистрируем маршрут декодирования и функцию декодирования кадра
-			RegisterDecoder(fullDecDef, new SetDecodeRoutineCallback(FullDecodeRoutine));
+			RegisterDecoder(fullDecDef, new DecodeHandler(FullDecodeRoutine));
 		}
 
 		public AACProfile Profile { get { return _profile; } }
@@ -54,7 +54,7 @@ namespace Gardalor.Sound
 		/// <summary>
 		/// устанавливает тип формата кодирования кадра
 		/// </summary>
-		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.AAC_SOUND_FRAME;
+		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.AAC;
 
 
 		/// <summary>

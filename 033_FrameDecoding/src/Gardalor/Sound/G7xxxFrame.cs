@@ -21,7 +21,7 @@ namespace Gardalor.Sound
 		{
 		}
 
-		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.G711A_SOUND_FRAME;
+		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.G711A;
 	}
 
 	class G711UFrame : GStandartFrame
@@ -34,7 +34,7 @@ namespace Gardalor.Sound
 		{
 		}
 
-		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.G711U_SOUND_FRAME;
+		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.G711U;
 	}
 
 	class G7221Frame : GStandartFrame
@@ -50,7 +50,7 @@ namespace Gardalor.Sound
 		{
 		}
 
-		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.G7221_SOUND_FRAME;
+		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.G7221;
 	}
 
 	class G726Frame : GStandartFrame
@@ -70,7 +70,7 @@ namespace Gardalor.Sound
 			bitOrder = bitorder;
 		}
 
-		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.G726_SOUND_FRAME;
+		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.G726;
 		public GBitOrder BitOrder { get => bitOrder; set => bitOrder = value; }
 	}
 
@@ -83,7 +83,7 @@ namespace Gardalor.Sound
 		{
 		}
 
-		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.G729A_SOUND_FRAME;
+		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.G729A;
 	}
 
 	class GSMAMRFrame : GStandartFrame
@@ -96,7 +96,7 @@ namespace Gardalor.Sound
 		{
 		}
 
-		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.GSMAMR_SOUND_FRAME;
+		public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.GSMAMR;
 	}
 
 
@@ -121,13 +121,13 @@ namespace Gardalor.Sound
 		public GStandartFrame(UndecodedData undecodedData) : base(undecodedData)
 		{
 			// регистрируем маршрут декодирования и функцию декодирования кадра
-			RegisterDecoder(fullDecDef, new SetDecodeRoutineCallback(FullDecodeRoutine));
+			RegisterDecoder(fullDecDef, new DecodeHandler(FullDecodeRoutine));
 		}
 
 		public GStandartFrame(UndecodedData undecodedData, int rate, int bits, int channels, int bitrate) : base(undecodedData, rate, bits, channels, bitrate)
 		{
 			// регистрируем маршрут декодирования и функцию декодирования кадра
-			RegisterDecoder(fullDecDef, new SetDecodeRoutineCallback(FullDecodeRoutine));
+			RegisterDecoder(fullDecDef, new DecodeHandler(FullDecodeRoutine));
 		}
 
 		private DecodeStatus FullDecodeRoutine(DecoderBase decoder)

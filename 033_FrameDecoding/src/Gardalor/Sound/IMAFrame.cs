@@ -24,7 +24,7 @@ namespace Gardalor.Sound
         public IMAFrame(BufferContracts.UndecodedData undecodedData)
             : base(undecodedData)
         {
-            RegisterDecoder (fullDecDef, new DecodeRoutine (FullDecodeRoutine));
+            RegisterDecoder (fullDecDef, new DecodeHandler (FullDecodeRoutine));
         }
 
         /// <summary>
@@ -35,13 +35,13 @@ namespace Gardalor.Sound
                         Frames.Sound.GBitOrder bitOrder)
             : base(undecodedData, samplesrate, bitspersample, channels, samplesrate * bitspersample * channels / 4)
         {
-            RegisterDecoder (fullDecDef, new DecodeRoutine (FullDecodeRoutine));
+            RegisterDecoder (fullDecDef, new DecodeHandler (FullDecodeRoutine));
             BitOrder = bitOrder;
         }
 
         public override FrameEncodingFormats EncodingFormat
         {
-            get { return FrameEncodingFormats.IMAud; }
+            get { return FrameEncodingFormats.IMA; }
         }
 
         private Decoders.Decoders.Video.Common.DecodeStatus FullDecodeRoutine (DecoderBase decoder)

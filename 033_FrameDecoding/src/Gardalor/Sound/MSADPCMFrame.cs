@@ -24,7 +24,7 @@ namespace Gardalor.Sound
         public MSADPCMFrame(BufferContracts.UndecodedData undecodedData)
             : base(undecodedData)
         {
-            RegisterDecoder (fullDecDef, new DecodeRoutine (FullDecodeRoutine));
+            RegisterDecoder (fullDecDef, new DecodeHandler (FullDecodeRoutine));
         }
 
         /// <summary>
@@ -34,7 +34,7 @@ namespace Gardalor.Sound
         public MSADPCMFrame(BufferContracts.UndecodedData undecodedData, int samplesrate, int channels, int bitsPerSample = 16)
             : base(undecodedData, samplesrate, bitsPerSample, channels, samplesrate * bitsPerSample * channels / 4)
         {
-            RegisterDecoder (fullDecDef, new DecodeRoutine (FullDecodeRoutine));
+            RegisterDecoder (fullDecDef, new DecodeHandler (FullDecodeRoutine));
         }
 
         public override FrameEncodingFormats EncodingFormat

@@ -19,7 +19,7 @@ namespace Gardalor.Sound
         public PCMFrame(BufferContracts.UndecodedData undecodedData)
             : base(undecodedData)
         {
-            RegisterDecoder (fullDecDef, new DecodeRoutine (FullDecodeRoutine));
+            RegisterDecoder (fullDecDef, new DecodeHandler (FullDecodeRoutine));
         }
 
         /// <summary>
@@ -31,7 +31,7 @@ namespace Gardalor.Sound
             : base(undecodedData, rate, bits, channels, rate * bits * channels)
         {
             BitOrder = bitOrder;
-            RegisterDecoder (fullDecDef, new DecodeRoutine (FullDecodeRoutine));
+            RegisterDecoder (fullDecDef, new DecodeHandler (FullDecodeRoutine));
         }
 
         public override FrameEncodingFormats EncodingFormat
@@ -44,7 +44,7 @@ namespace Gardalor.Sound
         /// </summary>
         private Decoders.Decoders.Video.Common.DecodeStatus FullDecodeRoutine (DecoderBase decoder)
         {
-            DecodedPayload = ArrayConverter.ToByteArray (Source);
+            DecodedPayload = Gardalor.Util.ArrayConverter.ToPayload (Source);
 
             // Only 16-bit samples flagged LittleEndian are byte-swapped; every other width or
             // order is returned as converted.

@@ -19,7 +19,7 @@ namespace Gardalor.Sound
         {
             // With null data PortionLength stays 0.
             if (undecodedData != null) {
-                PortionLength = undecodedData.GetLength ();
+                PortionLength = undecodedData.Length;
             }
         }
 
@@ -31,7 +31,7 @@ namespace Gardalor.Sound
             this.channels = channels;
             this.bitrate = bitrate;
             if (undecodedData != null) {
-                PortionLength = undecodedData.GetLength ();
+                PortionLength = undecodedData.Length;
             }
         }
 
