@@ -35,6 +35,9 @@ namespace Gardalor.Config
         public float MinObjWidth { get; set; }
         public bool PerspectiveEnable { get; set; }
 
+        /// <summary>Whether the channel's streams are received all the time, not only while someone watches or records.</summary>
+        public bool IsConstantReceivingStreamsEnabled { get; set; }
+
         public void AddZone(MDZoneDef zone)
         {
             if (Zones == null)
