@@ -43,7 +43,7 @@ namespace CameraStreamsStatistics
             registrator.x065Mp1dD55<SdkServerController, SdkServerController>();
             registrator.x065Mp1dD55<SdkConnectionController, SdkConnectionController>();
             registrator.x065Mp1dD55<ConfigUpdateController, ConfigUpdateController>();
-            registrator.x065Mp1dD55<CameraSource, CameraSource>();
+            registrator.x065Mp1dD55<Imaging.CameraSource, Imaging.CameraSource>();
         }
     }
 
@@ -252,6 +252,69 @@ namespace CameraStreamsStatistics
         }
     }
 
+    /// <summary>
+    /// The statistics of the cameras' streams the gateway receives: a camera's info appears with the
+    /// first frame of one of its streams (FrameReceived), and carries each stream's last picture size.
+    /// </summary>
+    public class CameraStreamsSettingsProvider : CameraStreamsSource
+    {
+        private readonly Dictionary<Guid, CameraStreamsInfo> _infos = new Dictionary<Guid, CameraStreamsInfo>();
+        private volatile bool _started;
+
+        public override IEnumerable<CameraStreamsInfo> GetAllStreamsInfos()
+        {
+            lock (_infos)
+                return _infos.Values.ToList();
+        }
+
+        public override void Start()
+        {
+            _started = true;
+        }
+
+        public void FrameReceived(Guid channelId, Gardalor.IpDevices.ChannelStreamTypes streamType,
+            Gardalor.RealTimeFrameProviding.Statistics.FrameSize size, DateTime time)
+        {
+            if (!_started)
+                return;
+            CameraStreamsInfo info;
+            lock (_infos)
+                if (!_infos.TryGetValue(channelId, out info))
+                    _infos[channelId] = info = new CameraStreamsInfo(channelId);
+            info.ChannelStatistics.GetOrAddStreamStatistics(streamType).AddFrame(size, time);
+        }
+    }
+}
+
+namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
+{
+    /// <summary>Builds the request for a server's archive information.</summary>
+    public interface IArchiveInfoRequestCreator
+    {
+        Guid GetServerId();
+    }
+
+    /// <summary>The archive-information request of this machine's server, from its stored settings.</summary>
+    public class ServerAppArchiveInfoRequestCreator : IArchiveInfoRequestCreator
+    {
+        private readonly ISingleServerConfigReader _settingsReader;
+
+        public ServerAppArchiveInfoRequestCreator(ISingleServerConfigReader settingsReader)
+        {
+            _settingsReader = settingsReader;
+        }
+
+        public Guid GetServerId()
+        {
+            var config = _settingsReader.TryGetSingleServerConfig();
+            var server = config?.Config?.Servers.FirstOrDefault();
+            return server == null ? Guid.Empty : server.Id;
+        }
+    }
+}
+
+namespace Imaging
+{
     /// <summary>The machine the gateway runs on: its load.</summary>
     public class CameraSource
     {
@@ -324,66 +387,6 @@ namespace CameraStreamsStatistics
         public static void SetLoadMonitor(LoadMonitor loadMonitor)
         {
             LoadMonitor = loadMonitor;
-        }
-    }
-
-    /// <summary>
-    /// The statistics of the cameras' streams the gateway receives: a camera's info appears with the
-    /// first frame of one of its streams (FrameReceived), and carries each stream's last picture size.
-    /// </summary>
-    public class CameraStreamsSettingsProvider : CameraStreamsSource
-    {
-        private readonly Dictionary<Guid, CameraStreamsInfo> _infos = new Dictionary<Guid, CameraStreamsInfo>();
-        private volatile bool _started;
-
-        public override IEnumerable<CameraStreamsInfo> GetAllStreamsInfos()
-        {
-            lock (_infos)
-                return _infos.Values.ToList();
-        }
-
-        public override void Start()
-        {
-            _started = true;
-        }
-
-        public void FrameReceived(Guid channelId, Gardalor.IpDevices.ChannelStreamTypes streamType,
-            Gardalor.RealTimeFrameProviding.Statistics.FrameSize size, DateTime time)
-        {
-            if (!_started)
-                return;
-            CameraStreamsInfo info;
-            lock (_infos)
-                if (!_infos.TryGetValue(channelId, out info))
-                    _infos[channelId] = info = new CameraStreamsInfo(channelId);
-            info.ChannelStatistics.GetOrAddStreamStatistics(streamType).AddFrame(size, time);
-        }
-    }
-}
-
-namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
-{
-    /// <summary>Builds the request for a server's archive information.</summary>
-    public interface IArchiveInfoRequestCreator
-    {
-        Guid GetServerId();
-    }
-
-    /// <summary>The archive-information request of this machine's server, from its stored settings.</summary>
-    public class ServerAppArchiveInfoRequestCreator : IArchiveInfoRequestCreator
-    {
-        private readonly ISingleServerConfigReader _settingsReader;
-
-        public ServerAppArchiveInfoRequestCreator(ISingleServerConfigReader settingsReader)
-        {
-            _settingsReader = settingsReader;
-        }
-
-        public Guid GetServerId()
-        {
-            var config = _settingsReader.TryGetSingleServerConfig();
-            var server = config?.Config?.Servers.FirstOrDefault();
-            return server == null ? Guid.Empty : server.Id;
         }
     }
 }
