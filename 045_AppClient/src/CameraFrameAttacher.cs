@@ -7,6 +7,7 @@ using Gardalor.Config.CameraStreams;
 using Gardalor.RealTimeFrameProviding;
 using AppServices;
 using CommonTools.DataQueue;
+using ServerCore;
 
 namespace App.Client
 {
