@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using ServerCore;
 using Gardalor.ClientServer;
 using Gardalor.Config;
 using Gardalor.Decoders.DecodingServer.ClientSide.Dxva;

@@ -125,19 +125,6 @@ namespace BufferContracts
 
 namespace FrameDecoding
 {
-    public static class StreamTypesExtensions
-    {
-        /// <summary>The video stream of a camera stream number.</summary>
-        public static Gardalor.IpDevices.ChannelStreamTypes ToVideoChannelStreamType(this StreamTypes streamType)
-        {
-            switch (streamType)
-            {
-                case StreamTypes.Alternative: return Gardalor.IpDevices.ChannelStreamTypes.AlternativeVideo;
-                default: return Gardalor.IpDevices.ChannelStreamTypes.MainVideo;
-            }
-        }
-    }
-
     /// <summary>
     /// Raw frames queued for decoding. A dependent frame is useless without the frames before it, so
     /// when the queue is full it drops the oldest frames up to the next independent one (or all of
