@@ -9,7 +9,8 @@ namespace AppEnvironment
     public class InitiatorProvider
     {
         // <gen>
-        public static EventInitiator i5ng1xR8Tb() { throw new NotImplementedException(); }
+        /// <summary>The initiator of an event an outside system asks for through an HTTP command (archive marks).</summary>
+        public static EventInitiator i5ng1xR8Tb() => EventInitiatorFactory.CreateSystemInitiator(Gardalor.SystemInitiatorTypes.External);
         // </gen>
     }
 }
