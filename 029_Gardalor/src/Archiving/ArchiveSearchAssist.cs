@@ -45,7 +45,11 @@ namespace Gardalor.Archiving
         /// <summary>
         /// Вхождение целого в виде набора.
         /// </summary>
-        Containing = 9
+        Containing = 9,
+        /// <summary>
+        /// Strictly between the two values of a pair (the face age filter).
+        /// </summary>
+        BetweenExclusive = 10
     }
 
     /// <summary>

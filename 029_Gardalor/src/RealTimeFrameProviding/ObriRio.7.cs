@@ -132,7 +132,10 @@ namespace Gardalor.RealTimeFrameProviding
     SaveInExternalDbOnlyAfterFrameReceived = 33554432,
     SaveOnlyInLocalDb = 67108864,
     // Save mode the people counter's zone alerts declare: not saved, and the user cannot change it.
-    DisabledAndCanNotBeChanged = 134217728
+    DisabledAndCanNotBeChanged = 134217728,
+    // Save modes the face recognition events declare: only the event's metadata, or the event with its frame.
+    MetadataOnly = 268435456,
+    Full = 536870912
   }
 
   public delegate void ExecuteCommandDelegate(RawChannelCommand channelCommand);
