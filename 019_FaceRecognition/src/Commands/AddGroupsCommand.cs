@@ -8,7 +8,7 @@ namespace FaceRecognition.Commands
     /// Carries the groups to add; the list is stored as given, not copied.
     /// </summary>
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public class AddGroupsCommand : FaceCommand
     {
         public List<FaceGroup> Groups;

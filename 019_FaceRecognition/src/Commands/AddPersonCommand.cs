@@ -9,7 +9,7 @@ namespace FaceRecognition.Commands
     /// any checks.
     /// </summary>
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public class AddPersonCommand : FaceCommand
     {
         public readonly FaceRecord Person;

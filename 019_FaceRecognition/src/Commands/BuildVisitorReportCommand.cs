@@ -8,7 +8,7 @@ namespace FaceRecognition.Commands
     /// Immutable report request: a UTC range, channels, time step, filters and a report id.
     /// </summary>
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public class BuildVisitorReportCommand : FaceCommand
     {
         private readonly DateTime _startTimeUtc;

@@ -9,7 +9,7 @@ namespace FaceRecognition.Commands
     /// of a running build.
     /// </summary>
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public class BuildVisitorReportCommandResult : FaceCommandResult
     {
         private readonly List<int> _visitorsCounts;

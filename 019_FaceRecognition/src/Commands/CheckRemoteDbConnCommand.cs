@@ -7,7 +7,7 @@ namespace FaceRecognition.Commands
     /// This class does not derive from FaceCommand, unlike the other commands.
     /// </summary>
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public class CheckRemoteDbConnCommand
     {
         /// <summary>

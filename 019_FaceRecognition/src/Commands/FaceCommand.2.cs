@@ -7,8 +7,7 @@ namespace FaceRecognition.Commands
     /// Base of all face commands. It tracks the time spent in the queue and during execution for
     /// diagnostics.
     /// </summary>
-    [Serializable]
-    public class FaceCommand
+    public partial class FaceCommand
     {
         private long _executionStopwatchTicks = default;
 

@@ -6,8 +6,8 @@ namespace FaceRecognition.Commands
     /// Common serializable base for the command types; it has no members.
     /// </summary>
     [Serializable]
-    [Macroscop]
-    public abstract class FaceCommand
+    [Gardalor.Common.SerializationMarker]
+    public abstract partial class FaceCommand
     {
     }
 }

@@ -9,7 +9,7 @@ namespace FaceRecognition.Commands
     /// optional message.
     /// </summary>
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public class FaceCommandResult
     {
         public readonly bool IsModuleLoadingFail;

@@ -8,7 +8,7 @@ namespace FaceRecognition.Commands
     /// Searches for events matching a face index within a UTC range on the given channels.
     /// </summary>
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public sealed class FindFaceCommand : FaceCommand
     {
         public readonly byte[] Index;

@@ -7,7 +7,7 @@ namespace FaceRecognition.Common
     /// from it on every access.
     /// </summary>
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public sealed class FaceEmotionPrediction
     {
         public float[] EmotionPrediction { get; }

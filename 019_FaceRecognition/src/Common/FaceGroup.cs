@@ -4,7 +4,7 @@ using System.Runtime.Serialization;
 namespace FaceRecognition.Common
 {
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public class FaceGroup : IEquatable<FaceGroup>
     {
         /// <summary>

@@ -9,7 +9,7 @@ namespace FaceRecognition.Common
     /// kept across deserialization.
     /// </summary>
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public class FacePattern
     {
         public FacePattern(ImageCompressed24Bit frame, FaceCompressedIndex binaryIndex)
@@ -34,7 +34,7 @@ namespace FaceRecognition.Common
     }
 
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public class FacePatterns
     {
         public List<FacePattern> Array = new List<FacePattern>();

@@ -9,7 +9,7 @@ namespace FaceRecognition.Common
     /// as creation time.
     /// </summary>
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public class FaceRecord
     {
         public FaceRecord()

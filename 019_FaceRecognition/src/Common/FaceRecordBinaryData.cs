@@ -6,7 +6,7 @@ namespace FaceRecognition.Common
     /// Immutable bundle of one face image and its index for the record with RecordId.
     /// </summary>
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public class FaceRecordBinaryData
     {
         private readonly Guid _recordId;

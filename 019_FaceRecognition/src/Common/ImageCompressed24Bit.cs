@@ -6,7 +6,7 @@ namespace FaceRecognition.Common
     /// Holds compressed image bytes; equality compares the bytes one by one.
     /// </summary>
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public class ImageCompressed24Bit : IEquatable<ImageCompressed24Bit>
     {
         public byte[] Data;

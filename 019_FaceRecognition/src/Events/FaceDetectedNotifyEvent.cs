@@ -14,16 +14,16 @@ namespace FaceRecognition.Events
 	/// </summary>
 	[EventIsUsedInHttpApi]
 	[EventIsUsedInOnvif("tns1:VideoAnalytics/FaceDetected", "apkbg:Analytics/FaceDetected")]
-	[EventSaveable(EventSaveMode.MetadataOnly, "FaceIdentified", EventGenerationFrequency.ManyTimesPerSecond)]
+	[EventSaveable(EventSaveMode.MetadataOnly, "FaceIdentified", EventGenerationFrequency.ManyTimesAtSec)]
 	[MustHavePointer]
 	[Guid("427F1CC3-2C2F-4F50-8865-56AE99C3610D")]
     [Serializable]
     [EventLocalizedName("FaceRecognitionPlugin.EventMainName")]
 	public class FaceDetectedNotifyEvent : RawEvent
 	{
-		[EventFieldSaveableOrScenariesUsable(0)]
+		[EventFieldSaveableOrScenariesUsable(0, false)]
 		public Guid FaceId;
-		[EventFieldSaveableOrScenariesUsable(1)]
+		[EventFieldSaveableOrScenariesUsable(1, false)]
 		[EventFieldIsUsedInHttpApi]
 		[EventFieldIsUsedInOnvif]
         [EventFieldLocalizedName("FaceRecognitionPlugin.IsIdentified")]
@@ -36,51 +36,51 @@ namespace FaceRecognition.Events
         /// null array and reads back as an empty string.
         /// </summary>
         [EventFieldIsUsedInOnvif]
-		[EventFieldSaveableOrScenariesUsable(2, isMapped: true)]
+		[EventFieldSaveableOrScenariesUsable(2, false)]
 		[EventFieldIsUsedInHttpApi]
         [EventFieldLocalizedName("FaceRecognitionPlugin.lastName")]
 		private char[] lastName;
 
         [EventFieldIsUsedInOnvif]
-        [EventFieldSaveableOrScenariesUsable(3, isMapped: true)]
+        [EventFieldSaveableOrScenariesUsable(3, false)]
         [EventFieldIsUsedInHttpApi]
         [EventFieldLocalizedName("FaceRecognitionPlugin.firstName")]
         private char[] firstName;
 
-        [EventFieldSaveableOrScenariesUsable(4, isMapped: true)]
+        [EventFieldSaveableOrScenariesUsable(4, false)]
         [EventFieldIsUsedInHttpApi]
         [EventFieldLocalizedName("FaceRecognitionPlugin.patronymic")]
         private char[] patronymic;
 
-        [EventFieldSaveableOrScenariesUsable(5, isMapped: true)]
+        [EventFieldSaveableOrScenariesUsable(5, false)]
         [EventFieldIsUsedInHttpApi]
         [EventFieldLocalizedName("FaceRecognitionPlugin.groups")]
         private char[] groups;
 
-        [EventFieldSaveableOrScenariesUsable(6, isMapped: true)]
+        [EventFieldSaveableOrScenariesUsable(6, false)]
         [EventFieldIsUsedInHttpApi]
         [EventFieldLocalizedName("FaceRecognitionPlugin.additionalInfo")]
         private char[] additionalInfo;
 
 		#endregion
 
-        [EventFieldSaveableOrScenariesUsable(7)]
+        [EventFieldSaveableOrScenariesUsable(7, false)]
 		[EventFieldIsUsedInHttpApi("Left")]
 		public double FaceLeft;
         
-        [EventFieldSaveableOrScenariesUsable(8)]
+        [EventFieldSaveableOrScenariesUsable(8, false)]
         [EventFieldIsUsedInHttpApi("Top")]
         public double FaceTop;
 
-        [EventFieldSaveableOrScenariesUsable(9)]
+        [EventFieldSaveableOrScenariesUsable(9, false)]
         [EventFieldIsUsedInHttpApi("Width")]
         public double FaceWidth;
 
-        [EventFieldSaveableOrScenariesUsable(10)]
+        [EventFieldSaveableOrScenariesUsable(10, false)]
         [EventFieldIsUsedInHttpApi("Height")]
         public double FaceHeight;
 		
-		[EventFieldSaveableOrScenariesUsable(11)]
+		[EventFieldSaveableOrScenariesUsable(11, false)]
 		public byte[] BinaryIndex;
 
         /// <summary>
@@ -88,28 +88,28 @@ namespace FaceRecognition.Events
         /// field then keeps its default (0, false or null).
         /// </summary>
         [OptionalField]
-        [EventFieldSaveableOrScenariesUsable(12)]
+        [EventFieldSaveableOrScenariesUsable(12, false)]
         [EventFieldIsUsedInHttpApi]
         public double Similarity;
 
         [OptionalField]
-        [EventFieldSaveableOrScenariesUsable(13)]
+        [EventFieldSaveableOrScenariesUsable(13, false)]
         [EventFieldIsUsedInHttpApi]
         public int Age;
 
         [OptionalField]
-        [EventFieldSaveableOrScenariesUsable(14)]
+        [EventFieldSaveableOrScenariesUsable(14, false)]
         [EventFieldIsUsedInHttpApi]
         public int Gender;
 
         [OptionalField]
-        [EventFieldSaveableOrScenariesUsable(15)]
+        [EventFieldSaveableOrScenariesUsable(15, false)]
         [EventFieldIsUsedInHttpApi]
         public string ExternalId;
 
 
         [OptionalField]
-        [EventFieldSaveableOrScenariesUsable(16)]
+        [EventFieldSaveableOrScenariesUsable(16, false)]
         [EventFieldIsUsedInHttpApi]
         public double TemperatureDegreesCelsius;
 
@@ -119,7 +119,7 @@ namespace FaceRecognition.Events
         /// </summary>
         [EventFieldIsOptionalForReading]
         [OptionalField]
-        [EventFieldSaveableOrScenariesUsable(17)]
+        [EventFieldSaveableOrScenariesUsable(17, false)]
 		[EventFieldIsUsedInHttpApi]
         public byte[] ImageBytes;
 
@@ -128,25 +128,25 @@ namespace FaceRecognition.Events
         /// to FaceEmotion for display.
         /// </summary>
         [OptionalField]
-        [EventFieldSaveableOrScenariesUsable(18)]
+        [EventFieldSaveableOrScenariesUsable(18, false)]
         [EventFieldIsUsedInHttpApi]
         [EventEnumDescriptionForIntField(typeof(FaceEmotion))]
         [EventFieldLocalizedName("FaceRecognitionPlugin.Emotion")]
         public int Emotion;
 
         [OptionalField]
-        [EventFieldSaveableOrScenariesUsable(19)]
+        [EventFieldSaveableOrScenariesUsable(19, false)]
         [EventFieldIsUsedInHttpApi]
         public double EmotionConfidence;
 
         [OptionalField]
-        [EventFieldSaveableOrScenariesUsable(20)]
+        [EventFieldSaveableOrScenariesUsable(20, false)]
         [EventFieldIsUsedInHttpApi]
         [EventFieldLocalizedName("FaceRecognitionPlugin.FaceCovered")]
         public bool IsFaceCovered;
 
         [OptionalField]
-        [EventFieldSaveableOrScenariesUsable(21)]
+        [EventFieldSaveableOrScenariesUsable(21, false)]
         [EventFieldIsUsedInHttpApi]
         [EventFieldLocalizedName("FaceRecognitionPlugin.FaceRotated")]
         public bool IsRotated;

@@ -10,11 +10,11 @@ namespace FaceRecognition.Events
 	/// </summary>
 	[Serializable]
 	[Guid("0ED0D3D9-69F3-424F-B364-410BAC21D0BC")]
-	[EventSaveable(EventSaveMode.Full, "FaceHighTemperatureAlarm", EventGenerationFrequency.ManyTimesPerSecond)]
+	[EventSaveable(EventSaveMode.Full, "FaceHighTemperatureAlarm", EventGenerationFrequency.ManyTimesAtSec)]
 	[MustHavePointer]
 	[EventLocalizedName("FaceRecognitionPlugin.DetectedAlarmTemperatureFace")]
 	[EventSource("F5F3730A-715B-402D-A660-EAAE2832A613")]
-	[DistributeEventOnArchiveServer(distribute: true, isPropertiesStorable: false)]
+	[DistributeEventOnArchiveServer(distributeAsEvent: true, sendToInitiator: false)]
 	[EventTreePath("EventTree.Analysers")]
 	public class FaceHighTemperatureAlarm : RawEvent
 	{
@@ -22,19 +22,19 @@ namespace FaceRecognition.Events
 		/// The temperature is declared summarizable, so it is the field that can be aggregated over
 		/// saved alarms.
 		/// </summary>
-		[EventFieldSaveableOrScenariesUsable(0, isSummarizableInt: true)]
+		[EventFieldSaveableOrScenariesUsable(0, false)]
 		public double TemperatureDegreesCelsius;
 
-		[EventFieldSaveableOrScenariesUsable(1)]
+		[EventFieldSaveableOrScenariesUsable(1, false)]
 		public double FaceLeft;
 
-		[EventFieldSaveableOrScenariesUsable(2)]
+		[EventFieldSaveableOrScenariesUsable(2, false)]
 		public double FaceTop;
 
-		[EventFieldSaveableOrScenariesUsable(3)]
+		[EventFieldSaveableOrScenariesUsable(3, false)]
 		public double FaceWidth;
 
-		[EventFieldSaveableOrScenariesUsable(4)]
+		[EventFieldSaveableOrScenariesUsable(4, false)]
 		public double FaceHeight;
 
 		public FaceHighTemperatureAlarm(DateTime eventTime,
@@ -56,9 +56,9 @@ namespace FaceRecognition.Events
 		/// Format "00.0" pads to two integer digits and rounds to one decimal: 36.64 shows as
 		/// "36.6", 5.25 as "05.3".
 		/// </summary>
-		public override TwoStringEventDescription GetDescription(IToStringConverter converter)
+		public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
 		{
-			return new TwoStringEventDescription(
+			return new Gardalor.Common.TextCollection(
 				$"{EventNames.HighTemperatureAlarmEvent}: {TemperatureDegreesCelsius:00.0} °C");
 		}
 	}

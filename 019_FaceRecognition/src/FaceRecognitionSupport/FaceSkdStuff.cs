@@ -1,4 +1,5 @@
 using System;
+using GG2m9SJBzK3apL7AMRUS = Gardalor.Common.ICameraSettings;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
@@ -72,7 +73,7 @@ namespace FaceRecognitionSupport
             context.HYv54fBohts(typeof(CacheLoadedEvent));
             context.HYv54fBohts(typeof(FaceHighTemperatureAlarm));
             
-            var faceDetectedHandler = new zFoT0lmFufWqtHO0A1Ug();
+            var faceDetectedHandler = new FaceRecognition.Common.Internal.FaceDetectedNotifyEventDtoConverter();
             context.rQv54QUi2j6(typeof(FaceDetectedNotifyEvent), faceDetectedHandler);
             context.HYv54fBohts(typeof(FaceRectsUpdatedEvent));
         }
@@ -173,7 +174,7 @@ namespace FaceRecognitionSupport
                         switch (pair.Key)
                         {
                             case SelectedAgeRangeUpperValue.Young:
-                                archiveDbDataComparisonTypes.Add(ArchiveDbDataComparisonTypes.LessOrEqual);
+                                archiveDbDataComparisonTypes.Add(ArchiveDbDataComparisonTypes.SmallerOrEqual);
                                 objects.Add(18);
                                 break;
                             case SelectedAgeRangeUpperValue.Adult:
@@ -187,7 +188,7 @@ namespace FaceRecognitionSupport
                                     new Tuple<object, object>(30, 45));
                                 break;
                             case SelectedAgeRangeUpperValue.Senior:
-                                archiveDbDataComparisonTypes.Add(ArchiveDbDataComparisonTypes.GreaterOrEqual);
+                                archiveDbDataComparisonTypes.Add(ArchiveDbDataComparisonTypes.BiggerOrEqual);
                                 objects.Add(
                                     45);
                                 break;
@@ -214,7 +215,7 @@ namespace FaceRecognition.Settings
     /// </summary>
     [Serializable]
     [PIvZFiJVCxbvBblq5HLd]
-    public class ChannelSettings : INotifyPropertyChanged, aQkhh7mFBEvUnwVgZYjP
+    public class ChannelSettings : INotifyPropertyChanged, aQkhh7mFBEvUnwVgZYjP, IChannelSettings
     {
         private double _maxFaceSize;
 

@@ -9,7 +9,7 @@ namespace FaceRecognition.Settings
     using GUISDK;
     using Newtonsoft.Json;
     using Common;
-    using Settings = Gardalor.Config.Settings;
+
 
     /// <summary>
     /// Detection parameters for one channel; every value is fixed at construction.

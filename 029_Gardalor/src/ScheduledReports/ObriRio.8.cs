@@ -49,6 +49,9 @@ namespace Gardalor.ScheduledReports
     [Description("Common.Action.CsvFile")]
     Csv = 2,
     [Description("Common.Action.Xlsx")]
-    Xlsx = 3
+    Xlsx = 3,
+    // Report kinds the face module offers: faces tracked, faces recognised.
+    FaceTracking = 4,
+    FaceRecognition = 5
   }
 }

@@ -7,7 +7,7 @@ using Gardalor.RealTimeFrameProviding;
 
 namespace FaceRecognition.Common.Internal
 {
-    public class FaceDetectedNotifyEventDtoConverter : IEventDtoConverter
+    public class FaceDetectedNotifyEventDtoConverter : Gardalor.Common.IEventConverter
     {
         /// <summary>
         /// Accepts only FaceDetectedNotifyEvent, including subclasses. Any other event type throws

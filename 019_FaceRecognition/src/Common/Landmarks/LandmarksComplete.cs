@@ -8,7 +8,7 @@ namespace FaceRecognition.Common.Landmarks
     /// Full landmark set with head angles. The point indexes used below need at least 65 points.
     /// </summary>
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public sealed class LandmarksComplete : ILandmarksWithAngles
     {
         private readonly IReadOnlyList<PointF> _points;

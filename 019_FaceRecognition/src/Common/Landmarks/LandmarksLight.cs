@@ -9,7 +9,7 @@ namespace FaceRecognition.Common.Landmarks
     /// corner, right mouth corner.
     /// </summary>
     [Serializable]
-    [Macroscop]
+    [Gardalor.Common.SerializationMarker]
     public sealed class LandmarksLight : ILandmarksWithAngles
     {
         private readonly float _horizontalAngle;
