@@ -28,6 +28,14 @@ namespace ServerCore
             return new ResponseContext(xml && !json || !xml && !json && isXmlDefault);
         }
 
+        /// <summary>As Create, but a format query parameter (xml or json) decides first.</summary>
+        public static ResponseContext Create(System.Collections.Generic.Dictionary<string, string> parameters, string[] acceptTypes, bool isXmlDefault)
+        {
+            if (parameters != null && parameters.TryGetValue("format", out var format) && !string.IsNullOrEmpty(format))
+                return new ResponseContext(string.Equals(format, "xml", StringComparison.OrdinalIgnoreCase));
+            return Create((RequestContext)null, acceptTypes, isXmlDefault);
+        }
+
         public string GetContentType() => isXml ? "application/xml; charset=utf-8" : "application/json; charset=utf-8";
 
         public string Serialize(object value)
