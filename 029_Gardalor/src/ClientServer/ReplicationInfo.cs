@@ -1,4 +1,7 @@
 using System;
+using System.Collections.Generic;
+using Gardalor.Archiving;
+using Gardalor.Config;
 
 namespace Gardalor.ClientServer
 {
@@ -6,5 +9,13 @@ namespace Gardalor.ClientServer
     [Serializable]
     public class ReplicationInfo
     {
+        public Guid ServerId { get; set; }
+        public string ServerName { get; set; }
+        public bool IsEnableManualReplication { get; set; }
+        public ReplicationSheduler ReplicationSheduler { get; set; }
+        public DateTime FirstReplicationFrameTime { get; set; }
+        public DateTime LastReplicationFrameTime { get; set; }
+        public double SaveSpeedMBytesPerSecond { get; set; }
+        public Dictionary<Guid, ArchiveServerInfo> ReplicationServerInfoMap { get; set; } = new Dictionary<Guid, ArchiveServerInfo>();
     }
 }

@@ -57,11 +57,13 @@ namespace Gardalor.Config
 
 namespace ServerCore
 {
-    /// <summary>The server's RTSP server: its port.</summary>
+    /// <summary>The server's RTSP server: its port, whether it runs, and whether it also serves MJPEG.</summary>
     [Serializable]
     public class RtspServerSettings
     {
         public int Port { get; set; } = 554;
+        public bool IsEnabled { get; set; }
+        public bool IsMjpegEnabled { get; set; }
     }
 
     /// <summary>Whether clients may reach cameras through this server's gateway or proxy, and the gateway's port, CPU limit, frame rate limit and the picture sizes it offers.</summary>

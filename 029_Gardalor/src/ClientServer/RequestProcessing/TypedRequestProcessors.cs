@@ -136,8 +136,24 @@ namespace Gardalor.ClientServer
         protected abstract bool _WorkDone { get; }
         protected abstract void _Release();
 
+        /// <summary>Streamed processors running now (all request types together).</summary>
+        public static int ActiveSRProcessors
+        {
+            get => StreamedRequestProcessorCounters.Active;
+            set => StreamedRequestProcessorCounters.Active = value;
+        }
+
+        /// <summary>Streamed processors started since the server core last reset it (all request types together).</summary>
+        public static int SRProcessorsCounter
+        {
+            get => StreamedRequestProcessorCounters.Started;
+            set => StreamedRequestProcessorCounters.Started = value;
+        }
+
         protected override void Run(TRequest request, Action<object> send)
         {
+            Interlocked.Increment(ref StreamedRequestProcessorCounters.Started);
+            Interlocked.Increment(ref StreamedRequestProcessorCounters.Active);
             try
             {
                 _Initialize(request);
@@ -158,8 +174,16 @@ namespace Gardalor.ClientServer
             }
             finally
             {
+                Interlocked.Decrement(ref StreamedRequestProcessorCounters.Active);
                 _Release();
             }
         }
+    }
+
+    /// <summary>The counts of streamed processors, shared by every request type.</summary>
+    internal static class StreamedRequestProcessorCounters
+    {
+        internal static int Active;
+        internal static int Started;
     }
 }
