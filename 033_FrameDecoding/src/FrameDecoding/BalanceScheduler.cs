@@ -11,8 +11,8 @@ namespace FrameDecoding
         public static void StartBalancing(DxvaBalancer balancer, ControllerParams parameters, IDecoderInfo decoderInfo, int delayMs)
         {
             var synchronizer = new SharedDxvaInfoSynchronizer(decoderInfo.DecoderId);
-            balancer.AddBeforeBalance(() => ApplySharedLimits(balancer, synchronizer, parameters, decoderInfo));
-            balancer.AddAfterBalance(() => PublishLoad(balancer, synchronizer));
+            balancer.BeforeBalance += () => ApplySharedLimits(balancer, synchronizer, parameters, decoderInfo);
+            balancer.AfterBalance += () => PublishLoad(balancer, synchronizer);
             Task.Run(() => RunRebalanceLoop(balancer, delayMs));
         }
 
@@ -29,21 +29,21 @@ namespace FrameDecoding
 
         static void ApplySharedLimits(DxvaBalancer balancer, SharedDxvaInfoSynchronizer synchronizer, ControllerParams parameters, IDecoderInfo decoderInfo)
         {
-            balancer.GetLoad(out double mps, out int count);
-            synchronizer.Exchange(mps, count, out double othersMps, out int othersCount);
+            balancer.GetCount(out double mps, out int count);
+            synchronizer.SyncClientsInfo(mps, count, out double othersMps, out int othersCount);
             // Limits are set from the headroom left by other processes. For example, MaxMps 100
             // with 40 used by others gives 42 here and 54 below.
-            parameters.Denoise = (decoderInfo.Format.MaxMps - othersMps) * 0.7;
-            parameters.Sharpness = (decoderInfo.Format.MaxMps - othersMps) * 0.9;
-            parameters.SetMaxChannels(decoderInfo.Format.MaxChannels - othersCount);
+            parameters.Denoise = (decoderInfo.Format.Rate - othersMps) * 0.7;
+            parameters.Sharpness = (decoderInfo.Format.Rate - othersMps) * 0.9;
+            parameters.Gamma = decoderInfo.Format.Format - othersCount;
         }
 
         static void PublishLoad(DxvaBalancer balancer, SharedDxvaInfoSynchronizer synchronizer)
         {
-            balancer.GetLoad(out double mps, out int count);
+            balancer.GetCount(out double mps, out int count);
             // This exchange publishes this process's load. The figures returned for other
             // processes are not used here.
-            synchronizer.Exchange(mps, count, out double othersMps, out int othersCount);
+            synchronizer.SyncClientsInfo(mps, count, out double othersMps, out int othersCount);
         }
     }
 }

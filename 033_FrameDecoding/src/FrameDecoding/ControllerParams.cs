@@ -51,7 +51,7 @@ namespace FrameDecoding
         /// </summary>
         public bool IsSupported(FrameSize frameSize)
         {
-            if (frameSize.IsEmpty())
+            if (frameSize.IsEmpty)
             {
                 return false;
             }

@@ -112,7 +112,7 @@ namespace FrameDecoding
                     70.0,
                     3.0,
                     6.0,
-                    ResolutionDefaults.Default,
+                    ResolutionDefaults.DefaultSize,
                     decoderInfo
                 );
 

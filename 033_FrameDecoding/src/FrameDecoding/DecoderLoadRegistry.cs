@@ -67,7 +67,7 @@ namespace FrameDecoding {
         // twice.
         subscriberLoads.Add(subscriber, load);
         keyLoads.Remove(subscriber.ChannelResolution()
-                           .GetStreamKey());
+                           .Key());
       }
     }
 
@@ -99,9 +99,9 @@ namespace FrameDecoding {
           var entry in
           subscriberLoads
             .Where(pair => pair.Key.ChannelResolution()
-                         .GetStreamKey()
+                         .Key()
                          .Equals(
-                             resolution.GetStreamKey()))) {
+                             resolution.Key()))) {
           entry.Value.Usage = usage;
           entry.Value.MegapixelsPerSecond = megapixelsPerSecond;
           entry.Value.LastUpdateUtc = DateTime.UtcNow;
@@ -132,7 +132,7 @@ namespace FrameDecoding {
         if (subscriberLoads.Keys.Any(
                 decodingSubscriber =>
                     decodingSubscriber.ChannelResolution()
-                                      .GetStreamKey()
+                                      .Key()
                                       .Equals(key) &&
                     balanceTypes.Any(
                         pair => pair.Key.Equals(decodingSubscriber) && pair.Value == BalanceType.GpuToCpu)))
@@ -152,7 +152,7 @@ namespace FrameDecoding {
         if (subscriberLoads.Keys.Any(
                 decodingSubscriber =>
                     decodingSubscriber.ChannelResolution()
-                                      .GetStreamKey()
+                                      .Key()
                                       .Equals(key) &&
                     !balanceTypes.Any(
                         pair => pair.Key.Equals(decodingSubscriber) &&
@@ -209,7 +209,7 @@ namespace FrameDecoding {
     private List<KeyValuePair<SubscriberKey, SubscriberLoad>> GetDistinctByKey() {
       return subscriberLoads.GroupBy(
                            pair => pair.Key.ChannelResolution()
-                                       .GetStreamKey(),
+                                       .Key(),
                            pair => pair)
                        .Select(
                            pairs => pairs.First())
@@ -222,7 +222,7 @@ namespace FrameDecoding {
              .GroupBy(
                  pair =>
                      pair.Key.ChannelResolution()
-                         .GetStreamKey(),
+                         .Key(),
                  pair => pair)
              .Select(
                  pairs => pairs.First())
@@ -231,13 +231,13 @@ namespace FrameDecoding {
 
     private bool IsStaleSubscriber(KeyValuePair<SubscriberKey, SubscriberLoad>
                                  pair) {
-      return Contracts.ClientActivityChecker.ElapsedSince(pair.Value.LastUpdateUtc) >
+      return ClientActivityChecker.ElapsedSince(pair.Value.LastUpdateUtc) >
              staleTimeout;
     }
 
     private bool IsStaleKey(KeyValuePair<StreamKey, SubscriberLoad>
                                  pair) {
-      return Contracts.ClientActivityChecker.ElapsedSince(pair.Value.LastUpdateUtc) >
+      return ClientActivityChecker.ElapsedSince(pair.Value.LastUpdateUtc) >
              staleTimeout;
     }
 
@@ -251,7 +251,7 @@ namespace FrameDecoding {
     /// </summary>
     private bool IsActiveSubscriber(KeyValuePair<SubscriberKey, SubscriberLoad>
                                  pair) {
-      return Contracts.ClientActivityChecker.ElapsedSince(pair.Value.LastUpdateUtc) <
+      return ClientActivityChecker.ElapsedSince(pair.Value.LastUpdateUtc) <
              staleTimeout;
     }
   }

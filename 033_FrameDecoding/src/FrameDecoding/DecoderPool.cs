@@ -273,7 +273,7 @@ namespace FrameDecoding
             {
                 soundDecoder = _decodersFactory.CreateSoundDecoder(soundFrame);
                 _subscribersMainChannelStreamDecoders.Add(TheVideoStreamChannel, soundDecoder);
-                soundFrame.SetDecoder(ColorDecodingKeys.ColorDecoding, soundDecoder);
+                soundFrame.SetDecodeContext(ColorDecodingKeys.ColorDecoding, soundDecoder);
             }
             else
             {
@@ -295,7 +295,7 @@ namespace FrameDecoding
                     }
                 }
 
-                soundFrame.SetDecoder(ColorDecodingKeys.ColorDecoding, soundDecoder);
+                soundFrame.SetDecodeContext(ColorDecodingKeys.ColorDecoding, soundDecoder);
             }
 
             return true;
@@ -323,8 +323,8 @@ namespace FrameDecoding
                 _subscribersSecondChannelStreamDecoders.Add(TheVideoStreamChannel, decorderInCacheSecond);
             }
 
-            frame.SetDecoder(FrameDecodings.Full, decorderInCache);
-            frame.SetDecoder(FrameDecodings.Partly, decorderInCacheSecond);
+            frame.SetDecodeContext(FrameDecodings.Full, decorderInCache);
+            frame.SetDecodeContext(FrameDecodings.Partly, decorderInCacheSecond);
             return true;
         }
 
@@ -383,9 +383,9 @@ namespace FrameDecoding
             //Mjpeg
             if (frame is VideoFrameDecoder2)
             {
-                var frameDecoderType = forceUseFFmpegDecoder ? FrameDecoderTypes.FFmpegMjpegLav53 : FrameDecoderTypes.IntelMjpegIpp61;
+                var frameDecoderType = forceUseFFmpegDecoder ? FrameDecoderTypes.FFmpegMjpegDecoder : FrameDecoderTypes.IntelMjpegDecoder;
 
-                if (((VideoFrameDecoder2)frame).IsStrictMode())
+                if (((VideoFrameDecoder2)frame).IsStrictMode)
                 {
                     frameDecoderType = FrameDecoderTypes.NMjpegDecoder;
                 }

@@ -10,6 +10,7 @@ namespace FrameDecoding {
     using Gardalor.Decoders.Decoders.Video;
     using Gardalor.IpDevices;
     using Gardalor.RealTimeFrameProviding;
+    using ServerCore;
     using Gardalor.Util;
 
     internal class DecodingInfoProvider {
@@ -33,7 +34,7 @@ namespace FrameDecoding {
                 return true;
             }
 
-            if (!channelsConfigReader.ConfigExists) {
+            if (!channelsConfigReader.ConfigExists()) {
                 return false;
             }
 

@@ -160,8 +160,8 @@ namespace FrameDecoding
                 var importantMetricsSnapshot = new SubscriberLoad(requestMetrics, 25);
 
                 var dxvaSubscribersSessions = m_importantMetricsHistory.CountEntries();
-                var dxvaSubscribersMetricsByGpu = m_importantMetricsHistory.HardwareMetricsByGpu;
-                var dxvaSubscribersMetricsByCpu = m_importantMetricsHistory.HardwareMetricsByCpu;
+                var dxvaSubscribersMetricsByGpu = m_importantMetricsHistory.GetTotalMegapixelsPerSecond();
+                var dxvaSubscribersMetricsByCpu = m_importantMetricsHistory.GetAverageUsage();
                 // The session check counts the new stream: with Gamma 4 and 3 entries, 3 + 1 <= 4
                 // admits, with 4 entries it rejects. The processor total is compared without the
                 // new stream, the graphics total with its megapixels per second added.
@@ -177,7 +177,7 @@ namespace FrameDecoding
 
                 // Added under the same lock as the checks, so two concurrent calls cannot both
                 // pass against the same totals.
-                m_importantMetricsHistory.Add(mediaSubscriberIsNeedGpuToUsage, importantMetricsSnapshot);
+                m_importantMetricsHistory.SetKeyLoad(mediaSubscriberIsNeedGpuToUsage, importantMetricsSnapshot);
             }
             // Raised outside the lock so handlers run without holding m_syncRoot.
             NotifyAboutChangeGpuMetrics();
@@ -199,7 +199,7 @@ namespace FrameDecoding
 
             lock (m_syncRoot)
             {
-                averageCreateSessions = m_importantMetricsHistory.HardwareMetricsByGpu;
+                averageCreateSessions = m_importantMetricsHistory.GetTotalMegapixelsPerSecond();
                 subscribers = m_importantMetricsHistory.CountEntries();
             }
         }
@@ -232,7 +232,7 @@ namespace FrameDecoding
                 // Only one direction is applied per call; NotExist leaves the registry untouched
                 // and raises no AfterBalance.
                 dxvaRequirementsResult = dxvaRequirementBalancer.ComputeBalance();
-                if (dxvaRequirementsResult.BalanceType == BalanceType.NotExist)
+                if (dxvaRequirementsResult.BalanceType == BalanceType.None)
                 {
                     return;
                 }
@@ -252,7 +252,7 @@ namespace FrameDecoding
             // Several keys can share one stream id; Distinct notifies each stream's sessions once.
             var subscribesToChangeBucket = dxvaRequirementsResult.
                 Devices.
-                Select(source => source.ChannelResolution().SubscribedId()).
+                Select(source => source.ChannelResolution().Key()).
                 Distinct();
             foreach (var subscribesTo in subscribesToChangeBucket)
             {
@@ -270,7 +270,7 @@ namespace FrameDecoding
 
             m_logger.DebugFormat($"Create a CPU subscriber. {usingProvider}");
             m_importantMetricsHistory.AddSubscriber(usingProvider);
-            NotifyAboutChangeBucket(usingProvider.ChannelResolution().SubscribedId());
+            NotifyAboutChangeBucket(usingProvider.ChannelResolution().Key());
         }
 
         /// <inheritdoc/>
@@ -283,7 +283,7 @@ namespace FrameDecoding
 
             m_logger.DebugFormat($"Remove the CPU subscriber. {usingProvider}");
             m_importantMetricsHistory.RemoveSubscriber(usingProvider);
-            NotifyAboutChangeBucket(usingProvider.ChannelResolution().SubscribedId());
+            NotifyAboutChangeBucket(usingProvider.ChannelResolution().Key());
         }
 
         /// <inheritdoc/>
@@ -296,9 +296,9 @@ namespace FrameDecoding
 
             m_logger.DebugFormat($"Create a GPU subscriber. {usingProvider}");
             // The load estimate assumes 25 frames per second, as on admission.
-            var importantMetricsSnapshot = new SubscriberLoad(m_dxvaFrameSizeProvider.Resolve(usingProvider.ChannelResolution().SubscribedId()), 25);
-            m_importantMetricsHistory.UseDxvaUsageProvider(usingProvider, importantMetricsSnapshot);
-            NotifyAboutChangeBucket(usingProvider.ChannelResolution().SubscribedId());
+            var importantMetricsSnapshot = new SubscriberLoad(m_dxvaFrameSizeProvider.Resolve(usingProvider.ChannelResolution().Key()), 25);
+            m_importantMetricsHistory.RegisterSubscriber(usingProvider, importantMetricsSnapshot);
+            NotifyAboutChangeBucket(usingProvider.ChannelResolution().Key());
         }
 
         /// <inheritdoc/>
@@ -311,7 +311,7 @@ namespace FrameDecoding
 
             m_logger.DebugFormat($"Remove the GPU subscriber. {usingProvider}");
             m_importantMetricsHistory.UnregisterSubscriber(usingProvider);
-            NotifyAboutChangeBucket(usingProvider.ChannelResolution().SubscribedId());
+            NotifyAboutChangeBucket(usingProvider.ChannelResolution().Key());
         }
 
         /// <inheritdoc/>
@@ -324,8 +324,8 @@ namespace FrameDecoding
 
             m_logger.DebugFormat($"Unsuccessful attempt to create a GPU subscriber. {sender}");
             // Marks the stream so it is not offered the graphics card again.
-            m_importantMetricsHistory.SubscribeInvalidToUsageProvider(sender.SubscribedId());
-            NotifyAboutChangeBucket(sender.SubscribedId());
+            m_importantMetricsHistory.ReserveKey(sender.Key());
+            NotifyAboutChangeBucket(sender.Key());
         }
 
         /// <inheritdoc/>
@@ -379,12 +379,12 @@ namespace FrameDecoding
 
         private void MoveToDxva(SubscriberKey p)
         {
-            m_importantMetricsHistory.ChangeProviderToTransfer(p, BalanceType.CpuToGpu);
+            m_importantMetricsHistory.SetBalanceType(p, BalanceType.CpuToGpu);
         }
 
         private void MoveFromDxva(SubscriberKey p)
         {
-            m_importantMetricsHistory.ChangeProviderToTransfer(p, BalanceType.GpuToCpu);
+            m_importantMetricsHistory.SetBalanceType(p, BalanceType.GpuToCpu);
         }
     }
 }

@@ -26,7 +26,7 @@ namespace FrameDecoding
         readonly double m_gpuMps;
         readonly double m_gpuDelayMs;
 
-        readonly Logger m_logger = ErrorReporter.Get("HwAccelerationBalancerInfo");
+        readonly Logger m_logger = ErrorReporter.GetLogger("HwAccelerationBalancerInfo");
 
         public GpuLoadBalancer(IImageAdjustments gpuInfo, DecoderLoadRegistry hwInfo, IFrameResolver displayInfo, bool useBalancer)
         {
@@ -40,8 +40,8 @@ namespace FrameDecoding
             m_servMaxDecodingDelayMs = m_gpuInfo.Sharpness;
             m_servMaxDecodingMps = m_gpuInfo.Denoise;
             m_gpuBusyCount = m_hardwareInfo.CountEntries();
-            m_gpuMps = m_hardwareInfo.GetBusyPs();
-            m_gpuDelayMs = m_hardwareInfo.GetDelayMs();
+            m_gpuMps = m_hardwareInfo.GetTotalMegapixelsPerSecond();
+            m_gpuDelayMs = m_hardwareInfo.GetAverageUsage();
         }
 
         [SuppressMessage("ReSharper", "SpecifyACultureInStringConversionExplicitly")]
@@ -52,7 +52,7 @@ namespace FrameDecoding
             // is exceeded.
             if (this.m_useBalancer)
             {
-                var listGpuToCpu = m_hardwareInfo.GetGpuSubscribersList();
+                var listGpuToCpu = m_hardwareInfo.GetLoadedSubscribers();
                 if (IsNeedGpuOverloadTransfer(listGpuToCpu, out var result))
                 {
                     return result;
@@ -103,10 +103,10 @@ namespace FrameDecoding
             // Exceeding any one of these limits triggers a move.
             if (m_gpuBusyCount > m_servMaxDecodingChannelsCount ||
                 m_gpuMps > m_servMaxDecodingDelayMs ||
-                m_gpuDelayMs > m_gpuInfo.GetMaxUserValueDecodingDelayMs())
+                m_gpuDelayMs > m_gpuInfo.Hue)
             {
                 // Не хватает ресурсов видеокарты. Значит нужно передавать на CPU
-                var list = m_hardwareInfo.GetGpuSubscribersList();
+                var list = m_hardwareInfo.GetLoadedSubscribers();
                 // An overload with no GPU subscribers still returns true with a None action, so
                 // ComputeBalance stops without trying CPU-to-GPU.
                 if (!list.Any())
@@ -159,7 +159,7 @@ namespace FrameDecoding
 
         bool CanTransferToGpu(SubscriberKey item)
         {
-            var resolution = m_displayInfo.Resolve(item.ChannelResolution().Url);
+            var resolution = m_displayInfo.Resolve(item.ChannelResolution().Key());
             // Subscribers whose resolution IsSupported reports true are left on the CPU.
             if (m_gpuInfo.IsSupported(resolution))
             {

@@ -84,7 +84,7 @@ namespace FrameDecoding
             foreach (DxvaUsedInfo dxvaUsedInfo in list
                 .Where(new Func<DxvaUsedInfo, bool>(this.IsOtherClient))
                 .Where(new Func<DxvaUsedInfo, bool>(this.IsSameDevice))
-                .Where(info => ClientActivityChecker.GetElapsedMilliseconds(info.CreationTimeUtc) < 30000.0)
+                .Where(info => ClientActivityChecker.ElapsedSince(info.CreationTimeUtc) < 30000.0)
                 .ToList<DxvaUsedInfo>())
             {
                 megapixelsPerSecond += dxvaUsedInfo.MegapixelsPerSecond;
@@ -118,7 +118,7 @@ namespace FrameDecoding
                 byte[] array = this.sharedStorage.ReadData();
                 if (array != null)
                 {
-                    list = SerializationHelper.Deserialize<List<DxvaUsedInfo>>(array);
+                    list = (List<DxvaUsedInfo>)SerializationHelper.Deserialize(array);
                 }
             }
             catch (Exception exception)
@@ -144,7 +144,7 @@ namespace FrameDecoding
         {
             // The 30 s cut-off must match the one in CalculateOtherClientsUsage, or entries could
             // be counted yet pruned, or the reverse.
-            return info.ClientId == this.clientId || ClientActivityChecker.GetElapsedMilliseconds(info.CreationTimeUtc) > 30000.0;
+            return info.ClientId == this.clientId || ClientActivityChecker.ElapsedSince(info.CreationTimeUtc) > 30000.0;
         }
     }
 }

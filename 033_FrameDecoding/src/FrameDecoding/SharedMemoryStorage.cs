@@ -6,7 +6,7 @@ namespace FrameDecoding
     /// <summary>
     /// Lazily opens a named shared memory file, creating it when no process has made it yet.
     /// </summary>
-    class SharedMemoryStorage
+    partial class SharedMemoryStorage
     {
         private readonly string fileName;
 

@@ -7,6 +7,8 @@ namespace BufferContracts
     {
         public static readonly FrameSize Empty = new FrameSize(0, 0);
         public static readonly FrameSize Flex = new FrameSize(-1, -1);
+        /// <summary>The size a GPU decoder is first opened with: its own (as Flex).</summary>
+        public static readonly FrameSize HardwareAcceleratedDecodingSafeMode = Flex;
 
         public readonly int Width;
         public readonly int Height;

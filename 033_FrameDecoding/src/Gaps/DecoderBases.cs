@@ -19,6 +19,13 @@ namespace FrameDecoding
         /// <summary>Set when the decoder is being removed: frames then stop decoding on it.</summary>
         public volatile bool Deleting;
 
+        /// <summary>Set while the pool frees the decoder; others wait on <see cref="freeUpEvent"/>. Once freed, IsFreeUpCompleted.</summary>
+        public bool IsFreeUp;
+
+        public System.Threading.ManualResetEvent freeUpEvent;
+
+        public bool IsFreeUpCompleted;
+
         /// <summary>Releases the native decoder.</summary>
         public virtual void FreeUnmanaged()
         {

@@ -115,11 +115,11 @@ namespace Contracts
     }
 }
 
-namespace BufferContracts
+namespace FrameDecoding
 {
     public static class FrameSizeExtensions
     {
-        public static bool HasEmptySize(this FrameSize size) => size.Width <= 0 || size.Height <= 0;
+        public static bool HasEmptySize(this BufferContracts.FrameSize size) => size.Width <= 0 || size.Height <= 0;
     }
 }
 

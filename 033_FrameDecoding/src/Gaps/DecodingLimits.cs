@@ -9,6 +9,14 @@ namespace FrameDecoding
     public class AdditionalDecodingInfo
     {
         public static readonly AdditionalDecodingInfo Empty = new AdditionalDecodingInfo();
+
+        /// <summary>MPEG-4 through FFmpeg instead of the IPP decoder.</summary>
+        public bool IsUseFFmpegMpeg4 { get; set; }
+
+        /// <summary>H.264 through the IPP decoder instead of FFmpeg.</summary>
+        public bool IsUseIpp61H264 { get; set; }
+
+        public Gardalor.Decoders.PlatformInvoke.IppDeinterlacingMethod IppDeinterlacingMethod { get; set; }
     }
 
     /// <summary>

@@ -32,6 +32,12 @@ namespace FrameDecoding
 
     internal static class ClientActivityChecker
     {
+        /// <summary>Milliseconds since the given UTC time.</summary>
+        public static double ElapsedSince(DateTime utc)
+        {
+            return (DateTime.UtcNow - utc).TotalMilliseconds;
+        }
+
         /// <summary>Whether more than timeoutMs passed since the tick (Environment.TickCount) of the last activity.</summary>
         public static bool IsExpired(int lastActivityTick, double timeoutMs)
         {

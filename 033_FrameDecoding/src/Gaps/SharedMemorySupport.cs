@@ -194,6 +194,26 @@ namespace Contracts
         {
             Warn(exception, message);
         }
+
+        public void LogMessage(string message)
+        {
+            Info(message);
+        }
+
+        public void LogException(Exception exception, string message)
+        {
+            Error(exception, message);
+        }
+
+        public void DebugFormat(string message)
+        {
+            Info(message);
+        }
+
+        public void Trace(string message)
+        {
+            Info(message);
+        }
     }
 
     /// <summary>

@@ -10,12 +10,17 @@ namespace Gardalor.Sound
     /// <summary>Base of the sound decoders the factory creates: decoded sound is 16-bit PCM bytes.</summary>
     public abstract class SoundDecoder : DecoderBase
     {
+        /// <summary>The sound format this decoder decodes.</summary>
+        public abstract FrameEncodingFormats EncodingFormat { get; }
+
         public abstract void Initialize();
     }
 
     /// <summary>PCM needs no decoding (PCMFrame copies its bytes itself).</summary>
     public class PCMDecoder : SoundDecoder
     {
+        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.PCM;
+
         public override void Initialize()
         {
         }
@@ -53,6 +58,22 @@ namespace Gardalor.Sound
         }
 
         public GFormat Format { get; }
+
+        public override FrameEncodingFormats EncodingFormat
+        {
+            get
+            {
+                switch (standart)
+                {
+                    case GStandart.G711A: return FrameEncodingFormats.G711A;
+                    case GStandart.G711U: return FrameEncodingFormats.G711U;
+                    case GStandart.G7221: return FrameEncodingFormats.G7221;
+                    case GStandart.G726: return FrameEncodingFormats.G726;
+                    case GStandart.G729A: return FrameEncodingFormats.G729A;
+                    default: return FrameEncodingFormats.GSMAMR;
+                }
+            }
+        }
 
         public override bool NeedLock => true;
 
@@ -163,6 +184,8 @@ namespace Gardalor.Sound
 
         public IMAFormat Format { get; }
 
+        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.IMA;
+
         public override void Initialize()
         {
             predicted = 0;
@@ -232,6 +255,8 @@ namespace Gardalor.Sound
 
         public MSADPCMFormat Format { get; }
 
+        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.MSADPCM;
+
         public override void Initialize()
         {
         }
@@ -278,6 +303,8 @@ namespace Gardalor.Sound
     public class MPEGAudioDecoder : SoundDecoder, IDisposable
     {
         private nint decoder;
+
+        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.MPEGAudio;
 
         public override bool NeedLock => true;
 
@@ -369,6 +396,8 @@ namespace Gardalor.Sound
         }
 
         public AACFormat Format { get; }
+
+        public override FrameEncodingFormats EncodingFormat => FrameEncodingFormats.AAC;
 
         public override bool NeedLock => true;
 
