@@ -57,7 +57,7 @@ namespace FrameDecoding {
                     // ending the loop.
                     using (var frame = this.queue.Dequeue(100)) {
                         if (frame == null) {
-                            this.NotifyFrameDecoded(DecodedFrameStatus.BufferUnderflow, null, new Dictionary<Guid, bool>());
+                            this.DistributeFrame(DecodedFrameStatus.BufferUnderflow, null, new Dictionary<Guid, bool>());
                             continue;
                         }
 
@@ -69,7 +69,7 @@ namespace FrameDecoding {
                 // State is reset only on a normal exit; an exception is logged instead.
                 ResetState();
             } catch (Exception ex) {
-                SupportServices.ErrorLog.Log(ex, "jskfmmgdmfdkdk");
+                SupportServices.ErrorLog.LogException(ex, "jskfmmgdmfdkdk");
             }
         }
 

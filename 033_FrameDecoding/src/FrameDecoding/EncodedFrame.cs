@@ -15,7 +15,7 @@ namespace FrameDecoding {
         public VideoRequiredTypes RequiredTypes() => requiredTypes;
         readonly VideoRequiredTypes optionalTypes;
         public VideoRequiredTypes OptionalTypes() => optionalTypes;
-        public bool IsCompressed() => false;
+        public bool IsEncoded() => false;
         public double Brightness() => 0;
         public double Contrast() => 0;
         readonly int width;

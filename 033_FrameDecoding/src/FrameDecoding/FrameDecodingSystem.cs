@@ -114,7 +114,7 @@ namespace FrameDecoding
                     ChannelStreamChanged?.Invoke(streamType, j);
                 });
                 FrameRateLimiter proxyForManagedFramesCounter = p.Parameters.UseAccurateDecodingFps ? new BurstRateLimiter(p.Parameters.DecodingFps) : new FrameRateLimiter(p.Parameters.DecodingFps);
-                var subscriber = new SubscriberEntry(p, decodingForSubscriber, proxyForManagedFramesCounter);
+                var subscriber = new SubscriberEntry(p, (IFrameConsumer)decodingForSubscriber, proxyForManagedFramesCounter);
                 subscribers.Add(subscriber);
                 UpdateSubscriptions(true);
                 registry.RegisterSubscriber(subscriber, subscribers);
@@ -194,7 +194,7 @@ namespace FrameDecoding
                 thirdBytesBuffers?.ClearBuffers();
                 fourthBytesBuffers?.ClearBuffers();
             }
-            decoderPool.Reset();
+            decoderPool.DisposeAllDecoders();
         }
         /// <summary>
         /// Decides whether the decoder must start over for this frame. Returning true means the
@@ -271,7 +271,7 @@ namespace FrameDecoding
                     if (reinitRequested || NeedsReinitialization(frameId, hasDependecFrames, activeSettings))
                     {
                         reinitRequested = false;
-                        decoderPool.RequestReinitialization();
+                        decoderPool.FreeUpAllDecoders();
                     }
                     coordinator.SetFrameRateLimit(activeSettings.DecodingParams.DecodingFps, activeSettings.DecodingParams.UseAccurateDecodingFps);
                     decoderInitialized = true;
@@ -327,7 +327,7 @@ namespace FrameDecoding
                         }
                         // A subscriber still holding an unfinished frame is skipped instead of
                         // queueing more.
-                        if (actions != null && registry.HasUnfinishedFrame(subscriber.Subscriber.ConsumerId))
+                        if (actions != null && registry.Contains(subscriber.Subscriber.ConsumerId))
                         {
                             continue;
                         }

@@ -14,7 +14,7 @@ namespace FrameDecoding
   /// Handle that holds one pending-count reference on a DecodedFrameBase; each clone or reader adds
   /// one reference, and each Dispose releases one.
   /// </summary>
-  public class ReferencedFrame : IReferencedCopy, DecodedVideoFrame, DecodedVideoFrameInfo, DecodedFrame, IReferencedData, IDisposable, IFrameBase
+  public partial class ReferencedFrame : IReferencedCopy, DecodedVideoFrame, DecodedVideoFrameInfo, DecodedFrame, IReferencedData, IDisposable, IFrameBase
   {
     private DecodedFrameBase frame;
     private volatile bool disposed;
@@ -75,7 +75,7 @@ namespace FrameDecoding
     [SpecialName]
     public int Rotation()
     {
-      return this.frame.GetRotation();
+      return this.frame.DependenciesCount;
     }
 
     [SpecialName]
@@ -97,7 +97,7 @@ namespace FrameDecoding
     }
 
     [SpecialName]
-    public bool IsCompressed()
+    public bool IsEncoded()
     {
       return EncodingFormatHelper.IsCompressed(this.frame.EncodingFormat);
     }
@@ -156,7 +156,7 @@ namespace FrameDecoding
     }
 
     [SpecialName]
-    public VideoRequiredTypes VideoRequiredType()
+    public VideoRequiredTypes RequiredTypes()
     {
       // This returns SecondaryVideoType, and SecondaryVideoRequiredType returns PrimaryVideoType.
       // Swapping them changes what callers see.

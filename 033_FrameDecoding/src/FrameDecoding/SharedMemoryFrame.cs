@@ -12,7 +12,7 @@ namespace FrameDecoding
 	/// Wraps a decoded frame held by the decoding server and keeps it referenced through its
 	/// pending count until disposed.
 	/// </summary>
-	internal class SharedMemoryFrame : DecodedFrame2, IFrameClone, DecodedVideoFrameInfo, DecodedFrame, IReferencedData, IDisposable
+	internal partial class SharedMemoryFrame : DecodedFrame2, IFrameClone, DecodedVideoFrameInfo, DecodedFrame, IReferencedData, IDisposable
 	{
 		private readonly IDirectViewDecoderService _decoderService;
 
@@ -61,7 +61,7 @@ namespace FrameDecoding
 
 		public IReferencedData CreateReferencedCopy()
 		{
-			return CreateFrameCopy();
+			return (IReferencedData)CreateFrameCopy();
 		}
 
 		public int Width

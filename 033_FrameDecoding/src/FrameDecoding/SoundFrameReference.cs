@@ -1,6 +1,7 @@
 using System;
 using Gardalor.RealTimeFrameProviding;
 using Contracts;
+using Gardalor;
 
 namespace FrameDecoding {
     /// <summary>

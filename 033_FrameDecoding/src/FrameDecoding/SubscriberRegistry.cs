@@ -100,7 +100,7 @@ namespace FrameDecoding {
                             postProcessedFrame = postProcessed;
 
                         }
-                        subscriber.FrameCounter.Deliver(DecodedFrameStatus.Success, postProcessedFrame);
+                        subscriber.FrameCounter.OnFrameReceived(DecodedFrameStatus.Success, postProcessedFrame);
                     }
                 }
             }

@@ -2,14 +2,13 @@ using System;
 using System.Drawing;
 using Gardalor;
 using Gardalor.RealTimeFrameProviding;
-using Common;
 using Contracts;
 namespace FrameDecoding {
     /// <summary>
     /// Reference-counted view of a decoded video frame reporting target sizes, rotation and pixel
     /// format; disposing rules match VideoFrameReference.
     /// </summary>
-    internal class VideoFrameView: DecodedVideoFrame, DecodedVideoFrameInfo {
+    internal partial class VideoFrameView: DecodedVideoFrame, DecodedVideoFrameInfo {
         private DecodedFrameBase frame;
         private volatile bool disposed; //isdisposed
 
@@ -54,7 +53,7 @@ namespace FrameDecoding {
         }
 
         public int Rotation() {
-            return frame.GetRotation();
+            return frame.DependenciesCount;
         }
 
         public McPixelFormats PixelFormat() {

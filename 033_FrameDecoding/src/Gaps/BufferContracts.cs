@@ -51,6 +51,10 @@ namespace BufferContracts
         public byte[] GetArray() => UnSafeBuffer;
         public int GetOffset() => Offset;
         public int GetCount() => length;
+        public int GetBufferSize() => length;
+        /// <summary>The index of the frame these bytes belong to in its stream (0 unless set).</summary>
+        public int FrameIndex { get; set; }
+        public int GetFrameIndex() => FrameIndex;
 
         public byte[] ToArray()
         {

@@ -28,6 +28,13 @@ namespace Contracts
     /// <summary>A decoded frame handed to subscribers; a subscriber that keeps it takes a referenced copy.</summary>
     public interface DecodedFrame : IReferencedData, IDisposable
     {
+        /// <summary>The camera's time stamp of the frame.</summary>
+        DateTime Timestamp();
+
+        /// <summary>Whether the frame still holds its encoded data only (no picture).</summary>
+        bool IsEncoded();
+
+        FrameEncodingFormats EncodingFormat();
     }
 
     /// <summary>
@@ -52,6 +59,10 @@ namespace Contracts
     /// <summary>A decoded picture's description, as copies of it are handed on.</summary>
     public interface DecodedVideoFrameInfo
     {
+        McPixelFormats PixelFormat();
+
+        /// <summary>What the picture holds (the subscriber's required types it was made for).</summary>
+        VideoRequiredTypes RequiredTypes();
     }
 
     /// <summary>Frames a subscriber receives as they are decoded, handed to its handlers.</summary>

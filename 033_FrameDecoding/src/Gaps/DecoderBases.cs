@@ -41,7 +41,21 @@ namespace FrameDecoding
 
         public override DecodeStatus DecodeMain(EncodedVideoFrame frame, VideoDecodingParams decodingParams, ref VideoConversionRequest request)
         {
-            return Decode_A(frame, decodingParams, ref request);
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            DecodeStatus status = Decode_A(frame, decodingParams, ref request);
+            DecodingDelay = Latency = clock.Elapsed.TotalMilliseconds;
+            return status;
+        }
+
+        /// <summary>Milliseconds the last key frame took to decode (no queue here: the latency is the same).</summary>
+        public double DecodingDelay { get; private set; }
+
+        public double Latency { get; private set; }
+
+        /// <summary>The decoder itself when it is of the asked type (a decoder offers no other services here).</summary>
+        public object GetService(Type serviceType)
+        {
+            return serviceType.IsInstanceOfType(this) ? this : null;
         }
 
         public override DecodeStatus DecodeAlternative(EncodedVideoFrame frame, VideoDecodingParams decodingParams, ref VideoConversionRequest request)

@@ -11,6 +11,19 @@ namespace FrameDecoding
             return new AdditionalDecodingInfo { IsUseFFmpegMpeg4 = channel.IsUseAlternativeDecoder, IsUseIpp61H264 = channel.IsUseAlternativeDecoder };
         }
 
+        public static bool IsVideo(this Gardalor.IpDevices.ChannelStreamTypes streamType)
+        {
+            switch (streamType)
+            {
+                case Gardalor.IpDevices.ChannelStreamTypes.MainVideo:
+                case Gardalor.IpDevices.ChannelStreamTypes.AlternativeVideo:
+                case Gardalor.IpDevices.ChannelStreamTypes.SecondAlternativeVideo:
+                case Gardalor.IpDevices.ChannelStreamTypes.ThirdAlternativeVideo:
+                case Gardalor.IpDevices.ChannelStreamTypes.ArchiveVideo: return true;
+                default: return false;
+            }
+        }
+
         /// <summary>The camera stream a video or sound stream belongs to.</summary>
         public static Gardalor.StreamTypes ToStreamType(this Gardalor.IpDevices.ChannelStreamTypes streamType)
         {

@@ -92,11 +92,13 @@ namespace Contracts
         public Guid Identifier => id;
         public Guid ConsumerId => id;
         public Guid ClientId => id;
+        public Guid SubscriberId => id;
 
         public DecodingSubscriberParams Parameters => parameters;
         public DecodingSubscriberParams SubscriberParams => parameters;
         public DecodingSubscriberParams DecParams => parameters;
         public DecodingSubscriberParams DecodingParameters => parameters;
+        public DecodingSubscriberParams Settings => parameters;
         public DecodingSubscriberParams DecodingParams => parameters;
         public DecodingSubscriberParams StreamParameters => parameters;
 

@@ -94,6 +94,16 @@ namespace Contracts
         {
             GetLogger("ErrorDecoder").Error(e, message);
         }
+
+        public static void LogError(string message)
+        {
+            GetLogger("ErrorDecoder").Error(message);
+        }
+
+        public static void HandleException(Exception e, string message)
+        {
+            GetLogger("ErrorDecoder").Error(e, message);
+        }
     }
 }
 
