@@ -60,10 +60,11 @@ namespace PeopleCounting.Common
 namespace G4EFVDJVMq4VsLsUOiIq
 {
     /// <summary>
-    /// The host's reader of the plug-ins' view of the configuration (channels by id).
+    /// The host's reader of the plug-ins' view of the configuration: a channel by id (null when unknown).
     /// </summary>
-    public interface UFZgxpJE3eOAgaHCAvYo : Gardalor.Common.ISystemConfiguration
+    public interface UFZgxpJE3eOAgaHCAvYo
     {
+        Gardalor.Common.INamedEntity FindChannel(Guid channelId);
     }
 }
 

@@ -24,7 +24,7 @@ namespace ResourceLookup.ND8rhcWOxNjlR3nvLgpT
 namespace ResourceLookup.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM
 {
     /// <summary>
-    /// The counts file's value column headers (entering, exiting, time in frame), from 008.
+    /// The counts file's value column headers (entering, exiting, balance), from 008.
     /// </summary>
     internal static class OkuilAq5RiT27ojM5B3C
     {
@@ -32,6 +32,6 @@ namespace ResourceLookup.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM
 
         public static string uc9q5CKLDTO() => LocalizationStore.Instance().GetString("Plugins.PeopleCounting.CsvOut");
 
-        public static string gQCq5ILHm7d() => LocalizationStore.Instance().GetString("Plugins.PeopleCounting.CsvDuration");
+        public static string gQCq5ILHm7d() => LocalizationStore.Instance().GetString("Plugins.PeopleCounting.CsvBalance");
     }
 }
