@@ -24,6 +24,8 @@ using Gardalor.Util.TaskUtility;
 using CommonTools.DataQueue;
 // ServerServices is the server-services namespace the other files name aXDAXIdGllOaXcuGlAAu (IEnableable, UpdateServices, ServerInfoGetter, ServerConfigProvider)
 using ServerServices = aXDAXIdGllOaXcuGlAAu;
+// the disk S.M.A.R.T. data is 022's (the platform layer's disk inventory)
+using DriveHardwareSmartInfo = ActiveDirectoryAuth.DriveHardwareSmartInfo;
 
 namespace App.Client
 {
@@ -114,7 +116,7 @@ namespace App.Client
     private AppServices.IThinningRulesProvider _thinningRulesProvider;
     private ServerServices.ServerConfigProvider _serverConfigProvider;
     private AppServices.ChannelProcessorsHost _channelProcessorsHost;
-    private ICommonConfigController _commonConfigController;
+    private CommonConfigController _commonConfigController;
     private IAuthorizator _authorizator;
     private ServerServices.ServerInfoGetter _serverInfoGetter;
     private IChannelsConfigReader _channelsConfigReader;
@@ -491,7 +493,7 @@ namespace App.Client
       // Only the RevId is copied into the event's config, so the full configuration is not sent
       // out with the event.
       var sysEvent = CoreEvent.CreateSystemEvent(new CmnConfigChangedEvent(new CommonConfig(""){RevId = commonConfig.RevId}),
-        AppServices.InitiatorConverter.ToInitiator(SystemInitiatorTypes.SrvtInitByApp), EventCategories.None);
+        AppServices.InitiatorConverter.ToEventInitiator(SystemInitiatorTypes.SystemInTheProgram), EventCategories.None);
       GenerateEvent(sysEvent);
 
       if (_gatewayServer != null)
@@ -1037,14 +1039,14 @@ namespace App.Client
         foreach (var channel in _channelsManager.GetChannels())
         {
           var archiveSettings = ArchiveEngine.ChannelArchiveSettings.Create(channel, thinningRules);
-          _archive.AddChannel(_archiveOwnerId, channel.Id, channel.Name, ArchiveChannelType.RegularCamera, archiveSettings);
+          _archive.AddChannel(_archiveOwnerId, channel.Id, channel.Name, ArchiveChannelType.Camera, archiveSettings);
         }
       }
 
       foreach (var channel in _reservationManager.GetAllReservedChannels())
       {
         var archiveSettings = ArchiveEngine.ChannelArchiveSettings.Create(channel, thinningRules);
-        _archive.AddChannel(_archiveOwnerId, channel.Id, channel.Name, ArchiveChannelType.ReservedCamera, archiveSettings);
+        _archive.AddChannel(_archiveOwnerId, channel.Id, channel.Name, ArchiveChannelType.Camera, archiveSettings);
       }
 
       foreach (var channel in _channelsManager.GetRemoteChannels())
@@ -1052,7 +1054,7 @@ namespace App.Client
         var archiveSettings = new ArchiveEngine.ChannelArchiveSettings();
         var thinningMode = ArchiveEngine.ThinningMode.Disabled;
         archiveSettings.SetThinningMode(thinningMode);
-        _archive.AddChannel(_archiveOwnerId, channel.Id, channel.Name, ArchiveChannelType.RegularCamera, archiveSettings);
+        _archive.AddChannel(_archiveOwnerId, channel.Id, channel.Name, ArchiveChannelType.Camera, archiveSettings);
       }
 
       try
@@ -1060,7 +1062,7 @@ namespace App.Client
         foreach (var channel in _commonConfigController.GetCommonConfig().GetServerPreviousChannels(ServerId))
         {
           var archiveSettings = ArchiveEngine.ChannelArchiveSettings.Create(channel, thinningRules);
-          _archive.UpdatePreviousChannel(channel.Id, channel.Name, ArchiveChannelType.RegularCamera, archiveSettings);
+          _archive.UpdatePreviousChannel(channel.Id, channel.Name, ArchiveChannelType.Camera, archiveSettings);
         }
       }
       catch (Exception ex)
@@ -1287,7 +1289,7 @@ namespace App.Client
       AppServices.InitiatorConverter.SetServerId(ServerId);
       AppServices.ServerStartupTracker.Complete();
       var startedEvent = CoreEvent.CreateSystemEvent(new ServerStartedEvent(),
-        AppServices.InitiatorConverter.ToInitiator(SystemInitiatorTypes.SrvtInitByServer), EventCategories.None);
+        AppServices.InitiatorConverter.ToEventInitiator(SystemInitiatorTypes.Server), EventCategories.None);
       GenerateEvent(startedEvent);
       _lateStartService.Start();
     }
@@ -1620,7 +1622,7 @@ namespace App.Client
     private void RaiseSslCertificateResetEvent()
     {
       var resetEvent = CoreEvent.CreateSystemEvent(new SslCertificateWasResetEvent(),
-        AppServices.InitiatorConverter.ToInitiator(SystemInitiatorTypes.SrvtInitByServer), EventCategories.None);
+        AppServices.InitiatorConverter.ToEventInitiator(SystemInitiatorTypes.Server), EventCategories.None);
       GenerateEvent(resetEvent);
     }
 
@@ -1632,7 +1634,7 @@ namespace App.Client
     {
       if (_commandLineArgs.GatewayPort > 0)
         _serverSettings.GatewaySettings.Port = _commandLineArgs.GatewayPort;
-      if (AppServices.AppInfo.IsGatewayUnsupported() || _serverSettings.GatewaySettings.ForbidGateway)
+      if (AppServices.AppInfo.IsGatewayUnsupported || _serverSettings.GatewaySettings.ForbidGateway)
         return;
       GetGatewayServer().Start();
     }
@@ -2162,7 +2164,7 @@ namespace App.Client
         var server = config.GetServer(_serverId);
         var message = "apply singleServerConfig on current server: "
                       + string.Format("\n\trevId: {0}, id: {1}, name: {2}", config.RevId, config.Id, config.Name)
-                      + string.Format("\nSERVER: \n\tid: {0}, port: {1}, serverUrl: {2}, name: {3} ", _serverId, server.Port, SecServerExtensions.GetServerUrl(server), server.Name)
+                      + string.Format("\nSERVER: \n\tid: {0}, port: {1}, serverUrl: {2}, name: {3} ", _serverId, server.Port, server.GetServerUrl(), server.Name)
                       + string.Format("isReplicationServer: {0}, useFastReserving: {1}", server.IsReplicationServer, server.UseFastReservation);
         message += "\nCHANNEL_BINDINGS:";
         foreach (var binding in config.ChannelsBindings)
@@ -2307,7 +2309,7 @@ namespace App.Client
       _serverConfigProvider = services.GetService<ServerServices.ServerConfigProvider>();
       _singleServerConfigReader = services.GetService<ISingleServerConfigReader>();
       _serverSettingsStorage = services.GetService<ServerServices.IServerSettingsStorage>();
-      _commonConfigController = services.GetService<ICommonConfigController>();
+      _commonConfigController = (CommonConfigController)services.GetService<ICommonConfigController>();
       _authorizator = services.GetService<IAuthorizator>();
       _channelsConfigReader = services.GetService<IChannelsConfigReader>();
       _serverFlagHolder = services.GetService<ServerFlagHolder>();
@@ -2453,7 +2455,7 @@ namespace App.Client
         var archiveService = _archive;
         if (archiveService != null)
         {
-          if (_archive.TryGetArchiveServerInfo(false, ArchiveChannelType.RegularCamera, out var archiveServerInfo))
+          if (_archive.TryGetArchiveServerInfo(false, ArchiveChannelType.Camera, out var archiveServerInfo))
           {
             if (archiveServerInfo != null)
             {
@@ -2551,7 +2553,7 @@ namespace App.Client
 
     public void GenerateEvent(CoreEvent coreEvent)
     {
-      if (coreEvent.IsSystemEvent())
+      if (coreEvent.IsSystemEvent)
       {
         _systemEventsChannel.DistributeSystemEvent(coreEvent);
         return;

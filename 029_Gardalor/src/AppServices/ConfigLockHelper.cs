@@ -49,6 +49,19 @@ namespace AppServices
 			return Server.ServerPorts;
 		}
 
+		/// <summary>A channel is available when the server runs it now.</summary>
+		public static bool IsChannelAvailable(Guid channelId)
+		{
+			var server = _server;
+			return server != null && server.GetRealTimeChannel(channelId) != null;
+		}
+
+		/// <summary>The raw frames of a running channel: the channel itself (null when it does not run).</summary>
+		public static IRawFramesProvider CreateFrameProvider(Guid channelId)
+		{
+			return _server?.GetRealTimeChannel(channelId);
+		}
+
 		public static ServerStates GetServerState()
 		{
 			return Server.ServerState;

@@ -8,6 +8,14 @@ namespace AppServices
 	/// </summary>
 	public static class InitiatorConverter
 	{
+		/// <summary>The id of the server whose parts raise the events (set once the server knows it).</summary>
+		public static System.Guid ServerId { get; private set; }
+
+		public static void SetServerId(System.Guid serverId)
+		{
+			ServerId = serverId;
+		}
+
 		public static SystemInitiator ToEventInitiator(SystemInitiatorTypes initiatorType)
 		{
 			return new SystemInitiator(initiatorType);

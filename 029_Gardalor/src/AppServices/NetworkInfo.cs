@@ -8,5 +8,7 @@ namespace AppServices
 	public abstract class NetworkInfo
 	{
 		public abstract void OnCommonConfigChanged(CommonConfig commonConfig);
+
+		public abstract void Start();
 	}
 }

@@ -18,6 +18,7 @@ namespace AppServices
 		private readonly HardwareInfo _hardwareInfo = new HardwareInfo();
 		private readonly PowerManager _powerManager = new PowerManager();
 		private readonly SystemPaths _systemPaths = new SystemPaths();
+		private readonly DriveManager _driveManager = new DriveManager();
 
 		public virtual ProcessProvider GetProcessProvider() => _processProvider;
 
@@ -32,7 +33,8 @@ namespace AppServices
 		public virtual PowerManager GetPowerManager() => _powerManager;
 
 		public virtual SystemPaths GetSystemPaths() => _systemPaths;
-	}
+
+		public virtual DriveManager GetDriveManager() => _driveManager;	}
 
 	/// <summary>
 	/// Opens ports for the server. Rules are only logged: this host has no firewall the

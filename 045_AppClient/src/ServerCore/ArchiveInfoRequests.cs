@@ -1,0 +1,30 @@
+using System;
+using System.Linq;
+using Gardalor.Config;
+
+namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
+{
+  /// <summary>Builds the archive-information request the replication asks other servers with.</summary>
+  public interface IArchiveInfoRequestCreator
+  {
+    Guid GetServerId();
+  }
+
+  /// <summary>The archive-information request of this machine's server, from its stored settings.</summary>
+  public class ServerAppArchiveInfoRequestCreator : IArchiveInfoRequestCreator
+  {
+    private readonly ISingleServerConfigReader _settingsReader;
+
+    public ServerAppArchiveInfoRequestCreator(ISingleServerConfigReader settingsReader)
+    {
+      _settingsReader = settingsReader;
+    }
+
+    public Guid GetServerId()
+    {
+      var config = _settingsReader.TryGetSingleServerConfig();
+      var server = config?.Config?.Servers.FirstOrDefault();
+      return server == null ? Guid.Empty : server.Id;
+    }
+  }
+}

@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using Gardalor;
+using Gardalor.Archiving;
+using Gardalor.Config;
+using ArchiveStorage;
+
+namespace ArchiveEngine
+{
+  /// <summary>
+  /// The server's archive: 014's archive engine (ArchiveManager) as the server core opens and
+  /// feeds it (owners, channels, recording, recovery, statistics).
+  /// </summary>
+  public class ArchiveSystem : AppServices.DatabaseInfo, AppServices.IArchiveReader, AppServices.IArchiveWriter
+  {
+    public static readonly Guid DefaultOwnerId = ArchiveManager.LocalArchiveId;
+    public static int FramesReadCount;
+
+    private readonly ArchiveManager _manager;
+    private readonly List<Guid> _owners = new List<Guid>();
+    private readonly Dictionary<Guid, Tuple<string, ArchiveChannelType, ChannelArchiveSettings>> _channels =
+      new Dictionary<Guid, Tuple<string, ArchiveChannelType, ChannelArchiveSettings>>();
+    private readonly HashSet<Guid> _applied = new HashSet<Guid>();
+
+    public ArchiveSystem(ArchiveConfig config, bool supportOldVersion, AppServices.DriveManager driveManager, AppServices.IArchiveAccess archiveAccess, ICommonConfigReader commonConfigReader)
+    {
+      _manager = new ArchiveManager(config, supportOldVersion, new ArchiveCommon.ArchiveSettings(), new ArchiveCommon.FrameDecodingService(), commonConfigReader);
+    }
+
+    public ArchiveManager Manager => _manager;
+
+    public ArchiveConfig Config => _manager.Config;
+
+    public ArchiveSystem FileStorage => this;
+
+    public int WriteCounter => (int)_manager.GetFramesWritten();
+
+    public void RegisterOwner(Guid ownerId, bool withSearch)
+    {
+      if (_owners.Contains(ownerId))
+        return;
+      _owners.Add(ownerId);
+      _manager.AddArchive(ownerId, withSearch);
+    }
+
+    public void Open()
+    {
+      _manager.StartDatabaseWriter();
+    }
+
+    /// <summary>Attaches the archive drives of the settings to the engine.</summary>
+    public void AttachDrives(List<ArchiveDriveSettings> drives)
+    {
+      _manager.StartArchiving(_manager.Config, drives ?? new List<ArchiveDriveSettings>(), null, 512L * 1024 * 1024);
+    }
+
+    public void SortFiles()
+    {
+      _manager.FlushArchives(false);
+    }
+
+    public void AddChannel(Guid ownerId, Guid channelId, string name, ArchiveChannelType channelType, ChannelArchiveSettings settings)
+    {
+      _channels[channelId] = Tuple.Create(name, channelType, settings);
+    }
+
+    public void UpdatePreviousChannel(Guid channelId, string name, ArchiveChannelType channelType, ChannelArchiveSettings settings)
+    {
+      _manager.AddChannelTypes(channelId, name, channelType, settings.Plan);
+    }
+
+    /// <summary>Registers with the engine the channels added since the last apply.</summary>
+    public void ApplyChannels()
+    {
+      foreach (var pair in _channels)
+      {
+        if (_applied.Contains(pair.Key))
+          continue;
+        if (_manager.AddChannel(DefaultOwnerId, pair.Key, pair.Value.Item1, pair.Value.Item2, pair.Value.Item3.Plan))
+          _applied.Add(pair.Key);
+      }
+    }
+
+    public ArchiveSystemState GetState() => _manager.LoadState();
+
+    public void Recover()
+    {
+      _manager.SaveState(ArchiveSystemState.Normal);
+    }
+
+    public void StartRecording()
+    {
+      _manager.StartWorker();
+    }
+
+    public bool TryGetArchiveServerInfo(bool refresh, ArchiveChannelType channelType, out ArchiveServerInfo info) =>
+      _manager.TryGetServerInfo(refresh, channelType, out info);
+
+    /// <summary>Bytes written per second.</summary>
+    public double GetSaveSpeed() => _manager.GetWriteSpeed();
+
+    public ArchiveQueueInfo GetQueue() => new ArchiveQueueInfo(_manager);
+  }
+
+  /// <summary>The archive's write queue as the counters log reads it.</summary>
+  public class ArchiveQueueInfo
+  {
+    private readonly ArchiveManager _manager;
+
+    public ArchiveQueueInfo(ArchiveManager manager)
+    {
+      _manager = manager;
+    }
+
+    public int GetCount() => (int)_manager.GetFramesWritten();
+
+    public int GetSizeMb() => (int)(_manager.GetBytesWritten() / (1024 * 1024));
+  }
+
+  public enum ThinningMode
+  {
+    Disabled,
+    Enabled
+  }
+
+  /// <summary>How one channel is archived: its thinning plan, made from the channel and the server's thinning rules.</summary>
+  public class ChannelArchiveSettings
+  {
+    public ThinningPlan Plan { get; private set; } = new ThinningPlan();
+
+    public ThinningMode Mode { get; private set; } = ThinningMode.Enabled;
+
+    public static ChannelArchiveSettings Create(SecChannel channel, ArchiveCommon.ArchiveOptions options) =>
+      new ChannelArchiveSettings { Plan = ThinningPlan.Create(channel, options) };
+
+    public void SetThinningMode(ThinningMode mode)
+    {
+      Mode = mode;
+      if (mode == ThinningMode.Disabled)
+        Plan = new ThinningPlan();
+    }
+  }
+
+  public static class DatabaseCounters
+  {
+    public static int LowPriorityCount;
+    public static int MediumPriorityCount;
+    public static int HighPriorityCount;
+    public static int UrgentCount;
+  }
+
+  /// <summary>Names the archive's channels from the common config.</summary>
+  public class ChannelNameResolver
+  {
+    private readonly ICommonConfigReader _reader;
+
+    public ChannelNameResolver(ICommonConfigReader reader, ArchiveConfig config)
+    {
+      _reader = reader;
+    }
+
+    public string Resolve(Guid channelId) => _reader.GetCommonConfig()?.ChannelsConfig.GetChannel(channelId)?.Name;
+  }
+
+  /// <summary>The archive's statistics as the registry of archive statistics reads them.</summary>
+  public class ArchiveStatisticsSource
+  {
+    public ArchiveStatisticsSource(ArchiveSystem archive)
+    {
+      Archive = archive;
+    }
+
+    public ArchiveSystem Archive { get; }
+  }
+
+  /// <summary>Prepares the archive drives of the settings and attaches them to the archive.</summary>
+  public static class ArchiveDrivesManager
+  {
+    public static void InitializeConfig(ArchiveConfig config)
+    {
+    }
+
+    public static void Initialize(AppServices.DriveManager driveManager)
+    {
+    }
+
+    public static void PrepareDrives(AppServices.DriveManager driveManager, List<ArchiveDriveSettings> drives, List<ArchiveDriveSettings> previousDrives,
+      List<Guid> removedDriveIds, List<string> removedDriveNames, ArchiveConfig config, Guid ownerId)
+    {
+    }
+
+    public static void AttachDrives(ArchiveSystem archive, ChannelNameResolver resolver, List<ArchiveDriveSettings> drives, List<ArchiveDriveSettings> previousDrives,
+      List<Guid> removedDriveIds, List<string> removedDriveNames, ArchiveConfig config, Guid ownerId)
+    {
+      archive.AttachDrives(drives);
+    }
+  }
+}

@@ -1,0 +1,47 @@
+using System;
+
+namespace Gardalor.Config
+{
+  /// <summary>A problem the server reports to its clients.</summary>
+  public enum ServerProblems
+  {
+    None,
+    CriticalError
+  }
+}
+
+namespace Gardalor.Config.ConfigProviding
+{
+  /// <summary>Gives the config of the servers of the system.</summary>
+  public interface IServersConfigReader
+  {
+  }
+}
+
+namespace Gardalor.Security
+{
+  /// <summary>Checks a caller's credentials against the users of the config.</summary>
+  public interface IAuthorizator
+  {
+  }
+}
+
+namespace Gardalor.ClientServer
+{
+  /// <summary>Which sub-systems of the server are overloaded now.</summary>
+  [Serializable]
+  public class SubSystemStates
+  {
+    public bool ClientServerOverload { get; set; }
+    public bool AnalyseSystemOverload { get; set; }
+    public bool ArchiveOverload { get; set; }
+  }
+}
+
+namespace Gardalor.Config.ConfigProviding
+{
+  /// <summary>Finds the server a channel runs on.</summary>
+  public interface IServerForChannelResolver
+  {
+  }
+}

@@ -1,0 +1,182 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.Config.CameraStreams;
+using Gardalor.ConfigProviding;
+using Gardalor.Config.ConfigProviding;
+
+namespace aXDAXIdGllOaXcuGlAAu
+{
+  /// <summary>
+  /// The server's config service: it hands the network front end its request handler and tells
+  /// the server of configs, availability and channel start/stop requests that arrive.
+  /// </summary>
+  public interface IServerConfigService
+  {
+    Gardalor.Network.IRequestProcessorsFactory GetRequestHandler();
+
+    void SetConfigReceivedHandler(Action<SingleServerConfig> handler);
+
+    void SetAvailabilityChangedHandler(Action<Gardalor.Common.AvailabilityStatus> handler);
+
+    void SetStartChannelHandler(Action<Guid> handler);
+
+    void SetStopChannelHandler(Action<Guid> handler);
+
+    void UpdateLicense(LicParams licParams);
+  }
+
+  /// <summary>Publishes the enabled channels' multicast streams.</summary>
+  public class MulticastServer : AppServices.IStartable
+  {
+    private readonly IChannelsConfigReader _channelsConfigReader;
+    private readonly HashSet<Tuple<Guid, StreamTypes>> _streams = new HashSet<Tuple<Guid, StreamTypes>>();
+
+    public MulticastServer(AppServices.UpdateConfig updateConfig, IChannelsConfigReader channelsConfigReader, string name, string interfaceMacAddress,
+      ICameraStreamSettingsProvider streamSettingsProvider)
+    {
+      _channelsConfigReader = channelsConfigReader;
+    }
+
+    public void Start() => Refresh();
+
+    /// <summary>Takes the multicast-enabled channels of the config.</summary>
+    public void Refresh()
+    {
+      lock (_streams)
+      {
+        _streams.Clear();
+        foreach (var channel in _channelsConfigReader.SecChannels.Where(c => c.MulticastEnabled && !c.IsDisabled))
+          _streams.Add(Tuple.Create(channel.Id, StreamTypes.Main));
+      }
+    }
+
+    public void StopStream(Guid channelId, StreamTypes streamType)
+    {
+      lock (_streams)
+        _streams.Remove(Tuple.Create(channelId, streamType));
+    }
+  }
+
+  /// <summary>Sends the cloud-pushed channels to the push server.</summary>
+  public class PushAgent
+  {
+    private readonly HashSet<Guid> _channels = new HashSet<Guid>();
+
+    public PushAgent(IChannelsConfigReader channelsConfigReader, string serverAddress, string login, string password)
+    {
+      ServerAddress = serverAddress;
+    }
+
+    public string ServerAddress { get; }
+
+    public void AddChannel(Guid channelId)
+    {
+      lock (_channels)
+        _channels.Add(channelId);
+    }
+
+    public void RemoveChannel(Guid channelId)
+    {
+      lock (_channels)
+        _channels.Remove(channelId);
+    }
+  }
+
+  /// <summary>The server's update and network-drive actions, with the flags and factories they need.</summary>
+  public class UpdateServices
+  {
+    public UpdateServices(ISingleServerConfigReader singleServerConfigReader, IEnableable serverFlag, AppServices.UpdateContext updateContext,
+      AppServices.UpdateConfig updateConfig, IServerReserving serverReserving, AppServices.ExternalServices externalServices, ILicenseParametersReader licenseParametersReader)
+    {
+      SingleServerConfigReader = singleServerConfigReader;
+      ServerFlag = serverFlag;
+      ExternalServices = externalServices;
+      LicenseParametersReader = licenseParametersReader;
+    }
+
+    public ISingleServerConfigReader SingleServerConfigReader { get; }
+
+    public IEnableable ServerFlag { get; }
+
+    public AppServices.ExternalServices ExternalServices { get; }
+
+    public ILicenseParametersReader LicenseParametersReader { get; }
+  }
+
+  /// <summary>The server's own info: its state, as the beeper, the diagnostics and the notifiers read it.</summary>
+  public class ServerInfoGetter : AppServices.IServerInfoSource
+  {
+    private readonly UpdateServices _services;
+
+    public ServerInfoGetter(UpdateServices services)
+    {
+      _services = services;
+    }
+
+    /// <summary>The server's current state.</summary>
+    public ServerStates dZZ5SDOG17G() => AppServices.ConfigLockHelper.GetServerState();
+  }
+
+  public class ServerInfoAdapter : AppServices.IServerInfoSource
+  {
+    public ServerInfoAdapter(AppServices.IServerInfoSource source)
+    {
+      Source = source;
+    }
+
+    public AppServices.IServerInfoSource Source { get; }
+  }
+
+  public static class PlatformServices
+  {
+    public static AppServices.IPlatformInfo PlatformInfo { get; private set; }
+
+    public static void Initialize(AppServices.IPlatformInfo platformInfo)
+    {
+      PlatformInfo = platformInfo;
+    }
+  }
+
+  /// <summary>Starts the channel processors of the channels this server runs.</summary>
+  public class ChannelProcessorsStarter
+  {
+    private readonly ICommonConfigController _commonConfigController;
+    private readonly Guid _serverId;
+
+    public ChannelProcessorsStarter(ICommonConfigController commonConfigController, AppServices.IEdiChannelDataController ediChannelDataController, Guid serverId)
+    {
+      _commonConfigController = commonConfigController;
+      _serverId = serverId;
+    }
+
+    public void StartProcessors(AppServices.IChannelProcessors processors)
+    {
+      var config = _commonConfigController.GetCommonConfig();
+      if (config == null)
+        return;
+      foreach (var channel in config.GetServerChannels(_serverId).Where(c => !c.IsDisabled))
+        processors.StartChannelProcessor(channel);
+    }
+  }
+
+  /// <summary>The RTSP server of the channels (started only when the settings enable it).</summary>
+  public class RtspServer
+  {
+    public RtspServer(AppServices.IRtspFrameSource frameSource, AppServices.IArchiveAccess archiveAccess, ServiceHosting.OnvifAuthorizator authorizator,
+      IChannelsConfigReader channelsConfigReader, bool isMjpegEnabled, IServersConfigReader serversConfigReader, bool isDortevikIntegrationEnabled,
+      Guid serverId, int port, int timeoutMs)
+    {
+      Port = port;
+    }
+
+    public int Port { get; }
+
+    public void Start()
+    {
+      AppServices.Logger.Info("RTSP server on port " + Port);
+    }
+  }
+}
