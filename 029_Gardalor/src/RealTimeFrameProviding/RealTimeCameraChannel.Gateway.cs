@@ -30,6 +30,21 @@ namespace Gardalor.RealTimeFrameProviding
 		/// <summary>Carries the channel's commands (PTZ, manual recording) to its device; set by its owner.</summary>
 		public object CommandProcessor { get; set; }
 
+		private readonly Dictionary<System.Guid, ColorTools.IDataQueue<CoreEvent>> _eventQueues = new Dictionary<System.Guid, ColorTools.IDataQueue<CoreEvent>>();
+
+		/// <summary>Attaches a worker's queue for the channel's events; a queue the worker attached before is replaced.</summary>
+		public void AttachEventQueue(System.Guid workerId, ColorTools.IDataQueue<CoreEvent> queue)
+		{
+			lock (_sync)
+				_eventQueues[workerId] = queue;
+		}
+
+		public void DetachEventQueue(System.Guid workerId)
+		{
+			lock (_sync)
+				_eventQueues.Remove(workerId);
+		}
+
 		/// <summary>Turns a stream type off: the queues attached to it are dropped.</summary>
 		public void DisableStreamType(ChannelStreamTypes streamType)
 		{

@@ -315,12 +315,16 @@ namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
 
 namespace Imaging
 {
-    /// <summary>The machine the gateway runs on: its load.</summary>
+    /// <summary>The machine the gateway runs on (its load) and the writers of the clients' streams.</summary>
     public class CameraSource
     {
         private readonly SystemEnvironment _environment = new SystemEnvironment();
+        private readonly ResponseStreamFactory _streamFactory = new ResponseStreamFactory();
 
         public SystemEnvironment GetSystemEnvironment() => _environment;
+
+        /// <summary>Makes the queued writers the streaming processors send their parts through.</summary>
+        public ResponseStreamFactory GetStreamFactory() => _streamFactory;
     }
 
     public class SystemEnvironment

@@ -8,3 +8,5 @@ global using Gardalor.ClientServer.Dto;
 global using EventStreamChunk = Gardalor.Common.IPixelBuffer;
 // The processor serving a request is what the gateway's request log names as its host.
 global using RequestHost = ServerCore.RequestProcessorBase;
+// The bounded queue the streaming processors fill (072).
+global using CommonTools.DataQueue;
