@@ -107,6 +107,8 @@ namespace App.Client
             modules. XgS5MVwNXHo<Gardalor.NetworkServer.WebApiServerModule>();
             modules. XgS5MVwNXHo<a010::AnalystConfiguration.MobilePushModule>();
             modules. XgS5MVwNXHo<App.Client.PluginLoading.PluginsModule>();
+            // The services the server core resolves that no other part registers (045 ServerCore).
+            modules. XgS5MVwNXHo<ServerCoreModule>();
         }
 
         public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
@@ -122,14 +124,14 @@ namespace App.Client
             services. x065Mp1dD55<IWatchdogDevice, WatchdogService>();
             services. x065Mp1dD55<ExternalServices, ServerFacade>();
             services. x065Mp1dD55<ServerEventBase, CoreEventRelay>();
-            // Held out until its class compiles (README): services. x065Mp1dD55<WrappedCommandHandler, ServerApplication>();
+            services. x065Mp1dD55<WrappedCommandHandler, ServerApplication>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<Abstractions.dw2uVmJhz1tJTsC1TIp0, fAWn8G31s1NQkF6Hl7SN>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<fqY52R67pmfHq4EgHU6, ruNDyK6sL3K5yBUBpQI>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<Abstractions.Q4JVbPJ7lJMTYvCGbYXW, fqZuZk3NAx0A5ctEmoSZ>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<fo8sLR3Bx31bFaSDDLqQ, iXGG0M3BkEK6kXK0pLSt>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<K3yssn3yNgOsOiekx0Ae, IIF91k31dVORPdDAhf1Q>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<AvRqg8hVGCNXjJbbnyG, nFt6tLhhtWhk9gAZhHM>();
-            // Held out: in no part, only the held-out ServerApplication resolves it (README): services. x065Mp1dD55<Gardalor.Config.ISystemInfoProvider, Gardalor.Config.SystemInfoProvider>();
+            services. x065Mp1dD55<ISystemInfoProvider, SystemInfoProvider>();
             services. x065Mp1dD55<IChannelsManager, ChannelsManager>();
         }
 

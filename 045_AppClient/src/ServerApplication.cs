@@ -1,3 +1,4 @@
+extern alias a010;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -26,6 +27,8 @@ using CommonTools.DataQueue;
 using ServerServices = aXDAXIdGllOaXcuGlAAu;
 // the disk S.M.A.R.T. data is 022's (the platform layer's disk inventory)
 using DriveHardwareSmartInfo = ActiveDirectoryAuth.DriveHardwareSmartInfo;
+// the client's server request is 010's
+using ServerRequest = a010::Gardalor.ClientServer.ServerRequest;
 
 namespace App.Client
 {

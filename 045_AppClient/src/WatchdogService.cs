@@ -60,7 +60,7 @@ namespace App.Client
 		    }
 
 		    var settings = this.configReader.TryGetServerSettings();
-            if (!settings.IsWatchdogEnabled)
+            if (settings == null || !settings.IsWatchdogEnabled)
             {
                 this.logger.Info("Watchdog doesn't enabled.");
                 return;

@@ -135,6 +135,24 @@ namespace ServiceHosting
 				_request.Terminate(0, "interrupt requested");
 			};
 			Console.CancelKeyPress += onCancel;
+			// As a console process the server also stops on a line typed on its console (its
+			// "press any key to stop"); the end of the input (none attached) does not stop it.
+			var consoleStop = new System.Threading.Thread(() =>
+			{
+				try
+				{
+					if (Console.In.ReadLine() != null)
+					{
+						Raise(InterruptRequested, "stop requested on the console");
+						_request.Terminate(0, "stop requested on the console");
+					}
+				}
+				catch (Exception ex)
+				{
+					Logger.LogException(ex, "Reading the console failed.");
+				}
+			}) { IsBackground = true, Name = "console stop" };
+			consoleStop.Start();
 			try
 			{
 				Logger.Info("Service " + _service.GetName() + " is starting.");

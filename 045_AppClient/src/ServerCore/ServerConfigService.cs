@@ -59,9 +59,14 @@ namespace aXDAXIdGllOaXcuGlAAu
     }
   }
 
+}
+
+namespace App.Client
+{
   public static class ServerConfigProviderExtensions
   {
-    public static IServerConfigService CreateServerConfigService(this ServerConfigProvider provider, AppServices.ServerInfo2 ports) =>
-      new ServerConfigService(ports, AppServices.ServiceHostFactory.GetInstance()?.GetRequestProcessors());
+    /// <summary>The server's config service on its ports (made once the ports are known).</summary>
+    public static aXDAXIdGllOaXcuGlAAu.IServerConfigService CreateServerConfigService(this aXDAXIdGllOaXcuGlAAu.ServerConfigProvider provider, AppServices.ServerInfo2 ports) =>
+      new aXDAXIdGllOaXcuGlAAu.ServerConfigService(ports, AppServices.ServiceHostFactory.GetInstance()?.GetRequestProcessors());
   }
 }

@@ -1,0 +1,49 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using AppServices;
+
+namespace App.Client
+{
+  /// <summary>
+  /// What the network front end (015) asks of its host: the ports it took (written to the file
+  /// "netports" in the config folder: request server port, web API port), the proxy check, the
+  /// web API's controllers (015's own WebSocket controllers) and the sign-in and connection hooks.
+  /// </summary>
+  internal class NetworkFrontEndHost : Gardalor.Network.IAuthorizator, Gardalor.Network.IConnectionFactory, Gardalor.Network.IPortRegistry,
+    Gardalor.NetworkServer.IWebApiDependencyResolver
+  {
+    public const string PortsFileName = "netports";
+    private int _clientPort;
+    private int _webApiPort;
+
+    public static string PortsFilePath => Path.Combine(ServerPaths.GetConfigDirectory(), PortsFileName);
+
+    public void SetPortClient(int port)
+    {
+      _clientPort = port;
+      WritePorts();
+    }
+
+    public void SetPortKestrelWebApiServer(int port)
+    {
+      _webApiPort = port;
+      WritePorts();
+      Logger.Info("Web API on port " + port);
+    }
+
+    private void WritePorts()
+    {
+      Directory.CreateDirectory(Path.GetDirectoryName(PortsFilePath));
+      File.WriteAllText(PortsFilePath, _clientPort + " " + _webApiPort);
+    }
+
+    /// <summary>No external proxy is configured here: a proxied connection is refused.</summary>
+    public bool CheckConnection(IReadOnlyDictionary<string, string> parameters) => false;
+
+    public IEnumerable<Type> GetImplementations(Type serviceType) =>
+      typeof(Gardalor.NetworkServer.WebApiServerModule).Assembly.GetTypes()
+        .Where(t => !t.IsAbstract && !t.IsInterface && serviceType.IsAssignableFrom(t));
+  }
+}

@@ -1,0 +1,371 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Xml.Serialization;
+using AppServices;
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.Config.ConfigProviding;
+using Gardalor.ConfigProviding;
+using Gardalor.ConfigProviding.Requests.Server.ArchiveInfo;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Security;
+using ServerCore;
+
+namespace App.Client
+{
+  /// <summary>
+  /// The services the server core (ServerApplication.ConfigureServices) resolves and no other part
+  /// registers: config readers and settings storage, the real-time channels, the archive's
+  /// neighbours, diagnostics, ports, certificates and the start hooks.
+  /// </summary>
+  public class ServerCoreModule : L4nNO4Boe8MBstod2C5
+  {
+    public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+    {
+    }
+
+    public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+    {
+      var configReader = new ServerConfigReader();
+      services.ory5MHSQobW<ISingleServerConfigReader>(configReader);
+      services.ory5MHSQobW<aXDAXIdGllOaXcuGlAAu.IServerSettingsStorage>(configReader);
+      services.ory5MHSQobW<IServerConfigWriter>(configReader);
+      services.x065Mp1dD55<IChannelsConfigReader, ChannelsConfigReader>();
+      services.x065Mp1dD55<Gardalor.Network.IAuthorizator, NetworkFrontEndHost>();
+      services.x065Mp1dD55<Gardalor.Network.IConnectionFactory, NetworkFrontEndHost>();
+      services.x065Mp1dD55<Gardalor.Network.IPortRegistry, NetworkFrontEndHost>();
+      services.x065Mp1dD55<Gardalor.NetworkServer.IWebApiDependencyResolver, NetworkFrontEndHost>();
+      services.x065Mp1dD55<IRtChannelsController, RtChannelsController>();
+      services.x065Mp1dD55<aXDAXIdGllOaXcuGlAAu.ServerConfigProvider, ServerStatePublisher>();
+      services.x065Mp1dD55<IDiagnosticsService, DiagnosticsHost>();
+      services.x065Mp1dD55<IReplicationService, ReplicationService>();
+      services.x065Mp1dD55<IFrameProviderService, FrameProviderService>();
+      services.x065Mp1dD55<IThinningRulesProvider, ThinningRulesProvider>();
+      services.x065Mp1dD55<ISslCertificateManager, SslCertificateManager>();
+      services.x065Mp1dD55<IPortsPublisher, PortsPublisher>();
+      services.x065Mp1dD55<IDatabasePasswordProvider, DatabasePasswordProvider>();
+      services.x065Mp1dD55<IWebServer, WebServer>();
+      services.x065Mp1dD55<IEarlyStartService, StartLogger>();
+      services.x065Mp1dD55<ILateStartService, StartLogger>();
+      services.x065Mp1dD55<IExternalDataSync, ExternalDataSync>();
+      services.x065Mp1dD55<IBotService, ConfigFollowers>();
+      services.x065Mp1dD55<IPeerToPeerService, ConfigFollowers>();
+      services.x065Mp1dD55<Abstractions.IProcessorsRegistry, ProcessorsRegistry>();
+      // Contracts with no member the server calls: one plain holder each.
+      services.x065Mp1dD55<IPlatformInfo, PlatformInfo>();
+      services.x065Mp1dD55<IArchiveAccess, ServerParts>();
+      services.x065Mp1dD55<IClientNotifier, ServerParts>();
+      services.x065Mp1dD55<IEventArchive, ServerParts>();
+      services.x065Mp1dD55<IRtspFrameSource, ServerParts>();
+      services.x065Mp1dD55<IDeviceRegistry, ServerParts>();
+      services.x065Mp1dD55<IEdiChannelDataController, ServerParts>();
+      services.x065Mp1dD55<IArchiveLocator, ServerParts>();
+      services.x065Mp1dD55<IServerForChannelResolver, ServerParts>();
+      services.x065Mp1dD55<Abstractions.IItemActionFactory, ServerParts>();
+      services.x065Mp1dD55<IConfigActionFactory, ServerParts>();
+      services.x065Mp1dD55<Abstractions.IDiagnosticCompositesFactory, ServerParts>();
+      services.x065Mp1dD55<IServersConfigReader, ServerParts>();
+      services.x065Mp1dD55<IAuthorizator, ServerParts>();
+      services.x065Mp1dD55<aXDAXIdGllOaXcuGlAAu.IClusterMonitor, ServerParts>();
+    }
+  }
+
+  /// <summary>The server's config file (the single-server config) and its settings file, ServerSettings.xml, in the config folder.</summary>
+  public class ServerConfigReader : SingleServerConfigReader, IServerSettingsSource, aXDAXIdGllOaXcuGlAAu.IServerSettingsStorage, IServerConfigWriter
+  {
+    public void WriteConfig(SingleServerConfig config)
+    {
+      Directory.CreateDirectory(Path.GetDirectoryName(GetPath()));
+      Save(config, GetPath());
+    }
+
+    public const string SettingsFileName = "ServerSettings.xml";
+    private static readonly XmlSerializer SettingsSerializer = new XmlSerializer(typeof(ServerSettings));
+
+    private static string SettingsPath => Path.Combine(ServerPaths.GetConfigDirectory(), SettingsFileName);
+
+    public ServerSettings TryGetServerSettings()
+    {
+      try
+      {
+        if (!File.Exists(SettingsPath))
+          return null;
+        using (var stream = File.OpenRead(SettingsPath))
+          return (ServerSettings)SettingsSerializer.Deserialize(stream);
+      }
+      catch (Exception ex)
+      {
+        Logger.LogException(ex, "Reading the server settings " + SettingsPath + " failed.");
+        return null;
+      }
+    }
+
+    public void Save(ServerSettings settings)
+    {
+      Directory.CreateDirectory(Path.GetDirectoryName(SettingsPath));
+      using (var stream = File.Create(SettingsPath))
+        SettingsSerializer.Serialize(stream, settings);
+    }
+
+    public ServerSettings CreateDefaultSettings(SslCertificate certificate)
+    {
+      var settings = ServerSettings.GetDefaultServerSettings(Environment.ProcessorCount);
+      settings.SslCertificate = certificate;
+      return settings;
+    }
+
+    public Guid GenerateServerId() => Guid.NewGuid();
+  }
+
+  /// <summary>The channels of the common config the config controller holds.</summary>
+  public class ChannelsConfigReader : IChannelsConfigReader
+  {
+    private readonly ICommonConfigController _controller;
+
+    public ChannelsConfigReader(ICommonConfigController controller)
+    {
+      _controller = controller;
+    }
+
+    public IEnumerable<SecChannel> SecChannels =>
+      (IEnumerable<SecChannel>)_controller.GetCommonConfig()?.ChannelsConfig.SecChannels ?? new List<SecChannel>();
+
+    public ChannelFullConfig FindChannelConfig(Guid channelId)
+    {
+      var config = _controller.GetCommonConfig();
+      var channel = config?.ChannelsConfig.GetChannel(channelId);
+      return channel == null ? null : new ChannelFullConfig { ChDef = channel, Bindings = config.TryGetBindings(channelId) };
+    }
+  }
+
+  /// <summary>The real-time channels of the server, by id: started channels exist until removed.</summary>
+  public class RtChannelsController : IRtChannelsController
+  {
+    private readonly IChannelsConfigReader _reader;
+    private readonly Dictionary<Guid, RealTimeCameraChannel> _channels = new Dictionary<Guid, RealTimeCameraChannel>();
+
+    public RtChannelsController(IChannelsConfigReader reader)
+    {
+      _reader = reader;
+    }
+
+    public event Action<Guid> RtChannelStoped;
+
+    public event Action<Guid> RtChannelStarted;
+
+    public bool IsRealTimeCameraChannelExist(Guid channelId)
+    {
+      lock (_channels)
+        return _channels.ContainsKey(channelId);
+    }
+
+    public RealTimeCameraChannel GetRealTimeCameraChannel(Guid channelId)
+    {
+      lock (_channels)
+        return _channels.TryGetValue(channelId, out var channel) ? channel : null;
+    }
+
+    public IEnumerable<RealTimeCameraChannel> GetAllRealTimeCameraChannels()
+    {
+      lock (_channels)
+        return _channels.Values.ToList();
+    }
+
+    public void StartRtChannel(Guid channelId)
+    {
+      var config = _reader.FindChannelConfig(channelId)?.ChDef;
+      if (config == null)
+        return;
+      lock (_channels)
+      {
+        if (!_channels.ContainsKey(channelId))
+          _channels[channelId] = new RealTimeCameraChannel { ChannelId = channelId, ChDef = config };
+      }
+
+      RtChannelStarted?.Invoke(channelId);
+    }
+
+    public void StopRtChannel(Guid channelId)
+    {
+      if (!IsRealTimeCameraChannelExist(channelId))
+        return;
+      RtChannelStoped?.Invoke(channelId);
+    }
+
+    public void RemoveRtChannel(Guid channelId)
+    {
+      RealTimeCameraChannel channel;
+      lock (_channels)
+      {
+        if (!_channels.TryGetValue(channelId, out channel))
+          return;
+        _channels.Remove(channelId);
+      }
+
+      channel.Dispose();
+    }
+  }
+
+  /// <summary>Tells the server's info each new state (the state keeper publishes through it).</summary>
+  public class ServerStatePublisher : aXDAXIdGllOaXcuGlAAu.ServerConfigProvider, aXDAXIdGllOaXcuGlAAu.IServerStatePublisher
+  {
+    public ServerStates State { get; private set; }
+
+    public aXDAXIdGllOaXcuGlAAu.IServerStatePublisher fiO5SrgOqaR() => this;
+
+    public void fxSAdxALxEW(ServerStates state)
+    {
+      State = state;
+      Logger.Info("Server state: " + state);
+    }
+  }
+
+  public class ReplicationService : IReplicationService
+  {
+    private readonly Dictionary<Guid, Gardalor.Archiving.ArchiveServerInfo> _infos = new Dictionary<Guid, Gardalor.Archiving.ArchiveServerInfo>();
+
+    public Guid ServerId { get; private set; }
+
+    public void Start(Guid serverId, Func<CommonConfig> getCommonConfig, IArchiveInfoRequestCreator archiveInfoRequestCreator)
+    {
+      ServerId = serverId;
+      Logger.Info("Replication started for server " + serverId);
+    }
+
+    public Dictionary<Guid, Gardalor.Archiving.ArchiveServerInfo> GetReplicationServerInfos()
+    {
+      lock (_infos)
+        return new Dictionary<Guid, Gardalor.Archiving.ArchiveServerInfo>(_infos);
+    }
+  }
+
+  /// <summary>The raw frames of the channels through the factory of the current config.</summary>
+  public class FrameProviderService : IFrameProviderService
+  {
+    public IFrameProvider CreateFrameProvider(FrameProviderFactoryBase factory) => new FrameProvider(factory);
+
+    private class FrameProvider : IFrameProvider, IDisposable
+    {
+      public FrameProvider(FrameProviderFactoryBase factory)
+      {
+        Factory = factory;
+      }
+
+      public FrameProviderFactoryBase Factory { get; private set; }
+
+      public void Dispose() => Factory = null;
+    }
+  }
+
+  /// <summary>The server's thinning rules: thinning on (the channels' own rules apply).</summary>
+  public class ThinningRulesProvider : IThinningRulesProvider
+  {
+    public ArchiveCommon.ArchiveOptions GetThinningRules() => new ArchiveCommon.ArchiveOptions();
+  }
+
+  /// <summary>SSL runs only with a certificate in the settings; none is made here.</summary>
+  public class SslCertificateManager : ISslCertificateManager
+  {
+    private Action<SslCertificate> _resetHandler;
+    private SslCertificate _certificate;
+
+    public bool InitializeSsl(ServerSettings settings, int sslPort)
+    {
+      _certificate = settings?.SslCertificate;
+      var enabled = _certificate != null && sslPort > 0;
+      Logger.Info("SSL " + (enabled ? "on port " + sslPort : "off: no certificate in the server settings"));
+      return enabled;
+    }
+
+    public SslCertificate GetCertificate() => _certificate;
+
+    public void SetCertificateResetHandler(Action<SslCertificate> handler) => _resetHandler = handler;
+  }
+
+  /// <summary>Writes the server's ports to the file "ports" in the config folder (port, SSL port).</summary>
+  public class PortsPublisher : IPortsPublisher
+  {
+    public void SetPorts(ServerInfo2 ports)
+    {
+      var path = Path.Combine(ServerPaths.GetConfigDirectory(), "ports");
+      Directory.CreateDirectory(Path.GetDirectoryName(path));
+      File.WriteAllText(path, ports.GetPort() + " " + ports.GetSslPort());
+    }
+  }
+
+  /// <summary>The archive database's password: the FIREBIRD_PASSWORD environment variable when set.</summary>
+  public class DatabasePasswordProvider : IDatabasePasswordProvider
+  {
+    public bool TryGetPassword(out string password)
+    {
+      password = Environment.GetEnvironmentVariable("FIREBIRD_PASSWORD");
+      return !string.IsNullOrEmpty(password);
+    }
+  }
+
+  /// <summary>The web API's request handler (the network front end serves it).</summary>
+  public class WebServer : IWebServer
+  {
+    public Gardalor.Network.IRequestProcessorsFactory Handler { get; private set; }
+
+    public void SetRequestHandler(Gardalor.Network.IRequestProcessorsFactory handler) => Handler = handler;
+  }
+
+  public class StartLogger : IEarlyStartService, ILateStartService
+  {
+    private int _starts;
+
+    public void Start()
+    {
+      _starts++;
+      Logger.Info(_starts == 1 ? "Server start: early services" : "Server start: late services");
+    }
+  }
+
+  public class ExternalDataSync : IExternalDataSync
+  {
+    public bool Running { get; private set; }
+
+    public void Start() => Running = true;
+
+    public void Stop() => Running = false;
+  }
+
+  /// <summary>The bot and peer-to-peer services follow the config: no bot or peer is configured here, so they only log the revision.</summary>
+  public class ConfigFollowers : IBotService, IPeerToPeerService
+  {
+    public Task UpdateConfigAsync(CommonConfig config)
+    {
+      Logger.Info("Bot service: config " + config?.RevId);
+      return Task.FromResult(0);
+    }
+
+    public Task UpdateSettingsAsync(CommonConfig config)
+    {
+      Logger.Info("Peer-to-peer: config " + config?.RevId);
+      return Task.FromResult(0);
+    }
+  }
+
+  public class ProcessorsRegistry : Abstractions.IProcessorsRegistry
+  {
+    private readonly TemperatureProcessorsRegistry _temperatureProcessors = new TemperatureProcessorsRegistry();
+
+    public object GetTemperatureProcessors() => _temperatureProcessors;
+  }
+
+  public class PlatformInfo : IPlatformInfo
+  {
+    public PlatformID Platform => Environment.OSVersion.Platform;
+  }
+
+  /// <summary>The server's parts whose contracts have no member the server calls yet.</summary>
+  public class ServerParts : IArchiveAccess, IClientNotifier, IEventArchive, IRtspFrameSource, IDeviceRegistry, IEdiChannelDataController,
+    IArchiveLocator, IServerForChannelResolver, Abstractions.IItemActionFactory, IConfigActionFactory, Abstractions.IDiagnosticCompositesFactory,
+    IServersConfigReader, IAuthorizator, aXDAXIdGllOaXcuGlAAu.IClusterMonitor
+  {
+  }
+}
