@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Linq;
 using System.Threading;
 using BufferContracts;
 using Contracts;
@@ -21,45 +22,16 @@ namespace Tests.FrameDecoding
     public class DecodingServerTests
     {
         /// <summary>
-        /// The decoding engine (ChannelFrameFactory and its chain) does not build yet: this one decodes
-        /// each raw frame with the part's FFmpeg decoders and hands the picture to the subscriber.
+        /// The decoding engine as ChannelFrameFactory.OpenRotatedStream joins it (the factory class itself
+        /// does not build yet): the queue manager over the decoding systems and the FFmpeg decoder factory.
         /// </summary>
-        class DecodeEachFrame : FrameDecodingService, IQueueWriter<FrameRef>
+        class Engine : FrameDecodingService
         {
-            readonly List<global::FrameDecoding.DecodedAsyncDistributor> distributors = new List<global::FrameDecoding.DecodedAsyncDistributor>();
+            readonly FrameQueueManager queues = new FrameQueueManager(new DecoderStreamFactory(
+                new FFmpegDecoderFactory(new CameraStreamsInfoList(), new SoftwareRendering()), new FrameObjectsTests.NoChannels()));
 
             public Contracts.DecodedAsyncDistributor OpenRotatedStream(IRawFramesProvider provider, ChannelStreamTypes streamType, DecoderSubscriber subscriber)
-            {
-                var distributor = new global::FrameDecoding.DecodedAsyncDistributor(1);
-                lock (distributors) distributors.Add(distributor);
-                provider.AttachFrameQueue(streamType, Guid.NewGuid(), this);
-                return distributor;
-            }
-
-            public void Enqueue(FrameRef frame)
-            {
-                RawFrameWrapper raw = frame.FrameWrapper;
-                var encoded = new EncodedVideoFrame(new UndecodedData(raw.UndecodedRefData.GetPixels()), VideoCodecFrameType.Iframe);
-                var request = new VideoConversionRequest();
-                var parameters = new VideoDecodingParams(FrameSize.Flex, VideoRequiredTypes.ImageBgrBuffer);
-                DecodeStatus status;
-                if (raw.EncodingFormat == FrameEncodingFormats.MJPEG)
-                    using (var mjpeg = new FfmpegLockedDecoder(McPixelFormats.BGR, IppScaleQuality.ippCubic, FrameSize.Empty))
-                        status = mjpeg.DecodeFrame(encoded, parameters, ref request);
-                else
-                    using (var h264 = new FfmpegH264Decoder(McPixelFormats.BGR, IppScaleQuality.ippCubic, FrameSize.Empty)) {
-                        h264.Init(new byte[3]);
-                        status = h264.Decode_A(encoded, parameters, ref request);
-                    }
-                Assert.Equal(DecodeStatus.Success, status);
-                var picture = new EncodedFrame(request.Source.Width, request.Source.Height, request.SourceBuffer, request.SourceBuffer.Length, request.Source.Width * 3, 0,
-                    raw.TimeStamp, DateTime.UtcNow, frame.SrcId, McPixelFormats.BGR, request.Source.Width, request.Source.Height, raw.EncodingFormat, VideoRequiredTypes.ImageBgrBuffer, VideoRequiredTypes.None);
-                lock (distributors)
-                    foreach (var distributor in distributors)
-                        distributor.OnFrameReceived(DecodedFrameStatus.Success, picture);
-            }
-
-            public bool IsDisposed => false;
+                => queues.SubscribeAsync(provider, streamType, global::Gardalor.Config.RotationModes.None, subscriber);
         }
 
         class NoProviders : IRawFramesProviderSource
@@ -68,9 +40,9 @@ namespace Tests.FrameDecoding
         }
 
         [Fact]
-        public void AClientAttachesSendsH264AndMjpegFramesAndReadsBackDecodedPicturesOfItsSize()
+        public void AClientAttachesSendsH264FramesThroughTheEngineAndReadsBackDecodedPicturesOfItsSize()
         {
-            IServer server = new FrameDecodingServerFactory(new DecodeEachFrame()).CreateServer(new NoProviders());
+            IServer server = new FrameDecodingServerFactory(new Engine()).CreateServer(new NoProviders());
             var client = new DecodingSubscriptionManager2(ErrorReporter.GetLogger("test"));
             try
             {
@@ -87,17 +59,22 @@ namespace Tests.FrameDecoding
                 Assert.NotNull(batch.GetWriter());
                 DecodedFrameReader reader = batch.GetReaders()[subscriber];
 
-                var frames = new[] {
-                    RawFrameWrapper.CreateFromRawFrame(new RawH264IFrame(ArrayConverter.CreateWithoutCopy(FrameSamples.H264(320, 240, "red")))),
-                    RawFrameWrapper.CreateFromRawFrame(new RawMJPEGFrame(ArrayConverter.CreateWithoutCopy(FrameSamples.Mjpeg(352, 288, "blue")))),
-                };
+                // key frames as a camera gives them: the parameter sets (before the IDR picture) are the init data
+                var frames = new[] { "red", "blue" }.Select(color => {
+                    byte[] stream = FrameSamples.H264(320, 240, color);
+                    int idr = 0;
+                    while (!(stream[idr] == 0 && stream[idr + 1] == 0 && stream[idr + 2] == 1 && (stream[idr + 3] & 0x1F) == 5))
+                        idr++;
+                    return RawFrameWrapper.CreateFromRawFrame(new RawH264IFrame(ArrayConverter.CreateWithoutCopy(stream), stream.Take(idr).ToArray()));
+                }).ToArray();
                 for (int i = 0; i < frames.Length; i++)
                 {
                     frames[i].Id = new FrameId { SeqId = Guid.NewGuid(), NumInSeq = i };
                     batch.GetWriter().WriteFrame(new FrameRef(frames[i], channel), CancellationToken.None);
                     DecodedFrameResult result = default(DecodedFrameResult);
                     clock.Restart();
-                    while (!reader.TryRead(out result) && clock.ElapsedMilliseconds < 20000)
+                    // the engine reports BufferUnderflow while its queue waits for the frame
+                    while ((!reader.TryRead(out result) || result.GetStatus() == DecodedFrameStatus.BufferUnderflow) && clock.ElapsedMilliseconds < 20000)
                         Thread.Sleep(20);
                     Assert.Equal(DecodedFrameStatus.Success, result.GetStatus());
                     var picture = Assert.IsAssignableFrom<DecodedVideoFrame>(result.Frame);

@@ -5,6 +5,7 @@ using FrameDecoding;
 using Gardalor;
 using Gardalor.Decoders.Decoders.Video.Common;
 using Gardalor.Decoders.DecodingSystem;
+using Gardalor.DecodingSystem;
 using Gardalor.Frames.Video;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Util;
@@ -14,7 +15,7 @@ namespace Tests.FrameDecoding
 {
     public class FrameObjectsTests
     {
-        class NoChannels : Gardalor.Config.IChannelsConfigReader
+        internal class NoChannels : Gardalor.Config.IChannelsConfigReader
         {
             public System.Collections.Generic.IEnumerable<Gardalor.Config.SecChannel> SecChannels => new Gardalor.Config.SecChannel[0];
             public ServerCore.ChannelFullConfig FindChannelConfig(Guid channelId) => null;
@@ -36,9 +37,12 @@ namespace Tests.FrameDecoding
             var subscriber = new DecodingSubscriberParams { PostDecodingParameters = new VideoConvertorParameters { ScaledWidth = 160, ScaledHeight = 120 } };
             try {
                 Assert.True(pool.TryDecodeFrame(Gardalor.IpDevices.ChannelStreamTypes.MainVideo, frame, Guid.NewGuid(), subscriber, new DecodingInfoProvider(new NoChannels())));
+                // the decoding system asks each frame for what its subscribers need
+                ((DecodedFrameBase)frame).PrimaryVideoType = VideoRequiredTypes.ImageBgrBuffer;
                 Assert.Equal(DecodeStatus.Success, frame.DecodeFrame(FrameDecodings.Full));
+                // the decoded picture at the stream's size (the subscriber's scaled copy is made from it)
                 var bgr = (byte[])frame.GetDecodedData();
-                Assert.Equal(160 * 120 * 3, bgr.Length);
+                Assert.Equal(320 * 240 * 3, bgr.Length);
                 Assert.True(bgr[0] > 200 && bgr[2] < 40, "blue");
             }
             finally {

@@ -51,25 +51,25 @@ namespace FrameDecoding
     [SpecialName]
     public int Width()
     {
-      return this.frame.GetTargetWidth();
+      return this.frame.GetSourceWidth();
     }
 
     [SpecialName]
     public int Height()
     {
-      return this.frame.GetTargetHeight();
+      return this.frame.GetSourceHeight();
     }
 
     [SpecialName]
     public int SourceWidth()
     {
-      return this.frame.GetSourceWidth();
+      return this.frame.GetTargetWidth();
     }
 
     [SpecialName]
     public int Depth()
     {
-      return this.frame.GetSourceHeight();
+      return this.frame.GetTargetHeight();
     }
 
     [SpecialName]

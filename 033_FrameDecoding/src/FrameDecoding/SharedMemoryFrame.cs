@@ -68,7 +68,7 @@ namespace FrameDecoding
 		{
 			get
 			{
-				return _frame.GetTargetWidth();
+				return _frame.GetSourceWidth();
 			}
 		}
 
@@ -76,7 +76,7 @@ namespace FrameDecoding
 		{
 			get
 			{
-				return _frame.GetTargetHeight();
+				return _frame.GetSourceHeight();
 			}
 		}
 
@@ -97,7 +97,7 @@ namespace FrameDecoding
 		{
 			get
 			{
-				return _frame.GetSourceWidth();
+				return _frame.GetTargetWidth();
 			}
 		}
 
@@ -105,7 +105,7 @@ namespace FrameDecoding
 		{
 			get
 			{
-				return _frame.GetSourceHeight();
+				return _frame.GetTargetHeight();
 			}
 		}
 

@@ -37,19 +37,19 @@ namespace FrameDecoding {
         }
 
         public int Width() {
-            return frame.GetTargetWidth();
-        }
-
-        public int Height() {
-            return frame.GetTargetHeight();
-        }
-
-        public int SourceWidth() {
             return frame.GetSourceWidth();
         }
 
-        public int PlaneCount() {
+        public int Height() {
             return frame.GetSourceHeight();
+        }
+
+        public int SourceWidth() {
+            return frame.GetTargetWidth();
+        }
+
+        public int PlaneCount() {
+            return frame.GetTargetHeight();
         }
 
         public int Rotation() {

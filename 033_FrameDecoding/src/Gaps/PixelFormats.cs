@@ -52,8 +52,9 @@ namespace Gardalor
         Thumbnail = 64,
         Fresh = 128,
         Alpha = 256,
-        FirstFrameAdvanced = 512,
-        PermittedOnly = 1024,
+        /// <summary>The decoding system's names of the 8x8-block (partial) output and of the picture.</summary>
+        FirstFrameAdvanced = Image8X8Buffer,
+        PermittedOnly = ImageBgrBuffer,
         FullHollStreamForPlayback = 2048,
         JpegClearFrame = 4096,
         VideoColorType = 8192,
