@@ -208,6 +208,9 @@ namespace Tests.CameraStreamsStatistics
             Assert.True(WaitForPort());
             string answer;
             Assert.Equal(HttpStatusCode.NotFound, Send("GET", "/events?channelid=" + Guid.NewGuid() + "&login=operator&password=hash1", null, out answer));
+            // The raw camera events of a channel: the same checks before the stream opens.
+            Assert.Equal(HttpStatusCode.NotFound, Send("GET", "/cameraevents?channelid=" + Guid.NewGuid() + "&login=operator&password=hash1", null, out answer));
+            Assert.Equal(HttpStatusCode.Forbidden, Send("GET", "/cameraevents?channelid=" + _camera + "&login=operator&password=wrong", null, out answer));
 
             using (var client = new TcpClient())
             {
