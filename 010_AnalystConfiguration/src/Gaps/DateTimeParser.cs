@@ -96,7 +96,27 @@ namespace AppEnvironment
 
         public bool ResponseStarted => _responseStarted;
 
+        /// <summary>Writes the text in its raw form: gzip-compressed and base64-encoded, as the monitoring agent reads /serverinfo.</summary>
         public void SendRawTextResponse(HttpStatusCode status, string text, bool close)
+        {
+            using (var packed = new MemoryStream())
+            {
+                using (var zip = new System.IO.Compression.GZipStream(packed, System.IO.Compression.CompressionMode.Compress, true))
+                {
+                    var bytes = Encoding.UTF8.GetBytes(text ?? string.Empty);
+                    zip.Write(bytes, 0, bytes.Length);
+                }
+                SendTextResponse(status, Convert.ToBase64String(packed.ToArray()), close);
+            }
+        }
+
+        /// <summary>Writes the text as the answer with the status.</summary>
+        protected void SendResponse(HttpStatusCode status, string text)
+        {
+            SendTextResponse(status, text, true);
+        }
+
+        public void SendTextResponse(HttpStatusCode status, string text, bool close)
         {
             _response.StatusCode = status;
             if (_response.ContentType == null)
@@ -106,25 +126,14 @@ namespace AppEnvironment
             _responseStarted = true;
         }
 
-        /// <summary>Writes the text as the answer with the status.</summary>
-        protected void SendResponse(HttpStatusCode status, string text)
-        {
-            SendRawTextResponse(status, text, true);
-        }
-
-        public void SendTextResponse(HttpStatusCode status, string text, bool close)
-        {
-            SendRawTextResponse(status, text, close);
-        }
-
         protected void AnswerNotOk(string message)
         {
-            SendRawTextResponse(HttpStatusCode.BadRequest, message, true);
+            SendTextResponse(HttpStatusCode.BadRequest, message, true);
         }
 
         protected void RedirectTo(HttpStatusCode status, string message)
         {
-            SendRawTextResponse(status, message, true);
+            SendTextResponse(status, message, true);
         }
 
         // The forms the PTZ handler calls.
@@ -133,11 +142,11 @@ namespace AppEnvironment
         public Dictionary<string, string> TLe35BysijP() => _parameters;
         public User P2Wdrmktl5r() => _user;
         protected void WOW35Pb2jDa() => BeginResponse();
-        protected void d6b3ZDbrL6o(string text) => SendRawTextResponse(HttpStatusCode.OK, text, true);
+        protected void d6b3ZDbrL6o(string text) => SendTextResponse(HttpStatusCode.OK, text, true);
 
         public void SendError(string message)
         {
-            SendRawTextResponse(HttpStatusCode.BadRequest, message, true);
+            SendTextResponse(HttpStatusCode.BadRequest, message, true);
         }
     }
 }

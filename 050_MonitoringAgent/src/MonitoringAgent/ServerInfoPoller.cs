@@ -83,7 +83,21 @@ namespace MonitoringAgent
                     return;
                 }
 
-                ServerMonitoringInfo serverInfo = JsonDeserializer.Deserialize<ServerMonitoringInfo>(info);
+                string js;
+                // The reply is base64 text wrapping gzip-compressed JSON; invalid base64 or gzip
+                // throws and is logged by DoWorkInternal.
+                var bytes = Convert.FromBase64String(info);
+                using (var stream = new MemoryStream())
+                {
+                    stream.Write(bytes, 0, bytes.Length);
+                    // Rewind so the GZipStream reads from the first byte written.
+                    stream.Position = 0;
+                    using (var zz = new GZipStream(stream, CompressionMode.Decompress))
+                    using (var reader = new StreamReader(zz))
+                        js = reader.ReadToEnd();
+                }
+
+                ServerMonitoringInfo serverInfo = JsonDeserializer.Deserialize<ServerMonitoringInfo>(js);
 
                 _StatsHolder.SetServerInfo(serverInfo);
             }
