@@ -36,7 +36,10 @@ namespace Gardalor.RealTimeFrameProviding
     // Categories the server's own events (watchdog, authorization) and event filters use.
     Warning = 3,
     System = 4,
-    None = 5
+    None = 5,
+    // Categories the analyst configuration's scenario events are published under (010).
+    Alerts = 6,
+    Any = 7
   }
 
   public enum EventGenerationFrequency
