@@ -1,4 +1,5 @@
 using System;
+using ReportTimeZone = Gardalor.Common.IArchiveService;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
@@ -103,18 +104,18 @@ namespace PeopleCountingPlugin
         // ReSharper disable once UnusedMember.Local
         public ScheduledReportType GetReportType() => ScheduledReportType.Chart;
 
-        public List<ReportFormatting.ChartDataPoint> BuildChartReports(IScheduledReportSettings settings, List<LocationReportData> reports, ReportTimeZone timeZone)
+        public List<ColorTools.ImageData> BuildChartReports(IScheduledReportSettings settings, List<LocationReportData> reports, ReportTimeZone timeZone)
         {
-            var result = new List<ReportFormatting.ChartDataPoint>();
+            var result = new List<ColorTools.ImageData>();
             foreach (var report in reports)
             {
                 var chartProvider = new ChartImageBuilder();
                 var imageSize = new Size(600, 400);
                 // One fixed-size 600x400 chart per location, in the same order as the reports
                 // list.
-                var image = ReportFormatting.ChartPlotter.CreateBitmapImage(chartProvider.Chart(settings, report, imageSize), DateTime.MinValue);
+                var image = ReportFormatting.ChartPlotter.CreateBitmapImage(chartProvider.Render(settings, report, imageSize), DateTime.MinValue);
                 var name = MakeDetailedInfo(settings, report, timeZone);
-                var imageInfo = new ReportFormatting.ChartDataPoint(image.GetDataAsBytes(), new Size(image.GetWidth(), image.GetHeight()), name);
+                var imageInfo = new ColorTools.ImageData(image.GetDataAsBytes(), new Size(image.GetWidth(), image.GetHeight()), name);
                 result.Add(imageInfo);
             }
             return result;
@@ -191,12 +192,12 @@ namespace PeopleCountingPlugin
             // defaults of PeopleCountRecord stay.
             if (report.GetRecords().Count > 0)
             {
-                reportFact.FromTime = report.GetRecords()[0].FromTime;
-                reportFact.ToTime = report.GetRecords()[0].ToTime;
+                reportFact.SetStartTime(report.GetRecords()[0].GetStartTime());
+                reportFact.SetEndTime(report.GetRecords()[0].GetEndTime());
             }
 
-            reportFact.CountIn = 0;
-            reportFact.CountOut = 0;
+            reportFact.SetEnteredCount(0);
+            reportFact.SetExitedCount(0);
 
             // Initial capacity guesses about 30 bytes per row; the stream grows past it as needed.
             using (var stream = new MemoryStream(30 * report.GetRecords().Count))
@@ -211,17 +212,17 @@ namespace PeopleCountingPlugin
 
                     foreach (var reportUnits in report.GetRecords())
                     {
-                        reportFact.CountIn += reportUnits.CountIn;
-                        reportFact.CountOut += reportUnits.CountOut;
+                        reportFact.SetEnteredCount(reportFact.GetEnteredCount() + reportUnits.GetEnteredCount());
+                        reportFact.SetExitedCount(reportFact.GetExitedCount() + reportUnits.GetExitedCount());
 
                         // The start is converted to local time here and the end just before
                         // formatting; both use the machine's local zone, not the report time zone.
-                        var txtFrom = reportUnits.FromTime.ToLocalTime();
+                        var txtFrom = reportUnits.GetStartTime().ToLocalTime();
                         // The end is shown one second earlier so adjacent rows do not share a
                         // boundary, e.g. 10:00:00-11:00:00 prints as 10:00:00-10:59:59.
-                        var txtTo = reportUnits.ToTime - TimeSpan.FromSeconds(1);
+                        var txtTo = reportUnits.GetEndTime() - TimeSpan.FromSeconds(1);
 
-                        str.WriteLine($"{txtFrom:G};{txtTo.ToLocalTime():G};{reportUnits.CountIn};{reportUnits.CountOut}");
+                        str.WriteLine($"{txtFrom:G};{txtTo.ToLocalTime():G};{reportUnits.GetEnteredCount()};{reportUnits.GetExitedCount()}");
                     }
 
                     // Flushed before reading the stream, otherwise buffered rows would be missing
@@ -312,7 +313,7 @@ namespace PeopleCountingPlugin
             {
                 for (var i = 0; i < GetRecords().Count; i++)
                 {
-                    result += GetRecords()[i].CountIn;
+                    result += GetRecords()[i].GetEnteredCount();
                 }
             }
 
@@ -330,7 +331,7 @@ namespace PeopleCountingPlugin
             {
                 for (var i = 0; i < GetRecords().Count; i++)
                 {
-                    result += GetRecords()[i].CountOut;
+                    result += GetRecords()[i].GetExitedCount();
                 }
             }
 

@@ -1,4 +1,6 @@
 using System;
+using FindSpecialEventsQueryEx = Gardalor.Common.FindSpecialEventsRequest;
+using ReportTimeZone = Gardalor.Common.IArchiveService;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
@@ -236,9 +238,9 @@ namespace PeopleCountingPlugin
             // Negative differences, for example after a counter drops back, are clamped to zero.
             // The cast to int happens before the clamp, so a difference outside the int range
             // wraps first.
-            resEvent.SetInCount(Math.Max(0, (int) (currentInCount - minEvent.InCount)));
-            resEvent.SetOutCount(Math.Max(0, (int) (currentOutCount - minEvent.OutCount)));
-            resEvent.SetInOutSum(resEvent.GetInCount() - resEvent.GetOutCount());
+            resEvent.SetEnteredCount(Math.Max(0, (int) (currentInCount - minEvent.InCount)));
+            resEvent.SetExitedCount(Math.Max(0, (int) (currentOutCount - minEvent.OutCount)));
+            resEvent.SetOccupancy(resEvent.GetEnteredCount() - resEvent.GetExitedCount());
 
             return resEvent;
         }

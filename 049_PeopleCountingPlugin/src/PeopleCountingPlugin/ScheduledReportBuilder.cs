@@ -1,4 +1,5 @@
 using System;
+using ReportTimeZone = Gardalor.Common.IArchiveService;
 using System.Linq;
 using System.Collections.Generic;
 using Gardalor.ScheduledReports;
@@ -79,22 +80,22 @@ namespace PeopleCountingPlugin
             // The total spans the report period from settings, not the first and last record, so
             // an empty list still yields zero counts.
             var totalIn = new PeopleCountRecord();
-            totalIn.SetStart(settings.Period.StartTimeUtc);
-            totalIn.SetEnd(settings.Period.EndTimeUtc);
-            totalIn.SetInCount(0L);
-            totalIn.SetOutCount(0L);
+            totalIn.SetStartTime(settings.Period.StartTimeUtc);
+            totalIn.SetEndTime(settings.Period.EndTimeUtc);
+            totalIn.SetEnteredCount(0L);
+            totalIn.SetExitedCount(0L);
 
             // Counts are summed as long, so a long reporting period does not overflow int.
             foreach(var rec in data)
             {
-                totalIn.SetInCount(totalIn.GetInCount() + rec.GetInCount());
-                totalIn.SetOutCount(totalIn.GetOutCount() + rec.GetOutCount());
+                totalIn.SetEnteredCount(totalIn.GetEnteredCount() + rec.GetInCount());
+                totalIn.SetExitedCount(totalIn.GetExitedCount() + rec.GetOutCount());
             }
 
             builder.AppendLine("<font face=\"Open Sans\" color=\"black\">");
             builder.AppendLine("<b>" + channelName + "</b><br>");
-            builder.AppendLine(string.Format("{0} {1}: <b>{2}</b><br>", InCaption, TotalCaption, totalIn.GetInCount()));
-            builder.AppendLine(string.Format("{0} {1}: <b>{2}</b><p>", OutCaption, TotalCaption, totalIn.GetOutCount()));
+            builder.AppendLine(string.Format("{0} {1}: <b>{2}</b><br>", InCaption, TotalCaption, totalIn.GetEnteredCount()));
+            builder.AppendLine(string.Format("{0} {1}: <b>{2}</b><p>", OutCaption, TotalCaption, totalIn.GetExitedCount()));
             // This opens the table and its header row; BuildReportTable appends the data rows and
             // the closing table tag, so the two calls must stay paired and in order.
             builder.Append("</font>");
