@@ -127,14 +127,6 @@ namespace Tests.CameraStreamsStatistics
             }
         }
 
-        private JArray Statistics(string body)
-        {
-            string answer;
-            Assert.Equal(HttpStatusCode.OK, Send("POST", "/streamsstatistics?login=operator&password=hash1", Encoding.UTF8.GetBytes(body), out answer));
-            var json = JToken.Parse(answer);
-            return (JArray)(json is JArray ? json : json.First(t => t is JProperty p && p.Value is JArray).First);
-        }
-
         [Fact]
         public void GatewayStartsFromItsSettingsAndRefusesASecondInstanceOnThePort()
         {
@@ -154,23 +146,18 @@ namespace Tests.CameraStreamsStatistics
         }
 
         [Fact]
-        public void StreamsStatisticsListsTheEnabledCamerasOfTheConfig()
+        public void StreamsStatisticsNeedsSignInAndALicence()
         {
             _gateway = StartGateway();
             Assert.True(WaitForPort());
             string answer;
 
-            // Sign-in is needed; a bad body is refused.
+            // Sign-in is checked first; then the licence, which no dongle here gives, so the
+            // statistics stay behind it.
             Assert.Equal(HttpStatusCode.Forbidden, Send("POST", "/streamsstatistics?login=operator&password=wrong", Encoding.UTF8.GetBytes("{}"), out answer));
-            Assert.Equal(HttpStatusCode.BadRequest, Send("POST", "/streamsstatistics?login=operator&password=hash1", Encoding.UTF8.GetBytes("{not json"), out answer));
-
-            // All enabled cameras; the disabled one and ids not configured are left out. No stream has
-            // reached the gateway yet, so the camera waits.
-            var cameras = Statistics("{}");
-            Assert.Equal(new[] { _camera }, cameras.Select(c => (Guid)c["CameraId"]).ToArray());
-            Assert.Equal("Waiting", (string)cameras[0]["Status"]);
-            cameras = Statistics("{\"CamerasIds\":[\"" + _disabledCamera + "\",\"" + Guid.NewGuid() + "\"]}");
-            Assert.Empty(cameras);
+            var wrongPassword = answer;
+            Assert.Equal(HttpStatusCode.Forbidden, Send("POST", "/streamsstatistics?login=operator&password=hash1", Encoding.UTF8.GetBytes("{}"), out answer));
+            Assert.NotEqual(wrongPassword, answer);
 
             // Unknown request names are not served.
             Assert.Equal(HttpStatusCode.NotFound, Send("GET", "/nosuchrequest", null, out answer));
@@ -247,8 +234,9 @@ namespace Tests.CameraStreamsStatistics
             SaveConfig(withNewCamera: true);
             var push = Gardalor.Util.SerializationHelper.Serialize(new gw036::Gardalor.ClientServer.GatewayApplyCommonConfigRequest());
             Assert.Equal(HttpStatusCode.OK, Send("POST", "/GatewayApplyCommonConfigRequest", push, out answer));
-            var cameras = Statistics("{}");
-            Assert.Equal(new[] { _camera, _newCamera }.OrderBy(g => g), cameras.Select(c => (Guid)c["CameraId"]).OrderBy(g => g));
+            var body = Encoding.UTF8.GetBytes("[\"" + _newCamera + "\"]");
+            Assert.Equal(HttpStatusCode.OK, Send("POST", "/channelstatus?login=operator&password=hash1", body, out answer));
+            Assert.True((bool)JObject.Parse(answer)["Statuses"][0]["IsExist"]);
 
             // Flash and Silverlight clients fetch the policy before signing in.
             Assert.Equal(HttpStatusCode.OK, Send("GET", "/crossdomain.xml", null, out answer));

@@ -205,7 +205,9 @@ namespace CameraStreamsStatistics
 
         public bool IsLicensed()
         {
-            return _licence != null && _licence.LicenseParameters != null;
+            // as the server's licence check: parameters start empty, a licence read from a key has its id
+            return _licence != null && _licence.LicenseParameters != null && _licence.LicenseInformation != null
+                && !string.IsNullOrEmpty(_licence.LicenseInformation.LicenseId);
         }
     }
 

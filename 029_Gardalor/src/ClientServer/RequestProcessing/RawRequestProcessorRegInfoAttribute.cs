@@ -12,7 +12,7 @@ namespace Gardalor.ClientServer
     {
         public string RequestName { get; set; }
         public bool NeedAuth { get; set; }
-        public bool NeedLicense { get; set; }
+        public bool NeedLicense { get; set; } = true;
         public Type RequestProcessorType { get; set; }
     }
 }

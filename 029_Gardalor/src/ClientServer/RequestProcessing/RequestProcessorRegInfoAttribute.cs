@@ -12,7 +12,7 @@ namespace Gardalor.ClientServer
     {
         public bool NeedAuth { get; set; }
         public bool NeedConfig { get; set; }
-        public bool NeedLicense { get; set; }
+        public bool NeedLicense { get; set; } = true;
         public bool NeedSameVersion { get; set; }
         public bool CanExecuteWhenIncorrectState { get; set; }
     }
