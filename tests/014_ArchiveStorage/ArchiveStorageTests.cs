@@ -198,11 +198,11 @@ namespace Tests.ArchiveStorage
                 T0.AddMinutes(-1), T0.AddMinutes(1), true, 0, 100, null, ArchiveTypes.Video, null), out special) > 0, 30000));
 
             // The write speed is a unified log event only, the face a special event only.
-            var speed = (ArchiveWriteSpeedEvent)log.Single().RawEvent;
+            var speed = Assert.IsType<ArchiveWriteSpeedEvent>(log.Single().RawEvent);
             Assert.Equal(12.5, speed.WriteSpeed);
             Assert.Equal(T0.AddSeconds(2), speed.EventTime);
             Assert.Equal(EventInitiatorTypes.System, log.Single().EventInitiator.EventInitiatorType);
-            var found = (FaceDetectedEvent)special.Single().RawEvent;
+            var found = Assert.IsType<FaceDetectedEvent>(special.Single().RawEvent);
             Assert.Equal(channel, special.Single().ChannelId);
             Assert.Equal(EventCategories.Alarm, special.Single().EventCategory);
             Assert.Equal(new[] { face.Id.ToString(), "0.1", "0.4" }, new[] { found.Id.ToString(), found.L.ToString(System.Globalization.CultureInfo.InvariantCulture), found.B.ToString(System.Globalization.CultureInfo.InvariantCulture) });

@@ -17,7 +17,8 @@ namespace Gardalor.RealTimeFrameProviding
         public EventCategories EventCategory { get; set; }
         public EventInitiator EventInitiator { get; set; }
         public DateTime TimestampUtc { get; set; }
-        /// <summary>The state of the event's channel when the event was raised, where the raiser gives it.</summary>
+        /// <summary>The state of the event's channel when the event was raised, where the raiser gives it (not serialized).</summary>
+        [field: NonSerialized]
         public ChannelState ChannelState { get; set; }
         public bool IsSystemEvent => ChannelId == SystemEventId;
 
