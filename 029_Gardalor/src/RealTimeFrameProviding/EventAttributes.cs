@@ -156,6 +156,14 @@ namespace Gardalor.RealTimeFrameProviding
     /// <summary>
     /// Создает экземпляр класса.
     /// </summary>
+    /// <param name="orderNum">Порядковый номер в порядке универсального индексатора (значение не индексируется).</param>
+    public EventFieldSaveableOrScenariesUsable(int orderNum) : this(orderNum, false)
+    {
+    }
+
+    /// <summary>
+    /// Создает экземпляр класса.
+    /// </summary>
     /// <param name="orderNum">Порядковый номер в порядке универсального индексатора.</param>
     /// <param name="indexable">Проиндексировать ли значение для универсального индексатора.</param>
     public EventFieldSaveableOrScenariesUsable(int orderNum, bool indexable)

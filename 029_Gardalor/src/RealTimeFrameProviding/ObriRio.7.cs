@@ -70,7 +70,11 @@ namespace Gardalor.RealTimeFrameProviding
     // Frequency the Lanviza integration event declares.
     OnceInFewSeconds,
     // Frequency the DorraTro event declares.
-    Seldom
+    Seldom,
+    // Frequencies the plate recognition events declare.
+    Always,
+    Normal,
+    Unknown
   }
 
   [Serializable]
@@ -138,7 +142,13 @@ namespace Gardalor.RealTimeFrameProviding
     DisabledAndCanNotBeChanged = 134217728,
     // Save modes the face recognition events declare: only the event's metadata, or the event with its frame.
     MetadataOnly = 268435456,
-    Full = 536870912
+    Full = 536870912,
+    // Save modes the plate recognition events declare (values no other mode has).
+    ContinuousAndSaveSourcePart = 1073741824,
+    Periodically = 9,
+    UniqueEvents = 7,
+    WhenCalculated = 5,
+    WhenPostprocessed = 6
   }
 
   public delegate void ExecuteCommandDelegate(RawChannelCommand channelCommand);
