@@ -115,8 +115,8 @@ namespace App.Client
         {
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<wL0fhdVSD29m1demo7U, n7eRbJVUSkhwe8Ln70a>();
             services. x065Mp1dD55<IEnableable, ServerFlagHolder>();
-            // Held out until its class compiles (README): services. x065Mp1dD55<ComponentBase, ServerUpdater>();
-            // Held out until its class compiles (README): services. x065Mp1dD55<IUpdateCommands, ServerUpdater>();
+            services. x065Mp1dD55<ComponentBase, ServerUpdater>();
+            services. x065Mp1dD55<IUpdateCommands, ServerUpdater>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<irJeC1svt060FjfQqZ7, eEx0XdtZsrklec1pK4T>();
             services. x065Mp1dD55<ManagedServiceBase, ServerStateManager>();
             services. x065Mp1dD55<Gardalor.Config.IServerReserving, ChannelReservationManager>();

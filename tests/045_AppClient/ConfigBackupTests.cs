@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Tests.VideoServer
 {
+    [Collection("ServerPaths")]
     public class ConfigBackupTests
     {
         [Fact]

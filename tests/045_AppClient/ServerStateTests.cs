@@ -10,6 +10,7 @@ using Xunit;
 
 namespace Tests.VideoServer
 {
+    [Collection("ServerPaths")]
     public class ServerStateTests
     {
         private class Channels : IChannelsConfigReader

@@ -9,6 +9,7 @@ namespace Gardalor.ServerUpdate
         public Guid ServerId { get; set; }
         public string ServerName { get; set; }
         public string ServerVersion { get; set; }
+        public ServerType ServerType { get; set; }
         public ServerUpdateStates ServerUpdateState { get; set; }
         public string DownloadedUpdateVersion { get; set; }
         public string RevertVersion { get; set; }

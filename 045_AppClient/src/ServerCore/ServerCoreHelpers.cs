@@ -34,13 +34,24 @@ namespace AppServices
   public static class ServerErrorChecker
   {
     /// <summary>True when the server's state is an error state (licence, archive, config).</summary>
-    public static bool zgN3ehPAM0e(ServerStates state) =>
-      state == ServerStates.LicenseError || state == ServerStates.ArchiveError || state == ServerStates.IncorrectConfig;
+    public static bool zgN3ehPAM0e(aXDAXIdGllOaXcuGlAAu.ServerStatusInfo info) =>
+      info.State == ServerStates.LicenseError || info.State == ServerStates.ArchiveError || info.State == ServerStates.IncorrectConfig;
   }
 }
 
 namespace App.Client
 {
+  public enum PlatformDisabledFeatures
+  {
+    ArchAdminWaitingWhileUpdate
+  }
+
+  /// <summary>The features this platform turns off for a server: none on this platform.</summary>
+  public static class PlatformDisabledFeatureChecker
+  {
+    public static bool IsFeatureDisabled(PlatformDisabledFeatures feature, SecServer server) => false;
+  }
+
   /// <summary>Moves the server's config files from the old location (the program folder) to the config folder.</summary>
   public static class ConfigFilesMigrator
   {

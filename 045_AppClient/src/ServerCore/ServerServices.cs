@@ -116,8 +116,29 @@ namespace aXDAXIdGllOaXcuGlAAu
       _services = services;
     }
 
-    /// <summary>The server's current state.</summary>
-    public ServerStates dZZ5SDOG17G() => AppServices.ConfigLockHelper.GetServerState();
+    /// <summary>The server's info now: id, name and version, licence and state (Ok until the server runs).</summary>
+    public ServerStatusInfo dZZ5SDOG17G()
+    {
+      var serverId = _services.SingleServerConfigReader.TryGetServerId();
+      var server = _services.SingleServerConfigReader.TryGetSingleServerConfig()?.Config?.GetServerOrNull(serverId);
+      return new ServerStatusInfo
+      {
+        ServerId = serverId,
+        ServerName = server?.Name,
+        ServerVersion = typeof(ServerInfoGetter).Assembly.GetName().Version.ToString(),
+        LicenseParameters = _services.LicenseParametersReader?.LicenseParameters ?? new LicParams(),
+        State = AppServices.ConfigLockHelper.IsRunning() ? AppServices.ConfigLockHelper.GetServerState() : ServerStates.Ok
+      };
+    }
+  }
+
+  public class ServerStatusInfo
+  {
+    public Guid ServerId { get; set; }
+    public string ServerName { get; set; }
+    public string ServerVersion { get; set; }
+    public LicParams LicenseParameters { get; set; }
+    public ServerStates State { get; set; }
   }
 
   public class ServerInfoAdapter : AppServices.IServerInfoSource
