@@ -58,9 +58,9 @@ namespace AutoVPRSPlugin
         /// The automatic flag picks the message: the automatic-close text when the system raised
         /// the command, the plain close text otherwise.
         /// </summary>
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
         {
-            return new EventDescription(IsGeneratedAutomatic
+            return new Gardalor.Common.TextCollection(IsGeneratedAutomatic
                 ? BarrierReasons.Resources.EventMessages.BarrierIsClosedAuto()
                 : BarrierReasons.Resources.EventMessages.BarrierIsClosed());
         }

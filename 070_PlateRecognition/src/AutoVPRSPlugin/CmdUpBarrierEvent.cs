@@ -53,9 +53,9 @@ namespace AutoVPRSPlugin
         /// <summary>
         /// The automatic flag picks the automatic-open text or the plain open text.
         /// </summary>
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
         {
-            return new EventDescription(IsGeneratedAutomatic? BarrierReasons.Resources.EventMessages.BarrierIsOpenAuto() :  BarrierReasons.Resources.EventMessages.BarrierIsOpen());
+            return new Gardalor.Common.TextCollection(IsGeneratedAutomatic? BarrierReasons.Resources.EventMessages.BarrierIsOpenAuto() :  BarrierReasons.Resources.EventMessages.BarrierIsOpen());
         }
     }
 

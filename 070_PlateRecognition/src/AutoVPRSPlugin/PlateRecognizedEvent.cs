@@ -308,7 +308,7 @@ namespace AutoVPRSPlugin
             Direction = direction;
         }
 
-        public override EventDescription GetDescription(IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
         {
             string eventDescription;
             // An unrecognized event shows only the Unknown caption; a recognized one puts the
@@ -318,7 +318,7 @@ namespace AutoVPRSPlugin
             else
                 eventDescription = string.Format(BarrierReasons.Resources.EventMessages.EventIs(), this.PlateText);
 
-            return new EventDescription(eventDescription);
+            return new Gardalor.Common.TextCollection(eventDescription);
         }
     }
 

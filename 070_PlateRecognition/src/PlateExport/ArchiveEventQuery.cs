@@ -53,14 +53,14 @@ namespace PlateExport
 			for (int i = 0; i < values.Count; i++)
 			{
 				columns.Add(1);
-				comparisons.Add(ArchiveDbDataComparisonTypes.Equals);
+				comparisons.Add(ArchiveDbDataComparisonTypes.Equal);
 			}
 			// With no values, a single "-1" placeholder is used so one query batch still exists.
 			// The caller's list is modified by this.
 			if (!values.Any())
 			{
 				columns.Add(1);
-				comparisons.Add(ArchiveDbDataComparisonTypes.Equals);
+				comparisons.Add(ArchiveDbDataComparisonTypes.Equal);
 				values.Add("-1");
 			}
 			// This is ceiling division: (count + 19) / 20.

@@ -2,12 +2,13 @@ using System;
 using System.Runtime.InteropServices;
 using AutoVPRSPlugin;
 using Markers;
+using G4EFVDJVMq4VsLsUOiIq;
 using PlateRecognition.Events;
 
 namespace PlateExport
 {
     [Guid("AC0F04F7-218C-420A-A777-F45BAD8506A8")]
-    internal class CommonPluginDescriptor : IPluginDescriptor
+    internal class CommonPluginDescriptor : BFsp1SJEkBwEHxQCyGl7
     {
         public Guid Id
         {
@@ -29,7 +30,7 @@ namespace PlateExport
         /// Loggers, paths and the handle must be set before the plugin's event types are used. All
         /// event types must be registered here to be raised.
         /// </summary>
-        public void Initialize(IPluginContext context)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
         {
             SdkServices.Logger = context.GetLogManager().GetLogger("AutoVPRS");
             SdkServices.FallbackLogger = context.GetLogManager().GetLogger("PlateDbReplication");

@@ -43,13 +43,13 @@ namespace PlateExport
             // negative duration.
             _parkingDuration = GetExitTime() - GetEntryTime();
             // This is false only when exit and entry are exactly equal.
-            _hasParkingTime = GetParkingDuration() != TimeSpan.Zero;
-            var time = GetParkingDuration() - TimeSpan.FromMinutes(GetZoneSettings().MaxAllowedTimeMinutes);
+            _hasParkingTime = GetDuration() != TimeSpan.Zero;
+            var time = GetDuration() - TimeSpan.FromMinutes(GetZoneSettings().MaxAllowedTimeMinutes);
             // Clamped at zero, so a stay within the limit reports no overtime rather than a
             // negative one.
             _overtime = time > TimeSpan.Zero ? time : TimeSpan.Zero;
             // The comparison is strict: a stay of exactly the limit is not overtime.
-            _isOvertime = GetParkingDuration().TotalMinutes > GetZoneSettings().MaxAllowedTimeMinutes;
+            _isOvertime = GetDuration().TotalMinutes > GetZoneSettings().MaxAllowedTimeMinutes;
         }
 
         public string PlateText => _plateText;
@@ -101,7 +101,7 @@ namespace PlateExport
             return _isOvertime;
         }
 
-        public TimeSpan GetParkingDuration()
+        public TimeSpan GetDuration()
         {
             return _parkingDuration;
         }

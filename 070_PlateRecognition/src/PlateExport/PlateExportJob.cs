@@ -253,7 +253,7 @@ namespace PlateExport
 
             // Each event source is tried in turn, and the first one that has plugin settings for
             // this channel is used.
-            foreach (Guid deviceId in SdkServices.EventSourceIds())
+            foreach (Guid deviceId in SdkServices.EventSourceIds)
             {
                 settingsWrapper = this.settingsProvider.GetFullPluginSettingsForChannel(deviceId, channelId);
 

@@ -25,8 +25,8 @@ namespace PlateExport
 		/// </summary>
 		public async  Task ExportAsync(CountingReport report, ReportExportFormat format, string outputPath)
 		{
-			var chartBuckets = report.GetChartBuckets().ToList();
-			var activityRows = report.GetZoneActivityRows().ToList();
+			var chartBuckets = report.ChartDataByZone().ToList();
+			var activityRows = report.TableDataByZone().ToList();
 			if (format == ReportExportFormat.Xls)
 			{
 				await Task.Run(delegate
@@ -84,15 +84,15 @@ namespace PlateExport
 			{
 				// Zone names are joined with a comma, which cannot clash with the semicolon field
 				// separator. Names or plate text that contain a semicolon are written unquoted.
-				string groupsJoin = string.Join(", ", eventGroup.ZoneNames());
+				string groupsJoin = string.Join(", ", eventGroup.Zones());
 				
 				var line = new List<string>()
 				{
-					eventGroup.StartTime().ToLocalTime().ToString(System.Globalization.CultureInfo.InvariantCulture), 
-					eventGroup.EndTime().ToLocalTime().ToString(System.Globalization.CultureInfo.InvariantCulture),
+					eventGroup.StartDateTime().ToLocalTime().ToString(System.Globalization.CultureInfo.InvariantCulture), 
+					eventGroup.EndDateTime().ToLocalTime().ToString(System.Globalization.CultureInfo.InvariantCulture),
 					groupsJoin,
-					eventGroup.InCount().ToString(),
-					eventGroup.OutCount().ToString() 
+					eventGroup.Incoming().ToString(),
+					eventGroup.Outgoing().ToString() 
 				};
 				string lineJoin = string.Join(";", line);
 				csv.AppendLine(lineJoin);
@@ -114,9 +114,9 @@ namespace PlateExport
 				
 				var line = new List<string>()
 				{
-					eventGroup.EventTime().ToLocalTime().ToString(System.Globalization.CultureInfo.InvariantCulture), 
-					eventGroup.ZoneName(), 
-					eventGroup.ChannelId().ToString(),
+					eventGroup.Time().ToLocalTime().ToString(System.Globalization.CultureInfo.InvariantCulture), 
+					eventGroup.Zone(), 
+					eventGroup.Count().ToString(),
 					eventGroup.PlateText,
 					groupsJoin,
 					DirectionToString(eventGroup.Direction) 
@@ -137,23 +137,23 @@ namespace PlateExport
 		{
 			// Excel keeps zones in a single cell on separate lines, while the CSV output uses
 			// commas.
-			string text = string.Join(Environment.NewLine, bucket.ZoneNames());
+			string text = string.Join(Environment.NewLine, bucket.Zones());
 			int num = 1;
-			sheet.Cells[row, num++].Value = bucket.StartTime().ToLocalTime().ToString(System.Globalization.CultureInfo.InvariantCulture);
-			sheet.Cells[row, num++].Value = bucket.EndTime().ToLocalTime().ToString(System.Globalization.CultureInfo.InvariantCulture);
+			sheet.Cells[row, num++].Value = bucket.StartDateTime().ToLocalTime().ToString(System.Globalization.CultureInfo.InvariantCulture);
+			sheet.Cells[row, num++].Value = bucket.EndDateTime().ToLocalTime().ToString(System.Globalization.CultureInfo.InvariantCulture);
 			sheet.Cells[row, num++].Value = text;
 			// Counts are written as text, so Excel stores them as strings rather than numbers.
-			sheet.Cells[row, num++].Value = bucket.InCount().ToString();
-			sheet.Cells[row, num].Value = bucket.OutCount().ToString();
+			sheet.Cells[row, num++].Value = bucket.Incoming().ToString();
+			sheet.Cells[row, num].Value = bucket.Outgoing().ToString();
 		}
 		private void FillDetailedRow(ExcelWorksheet sheet, ZoneActivityRow activity, int row)
 		{
 			string text = string.Join(Environment.NewLine, activity.Groups.Select((CarGroup x) => x.Name));
 			int num = 1;
-			sheet.Cells[row, num++].Value = activity.EventTime().ToLocalTime()
+			sheet.Cells[row, num++].Value = activity.Time().ToLocalTime()
 				.ToString(System.Globalization.CultureInfo.InvariantCulture);
-			sheet.Cells[row, num++].Value = activity.ZoneName();
-			sheet.Cells[row, num++].Value = activity.ChannelId().ToString();
+			sheet.Cells[row, num++].Value = activity.Zone();
+			sheet.Cells[row, num++].Value = activity.Count().ToString();
 			sheet.Cells[row, num++].Value = activity.PlateText;
 			sheet.Cells[row, num++].Value = text;
 			sheet.Cells[row, num].Value = DirectionToString(activity.Direction);

@@ -38,7 +38,7 @@ namespace PlateRecognition.Events
 			ManualReset = manualReset;
 		}
 
-		public override EventDescription GetDescription(IToStringConverter converter)
+		public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
 		{
 			string text;
 			// Only a manual reset shows the old and new counts and the comment; a periodic change
@@ -59,7 +59,7 @@ namespace PlateRecognition.Events
 			{
 				text = string.Format(Captions.EventMessages.ParkingZoneCountChangedEventDescriptionPeriodically, ZoneName);
 			}
-			return new EventDescription(text);
+			return new Gardalor.Common.TextCollection(text);
 		}
 	}
 }

@@ -62,11 +62,11 @@ namespace PlateRecognition.Events
 
         // The message is the zone caption filled in with the zone name, followed by either a
         // capacity-reached or a place-available suffix.
-        public override Markers.EventDescription GetDescription(IToStringConverter converter)
+        public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
         {
             string str = string.Format(BarrierReasons.Captions.EventMessages.ParkingCapacityExceededT(), this.ZoneName);
 
-            return new Markers.EventDescription(this.CapacityExceeded ? str + " " + BarrierReasons.Captions.EventMessages.ParkingZone_Capacity_Reached() : str + " " + BarrierReasons.Captions.EventMessages.ParkingZone_Place_Available());
+            return new Gardalor.Common.TextCollection(this.CapacityExceeded ? str + " " + BarrierReasons.Captions.EventMessages.ParkingZone_Capacity_Reached() : str + " " + BarrierReasons.Captions.EventMessages.ParkingZone_Place_Available());
         }
     }
 }

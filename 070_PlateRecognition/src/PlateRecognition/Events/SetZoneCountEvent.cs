@@ -33,10 +33,10 @@ namespace PlateRecognition.Events
 			ManualReset = manualReset;
 		}
 
-		public override EventDescription GetDescription(IToStringConverter converter)
+		public override Gardalor.Common.TextCollection GetDescription(IToStringConverter converter)
 		{
 			// The text depends only on ManualReset and the zone name; InitCount is not shown.
-			return new EventDescription(ManualReset ? string.Format(Captions.EventMessages.ParkingZoneCountChangedEventDescription, ZoneName) : string.Format(Captions.EventMessages.ParkingZoneCountChangedEventDescriptionPeriodically, ZoneName));
+			return new Gardalor.Common.TextCollection(ManualReset ? string.Format(Captions.EventMessages.ParkingZoneCountChangedEventDescription, ZoneName) : string.Format(Captions.EventMessages.ParkingZoneCountChangedEventDescriptionPeriodically, ZoneName));
 		}
 	}
 }
