@@ -27,9 +27,14 @@ namespace Tests.VideoServer
             Assert.NotNull(root);
             var built = Path.Combine(root, "045_AppClient", "bin", "Debug", "net48");
             var app = Path.Combine(Path.GetTempPath(), "gardalor-server-" + Guid.NewGuid().ToString("N"));
+            // The build output without what earlier runs left there (start counter, logs, config written at run time).
+            var runState = new[] { "InitCounter", "NetworkServerInitProblems", "port", "InstanceName" };
             foreach (var file in Directory.GetFiles(built, "*", SearchOption.AllDirectories))
             {
-                var target = Path.Combine(app, file.Substring(built.Length + 1));
+                var relative = file.Substring(built.Length + 1);
+                if (runState.Contains(relative) || relative.StartsWith("Logs") || (relative.StartsWith("Config") && !relative.EndsWith("SingleServerConfig.xml")))
+                    continue;
+                var target = Path.Combine(app, relative);
                 Directory.CreateDirectory(Path.GetDirectoryName(target));
                 File.Copy(file, target);
             }
