@@ -78,14 +78,4 @@ namespace PeerConnectionManagement
 			return Newtonsoft.Json.JsonConvert.SerializeObject(value);
 		}
 	}
-
-	internal static class SingleServerConfigReaderExtensions
-	{
-		/// <summary>This server's id: the first server of its stored config, or empty.</summary>
-		public static Guid TryGetServerId(this ISingleServerConfigReader reader)
-		{
-			var servers = reader.TryGetSingleServerConfig()?.Config?.Servers;
-			return servers != null && servers.Count > 0 ? servers[0].Id : Guid.Empty;
-		}
-	}
 }

@@ -288,33 +288,6 @@ namespace CameraStreamsStatistics
     }
 }
 
-namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
-{
-    /// <summary>Builds the request for a server's archive information.</summary>
-    public interface IArchiveInfoRequestCreator
-    {
-        Guid GetServerId();
-    }
-
-    /// <summary>The archive-information request of this machine's server, from its stored settings.</summary>
-    public class ServerAppArchiveInfoRequestCreator : IArchiveInfoRequestCreator
-    {
-        private readonly ISingleServerConfigReader _settingsReader;
-
-        public ServerAppArchiveInfoRequestCreator(ISingleServerConfigReader settingsReader)
-        {
-            _settingsReader = settingsReader;
-        }
-
-        public Guid GetServerId()
-        {
-            var config = _settingsReader.TryGetSingleServerConfig();
-            var server = config?.Config?.Servers.FirstOrDefault();
-            return server == null ? Guid.Empty : server.Id;
-        }
-    }
-}
-
 namespace Imaging
 {
     /// <summary>The machine the gateway runs on (its load) and the writers of the clients' streams.</summary>
