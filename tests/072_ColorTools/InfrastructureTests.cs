@@ -80,7 +80,10 @@ namespace Tests.ColorToolsPart
             lock (log.Lines) passLog = log.Lines.ToList();
             engine.Reset();
 
-            Assert.Equal(new[] { a.Key, b.Key, c.Key }, local.Records.OrderBy(r => r.Time).Select(r => r.Key));
+            // the engine's next pass may still be running: read the store under its lock
+            List<Record> copied;
+            lock (local.Records) copied = local.Records.ToList();
+            Assert.Equal(new[] { a.Key, b.Key, c.Key }, copied.OrderBy(r => r.Time).Select(r => r.Key));
             Assert.DoesNotContain(passLog, l => l.StartsWith("ERROR"));
 
             // A store that fails while both sources run ends the pass as failed.
@@ -165,13 +168,14 @@ namespace Tests.ColorToolsPart
             public DateTime LastUpdated() => Broken ? throw new IOException("disk gone") : Records.Count == 0 ? DateTime.MinValue : Records.Max(r => r.Time);
             public int GetRecordsCount() => Records.Count;
             public IEnumerable<IEntityKey> ReadRecords() => Records.Select(r => (IEntityKey)r.Key).ToList();
-            public void SaveRecords(IEnumerable<ITimestampSource> records) => Records.AddRange(records.Cast<Record>());
+            public void SaveRecords(IEnumerable<ITimestampSource> records) { lock (Records) Records.AddRange(records.Cast<Record>()); }
             public void UpdateRecords(IEnumerable<ITimestampSource> records)
             {
-                foreach (Record record in records)
-                    Records[Records.FindIndex(r => r.Key.Equals(record.Key))] = record;
+                lock (Records)
+                    foreach (Record record in records)
+                        Records[Records.FindIndex(r => r.Key.Equals(record.Key))] = record;
             }
-            public void DeleteRecords(IEnumerable<IEntityKey> records) => Records.RemoveAll(r => records.Contains(r.Key));
+            public void DeleteRecords(IEnumerable<IEntityKey> records) { lock (Records) Records.RemoveAll(r => records.Contains(r.Key)); }
             public int CountSince(DateTime since) => Records.Count(r => r.Time >= since);
             public IEnumerable<ITimestampSource> QueryRecords(DateTime dateTime, int offset, int count) =>
                 Records.Where(r => r.Time >= dateTime).OrderBy(r => r.Time).Skip(offset).Take(count).ToList();
