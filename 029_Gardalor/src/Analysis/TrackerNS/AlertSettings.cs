@@ -37,5 +37,12 @@ namespace Gardalor.Analysis.TrackerNS
         public OpticalFlowSensitivity OFSensitivity { get; set; } = OpticalFlowSensitivity.Medium;
         public bool FullFrameOpticalFlow { get; set; }
         public bool IsFirstDirectionEnter_PeopleCounting { get; set; } = true;
+        /// <summary>Counts are saved to CSV files in PathToSavedPCData: one row per SavePCDataDuration, a new file every SavePCDataUnloadFrequency.</summary>
+        public bool IsSavePCData { get; set; }
+        public string PathToSavedPCData { get; set; }
+#pragma warning disable 618
+        public PeopleCountingReportPeriodDuration SavePCDataDuration { get; set; }
+        public PeopleCountingReportPeriodDuration SavePCDataUnloadFrequency { get; set; }
+#pragma warning restore 618
     }
 }

@@ -18,6 +18,12 @@ namespace Gardalor.Analysis.TrackerNS
         public CntResetPeriodType CountingPeriodType { get; set; }
         public bool UseChannelResetCounterSettings { get; set; }
 
+        /// <summary>The people counter counts by optical flow (the Mass method, crowds) rather than by tracking single people; no settings = tracking.</summary>
+        public static bool NeedFlowPeopleCounter(ChannelSettings settings)
+        {
+            return settings != null && settings.Alerts.Count > 0 && settings.Alerts[0].PCMethod == PeopleCountingMethod.Mass;
+        }
+
         /// <summary>One counting line across the middle of the frame, counters reset daily at midnight.</summary>
         public static ChannelSettings GetDefaultSettings()
         {

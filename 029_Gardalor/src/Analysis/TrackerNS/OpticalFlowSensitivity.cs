@@ -5,6 +5,10 @@ namespace Gardalor.Analysis.TrackerNS
     {
         Low,
         Medium,
-        High
+        High,
+        // The optical-flow counter's five levels (051 SensitivityMapper): Min < Low < Default < Medium < Max.
+        Min,
+        Default,
+        Max
     }
 }
