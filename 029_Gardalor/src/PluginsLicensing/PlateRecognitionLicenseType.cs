@@ -5,6 +5,11 @@ namespace Gardalor.PluginsLicensing
   {
     None = 0,
     Parking = 1,
-    Road = 2
+    Road = 2,
+    // The plate module's key types (068): full and lite keys, and the two 60-day trials it installs.
+    Standard = 3,
+    Lite = 4,
+    FourTrial = 5,
+    FourLowTrial = 6
   }
 }

@@ -379,7 +379,7 @@ namespace AutoVprPlugin.Countries
                 recognizer.SetScaleFactor(channelSettings.PlateScaleFactorWidth, channelSettings.PlateScaleFactorHeight);
             }
             // The frame counter is post-incremented and wraps at uint.MaxValue.
-            return eventProcessor.Recognize(frame, disposed, frameCounter++, recognitionLock);
+            return eventProcessor.RecognizeFrame(frame, disposed, frameCounter++, recognitionLock);
         }
         private static void EnsureSdkVersion()
         {

@@ -1,5 +1,4 @@
 using CommonTools.DataQueue;
-using MacroscopSdk.Car;
 using AutoVPRSPlugin;
 using System;
 using System.Collections.Generic;

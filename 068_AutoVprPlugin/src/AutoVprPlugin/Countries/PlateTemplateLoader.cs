@@ -26,7 +26,7 @@ namespace AutoVprPlugin.Countries
                 {
                     var xmlSerializer =
                         new XmlSerializer(typeof(PlateRecognition.Server.Calvara.Features.PlateImageXml.CalvaraPlateImageDocument));
-                    using (var fileStream = new FileStream(PluginPaths.PlateImagesXmlPath, FileMode.Open, FileAccess.Read))
+                    using (var fileStream = new FileStream(PluginPaths.PlatesDefinitionPath, FileMode.Open, FileAccess.Read))
                     {
                         template = (PlateRecognition.Server.Calvara.Features.PlateImageXml.CalvaraPlateImageDocument) xmlSerializer
                             .Deserialize(fileStream);
