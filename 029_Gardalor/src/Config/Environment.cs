@@ -58,6 +58,8 @@ namespace Gardalor.Config
         // A server that only runs detection and tracking for others; the base detection analyst stays idle there.
         DetectionTracking = 3,
         // A telephony server; the safety-gear analyst (007) stays idle there.
-        Telephony = 4
+        Telephony = 4,
+        // A server that relays its channels' motion maps to the heat-map server (054).
+        HmrfClient = 5
     }
 }

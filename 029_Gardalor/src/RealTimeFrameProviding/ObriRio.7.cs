@@ -74,7 +74,9 @@ namespace Gardalor.RealTimeFrameProviding
     // Frequencies the plate recognition events declare.
     Always,
     Normal,
-    Unknown
+    Unknown,
+    // Frequency the heat-map events declare: written at the rule's start and on its schedule.
+    RuleStartup
   }
 
   [Serializable]
@@ -148,7 +150,9 @@ namespace Gardalor.RealTimeFrameProviding
     Periodically = 9,
     UniqueEvents = 7,
     WhenCalculated = 5,
-    WhenPostprocessed = 6
+    WhenPostprocessed = 6,
+    // Save mode the heat-map events declare: saved on their own and on request.
+    AutomaticAndForced = 10
   }
 
   public delegate void ExecuteCommandDelegate(RawChannelCommand channelCommand);

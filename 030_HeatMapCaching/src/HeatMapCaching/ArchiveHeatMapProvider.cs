@@ -21,7 +21,7 @@ namespace HeatMapCaching
         private double _maxTime = -1;
         private readonly Dictionary<Guid, MotionActivity<double>> _motionActivities = new Dictionary<Guid, MotionActivity<double>>();
 
-        public ArchiveHeatMapProvider(ArchiveClient connectorTemplate, QueryCriteria controlSettings, NormMode mode)
+        public ArchiveHeatMapProvider(Gardalor.Common.IArchiveService connectorTemplate, QueryCriteria controlSettings, NormMode mode)
         {
             // GetActivities overwrites ChannelId while looping, so the caller's value is restored
             // afterwards.
@@ -39,7 +39,7 @@ namespace HeatMapCaching
 
         }
 
-        private void GetActivities(ArchiveClient connectorTemplate, QueryCriteria controlSettings, NormMode mode)
+        private void GetActivities(Gardalor.Common.IArchiveService connectorTemplate, QueryCriteria controlSettings, NormMode mode)
         {
             // вычисляем для всех камер тепловые карты.
             foreach (Guid cameraId in controlSettings.Channels)
@@ -78,7 +78,7 @@ namespace HeatMapCaching
             }
         }
 
-        private List<MotionActivity<byte>> GetMotionActivity(ArchiveClient connectorTemplate, QueryCriteria controlSettings, NormMode mode)
+        private List<MotionActivity<byte>> GetMotionActivity(Gardalor.Common.IArchiveService connectorTemplate, QueryCriteria controlSettings, NormMode mode)
         {
 
             var eventsList = new List<MotionActivity<byte>>();
@@ -96,7 +96,7 @@ namespace HeatMapCaching
 
                     // Events are fetched in pages of 600. A page of exactly 600 means more may
                     // follow.
-                    var eventsResult = persistObject.FindSpecialEvents(new EventQuery(EventFilters.Create(settingsList),
+                    var eventsResult = persistObject.FindSpecialEvents(new Gardalor.Common.FindSpecialEventsRequest(SelectedItemsStrict<Guid>.CreateStrictSelective(settingsList),
                         HeatMapEventTypeId, SelectedItems<EventCategories>.CreateAll(), startTime, endTime, true, 0, 600, null, options, true, null));
                     if (eventsResult != null && eventsResult.Events != null)
                     {

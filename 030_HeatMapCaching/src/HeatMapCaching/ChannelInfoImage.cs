@@ -14,11 +14,11 @@ namespace HeatMapCaching
     /// </summary>
     public class ChannelInfoImage : ReportLayer
     {
-        readonly BitmapRenderer device;
+        readonly Gardalor.Common.ISystemConfiguration device;
         QueryCriteria criteria;
         Size imageSize;
 
-        public ChannelInfoImage(BitmapRenderer device,
+        public ChannelInfoImage(Gardalor.Common.ISystemConfiguration device,
             ReportLayer next, QueryCriteria criteria)
         {            
             nextLayer = next;
@@ -49,7 +49,7 @@ namespace HeatMapCaching
             return new Rectangle(0, 0, imageSize.Width, imageSize.Height);
         }
 
-        protected override void XE7AennN1qw()
+        protected override void UpdateImage()
         {
             var text = BuildDescription();
 
@@ -95,11 +95,11 @@ namespace HeatMapCaching
             // ChannelDescriptor.
             var channel = device.FindChannel(criteria.ChannelId);
 
-            var culture = G0K4BaoD8GyOquhGJ3LL.eaTonPXYahr().n79oDz7UQxd();
+            var culture = Localization.LocalizationStore.eaTonPXYahr().n79oDz7UQxd();
 
             var m = new System.Text.StringBuilder();
 
-            m.Append(((ChannelDescriptor)channel).Name);
+            m.Append(channel.Name);
             m.AppendLine();
             m.Append(LocalizedStrings.ReportStrings.TDnv4oogRgZ());
             m.Append(" ");

@@ -20,7 +20,7 @@ namespace HeatMapCaching
         /// Returns null when there is no plan, when it cannot be loaded, or when no camera has a
         /// field of view on this plan. The per-camera bitmaps in cameras are not disposed here.
         /// </summary>
-        public static AppPlan BuildPlanOverlay(PlanInfo planWidget, Dictionary<Guid, AppPlan> cameras)
+        public static AppPlan BuildPlanOverlay(Gardalor.Common.IFloorPlan planWidget, Dictionary<Guid, AppPlan> cameras)
         {
             if (planWidget == null) return null;
             var plan = LoadPlan(planWidget);
@@ -142,7 +142,7 @@ namespace HeatMapCaching
         /// <summary>
         /// Returns null unless the plan lists this channel and that camera has a field of view set.
         /// </summary>
-        private static AppPlan GetPlanWithCameraFieldView(PlanInfo planWidget, AppPlan plan, Guid cameraId, AppPlan camera)
+        private static AppPlan GetPlanWithCameraFieldView(Gardalor.Common.IFloorPlan planWidget, AppPlan plan, Guid cameraId, AppPlan camera)
         {
             if (planWidget == null) return null;
             var planCameras = ((Plan)planWidget.GetSource()).cameras;
@@ -167,12 +167,12 @@ namespace HeatMapCaching
 
             // The corner order passed to the warper differs from this method's own parameter
             // order: top-left, top-right, bottom-left, bottom-right.
-            var mapped = PerspectiveWarper.GetImageDistortion(camera, topLeft, topRight, bottomLeft, bottomRight);
+            var mapped = ColorTools.PerspectiveWarp.WarpQuad(camera, topLeft, topRight, bottomLeft, bottomRight);
             return mapped;
         }
 
 
-        private static AppPlan LoadPlan(PlanInfo plan)
+        private static AppPlan LoadPlan(Gardalor.Common.IFloorPlan plan)
         {
             if (plan == null) return null;
 
@@ -200,7 +200,7 @@ namespace HeatMapCaching
             return null;
         }
 
-        public static List<Guid> FilterCameraChannels(PlanInfo planWidget, List<Guid> heatSourcesIds)
+        public static List<Guid> FilterCameraChannels(Gardalor.Common.IFloorPlan planWidget, List<Guid> heatSourcesIds)
         {
             // An empty or null list of sources gives null, not an empty list.
             if (heatSourcesIds == null || heatSourcesIds.Count == 0) return null;

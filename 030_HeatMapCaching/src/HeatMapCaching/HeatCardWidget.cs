@@ -51,7 +51,7 @@ namespace HeatMapCaching
                 _scaleImageSize.Width, _scaleImageSize.Height);
         }
 
-        protected override void drawImage()
+        protected override void UpdateImage()
         {
             // The legend is rebuilt from the current renderer on each draw.
             Image = _scheme.CreateBackground(_scaleImageSize, 1);

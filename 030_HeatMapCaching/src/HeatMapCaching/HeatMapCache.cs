@@ -13,8 +13,8 @@ namespace HeatMapCaching
     /// </summary>
     public class HeatMapCache : IHeatMapCache
     {
-        private readonly G4EFVDJVMq4VsLsUOiIq.ArchiveClient archiveClient;
-        private readonly G4EFVDJVMq4VsLsUOiIq.BitmapRenderer bitmapRenderer;
+        private readonly Gardalor.Common.IArchiveService archiveClient;
+        private readonly Gardalor.Common.ISystemConfiguration bitmapRenderer;
         /// <summary>
         /// Each entry is the outermost layer of a chain walked through GetNext, so layers are
         /// reused across refreshes instead of being rebuilt.
@@ -29,8 +29,8 @@ namespace HeatMapCaching
         private QueryCriteria criteria;
         private readonly m7PtxAxH3O98Jrwsbct.ArchiveIntervalReader intervalReader;
 
-        public HeatMapCache(G4EFVDJVMq4VsLsUOiIq.ArchiveClient archiveClient, m7PtxAxH3O98Jrwsbct.ArchiveIntervalReader intervalReader,
-                                   G4EFVDJVMq4VsLsUOiIq.BitmapRenderer bitmapRenderer)
+        public HeatMapCache(Gardalor.Common.IArchiveService archiveClient, m7PtxAxH3O98Jrwsbct.ArchiveIntervalReader intervalReader,
+                                   Gardalor.Common.ISystemConfiguration bitmapRenderer)
         {
 
             this.archiveClient = archiveClient;
@@ -290,7 +290,7 @@ namespace HeatMapCaching
 
             if (config.ShowGrid())
             {
-                var renderer = new ColorSchemeHeatMapRenderer(config.Appearance().GetPalette(), config.Appearance().GetSettings());
+                var renderer = new ColorSchemeHeatMapRenderer(config.Appearance().GetPalette(), config.Appearance().GetScale());
                 if (cardLayer == null)
                 {
                     result = new HeatCardWidget(result, config.Criteria(), renderer);

@@ -18,7 +18,7 @@ namespace HeatMapCaching
         /// intervalReader is optional here and is passed on to the cache as null when it is left
         /// out.
         /// </summary>
-        public HeatMapCacheFacade(G4EFVDJVMq4VsLsUOiIq.ArchiveClient archiveClient, G4EFVDJVMq4VsLsUOiIq.BitmapRenderer bitmapRenderer, m7PtxAxH3O98Jrwsbct.ArchiveIntervalReader intervalReader = null)
+        public HeatMapCacheFacade(Gardalor.Common.IArchiveService archiveClient, Gardalor.Common.ISystemConfiguration bitmapRenderer, m7PtxAxH3O98Jrwsbct.ArchiveIntervalReader intervalReader = null)
         {
 
             cache = new HeatMapCache(archiveClient, intervalReader, bitmapRenderer);

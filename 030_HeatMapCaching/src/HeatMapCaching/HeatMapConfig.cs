@@ -183,12 +183,12 @@ namespace HeatMapCaching
 
 
 
-        ArchiveClient channel;
-        public ArchiveClient Channel()
+        Gardalor.Common.IArchiveService channel;
+        public Gardalor.Common.IArchiveService Channel()
         {
             return channel;
         }
-        public void Channel(ArchiveClient value)
+        public void Channel(Gardalor.Common.IArchiveService value)
         {
             channel = value;
         }
@@ -196,12 +196,12 @@ namespace HeatMapCaching
 
 
 
-        BitmapRenderer device;
-        public BitmapRenderer Device()
+        Gardalor.Common.ISystemConfiguration device;
+        public Gardalor.Common.ISystemConfiguration Device()
         {
             return device;
         }
-        public void Device(BitmapRenderer value)
+        public void Device(Gardalor.Common.ISystemConfiguration value)
         {
             device = value;
         }
@@ -272,8 +272,8 @@ namespace HeatMapCaching
         /// Builds a default config covering the whole day and all weekdays, with a medium-opacity
         /// blue-green-yellow-red linear appearance and an 800x600 image.
         /// </summary>
-        public static HeatMapConfig CreateFromChannel(ArchiveClient channel,
-            BitmapRenderer device, List<Guid> channelIds, DateTime startTime, DateTime endTime)
+        public static HeatMapConfig CreateFromChannel(Gardalor.Common.IArchiveService channel,
+            Gardalor.Common.ISystemConfiguration device, List<Guid> channelIds, DateTime startTime, DateTime endTime)
         {
             var criteria = new QueryCriteria
             {
@@ -371,11 +371,11 @@ namespace HeatMapCaching
 
             rawQueryOptions.AddComparison(
                 CtrlHoursColumn, 
-                ArchiveDbDataComparisonTypes.GreaterOrEquals, StartHour);
+                ArchiveDbDataComparisonTypes.BiggerOrEqual, StartHour);
 
             rawQueryOptions.AddComparison(
                 CtrlHoursColumn, 
-                ArchiveDbDataComparisonTypes.Less, EndHour);            
+                ArchiveDbDataComparisonTypes.Smaller, EndHour);            
 
             var conditions = new List<int>();
             var conditionTypes = new List<ArchiveDbDataComparisonTypes>();

@@ -9,7 +9,7 @@ namespace HeatMapCaching
     /// This attribute GUID must stay equal to the one returned by Id.
     /// </summary>
     [Guid("1C8EF689-8B68-4E60-ADD7-F95F8F55E84D")]
-	class HeatMapsPlugin : PluginBase
+	class HeatMapsPlugin : BFsp1SJEkBwEHxQCyGl7
 	{
 		public Guid Id
 		{
@@ -38,7 +38,7 @@ namespace HeatMapCaching
 		/// <summary>
 		/// Initializes the report context before registering the two heat-map event types.
 		/// </summary>
-		public void Initialize(HostContext context)
+		public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
 		{
 			ReportContext.Initialize(context);
 

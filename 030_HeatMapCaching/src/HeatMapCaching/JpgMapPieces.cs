@@ -15,9 +15,9 @@ namespace HeatMapCaching
     /// </summary>
     public class ArchiveFrameLayer : ReportLayer
     {
-        private readonly ArchiveClient archiveClient;
+        private readonly Gardalor.Common.IArchiveService archiveClient;
 
-        private readonly BitmapRenderer bitmapRenderer;
+        private readonly Gardalor.Common.ISystemConfiguration bitmapRenderer;
 
         private QueryCriteria request;
 
@@ -30,8 +30,8 @@ namespace HeatMapCaching
         /// </summary>
         private readonly Guid backgroundEventGuid = new Guid("FD3429DE-17BF-40E6-B30D-B1B04811926A");
 
-        public ArchiveFrameLayer(ArchiveClient client, ArchiveIntervalReader reader,
-            BitmapRenderer renderer, ReportLayer next, QueryCriteria criteria)
+        public ArchiveFrameLayer(Gardalor.Common.IArchiveService client, ArchiveIntervalReader reader,
+            Gardalor.Common.ISystemConfiguration renderer, ReportLayer next, QueryCriteria criteria)
         {
             nextLayer = next;
             archiveClient = client;
@@ -123,8 +123,8 @@ namespace HeatMapCaching
                     timeStamp = serviceFieldDataChannelDurationInfo.cjv34YP4oDg();
                 }
 
-                archiveClient.VGk5KTpTGH4(channelId, timeStamp, out var width, out var height, out var stride, out _, out var data,
-                    out _, Gardalor.Archiving.ArchiveFrameSearchDirection.Nearest);
+                archiveClient.TryGetFrame(channelId, timeStamp, out var width, out var height, out _, out var stride, out var data,
+                    out _, Gardalor.Archiving.ArchiveFrameSearchDirection.Near);
                 // A frame is fetched, but it is dropped unless the archive range covers the whole
                 // requested window.
                 if (utcFrom > serviceFieldDataChannelDurationInfo.cjv34YP4oDg() ||
@@ -454,14 +454,14 @@ namespace HeatMapCaching
 
             switch (rotationMode)
             {
-                case Gardalor.Config.RotationModes.R180:
+                case Gardalor.Config.RotationModes.By180Degree:
                     // The bitmap is rotated in place and the same instance is returned.
                     bitmap.RotateFlip(RotateFlipType.RotateNoneFlipXY);
                     break;
-                case Gardalor.Config.RotationModes.R270:
+                case Gardalor.Config.RotationModes.By90AntiClockwiseDegree:
                     bitmap.RotateFlip(RotateFlipType.Rotate270FlipNone);
                     break;
-                case Gardalor.Config.RotationModes.R90:
+                case Gardalor.Config.RotationModes.By90ClockwiseDegree:
                     bitmap.RotateFlip(RotateFlipType.Rotate90FlipNone);
                     break;
             }
@@ -469,23 +469,23 @@ namespace HeatMapCaching
             return bitmap;
         }
 
-        public static Gardalor.Config.RotationModes GetRotationMode(BitmapRenderer renderer, Guid channelId)
+        public static Gardalor.Config.RotationModes GetRotationMode(Gardalor.Common.ISystemConfiguration renderer, Guid channelId)
         {
             var videoChannelSettings = renderer.FindChannel(channelId);
             if (videoChannelSettings == null)
             {
                 // An unknown channel or stream type falls back to the default rotation.
-                return Gardalor.Config.RotationModes.Default;
+                return Gardalor.Config.RotationModes.None;
             }
 
             switch (videoChannelSettings.ArchiveStreamType)
             {
                 case Gardalor.StreamTypes.Main:
                     return videoChannelSettings.MainStreamRotationMode;
-                case Gardalor.StreamTypes.Alt:
+                case Gardalor.StreamTypes.Alternative:
                     return videoChannelSettings.AltStreamRotationMode;
                 default:
-                    return Gardalor.Config.RotationModes.Default;
+                    return Gardalor.Config.RotationModes.None;
             }
         }
     }

@@ -9,7 +9,7 @@ namespace HeatMapCaching
     /// </summary>
     public class MotionMapLayer : ReportLayer
     {
-        private readonly BitmapRenderer bitmapRenderer;
+        private readonly Gardalor.Common.ISystemConfiguration bitmapRenderer;
 
         private IHeatMapRenderer frameRenderer;
 
@@ -21,7 +21,7 @@ namespace HeatMapCaching
 
         private bool needsReload;
 
-        public MotionMapLayer(BitmapRenderer renderer, ReportLayer next,
+        public MotionMapLayer(Gardalor.Common.ISystemConfiguration renderer, ReportLayer next,
             QueryCriteria criteria, IHeatMapRenderer heatMapRenderer, IActivitySource activitySource)
         {
             if (renderer == null)

@@ -8,33 +8,33 @@ namespace HeatMapCaching
     /// </summary>
     public static class ReportContext
     {
-        private static ErrorLogger logger;
+        private static G66krxJEfKt2cnMCrSS6 logger;
 
-        public static DataPathProvider DataPaths;
+        public static CdTh9gJB64knQveR4Kcs DataPaths;
 
-        private static HostContext hostContext;
+        private static wYpV9WJE9FfpD6VSlJtZ hostContext;
 
-        public static ErrorLogger GetLogger()
+        public static G66krxJEfKt2cnMCrSS6 GetLogger()
         {
             return logger;
         }
 
-        public static void SetLogger(ErrorLogger value)
+        public static void SetLogger(G66krxJEfKt2cnMCrSS6 value)
         {
             logger = value;
         }
 
-        public static HostContext GetHostContext()
+        public static wYpV9WJE9FfpD6VSlJtZ GetHostContext()
         {
             return hostContext;
         }
 
-        public static void SetHostContext(HostContext value)
+        public static void SetHostContext(wYpV9WJE9FfpD6VSlJtZ value)
         {
             hostContext = value;
         }
 
-        public static void Initialize(HostContext context)
+        public static void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
         {
             SetHostContext(context);
             DataPaths = context.CRy54xYyBKR();

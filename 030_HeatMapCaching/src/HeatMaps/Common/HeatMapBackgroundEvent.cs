@@ -37,7 +37,7 @@ namespace HeatMaps.Common
         /// Конструктор события
         /// </summary>
         /// <param name="image">Фоновое изображение</param>
-        public HeatMapBackgroundEvent(HeatMapImage image)
+        public HeatMapBackgroundEvent(ImageFrame image)
         {
             // Fields are copied from the image once at construction; later changes to the image
             // are not reflected in the event.
