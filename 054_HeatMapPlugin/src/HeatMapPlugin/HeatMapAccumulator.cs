@@ -4,6 +4,7 @@ using System.IO.Compression;
 using System.Linq;
 using HeatMaps.Common;
 using HeatMaps.Logic;
+using HeatMapCaching;
 
 
 namespace HeatMapPlugin
@@ -62,9 +63,9 @@ namespace HeatMapPlugin
         {
             isFirst = false;
             counter = 0;
-            imageColorScheme = ImageColorScheme.YlOrRd;
+            imageColorScheme = ImageColorScheme.BlueGreenYellowRed;
             scale = Scale.Linear;
-            _dataRender = new ColorHeatMapRenderer(imageColorScheme, scale, OpacityConverter.A99ZHI4eR8i(OpacityTypes.Logarithm), 0);
+            _dataRender = new ColorSchemeHeatMapRenderer(imageColorScheme, scale, OpacityHelper.GetOpacity(OpacityTypes.Medium), 0);
             lastHmCreated = DateTime.UtcNow;
             lastNotifiSecurity = DateTime.UtcNow;
             lastHmSaved = DateTime.UtcNow;
@@ -116,8 +117,8 @@ namespace HeatMapPlugin
 
         public void UpdateRenderer(ImageColorScheme imageColorScheme, Scale scale)
         {
-            var o = _dataRender as ColorHeatMapRenderer;
-            o?.th5Z22MWlUW(imageColorScheme, scale, OpacityConverter.A99ZHI4eR8i(OpacityTypes.Logarithm), -1);
+            var o = _dataRender as ColorSchemeHeatMapRenderer;
+            o?.Configure(imageColorScheme, scale, OpacityHelper.GetOpacity(OpacityTypes.Medium), -1);
         }
 
        
@@ -274,7 +275,7 @@ namespace HeatMapPlugin
             {
                 return null;
             }
-            using (var image = _dataRender.A1fAiJB35mT(motionDensity, false))
+            using (var image = _dataRender.RenderActivity(motionDensity, false))
             {
                 if (image == null)
                 {

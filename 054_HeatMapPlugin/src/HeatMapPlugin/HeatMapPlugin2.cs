@@ -161,7 +161,7 @@ namespace HeatMapPlugin
       var motionObjectMapBytes = new byte[ motionObjectMap.Length * 2 ];
       Buffer.BlockCopy( motionObjectMap, 0, motionObjectMapBytes, 0, motionObjectMapBytes.Length );
 
-      var eventText = new HeatMapProcessMotionMapEvent( BytesCompressor.Compress( motionObjectMapBytes ), frame.GetWidth(), frame.GetHeight(), time );
+      var eventText = new HeatMapProcessMotionMapEvent( BytesCompressor.Compress( motionObjectMapBytes ), frame.GetHeight(), frame.GetWidth(), time );
       RawEventReady( eventText, false );
     }
 

@@ -27,7 +27,7 @@ namespace HeatMapPlugin
   {
     readonly object syncRoot;
     readonly Guid pluginId;
-    ConfigurationProvider configuration;
+    Gardalor.Common.ISystemConfiguration configuration;
     string savePath;
     PeopleCountingReportPeriodDuration unloadPeriod;
     DateTime periodStart;
@@ -55,7 +55,7 @@ namespace HeatMapPlugin
       return lazyInstance.Value;
     }
 
-    public void Initialize( ConfigurationProvider configurationProvider, LibInterface library )
+    public void Initialize( Gardalor.Common.ISystemConfiguration configurationProvider, LibInterface library )
     {
       this.configuration = configurationProvider;
       this.libInterface = library;
@@ -97,8 +97,8 @@ namespace HeatMapPlugin
       {
         var fullSettings = configuration.GetFullPluginSettingsForChannel( pluginId, channel.Id );
 
-        var general = fullSettings.GeneralSettings;
-        var specific = fullSettings.ChannelSpecificSettings;
+        var general = fullSettings.First;
+        var specific = fullSettings.Second;
 
         var generalSettings = general as HeatMapGeneralSettings;
         var channelSettings = specific as HeatMapChannelSpecificSettings;
@@ -220,7 +220,7 @@ namespace HeatMapPlugin
       }
     }
 
-    Bitmap DrawPlan( DateTime from, DateTime to, PlanInfo plan, List<Guid> channels )
+    Bitmap DrawPlan( DateTime from, DateTime to, Gardalor.Common.IFloorPlan plan, List<Guid> channels )
     {
       //Fill list of quantitative channels associated with plan
       var planChannels = HeatMapRenderer.GetPlanChannels(plan, channels);
