@@ -7,6 +7,7 @@ using Gardalor.Archiving;
 using Gardalor.Archiving.InteractiveSearch;
 using Gardalor.ClientServer;
 using Timing;
+using CommonTools.DataQueue;
 
 namespace CrossCameraGrouping
 {
@@ -32,7 +33,7 @@ namespace CrossCameraGrouping
         /// Set after the first archive check so that the check runs only once per request.
         /// </summary>
         private bool _dataProcessorProgressIsSent = false;
-        private readonly SubprocessFabric _analyseSystemFabric;
+        private readonly IAnalyseSystemFabric _analyseSystemFabric;
         private ISystemFabric _analysisCommon;
         /// <summary>
         /// Together with an empty send queue this flag ends the work, see _WorkDone.
@@ -45,7 +46,7 @@ namespace CrossCameraGrouping
         private int receivedResultsCount;
 
 
-        public CrossCameraTrackingStepRequestProcessor(ISystemFabric analysisCommon, SubprocessFabric analyseSystemFabric)
+        public CrossCameraTrackingStepRequestProcessor(ISystemFabric analysisCommon, IAnalyseSystemFabric analyseSystemFabric)
         {
             if (analyseSystemFabric == null)
             {
@@ -161,7 +162,7 @@ namespace CrossCameraGrouping
 
                 // Until the buffer reports the search finished, frames are fed into it; each pass
                 // also sends a keep-alive so the client connection does not time out.
-                if (!subProcessorMotion.SearchFinished())
+                if (!subProcessorMotion.SearchFinished)
                 {
                     // Waits up to 5000 for a frame; null means none arrived in that time.
                     var frameResult = cameraHistoryProcessor.GetNext(5000);
@@ -227,7 +228,7 @@ namespace CrossCameraGrouping
                 foreach (var channel in searchParam.ChannelParams)
                 {
                     // A channel with no archive entry adds nothing to the result.
-                    var channelArchiveInfo = archiveServerInfo.ChannelsInfo.Find(x => x.Id == channel.Channel);
+                    var channelArchiveInfo = archiveServerInfo.ChannelsInfo.Find(x => x.ChannelId == channel.Channel);
                     if (channelArchiveInfo == null)
                     {
                         continue;
@@ -269,7 +270,7 @@ namespace CrossCameraGrouping
             get
             {
                 // Done only after the finish event is queued and every queued item has been sent.
-                return _seatchFinishEventSended && _dataForSend.Count == 0;
+                return _seatchFinishEventSended && !_dataForSend.HasData;
             }
         }
 

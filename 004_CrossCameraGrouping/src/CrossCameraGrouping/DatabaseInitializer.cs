@@ -4,7 +4,6 @@ using Gardalor.Archiving;
 using Gardalor.Analysis;
 using Gardalor.Search;
 using InteractiveSearch.Common.Indexes;
-using InteractiveSearch.Common.Embedding;
 using InteractiveSearch.Common;
 using Npgsql;
 using Gardalor.Archiving.InteractiveSearch;

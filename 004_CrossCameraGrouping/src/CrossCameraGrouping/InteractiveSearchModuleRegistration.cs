@@ -1,4 +1,5 @@
 using Gardalor;
+using AppServices;
 using Timing;
 
 namespace CrossCameraGrouping
@@ -7,20 +8,20 @@ namespace CrossCameraGrouping
     /// Registers the analysis factory service and the request processor for this module. No
     /// submodules are registered.
     /// </summary>
-    internal class InteractiveSearchModuleRegistration : ModuleRegistrationBase
+    internal class InteractiveSearchModuleRegistration : L4nNO4Boe8MBstod2C5
     {
-        public override void RegisterSubModules(ISubModuleRegistrar registrar, IRegistrationContext context)
+        public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ registrar, hmxTE7Vzd6mMBPOFLPd context)
         {
 
         }
 
-        public override void RegisterServices(IServiceRegistrar registrar, IRegistrationContext context)
+        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registrar, hmxTE7Vzd6mMBPOFLPd context)
         {
             registrar.RegisterService<IAnalyseSystemFabric>(new InteractiveSearchModule());
 
         }
 
-        public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrar, IRegistrationContext context)
+        public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrar, hmxTE7Vzd6mMBPOFLPd context)
         {
             registrar.RegisterRequestProcessor<CrossCameraTrackingStepRequestProcessor>();
         }

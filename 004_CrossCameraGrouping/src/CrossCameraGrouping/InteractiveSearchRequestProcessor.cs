@@ -6,8 +6,12 @@ using Gardalor.Archiving;
 using Gardalor.Archiving.InteractiveSearch;
 using Gardalor.ClientServer;
 using Gardalor.NewArchive;
+using AppServices;
 using ArchiveAccess;
 using Timing;
+using CommonTools.DataQueue;
+using ILogger = G4EFVDJVMq4VsLsUOiIq.G66krxJEfKt2cnMCrSS6;
+using IConfiguration = G4EFVDJVMq4VsLsUOiIq.pLJ1LxJEG8k5pgjwL7cC;
 
 namespace CrossCameraGrouping
 {
@@ -35,7 +39,7 @@ namespace CrossCameraGrouping
         /// Replaces any earlier logger and configuration. A later call changes what all users of
         /// this class see.
         /// </summary>
-        public static void Initialize(IInitializationContext context)
+        public static void Initialize(G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ context)
         {
             _logger = context.GetLoggerFactory().CreateLogger("InteractiveSearch");
             _configuration = context.GetConfiguration();
@@ -72,9 +76,35 @@ namespace CrossCameraGrouping
             MaxSentObjects = 5;
         }
 
+        protected override void _Initialize(InteractiveSearchRequest request)
+        {
+            _currentRequest = request;
+            _sentObjectsCount = 0;
+            _frameProducer = new InteractiveSearchFrameProducer(_analyseSystemFabric, ArchiveHelper.CurrentArchiveHelper, request.SearchParams, request.ArchiveType);
+            _isSearchStarted = true;
+        }
+
+        /// <summary>
+        /// Moves what the producer found to the stream: each found part, then the final status.
+        /// </summary>
         protected override void _PrepareDataForSending(InteractiveSearchRequest request)
         {
+            var item = _frameProducer?.GetNext(100);
+            if (item == null)
+                return;
+            if (item.Link != null)
+            {
+                _resultQueue.Enqueue(item.Link);
+                _sentObjectsCount++;
+            }
+            else if (item.SearchStatus.SearchFinished)
+            {
+                _resultQueue.Enqueue(item.SearchStatus);
+                _isSearchStarted = false;
+            }
         }
+
+        protected override bool _WorkDone => !_isSearchStarted;
 
         /// <summary>
         /// Sets Terminated on the producer before dropping it, so a running EnqueueNext stops at
@@ -151,7 +181,7 @@ namespace CrossCameraGrouping
             // fragment's timestamp, so progress markers report how far the search has got.
             _currentTime = searchParams.fromTime;
 
-            string configPath = ServerPaths.GetConfigPath();
+            string configPath = ServerPaths.GetArchiveConfigPath();
             ArchiveConfig config = ArchiveConfig.Deserialize(configPath, configPath);
             ArchiveConfig.ArchivePostgreSqlConfig postgreSqlDbConfig;
             // A missing config, or one with an empty user, falls back to the default PostgreSQL

@@ -12,6 +12,7 @@ using Gardalor.Config;
 using Gardalor.NewArchive;
 
 using McIndex = InteractiveSearch.Common.McIndex;
+using IndexatorSearchParams = Gardalor.Archiving.InteractiveSearch.InteractiveSearchIndexatorParams;
 
 namespace CrossCameraGrouping
 {

@@ -19,7 +19,7 @@ namespace CrossCameraGrouping
         private DateTime lastCleanupTime = DateTime.MinValue;
 
         private MoDbPostgreSqlStorage storage;
-        private ArchiveAccess.ArchiveFrameSearcher frameSearcher;
+        private IArchiveService frameSearcher;
 
         /// <summary>
         /// Instance of singleton
@@ -52,7 +52,7 @@ namespace CrossCameraGrouping
         /// <summary>
         /// Get MoDb storage
         /// </summary>
-        public MoDbPostgreSqlStorage GetStorage(Guid sourceId, DatabaseConnection connection, ArchiveAccess.ArchiveFrameSearcher searcher)
+        public MoDbPostgreSqlStorage GetStorage(Guid sourceId, DatabaseConnection connection, IArchiveService searcher)
         {
             lock (syncRoot)
             {
@@ -121,7 +121,7 @@ namespace CrossCameraGrouping
                 DateTime? frameTime = default;
                 // Searching backward from DateTime.MinValue is used here to get the latest
                 // archived frame of the source.
-                frameSearcher.VGk5KTpTGH4(sourceId, DateTime.MinValue, out outValue1, out outValue2, out outValue3, out outValue4, out frameData, out frameTime, ArchiveFrameSearchDirection.Backward);
+                frameSearcher.VGk5KTpTGH4(sourceId, DateTime.MinValue, out outValue1, out outValue2, out outValue3, out outValue4, out frameData, out frameTime, ArchiveFrameSearchDirection.Greater);
                 if (frameTime != null &&
                     frameTime > latestTime)
                 {

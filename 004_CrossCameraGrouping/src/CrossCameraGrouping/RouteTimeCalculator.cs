@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using Gardalor.Config;
 
+using Timing;
+
 namespace CrossCameraGrouping
 {
     /// <summary>

@@ -8,12 +8,12 @@ using Gardalor.Archiving;
 using Gardalor.Analysis;
 using Gardalor.Search;
 using InteractiveSearch.Common.Indexes;
-using InteractiveSearch.Common.Embedding;
 using InteractiveSearch.Common;
 using Npgsql;
 using System.Data;
 using Gardalor.Archiving.InteractiveSearch;
 
+using IndexatorSearchParams = Gardalor.Archiving.InteractiveSearch.InteractiveSearchIndexatorParams;
 namespace CrossCameraGrouping
 {
     static class SearchQueryBuilder

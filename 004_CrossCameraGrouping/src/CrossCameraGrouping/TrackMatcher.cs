@@ -8,6 +8,7 @@ using InteractiveSearch.Common;
 using InteractiveSearch.Common.Indexes;
 using Timing;
 
+using IndexatorSearchParams = Gardalor.Archiving.InteractiveSearch.InteractiveSearchIndexatorParams;
 namespace CrossCameraGrouping
 {
     internal static class TrackMatcher

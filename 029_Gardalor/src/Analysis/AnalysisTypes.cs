@@ -82,7 +82,16 @@ namespace Gardalor.Analysis
         NoClass = -1,
         Human = 0,
         Vehicle = 1,
-        Misc = 2
+        Misc = 2,
+        // The interactive search (004, 039) names the same classes so; All matches any class.
+        Undefined = NoClass,
+        Dummy = NoClass,
+        Person = Human,
+        pcPerson = Human,
+        pcVehicle = Vehicle,
+        Other = Misc,
+        NoNetBlobs = Misc,
+        All = 3
     }
 
     /// <summary>

@@ -16,6 +16,8 @@ namespace Gardalor.Archiving
         undefined = 100,
         Camera = 101,
         video = Camera,
-        audio = Sound
+        audio = Sound,
+        // The recorded portions of a camera's video, as the interactive search asks for them.
+        Portion = Camera
     }
 }

@@ -56,7 +56,7 @@ namespace Gardalor.RealTimeFrameProviding
     [Serializable]
     [System.Runtime.InteropServices.Guid("17E19249-B85B-5EB7-B596-49E78422225C")]
     [SerializationMarker]
-    public class MotionObjectEvent : RawEvent
+    public partial class MotionObjectEvent : RawEvent
     {
         [EventFieldSaveableOrScenariesUsable(0, false)]
         public Guid Id;

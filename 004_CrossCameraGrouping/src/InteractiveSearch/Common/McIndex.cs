@@ -3,9 +3,9 @@ using System.Runtime.InteropServices;
 using System.IO;
 using Gardalor.Analysis;
 using Gardalor.Archiving.InteractiveSearch;
-using Common;
 using CrossCameraGrouping;
-using PluginHost = ArchiveAccess.IInitializationContext;
+using PluginHost = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
+using IndexatorSearchParams = Gardalor.Archiving.InteractiveSearch.InteractiveSearchIndexatorParams;
 using InteractiveSearch.Common.Indexes;
 
 namespace InteractiveSearch.Common
@@ -18,7 +18,7 @@ namespace InteractiveSearch.Common
     [Serializable]
     [ArchiveAccess.Configurable]
     public class McIndex : MotionObjectIndex, 
-        ArchiveAccess.IPlugin
+        G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7
     {
         public IMotionObjectSignature ObjectIndex { get; set; }
         public override Guid FormatId { get { return new Guid("AAEFB04F-D85A-4A5F-9F28-78CE494BEDCF"); } }

@@ -6,6 +6,9 @@ namespace InteractiveSearch.Common
     internal enum McIndexVersion
     {
         VerOld = 0,
-        NnIndex = 2
+        NnIndex = 2,
+        // The version written now, and the one whose data carries no signature.
+        Value = NnIndex,
+        Version3_0_0 = VerOld
     }
 }

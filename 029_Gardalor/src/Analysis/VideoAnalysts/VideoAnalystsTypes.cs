@@ -32,6 +32,9 @@ namespace Gardalor.Analysis.VideoAnalysts
         Animal = 8,
         // Smoke classes the tracking settings declare: old settings' smoke is read as the neural one.
         Smoke = 16,
-        NN_Smoke = 32
+        NN_Smoke = 32,
+        // The interactive search (004) names the first two classes so.
+        People = Person,
+        Transport = Vehicle
     }
 }

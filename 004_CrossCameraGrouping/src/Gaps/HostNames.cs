@@ -1,0 +1,40 @@
+// The host names this part calls in other forms: the plug-in host and its log/settings (029 plug-in contract),
+// the module registration (029 AppServices). Written for 004 (see GAPS.md); each maps onto the 029 member named.
+global using G4EFVDJVMq4VsLsUOiIq;
+using System;
+
+namespace CrossCameraGrouping
+{
+    internal static class InteractiveSearchHostNames
+    {
+        public static PluginLogFactory GetLoggerFactory(this wYpV9WJE9FfpD6VSlJtZ host) => host.Wlx54dQPvha();
+
+        public static G66krxJEfKt2cnMCrSS6 CreateLogger(this PluginLogFactory factory, string name) => factory.Nlg572n0Abe(name);
+
+        public static pLJ1LxJEG8k5pgjwL7cC GetConfiguration(this wYpV9WJE9FfpD6VSlJtZ host) => host.TwY54JEUoNd();
+
+        // Registers an index type: serialized indexes of its FormatId are read back as this type.
+        public static void NN754v69WZE(this wYpV9WJE9FfpD6VSlJtZ host, Type indexType) => Timing.MotionObjectIndexer.WUj0NMvqJe().Register(indexType);
+
+        public static void Exception(this G66krxJEfKt2cnMCrSS6 log, Exception exception, string message) => log.f9y57Vlv7Ml(exception, message);
+
+        public static void Debug(this G66krxJEfKt2cnMCrSS6 log, Exception exception, string message) => log.Ycx57EqdO0J(message + " " + exception);
+
+        public static void Error(this G66krxJEfKt2cnMCrSS6 log, Exception exception, string message) => log.f9y57Vlv7Ml(exception, message);
+
+        public static void Error(this G66krxJEfKt2cnMCrSS6 log, string message) => log.JKJ57BlyxgT(message);
+
+        public static void LogError(this G66krxJEfKt2cnMCrSS6 log, string message) => log.JKJ57BlyxgT(message);
+
+        public static void Warning(this G66krxJEfKt2cnMCrSS6 log, string message) => AppServices.Logger.GetLogger(log.Name).Warn(message);
+
+        public static void LogWarning(this G66krxJEfKt2cnMCrSS6 log, string message) => log.Warning(message);
+
+        // The archive's frame search under the name 004 calls it.
+        public static bool VGk5KTpTGH4(this Gardalor.Common.IArchiveService archive, Guid channelId, DateTime time, out int width, out int height, out int format,
+            out int stride, out byte[] data, out DateTime? frameTime, Gardalor.Archiving.ArchiveFrameSearchDirection direction) =>
+            archive.TryGetFrame(channelId, time, out width, out height, out format, out stride, out data, out frameTime, direction);
+
+        public static void RegisterService<TService>(this AppServices.cOnbdTBlwhmpOD3QC0k services, TService instance) => services.ory5MHSQobW(instance);
+    }
+}
