@@ -18,9 +18,9 @@ namespace HeatmapTracking
         readonly int _ticksInFrame;
         int _count;
 
-        public double[,] Heatmap => _histo;
-        public int Filled => _count;
-        public int WindowLength => histoLength;
+        public double[,] Heatmap() => _histo;
+        public int Filled() => _count;
+        public int WindowLength() => histoLength;
 
         public HeatmapAccumulator(int ticksInFrame) {
             _ticksInFrame = ticksInFrame;
@@ -144,8 +144,8 @@ namespace HeatmapTracking
         public void RenderHeatmap(AnalysisContext frame, int index, TrackingResult result)
         {
             int increaseinScale = 2;
-            int w = Heatmap.GetLength(1) * increaseinScale;
-            int h = Heatmap.GetLength(0) * increaseinScale;
+            int w = Heatmap().GetLength(1) * increaseinScale;
+            int h = Heatmap().GetLength(0) * increaseinScale;
 
             // Frame preview height keeps the aspect ratio at the heatmap's width, e.g. 160x120
             // with w 80 gives 60.
@@ -154,11 +154,11 @@ namespace HeatmapTracking
             using Bitmap tBmp = ImageTools.ImageUtils.ConvertAccordingBitmapFormat(resized.GetWidth(), resized.GetHeight(), resized.GetData(), 1, h);
 
             Graphics g = Graphics.FromImage(tBmp);
-            for (var i = 0; i < Heatmap.GetLength(0); i++)
+            for (var i = 0; i < Heatmap().GetLength(0); i++)
             {
-                for (var j = 0; j < Heatmap.GetLength(1); j++)
+                for (var j = 0; j < Heatmap().GetLength(1); j++)
                 {
-                    var value = Heatmap[i, j];
+                    var value = Heatmap()[i, j];
                     // Values are clamped to ±10; negatives shade toward blue and positives toward
                     // red, both white at 0.
                     if (value > 10)

@@ -20,6 +20,8 @@ namespace HeatmapTracking
         private readonly string fileName;
 		private readonly StringBuilder sb;
         public static string name = "PcTransactionExport";
+        /// <summary>The export marker: transactions are exported while this file is in the server's folder.</summary>
+        public static string ExportEnabledFilePath => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, name);
 
 		private static readonly TimeSpan ExportPeriod = new TimeSpan(0, 0, 0, 10);
         private static PeopleCountingExporter _Instance = null;

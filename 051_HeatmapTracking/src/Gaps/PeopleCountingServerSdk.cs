@@ -1,0 +1,684 @@
+// Gaps of 051, written from its callers: the plug-in descriptor and host (029's contract under the
+// names 051 calls), the report-generating analysis module base on the 029 analyst contract and the
+// pipeline types it passes (frame with its time, the frame processor's regions, settings), the
+// channel host's archive and configuration reader, the tracker the single-people counter runs,
+// the CSV saving helpers (over 049's file namer and CSV header), the scheduled report (049's
+// service and capability), logs, the gray frame resizer and a few small names.
+global using PluginInfoBase = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
+global using PluginHost = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
+global using AddLocalizationKeyAttribute = G4EFVDJVMq4VsLsUOiIq.udllnqJEwZ6KCTvLhuXh;
+global using ConfigGardalorModuleAttribute = G4EFVDJVMq4VsLsUOiIq.FoFRbcJuY4LSEgsUkZLF;
+global using FrameSource = G4EFVDJVMq4VsLsUOiIq.FrameProcessor;
+global using ArchiveSearcher = Gardalor.Common.IArchiveService;
+global using ArchiveQuery = Gardalor.Common.FindSpecialEventsRequest;
+global using ArchiveSession = G4EFVDJVMq4VsLsUOiIq.UFZgxpJE3eOAgaHCAvYo;
+global using ChannelHandle = Gardalor.Common.INamedEntity;
+global using Detection = NeuralInference.Detection;
+global using DateTimeFlowStatistics = CydaTra.Stat.DateTimeFlowStatistics;
+global using GB0cfxmvKM8w2bW6njs2;
+global using G4EFVDJVMq4VsLsUOiIq;
+global using ShortSize = Analysis.Bricks.Interop.ShortSize;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Abstractions;
+using AppServices;
+using CommonTools.Algorithms.Tracking;
+using G4EFVDJVMq4VsLsUOiIq;
+using Gardalor.Analysis.TrackerNS;
+using Gardalor.Archiving;
+using Gardalor.ScheduledReports;
+using PeopleCounting.Common;
+using PeopleCountingPlugin;
+
+[assembly: InternalsVisibleTo("Tests")]
+
+namespace HeatmapTracking
+{
+    /// <summary>
+    /// A channel frame as the analysis module gets it: the picture (24-bit, or 8-bit gray after
+    /// FrameResizer) with the frame's time.
+    /// </summary>
+    public class AnalysisContext : ImageFrame
+    {
+        private readonly DateTime _time;
+        private readonly PixelFormat _format;
+
+        public AnalysisContext(int width, int height, int stride, byte[] data, DateTime time, PixelFormat format = PixelFormat.Format24bppRgb)
+            : base(width, height, stride, data)
+        {
+            _time = time;
+            _format = format;
+        }
+
+        public AnalysisContext(ImageFrame frame, DateTime time)
+            : this(frame.yWRJBfJAlO0(), frame.fieJBZUDgb3(), frame.vnVJB0quWTK(), frame.R0yJBAGeUJZ(), time)
+        {
+        }
+
+        public DateTime GetFrameTime() => _time;
+
+        public DateTime GetTimestamp() => _time;
+
+        public DateTime bVgJBiyYhJW() => _time;
+
+        public int GetWidth() => yWRJBfJAlO0();
+
+        public int GetHeight() => fieJBZUDgb3();
+
+        public int GetStride() => vnVJB0quWTK();
+
+        public byte[] GetData() => R0yJBAGeUJZ();
+
+        public PixelFormat GetPixelFormat() => _format;
+    }
+
+    /// <summary>
+    /// The output a module may draw into for a frame.
+    /// </summary>
+    public class FrameOutput : PYHK4OJhDKwoeOqxU7C8
+    {
+    }
+
+    /// <summary>
+    /// Where the module runs: a main server counts, a node only forwards its raw counts.
+    /// </summary>
+    public enum ServerRole
+    {
+        Server,
+        Node
+    }
+
+    /// <summary>
+    /// The module's run specification: the process it runs in and the server's role.
+    /// </summary>
+    public class ModuleSpecifications
+    {
+        public int ProcessId = Process.GetCurrentProcess().Id;
+        public ServerRole Role = ServerRole.Server;
+    }
+
+    /// <summary>
+    /// The channel's stored analyst settings (channel settings; general settings when stored).
+    /// </summary>
+    public class SettingsProvider
+    {
+        public object ChannelSettings;
+        public object GeneralSettings;
+    }
+
+    /// <summary>
+    /// An analysis area of the channel, on its grid: columns (vbwJ7eGwduP) and rows (svdJ7ZK5Adh).
+    /// </summary>
+    public class AnalysisArea
+    {
+        private readonly int _columns;
+        private readonly int _rows;
+
+        public AnalysisArea(int columns, int rows)
+        {
+            _columns = columns;
+            _rows = rows;
+        }
+
+        public int vbwJ7eGwduP() => _columns;
+
+        public int svdJ7ZK5Adh() => _rows;
+    }
+
+    public class ChannelAnalysisAreas
+    {
+        public List<AnalysisArea> F0nJVcB68DN = new List<AnalysisArea>();
+    }
+
+    /// <summary>
+    /// What a module is configured with: its run specification, the channel's stored settings and
+    /// its analysis areas. The host names no areas, so the whole frame on the counter's 160x120
+    /// analysis grid is the one area.
+    /// </summary>
+    public class FrameContext
+    {
+        public FrameContext(S1XxOKJV12VVLeRsrxc4 initialisation)
+        {
+            SettingsProvider.ChannelSettings = initialisation?.qT9JVNwE5NN.h2RJVDOJYbT;
+            bgNJV8U245m.F0nJVcB68DN.Add(new AnalysisArea(160, 120));
+        }
+
+        public ModuleSpecifications ModuleSpecifications { get; } = new ModuleSpecifications();
+
+        public SettingsProvider SettingsProvider { get; } = new SettingsProvider();
+
+        public readonly ChannelAnalysisAreas bgNJV8U245m = new ChannelAnalysisAreas();
+    }
+
+    /// <summary>
+    /// The channel host's services for a module: the archive it searches and the configuration
+    /// reader (channel names). None unless the server sets them (ChannelHostArchive.SetArchive).
+    /// </summary>
+    public class ReportContext
+    {
+        private readonly kkOAA6J7YFaks5XeAgZu _host;
+
+        public ReportContext(kkOAA6J7YFaks5XeAgZu host)
+        {
+            _host = host;
+        }
+
+        public ArchiveSearcher GetArchiveSearcher() => _host.GetArchive();
+
+        public ArchiveSession GetDatabase() => _host.GetConfigurationReader();
+
+        /// <summary>
+        /// The channel host itself (given to the tracker).
+        /// </summary>
+        public kkOAA6J7YFaks5XeAgZu CrD57UxqY24() => _host;
+    }
+
+    public static class ChannelHostArchive
+    {
+        private class Services
+        {
+            public ArchiveSearcher Archive;
+            public ArchiveSession Configuration;
+        }
+
+        private static readonly ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services> All = new ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services>();
+
+        public static void SetArchive(this kkOAA6J7YFaks5XeAgZu host, ArchiveSearcher archive, ArchiveSession configuration)
+        {
+            var services = All.GetValue(host, h => new Services());
+            services.Archive = archive;
+            services.Configuration = configuration;
+        }
+
+        public static ArchiveSearcher GetArchive(this kkOAA6J7YFaks5XeAgZu host) => host == null ? null : All.GetValue(host, h => new Services()).Archive;
+
+        public static ArchiveSession GetConfigurationReader(this kkOAA6J7YFaks5XeAgZu host) => host == null ? null : All.GetValue(host, h => new Services()).Configuration;
+    }
+
+    /// <summary>
+    /// The settings a client applies to the module's channel.
+    /// </summary>
+    public class SettingsRequest
+    {
+    }
+
+    public class SettingsResult
+    {
+        public object ChannelSettings;
+    }
+
+    /// <summary>
+    /// The people counter's settings common to all channels: the counter reset and the counting zones.
+    /// </summary>
+    [Serializable]
+    public class GeneralSettings
+    {
+        public CntResetPeriodType CountingPeriodType { get; set; }
+        public DateTime ZeroCountingTime { get; set; } = DateTime.Today;
+        public List<PeopleCountingZone> CountingZones { get; set; } = new List<PeopleCountingZone>();
+    }
+
+    /// <summary>
+    /// The length of a counting period (0 = counters are never reset).
+    /// </summary>
+    public class CntResetPeriod
+    {
+        public CntResetPeriod(CntResetPeriodType type)
+        {
+            switch (type)
+            {
+                case CntResetPeriodType.T12hour: Period = TimeSpan.FromHours(12); break;
+                case CntResetPeriodType.T24hour: Period = TimeSpan.FromDays(1); break;
+                case CntResetPeriodType.Week: Period = TimeSpan.FromDays(7); break;
+                default: Period = TimeSpan.Zero; break;
+            }
+        }
+
+        public TimeSpan Period { get; }
+    }
+
+    /// <summary>
+    /// A video analysis module that keeps data for reports, on the 029 analyst contract: the host's
+    /// initialisation configures it for the channel, each frame comes with its time (the time it
+    /// reaches the module when the host gives none) and the frame processor's regions, its events
+    /// go out through the host's handler.
+    /// </summary>
+    public abstract class ReportPluginBase : r4E2SfJjrYi8Q65DHhVe
+    {
+        protected Gardalor.Action_.GenerateEventDelegate eventHandler;
+        private ServerRole _role;
+        private int _processId;
+
+        protected ReportPluginBase()
+        {
+            eventHandler = (e, alarm) => HcFJjN9jIkZ?.Invoke(e, alarm);
+        }
+
+        protected void InitBaseModule(int processId)
+        {
+            _processId = processId;
+        }
+
+        protected ServerRole GetServerRole() => _role;
+
+        public abstract bool UsesFlowCounter();
+
+        public abstract TimeSpan GetFrameInterval();
+
+        public abstract bool IsReportable();
+
+        public abstract void Configure(Guid channelGuid, ReportContext reportContext, FrameContext frameContext);
+
+        public abstract void ProcessFrame(AnalysisContext analysisContext, FrameSource frameSource, FrameOutput frameOutput);
+
+        public abstract object HandleCommand(object par);
+
+        public abstract SettingsResult ApplySettings(Guid channelGuid, SettingsRequest request, SettingsResult settings);
+
+        public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation)
+        {
+            var frameContext = new FrameContext(initialisation);
+            _role = frameContext.ModuleSpecifications.Role;
+            Configure(id, new ReportContext(host), frameContext);
+        }
+
+        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output) =>
+            ProcessFrame(frame as AnalysisContext ?? new AnalysisContext(frame, DateTime.UtcNow), processor, output as FrameOutput ?? new FrameOutput());
+
+        public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => output;
+    }
+
+    /// <summary>
+    /// Registrations the server module makes besides its analyst: the events it raises that 049's
+    /// descriptor does not register (a node's raw counts for the server, the counted people's size).
+    /// </summary>
+    public static class PluginRegistrar
+    {
+        public static readonly EventRegistration PeopleCountingAMChangeBehaviour =
+            new EventRegistration(typeof(PeopleCountedNotifyEvent), typeof(PeopleCountingClusterSizeEvent));
+
+        public class EventRegistration
+        {
+            private readonly Type[] _eventTypes;
+
+            public EventRegistration(params Type[] eventTypes)
+            {
+                _eventTypes = eventTypes;
+            }
+
+            public void RegisterOn(PluginHost host)
+            {
+                foreach (var type in _eventTypes)
+                    host.HYv54fBohts(type);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The module's log (the server's "PeopleCounting" log).
+    /// </summary>
+    public class AppLog
+    {
+        private static readonly AppLog Instance = new AppLog();
+        private readonly ComponentLogger _log = Logger.GetLogger("PeopleCounting");
+
+        public static AppLog GetInstance() => Instance;
+
+        public static AppLog GetCurrent() => Instance;
+
+        public void Error(Exception e, string message) => _log.Error(e, message);
+
+        public void HandleError(Exception e, string message) => _log.Error(e, message);
+
+        public void WriteWarningMessage(string message) => _log.Warn(message);
+
+        public void WriteDebugMessage(string message)
+        {
+            if (Logger.IsDebugEnabled())
+                _log.Info(message);
+        }
+    }
+
+    /// <summary>
+    /// Frame-rate reports of a channel, written to the log of its name.
+    /// </summary>
+    public class ReportWriter
+    {
+        private readonly ComponentLogger _log;
+
+        public ReportWriter(string name)
+        {
+            _log = Logger.GetLogger(name);
+        }
+
+        public void ReportPerfomance(string text) => _log.Info(text);
+    }
+
+    public static class ReportWriterFactory
+    {
+        public static ReportWriter Create(string name) => new ReportWriter(name);
+    }
+
+    /// <summary>
+    /// Turns a channel picture (24-bit BGR, or 8-bit gray) into an 8-bit gray picture of the given
+    /// size: each target pixel is the luma of the source pixel under its centre.
+    /// </summary>
+    public class FrameResizer
+    {
+        private static readonly FrameResizer Instance = new FrameResizer();
+
+        public static FrameResizer GetInstance() => Instance;
+
+        public AnalysisContext Resize(AnalysisContext frame, Size size, Gardalor.IppScaleQuality quality)
+        {
+            var source = frame.GetData();
+            var gray = frame.GetPixelFormat() == PixelFormat.Format8bppIndexed;
+            var result = new byte[size.Width * size.Height];
+            for (var y = 0; y < size.Height; y++)
+            {
+                var sy = (int)((y + 0.5) * frame.GetHeight() / size.Height);
+                for (var x = 0; x < size.Width; x++)
+                {
+                    var sx = (int)((x + 0.5) * frame.GetWidth() / size.Width);
+                    var offset = sy * frame.GetStride() + (gray ? sx : 3 * sx);
+                    result[y * size.Width + x] = gray
+                        ? source[offset]
+                        : (byte)m7PtxAxH3O98Jrwsbct.LumaConverter.ToLuma(source[offset + 2], source[offset + 1], source[offset], 0);
+                }
+            }
+            return new AnalysisContext(size.Width, size.Height, size.Width, result, frame.GetFrameTime(), PixelFormat.Format8bppIndexed);
+        }
+    }
+
+    public static class PointConverter
+    {
+        /// <summary>
+        /// A point in frame fractions as pixels of a picture of the given size.
+        /// </summary>
+        public static ShortPoint Denormalize(FloatPoint point, int width, int height) =>
+            new ShortPoint { X = (short)(point.X * width), Y = (short)(point.Y * height) };
+    }
+
+    /// <summary>
+    /// Builds the searches of the archive over a list of channels.
+    /// </summary>
+    public static class ArchiveFilters
+    {
+        public static Gardalor.SelectedItemsStrict<Guid> FromItems(List<Guid> channelIds) => Gardalor.SelectedItemsStrict<Guid>.CreateStrictSelective(channelIds);
+
+        public static Gardalor.SelectedItemsStrict<Guid> TmrJBNycErW(List<Guid> channelIds) => FromItems(channelIds);
+    }
+
+    public static class ArchiveSearcherExtensions
+    {
+        public static FindSpecialEventsResult FindEvents(this ArchiveSearcher searcher, ArchiveQuery query) => searcher.FindSpecialEvents(query);
+
+        public static FindSpecialEventsResult Lpx5b3xTBem(this ArchiveSearcher searcher, ArchiveQuery query) => searcher.FindSpecialEvents(query);
+    }
+
+    /// <summary>
+    /// 049's scheduled report service for the module (the channel's id names the report).
+    /// </summary>
+    public class ReportServiceFactory
+    {
+        public static ReportServiceFactory Create() => new ReportServiceFactory();
+
+        public Task<IScheduledReportResult> GenerateReportAsync(IScheduledReportSettings settings, ArchiveSearcher archive, Guid channelId, CancellationToken ct) =>
+            ScheduledReportService.GetInstance().RunReportAsync(settings, archive, channelId, ct);
+    }
+
+    /// <summary>
+    /// 049's report capability under the name 051 calls.
+    /// </summary>
+    public class ReportCapability : ScheduledReportCapability
+    {
+    }
+
+    /// <summary>
+    /// The counts of one saved period (or the counters they are the difference of): people in, out,
+    /// their balance, and the time.
+    /// </summary>
+    public struct CountSnapshot
+    {
+        public DateTime Timestamp;
+        public long InCount;
+        public long OutCount;
+        public long Balance;
+    }
+
+    /// <summary>
+    /// The rows of the counts CSV files: 049's header (time, in, out, balance as the variant
+    /// shows them) and a row per period; files are named after the channel.
+    /// </summary>
+    public class CountsCsvWriter
+    {
+        private readonly CounterCsvWriter _header;
+        private readonly PeopleCountingVariant _variant;
+
+        public CountsCsvWriter(Guid channelId, PeopleCountingVariant variant, ArchiveSession session)
+        {
+            _header = new CounterCsvWriter(channelId, variant, session);
+            _variant = variant;
+        }
+
+        public string GetFileNamePrefix() => _header.GetChannelName();
+
+        public void WriteHeader(StringBuilder sb) => _header.AppendHeader(sb);
+
+        public void WriteRows(StringBuilder sb, List<CountSnapshot> rows)
+        {
+            foreach (var row in rows)
+            {
+                sb.Append(row.Timestamp.ToLocalTime().ToString(System.Globalization.CultureInfo.InvariantCulture)).Append(';');
+                if (_variant != PeopleCountingVariant.OutOnly)
+                    sb.Append(row.InCount).Append(';');
+                if (_variant != PeopleCountingVariant.InOnly)
+                    sb.Append(row.OutCount).Append(';');
+                if (_variant == PeopleCountingVariant.InOut)
+                    sb.Append(row.Balance).Append(';');
+                sb.Append(Environment.NewLine);
+            }
+        }
+    }
+
+    /// <summary>
+    /// 049's counts file namer under the names 051 calls: the file of a period (an existing one
+    /// when the folder has it), a new file for the next period, and whether a period has passed.
+    /// </summary>
+    public class CountFileRotator : ReportFileNamer
+    {
+        public CountFileRotator(PeopleCountingReportPeriodDuration period, string prefix, string folder)
+            : base(period, prefix, folder)
+        {
+        }
+
+        public string GetCurrentFileName(DateTime time) => GetFilePathForTime(time);
+
+        public string GetNextFileName(DateTime time) => BuildNewFilePath(time);
+
+        public static bool IsPeriodElapsed(DateTime now, DateTime last, PeopleCountingReportPeriodDuration period) => IsNewPeriod(last, now, period);
+    }
+
+    /// <summary>
+    /// The tracker the single-people counter runs: each frame's detections (boxes in frame
+    /// fractions) extend the nearest track whose last box centre is within a box size of
+    /// theirs; the others start tracks. A track not extended for MaxMissedFrames frames is finished
+    /// and handed out once by K6WfKdgSqJu. hU9fKPN8Hec gives the running tracks.
+    /// </summary>
+    public class TrackerEngine
+    {
+        public const int MaxMissedFrames = 5;
+
+        private readonly List<Trajectory> _running = new List<Trajectory>();
+        private readonly List<Trajectory> _finished = new List<Trajectory>();
+
+        public TrackerEngine(bool useMosse, kkOAA6J7YFaks5XeAgZu host, int minX, int minY)
+        {
+        }
+
+        public void fG9fKJmiRpY(AnalysisContext frame, List<Detection> detections, object options)
+        {
+            var time = frame.GetFrameTime();
+            var free = detections.Select(d => (System.Windows.Rect)d).ToList();
+            foreach (var track in _running.ToList())
+            {
+                var last = track.Nodes[track.Nodes.Count - 1].ObjRect;
+                var centre = new System.Windows.Point(last.X + last.Width / 2, last.Y + last.Height / 2);
+                var reach = Math.Max(last.Width, last.Height);
+                var nearest = free.OrderBy(r => Distance(r, centre)).Cast<System.Windows.Rect?>().FirstOrDefault();
+                if (nearest.HasValue && Distance(nearest.Value, centre) <= reach)
+                {
+                    track.AddNode(new TrajectoryNode(nearest.Value, time, new TrackerObjectData(), false), false);
+                    free.Remove(nearest.Value);
+                    continue;
+                }
+                track.AddNode(null, true);
+                if (track.FramesWithoutUpdate < MaxMissedFrames)
+                    continue;
+                track.IsFinished = true;
+                _running.Remove(track);
+                _finished.Add(track);
+            }
+            foreach (var rect in free)
+            {
+                var track = new Trajectory(Guid.NewGuid());
+                track.AddNode(new TrajectoryNode(rect, time, new TrackerObjectData(), false), false);
+                _running.Add(track);
+            }
+        }
+
+        private static double Distance(System.Windows.Rect r, System.Windows.Point p) =>
+            Math.Sqrt(Math.Pow(r.X + r.Width / 2 - p.X, 2) + Math.Pow(r.Y + r.Height / 2 - p.Y, 2));
+
+        public IEnumerable<Trajectory> hU9fKPN8Hec() => _running.ToList();
+
+        public IEnumerable<Trajectory> K6WfKdgSqJu()
+        {
+            var finished = _finished.ToList();
+            _finished.Clear();
+            return finished;
+        }
+    }
+}
+
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    internal static class FrameProcessorRegions
+    {
+        /// <summary>
+        /// The number of regions found.
+        /// </summary>
+        public static int sPHJ4IUbRaJ(this FrameProcessor processor) => processor.a2cJ4nlLnYj.Count;
+
+        /// <summary>
+        /// The region's box in grid cells.
+        /// </summary>
+        public static System.Windows.Rect zMhJjPg8VW6(this monXKLJj3rFPgg4MY7tI region) =>
+            new System.Windows.Rect(region.hEkJjaVqDRt(), region.wRZJj9kQIR4(), region.XPWJjQeu46t() - region.hEkJjaVqDRt() + 1, region.V2KJjxt5rja() - region.wRZJj9kQIR4() + 1);
+    }
+}
+
+namespace m7PtxAxH3O98Jrwsbct
+{
+    public static class LumaConverter
+    {
+        /// <summary>
+        /// The luma (BT.601) of a pixel.
+        /// </summary>
+        public static int ToLuma(int r, int g, int b, int a) => (299 * r + 587 * g + 114 * b) / 1000;
+    }
+}
+
+namespace FPuwtrlniVJtOi8EbWOB
+{
+    public static class LineCrossingDetector
+    {
+        /// <summary>
+        /// Whether the move from a to b crosses the line from start to end: 0 when it does not,
+        /// 1 when it crosses from the line's left to its right (seen from start to end, y down),
+        /// -1 the other way.
+        /// </summary>
+        public static int VectorMergingWithLine(System.Windows.Point a, System.Windows.Point b, System.Windows.Point start, System.Windows.Point end)
+        {
+            double Side(System.Windows.Point p) => (end.X - start.X) * (p.Y - start.Y) - (end.Y - start.Y) * (p.X - start.X);
+            double Cross(System.Windows.Point p, System.Windows.Point q, System.Windows.Point r) => (q.X - p.X) * (r.Y - p.Y) - (q.Y - p.Y) * (r.X - p.X);
+            var sideA = Side(a);
+            var sideB = Side(b);
+            if (sideA == 0 || sideB == 0 || Math.Sign(sideA) == Math.Sign(sideB))
+                return 0;
+            if (Math.Sign(Cross(a, b, start)) == Math.Sign(Cross(a, b, end)))
+                return 0;
+            return sideA < 0 ? 1 : -1;
+        }
+    }
+}
+
+namespace Tracking.Server
+{
+    public static class Utils
+    {
+        /// <summary>
+        /// Which net crossing of the counting line is an entry: length = the first direction,
+        /// width = the second.
+        /// </summary>
+        public enum RequestMode
+        {
+            length,
+            width
+        }
+    }
+}
+
+namespace Gardalor
+{
+    public enum IppScaleQuality
+    {
+        Fast,
+        Quality
+    }
+}
+
+namespace ImageTools
+{
+    public static class ImageUtils
+    {
+        /// <summary>
+        /// A 24-bit bitmap of the picture (bytesPerPixel 1 = gray, 3 = BGR) with extraRows white
+        /// rows below it.
+        /// </summary>
+        public static Bitmap ConvertAccordingBitmapFormat(int width, int height, byte[] data, int bytesPerPixel, int extraRows)
+        {
+            var bitmap = new Bitmap(width, height + extraRows, PixelFormat.Format24bppRgb);
+            for (var y = 0; y < height + extraRows; y++)
+                for (var x = 0; x < width; x++)
+                {
+                    if (y >= height)
+                    {
+                        bitmap.SetPixel(x, y, Color.White);
+                        continue;
+                    }
+                    var offset = (y * width + x) * bytesPerPixel;
+                    bitmap.SetPixel(x, y, bytesPerPixel == 1
+                        ? Color.FromArgb(data[offset], data[offset], data[offset])
+                        : Color.FromArgb(data[offset + 2], data[offset + 1], data[offset]));
+                }
+            return bitmap;
+        }
+    }
+}
+
+namespace AYrsISfN9j123jjSfTl2
+{
+}
+
+namespace xafpXJZxd4BcZ55FhK7g
+{
+}
