@@ -119,7 +119,7 @@ namespace FaceStorage
             FbParameterCollection parameters
         )
         {
-            var id = ( ArchiveSearch.EntityId )record.Owner();
+            var id = ( ArchiveSearch.EntityId )record.Owner;
 
             var pId = new FbParameter( "@Id", FbDbType.Guid, 16 )
             {
@@ -159,7 +159,7 @@ namespace FaceStorage
 
             var pEventTime = new FbParameter( "@ModificationTime", FbDbType.TimeStamp )
             {
-                Value = record.LastModified()
+                Value = record.LastModified
             };
             parameters.Add( pEventTime );
 
@@ -167,7 +167,7 @@ namespace FaceStorage
             // class compare plain integers.
             var pTimestamp = new FbParameter( "@Timestmp", FbDbType.BigInt )
             {
-                Value = record.Timestamp().ToBinary()
+                Value = record.Timestamp.ToBinary()
             };
             parameters.Add( pTimestamp );
         }

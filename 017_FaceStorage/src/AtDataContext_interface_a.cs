@@ -352,11 +352,11 @@ namespace FaceStorage
         {
             var pTimestamp = new FbParameter( "@Timestmp", FbDbType.BigInt )
             {
-                Value = record.Timestamp().ToBinary()
+                Value = record.Timestamp.ToBinary()
             };
             parameters.Add( pTimestamp );
 
-            var id = ( ArchiveSearch.EntityId )record.Owner();
+            var id = ( ArchiveSearch.EntityId )record.Owner;
 
             var pId = new FbParameter( "@Id", FbDbType.Guid )
             {
@@ -368,7 +368,7 @@ namespace FaceStorage
             // as BigInt, so values must stay within the Int32 range.
             var pUid = new FbParameter( "@UID", FbDbType.BigInt )
             {
-                Value = record.Gender()
+                Value = record.Gender
             };
             parameters.Add( pUid );
 
@@ -392,7 +392,7 @@ namespace FaceStorage
 
             var pAddInfo = new FbParameter( "@AddInfo", FbDbType.VarChar, 64 )
             {
-                Value = record.Title()
+                Value = record.Title
             };
             parameters.Add( pAddInfo );
 
@@ -410,7 +410,7 @@ namespace FaceStorage
 
             var pModificationTime = new FbParameter( "@ModificationTime", FbDbType.TimeStamp )
             {
-                Value = record.LastModified()
+                Value = record.LastModified
             };
             parameters.Add( pModificationTime );
 
@@ -515,14 +515,25 @@ namespace FaceStorage
         {
             // The entity's owner key supplies @PersonId and @GroupId, the same way the delete path
             // gets them from its key.
-            dXDmhi64ERf( entity.Owner(), parameters );
+            dXDmhi64ERf( entity.Owner, parameters );
 
             var pTimestamp = new FbParameter( "@Timestmp", FbDbType.BigInt )
             {
-                Value = entity.Timestamp().ToBinary()
+                Value = entity.Timestamp.ToBinary()
             };
 
             parameters.Add( pTimestamp );
+        }
+
+        /// <summary>
+        /// @PersonId and @GroupId from a link row's key.
+        /// </summary>
+        private static void dXDmhi64ERf( ArchiveSearch.KeyEntity key, FbParameterCollection parameters )
+        {
+            var link = ( ArchiveSearch.PersonGroupKey )key;
+
+            parameters.Add( new FbParameter( "@PersonId", FbDbType.Guid ) { Value = link.PersonId } );
+            parameters.Add( new FbParameter( "@GroupId", FbDbType.Guid ) { Value = link.GroupId } );
         }
     }
 }

@@ -64,7 +64,7 @@ namespace FaceStorage
                 _cache.SetAutoCommit(false);
                 ErrorLogger.P1fmiL2vllY("Start updating server cache");
 
-                var timestampUtc = _cache.LastModified();
+                var timestampUtc = _cache.LastModified;
                 // MinValue means nothing has been loaded, so a full load is requested; subtracting
                 // from it would throw.
                 if (timestampUtc != DateTime.MinValue)

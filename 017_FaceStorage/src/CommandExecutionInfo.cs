@@ -4,6 +4,7 @@ using FaceRecognition;
 using FaceRecognition.Commands;
 using FaceRecognition.Common;
 using FuzzySharp;
+using FaceIndex = Gardalor.Analysis.PlatformExtensions.FaceEngineIndex;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -138,12 +139,12 @@ namespace FaceStorage
                 {
                     // Cancellation reports the command as modified and queued with no error, the
                     // same shape the other handlers use for cancellation.
-                    return new FaceCommandResult(modified: true, addedToQueue: true, error: null);
+                    return new FaceCommandResult(isCommandFail: true, isModuleLoadingFail: true, errorMessage: null);
                 }
 
-                if (!context.GetStorage().InTransaction())
+                if (!context.GetStorage().IsLoaded())
                 {
-                    return new FaceCommandResult(modified: true, addedToQueue: false, error: Localization.Resources.AuthorizationMessages.NoTransactionActive());
+                    return new FaceCommandResult(isCommandFail: true, isModuleLoadingFail: false, errorMessage: Localization.Resources.AuthorizationMessages.NoTransactionActive());
                 }
 
                 var groups = ((AddGroupsCommand)commandToExecute).Groups;
@@ -153,17 +154,17 @@ namespace FaceStorage
                 groups.ForEach(g => g.ModificationTimeUtc = DateTime.UtcNow);
                 await context.GetStorage().AddGroups(groups);
 
-                // modified: false together with a null error is the success result in these
+                // isCommandFail: false together with a null error is the success result in these
                 // handlers.
-                return new FaceCommandResult(error: null, modified: false, addedToQueue: false);
+                return new FaceCommandResult(errorMessage: null, isCommandFail: false, isModuleLoadingFail: false);
             }
             catch (Exception e)
             {
                 ErrorLogger.EE(e, commandToExecute.ToString());
 
-                // The exception is logged but the result carries no error text; only modified:
+                // The exception is logged but the result carries no error text; only isCommandFail:
                 // true marks the failure.
-                return new FaceCommandResult(error: null, modified: true, addedToQueue: false);
+                return new FaceCommandResult(errorMessage: null, isCommandFail: true, isModuleLoadingFail: false);
             }
         }
     }
@@ -176,7 +177,7 @@ namespace FaceStorage
         /// </summary>
         private static bool QueueIsFull(IFaceCommandContext context)
         {
-            var max_q = context.GetStorage().GetMaxQueueSize();
+            var max_q = context.GetStorage().Capacity();
 
             if (max_q < 0)
             {
@@ -185,7 +186,7 @@ namespace FaceStorage
 
             // The queue length is the number of persons already in storage, read before the
             // transaction check.
-            var q_length = context.GetStorage().GetPersons().Count;
+            var q_length = context.GetStorage().GetRecords().Count;
 
             return (q_length >= max_q);
         }
@@ -196,24 +197,24 @@ namespace FaceStorage
             {
                 if (context.IsCancellationRequested())
                 {
-                    return new PersonsCommandResult(modified: true, addedToQueue: true, error: null);
+                    return new PersonsCommandResult(isCommandFail: true, isModuleLoadingFail: true, errorMessage: null);
                 }
 
                 if (fp == null)
                 {
-                    return new PersonsCommandResult(modified: true, addedToQueue: false, error: "FaceProcessor is null.");
+                    return new PersonsCommandResult(isCommandFail: true, isModuleLoadingFail: false, errorMessage: "FaceProcessor is null.");
                 }
 
                 // The capacity check runs before the transaction check, so with both conditions
                 // failing the caller sees the full-queue error.
                 if (QueueIsFull(context))
                 {
-                    return new PersonsCommandResult(modified: true, addedToQueue: false, error: Localization.Resources.QueueIsFull());
+                    return new PersonsCommandResult(isCommandFail: true, isModuleLoadingFail: false, errorMessage: Localization.Resources.QueueIsFull());
                 }
 
-                if (!context.GetStorage().InTransaction())
+                if (!context.GetStorage().IsLoaded())
                 {
-                    return new PersonsCommandResult(modified: true, addedToQueue: false, error: Localization.Resources.AuthorizationMessages.NoTransactionActive());
+                    return new PersonsCommandResult(isCommandFail: true, isModuleLoadingFail: false, errorMessage: Localization.Resources.AuthorizationMessages.NoTransactionActive());
                 }
 
                 var q = (AddPersonCommand)commandToExecute;
@@ -265,7 +266,7 @@ namespace FaceStorage
                         if (binary_index == null)
                         {
                             ErrorLogger.Info("Failed to create face index: Critical error!");
-                            return new PersonsCommandResult(modified: true, addedToQueue: false, error: "Critical error!");
+                            return new PersonsCommandResult(isCommandFail: true, isModuleLoadingFail: false, errorMessage: "Critical error!");
                         }
 
                         binary_indices.Add(binary_index);
@@ -275,21 +276,21 @@ namespace FaceStorage
                         var err = "Failed to create face index";
                         ErrorLogger.EE(e, err);
 
-                        return new PersonsCommandResult(modified: true, addedToQueue: false, error: err);
+                        return new PersonsCommandResult(isCommandFail: true, isModuleLoadingFail: false, errorMessage: err);
                     }
                 }
 
                 // Добавляем персону
-                await context.GetStorage().AddPerson(person, q.FacePatterns, binary_indices);
+                await context.GetStorage().AddRecordAsync(person, q.FacePatterns, binary_indices);
 
-                return new PersonsCommandResult(error: null, addedToQueue: false, modified: false);
+                return new PersonsCommandResult(errorMessage: null, isModuleLoadingFail: false, isCommandFail: false);
             }
             catch (Exception e)
             {
                 ErrorLogger.EE(e, commandToExecute.ToString());
 
                 // Unlike the group handler, a failure here returns a localized error message.
-                return new PersonsCommandResult(error: Localization.Resources.FaceMessages.ErrorOccured(), addedToQueue:false, modified: true);
+                return new PersonsCommandResult(errorMessage: Localization.Resources.FaceMessages.ErrorOccured(), isModuleLoadingFail:false, isCommandFail: true);
             }
         }
     }
@@ -360,7 +361,7 @@ namespace FaceStorage
                     return Task.FromResult(result);
                 }
 
-                if (!context.GetStorage().InTransaction())
+                if (!context.GetStorage().IsLoaded())
                 {
                     result = new GetFacePatternsCommandResult(new Dictionary<Guid, FacePatterns>(), true, false,
                       Localization.Resources.AuthorizationMessages.NoTransactionActive());
@@ -370,15 +371,15 @@ namespace FaceStorage
 
                 var q = (BuildVisitorReportCommand)commandToExecute;
 
-                var allPersons = context.GetStorage().GetPersons();
-                var personsBinDataNotEmptyGroups = context.GetStorage().GetPersonsBinaryData();
+                var allPersons = context.GetStorage().GetRecords();
+                var personsBinDataNotEmptyGroups = context.GetStorage().GetBinaryData();
 
                 // Both storage reads happen inside the open transaction, so persons and their
                 // binary data come from the same state.
                 var binaryIndices = GetBinaryIndices(context.GetIndexConverter(), personsBinDataNotEmptyGroups,
                   allPersons, q.SelectedGroups);
 
-                result = context.GetCache().BuildReport(q, binaryIndices);
+                result = context.GetCache().BuildVisitorReport(q, binaryIndices);
             }
             catch (Exception e)
             {

@@ -24,24 +24,24 @@ namespace FaceStorage
         /// Produces one report per batch, in batch order; an empty batch list gives an empty
         /// result.
         /// </summary>
-        public List<CsvReport> BuildCsvReports(IScheduledReportSettings settings, List<FaceEventBatch> batches, ArchiveReader reader, Guid reportTypeId)
+        public List<CsvReport> BuildCsvReports(IScheduledReportSettings settings, List<FaceEventBatch> batches, Gardalor.Common.IArchiveService reader, Guid reportTypeId)
         {
             List<CsvReport> reports = new List<CsvReport>();
             foreach (FaceEventBatch batch in batches)
             {
-                string content = BuildCsv(settings, batch, reader, batch.ChannelId(), reportTypeId);
-                CsvReport report = new CsvReport(CsvFormatting.BuildFileName(batch.ChannelId(), reader), content);
+                string content = BuildCsv(settings, batch, reader, batch.ChannelId, reportTypeId);
+                CsvReport report = new CsvReport(CsvFormatting.BuildFileName(batch.ChannelId, reader), content);
                 reports.Add(report);
             }
             return reports;
         }
 
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Покрывается тестами.")]
-        private static string BuildCsv(IScheduledReportSettings settings, FaceEventBatch batch, ArchiveReader reader, Guid channelId, Guid reportTypeId)
+        private static string BuildCsv(IScheduledReportSettings settings, FaceEventBatch batch, Gardalor.Common.IArchiveService reader, Guid channelId, Guid reportTypeId)
         {
             // Initial capacity is a size hint of about 30 bytes per event; the stream grows past
             // it if needed.
-            using (MemoryStream stream = new MemoryStream(30 * batch.Events().Count))
+            using (MemoryStream stream = new MemoryStream(30 * batch.Events.Count))
             {
                 using (StreamWriter writer = new StreamWriter(stream, Encoding.UTF8))
                 {
@@ -61,7 +61,7 @@ namespace FaceStorage
 
                     writer.WriteLine(line);
                     List<string> groupNames = faceSettings.Groups.Select(group => group.Name).ToList();
-                    foreach (var faceEvent in batch.Events())
+                    foreach (var faceEvent in batch.Events)
                     {
                         // Unlike the HTML builder, this filter does not check IsIdentified; it
                         // only checks group membership, and with no groups selected every event
@@ -96,10 +96,8 @@ namespace FaceStorage
 
         private static Dictionary<Enum, string> EmotionNames = new Dictionary<Enum, string>
         {
-            { FaceEmotion.angry, Resources.ReportLabels.Angry() },
-            { FaceEmotion.fear,  Resources.ReportLabels.Fear() },
-            { FaceEmotion.happy, Resources.ReportLabels.Happy() },
-            { FaceEmotion.sad,   Resources.ReportLabels.Sad() }
+            { FaceEmotion.Happiness, Resources.ReportLabels.Happy() },
+            { FaceEmotion.Sadness, Resources.ReportLabels.Sad() }
         };
 
         /// <summary>

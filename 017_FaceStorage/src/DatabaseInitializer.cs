@@ -7,7 +7,7 @@ using FirebirdSql.Data.FirebirdClient;
 using FaceRecognition.Common;
 using Diagnostics2;
 using Localization;
-using Localization.Resources;
+using static Localization.Resources;
 using System.IO;
 
 namespace FaceStorage
@@ -423,7 +423,7 @@ namespace FaceStorage
                 // does not depend on the letter case of the schema keys.
                 var fieldName = field.Trim().ToUpper();
 
-                if (ResourceTranslator.GetInstance().GetCurrentCulture().Name == "tr-TR")
+                if (System.Globalization.CultureInfo.CurrentUICulture.Name == "tr-TR")
                 {
                     //в культуре tr-TR ToUpper переводит 'i' в 'İ' (код 304 в UNICODE), а имена полей в БД содержат 'I'
                     fieldName = fieldName.Replace('İ', 'I');

@@ -9,14 +9,14 @@ namespace FaceStorage
 	/// </summary>
 	public class DetectedFace
 	{
-		public readonly Diagnostics2.CachedFileInfo Face;
+		public readonly FaceRecognition.Common.ProcessedIndex Face;
 		public readonly Guid Id;
 		public readonly Point Center;
 		public readonly double Score;
 
 		Guid _trackingId;
 
-		public DetectedFace(Guid id, Diagnostics2.CachedFileInfo face, double score)
+		public DetectedFace(Guid id, FaceRecognition.Common.ProcessedIndex face, double score)
 		{
 			Id = id;
 			Face = face;

@@ -8,17 +8,17 @@ using ModelInvokers;
 namespace FaceStorage
 {
     /// <summary>
-    /// Null store: every search finds nothing and status reports DecodeError.
+    /// Null store: every search finds nothing and status reports Error.
     /// </summary>
-    public class EmptyFaceStore : G5TukUmpei7JqIxmb6xh, IDisposable
+    public class EmptyFaceStore : IFaceProcessor, IDisposable
     {
         public void Dispose()
         {
         }
 
-        public List<CachedFileInfo> FindMatchingIndexes(ArchiveQueries.FaceTemplate face)
+        public List<ProcessedIndex> FindMatchingIndexes(ArchiveQueries.FaceTemplate face)
         {
-            return new List<CachedFileInfo>();
+            return new List<ProcessedIndex>();
         }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace FaceStorage
 
         public StatusCodes GetStatus()
         {
-            return StatusCodes.DecodeError;
+            return StatusCodes.Error;
         }
     }
 }

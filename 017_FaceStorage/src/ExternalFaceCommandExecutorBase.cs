@@ -17,7 +17,7 @@ namespace FaceStorage
         /// The progress dialog is not checked and may be null; each ExecuteCore decides how to
         /// handle that.
         /// </summary>
-        public async Task<ExternalFaceCommandResult> ExecuteAsync(ExternalFaceCommand command, IFaceCommandContext commandExecutionContext, ProgressDialogHelper progressDialog)
+        public async Task<ExternalFaceCommandResult> ExecuteAsync(ExternalFaceCommand command, IFaceCommandContext commandExecutionContext, IFaceProcessor progressDialog)
         {
             if (command == null)
                 throw new ArgumentNullException(nameof(command));
@@ -29,6 +29,6 @@ namespace FaceStorage
             return result;
         }
         
-        protected abstract Task<ExternalFaceCommandResult> ExecuteCore(ExternalFaceCommand command, IFaceCommandContext commandExecutionContext, ProgressDialogHelper progressDialog);
+        protected abstract Task<ExternalFaceCommandResult> ExecuteCore(ExternalFaceCommand command, IFaceCommandContext commandExecutionContext, IFaceProcessor progressDialog);
     }
 }

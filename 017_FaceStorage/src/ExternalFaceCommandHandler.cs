@@ -20,7 +20,7 @@ namespace FaceStorage
         /// <summary>
         /// processEvent is accepted but not passed to the context.
         /// </summary>
-        public void Configure(ExternalCommands.CommandOrigin commandOrigin, IFaceIndexMapper indexMapper, IFaceIndex faceIndex, GenerateEventDelegate processEvent, IFaceDataStore dataStore, IVisitorReportBuilder visitorReportBuilder, FaceIndexProcessor indexProcessor, Guid faceListId, bool specialWorkMode)
+        public void Configure(FaceRecognition.Settings.ChannelSettings commandOrigin, IFaceIndexMapper indexMapper, IFaceIndex faceIndex, GenerateEventDelegate processEvent, IFaceDataStore dataStore, IVisitorReportBuilder visitorReportBuilder, FaceIndexProcessor indexProcessor, Guid faceListId, bool specialWorkMode)
         {
             // Reconfiguring replaces the context, so the new one starts inactive unless the
             // handler is already started.
@@ -49,7 +49,7 @@ namespace FaceStorage
         /// Commands do not wait for Start; the active flag is only exposed to executors through the
         /// context.
         /// </summary>
-        public async Task<ExternalFaceCommandResult> RunExternalCommandAsync(ExternalFaceCommand command, ProgressDialogHelper progressDialog)
+        public async Task<ExternalFaceCommandResult> RunExternalCommandAsync(ExternalFaceCommand command, IFaceProcessor progressDialog)
         {
             // Configure must have been called before any command runs.
             if (commandExecutionContext == null)

@@ -89,7 +89,7 @@ namespace FaceStorage
                         // The snapshot's binary data must contain every record id it lists; a
                         // missing key throws KeyNotFoundException and stops the rest of the
                         // snapshot while the lock is held.
-                        _binaryByRecordId[recordId] = cache.GetBinaryData()[recordId];
+                        _binaryByRecordId[recordId] = cache.GetRecordBinaryData()[recordId];
                         // Old index entries for an updated record are dropped before its faces are
                         // added again below, so a record never keeps features from its previous
                         // version.
@@ -98,11 +98,11 @@ namespace FaceStorage
                     else
                     {
                         _recordsById.Add(recordId, record);
-                        _binaryByRecordId[recordId] = cache.GetBinaryData()[recordId];
+                        _binaryByRecordId[recordId] = cache.GetRecordBinaryData()[recordId];
                     }
 
                     int countFaces = 0;
-                    foreach (var faceBinary in cache.GetBinaryData()[recordId])
+                    foreach (var faceBinary in cache.GetRecordBinaryData()[recordId])
                     {
                         try
                         {
@@ -136,7 +136,7 @@ namespace FaceStorage
                 sw.Stop();
                 if (cache.GetRecords().Count > 0)
                     Diagnostics2.ErrorLogger.Info(
-                        $"Added or updated {cache.GetRecords().Count} persons ({cache.GetBinaryData().Count} indexes) in server cache, time elapsed {sw.ElapsedMilliseconds}ms");
+                        $"Added or updated {cache.GetRecords().Count} persons ({cache.GetRecordBinaryData().Count} indexes) in server cache, time elapsed {sw.ElapsedMilliseconds}ms");
             }
         }
 
@@ -168,7 +168,7 @@ namespace FaceStorage
             }
         }
 
-        public void SaveRecord(FaceRecord record, List<Diagnostics2.FaceIndex> indexes)
+        public void SaveRecord(FaceRecord record, List<Gardalor.Analysis.PlatformExtensions.FaceEngineIndex> indexes)
         {
             SetRecordById(record);
             SetIndexesById(record.Id, indexes);
@@ -187,7 +187,7 @@ namespace FaceStorage
             }
         }
 
-        private void SetIndexesById(Guid recordId, IEnumerable<Diagnostics2.FaceIndex> indexes)
+        private void SetIndexesById(Guid recordId, IEnumerable<Gardalor.Analysis.PlatformExtensions.FaceEngineIndex> indexes)
         {
             lock (_syncRoot)
             {

@@ -127,7 +127,7 @@ namespace FaceStorage
                 AdditionalInfo = faceDescription.AdditionalInfo ?? string.Empty,
                 Groups = MergeGroups(groupsInDatabase, faceDescription.Groups)
             };
-            face.SetPatterns(ImageConverter.DecodePatterns(faceImagesInBase64));
+            face.SetPatterns(FacePatternConverter.DecodePatterns(faceImagesInBase64));
             return face;
         }
 

@@ -14,11 +14,11 @@ namespace FaceStorage
         private readonly IVisitorReportBuilder visitorReportBuilder;
         private readonly FaceIndexProcessor indexProcessor;
         private bool isActive;
-        private readonly ExternalCommands.CommandOrigin commandOrigin;
+        private readonly FaceRecognition.Settings.ChannelSettings commandOrigin;
         private readonly Guid faceListId;
         private readonly bool specialWorkMode;
 
-        public FaceCommandExecutionContext(IFaceIndexMapper indexMapper, IFaceIndex faceIndex, IFaceDataStore dataStore, IVisitorReportBuilder visitorReportBuilder, FaceIndexProcessor indexProcessor, ExternalCommands.CommandOrigin commandOrigin, Guid faceListId, bool specialWorkMode)
+        public FaceCommandExecutionContext(IFaceIndexMapper indexMapper, IFaceIndex faceIndex, IFaceDataStore dataStore, IVisitorReportBuilder visitorReportBuilder, FaceIndexProcessor indexProcessor, FaceRecognition.Settings.ChannelSettings commandOrigin, Guid faceListId, bool specialWorkMode)
         {
             this.indexMapper = indexMapper;
             this.faceIndex = faceIndex;
@@ -76,7 +76,7 @@ namespace FaceStorage
             isActive = active;
         }
 
-        public ExternalCommands.CommandOrigin GetLogger()
+        public FaceRecognition.Settings.ChannelSettings GetLogger()
         {
             return commandOrigin;
         }
@@ -86,7 +86,7 @@ namespace FaceStorage
             return faceListId;
         }
 
-        public bool IsSpecialWorkMode()
+        public bool IsProcessingEnabled()
         {
             return specialWorkMode;
         }

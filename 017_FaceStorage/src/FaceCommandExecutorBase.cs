@@ -15,7 +15,7 @@ namespace FaceStorage
         /// <summary>
         /// progressDialog is passed on unchecked and may be null.
         /// </summary>
-        public async Task<FaceCommandResult> ExecuteAsync(FaceCommand command, IFaceCommandContext commandExecutionContext, ProgressDialogHelper progressDialog)
+        public async Task<FaceCommandResult> ExecuteAsync(FaceCommand command, IFaceCommandContext commandExecutionContext, IFaceProcessor progressDialog)
         {
             if (command == null)
                 throw new ArgumentNullException(nameof(command));
@@ -28,6 +28,6 @@ namespace FaceStorage
             return result;
         }
         
-        protected abstract Task<FaceCommandResult> ExecuteCore(FaceCommand command, IFaceCommandContext commandExecutionContext, ProgressDialogHelper progressDialog);
+        protected abstract Task<FaceCommandResult> ExecuteCore(FaceCommand command, IFaceCommandContext commandExecutionContext, IFaceProcessor progressDialog);
     }
 }

@@ -18,7 +18,7 @@ namespace FaceStorage
         /// <summary>
         /// processEvent is accepted but not passed to the context.
         /// </summary>
-        public void Configure(ExternalCommands.CommandOrigin commandOrigin, IFaceIndexMapper indexMapper, IFaceIndex faceIndex, GenerateEventDelegate processEvent, IFaceDataStore dataStore, IVisitorReportBuilder visitorReportBuilder, FaceIndexProcessor indexProcessor, Guid faceListId, bool specialWorkMode)
+        public void Configure(FaceRecognition.Settings.ChannelSettings commandOrigin, IFaceIndexMapper indexMapper, IFaceIndex faceIndex, GenerateEventDelegate processEvent, IFaceDataStore dataStore, IVisitorReportBuilder visitorReportBuilder, FaceIndexProcessor indexProcessor, Guid faceListId, bool specialWorkMode)
         {
             // A new context replaces the old one, so executors still running keep the previous
             // context.
@@ -46,7 +46,7 @@ namespace FaceStorage
         /// Throws if Configure has not been called; an unregistered command type fails in the
         /// factory.
         /// </summary>
-        public async Task<FaceCommandResult> RunCommandAsync(FaceCommand command, ProgressDialogHelper progressDialog)
+        public async Task<FaceCommandResult> RunCommandAsync(FaceCommand command, IFaceProcessor progressDialog)
         {
             if (commandExecutionContext == null)
             {

@@ -15,11 +15,11 @@ namespace FaceStorage
     /// </summary>
     internal class FaceDataAdapter : IFaceDataStore
     {
-        private readonly ArchiveQueries.ArchiveReader archiveReader;
+        private readonly Gardalor.Common.IArchiveService archiveReader;
         private readonly IFaceDataSession session;
         private readonly IFaceStorage storage;
 
-        public FaceDataAdapter(IFaceDataSession session, IFaceStorage storage, ArchiveQueries.ArchiveReader archiveReader)
+        public FaceDataAdapter(IFaceDataSession session, IFaceStorage storage, Gardalor.Common.IArchiveService archiveReader)
         {
             this.storage = storage;
             this.session = session;
@@ -28,7 +28,7 @@ namespace FaceStorage
 
         public int Capacity()
         {
-            return session.Version();
+            return session.Version;
         }
 
         public bool IsLoaded()
@@ -52,7 +52,7 @@ namespace FaceStorage
             // Only the listed sources are searched. An empty list selects no sources rather than
             // all of them.
             var su = SelectedItemsStrict<Guid>.CreateStrictSelective(sourceIds);
-            var opt = new ArchiveQueries.ArchiveQuery(
+            var opt = new Gardalor.Common.FindSpecialEventsRequest(
                 su, 
                 new Guid("427F1CC3-2C2F-4F50-8865-56AE99C3610D"), 
                 SelectedItems<EventCategories>.CreateAll(), 
@@ -91,7 +91,7 @@ namespace FaceStorage
         /// The record's groups are replaced by the matching session groups before saving, so
         /// storage and session hold the same group objects.
         /// </summary>
-        public async Task AddRecordAsync(FaceRecord record, FacePatterns patterns, List<Diagnostics2.FaceIndex> indexes)
+        public async Task AddRecordAsync(FaceRecord record, FacePatterns patterns, List<Gardalor.Analysis.PlatformExtensions.FaceEngineIndex> indexes)
         {
             var allGroups = session.GetGroups();
             record = ApplyExistingGroups(allGroups, record); // replace to existen groups
@@ -101,16 +101,16 @@ namespace FaceStorage
             session.SaveRecord(record, indexes);
         }
 
-        public async Task DeleteRecordsAsync(List<Guid> ids)
+        public async Task RemoveRecords(List<Guid> ids)
         {
             // Storage is cleared before the session, so failed storage deletion keeps the records
             // visible in memory.
-            await storage.DeleteRecordsAsync(ids);
+            await storage.RemovePersonsAsync(ids);
 
             session.RemoveRecords(ids);
         }
 
-        public async Task UpdateRecord(FaceRecord record, FacePatterns patterns, List<Diagnostics2.FaceIndex> indexes)
+        public async Task UpdateRecord(FaceRecord record, FacePatterns patterns, List<Gardalor.Analysis.PlatformExtensions.FaceEngineIndex> indexes)
         {
             var allGroups = session.GetGroups();
             record = ApplyExistingGroups(allGroups, record); // replace to existen groups

@@ -35,7 +35,7 @@ namespace FaceStorage
             // With no filter text an empty AndFilter is used, which matches every group, so the
             // whole list is paged.
             IFaceRepository repository = this.GetFaceStorage();
-            string filterText = RequestParameterExtensions.GetFilter(base.x8dJR3DEeCZ());
+            string filterText = RequestParameterExtensions.GetFilter(base.GetRequestFacade());
             IRecordFilter<FaceGroup> parsedFilter;
             if (!string.IsNullOrEmpty(filterText))
             {
@@ -51,8 +51,8 @@ namespace FaceStorage
             System.Collections.Generic.IList<FaceGroup> list = repository.FindGroups(groupFilter);
             // Offset and portion go to the paginator unchanged; it clamps the page size against
             // the number of groups found.
-            int offset = RequestParameterExtensions.GetOffset(base.x8dJR3DEeCZ());
-            int count = RequestParameterExtensions.GetPortion(base.x8dJR3DEeCZ());
+            int offset = RequestParameterExtensions.GetOffset(base.GetRequestFacade());
+            int count = RequestParameterExtensions.GetPortion(base.GetRequestFacade());
             Paginator<FaceGroup> paginator = new Paginator<FaceGroup>(list);
             return ToPortion(paginator.GetPage(offset, count));
         }
@@ -66,7 +66,7 @@ namespace FaceStorage
         {
             GroupCreateState state = new GroupCreateState();
             // This call must stay before parsing, so it runs even when the body is malformed.
-            this.JrImE0sHOT3();
+            this.CheckAccessForEditDb();
             try
             {
                 state.group = this.formatConverter.mbU57i2i5eA<DetailedGroupDescription>(jsonGroup);

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using ArchiveSearch;
-using FaceAnalysis;
+using ArchiveQueries;
 using ArchiveQueries;
 
 namespace FaceStorage
@@ -13,7 +13,7 @@ namespace FaceStorage
         /// Returns null when anything fails, including a missing archive frame; the error is logged
         /// and not thrown.
         /// </summary>
-        public static FaceTemplate ExtractFaceJpeg(ArchiveReader archive, FaceRecognition.Events.FaceDetectedNotifyEvent faceEvent, Guid channelId)
+        public static FaceTemplate ExtractFaceJpeg(Gardalor.Common.IArchiveService archive, FaceRecognition.Events.FaceDetectedNotifyEvent faceEvent, Guid channelId)
         {
             FaceTemplate frame = null;
             try
@@ -30,7 +30,7 @@ namespace FaceStorage
             return frame;
         }
 
-        private static Bitmap ReadFrameBitmap(ArchiveReader archive, Gardalor.RealTimeFrameProviding.RawEvent rawEvent, Guid channelId)
+        private static Bitmap ReadFrameBitmap(Gardalor.Common.IArchiveService archive, Gardalor.RealTimeFrameProviding.RawEvent rawEvent, Guid channelId)
         {
             if (!archive.TryGetFrame(channelId, rawEvent.EventTime, out int width, out int height, out int stride, out int frameType,
                 out byte[] imageBytes,

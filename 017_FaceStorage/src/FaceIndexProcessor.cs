@@ -21,10 +21,10 @@ namespace FaceStorage
             IFaceIndexMapper indexMapper,
             FaceDataAdapter faceData,
             IFaceDebugger debugger,
-            Action_.GenerateEventDelegate generateEvent,
+            Gardalor.Action_.GenerateEventDelegate generateEvent,
             float matchThreshold,
             TemperatureSensor temperatureSensor,
-            CameraConfig cameraConfig,
+            Gardalor.Common.ICameraSettings cameraConfig,
             bool allowCoveredFaces,
             bool allowRotatedFaces)
         {
@@ -37,8 +37,8 @@ namespace FaceStorage
             _temperatureSensor = temperatureSensor;
             _allowCoveredFaces = allowCoveredFaces;
             _allowRotatedFaces = allowRotatedFaces;
-            _temperatureThreshold = TemperatureSettings.GetAlarmThreshold(cameraConfig);
-            _debugEnabled = DebugSettings.Read().Item1;
+            _temperatureThreshold = FaceRecognitionSupport.ThermalSettingsReader.GetMaxFaceTemperatureThreshold(cameraConfig);
+            _debugEnabled = FaceRecognitionSupport.StartupFlags.CheckDebugModeOn().Item1;
         }
 
         /// <summary>
@@ -46,7 +46,7 @@ namespace FaceStorage
         /// the debugger releases for this time are sent. Events therefore come from the debugger's
         /// buffer, not directly from the indexes passed in.
         /// </summary>
-        public void ProcessFaceIndex(DateTime time, List<CachedFileInfo> indexes, bool recognize)
+        public void ProcessFaceIndex(DateTime time, List<ProcessedIndex> indexes, bool recognize)
         {
             try
             {
@@ -115,7 +115,7 @@ namespace FaceStorage
                             faceRecord.AdditionalInfo,
                             nowIndex.FaceRect, compressedIndex.Bytes, faceDistance, nowIndex.Age, nowIndex.Gender,
                             nowIndex.ImageBytes,
-                            nowIndex.Emotion.Emotion, nowIndex.Emotion.EmotionConfidence, detected.GetTrajectoryId(),
+                            nowIndex.Emotion.Emotion, nowIndex.Emotion.EmotionConfidence, detected.GetTrackingId(),
                             nowIndex.IsFaceCovered,
                             nowIndex.IsRotated)
                         {
@@ -139,7 +139,7 @@ namespace FaceStorage
                         var notifyEvent = new FaceDetectedNotifyEvent(nowIndex.TimestampUtc, faceId, string.Empty, false,
                             null, null, null, null, null, nowIndex.FaceRect, compressedIndex.Bytes, 0, nowIndex.Age,
                             nowIndex.Gender, nowIndex.ImageBytes, nowIndex.Emotion.Emotion,
-                            nowIndex.Emotion.EmotionConfidence, detected.GetTrajectoryId(), nowIndex.IsFaceCovered,
+                            nowIndex.Emotion.EmotionConfidence, detected.GetTrackingId(), nowIndex.IsFaceCovered,
                             nowIndex.IsRotated)
                         {
                             TemperatureDegreesCelsius = _temperatureSensor?.GetTemperature(nowIndex.TimestampUtc, nowIndex.FaceRect) ?? 0
@@ -184,7 +184,7 @@ namespace FaceStorage
         private readonly IFaceIndexMapper _indexMapper;
         private readonly IFaceIndex _faceIndex;
         private readonly IFaceDebugger _debugger;
-        private readonly Action_.GenerateEventDelegate _generateEvent;
+        private readonly Gardalor.Action_.GenerateEventDelegate _generateEvent;
         private readonly float _matchThreshold;
         private readonly TemperatureSensor _temperatureSensor;
         private readonly float _temperatureThreshold;

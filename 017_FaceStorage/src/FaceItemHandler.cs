@@ -46,7 +46,7 @@ namespace FaceStorage
                 ModificationTimeUtc = face.ModificationTimeUtc,
                 CreationTimeUtc = face.CreationTimeUtc,
                 Groups = face.Groups.Select(g => new GroupReference() {Id = g.Id}),
-                FaceImagesInBase64 = ImageConverter.ConvertToBase64(facePatterns)
+                FaceImagesInBase64 = FacePatternConverter.EncodePatterns(facePatterns)
             };
 
             return facesDescription;
@@ -77,7 +77,7 @@ namespace FaceStorage
                 throw new RestNotFoundException(string.Format("Can't update face with id {0}", _id));
 
             var groupsDb = faceBase.GetAllGroups();
-            var facePatterns = ImageConverter.DecodePatterns(requestBody.FaceImagesInBase64);
+            var facePatterns = FacePatternConverter.DecodePatterns(requestBody.FaceImagesInBase64);
 
             var faceGroups = MergeGroups(groupsDb, requestBody.Groups);
 

@@ -71,7 +71,7 @@ namespace FaceStorage
 		#region RemoteTaskBase
 
 		/// <inheritdoc />
-		public IScheduledReportCapability Capability => new Diagnostics2.FaceRecognitionCapability();
+		public IScheduledReportCapability Capability => new FaceRecognitionSupport.FaceScheduledReportCapability();
 
 		public bool GetEnabled()
 		{
@@ -120,7 +120,7 @@ namespace FaceStorage
 						string path = ComposeSdkPath(_sdkService);
 						Diagnostics2.ErrorLogger.LogDebug($"SDK Path: {path}");
 
-						faceSettings.ChannelSettings = serviceSettings.ChannelSettings as Diagnostics2.ChannelPluginSettings ?? _sdkService.GetSourceImage();
+						faceSettings.ChannelSettings = serviceSettings.ChannelSettings as FaceRecognition.Settings.ChannelSettings ?? _sdkService.GetSourceImage();
 						faceSettings.GeneralSettings = serviceSettings.GeneralSettings as GeneralSettings ?? new GeneralSettings();
 						ApplyGeneralSettings(faceSettings.GeneralSettings);
 
@@ -135,15 +135,15 @@ namespace FaceStorage
 							return;
 
 						var generalSettings = faceSettings.GeneralSettings;
-						_channelDbId = faceSettings.ChannelSettings.DbId;
+						_channelDbId = ((ChannelSettings)faceSettings.ChannelSettings).DbId;
 						var faceDbPath = GetFaceDbPath(generalSettings);
 						var databaseConfig = options.GetConfig().GetDatabaseConfig(ArchiveDatabaseType.Face);
 						var fdbSettings = GetFdbSettings(generalSettings, databaseConfig);
 
-						_setId = _sdkService.SessionId();
+						_setId = _sdkService.SessionId;
 						// Storage comes from a shared pool keyed by session id and channel
 						// database id. Dispose releases it with the same pair of values.
-						_faceStorage = (FirebirdFaceStorage)SessionPool.Instance().Acquire(_setId, faceDbPath, _channelDbId, fdbSettings, _commandRunner, _externalCommandRunner);
+						_faceStorage = (FirebirdFaceStorage)SessionPool.Instance().GetStorage(_setId, faceDbPath, _channelDbId, fdbSettings, _commandRunner, _externalCommandRunner);
 						_faceCache = (FaceCache)SessionCacheRegistry.GetInstance().GetOrCreate(_setId, faceDbPath, _channelDbId, _sdkService, _faceStorage, fdbSettings);
 
 						// The handlers are attached after storage and cache exist, because
@@ -159,9 +159,9 @@ namespace FaceStorage
 						var faceDebugger = _sdkService.GetStorageContext();
 						// The setting is a percentage, so a value of 75 becomes a threshold of
 						// 0.75.
-						var threshold = faceSettings.ChannelSettings.UnknownFaceThreshold / 100f;
-						var recognizeCovered = faceSettings.ChannelSettings.RecognizeCoveredFaces;
-						var recognizeRotated = faceSettings.ChannelSettings.RecognizeRotatedFaces;
+						var threshold = ((ChannelSettings)faceSettings.ChannelSettings).UnknownFaceThreshold / 100f;
+						var recognizeCovered = ((ChannelSettings)faceSettings.ChannelSettings).RecognizeCoveredFaces;
+						var recognizeRotated = ((ChannelSettings)faceSettings.ChannelSettings).RecognizeRotatedFaces;
 						var tzi = options.GetRemoteChannelInformation()?.GetChannelInfo()?.FindTimeZoneById(channelId);
 						var camera = options.GetConfig().FindChannel(channelId);
 
@@ -195,8 +195,8 @@ namespace FaceStorage
 				{
 					// These calls run even after a failed start, so the runners always receive the
 					// current enabled flag and session id.
-					_commandRunner.Configure(faceSettings.ChannelSettings, indexMapper, faceIndex, OnRawEvent, _faceDataAdapter, _reportBuilder, _faceIndexProcessor, _setId, GetEnabled());
-					_externalCommandRunner.Configure(faceSettings.ChannelSettings, indexMapper, faceIndex, OnRawEvent, _faceDataAdapter, _reportBuilder, _faceIndexProcessor, _setId, GetEnabled());
+					_commandRunner.Configure(faceSettings.ChannelSettings as ChannelSettings, indexMapper, faceIndex, OnRawEvent, _faceDataAdapter, _reportBuilder, _faceIndexProcessor, _setId, GetEnabled());
+					_externalCommandRunner.Configure(faceSettings.ChannelSettings as ChannelSettings, indexMapper, faceIndex, OnRawEvent, _faceDataAdapter, _reportBuilder, _faceIndexProcessor, _setId, GetEnabled());
 
 					if (shouldDispose)
 						_commandRunner.Start();
@@ -401,7 +401,7 @@ namespace FaceStorage
 			{
 				switch (os)
 				{
-					case OSType.Win:
+					case OSType.Windows:
 						faceDbDir = "c:\\";
 						break;
 					case OSType.Linux:
@@ -446,7 +446,7 @@ namespace FaceStorage
 			}
 			
 			StatusCodes code = _faceProcessor.GetStatus();
-			if (code.HasFlag(StatusCodes.NotInitialized))
+			if (code.HasFlag(StatusCodes.InitializeFail))
 			{
 				OnRawEvent(new NnEngineInitializeFailedEvent(), false);
 				return false;
@@ -458,14 +458,14 @@ namespace FaceStorage
 				return false;
 			}
 			// The "initialized" event fires only once, on the first status check that sees Ready.
-			if (!_nnEngineReady && code.HasFlag(StatusCodes.Ready))
+			if (!_nnEngineReady && code.HasFlag(StatusCodes.Initialized))
 			{
 				OnRawEvent(new NnEngineInitializedEvent(), false);
 				_nnEngineReady = true;
 			}
 
 			var isOpenCL = _setId == Guid.Parse("F5F3730A-715B-402D-A660-EAAE2832A613");
-			if (code.HasFlag(StatusCodes.GpuNotWorkingFlag) && isOpenCL)
+			if (code.HasFlag(StatusCodes.GpuError) && isOpenCL)
 				OnRawEvent(new GpuNotWorkingEvent(), false);
 
 			// Workers have no cache or storage, so database and replication checks are skipped for
@@ -558,7 +558,7 @@ namespace FaceStorage
 		{
 			if (!_faceCache.IsTransactionOpen())
 			{
-				OnRawEvent(new CacheLoadingEvent(_faceStorage.GetLoadingProgress()), false);
+				OnRawEvent(new CacheLoadingEvent(_faceStorage.GetLoad()), false);
 			}
 			else
 			{

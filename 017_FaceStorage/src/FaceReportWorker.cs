@@ -14,15 +14,15 @@ namespace FaceStorage
   internal class FaceReportWorker
   {
     private readonly IFaceDataStore faceDataStore;
-    private readonly ArchiveQueries.ArchiveReader archiveReader;
+    private readonly Gardalor.Common.IArchiveService archiveReader;
     private readonly Guid reportId;
 
-    public ArchiveQueries.ArchiveReader GetContext() => this.archiveReader;
+    public Gardalor.Common.IArchiveService GetContext() => this.archiveReader;
 
     public Guid GetReportId() => this.reportId;
 
     public FaceReportWorker(
-      ArchiveQueries.ArchiveReader archiveReader,
+      Gardalor.Common.IArchiveService archiveReader,
       IFaceDataStore faceDataStore,
       Guid reportId)
     {
@@ -63,7 +63,7 @@ namespace FaceStorage
       cancellationToken.ThrowIfCancellationRequested();
       // The archive is asked for at most 10000 events in the period; anything past that limit is
       // not loaded.
-      Gardalor.Archiving.FindSpecialEventsResult findResult = await ArchiveSearch.ArchiveSearchClient.FindEventsAsync(worker.GetContext(), new ArchiveQueries.ArchiveQuery(Gardalor.SelectedItemsStrict<Guid>.CreateStrictSelective((IEnumerable<Guid>) channelIds.ToArray()), new Guid("427F1CC3-2C2F-4F50-8865-56AE99C3610D"), Gardalor.SelectedItems<Gardalor.RealTimeFrameProviding.EventCategories>.CreateAll(), new DateTime?(startTimeUtc), new DateTime?(endTimeUtc), true, 0, 10000, (string) null, rawQueryOptions, true, (Gardalor.SelectedItemsStrict<Guid>) null));
+      Gardalor.Archiving.FindSpecialEventsResult findResult = await ArchiveSearch.ArchiveSearchClient.FindEventsAsync(worker.GetContext(), new Gardalor.Common.FindSpecialEventsRequest(Gardalor.SelectedItemsStrict<Guid>.CreateStrictSelective((IEnumerable<Guid>) channelIds.ToArray()), new Guid("427F1CC3-2C2F-4F50-8865-56AE99C3610D"), Gardalor.SelectedItems<Gardalor.RealTimeFrameProviding.EventCategories>.CreateAll(), new DateTime?(startTimeUtc), new DateTime?(endTimeUtc), true, 0, 10000, (string) null, rawQueryOptions, true, (Gardalor.SelectedItemsStrict<Guid>) null));
       cancellationToken.ThrowIfCancellationRequested();
       // A null event array is treated as no events, leaving every batch empty.
       if (findResult.Events != null)
@@ -79,13 +79,13 @@ namespace FaceStorage
           channelFilter.ChannelId = rawEvent.ChannelId;
           // First throws if an event comes from a channel that has no batch, so every event
           // channel has to be among the selected ones.
-          batches.First<FaceEventBatch>(new Func<FaceEventBatch, bool>(channelFilter.MatchesChannel)).Events().Add(faceDetectedNotifyEvent);
+          batches.First<FaceEventBatch>(new Func<FaceEventBatch, bool>(channelFilter.MatchesChannel)).Events.Add(faceDetectedNotifyEvent);
           ++index;
         }
       }
       // Records are applied after all events are sorted into batches, so one pass covers every
       // channel.
-      FaceReportWorker.ApplyFaceRecords((IEnumerable<FaceRecognition.Events.FaceDetectedNotifyEvent>) batches.SelectMany<FaceEventBatch, FaceRecognition.Events.FaceDetectedNotifyEvent>((Func<FaceEventBatch, IEnumerable<FaceRecognition.Events.FaceDetectedNotifyEvent>>)(f => f.Events())).ToList<FaceRecognition.Events.FaceDetectedNotifyEvent>(), (IReadOnlyDictionary<Guid, FaceRecognition.Common.FaceRecord>) faceIdToFaceRecord);
+      FaceReportWorker.ApplyFaceRecords((IEnumerable<FaceRecognition.Events.FaceDetectedNotifyEvent>) batches.SelectMany<FaceEventBatch, FaceRecognition.Events.FaceDetectedNotifyEvent>((Func<FaceEventBatch, IEnumerable<FaceRecognition.Events.FaceDetectedNotifyEvent>>)(f => f.Events)).ToList<FaceRecognition.Events.FaceDetectedNotifyEvent>(), (IReadOnlyDictionary<Guid, FaceRecognition.Common.FaceRecord>) faceIdToFaceRecord);
       return batches;
     }
 
@@ -146,7 +146,7 @@ namespace FaceStorage
       Gardalor.Archiving.RawQueryOptions rawQueryOptions = new Gardalor.Archiving.RawQueryOptions();
       // The face filter is added only when ShowOnlyRecognizedFaces is set, otherwise the options
       // stay at their defaults.
-      return !settings.ShowOnlyRecognizedFaces ? rawQueryOptions : Diagnostics2.QueryOptionsFactory.ApplyFaceFilter(rawQueryOptions, string.Empty, string.Empty, string.Empty);
+      return !settings.ShowOnlyRecognizedFaces ? rawQueryOptions : FaceRecognitionSupport.FaceReportQueryBuilder.AddTextFilters(rawQueryOptions, string.Empty, string.Empty, string.Empty);
     }
 
     private Dictionary<Guid, FaceRecognition.Common.FaceRecord> LoadFaceRecords() => this.faceDataStore.GetRecords();
@@ -155,7 +155,7 @@ namespace FaceStorage
     {
       public Guid ChannelId;
 
-      internal bool MatchesChannel(FaceEventBatch i) => i.ChannelId() == this.ChannelId;
+      internal bool MatchesChannel(FaceEventBatch i) => i.ChannelId == this.ChannelId;
     }
   }
 }

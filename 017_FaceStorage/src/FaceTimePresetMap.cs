@@ -9,10 +9,10 @@ namespace FaceStorage
     {
         private static readonly Dictionary<FaceTimePreset, int> FaceTimePresetToSecondsMap = new Dictionary<FaceTimePreset, int>
         {
-            { FaceTimePreset.Off, 0 },
-            { FaceTimePreset.FiveSec, 5 },
-            { FaceTimePreset.HalfMin, 30 },
-            { FaceTimePreset.Min, 60 }
+            { FaceTimePreset.Zero, 0 },
+            { FaceTimePreset.FiveSeconds, 5 },
+            { FaceTimePreset.ThirtySeconds, 30 },
+            { FaceTimePreset.OneMinute, 60 }
         };
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace FaceStorage
                 if (value >= preset.Value)
                     return preset.Key;
             }
-            return FaceTimePreset.Off;
+            return FaceTimePreset.Zero;
         }
 
         /// <summary>

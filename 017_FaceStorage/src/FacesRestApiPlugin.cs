@@ -2,12 +2,12 @@ using System;
 using FaceRecognition.Common;
 using FaceRecognition.Events;
 using ArchiveQueries;
-using MacroscopPl;
+using G4EFVDJVMq4VsLsUOiIq;
 using Action_ = Gardalor.Action_;
 
 namespace FaceStorage
 {
-    internal class FacesRestApiPlugin : PluginBase
+    internal class FacesRestApiPlugin : BFsp1SJEkBwEHxQCyGl7
     {
         /// <summary>
         /// The plugin host identifies the plugin by this fixed id, so changing it makes it a
@@ -21,7 +21,7 @@ namespace FaceStorage
         /// Wires the faces service to the server context and configuration store and registers it
         /// with the host.
         /// </summary>
-        public void Initialize(IPluginHost context)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
         {
             ServerContext connect = context.GetServerContext();
             ConfigurationStore networkSettings = context.GetConfigurationStore();

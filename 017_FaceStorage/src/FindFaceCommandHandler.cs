@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using FaceRecognition.Commands;
 using FaceRecognition.Common;
 using FaceRecognition.Events;
-using Localization.Resources;
+using static Localization.Resources;
 
 namespace FaceStorage
 {
@@ -15,7 +15,7 @@ namespace FaceStorage
 /// </summary>
 internal class FindFaceCommandHandler : FaceCommandExecutorBase
 {
-protected override async Task<FaceCommandResult> ExecuteCore(FaceCommand command, IFaceCommandContext context, FaceProcessor processor)
+protected override async Task<FaceCommandResult> ExecuteCore(FaceCommand command, IFaceCommandContext context, IFaceProcessor processor)
 {
 try
 {
@@ -31,7 +31,7 @@ if (context.GetStorage() == null)
 {
 return new FindFaceCommandResult(true, false, "FaceDatabaseProvider is null");
 }
-if (!context.GetStorage().IsReady())
+if (!context.GetStorage().IsLoaded())
 {
 return new FindFaceCommandResult(true, false, AuthorizationMessages.StorageNotReady());
 }
@@ -50,7 +50,7 @@ var remaining = eventCount;
 var hasMore = true;
 
 // At most 1000 events are read per call; the loop below can return fewer matches than EventCount.
-var archiveEvents = await context.GetStorage().GetArchiveEventsAsync(
+var archiveEvents = await context.GetStorage().SearchArchiveEventsAsync(
 fromTime, toTime, q.Channels, 1000, sortByDesc);
 
 if (sortByDesc)
@@ -61,7 +61,7 @@ archiveEvents.Reverse();
 foreach (var evt in archiveEvents)
 {
 if (evt.RawEvent is FaceDetectedNotifyEvent fe
-&& context.GetPersonStore().IsMatch(index, fe.BinaryIndex, threshold, out var similarity))
+&& context.GetPersonStore().TryCompare(index, fe.BinaryIndex, threshold, out var similarity))
 {
 fe.Similarity = similarity;
 detected.Add(evt);

@@ -1,13 +1,13 @@
 using System;
 using FaceRecognition.Commands;
 using FaceRecognition.Common;
-using Localization.Resources;
+using static Localization.Resources;
 
 namespace FaceStorage
 {
 internal class FindFaceDataCommandHandler : FaceCommandExecutorBase
 {
-protected override async System.Threading.Tasks.Task<FaceCommandResult> ExecuteCore(FaceCommand command, IFaceCommandContext context, FaceProcessor processor)
+protected override async System.Threading.Tasks.Task<FaceCommandResult> ExecuteCore(FaceCommand command, IFaceCommandContext context, IFaceProcessor processor)
 {
 try
 {

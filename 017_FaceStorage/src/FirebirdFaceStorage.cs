@@ -181,7 +181,7 @@ namespace FaceStorage
             }
         }
 
-        public double GetBackupProgress()
+        public double GetLoad()
         {
             // Gives double.MinValue when no snapshot is being built, so callers can tell "idle"
             // apart from a real percentage.
@@ -220,7 +220,7 @@ namespace FaceStorage
             _replicaController?.ForceReconnect();
         }
 
-        public async Task RemoveRecordsAsync(List<Guid> records)
+        public async Task RemovePersonsAsync(List<Guid> records)
         {
             var databaseWrap = new Task(() => RemoveRecords(records), TaskCreationOptions.LongRunning);
             databaseWrap.Start();
@@ -333,7 +333,7 @@ namespace FaceStorage
         private CacheSnapshot CreateDatabaseBackupLocally(DateTime minDate)
         {
             var reader = new FaceDataService(new FirebirdConnectionFactory(GetActiveDatabase(_database)));
-            // The reader is kept in a field for the length of the snapshot so GetBackupProgress
+            // The reader is kept in a field for the length of the snapshot so GetLoad
             // can report on it from another thread.
             _reader = reader;
             var result = reader.BuildSnapshot(minDate);

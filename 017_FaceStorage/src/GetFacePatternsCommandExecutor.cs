@@ -12,7 +12,7 @@ namespace FaceStorage
 	/// </summary>
 	internal class GetFacePatternsCommandExecutor : FaceCommandExecutorBase
 	{
-		protected override async Task<FaceCommandResult> ExecuteCore(FaceCommand command, IFaceCommandContext context, FaceCommandEnvironment environment)
+		protected override async Task<FaceCommandResult> ExecuteCore(FaceCommand command, IFaceCommandContext context, IFaceProcessor environment)
 		{
 			try
 			{

@@ -11,7 +11,7 @@ namespace FaceStorage
 	/// </summary>
 	internal class GetPersonsCommandExecutor : FaceCommandExecutorBase
 	{
-		protected override async Task<FaceCommandResult> ExecuteCore(FaceCommand command, IFaceCommandContext context, FaceCommandEnvironment environment)
+		protected override async Task<FaceCommandResult> ExecuteCore(FaceCommand command, IFaceCommandContext context, IFaceProcessor environment)
 		{
 			try
 			{

@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using Gardalor.Analysis.FaceRecognition;
 using FaceRecognition.Commands;
 using FaceRecognition.Common;
-using Localization.Resources;
+using static Localization.Resources;
 
 namespace FaceStorage
 {
@@ -15,7 +15,7 @@ namespace FaceStorage
 /// </summary>
 internal class FindSimilarRecordsCommandHandler : FaceCommandExecutorBase
 {
-protected override async System.Threading.Tasks.Task<FaceCommandResult> ExecuteCore(FaceCommand command, IFaceCommandContext context, FaceProcessor processor)
+protected override async System.Threading.Tasks.Task<FaceCommandResult> ExecuteCore(FaceCommand command, IFaceCommandContext context, IFaceProcessor processor)
 {
 try
 {
@@ -68,14 +68,14 @@ namespace FaceStorage
     /// </summary>
     internal class GetFaceCommandHandler : ExternalFaceCommandExecutorBase
     {
-        protected override async Task<Gardalor.Analysis.FaceRecognition.ExternalFaceCommandResult> ExecuteCore(Gardalor.Analysis.FaceRecognition.ExternalFaceCommand command, IFaceCommandContext context, FaceProcessor processor)
+        protected override async Task<Gardalor.Analysis.FaceRecognition.ExternalFaceCommandResult> ExecuteCore(Gardalor.Analysis.FaceRecognition.ExternalFaceCommand command, IFaceCommandContext context, IFaceProcessor processor)
         {
             System.Guid guid = ((Gardalor.Analysis.FaceRecognition.GetFaceCommand)command).FaceId;
             try
             {
                 if (context.IsCancellationRequested())
                     return new GetFaceCommandResult(guid);
-                if (!context.GetStorage().IsReady())
+                if (!context.GetStorage().IsLoaded())
                     return new GetFaceCommandResult(guid);
 
                 // The binary data store is checked first; the pattern store is read only when the
@@ -89,7 +89,7 @@ namespace FaceStorage
                 if (image == null)
                     return new GetFaceCommandResult(guid);
 
-                var data = context.GetStorage().GetFaceRecords();
+                var data = context.GetStorage().GetRecords();
 
                 FaceRecord res = null;
                 if (data.ContainsKey(guid))
@@ -110,7 +110,7 @@ namespace FaceStorage
 
         private static async Task<ImageCompressed24Bit> LoadFaceImageAsync(IFaceCommandContext context, Guid faceId)
         {
-            var fp = await context.GetStorage().GetFacePatternsAsync(faceId);
+            var fp = await context.GetStorage().LoadPatternsAsync(faceId);
             // Only the first pattern's frame is used.
             return fp?.Array?.FirstOrDefault()?.CompressedFrame;
         }
@@ -119,7 +119,7 @@ namespace FaceStorage
         {
             image = null;
 
-            var data = context.GetStorage().GetFaceBinaryData();
+            var data = context.GetStorage().GetBinaryData();
 
             if (!data.ContainsKey(faceId))
                 return false;

@@ -22,22 +22,22 @@ namespace FaceStorage
     /// </summary>
     internal class HtmlReportBuilder
     {
-        public List<string> BuildHtmlReports(IScheduledReportSettings settings, List<FaceEventBatch> batches, ArchiveReader reader, Guid reportTypeId)
+        public List<string> BuildHtmlReports(IScheduledReportSettings settings, List<FaceEventBatch> batches, Gardalor.Common.IArchiveService reader, Guid reportTypeId)
         {
             // This mutates each batch, because filtered events are removed from its event list.
-            return batches.Select(scheduledReportData => BuildHtmlReport(scheduledReportData, settings, scheduledReportData.ChannelId(), reader, reportTypeId)).ToList();
+            return batches.Select(scheduledReportData => BuildHtmlReport(scheduledReportData, settings, scheduledReportData.ChannelId, reader, reportTypeId)).ToList();
         }
 
-        private static string BuildHtmlReport(FaceEventBatch batch, IScheduledReportSettings settings, Guid channelId, ArchiveReader reader, Guid reportTypeId)
+        private static string BuildHtmlReport(FaceEventBatch batch, IScheduledReportSettings settings, Guid channelId, Gardalor.Common.IArchiveService reader, Guid reportTypeId)
         {
             FaceRecognitionScheduledReportSettings faceSettings = (FaceRecognitionScheduledReportSettings)settings;
             int unrecognizedCount = 0;
             int recognizedCount = 0;
             List<string> groupNames = faceSettings.Groups.Select(group => group.Name).ToList();
             // Iterates backwards so RemoveAt does not shift the indexes still to be visited.
-            for (int index = batch.Events().Count - 1; index >= 0; index--)
+            for (int index = batch.Events.Count - 1; index >= 0; index--)
             {
-                FaceDetectedNotifyEvent faceEvent = batch.Events()[index];
+                FaceDetectedNotifyEvent faceEvent = batch.Events[index];
                 if (faceEvent.IsIdentified == false)
                 {
                     // Unrecognized faces are always counted, even when they are then removed from
@@ -45,7 +45,7 @@ namespace FaceStorage
                     unrecognizedCount++;
                     if (faceSettings.ShowOnlyRecognizedFaces)
                     {
-                        batch.Events().RemoveAt(index);
+                        batch.Events.RemoveAt(index);
                     }
 
                     continue;
@@ -60,7 +60,7 @@ namespace FaceStorage
                     }
                     else
                     {
-                        batch.Events().RemoveAt(index);
+                        batch.Events.RemoveAt(index);
                         continue;
                     }
                 }
@@ -71,9 +71,9 @@ namespace FaceStorage
             }
 
             // Capacity is taken after filtering, about 200 characters per remaining row.
-            StringBuilder html = new StringBuilder(200 * batch.Events().Count);
+            StringBuilder html = new StringBuilder(200 * batch.Events.Count);
             // Throws NullReferenceException if the reader returns no channel with this id.
-            string channelName = reader.GetChannels(null).Find(channel => channel.Id == channelId).Name;
+            string channelName = reader.GetChannelInfos(null).Find(channel => channel.Id == channelId).Name;
             AppendHeader(html, faceSettings, recognizedCount, unrecognizedCount, channelName, reportTypeId);
             AppendRows(batch, html, faceSettings, reportTypeId);
             return html.ToString();
@@ -158,7 +158,7 @@ namespace FaceStorage
         [SuppressMessage("Microsoft.Maintainability", "CA1502:AvoidExcessiveComplexity", Justification = "Покрывается тестами.")]
         private static void AppendRows(FaceEventBatch batch, StringBuilder html, FaceRecognitionScheduledReportSettings settings, Guid reportTypeId)
         {
-            Dictionary<DateTime, List<FaceDetectedNotifyEvent>> eventsByDate = GroupByDate(batch.Events());
+            Dictionary<DateTime, List<FaceDetectedNotifyEvent>> eventsByDate = GroupByDate(batch.Events);
             bool isPrimaryRow = true;
             foreach (var day in eventsByDate)
             {
@@ -199,7 +199,7 @@ namespace FaceStorage
         private static string TranslateEmotion(Enum emotion)
         {
             string description = GetDescription(emotion);
-            return ResourceTranslator.Instance().Translate(description);
+            return LocalizationStore.Instance().Translate(description);
         }
 
         /// <summary>

@@ -11,7 +11,7 @@ namespace FaceStorage
     internal interface IExternalFaceCommandRunner
     {
         void Configure(
-            Diagnostics2.ChannelPluginSettings pluginSettings,
+            FaceRecognition.Settings.ChannelSettings pluginSettings,
             IFaceIndexMapper indexMapper,
             IFaceIndex recognizer,
             GenerateEventDelegate externalGenerateEvent,
@@ -28,6 +28,6 @@ namespace FaceStorage
         /// Must be called between Start and Stop.
         /// </summary>
         Task<ExternalFaceCommandResult> RunExternalCommandAsync(
-            ExternalFaceCommand command, FaceCommandContext extractor);
+            ExternalFaceCommand command, IFaceProcessor extractor);
     }
 }

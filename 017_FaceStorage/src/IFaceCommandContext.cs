@@ -25,7 +25,7 @@ namespace FaceStorage
         /// </summary>
         bool IsCancellationRequested();
 
-        Diagnostics2.ChannelPluginSettings GetLogger();
+        FaceRecognition.Settings.ChannelSettings GetLogger();
 
         Guid GetInstanceId();
 

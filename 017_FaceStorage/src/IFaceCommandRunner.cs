@@ -14,7 +14,7 @@ namespace FaceStorage
         /// tag the run.
         /// </summary>
         void Configure(
-            Diagnostics2.ChannelPluginSettings pluginSettings,
+            FaceRecognition.Settings.ChannelSettings pluginSettings,
             IFaceIndexMapper indexMapper,
             IFaceIndex recognizer,
             GenerateEventDelegate externalGenerateEvent,
@@ -35,6 +35,6 @@ namespace FaceStorage
         /// </summary>
         System.Threading.Tasks.Task<FaceRecognition.Commands.FaceCommandResult>
             RunCommandAsync(
-                FaceRecognition.Commands.FaceCommand command, FaceCommandContext extractor);
+                FaceRecognition.Commands.FaceCommand command, IFaceProcessor extractor);
     }
 }

@@ -30,7 +30,7 @@ namespace FaceStorage
         /// </summary>
         void SaveRecord(
             FaceRecognition.Common.FaceRecord record,
-            System.Collections.Generic.List<Diagnostics2.FaceIndex> compressedIndexes);
+            System.Collections.Generic.List<Gardalor.Analysis.PlatformExtensions.FaceEngineIndex> compressedIndexes);
 
         void DeleteRecord(
             FaceRecognition.Common.FaceRecord record);

@@ -30,7 +30,7 @@ namespace FaceStorage
         /// </summary>
         System.Threading.Tasks.Task AddRecordAsync(
             FaceRecognition.Common.FaceRecord record, FaceRecognition.Common.FacePatterns pattern,
-            System.Collections.Generic.List<Diagnostics2.FaceIndex> compressedInexes);
+            System.Collections.Generic.List<Gardalor.Analysis.PlatformExtensions.FaceEngineIndex> compressedInexes);
 
         /// <summary>
         /// Takes the same three parts as adding, so an update replaces patterns and indexes along
@@ -38,7 +38,7 @@ namespace FaceStorage
         /// </summary>
         System.Threading.Tasks.Task UpdateRecord(
             FaceRecognition.Common.FaceRecord record, FaceRecognition.Common.FacePatterns pattern,
-            System.Collections.Generic.List<Diagnostics2.FaceIndex> compressedIndexes);
+            System.Collections.Generic.List<Gardalor.Analysis.PlatformExtensions.FaceEngineIndex> compressedIndexes);
 
         System.Threading.Tasks.Task RemoveRecord(
             FaceRecognition.Common.FaceRecord record);
@@ -71,7 +71,7 @@ namespace FaceStorage
         /// <summary>
         /// IsLoaded tells callers whether the data can be read yet.
         /// </summary>
-        int Capacity { get; }
-        bool IsLoaded { get; }
+        int Capacity();
+        bool IsLoaded();
     }
 }

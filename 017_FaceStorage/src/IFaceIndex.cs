@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using FaceIndex = Diagnostics2.FaceIndex;
+using FaceIndex = Gardalor.Analysis.PlatformExtensions.FaceEngineIndex;
 
 namespace FaceStorage
 {

@@ -1,4 +1,4 @@
-using FaceIndex = Diagnostics2.FaceIndex;
+using FaceIndex = Gardalor.Analysis.PlatformExtensions.FaceEngineIndex;
 
 namespace FaceStorage
 {

@@ -13,7 +13,7 @@ namespace FaceStorage
     /// </summary>
     public interface IFaceProcessor : IDisposable
     {
-        List<Diagnostics2.CachedFileInfo> FindMatchingIndexes(ArchiveQueries.FaceTemplate template);
+        List<FaceRecognition.Common.ProcessedIndex> FindMatchingIndexes(ArchiveQueries.FaceTemplate template);
 
         FindFaceDataCommandResult FindFaceData(FacePattern pattern);
 

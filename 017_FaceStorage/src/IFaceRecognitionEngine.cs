@@ -12,13 +12,13 @@ namespace FaceStorage
 
         IFaceIndex GetFaceIndex();
         IFaceIndexMapper GetIndexMapper();
-        FaceCommandContext GetCommandContext();
+        IFaceProcessor GetCommandContext();
         IFaceDebugger GetStorageContext();
         /// <summary>
         /// Built per archive reader, while mapper and index are shared with matching.
         /// </summary>
-        IVisitorReportBuilder CreateReportBuilder(ArchiveQueries.ArchiveReader archiveReader, IFaceIndexMapper indexMapper, IFaceIndex faceIndex);
-        Diagnostics2.ChannelPluginSettings GetSourceImage();
+        IVisitorReportBuilder CreateReportBuilder(Gardalor.Common.IArchiveService archiveReader, IFaceIndexMapper indexMapper, IFaceIndex faceIndex);
+        FaceRecognition.Settings.ChannelSettings GetSourceImage();
 
         /// <summary>
         /// ThreadCount and SessionId are fixed by Initialize.

@@ -5,6 +5,6 @@ namespace FaceStorage
     {
         FaceRecognition.Commands.BuildVisitorReportCommandResult BuildVisitorReport(
             FaceRecognition.Commands.BuildVisitorReportCommand command,
-            System.Collections.Generic.List<Diagnostics2.FaceIndex> indexes);
+            System.Collections.Generic.List<Gardalor.Analysis.PlatformExtensions.FaceEngineIndex> indexes);
     }
 }

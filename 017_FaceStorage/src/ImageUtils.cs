@@ -6,7 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using ArchiveSearch;
-using FaceAnalysis;
+using ArchiveQueries;
 using ArchiveQueries;
 using Rect = System.Windows.Rect;
 using ZoneBase = GUISDK.ZoneBase;

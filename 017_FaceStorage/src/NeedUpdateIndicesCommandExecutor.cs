@@ -12,7 +12,7 @@ namespace FaceStorage
 	/// </summary>
 	internal class NeedUpdateIndicesCommandExecutor : FaceCommandExecutorBase
 	{
-		protected override async Task<FaceCommandResult> ExecuteCore(FaceCommand command, IFaceCommandContext context, FaceCommandEnvironment environment)
+		protected override async Task<FaceCommandResult> ExecuteCore(FaceCommand command, IFaceCommandContext context, IFaceProcessor environment)
 		{
 			try
 			{
@@ -30,7 +30,7 @@ namespace FaceStorage
 				System.Collections.Generic.Dictionary<Guid, System.Collections.Generic.List<FaceRecognition.Common.FaceRecordBinaryData>> dictionary = faceDatabaseProvider.GetBinaryData();
 				// A person with no binary data counts as current, since All is true on an empty
 				// list.
-				int num = dictionary.Values.Count((System.Collections.Generic.List<FaceRecognition.Common.FaceRecordBinaryData> binaryDataList) => binaryDataList.All((FaceRecognition.Common.FaceRecordBinaryData binaryData) => binaryData.FaceCompressedIndex.Version == IndexVersion.Current));
+				int num = dictionary.Values.Count((System.Collections.Generic.List<FaceRecognition.Common.FaceRecordBinaryData> binaryDataList) => binaryDataList.All((FaceRecognition.Common.FaceRecordBinaryData binaryData) => binaryData.FaceCompressedIndex.Version == IndexVersion.Since34));
 				// For example, 10 persons with 7 fully current leaves 3 outdated, so an update is
 				// reported.
 				int num2 = dictionary.Count - num;

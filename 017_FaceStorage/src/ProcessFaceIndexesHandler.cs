@@ -30,7 +30,7 @@ namespace FaceStorage
             // type throws InvalidCastException.
             FaceDetectedIndexiesNotifyEvent notifyEvent = ((ProcessFaceIndexiesCommand)command).FaceDetectedIndexiesNotifyEvent;
             DateTime ts = notifyEvent.FrameTimeStamp;
-            List<Diagnostics2.CachedFileInfo> indexes = notifyEvent.ProcessedIndexies;
+            List<FaceRecognition.Common.ProcessedIndex> indexes = notifyEvent.ProcessedIndexies;
             context.GetIndexUpdater().ProcessFaceIndex(ts, indexes, context.IsProcessingEnabled());
 
             // There is no result to report, so the task completes with null.

@@ -33,7 +33,7 @@ namespace FaceStorage
 
                 // The in-memory entries are removed only after the storage call succeeds. If that
                 // call throws, the catch below runs and the person store is not touched.
-                await context.GetStorage().RemovePersonsAsync(rc.PersonIds);
+                await context.GetStorage().RemoveRecords(rc.PersonIds);
 
                 foreach (var personId in rc.PersonIds)
                     context.GetPersonStore().Remove(personId);

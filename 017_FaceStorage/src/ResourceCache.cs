@@ -32,7 +32,7 @@ namespace FaceStorage
 					return _indexes[key];
 				}
 
-				var index = engine.CreateIndex();
+				var index = engine.GetFaceIndex();
 				_indexes[key] = index;
 
 				return _indexes[key];

@@ -21,11 +21,11 @@ namespace FaceStorage
     private readonly CsvReportBuilder csvReportBuilder;
     private readonly HtmlReportBuilder htmlReportBuilder;
     private readonly FaceReportWorker reportWorker;
-    private ArchiveQueries.ArchiveReader archiveReader;
+    private Gardalor.Common.IArchiveService archiveReader;
     private readonly Guid contextId;
 
     public ScheduledReportGenerator(
-      ArchiveQueries.ArchiveReader archiveReader,
+      Gardalor.Common.IArchiveService archiveReader,
       IFaceDataStore faceDataStore,
       Guid reportId,
       Guid contextId)
@@ -61,7 +61,7 @@ namespace FaceStorage
       cancellationToken.ThrowIfCancellationRequested();
       switch (scheduledReportType)
       {
-        case ScheduledReportType.HtmlTable:
+        case ScheduledReportType.Table:
           return (IScheduledReportResult) new HtmlTableReportResult(this.htmlReportBuilder.BuildHtmlReports(settings, this.eventBatches, this.archiveReader, this.contextId), reportHtmlCaption);
         case ScheduledReportType.Csv:
           return (IScheduledReportResult) new CsvReportResult(this.csvReportBuilder.BuildCsvReports(settings, this.eventBatches, this.archiveReader, this.contextId), reportHtmlCaption);
@@ -83,10 +83,10 @@ namespace FaceStorage
       for (int index = 0; index < this.eventBatches.Count; ++index)
       {
         FaceEventBatch batch = this.eventBatches[index];
-        if (batch.Events().Any<FaceRecognition.Events.FaceDetectedNotifyEvent>())
+        if (batch.Events.Any<FaceRecognition.Events.FaceDetectedNotifyEvent>())
         {
-          Guid guid = batch.ChannelId();
-          List<FaceRecognition.Events.FaceDetectedNotifyEvent> list = batch.Events().ToList<FaceRecognition.Events.FaceDetectedNotifyEvent>();
+          Guid guid = batch.ChannelId;
+          List<FaceRecognition.Events.FaceDetectedNotifyEvent> list = batch.Events.ToList<FaceRecognition.Events.FaceDetectedNotifyEvent>();
           List<FaceRecognition.Events.FaceDetectedNotifyEvent> filteredEvents = this.FilterEvents(list, intervals);
           // Remove followed by Insert at the same index keeps channel order, so index still points
           // at the replacement and the loop moves on correctly.

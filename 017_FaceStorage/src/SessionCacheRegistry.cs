@@ -57,9 +57,9 @@ namespace FaceStorage
 
                 // A different hash means the data changed: the old cache is disposed and a new one
                 // built.
-                if (holder.GetProfile().Key().Equals(databaseHash))
+                if (holder.GetProfile().Key.Equals(databaseHash))
                 {
-                    return holder.GetProfile().Cache();
+                    return holder.GetProfile().Cache;
                 }
 
                 holder.GetProfile().Dispose();
@@ -96,7 +96,7 @@ namespace FaceStorage
             )
         {
             var cache = new FaceCache(
-                ResourceCache.kcompBf2W7T()
+                ResourceCache.GetInstance()
                     .GetOrCreate(databaseHash, engine),
                 engine
             );

@@ -61,7 +61,7 @@ internal class SessionPool
 
                 }
 
-            session.AddReference();
+            session.Acquire();
 
             return storage;
 
@@ -126,7 +126,7 @@ internal class SessionPool
             // A session asked for a different database path has its current storage committed and
             // disposed, then is replaced by a new one. The old session entry stays in the list and
             // still points at the disposed handle.
-            if (handle.GetPath().Equals(databasePath))
+            if (handle.GetSubtableName().Equals(databasePath))
                 {
 
                 return handle.GetResource();

@@ -9,6 +9,7 @@ internal class SyncFlags
         private bool hasPendingAdds;
         private bool hasPendingUpdates;
         private bool hasPendingDeletes;
+        private bool areTablesAvailable;
 
     public bool GetHasPendingAdds()
         {
@@ -38,6 +39,19 @@ internal class SyncFlags
     public void SetHasPendingDeletes(bool value)
         {
         hasPendingDeletes = value;
+        }
+
+    /// <summary>
+    /// The replication's last check of the replica's tables.
+    /// </summary>
+    public void UpdateAreTablesAvailable(bool value)
+        {
+        areTablesAvailable = value;
+        }
+
+    public bool wW1mhOeCMui()
+        {
+        return areTablesAvailable;
         }
 
     /// <summary>

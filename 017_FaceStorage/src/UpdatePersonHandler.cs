@@ -39,7 +39,7 @@ namespace FaceStorage
 
                 UpdatePersonCommand command = (UpdatePersonCommand)originalCommand;
 
-                var indexies = new List<Diagnostics2.FaceIndex>();
+                var indexies = new List<Gardalor.Analysis.PlatformExtensions.FaceEngineIndex>();
 
                 var person = command.Person;
 
@@ -78,7 +78,7 @@ namespace FaceStorage
                         else
                         {
 
-                            Diagnostics2.FaceIndex packedIndex;
+                            Gardalor.Analysis.PlatformExtensions.FaceEngineIndex packedIndex;
 
                             // A pattern without bytes is built from the raw index and then
                             // round-tripped through the converter. The stored bytes then come from

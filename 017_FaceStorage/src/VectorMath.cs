@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using FaceAnalysis;
+using ArchiveQueries;
 
 namespace FaceStorage
 {

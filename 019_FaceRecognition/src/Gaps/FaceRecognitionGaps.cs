@@ -74,21 +74,33 @@ namespace FaceRecognition.Common.Internal
 namespace FaceRecognition.Common
 {
     /// <summary>
-    /// A face's index (its feature vector from the engine) for one processed face, with the face's place.
+    /// One face the engine found and indexed in a frame: its feature vector (index), its place,
+    /// its time and what the engine estimated of it.
     /// </summary>
     [Serializable]
     public sealed class ProcessedIndex
     {
-        public ProcessedIndex(Guid faceId, byte[] index, System.Windows.Rect faceRect)
+        public ProcessedIndex(Gardalor.Analysis.PlatformExtensions.FaceEngineIndex index, System.Windows.Rect faceRect, DateTime timestampUtc)
         {
-            FaceId = faceId;
             Index = index;
             FaceRect = faceRect;
+            TimestampUtc = timestampUtc;
+            Emotion = new FaceEmotionPrediction(new float[3]);
         }
 
-        public Guid FaceId { get; }
-        public byte[] Index { get; }
+        public Gardalor.Analysis.PlatformExtensions.FaceEngineIndex Index { get; }
         public System.Windows.Rect FaceRect { get; }
+        public DateTime TimestampUtc { get; }
+        public int Age { get; set; }
+        public FaceGender Gender { get; set; }
+        /// <summary>
+        /// The face's picture (JPEG).
+        /// </summary>
+        public byte[] ImageBytes { get; set; }
+        public FaceEmotionPrediction Emotion { get; set; }
+        public bool IsFaceCovered { get; set; }
+        public bool IsRotated { get; set; }
+        public bool IsBlurred { get; set; }
     }
 }
 

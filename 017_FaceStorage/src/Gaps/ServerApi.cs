@@ -1,0 +1,280 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.CompilerServices;
+using G4EFVDJVMq4VsLsUOiIq;
+using Gardalor.Common;
+using Newtonsoft.Json;
+
+// Gap: the server's REST plug-in API as 017 calls it (server context with the server's channels,
+// their plug-in settings and the command path to the face modules running on them; request
+// resources with their parameters and user; the JSON reader), on the 029 plug-in host. The server
+// fills the context; plug-ins read it through the host.
+namespace ArchiveQueries
+{
+    /// <summary>
+    /// Marks a type the REST layer serialises as JSON.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Class)]
+    public class PIvZFiJVCxbvBblq5HLd : Attribute
+    {
+    }
+
+    /// <summary>
+    /// The configuration store a plug-in takes from its host.
+    /// </summary>
+    public static class ConfigurationStoreExtensions
+    {
+        public static ConfigurationStore GetConfigurationStore(this wYpV9WJE9FfpD6VSlJtZ host) => new ConfigurationStore();
+    }
+
+    /// <summary>
+    /// The server context a plug-in takes from its host: one per host.
+    /// </summary>
+    public static class ServerContextExtensions
+    {
+        private static readonly ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, ServerContext> All = new ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, ServerContext>();
+
+        public static ServerContext GetServerContext(this wYpV9WJE9FfpD6VSlJtZ host) => All.GetValue(host, h => new ServerContext());
+    }
+
+    /// <summary>
+    /// The server's session (its channels and their plug-in settings) and the command path to the
+    /// modules running on its channels; both are null until the server has set them.
+    /// </summary>
+    public class ServerContext
+    {
+        private ServerSession _session;
+        private CommandSender _commandSender;
+
+        public ServerSession GetServerSession() => _session;
+
+        public CommandSender GetCommandSender() => _commandSender;
+
+        public void SetServerSession(ServerSession session) => _session = session;
+
+        public void SetCommandSender(CommandSender commandSender) => _commandSender = commandSender;
+    }
+
+    /// <summary>
+    /// A plug-in's settings on a channel: general and per channel.
+    /// </summary>
+    public class PluginSettings
+    {
+        public object GeneralSettings { get; set; }
+
+        public object ChannelSettings { get; set; }
+    }
+
+    public class ServerSession
+    {
+        private readonly List<ICameraSettings> _channels = new List<ICameraSettings>();
+        private readonly Dictionary<Tuple<Guid, Guid>, PluginSettings> _settings = new Dictionary<Tuple<Guid, Guid>, PluginSettings>();
+
+        public void AddChannel(ICameraSettings channel, Guid analystId, PluginSettings settings)
+        {
+            lock (_channels)
+            {
+                _channels.Add(channel);
+                _settings[Tuple.Create(analystId, channel.Id)] = settings;
+            }
+        }
+
+        public IEnumerable<ICameraSettings> GetCurrentServerChannels()
+        {
+            lock (_channels)
+                return _channels.ToList();
+        }
+
+        /// <summary>
+        /// The plug-in's settings on the channel; empty settings when the channel has none.
+        /// </summary>
+        public PluginSettings GetFullPluginSettingsForChannel(Guid analystId, Guid channelId)
+        {
+            lock (_channels)
+                return _settings.TryGetValue(Tuple.Create(analystId, channelId), out var s) ? s : new PluginSettings();
+        }
+    }
+
+    /// <summary>
+    /// Sends a command to the module of an analyst on a channel and gives back its answer.
+    /// </summary>
+    public class CommandSender
+    {
+        private readonly Dictionary<Tuple<Guid, Guid>, RemoteTaskBase> _modules = new Dictionary<Tuple<Guid, Guid>, RemoteTaskBase>();
+
+        public void SetModule(Guid channelId, Guid analystId, RemoteTaskBase module)
+        {
+            lock (_modules)
+                _modules[Tuple.Create(channelId, analystId)] = module;
+        }
+
+        /// <summary>
+        /// The module's answer, or null when no such module runs on the channel.
+        /// </summary>
+        public object SendCommand(Guid channelId, Guid analystId, object command)
+        {
+            RemoteTaskBase module;
+            lock (_modules)
+                _modules.TryGetValue(Tuple.Create(channelId, analystId), out module);
+            return module?.ExecuteCommand(command);
+        }
+    }
+
+    /// <summary>
+    /// Reads request bodies (JSON) into the REST objects.
+    /// </summary>
+    public class ConfigurationStore
+    {
+        public T Parse<T>(string body)
+        {
+            var result = JsonConvert.DeserializeObject<T>(body);
+            if (result == null)
+                throw new JsonSerializationException("Empty body");
+            return result;
+        }
+
+        public T mbU57i2i5eA<T>(string body) => Parse<T>(body);
+    }
+
+    public interface ICatalogSource
+    {
+    }
+
+    /// <summary>
+    /// Finds the REST resource for a request path.
+    /// </summary>
+    public interface IApiResourceResolver
+    {
+        bool TryGetResource(string method, out IRestResource resource);
+    }
+
+    /// <summary>
+    /// A request's query parameters.
+    /// </summary>
+    public interface IRequestParameters
+    {
+        bool HaveKey(string key);
+
+        int GetInt(string key);
+
+        string GetString(string key);
+
+        bool IsParameterExist(string key);
+
+        string FindParameterValue(string key);
+
+        bool GetBoolParameter(string key);
+    }
+
+    public class RequestParameters : IRequestParameters
+    {
+        private readonly Dictionary<string, string> _values;
+
+        public RequestParameters(IDictionary<string, string> values)
+        {
+            _values = new Dictionary<string, string>(values, StringComparer.OrdinalIgnoreCase);
+        }
+
+        public bool HaveKey(string key) => _values.ContainsKey(key);
+
+        public bool IsParameterExist(string key) => HaveKey(key);
+
+        public string GetString(string key) => _values[key];
+
+        public string FindParameterValue(string key) => _values.TryGetValue(key, out var v) ? v : string.Empty;
+
+        public int GetInt(string key)
+        {
+            if (!int.TryParse(GetString(key), out var value))
+                throw new Gardalor.Rest.Exceptions.RestParsingException("Incorrect value of parameter \"" + key + "\"");
+            return value;
+        }
+
+        public bool GetBoolParameter(string key)
+        {
+            if (!bool.TryParse(GetString(key), out var value))
+                throw new Gardalor.Rest.Exceptions.RestParsingException("Incorrect value of parameter \"" + key + "\"");
+            return value;
+        }
+    }
+
+    /// <summary>
+    /// The user a request comes from, with the face databases it may use.
+    /// </summary>
+    public class RestUser
+    {
+        private readonly string _name;
+        private readonly FacesModuleAccess _access;
+
+        public RestUser(string name, FacesModuleAccess access)
+        {
+            _name = name;
+            _access = access;
+        }
+
+        public string GetName() => _name;
+
+        public FacesModuleAccess GetFacesModuleAccess() => _access;
+    }
+
+    public class FacesModuleAccess
+    {
+        private readonly List<Guid> _databases;
+        private readonly bool _canEdit;
+
+        public FacesModuleAccess(IEnumerable<Guid> databases, bool canEdit)
+        {
+            _databases = databases.ToList();
+            _canEdit = canEdit;
+        }
+
+        public List<Guid> GetFacesDatabasesIds() => _databases;
+
+        public bool GetCanAddAndEditFacesInDatabases() => _canEdit;
+    }
+
+    /// <summary>
+    /// A REST resource: the server sets the request's parameters and user, then calls the method
+    /// the request's verb names; what a resource does not answer is refused.
+    /// </summary>
+    public abstract class IRestResource
+    {
+        private IRequestParameters _request;
+        private RestUser _user;
+
+        public void SetRequest(IRequestParameters request, RestUser user)
+        {
+            _request = request;
+            _user = user;
+        }
+
+        public IRequestParameters GetRequestFacade() => _request;
+
+        public RestUser GetCurrentUser() => _user;
+
+        public virtual object GetFaces() => throw NotAnswered();
+
+        public virtual object AddFace(string body) => throw NotAnswered();
+
+        public virtual object GetFace() => throw NotAnswered();
+
+        public virtual object UpdateFace(string body) => throw NotAnswered();
+
+        public virtual void DeleteFace() => throw NotAnswered();
+
+        public virtual object GetGroups() => throw NotAnswered();
+
+        public virtual object CreateGroup(string body) => throw NotAnswered();
+
+        public virtual object GetGroup() => throw NotAnswered();
+
+        public virtual object UpdateGroup(string body) => throw NotAnswered();
+
+        public virtual void DeleteGroup() => throw NotAnswered();
+
+        public virtual object GetModulesConfigurations() => throw NotAnswered();
+
+        private static Exception NotAnswered() => new Gardalor.Rest.Exceptions.RestUnknownException("Method is not supported by the resource");
+    }
+}
