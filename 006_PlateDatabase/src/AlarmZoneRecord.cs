@@ -8,8 +8,11 @@ namespace PlateDatabase
     /// </summary>
     internal class AlarmZoneRecord : Entity
     {
-        public EntityKey Entity3 { get; }
-        public DateTime Timestamp { get; }
+        private readonly EntityKey _key;
+        private readonly DateTime _timestamp;
+        public EntityKey Entity3() => _key;
+        public override EntityKey GetKey() => _key;
+        public override DateTime Timestamp() => _timestamp;
         public string Name { get; }
         public int Color { get; }
         public int IsAlarm { get; }
@@ -31,8 +34,8 @@ namespace PlateDatabase
             string externalSysId,
             DateTime updatedAt)
         {
-            Entity3 = key;
-            Timestamp = timestamp;
+            _key = key;
+            _timestamp = timestamp;
             Name = name;
             Color = color;
             IsAlarm = isAlarm;

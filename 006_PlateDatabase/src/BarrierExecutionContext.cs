@@ -14,13 +14,13 @@ namespace PlateDatabase
 		/// </summary>
 		private readonly bool _isReady;
 
-		private readonly Replication.EventQueue<AutoVPRSPlugin.CmdBarrierEvent> _barrierQueue;
+		private readonly CommonTools.DataQueue.DataQueue<AutoVPRSPlugin.CmdBarrierEvent> _barrierQueue;
 
 		private bool _isCancelled;
 
 		public BarrierExecutionContext(ICarStore store,
 			bool isReady,
-			Replication.EventQueue<AutoVPRSPlugin.CmdBarrierEvent> barrierQueue)
+			CommonTools.DataQueue.DataQueue<AutoVPRSPlugin.CmdBarrierEvent> barrierQueue)
 		{
 			_store = store;
 			_isReady = isReady;
@@ -37,7 +37,7 @@ namespace PlateDatabase
 			get { return _isReady; }
 		}
 
-		public Replication.EventQueue<AutoVPRSPlugin.CmdBarrierEvent> BarrierQueue
+		public CommonTools.DataQueue.DataQueue<AutoVPRSPlugin.CmdBarrierEvent> BarrierQueue
 		{
 			get { return _barrierQueue; }
 		}

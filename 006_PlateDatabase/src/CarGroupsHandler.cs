@@ -24,7 +24,7 @@ namespace PlateDatabase
         /// filtered set. The total count in the response refers to the filtered set, not to every
         /// group.
         /// </summary>
-        public override object GetGroups()
+        public override object Get()
         {
             // получить базу данных модуля распознавания
             var autoModule = GetRecognitionDatabase();
@@ -55,7 +55,7 @@ namespace PlateDatabase
         /// Creates a group from the request body. Edit rights are checked before the body is
         /// parsed, so a caller without rights gets a forbidden error rather than a parsing error.
         /// </summary>
-        public override object CreateGroup(string requestBody)
+        public override object Post(string requestBody)
         {
             EnsureCanEditDatabase();
             DetailedGroupDescription group;

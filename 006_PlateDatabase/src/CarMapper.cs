@@ -116,7 +116,7 @@ namespace PlateDatabase {
 
             // The PLATEFORMAT column is filled from Region(), not from a property named after the
             // column.
-            var prmPlateFormat = new FbParameter("@PlateFormat", FbDbType.VarChar, 64) { Value = a.Region() };
+            var prmPlateFormat = new FbParameter("@PlateFormat", FbDbType.VarChar, 64) { Value = a.Region };
             c.Add(prmPlateFormat);
 
             var prmLastName = new FbParameter("@LastName", FbDbType.VarChar, 64) { Value = a.LastName };
@@ -138,7 +138,7 @@ namespace PlateDatabase {
             c.Add(prmPhone);
 
             // ADDITIONALINFO is filled from Email().
-            var prmAddInfo = new FbParameter("@AddInfo", FbDbType.VarChar, 64) { Value = a.Email() };
+            var prmAddInfo = new FbParameter("@AddInfo", FbDbType.VarChar, 64) { Value = a.Email };
             c.Add(prmAddInfo);
 
             var prmCarVinCode = new FbParameter("@CarVinCode", FbDbType.VarChar, 64) { Value = a.CarVinCode };
@@ -171,7 +171,7 @@ namespace PlateDatabase {
 
             // MODIFICATIONTIME on write comes from CreatedAt(), while reads treat it as a UTC
             // time.
-            var prmModificationTime = new FbParameter("@ModificationTime", FbDbType.TimeStamp) { Value = a.CreatedAt() };
+            var prmModificationTime = new FbParameter("@ModificationTime", FbDbType.TimeStamp) { Value = a.CreatedAt };
             c.Add(prmModificationTime);
         }
     }

@@ -27,19 +27,19 @@ namespace PlateDatabase
                         ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.zbX6oHqAbH7WTF9rnj9n
                             .wB0qe3TEjDG();
                     return;
-                case ResetPeriodType.TwelveHours:
+                case ResetPeriodType.Hours12:
                     Period = new TimeSpan(12, 0, 0);
                     PeriodName =
                         ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.zbX6oHqAbH7WTF9rnj9n
                             .iyaqAKZv44s();
                     return;
-                case ResetPeriodType.Day:
+                case ResetPeriodType.Days1:
                     Period = new TimeSpan(1, 0, 0, 0);
                     PeriodName =
                         ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.zbX6oHqAbH7WTF9rnj9n
                             .Ae1qAnRIusj();
                     return;
-                case ResetPeriodType.Week:
+                case ResetPeriodType.Days7:
                     Period = new TimeSpan(7, 0, 0, 0);
                     PeriodName =
                         ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.zbX6oHqAbH7WTF9rnj9n

@@ -124,7 +124,7 @@ namespace PlateDatabase
         #endregion
     }
 
-    internal class FirebirdConnectionInfo
+    internal partial class FirebirdConnectionInfo
     {
         public readonly string DatabasePath;
         /// <summary>
@@ -161,7 +161,7 @@ namespace PlateDatabase
         public string DatabaseFilePath() => System.IO.Path.Combine("Databases", System.IO.Path.GetFileName(DatabasePath));
     }
 
-    internal class ConnectionSettingsPair
+    internal partial class ConnectionSettingsPair
     {
         public readonly FirebirdConnectionInfo Primary;
         public readonly FirebirdConnectionInfo Secondary;

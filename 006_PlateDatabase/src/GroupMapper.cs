@@ -104,7 +104,7 @@ namespace PlateDatabase {
 
             // MODIFICATIONTIME here comes from UpdatedAt(), whereas the car mapper writes
             // CreatedAt().
-            var prmModificationTime = new FbParameter("@ModificationTime", FbDbType.TimeStamp) { Value = a.UpdatedAt() };
+            var prmModificationTime = new FbParameter("@ModificationTime", FbDbType.TimeStamp) { Value = a.UpdatedAt };
             c.Add(prmModificationTime);
         }
     }

@@ -9,7 +9,7 @@ namespace PlateDatabase
     {
         ICarStore Store { get; }
         bool IsReady { get; }
-        Replication.EventQueue<CmdBarrierEvent> BarrierQueue { get; }
+        CommonTools.DataQueue.DataQueue<CmdBarrierEvent> BarrierQueue { get; }
         /// <summary>
         /// Handlers check this before doing any work and return early when it is true.
         /// </summary>

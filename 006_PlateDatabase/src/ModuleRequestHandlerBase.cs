@@ -26,18 +26,18 @@ namespace PlateDatabase
         /// </summary>
         protected ICarDatabase GetRecognitionDatabase()
         {
-            var autoModule = _server.GetAllCars().FirstOrDefault(autoModule => autoModule.GetIsLinked());
+            var autoModule = _server.GetAllCars().FirstOrDefault(autoModule => autoModule.IsLinked);
             var dbid = string.Empty;
             if (Context.HasQuery("dbid"))
                 dbid = Context.GetQuery("dbid");
             if (autoModule is null)
                 throw new RestNotFoundException("The license plate recognition module was not found");
             var module = _server.FindCar(autoModule.Name, dbid);
-            if (!module.GetIsLinked())
+            if (!module.IsLinked)
                 throw new RestForbiddenException($"The license plate recognition module is disabled");
             if (!GetClient().GetUserInfo().GetUserRightsIds().Contains(module.Id))
                 throw new RestForbiddenException($"The user \"{GetClient().GetName()}\" doesn't has rights for access to license plate recognition module");
-            return module.GetRecordStore();
+            return module.RecordStore;
         }
 
         /// <summary>

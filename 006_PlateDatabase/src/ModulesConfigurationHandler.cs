@@ -16,13 +16,13 @@ namespace PlateDatabase
         /// <summary>
         /// Reports every module, linked or not, with its linked state as "enabled".
         /// </summary>
-        public override object GetModulesConfigurations()
+        public override object Get()
         {
             return new PlateRecognitionModulesConfigurations
             {
                 PlateRecognitionModuleConfigurationsCollection = _server.GetAllCars().Select(module => new PlateRecognitionModuleConfiguration
                 {
-                    Enabled = module.GetIsLinked(),
+                    Enabled = module.IsLinked,
                     Name = module.Name
                 })
             };

@@ -171,7 +171,7 @@ namespace PlateDatabase
         {
             var channelIDs = FindZone(id).AllChannels;
             var req = new RawQueryOptions();
-            req.AddComparison(CoreArchiveDbFieldNames.None, ArchiveDbDataComparisonTypes.IsStrictlyEqualTo, id);
+            req.AddComparison(CoreArchiveDbFieldNames.None, ArchiveDbDataComparisonTypes.Equal, id);
             var result = SelectedItemsStrict.CreateStrictSelective(channelIDs);
 
             //грузим последнее событие состояния зоны по её каналам

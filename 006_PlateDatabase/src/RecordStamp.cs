@@ -19,6 +19,8 @@ namespace PlateDatabase
 
         public EntityKey Entity4 => _key;
 
-        public DateTime Timestamp => _timestamp;
+        public override EntityKey GetKey() => _key;
+
+        public override DateTime Timestamp() => _timestamp;
     }
 }

@@ -19,7 +19,7 @@ namespace PlateDatabase
                 // Cancellation is checked before the cast, so a cancelled context returns without
                 // touching the store.
                 if (context.IsCancelled())
-                    return new CarCommandResult(success: true, betterLuckNextTime: true);
+                    return new CarCommandResult(isCommandFail: true, isModuleLoadingFail: true);
 
                 // The cast throws for any other command type, and the catch below then reports it.
                 var realCommand = (RemoveGroupCommand) command;
@@ -28,14 +28,14 @@ namespace PlateDatabase
                     .Store
                     .RemoveGroupAsync(realCommand.CarGroup);
 
-                return new CarCommandResult(success: false);
+                return new CarCommandResult(isCommandFail: false);
             }
             catch (Exception e)
             {
                 // The command text is logged with the exception so the failing request can be
                 // traced.
                 AppEnvironment.LogHelper.Logger.Log(e, command.ToString());
-                return new CarCommandResult(success: true, betterLuckNextTime: false);
+                return new CarCommandResult(isCommandFail: true, isModuleLoadingFail: false);
             }
         }
     }

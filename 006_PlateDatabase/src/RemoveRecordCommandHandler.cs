@@ -19,7 +19,7 @@ namespace PlateDatabase
                 // Cancellation is checked before the cast and the store call, so nothing is
                 // removed once cancelled.
                 if (context.IsCancelled())
-                    return new CarCommandResult(success: true, betterLuckNextTime: true);
+                    return new CarCommandResult(isCommandFail: true, isModuleLoadingFail: true);
 
                 // A mismatched command type throws here and ends up in the catch block.
                 var realCommand = (RemoveRecordCommand)command;
@@ -28,13 +28,13 @@ namespace PlateDatabase
                     .Store
                     .RemoveRecordAsync(realCommand.CarRecord);
 
-                return new CarCommandResult(success: false);
+                return new CarCommandResult(isCommandFail: false);
             }
             catch (Exception e)
             {
                 // Logs the exception together with the command text before a result is built.
                 AppEnvironment.LogHelper.Logger.Log(e, command.ToString());
-                return new CarCommandResult(success: true, betterLuckNextTime: false);
+                return new CarCommandResult(isCommandFail: true, isModuleLoadingFail: false);
             }
         }
     }

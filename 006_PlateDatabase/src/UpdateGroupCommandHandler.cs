@@ -18,7 +18,7 @@ namespace PlateDatabase
             {
                 // A cancelled context returns before the group is stamped, so it stays unmodified.
                 if (context.IsCancelled())
-                    return new CarCommandResult(success: true, betterLuckNextTime: true);
+                    return new CarCommandResult(isCommandFail: true, isModuleLoadingFail: true);
 
                 var realCommand = (UpdateGroupCommand) command;
                 // The group object from the command is modified in place, not copied.
@@ -31,14 +31,14 @@ namespace PlateDatabase
                     .Store
                     .UpdateGroupAsync(carGroup);
 
-                return new CarCommandResult(success: false);
+                return new CarCommandResult(isCommandFail: false);
             }
             catch (Exception e)
             {
                 // Logs the command text; the fixed error text below is what the caller receives.
                 AppEnvironment.LogHelper.Logger.Log(e, command.ToString());
-                return new CarCommandResult(success: true, betterLuckNextTime: false, 
-                    error: "An error occurred while updating the group in to the database.");
+                return new CarCommandResult(isCommandFail: true, isModuleLoadingFail: false, 
+                    errorMessage: "An error occurred while updating the group in to the database.");
             }
         }
     }

@@ -18,7 +18,7 @@ namespace PlateDatabase
             {
                 // A cancelled context returns before the record is stamped or saved.
                 if (context.IsCancelled())
-                    return new CarCommandResult(success: true, betterLuckNextTime: true);
+                    return new CarCommandResult(isCommandFail: true, isModuleLoadingFail: true);
 
                 var realCommand = (UpdateRecordCommand) command;
                 // The record object from the command is modified in place.
@@ -31,14 +31,14 @@ namespace PlateDatabase
                     .Store
                     .UpdateRecordAsync(carRecord);
 
-                return new CarCommandResult(success: false);
+                return new CarCommandResult(isCommandFail: false);
             }
             catch (Exception e)
             {
                 // Logs the command text; callers get only the fixed error text below.
                 AppEnvironment.LogHelper.Logger.Log(e, command.ToString());
-                return new CarCommandResult(success: true, betterLuckNextTime: false, 
-                    error: "An error occurred while updating the car record in the database.");
+                return new CarCommandResult(isCommandFail: true, isModuleLoadingFail: false, 
+                    errorMessage: "An error occurred while updating the car record in the database.");
             }
         }
     }

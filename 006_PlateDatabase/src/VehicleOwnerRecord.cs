@@ -80,13 +80,15 @@ namespace PlateDatabase
             _createdAt = createdAt;
         }
 
-        public EntityKey Entity2 => _key;
+        public EntityKey Entity2() => _key;
+
+        public override EntityKey GetKey() => _key;
 
         /// <summary>
         /// Timestamp is the value the repository's date filters and paging order use, so it is
         /// expected in UTC.
         /// </summary>
-        public DateTime Timestamp => _timestamp;
+        public override DateTime Timestamp() => _timestamp;
 
         public int Id => _id;
 
