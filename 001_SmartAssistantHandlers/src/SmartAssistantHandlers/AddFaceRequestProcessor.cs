@@ -27,7 +27,7 @@ namespace SmartAssistantHandlers
         {
             return await _personApiProvider
                 .GetPersonApi()
-                .AddPersonAsync(GetAuthInfo(), requestApiTypeParameters);
+                .AddPerson(GetAuthInfo(), requestApiTypeParameters);
         }
     }
     
@@ -52,10 +52,12 @@ namespace SmartAssistantHandlers
             string decryptedPassword = smartAssistantRequest.Password ?? string.Empty;
             // Only Active Directory users get the password decrypted and then re-encrypted into
             // the form that user type expects; other users pass the value as it was received.
-            if (smartAssistantRequest.UserType == Gardalor.UserType.ActiveDirectory)
-            {
-                decryptedPassword = Gardalor.ActiveDirectory.ActiveDirectoryUser.GetEncryptedPassword(PasswordTools.Decrypt(decryptedPassword));
-            }
+            // Held out (GAPS.md): the password cipher (PasswordTools, ActiveDirectoryUser.GetEncryptedPassword)
+            // is in no part and UserType has no ActiveDirectory value, so every password passes as received.
+            // if (smartAssistantRequest.UserType == Gardalor.UserType.ActiveDirectory)
+            // {
+            //     decryptedPassword = Gardalor.ActiveDirectory.ActiveDirectoryUser.GetEncryptedPassword(PasswordTools.Decrypt(decryptedPassword));
+            // }
             _authInfo = new Gardalor.AuthInfo
             {
                 UserName = smartAssistantRequest.Login,

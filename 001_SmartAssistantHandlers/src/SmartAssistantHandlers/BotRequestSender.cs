@@ -4,13 +4,11 @@ using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
-using ServerLib;
 using Gardalor;
 using Gardalor.Network;
 using Gardalor.Config;
 using Gardalor.ConfigProviding;
 using Gardalor.ClientServer;
-using BrirarelSdk;
 using EventAttachments;
 using MessengerBotCommon;
 
@@ -43,11 +41,11 @@ namespace SmartAssistantHandlers
 
 				BotServiceSettings botServiceSettings = commonConfigProvider.GetCommonConfig().BotServiceSettings;
 				// Config is read on every call, so proxy changes apply to the next request.
-				request.Proxy = proxyResolver.CreateProxy(botServiceSettings.ProxySettings);
+				request.Proxy = proxyResolver.GetProxy(botServiceSettings.ProxySettings);
 
 				if (credential != null)
 				{
-					string res = AuthHeaderBuilder.CreateBasicAuthentication(credential.UserName, credential.PasswordHash);
+					string res = AuthHeaderBuilder.GetBasicAuthString(credential.UserName, credential.PasswordHash);
 					((HttpWebRequest)request).Headers.Add(HttpRequestHeader.Authorization, res);
 				}
 

@@ -19,7 +19,7 @@ namespace SmartAssistantHandlers
 	/// <summary>
 	/// Starting and stopping are guarded by isStarted, so repeated calls do nothing.
 	/// </summary>
-	internal class BotServiceHost : IPlugin, IBotComponent
+	internal class BotServiceHost : AppServices.IBotService, IBotComponent
 	{
 		private readonly IBackgroundService channelsMonitoring;
 		private readonly IMessengerBotClient botServiceConnection;
@@ -97,7 +97,7 @@ namespace SmartAssistantHandlers
 		{
 			await this.botServiceConnection.SendNotification(c);
 		}
-		public async Task ApplyConfigAsync(CommonConfig c)
+		public async Task UpdateConfigAsync(CommonConfig c)
 		{
 			BotServiceSettings g = c.BotServiceSettings;
 			bool s = !g.IsBotServiceIntegrationDisabled;
@@ -166,7 +166,7 @@ namespace SmartAssistantHandlers
 			string c = serverConfig.SuperUser;
 			string g = serverConfig.SuperPass;
 			AuthInfo s = AuthInfo.CreateFromStrings(c, g);
-			ConfigProviderRequestSender configProviderRequestSender = new ConfigProviderRequestSender(serverUrls, s);
+			ConfigProviderRequestSender configProviderRequestSender = new ConfigProviderRequestSender(serverUrls, s, singleServerConfigReader);
 			Guid actualConfigId = await TaskLauncher.RunLongRunningTaskAsync(() => configProviderRequestSender.GetStorageId());
 			// Config is pushed only when the storage id reported over HTTP matches this server's
 			// id.

@@ -14,7 +14,7 @@ namespace SmartAssistantHandlers
 		/// <summary>
 		/// URL для доступа к веб-сервису бота.
 		/// </summary>
-		public string BotUrl
+		public override string BotUrl
 		{
 			get {
 				if (!string.IsNullOrEmpty(botUrl)) {
@@ -33,7 +33,7 @@ namespace SmartAssistantHandlers
 		/// <summary>
 		/// URL основного веб-сервиса.
 		/// </summary>
-		public string SmartAssistantUrl
+		public override string SmartAssistantUrl
 		{
 			get
 			{
@@ -58,11 +58,11 @@ namespace SmartAssistantHandlers
 		/// </summary>
 		private static string ReadText(string fileName, string defaultText, ErrorLogger log)
 		{
-			if (File.Exists(Path.Combine(AppPaths.Exe(), fileName)))
+			if (File.Exists(Path.Combine(AppServices.AppInfo.GetAppDirectory(), fileName)))
 			{
 				try
 				{
-					return File.ReadAllText(Path.Combine(AppPaths.Exe(), fileName));
+					return File.ReadAllText(Path.Combine(AppServices.AppInfo.GetAppDirectory(), fileName));
 				}
 				catch (Exception ex)
 				{

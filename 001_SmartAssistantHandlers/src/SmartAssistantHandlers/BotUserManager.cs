@@ -61,7 +61,7 @@ namespace SmartAssistantHandlers
 			BotServiceSettings settings = _commonConfigReader.GetCommonConfig().BotServiceSettings;
 			var companyAccount = settings.CompanyAccount;
 			var systemToken = settings.SystemToken;
-			var addUserResult = await _communicationClient.AddUser(companyAccount, systemToken, newUser);
+			var addUserResult = await _communicationClient.AddUserToSystem(companyAccount, systemToken, newUser);
 			if (addUserResult.Status == ResultStatus.Ok)
 			{
 				// The local cache is updated only after the service accepts the user, so it never
@@ -76,7 +76,7 @@ namespace SmartAssistantHandlers
 			BotServiceSettings settings = _commonConfigReader.GetCommonConfig().BotServiceSettings;
 			var companyAccount = settings.CompanyAccount;
 			var systemToken = settings.SystemToken;
-			return await _communicationClient.UpdateUser(companyAccount, systemToken, newUser);
+			return await _communicationClient.UpdateSystemUser(companyAccount, systemToken, newUser);
 		}
 
 		public async Task<OperationResult> RemoveUserAsync(BotUser user)
@@ -84,7 +84,7 @@ namespace SmartAssistantHandlers
 			BotServiceSettings settings = _commonConfigReader.GetCommonConfig().BotServiceSettings;
 			var companyAccount = settings.CompanyAccount;
 			var systemToken = settings.SystemToken;
-			var deleteUserResult = await _communicationClient.DeleteUser(companyAccount, systemToken, user.Token);
+			var deleteUserResult = await _communicationClient.RemoveSystemUser(companyAccount, systemToken, user.Token);
 			if (deleteUserResult.Status == ResultStatus.Ok)
 			{
 				// The null check covers removal after ClearCache; removing a user not in the cache
@@ -136,7 +136,7 @@ namespace SmartAssistantHandlers
 			BotServiceSettings settings = _commonConfigReader.GetCommonConfig().BotServiceSettings;
 			var companyAccount = settings.CompanyAccount;
 			var systemToken = settings.SystemToken;
-			OperationResult2<IEnumerable<BotUser>> getAllBotUsersResult = await _communicationClient.GetAllBotUsers(companyAccount, systemToken);
+			OperationResult2<IEnumerable<BotUser>> getAllBotUsersResult = await _communicationClient.GetSystemUsers(companyAccount, systemToken);
 			if (getAllBotUsersResult.Status == ResultStatus.Ok)
 			{
 				// The cache is replaced only on success, so a failed reload keeps the previous

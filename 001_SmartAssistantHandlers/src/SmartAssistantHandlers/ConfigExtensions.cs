@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Gardalor;
 using Gardalor.Config;
-using Gardalor.Config.XmlSerialization;
 using Gardalor.MessengerBotIntegration.DataTransferObject;
 using ProductInfoProvider = MessengerBotCommon.ProductInfoProvider;
 
@@ -73,7 +72,7 @@ namespace SmartAssistantHandlers
 
                 // Active Directory users are shown by their full name; all other users by their
                 // login name.
-                u.Name = user is ActiveDirectory.ActiveDirectoryUser ad
+                u.Name = user is Gardalor.ActiveDirectory.ActiveDirectoryUser ad
                     ? ad.FullUserName
                     : user.Name;
                 users.Add(u);

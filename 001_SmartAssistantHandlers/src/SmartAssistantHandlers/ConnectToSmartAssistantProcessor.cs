@@ -1,3 +1,4 @@
+extern alias a010;
 using System;
 using System.Net;
 using Gardalor.ClientServer;
@@ -12,7 +13,7 @@ namespace SmartAssistantHandlers
     /// </summary>
     [RawRequestProcessorRegInfo(RequestName = "connecttosmartassistant", NeedLicense = false, NeedAuth = true,
         RequestProcessorType = typeof(ConnectToSmartAssistantProcessor))]
-    class ConnectToSmartAssistantProcessor : MessengerBotCommon.RawRequestProcessor
+    class ConnectToSmartAssistantProcessor : a010::AppEnvironment.DateTimeParser
     {
         private readonly ISmartAssistantClient m_smartAssistantClient;
 
@@ -28,14 +29,14 @@ namespace SmartAssistantHandlers
                 // The connection runs in the background, so the OK answer only means the task was
                 // launched, not that the assistant is connected.
                 TaskLauncher.LaunchTask(m_smartAssistantClient.ConnectAsync, "Exception during task execution");
-                SendAnswer(HttpStatusCode.OK, string.Empty, true);
+                SendTextResponse(HttpStatusCode.OK, string.Empty, true);
             }
             catch (Exception _e)
             {
                 // Only a failure to launch the task reaches this handler; errors inside the
                 // connection attempt are reported by the launcher with its own message.
                 MessengerBotCommon.ErrorReporter.Log(_e, "Error querying Connect to Smart Assistant");
-                SendAnswer(HttpStatusCode.InternalServerError, "Error querying Connect to Smart Assistant", true);
+                SendTextResponse(HttpStatusCode.InternalServerError, "Error querying Connect to Smart Assistant", true);
             }
         }
     }

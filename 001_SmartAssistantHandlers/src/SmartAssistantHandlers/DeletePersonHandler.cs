@@ -30,6 +30,6 @@ namespace SmartAssistantHandlers
             DeletePersonRequestParameters smartAssistantRequestParameters)
             => await _personApiProvider
                 .GetPersonApi()
-                .DeletePersonAsync(GetAuthInfo(), smartAssistantRequestParameters);
+                .DeletePerson(GetAuthInfo(), smartAssistantRequestParameters);
     }
 }

@@ -31,6 +31,6 @@ namespace SmartAssistantHandlers
             GetGroupRequestParameters smartAssistantRequestParameters)
             => await _personApiProvider
                 .GetPersonApi()
-                .GetGroupAsync(GetAuthInfo(), smartAssistantRequestParameters);
+                .GetGroup(GetAuthInfo(), smartAssistantRequestParameters);
     }
 }

@@ -30,6 +30,6 @@ namespace SmartAssistantHandlers
         protected override async Task<PayloadWrapper<FacesGroupsPortion>> HandleAsync(GetGroupsRequestParameters smartAssistantRequestParameters)
             => await _personApiProvider
                 .GetPersonApi()
-                .GetGroupsAsync(GetAuthInfo(), smartAssistantRequestParameters);
+                .GetGroups(GetAuthInfo(), smartAssistantRequestParameters);
     }
 }

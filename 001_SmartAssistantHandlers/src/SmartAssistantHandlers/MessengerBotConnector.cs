@@ -159,7 +159,7 @@ namespace SmartAssistantHandlers
             return result;
         }
 
-        public async Task PostSystemEventAsync(SystemMonitoringEvent systemMonitoringEvent)
+        public async Task SendMonitoringEvent(SystemMonitoringEvent systemMonitoringEvent)
         {
             await _messengerBotHubProxy.Invoke("PostSystemEvent", systemMonitoringEvent);
         }

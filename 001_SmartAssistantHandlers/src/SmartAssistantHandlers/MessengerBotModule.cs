@@ -1,11 +1,4 @@
 using Gardalor;
-using Gardalor.MessengerBotIntegration.Processors;
-using Gardalor.MessengerBotIntegration.Processors.CommonChannelRequestProcessors;
-using Gardalor.MessengerBotIntegration.Processors.MobileClientRequestProcessors;
-using Gardalor.MessengerBotIntegration.Processors.Notification;
-using Gardalor.MessengerBotIntegration.ResponseStorage;
-using Gardalor.MessengerBotIntegration.SignalR;
-using Gardalor.Realization;
 
 namespace SmartAssistantHandlers
 {
@@ -13,16 +6,16 @@ namespace SmartAssistantHandlers
     /// Connects the module to the host: services through RegisterServices and request handlers
     /// found by scanning this assembly.
     /// </summary>
-    internal class MessengerBotModule : MessengerBotCommon.ModuleBase
+    public class MessengerBotModule : AppServices.L4nNO4Boe8MBstod2C5
     {
         /// <summary>
         /// This module has no sub-modules.
         /// </summary>
-        public override void RegisterSubModules(MessengerBotCommon.IModuleSubRegistrar subRegistrar, MessengerBotCommon.IModuleContext context)
+        public override void RegisterSubModules(AppServices.w2ZBIiBYEDikaJUGLvQ subRegistrar, AppServices.hmxTE7Vzd6mMBPOFLPd context)
         {
         }
 
-        public override void RegisterServices(MessengerBotCommon.IServiceRegistrar registrar, MessengerBotCommon.IModuleContext context)
+        public override void RegisterServices(AppServices.cOnbdTBlwhmpOD3QC0k registrar, AppServices.hmxTE7Vzd6mMBPOFLPd context)
         {
 			registrar.Register<IStatusMapper, StatusMapper>();
 			registrar.Register<IHttpRequestSender, BotRequestSender>();
@@ -35,20 +28,29 @@ namespace SmartAssistantHandlers
 			// and IDisposable roles are not reachable through this registrar.
 			registrar.Register<IBackgroundService, SystemEventMonitor>();
 			registrar.Register<IMessengerBotClient, MessengerBotConnector>();
-			registrar.Register<MessengerBotCommon.IBotServiceHost, BotServiceHost>();
+			registrar.Register<AppServices.IBotService, BotServiceHost>();
 			registrar.Register<MessengerBotCommon.BotUrlProvider, BotServiceUrlProvider>();
 			registrar.Register<MessengerBotCommon.UserServiceBase, BotUserManager>();
 			registrar.Register<ISmartAssistantRouter, SmartAssistantRequestProcessorFactory>();
 			registrar.Register<ISmartAssistantClient, SmartAssistantService>();
-			registrar.Register<IChannelBindingService, ChannelBindingService>();
+			// Held out until its class compiles (GAPS.md): registrar.Register<IChannelBindingService, ChannelBindingService>();
 			registrar.Register<IPersonApiProvider, FaceDataProviderSource>();
 			registrar.Register<IQueueApiProvider, QueuedDataProvider>();
 			registrar.Register<IBotSession, ServerConfigCache>();
 			registrar.Register<IChannelHost, SmartAssistantNotifier>();
-			registrar.Register<IChannelEventRelay, ChannelEventRelay>();
+			// Held out until its class compiles (GAPS.md): registrar.Register<IChannelEventRelay, ChannelEventRelay>();
 			registrar.Register<IFrameDataProvider, FrameImageLoader>();
+			// The module's own gap services (src/Gaps): the server registers none of these.
+			registrar.Register<MessengerBotCommon.IProxyResolver, ProxyResolver>();
+			registrar.Register<MessengerBotCommon.ITimeSource, MessengerBotCommon.SystemTimeSource>();
+			registrar.Register<aXDAXIdGllOaXcuGlAAu.IInventoryProvider, aXDAXIdGllOaXcuGlAAu.InventoryProvider>();
+			registrar.Register<MessengerBotCommon.ArchiveSettings, MessengerBotCommon.ArchiveSettings>();
+			registrar.Register<MessengerBotCommon.IFrameProvider, MessengerBotCommon.DecodingFrameProvider>();
+			registrar.Register<MessengerBotCommon.DecodingFrameProvider, MessengerBotCommon.DecodingFrameProvider>();
+			registrar.Register<MessengerBotCommon.IEventBus, MessengerBotCommon.SystemEventBus>();
+			registrar.Register<MessengerBotCommon.ServerStateNotifier, MessengerBotCommon.ServerStateNotifier>();
         }
-        public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, MessengerBotCommon.IModuleContext context)
+        public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, AppServices.hmxTE7Vzd6mMBPOFLPd context)
         {
             // Every request processor in this assembly is picked up by the scan, so new processors
             // need no line here and removing a class is enough to unregister it.

@@ -1,6 +1,7 @@
 using System;
 using Gardalor.Config;
 using Gardalor.ConfigProviding;
+using IRtChannelsProvider = RequestProcessors.IRtChannelsProvider;
 using Gardalor.RealTimeFrameProviding;
 
 namespace SmartAssistantHandlers
@@ -16,7 +17,7 @@ namespace SmartAssistantHandlers
         private readonly ISingleServerConfigReader _iServerConfigReader;
         private readonly aXDAXIdGllOaXcuGlAAu.IInventoryProvider _iServerStatusService;
         private readonly MessengerBotCommon.ITimeSource _iIpDevicePackInfo;
-        private readonly MessengerBotCommon.IDeviceRegistry _iPlatformServicesProvider;
+        private readonly AppServices.IDeviceRegistry _iPlatformServicesProvider;
         private readonly IServerReserving _iServerReserving;
         private readonly MessengerBotCommon.ArchiveSettings _iVideoServerProvider;
         private readonly MessengerBotCommon.IFrameProvider _iDecodingFrameProvider;
@@ -25,7 +26,7 @@ namespace SmartAssistantHandlers
         /// <summary>
         /// The last parameter is never stored or used.
         /// </summary>
-        public MessengerRequestRouter(ICommonConfigReader iCommonConfigReader, ISingleServerConfigReader iConfigFilesHandler, IRtChannelsProvider iRealTimeFrameProvider, ISingleServerConfigReader iServerConfigReader, aXDAXIdGllOaXcuGlAAu.IInventoryProvider iServerStatusService, MessengerBotCommon.ITimeSource iIpDevicePackInfo, MessengerBotCommon.IDeviceRegistry iPlatformServicesProvider, IServerReserving iServerReserving, MessengerBotCommon.ArchiveSettings iVideoServerProvider, MessengerBotCommon.IFrameProvider iDecodingFrameProvider, ILicenseParametersReader iLicenseParametersProvider, MessengerBotCommon.DecodingFrameProvider sortTasksProvider)
+        public MessengerRequestRouter(ICommonConfigReader iCommonConfigReader, ISingleServerConfigReader iConfigFilesHandler, IRtChannelsProvider iRealTimeFrameProvider, ISingleServerConfigReader iServerConfigReader, aXDAXIdGllOaXcuGlAAu.IInventoryProvider iServerStatusService, MessengerBotCommon.ITimeSource iIpDevicePackInfo, AppServices.IDeviceRegistry iPlatformServicesProvider, IServerReserving iServerReserving, MessengerBotCommon.ArchiveSettings iVideoServerProvider, MessengerBotCommon.IFrameProvider iDecodingFrameProvider, ILicenseParametersReader iLicenseParametersProvider, MessengerBotCommon.DecodingFrameProvider sortTasksProvider)
         {
             // Every dependency except the license parameters reader is checked here; a null
             // license reader is passed on to the server info provider as it is.

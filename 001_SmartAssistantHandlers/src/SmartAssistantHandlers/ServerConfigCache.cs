@@ -5,7 +5,6 @@ using Gardalor.Config;
 using Gardalor.ConfigProviding;
 using Gardalor.ConfigProviding.Requests;
 using Gardalor.Network;
-using Common.Arm.Managers;
 using SmartAssistantHandlers;
 
 namespace SmartAssistantHandlers
@@ -168,7 +167,7 @@ namespace SmartAssistantHandlers
 
             var authInfo = AuthInfo.CreateFromStrings(superUser, superPass);
 
-            return new ConfigProviderRequestSender(serverUrls, authInfo);
+            return new ConfigProviderRequestSender(serverUrls, authInfo, configReader);
         }
     }
 }

@@ -209,7 +209,7 @@ namespace SmartAssistantHandlers
 				PersonId = personId,
 				Module = module
 			};
-			return await _smartAssistantRestApiAuthClient.GetPersonApi().GetPersonAsync(authInfo, parameters);
+			return await _smartAssistantRestApiAuthClient.GetPersonApi().GetPerson(authInfo, parameters);
 		}
 
 		/// <summary>

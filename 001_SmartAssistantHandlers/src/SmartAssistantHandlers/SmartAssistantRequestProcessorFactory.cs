@@ -1,7 +1,6 @@
 using System;
 using EventAttachments;
 using MessengerBotCommon;
-using MessengerBotServices;
 
 namespace SmartAssistantHandlers
 {
@@ -13,37 +12,37 @@ namespace SmartAssistantHandlers
     {
         private readonly IPersonApiProvider _personApiProvider;
         private readonly IQueueApiProvider _queueApiProvider;
-        private readonly NotificationService _notificationService;
-        private readonly FaceEventService _faceEventService;
+        private readonly RequestProcessors.IMobilePushService _notificationService;
+        // Held out until its class compiles (GAPS.md): private readonly FaceEventService _faceEventService;
         private readonly IBotSession _botSession;
-        private readonly ArchiveConnection _archiveConnection;
+        // Held out until its class compiles (GAPS.md): private readonly ArchiveConnection _archiveConnection;
         private readonly IChannelHost _channelHost;
         private readonly IFrameDataProvider _frameDataProvider;
         private readonly Gardalor.Config.IAuthorizator _authorizator;
         private readonly ArchiveSettings _archiveSettings;
-        private readonly Gardalor.ConfigProviding.IServersConfigReader _serversConfigReader;
+        private readonly Gardalor.Config.IServersConfigReader _serversConfigReader;
 
         public SmartAssistantRequestProcessorFactory(
             IBotSession botSession,
-            ArchiveConnection archiveConnection,
+            // Held out until its class compiles (GAPS.md): ArchiveConnection archiveConnection,
             IChannelHost channelHost,
             IFrameDataProvider frameDataProvider,
             IPersonApiProvider personApiProvider,
             IQueueApiProvider queueApiProvider,
-            NotificationService notificationService,
-            FaceEventService faceEventService,
+            RequestProcessors.IMobilePushService notificationService,
+            // Held out until its class compiles (GAPS.md): FaceEventService faceEventService,
             Gardalor.Config.IAuthorizator authorizator,
             ArchiveSettings archiveSettings,
-            Gardalor.ConfigProviding.IServersConfigReader serversConfigReader)
+            Gardalor.Config.IServersConfigReader serversConfigReader)
         {
             _botSession = botSession;
-            _archiveConnection = archiveConnection;
+            // Held out until its class compiles (GAPS.md): _archiveConnection = archiveConnection;
             _channelHost = channelHost;
             _frameDataProvider = frameDataProvider;
             _personApiProvider = personApiProvider;
             _queueApiProvider = queueApiProvider;
             _notificationService = notificationService;
-            _faceEventService = faceEventService;
+            // Held out until its class compiles (GAPS.md): _faceEventService = faceEventService;
             _authorizator = authorizator;
             _archiveSettings = archiveSettings;
             _serversConfigReader = serversConfigReader;
@@ -83,20 +82,20 @@ namespace SmartAssistantHandlers
                 case "deleteface":
                     return new DeletePersonHandler(_personApiProvider, smartAssistantRequest, smartAssistantClient);
                 // Compound types use a slash, so the names must match exactly apart from case.
-                case "showwhen/faceseen":
-                    return new PersonSearchProcessor(smartAssistantClient, smartAssistantRequest, _botSession, _archiveConnection, _frameDataProvider);
+                // Held out until its class compiles (GAPS.md): case "showwhen/faceseen":
+                    // return new PersonSearchProcessor(smartAssistantClient, smartAssistantRequest, _botSession, _archiveConnection, _frameDataProvider);
                 case "notifywhen/facecome":
                     return new SubscribeOnPersonNotificationHandler(smartAssistantClient, smartAssistantRequest, _channelHost, _notificationService);
                 case "getsysteminfo":
                     return new GetSystemInfoHandler(smartAssistantClient, smartAssistantRequest, _botSession, _authorizator);
-                case "sendpushnotifications":
+                // Held out until its class compiles (GAPS.md): case "sendpushnotifications":
                     // This is the only handler created without the client, so it has no client to
                     // answer through.
-                    return new SendPushNotificationsHandler(_faceEventService, smartAssistantRequest);
+                    // return new SendPushNotificationsHandler(_faceEventService, smartAssistantRequest);
                 case "getuser":
                     return new GetCurrentUserRequestProcessor(smartAssistantClient, smartAssistantRequest, _authorizator);
-                case "getarchivefragments":
-                    return new ArchiveFragmentsHandler(smartAssistantClient, smartAssistantRequest, _archiveSettings, _serversConfigReader);
+                // Held out until its class compiles (GAPS.md): case "getarchivefragments":
+                    // return new ArchiveFragmentsHandler(smartAssistantClient, smartAssistantRequest, _archiveSettings, _serversConfigReader);
             }
 
             // Logged before throwing so that unsupported types show up in diagnostics even when

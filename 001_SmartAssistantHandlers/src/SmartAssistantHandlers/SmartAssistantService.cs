@@ -17,7 +17,7 @@ namespace SmartAssistantHandlers
 	{
 		private readonly EventAttachments.ErrorLogger errorLogger = ServiceNames.Diagnostics2;
 
-		private readonly EventAttachments.ErrorLogger requestLogger = ServiceNames.SmartAssistant;
+		private readonly EventAttachments.ErrorLogger requestLogger = ServiceNames.RequestProcessorDiagnostics;
 
 		private readonly MessengerBotCommon.BotUrlProvider urlProvider;
 
@@ -285,7 +285,7 @@ namespace SmartAssistantHandlers
 			try
 			{
 				Guid systemToken = session.GetSessionId();
-				List<string> capabilities = ArchiveFragmentRequestNames.GetAll();
+				List<string> capabilities = ArchiveFragmentRequestNames.GetRequestNames();
 				StringValueAttribute requestDescriptor = EnumExtensions.GetStringValue(MessengerBotIntegration.SmartAssistant.SmartAssistantMethod.UpdateServerCapabilities);
 				return await hubProxy.Invoke<bool>(requestDescriptor.StringValue, systemToken, capabilities);
 			}

@@ -8,8 +8,6 @@ using Gardalor.ClientServer;
 using Gardalor.Config;
 using Gardalor.NewArchive;
 using Gardalor.Util;
-using Common.Arm.Archive;
-using Common.Arm.Managers;
 using MessengerBotCommon;
 using SmartAssistantHandlers;
 

@@ -1,4 +1,6 @@
 using System.Threading.Tasks;
+using Gardalor;
+using RequestProcessors;
 using Gardalor.MessengerBotIntegration.DataTransferObject;
 using Gardalor.MobilePush;
 using MessengerBotIntegration.SmartAssistant.RequestParameters;
@@ -10,13 +12,13 @@ namespace SmartAssistantHandlers
     class SubscribeOnPersonNotificationHandler : SmartAssistantRequestHandler
     {
         private readonly IChannelHost _channelHost;
-        private readonly NotificationService _notificationService;
+        private readonly RequestProcessors.IMobilePushService _notificationService;
 
         public SubscribeOnPersonNotificationHandler(
             ISmartAssistantClient client,
             SmartAssistantRequest request,
             IChannelHost channelHost,
-            NotificationService notificationService) : base(request)
+            RequestProcessors.IMobilePushService notificationService) : base(request)
         {
             _channelHost = channelHost;
             _notificationService = notificationService;

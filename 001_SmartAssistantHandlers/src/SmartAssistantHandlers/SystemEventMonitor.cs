@@ -80,7 +80,7 @@ namespace SmartAssistantHandlers
                 // send is logged.
                 if (botClient.IsConnected)
                 {
-                    await botClient.SendSystemEventAsync(systemMonitoringEvent);
+                    await botClient.SendMonitoringEvent(systemMonitoringEvent);
                 }
             }
             catch (Exception e)

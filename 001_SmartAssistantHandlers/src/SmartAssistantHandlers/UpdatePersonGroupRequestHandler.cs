@@ -27,13 +27,13 @@ namespace SmartAssistantHandlers
 
         /// <summary>
         /// Forwards the parameters unchanged to the person API, authenticated with the caller's
-        /// auth info; the result of ModifyPersonAsync is returned as the handler's payload.
+        /// auth info; the result of UpdatePersonGroup is returned as the handler's payload.
         /// </summary>
         protected override async Task<PayloadWrapper> HandleAsync(
             UpdatePersonGroupRequestParameters parameters)
         {
             return await personApiProvider.GetPersonApi().
-                ModifyPersonAsync(GetAuthInfo(), parameters);
+                UpdatePersonGroup(GetAuthInfo(), parameters);
         }
     }
 }

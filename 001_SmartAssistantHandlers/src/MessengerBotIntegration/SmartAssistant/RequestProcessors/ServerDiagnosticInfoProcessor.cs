@@ -10,6 +10,16 @@ using Gardalor.MessengerBotIntegration.DataTransferObject;
 using Gardalor.Monitoring;
 using Gardalor.RealTimeFrameProviding;
 using MessengerBotIntegration.SmartAssistant.RequestProcessors;
+using ApiContract = EventAttachments.ApiContractAttribute;
+using SingleObjectRequest = ServerCore.SingleObjectRequest;
+using IRtChannelsProvider = RequestProcessors.IRtChannelsProvider;
+using IInventoryProvider = aXDAXIdGllOaXcuGlAAu.IInventoryProvider;
+using ITimeSource = MessengerBotCommon.ITimeSource;
+using IDeviceRegistry = AppServices.IDeviceRegistry;
+using ArchiveSettings = MessengerBotCommon.ArchiveSettings;
+using IServerInfoProvider = aXDAXIdGllOaXcuGlAAu.IServerInfoProvider;
+using ServerInfoProvider = aXDAXIdGllOaXcuGlAAu.ServerInfoProvider;
+using ServerInfoDependencies = aXDAXIdGllOaXcuGlAAu.ServerInfoDependencies;
 
 namespace MessengerBotIntegration.SmartAssistant.RequestProcessors
 {
