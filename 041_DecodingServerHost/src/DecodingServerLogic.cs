@@ -68,18 +68,20 @@ namespace DecodingServerHost
         public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ registry, hmxTE7Vzd6mMBPOFLPd context)
         {
             registry.XgS5MVwNXHo<FrameDecoding.DecodingModule2>();
-            registry.XgS5MVwNXHo<IModuleTwo>();
-            registry.XgS5MVwNXHo<IModuleThree>();
+            // The worker resolves the decoding server factory (DecodingModule2), which needs the
+            // decoder factory (DecodingModule2's sub-module) and a channel config (this one).
+            registry.XgS5MVwNXHo<DecodingServerConfigModule>();
+            // Held out: placeholder names, in no part, and nothing the worker resolves needs them (README): registry.XgS5MVwNXHo<IModuleThree>();
             registry.XgS5MVwNXHo<CommonConfigModule<CommonConfigHolder>>();
 
-            registry.XgS5MVwNXHo<IModuleFour>();
+            // Held out (as above): registry.XgS5MVwNXHo<IModuleFour>();
         }
 
         public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registry, hmxTE7Vzd6mMBPOFLPd context)
         {
-            registry.ory5MHSQobW<IServiceContract>(new DefaultServiceContract());
+            // Held out: in no part, and nothing resolves them (README): registry.ory5MHSQobW<IServiceContract>(new DefaultServiceContract());
 
-            registry.x065Mp1dD55<IConfigurationService, ConfigurationService>();
+            // registry.x065Mp1dD55<IConfigurationService, ConfigurationService>();
         }
     }
 

@@ -54,7 +54,7 @@ namespace FrameDecoding
             if (!soundFrameRef.FrameWrapper.IsSoundFrame ())
                 throw new ArgumentException ("soundFrameRef");
 
-            FrameResult decoded = decodingCluster.Decode (soundFrameRef);
+            FrameResult decoded = decodingCluster.SubmitFrame (soundFrameRef);
             if (decoded == null)
                 return null;
 
@@ -68,7 +68,7 @@ namespace FrameDecoding
             if (!soundFrameRef.FrameWrapper.IsSoundFrame ())
                 throw new ArgumentException ("soundFrameRef");
 
-            FrameResult decoded = decodingCluster.Decode (soundFrameRef);
+            FrameResult decoded = decodingCluster.SubmitFrame (soundFrameRef);
             if (decoded == null)
                 return null;
 
@@ -80,12 +80,12 @@ namespace FrameDecoding
         {
             // Byte count = durationMs * rate * channels * bits / 8 / 1000, computed in double and
             // truncated, e.g. 20 ms at 8000 Hz, mono, 16-bit gives 320 bytes.
-            int portionLength = (int) (durationMs * source.GetSampleRate () * source.GetChannels () *
-                                       source.GetBitsPerSample () / 8 / 1000);
+            int portionLength = (int) (durationMs * source.SamplesPerSecond () * source.Channels () *
+                                       source.BitsPerSample () / 8 / 1000);
 
             PinnedBuffer<byte> buffer;
             // Only 8-bit and 16-bit sources are supported; any other width returns null.
-            switch (source.GetBitsPerSample ()) {
+            switch (source.BitsPerSample ()) {
                 case 8: {
                     buffer = new PinnedBuffer<byte> (new byte [portionLength]);
                     for (int i = 0, count = buffer.GetLength (); i < count; i++) {
@@ -108,8 +108,8 @@ namespace FrameDecoding
             }
 
             Gardalor.Frames.RawFrame silenceFrame = new RawPCMFrame (
-                new ByteArrayData (buffer), source.GetSampleRate (),
-                source.GetBitsPerSample (), source.GetChannels (),
+                new ByteArrayData (buffer), source.SamplesPerSecond (),
+                source.BitsPerSample (), source.Channels (),
                 GBitOrder.BigEndian);
 
             Gardalor.RealTimeFrameProviding.FrameRef frameRef = new Gardalor.RealTimeFrameProviding.FrameRef (
@@ -123,23 +123,23 @@ namespace FrameDecoding
                 NumInSeq = sequenceNumber++
             };
 
-            return silenceDecodingCluster.Decode (frameRef);
+            return silenceDecodingCluster.SubmitFrame (frameRef);
         }
 
         private BufferContracts.UndecodedData EncodeToG711U (FrameResult decoded)
         {
             byte [] samples;
             // Audio already at 8 kHz, 16-bit mono is used as is; anything else is resampled first.
-            if (decoded.GetSampleRate () == 8000 &&
-                decoded.GetBitsPerSample () == 16 &&
-                decoded.GetChannels () == 1) {
-                samples = decoded.GetSamples ();
+            if (decoded.SamplesPerSecond () == 8000 &&
+                decoded.BitsPerSample () == 16 &&
+                decoded.Channels () == 1) {
+                samples = decoded.Data ();
             } else {
-                g711Resampler.SetConversion (decoded.GetSampleRate (),
-                                             decoded.GetBitsPerSample (),
-                                             decoded.GetChannels (),
+                g711Resampler.SetConversion (decoded.SamplesPerSecond (),
+                                             decoded.BitsPerSample (),
+                                             decoded.Channels (),
                                              8000, 16, 1);
-                g711Resampler.Convert (decoded.GetSamples (), out samples);
+                g711Resampler.Convert (decoded.Data (), out samples);
             }
 
             // Created on first use and reused across calls, whereas EncodeToFormat builds a new
@@ -151,7 +151,7 @@ namespace FrameDecoding
             BufferContracts.UndecodedData encoded = g711Encoder.Encode (
                 new RawPCMFrame (
                     ArrayConverter.FromByteArray (samples),
-                    8000, 16, 1, GBitOrder.BigEndian)) [0].UndecodedRefData;
+                    8000, 16, 1, GBitOrder.BigEndian)) [0].UndecodedRefData.ToUndecodedData ();
 
             return ArrayConverter.FromByteArray (blocksReader.ProcessData (encoded.GetBuffer (), encoded.GetOffset (), encoded.GetLength ()));
         }
@@ -160,16 +160,16 @@ namespace FrameDecoding
             Gardalor.FrameEncodingFormats format)
         {
             byte [] samples;
-            if (decoded.GetSampleRate () != 8000 ||
-                decoded.GetBitsPerSample () != 16 ||
-                decoded.GetChannels () != 1) {
-                encodingResampler.SetConversion (decoded.GetSampleRate (),
-                                                 decoded.GetBitsPerSample (),
-                                                 decoded.GetChannels (),
+            if (decoded.SamplesPerSecond () != 8000 ||
+                decoded.BitsPerSample () != 16 ||
+                decoded.Channels () != 1) {
+                encodingResampler.SetConversion (decoded.SamplesPerSecond (),
+                                                 decoded.BitsPerSample (),
+                                                 decoded.Channels (),
                                                  8000, 16, 1);
-                encodingResampler.Convert (decoded.GetSamples (), out samples);
+                encodingResampler.Convert (decoded.Data (), out samples);
             } else {
-                samples = decoded.GetSamples ();
+                samples = decoded.Data ();
             }
 
             SoundEncoder encoder;
@@ -181,7 +181,7 @@ namespace FrameDecoding
                 case Gardalor.FrameEncodingFormats.PCM:
                     encoder = new PCMEncoder (8000, 16, 1, 0);
                     break;
-                case Gardalor.FrameEncodingFormats.IMAud:
+                case Gardalor.FrameEncodingFormats.IMA:
                     encoder = new IMAEncoder (GBitOrder.BigEndian, 0);
                     break;
                 default: //Gardalor.FrameEncodingFormats.G711U
@@ -196,7 +196,7 @@ namespace FrameDecoding
             // A null result from the encoder is passed on as null.
             if (encodedFrames == null)
                 return null;
-            return encodedFrames [0].UndecodedRefData;
+            return encodedFrames [0].UndecodedRefData.ToUndecodedData ();
         }
 
         public void Dispose ()

@@ -47,48 +47,48 @@ namespace FrameDecoding
                     {
                         switch (format)
                         {
-                            case Gardalor.FrameEncodingFormats.Mjpeg:
+                            case Gardalor.FrameEncodingFormats.MJPEG:
                                 {
                                     frame = Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Video.RawMJPEGFrame());
                                     break;
                                 }
 
-                            case Gardalor.FrameEncodingFormats.Mpeg4I:
+                            case Gardalor.FrameEncodingFormats.MPEG4_I:
                                 {
                                     frame = Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Video.RawMPEG4IFrame());
                                     break;
                                 }
-                            case Gardalor.FrameEncodingFormats.Mpeg4P:
+                            case Gardalor.FrameEncodingFormats.MPEG4_P:
                                 {
                                     frame = Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Video.RawMPEG4PFrame());
                                     break;
                                 }
-                            case Gardalor.FrameEncodingFormats.H264I:
+                            case Gardalor.FrameEncodingFormats.H264_I:
                                 {
                                     frame = Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Video.RawH264IFrame());
                                     break;
                                 }
-                            case Gardalor.FrameEncodingFormats.H264P:
+                            case Gardalor.FrameEncodingFormats.H264_P:
                                 {
                                     frame = Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Video.RawH264PFrame());
                                     break;
                                 }
-                            case Gardalor.FrameEncodingFormats.H264B:
+                            case Gardalor.FrameEncodingFormats.H264_B:
                                 {
                                     frame = Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Video.RawH264BFrame());
                                     break;
                                 }
-                            case Gardalor.FrameEncodingFormats.HEVCI:
+                            case Gardalor.FrameEncodingFormats.HevcI:
                                 {
                                     frame = Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Video.RawHevcIFrame());
                                     break;
                                 }
-                            case Gardalor.FrameEncodingFormats.HEVCP:
+                            case Gardalor.FrameEncodingFormats.HevcP:
                                 {
                                     frame = Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Video.RawHevcPFrame());
                                     break;
                                 }
-                            case Gardalor.FrameEncodingFormats.HEVCB:
+                            case Gardalor.FrameEncodingFormats.HevcB:
                                 {
                                     frame = Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Video.RawHevcBFrame());
                                     break;
@@ -108,7 +108,7 @@ namespace FrameDecoding
                                     // An unknown video format throws ArchiveException instead of
                                     // returning null, so callers never receive a frame without a
                                     // concrete type.
-                                    throw new Gardalor.Archiving.ArchiveException(string.Format("Cannot create frame: Unexpected video FrameEncodingFormat - {0}", format));
+                                    throw new ArchiveFrameReaders.ArchiveException(string.Format("Cannot create frame: Unexpected video FrameEncodingFormat - {0}", format));
                                 }
                         }
 
@@ -128,7 +128,7 @@ namespace FrameDecoding
                                     frame = Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Sound.RawIMAFrame());
                                     break;
                                 }
-                            case Gardalor.FrameEncodingFormats.MPEG_Audio:
+                            case Gardalor.FrameEncodingFormats.MPEGAudio:
                                 {
                                     frame = Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Sound.RawMPEGAudioFrame());
                                     break;
@@ -175,7 +175,7 @@ namespace FrameDecoding
                                     break;
                                 }
 
-                            case Gardalor.FrameEncodingFormats.RtpAac:
+                            case Gardalor.FrameEncodingFormats.RTPAAC:
                                 {
                                     frame = Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Sound.RawRTPAACFrame());
                                     break;
@@ -184,7 +184,7 @@ namespace FrameDecoding
                                 {
                                     // Unknown audio formats throw the same exception type as video
                                     // ones, so one catch covers both.
-                                    throw new Gardalor.Archiving.ArchiveException(string.Format("Cannot create frame: Unexpected audio FrameEncodingFormat - {0}", format));
+                                    throw new ArchiveFrameReaders.ArchiveException(string.Format("Cannot create frame: Unexpected audio FrameEncodingFormat - {0}", format));
                                 }
                         }
 
@@ -194,7 +194,7 @@ namespace FrameDecoding
                     {
                         // Only Video and Audio frame types are supported; any other type throws
                         // before a stream is attached.
-                        throw new Gardalor.Archiving.ArchiveException(string.Format("Cannot create frame: Unexpected FrameType - {0}", frameType));
+                        throw new ArchiveFrameReaders.ArchiveException(string.Format("Cannot create frame: Unexpected FrameType - {0}", frameType));
                     }
             }
 
@@ -241,14 +241,14 @@ namespace FrameDecoding
         {
             // The frame is decoded at once, so the returned view already holds pixel data for
             // width by height.
-            var decoder = new BmpFrameDecoder(Contracts.ArrayConverter.FromArray(data), width, height);
+            var decoder = new BmpFrameDecoder(Gardalor.Util.ArrayConverter.FromByteArray(data), width, height);
             PrepareDecoded(decoder);
             return new VideoFrameView(decoder);
         }
 
         public Contracts.IFrameBase CreateFrameDecoder(byte[] data, int width, int height)
         {
-            var decoder = new BmpFrameDecoder(Contracts.ArrayConverter.FromArray(data), width, height);
+            var decoder = new BmpFrameDecoder(Gardalor.Util.ArrayConverter.FromByteArray(data), width, height);
             PrepareDecoded(decoder);
             return new VideoFrameReference(decoder);
         }

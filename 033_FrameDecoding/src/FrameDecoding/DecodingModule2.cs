@@ -1,22 +1,23 @@
+using AppServices;
 using Contracts;
 
 namespace FrameDecoding
 {
-    public class DecodingModule2 : ServiceModule
+    public class DecodingModule2 : L4nNO4Boe8MBstod2C5
     {
         /// <summary>
         /// Adds the decoding sub-module and binds three service contracts to their implementations.
         /// </summary>
-        public override void RegisterSubModules(SubModuleRegistry registry, ModuleContext context)
+        public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ registry, hmxTE7Vzd6mMBPOFLPd context)
 		{
-			registry.Register<DecodingSubModule>(SubModuleProvider.GetInstance());
+			registry.CKY5MBajhrk<DecodingSubModule>(SubModuleProvider.GetInstance());
 		}
 
-		public override void RegisterServices(ServiceRegistry registry, ModuleContext context)
+		public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registry, hmxTE7Vzd6mMBPOFLPd context)
 		{
-			registry.Register<FrameDecodingService, ChannelFrameFactory>();
-            registry.Register<IStreamsService, DecodingServerHost > ();
-			registry.Register<IChannelService, FrameDecodingServerFactory>();
+			registry.x065Mp1dD55<FrameDecodingService, ChannelFrameFactory>();
+            registry.x065Mp1dD55<IStreamsService, DecodingServerHost > ();
+			registry.x065Mp1dD55<IChannelService, FrameDecodingServerFactory>();
 		}
     }
 }

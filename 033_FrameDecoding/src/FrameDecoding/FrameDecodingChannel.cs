@@ -20,7 +20,7 @@ namespace FrameDecoding
 	/// </summary>
 	class FrameDecodingChannel : IFrameQueueWriter, IQueueWriter<FrameRef>, IDisposable
 	{
-		private readonly BufferContracts.Logger logger;
+		private readonly Contracts.Logger logger;
 		private readonly CancellationTokenSource cancelSource = new CancellationTokenSource();
 		private readonly DependentFrameQueue sourcesQueue;
 		private readonly RotationModes rotationMode;
@@ -52,7 +52,7 @@ namespace FrameDecoding
 		#endregion
 
 		public event EventHandler Stopped;
-		public event SSrbAvopJEMlrpNge38J ChannelStreamChanged;
+		public event SubscriberStreamChangedHandler ChannelStreamChanged;
 
 		public Guid SubscriberId { get; set; } = Guid.NewGuid();
 

@@ -161,6 +161,13 @@ namespace FrameDecoding
 					try
 					{
 						commandListener = new CommandListener(this, sharedMemoryFactory, logger);
+						// A server disposed while its listener was being made gives the listener
+						// back here (Dispose found none to dispose).
+						if(cancellation.IsCancellationRequested)
+						{
+							commandListener.Dispose();
+							return;
+						}
 						await CleanupInactiveClientsAsync().ConfigureAwait(false);
 						// Cleanup loops until cancellation, so reaching this return means the
 						// server is shutting down.

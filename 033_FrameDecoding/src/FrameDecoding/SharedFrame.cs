@@ -6,6 +6,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
+using SupportServices;
 
 namespace FrameDecoding
 {
@@ -13,11 +14,11 @@ namespace FrameDecoding
     /// Frame backed by a shared-memory slot. Each instance holds its own reference to the slot, so
     /// the slot stays live until every copy is disposed.
     /// </summary>
-    class SharedFrame : IFrameSource, IFrameClone, DecodedVideoFrameInfo, DecodedFrame, IReferencedData, IDisposable
+    partial class SharedFrame : IFrameSource, IFrameClone, DecodedVideoFrameInfo, DecodedFrame, IReferencedData, IDisposable
     {
         private readonly IReferencedFrame _slot;
 
-        private FrameHeader _header;
+        private FrameRenderInfo _header;
 
         private readonly Guid _frameId;
         private readonly DateTime _timestamp;
@@ -66,7 +67,7 @@ namespace FrameDecoding
 
         public bool IsPartial => false;
 
-        public SharedFrame(FrameHeader header, IReferencedFrame slot)
+        public SharedFrame(FrameRenderInfo header, IReferencedFrame slot)
         {
             _frameId = header.FrameId;
             _timestamp = header.Timestamp;
@@ -167,7 +168,7 @@ namespace FrameDecoding
                     {
                         // The stride is computed for the destination format. For example, 640
                         // pixels at 32 bits per pixel gives 2560 bytes per row.
-                        var destStride = ImageMath.ImageMath.CalculateStride(Width, PixelFormatInfo.GetBitsPerPixel(destPixelFormat));
+                        var destStride = ImageMath.ImageMath.GetStride(Width, PixelFormatInfo.GetPixelSize(destPixelFormat));
                         var destBytesArray = new byte[destStride * Height];
                         destBytes = destBytesArray.Length;
                         // The array is pinned so its address stays fixed while the native

@@ -55,6 +55,10 @@ namespace FrameDecoding
         /// </summary>
         ~SharedMemoryFileHandle()
         {
+            // At process exit the system unmaps the memory, and the view's handle may already be
+            // finalized (releasing it then throws, and the log can no longer write).
+            if (Environment.HasShutdownStarted)
+                return;
             try
             {
                 if (traceFinalization)

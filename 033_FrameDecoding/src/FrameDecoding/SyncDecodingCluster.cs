@@ -19,14 +19,14 @@ namespace FrameDecoding {
         , IChannelsConfigReader config
         , bool forceUseAltVideoDecoder = false
         ) {
-            syncChannel = new DecodingChannel(decoderFactory, config, ChannelStreamTypes.SyncH20);
+            syncChannel = new DecodingChannel(decoderFactory, config, ClusterStreamTypes.SyncH20);
             // A candidate buffer of 1 keeps only the newest input frame waiting.
             syncSubscriber = syncChannel.GetSubscriberStatus(new DecoderSubscriber(
                 subscriberId,
                 VideoRequiredTypes.H20,
                 inputFrameCandidateBufferSize: 1
             ));
-            asyncChannel = new DecodingChannel(decoderFactory, config, ChannelStreamTypes.AsyncH20);
+            asyncChannel = new DecodingChannel(decoderFactory, config, ClusterStreamTypes.AsyncH20);
             asyncSubscriber = asyncChannel.GetSubscriberStatus(new DecoderSubscriber(
                 subscriberId,
                 VideoRequiredTypes.H20, // H20? да, Resize сами сделаем и он быстрее будет

@@ -31,15 +31,41 @@ namespace ImageMath
         public T[] GetArray() => array;
         public int GetOffset() => offset;
         public int GetLength() => array.Length - offset;
+
+        public void SetItem(int index, T value)
+        {
+            array[offset + index] = value;
+        }
     }
 }
 
 namespace Contracts
 {
     /// <summary>Undecoded bytes held in a pinned buffer.</summary>
-    public class ByteArrayData : UndecodedData
+    public class ByteArrayData : UndecodedData, Gardalor.Common.IPixelBuffer
     {
         public ByteArrayData(ImageMath.PinnedBuffer<byte> buffer) : base(buffer.GetArray(), buffer.GetOffset(), buffer.GetLength())
+        {
+        }
+
+        public ByteArrayData(byte[] data) : base(data)
+        {
+        }
+
+        /// <summary>As a frame's pixel buffer: one row of the bytes.</summary>
+        public int GetWidth() => Length;
+        public int GetHeight() => 1;
+        public byte[] GetPixels() => Offset == 0 && Length == UnSafeBuffer.Length ? UnSafeBuffer : ToArray();
+        byte Gardalor.Common.IPixelBuffer.this[int index] { get => UnSafeBuffer[Offset + index]; set => UnSafeBuffer[Offset + index] = value; }
+        public Gardalor.Common.IPixelBuffer Clone() => new ByteArrayData(ToArray());
+        public Gardalor.Common.IPixelBuffer Crop(int offset, int length)
+        {
+            var part = new byte[length];
+            Buffer.BlockCopy(UnSafeBuffer, Offset + offset, part, 0, length);
+            return new ByteArrayData(part);
+        }
+        public Gardalor.IReferencedData CreateReferencedCopy() => this;
+        public void Dispose()
         {
         }
     }

@@ -51,6 +51,8 @@ namespace BufferContracts
         public byte[] GetArray() => UnSafeBuffer;
         public int GetOffset() => Offset;
         public int GetCount() => length;
+        public int GetLength() => length;
+        public byte[] GetBuffer() => UnSafeBuffer;
         public int GetBufferSize() => length;
         /// <summary>The index of the frame these bytes belong to in its stream (0 unless set).</summary>
         public int FrameIndex { get; set; }

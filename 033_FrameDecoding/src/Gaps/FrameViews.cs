@@ -22,17 +22,28 @@ namespace Contracts
     /// <summary>Visits a frame view when it is cloned.</summary>
     public interface IFrameVisitor
     {
+        IFrameClone Visit(IFrameSource frame);
     }
 
     /// <summary>Shows a decoded picture that sits in a device buffer.</summary>
     public interface IFrameSink
     {
         bool Present(DateTime timestamp, IDirectViewDeviceBuffer buffer);
+
+        /// <summary>Takes a picture in memory: its size, rotation, pixel format and first byte.</summary>
+        bool Consume(DateTime timestamp, int width, int height, int rotationAngle, McPixelFormats pixelFormat, IntPtr data);
     }
 
     /// <summary>A decoded sound frame as subscribers get it.</summary>
     public interface FrameResult : IDisposable
     {
+        int SamplesPerSecond();
+
+        int Channels();
+
+        int BitsPerSample();
+
+        byte[] Data();
     }
 
     /// <summary>A decoded picture whose pixels a device buffer can show directly.</summary>

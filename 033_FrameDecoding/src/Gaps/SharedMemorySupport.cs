@@ -190,6 +190,16 @@ namespace Contracts
             Error(exception, message);
         }
 
+        public void xnu57gva1Ij(Exception exception, string message)
+        {
+            Error(exception, message);
+        }
+
+        public void VeK570Na9GU(string message)
+        {
+            Info(message);
+        }
+
         public void LogWarning(Exception exception, string message)
         {
             Warn(exception, message);
@@ -252,8 +262,8 @@ namespace Contracts
 
 namespace BufferContracts
 {
-    /// <summary>A block of native memory: its start and length in bytes.</summary>
-    public interface NativeBufferBase
+    /// <summary>A block of native memory: its start and length in bytes; disposing it gives its lock back.</summary>
+    public interface NativeBufferBase : IDisposable
     {
         IntPtr Pointer { get; }
 

@@ -57,6 +57,14 @@ namespace Gardalor.Sound
             return blocks;
         }
 
+        /// <summary>ProcessData of count bytes of data from offset on.</summary>
+        public byte[] ProcessData(byte[] data, int offset, int count)
+        {
+            var part = new byte[count];
+            Buffer.BlockCopy(data, offset, part, 0, count);
+            return ProcessData(part);
+        }
+
         /// <summary>All whole blocks now available as one array, or null while less than a block is buffered.</summary>
         public byte[] ProcessData(byte[] data)
         {
@@ -164,6 +172,18 @@ namespace Gardalor.Util
         public static BufferContracts.UndecodedData ToUndecodedData(byte[] data)
         {
             return new BufferContracts.UndecodedData(data);
+        }
+
+        /// <summary>A frame's bytes as undecoded data (the buffer itself where it is such data).</summary>
+        public static BufferContracts.UndecodedData ToUndecodedData(this IPixelBuffer buffer)
+        {
+            return buffer as BufferContracts.UndecodedData ?? new BufferContracts.UndecodedData(buffer.GetPixels());
+        }
+
+        /// <summary>Bytes that serve both as undecoded data and as a frame's pixel buffer.</summary>
+        public static Contracts.ByteArrayData FromByteArray(byte[] data)
+        {
+            return data == null ? null : new Contracts.ByteArrayData(data);
         }
 
         /// <summary>The undecoded bytes as one array (a copy).</summary>

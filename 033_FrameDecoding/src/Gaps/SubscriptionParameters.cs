@@ -30,6 +30,11 @@ namespace FrameDecoding
 
         public DecoderSubscriber Subscriber => subscriber;
 
+        public DecoderSubscriber yMdoL8AS1DL()
+        {
+            return subscriber;
+        }
+
         public ChannelStreamTypes GetDecoderId()
         {
             return streamType;
@@ -101,6 +106,8 @@ namespace Contracts
         public DecodingSubscriberParams Settings => parameters;
         public DecodingSubscriberParams DecodingParams => parameters;
         public DecodingSubscriberParams StreamParameters => parameters;
+        public DecodingSubscriberParams nJKBTLTpj4 => parameters;
+        public Guid YFjBQcFlPX => id;
 
         /// <summary>How many raw frames may wait for this subscriber's decoder.</summary>
         public int InputFrameCandidateBufferSize => inputFrameCandidateBufferSize;

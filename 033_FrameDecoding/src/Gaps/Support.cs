@@ -70,6 +70,11 @@ namespace Contracts
             return new Logger(name);
         }
 
+        public static Logger P5eRGA8CXg(string name)
+        {
+            return GetLogger(name);
+        }
+
         public static void SafeThrowException(Exception e, string message)
         {
             GetLogger("ErrorDecoder").Error(e, message);
@@ -154,6 +159,21 @@ namespace SupportServices
                     return 16;
                 default:
                     return 8;
+            }
+        }
+
+        /// <summary>The bitmap format of a packed picture format (8-bit pictures as grey palette).</summary>
+        public static System.Drawing.Imaging.PixelFormat ToPixelFormat(McPixelFormats format)
+        {
+            switch (GetPixelSize(format)) {
+                case 32:
+                    return System.Drawing.Imaging.PixelFormat.Format32bppRgb;
+                case 24:
+                    return System.Drawing.Imaging.PixelFormat.Format24bppRgb;
+                case 16:
+                    return System.Drawing.Imaging.PixelFormat.Format16bppRgb565;
+                default:
+                    return System.Drawing.Imaging.PixelFormat.Format8bppIndexed;
             }
         }
     }

@@ -8,7 +8,7 @@ using Gardalor;
 namespace FrameDecoding
 {
     /// <summary>Converts packed pictures to 32-bit BGRA (alpha opaque).</summary>
-    class PixelConverter : IDisposable
+    partial class PixelConverter : IDisposable
     {
         private readonly bool swapRedBlue;
 

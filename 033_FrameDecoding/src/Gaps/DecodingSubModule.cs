@@ -1,0 +1,32 @@
+using AppServices;
+using Contracts;
+
+namespace FrameDecoding
+{
+    /// <summary>
+    /// The decoding subsystem's own services: the decoder factory of this computer (FFmpeg, no GPU
+    /// decoding here), the stream sizes cameras report, how pictures are rendered, and the platform
+    /// services that start the decoding-server program. The channel config comes from the program.
+    /// </summary>
+    public class DecodingSubModule : L4nNO4Boe8MBstod2C5
+    {
+        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+        {
+            services.x065Mp1dD55<IDecoderFactory, FFmpegDecoderFactory>();
+            services.x065Mp1dD55<CameraStreamsInfoService, CameraStreamsInfoList>();
+            services.x065Mp1dD55<ChannelDescriptor, SoftwareRendering>();
+            services.x065Mp1dD55<IPlatformServicesProvider, PlatformServicesProvider>();
+        }
+    }
+
+    /// <summary>The one decoding sub-module of the process, shared by the modules that name it.</summary>
+    public static class SubModuleProvider
+    {
+        private static readonly DecodingSubModule instance = new DecodingSubModule();
+
+        public static DecodingSubModule GetInstance()
+        {
+            return instance;
+        }
+    }
+}
