@@ -49,7 +49,7 @@ namespace App.Client
       services.x065Mp1dD55<IDatabasePasswordProvider, DatabasePasswordProvider>();
       services.x065Mp1dD55<IWebServer, WebServer>();
       services.x065Mp1dD55<IEarlyStartService, StartLogger>();
-      services.x065Mp1dD55<ILateStartService, StartLogger>();
+      services.x065Mp1dD55<ILateStartService, ServerStartSteps>();
       services.x065Mp1dD55<IExternalDataSync, ExternalDataSync>();
       services.x065Mp1dD55<IBotService, ConfigFollowers>();
       services.x065Mp1dD55<IPeerToPeerService, ConfigFollowers>();
@@ -296,12 +296,12 @@ namespace App.Client
     }
   }
 
-  /// <summary>The archive database's password: the FIREBIRD_PASSWORD environment variable when set.</summary>
+  /// <summary>The archive database's password: the GARDALOR_FIREBIRD_PASSWORD environment variable when set.</summary>
   public class DatabasePasswordProvider : IDatabasePasswordProvider
   {
     public bool TryGetPassword(out string password)
     {
-      password = Environment.GetEnvironmentVariable("FIREBIRD_PASSWORD");
+      password = Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD");
       return !string.IsNullOrEmpty(password);
     }
   }
@@ -314,14 +314,11 @@ namespace App.Client
     public void SetRequestHandler(Gardalor.Network.IRequestProcessorsFactory handler) => Handler = handler;
   }
 
-  public class StartLogger : IEarlyStartService, ILateStartService
+  public class StartLogger : IEarlyStartService
   {
-    private int _starts;
-
     public void Start()
     {
-      _starts++;
-      Logger.Info(_starts == 1 ? "Server start: early services" : "Server start: late services");
+      Logger.Info("Server start: early services");
     }
   }
 

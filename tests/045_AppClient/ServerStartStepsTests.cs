@@ -1,0 +1,99 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using App.Client;
+using AppServices;
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ConfigProviding;
+using Scheduling;
+using ServiceHosting;
+using Xunit;
+
+namespace Tests.VideoServer
+{
+    [Collection("ServerPaths")]
+    public class ServerStartStepsTests
+    {
+        // The server's platform services with timers the test can see: each is the real timer, kept with its handler.
+        class Platform : UpdateConfig
+        {
+            public readonly Timers Timers = new Timers();
+            public override TimerFactory GetTimerFactory() => Timers;
+        }
+
+        class Timers : TimerFactory
+        {
+            public readonly List<Tuple<TimeSpan, EventHandler, IPeriodicTimer>> Created = new List<Tuple<TimeSpan, EventHandler, IPeriodicTimer>>();
+
+            public override IPeriodicTimer CreateTimer(TimeSpan interval, Schedule schedule, EventHandler handler, IScheduler scheduler)
+            {
+                var timer = base.CreateTimer(interval, schedule, handler, scheduler);
+                lock (Created) Created.Add(Tuple.Create(interval, handler, timer));
+                return timer;
+            }
+        }
+
+        // The server's module tree (RootModule) with the test's platform services bound over it.
+        class TestRoot : L4nNO4Boe8MBstod2C5
+        {
+            public static Platform Platform;
+            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context) => modules.XgS5MVwNXHo<RootModule>();
+            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context) => services.ory5MHSQobW<UpdateConfig>(Platform);
+        }
+
+        /// <summary>
+        /// The server's start runs the start steps on a config with one camera channel (at 127.0.0.1): the archive is
+        /// opened and the channel registered with the archive engine (014), the licence check without a key refuses
+        /// (LicenseError), and the start counter's reset timer (5 minutes) clears the counter when it fires.
+        /// </summary>
+        [Fact]
+        public void StartOpensTheArchiveWithTheChannelAndTheResetTimerClearsTheStartCounter()
+        {
+            var dataDirectory = ServerPaths.DataDirectory;
+            ServerPaths.DataDirectory = Path.Combine(Path.GetTempPath(), "045start" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(ServerPaths.GetConfigDirectory());
+            var root = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(root, "Gardalor.sln")))
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            var config = new SingleServerConfigReader(Path.Combine(root, "045_AppClient", "Config", "SingleServerConfig.xml")).TryGetSingleServerConfig();
+            var camera = new SecChannel { Id = Guid.NewGuid(), Name = "Camera 1", Ip = "127.0.0.1", ArchiveEnabled = true };
+            config.Config.ChannelsConfig.AddChannel(null, camera);
+            new ServerConfigReader().WriteConfig(config);
+            File.WriteAllText(ServerPaths.InitCounterFilePath, "9\n");
+            TestRoot.Platform = new Platform();
+            var host = ServiceHostFactory.Start<TestRoot>(new ServiceHost(new CommandHandlerProxy(), new ServerService("GalsaVelTest")),
+                new StartupArguments(new[] { "exe" }, true));
+            var run = new Thread(() => host.RunUntilStopped()) { IsBackground = true };
+            run.Start();
+            try
+            {
+                Tuple<TimeSpan, EventHandler, IPeriodicTimer> reset = null;
+                var deadline = DateTime.UtcNow.AddSeconds(60);
+                while (reset == null && DateTime.UtcNow < deadline)
+                {
+                    Thread.Sleep(100);
+                    lock (TestRoot.Platform.Timers.Created)
+                        reset = TestRoot.Platform.Timers.Created.FirstOrDefault(t => t.Item1 == TimeSpan.FromMinutes(5));
+                }
+
+                Assert.NotNull(reset);
+                Assert.True(File.Exists(ServerPaths.GetArchiveConfigPath()));
+                var server = (IServerControl)host.GetServiceProvider().GetService<WrappedCommandHandler>();
+                Assert.Equal("Camera 1", ((ArchiveEngine.ArchiveSystem)server.GetArchive()).Manager.GetChannelNames()[camera.Id]);
+                Assert.Equal(ServerStates.LicenseError, server.ServerState);
+                Assert.Equal("10", File.ReadAllText(ServerPaths.InitCounterFilePath).Trim());
+                reset.Item2(reset.Item3, EventArgs.Empty);
+                Assert.False(File.Exists(ServerPaths.InitCounterFilePath));
+            }
+            finally
+            {
+                host.GetRequest().Terminate(0, "test done");
+                run.Join(30000);
+                ServerPaths.DataDirectory = dataDirectory;
+            }
+        }
+    }
+}
