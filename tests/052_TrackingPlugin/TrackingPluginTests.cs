@@ -68,6 +68,28 @@ namespace Tests.TrackingPlugin
         }
 
         [Fact]
+        public void WithClassesSetOnlyMovingObjectsOfThoseClassesAlert()
+        {
+            var line = new TrackingAlertZone(Guid.NewGuid(), "Middle line", AlertZoneType.LineIntersection,
+                new List<Point> { new Point(0.5, 0), new Point(0.5, 1) }, AlertZoneDirection.Both, 30, DetectionClasses.Person, DetectionSubClasses.Nothing);
+            var zone = new TrackingAlertZone(Guid.NewGuid(), "Right side", AlertZoneType.MovingInZone,
+                new List<Point> { new Point(0.6, 0), new Point(1, 0), new Point(1, 1), new Point(0.6, 1) }, AlertZoneDirection.Both, 30, DetectionClasses.Person, DetectionSubClasses.Nothing);
+            var settings = new TrackingChannelSettings(new List<TrackingAlertZone> { line, zone }, new Rect(0, 0, 0.01, 0.01), new Rect(0, 0, 0.9, 0.9), new GUISDK.ZoneBase((byte[,])null), false);
+            var t0 = new DateTime(2026, 1, 1, 12, 0, 0);
+            Func<string, double, double, string> alertsFor = (label, start, step) =>
+            {
+                var trajectory = new Trajectory();
+                for (var i = 0; i < 5; i++)
+                    trajectory.AddNode(new TrajectoryNode(new Rect(start + step * i, 0.45, 0.1, 0.1), t0.AddMilliseconds(200 * i),
+                        new DetectionAndTrackingData(label, 0, null, null, null, VehicleCategories.None, null), false), false);
+                return string.Join(",", new global::TrackingPlugin.AlertZoneDispatcher(settings, true).GetEvents(trajectory).Select(e => ((TrackAlertEvent)e).Comment));
+            };
+            Assert.Equal("Middle line,Right side", alertsFor("person", 0.3, 0.1)); // walks across the line into the zone
+            Assert.Equal("", alertsFor("car", 0.3, 0.1)); // a class the zones do not watch
+            Assert.Equal("", alertsFor("person", 0.8, 0)); // stands still in the zone: stuck, skipped
+        }
+
+        [Fact]
         public void DwellZoneAlertsOnceTheObjectHasStayedItsTime()
         {
             var zone = new TrackingAlertZone(Guid.NewGuid(), "Door", AlertZoneType.LongTimeZoneMoving,

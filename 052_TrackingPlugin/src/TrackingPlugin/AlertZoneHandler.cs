@@ -81,13 +81,13 @@ namespace TrackingPlugin
       return this._detectionNames.Contains(str);
     }
 
-    protected bool IsTrajectoryMoving(Trajectory trajectory)
+    protected bool IsTrajectoryStuck(Trajectory trajectory)
     {
-      // Without configured classes a trajectory never counts as moving, so handlers that skip
-      // moving trajectories never skip it.
+      // Without configured classes a trajectory never counts as stuck, so handlers that skip
+      // stuck trajectories never skip it.
       if (this.HasNoDetectionClasses())
         return false;
-      return trajectory.StuckStatus != StuckStatus.Stuck;
+      return trajectory.StuckStatus == StuckStatus.Stuck;
     }
 
     protected RawEvent CreateAlertEvent(

@@ -49,7 +49,7 @@ namespace TrackingPlugin
       // raises at most one alert per handler.
       if (trajectory.Nodes.Last<TrajectoryNode>().Time <= this.lastAlertTime || 
           !this.TryGetDetectionClass(trajectory, out DetectionClasses mainClass, out int subClass) ||
-          this.IsTrajectoryMoving(trajectory))
+          this.IsTrajectoryStuck(trajectory))
         return alerts;
       int nodeIdx;
       int detectionResult = this.FindLineCrossing(trajectory, out nodeIdx);

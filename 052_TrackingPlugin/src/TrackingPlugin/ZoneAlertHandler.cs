@@ -21,7 +21,7 @@ namespace TrackingPlugin
     public override IReadOnlyList<RawEvent> ProcessTrajectory(Trajectory trajectory)
     {
       List<RawEvent> alerts = new List<RawEvent>();
-      if (!this.TryGetDetectionClass(trajectory, out DetectionClasses mainClass, out int subClass) || this.IsTrajectoryMoving(trajectory))
+      if (!this.TryGetDetectionClass(trajectory, out DetectionClasses mainClass, out int subClass) || this.IsTrajectoryStuck(trajectory))
         return alerts;
       TrajectoryNode node = trajectory.Nodes.Last<TrajectoryNode>();
       if (!this.IsNodeInside(node))
