@@ -18,12 +18,14 @@ namespace CrossCameraGrouping
         public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registrar, hmxTE7Vzd6mMBPOFLPd context)
         {
             registrar.RegisterService<IAnalyseSystemFabric>(new InteractiveSearchModule());
+            registrar.RegisterService<ISystemFabric>(new SearchRequestValidation());
 
         }
 
         public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrar, hmxTE7Vzd6mMBPOFLPd context)
         {
             registrar.RegisterRequestProcessor<CrossCameraTrackingStepRequestProcessor>();
+            registrar.RegisterRequestProcessor<InteractiveSearchRequestProcessor>();
         }
 
     }

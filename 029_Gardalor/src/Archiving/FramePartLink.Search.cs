@@ -16,7 +16,7 @@ namespace Gardalor.Archiving
         public DateTime time => timestmp;
 
         /// <summary>Distance of the part to the search patterns (smaller is closer).</summary>
-        public float ColorDistance;
+        public double ColorDistance;
 
         public int GroupMemberNumber;
 
