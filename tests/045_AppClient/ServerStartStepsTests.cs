@@ -46,7 +46,7 @@ namespace Tests.VideoServer
 
         /// <summary>
         /// The server's start runs the start steps on a config with one camera channel (at 127.0.0.1): the archive is
-        /// opened and the channel registered with the archive engine (014), the licence check without a key refuses
+        /// opened on the drive of the server settings and the channel registered with the archive engine (014), the licence check without a key refuses
         /// (LicenseError), and the start counter's reset timer (5 minutes) clears the counter when it fires.
         /// </summary>
         [Fact]
@@ -62,6 +62,10 @@ namespace Tests.VideoServer
             var camera = new SecChannel { Id = Guid.NewGuid(), Name = "Camera 1", Ip = "127.0.0.1", ArchiveEnabled = true };
             config.Config.ChannelsConfig.AddChannel(null, camera);
             new ServerConfigReader().WriteConfig(config);
+            var settings = ServerSettings.GetDefaultServerSettings(2);
+            var drive = new ArchiveDriveSettings { DriveName = ServerPaths.DataDirectory + "/", Path = "Archive", MaxArchiveSize = 2000, MinFreeSpace = 100 };
+            settings.archiveDrivesList.Add(drive);
+            new ServerConfigReader().Save(settings);
             File.WriteAllText(ServerPaths.InitCounterFilePath, "9\n");
             TestRoot.Platform = new Platform();
             var host = ServiceHostFactory.Start<TestRoot>(new ServiceHost(new CommandHandlerProxy(), new ServerService("GalsaVelTest")),
@@ -80,7 +84,7 @@ namespace Tests.VideoServer
                 }
 
                 Assert.NotNull(reset);
-                Assert.True(File.Exists(ServerPaths.GetArchiveConfigPath()));
+                Assert.True(File.Exists(Path.Combine(ServerPaths.DataDirectory, "Archive", "ArchiveLogicDrive.xml")));
                 var server = (IServerControl)host.GetServiceProvider().GetService<WrappedCommandHandler>();
                 Assert.Equal("Camera 1", ((ArchiveEngine.ArchiveSystem)server.GetArchive()).Manager.GetChannelNames()[camera.Id]);
                 Assert.Equal(ServerStates.LicenseError, server.ServerState);

@@ -48,12 +48,6 @@ namespace ArchiveEngine
       _manager.StartDatabaseWriter();
     }
 
-    /// <summary>Attaches the archive drives of the settings to the engine.</summary>
-    public void AttachDrives(List<ArchiveDriveSettings> drives)
-    {
-      _manager.StartArchiving(_manager.Config, drives ?? new List<ArchiveDriveSettings>(), null, 512L * 1024 * 1024);
-    }
-
     public void SortFiles()
     {
       _manager.FlushArchives(false);
@@ -149,17 +143,12 @@ namespace ArchiveEngine
     public static int UrgentCount;
   }
 
-  /// <summary>Names the archive's channels from the common config.</summary>
-  public class ChannelNameResolver
+  /// <summary>The archive's per-channel sizes (allowed recording gaps) from the common config: 014's ChannelHoleCalculator.</summary>
+  public class ChannelNameResolver : ChannelHoleCalculator
   {
-    private readonly ICommonConfigReader _reader;
-
-    public ChannelNameResolver(ICommonConfigReader reader, ArchiveConfig config)
+    public ChannelNameResolver(ICommonConfigReader reader, ArchiveConfig config) : base(reader, config)
     {
-      _reader = reader;
     }
-
-    public string Resolve(Guid channelId) => _reader.GetCommonConfig()?.ChannelsConfig.GetChannel(channelId)?.Name;
   }
 
   /// <summary>The archive's statistics as the registry of archive statistics reads them.</summary>
@@ -173,7 +162,7 @@ namespace ArchiveEngine
     public ArchiveSystem Archive { get; }
   }
 
-  /// <summary>Prepares the archive drives of the settings and attaches them to the archive.</summary>
+  /// <summary>Prepares the archive drives of the settings and attaches them to the archive (014's ArchiveDriveProcessor).</summary>
   public static class ArchiveDrivesManager
   {
     public static void InitializeConfig(ArchiveConfig config)
@@ -184,15 +173,17 @@ namespace ArchiveEngine
     {
     }
 
+    /// <summary>Finds or sets up each drive's logical drive for this archive; the drives with an id go first, new ones get one.</summary>
     public static void PrepareDrives(AppServices.DriveManager driveManager, List<ArchiveDriveSettings> drives, List<ArchiveDriveSettings> previousDrives,
       List<Guid> removedDriveIds, List<string> removedDriveNames, ArchiveConfig config, Guid ownerId)
     {
+      ArchiveDriveProcessor.ProcessArchiveDrives(new ArchiveCommon.ArchiveSettings(), drives, previousDrives, removedDriveIds, removedDriveNames, config, ownerId);
     }
 
     public static void AttachDrives(ArchiveSystem archive, ChannelNameResolver resolver, List<ArchiveDriveSettings> drives, List<ArchiveDriveSettings> previousDrives,
       List<Guid> removedDriveIds, List<string> removedDriveNames, ArchiveConfig config, Guid ownerId)
     {
-      archive.AttachDrives(drives);
+      ArchiveDriveProcessor.LoadArchiveFromDrives(archive.Manager, resolver, drives, previousDrives, removedDriveIds, removedDriveNames, config, ownerId);
     }
   }
 }

@@ -68,10 +68,6 @@ namespace AppServices
 
 namespace Abstractions
 {
-  public interface IChannelInfo
-  {
-  }
-
   public interface IDiagnosticCompositesFactory
   {
   }
