@@ -7,7 +7,7 @@ using a010::AppEnvironment;
 using Gardalor.Config;
 using Xunit;
 using ReservedServerStatus = a010::Gardalor.RealTimeFrameProviding.ReservedServerStatus;
-using CoreEvent = a010::Gardalor.RealTimeFrameProviding.CoreEvent;
+using CoreEvent = Gardalor.RealTimeFrameProviding.CoreEvent;
 
 namespace Tests.AnalystConfiguration
 {

@@ -88,7 +88,7 @@ namespace Tests.AnalystConfiguration
             public Guid GetClientId() { return Guid.Empty; }
             public dynamic GetMonitorInfo() { return new RemoteConnectionInfo("127.0.0.1", "ws", "operator", Guid.Empty, _monitorId); }
 
-            public void SendEventSafe(a010::Gardalor.RealTimeFrameProviding.CoreEvent commandEvent)
+            public void SendEventSafe(Gardalor.RealTimeFrameProviding.CoreEvent commandEvent)
             {
                 var command = (UnifiedExternalCommandEvent)commandEvent.RawEvent;
                 Received.Add(command);
