@@ -21,19 +21,6 @@ namespace Tests.FrameDecoding
 {
     public class DecodingServerTests
     {
-        /// <summary>
-        /// The decoding engine as ChannelFrameFactory.OpenRotatedStream joins it (the factory class itself
-        /// does not build yet): the queue manager over the decoding systems and the FFmpeg decoder factory.
-        /// </summary>
-        class Engine : FrameDecodingService
-        {
-            readonly FrameQueueManager queues = new FrameQueueManager(new DecoderStreamFactory(
-                new FFmpegDecoderFactory(new CameraStreamsInfoList(), new SoftwareRendering()), new FrameObjectsTests.NoChannels()));
-
-            public Contracts.DecodedAsyncDistributor OpenRotatedStream(IRawFramesProvider provider, ChannelStreamTypes streamType, DecoderSubscriber subscriber)
-                => queues.SubscribeAsync(provider, streamType, global::Gardalor.Config.RotationModes.None, subscriber);
-        }
-
         class NoProviders : IRawFramesProviderSource
         {
             public IRawFramesProvider GetProvider(Guid sourceId) => null;
@@ -42,7 +29,8 @@ namespace Tests.FrameDecoding
         [Fact]
         public void AClientAttachesSendsH264FramesThroughTheEngineAndReadsBackDecodedPicturesOfItsSize()
         {
-            IServer server = new FrameDecodingServerFactory(new Engine()).CreateServer(new NoProviders());
+            IServer server = new FrameDecodingServerFactory(new ChannelFrameFactory(
+                new FFmpegDecoderFactory(new CameraStreamsInfoList(), new SoftwareRendering()), new FrameObjectsTests.NoChannels())).CreateServer(new NoProviders());
             var client = new DecodingSubscriptionManager2(ErrorReporter.GetLogger("test"));
             try
             {

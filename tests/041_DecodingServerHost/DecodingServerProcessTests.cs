@@ -1,0 +1,143 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using AppServices;
+using Contracts;
+using FrameDecoding;
+using Gardalor;
+using Gardalor.Decoders.Decoders.Video.Common;
+using Gardalor.DecodingSystem;
+using Gardalor.Frames.Video;
+using Gardalor.IpDevices;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Util;
+using ServiceHosting;
+using Tests.FrameDecoding;
+using Xunit;
+using FrameRef = global::Gardalor.RealTimeFrameProviding.FrameRef;
+
+namespace Tests.DecodingServerHost
+{
+    public class DecodingServerProcessTests
+    {
+        /// <summary>A client program: the decoding module (033) and a channel config with no channels.</summary>
+        public class ClientModule : L4nNO4Boe8MBstod2C5
+        {
+            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+            {
+                modules.XgS5MVwNXHo<DecodingModule2>();
+            }
+
+            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            {
+                services.x065Mp1dD55<Gardalor.Config.IChannelsConfigReader, FrameObjectsTests.NoChannels>();
+            }
+        }
+
+        class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("DecodingClientTest") { } }
+
+        class Handler : CommandHandler
+        {
+            public void Handle(ServiceProvider serviceProvider) { }
+            public void Dispatch(AppServices.CommandRequest request) { }
+            public void Release() { }
+        }
+
+        /// <summary>A camera's raw frames: the queue the decoding attaches gets what the test writes.</summary>
+        class Camera : Gardalor.RealTimeFrameProviding.IRawFramesProvider
+        {
+            public volatile IQueueWriter<FrameRef> Queue;
+            public Guid SourceId { get; } = Guid.NewGuid();
+            public void AttachFrameQueue(ChannelStreamTypes streamType, Guid queueId, IQueueWriter<FrameRef> queue) { Queue = queue; }
+            public void DetachFrameQueue(ChannelStreamTypes streamType, Guid queueId) { Queue = null; }
+        }
+
+        static Process[] Servers() => new ProcessProvider().GetProcesses(new ProcessQuery("041_DecodingServerHost"));
+
+        static bool WaitUntil(Func<bool> condition, int milliseconds)
+        {
+            var clock = Stopwatch.StartNew();
+            while (!condition()) {
+                if (clock.ElapsedMilliseconds > milliseconds)
+                    return false;
+                Thread.Sleep(100);
+            }
+            return true;
+        }
+
+        static FrameRef KeyFrame(string color, Guid channel)
+        {
+            // a camera's key frame: the parameter sets (before the IDR picture) are the init data
+            byte[] stream = FrameSamples.H264(320, 240, color);
+            int idr = 0;
+            while (!(stream[idr] == 0 && stream[idr + 1] == 0 && stream[idr + 2] == 1 && (stream[idr + 3] & 0x1F) == 5))
+                idr++;
+            var frame = RawFrameWrapper.CreateFromRawFrame(new RawH264IFrame(ArrayConverter.CreateWithoutCopy(stream), stream.Take(idr).ToArray()));
+            frame.Id = new FrameId { SeqId = Guid.NewGuid(), NumInSeq = 0 };
+            return new FrameRef(frame, channel);
+        }
+
+        [Fact]
+        public void AClientStartsTheDecodingServerProgramWhichDecodesItsH264FramesAndStopsWhenTheClientGoes()
+        {
+            string program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Gardalor.Decoders.DecodingServerFiles.ExecutableName);
+            Assert.True(File.Exists(program), program);
+            Assert.True(WaitUntil(() => !AppMutexChecker.IsAppRunning("DecodingServerAppMutex"), 15000), "a decoding server from before still runs");
+
+            var host = ServiceHostFactory.Start<ClientModule>(new ServiceHost(new Handler(), new Service()), new StartupArguments(new[] { "exe" }, true));
+            var client = (global::FrameDecoding.DecodingServerHost)host.GetServiceProvider().GetService<IStreamsService>();
+            Process[] started = new Process[0];
+            try {
+                // the client's watch starts the server program, which takes its single-instance lock
+                Assert.True(WaitUntil(() => AppMutexChecker.IsAppRunning("DecodingServerAppMutex"), 30000), "server started");
+                started = Servers();
+                Assert.NotEmpty(started);
+                Assert.DoesNotContain(started, p => p.Id == Process.GetCurrentProcess().Id);
+
+                // a second instance finds the lock taken and ends at once
+                using (var second = Process.Start(new ProcessStartInfo("mono", "\"" + program + "\" -c") { UseShellExecute = false, RedirectStandardInput = true })) {
+                    Assert.True(second.WaitForExit(20000));
+                    Assert.Equal(0, second.ExitCode);
+                }
+                Assert.True(AppMutexChecker.IsAppRunning("DecodingServerAppMutex"));
+
+                var camera = new Camera();
+                var subscriber = new DecoderSubscriber(Guid.NewGuid(), VideoRequiredTypes.ImageBgrBuffer);
+                subscriber.Parameters.PostDecodingParameters = new VideoConvertorParameters { ScaledWidth = 160, ScaledHeight = 120 };
+                var pictures = new System.Collections.Concurrent.ConcurrentQueue<Tuple<int, int, byte[]>>();
+                var decoded = client.GetDecodingServer().OpenRotatedStream(camera, ChannelStreamTypes.MainVideo, subscriber);
+                decoded.AddFrameHandler((status, frame) => {
+                    if (status == DecodedFrameStatus.Success && frame is DecodedVideoFrame picture)
+                        pictures.Enqueue(Tuple.Create(picture.Width(), picture.Height(), picture.Data()));
+                });
+
+                foreach (var color in new[] { "red", "blue" }) {
+                    Func<byte[], bool> isColor = bgr => color == "red" ? bgr[0] < 40 && bgr[2] > 200 : bgr[0] > 200 && bgr[2] < 40;
+                    FrameRef frame = KeyFrame(color, camera.SourceId);
+                    // frames go on until the channel has reached the server and its picture is back
+                    Assert.True(WaitUntil(() => {
+                        camera.Queue?.Enqueue(frame);
+                        Thread.Sleep(200);
+                        return pictures.Any(p => isColor(p.Item3));
+                    }, 60000), color + " picture back from the server");
+                    var back = pictures.Last(p => isColor(p.Item3));
+                    Assert.Equal(160, back.Item1);
+                    Assert.Equal(120, back.Item2);
+                    Assert.Equal(160 * 120 * 3, back.Item3.Length);
+                }
+                decoded.Dispose();
+            }
+            finally {
+                client.Dispose();
+            }
+            // without a client the server stops itself (checked every 5 s) and gives its lock back
+            bool stopped = WaitUntil(() => started.All(p => { p.Refresh(); return p.HasExited; }), 30000);
+            foreach (var process in started.Where(p => !p.HasExited))
+                process.Kill();
+            Assert.True(stopped, "server stopped without clients");
+            Assert.False(AppMutexChecker.IsAppRunning("DecodingServerAppMutex"));
+        }
+    }
+}
