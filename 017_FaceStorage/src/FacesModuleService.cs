@@ -58,14 +58,14 @@ namespace FaceStorage
 
             foreach (var camera in channels)
             {
-                var dbId = GetDatabaseId(session, analyst.Id, camera.Id);
+                var dbId = GetDatabaseId(session, analyst.Id, ((ChannelInfo)camera).Id);
 
                 // Database ids also match without case; a camera without face channel settings
                 // yields an empty id and is skipped.
                 if (!databaseId.Equals(dbId, StringComparison.InvariantCultureIgnoreCase)) continue;
 
                 analyst.SetIsEnabled(true);
-                analyst.SetSchedule(new FaceDataStore(commandSender, camera.Id, analyst.Id));
+                analyst.SetSchedule(new FaceDataStore(commandSender, ((ChannelInfo)camera).Id, analyst.Id));
                 return analyst;
             }
 
@@ -135,14 +135,14 @@ namespace FaceStorage
         /// Enables and binds each module in the result list that the camera has attached, and
         /// removes it from the list of modules still unbound.
         /// </summary>
-        private void SetupAnalystList(Gardalor.Common.ICameraSettings camera, List<ChannelDescriptor> filteredModules, List<ChannelDescriptor> resultModules, CommandSender commandSender)
+        private void SetupAnalystList(CameraConfig camera, List<ChannelDescriptor> filteredModules, List<ChannelDescriptor> resultModules, CommandSender commandSender)
         {
             foreach (var analyst in resultModules)
             {
                 if (!camera.AttachedAnalysts.Contains(analyst.Id)) continue;
 
                 analyst.SetIsEnabled(true);
-                analyst.SetSchedule(new FaceDataStore(commandSender, camera.Id, analyst.Id));
+                analyst.SetSchedule(new FaceDataStore(commandSender, ((ChannelInfo)camera).Id, analyst.Id));
                 filteredModules.Remove(analyst);
             }
         }

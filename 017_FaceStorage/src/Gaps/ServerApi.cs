@@ -66,12 +66,29 @@ namespace ArchiveQueries
         public object ChannelSettings { get; set; }
     }
 
+    /// <summary>
+    /// A channel of the server as its session lists it.
+    /// </summary>
+    public class CameraConfig
+    {
+        public List<Guid> AttachedAnalysts { get; } = new List<Guid>();
+
+        public bool IsDisabled { get; set; }
+    }
+
+    public class ChannelInfo : CameraConfig
+    {
+        public Guid Id { get; set; }
+
+        public string Name { get; set; }
+    }
+
     public class ServerSession
     {
-        private readonly List<ICameraSettings> _channels = new List<ICameraSettings>();
+        private readonly List<ChannelInfo> _channels = new List<ChannelInfo>();
         private readonly Dictionary<Tuple<Guid, Guid>, PluginSettings> _settings = new Dictionary<Tuple<Guid, Guid>, PluginSettings>();
 
-        public void AddChannel(ICameraSettings channel, Guid analystId, PluginSettings settings)
+        public void AddChannel(ChannelInfo channel, Guid analystId, PluginSettings settings)
         {
             lock (_channels)
             {
@@ -80,10 +97,10 @@ namespace ArchiveQueries
             }
         }
 
-        public IEnumerable<ICameraSettings> GetCurrentServerChannels()
+        public IEnumerable<CameraConfig> GetCurrentServerChannels()
         {
             lock (_channels)
-                return _channels.ToList();
+                return _channels.Cast<CameraConfig>().ToList();
         }
 
         /// <summary>
