@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using idExp9m5mIvsOYwvewAL;
 #pragma warning disable 0649
 namespace InteractiveSearchHost
 {
@@ -55,7 +56,7 @@ namespace InteractiveSearchHost
             }
             if (command as CommonTools.Indexing.GetMotionTrackingEnabledCommand != null)
             {
-                return analyticsSource.GetTrackingOptions().HasFlag(CommonTools.DetectionAndTracking.DetectionAndTrackingOptions.MotionTracking);
+                return analyticsSource.GetTrackingOptions().HasFlag(CommonTools.DetectionAndTracking.DetectionAndTrackingOptions.TrackingMotionObjects);
             }
             return null;
         }
@@ -70,17 +71,17 @@ namespace InteractiveSearchHost
             {
                 return filters;
             }
-            if (classes.HasFlag(Gardalor.Analysis.VideoAnalysts.DetectionClasses.Others))
+            if (classes.HasFlag(Gardalor.Analysis.VideoAnalysts.DetectionClasses.Misc))
             {
-                filters.Add(CommonTools.Indexing.SearchFilterType.Other);
+                filters.Add(CommonTools.Indexing.SearchFilterType.Misc);
             }
-            if (classes.HasFlag(Gardalor.Analysis.VideoAnalysts.DetectionClasses.Persons))
+            if (classes.HasFlag(Gardalor.Analysis.VideoAnalysts.DetectionClasses.Person))
             {
-                filters.Add(CommonTools.Indexing.SearchFilterType.Person);
+                filters.Add(CommonTools.Indexing.SearchFilterType.Humans);
             }
-            if (classes.HasFlag(Gardalor.Analysis.VideoAnalysts.DetectionClasses.Vehicles))
+            if (classes.HasFlag(Gardalor.Analysis.VideoAnalysts.DetectionClasses.Vehicle))
             {
-                filters.Add(CommonTools.Indexing.SearchFilterType.Vehicle);
+                filters.Add(CommonTools.Indexing.SearchFilterType.Vehicles);
             }
             return filters;
         }
@@ -207,7 +208,7 @@ namespace InteractiveSearchHost
             return description;
         }
 
-        private static ServiceHost.IObjectIndex CreateColorIndex(
+        private static CrossCameraGrouping.IMotionObjectSignature CreateColorIndex(
             AnalysisTypes.DetectedObject detectedObject,
             ICollection<Color> colors)
         {
@@ -282,7 +283,7 @@ namespace InteractiveSearchHost
             return descriptions;
         }
 
-        private ServiceHost.IObjectIndex CreateIndex(
+        private CrossCameraGrouping.IMotionObjectSignature CreateIndex(
             FrameBuffer crop, AnalysisTypes.DetectedObject detectedObject)
         {
             var objClass = detectedObject.GetObjectClass();

@@ -21,6 +21,8 @@ using InteractiveSearch.Common.Events;
 using InteractiveSearch.Common.Events.StatusEvents;
 using InteractiveSearch.Common.Indexes;
 using ServiceHost;
+using ChannelInfo = Gardalor.Config.SecChannel;
+using DetectionAndTrackingOptions = InteractiveSearch.Common.DetectionAndTrackingOptions;
 
 namespace InteractiveSearchHost;
 
@@ -114,7 +116,7 @@ internal sealed class InteractiveSearchChannel : ChannelModuleBase
             {
                 DetectionClasses analystOptions = settings.DetectionClasses;
                 indexBuilder = new ObjectIndexBuilder(analystOptions);
-                commandHandler = new IndexingCommandHandler(ics, analyticsSettings.Analytics.ArchiveProvider, settings.IsIndexing, id, analystOptions);
+                commandHandler = new IndexingCommandHandler(ics, analyticsSettings.Analytics.PerspectiveSettings, settings.IsIndexing, id, analystOptions);
 
                 // Для режимов, отличных от обработки видео через Mosse, создаём трекер траекторий.
                 if (!processWithMosse)
@@ -150,6 +152,8 @@ internal sealed class InteractiveSearchChannel : ChannelModuleBase
 
     public override void ProcessAnalysisFrame(FrameBuffer param, ChannelSnapshot snapshot, FrameContext objectsInfo)
     {
+        // A storing node (Nn) builds no indexes: its objects come from the indexer (ProcessCommand).
+        if (indexBuilder == null) return;
         if (!this.CheckAnalyticsStatus(objectsInfo.GetAnalyticsStatus()))
         {
             return;

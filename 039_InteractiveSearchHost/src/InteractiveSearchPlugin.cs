@@ -7,7 +7,7 @@ namespace InteractiveSearchHost
     /// This Guid attribute must match Id, so both literals have to change together.
     /// </summary>
     [System.Runtime.InteropServices.Guid("3A0A66CA-CB18-4F06-8D6F-EA8732B64531")]
-    internal class InteractiveSearchPlugin : PluginBase
+    internal class InteractiveSearchPlugin : BFsp1SJEkBwEHxQCyGl7
     {
         /// <summary>
         /// GUID
@@ -28,10 +28,10 @@ namespace InteractiveSearchHost
         /// Инициализация
         /// </summary>
         /// <param name="data">Данные по инициализации</param>
-        public void Initialize(IPluginHost data)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ data)
         {
             // Registers the channel type; the host creates and runs it.
-            data.AddServerTask(typeof(InteractiveSearchChannel));
+            data.StN54qb1Yxn(typeof(InteractiveSearchChannel));
         }
     }
 }

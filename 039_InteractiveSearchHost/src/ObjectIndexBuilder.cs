@@ -147,7 +147,7 @@ namespace InteractiveSearchHost
             return indexedObjs;
         }
 
-        private static IObjectIndex CreateIndex(
+        private static CrossCameraGrouping.IMotionObjectSignature CreateIndex(
             PossibleClasses category,
             int speed,
             IReadOnlyList<ObjectColor> humanColors,

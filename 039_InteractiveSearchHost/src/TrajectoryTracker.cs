@@ -47,7 +47,7 @@ namespace InteractiveSearchHost
                 get { return myDesc; }
             }
             
-            public IObjectIndex Index
+            public CrossCameraGrouping.IMotionObjectSignature Index
             {
                 // Assumes every description carries an McIndex; any other index type throws an
                 // InvalidCastException here.
@@ -94,7 +94,7 @@ namespace InteractiveSearchHost
                     if (data.Index.ObjectClass == PossibleClasses.Human || data.Index.ObjectClass == PossibleClasses.Vehicle)
                     {
                         float similarity = 0;
-                        data.Index.Compare(lastTrajData.Index, ref similarity);
+                        data.Index.Compare(lastTrajData.Index, out similarity);
                         // Similarity is compared as a distance: values below the threshold count
                         // as a match.
                         isSimilar = (similarity < data.Index.SimilarThreshold);

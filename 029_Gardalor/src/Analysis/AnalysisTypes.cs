@@ -113,6 +113,11 @@ namespace Gardalor.Analysis
         Bus = 3,
         Train = 4,
         Motorbike = 5,
-        LargeTruck = 6
+        LargeTruck = 6,
+        // The interactive search (039) names them so; a U-turning vehicle is a detector category of its own.
+        NotVehicle = None,
+        Unknown = None,
+        Passenger = Car,
+        UTurnVehicle = 7
     }
 }

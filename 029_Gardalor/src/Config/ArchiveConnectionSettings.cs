@@ -9,7 +9,9 @@ namespace Gardalor.Config
     public enum ArchiveDatabaseType
     {
         Firebird = 0,
-        PostgreSql = 1
+        PostgreSql = 1,
+        // The server's own database (the unset value).
+        Default = Firebird
     }
 
     /// <summary>

@@ -13,5 +13,7 @@ namespace Gardalor.Config
 
     public partial class SecChannel : IChannelDescriptor
     {
+        /// <summary>The interactive search of the channel runs with settings taken from the indexer fields above.</summary>
+        public bool IsLegacyInteractiveSearchEnabled { get; set; }
     }
 }

@@ -12,7 +12,12 @@ namespace Gardalor.Analysis.VideoAnalysts
         NotInstalled = 1,
         LoadResourceFailed = 2,
         InitializeFailed = 4,
-        GpuNotFound = 8
+        GpuNotFound = 8,
+        // The interactive search (039) names them so: no failure, analytics modules missing, neural engine not started, GPU not working.
+        Ok = 0,
+        AnalyticsModulesFailed = NotInstalled,
+        NnEngineFailed = InitializeFailed,
+        GpuNotWorking = GpuNotFound
     }
 
     /// <summary>
