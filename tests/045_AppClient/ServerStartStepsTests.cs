@@ -47,7 +47,8 @@ namespace Tests.VideoServer
         /// <summary>
         /// The server's start runs the start steps on a config with one camera channel (at 127.0.0.1): the archive is
         /// opened on the drive of the server settings and the channel registered with the archive engine (014), the licence check without a key refuses
-        /// (LicenseError), and the start counter's reset timer (5 minutes) clears the counter when it fires.
+        /// (LicenseError), and the start counter's reset timer (5 minutes) clears the counter when it fires; a config
+        /// apply runs the steps again.
         /// </summary>
         [Fact]
         public void StartOpensTheArchiveWithTheChannelAndTheResetTimerClearsTheStartCounter()
@@ -91,6 +92,14 @@ namespace Tests.VideoServer
                 Assert.Equal("10", File.ReadAllText(ServerPaths.InitCounterFilePath).Trim());
                 reset.Item2(reset.Item3, EventArgs.Empty);
                 Assert.False(File.Exists(ServerPaths.InitCounterFilePath));
+
+                // A config apply (the camera disabled, which the missing licence allows) runs the steps again: a new reset timer.
+                var changed = new SingleServerConfigReader().TryGetSingleServerConfig().Config;
+                changed.ChannelsConfig.GetChannel(camera.Id).IsDisabled = true;
+                changed.RevId = Guid.NewGuid();
+                ((CommonConfigController)host.GetServiceProvider().GetService<ICommonConfigController>()).SetCommonConfig(changed);
+                lock (TestRoot.Platform.Timers.Created)
+                    Assert.Equal(2, TestRoot.Platform.Timers.Created.Count(t => t.Item1 == TimeSpan.FromMinutes(5)));
             }
             finally
             {

@@ -55,7 +55,7 @@ namespace Gardalor.Config
 		public GisConfig GisConfig { get; set; } = new GisConfig();
 		public List<ArchiveMarkCategory> ArchiveMarkCategories { get; set; } = new List<ArchiveMarkCategory>();
 		[XmlIgnore]
-		public Dictionary<Guid, byte[]> PluginSettings { get; set; }
+		public Dictionary<Guid, byte[]> PluginSettings { get; set; } = new Dictionary<Guid, byte[]>();
 		public ArchiveServiceSettings ArchiveServiceSettings { get; set; } = new ArchiveServiceSettings();
 		public BotServiceSettings BotServiceSettings { get; set; }
 		public bool NeedUseIncreasedUpdateIntervals { get; set; }
