@@ -125,10 +125,10 @@ namespace HeatMapCaching
 
                 archiveClient.TryGetFrame(channelId, timeStamp, out var width, out var height, out _, out var stride, out var data,
                     out _, Gardalor.Archiving.ArchiveFrameSearchDirection.Near);
-                // A frame is fetched, but it is dropped unless the archive range covers the whole
+                // A frame is fetched, but it is dropped when the archive range does not overlap the
                 // requested window.
-                if (utcFrom > serviceFieldDataChannelDurationInfo.cjv34YP4oDg() ||
-                    utcTo < serviceFieldDataChannelDurationInfo.XUk37nq4UXq())
+                if (utcFrom > serviceFieldDataChannelDurationInfo.XUk37nq4UXq() ||
+                    utcTo < serviceFieldDataChannelDurationInfo.cjv34YP4oDg())
                 {
                     return new Bitmap(1, 1);
                 }
@@ -383,10 +383,10 @@ namespace HeatMapCaching
             DateTime dateTime = criteria.StartTime.ToLocalTime();
             bool dayFound = false;
             // Looks for at least one allowed weekday, stepping a day at a time from the start to
-            // before the end.
+            // before the end; no weekday list means every day (as in the archive query).
             while (dateTime < criteria.EndTime.ToLocalTime())
             {
-                if (criteria.WeekDays.Contains((int) dateTime.DayOfWeek))
+                if (criteria.WeekDays == null || criteria.WeekDays.Contains((int) dateTime.DayOfWeek))
                 {
                     dayFound = true;
                     break;

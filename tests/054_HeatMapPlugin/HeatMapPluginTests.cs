@@ -1,0 +1,198 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows;
+using App.Client.PluginLoading;
+using Gardalor.Analysis;
+using Gardalor.Analysis.TrackerNS;
+using Gardalor.Common;
+using Gardalor.Config;
+using Gardalor.PluginHosting;
+using Gardalor.RealTimeFrameProviding;
+using HeatMapCaching;
+using HeatMaps.Common;
+using HeatMaps.Logic;
+using MelteRo.Providing;
+using Tests.PluginLoading;
+using Uy9I3iZRjfstgyeONgNf;
+using Xunit;
+
+namespace Tests.HeatMaps
+{
+    public class HeatMapPluginTests
+    {
+        private static readonly Guid Worker = new Guid("EDF48EE0-78B0-45C0-93A0-98E739996124");
+
+        private static PluginRegistry Load() => PluginFolder.Load(null, "030_HeatMapCaching", "054_HeatMapPlugin");
+
+        // The stand-in channel's moving objects: one in the left quarter of the picture, or none.
+        private static readonly Rect[] Left = { new Rect(0, 0, 0.25, 1) };
+        private static readonly Rect[] None = new Rect[0];
+
+        /// <summary>
+        /// The registered worker, started for a channel as the server's feeder starts it; its events are collected.
+        /// </summary>
+        private static EventDrivenPluginCommonBase Start(PluginRegistry registry, object settings, List<RawEvent> events)
+        {
+            var worker = (EventDrivenPluginCommonBase)Activator.CreateInstance(registry.FindType(registry.AnalystTypes, Worker), true);
+            worker.EventProduced = (e, alarm) => events.Add(e);
+            worker.StartSession(Worker, new EventsDeclaration(registry.EventTypes), new DataProvidingStartingParameters(new DataObtainingParameters(Guid.NewGuid(), settings)));
+            return worker;
+        }
+
+        private static void Frame(EventDrivenPluginCommonBase worker, DateTime time, Rect[] objects) =>
+            worker.ProcessFrame(new FrameEvent(Guid.Empty, time), new MelteRo.Providing.FrameData(objects.Select(r => (IFrameDataItem)new FrameDataItem(r)).ToList()), new ProducedEvents());
+
+        // Red, green and blue at a pixel of a shown map (the 40x30 motion grid).
+        private static Color Pixel(HeatMapShowOnScreenEvent shown, int x)
+        {
+            using (var image = new Bitmap(new MemoryStream(shown.JpgImage)))
+                return image.GetPixel(x, 15);
+        }
+
+        [Fact]
+        public void ServerLoadsBothPluginsWithTheirEventsAndWorker()
+        {
+            var log = new List<string>();
+            var registry = PluginFolder.Load(log, "030_HeatMapCaching", "054_HeatMapPlugin");
+
+            Assert.Equal(new[] { "HeatMaps.Common", "HeatMaps.Server" }, registry.Plugins.Values.Select(p => p.Name).OrderBy(n => n));
+            Assert.Equal(new[] { typeof(HeatMapDbDumpEvent), typeof(HeatMapBackgroundEvent) }, registry.EventTypes);
+            Assert.Equal("HeatMapPlugin2", registry.FindType(registry.AnalystTypes, Worker).Name);
+            Assert.Equal("HeatMap", ReportContext.GetLogger().Name);
+            Assert.Equal(2, log.Count(l => l.StartsWith("Plug-in registered")));
+        }
+
+        [Fact]
+        public void FeederAccumulatesMotionAndStoresActivityEveryFiveMinutes()
+        {
+            var registry = Load();
+            var events = new List<Tuple<Guid, RawEvent>>();
+            var channel = Guid.NewGuid();
+            using (var feeder = new AnalystFeeder(registry, (c, e, alarm) => events.Add(Tuple.Create(c, e))))
+            {
+                feeder.Start(new[] { new AnalystChannelSetting(channel, Worker, new HeatMapChannelSpecificSettings()) });
+                var t0 = DateTime.UtcNow;
+                // Six minutes of frames 10 s apart, motion in the left quarter on every second frame.
+                for (var i = 1; i <= 36; i++)
+                    feeder.OnFrame(channel, t0.AddSeconds(10 * i), i % 2 == 0 ? Left : None);
+            }
+
+            // One activity snapshot after five minutes (not shown on screen, so no pictures).
+            var dump = Assert.IsType<HeatMapDbDumpEvent>(Assert.Single(events).Item2);
+            Assert.Equal(channel, events[0].Item1);
+            Assert.Equal(new[] { 40, 30 }, new[] { dump.Width, dump.Height });
+            Assert.Equal(new byte[] { 255, 255, 0, 0 }, new[] { dump.SerializedAggregator[0], dump.SerializedAggregator[29 * 40 + 9], dump.SerializedAggregator[10], dump.SerializedAggregator[39] });
+            // Due with the 30th frame (five minutes after the worker started): 30 frames summed, 15 with
+            // motion; the period on the cells' scale (30 * 255 / 15).
+            Assert.Equal("510", dump.Comment);
+        }
+
+        [Fact]
+        public void ShowsTheFadingMapOnScreenOnCommand()
+        {
+            var events = new List<RawEvent>();
+            var worker = Start(Load(), new HeatMapChannelSpecificSettings { DecayTime = HeatMapDecayTime.Five }, events);
+            var t = DateTime.UtcNow;
+            for (var i = 0; i < 60; i++)
+                Frame(worker, t = t.AddSeconds(1), Left);
+            Assert.Empty(events);
+
+            worker.HandleCommand(new HeatMapChangeShowCommand(true));
+            Frame(worker, t = t.AddSeconds(1), Left);
+            var shown = Assert.IsType<HeatMapShowOnScreenEvent>(Assert.Single(events));
+            Color moving = Pixel(shown, 4), still = Pixel(shown, 30);
+            // A minute of motion with a five-minute fade: about 0.45, green on blue-green-yellow-red; no motion: blue.
+            Assert.True(moving.G > moving.B + 60 && still.B > still.G + 60, $"{moving} {still}");
+
+            // Ten minutes without motion: the map fades back to blue.
+            for (var i = 0; i < 60; i++)
+                Frame(worker, t = t.AddSeconds(10), None);
+            var faded = Pixel((HeatMapShowOnScreenEvent)events.Last(e => e is HeatMapShowOnScreenEvent), 4);
+            Assert.True(faded.B > faded.G + 60, faded.ToString());
+
+            // A colour scheme change redraws at once; hidden, nothing more is sent.
+            events.Clear();
+            worker.HandleCommand(new HeatMapChangeColorSchemeCommand(ImageColorScheme.VioletYellow));
+            Frame(worker, t = t.AddMilliseconds(100), None);
+            Assert.IsType<HeatMapShowOnScreenEvent>(Assert.Single(events));
+            worker.HandleCommand(new HeatMapChangeShowCommand(false));
+            Frame(worker, t = t.AddSeconds(10), Left);
+            Assert.Single(events);
+        }
+
+        [Fact]
+        public void RelayServerSendsMotionMapsThatTheHeatMapServerAccumulates()
+        {
+            var registry = Load();
+            var sent = new List<RawEvent>();
+            var received = new List<RawEvent>();
+            var t0 = DateTime.UtcNow;
+            EventDrivenPluginCommonBase.HostContext = new HandlerContext(null, null, ServerRole.HmrfClient);
+            try
+            {
+                var relay = Start(registry, new HeatMapChannelSpecificSettings(), sent);
+                for (var i = 1; i <= 31; i++)
+                    Frame(relay, t0.AddSeconds(10 * i), Left);
+            }
+            finally
+            {
+                EventDrivenPluginCommonBase.HostContext = new HandlerContext(null, null, ServerRole.Solo);
+            }
+
+            // The relay accumulates nothing itself: one compressed map per frame.
+            Assert.Equal(31, sent.OfType<HeatMapProcessMotionMapEvent>().Count());
+            Assert.Equal(new[] { 30, 40 }, new[] { ((HeatMapProcessMotionMapEvent)sent[0]).Height, ((HeatMapProcessMotionMapEvent)sent[0]).Width });
+
+            var server = Start(registry, new HeatMapChannelSpecificSettings(), received);
+            foreach (var map in sent)
+                server.HandleCommand(new ProcessEventFromVideoAnalyticsServerCommand(map));
+            var dump = Assert.IsType<HeatMapDbDumpEvent>(Assert.Single(received));
+            Assert.Equal(new byte[] { 255, 255, 0 }, new[] { dump.SerializedAggregator[0], dump.SerializedAggregator[29 * 40 + 9], dump.SerializedAggregator[29 * 40 + 10] });
+        }
+
+        [Fact]
+        public void SavesEachPlanWithTheHeatMapsOfTheLastPeriod()
+        {
+            var registry = Load();
+            var camera = Guid.NewGuid();
+            var folder = Path.Combine(Path.GetTempPath(), "gardalor-heatmaps-" + Guid.NewGuid().ToString("N"));
+            var general = new HeatMapGeneralSettings { PathToSavedHMData = folder, SaveHMDataUnloadPeriod = PeopleCountingReportPeriodDuration.Hour };
+            var settings = new HeatMapChannelSpecificSettings { IsSaveHMData = true };
+            var plan = FloorPlan.Create("Shop", camera);
+            var archive = new HeatMapArchive();
+            var configuration = HeatMapConfiguration.Create(new Dictionary<Guid, string> { [camera] = "Entrance" }, new List<IFloorPlan> { plan }, general, settings);
+            EventDrivenPluginCommonBase.HostContext = new HandlerContext(configuration, new LibInterface(archive), ServerRole.Solo);
+            try
+            {
+                Start(registry, settings, new List<RawEvent>());
+            }
+            finally
+            {
+                EventDrivenPluginCommonBase.HostContext = new HandlerContext(null, null, ServerRole.Solo);
+            }
+
+            // The last hour's activity is in the archive; the saver's period began two hours ago.
+            var saver = registry.FindType(registry.AnalystTypes, Worker).Assembly.GetType("HeatMapPlugin.PlanHeatMapSaver");
+            var instance = saver.GetMethod("GetInstance").Invoke(null, null);
+            var start = DateTime.UtcNow.AddHours(-2);
+            archive.Add(camera, HeatMapArchive.Dump(0, 9, 200, 100), start.AddMinutes(30));
+            saver.GetField("periodStart", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(instance, start);
+            saver.GetMethod("OnTimer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(instance, new object[] { null });
+
+            var file = Path.Combine(folder, "PlanWithHeatMap_Shop_" + start.ToLocalTime().ToString("ddMMyyyy#HH") + ".jpg");
+            Assert.True(File.Exists(file), string.Join(", ", Directory.GetFiles(folder)));
+            using (var saved = new Bitmap(file))
+            {
+                Assert.Equal(new System.Drawing.Size(200, 150), saved.Size);
+                // The camera's view is tinted (red where it saw motion), the rest of the plan stays white.
+                Color moving = saved.GetPixel(25, 60), still = saved.GetPixel(110, 60), rest = saved.GetPixel(180, 130);
+                Assert.True(moving.R > moving.B + 20 && still.B > still.R + 20, $"{moving} {still}");
+                Assert.True(rest.R > 240 && rest.G > 240 && rest.B > 240, rest.ToString());
+            }
+        }
+    }
+}
