@@ -222,8 +222,13 @@ namespace Uy9I3iZRjfstgyeONgNf
 
         protected ServerRole GetServerRole() => HostContext.GetServerRole();
 
+        /// <summary>
+        /// Raises an event into the server's event flow; an event without a time gets the present one.
+        /// </summary>
         protected void RawEventReady(RawEvent rawEvent, bool isAlarm)
         {
+            if (rawEvent.EventTime == default(DateTime))
+                rawEvent.EventTime = DateTime.UtcNow;
             EventProduced?.Invoke(rawEvent, isAlarm);
         }
 
