@@ -31,14 +31,12 @@ using System.Threading.Tasks;
 using Abstractions;
 using AppServices;
 using CommonTools.Algorithms.Tracking;
-using G4EFVDJVMq4VsLsUOiIq;
 using Gardalor.Analysis.TrackerNS;
 using Gardalor.Archiving;
 using Gardalor.ScheduledReports;
 using PeopleCounting.Common;
 using PeopleCountingPlugin;
 
-[assembly: InternalsVisibleTo("Tests")]
 
 namespace HeatmapTracking
 {
@@ -371,7 +369,7 @@ namespace HeatmapTracking
     /// Turns a channel picture (24-bit BGR, or 8-bit gray) into an 8-bit gray picture of the given
     /// size: each target pixel is the luma of the source pixel under its centre.
     /// </summary>
-    public class FrameResizer
+    internal class FrameResizer
     {
         private static readonly FrameResizer Instance = new FrameResizer();
 
@@ -588,7 +586,7 @@ namespace G4EFVDJVMq4VsLsUOiIq
 
 namespace m7PtxAxH3O98Jrwsbct
 {
-    public static class LumaConverter
+    internal static class LumaConverter
     {
         /// <summary>
         /// The luma (BT.601) of a pixel.
@@ -599,12 +597,13 @@ namespace m7PtxAxH3O98Jrwsbct
 
 namespace FPuwtrlniVJtOi8EbWOB
 {
-    public static class LineCrossingDetector
+    internal static class LineCrossingDetector
     {
         /// <summary>
         /// Whether the move from a to b crosses the line from start to end: 0 when it does not,
-        /// 1 when it crosses from the line's left to its right (seen from start to end, y down),
-        /// -1 the other way.
+        /// 1 when it crosses from the line's right to its left (seen from start to end, y down),
+        /// -1 the other way; the flow counter's first direction (flow towards the line's right is
+        /// positive) is then the same walk.
         /// </summary>
         public static int VectorMergingWithLine(System.Windows.Point a, System.Windows.Point b, System.Windows.Point start, System.Windows.Point end)
         {
@@ -616,14 +615,14 @@ namespace FPuwtrlniVJtOi8EbWOB
                 return 0;
             if (Math.Sign(Cross(a, b, start)) == Math.Sign(Cross(a, b, end)))
                 return 0;
-            return sideA < 0 ? 1 : -1;
+            return sideA > 0 ? 1 : -1;
         }
     }
 }
 
 namespace Tracking.Server
 {
-    public static class Utils
+    internal static class Utils
     {
         /// <summary>
         /// Which net crossing of the counting line is an entry: length = the first direction,
@@ -639,7 +638,7 @@ namespace Tracking.Server
 
 namespace Gardalor
 {
-    public enum IppScaleQuality
+    internal enum IppScaleQuality
     {
         Fast,
         Quality
@@ -648,7 +647,7 @@ namespace Gardalor
 
 namespace ImageTools
 {
-    public static class ImageUtils
+    internal static class ImageUtils
     {
         /// <summary>
         /// A 24-bit bitmap of the picture (bytesPerPixel 1 = gray, 3 = BGR) with extraRows white
