@@ -90,7 +90,7 @@ namespace Tests.CrossCameraGrouping
         /// <summary>Runs a request through the processor the module registered, with its services injected; returns what it streamed.</summary>
         internal static List<object> Run(string processor, object request)
         {
-            var host = ServiceHostFactory.Start<Root>(new ServiceHost(new Handler(), new Service()), new StartupArguments(new string[0], false));
+            var host = ServiceHostFactory.Start<Root>(new ServiceHosting.ServiceHost(new Handler(), new Service()), new StartupArguments(new string[0], false));
             var type = host.GetRequestProcessors().GetRequestProcessorTypes().Single(t => t.Name == processor);
             var ctor = type.GetConstructors().Single();
             var instance = (ITypedRequestProcessor)ctor.Invoke(ctor.GetParameters().Select(p => host.GetServiceProvider().GetService(p.ParameterType)).ToArray());

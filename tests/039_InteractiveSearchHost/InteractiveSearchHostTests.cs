@@ -1,0 +1,192 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using AnalysisTypes;
+using App.Client.PluginLoading;
+using CommonTools.Indexing;
+using Gardalor.Analysis;
+using Gardalor.Analysis.VideoAnalysts;
+using Gardalor.Archiving;
+using Gardalor.Archiving.InteractiveSearch;
+using Gardalor.Config;
+using Gardalor.PluginHosting;
+using Gardalor.RealTimeFrameProviding;
+using idExp9m5mIvsOYwvewAL;
+using InteractiveSearch.Common;
+using InteractiveSearch.Common.Events;
+using InteractiveSearch.Common.Events.StatusEvents;
+using InteractiveSearch.Common.Indexes;
+using MelteRo.Providing;
+using Tests.CrossCameraGrouping;
+using Tests.PluginLoading;
+using Xunit;
+using Rect = System.Windows.Rect;
+
+namespace Tests.InteractiveSearchHost
+{
+    /// <summary>
+    /// 039's channel loaded through the server's plug-in loader (with 004, whose store it writes to in
+    /// the PostgreSQL of .ci/run) and run as the server runs analysts.
+    /// </summary>
+    [Collection("InteractiveSearch")]
+    public class InteractiveSearchHostTests
+    {
+        private static readonly Guid ChannelType = new Guid("11EA4B56-559B-4AB7-B8A7-80EB116BF56D");
+
+        /// <summary>The channel's analytics options; detection and features are not asked for by these jobs.</summary>
+        private class Analytics : AnalyticsSource
+        {
+            public override InteractiveSearch.Common.DetectionAndTrackingOptions GetDetectionAndTrackingOptions() => InteractiveSearch.Common.DetectionAndTrackingOptions.PeopleEnabled;
+            public override CommonTools.DetectionAndTracking.DetectionAndTrackingOptions GetTrackingOptions() => CommonTools.DetectionAndTracking.DetectionAndTrackingOptions.TrackingMotionObjects;
+            public override IEnumerable<DetectionItem> Detect(FrameBuffer frame) => throw new NotSupportedException();
+            public override float[] GetPersonFeatures(FrameBuffer crop) => throw new NotSupportedException();
+            public override float[] GetVehicleFeatures(FrameBuffer crop) => throw new NotSupportedException();
+            public override IEnumerable<ObjectColor> GetPersonColors(FrameBuffer crop) => throw new NotSupportedException();
+            public override Tuple<ObjectColor, VehicleCategories> GetVehicleColorAndCategory(FrameBuffer crop, VehicleCategories category) => throw new NotSupportedException();
+        }
+
+        private static ChannelSetup Setup(Guid channel, ServerRole role) => new ChannelSetup
+        {
+            Request = new ChannelRequest(new ChannelConfiguration(new[] { new SecChannel { Id = channel, IsInteractiveSearchEnabled = true, IsIndexatorEnabled = true } },
+                new ArchiveConfig.ArchivePostgreSqlConfig { Ip = "127.0.0.1", Port = 5432, User = "postgres", Password = Environment.GetEnvironmentVariable("GARDALOR_PG_PASSWORD") }), null),
+            Context = new ChannelContext
+            {
+                Role = role,
+                Analytics = { ObjectClasses = DetectionClasses.Person | DetectionClasses.Vehicle },
+                ChannelConfiguration = { Value = new InteractiveSearchChannelSettings(new System.Windows.Rect(0, 0, 0.02, 0.02), new System.Windows.Rect(0, 0, 0.8, 0.8), new GUISDK.ZoneBase(), true, DetectionClasses.Person | DetectionClasses.Vehicle) }
+            },
+            Search = new Analytics()
+        };
+
+        private static PluginRegistry Load() => PluginFolder.Load(null, "004_CrossCameraGrouping", "039_InteractiveSearchHost");
+
+        /// <summary>The channel analyst as the server's feeder makes it: from the registry, its events to the list.</summary>
+        private static ChannelModuleBase Start(PluginRegistry registry, Guid channel, ServerRole role, List<RawEvent> events)
+        {
+            var analyst = (ChannelModuleBase)Activator.CreateInstance(registry.FindType(registry.AnalystTypes, ChannelType), true);
+            analyst.EventProduced = (e, alarm) => events.Add(e);
+            analyst.StartSession(ChannelType, new EventsDeclaration(registry.EventTypes), new DataProvidingStartingParameters(new DataObtainingParameters(channel, Setup(channel, role))));
+            return analyst;
+        }
+
+        /// <summary>A 640x480 frame with one person (a box a tenth wide, 0.4 high) with its colours and appearance features.</summary>
+        private static AnalysisFrame PersonFrame(DateTime time, float feature, AnalystStatusCodes status = AnalystStatusCodes.Ok)
+        {
+            var person = new DetectionItem(new Rect(0.3, 0.3, 0.1, 0.4), 0, "person");
+            return new AnalysisFrame(new List<DetectionItem> { person }, null,
+                new Dictionary<DetectionItem, IReadOnlyList<ObjectColor>> { { person, new[] { new ObjectColor(1, 0, 0), new ObjectColor(0, 0, 1) } } },
+                new Dictionary<DetectionItem, float[]> { { person, CrossCameraGroupingTests.Embedding(feature) } }, null, null, null, null, null, null, status);
+        }
+
+        private static FrameBuffer Picture(DateTime time) => new FrameBuffer(640, 480, new byte[640 * 480 * 3], time, 24, 0);
+
+        private static List<FramePartLink> Stored(Guid channel)
+        {
+            global::CrossCameraGrouping.ArchiveHelper.CurrentArchiveHelper = new CrossCameraGroupingTests.Archive(CrossCameraGroupingTests.Start, CrossCameraGroupingTests.Start.AddMinutes(5), channel);
+            var search = CrossCameraGroupingTests.Search(channel);
+            return CrossCameraGroupingTests.Run("InteractiveSearchRequestProcessor", new InteractiveSearchRequest { SearchParams = search }).OfType<FramePartLink>().ToList();
+        }
+
+        [Fact]
+        public void FedChannelPublishesAndStoresEachNewMovingObjectOnce()
+        {
+            var registry = Load();
+            Assert.Equal("InteractiveSearch.Server", registry.Plugins[new Guid("3A0A66CA-CB18-4F06-8D6F-EA8732B64531")].Name);
+            CrossCameraGroupingTests.Start = DateTime.UtcNow;
+            var channel = Guid.NewGuid();
+            var events = new List<RawEvent>();
+            using (var feeder = new AnalystFeeder(registry, (c, e, alarm) => events.Add(e)))
+            {
+                feeder.Start(new[] { new AnalystChannelSetting(channel, ChannelType, Setup(channel, ServerRole.Solo)) });
+                var time = CrossCameraGroupingTests.Start.AddSeconds(5);
+                feeder.OnFrame(channel, time, new[] { new Rect(0.3, 0.3, 0.1, 0.4) });
+                // The same object a moment later is the same track: not published again.
+                feeder.OnFrame(channel, time.AddMilliseconds(200), new[] { new Rect(0.31, 0.3, 0.1, 0.4) });
+            }
+
+            var published = Assert.IsType<MotionObjectEvent>(Assert.Single(events));
+            Assert.Equal(-1, published.ObjType);
+            Assert.Equal(0.3, published.L, 6);
+            Assert.Equal(new[] { published.Id }, Stored(channel).Select(l => l.id));
+        }
+
+        [Fact]
+        public void AnalysedPersonIsPublishedWithItsAppearanceAndFailuresOfTheAnalyticsAreReported()
+        {
+            var registry = Load();
+            CrossCameraGroupingTests.Start = DateTime.UtcNow;
+            var channel = Guid.NewGuid();
+            var events = new List<RawEvent>();
+            var analyst = Start(registry, channel, ServerRole.Solo, events);
+            var time = CrossCameraGroupingTests.Start.AddSeconds(5);
+
+            analyst.ProcessAnalysisFrame(Picture(time), null, PersonFrame(time, 0));
+            var person = Assert.IsType<MotionObjectEvent>(Assert.Single(events));
+            Assert.Equal((int)PossibleClasses.Person, person.ObjType);
+            Assert.Equal(CrossCameraGroupingTests.Embedding(0), person.Embedding);
+            var index = (McIndex)Timing.MotionObjectIndexer.WUj0NMvqJe().eZwH2ugZyo(person.Data);
+            Assert.Equal(1f, ((PersonIndex)index.ObjectIndex).Colors[0].R);
+            Assert.Equal(new[] { person.Id }, Stored(channel).Select(l => l.id));
+
+            // A failed neural engine stops the frame; a GPU failure is reported and the frame still indexed.
+            events.Clear();
+            analyst.ProcessAnalysisFrame(Picture(time.AddSeconds(10)), null, PersonFrame(time.AddSeconds(10), 100, AnalystStatusCodes.NnEngineFailed));
+            Assert.IsType<NnEngineNotInitializedEvent>(Assert.Single(events));
+            events.Clear();
+            analyst.ProcessAnalysisFrame(Picture(time.AddSeconds(20)), null, PersonFrame(time.AddSeconds(20), 100, AnalystStatusCodes.GpuNotWorking));
+            Assert.Equal(new[] { typeof(GpuNotWorkingEvent), typeof(MotionObjectEvent) }, events.Select(e => e.GetType()));
+            // A person box too wide for a person is not published.
+            events.Clear();
+            var wide = new DetectionItem(new Rect(0.1, 0.3, 0.5, 0.2), 0, "person");
+            analyst.ProcessAnalysisFrame(Picture(time.AddSeconds(30)), null, new AnalysisFrame(new List<DetectionItem> { wide }, null,
+                new Dictionary<DetectionItem, IReadOnlyList<ObjectColor>> { { wide, new[] { new ObjectColor(0, 1, 0), new ObjectColor(0, 1, 0) } } },
+                new Dictionary<DetectionItem, float[]> { { wide, CrossCameraGroupingTests.Embedding(50) } }, null, null, null, null, null, null, AnalystStatusCodes.Ok));
+            Assert.Empty(events);
+        }
+
+        [Fact]
+        public void IndexerPassesItsObjectsOnAndTheStoringNodePublishesThem()
+        {
+            var registry = Load();
+            CrossCameraGroupingTests.Start = DateTime.UtcNow;
+            var channel = Guid.NewGuid();
+            var indexerEvents = new List<RawEvent>();
+            var storingEvents = new List<RawEvent>();
+            var indexer = Start(registry, channel, ServerRole.Indexer, indexerEvents);
+            var storing = Start(registry, channel, ServerRole.Nn, storingEvents);
+            var time = CrossCameraGroupingTests.Start.AddSeconds(5);
+
+            indexer.ProcessAnalysisFrame(Picture(time), null, PersonFrame(time, 0));
+            var notify = Assert.IsType<InteractiveSearchIndexesNotifyEvent>(Assert.Single(indexerEvents));
+            // The storing node indexes nothing itself, and publishes and stores what the indexer sent.
+            storing.ProcessAnalysisFrame(Picture(time), null, PersonFrame(time, 0));
+            Assert.Empty(storingEvents);
+            Assert.Null(storing.ProcessCommand(new ProcessEventFromVideoAnalyticsServerCommand(notify)));
+            var published = Assert.IsType<MotionObjectEvent>(Assert.Single(storingEvents));
+            Assert.Equal((int)PossibleClasses.Person, published.ObjType);
+            Assert.Equal(new[] { published.Id }, Stored(channel).Select(l => l.id));
+            // The storing node has no command handler: search commands get no answer there.
+            Assert.Null(storing.ProcessCommand(new GetAvailableFiltersCommand()));
+        }
+
+        [Fact]
+        public void SearchCommandsAnswerFiltersTrackingAndColourPatterns()
+        {
+            var registry = Load();
+            var analyst = Start(registry, Guid.NewGuid(), ServerRole.Solo, new List<RawEvent>());
+
+            Assert.Equal(new[] { SearchFilterType.Humans, SearchFilterType.Vehicles }, ((HashSet<SearchFilterType>)analyst.ProcessCommand(new GetAvailableFiltersCommand())).OrderBy(f => f).ToArray());
+            Assert.Equal(true, analyst.ProcessCommand(new GetMotionTrackingEnabledCommand()));
+            Assert.Null(analyst.ProcessCommand("unknown"));
+
+            // A colour pattern: one whole-frame person drawn in the colours asked for.
+            var found = (IReadOnlyList<IMotionObjectDescription>)analyst.ProcessCommand(new FindObjectByColorCommand(PossibleClasses.Person, new[] { Color.Red, Color.Blue }));
+            var pattern = Assert.Single(found);
+            Assert.Equal(new Rect(0, 0, 1, 1), pattern.ObjectRect);
+            var drawn = (PersonIndex)((McIndex)pattern.Index).ObjectIndex;
+            Assert.True(drawn.IsDrawn);
+            Assert.Equal(new[] { 1f, 0f }, drawn.Colors.Select(c => c.R));
+        }
+    }
+}
