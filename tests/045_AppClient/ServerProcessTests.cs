@@ -15,8 +15,8 @@ namespace Tests.VideoServer
         /// The built server (045_AppClient.exe, copied with its folder and shipped config to a temp
         /// folder, one plug-in in its Plugins folder) starts under Mono: config applied, licence
         /// check without a key puts it into LicenseError, its network server and web API start on
-        /// 127.0.0.1 (the web API answers HTTP), the plug-in is loaded; a line on its console stops
-        /// it with exit code 0.
+        /// 127.0.0.1 (the web API answers HTTP), the plug-in is loaded, the start steps open the archive and
+        /// start the channels; a line on its console stops it with exit code 0.
         /// </summary>
         [Fact]
         public void ServerStartsIntoLicenseErrorServesItsWebApiAndStops()
@@ -60,7 +60,7 @@ namespace Tests.VideoServer
             try
             {
                 var deadline = DateTime.UtcNow.AddSeconds(60);
-                while (DateTime.UtcNow < deadline && !log().Contains("Startup: Ready") && !server.HasExited)
+                while (DateTime.UtcNow < deadline && !log().Contains("%%% End of streaming to obtain external events.") && !server.HasExited)
                     Thread.Sleep(200);
                 var text = log();
                 Assert.Contains("Startup: Ready", text);
@@ -68,6 +68,8 @@ namespace Tests.VideoServer
                 Assert.Contains("Server state: LicenseError", text);
                 Assert.Contains("Plug-in registered:", text);
                 Assert.Contains("%%% Start client-server. Port 8080.", text);
+                Assert.Contains("%%% launched an archive record.", text);      // the start steps: archive, recording, channels
+                Assert.Contains("%%% Getting started channels.", text);
 
                 var ports = File.ReadAllText(Path.Combine(app, "Config", "netports")).Split(' ').Select(int.Parse).ToArray();
                 var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + ports[1] + "/webapi/none");
