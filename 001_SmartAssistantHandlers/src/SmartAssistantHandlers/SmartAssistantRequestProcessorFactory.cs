@@ -20,7 +20,7 @@ namespace SmartAssistantHandlers
         private readonly IFrameDataProvider _frameDataProvider;
         private readonly Gardalor.Config.IAuthorizator _authorizator;
         private readonly ArchiveSettings _archiveSettings;
-        private readonly Gardalor.Config.IServersConfigReader _serversConfigReader;
+        // Held out until its class compiles (GAPS.md): private readonly Gardalor.Config.IServersConfigReader _serversConfigReader;
 
         public SmartAssistantRequestProcessorFactory(
             IBotSession botSession,
@@ -32,8 +32,9 @@ namespace SmartAssistantHandlers
             RequestProcessors.IMobilePushService notificationService,
             // Held out until its class compiles (GAPS.md): FaceEventService faceEventService,
             Gardalor.Config.IAuthorizator authorizator,
-            ArchiveSettings archiveSettings,
-            Gardalor.Config.IServersConfigReader serversConfigReader)
+            ArchiveSettings archiveSettings
+            // Held out until its class compiles (GAPS.md): , Gardalor.Config.IServersConfigReader serversConfigReader
+            )
         {
             _botSession = botSession;
             // Held out until its class compiles (GAPS.md): _archiveConnection = archiveConnection;
@@ -45,7 +46,7 @@ namespace SmartAssistantHandlers
             // Held out until its class compiles (GAPS.md): _faceEventService = faceEventService;
             _authorizator = authorizator;
             _archiveSettings = archiveSettings;
-            _serversConfigReader = serversConfigReader;
+            // Held out until its class compiles (GAPS.md): _serversConfigReader = serversConfigReader;
         }
 
         /// <summary>
