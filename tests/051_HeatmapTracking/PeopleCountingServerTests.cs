@@ -216,6 +216,36 @@ namespace Tests.PeopleCountingServer
         }
 
         [Fact]
+        public void CountsOfEachPeriodAreSavedAsCsvRowsOfTheDayFile()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "pc-counts-" + Guid.NewGuid().ToString("N"));
+            var settings = ChannelSettings.GetDefaultSettings();
+            settings.Alerts[0].IsSavePCData = true;
+            settings.Alerts[0].PathToSavedPCData = folder;
+            settings.Alerts[0].SavePCDataDuration = PeopleCountingReportPeriodDuration.Minute;
+            settings.Alerts[0].SavePCDataUnloadFrequency = PeopleCountingReportPeriodDuration.Day;
+            var now = DateTime.UtcNow;
+            var minute = new DateTime(now.Year, now.Month, now.Day, now.Hour, now.Minute, 0, DateTimeKind.Utc);
+            var archive = new CountingArchive(_channel, "Door", Tuple.Create(minute.AddMinutes(-3).AddSeconds(10), 10L, 4L), Tuple.Create(minute.AddMinutes(-2).AddSeconds(10), 15L, 7L));
+            var module = Start(settings, archive);
+
+            // The saver works by the wall clock: its last saved period is moved 3 minutes back and
+            // the period ending a minute ago is due.
+            var saver = module.GetType().GetField("_peopleCountingSaver", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(module);
+            void Set(string field, object value) => saver.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(saver, value);
+            Set("lastReportTime", minute.AddMinutes(-3));
+            Set("fileStartTime", minute.AddMinutes(-3));
+            Set("intervalPending", true);
+            Set("intervalEnd", minute.AddMinutes(-1));
+            Frame(module);
+
+            var lines = File.ReadAllLines(Directory.GetFiles(folder, "Counters_Door_*.csv").Single());
+            Assert.Equal(4, lines[0].Split(';').Length - 1);
+            Assert.Equal(minute.AddMinutes(-3).ToLocalTime().ToString(System.Globalization.CultureInfo.InvariantCulture) + ";5;3;2;", lines[1]);
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void ScheduledReportOfTheModuleTotalsTheArchivedCounts()
         {
             var end = new DateTime(2026, 3, 5, 12, 0, 0, DateTimeKind.Utc);
