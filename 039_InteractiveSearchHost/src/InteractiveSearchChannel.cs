@@ -20,7 +20,7 @@ using InteractiveSearch.Common;
 using InteractiveSearch.Common.Events;
 using InteractiveSearch.Common.Events.StatusEvents;
 using InteractiveSearch.Common.Indexes;
-using ServiceHost;
+using InteractiveSearchHost.ServiceHost;
 using ChannelInfo = Gardalor.Config.SecChannel;
 using DetectionAndTrackingOptions = InteractiveSearch.Common.DetectionAndTrackingOptions;
 

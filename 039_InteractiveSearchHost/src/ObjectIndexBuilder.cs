@@ -9,7 +9,7 @@ using CommonTools.Algorithms.Tracking;
 using idExp9m5mIvsOYwvewAL;
 using InteractiveSearch.Common;
 using InteractiveSearch.Common.Indexes;
-using ServiceHost;
+using InteractiveSearchHost.ServiceHost;
 
 namespace InteractiveSearchHost
 {

@@ -5,7 +5,7 @@ using Gardalor.Analysis;
 using CommonTools.Algorithms.Tracking;
 using FPuwtrlniVJtOi8EbWOB;
 using InteractiveSearch.Common;
-using ServiceHost;
+using InteractiveSearchHost.ServiceHost;
 
 namespace InteractiveSearchHost
 {

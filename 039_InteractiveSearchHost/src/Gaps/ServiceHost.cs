@@ -9,7 +9,7 @@ using Gardalor.Archiving;
 using Gardalor.RealTimeFrameProviding;
 using idExp9m5mIvsOYwvewAL;
 
-namespace ServiceHost
+namespace InteractiveSearchHost.ServiceHost
 {
     public class AppLogger
     {
