@@ -44,14 +44,14 @@ namespace PlateDatabase
         /// The settings must be a PlateScheduledReportSettings; any other type makes the cast
         /// throw.
         /// </summary>
-        public async Task<List<AppEnvironment.ChannelEvents>> GenerateReportsAsync(
+        public async Task<List<PlateExport.PlateEventBatch>> GenerateReportsAsync(
             Gardalor.ScheduledReports.IScheduledReportSettings settings,
             CancellationToken cancellationToken)
         {
             return await GetPlateReportsAsync((PlateScheduledReportSettings) settings, cancellationToken);
         }
 
-        private async Task<List<AppEnvironment.ChannelEvents>>
+        private async Task<List<PlateExport.PlateEventBatch>>
             GetPlateReportsAsync(PlateScheduledReportSettings settings, CancellationToken cancellationToken)
         {
             var s = settings.Period.StartTimeUtc;
@@ -60,7 +60,7 @@ namespace PlateDatabase
             var t = SelectedItemsStrict<Guid>.CreateStrictSelective(cids);
             var channelIds = cids;
             var ret = channelIds.Select(
-                channelId => new AppEnvironment.ChannelEvents(
+                channelId => new PlateExport.PlateEventBatch(
                     channelId,
                     new List<PlateRecognizedEvent>())).ToList();
 
@@ -76,7 +76,7 @@ namespace PlateDatabase
 
             var q = BuildQueryOptions(settings, groupCachedRecord);
 
-            var m = new AppEnvironment.ExportJob(
+            var m = new PlateExport.PlateExportJob(
                 _pluginHost,
                 ChannelInfo,
                 groupCachedRecord,
@@ -91,7 +91,7 @@ namespace PlateDatabase
             // Results from an earlier run on this instance are dropped so they do not leak into
             // this report.
             _exportResults.Clear();
-            await m.RunAsync();
+            await m.RunExportAsync();
 
             cancellationToken.ThrowIfCancellationRequested();
 
@@ -99,13 +99,13 @@ namespace PlateDatabase
             {
                 // First throws if a result carries a channel id that is not among the requested
                 // channels; every result is expected to come from one of them.
-                ret.First(i => i.GetChannelId() == autoVPRSExportResult1.ChannelId).GetEvents().Add(
+                ret.First(i => i.GetBatchId() == autoVPRSExportResult1.ChannelId).GetPlateEvents().Add(
                     autoVPRSExportResult1.PlateEvent);
             }
 
             // Owner details are filled only after all results are grouped, on the same event
             // objects that the returned lists hold.
-            IdentifyEvents(ret.SelectMany(f => f.GetEvents()).ToList(), groupCachedRecord);
+            IdentifyEvents(ret.SelectMany(f => f.GetPlateEvents()).ToList(), groupCachedRecord);
 
             return ret;
         }

@@ -28,7 +28,7 @@ namespace PlateDatabase
             var queryOptions = CreateRawQueryOptions(settings, parkingIds, records);
             var since = settings.Period.StartTimeUtc;
             var until = settings.Period.EndTimeUtc;
-            var events = AppEnvironment.ArchiveQueryHelper.GetEvents(channelInfoSource, channels, typeof(ParkingZoneStatusUpdatedEvent).GUID, queryOptions, since, until);
+            var events = PlateExport.ArchiveEventQuery.FetchAllArchiveEvents(channelInfoSource, channels, typeof(ParkingZoneStatusUpdatedEvent).GUID, queryOptions, since, until);
             return FilterEventsOfInterval(events, settings.Intervals);
         }
 
@@ -39,7 +39,7 @@ namespace PlateDatabase
             // With groups selected, only plates of cars in at least one of those groups are
             // queried. With no groups, a single unfiltered option set is used.
             if (settings.Groups.Count > 0)
-                AppEnvironment.ArchiveQueryHelper.FillLicensePlateNumbersForFilter(records
+                PlateExport.ArchiveEventQuery.BuildQueryBatches(records
                         .Where(r => r.Groups.Select(g => g.Id).Any(group => groupIds.Contains(group)))
                         .Select(m => m.LicensePlateNumber)
                         .ToList(), 

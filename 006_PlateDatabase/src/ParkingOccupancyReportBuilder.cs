@@ -15,32 +15,32 @@ namespace PlateDatabase
     {
         private readonly ICarStore carStore;
         private readonly ArchiveEventQuery archiveEventQuery;
-        private readonly AppEnvironment.OccupancyReportWriter reportWriter;
+        private readonly PlateExport.ReportExporter3 reportWriter;
 
         public ParkingOccupancyReportBuilder(ICarStore carStore, Framework.ChannelInfoSource channelInfoSource)
         {
             this.carStore = carStore;
             archiveEventQuery = new ArchiveEventQuery(channelInfoSource);
-            reportWriter = new AppEnvironment.OccupancyReportWriter();
+            reportWriter = new PlateExport.ReportExporter3();
         }
 
         public List<CsvReport> CreateSummaryCsv(Dictionary<Guid, ParkingZoneSettings> parkingZones, PlateScheduledReportSettings settings)
         {
-            AppEnvironment.OccupancyReportData reportData = CreateReportData(parkingZones, settings);
+            PlateExport.ParkingZoneSnapshot reportData = CreateReportData(parkingZones, settings);
             return new List<CsvReport>
                     {
-                        new CsvReport(string.Empty, reportWriter.Serialize(reportData.GetSummary()))
+                        new CsvReport(string.Empty, reportWriter.BuildCsvText(reportData.GetVehicles()))
                     };
         }
 
         public List<byte[]> CreateSummaryFiles(Dictionary<Guid, ParkingZoneSettings> parkingZones, PlateScheduledReportSettings settings)
         {
-            AppEnvironment.OccupancyReportData reportData = CreateReportData(parkingZones, settings);
-            var bytes = reportWriter.SerializeToBytes(reportData.GetSummary());
+            PlateExport.ParkingZoneSnapshot reportData = CreateReportData(parkingZones, settings);
+            var bytes = reportWriter.ToExcelBytes(reportData.GetVehicles());
             return new List<byte[]> { bytes };
         }
 
-        private AppEnvironment.OccupancyReportData CreateReportData(Dictionary<Guid, ParkingZoneSettings> parkingZones, PlateScheduledReportSettings settings)
+        private PlateExport.ParkingZoneSnapshot CreateReportData(Dictionary<Guid, ParkingZoneSettings> parkingZones, PlateScheduledReportSettings settings)
         {
             var records = carStore.GetRecords();
             // Throws if two car records share a plate number, as in the parking zone report.
@@ -50,7 +50,7 @@ namespace PlateDatabase
             var until = settings.Period.EndTimeUtc;
             // Zero spans, an empty list and false are fixed arguments, so no settings value
             // affects these options.
-            return new AppEnvironment.OccupancySummaryCalculator(parkingZones, recordsByPlate).CreateReportData(events, until, TimeSpan.Zero, TimeSpan.Zero, new List<int>(), false);
+            return new PlateExport.ParkingRecordBuilder(parkingZones, recordsByPlate).BuildParkingRecords(events, until, TimeSpan.Zero, TimeSpan.Zero, new List<int>(), false);
         }
     }
 }

@@ -22,7 +22,7 @@ namespace PlateDatabase
         /// change.
         /// </summary>
         private IScheduledReportSettings lastReportSettings;
-        private List<ChannelEvents> recognizedEvents;
+        private List<PlateExport.PlateEventBatch> recognizedEvents;
         private readonly ScheduledPlateReportExporter journalReportService;
         private readonly ScheduledPlateReportBuilder historyResultService;
         private readonly PlateScheduledReportProvider csvResultService;
@@ -173,16 +173,16 @@ namespace PlateDatabase
             {
                 var currentTuple = recognizedEvents[i];
 
-                if (!currentTuple.GetEvents().Any()) continue;
+                if (!currentTuple.GetPlateEvents().Any()) continue;
 
-                var zoneId = currentTuple.GetChannelId();
-                var eventsByChannel = currentTuple.GetEvents().ToList();
+                var zoneId = currentTuple.GetBatchId();
+                var eventsByChannel = currentTuple.GetPlateEvents().ToList();
                 // The intervals are merged so that overlapping ones match an event only once.
                 var timeIntervals = new TimeIntervalsMerger(lastReportSettings.Intervals).Merge();
                 var filtered = FilterByInterval(eventsByChannel, timeIntervals);
 
                 recognizedEvents.Remove(currentTuple);
-                recognizedEvents.Insert(i, new ChannelEvents(zoneId, filtered));
+                recognizedEvents.Insert(i, new PlateExport.PlateEventBatch(zoneId, filtered));
             }
         }
 

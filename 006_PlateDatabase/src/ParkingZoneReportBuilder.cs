@@ -14,36 +14,36 @@ namespace PlateDatabase
     internal class ParkingZoneReportBuilder
     {
         private readonly ICarStore carStore;
-        private readonly AppEnvironment.CsvReportWriter csvWriter;
+        private readonly PlateExport.ReportExporter csvWriter;
         private readonly ArchiveEventQuery archiveEventQuery;
 
         public ParkingZoneReportBuilder(ICarStore carStore, Framework.ChannelInfoSource channelInfoSource)
         {
             this.carStore = carStore;
             archiveEventQuery = new ArchiveEventQuery(channelInfoSource);
-            csvWriter = new AppEnvironment.CsvReportWriter();
+            csvWriter = new PlateExport.ReportExporter();
         }
 
         public List<CsvReport> CreateCsvReports(Dictionary<Guid, ParkingZoneSettings> parkingZones, PlateScheduledReportSettings settings)
         {
             // Both reports come from one calculation, so the general and detailed sheets always
             // describe the same set of events.
-            AppEnvironment.ParkingReportData reportData = CreateReportData(parkingZones, settings);
+            PlateExport.CountingReport reportData = CreateReportData(parkingZones, settings);
             return new List<CsvReport>
                     {
-                        new CsvReport("General", csvWriter.SerializeGeneralData(reportData.GetGeneralData())),
-                        new CsvReport("Detailed", csvWriter.SerializeDetailedData(reportData.GetDetailedData()))
+                        new CsvReport("General", csvWriter.BuildGeneralCsv(reportData.ChartDataByZone())),
+                        new CsvReport("Detailed", csvWriter.BuildDetailedCsv(reportData.TableDataByZone()))
                     };
         }
 
         public List<byte[]> CreateReportFiles(Dictionary<Guid, ParkingZoneSettings> parkingZones, PlateScheduledReportSettings settings)
         {
-            AppEnvironment.ParkingReportData reportData = CreateReportData(parkingZones, settings);
-            var bytes = csvWriter.SerializeGeneralAndDetailedData(reportData.GetGeneralData(), reportData.GetDetailedData());
+            PlateExport.CountingReport reportData = CreateReportData(parkingZones, settings);
+            var bytes = csvWriter.BuildExcelBytes(reportData.ChartDataByZone(), reportData.TableDataByZone());
             return new List<byte[]> { bytes };
         }
 
-        private AppEnvironment.ParkingReportData CreateReportData(Dictionary<Guid, ParkingZoneSettings> parkingZones, PlateScheduledReportSettings settings)
+        private PlateExport.CountingReport CreateReportData(Dictionary<Guid, ParkingZoneSettings> parkingZones, PlateScheduledReportSettings settings)
         {
             var records = carStore.GetRecords();
             // ToDictionary throws on a repeated plate number, so the car store must hold at most
@@ -52,7 +52,7 @@ namespace PlateDatabase
             // The full record list is passed along, not the dictionary, because the group filter
             // needs each record's group membership.
             var events = archiveEventQuery.GetArchiveEvents(settings, parkingZones, records);
-            return new AppEnvironment.ParkingZoneSummaryCalculator(parkingZones, recordsByPlate).CreateReportDataGroupByParkingZone(events, settings.ChartStep);
+            return new PlateExport.CountingReportGenerator(parkingZones, recordsByPlate).GetData(events, settings.ChartStep);
         }
     }
 }

@@ -17,13 +17,13 @@ namespace PlateDatabase
     {
         public ScheduledReportType ReportType => ScheduledReportType.DailyEventSummaryParking;
 
-        public List<CsvReport> BuildReports(IScheduledReportSettings settings, List<AppEnvironment.ChannelEvents> channelEvents, Framework.ChannelInfoSource channelInfoSource)
+        public List<CsvReport> BuildReports(IScheduledReportSettings settings, List<PlateExport.PlateEventBatch> channelEvents, Framework.ChannelInfoSource channelInfoSource)
         {
             var reports = new List<CsvReport>();
             foreach (var channel in channelEvents)
             {
-                var csvData = CreateCsv(settings, channel, channelInfoSource, channel.GetChannelId());
-                var report = new CsvReport(Replication.ReportFormatter.GetChannelName(channel.GetChannelId(), channelInfoSource), csvData);
+                var csvData = CreateCsv(settings, channel, channelInfoSource, channel.GetBatchId());
+                var report = new CsvReport(Replication.ReportFormatter.GetChannelName(channel.GetBatchId(), channelInfoSource), csvData);
                 reports.Add(report);
             }
             return reports;
@@ -34,11 +34,11 @@ namespace PlateDatabase
             return Replication.ReportFormatter.GetTitle(settings, ReportLocalization.ReportLanguage.GetCurrent());
         }
 
-        private static string CreateCsv(IScheduledReportSettings settings, AppEnvironment.ChannelEvents channel, Framework.ChannelInfoSource channelInfoSource, Guid channelId)
+        private static string CreateCsv(IScheduledReportSettings settings, PlateExport.PlateEventBatch channel, Framework.ChannelInfoSource channelInfoSource, Guid channelId)
         {
             // The initial capacity is a size estimate of 30 bytes per event. The stream still
             // grows if rows are longer.
-            using (var stream = new MemoryStream(30 * channel.GetEvents().Count))
+            using (var stream = new MemoryStream(30 * channel.GetPlateEvents().Count))
             {
                 using (var streamWriter = new StreamWriter(stream, System.Text.Encoding.UTF8))
                 {
@@ -47,7 +47,7 @@ namespace PlateDatabase
                     streamWriter.WriteLine("Time;Group;PlateNumber;Name;Direction");
                     // The cast assumes every channel event is a PlateRecognizedEvent. Any other
                     // event type throws InvalidCastException.
-                    foreach (PlateRecognizedEvent item in channel.GetEvents())
+                    foreach (PlateRecognizedEvent item in channel.GetPlateEvents())
                     {
                         var caption = Framework.EnumFormatter.Format(typeof(Directions), item.Direction, AppEnvironment.DirectionTranslations.Values).ToString();
                         // Fields are joined with semicolons without quoting, so a semicolon inside

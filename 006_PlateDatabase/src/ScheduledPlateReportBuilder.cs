@@ -23,11 +23,11 @@ namespace PlateDatabase
             get { return ScheduledReportType.Telegram; }
         }
 
-        public List<string> BuildReportBodies(IScheduledReportSettings reportSettings, List<ChannelEvents> reportData, ChannelInfoSource context)
+        public List<string> BuildReportBodies(IScheduledReportSettings reportSettings, List<PlateExport.PlateEventBatch> reportData, ChannelInfoSource context)
         {
             // Yields one report body per entry of reportData, in the same order; an empty list
             // gives an empty result.
-            return reportData.Select(scheduledReportData => BuildChannelReport(scheduledReportData, reportSettings, scheduledReportData.GetChannelId(), context)).ToList();
+            return reportData.Select(scheduledReportData => BuildChannelReport(scheduledReportData, reportSettings, scheduledReportData.GetBatchId(), context)).ToList();
         }
 
         public string CreateReportHtml(IScheduledReportSettings reportSettings)
@@ -42,7 +42,7 @@ namespace PlateDatabase
         private static readonly string HeaderCellOpen = "<td bgcolor=" + ColorPalette.HeaderColor() + " style=\"padding: 4px 12px; border: 2px solid " + ColorPalette.CellBorderColor() + "\">";
         private static readonly string BodyCellOpen = "<td style=\"padding: 4px 12px; border: 2px solid " + ColorPalette.CellBorderColor() + "\"";
 
-        private static string BuildChannelReport(ChannelEvents scheduledReportData, IScheduledReportSettings reportSettings, Guid channelId, ChannelInfoSource context)
+        private static string BuildChannelReport(PlateExport.PlateEventBatch scheduledReportData, IScheduledReportSettings reportSettings, Guid channelId, ChannelInfoSource context)
         {
             // The cast throws if the caller passes settings of another type; only plate report
             // settings are accepted.
@@ -50,7 +50,7 @@ namespace PlateDatabase
 
             // Capacity is a rough guess of about 200 characters per event, so a channel with no
             // events starts at zero capacity.
-            var sb = new StringBuilder(200 * scheduledReportData.GetEvents().Count);
+            var sb = new StringBuilder(200 * scheduledReportData.GetPlateEvents().Count);
             // Find returns null when the channel id is not in the context, and reading Name then
             // throws.
             var channelName = context.GetChannels().Find(ch => ch.Id == channelId).Name;
@@ -60,9 +60,9 @@ namespace PlateDatabase
             return sb.ToString();
         }
 
-        private static void AppendHeader(ChannelEvents scheduledReportData, StringBuilder sb, PlateScheduledReportSettings plateSettings, string channelName)
+        private static void AppendHeader(PlateExport.PlateEventBatch scheduledReportData, StringBuilder sb, PlateScheduledReportSettings plateSettings, string channelName)
         {
-            var countOfRecords = scheduledReportData.GetEvents().Count;
+            var countOfRecords = scheduledReportData.GetPlateEvents().Count;
 
             sb.AppendLine("<font face=\"Open Sans\" color=\"black\">");
             sb.Append(ReportLanguage.GroupLabels.RecordsCountPrefix());
@@ -103,11 +103,11 @@ namespace PlateDatabase
                           HeaderCellOpen + DirectionHeader + "</td></tr>");
         }
 
-        private static void AppendRows(ChannelEvents scheduledReportData, StringBuilder sb)
+        private static void AppendRows(PlateExport.PlateEventBatch scheduledReportData, StringBuilder sb)
         {
             // Rows come out in dictionary enumeration order, and the shown code does not sort the
             // day groups.
-            var groupedList = GroupByDay(scheduledReportData.GetEvents());
+            var groupedList = GroupByDay(scheduledReportData.GetPlateEvents());
 
             // The flag keeps flipping across day groups, so the row colours alternate through the
             // whole table rather than restarting each day.

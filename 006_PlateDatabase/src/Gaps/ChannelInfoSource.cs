@@ -28,11 +28,11 @@ namespace Framework
     /// <summary>
     /// The server's archive as the plate database's plug-in code reads it.
     /// </summary>
-    public class ChannelInfoSource
+    public class ChannelInfoSource : Markers.ArchiveQueryClient
     {
         private readonly IArchiveService archive;
 
-        public ChannelInfoSource(IArchiveService archive)
+        public ChannelInfoSource(IArchiveService archive) : base(archive)
         {
             this.archive = archive;
         }
