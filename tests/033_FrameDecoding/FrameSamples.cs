@@ -25,10 +25,10 @@ namespace Tests.FrameDecoding
             return Make(width, height, color, "-c:v mpeg4 -f m4v", "m4v");
         }
 
-        /// <summary>One JPEG picture, as an MJPEG camera sends it.</summary>
-        public static byte[] Mjpeg(int width, int height, string color = "red")
+        /// <summary>One JPEG picture, as an MJPEG camera sends it (4:2:0, or the chroma sampling of pixelFormat).</summary>
+        public static byte[] Mjpeg(int width, int height, string color = "red", string pixelFormat = "yuvj420p")
         {
-            return Make(width, height, color, "-c:v mjpeg -f mjpeg", "jpg");
+            return Make(width, height, color, "-c:v mjpeg -pix_fmt " + pixelFormat + " -f mjpeg", "jpg");
         }
 
         private static byte[] Make(int width, int height, string color, string codec, string extension)

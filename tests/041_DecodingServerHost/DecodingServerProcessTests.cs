@@ -54,7 +54,19 @@ namespace Tests.DecodingServerHost
             public void DetachFrameQueue(ChannelStreamTypes streamType, Guid queueId) { Queue = null; }
         }
 
-        static Process[] Servers() => new ProcessProvider().GetProcesses(new ProcessQuery("041_DecodingServerHost"));
+        /// <summary>The processes running the decoding-server program, by their command line.</summary>
+        static Process[] Servers()
+        {
+            return Directory.GetDirectories("/proc").Select(Path.GetFileName).Where(id => id.All(char.IsDigit)).Select(id => {
+                try {
+                    return File.ReadAllText("/proc/" + id + "/cmdline").Split('\0').Any(a => a.EndsWith(Gardalor.Decoders.DecodingServerFiles.ExecutableName))
+                        ? Process.GetProcessById(int.Parse(id)) : null;
+                }
+                catch (Exception) {
+                    return null;
+                }
+            }).Where(p => p != null).ToArray();
+        }
 
         static bool WaitUntil(Func<bool> condition, int milliseconds)
         {
@@ -67,20 +79,25 @@ namespace Tests.DecodingServerHost
             return true;
         }
 
-        static FrameRef KeyFrame(string color, Guid channel)
+        /// <summary>A camera's key frame (H.264: the parameter sets before the IDR picture are the init data), new each call.</summary>
+        static Func<FrameRef> Frames(string codec, string color, Guid channel)
         {
-            // a camera's key frame: the parameter sets (before the IDR picture) are the init data
-            byte[] stream = FrameSamples.H264(320, 240, color);
+            byte[] stream = codec == "h264" ? FrameSamples.H264(320, 240, color) : FrameSamples.Mjpeg(320, 240, color, "yuvj422p");
             int idr = 0;
-            while (!(stream[idr] == 0 && stream[idr + 1] == 0 && stream[idr + 2] == 1 && (stream[idr + 3] & 0x1F) == 5))
+            while (codec == "h264" && !(stream[idr] == 0 && stream[idr + 1] == 0 && stream[idr + 2] == 1 && (stream[idr + 3] & 0x1F) == 5))
                 idr++;
-            var frame = RawFrameWrapper.CreateFromRawFrame(new RawH264IFrame(ArrayConverter.CreateWithoutCopy(stream), stream.Take(idr).ToArray()));
-            frame.Id = new FrameId { SeqId = Guid.NewGuid(), NumInSeq = 0 };
-            return new FrameRef(frame, channel);
+            return () => {
+                var frame = RawFrameWrapper.CreateFromRawFrame(codec == "h264"
+                    ? (Gardalor.Frames.RawFrame)new RawH264IFrame(ArrayConverter.CreateWithoutCopy(stream), stream.Take(idr).ToArray())
+                    : new RawMJPEGFrame(ArrayConverter.CreateWithoutCopy(stream)));
+                frame.Id = new FrameId { SeqId = Guid.NewGuid(), NumInSeq = 0 };
+                frame.TimeStamp = DateTime.UtcNow;
+                return new FrameRef(frame, channel);
+            };
         }
 
         [Fact]
-        public void AClientStartsTheDecodingServerProgramWhichDecodesItsH264FramesAndStopsWhenTheClientGoes()
+        public void AClientStartsTheDecodingServerProgramWhichDecodesItsH264AndMjpegFramesAndStopsWhenTheClientGoes()
         {
             string program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Gardalor.Decoders.DecodingServerFiles.ExecutableName);
             Assert.True(File.Exists(program), program);
@@ -89,6 +106,7 @@ namespace Tests.DecodingServerHost
             var host = ServiceHostFactory.Start<ClientModule>(new ServiceHost(new Handler(), new Service()), new StartupArguments(new[] { "exe" }, true));
             var client = (global::FrameDecoding.DecodingServerHost)host.GetServiceProvider().GetService<IStreamsService>();
             Process[] started = new Process[0];
+            bool stopped = false;
             try {
                 // the client's watch starts the server program, which takes its single-instance lock
                 Assert.True(WaitUntil(() => AppMutexChecker.IsAppRunning("DecodingServerAppMutex"), 30000), "server started");
@@ -103,39 +121,42 @@ namespace Tests.DecodingServerHost
                 }
                 Assert.True(AppMutexChecker.IsAppRunning("DecodingServerAppMutex"));
 
-                var camera = new Camera();
-                var subscriber = new DecoderSubscriber(Guid.NewGuid(), VideoRequiredTypes.ImageBgrBuffer);
-                subscriber.Parameters.PostDecodingParameters = new VideoConvertorParameters { ScaledWidth = 160, ScaledHeight = 120 };
-                var pictures = new System.Collections.Concurrent.ConcurrentQueue<Tuple<int, int, byte[]>>();
-                var decoded = client.GetDecodingServer().OpenRotatedStream(camera, ChannelStreamTypes.MainVideo, subscriber);
-                decoded.AddFrameHandler((status, frame) => {
-                    if (status == DecodedFrameStatus.Success && frame is DecodedVideoFrame picture)
-                        pictures.Enqueue(Tuple.Create(picture.Width(), picture.Height(), picture.Data()));
-                });
+                // an H.264 camera and an MJPEG one (4:2:2, as cameras send it), each with its subscriber
+                foreach (var codec in new[] { "h264", "mjpeg" }) {
+                    var camera = new Camera();
+                    var subscriber = new DecoderSubscriber(Guid.NewGuid(), VideoRequiredTypes.ImageBgrBuffer);
+                    subscriber.Parameters.PostDecodingParameters = new VideoConvertorParameters { ScaledWidth = 160, ScaledHeight = 120 };
+                    var pictures = new System.Collections.Concurrent.ConcurrentQueue<Tuple<int, int, byte[]>>();
+                    var decoded = client.GetDecodingServer().OpenRotatedStream(camera, ChannelStreamTypes.MainVideo, subscriber);
+                    decoded.AddFrameHandler((status, frame) => {
+                        if (status == DecodedFrameStatus.Success && frame is DecodedVideoFrame picture)
+                            pictures.Enqueue(Tuple.Create(picture.Width(), picture.Height(), picture.Data()));
+                    });
 
-                foreach (var color in new[] { "red", "blue" }) {
-                    Func<byte[], bool> isColor = bgr => color == "red" ? bgr[0] < 40 && bgr[2] > 200 : bgr[0] > 200 && bgr[2] < 40;
-                    FrameRef frame = KeyFrame(color, camera.SourceId);
-                    // frames go on until the channel has reached the server and its picture is back
-                    Assert.True(WaitUntil(() => {
-                        camera.Queue?.Enqueue(frame);
-                        Thread.Sleep(200);
-                        return pictures.Any(p => isColor(p.Item3));
-                    }, 60000), color + " picture back from the server");
-                    var back = pictures.Last(p => isColor(p.Item3));
-                    Assert.Equal(160, back.Item1);
-                    Assert.Equal(120, back.Item2);
-                    Assert.Equal(160 * 120 * 3, back.Item3.Length);
+                    foreach (var color in new[] { "red", "blue" }) {
+                        Func<byte[], bool> isColor = bgr => color == "red" ? bgr[0] < 40 && bgr[2] > 200 : bgr[0] > 200 && bgr[2] < 40;
+                        Func<FrameRef> frames = Frames(codec, color, camera.SourceId);
+                        // frames go on until the channel has reached the server and its picture is back
+                        Assert.True(WaitUntil(() => {
+                            camera.Queue?.Enqueue(frames());
+                            Thread.Sleep(200);
+                            return pictures.Any(p => isColor(p.Item3));
+                        }, 60000), codec + " " + color + " picture back from the server");
+                        var back = pictures.Last(p => isColor(p.Item3));
+                        Assert.Equal(160, back.Item1);
+                        Assert.Equal(120, back.Item2);
+                        Assert.Equal(160 * 120 * 3, back.Item3.Length);
+                    }
+                    decoded.Dispose();
                 }
-                decoded.Dispose();
             }
             finally {
                 client.Dispose();
+                // without a client the server stops itself (checked every 5 s) and gives its lock back
+                stopped = WaitUntil(() => started.All(p => { p.Refresh(); return p.HasExited; }), 30000);
+                foreach (var process in started.Where(p => !p.HasExited))
+                    process.Kill();
             }
-            // without a client the server stops itself (checked every 5 s) and gives its lock back
-            bool stopped = WaitUntil(() => started.All(p => { p.Refresh(); return p.HasExited; }), 30000);
-            foreach (var process in started.Where(p => !p.HasExited))
-                process.Kill();
             Assert.True(stopped, "server stopped without clients");
             Assert.False(AppMutexChecker.IsAppRunning("DecodingServerAppMutex"));
         }

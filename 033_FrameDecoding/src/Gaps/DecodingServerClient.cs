@@ -36,7 +36,8 @@ namespace Contracts
 
     /// <summary>
     /// The platform services of this computer. Under Mono a .NET program (.exe) is started through
-    /// the mono runtime, as the system cannot run it itself.
+    /// the mono runtime, as the system cannot run it itself; one started without a window (a
+    /// background program) gets no console there either: its input and output are /dev/null.
     /// </summary>
     public class PlatformServicesProvider : IPlatformServicesProvider, IProcessLauncher
     {
@@ -49,14 +50,14 @@ namespace Contracts
         {
             if (Type.GetType("Mono.Runtime") != null && startInfo.FileName.EndsWith(".exe", StringComparison.OrdinalIgnoreCase))
             {
-                startInfo = new ProcessStartInfo("mono", "\"" + startInfo.FileName + "\" " + startInfo.Arguments.Trim())
-                {
-                    WorkingDirectory = Path.GetDirectoryName(startInfo.FileName),
-                    UseShellExecute = false,
-                    CreateNoWindow = startInfo.CreateNoWindow,
-                    // the server's console reads a line to stop: it gets none
-                    RedirectStandardInput = true,
-                };
+                string program = startInfo.FileName;
+                string arguments = "\"" + program + "\" " + startInfo.Arguments.Trim();
+                var mono = startInfo.CreateNoWindow
+                    ? new ProcessStartInfo("/bin/sh", "-c 'exec mono " + arguments.Replace("'", "'\\''") + " </dev/null >/dev/null 2>&1'")
+                    : new ProcessStartInfo("mono", arguments);
+                mono.WorkingDirectory = Path.GetDirectoryName(program);
+                mono.UseShellExecute = false;
+                startInfo = mono;
             }
             return Process.Start(startInfo);
         }

@@ -30,18 +30,66 @@ namespace Gardalor
 namespace Contracts
 {
     /// <summary>
-    /// The IPP JPEG converter (native library ippJpegConverter; none here: a call then fails with
-    /// DllNotFoundException, which the frame reports as a failed decoding, and MJPEG goes through FFmpeg).
+    /// The IPP JPEG converter: here the stand-in stubs/IppJpeg (header read from the JPEG markers, picture
+    /// decoded by System.Drawing). Results are 0 for success, -1 for data that does not decode.
     /// </summary>
     public static partial class JpegConverter
     {
-        [DllImport("ippJpegConverter", EntryPoint = "ReadHeader")]
-        public static extern unsafe int ReadHeader(byte* source, int length, int* width, int* height, int* channels,
-            Ipp_JPEG_COLOR* color, Ipp_JPEG_SAMPLING* sampling, Ipp_JPEG_MODE* mode, int* padding);
+        public static unsafe int ReadHeader(byte* source, int length, int* width, int* height, int* channels,
+            Ipp_JPEG_COLOR* color, Ipp_JPEG_SAMPLING* sampling, Ipp_JPEG_MODE* mode, int* padding)
+        {
+            IppJpeg.JpegHeader header;
+            if (!IppJpeg.JpegCodec.ReadHeader(source, length, out header))
+                return -1;
+            *width = header.Width;
+            *height = header.Height;
+            *channels = header.Components;
+            *color = header.Components == 1 ? Ipp_JPEG_COLOR.Gray : header.Components == 3 ? Ipp_JPEG_COLOR.YCbCr
+                : header.Components == 4 ? Ipp_JPEG_COLOR.CMYK : Ipp_JPEG_COLOR.Unknown;
+            *sampling = SamplingOf(header);
+            *mode = header.Process == 0 ? Ipp_JPEG_MODE.Baseline : header.Process == 1 ? Ipp_JPEG_MODE.Extended
+                : header.Process == 2 ? Ipp_JPEG_MODE.Progressive : header.Process == 3 ? Ipp_JPEG_MODE.Lossless : Ipp_JPEG_MODE.Unknown;
+            *padding = ImageMath.ImageMath.AlignUp(header.Width, 8) - header.Width;
+            return 0;
+        }
 
-        [DllImport("ippJpegConverter", EntryPoint = "Decode")]
-        public static extern unsafe int Decode(byte* source, int length, byte mode, byte** image, int* width, int* height,
-            int* stride, byte** planes, byte* flags, double* quality);
+        /// <summary>
+        /// Mode 1 decodes the picture into *image (rows of *stride bytes) and its planes into *planes; mode 2 the
+        /// planes only. The planes are Y, Cb, Cr at the 8-aligned picture size, the chroma planes at the
+        /// sampling's width: the flag byte says so (1).
+        /// </summary>
+        public static unsafe int Decode(byte* source, int length, byte mode, byte** image, int* width, int* height,
+            int* stride, byte** planes, byte* flags, double* quality)
+        {
+            IppJpeg.JpegHeader header;
+            if (!IppJpeg.JpegCodec.ReadHeader(source, length, out header))
+                return -1;
+            Ipp_JPEG_SAMPLING sampling = SamplingOf(header);
+            int planeWidth = ImageMath.ImageMath.AlignUp(header.Width, 8);
+            int chromaWidth = sampling == Ipp_JPEG_SAMPLING.JPEG_422 ? (planeWidth + 1) / 2
+                : sampling == Ipp_JPEG_SAMPLING.JPEG_411 ? (planeWidth + 3) / 4 : planeWidth;
+            byte* imageTarget = mode == 1 && image != null ? *image : null;
+            if (!IppJpeg.JpegCodec.Decode(source, length, imageTarget, stride == null ? 0 : *stride,
+                    planes == null ? null : *planes, planeWidth, ImageMath.ImageMath.AlignUp(header.Height, 8), chromaWidth))
+                return -1;
+            *width = header.Width;
+            *height = header.Height;
+            flags[0] = 1;
+            *quality = 0;
+            return 0;
+        }
+
+        /// <summary>The chroma sampling of a picture by its sampling factors (one component: 4:4:4).</summary>
+        private static Ipp_JPEG_SAMPLING SamplingOf(IppJpeg.JpegHeader header)
+        {
+            if (header.Components == 1 || (header.LumaH == header.ChromaH && header.LumaV == header.ChromaV))
+                return Ipp_JPEG_SAMPLING.JPEG_444;
+            if (header.ChromaH == 0 || header.ChromaV == 0 || header.LumaH % header.ChromaH != 0 || header.LumaV % header.ChromaV != 0)
+                return Ipp_JPEG_SAMPLING.JPEG_NONE;
+            int h = header.LumaH / header.ChromaH, v = header.LumaV / header.ChromaV;
+            return h == 2 && v == 1 ? Ipp_JPEG_SAMPLING.JPEG_422 : h == 4 && v == 1 ? Ipp_JPEG_SAMPLING.JPEG_411
+                : h == 2 && v == 2 ? Ipp_JPEG_SAMPLING.JPEG_420 : Ipp_JPEG_SAMPLING.JPEG_NONE;
+        }
     }
 
     public static partial class ArraySlicer
