@@ -98,11 +98,15 @@ namespace FaceSdk
             }
         }
 
+        /// <summary>
+        /// The threshold is in percent (the command's minimum similarity, or the channel's
+        /// unknown-face threshold).
+        /// </summary>
         public FindSimilarRecordsCommandResult FindSimilarRecords(IReadOnlyList<FaceCompressedIndex> indexes, float threshold, IFaceIndex faceIndex)
         {
             var similar = new HashSet<Guid>();
             foreach (var index in indexes.Where(i => i.Bytes != null))
-                foreach (var id in faceIndex.FindMatches(new FaceEngineIndex(index.Bytes), threshold))
+                foreach (var id in faceIndex.FindMatches(new FaceEngineIndex(index.Bytes), threshold / 100f))
                     similar.Add(id);
             return new FindSimilarRecordsCommandResult(similar, false, false, null);
         }

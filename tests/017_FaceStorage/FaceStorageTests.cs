@@ -1,0 +1,245 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using ArchiveQueries;
+using FaceRecognition.Commands;
+using FaceRecognition.Common;
+using FaceRecognition.Events;
+using FaceRecognition.Settings;
+using FaceStorage;
+using FirebirdSql.Data.FirebirdClient;
+using Gardalor.Config;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.Rest.Exceptions;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using Tests.PluginLoading;
+using Xunit;
+
+namespace Tests.FaceStorage
+{
+    /// <summary>
+    /// The face REST plug-in loaded through the server's plug-in loader, in front of a face module
+    /// on a channel whose face database is on the Firebird server of .ci/run.
+    /// </summary>
+    public class FaceStorageTests : IDisposable
+    {
+        private static readonly Guid Light = FaceRecognitionModule.ModuleId;
+        private static readonly byte[] Blue = { 200, 60, 40 }, Green = { 40, 200, 60 };
+        private readonly string _sdk = Path.Combine(Path.GetTempPath(), "face017-" + Guid.NewGuid().ToString("N"));
+        private readonly Guid _channel = Guid.NewGuid();
+        private readonly List<RawEvent> _events = new List<RawEvent>();
+        private TestModule _module;
+
+        /// <summary>
+        /// The recognition module with its SDK (and face database) folder in a test folder.
+        /// </summary>
+        private class TestModule : FaceRecognitionModule
+        {
+            public string Folder;
+
+            protected override string GetSdkDirectoryName() => Folder;
+        }
+
+        public void Dispose()
+        {
+            _module?.Dispose();
+            try { Directory.Delete(_sdk, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+        }
+
+        private static DatabaseConfig FaceDatabase() => new DatabaseConfig("127.0.0.1", 3050, "SYSDBA", Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD"));
+
+        /// <summary>
+        /// Starts the module on the channel (database id db1) and waits until its database is loaded.
+        /// </summary>
+        private TestModule StartModule()
+        {
+            Directory.CreateDirectory(_sdk);
+            var module = new TestModule { Folder = _sdk };
+            module.EventRaised = (e, alarm) => { lock (_events) _events.Add(e); };
+            var config = new ServerConfiguration();
+            config.SetDatabaseConfig(RemoteTaskBase.ArchiveDatabaseType.Face, FaceDatabase());
+            var settings = new MacroscopChannelTaskSettings();
+            settings.General.TaskId = Guid.NewGuid();
+            settings.ModuleSettings.ChannelSettings = new ChannelSettings { DbId = "db1", Threshold = 90 };
+            module.StartModule(_channel, new EngineOptions(config, null, new RemoteChannelInformation()), settings);
+            for (var i = 0; i < 200 && ((FaceCommandResult)module.ExecuteCommand(new GetGroupsCommand())).IsCommandFail; i++)
+                Thread.Sleep(100);
+            return _module = module;
+        }
+
+        private static string Photo(byte[] bgr)
+        {
+            using (var bmp = new Bitmap(40, 40))
+            using (var ms = new MemoryStream())
+            {
+                using (var g = Graphics.FromImage(bmp))
+                    g.Clear(Color.FromArgb(bgr[2], bgr[1], bgr[0]));
+                bmp.Save(ms, ImageFormat.Jpeg);
+                return Convert.ToBase64String(ms.ToArray());
+            }
+        }
+
+        /// <summary>
+        /// A grey frame with one face: a marker-red outline around a patch of the colour.
+        /// </summary>
+        private static FaceTemplate Frame(byte[] bgr, DateTime time)
+        {
+            int w = 100, h = 80, stride = w * 3;
+            var data = new byte[stride * h];
+            for (var y = 0; y < h; y++)
+                for (var x = 0; x < w; x++)
+                {
+                    var border = x >= 20 && x <= 59 && y >= 20 && y <= 59 && (x < 22 || x > 57 || y < 22 || y > 57);
+                    var inside = x > 21 && x < 58 && y > 21 && y < 58;
+                    var c = border ? new byte[] { 0, 0, 255 } : inside ? bgr : new byte[] { 128, 128, 128 };
+                    Array.Copy(c, 0, data, y * stride + x * 3, 3);
+                }
+            return new FaceTemplate(w, h, data, time, 0, stride);
+        }
+
+        private static JToken Call(IApiResourceResolver resolver, string path, Func<IRestResource, object> method, string filter = null)
+        {
+            Assert.True(resolver.TryGetResource(path, out var resource));
+            var query = new Dictionary<string, string> { ["module"] = "light", ["dbid"] = "db1" };
+            if (filter != null)
+                query["filter"] = filter;
+            resource.SetRequest(new RequestParameters(query), new RestUser("operator", new FacesModuleAccess(new[] { Light }, true)));
+            return JToken.FromObject(method(resource));
+        }
+
+        [Fact]
+        public void RestPluginStoresGroupsAndFacesInTheFirebirdFaceDatabaseAndTheModuleRecognisesThem()
+        {
+            var log = new List<string>();
+            var registry = PluginFolder.Load(log, "019_FaceRecognition", "017_FaceStorage");
+            Assert.Contains(log, l => l.StartsWith("Plug-in registered: Faces REST API plugin (dc20ee6a-bb78-49a1-8935-08ad2d4dd410"));
+            var resolver = (IApiResourceResolver)registry.RequestHandlers.Single();
+
+            // Before the server has set its session the API answers that it is not ready.
+            Assert.True(resolver.TryGetResource("/api/faceconfig", out var early));
+            Assert.Throws<RestUnknownException>(() => early.GetModulesConfigurations());
+
+            // The server: a channel with the light face module; its module (behind the licence check:
+            // no face licence here, so the host would not start it) started on a Firebird face database.
+            Assert.Equal(false, (bool?)new FaceRecognitionModule().IsLicensed());
+            var module = StartModule();
+            var camera = new ChannelInfo { Id = _channel, Name = "Entrance", AttachedAnalysts = { Light } };
+            var session = new ServerSession();
+            session.AddChannel(camera, Light, new PluginSettings { ChannelSettings = new ChannelSettings { DbId = "db1" } });
+            var sender = new CommandSender();
+            sender.SetModule(_channel, Light, module);
+            var context = registry.GetServerContext();
+            context.SetServerSession(session);
+            context.SetCommandSender(sender);
+
+            var config = Call(resolver, "/api/faceconfig", r => r.GetModulesConfigurations());
+            Assert.Equal(new[] { "light:True", "complete:False" }, config["faces_modules"].Select(m => (string)m["name"] + ":" + (bool)m["enabled"]));
+
+            // A group and a person with one photo, through the REST API.
+            var group = Call(resolver, "/api/faces-groups", r => r.CreateGroup(JsonConvert.SerializeObject(new { name = "Staff", color = "ff00ff00" })));
+            var groupId = (Guid)group["id"];
+            var person = Call(resolver, "/api/faces", r => r.AddFace(JsonConvert.SerializeObject(new
+            {
+                first_name = "John", second_name = "Smith", external_id = "E1", external_sys_id = "HR", face_images = new[] { Photo(Blue) }, groups = new[] { new { id = groupId } }
+            })));
+            var personId = (Guid)person["id"];
+            Assert.Throws<RestParsingException>(() => Call(resolver, "/api/faces", r => r.AddFace(JsonConvert.SerializeObject(new
+            {
+                second_name = "Smith", external_id = "E1", external_sys_id = "HR", face_images = new[] { Photo(Blue) }
+            }))));
+
+            // Read back: list with fuzzy name filter, one face with its photo, the groups.
+            var found = Call(resolver, "/api/faces", r => r.GetFaces(), "last_name='Smyth' AND required_ratio='70'");
+            Assert.Equal(personId, (Guid)found["faces"].Single()["id"]);
+            Assert.Empty(Call(resolver, "/api/faces", r => r.GetFaces(), "last_name='Jones'")["faces"]);
+            var face = Call(resolver, "/api/faces/" + personId, r => r.GetFace());
+            Assert.Equal(new[] { groupId }, face["groups"].Select(g => (Guid)g["id"]));
+            Assert.Single(face["face_images"]);
+            Assert.Contains("Staff", Call(resolver, "/api/faces-groups", r => r.GetGroups())["groups"].Select(g => (string)g["name"]));
+
+            // They are rows of the face database on the Firebird server.
+            var builder = new FbConnectionStringBuilder { DataSource = "127.0.0.1", Port = 3050, UserID = "SYSDBA", Password = FaceDatabase().Password, Database = Path.Combine(_sdk, "db1_faces.fdb"), Pooling = false };
+            using (var db = new FbConnection(builder.ToString()))
+            {
+                db.Open();
+                using (var cmd = new FbCommand("SELECT LASTNAME FROM PERSONS WHERE ID = @id", db))
+                {
+                    cmd.Parameters.Add("@id", FbDbType.Guid).Value = personId;
+                    Assert.Equal("Smith", cmd.ExecuteScalar());
+                }
+                using (var cmd = new FbCommand("SELECT COUNT(*) FROM GROUPS WHERE NAME = 'Staff'", db))
+                    Assert.Equal(1, Convert.ToInt32(cmd.ExecuteScalar()));
+            }
+
+            // A frame with the stored face is recognised as the person; another face is only detected.
+            var t0 = DateTime.UtcNow;
+            module.ProcessFrame(Frame(Blue, t0), new FrameInfo(), new TaskContext());
+            module.ProcessFrame(Frame(Green, t0.AddSeconds(1)), new FrameInfo(), new TaskContext());
+            List<FaceDetectedNotifyEvent> faces;
+            lock (_events)
+                faces = _events.OfType<FaceDetectedNotifyEvent>().ToList();
+            Assert.Equal(2, faces.Count);
+            Assert.True(faces[0].IsIdentified);
+            Assert.Equal(personId, faces[0].FaceId);
+            Assert.Equal("Smith", faces[0].LastName);
+            Assert.False(faces[1].IsIdentified);
+            Assert.Contains(_events, e => e is FaceRectsUpdatedEvent);
+
+            // Removing the person removes it from the database.
+            Call(resolver, "/api/faces/" + personId, r => { r.DeleteFace(); return new object(); });
+            Assert.Empty(Call(resolver, "/api/faces", r => r.GetFaces())["faces"]);
+        }
+
+        private T Run<T>(FaceCommand command) where T : FaceCommandResult
+        {
+            var result = Assert.IsAssignableFrom<T>(_module.ExecuteCommand(command));
+            Assert.False(result.IsCommandFail, result.ErrorMessage);
+            return result;
+        }
+
+        private FacePatterns Patterns(byte[] bgr) => new FacePatterns { Array = { new FacePattern(new ImageCompressed24Bit { Data = Convert.FromBase64String(Photo(bgr)) }, default(FaceCompressedIndex)) } };
+
+        [Fact]
+        public void FaceCommandsKeepGroupsAndPersonsAndFindSimilarFaces()
+        {
+            StartModule();
+            // The new database holds its two default groups.
+            Assert.Equal(2, Run<GetGroupsCommandResult>(new GetGroupsCommand()).Groups.Length);
+            var guests = new FaceGroup(Guid.NewGuid(), "", "Guests", 0x00ff00);
+            Run<FaceCommandResult>(new AddGroupsCommand(new List<FaceGroup> { guests }));
+
+            // Persons with their photos' indexes, one in the group.
+            FaceRecord Add(string name, byte[] colour, params FaceGroup[] groups)
+            {
+                var patterns = Patterns(colour);
+                var index = Run<FindFaceDataCommandResult>(new FindFaceDataCommand(patterns.Array[0])).FaceData.Index;
+                var person = new FaceRecord { LastName = name, Groups = groups.ToList() };
+                Run<FaceCommandResult>(new AddPersonCommand(person, patterns, new List<byte[]> { index }));
+                return person;
+            }
+            var ann = Add("Ann", Blue, guests);
+            var bob = Add("Bob", Green);
+            ann.LastName = "Anna";
+            var annPatterns = Run<GetFacePatternsCommandResult>(new GetFacePatternsCommand(new List<Guid> { ann.Id })).FacePatternsMap[ann.Id];
+            Run<FaceCommandResult>(new UpdatePersonCommand(ann, annPatterns, new List<byte[]> { annPatterns.Array[0].BinaryIndex.Bytes }));
+
+            var persons = Run<GetPersonsCommandResult>(new GetPersonsCommand()).Persons;
+            Assert.Equal(new[] { "Anna", "Bob" }, persons.Values.Select(p => p.LastName).OrderBy(n => n));
+            Assert.Equal(new[] { guests.Id }, persons[ann.Id].Groups.Select(g => g.Id));
+
+            // Only Ann's face is like Ann's photo.
+            var similar = Run<FindSimilarRecordsCommandResult>(new FindSimilarRecordsCommand(new[] { annPatterns.Array[0].BinaryIndex }, 90));
+            Assert.Equal(new[] { ann.Id }, similar.SimilarRecordsIds);
+
+            Run<FaceCommandResult>(new RemovePersonsCommand(new List<Guid> { ann.Id }));
+            Run<FaceCommandResult>(new RemoveGroupsCommand(new List<Guid> { guests.Id }));
+            Assert.Equal(new[] { bob.Id }, Run<GetPersonsCommandResult>(new GetPersonsCommand()).Persons.Keys);
+            Assert.DoesNotContain(Run<GetGroupsCommandResult>(new GetGroupsCommand()).Groups, g => g.Id == guests.Id);
+        }
+    }
+}
