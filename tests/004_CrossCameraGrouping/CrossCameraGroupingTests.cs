@@ -157,6 +157,32 @@ namespace Tests.CrossCameraGrouping
         }
 
         [Fact]
+        public void RouteTimesGoThroughThePassagesBetweenPlans()
+        {
+            Guid c1 = Guid.NewGuid(), c2 = Guid.NewGuid(), c3 = Guid.NewGuid(), a1 = Guid.NewGuid(), b1 = Guid.NewGuid();
+            Guid planA = Guid.NewGuid(), planB = Guid.NewGuid();
+            // Plan A: two cameras 50 units apart and a passage to plan B; plan B: a camera 30 units from
+            // its end of the passage, a two-minute walk. At scale 4 a unit is a second.
+            var plans = new List<Timing.Plan>
+            {
+                new Timing.Plan { Id = planA, cameras = { new Timing.PlanCamera { channel_id = c1 }, new Timing.PlanCamera { channel_id = c2, abscissa = 40, ordinata = 30 } },
+                    coord_links = { new Timing.PlanLink { id = a1, id2 = b1, target_plan = planB, abscissa = 40 } } },
+                new Timing.Plan { Id = planB, cameras = { new Timing.PlanCamera { channel_id = c3 } },
+                    coord_links = { new Timing.PlanLink { id = b1, id2 = a1, target_plan = planA, ordinata = 30, distance = 2 } } }
+            };
+            var route = new InteractiveSearchModule().GetDetectionFactory();
+            route.Initialize(plans);
+
+            var travel = route.GetTravelTimes(c1, DateTime.MinValue);
+            Assert.Equal(new[] { 0d, 50, 190 }, new[] { c1, c2, c3 }.Select(c => travel[c].TotalSeconds));
+            var seen = new DateTime(2026, 1, 1, 12, 0, 0);
+            var other = Guid.NewGuid();
+            // The earliest arrival at each camera from where the object was seen; a channel on no plan keeps its own time.
+            var arrival = route.GetArrivalTimes(new List<Tuple<Guid, DateTime>> { Tuple.Create(c2, seen), Tuple.Create(other, seen) });
+            Assert.Equal(new[] { seen.AddSeconds(50), seen, seen.AddSeconds(180), seen }, new[] { c1, c2, c3, other }.Select(c => arrival[c]));
+        }
+
+        [Fact]
         public void CrossCameraStepStreamsTheMatchesOfEachChannelInGroups()
         {
             PluginFolder.Load(null, "004_CrossCameraGrouping");
