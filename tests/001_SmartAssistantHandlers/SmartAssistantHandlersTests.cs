@@ -1,0 +1,304 @@
+extern alias sa001;
+extern alias rp055;
+extern alias a010;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading.Tasks;
+using AppServices;
+using BotServices;
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.ConfigProviding;
+using Gardalor.MessengerBotIntegrationDTO;
+using Gardalor.RealTimeFrameProviding;
+using Newtonsoft.Json.Linq;
+using ServiceHosting;
+using sa001::Gardalor.MessengerBotIntegration.Responses;
+using sa001::SmartAssistantHandlers;
+using Xunit;
+
+namespace Tests.SmartAssistantHandlers
+{
+    /// <summary>The messenger-bot module in a host with the server's services, against the bot/assistant stand-in.</summary>
+    public class SmartAssistantHandlersTests
+    {
+        private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
+
+        private class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("BotTest") { } }
+
+        private class Handler : CommandHandler
+        {
+            public void Handle(ServiceProvider serviceProvider) { }
+            public void Dispatch(CommandRequest request) { }
+            public void Release() { }
+        }
+
+        /// <summary>The server's side the module reads: its config, channels, users and reserve state.</summary>
+        private class ServerSide : ISingleServerConfigReader, ICommonConfigReader, ICommonConfigController, IServerReserving, ILicenseParametersReader,
+            IDeviceRegistry, rp055::RequestProcessors.IRtChannelsProvider, rp055::RequestProcessors.IMobilePushService, rp055::Gardalor.Config.IAuthorizator
+        {
+            public CommonConfig Config;
+            public readonly Dictionary<Guid, RealTimeCameraChannel> Channels = new Dictionary<Guid, RealTimeCameraChannel>();
+            public SingleServerConfig TryGetSingleServerConfig() => new SingleServerConfig { Config = Config };
+            public CommonConfig GetCommonConfig() => Config;
+            public event Action ConfigOnServerChanged { add { } remove { } }
+            public void OnConfigChangedCritical() { }
+            public bool IsReservedModeActived => false;
+            public IEnumerable<SecChannel> AllReservedChannels => new SecChannel[0];
+            public IEnumerable<SecChannel> ChangedReservedChannels => new SecChannel[0];
+            public void UpdateServerUnavailableStatus(Guid serverId, bool isAvailable) { }
+            public LicParams LicenseParameters => null;
+            public LicenseInformation LicenseInformation => null;
+            public RealTimeCameraChannel GetRealTimeCameraChannel(Guid channelId) => Channels.TryGetValue(channelId, out var c) ? c : null;
+            public event Action<Guid> RtChannelAdded { add { } remove { } }
+            public event Action<Guid> RtChannelStarted { add { } remove { } }
+            public event Action<Guid> RtChannelRemoved { add { } remove { } }
+            public IEnumerable<rp055::Gardalor.MobilePushDeviceInfo> Devices() => new rp055::Gardalor.MobilePushDeviceInfo[0];
+            public bool IsDeviceSubscribed(rp055::Gardalor.MobilePushDeviceInfo deviceInfo) => false;
+            public bool SubscribeDevice(rp055::Gardalor.MobilePushDeviceInfo deviceInfo) => true;
+            public bool UnsubscribeDevice(rp055::Gardalor.MobilePushDeviceInfo deviceInfo) => true;
+            public User TryGetAuthenticatedUser(AuthInfo authInfo) => Config.Users.FirstOrDefault(u => u.Name == authInfo.UserName && u.PassHash == authInfo.Password);
+            public bool AuthenticateSuperUser(AuthInfo authInfo) => authInfo.UserName == Config.SuperUser && authInfo.Password == Config.SuperPass;
+            public bool CanConfigure(AuthInfo authInfo) => false;
+            public bool CanConfigure(User user) => false;
+            public bool IsGrantedRtForUser(User user, Guid channelId) => user != null;
+            public bool IsGrantedRtForUser(AuthInfo authInfo, Guid channelId) => TryGetAuthenticatedUser(authInfo) != null;
+            public bool IsGrantedArchiveForUser(User user, Guid channelId) => Config.IsGrantedArchiveForUser(user, channelId);
+            public bool IsGrantedArchiveForUser(AuthInfo authInfo, Guid channelId) => Config.IsGrantedArchiveForUser(TryGetAuthenticatedUser(authInfo), channelId);
+        }
+
+        /// <summary>The server's channel events (the module's own relay is held out, GAPS.md).</summary>
+        private class Relay : IChannelEventRelay
+        {
+            public event Action<CoreEvent> CoreEventRaised;
+            public bool Started;
+            public void Start() => Started = true;
+            public void Stop() => Started = false;
+            public void Raise(CoreEvent e) => CoreEventRaised?.Invoke(e);
+        }
+
+        /// <summary>A face-recognition event of a person.</summary>
+        private class FaceSeen : RawEvent
+        {
+            public Guid Person;
+            public override object GetAttachments() => new sa001::EventAttachments.AttachmentInfo { PersonId = Person };
+        }
+
+        private class Root : L4nNO4Boe8MBstod2C5
+        {
+            public static ServerSide Server;
+            public static Relay Events;
+            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context) { modules.AddModule<MessengerBotModule>(); }
+            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            {
+                services.ory5MHSQobW<ISingleServerConfigReader>(Server);
+                services.ory5MHSQobW<ICommonConfigReader>(Server);
+                services.ory5MHSQobW<ICommonConfigController>(Server);
+                services.ory5MHSQobW<IServerReserving>(Server);
+                services.ory5MHSQobW<ILicenseParametersReader>(Server);
+                services.ory5MHSQobW<IDeviceRegistry>(Server);
+                services.ory5MHSQobW<rp055::RequestProcessors.IRtChannelsProvider>(Server);
+                services.ory5MHSQobW<rp055::RequestProcessors.IMobilePushService>(Server);
+                services.ory5MHSQobW<rp055::Gardalor.Config.IAuthorizator>(Server);
+                services.ory5MHSQobW<IChannelEventRelay>(Events);
+            }
+        }
+
+        private static readonly Guid ServerId = Guid.NewGuid();
+        private static readonly Guid Camera = Guid.NewGuid();
+        private static readonly Guid FaceAnalyst = new Guid("F5F3730A-715B-402D-A660-EAAE2832A613");
+
+        /// <summary>One server (its own address), one camera with face recognition and one disabled, an operator.</summary>
+        private static ServerSide CreateServer(Guid systemToken)
+        {
+            var config = new CommonConfig("hash") { SuperUser = "root", SuperPass = "rootpass" };
+            config.Servers.Add(new SecServer { Id = ServerId, Name = "srv", Ip = "127.0.0.1", Port = 18080 });
+            var camera = new SecChannel { Id = Camera, Name = "Gate", UseAnalysts = true };
+            camera.AttachedAnalysts.Add(FaceAnalyst);
+            var disabled = new SecChannel { Id = Guid.NewGuid(), Name = "Off", IsDisabled = true };
+            config.ChannelsConfig.AddChannel(null, camera);
+            config.ChannelsConfig.AddChannel(null, disabled);
+            config.ChannelsBindings[camera.Id] = new ChannelBindings { ServerId = ServerId };
+            config.ChannelsBindings[disabled.Id] = new ChannelBindings { ServerId = ServerId };
+            var group = new UserGroup { Id = Guid.NewGuid(), Name = "Operators" };
+            config.UserGroups.Add(group);
+            config.Users.Add(new User { Id = Guid.NewGuid(), Name = "op", PassHash = "pw", Group = group });
+            config.BotServiceSettings = new BotServiceSettings { SystemToken = systemToken, CompanyAccount = new AccountCredential { UserName = "company", PasswordHash = "hash1" } };
+            var server = new ServerSide { Config = config };
+            server.Channels[Camera] = new RealTimeCameraChannel(config.ChannelsConfig.SecChannels.First(c => c.Id == Camera));
+            return server;
+        }
+
+        private static ServiceProvider StartHost(ServerSide server, BotServicesStandIn services)
+        {
+            Root.Server = server;
+            Root.Events = new Relay();
+            DebugParams.Instance.DebugSmartAssistantParams.WebServiceAddress = services.BaseUrl;
+            var host = ServiceHostFactory.Start<Root>(new ServiceHosting.ServiceHost(new Handler(), new Service()), new StartupArguments(new string[0], false));
+            var provider = host.GetServiceProvider();
+            provider.GetService<sa001::MessengerBotCommon.BotUrlProvider>().BotUrl = services.BaseUrl;
+            return provider;
+        }
+
+        private static string Basic(string user, string password) => "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password));
+
+        [Fact]
+        public void BotSessionOpensTheHubWithTheServersHeadersAnswersRequestsAndFollowsTheConfig()
+        {
+            using (var services = new BotServicesStandIn())
+            {
+                services.AddAccount("company", "hash1");
+                var token = Guid.NewGuid();
+                var server = CreateServer(token);
+                var provider = StartHost(server, services);
+                var bot = provider.GetService<IBotService>();
+
+                // Job 1: the config turns the bot on; the session carries the server id, system token and account.
+                Assert.True(bot.UpdateConfigAsync(server.Config).Wait(Wait));
+                var client = services.WaitForClient(BotServicesStandIn.BotHub, Wait);
+                Assert.NotNull(client);
+                Assert.Equal(ServerId.ToString(), client.Query["ServerId"]);
+                Assert.Equal(token.ToString(), client.Query["SystemToken"]);
+                Assert.Equal(Basic("company", "hash1"), client.Headers["authorization"]);
+                var update = services.WaitForCall(BotServicesStandIn.BotHub, "UpdateConfig", Wait);
+                Assert.Equal(token, (Guid)update.Arguments[0]["SystemToken"]);
+                Assert.Equal(ServerId, (Guid)update.Arguments[0]["Config"]["Servers"][0]["Id"]);
+                Assert.Equal(new[] { "Gate", "Off" }, update.Arguments[0]["Config"]["Channels"].Select(c => (string)c["Name"]).OrderBy(n => n));
+
+                // Job 2: a server-info request of the bot is answered from the server's channels (the camera's stream is stopped).
+                var requestId = Guid.NewGuid();
+                Assert.Equal(1, services.SendRequest(BotServicesStandIn.BotHub, new { RequestId = requestId, Type = "GetServerInfo", Parameters = new { ChannelId = Camera } }));
+                var info = services.WaitForCall(BotServicesStandIn.BotHub, "PostServerInfo", Wait);
+                Assert.Equal(requestId, (Guid)info.Arguments[0]["RequestId"]);
+                Assert.Equal(ServerId, (Guid)info.Arguments[0]["ServerId"]);
+                Assert.Equal(1, (int)info.Arguments[0]["ChannelsInfo"]["TotalChannelsCount"]);
+                Assert.Equal("Gate", (string)info.Arguments[0]["ChannelsInfo"]["BrokenChannelsName"][0]);
+
+                // Job 6: a channel status change goes to the bot; other system events do not.
+                var bus = (sa001::MessengerBotCommon.SystemEventBus)provider.GetService<sa001::MessengerBotCommon.IEventBus>();
+                bus.Publish(new sa001::MessengerBotCommon.SystemEventArgs(sa001::Gardalor.SelfDiagnostics.Issues.IssueCode.Unknown, Guid.NewGuid(), "other"));
+                bus.Publish(new sa001::MessengerBotCommon.SystemEventArgs(sa001::Gardalor.SelfDiagnostics.Issues.IssueCode.ChannelStatusChanged, Camera, "Gate"));
+                var monitoring = services.WaitForCall(BotServicesStandIn.BotHub, "PostSystemEvent", Wait);
+                Assert.Equal(Camera, (Guid)monitoring.Arguments[0]["EventSourceId"]);
+                Assert.Equal(token, (Guid)monitoring.Arguments[0]["SystemToken"]);
+                Assert.Null(services.WaitForCall(BotServicesStandIn.BotHub, "PostSystemEvent", TimeSpan.FromSeconds(1)));
+
+                // A new system token deletes the old system at the bot and reconnects under the new one.
+                var newToken = Guid.NewGuid();
+                server.Config.BotServiceSettings = new BotServiceSettings { SystemToken = newToken, CompanyAccount = server.Config.BotServiceSettings.CompanyAccount };
+                Assert.True(bot.UpdateConfigAsync(server.Config).Wait(Wait));
+                Assert.Equal(token, (Guid)services.WaitForCall(BotServicesStandIn.BotHub, "DeleteSystem", Wait).Arguments[0]);
+                Assert.NotNull(services.WaitForCall(BotServicesStandIn.BotHub, "UpdateConfig", Wait, c => (Guid)c.Arguments[0]["SystemToken"] == newToken));
+                Assert.Equal(newToken.ToString(), services.WaitForClient(BotServicesStandIn.BotHub, Wait).Query["SystemToken"]);
+
+                // Turned off in the config: the session closes.
+                server.Config.BotServiceSettings = new BotServiceSettings { SystemToken = newToken, IsBotServiceIntegrationDisabled = true };
+                Assert.True(bot.UpdateConfigAsync(server.Config).Wait(Wait));
+                Assert.False(provider.GetService<IMessengerBotClient>().IsConnected);
+            }
+        }
+
+        [Fact]
+        public void AssistantLinkOpensOnTheServersRequestSendsTheConfigAnswersRequestsAndNotifiesOfPersons()
+        {
+            using (var services = new BotServicesStandIn())
+            {
+                var server = CreateServer(Guid.NewGuid());
+                // The server's REST API (face database, frames) at the stand-in's address: it knows no faces.
+                server.Config.Servers[0].Port = new Uri(services.BaseUrl).Port;
+                var provider = StartHost(server, services);
+
+                // Job 8: "connecttosmartassistant" answers at once and starts the link.
+                var processor = new ConnectToSmartAssistantProcessor(provider.GetService<ISmartAssistantClient>());
+                var response = new a010::AppEnvironment.RawHttpResponse();
+                processor.Attach(new a010::AppEnvironment.RawHttpRequest("GET", new Uri(services.BaseUrl + "connecttosmartassistant")), response, AuthInfo.GetDefault(), null);
+                processor.ProcessRequest();
+                Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+
+                // Job 3: the link names the server and its config storage, then sends the configs and capabilities.
+                var client = services.WaitForClient(BotServicesStandIn.AssistantHub, Wait);
+                Assert.NotNull(client);
+                Assert.Equal(ServerId.ToString(), client.Query["ServerId"]);
+                Assert.Equal(ServerId.ToString(), client.Query["SystemToken"]);
+                var configs = services.WaitForCall(BotServicesStandIn.AssistantHub, "UpdateConfigsAsync", Wait);
+                Assert.Equal(ServerId, (Guid)configs.Arguments[0]["SystemToken"]);
+                Assert.Equal(FaceAnalyst, (Guid)configs.Arguments[1]["plugins"].Single()["id"]);
+                var capabilities = services.WaitForCall(BotServicesStandIn.AssistantHub, "UpdateServerCapabilities", Wait);
+                Assert.Equal(ServerId, (Guid)capabilities.Arguments[0]);
+                Assert.Contains("getarchivefragments", capabilities.Arguments[1].Select(t => (string)t));
+
+                // Job 4: a request of the assistant is answered for the user it names; wrong credentials get no user.
+                var requestId = Guid.NewGuid();
+                services.SendRequest(BotServicesStandIn.AssistantHub, new { RequestId = requestId, Type = "GetUser", Parameters = new JObject(), Login = "op", Password = "pw" });
+                var answer = JObject.Parse((string)services.WaitForCall(BotServicesStandIn.AssistantHub, "PostServerResponseAsync", Wait).Arguments[0]);
+                Assert.Equal(requestId, (Guid)answer["RequestId"]);
+                var payload = JObject.Parse((string)answer["Response"]);
+                Assert.Equal(200, (int)payload["Code"]);
+                Assert.Equal("op", (string)payload["Payload"]["Name"]);
+
+                services.SendRequest(BotServicesStandIn.AssistantHub, new { RequestId = Guid.NewGuid(), Type = "GetSystemInfo", Parameters = new JObject(), Login = "op", Password = "wrong" });
+                var refused = JObject.Parse((string)JObject.Parse((string)services.WaitForCall(BotServicesStandIn.AssistantHub, "PostServerResponseAsync", Wait).Arguments[0])["Response"]);
+                Assert.Equal(401, (int)refused["Code"]);
+
+                // Job 5: a subscriber with archive access to the camera is told when the person is seen there.
+                var person = Guid.NewGuid();
+                var subscriber = Guid.NewGuid();
+                services.SendRequest(BotServicesStandIn.AssistantHub, new { RequestId = Guid.NewGuid(), Type = "notifywhen/facecome", Login = "op", Password = "pw",
+                    Parameters = new JObject { ["PersonId"] = person, ["SmartAssistantUserId"] = subscriber, ["ModuleName"] = "faces", ["Device"] = new JObject { ["PushToken"] = "t", ["Platform"] = 1 } } });
+                var deadline = DateTime.UtcNow + Wait;
+                while (!Root.Events.Started && DateTime.UtcNow < deadline)
+                    System.Threading.Thread.Sleep(50);
+                Assert.True(Root.Events.Started);
+                Root.Events.Raise(CoreEvent.CreateChannelEvent(Guid.NewGuid(), new FaceSeen { Person = person, EventTime = DateTime.UtcNow }, null));
+                Root.Events.Raise(CoreEvent.CreateChannelEvent(Camera, new FaceSeen { Person = Guid.NewGuid(), EventTime = DateTime.UtcNow }, null));
+                Root.Events.Raise(CoreEvent.CreateChannelEvent(Camera, new FaceSeen { Person = person, EventTime = DateTime.UtcNow }, null));
+                var notification = services.WaitForCall(BotServicesStandIn.AssistantHub, "PostNotifyPersonAsync", Wait);
+                var told = notification.Arguments[0]["Payload"];
+                Assert.Equal(person, (Guid)told["PersonId"]);
+                Assert.Equal(Camera, (Guid)told["CameraId"]);
+                Assert.Equal("Gate", (string)told["CameraName"]);
+                Assert.Equal(subscriber, (Guid)told["UsersToNotify"].Single());
+                Assert.Equal(ServerId, (Guid)told["ServerId"]);
+                Assert.Null(services.WaitForCall(BotServicesStandIn.AssistantHub, "PostNotifyPersonAsync", TimeSpan.FromSeconds(1)));
+            }
+        }
+
+        [Fact]
+        public void BotAccountClientKeepsTheSystemsUsersAndChecksCodes()
+        {
+            using (var services = new BotServicesStandIn())
+            {
+                var server = CreateServer(Guid.NewGuid());
+                var provider = StartHost(server, services);
+                var api = provider.GetService<sa001::MessengerBotCommon.ISystemBotApi>();
+                var users = provider.GetService<sa001::MessengerBotCommon.IMessengerBotApi>();
+                var account = server.Config.BotServiceSettings.CompanyAccount;
+                var system = server.Config.BotServiceSettings.SystemToken;
+
+                // Job 7: account, system and users over the REST API.
+                Assert.Equal(ResultStatus.Unauthorized, api.CreateSystem(account, system).Result.Status);
+                Assert.Equal(ResultStatus.Success, api.CreateAccount(account).Result.Status);
+                Assert.Equal(ResultStatus.Conflict, api.CreateAccount(account).Result.Status);
+                Assert.Equal(ResultStatus.Success, api.CreateSystem(account, system).Result.Status);
+                var user = new BotUser { Token = Guid.NewGuid(), Name = "Ann", Email = "ann@example.org", GroupToken = server.Config.UserGroups[0].Id };
+                Assert.Equal(ResultStatus.Success, users.AddUserToSystem(account, system, user).Result.Status);
+                Assert.Equal(ResultStatus.Success, api.SendUserInvite(account, system, user).Result.Status);
+                var listed = users.GetSystemUsers(account, system).Result;
+                Assert.Equal(ResultStatus.Ok, listed.Status);
+                Assert.Equal("ann@example.org", listed.Value.Single().Email);
+                Assert.Equal(ResultStatus.Success, users.RemoveSystemUser(account, system, user.Token).Result.Status);
+                Assert.Empty(users.GetSystemUsers(account, system).Result.Value);
+                Assert.Equal(ResultStatus.NotFound, users.RemoveSystemUser(account, system, user.Token).Result.Status);
+
+                // Codes: only the code made for the resource validates.
+                Assert.Equal(ResultStatus.Success, api.CreateConfirmationCode("company", ConfirmationCodeType.PasswordRecovery).Result.Status);
+                int code = services.GetConfirmationCode("company");
+                Assert.Equal(ResultStatus.BadRequest, api.ValidateConfirmationCode("company", code + 1).Result.Status);
+                Assert.Equal(ResultStatus.Success, api.ValidateConfirmationCode("company", code).Result.Status);
+            }
+        }
+    }
+}
