@@ -46,7 +46,7 @@ namespace Tests.VideoServer
 
         /// <summary>
         /// The server's start runs the start steps on a config with one camera channel (at 127.0.0.1): the archive is
-        /// opened on the drive of the server settings and the channel registered with the archive engine (014), the licence check without a key refuses
+        /// opened on the drive of the server settings with its replication setting and the channel registered with the archive engine (014), the licence check without a key refuses
         /// (LicenseError), and the start counter's reset timer (5 minutes) clears the counter when it fires; a config
         /// apply runs the steps again.
         /// </summary>
@@ -67,6 +67,9 @@ namespace Tests.VideoServer
             var drive = new ArchiveDriveSettings { DriveName = ServerPaths.DataDirectory + "/", Path = "Archive", MaxArchiveSize = 2000, MinFreeSpace = 100 };
             settings.archiveDrivesList.Add(drive);
             new ServerConfigReader().Save(settings);
+            var archiveId = Guid.NewGuid();     // an archive of an earlier run, its manual replication switched on
+            Assert.True(new Gardalor.Archiving.ArchiveConfig(ServerPaths.GetArchiveConfigPath()) { ArchiveId = archiveId }.Serialize());
+            new ArchiveReplicationConfig { ArchiveId = archiveId, IsEnableManualReplication = true }.Serialize(ServerPaths.GetReplicationConfigPath());
             File.WriteAllText(ServerPaths.InitCounterFilePath, "9\n");
             TestRoot.Platform = new Platform();
             var host = ServiceHostFactory.Start<TestRoot>(new ServiceHost(new CommandHandlerProxy(), new ServerService("GalsaVelTest")),
@@ -89,6 +92,7 @@ namespace Tests.VideoServer
                 var server = (IServerControl)host.GetServiceProvider().GetService<WrappedCommandHandler>();
                 Assert.Equal("Camera 1", ((ArchiveEngine.ArchiveSystem)server.GetArchive()).Manager.GetChannelNames()[camera.Id]);
                 Assert.Equal(ServerStates.LicenseError, server.ServerState);
+                Assert.True(((ServerApplication)server).ManualReplicationEnabled);
                 Assert.Equal("10", File.ReadAllText(ServerPaths.InitCounterFilePath).Trim());
                 reset.Item2(reset.Item3, EventArgs.Empty);
                 Assert.False(File.Exists(ServerPaths.InitCounterFilePath));

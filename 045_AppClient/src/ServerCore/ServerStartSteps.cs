@@ -7,7 +7,8 @@ namespace App.Client
   /// The host's start sequence over the server core's start steps (WrappedCommandHandler): run as the
   /// late start service at the end of StartServer, and again after each config apply (the core raises
   /// Started at the end of every ReinitializeServer). Each step takes its own first-start or
-  /// config-change branch; the two timers start again, as StopChangedChannels stops them.
+  /// config-change branch (the opened archive's replication setting is restored on the first);
+  /// the two timers start again, as StopChangedChannels stops them.
   /// </summary>
   public class ServerStartSteps : ILateStartService
   {
@@ -33,6 +34,7 @@ namespace App.Client
       _handler.LoadServerSettings();
       _handler.ConnectNetworkDrives();
       _handler.InitializeArchive();
+      (_handler as ServerApplication)?.RestoreArchiveConfigIfNeeded();
       _handler.StartArchiveRecording();
       _handler.StartChannels();
       _handler.StartExternalServices();
