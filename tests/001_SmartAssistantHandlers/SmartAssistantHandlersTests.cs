@@ -10,6 +10,7 @@ using System.Threading.Tasks;
 using AppServices;
 using BotServices;
 using Gardalor;
+using Gardalor.ClientServer;
 using Gardalor.Config;
 using Gardalor.ConfigProviding;
 using Gardalor.MessengerBotIntegrationDTO;
@@ -132,15 +133,14 @@ namespace Tests.SmartAssistantHandlers
             return server;
         }
 
-        private static ServiceProvider StartHost(ServerSide server, BotServicesStandIn services)
+        private static ServiceHosting.ServiceHost StartHost(ServerSide server, BotServicesStandIn services)
         {
             Root.Server = server;
             Root.Events = new Relay();
             DebugParams.Instance.DebugSmartAssistantParams.WebServiceAddress = services.BaseUrl;
             var host = ServiceHostFactory.Start<Root>(new ServiceHosting.ServiceHost(new Handler(), new Service()), new StartupArguments(new string[0], false));
-            var provider = host.GetServiceProvider();
-            provider.GetService<sa001::MessengerBotCommon.BotUrlProvider>().BotUrl = services.BaseUrl;
-            return provider;
+            host.GetServiceProvider().GetService<sa001::MessengerBotCommon.BotUrlProvider>().BotUrl = services.BaseUrl;
+            return host;
         }
 
         private static string Basic(string user, string password) => "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(user + ":" + password));
@@ -153,7 +153,7 @@ namespace Tests.SmartAssistantHandlers
                 services.AddAccount("company", "hash1");
                 var token = Guid.NewGuid();
                 var server = CreateServer(token);
-                var provider = StartHost(server, services);
+                var provider = StartHost(server, services).GetServiceProvider();
                 var bot = provider.GetService<IBotService>();
 
                 // Job 1: the config turns the bot on; the session carries the server id, system token and account.
@@ -209,10 +209,23 @@ namespace Tests.SmartAssistantHandlers
                 var server = CreateServer(Guid.NewGuid());
                 // The server's REST API (face database, frames) at the stand-in's address: it knows no faces.
                 server.Config.Servers[0].Port = new Uri(services.BaseUrl).Port;
-                var provider = StartHost(server, services);
+                var host = StartHost(server, services);
+                var provider = host.GetServiceProvider();
 
-                // Job 8: "connecttosmartassistant" answers at once and starts the link.
-                var processor = new ConnectToSmartAssistantProcessor(provider.GetService<ISmartAssistantClient>());
+                // Job 8: the server's request processors; the diagnostic info answers from the server's config and channels.
+                var processors = host.GetRequestProcessors().GetRequestProcessorTypes();
+                Assert.Contains(typeof(ConnectToSmartAssistantProcessor), processors);
+                Assert.Contains(typeof(ServerDiagnosticInfoProcessor), processors);
+                object sent = null;
+                Assert.Null(provider.GetService<ServerDiagnosticInfoProcessor>().Execute(
+                    new sa001::MessengerBotIntegration.SmartAssistant.RequestProcessors.ServerDiagnosticInfoRequest(new ServerUrls(services.BaseUrl)), o => sent = o));
+                var diagnostic = Assert.IsType<sa001::Gardalor.MessengerBotIntegration.DataTransferObject.ServerInfoResponse>(sent);
+                Assert.Equal(ServerId, diagnostic.ServerId);
+                Assert.Equal(1, diagnostic.ChannelsInfo.TotalChannelsCount);
+                Assert.Equal(new[] { "Gate" }, diagnostic.ChannelsInfo.BrokenChannelsName);
+
+                // "connecttosmartassistant" answers at once and starts the link.
+                var processor = provider.GetService<ConnectToSmartAssistantProcessor>();
                 var response = new a010::AppEnvironment.RawHttpResponse();
                 processor.Attach(new a010::AppEnvironment.RawHttpRequest("GET", new Uri(services.BaseUrl + "connecttosmartassistant")), response, AuthInfo.GetDefault(), null);
                 processor.ProcessRequest();
@@ -272,7 +285,7 @@ namespace Tests.SmartAssistantHandlers
             using (var services = new BotServicesStandIn())
             {
                 var server = CreateServer(Guid.NewGuid());
-                var provider = StartHost(server, services);
+                var provider = StartHost(server, services).GetServiceProvider();
                 var api = provider.GetService<sa001::MessengerBotCommon.ISystemBotApi>();
                 var users = provider.GetService<sa001::MessengerBotCommon.IMessengerBotApi>();
                 var account = server.Config.BotServiceSettings.CompanyAccount;
