@@ -53,8 +53,8 @@ namespace PlateDatabase
 				{
 					direction = zoneSet.InChannels.Contains(_channelId) &&
 					            !zoneSet.OutChannels.Contains(_channelId)
-						? Directions.InDirection
-						: Directions.OutDirection;
+						? Directions.In
+						: Directions.Out;
 				}
 				var zoneRuntime = zonesRuntimeParameters[zoneSet.ZoneId];
 				var mainEvent = GetMainEvent(zoneRuntime, direction,
@@ -92,7 +92,7 @@ namespace PlateDatabase
 				var currentZone = ParkingZoneManager.Instance().GetCounter(zoneSet.ZoneId);
 				// Empty plate, no direction and zero duration mark this as a periodic count update
 				// rather than a vehicle event.
-				var mainEvent = new ParkingZoneStatusUpdatedEvent("", zoneSet.ZoneId, Directions.None,
+				var mainEvent = new ParkingZoneStatusUpdatedEvent("", zoneSet.ZoneId, Directions.Unknown,
 					TimeSpan.Zero, false,
 					(int) currentZone.Count(), false, timeElapsed);
 				_eventGenerator.Invoke(mainEvent, false);
@@ -113,14 +113,14 @@ namespace PlateDatabase
 			var recognizedOffsetTime = TimeSpan.FromSeconds(0);
 			switch (direction)
 			{
-				case Directions.OutDirection:
+				case Directions.Out:
 					// The count never goes below zero, so an exit with no matching entry leaves an
 					// empty zone at 0.
 					zoneRuntime.SetCount(Math.Max(zoneRuntime.Count() - 1, 0));
 
 					// Removing the entry also lets a later entry of the same plate be stored
 					// again.
-					if (!zoneRuntime.InPlates.TryRemove(plateText, out var inDateTime))
+					if (!zoneRuntime.LastIncomingObjects.TryRemove(plateText, out var inDateTime))
 					{
 						// without an entry record, assume the plate entered at the start of the day
 						inDateTime = new DateTime(recognisedTime.Year, recognisedTime.Month, recognisedTime.Day);
@@ -140,16 +140,16 @@ namespace PlateDatabase
 						exceeded = true;
 					}
 					break;
-				case Directions.InDirection:
+				case Directions.In:
 					zoneRuntime.SetCount(zoneRuntime.Count() + 1);
 					// If the plate is already recorded inside, the first entry time is kept while
 					// the count still goes up.
-					zoneRuntime.InPlates.TryAdd(plateText, recognisedTime);
+					zoneRuntime.LastIncomingObjects.TryAdd(plateText, recognisedTime);
 					break;
 			}
 
 			var newStatusEvent = new ParkingZoneStatusUpdatedEvent(
-				plateText, zoneRuntime.GetZoneId(), direction,
+				plateText, zoneRuntime.ZoneId(), direction,
 				recognizedOffsetTime, exceeded, (int) zoneRuntime.Count(),
 				isPlateIdentified, recognisedTime);
 
@@ -204,7 +204,7 @@ namespace PlateDatabase
 		public List<Tuple<Guid, long>> GetZoneCounts()
 		{
 			return zonesRuntimeParameters.Values
-				.Select(zd => new Tuple<Guid, long>(zd.GetZoneId(), zd.Count()))
+				.Select(zd => new Tuple<Guid, long>(zd.ZoneId(), zd.Count()))
 				.ToList();
 		}
 	}
