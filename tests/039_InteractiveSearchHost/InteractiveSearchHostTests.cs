@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using Analysis.Bricks;
 using AnalysisTypes;
 using App.Client.PluginLoading;
 using CommonTools.Indexing;
@@ -18,6 +19,7 @@ using InteractiveSearch.Common.Events;
 using InteractiveSearch.Common.Events.StatusEvents;
 using InteractiveSearch.Common.Indexes;
 using MelteRo.Providing;
+using SerializationMarkers;
 using Tests.CrossCameraGrouping;
 using Tests.PluginLoading;
 using Xunit;
@@ -46,6 +48,62 @@ namespace Tests.InteractiveSearchHost
             public override Tuple<ObjectColor, VehicleCategories> GetVehicleColorAndCategory(FrameBuffer crop, VehicleCategories category) => throw new NotSupportedException();
         }
 
+        /// <summary>
+        /// The channel's analytics over the vision-library bricks (066, native stand-in stubs/BricksInvokators):
+        /// persons are what its HOG+SVM block finds (the stand-in: red-marked regions), their colours and
+        /// features what its k-means colour block gives for the upper and lower body.
+        /// </summary>
+        private class BricksAnalytics : Analytics
+        {
+            public override IEnumerable<DetectionItem> Detect(FrameBuffer frame)
+            {
+                using (var classifier = new CVHogSvmHumanClassifier())
+                using (var image = new SafeImage(frame.GetData(), frame.GetWidth(), frame.GetHeight(), frame.GetStride()))
+                using (var data = new SafeClassificationData(image, new RelRect[0]))
+                {
+                    classifier.Initialize(new ClassificationOptions { MinHeightRel = 0, MaxHeightRel = 1 });
+                    var result = (SafeClassificationResult)classifier.Process(data);
+                    var found = Enumerable.Range(0, result.ResponsesCount).Select(i => result[i].Rect)
+                        .Select(r => new DetectionItem(new Rect(r.Pos.X, r.Pos.Y, r.Size.Width, r.Size.Height), 0, "person")).ToList();
+                    classifier.DisposeResult(result);
+                    return found;
+                }
+            }
+
+            public override IEnumerable<ObjectColor> GetPersonColors(FrameBuffer crop)
+            {
+                using (var extractor = new CVKMeanColorExtractor())
+                using (var image = new SafeImage(crop.GetData(), crop.GetWidth(), crop.GetHeight(), crop.GetStride()))
+                using (var points = new SafePointArray(new[] { new RelPoint { X = 0.5f, Y = 0.25f }, new RelPoint { X = 0.5f, Y = 0.75f } }))
+                using (var data = new SafeKMeanData(image, points))
+                {
+                    extractor.Initialize(default(KMeanOptions));
+                    var result = (SafeKMeanResult)extractor.Process(data);
+                    var colours = Enumerable.Range(0, Math.Min(2, result.ColorCount)).Select(i => new ObjectColor(result[i].R, result[i].G, result[i].B)).ToList();
+                    extractor.DisposeResult(result);
+                    return colours;
+                }
+            }
+
+            public override float[] GetPersonFeatures(FrameBuffer crop) => GetPersonColors(crop).SelectMany(c => new[] { c.R, c.G, c.B }).ToArray();
+        }
+
+        /// <summary>A 160x120 grey picture with a red-marked person 20x60 at (20, 30), BGR.</summary>
+        private static byte[] MarkedPicture()
+        {
+            var data = new byte[160 * 120 * 3];
+            for (int y = 0; y < 120; y++)
+                for (int x = 0; x < 160; x++)
+                {
+                    bool person = x >= 20 && x < 40 && y >= 30 && y < 90;
+                    int o = (y * 160 + x) * 3;
+                    data[o] = person ? (byte)0 : (byte)128;
+                    data[o + 1] = person ? (byte)0 : (byte)128;
+                    data[o + 2] = person ? (byte)255 : (byte)128;
+                }
+            return data;
+        }
+
         private static ChannelSetup Setup(Guid channel, ServerRole role) => new ChannelSetup
         {
             Request = new ChannelRequest(new ChannelConfiguration(new[] { new SecChannel { Id = channel, IsInteractiveSearchEnabled = true, IsIndexatorEnabled = true } },
@@ -62,11 +120,13 @@ namespace Tests.InteractiveSearchHost
         private static PluginRegistry Load() => PluginFolder.Load(null, "004_CrossCameraGrouping", "039_InteractiveSearchHost");
 
         /// <summary>The channel analyst as the server's feeder makes it: from the registry, its events to the list.</summary>
-        private static ChannelModuleBase Start(PluginRegistry registry, Guid channel, ServerRole role, List<RawEvent> events)
+        private static ChannelModuleBase Start(PluginRegistry registry, Guid channel, ServerRole role, List<RawEvent> events, AnalyticsSource analytics = null)
         {
+            var setup = Setup(channel, role);
+            setup.Search = analytics ?? setup.Search;
             var analyst = (ChannelModuleBase)Activator.CreateInstance(registry.FindType(registry.AnalystTypes, ChannelType), true);
             analyst.EventProduced = (e, alarm) => events.Add(e);
-            analyst.StartSession(ChannelType, new EventsDeclaration(registry.EventTypes), new DataProvidingStartingParameters(new DataObtainingParameters(channel, Setup(channel, role))));
+            analyst.StartSession(ChannelType, new EventsDeclaration(registry.EventTypes), new DataProvidingStartingParameters(new DataObtainingParameters(channel, setup)));
             return analyst;
         }
 
@@ -187,6 +247,28 @@ namespace Tests.InteractiveSearchHost
             var drawn = (PersonIndex)((McIndex)pattern.Index).ObjectIndex;
             Assert.True(drawn.IsDrawn);
             Assert.Equal(new[] { 1f, 0f }, drawn.Colors.Select(c => c.R));
+        }
+        [Fact]
+        public void PatternAndCrossCameraCommandsIndexThePersonsOfAPicture()
+        {
+            var registry = Load();
+            var channel = Guid.NewGuid();
+            var analyst = Start(registry, channel, ServerRole.Solo, new List<RawEvent>(), new BricksAnalytics());
+
+            // The picture is detected padded into 640x640: the person's box is in those units.
+            var found = (IReadOnlyList<IMotionObjectDescription>)analyst.ProcessCommand(new FindPatternObjectCommand(PossibleClasses.Person, 160, 120, MarkedPicture(), 480));
+            var pattern = Assert.Single(found);
+            Assert.Equal(new[] { 20, 30, 20, 60 }, new[] { pattern.ObjectRect.X, pattern.ObjectRect.Y, pattern.ObjectRect.Width, pattern.ObjectRect.Height }.Select(v => (int)Math.Round(v * 640)));
+            var person = (PersonIndex)((McIndex)pattern.Index).ObjectIndex;
+            Assert.False(person.IsDrawn);
+            Assert.All(person.Colors, c => Assert.True(c.R > 0.7f && c.G < 0.2f));
+            Assert.Equal(6, person.Embedding.Length);
+
+            // Cross-camera: the persons of a full frame as links of this channel carrying their index.
+            var links = (List<FramePartLink>)analyst.ProcessCommand(new FindObjectsCrossCameraCommand(new PixelImage(160, 120, MarkedPicture(), new DateTime(2026, 1, 1))));
+            var link = Assert.Single(links);
+            Assert.Equal(channel, link.srcid);
+            Assert.Equal(PossibleClasses.Person, Timing.MotionObjectIndexer.WUj0NMvqJe().eZwH2ugZyo(link.index).GetObjectClass());
         }
     }
 }
