@@ -8,6 +8,9 @@ using AppServices;
 using Gardalor;
 using Gardalor.Config;
 using Gardalor.ConfigProviding;
+using Gardalor.Frames;
+using Gardalor.Frames.Video;
+using Gardalor.RealTimeFrameProviding;
 using Scheduling;
 using ServiceHosting;
 using Xunit;
@@ -47,7 +50,7 @@ namespace Tests.VideoServer
         /// <summary>
         /// The server's start runs the start steps on a config with one camera channel (at 127.0.0.1): the archive is
         /// opened on the drive of the server settings with its replication setting and the channel registered with the archive engine (014), the licence check without a key refuses
-        /// (LicenseError), and the start counter's reset timer (5 minutes) clears the counter when it fires; a config
+        /// (LicenseError), the opened archive records frames on that drive, and the start counter's reset timer (5 minutes) clears the counter when it fires; a config
         /// apply runs the steps again.
         /// </summary>
         [Fact]
@@ -93,6 +96,29 @@ namespace Tests.VideoServer
                 Assert.Equal("Camera 1", ((ArchiveEngine.ArchiveSystem)server.GetArchive()).Manager.GetChannelNames()[camera.Id]);
                 Assert.Equal(ServerStates.LicenseError, server.ServerState);
                 Assert.True(((ServerApplication)server).ManualReplicationEnabled);
+                var archive = (ArchiveEngine.ArchiveSystem)server.GetArchive();
+                for (var waited = 0; archive.GetState() != ArchiveSystemState.Working && waited < 20000; waited += 100)
+                    Thread.Sleep(100);
+                Assert.Equal(ArchiveSystemState.Working, archive.GetState());
+                // The archive the server opened records the channel's frames on the settings drive (it reads the drives
+                // through the server core it is hosted by).
+                var task = archive.Manager.CreateArchiveTask(Gardalor.NewArchive.ArchiveTypes.Video, camera.Id);
+                var sequence = Guid.NewGuid();
+                for (var i = 0; i < 10; i++)
+                {
+                    var frame = i == 0 ? (RawFrame)new RawH264IFrame() : new RawH264PFrame();
+                    frame.TimeStamp = DateTime.UtcNow.AddSeconds(-10).AddMilliseconds(200 * i);
+                    var wrapper = RawFrameWrapper.CreateFromRawFrame(frame);
+                    wrapper.Id = new FrameId { SeqId = sequence, NumInSeq = i };
+                    if (i > 0)
+                    {
+                        wrapper.PrevFrameId = new FrameId { SeqId = sequence, NumInSeq = i - 1 };
+                        wrapper.DependenciesCount = i;
+                    }
+                    Assert.True(task.TryArchiveFrame(wrapper));
+                }
+                Assert.True(archive.Manager.StopWorker(20000));
+                Assert.NotEmpty(Directory.GetFiles(Path.Combine(ServerPaths.DataDirectory, "Archive", "media", camera.Id.ToString("N")), "*", SearchOption.AllDirectories));
                 Assert.Equal("10", File.ReadAllText(ServerPaths.InitCounterFilePath).Trim());
                 reset.Item2(reset.Item3, EventArgs.Empty);
                 Assert.False(File.Exists(ServerPaths.InitCounterFilePath));
@@ -110,6 +136,7 @@ namespace Tests.VideoServer
                 host.GetRequest().Terminate(0, "test done");
                 run.Join(30000);
                 ServerPaths.DataDirectory = dataDirectory;
+                ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
             }
         }
     }

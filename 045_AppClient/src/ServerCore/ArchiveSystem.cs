@@ -187,3 +187,36 @@ namespace ArchiveEngine
     }
   }
 }
+
+namespace ArchiveEngine
+{
+  /// <summary>
+  /// The server core as the archive engine (014) reaches it (ArchiveTimeSourceProvider.SetCore): the
+  /// server's system events, its settings (the archive drives) and the opened archive's contents.
+  /// </summary>
+  public class ArchiveHostCore : ArchiveCommon.IArchiveHostCore
+  {
+    private readonly App.Client.ServerApplication _server;
+
+    public ArchiveHostCore(App.Client.ServerApplication server)
+    {
+      _server = server;
+    }
+
+    public void SubscribeEvents(Guid subscriberId, Gardalor.RealTimeFrameProviding.SystemEventsSubscriber subscriber) =>
+      _server.RealTimeSystemEventsChannel.SubscribeEvents(subscriberId, subscriber);
+
+    public void UnsubscribeEvents(Guid subscriberId) => _server.RealTimeSystemEventsChannel?.UnsubscribeEvents(subscriberId);
+
+    public void PublishEvent(Gardalor.RealTimeFrameProviding.CoreEvent coreEvent) => _server.GenerateEvent(coreEvent);
+
+    public ServerSettings GetServerSettings() => _server.ServerSettings;
+
+    public bool IsSimulationMode => false;
+
+    public bool IsParticipationMode => false;
+
+    public ArchiveCommon.ArchiveInfo2 GetArchiveInfo() =>
+      (((AppServices.IServerCore)_server).GetArchive() as ArchiveSystem)?.Manager.GetArchiveCollection() ?? new ArchiveCommon.ArchiveInfo2(null);
+  }
+}

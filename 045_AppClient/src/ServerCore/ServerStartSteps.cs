@@ -8,7 +8,8 @@ namespace App.Client
   /// late start service at the end of StartServer, and again after each config apply (the core raises
   /// Started at the end of every ReinitializeServer). Each step takes its own first-start or
   /// config-change branch (the opened archive's replication setting is restored on the first);
-  /// the two timers start again, as StopChangedChannels stops them.
+  /// the two timers start again, as StopChangedChannels stops them. Before the archive opens, the
+  /// server core becomes the archive engine's host (its events and settings).
   /// </summary>
   public class ServerStartSteps : ILateStartService
   {
@@ -23,6 +24,8 @@ namespace App.Client
     public void Start()
     {
       Logger.Info("Server start: late services");
+      if (!_started && _handler is ServerApplication core)
+        ArchiveCommon.ArchiveTimeSourceProvider.SetCore(new ArchiveEngine.ArchiveHostCore(core));
       RunSteps();
       if (!_started && _handler is ServerApplication server)
         server.Started += (sender, args) => RunSteps();
