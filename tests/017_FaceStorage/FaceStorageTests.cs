@@ -33,7 +33,17 @@ namespace Tests.FaceStorage
         private readonly string _sdk = Path.Combine(Path.GetTempPath(), "face017-" + Guid.NewGuid().ToString("N"));
         private readonly Guid _channel = Guid.NewGuid();
         private readonly List<RawEvent> _events = new List<RawEvent>();
+        private readonly List<string> _log = new List<string>();
+        private readonly Gardalor.PluginHosting.PluginRegistry _registry;
         private TestModule _module;
+
+        /// <summary>
+        /// The server loads its plug-ins (019, 017) before it starts the channels' modules.
+        /// </summary>
+        public FaceStorageTests()
+        {
+            _registry = PluginFolder.Load(_log, "019_FaceRecognition", "017_FaceStorage");
+        }
 
         /// <summary>
         /// The recognition module with its SDK (and face database) folder in a test folder.
@@ -41,6 +51,8 @@ namespace Tests.FaceStorage
         private class TestModule : FaceRecognitionModule
         {
             public string Folder;
+
+            public Diagnostics2.CacheOptions Database => GetFaceDatabase();
 
             protected override string GetSdkDirectoryName() => Folder;
         }
@@ -56,7 +68,7 @@ namespace Tests.FaceStorage
         /// <summary>
         /// Starts the module on the channel (database id db1) and waits until its database is loaded.
         /// </summary>
-        private TestModule StartModule()
+        private TestModule StartModule(Gardalor.Common.IArchiveService archive = null)
         {
             Directory.CreateDirectory(_sdk);
             var module = new TestModule { Folder = _sdk };
@@ -66,7 +78,7 @@ namespace Tests.FaceStorage
             var settings = new MacroscopChannelTaskSettings();
             settings.General.TaskId = Guid.NewGuid();
             settings.ModuleSettings.ChannelSettings = new ChannelSettings { DbId = "db1", Threshold = 90 };
-            module.StartModule(_channel, new EngineOptions(config, null, new RemoteChannelInformation()), settings);
+            module.StartModule(_channel, new EngineOptions(config, archive, new RemoteChannelInformation()), settings);
             for (var i = 0; i < 200 && ((FaceCommandResult)module.ExecuteCommand(new GetGroupsCommand())).IsCommandFail; i++)
                 Thread.Sleep(100);
             return _module = module;
@@ -115,9 +127,8 @@ namespace Tests.FaceStorage
         [Fact]
         public void RestPluginStoresGroupsAndFacesInTheFirebirdFaceDatabaseAndTheModuleRecognisesThem()
         {
-            var log = new List<string>();
-            var registry = PluginFolder.Load(log, "019_FaceRecognition", "017_FaceStorage");
-            Assert.Contains(log, l => l.StartsWith("Plug-in registered: Faces REST API plugin (dc20ee6a-bb78-49a1-8935-08ad2d4dd410"));
+            var registry = _registry;
+            Assert.Contains(_log, l => l.StartsWith("Plug-in registered: Faces REST API plugin (dc20ee6a-bb78-49a1-8935-08ad2d4dd410"));
             var resolver = (IApiResourceResolver)registry.RequestHandlers.Single();
 
             // Before the server has set its session the API answers that it is not ready.
@@ -240,6 +251,96 @@ namespace Tests.FaceStorage
             Run<FaceCommandResult>(new RemoveGroupsCommand(new List<Guid> { guests.Id }));
             Assert.Equal(new[] { bob.Id }, Run<GetPersonsCommandResult>(new GetPersonsCommand()).Persons.Keys);
             Assert.DoesNotContain(Run<GetGroupsCommandResult>(new GetGroupsCommand()).Groups, g => g.Id == guests.Id);
+
+            // A backup is a copy of the database file beside it.
+            Assert.True(DatabaseBackup.BackupDatabase(new GeneralSettings(), _module.Database));
+            Assert.Single(Directory.GetFiles(_sdk, "db1_faces.fdb.*.backup"));
+        }
+
+        /// <summary>
+        /// The archive's face events of one channel, searched as the archive does.
+        /// </summary>
+        private class FaceArchive : Gardalor.Common.IArchiveService
+        {
+            public readonly Guid Channel;
+            public readonly List<FaceDetectedNotifyEvent> Events = new List<FaceDetectedNotifyEvent>();
+
+            public FaceArchive(Guid channel)
+            {
+                Channel = channel;
+            }
+
+            private class Stored : IArchiveEvent
+            {
+                public Guid ChannelId { get; set; }
+                public EventCategories EventCategory => EventCategories.Info;
+                public RawEvent RawEvent { get; set; }
+                public int Compare(object x, object y) => 0;
+                public int CompareTo(object obj) => 0;
+            }
+
+            public System.ComponentModel.ISite Site { get; set; }
+            public event EventHandler Disposed;
+            public void Dispose() => Disposed?.Invoke(this, EventArgs.Empty);
+            public List<Gardalor.Common.ChannelFilter> FindRecords(bool? isActive, bool includeHidden) => new List<Gardalor.Common.ChannelFilter>();
+            public List<Gardalor.Archiving.RawChannelInfo> GetChannelInfos(Guid? channelId) => new List<Gardalor.Archiving.RawChannelInfo> { new Gardalor.Archiving.RawChannelInfo(Channel, "Entrance", "127.0.0.1") };
+
+            public Gardalor.Archiving.FindSpecialEventsResult FindSpecialEvents(Gardalor.Common.FindSpecialEventsRequest r)
+            {
+                var found = Events.Where(e => r.SelectedEventTypeId == typeof(FaceDetectedNotifyEvent).GUID && (r.SelectedChannels == null || r.SelectedChannels.Items.Contains(Channel))
+                    && (r.StartTime == null || e.EventTime >= r.StartTime) && (r.FinishTime == null || e.EventTime <= r.FinishTime));
+                return new Gardalor.Archiving.FindSpecialEventsResult(null, found.Skip(r.Offset).Take(r.Limit).Select(e => (IArchiveEvent)new Stored { ChannelId = Channel, RawEvent = e }).ToArray());
+            }
+
+            public Gardalor.Archiving.FindSpecialEventsResult FindSpecialEventsPaged(Gardalor.Common.FindSpecialEventsRequest r) => FindSpecialEvents(r);
+
+            public bool TryGetFrame(Guid channelId, DateTime time, out int width, out int height, out int format, out int stride, out byte[] data, out DateTime? frameTime, Gardalor.Archiving.ArchiveFrameSearchDirection direction)
+            {
+                width = height = format = stride = 0;
+                data = null;
+                frameTime = null;
+                return false;
+            }
+
+            public System.Threading.Tasks.Task<Gardalor.Archiving.FindUnifiedLogEventsResult> FindUnifiedLogEventsAsync(Gardalor.Common.FindUnifiedLogEventsRequest request) => throw new NotSupportedException();
+        }
+
+        [Fact]
+        public void ArchivedFaceEventsGiveTheFaceSearchAndTheScheduledReports()
+        {
+            var archive = new FaceArchive(_channel);
+            var module = StartModule(archive);
+            var patterns = Patterns(Blue);
+            var index = Run<FindFaceDataCommandResult>(new FindFaceDataCommand(patterns.Array[0])).FaceData.Index;
+            var person = new FaceRecord { FirstName = "John", LastName = "Smith" };
+            Run<FaceCommandResult>(new AddPersonCommand(person, patterns, new List<byte[]> { index }));
+
+            // The module's face events of two frames go to the archive.
+            var t0 = DateTime.UtcNow.AddMinutes(-10);
+            module.ProcessFrame(Frame(Blue, t0), new FrameInfo(), new TaskContext());
+            module.ProcessFrame(Frame(Green, t0.AddSeconds(1)), new FrameInfo(), new TaskContext());
+            lock (_events)
+                archive.Events.AddRange(_events.OfType<FaceDetectedNotifyEvent>());
+            Assert.Equal(2, archive.Events.Count);
+
+            // Find face: the archived events whose face is like the photo.
+            var found = Run<FindFaceCommandResult>(new FindFaceCommand(index, 10, t0.AddMinutes(-1), t0.AddMinutes(1), false, new List<Guid> { _channel }, 90));
+            Assert.Equal(new[] { t0 }, found.Faces.Select(f => f.RawEvent.EventTime));
+
+            // The scheduled reports of the period: the HTML table and the CSV list the channel's faces.
+            var settings = new FaceRecognitionScheduledReportSettings(false, new FaceGroup[0])
+            {
+                Period = new Gardalor.ScheduledReports.Common.ReportPeriod(t0.AddMinutes(5), TimeSpan.FromHours(1)),
+                ChannelIds = new List<Guid> { _channel },
+                Intervals = new List<Gardalor.Action_.TimeInterval> { new Gardalor.Action_.TimeInterval(DateTime.MinValue, DateTime.MinValue.AddDays(1).AddTicks(-1)) },
+                ScheduledReportType = Gardalor.ScheduledReports.ScheduledReportType.Table
+            };
+            var html = Assert.IsType<Gardalor.ScheduledReports.ReportResults.HtmlTableReportResult>(module.GenerateReportAsync(settings, CancellationToken.None).Result);
+            Assert.Contains("Smith", html.HtmlFormattedStrings.Single());
+            settings.ScheduledReportType = Gardalor.ScheduledReports.ScheduledReportType.Csv;
+            var csv = Assert.IsType<Gardalor.ScheduledReports.ReportResults.CsvReportResult>(module.GenerateReportAsync(settings, CancellationToken.None).Result);
+            Assert.Equal("Entrance", csv.CsvReports.Single().CameraName);
+            Assert.Contains("Smith", csv.CsvReports.Single().CsvString);
         }
     }
 }

@@ -118,6 +118,16 @@ namespace Diagnostics2
         public DatabaseLocation ReplicaDatabasePath { get; }
 
         /// <summary>
+        /// The copy this machine holds when the face database is on a dedicated server: the replica.
+        /// </summary>
+        public DatabaseLocation CommittedSettings => ReplicaDatabasePath;
+
+        /// <summary>
+        /// The face database the module works on.
+        /// </summary>
+        public DatabaseLocation CurrentSettings => DatabasePath;
+
+        /// <summary>
         /// Replication runs when the face database is on a dedicated server and a replica is set.
         /// </summary>
         /// <summary>
