@@ -24,6 +24,7 @@ using Tests.CrossCameraGrouping;
 using Tests.PluginLoading;
 using Xunit;
 using Rect = System.Windows.Rect;
+using FrameBuffer = idExp9m5mIvsOYwvewAL.FrameBuffer;
 
 namespace Tests.InteractiveSearchHost
 {
