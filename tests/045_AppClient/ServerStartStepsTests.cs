@@ -135,8 +135,10 @@ namespace Tests.VideoServer
             {
                 host.GetRequest().Terminate(0, "test done");
                 run.Join(30000);
+                var folder = ServerPaths.DataDirectory;
                 ServerPaths.DataDirectory = dataDirectory;
                 ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
+                try { Directory.Delete(folder, true); } catch (IOException) { }
             }
         }
     }
