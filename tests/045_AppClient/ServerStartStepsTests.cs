@@ -49,7 +49,7 @@ namespace Tests.VideoServer
 
         /// <summary>
         /// The server's start runs the start steps on a config with one camera channel (at 127.0.0.1): the archive is
-        /// opened on the drive of the server settings with its replication setting and the channel registered with the archive engine (014), the licence check without a key refuses
+        /// opened on the drive of the server settings (taking an old version's archive id, with its replication setting) and the channel registered with the archive engine (014), the licence check without a key refuses
         /// (LicenseError), the opened archive records frames on that drive, and the start counter's reset timer (5 minutes) clears the counter when it fires; a config
         /// apply runs the steps again.
         /// </summary>
@@ -70,8 +70,12 @@ namespace Tests.VideoServer
             var drive = new ArchiveDriveSettings { DriveName = ServerPaths.DataDirectory + "/", Path = "Archive", MaxArchiveSize = 2000, MinFreeSpace = 100 };
             settings.archiveDrivesList.Add(drive);
             new ServerConfigReader().Save(settings);
-            var archiveId = Guid.NewGuid();     // an archive of an earlier run, its manual replication switched on
-            Assert.True(new Gardalor.Archiving.ArchiveConfig(ServerPaths.GetArchiveConfigPath()) { ArchiveId = archiveId }.Serialize());
+            // An archive of an old version (its id in the archive's data folder), its manual replication switched on.
+            var archiveId = Guid.NewGuid();
+            var archiveData = ArchiveCommon.ArchivePaths.DataFolder;
+            ArchiveCommon.ArchivePaths.DataFolder = Path.Combine(ServerPaths.DataDirectory, "ArchiveData");
+            Directory.CreateDirectory(ArchiveCommon.ArchivePaths.DataFolder);
+            File.WriteAllBytes(ArchiveCommon.ArchivePaths.GetOldConfigFilePath(), archiveId.ToByteArray());
             new ArchiveReplicationConfig { ArchiveId = archiveId, IsEnableManualReplication = true }.Serialize(ServerPaths.GetReplicationConfigPath());
             File.WriteAllText(ServerPaths.InitCounterFilePath, "9\n");
             TestRoot.Platform = new Platform();
@@ -138,6 +142,7 @@ namespace Tests.VideoServer
                 var folder = ServerPaths.DataDirectory;
                 ServerPaths.DataDirectory = dataDirectory;
                 ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
+                ArchiveCommon.ArchivePaths.DataFolder = archiveData;
                 try { Directory.Delete(folder, true); } catch (IOException) { }
             }
         }

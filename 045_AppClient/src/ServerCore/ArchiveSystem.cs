@@ -165,12 +165,16 @@ namespace ArchiveEngine
   /// <summary>Prepares the archive drives of the settings and attaches them to the archive (014's ArchiveDriveProcessor).</summary>
   public static class ArchiveDrivesManager
   {
+    /// <summary>A new archive config takes the id of an archive of an old version (3.5 and older) found in the data folder.</summary>
     public static void InitializeConfig(ArchiveConfig config)
     {
+      ArchiveDriveProcessor.MigrateOldArchiveConfig(config);
     }
 
+    /// <summary>Logs the space of the machine's drives once the archive is open.</summary>
     public static void Initialize(AppServices.DriveManager driveManager)
     {
+      ArchiveDriveProcessor.LogAvailableDrives(new ArchiveCommon.ArchiveSettings());
     }
 
     /// <summary>Finds or sets up each drive's logical drive for this archive; the drives with an id go first, new ones get one.</summary>
