@@ -93,7 +93,7 @@ namespace InteractiveSearchHost
         private List<Gardalor.Archiving.FramePartLink> FindObjectsCrossCamera(CommonTools.Indexing.FindObjectsCrossCameraCommand command)
         {
             var frame = command.FullFrame;
-            var descriptions = IndexFrame(frame, null, false, false, Gardalor.Analysis.PossibleClasses.Person);
+            var descriptions = IndexFrame(frame, null, false, false, Gardalor.Analysis.PossibleClasses.Human);
             return frameLinkWriter.CreateFrameLinks(channelId, frame, descriptions);
         }
 
@@ -120,7 +120,7 @@ namespace InteractiveSearchHost
         /// In colour mode no detection runs; a single synthetic object covering the unit rectangle
         /// 0,0 to 1,1 carries the requested colours.
         /// </summary>
-        private IReadOnlyList<Gardalor.Analysis.IMotionObjectDescription> IndexFrame(FrameBuffer frame, ICollection<Color> colors, bool byColor, bool isPattern, Gardalor.Analysis.PossibleClasses objectClass = Gardalor.Analysis.PossibleClasses.Undefined)
+        private IReadOnlyList<Gardalor.Analysis.IMotionObjectDescription> IndexFrame(FrameBuffer frame, ICollection<Color> colors, bool byColor, bool isPattern, Gardalor.Analysis.PossibleClasses objectClass = Gardalor.Analysis.PossibleClasses.NoClass)
         {
             ClassFilter filter = new ClassFilter();
             filter.ObjectClass = objectClass;
@@ -218,9 +218,9 @@ namespace InteractiveSearchHost
             var features = new float[1];
             switch (objClass)
             {
-                case Gardalor.Analysis.PossibleClasses.Undefined:
+                case Gardalor.Analysis.PossibleClasses.NoClass:
                     return new InteractiveSearch.Common.Indexes.EmptyIndex();
-                case Gardalor.Analysis.PossibleClasses.Person:
+                case Gardalor.Analysis.PossibleClasses.Human:
                     var personColors = ToObjectColors(colors);
                     return new InteractiveSearch.Common.Indexes.PersonIndex(features, personColors, true);
                 case Gardalor.Analysis.PossibleClasses.Vehicle:
@@ -289,9 +289,9 @@ namespace InteractiveSearchHost
             var objClass = detectedObject.GetObjectClass();
             switch (objClass)
             {
-                case Gardalor.Analysis.PossibleClasses.Undefined:
+                case Gardalor.Analysis.PossibleClasses.NoClass:
                     return new InteractiveSearch.Common.Indexes.EmptyIndex();
-                case Gardalor.Analysis.PossibleClasses.Person:
+                case Gardalor.Analysis.PossibleClasses.Human:
                     var personFeatures = analyticsSource.GetPersonFeatures(crop);
                     var personColors = analyticsSource.GetPersonColors(crop).ToList();
                     return new InteractiveSearch.Common.Indexes.PersonIndex(personFeatures, personColors, false);
@@ -302,7 +302,7 @@ namespace InteractiveSearchHost
                     var vehicleCategory = (Gardalor.Analysis.VehicleCategories) category;
                     // Unknown vehicle categories skip colour classification and get a colour of
                     // float.MinValue in every channel.
-                    if (vehicleCategory == Gardalor.Analysis.VehicleCategories.Unknown)
+                    if (vehicleCategory == Gardalor.Analysis.VehicleCategories.None)
                     {
                         vehicleColor = new Gardalor.Analysis.ObjectColor(float.MinValue, float.MinValue, float.MinValue);
                     }

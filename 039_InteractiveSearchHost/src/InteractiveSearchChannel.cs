@@ -97,7 +97,7 @@ internal sealed class InteractiveSearchChannel : ChannelModuleBase
         try
         {
             PostgreSqlConnection builder;
-            var databaseConfig = decodingSettings.GetConfiguration()?.GetDatabaseConfig(ArchiveDatabaseType.Default);
+            var databaseConfig = decodingSettings.GetConfiguration()?.GetDatabaseConfig(ArchiveDatabaseType.PostgreSql);
             // An empty user name is treated as if no database were configured, and the default
             // PostgreSQL connection is used.
             if (databaseConfig == null || databaseConfig.User == string.Empty)
@@ -112,7 +112,7 @@ internal sealed class InteractiveSearchChannel : ChannelModuleBase
 
             // Index building and command handling exist on every role except Nn. Storage is
             // created on every role except Indexer.
-            if (GetRole() != ServerRole.Nn)
+            if (GetRole() != ServerRole.ArchiveServer)
             {
                 DetectionClasses analystOptions = settings.DetectionClasses;
                 indexBuilder = new ObjectIndexBuilder(analystOptions);
@@ -124,7 +124,7 @@ internal sealed class InteractiveSearchChannel : ChannelModuleBase
                     trajectoryTracker = new TrajectoryTracker();
                 }
             }
-            if (GetRole() != ServerRole.Indexer)
+            if (GetRole() != ServerRole.VideoAnalyticsServer)
             {
                 storage = ServiceLocator.GetInstance().CreateStorage(id, builder, decodingSettings.LibraryPath());
             }
@@ -198,7 +198,7 @@ internal sealed class InteractiveSearchChannel : ChannelModuleBase
         resultTrajectories.AddRange(filtredResult.GetFinishedTrajectories());
         // An indexer forwards unfiltered objects and trajectories as one event. The size filter
         // and publishing happen on the node that receives it through HandleRawEvent.
-        if (GetRole() == ServerRole.Indexer)
+        if (GetRole() == ServerRole.VideoAnalyticsServer)
         {
 
             var indexEventNotifyEvent = new InteractiveSearchIndexesNotifyEvent(resultMotionObjects, resultTrajectories);
@@ -320,7 +320,7 @@ internal sealed class InteractiveSearchChannel : ChannelModuleBase
                 classId = (int)objClass;
                 subClassId = detectedObject.Index.GetObjectSubClass();
 
-                if (objClass == PossibleClasses.Person)
+                if (objClass == PossibleClasses.Human)
                 {
                     // Person and vehicle indexes are assumed to be wrapped in McIndex; any other
                     // index type makes this cast throw.
@@ -375,19 +375,19 @@ internal sealed class InteractiveSearchChannel : ChannelModuleBase
     {
         // Module or NN engine failure stops frame processing. A GPU failure only raises an event,
         // and the frame is still processed.
-        if (analyticsStatus.HasFlag(AnalystStatusCodes.AnalyticsModulesFailed))
+        if (analyticsStatus.HasFlag(AnalystStatusCodes.NotInstalled))
         {
             EventRaised.Invoke(new ModuleNotInstalledEvent(), false);
             return false;
         }
 
-        if (analyticsStatus.HasFlag(AnalystStatusCodes.NnEngineFailed))
+        if (analyticsStatus.HasFlag(AnalystStatusCodes.InitializeFailed))
         {
             EventRaised.Invoke(new NnEngineNotInitializedEvent(), false);
             return false;
         }
 
-        if (analyticsStatus.HasFlag(AnalystStatusCodes.GpuNotWorking))
+        if (analyticsStatus.HasFlag(AnalystStatusCodes.GpuNotFound))
         {
             EventRaised.Invoke(new GpuNotWorkingEvent(), false);
         }

@@ -64,7 +64,7 @@ namespace InteractiveSearchHost
                             humanColors,
                             humanIndex,
                             vehicleParams?.Item1,
-                            vehicleParams?.Item2 ?? VehicleCategories.NotVehicle,
+                            vehicleParams?.Item2 ?? VehicleCategories.None,
                             vehicleIndex)
                     );
 
@@ -160,14 +160,14 @@ namespace InteractiveSearchHost
             // the category and for NoNetBlobs it is the only index data.
             switch (category)
             {
-                case PossibleClasses.Dummy: return new EmptyIndex();
+                case PossibleClasses.NoClass: return new EmptyIndex();
                 // humanColors must be non-null for humans; a null throws and stops indexing the
                 // rest of the batch.
                 case PossibleClasses.Human: return new PersonIndex(humanIndex, humanColors.ToList(), false);
                 case PossibleClasses.Vehicle:
                     // UTurnVehicle is indexed as Passenger.
                     vehicleCategory = vehicleCategory == VehicleCategories.UTurnVehicle
-                        ? VehicleCategories.Passenger
+                        ? VehicleCategories.Car
                         : vehicleCategory;
                     ObjectColor color;
                     int vehicleCategoryValue = speed;
@@ -184,7 +184,7 @@ namespace InteractiveSearchHost
                     }
 
                     return new VehicleIndex(vehicleIndex, color, vehicleCategoryValue, false);
-                case PossibleClasses.NoNetBlobs: return new MiscIndex(speed);
+                case PossibleClasses.Misc: return new MiscIndex(speed);
                 default:
                     // An unknown class throws; the callers catch it and drop the rest of the
                     // batch.

@@ -120,7 +120,7 @@ namespace Tests.CrossCameraGrouping
             Assert.Contains(typeof(MotionObjectEvent), registry.EventTypes);
             // The registered format reads a person index back with its class, colours and embedding.
             var read = (McIndex)Timing.MotionObjectIndexer.WUj0NMvqJe().eZwH2ugZyo(Person(3, 1).Serialize());
-            Assert.Equal(PossibleClasses.Person, read.GetObjectClass());
+            Assert.Equal(PossibleClasses.Human, read.GetObjectClass());
             Assert.Equal(Embedding(3), ((PersonIndex)read.ObjectIndex).Embedding);
             Assert.Null(Timing.MotionObjectIndexer.WUj0NMvqJe().eZwH2ugZyo(new byte[10]));
         }
@@ -141,12 +141,12 @@ namespace Tests.CrossCameraGrouping
             Assert.True(((ArchiveFramePartResultStatus)all.Last()).SearchFinished);
 
             var persons = Search(channel);
-            persons.IndexatorParams.TypeOfObjects = new List<PossibleClasses> { PossibleClasses.Person };
+            persons.IndexatorParams.TypeOfObjects = new List<PossibleClasses> { PossibleClasses.Human };
             Assert.Equal(new[] { red, blue }, Run("InteractiveSearchRequestProcessor", new InteractiveSearchRequest { SearchParams = persons }).OfType<FramePartLink>().Select(l => l.id));
 
             // By appearance: the embedding distance in the database keeps the object like the pattern.
             var likeRed = Search(channel);
-            likeRed.IndexatorParams.TypeOfObjects = new List<PossibleClasses> { PossibleClasses.Person };
+            likeRed.IndexatorParams.TypeOfObjects = new List<PossibleClasses> { PossibleClasses.Human };
             likeRed.IndexatorParams.ObjectPatterns.Add(new IndexatorPattern { ChannelId = channel, Index = Person(1, 1).Serialize() });
             var found = Run("InteractiveSearchRequestProcessor", new InteractiveSearchRequest { SearchParams = likeRed }).OfType<FramePartLink>().ToList();
             Assert.Equal(new[] { red }, found.Select(l => l.id));
@@ -195,7 +195,7 @@ namespace Tests.CrossCameraGrouping
             Store(second, 61, Person(100, 0.1f), 0.1);
 
             var search = Search(first, second);
-            search.IndexatorParams.TypeOfObjects = new List<PossibleClasses> { PossibleClasses.Person };
+            search.IndexatorParams.TypeOfObjects = new List<PossibleClasses> { PossibleClasses.Human };
             search.IndexatorParams.ObjectPatterns.Add(new IndexatorPattern { ChannelId = first, Index = Person(0, 1).Serialize() });
             var sent = Run("CrossCameraTrackingStepRequestProcessor", new CrossCameraTrackingProcessStepRequest { SearchParams = search });
 

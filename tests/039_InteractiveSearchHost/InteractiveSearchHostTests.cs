@@ -184,7 +184,7 @@ namespace Tests.InteractiveSearchHost
 
             analyst.ProcessAnalysisFrame(Picture(time), null, PersonFrame(time, 0));
             var person = Assert.IsType<MotionObjectEvent>(Assert.Single(events));
-            Assert.Equal((int)PossibleClasses.Person, person.ObjType);
+            Assert.Equal((int)PossibleClasses.Human, person.ObjType);
             Assert.Equal(CrossCameraGroupingTests.Embedding(0), person.Embedding);
             var index = (McIndex)Timing.MotionObjectIndexer.WUj0NMvqJe().eZwH2ugZyo(person.Data);
             Assert.Equal(1f, ((PersonIndex)index.ObjectIndex).Colors[0].R);
@@ -192,10 +192,10 @@ namespace Tests.InteractiveSearchHost
 
             // A failed neural engine stops the frame; a GPU failure is reported and the frame still indexed.
             events.Clear();
-            analyst.ProcessAnalysisFrame(Picture(time.AddSeconds(10)), null, PersonFrame(time.AddSeconds(10), 100, AnalystStatusCodes.NnEngineFailed));
+            analyst.ProcessAnalysisFrame(Picture(time.AddSeconds(10)), null, PersonFrame(time.AddSeconds(10), 100, AnalystStatusCodes.InitializeFailed));
             Assert.IsType<NnEngineNotInitializedEvent>(Assert.Single(events));
             events.Clear();
-            analyst.ProcessAnalysisFrame(Picture(time.AddSeconds(20)), null, PersonFrame(time.AddSeconds(20), 100, AnalystStatusCodes.GpuNotWorking));
+            analyst.ProcessAnalysisFrame(Picture(time.AddSeconds(20)), null, PersonFrame(time.AddSeconds(20), 100, AnalystStatusCodes.GpuNotFound));
             Assert.Equal(new[] { typeof(GpuNotWorkingEvent), typeof(MotionObjectEvent) }, events.Select(e => e.GetType()));
             // A person box too wide for a person is not published.
             events.Clear();
@@ -214,8 +214,8 @@ namespace Tests.InteractiveSearchHost
             var channel = Guid.NewGuid();
             var indexerEvents = new List<RawEvent>();
             var storingEvents = new List<RawEvent>();
-            var indexer = Start(registry, channel, ServerRole.Indexer, indexerEvents);
-            var storing = Start(registry, channel, ServerRole.Nn, storingEvents);
+            var indexer = Start(registry, channel, ServerRole.VideoAnalyticsServer, indexerEvents);
+            var storing = Start(registry, channel, ServerRole.ArchiveServer, storingEvents);
             var time = CrossCameraGroupingTests.Start.AddSeconds(5);
 
             indexer.ProcessAnalysisFrame(Picture(time), null, PersonFrame(time, 0));
@@ -225,7 +225,7 @@ namespace Tests.InteractiveSearchHost
             Assert.Empty(storingEvents);
             Assert.Null(storing.ProcessCommand(new ProcessEventFromVideoAnalyticsServerCommand(notify)));
             var published = Assert.IsType<MotionObjectEvent>(Assert.Single(storingEvents));
-            Assert.Equal((int)PossibleClasses.Person, published.ObjType);
+            Assert.Equal((int)PossibleClasses.Human, published.ObjType);
             Assert.Equal(new[] { published.Id }, Stored(channel).Select(l => l.id));
             // The storing node has no command handler: search commands get no answer there.
             Assert.Null(storing.ProcessCommand(new GetAvailableFiltersCommand()));
@@ -242,7 +242,7 @@ namespace Tests.InteractiveSearchHost
             Assert.Null(analyst.ProcessCommand("unknown"));
 
             // A colour pattern: one whole-frame person drawn in the colours asked for.
-            var found = (IReadOnlyList<IMotionObjectDescription>)analyst.ProcessCommand(new FindObjectByColorCommand(PossibleClasses.Person, new[] { Color.Red, Color.Blue }));
+            var found = (IReadOnlyList<IMotionObjectDescription>)analyst.ProcessCommand(new FindObjectByColorCommand(PossibleClasses.Human, new[] { Color.Red, Color.Blue }));
             var pattern = Assert.Single(found);
             Assert.Equal(new Rect(0, 0, 1, 1), pattern.ObjectRect);
             var drawn = (PersonIndex)((McIndex)pattern.Index).ObjectIndex;
@@ -257,7 +257,7 @@ namespace Tests.InteractiveSearchHost
             var analyst = Start(registry, channel, ServerRole.Solo, new List<RawEvent>(), new BricksAnalytics());
 
             // The picture is detected padded into 640x640: the person's box is in those units.
-            var found = (IReadOnlyList<IMotionObjectDescription>)analyst.ProcessCommand(new FindPatternObjectCommand(PossibleClasses.Person, 160, 120, MarkedPicture(), 480));
+            var found = (IReadOnlyList<IMotionObjectDescription>)analyst.ProcessCommand(new FindPatternObjectCommand(PossibleClasses.Human, 160, 120, MarkedPicture(), 480));
             var pattern = Assert.Single(found);
             Assert.Equal(new[] { 20, 30, 20, 60 }, new[] { pattern.ObjectRect.X, pattern.ObjectRect.Y, pattern.ObjectRect.Width, pattern.ObjectRect.Height }.Select(v => (int)Math.Round(v * 640)));
             var person = (PersonIndex)((McIndex)pattern.Index).ObjectIndex;
@@ -269,7 +269,7 @@ namespace Tests.InteractiveSearchHost
             var links = (List<FramePartLink>)analyst.ProcessCommand(new FindObjectsCrossCameraCommand(new PixelImage(160, 120, MarkedPicture(), new DateTime(2026, 1, 1))));
             var link = Assert.Single(links);
             Assert.Equal(channel, link.srcid);
-            Assert.Equal(PossibleClasses.Person, Timing.MotionObjectIndexer.WUj0NMvqJe().eZwH2ugZyo(link.index).GetObjectClass());
+            Assert.Equal(PossibleClasses.Human, Timing.MotionObjectIndexer.WUj0NMvqJe().eZwH2ugZyo(link.index).GetObjectClass());
         }
     }
 }

@@ -209,7 +209,7 @@ namespace CrossCameraGrouping
         {
             ArchiveServerInfo archiveServerInfo;
             // No archive information at all means no channel can have footage.
-            if (!ArchiveHelper.CurrentArchiveHelper.GetArchiveInfo(true, ArchiveChannelType.Portion, out archiveServerInfo))
+            if (!ArchiveHelper.CurrentArchiveHelper.GetArchiveInfo(true, ArchiveChannelType.Camera, out archiveServerInfo))
             {
                 // There is no video archive at all.
                 return false; // Видеоархива нет совсем

@@ -15,11 +15,11 @@ namespace CrossCameraGrouping
                 // throws.
                 case (Gardalor.Analysis.PossibleClasses)(-1):
                     return new EmptyIndex();
-                case Gardalor.Analysis.PossibleClasses.Person:
+                case Gardalor.Analysis.PossibleClasses.Human:
                     return PersonIndex.Deserialize(serializedData);
                 case Gardalor.Analysis.PossibleClasses.Vehicle:
                     return VehicleIndex.Deserialize(serializedData);
-                case Gardalor.Analysis.PossibleClasses.Other:
+                case Gardalor.Analysis.PossibleClasses.Misc:
                     return MiscIndex.Deserialize(serializedData);
                 default:
                     throw new ArgumentOutOfRangeException("objectClass", (object)objectClass, "Tryin to deserialize unknown index type");

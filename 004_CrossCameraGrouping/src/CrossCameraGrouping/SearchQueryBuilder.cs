@@ -105,7 +105,7 @@ namespace CrossCameraGrouping
                 subClasses = pars.IndexatorParams.GetDesiredSubClasses();
                 IndexatorSearchParams par = (IndexatorSearchParams)pars.IndexatorParams;
                 // Если был запрос по внешности - задать входной эмбеддинг
-                if (classes.Count == 1 && (classes[0] == PossibleClasses.pcPerson || classes[0] == PossibleClasses.pcVehicle)
+                if (classes.Count == 1 && (classes[0] == PossibleClasses.Human || classes[0] == PossibleClasses.Vehicle)
                     && par.DeserializedPatternIndexes.Count > 0
                 )
                 {

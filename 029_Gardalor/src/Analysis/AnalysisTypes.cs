@@ -83,14 +83,7 @@ namespace Gardalor.Analysis
         Human = 0,
         Vehicle = 1,
         Misc = 2,
-        // The interactive search (004, 039) names the same classes so; All matches any class.
-        Undefined = NoClass,
-        Dummy = NoClass,
-        Person = Human,
-        pcPerson = Human,
-        pcVehicle = Vehicle,
-        Other = Misc,
-        NoNetBlobs = Misc,
+        // Any class (the interactive search's class filters, 004).
         All = 3
     }
 
@@ -114,10 +107,7 @@ namespace Gardalor.Analysis
         Train = 4,
         Motorbike = 5,
         LargeTruck = 6,
-        // The interactive search (039) names them so; a U-turning vehicle is a detector category of its own.
-        NotVehicle = None,
-        Unknown = None,
-        Passenger = Car,
+        // A detector category of its own, indexed as a car (039).
         UTurnVehicle = 7
     }
 }

@@ -16,8 +16,6 @@ namespace Gardalor.Archiving
         undefined = 100,
         Camera = 101,
         video = Camera,
-        audio = Sound,
-        // The recorded portions of a camera's video, as the interactive search asks for them.
-        Portion = Camera
+        audio = Sound
     }
 }

@@ -9,9 +9,7 @@ namespace Gardalor.Config
     public enum ArchiveDatabaseType
     {
         Firebird = 0,
-        PostgreSql = 1,
-        // The server's own database (the unset value).
-        Default = Firebird
+        PostgreSql = 1
     }
 
     /// <summary>

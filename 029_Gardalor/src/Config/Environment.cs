@@ -60,10 +60,6 @@ namespace Gardalor.Config
         // A telephony server; the safety-gear analyst (007) stays idle there.
         Telephony = 4,
         // A server that relays its channels' motion maps to the heat-map server (054).
-        HmrfClient = 5,
-        // A split interactive search (039): the video analytics server indexes the objects and passes them
-        // on (Indexer); the archive server stores them without indexing (Nn).
-        Indexer = VideoAnalyticsServer,
-        Nn = ArchiveServer
+        HmrfClient = 5
     }
 }

@@ -93,19 +93,19 @@ namespace AnalysisTypes
             if (parts.Length > 1)
                 int.TryParse(parts[1], out sub);
             if (name.Length == 0)
-                return Tuple.Create(PossibleClasses.Dummy, sub);
+                return Tuple.Create(PossibleClasses.NoClass, sub);
             if (name == "person" || name == "human")
-                return Tuple.Create(PossibleClasses.Person, sub);
+                return Tuple.Create(PossibleClasses.Human, sub);
             if (name == "car" || name == "truck" || name == "bus" || name == "vehicle")
                 return Tuple.Create(PossibleClasses.Vehicle, sub);
-            return Tuple.Create(PossibleClasses.NoNetBlobs, sub);
+            return Tuple.Create(PossibleClasses.Misc, sub);
         }
 
         public static DetectionClasses GetDetectionClass(PossibleClasses objectClass)
         {
             switch (objectClass)
             {
-                case PossibleClasses.Person: return DetectionClasses.Person;
+                case PossibleClasses.Human: return DetectionClasses.Person;
                 case PossibleClasses.Vehicle: return DetectionClasses.Vehicle;
                 case PossibleClasses.Misc: return DetectionClasses.Misc;
                 default: return DetectionClasses.Nothing;
@@ -116,10 +116,10 @@ namespace AnalysisTypes
         {
             switch (classId)
             {
-                case 0: return Tuple.Create(PossibleClasses.Person, 0);
-                case 1: return Tuple.Create(PossibleClasses.Vehicle, (int)VehicleCategories.Passenger);
+                case 0: return Tuple.Create(PossibleClasses.Human, 0);
+                case 1: return Tuple.Create(PossibleClasses.Vehicle, (int)VehicleCategories.Car);
                 case 2: return Tuple.Create(PossibleClasses.Misc, 0);
-                default: return Tuple.Create(PossibleClasses.Undefined, 0);
+                default: return Tuple.Create(PossibleClasses.NoClass, 0);
             }
         }
     }

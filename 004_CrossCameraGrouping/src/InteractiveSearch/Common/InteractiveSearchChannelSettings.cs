@@ -227,16 +227,16 @@ namespace InteractiveSearch.Common
                 if (IsIndexing)
                 {
 
-                    detectAndTrackOptions |= DetectionClasses == DetectionClasses.People ? DetectionAndTrackingOptions.PeopleEnabled : DetectionAndTrackingOptions.TransportEnabled;
+                    detectAndTrackOptions |= DetectionClasses == DetectionClasses.Person ? DetectionAndTrackingOptions.PeopleEnabled : DetectionAndTrackingOptions.TransportEnabled;
 
-                    if (DetectionClasses.HasFlag(DetectionClasses.People))
+                    if (DetectionClasses.HasFlag(DetectionClasses.Person))
                     {
                         detectAndTrackOptions |= DetectionAndTrackingOptions.SilhouettesEnabled;
                         detectAndTrackOptions |= DetectionAndTrackingOptions.CalculateFeatureVectorFromSilhouettes;
                         detectAndTrackOptions |= DetectionAndTrackingOptions.PrecisionTrackingEnabled;
                     }
 
-                    if (DetectionClasses.HasFlag(DetectionClasses.Transport))
+                    if (DetectionClasses.HasFlag(DetectionClasses.Vehicle))
                     {
                         detectAndTrackOptions |= DetectionAndTrackingOptions.MaskEnabled;
                         detectAndTrackOptions |= DetectionAndTrackingOptions.CalculateFeatureVectorFromMask;
@@ -263,7 +263,7 @@ namespace InteractiveSearch.Common
             // values.
             if (UseAdvancedDetector && DetectionClassesOld != ObjectClasses.Nothing) return (DetectionClasses)DetectionClassesOld;
 
-            if (IsIndexing && !UseAdvancedDetector) return DetectionClasses.People;
+            if (IsIndexing && !UseAdvancedDetector) return DetectionClasses.Person;
 
             return DetectionClasses.Nothing;
         }

@@ -13,11 +13,8 @@ namespace Gardalor.Analysis.VideoAnalysts
         LoadResourceFailed = 2,
         InitializeFailed = 4,
         GpuNotFound = 8,
-        // The interactive search (039) names them so: no failure, analytics modules missing, neural engine not started, GPU not working.
-        Ok = 0,
-        AnalyticsModulesFailed = NotInstalled,
-        NnEngineFailed = InitializeFailed,
-        GpuNotWorking = GpuNotFound
+        // No failure (039).
+        Ok = 0
     }
 
     /// <summary>
@@ -37,9 +34,6 @@ namespace Gardalor.Analysis.VideoAnalysts
         Animal = 8,
         // Smoke classes the tracking settings declare: old settings' smoke is read as the neural one.
         Smoke = 16,
-        NN_Smoke = 32,
-        // The interactive search (004) names the first two classes so.
-        People = Person,
-        Transport = Vehicle
+        NN_Smoke = 32
     }
 }

@@ -17,7 +17,7 @@ namespace InteractiveSearch.Common.Indexes
             ObjectSubClass = objectSubClass;
         }
 
-        public PossibleClasses ObjectClass => PossibleClasses.Other;
+        public PossibleClasses ObjectClass => PossibleClasses.Misc;
 
         public int ObjectSubClass { get; }
 

@@ -21,7 +21,7 @@ namespace InteractiveSearch.Common.Indexes
             IsDrawn = isDrawn;
         }
 
-        public PossibleClasses ObjectClass => PossibleClasses.Person;
+        public PossibleClasses ObjectClass => PossibleClasses.Human;
         public int ObjectSubClass => 0;
 
         public float[] Embedding { get; }
