@@ -97,7 +97,7 @@ namespace Tests.DecodingServerHost
         }
 
         [Fact]
-        public void AClientStartsTheDecodingServerProgramWhichDecodesItsH264AndMjpegFramesAndStopsWhenTheClientGoes()
+        public void AClientKeepsTheDecodingServerProgramRunningWhichDecodesItsH264AndMjpegFramesAndStopsWhenTheClientGoes()
         {
             string program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Gardalor.Decoders.DecodingServerFiles.ExecutableName);
             Assert.True(File.Exists(program), program);
@@ -120,6 +120,14 @@ namespace Tests.DecodingServerHost
                     Assert.Equal(0, second.ExitCode);
                 }
                 Assert.True(AppMutexChecker.IsAppRunning("DecodingServerAppMutex"));
+
+                // a server that dies is started again by the client's watch
+                foreach (var process in started)
+                    process.Kill();
+                Assert.True(WaitUntil(() => !AppMutexChecker.IsAppRunning("DecodingServerAppMutex"), 10000), "server killed");
+                Assert.True(WaitUntil(() => AppMutexChecker.IsAppRunning("DecodingServerAppMutex"), 30000), "server started again");
+                started = Servers();
+                Assert.NotEmpty(started);
 
                 // an H.264 camera and an MJPEG one (4:2:2, as cameras send it), each with its subscriber
                 foreach (var codec in new[] { "h264", "mjpeg" }) {
