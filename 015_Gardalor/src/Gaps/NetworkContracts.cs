@@ -28,67 +28,6 @@ namespace Gardalor.Network
         void SetPortKestrelWebApiServer(int port);
     }
 
-    /// <summary>
-    /// TCP request server: listens on its port while connected; connections are refused while disabled.
-    /// </summary>
-    class TcpNetworkServer
-    {
-        private readonly int _port;
-        private TcpListener _listener;
-        private volatile bool _enabled = true;
-        private IRequestProcessorsFactory _requestProcessorsFactory;
-
-        public TcpNetworkServer(int port, Guid guid, string name, IAuthorizator authorizator,
-            Gardalor.NetworkServer.IExternalProxyConnectionChecker proxyChecker, IConnectionFactory connectionFactory)
-        {
-            _port = port;
-        }
-
-        public void SetRequestProcessorsFactory(IRequestProcessorsFactory factory)
-        {
-            _requestProcessorsFactory = factory;
-        }
-
-        public void SetEnabled(bool enabled)
-        {
-            _enabled = enabled;
-        }
-
-        public bool Connect()
-        {
-            try
-            {
-                _listener = new TcpListener(IPAddress.Loopback, _port);
-                _listener.Start();
-            }
-            catch (SocketException)
-            {
-                return false;
-            }
-            Task.Run(AcceptLoop);
-            return true;
-        }
-
-        public void Disconnect()
-        {
-            _listener?.Stop();
-        }
-
-        private async Task AcceptLoop()
-        {
-            try
-            {
-                while (true)
-                {
-                    var client = await _listener.AcceptTcpClientAsync();
-                    if (!_enabled)
-                        client.Close();
-                }
-            }
-            catch (ObjectDisposedException) { }
-            catch (SocketException) { }
-        }
-    }
 }
 
 namespace Gardalor.NetworkServer

@@ -1,0 +1,208 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Threading;
+using AppEnvironment;
+using Gardalor.ClientServer;
+using Gardalor.Config;
+
+namespace Gardalor.Network
+{
+    /// <summary>
+    /// TCP request server: listens on its port while connected; connections are refused while disabled.
+    /// Each connection carries requests of the binary client protocol (frames: RequestFraming): a request
+    /// goes to the registered typed processor of its type, built for this request, after the checks its
+    /// registration asks for (sign-in, licence); each object it sends is one answer frame, a refusal or
+    /// failure is answered with the exception, and an empty frame ends the answer.
+    /// </summary>
+    class TcpNetworkServer
+    {
+        private readonly int _port;
+        private readonly string _name;
+        private readonly IAuthorizator _authorizator;
+        private TcpListener _listener;
+        private volatile bool _enabled = true;
+        private IRequestProcessorsFactory _requestProcessorsFactory;
+
+        public TcpNetworkServer(int port, Guid guid, string name, IAuthorizator authorizator,
+            Gardalor.NetworkServer.IExternalProxyConnectionChecker proxyChecker, IConnectionFactory connectionFactory)
+        {
+            _port = port;
+            _name = name;
+            _authorizator = authorizator;
+        }
+
+        public void SetRequestProcessorsFactory(IRequestProcessorsFactory factory)
+        {
+            _requestProcessorsFactory = factory;
+        }
+
+        public void SetEnabled(bool enabled)
+        {
+            _enabled = enabled;
+        }
+
+        public bool Connect()
+        {
+            try
+            {
+                _listener = new TcpListener(IPAddress.Loopback, _port);
+                _listener.Start();
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+            new Thread(AcceptLoop) { IsBackground = true, Name = _name }.Start();
+            return true;
+        }
+
+        public void Disconnect()
+        {
+            _listener?.Stop();
+        }
+
+        private void AcceptLoop()
+        {
+            var listener = _listener;
+            try
+            {
+                while (true)
+                {
+                    var client = listener.AcceptTcpClient();
+                    if (!_enabled)
+                    {
+                        client.Close();
+                        continue;
+                    }
+                    new Thread(() => Serve(client)) { IsBackground = true, Name = _name + " client" }.Start();
+                }
+            }
+            catch (ObjectDisposedException) { }
+            catch (SocketException) { }
+        }
+
+        private void Serve(TcpClient client)
+        {
+            var remote = (IPEndPoint)client.Client.RemoteEndPoint;
+            var clientData = new ClientData(remote.Address.ToString(), remote.Port, Guid.NewGuid());
+            try
+            {
+                using (client)
+                using (var stream = client.GetStream())
+                {
+                    while (_enabled)
+                    {
+                        object request;
+                        if (!RequestFraming.TryReadObject(stream, out request))
+                            continue;
+                        Process(request, clientData, answer => RequestFraming.WriteObject(stream, answer));
+                        RequestFraming.WriteEnd(stream);
+                    }
+                }
+            }
+            catch (EndOfStreamException) { }
+            catch (IOException) { }
+            catch (ObjectDisposedException) { }
+            catch (Exception exception)
+            {
+                Gardalor.NetworkServer.ErrorLogger.LogException(exception, _name + ": request failed");
+            }
+        }
+
+        private void Process(object request, ClientData clientData, Action<object> send)
+        {
+            var processorType = request == null ? null : FindProcessor(request.GetType());
+            if (processorType == null)
+            {
+                send(new GardalorException("Unknown request: " + (request == null ? "null" : request.GetType().FullName)));
+                return;
+            }
+            var registration = processorType.GetCustomAttribute<RequestProcessorRegInfoAttribute>();
+            var authInfo = request.GetType().GetProperty("AuthInfo")?.GetValue(request) as AuthInfo;
+            User user = null;
+            if (registration != null && registration.NeedAuth)
+            {
+                user = Authenticate(authInfo);
+                if (user == null)
+                {
+                    ServerCore.AntiFlood.Register(clientData.ClientAddress);
+                    send(new GardalorException("Incorrect login or password"));
+                    return;
+                }
+            }
+            if (registration == null || registration.NeedLicense)
+            {
+                if (!IsLicensed())
+                {
+                    send(new GardalorException("License error"));
+                    return;
+                }
+            }
+            Exception error;
+            try
+            {
+                var processor = (ITypedRequestProcessor)CreateProcessor(processorType);
+                processor.Attach(clientData, user, authInfo);
+                error = processor.Execute(request, send);
+            }
+            catch (Exception exception)
+            {
+                error = exception is TargetInvocationException && exception.InnerException != null ? exception.InnerException : exception;
+            }
+            if (error != null)
+                send(error);
+        }
+
+        /// <summary>
+        /// The registered typed processor of this request type (its TypedRequestProcessor argument): the
+        /// processors the host's modules registered, which the factory the server was given serves.
+        /// </summary>
+        private Type FindProcessor(Type requestType)
+        {
+            var types = AppServices.ServiceHostFactory.GetInstance()?.GetRequestProcessors()?.GetRequestProcessorTypes() ?? (IReadOnlyList<Type>)new Type[0];
+            foreach (var type in types)
+            {
+                if (type.IsAbstract || !typeof(ITypedRequestProcessor).IsAssignableFrom(type))
+                    continue;
+                for (var baseType = type.BaseType; baseType != null; baseType = baseType.BaseType)
+                    if (baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(TypedRequestProcessor<>)
+                        && baseType.GetGenericArguments()[0] == requestType)
+                        return type;
+            }
+            return null;
+        }
+
+        /// <summary>A new processor for one request, its constructor arguments from the host's services.</summary>
+        private static object CreateProcessor(Type processorType)
+        {
+            var services = AppServices.ServiceHostFactory.GetInstance()?.GetServiceProvider();
+            var constructor = processorType.GetConstructors(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
+                .Where(c => !c.IsPrivate)
+                .OrderByDescending(c => c.GetParameters().Length)
+                .First();
+            var arguments = constructor.GetParameters().Select(p => services?.GetService(p.ParameterType)).ToArray();
+            return constructor.Invoke(arguments);
+        }
+
+        private User Authenticate(AuthInfo authInfo)
+        {
+            return null;
+        }
+
+        /// <summary>As the server's licence check: a licence read from a key has its id.</summary>
+        private static bool IsLicensed()
+        {
+            var services = AppServices.ServiceHostFactory.GetInstance()?.GetServiceProvider();
+            if (services == null || !services.IsRegistered(typeof(ILicenseParametersReader)))
+                return false;
+            var licence = services.GetService<ILicenseParametersReader>();
+            return licence.LicenseParameters != null && licence.LicenseInformation != null
+                && !string.IsNullOrEmpty(licence.LicenseInformation.LicenseId);
+        }
+    }
+}
