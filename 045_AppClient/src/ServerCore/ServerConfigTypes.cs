@@ -1,15 +1,5 @@
 using System;
 
-namespace Gardalor.Config
-{
-  /// <summary>A problem the server reports to its clients.</summary>
-  public enum ServerProblems
-  {
-    None,
-    CriticalError
-  }
-}
-
 namespace Gardalor.Config.ConfigProviding
 {
   /// <summary>Gives the config of the servers of the system.</summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using G4EFVDJVMq4VsLsUOiIq;
+using Gardalor;
 using ServerCore;
 
 namespace LicenseHost
@@ -91,16 +92,5 @@ namespace LicenseHost
                     Problems.Remove(problem);
             }
         }
-    }
-}
-
-namespace ServerCore
-{
-    /// <summary>
-    /// Problems of the server that the licensing code reports.
-    /// </summary>
-    public enum ServerProblems
-    {
-        HaspTimeProblem
     }
 }

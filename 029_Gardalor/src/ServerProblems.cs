@@ -1,11 +1,8 @@
-using System;
-using System.Collections.Generic;
-
-namespace AppEnvironment
+namespace Gardalor
 {
-   public enum ServerProblems
+    /// <summary>A problem of the server that it reports to its clients (licence problems, the key's clock, a critical error).</summary>
+    public enum ServerProblems
     {
-        // <gen>
         /// <summary>No problem (the server works).</summary>
         None,
         NoAnalyticsLicense,
@@ -18,6 +15,7 @@ namespace AppEnvironment
         LicenseChannelsCountExceededByCurrentDvr,
         LicenseUpdatesExpired,
         StandaloneLicenseForAnotherMotherboard,
-        // </gen>
+        HaspTimeProblem,
+        CriticalError
     }
 }
