@@ -194,7 +194,7 @@ namespace PlateDatabase
                 for (var i = 0; i < numberMaskList.Count; i++)
                 {
                     additionalFlags.Add(1);
-                    comparisonTypes.Add(ArchiveDbDataComparisonTypes.FuzzyLikePercent);
+                    comparisonTypes.Add(ArchiveDbDataComparisonTypes.Like);
                 }
 
                 // With groups selected but no catalog plate in them, a single "-1" mask is queried
@@ -203,7 +203,7 @@ namespace PlateDatabase
                 if (!numberMaskList.Any())
                 {
                     additionalFlags.Add(1);
-                    comparisonTypes.Add(ArchiveDbDataComparisonTypes.FuzzyLikePercent);
+                    comparisonTypes.Add(ArchiveDbDataComparisonTypes.Like);
                     numberMaskList.Add("-1");
                 }
 
@@ -257,7 +257,7 @@ namespace PlateDatabase
                     s.Add(direction);
                     additionalFlags.Add(DirectionComparisonFlag);
 
-                    comparisonTypes.Add(ArchiveDbDataComparisonTypes.FuzzyLikePercent);
+                    comparisonTypes.Add(ArchiveDbDataComparisonTypes.Like);
                 }
 
                 // Every plate block gets the same direction comparisons appended, so each block is

@@ -220,14 +220,14 @@ namespace PlateDatabase
                 List<string> list = new List<string>();
                 foreach (KeyValuePair<string, List<AutoVPRSExportResult>> item in pendingResults)
                 {
-                    AppEnvironment.qLhneJZXc1sGsGwa9MHZ<AutoVPRSExportResult> writer =
-                        new AppEnvironment.qLhneJZXc1sGsGwa9MHZ<AutoVPRSExportResult>(item.Value, true, false);
+                    PlateExport.ReportExporter2<AutoVPRSExportResult> writer =
+                        new PlateExport.ReportExporter2<AutoVPRSExportResult>(item.Value, true, false);
                     // This is the hour folder taken from the CSV path. If cleanup removed it, the
                     // rows stay pending and are retried on each flush, without recreating the
                     // folder.
                     if (Directory.Exists(item.Key.Replace("PlateInfo.csv", "")))
                     {
-                        if (writer.ScgZX8h7JWH(item.Key, true))
+                        if (writer.TryAppendToFile(item.Key, true))
                         {
                             // Only a successful write drops the rows; a failed write leaves them
                             // to be retried on the next 10 s pass.

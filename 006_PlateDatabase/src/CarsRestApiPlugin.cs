@@ -24,6 +24,8 @@ namespace PlateDatabase
             // host provider.
             var routeResolver = new CarRouteResolver(new PlateRecognitionModuleService(hostProvider), serializer);
             context.Register<CarRouteResolver>(routeResolver);
+            // The channel worker answers the commands the REST resources send (nothing else registers it).
+            context.RegisterFunction(typeof(PlateRecognitionWorker));
         }
     }
 }

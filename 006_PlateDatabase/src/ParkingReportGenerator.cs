@@ -88,10 +88,10 @@ namespace PlateDatabase
                 case ScheduledReportContentType.Standard:
                     return GetResultByFormForStandardContentType(reportSettings, reportFormType,
                         reportFileNameFromSettings);
-                case ScheduledReportContentType.Traffic:
+                case ScheduledReportContentType.ParkingTraffic:
                     return GetResultByFormForTrafficContentType(settings, reportFormType,
                         reportFileNameFromSettings);
-                case ScheduledReportContentType.Counting:
+                case ScheduledReportContentType.ParkingCountingCars:
                     return GetResultByFormForCountingContentType(settings, reportFormType,
                         reportFileNameFromSettings);
                 default:
@@ -109,7 +109,7 @@ namespace PlateDatabase
         {
             switch (reportFormType)
             {
-                case ScheduledReportType.HtmlTable:
+                case ScheduledReportType.Table:
                     return new HtmlTableReportResult(historyResultService.BuildReportBodies(reportSettings,
                             recognizedEvents, notifier),
                         reportFileNameFromSettings);

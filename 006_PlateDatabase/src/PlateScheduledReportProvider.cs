@@ -15,7 +15,7 @@ namespace PlateDatabase
     /// </summary>
     internal class PlateScheduledReportProvider
     {
-        public ScheduledReportType ReportType => ScheduledReportType.DailyEventSummaryParking;
+        public ScheduledReportType ReportType => ScheduledReportType.Csv;
 
         public List<CsvReport> BuildReports(IScheduledReportSettings settings, List<PlateExport.PlateEventBatch> channelEvents, Framework.ChannelInfoSource channelInfoSource)
         {

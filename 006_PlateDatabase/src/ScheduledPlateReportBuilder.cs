@@ -20,7 +20,7 @@ namespace PlateDatabase
     {
         public ScheduledReportType ReportType
         {
-            get { return ScheduledReportType.Telegram; }
+            get { return ScheduledReportType.Table; }
         }
 
         public List<string> BuildReportBodies(IScheduledReportSettings reportSettings, List<PlateExport.PlateEventBatch> reportData, ChannelInfoSource context)

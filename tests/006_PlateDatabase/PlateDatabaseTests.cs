@@ -2,88 +2,141 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using App.Client.PluginLoading;
 using AutoVPRSPlugin;
-using CommonTools.DataQueue;
 using Framework;
+using Gardalor.Analysis;
 using Gardalor.Config;
 using Gardalor.PluginHosting;
+using Gardalor.RealTimeFrameProviding;
 using Newtonsoft.Json;
 using PlateDatabase;
 using PlateRecognition.Commands;
+using PlateRecognition.Common;
 using Xunit;
 
 namespace Tests.PlateDatabase
 {
     /// <summary>
-    /// The car database in the Firebird server of .ci/run, reached over the cars REST plug-in registered with the
-    /// server's plug-in registry. The channel worker is left out of the build (GAPS.md), so the test hands the
-    /// plug-in's commands to the car command processor over the database, as the worker's command path does.
+    /// The plate database plug-in registered with the server's plug-in registry: its channel worker run by the
+    /// server's function host on a channel (car database in the Firebird server of .ci/run), its REST routes.
     /// </summary>
-    public class PlateDatabaseTests
+    public class PlateDatabaseTests : IDisposable
     {
         private static readonly Guid ModuleId = new Guid("B102C212-4E53-3BA0-83A3-E761274BCBA9");
+        private readonly PluginRegistry registry = new PluginRegistry(new PluginLocalization());
+        private readonly ServerFunctionHost functions;
+        private readonly Guid channel = Guid.NewGuid();
+        private readonly string dbId = "db" + Guid.NewGuid().ToString("N");
+        private readonly List<Tuple<RawEvent, bool>> events = new List<Tuple<RawEvent, bool>>();
+
+        public PlateDatabaseTests()
+        {
+            AppEnvironment.LogHelper.AppDirectories.DataDirectory = Path.Combine(Path.GetTempPath(), "platedb006-" + Guid.NewGuid().ToString("N"));
+            registry.Add(new CarsRestApiPlugin());
+            functions = new ServerFunctionHost(registry);
+        }
+
+        public void Dispose() => functions.Dispose();
+
+        private ChannelSettings StartWorker()
+        {
+            var settings = ChannelSettings.GetDefaultSettings();
+            settings.DbId = dbId;
+            settings.PluginBarrierControlEnabled = true;
+            settings.PluginBarrierAutomaticCloseTimeDely = 1;
+            settings.IsBarrierSupportAutoClose = false;
+            var general = GeneralSettings.GetDefaultSettings();
+            var database = new DatabaseConfig("127.0.0.1", 3050, "SYSDBA", Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD"));
+            var host = new Framework.PluginHost(new ChannelInfoSource(null), new WorkerConfiguration(new IIdentifiedItem[0], database), new PluginSettingsSource(), null);
+            functions.Configure(ModuleId, channel, new WorkerStartInfo(host, new WorkerData { ChannelSettings = settings, GeneralSettings = general },
+                (e, alarm) => { lock (events) events.Add(Tuple.Create(e, alarm)); }));
+            return settings;
+        }
+
+        private IRestResource Resource(string route)
+        {
+            var server = new ServerPluginHost();
+            var settings = ChannelSettings.GetDefaultSettings();
+            settings.DbId = dbId;
+            server.AddChannel(new ServerChannel { Id = channel, AttachedAnalysts = { ModuleId } }, ModuleId, new FullPluginSettings { PluginSettings = settings });
+            var provider = PluginHostProviders.For(registry);
+            provider.PluginHost = server;
+            provider.RestClient = new FunctionHostRestClient(functions.SendCommand);
+            Assert.True(((IRestRouter)registry.RequestHandlers.Single()).TryGetResource(route, out var resource));
+            resource.SetRequest(new RequestContext(new Dictionary<string, string> { { "dbid", dbId } }),
+                new RestClientInfo("admin", new UserInfo(new[] { ModuleId }, true)));
+            return resource;
+        }
 
         [Fact]
         public void CarsAddedOverRestAreStoredInTheFirebirdDatabaseAndFound()
         {
-            var root = Path.Combine(Path.GetTempPath(), "platedb006-" + Guid.NewGuid().ToString("N"));
-            AppEnvironment.LogHelper.AppDirectories.DataDirectory = root;
-            var general = GeneralSettings.GetDefaultSettings();
-            general.IsDedicated = false;
-            var dbConfig = new DatabaseConfig("127.0.0.1", 3050, "SYSDBA", Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD"));
-            var path = DatabasePaths.BuildDatabasePath(general, "PRDATABASE.fdb", "db1");
-            var pair = new ConnectionSettingsPair(new FirebirdConnectionInfo(path, general, dbConfig), new FirebirdConnectionInfo(path, general, dbConfig));
-            var processor = new CarBarrierController();
-            var worker = Guid.NewGuid();
-            var repository = (CarRepository)SessionRegistry.Instance().Acquire(worker, path, "db1", pair, processor);
-            var cache = (CarCacheStore)CacheRegistry.Instance().GetOrCreateStore(worker, path, "db1", repository, processor, pair);
-            processor.Initialize(ChannelSettings.GetDefaultSettings(), new CarRecordSyncService(cache, repository), new DataQueue<CmdBarrierEvent>(10));
-            try
+            StartWorker();
+            // New database: the three default groups.
+            Assert.Contains("\"Allowed\"", JsonConvert.SerializeObject(Resource("/api/cars-groups").Get()));
+            Resource("/api/cars").Post("{\"license_plate_number\":\"AB123C\",\"model\":\"Volvo\"}");
+            Resource("/api/cars").Post("{\"license_plate_number\":\"XY987Z\"}");
+            // A second car with the same plate is refused.
+            Assert.ThrowsAny<Exception>(() => Resource("/api/cars").Post("{\"license_plate_number\":\"AB123C\"}"));
+
+            var all = JsonConvert.SerializeObject(Resource("/api/cars").Get());
+            Assert.Contains("\"total_count\":2", all);
+            Assert.Contains("\"license_plate_number\":\"AB123C\"", all);
+            Assert.Contains("complete", JsonConvert.SerializeObject(Resource("/api/carconfig").Get()));
+
+            // Stored in Firebird: the worker restarted on the channel reads both cars back from the file.
+            StartWorker();
+            var records = (GetRecordsComandResult)functions.SendCommand(ModuleId, channel, new GetRecordsComand());
+            Assert.Equal(new[] { "AB123C", "XY987Z" }, records.Records.Select(r => r.LicensePlateNumber).OrderBy(p => p));
+        }
+
+        private T WaitFor<T>(Func<T> find) where T : class
+        {
+            for (var i = 0; i < 100; i++)
             {
-                var registry = new PluginRegistry(new PluginLocalization());
-                registry.Add(new CarsRestApiPlugin());
-                var host = new ServerPluginHost();
-                var channel = new ServerChannel { Id = Guid.NewGuid(), AttachedAnalysts = { ModuleId } };
-                var channelSettings = ChannelSettings.GetDefaultSettings();
-                channelSettings.DbId = "db1";
-                host.AddChannel(channel, ModuleId, new FullPluginSettings { PluginSettings = channelSettings });
-                var provider = PluginHostProviders.For(registry);
-                provider.PluginHost = host;
-                provider.RestClient = new FunctionHostRestClient((module, channelId, command) => processor.ExecuteAsync((CarCommand)command).Result);
-                var router = (IRestRouter)registry.RequestHandlers.Single();
-                var user = new RestClientInfo("admin", new UserInfo(new[] { ModuleId }, true));
-                IRestResource Resource(string route, string query = "")
+                lock (events)
                 {
-                    Assert.True(router.TryGetResource(route, out var resource));
-                    var values = new Dictionary<string, string> { { "dbid", "db1" } };
-                    if (query != "")
-                        values["filter"] = query;
-                    resource.SetRequest(new RequestContext(values), user);
-                    return resource;
+                    var found = find();
+                    if (found != null)
+                        return found;
                 }
-
-                // New database: the three default groups.
-                var groups = JsonConvert.SerializeObject(Resource("/api/cars-groups").Get());
-                Assert.Contains("\"Allowed\"", groups);
-                Resource("/api/cars").Post("{\"license_plate_number\":\"AB123C\",\"model\":\"Volvo\"}");
-                Resource("/api/cars").Post("{\"license_plate_number\":\"XY987Z\"}");
-                // A second car with the same plate is refused.
-                Assert.ThrowsAny<Exception>(() => Resource("/api/cars").Post("{\"license_plate_number\":\"AB123C\"}"));
-
-                var all = JsonConvert.SerializeObject(Resource("/api/cars").Get());
-                Assert.Contains("\"total_count\":2", all);
-                Assert.Contains("\"license_plate_number\":\"AB123C\"", all);
-                Assert.Contains("Complete", JsonConvert.SerializeObject(Resource("/api/carconfig").Get()), StringComparison.OrdinalIgnoreCase);
-
-                // Stored in Firebird: a fresh repository over the same file reads both cars back.
-                var stored = new CarRepository(pair, new CarBarrierController(), Guid.NewGuid()).CreateSnapshotAsync().Result.GetRecords().Select(r => r.LicensePlateNumber).ToList();
-                Assert.Equal(new[] { "AB123C", "XY987Z" }, stored.OrderBy(p => p));
+                Thread.Sleep(100);
             }
-            finally
+            return null;
+        }
+
+        [Fact]
+        public void RecognisedPlatesAreIdentifiedAndOpenTheBarrierForTheirGroup()
+        {
+            StartWorker();
+            var groups = ((GetGroupsCommandResult)functions.SendCommand(ModuleId, channel, new GetGroupsCommand())).Groups;
+            var managed = groups.Single(g => g.OpenBarrier);
+            var blocked = groups.Single(g => g.Intercept);
+            functions.SendCommand(ModuleId, channel, new AddRecordCommand(new CarRecord { LicensePlateNumber = "AB123C", CarOwnerFirstName = "Anna", Groups = new List<CarGroup> { managed } }));
+            functions.SendCommand(ModuleId, channel, new AddRecordCommand(new CarRecord { LicensePlateNumber = "XY987Z", Groups = new List<CarGroup> { blocked } }));
+
+            foreach (var plate in new[] { "AB123C", "XY987Z", "QQ000Q" })
+                functions.SendCommand(ModuleId, channel, new ProcessEventFromVideoAnalyticsServerCommand(
+                    new PlateRecognizedEvent(plate, "NL", DateTime.UtcNow, 0.1, 0.1, 0.3, 0.2, 90, 1, 0)));
+
+            var unknown = WaitFor(() => events.Select(e => e.Item1).OfType<PlateRecognizedEvent>().FirstOrDefault(e => e.PlateText == "QQ000Q"));
+            Assert.NotNull(unknown);
+            Assert.False(unknown.IsIdentified);
+            lock (events)
             {
-                SessionRegistry.Instance().Release(worker, "db1");
+                var known = events.Single(e => (e.Item1 as PlateRecognizedEvent)?.PlateText == "AB123C");
+                Assert.True(((PlateRecognizedEvent)known.Item1).IsIdentified);
+                Assert.Equal("Anna", ((PlateRecognizedEvent)known.Item1).FirstName);
+                Assert.Equal(managed.Name, ((PlateRecognizedEvent)known.Item1).Groups);
+                Assert.False(known.Item2);
+                // A plate of an intercept group is raised as an alarm (entrance forbidden).
+                Assert.True(events.Single(e => (e.Item1 as PlateRecognizedEvent)?.PlateText == "XY987Z").Item2);
             }
+            // The managed group opens the barrier; a barrier that cannot close by itself is closed after the configured second.
+            Assert.NotNull(WaitFor(() => events.Select(e => e.Item1).OfType<CmdUpBarrierEvent>().FirstOrDefault()));
+            Assert.NotNull(WaitFor(() => events.Select(e => e.Item1).OfType<CmdDownBarrierEvent>().FirstOrDefault()));
         }
     }
 }

@@ -28,7 +28,7 @@ namespace Framework
     /// <summary>
     /// The server's archive as the plate database's plug-in code reads it.
     /// </summary>
-    public class ChannelInfoSource : Markers.ArchiveQueryClient
+    public partial class ChannelInfoSource : Markers.ArchiveQueryClient
     {
         private readonly IArchiveService archive;
 

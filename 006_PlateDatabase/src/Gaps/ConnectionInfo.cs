@@ -63,6 +63,28 @@ namespace ReportLocalization
     {
         public static CultureInfo GetCurrent() => CultureInfo.CurrentUICulture;
 
+        public static string MessageLengthHint() => LocalizationStore.GetInstance().GetString("PlateDatabase.Texts.Report.MessageLengthHint");
+
+        public static class HeaderCells
+        {
+            public static string PlateNumber() => LocalizationStore.GetInstance().GetString("PlateDatabase.Texts.Report.PlateNumber");
+
+            public static string Groups() => LocalizationStore.GetInstance().GetString("PlateDatabase.Texts.Report.Groups");
+
+            public static string Owner() => LocalizationStore.GetInstance().GetString("PlateDatabase.Texts.Report.Owner");
+
+            public static string Direction() => LocalizationStore.GetInstance().GetString("PlateDatabase.Texts.Report.Direction");
+        }
+
+        public static class GroupLabels
+        {
+            public static string RecordsCountPrefix() => LocalizationStore.GetInstance().GetString("PlateDatabase.Texts.Report.RecordsCountPrefix");
+
+            public static string InGroup() => LocalizationStore.GetInstance().GetString("PlateDatabase.Texts.Report.InGroup");
+
+            public static string InGroups() => LocalizationStore.GetInstance().GetString("PlateDatabase.Texts.Report.InGroups");
+        }
+
         public static class Strings
         {
             public static string AllowedGroupName() => LocalizationStore.GetInstance().GetString("PlateDatabase.Texts.AllowedGroupName");

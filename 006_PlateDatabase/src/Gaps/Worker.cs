@@ -109,13 +109,19 @@ namespace Framework
     /// </summary>
     public class WorkerStartInfo
     {
-        public WorkerStartInfo(PluginHost host, WorkerData workerData, WorkerBase.ServerRole role = WorkerBase.ServerRole.Server)
+        public WorkerStartInfo(PluginHost host, WorkerData workerData, GenerateEventDelegate events, WorkerBase.ServerRole role = WorkerBase.ServerRole.Server)
         {
             Host = host;
             WorkerData = workerData;
+            Events = events;
             Role = role;
             Header = new WorkerHeader(workerData);
         }
+
+        /// <summary>
+        /// Where the worker's events go (the server's event flow).
+        /// </summary>
+        public GenerateEventDelegate Events { get; }
 
         public PluginHost Host { get; }
 
@@ -183,6 +189,7 @@ namespace Framework
             if (startInfo == null)
                 throw new InvalidOperationException("The worker of " + objectId + " has no start info");
             role = startInfo.Role;
+            EventRaised = startInfo.Events;
             StartChannel(objectId, startInfo.Host, startInfo);
         }
 
