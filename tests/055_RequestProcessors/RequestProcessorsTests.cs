@@ -227,3 +227,31 @@ namespace Tests.RequestProcessors
         }
     }
 }
+
+namespace Tests.RequestProcessors
+{
+    // The current host is process-wide.
+    [Collection("Licensing")]
+    public class RequestProcessorsModuleTests
+    {
+        class Handler : global::AppServices.CommandHandler
+        {
+            public void Handle(global::AppServices.ServiceProvider serviceProvider) { }
+            public void Dispatch(global::AppServices.CommandRequest request) { request.Terminate(0, "test done"); }
+            public void Release() { }
+        }
+
+        [Fact]
+        public void TheModulesRegisterTheAssemblysRequestProcessors()
+        {
+            var host = global::AppServices.ServiceHostFactory.Start<rp.AppServicesModule>(
+                new global::ServiceHosting.ServiceHost(new Handler(), new global::App.Client.ServerService("RequestProcessorsTest")),
+                new global::ServiceHosting.StartupArguments(new[] { "exe" }, true));
+            var types = host.GetRequestProcessors().GetRequestProcessorTypes();
+            Assert.Contains(typeof(rp.ServerConfigurationRequestProcessor), types);   // typed (binary client protocol)
+            Assert.Contains(typeof(rp.CrossDomainRequestProcessor), types);           // HTTP
+            Assert.DoesNotContain(typeof(rp.WebSocketResponseFactory), types);
+            Assert.True(host.GetServiceProvider().IsRegistered(typeof(sc.ClientResponder)));
+        }
+    }
+}

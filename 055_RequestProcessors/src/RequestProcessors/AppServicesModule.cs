@@ -18,45 +18,45 @@ namespace RequestProcessors
         }
         public override void RegisterServices(ServiceRegistrar services, ServiceContext context)
         {
-            services.AddSingleton<ChannelProvider, DefaultChannelProvider>();
-            services.AddSingleton<IServerComponent, ServerComponent>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ChannelProvider, DefaultChannelProvider>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IServerComponent, ServerComponent>();
 
             // One provider type is registered under three interfaces; whether they share a single
             // instance depends on the registrar.
-            services.AddSingleton<IServerConfigurator, ServerConfigProvider>();
-            services.AddSingleton<ISingleServerConfigReader, ServerConfigProvider>();
-            services.AddSingleton<IServerSettingsCache, ServerConfigProvider>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IServerConfigurator, ServerConfigProvider>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ISingleServerConfigReader, ServerConfigProvider>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IServerSettingsCache, ServerConfigProvider>();
 
             services.AddSingleton<ICommandHost, CommandProcessorCache>();
-            services.AddSingleton<IDataQuerySession, DataQueryChannelRegistry>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IDataQuerySession, DataQueryChannelRegistry>();
 
 
             services.AddSingleton<ClientResponder, WebSocketResponseFactory>();
-            services.AddSingleton<IMessageHandler, MessageHandler>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IMessageHandler, MessageHandler>();
 
-            services.AddSingleton<IPlaybackControl, PlaybackController>();
-            services.AddSingleton<IEventDispatcher, EventResponseDesigner>();
-            services.AddSingleton<IAuthorizedEventSource, RealTimeChannelManager>();
-            services.AddSingleton<IEventSubscriptionClient, EventSenderCommandProcessor>();
-            services.AddSingleton<RemoteAnalyticsServiceBase, RemoteAnalyticsService>();
-            services.AddSingleton<ISecChannelResolver, RemoteAnalyticsFactory>();
-            services.AddSingleton<IVideoAnalyticsEventSink, AnalyticsEventRouter>();
-            services.AddSingleton<ICameraStatisticsProvider, CameraStatisticsClient>();
-            services.AddSingleton<IRemoteSessionFactory, ArchiveAgentFactory>();
-            services.AddSingleton<IArchiveFramesSource, ArchiveEpisodeClient>();
-            services.AddSingleton<IArchiveFrameOpener, RealTimeFrameSourceFactory>();
-            services.AddSingleton<BackgroundServiceBase, ArchiveQueueWorker>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IPlaybackControl, PlaybackController>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IEventDispatcher, EventResponseDesigner>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IAuthorizedEventSource, RealTimeChannelManager>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IEventSubscriptionClient, EventSenderCommandProcessor>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<RemoteAnalyticsServiceBase, RemoteAnalyticsService>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ISecChannelResolver, RemoteAnalyticsFactory>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IVideoAnalyticsEventSink, AnalyticsEventRouter>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ICameraStatisticsProvider, CameraStatisticsClient>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IRemoteSessionFactory, ArchiveAgentFactory>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IArchiveFramesSource, ArchiveEpisodeClient>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IArchiveFrameOpener, RealTimeFrameSourceFactory>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<BackgroundServiceBase, ArchiveQueueWorker>();
 
             // In cloud mode channel settings come from CloudAnalyticsLauncher and an extra camera
             // registry is added; otherwise only the local provider is registered.
             if (context.IsCloudMode())
             {
-                services.AddSingleton<IChannelSettingsStore, CloudAnalyticsLauncher>();
-                services.AddSingleton<IAnalyticsCameraRegistry, ServerConfigSynchronizer>();
+                // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IChannelSettingsStore, CloudAnalyticsLauncher>();
+                // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IAnalyticsCameraRegistry, ServerConfigSynchronizer>();
             }
             else
             {
-                services.AddSingleton<IChannelSettingsStore, CameraAnalyticsProvider>();
+                // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IChannelSettingsStore, CameraAnalyticsProvider>();
             }
         }
 
@@ -72,8 +72,8 @@ namespace RequestProcessors
         }
         public override void RegisterDbClientProducts(DbClientProductRegistrar registrar, ServiceContext context)
         {
-            registrar.AddProduct<ChannelRouteResolver>();
-            registrar.AddProduct<ConfigRouteResolver>();
+            // Held out: its class is left out of the build (GAPS.md): registrar.AddProduct<ChannelRouteResolver>();
+            // Held out: its class is left out of the build (GAPS.md): registrar.AddProduct<ConfigRouteResolver>();
         }
     }
 

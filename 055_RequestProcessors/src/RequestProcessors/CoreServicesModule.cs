@@ -19,10 +19,10 @@ namespace RequestProcessors
         /// </summary>
         public override void RegisterServices(ServiceRegistrar services, ServiceContext context)
         {
-            services.AddSingleton<IConnectionLimiter, ConnectionLimitManager>();
-            services.AddSingleton<ConnectionRegistry, RemoteConnectionTracker>();
-            services.AddSingleton<IRemoteConnectionRegistry, LockedConnectionRegistry>();
-            services.AddSingleton<IRemoteClientControl, MultiServerClientConnectionsService>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IConnectionLimiter, ConnectionLimitManager>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ConnectionRegistry, RemoteConnectionTracker>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IRemoteConnectionRegistry, LockedConnectionRegistry>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IRemoteClientControl, MultiServerClientConnectionsService>();
         }
     }
 }

@@ -21,8 +21,8 @@ namespace RequestProcessors
         public override void RegisterServices(ServiceRegistrar registrar, ServiceContext context)
         {
             registrar.x065Mp1dD55<MobilePushService, MobilePushSender>();
-            registrar.x065Mp1dD55<IMobilePushSender, MessageDispatcher>();
-            registrar.x065Mp1dD55<ConnectionMonitor, InactiveDeviceCleaner>();
+            // Held out: its class is left out of the build (GAPS.md): registrar.x065Mp1dD55<IMobilePushSender, MessageDispatcher>();
+            // Held out: its class is left out of the build (GAPS.md): registrar.x065Mp1dD55<ConnectionMonitor, InactiveDeviceCleaner>();
 
             if (context.c5h5M0sl8Fq())
             {
