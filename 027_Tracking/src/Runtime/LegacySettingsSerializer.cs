@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
+using Gardalor.Util;
 using Tracking.Common;
 
 namespace Tracking.Runtime

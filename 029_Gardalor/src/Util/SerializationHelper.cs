@@ -1,4 +1,6 @@
+using System;
 using System.IO;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 namespace Gardalor.Util
@@ -19,6 +21,41 @@ namespace Gardalor.Util
 		{
 			using (var stream = new MemoryStream(data))
 				return new BinaryFormatter().Deserialize(stream);
+		}
+
+		public static void Serialize(Stream stream, object obj)
+		{
+			new BinaryFormatter().Serialize(stream, obj);
+		}
+
+		/// <summary>The object of the bytes, its types looked up through the binder.</summary>
+		public static object Deserialize(byte[] data, SerializationBinder binder)
+		{
+			using (var stream = new MemoryStream(data))
+				return new BinaryFormatter { Binder = binder }.Deserialize(stream);
+		}
+
+		public static T Deserialize<T>(Stream stream) where T : class
+		{
+			return new BinaryFormatter().Deserialize(stream) as T;
+		}
+
+		public static byte[] TrySerialize(object value)
+		{
+			return Serialize(value);
+		}
+
+		/// <summary>The object Base64 text holds, or null when it holds none.</summary>
+		public static object TryDeserializeBase64(string text)
+		{
+			try
+			{
+				return Deserialize(Convert.FromBase64String(text));
+			}
+			catch (Exception)
+			{
+				return null;
+			}
 		}
 	}
 }

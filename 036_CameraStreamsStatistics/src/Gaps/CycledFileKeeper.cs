@@ -70,28 +70,6 @@ namespace CameraStreamsStatistics
         }
     }
 
-    /// <summary>The binary forms the gateway's command line and config comparison use, over 029's serializer.</summary>
-    public static class SerializationHelper
-    {
-        /// <summary>The object Base64 text holds, or null when it holds none.</summary>
-        public static object TryDeserializeBase64(string text)
-        {
-            try
-            {
-                return Gardalor.Util.SerializationHelper.Deserialize(Convert.FromBase64String(text));
-            }
-            catch (Exception)
-            {
-                return null;
-            }
-        }
-
-        public static byte[] TrySerialize(object value)
-        {
-            return Gardalor.Util.SerializationHelper.Serialize(value);
-        }
-    }
-
     /// <summary>The gateway's texts for refused requests.</summary>
     public static class Language
     {

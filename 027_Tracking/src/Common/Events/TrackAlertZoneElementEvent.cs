@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq.Expressions;
 using System.Runtime.InteropServices;
 using Gardalor.RealTimeFrameProviding;
+using Gardalor.Util;
 
 namespace Tracking.Common.Events
 {
