@@ -54,6 +54,11 @@ namespace Tests.DecodingServerHost
             public void DetachFrameQueue(ChannelStreamTypes streamType, Guid queueId) { Queue = null; }
         }
 
+        class NoProviders : IRawFramesProviderSource
+        {
+            public Gardalor.RealTimeFrameProviding.IRawFramesProvider GetProvider(Guid sourceId) => null;
+        }
+
         /// <summary>The processes running the decoding-server program, by their command line.</summary>
         static Process[] Servers()
         {
@@ -97,7 +102,7 @@ namespace Tests.DecodingServerHost
         }
 
         [Fact]
-        public void AClientKeepsTheDecodingServerProgramRunningWhichDecodesItsH264AndMjpegFramesAndStopsWhenTheClientGoes()
+        public void AClientKeepsTheDecodingServerProgramRunningWhichDecodesItsH264AndMjpegFramesAndStopsForABuiltInServerOrNoClient()
         {
             string program = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Gardalor.Decoders.DecodingServerFiles.ExecutableName);
             Assert.True(File.Exists(program), program);
@@ -157,12 +162,23 @@ namespace Tests.DecodingServerHost
                     }
                     decoded.Dispose();
                 }
+
+                // a client's built-in server makes the program stop even while clients run
+                var embedded = (IDisposable)new FrameDecodingServerFactory(new ChannelFrameFactory(
+                    new FFmpegDecoderFactory(new CameraStreamsInfoList(), new SoftwareRendering()), new FrameObjectsTests.NoChannels())).CreateServer(new NoProviders());
+                try {
+                    Assert.True(WaitUntil(() => started.All(p => { p.Refresh(); return p.HasExited; }), 20000), "server stopped for the built-in one");
+                }
+                finally {
+                    embedded.Dispose();
+                }
+                Assert.True(WaitUntil(() => AppMutexChecker.IsAppRunning("DecodingServerAppMutex"), 30000), "server started again");
             }
             finally {
                 client.Dispose();
                 // without a client the server stops itself (checked every 5 s) and gives its lock back
-                stopped = WaitUntil(() => started.All(p => { p.Refresh(); return p.HasExited; }), 30000);
-                foreach (var process in started.Where(p => !p.HasExited))
+                stopped = WaitUntil(() => Servers().Length == 0, 30000);
+                foreach (var process in Servers())
                     process.Kill();
             }
             Assert.True(stopped, "server stopped without clients");
