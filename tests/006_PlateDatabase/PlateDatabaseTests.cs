@@ -138,5 +138,29 @@ namespace Tests.PlateDatabase
             Assert.NotNull(WaitFor(() => events.Select(e => e.Item1).OfType<CmdUpBarrierEvent>().FirstOrDefault()));
             Assert.NotNull(WaitFor(() => events.Select(e => e.Item1).OfType<CmdDownBarrierEvent>().FirstOrDefault()));
         }
+
+        [Fact]
+        public void CarsWrittenToTheDedicatedDatabaseAreReplicatedToTheLocalOne()
+        {
+            var password = Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD");
+            var dedicated = GeneralSettings.GetDefaultSettings();
+            dedicated.IsDedicated = true;
+            dedicated.IpAddress = "127.0.0.1";
+            dedicated.Port = 3050;
+            dedicated.User = "SYSDBA";
+            dedicated.Password = password;
+            var folder = AppEnvironment.LogHelper.AppDirectories.VYY5gSV35FX();
+            Directory.CreateDirectory(folder);
+            var primary = new FirebirdConnectionInfo(Path.Combine(folder, "PRDATABASE.fdb"), dedicated, null);
+            var secondary = new FirebirdConnectionInfo(Path.Combine(folder, "PRDATABASEREPLICATED.fdb"), GeneralSettings.GetDefaultSettings(),
+                new DatabaseConfig("127.0.0.1", 3050, "SYSDBA", password));
+            using (var repository = new CarRepository(new ConnectionSettingsPair(primary, secondary), new CarBarrierController(), Guid.NewGuid()))
+            {
+                Assert.True(repository.IsConnected);
+                repository.AddRecordAsync(new CarRecord { LicensePlateNumber = "RP001", Groups = new List<CarGroup>() }).Wait();
+                var local = new CarRepository(new ConnectionSettingsPair(secondary, secondary), new CarBarrierController(), Guid.NewGuid());
+                Assert.NotNull(WaitFor(() => local.CreateSnapshotAsync().Result.GetRecords().FirstOrDefault(r => r.LicensePlateNumber == "RP001")));
+            }
+        }
     }
 }

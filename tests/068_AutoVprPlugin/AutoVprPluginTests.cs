@@ -95,5 +95,20 @@ namespace Tests.AutoVprPlugin
             Assert.Equal("AB123D", queue.Dequeue(0).PlateText);
             Assert.Null(queue.Dequeue(0));
         }
+
+        [Fact]
+        public void ChannelSettingsTravelAsBytesAndComeBack()
+        {
+            var module = new AutoPlateModule();
+            var settings = ChannelSettings.GetDefaultSettings();
+            settings.DbId = "gate-1";
+            settings.TimeSecNotRecognizeSamePlate = 15;
+            module.CurrentSettings = settings;
+
+            var copy = new AutoPlateModule();
+            copy.LoadSettings(module.SaveSettings());
+            Assert.Equal("gate-1", copy.CurrentSettings.DbId);
+            Assert.Equal(15, copy.CurrentSettings.TimeSecNotRecognizeSamePlate);
+        }
     }
 }

@@ -134,7 +134,8 @@ namespace Replication
     }
 
     /// <summary>
-    /// Which database is the source: the module's own (Primary) or the shared one (Secondary).
+    /// Which way the copy goes: with Primary the engine's second database (the repository's Primary, where
+    /// changes are written) is copied into its first (the Secondary); with Secondary the other way.
     /// </summary>
     internal enum ReplicationRole
     {
@@ -152,9 +153,10 @@ namespace Replication
 
         public ReplicationEngine(IRemoteDatabase tables, ILocalDatabase first, ILocalDatabase second, ReplicationRole role, Guid id)
         {
-            var from = role == ReplicationRole.Primary ? first : second;
-            var to = role == ReplicationRole.Primary ? second : first;
-            engine = new ColorTools.ReplicationEngine(new TableStores(tables), new DatabaseSource(from), new DatabaseSource(to), new EngineLog(), id);
+            // 072's engine brings its first source up to its second (deletes and copies go to the first).
+            var target = role == ReplicationRole.Primary ? first : second;
+            var source = role == ReplicationRole.Primary ? second : first;
+            engine = new ColorTools.ReplicationEngine(new TableStores(tables), new DatabaseSource(target), new DatabaseSource(source), new EngineLog(), id);
             engine.AddCompletedHandler(() => ConnectionChanged?.Invoke());
             engine.AddFailedHandler(() => ConnectionChanged?.Invoke());
         }
