@@ -68,10 +68,11 @@ namespace Tests.FaceStorage
         /// <summary>
         /// Starts the module on the channel (database id db1) and waits until its database is loaded.
         /// </summary>
-        private TestModule StartModule(Gardalor.Common.IArchiveService archive = null)
+        private TestModule StartModule(Gardalor.Common.IArchiveService archive = null, RemoteTaskBase.ServerRole role = RemoteTaskBase.ServerRole.Main)
         {
             Directory.CreateDirectory(_sdk);
             var module = new TestModule { Folder = _sdk };
+            module.SetServerRole(role);
             module.EventRaised = (e, alarm) => { lock (_events) _events.Add(e); };
             var config = new ServerConfiguration();
             config.SetDatabaseConfig(RemoteTaskBase.ArchiveDatabaseType.Face, FaceDatabase());
@@ -79,6 +80,8 @@ namespace Tests.FaceStorage
             settings.General.TaskId = Guid.NewGuid();
             settings.ModuleSettings.ChannelSettings = new ChannelSettings { DbId = "db1", Threshold = 90 };
             module.StartModule(_channel, new EngineOptions(config, archive, new RemoteChannelInformation()), settings);
+            if (role == RemoteTaskBase.ServerRole.Worker)
+                return module;
             for (var i = 0; i < 200 && ((FaceCommandResult)module.ExecuteCommand(new GetGroupsCommand())).IsCommandFail; i++)
                 Thread.Sleep(100);
             return _module = module;
@@ -341,6 +344,32 @@ namespace Tests.FaceStorage
             var csv = Assert.IsType<Gardalor.ScheduledReports.ReportResults.CsvReportResult>(module.GenerateReportAsync(settings, CancellationToken.None).Result);
             Assert.Equal("Entrance", csv.CsvReports.Single().CameraName);
             Assert.Contains("Smith", csv.CsvReports.Single().CsvString);
+        }
+
+        [Fact]
+        public void AWorkerForwardsTheFacesItFindsAndTheMainServerRecognisesThem()
+        {
+            var main = StartModule();
+            var patterns = Patterns(Blue);
+            var index = Run<FindFaceDataCommandResult>(new FindFaceDataCommand(patterns.Array[0])).FaceData.Index;
+            var person = new FaceRecord { LastName = "Smith" };
+            Run<FaceCommandResult>(new AddPersonCommand(person, patterns, new List<byte[]> { index }));
+
+            // The worker keeps no database: it sends the faces of a frame on, and nothing for a frame without faces.
+            using (var worker = StartModule(null, RemoteTaskBase.ServerRole.Worker))
+            {
+                worker.ProcessFrame(Frame(Blue, DateTime.UtcNow), new FrameInfo(), new TaskContext());
+                worker.ProcessFrame(new FaceTemplate(10, 10, new byte[300], DateTime.UtcNow, 0, 30), new FrameInfo(), new TaskContext());
+            }
+            FaceDetectedIndexiesNotifyEvent found;
+            lock (_events)
+                found = _events.OfType<FaceDetectedIndexiesNotifyEvent>().Single();
+            Assert.Empty(_events.OfType<FaceDetectedNotifyEvent>());
+
+            // The main server takes the worker's event and recognises the face.
+            Assert.Null(main.ExecuteCommand(new Gardalor.Analysis.ProcessEventFromVideoAnalyticsServerCommand(found)));
+            lock (_events)
+                Assert.Equal(person.Id, _events.OfType<FaceDetectedNotifyEvent>().Single(e => e.IsIdentified).FaceId);
         }
     }
 }
