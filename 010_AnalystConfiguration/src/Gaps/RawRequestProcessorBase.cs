@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using AppEnvironment;
 using Gardalor.ClientServer;
+using Gardalor.Config;
 
 namespace EventUtilities
 {

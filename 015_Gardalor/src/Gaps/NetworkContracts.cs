@@ -14,10 +14,6 @@ namespace Gardalor.Network
         void Stop();
     }
 
-    interface IAuthorizator
-    {
-    }
-
     interface IConnectionFactory
     {
     }

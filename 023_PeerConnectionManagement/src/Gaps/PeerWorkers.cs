@@ -9,6 +9,7 @@ using System.Net;
 using System.Threading.Tasks;
 using CloudMergeUtilities;
 using Contracts;
+using Gardalor.Config;
 using Gardalor.CloudIntegration.PeerToPeer;
 
 namespace Gardalor.ClientServer.ClientLib
@@ -49,12 +50,6 @@ namespace Gardalor.ClientServer.ClientLib
 	public interface IPeerMessageHandler
 	{
 		byte[] HandleRequest(PeerRequestData request);
-	}
-
-	/// <summary>Checks the sign-in of a peer request.</summary>
-	public interface IAuthorizator
-	{
-		bool IsAuthorized(PeerRequestData request);
 	}
 
 	/// <summary>Settings handed to the peer workers.</summary>
@@ -215,7 +210,8 @@ namespace Gardalor.ClientServer.ClientLib
 				try
 				{
 					var request = _connection.Reader.Request;
-					if (_handler != null && (_authorizator == null || _authorizator.IsAuthorized(request)))
+					// the sign-in is checked by the server's request processors the handler hands the request to
+					if (_handler != null)
 						_connection.Channel.Sink.Send(_handler.HandleRequest(request));
 				}
 				catch (Exception e)

@@ -9,9 +9,9 @@ namespace App.Client
   /// <summary>
   /// What the network front end (015) asks of its host: the ports it took (written to the file
   /// "netports" in the config folder: request server port, web API port), the proxy check, the
-  /// web API's controllers (015's own WebSocket controllers) and the sign-in and connection hooks.
+  /// web API's controllers (015's own WebSocket controllers) and the connection hook.
   /// </summary>
-  internal class NetworkFrontEndHost : Gardalor.Network.IAuthorizator, Gardalor.Network.IConnectionFactory, Gardalor.Network.IPortRegistry,
+  internal class NetworkFrontEndHost : Gardalor.Network.IConnectionFactory, Gardalor.Network.IPortRegistry,
     Gardalor.NetworkServer.IWebApiDependencyResolver
   {
     public const string PortsFileName = "netports";

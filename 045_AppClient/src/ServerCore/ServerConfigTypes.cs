@@ -10,10 +10,6 @@ namespace Gardalor.Config.ConfigProviding
 
 namespace Gardalor.Security
 {
-  /// <summary>Checks a caller's credentials against the users of the config.</summary>
-  public interface IAuthorizator
-  {
-  }
 }
 
 namespace Gardalor.ClientServer

@@ -34,7 +34,6 @@ namespace App.Client
       services.ory5MHSQobW<aXDAXIdGllOaXcuGlAAu.IServerSettingsStorage>(configReader);
       services.ory5MHSQobW<IServerConfigWriter>(configReader);
       services.x065Mp1dD55<IChannelsConfigReader, ChannelsConfigReader>();
-      services.x065Mp1dD55<Gardalor.Network.IAuthorizator, NetworkFrontEndHost>();
       services.x065Mp1dD55<Gardalor.Network.IConnectionFactory, NetworkFrontEndHost>();
       services.x065Mp1dD55<Gardalor.Network.IPortRegistry, NetworkFrontEndHost>();
       services.x065Mp1dD55<Gardalor.NetworkServer.IWebApiDependencyResolver, NetworkFrontEndHost>();
@@ -68,7 +67,7 @@ namespace App.Client
       services.x065Mp1dD55<IConfigActionFactory, ServerParts>();
       services.x065Mp1dD55<Abstractions.IDiagnosticCompositesFactory, ServerParts>();
       services.x065Mp1dD55<IServersConfigReader, ServerParts>();
-      services.x065Mp1dD55<IAuthorizator, ServerParts>();
+      services.x065Mp1dD55<IAuthorizator, ConfigAuthorizator>();
       services.x065Mp1dD55<aXDAXIdGllOaXcuGlAAu.IClusterMonitor, ServerParts>();
     }
   }
@@ -362,7 +361,7 @@ namespace App.Client
   /// <summary>The server's parts whose contracts have no member the server calls yet.</summary>
   public class ServerParts : IArchiveAccess, IClientNotifier, IEventArchive, IRtspFrameSource, IDeviceRegistry, IEdiChannelDataController,
     IArchiveLocator, IServerForChannelResolver, Abstractions.IItemActionFactory, IConfigActionFactory, Abstractions.IDiagnosticCompositesFactory,
-    IServersConfigReader, IAuthorizator, aXDAXIdGllOaXcuGlAAu.IClusterMonitor
+    IServersConfigReader, aXDAXIdGllOaXcuGlAAu.IClusterMonitor
   {
   }
 }

@@ -1,13 +1,4 @@
-using System.Collections.Generic;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
 using System;
-using Gardalor;
 
 namespace Gardalor.Config
 {
