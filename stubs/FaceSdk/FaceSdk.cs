@@ -53,7 +53,11 @@ namespace FaceSdk
 
         public IVisitorReportBuilder CreateReportBuilder(Gardalor.Common.IArchiveService archiveReader, IFaceIndexMapper indexMapper, IFaceIndex faceIndex) => null;
 
-        public ChannelSettings GetSourceImage() => new ChannelSettings();
+        /// <summary>
+        /// The SDK's default channel settings: unknown-face threshold 85 %, as 019's default
+        /// complete settings.
+        /// </summary>
+        public ChannelSettings GetSourceImage() => new ChannelSettings { Threshold = 85 };
 
         public void Dispose()
         {
