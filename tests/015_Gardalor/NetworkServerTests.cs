@@ -42,7 +42,11 @@ namespace Tests.NetworkServer
             parameters.TryGetValue("token", out var t) && t == "secret";
     }
 
-    class Factory : IRequestProcessorsFactory { }
+    class Factory : IRequestProcessorsFactory
+    {
+        public IReadOnlyList<Type> GetRequestProcessorTypes() =>
+            new[] { typeof(EchoRequestProcessor), typeof(LicensedRequestProcessor), typeof(SignedRequestProcessor) };
+    }
 
     public class NetworkServerTests
     {

@@ -40,27 +40,10 @@ namespace Tests.NetworkServer
         protected override void ProcessRequestInternal(SignedRequest request) { }
     }
 
-    class RequestProcessorsModule : L4nNO4Boe8MBstod2C5
-    {
-        public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd context)
-        {
-            registrator.RegisterRequestProcessor<EchoRequestProcessor>();
-            registrator.RegisterRequestProcessor<LicensedRequestProcessor>();
-            registrator.RegisterRequestProcessor<SignedRequestProcessor>();
-        }
-    }
-
-    // The current host is process-wide.
+    // The licence reader is the current host's, which is process-wide.
     [Collection("Licensing")]
     public class RequestServerTests
     {
-        class Handler : CommandHandler
-        {
-            public void Handle(ServiceProvider serviceProvider) { }
-            public void Dispatch(CommandRequest request) { request.Terminate(0, "test done"); }
-            public void Release() { }
-        }
-
         private static List<object> Ask(Stream stream, object request)
         {
             RequestFraming.WriteObject(stream, request);
@@ -74,8 +57,6 @@ namespace Tests.NetworkServer
         [Fact]
         public void ARequestOnTheTcpPortReachesItsRegisteredProcessorAfterItsChecks()
         {
-            ServiceHostFactory.Start<RequestProcessorsModule>(new ServiceHosting.ServiceHost(new Handler(), new App.Client.ServerService("RequestServerTest")),
-                new ServiceHosting.StartupArguments(new[] { "exe" }, true));
             var ports = new Ports();
             var service = new NetworkServerService(null, new Resolver(), ports, null);
             service.SetRequestProcessorsFactory(new Factory());
@@ -124,7 +105,8 @@ namespace Tests.NetworkServer
                 File.Copy(file, target);
             }
             var output = new StringBuilder();
-            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(app, "045_AppClient.exe") + "\"")
+            // a numbered instance: the instance guard lets it run beside other servers (other test runs)
+            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(app, "045_AppClient.exe") + "\" -instance 15")
             {
                 UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = app
             };

@@ -158,13 +158,10 @@ namespace Gardalor.Network
                 send(error);
         }
 
-        /// <summary>
-        /// The registered typed processor of this request type (its TypedRequestProcessor argument): the
-        /// processors the host's modules registered, which the factory the server was given serves.
-        /// </summary>
+        /// <summary>The registered typed processor of this request type (its TypedRequestProcessor argument).</summary>
         private Type FindProcessor(Type requestType)
         {
-            var types = AppServices.ServiceHostFactory.GetInstance()?.GetRequestProcessors()?.GetRequestProcessorTypes() ?? (IReadOnlyList<Type>)new Type[0];
+            var types = _requestProcessorsFactory?.GetRequestProcessorTypes() ?? (IReadOnlyList<Type>)new Type[0];
             foreach (var type in types)
             {
                 if (type.IsAbstract || !typeof(ITypedRequestProcessor).IsAssignableFrom(type))

@@ -5,5 +5,7 @@ namespace Gardalor.Network
 	/// </summary>
 	public interface IRequestProcessorsFactory
 	{
+		/// <summary>The request processor types the modules registered.</summary>
+		System.Collections.Generic.IReadOnlyList<System.Type> GetRequestProcessorTypes();
 	}
 }

@@ -56,6 +56,9 @@ namespace aXDAXIdGllOaXcuGlAAu
       }
 
       public AppServices.RequestProcessorRegistry Registry { get; }
+
+      public System.Collections.Generic.IReadOnlyList<Type> GetRequestProcessorTypes() =>
+        Registry?.GetRequestProcessorTypes() ?? (System.Collections.Generic.IReadOnlyList<Type>)new Type[0];
     }
   }
 
