@@ -3,6 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
+using Gardalor.Archiving;
+using Gardalor.Common;
+using Gardalor.ScheduledReports;
+using PlateRecognition.Settings;
+using Gardalor.ScheduledReports.Common;
+using AutoVPRSPlugin.Core.Events;
 using App.Client.PluginLoading;
 using AutoVPRSPlugin;
 using Framework;
@@ -160,6 +167,97 @@ namespace Tests.PlateDatabase
                 repository.AddRecordAsync(new CarRecord { LicensePlateNumber = "RP001", Groups = new List<CarGroup>() }).Wait();
                 var local = new CarRepository(new ConnectionSettingsPair(secondary, secondary), new CarBarrierController(), Guid.NewGuid());
                 Assert.NotNull(WaitFor(() => local.CreateSnapshotAsync().Result.GetRecords().FirstOrDefault(r => r.LicensePlateNumber == "RP001")));
+            }
+        }
+
+        /// <summary>
+        /// The archive's plate events of one channel (a stand-in of the archive server), searched by start time and page.
+        /// </summary>
+        private sealed class Archive : IArchiveService
+        {
+            private readonly Guid channel;
+            private readonly List<PlateRecognizedEvent> stored;
+
+            public Archive(Guid channel, params PlateRecognizedEvent[] events)
+            {
+                this.channel = channel;
+                stored = events.OrderBy(e => e.EventTime).ToList();
+            }
+
+            private class Stored : IArchiveEvent
+            {
+                public Stored(Guid channel, RawEvent rawEvent) { ChannelId = channel; RawEvent = rawEvent; }
+                public Guid ChannelId { get; }
+                public EventCategories EventCategory => EventCategories.Info;
+                public RawEvent RawEvent { get; }
+                public int Compare(object x, object y) => 0;
+                public int CompareTo(object obj) => 0;
+            }
+
+            public List<RawChannelInfo> GetChannelInfos(Guid? channelId) => new List<RawChannelInfo> { new RawChannelInfo(channel, "Gate", "127.0.0.1") };
+            public FindSpecialEventsResult FindSpecialEvents(FindSpecialEventsRequest r) => new FindSpecialEventsResult(null,
+                stored.Where(e => e.EventTime >= (r.StartTime ?? DateTime.MinValue) && e.EventTime <= (r.FinishTime ?? DateTime.MaxValue))
+                    .Skip(r.Offset).Take(r.Limit).Select(e => (IArchiveEvent)new Stored(channel, e)).ToArray());
+            public bool TryGetFrame(Guid channelId, DateTime time, out int width, out int height, out int format, out int stride, out byte[] data, out DateTime? frameTime, ArchiveFrameSearchDirection direction = ArchiveFrameSearchDirection.Near) => throw new NotSupportedException();
+            public List<ChannelFilter> FindRecords(bool? isActive, bool includeHidden) => throw new NotSupportedException();
+            public FindSpecialEventsResult FindSpecialEventsPaged(FindSpecialEventsRequest request) => throw new NotSupportedException();
+            public Task<FindUnifiedLogEventsResult> FindUnifiedLogEventsAsync(FindUnifiedLogEventsRequest request) => throw new NotSupportedException();
+            public void Dispose() { }
+        }
+
+        /// <summary>
+        /// A configuration whose channels hold no plug-in settings.
+        /// </summary>
+        private sealed class NoPluginSettings : ISystemConfiguration
+        {
+            public bool ConfigExists => true;
+            public ISecurityObject RootSecObjectDescription => null;
+            public bool IsChannelExist(Guid channelId) => true;
+            public object FindGeneralPluginSettings(Guid pluginId) => null;
+            public ContextPair GetFullPluginSettingsForChannel(Guid pluginId, Guid channelId) => new ContextPair();
+            public ICameraSettings FindChannel(Guid channelId) => null;
+            public Guid GetServerIdByChannel(Guid channelId) => Guid.Empty;
+            public string GetServerName(Guid serverId) => "";
+            public Guid GetSystemIdByServer(Guid serverId) => Guid.Empty;
+            public string GetSystemName(Guid systemId) => "";
+            public IEnumerable<ICameraSettings> GetChannels() => new ICameraSettings[0];
+            public IEnumerable<ICameraSettings> GetCurrentServerChannels() => new ICameraSettings[0];
+            public IEnumerable<IFloorPlan> GetPlans() => new IFloorPlan[0];
+            public IEnumerable<ISecurityObject> GetSecObjects() => new ISecurityObject[0];
+            public DatabaseConfig GetDatabaseConfig(ArchiveDatabaseType databaseType = ArchiveDatabaseType.Firebird) => null;
+        }
+
+        [Fact]
+        public void TheScheduledReportExportsTheChannelsRecognitionsWithTheirOwners()
+        {
+            var now = DateTime.UtcNow;
+            var archive = new Archive(channel, new[] { "AB123C", "QQ000Q", "AB123C" }.Select((plate, i) =>
+                new PlateRecognizedEvent(plate, "NL", now.AddMinutes(-30 + i), 0.1, 0.1, 0.3, 0.2, 90, 1, 0)).ToArray());
+            var settings = ChannelSettings.GetDefaultSettings();
+            settings.DbId = dbId;
+            var database = new DatabaseConfig("127.0.0.1", 3050, "SYSDBA", Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD"));
+            var host = new Framework.PluginHost(new ChannelInfoSource(archive), new WorkerConfiguration(new IIdentifiedItem[0], database), new PluginSettingsSource(), new NoPluginSettings());
+            // Created, configured and started as the server's function host does, to be asked for its report.
+            var worker = new PlateRecognitionWorker();
+            worker.Configure(channel, new MacroscopSdk.FunctionConfiguration(ModuleId), new MacroscopSdk.BackgroundTaskContext(new MacroscopSdk.ObjectSettings(
+                new WorkerStartInfo(host, new WorkerData { ChannelSettings = settings, GeneralSettings = GeneralSettings.GetDefaultSettings() }, (e, a) => { }))));
+            worker.Start(new MacroscopSdk.FunctionStartArgs(channel), null, null);
+            try
+            {
+                worker.ProcessCommand(new AddRecordCommand(new CarRecord { LicensePlateNumber = "AB123C", CarOwnerFirstName = "Anna", CarOwnerSecondName = "Berg", Groups = new List<CarGroup>() }));
+                var report = new PlateScheduledReportSettings(new List<CarGroup>(), new List<Directions>(), ScheduledReportContentType.Standard)
+                {
+                    Period = new ReportPeriod(now, TimeSpan.FromHours(1)), ScheduledReportType = ScheduledReportType.Csv,
+                    ChannelIds = new List<Guid> { channel }, Intervals = new List<Gardalor.Action_.TimeInterval>()
+                };
+                var csv = ((Gardalor.ScheduledReports.ReportResults.CsvReportResult)worker.GenerateReportAsync(report, CancellationToken.None).Result).CsvReports.Single();
+                var rows = csv.CsvString.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Where(l => l.Contains("AB123C") || l.Contains("QQ000Q")).ToList();
+                Assert.Equal(3, rows.Count);
+                Assert.Equal(2, rows.Count(r => r.Contains("AB123C") && r.Contains("Berg Anna")));
+            }
+            finally
+            {
+                worker.Dispose();
             }
         }
     }
