@@ -40,6 +40,19 @@ namespace Tests.NetworkServer
         protected override void ProcessRequestInternal(SignedRequest request) { }
     }
 
+    class Signer : Gardalor.Config.IAuthorizator
+    {
+        public Gardalor.Config.User TryGetAuthenticatedUser(AuthInfo authInfo) =>
+            authInfo.UserName == "root" && authInfo.Password == "pw" ? new Gardalor.Config.User { Name = "root" } : null;
+        public bool AuthenticateSuperUser(AuthInfo authInfo) => false;
+        public bool CanConfigure(AuthInfo authInfo) => false;
+        public bool CanConfigure(Gardalor.Config.User user) => false;
+        public bool IsGrantedRtForUser(Gardalor.Config.User user, Guid channelId) => false;
+        public bool IsGrantedRtForUser(AuthInfo authInfo, Guid channelId) => false;
+        public bool IsGrantedArchiveForUser(Gardalor.Config.User user, Guid channelId) => false;
+        public bool IsGrantedArchiveForUser(AuthInfo authInfo, Guid channelId) => false;
+    }
+
     // The licence reader is the current host's, which is process-wide.
     [Collection("Licensing")]
     public class RequestServerTests
@@ -58,7 +71,7 @@ namespace Tests.NetworkServer
         public void ARequestOnTheTcpPortReachesItsRegisteredProcessorAfterItsChecks()
         {
             var ports = new Ports();
-            var service = new NetworkServerService(null, new Resolver(), ports, null);
+            var service = new NetworkServerService(new Signer(), new Resolver(), ports, null);
             service.SetRequestProcessorsFactory(new Factory());
             service.Start(new ServerStartOptions(Guid.NewGuid()));
             try
@@ -71,7 +84,8 @@ namespace Tests.NetworkServer
                     Assert.Equal("no text", Assert.IsType<ArgumentException>(Assert.Single(Ask(stream, new EchoRequest()))).Message);
                     // no licence read (no key): a request whose registration needs one is refused before its processor
                     Assert.Equal("License error", Assert.IsType<GardalorException>(Assert.Single(Ask(stream, new LicensedRequest()))).Message);
-                    Assert.Equal("Incorrect login or password", ((Exception)Assert.Single(Ask(stream, new SignedRequest { AuthInfo = new AuthInfo() }))).Message);
+                    Assert.Equal("Incorrect login or password", ((Exception)Assert.Single(Ask(stream, new SignedRequest { AuthInfo = new AuthInfo { UserName = "root", Password = "no" } }))).Message);
+                    Assert.Empty(Ask(stream, new SignedRequest { AuthInfo = new AuthInfo { UserName = "root", Password = "pw" } }));
                     Assert.StartsWith("Unknown request", ((Exception)Assert.Single(Ask(stream, new UnregisteredRequest()))).Message);
                 }
             }

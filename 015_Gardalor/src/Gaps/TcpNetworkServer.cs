@@ -188,7 +188,7 @@ namespace Gardalor.Network
 
         private User Authenticate(AuthInfo authInfo)
         {
-            return null;
+            return authInfo == null || _authorizator == null ? null : _authorizator.TryGetAuthenticatedUser(authInfo);
         }
 
         /// <summary>As the server's licence check: a licence read from a key has its id.</summary>
