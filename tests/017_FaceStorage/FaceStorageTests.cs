@@ -68,7 +68,7 @@ namespace Tests.FaceStorage
         /// <summary>
         /// Starts the module on the channel (database id db1) and waits until its database is loaded.
         /// </summary>
-        private TestModule StartModule(Gardalor.Common.IArchiveService archive = null, RemoteTaskBase.ServerRole role = RemoteTaskBase.ServerRole.Main)
+        private TestModule StartModule(Gardalor.Common.IArchiveService archive = null, RemoteTaskBase.ServerRole role = RemoteTaskBase.ServerRole.Main, TemperatureSensor sensor = null)
         {
             Directory.CreateDirectory(_sdk);
             var module = new TestModule { Folder = _sdk };
@@ -79,7 +79,9 @@ namespace Tests.FaceStorage
             var settings = new MacroscopChannelTaskSettings();
             settings.General.TaskId = Guid.NewGuid();
             settings.ModuleSettings.ChannelSettings = new ChannelSettings { DbId = "db1", Threshold = 90 };
-            module.StartModule(_channel, new EngineOptions(config, archive, new RemoteChannelInformation()), settings);
+            var channels = new RemoteChannelInformation();
+            channels.GetChannelInfo().SetSensor(_channel, sensor);
+            module.StartModule(_channel, new EngineOptions(config, archive, channels), settings);
             if (role == RemoteTaskBase.ServerRole.Worker)
                 return module;
             for (var i = 0; i < 200 && ((FaceCommandResult)module.ExecuteCommand(new GetGroupsCommand())).IsCommandFail; i++)
@@ -308,23 +310,36 @@ namespace Tests.FaceStorage
             public System.Threading.Tasks.Task<Gardalor.Archiving.FindUnifiedLogEventsResult> FindUnifiedLogEventsAsync(Gardalor.Common.FindUnifiedLogEventsRequest request) => throw new NotSupportedException();
         }
 
+        /// <summary>
+        /// A thermal camera that reads 38 °C at one time and 36.6 °C otherwise.
+        /// </summary>
+        private class Thermal : TemperatureSensor
+        {
+            public DateTime Hot;
+
+            public override double GetTemperature(DateTime timeUtc, System.Windows.Rect place) => timeUtc == Hot ? 38.0 : 36.6;
+        }
+
         [Fact]
         public void ArchivedFaceEventsGiveTheFaceSearchAndTheScheduledReports()
         {
             var archive = new FaceArchive(_channel);
-            var module = StartModule(archive);
+            var t0 = DateTime.UtcNow.AddMinutes(-10);
+            var module = StartModule(archive, RemoteTaskBase.ServerRole.Main, new Thermal { Hot = t0 });
             var patterns = Patterns(Blue);
             var index = Run<FindFaceDataCommandResult>(new FindFaceDataCommand(patterns.Array[0])).FaceData.Index;
             var person = new FaceRecord { FirstName = "John", LastName = "Smith" };
             Run<FaceCommandResult>(new AddPersonCommand(person, patterns, new List<byte[]> { index }));
 
-            // The module's face events of two frames go to the archive.
-            var t0 = DateTime.UtcNow.AddMinutes(-10);
+            // The module's face events of two frames go to the archive; the first face is too warm (37.5 °C and up).
             module.ProcessFrame(Frame(Blue, t0), new FrameInfo(), new TaskContext());
             module.ProcessFrame(Frame(Green, t0.AddSeconds(1)), new FrameInfo(), new TaskContext());
             lock (_events)
                 archive.Events.AddRange(_events.OfType<FaceDetectedNotifyEvent>());
             Assert.Equal(2, archive.Events.Count);
+            Assert.Equal(38.0, archive.Events[0].TemperatureDegreesCelsius);
+            lock (_events)
+                Assert.Equal(38.0, _events.OfType<FaceHighTemperatureAlarm>().Single().TemperatureDegreesCelsius);
 
             // Find face: the archived events whose face is like the photo.
             var found = Run<FindFaceCommandResult>(new FindFaceCommand(index, 10, t0.AddMinutes(-1), t0.AddMinutes(1), false, new List<Guid> { _channel }, 90));
