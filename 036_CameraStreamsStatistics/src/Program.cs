@@ -54,7 +54,7 @@ namespace CameraStreamsStatistics
             
             // One SingleServerConfigReader instance is built here and handed out to every consumer
             // of ISingleServerConfigReader.
-            var singleServerConfigReader = new SingleServerConfigReader();
+            var singleServerConfigReader = new GatewaySingleServerConfigReader();
             registrator.ory5MHSQobW<ISingleServerConfigReader>(singleServerConfigReader);
             
             // RtChannelsProvider is registered under both its interface and its concrete type, so

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using Gardalor.Config;
+using Gardalor.ConfigProviding;
 using Imaging;
 
 namespace CameraStreamsStatistics
@@ -83,10 +85,14 @@ namespace CameraStreamsStatistics
         }
     }
 
-    /// <summary>This server's own settings as the server keeps them (Config/ServerSettings.xml in the data folder, XML), or null.</summary>
-    public static class SingleServerConfigReaderExtensions
+    /// <summary>
+    /// The gateway's reader of this server's stored settings (029's file reader), which also keeps its server
+    /// settings (IServerSettingsSource, read through 029's TryGetServerSettings): Config/ServerSettings.xml in
+    /// the data folder, XML, or null.
+    /// </summary>
+    public class GatewaySingleServerConfigReader : SingleServerConfigReader, IServerSettingsSource
     {
-        public static Gardalor.Config.ServerSettings TryGetServerSettings(this Gardalor.ConfigProviding.ISingleServerConfigReader reader)
+        public ServerSettings TryGetServerSettings()
         {
             var path = Path.Combine(PathProvider.GetDataFolder(), "Config", "ServerSettings.xml");
             if (!File.Exists(path))
@@ -94,7 +100,7 @@ namespace CameraStreamsStatistics
             try
             {
                 using (var stream = File.OpenRead(path))
-                    return (Gardalor.Config.ServerSettings)new System.Xml.Serialization.XmlSerializer(typeof(Gardalor.Config.ServerSettings)).Deserialize(stream);
+                    return (ServerSettings)new System.Xml.Serialization.XmlSerializer(typeof(ServerSettings)).Deserialize(stream);
             }
             catch (Exception e)
             {
