@@ -1,6 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using AutoVPRSPlugin.Core.Events;
+using OfficeOpenXml;
+using PlateRecognition.Common;
+using PlateRecognition.Export;
 using Gardalor.Archiving;
 using PlateExport;
 using Tests.PluginLoading;
@@ -35,6 +40,30 @@ namespace Tests.PlateRecognition
             ArchiveEventQuery.BuildQueryBatches(none, single);
             Assert.Single(single);
             Assert.Equal(new[] { "-1" }, none);
+        }
+
+        [Fact]
+        public void CountingReportIsExportedAsExcelAndAsTwoCsvFiles()
+        {
+            var t = new DateTime(2026, 12, 13, 9, 0, 0, DateTimeKind.Utc);
+            var report = new CountingReport(new[] { new ChartBucket(t, t.AddHours(1), new List<string> { "North" }, 5, 3) },
+                new[] { new ZoneActivityRow(t.AddMinutes(10), "North", 4, "AB123C", new List<CarGroup> { new CarGroup { Name = "Staff" } }, Directions.In) },
+                new List<OccupancySample>());
+            var dir = Path.Combine(Path.GetTempPath(), "report070-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+
+            new ReportExporter().ExportAsync(report, ReportExportFormat.Xls, Path.Combine(dir, "report.xlsx")).Wait();
+            using (var package = new ExcelPackage(new FileInfo(Path.Combine(dir, "report.xlsx"))))
+            {
+                var general = package.Workbook.Worksheets[1];
+                Assert.Equal(new object[] { "North", "5", "3" }, new[] { general.Cells[2, 3].Value, general.Cells[2, 4].Value, general.Cells[2, 5].Value });
+                var detailed = package.Workbook.Worksheets[2];
+                Assert.Equal(new object[] { "North", "4", "AB123C", "Staff" }, new[] { detailed.Cells[2, 2].Value, detailed.Cells[2, 3].Value, detailed.Cells[2, 4].Value, detailed.Cells[2, 5].Value });
+            }
+
+            new ReportExporter().ExportAsync(report, ReportExportFormat.Csv, Path.Combine(dir, "report.csv")).Wait();
+            Assert.EndsWith(";North;5;3", File.ReadAllLines(Path.Combine(dir, "report_general.csv"))[1]);
+            Assert.Contains(";North;4;AB123C;Staff;", File.ReadAllLines(Path.Combine(dir, "report_detailed.csv"))[1]);
         }
     }
 }
