@@ -21,5 +21,12 @@ namespace Gardalor.ConfigProviding
 		{
 			return (reader as IServerSettingsSource)?.TryGetServerSettings();
 		}
+
+		/// <summary>
+		/// This server's ports: the reader that keeps them (IServerIdentity) answers; another reader knows
+		/// none (default ports, HTTP 8080 and HTTPS 443).
+		/// </summary>
+		public static global::ServerCore.PortPair GetPortSettings(this ISingleServerConfigReader reader) =>
+			reader is global::ServerCore.IServerIdentity identity ? identity.GetPortSettings() : new global::ServerCore.PortPair(8080, 443);
 	}
 }
