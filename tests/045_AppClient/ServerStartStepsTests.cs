@@ -51,7 +51,7 @@ namespace Tests.VideoServer
         /// The server's start runs the start steps on a config with one camera channel (at 127.0.0.1): the archive is
         /// opened on the drive of the server settings (taking an old version's archive id, with its replication setting) and the channel registered with the archive engine (014), the licence check without a key refuses
         /// (LicenseError), the opened archive records frames on that drive, and the start counter's reset timer (5 minutes) clears the counter when it fires; a config
-        /// apply runs the steps again.
+        /// apply runs the steps again; a stop leaves the archive cleanly stopped.
         /// </summary>
         [Fact]
         public void StartOpensTheArchiveWithTheChannelAndTheResetTimerClearsTheStartCounter()
@@ -121,8 +121,7 @@ namespace Tests.VideoServer
                     }
                     Assert.True(task.TryArchiveFrame(wrapper));
                 }
-                Assert.True(archive.Manager.StopWorker(20000));
-                Assert.NotEmpty(Directory.GetFiles(Path.Combine(ServerPaths.DataDirectory, "Archive", "media", camera.Id.ToString("N")), "*", SearchOption.AllDirectories));
+
                 Assert.Equal("10", File.ReadAllText(ServerPaths.InitCounterFilePath).Trim());
                 reset.Item2(reset.Item3, EventArgs.Empty);
                 Assert.False(File.Exists(ServerPaths.InitCounterFilePath));
@@ -134,6 +133,12 @@ namespace Tests.VideoServer
                 ((CommonConfigController)host.GetServiceProvider().GetService<ICommonConfigController>()).SetCommonConfig(changed);
                 lock (TestRoot.Platform.Timers.Created)
                     Assert.Equal(2, TestRoot.Platform.Timers.Created.Count(t => t.Item1 == TimeSpan.FromMinutes(5)));
+
+                // Stopped, the server leaves its archive in the state the next start reads as a clean stop.
+                host.GetRequest().Terminate(0, "test done");
+                Assert.True(run.Join(30000));
+                Assert.Equal(ArchiveSystemState.Normal, archive.GetState());
+                Assert.NotEmpty(Directory.GetFiles(Path.Combine(ServerPaths.DataDirectory, "Archive", "media", camera.Id.ToString("N")), "*", SearchOption.AllDirectories));
             }
             finally
             {
