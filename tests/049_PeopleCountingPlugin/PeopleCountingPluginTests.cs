@@ -79,6 +79,13 @@ namespace Tests.PeopleCounting
             Assert.StartsWith("People counting", table.ResultSummary);
             Assert.Equal("Door", csv.CsvReports.Single().CameraName);
             Assert.Contains("From;To;In;Out", csv.CsvReports.Single().CsvString);
+
+            // The same period for another channel is fetched again, not answered from the last report.
+            var gate = Guid.NewGuid();
+            settings.ChannelIds = new List<Guid> { gate };
+            settings.ScheduledReportType = ScheduledReportType.Table;
+            var other = (HtmlTableReportResult)ScheduledReportService.GetInstance().RunReportAsync(settings, new CountingArchive(gate, "Gate", Tuple.Create(end.AddHours(-1), 1L, 0L)), Guid.NewGuid(), CancellationToken.None).Result;
+            Assert.Contains("<b>Gate</b>", other.HtmlFormattedStrings.Single());
         }
     }
 

@@ -138,7 +138,9 @@ namespace PeopleCounting.Common
             if (ReferenceEquals(ours, null)) return false;
 
             if (ReferenceEquals(this, other)) return true;
-            return AgregatePeriod.Equals(ours.AgregatePeriod) && Equals(Period, other.Period);
+            return AgregatePeriod.Equals(ours.AgregatePeriod) && Equals(Period, other.Period)
+                && (ChannelIds ?? new List<Guid>()).SequenceEqual(ours.ChannelIds ?? new List<Guid>())
+                && (Intervals ?? new List<TimeInterval>()).SequenceEqual(ours.Intervals ?? new List<TimeInterval>());
         }
 
         public override bool Equals(object obj)
