@@ -11,6 +11,7 @@ using System.Collections.Generic;
 
 namespace Gardalor.ClientServer
 {
+    [Serializable]
     public class CheckCanConfigureCommand
     {
         public new Gardalor.AuthInfo AuthInfo { get; set; }

@@ -24,6 +24,7 @@ namespace ServerCore
     public class ServerAccessDeniedException : Exception
     {
         public ServerAccessDeniedException(string requestName) : base("Access denied: " + requestName) { }
+        protected ServerAccessDeniedException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
     }
 
     /// <summary>The request could not be carried out; the message says why.</summary>
