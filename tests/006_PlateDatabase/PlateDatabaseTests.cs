@@ -45,7 +45,11 @@ namespace Tests.PlateDatabase
             functions = new ServerFunctionHost(registry);
         }
 
-        public void Dispose() => functions.Dispose();
+        public void Dispose()
+        {
+            functions.Dispose();
+            try { Directory.Delete(AppEnvironment.LogHelper.AppDirectories.DataDirectory, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
+        }
 
         private ChannelSettings StartWorker()
         {

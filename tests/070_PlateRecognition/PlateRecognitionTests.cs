@@ -64,6 +64,7 @@ namespace Tests.PlateRecognition
             new ReportExporter().ExportAsync(report, ReportExportFormat.Csv, Path.Combine(dir, "report.csv")).Wait();
             Assert.EndsWith(";North;5;3", File.ReadAllLines(Path.Combine(dir, "report_general.csv"))[1]);
             Assert.Contains(";North;4;AB123C;Staff;", File.ReadAllLines(Path.Combine(dir, "report_detailed.csv"))[1]);
+            Directory.Delete(dir, true);
         }
     }
 }
