@@ -1,12 +1,9 @@
 extern alias a010;
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
-using System.Text;
-using System.Threading;
 using AppServices;
 using Gardalor;
 using Gardalor.ClientServer;
@@ -96,68 +93,18 @@ namespace Tests.NetworkServer
         }
 
         /// <summary>
-        /// The built server (045_AppClient.exe, copied with its folder to a temp folder) started under Mono:
-        /// its TCP request port (first number of Config/netports) answers a request of the binary client
-        /// protocol from the processor 010 registered for it (the config's revision: no sign-in nor licence needed).
+        /// The running server's TCP request port answers a request of the binary client protocol from the
+        /// processor 010 registered for it (the config's revision: no sign-in nor licence needed).
         /// </summary>
         [Fact]
         public void TheRunningServersRequestPortAnswersFromARegisteredProcessor()
         {
-            var root = AppDomain.CurrentDomain.BaseDirectory;
-            while (root != null && !File.Exists(Path.Combine(root, "Gardalor.sln")))
-                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
-            var built = Path.Combine(root, "045_AppClient", "bin", "Debug", "net48");
-            var app = Path.Combine(Path.GetTempPath(), "gardalor-server-" + Guid.NewGuid().ToString("N"));
-            var runState = new[] { "InitCounter", "NetworkServerInitProblems", "port", "InstanceName" };
-            foreach (var file in Directory.GetFiles(built, "*", SearchOption.AllDirectories))
+            using (var server = new RunningServer())
             {
-                var relative = file.Substring(built.Length + 1);
-                if (runState.Contains(relative) || relative.StartsWith("Logs") || (relative.StartsWith("Config") && !relative.EndsWith("SingleServerConfig.xml")))
-                    continue;
-                var target = Path.Combine(app, relative);
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
-            var output = new StringBuilder();
-            // a numbered instance: the instance guard lets it run beside other servers (other test runs)
-            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(app, "045_AppClient.exe") + "\" -instance 15")
-            {
-                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = app
-            };
-            info.EnvironmentVariables["MONO_IOMAP"] = "all";
-            var server = Process.Start(info);
-            server.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-            server.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
-            server.BeginOutputReadLine();
-            server.BeginErrorReadLine();
-            Func<string> log = () => { lock (output) return output.ToString(); };
-            try
-            {
-                var portsFile = Path.Combine(app, "Config", "netports");
-                var deadline = DateTime.UtcNow.AddSeconds(60);
-                while (DateTime.UtcNow < deadline && !log().Contains("Startup: Ready") && !server.HasExited)
-                    Thread.Sleep(200);
-                Assert.True(File.Exists(portsFile), log());
-                var requestPort = int.Parse(File.ReadAllText(portsFile).Split(' ')[0]);
-                using (var client = new TcpClient("127.0.0.1", requestPort))
-                {
-                    client.ReceiveTimeout = 20000;
-                    var answers = Ask(client.GetStream(), new a010::Gardalor.ConfigProviding.GetSingleServerCommonConfigInfoRequest());
-                    var configInfo = Assert.IsType<a010::Gardalor.ConfigProviding.CommonConfigInfo>(Assert.Single(answers));
-                    Assert.Equal(new Guid("32b0e559-606f-4179-bec1-5ed425900d81"), (Guid)configInfo.RevId);   // the shipped config's revision
-                    Assert.Equal(Guid.Empty, (Guid)configInfo.PrevRevId);
-                }
-                server.StandardInput.WriteLine();
-                Assert.True(server.WaitForExit(30000), log());
-            }
-            finally
-            {
-                if (!server.HasExited)
-                {
-                    server.Kill();
-                    server.WaitForExit(10000);
-                }
-                try { Directory.Delete(app, true); } catch (IOException) { }
+                var answers = server.Ask(new a010::Gardalor.ConfigProviding.GetSingleServerCommonConfigInfoRequest());
+                var configInfo = Assert.IsType<a010::Gardalor.ConfigProviding.CommonConfigInfo>(Assert.Single(answers));
+                Assert.Equal(new Guid("32b0e559-606f-4179-bec1-5ed425900d81"), (Guid)configInfo.RevId);   // the shipped config's revision
+                Assert.Equal(Guid.Empty, (Guid)configInfo.PrevRevId);
             }
         }
     }

@@ -1,0 +1,101 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Gardalor.Network;
+using Xunit;
+
+namespace Tests.NetworkServer
+{
+    /// <summary>
+    /// The built server (045_AppClient.exe, copied with its folder to a temp folder, its shipped config
+    /// edited as the test asks) started under Mono as a numbered instance (the instance guard lets it run
+    /// beside another test run's server), until it is ready; requests go to its TCP request port (first
+    /// number of Config/netports). Dispose stops it with a console line.
+    /// </summary>
+    sealed class RunningServer : IDisposable
+    {
+        private readonly Process _server;
+        private readonly string _app;
+        private readonly StringBuilder _output = new StringBuilder();
+
+        public RunningServer(Func<string, string> editConfig = null)
+        {
+            var root = AppDomain.CurrentDomain.BaseDirectory;
+            while (root != null && !File.Exists(Path.Combine(root, "Gardalor.sln")))
+                root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
+            var built = Path.Combine(root, "045_AppClient", "bin", "Debug", "net48");
+            _app = Path.Combine(Path.GetTempPath(), "gardalor-server-" + Guid.NewGuid().ToString("N"));
+            var runState = new[] { "InitCounter", "NetworkServerInitProblems", "port", "InstanceName" };
+            foreach (var file in Directory.GetFiles(built, "*", SearchOption.AllDirectories))
+            {
+                var relative = file.Substring(built.Length + 1);
+                if (runState.Contains(relative) || relative.StartsWith("Logs") || (relative.StartsWith("Config") && !relative.EndsWith("SingleServerConfig.xml")))
+                    continue;
+                var target = Path.Combine(_app, relative);
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+            var config = Path.Combine(_app, "Config", "SingleServerConfig.xml");
+            if (editConfig != null)
+                File.WriteAllText(config, editConfig(File.ReadAllText(config)));
+            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(_app, "045_AppClient.exe") + "\" -instance 15")
+            {
+                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = _app
+            };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            _server = Process.Start(info);
+            _server.OutputDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
+            _server.ErrorDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
+            _server.BeginOutputReadLine();
+            _server.BeginErrorReadLine();
+            var portsFile = Path.Combine(_app, "Config", "netports");
+            var deadline = DateTime.UtcNow.AddSeconds(60);
+            while (DateTime.UtcNow < deadline && !Log.Contains("Startup: Ready") && !_server.HasExited)
+                Thread.Sleep(200);
+            Assert.True(File.Exists(portsFile), Log);
+            RequestPort = int.Parse(File.ReadAllText(portsFile).Split(' ')[0]);
+        }
+
+        public int RequestPort { get; }
+
+        public string Log { get { lock (_output) return _output.ToString(); } }
+
+        /// <summary>Sends one request on a new connection and reads its answer frames.</summary>
+        public List<object> Ask(object request)
+        {
+            using (var client = new TcpClient("127.0.0.1", RequestPort))
+            {
+                client.ReceiveTimeout = 20000;
+                var stream = client.GetStream();
+                RequestFraming.WriteObject(stream, request);
+                var answers = new List<object>();
+                object answer;
+                while (RequestFraming.TryReadObject(stream, out answer))
+                    answers.Add(answer);
+                return answers;
+            }
+        }
+
+        public void Dispose()
+        {
+            try
+            {
+                if (!_server.HasExited)
+                {
+                    _server.StandardInput.WriteLine();
+                    if (!_server.WaitForExit(30000))
+                        _server.Kill();
+                }
+            }
+            finally
+            {
+                try { Directory.Delete(_app, true); } catch (IOException) { }
+            }
+        }
+    }
+}
