@@ -35,6 +35,12 @@ namespace AnalystConfiguration
             applicationServices.Register<AppEnvironment.ClientConnection, AccessChecker>();
             applicationServices.Register<IServersConfigReader, ServersConfigReader>();
             applicationServices.Register<IUserConfigHashProvider, SynchronizedSingleUserConfigHashProvider>();
+            // This server's config file as the config layer writes and reads it.
+            applicationServices.Register<EventUtilities.ISingleServerConfigWriter, EventUtilities.SingleServerConfigWriter>();
+            applicationServices.Register<AppEnvironment.IPlatformSettingsProvider, AppEnvironment.PlatformSettingsProvider>();
+            applicationServices.Register<IPortNotifier, ConnectedClients>();
+            applicationServices.Register<AppEnvironment.INotificationSettings, AppEnvironment.NotificationSettings>();
+            applicationServices.Register<ICommonConfigController, ServerConfigChanges>();
         }
 
         public override void RegisterRequestProcessors(IRequestProcessorRegistrator processorRegistrator, AppEnvironment.IUIEnvironment environment)

@@ -8,11 +8,14 @@ namespace AppEnvironment
     public class ArchiveAccessPolicy
     {
         // <gen>
-        public static bool ThNAiFbGxJ() { throw new NotImplementedException(); }
-        public static bool CanRemoveCameras() { throw new NotImplementedException(); }
-        public static bool IsForcedUpgradeEnabled() { throw new NotImplementedException(); }
-        public static bool IsBackupCleanupEnabled() { throw new NotImplementedException(); }
-        public static bool IsDemoMode() { throw new NotImplementedException(); }
+        // The edition switches of the server build. A regular server build has them all off: archive
+        // rights are checked, the camera-removal route is absent, an old config is not force-upgraded,
+        // old backups are kept, and the server is no demo.
+        public static bool ThNAiFbGxJ() { return false; }
+        public static bool CanRemoveCameras() { return false; }
+        public static bool IsForcedUpgradeEnabled() { return false; }
+        public static bool IsBackupCleanupEnabled() { return false; }
+        public static bool IsDemoMode() { return false; }
         // </gen>
     }
 }

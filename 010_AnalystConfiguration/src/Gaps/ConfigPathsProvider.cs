@@ -9,7 +9,8 @@ namespace AppEnvironment
     {
         // <gen>
         public static string OldConfigFilePath { get; set; }
-        public static string GetEcsdDirPath() { throw new NotImplementedException(); }
+        /// <summary>The folder of the previous version's config storage (its plans by config id) under the data folder.</summary>
+        public static string GetEcsdDirPath() => System.IO.Path.Combine(AppPaths.GetDataPath(), "ECSD");
         // </gen>
     }
 }

@@ -19,5 +19,10 @@ namespace Gardalor.ConfigProviding
         {
         }
 
+        /// <summary>The exception as it comes back over the request protocol.</summary>
+        protected ConfigStorageConfigurationSaveException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context)
+        {
+        }
+
     }
 }

@@ -9,8 +9,16 @@ namespace AppEnvironment
     public class ConfigStores
     {
         // <gen>
-        public IPortRecordStore GetPortRecordStore() { throw new NotImplementedException(); }
-        public IServerConfigStore GetServerConfigStore() { throw new NotImplementedException(); }
+        // The changes this server recorded for the storage config while it was unreachable (port records,
+        // server settings). No part records any, so the stores hold none and apply nothing.
+        public IPortRecordStore GetPortRecordStore() => new EmptyStore();
+        public IServerConfigStore GetServerConfigStore() => new EmptyStore();
         // </gen>
+
+        private class EmptyStore : IPortRecordStore, IServerConfigStore
+        {
+            public bool HasChanges(Gardalor.Config.CommonConfig config) => false;
+            public void ApplyTo(Gardalor.Config.CommonConfig config) { }
+        }
     }
 }

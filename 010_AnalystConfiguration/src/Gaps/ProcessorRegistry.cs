@@ -9,7 +9,14 @@ namespace AppEnvironment
     public class ProcessorRegistry
     {
         // <gen>
-        public static IEnumerable<KeyValuePair<Guid, Gardalor.Scenario.Value>> GetActiveChannelRequestWorkers() { throw new NotImplementedException(); }
+        /// <summary>The info-channel request workers running on this server (clients taking its events), by id.</summary>
+        public static IEnumerable<KeyValuePair<Guid, Gardalor.Scenario.Value>> GetActiveChannelRequestWorkers()
+        {
+            lock (ChannelRequestWorkers)
+                return new List<KeyValuePair<Guid, Gardalor.Scenario.Value>>(ChannelRequestWorkers);
+        }
+
+        public static readonly Dictionary<Guid, Gardalor.Scenario.Value> ChannelRequestWorkers = new Dictionary<Guid, Gardalor.Scenario.Value>();
         public static Dictionary<Guid, ClientSession> GetAllSessions()
         {
             lock (Sessions)

@@ -7,13 +7,42 @@ namespace AppEnvironment
 {
     /// <summary>
     /// Sends a request of the binary client protocol to the server its ServerUrls name and reads
-    /// the answer. The wire is the server's client connection, set in Transport; while none is
-    /// set, every other server counts as unreachable (the request fails with ConfigStorageException).
+    /// the answer. The wire is the server's client connection, set in Transport: by default the
+    /// server's TCP request port (029 RequestFraming) at the host and port of the request's URL;
+    /// a server that cannot be reached fails the request with ConfigStorageException.
     /// </summary>
     public class ProxyRequestSession : IDisposable
     {
         /// <summary>Carries one request to its server and returns the answer objects, in order.</summary>
-        public static Func<ServerRequest, IEnumerable<object>> Transport { get; set; }
+        public static Func<ServerRequest, IEnumerable<object>> Transport { get; set; } = SendOverRequestPort;
+
+        private static IEnumerable<object> SendOverRequestPort(ServerRequest request)
+        {
+            Uri url;
+            if (string.IsNullOrEmpty(request.ServerUrl) || !Uri.TryCreate(request.ServerUrl, UriKind.Absolute, out url))
+                throw new ConfigStorageException("No connection to " + (request.ServerUrl ?? "the server"));
+            var answers = new List<object>();
+            try
+            {
+                using (var client = new System.Net.Sockets.TcpClient())
+                {
+                    if (!client.ConnectAsync(url.Host, url.Port).Wait(5000))
+                        throw new TimeoutException("Connecting to " + request.ServerUrl + " timed out");
+                    client.ReceiveTimeout = 30000;
+                    client.SendTimeout = 30000;
+                    var stream = client.GetStream();
+                    Gardalor.Network.RequestFraming.WriteObject(stream, request);
+                    object answer;
+                    while (Gardalor.Network.RequestFraming.TryReadObject(stream, out answer))
+                        answers.Add(answer);
+                }
+            }
+            catch (Exception e) when (!(e is ConfigStorageException))
+            {
+                throw new ConfigStorageException("No connection to " + request.ServerUrl, e is AggregateException && e.InnerException != null ? e.InnerException : e);
+            }
+            return answers;
+        }
 
         private readonly ServerRequest _request;
         private IEnumerator<object> _answers;

@@ -8,7 +8,15 @@ namespace Gardalor.Scenario
     public class Value
     {
         // <gen>
-        public dynamic GetRequestProcessor() { throw new NotImplementedException(); }
+        private readonly object _requestProcessor;
+
+        /// <summary>A running request worker: the request processor serving it.</summary>
+        public Value(object requestProcessor)
+        {
+            _requestProcessor = requestProcessor;
+        }
+
+        public dynamic GetRequestProcessor() { return _requestProcessor; }
         // </gen>
     }
 }
