@@ -1,3 +1,4 @@
+extern alias rp055;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -45,7 +46,7 @@ namespace Tests.NetworkServer
     class Factory : IRequestProcessorsFactory
     {
         public IReadOnlyList<Type> GetRequestProcessorTypes() =>
-            new[] { typeof(EchoRequestProcessor), typeof(LicensedRequestProcessor), typeof(SignedRequestProcessor) };
+            new[] { typeof(EchoRequestProcessor), typeof(LicensedRequestProcessor), typeof(SignedRequestProcessor), typeof(rp055::RequestProcessors.CrossDomainRequestProcessor) };
     }
 
     public class NetworkServerTests

@@ -64,6 +64,17 @@ namespace Tests.NetworkServer
             return answers;
         }
 
+        private static string Http(int port, string path)
+        {
+            using (var client = new TcpClient("127.0.0.1", port))
+            {
+                client.ReceiveTimeout = 10000;
+                var request = System.Text.Encoding.ASCII.GetBytes("GET " + path + " HTTP/1.1\r\nHost: 127.0.0.1\r\n\r\n");
+                client.GetStream().Write(request, 0, request.Length);
+                return new StreamReader(client.GetStream()).ReadToEnd();
+            }
+        }
+
         [Fact]
         public void ARequestOnTheTcpPortReachesItsRegisteredProcessorAfterItsChecks()
         {
@@ -85,6 +96,9 @@ namespace Tests.NetworkServer
                     Assert.Empty(Ask(stream, new SignedRequest { AuthInfo = new AuthInfo { UserName = "root", Password = "pw" } }));
                     Assert.StartsWith("Unknown request", ((Exception)Assert.Single(Ask(stream, new UnregisteredRequest()))).Message);
                 }
+                // an HTTP request on the same port goes to the HTTP processor its path names
+                Assert.Contains("<allow-access-from domain=\"*\" />", Http(ports.Client, "/crossdomain.xml"));
+                Assert.StartsWith("HTTP/1.1 404", Http(ports.Client, "/nothing"));
             }
             finally
             {

@@ -17,7 +17,8 @@ namespace Gardalor.Network
     /// Each connection carries requests of the binary client protocol (frames: RequestFraming): a request
     /// goes to the registered typed processor of its type, built for this request, after the checks its
     /// registration asks for (sign-in, licence); each object it sends is one answer frame, a refusal or
-    /// failure is answered with the exception, and an empty frame ends the answer.
+    /// failure is answered with the exception, and an empty frame ends the answer. A connection that starts
+    /// with an HTTP method carries one HTTP request for the registered HTTP processor its path names.
     /// </summary>
     class TcpNetworkServer
     {
@@ -95,6 +96,11 @@ namespace Gardalor.Network
                 using (client)
                 using (var stream = client.GetStream())
                 {
+                    if (IsHttpRequest(client))
+                    {
+                        ServeHttp(stream, (IPEndPoint)client.Client.LocalEndPoint, remote);
+                        return;
+                    }
                     while (_enabled)
                     {
                         object request;
@@ -112,6 +118,96 @@ namespace Gardalor.Network
             {
                 Gardalor.NetworkServer.ErrorLogger.LogException(exception, _name + ": request failed");
             }
+        }
+
+        /// <summary>An HTTP request starts with its method; a request frame starts with its length.</summary>
+        private static bool IsHttpRequest(TcpClient client)
+        {
+            var start = new byte[4];
+            var deadline = DateTime.UtcNow.AddSeconds(5);
+            while (client.Available < start.Length && client.Connected && DateTime.UtcNow < deadline)
+                Thread.Sleep(5);
+            int read = client.Client.Receive(start, 0, 4, SocketFlags.Peek);
+            var text = System.Text.Encoding.ASCII.GetString(start, 0, read);
+            return new[] { "GET ", "POST", "PUT ", "HEAD", "DELE", "OPTI" }.Contains(text);
+        }
+
+        /// <summary>
+        /// One HTTP request: its first path segment names the registered HTTP processor ([RawRequestProcessorRegInfo]),
+        /// which answers after the checks its registration asks for (sign-in by the login and password parameters, licence).
+        /// </summary>
+        private void ServeHttp(NetworkStream stream, IPEndPoint local, IPEndPoint remote)
+        {
+            var requestLine = ReadLine(stream).Split(' ');
+            var headers = new System.Collections.Specialized.NameValueCollection();
+            string line;
+            while (!string.IsNullOrEmpty(line = ReadLine(stream)))
+            {
+                int colon = line.IndexOf(':');
+                if (colon > 0)
+                    headers[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
+            }
+            long length;
+            var body = new MemoryStream(long.TryParse(headers["Content-Length"], out length) && length > 0 ? ReadExactly(stream, (int)length) : new byte[0]);
+            var url = new Uri("http://" + (headers["Host"] ?? local.ToString()) + (requestLine.Length > 1 ? requestLine[1] : "/"));
+            var name = url.AbsolutePath.Trim('/').Split('/')[0];
+            RawRequestProcessorRegInfoAttribute registration = null;
+            var processorType = (_requestProcessorsFactory?.GetRequestProcessorTypes() ?? (IReadOnlyList<Type>)new Type[0])
+                .FirstOrDefault(t => (registration = t.GetCustomAttribute<RawRequestProcessorRegInfoAttribute>()) != null
+                    && string.Equals(registration.RequestName ?? "", name, StringComparison.OrdinalIgnoreCase));
+            if (processorType == null)
+            {
+                AnswerHttp(stream, 404, "Unknown request: " + name);
+                return;
+            }
+            var query = System.Web.HttpUtility.ParseQueryString(url.Query);
+            var authInfo = AuthInfo.CreateFromStrings(query["login"], query["password"]);
+            User user = null;
+            if (registration.NeedAuth && (user = Authenticate(authInfo)) == null)
+            {
+                ServerCore.AntiFlood.Register(remote.Address.ToString());
+                AnswerHttp(stream, 403, "Incorrect login or password");
+                return;
+            }
+            if (registration.NeedLicense && !IsLicensed())
+            {
+                AnswerHttp(stream, 403, "License error");
+                return;
+            }
+            var processor = CreateProcessor(registration.RequestProcessorType ?? processorType) as IHttpRequestProcessor;
+            if (processor == null)
+            {
+                AnswerHttp(stream, 501, "Not served over this port: " + name);
+                return;
+            }
+            processor.ProcessHttpRequest(requestLine[0], url, headers, body, local, remote, stream, authInfo, user);
+        }
+
+        private static void AnswerHttp(Stream stream, int status, string text)
+        {
+            var data = System.Text.Encoding.UTF8.GetBytes(text);
+            var head = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 " + status + " " + (HttpStatusCode)status +
+                "\r\nContent-Type: text/plain; charset=utf-8\r\nContent-Length: " + data.Length + "\r\nConnection: close\r\n\r\n");
+            stream.Write(head, 0, head.Length);
+            stream.Write(data, 0, data.Length);
+        }
+
+        private static string ReadLine(Stream stream)
+        {
+            var bytes = new List<byte>();
+            int b;
+            while ((b = stream.ReadByte()) >= 0 && b != '\n')
+                bytes.Add((byte)b);
+            return System.Text.Encoding.ASCII.GetString(bytes.ToArray()).TrimEnd('\r');
+        }
+
+        private static byte[] ReadExactly(Stream stream, int count)
+        {
+            var buffer = new byte[count];
+            int offset = 0, read;
+            while (offset < count && (read = stream.Read(buffer, offset, count - offset)) > 0)
+                offset += read;
+            return buffer;
         }
 
         private void Process(object request, ClientData clientData, Action<object> send)
