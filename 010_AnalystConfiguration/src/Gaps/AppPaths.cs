@@ -4,8 +4,8 @@ using System.IO;
 namespace AppEnvironment
 {
     /// <summary>
-    /// The server's folders. The data folder is GARDALOR_DATA when set, else
-    /// &lt;common application data&gt;/Gardalor; it can also be set by the host (DataPath).
+    /// The server's folders. The data folder is GARDALOR_DATA when set, else the Data folder of the
+    /// server's data directory (AppServices.ServerPaths); it can also be set by the host (DataPath).
     /// </summary>
     public static class AppPaths
     {
@@ -14,7 +14,7 @@ namespace AppEnvironment
         /// <summary>Sets the data folder (before anything reads a path).</summary>
         public static string DataPath
         {
-            get { return _dataPath ?? (_dataPath = Environment.GetEnvironmentVariable("GARDALOR_DATA") ?? Path.Combine(GetCommonAppDataPath(), "Gardalor")); }
+            get { return _dataPath ?? (_dataPath = Environment.GetEnvironmentVariable("GARDALOR_DATA") ?? Path.Combine(AppServices.ServerPaths.DataDirectory, "Data")); }
             set { _dataPath = value; }
         }
 

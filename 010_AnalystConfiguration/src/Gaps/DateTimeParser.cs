@@ -16,7 +16,7 @@ namespace AppEnvironment
     /// </summary>
     [Serializable]
 
-    public abstract class DateTimeParser
+    public abstract class DateTimeParser : Gardalor.Network.IHttpRequestProcessor
     {
         private RawHttpRequest _request;
         private RawHttpResponse _response;
@@ -39,6 +39,34 @@ namespace AppEnvironment
 
         protected virtual void AfterConstruct()
         {
+        }
+
+        /// <summary>
+        /// The request as the server's request port read it: the processor answers into a response in
+        /// memory, which goes out whole (status line, headers, body).
+        /// </summary>
+        public void ProcessHttpRequest(string method, Uri url, System.Collections.Specialized.NameValueCollection headers, Stream body,
+            IPEndPoint localEndPoint, IPEndPoint remoteEndPoint, Stream output, AuthInfo authInfo, User user)
+        {
+            var request = new RawHttpRequest(method, url, body, remoteEndPoint);
+            if (headers != null)
+                request.Headers.Add(headers);
+            var response = new RawHttpResponse();
+            Attach(request, response, authInfo, user);
+            ProcessRequest();
+            var content = ((MemoryStream)response.OutputStream).ToArray();
+            var head = new StringBuilder();
+            head.Append("HTTP/1.1 ").Append((int)response.StatusCode).Append(' ').Append(response.StatusCode).Append("\r\n");
+            if (!string.IsNullOrEmpty(response.ContentType))
+                head.Append("Content-Type: ").Append(response.ContentType).Append("\r\n");
+            foreach (string name in response.Headers)
+                if (!string.Equals(name, "Content-Length", StringComparison.OrdinalIgnoreCase) && !string.Equals(name, "Content-Type", StringComparison.OrdinalIgnoreCase))
+                    head.Append(name).Append(": ").Append(response.Headers[name]).Append("\r\n");
+            head.Append("Content-Length: ").Append(content.Length).Append("\r\nConnection: close\r\n\r\n");
+            var headBytes = Encoding.ASCII.GetBytes(head.ToString());
+            output.Write(headBytes, 0, headBytes.Length);
+            output.Write(content, 0, content.Length);
+            output.Flush();
         }
 
         public abstract void ProcessRequest();

@@ -8,7 +8,17 @@ namespace AppEnvironment
     public class LicParamsExtension
     {
         // <gen>
-        public static dynamic GetDisabledFeaturesInfo(dynamic licParams) { throw new NotImplementedException(); }
+        /// <summary>The features a server's licence switches off (none known for a server without licence parameters).</summary>
+        public static dynamic GetDisabledFeaturesInfo(dynamic licParams)
+        {
+            var parameters = licParams as Gardalor.Config.LicParams;
+            return new
+            {
+                IsVideoWallDisabled = parameters != null && parameters.IsVideoWallDisabled,
+                IsJuniorAdminDisabled = parameters != null && parameters.IsJuniorAdminDisabled,
+                IsMonitoringDisabled = parameters != null && parameters.IsMonitoringDisabled,
+            };
+        }
         // </gen>
     }
 }

@@ -1,3 +1,4 @@
+extern alias a010;
 using System;
 using AppServices;
 
@@ -14,11 +15,18 @@ namespace App.Client
   public class ServerStartSteps : ILateStartService
   {
     private readonly WrappedCommandHandler _handler;
+    private readonly a010::EventUtilities.IServerConfigProviderSource _configStorage;
     private bool _started;
 
     public ServerStartSteps(WrappedCommandHandler handler)
     {
       _handler = handler;
+    }
+
+    /// <summary>The server's start with its config storage (010), started once on the server's ports.</summary>
+    public ServerStartSteps(WrappedCommandHandler handler, a010::EventUtilities.IServerConfigProviderSource configStorage) : this(handler)
+    {
+      _configStorage = configStorage;
     }
 
     public void Start()
@@ -29,7 +37,29 @@ namespace App.Client
       RunSteps();
       if (!_started && _handler is ServerApplication server)
         server.Started += (sender, args) => RunSteps();
+      if (!_started)
+        StartConfigStorage();
       _started = true;
+    }
+
+    /// <summary>
+    /// The config storage on the ports the network server took (Config/netports: request port, web API
+    /// port); the storage is reached at the request port.
+    /// </summary>
+    private void StartConfigStorage()
+    {
+      if (_configStorage == null)
+        return;
+      try
+      {
+        var ports = System.IO.File.ReadAllText(NetworkFrontEndHost.PortsFilePath).Split(' ');
+        _configStorage.Create(new a010::AppEnvironment.IServerPorts(int.Parse(ports[0]), int.Parse(ports[1])));
+        Logger.Info("Config storage started on port " + ports[0]);
+      }
+      catch (Exception ex)
+      {
+        Logger.LogException(ex, "Starting the config storage failed.");
+      }
     }
 
     private void RunSteps()
