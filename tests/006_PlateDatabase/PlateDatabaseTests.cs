@@ -10,6 +10,8 @@ using Gardalor.ScheduledReports;
 using PlateRecognition.Settings;
 using Gardalor.ScheduledReports.Common;
 using AutoVPRSPlugin.Core.Events;
+using PlateRecognition.Events;
+using PlateRecognition.Report.Parking.Counting;
 using App.Client.PluginLoading;
 using AutoVPRSPlugin;
 using Framework;
@@ -180,9 +182,9 @@ namespace Tests.PlateDatabase
         private sealed class Archive : IArchiveService
         {
             private readonly Guid channel;
-            private readonly List<PlateRecognizedEvent> stored;
+            private readonly List<RawEvent> stored;
 
-            public Archive(Guid channel, params PlateRecognizedEvent[] events)
+            public Archive(Guid channel, params RawEvent[] events)
             {
                 this.channel = channel;
                 stored = events.OrderBy(e => e.EventTime).ToList();
@@ -200,7 +202,8 @@ namespace Tests.PlateDatabase
 
             public List<RawChannelInfo> GetChannelInfos(Guid? channelId) => new List<RawChannelInfo> { new RawChannelInfo(channel, "Gate", "127.0.0.1") };
             public FindSpecialEventsResult FindSpecialEvents(FindSpecialEventsRequest r) => new FindSpecialEventsResult(null,
-                stored.Where(e => e.EventTime >= (r.StartTime ?? DateTime.MinValue) && e.EventTime <= (r.FinishTime ?? DateTime.MaxValue))
+                stored.Where(e => (e is PlateRecognizedEvent) == (r.SelectedEventTypeId == PlateExport.PlateExportJob.ExportSourceId))
+                    .Where(e => e.EventTime >= (r.StartTime ?? DateTime.MinValue) && e.EventTime <= (r.FinishTime ?? DateTime.MaxValue))
                     .Skip(r.Offset).Take(r.Limit).Select(e => (IArchiveEvent)new Stored(channel, e)).ToArray());
             public bool TryGetFrame(Guid channelId, DateTime time, out int width, out int height, out int format, out int stride, out byte[] data, out DateTime? frameTime, ArchiveFrameSearchDirection direction = ArchiveFrameSearchDirection.Near) => throw new NotSupportedException();
             public List<ChannelFilter> FindRecords(bool? isActive, bool includeHidden) => throw new NotSupportedException();
@@ -231,21 +234,64 @@ namespace Tests.PlateDatabase
             public DatabaseConfig GetDatabaseConfig(ArchiveDatabaseType databaseType = ArchiveDatabaseType.Firebird) => null;
         }
 
+        private PlateRecognitionWorker StartReportingWorker(IArchiveService archive, GeneralSettings general)
+        {
+            var settings = ChannelSettings.GetDefaultSettings();
+            settings.DbId = dbId;
+            var database = new DatabaseConfig("127.0.0.1", 3050, "SYSDBA", Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD"));
+            var pluginSettings = new PluginSettingsSource();
+            pluginSettings.SetGeneralPluginSettings(ModuleId, general);
+            var host = new Framework.PluginHost(new ChannelInfoSource(archive), new WorkerConfiguration(new IIdentifiedItem[0], database), pluginSettings, new NoPluginSettings());
+            // Created, configured and started as the server's function host does, to be asked for its report.
+            var worker = new PlateRecognitionWorker();
+            worker.Configure(channel, new MacroscopSdk.FunctionConfiguration(ModuleId), new MacroscopSdk.BackgroundTaskContext(new MacroscopSdk.ObjectSettings(
+                new WorkerStartInfo(host, new WorkerData { ChannelSettings = settings, GeneralSettings = general }, (e, a) => { }))));
+            worker.Start(new MacroscopSdk.FunctionStartArgs(channel), null, null);
+            return worker;
+        }
+
+        [Fact]
+        public void TheParkingCountingReportCountsTheZonesEntriesAndExitsPerHour()
+        {
+            var zone = new ParkingZoneSettings("North");
+            var general = GeneralSettings.GetDefaultSettings();
+            general.ParkingZones.Add(zone);
+            var now = DateTime.UtcNow;
+            var hour = new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0, DateTimeKind.Utc).AddHours(-2);
+            // Zone counts 1, 2, 1 in one hour (two entries, one exit: the hour's changes are one in and one out), then
+            // one more status the next hour (the generator leaves the period's last status out of the cells).
+            var archive = new Archive(channel,
+                new ParkingZoneStatusUpdatedEvent("AB123C", zone.ZoneId, Directions.In, TimeSpan.Zero, false, 1, true, hour.AddMinutes(5)),
+                new ParkingZoneStatusUpdatedEvent("XY987Z", zone.ZoneId, Directions.In, TimeSpan.Zero, false, 2, false, hour.AddMinutes(10)),
+                new ParkingZoneStatusUpdatedEvent("AB123C", zone.ZoneId, Directions.Out, TimeSpan.FromMinutes(20), false, 1, true, hour.AddMinutes(25)),
+                new ParkingZoneStatusUpdatedEvent("XY987Z", zone.ZoneId, Directions.Out, TimeSpan.FromMinutes(55), false, 0, false, hour.AddMinutes(65)));
+            var worker = StartReportingWorker(archive, general);
+            try
+            {
+                var report = new PlateScheduledReportSettings(new List<CarGroup>(), new List<Directions>(), ScheduledReportContentType.ParkingCountingCars)
+                {
+                    Period = new ReportPeriod(now, TimeSpan.FromHours(3)), ScheduledReportType = ScheduledReportType.Csv, ChartStep = ChartStep.Hour,
+                    ChannelIds = new List<Guid> { channel }, ParkingIds = new List<Guid> { zone.ZoneId },
+                    Intervals = new List<Gardalor.Action_.TimeInterval> { new Gardalor.Action_.TimeInterval(DateTime.MinValue, DateTime.MinValue.AddDays(1).AddTicks(-1)) }
+                };
+                var csv = ((Gardalor.ScheduledReports.ReportResults.CsvReportResult)worker.GenerateReportAsync(report, CancellationToken.None).Result).CsvReports;
+                Assert.Equal(new[] { "General", "Detailed" }, csv.Select(c => c.CameraName));
+                Assert.EndsWith(";North;1;1", csv[0].CsvString.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)[1]);
+                Assert.Equal(4, csv[1].CsvString.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Count(l => l.Contains(";North;")));
+            }
+            finally
+            {
+                worker.Dispose();
+            }
+        }
+
         [Fact]
         public void TheScheduledReportExportsTheChannelsRecognitionsWithTheirOwners()
         {
             var now = DateTime.UtcNow;
             var archive = new Archive(channel, new[] { "AB123C", "QQ000Q", "AB123C" }.Select((plate, i) =>
                 new PlateRecognizedEvent(plate, "NL", now.AddMinutes(-30 + i), 0.1, 0.1, 0.3, 0.2, 90, 1, 0)).ToArray());
-            var settings = ChannelSettings.GetDefaultSettings();
-            settings.DbId = dbId;
-            var database = new DatabaseConfig("127.0.0.1", 3050, "SYSDBA", Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD"));
-            var host = new Framework.PluginHost(new ChannelInfoSource(archive), new WorkerConfiguration(new IIdentifiedItem[0], database), new PluginSettingsSource(), new NoPluginSettings());
-            // Created, configured and started as the server's function host does, to be asked for its report.
-            var worker = new PlateRecognitionWorker();
-            worker.Configure(channel, new MacroscopSdk.FunctionConfiguration(ModuleId), new MacroscopSdk.BackgroundTaskContext(new MacroscopSdk.ObjectSettings(
-                new WorkerStartInfo(host, new WorkerData { ChannelSettings = settings, GeneralSettings = GeneralSettings.GetDefaultSettings() }, (e, a) => { }))));
-            worker.Start(new MacroscopSdk.FunctionStartArgs(channel), null, null);
+            var worker = StartReportingWorker(archive, GeneralSettings.GetDefaultSettings());
             try
             {
                 worker.ProcessCommand(new AddRecordCommand(new CarRecord { LicensePlateNumber = "AB123C", CarOwnerFirstName = "Anna", CarOwnerSecondName = "Berg", Groups = new List<CarGroup>() }));

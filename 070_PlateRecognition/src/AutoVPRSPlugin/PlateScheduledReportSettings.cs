@@ -88,6 +88,8 @@ namespace AutoVPRSPlugin
             _intervals = new List<TimeInterval>(settings.Intervals);
             _channelIds = new List<Guid>(settings.ChannelIds);
             _parkingIds = new List<Guid>(settings.ParkingIds);
+            _chartStep = settings.ChartStep;
+            _scheduledReportType = settings.ScheduledReportType;
         }
 
         public List<Directions> DirectionForPlateNumbers => _directionForPlateNumbers;
