@@ -53,14 +53,14 @@ namespace Tests.PlateDatabase
             try { Directory.Delete(AppEnvironment.LogHelper.AppDirectories.DataDirectory, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
         }
 
-        private ChannelSettings StartWorker()
+        private ChannelSettings StartWorker(GeneralSettings general = null)
         {
             var settings = ChannelSettings.GetDefaultSettings();
             settings.DbId = dbId;
             settings.PluginBarrierControlEnabled = true;
             settings.PluginBarrierAutomaticCloseTimeDely = 1;
             settings.IsBarrierSupportAutoClose = false;
-            var general = GeneralSettings.GetDefaultSettings();
+            general = general ?? GeneralSettings.GetDefaultSettings();
             var database = new DatabaseConfig("127.0.0.1", 3050, "SYSDBA", Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD"));
             var host = new Framework.PluginHost(new ChannelInfoSource(null), new WorkerConfiguration(new IIdentifiedItem[0], database), new PluginSettingsSource(), null);
             functions.Configure(ModuleId, channel, new WorkerStartInfo(host, new WorkerData { ChannelSettings = settings, GeneralSettings = general },
@@ -232,6 +232,29 @@ namespace Tests.PlateDatabase
             public IEnumerable<IFloorPlan> GetPlans() => new IFloorPlan[0];
             public IEnumerable<ISecurityObject> GetSecObjects() => new ISecurityObject[0];
             public DatabaseConfig GetDatabaseConfig(ArchiveDatabaseType databaseType = ArchiveDatabaseType.Firebird) => null;
+        }
+
+        [Fact]
+        public void InParkingModeEntriesAndExitsCountTheZone()
+        {
+            var zone = new ParkingZoneSettings("North");
+            zone.InChannels.Add(channel);
+            var general = GeneralSettings.GetDefaultSettings();
+            general.EnableParkingMode = true;
+            general.ParkingZones.Add(zone);
+            StartWorker(general);
+            foreach (var plate in new[] { Tuple.Create("AB123C", 1), Tuple.Create("XY987Z", 1), Tuple.Create("AB123C", -1) })
+                functions.SendCommand(ModuleId, channel, new ProcessEventFromVideoAnalyticsServerCommand(
+                    new PlateRecognizedEvent(plate.Item1, "NL", DateTime.UtcNow, 0.1, 0.1, 0.3, 0.2, 90, 1, plate.Item2)));
+
+            // Besides the period's status (no direction), one status per plate: the zone's count after it.
+            Func<IEnumerable<ParkingZoneStatusUpdatedEvent>> statuses = () => events.Select(e => e.Item1).OfType<ParkingZoneStatusUpdatedEvent>().Where(e => e.VehicleDirection != (int)Directions.Unknown);
+            Assert.NotNull(WaitFor(() => statuses().Skip(2).FirstOrDefault()));
+            lock (events)
+                Assert.Equal(new[] { 1, 2, 1 }, statuses().Select(e => e.CurrentCount));
+            // An operator sets the zone's count.
+            var changed = (ParkingZoneCountChangedEvent)functions.SendCommand(ModuleId, channel, new SetZoneCountCommand(zone.ZoneId, 7, "recount"));
+            Assert.Equal(new[] { 1, 7 }, new[] { changed.OldCount, changed.NewCount });
         }
 
         private PlateRecognitionWorker StartReportingWorker(IArchiveService archive, GeneralSettings general)
