@@ -1,0 +1,68 @@
+extern alias a010;
+using System;
+using System.IO;
+using System.Net;
+using a010::Gardalor.ConfigProviding;
+using Newtonsoft.Json.Linq;
+using Xunit;
+
+namespace Tests.AnalystConfiguration
+{
+    // Servers started one after another (their ports are the first free ones).
+    [Collection("Licensing")]
+    public class RunningServerTests
+    {
+        private static HttpStatusCode Get(int port, string path, out string body)
+        {
+            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + port + path);
+            request.Timeout = 20000;
+            try
+            {
+                using (var response = (HttpWebResponse)request.GetResponse())
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                {
+                    body = reader.ReadToEnd();
+                    return response.StatusCode;
+                }
+            }
+            catch (WebException e) when (e.Response is HttpWebResponse response)
+            {
+                using (var reader = new StreamReader(response.GetResponseStream()))
+                    body = reader.ReadToEnd();
+                return response.StatusCode;
+            }
+        }
+
+        /// <summary>
+        /// The built server (045 exe, its shipped config with one signed-in user) under Mono: at its start it
+        /// keeps the config storage on itself (job 1), so the storage protocol requests on its request port answer
+        /// this server's id, its own request-port URL and an active storage (job 3); the raw HTTP endpoints on
+        /// the same port answer multiserverfeaturesinfo from the stored config (job 4), while the licensed
+        /// endpoints (configure, api, command) refuse without a licence.
+        /// </summary>
+        [Fact]
+        public void RunningServerKeepsItsConfigStorageAndAnswersItsEndpoints()
+        {
+            const string groups = "<UserGroups><UserGroup><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name><CanConfigure>true</CanConfigure></UserGroup></UserGroups>";
+            const string users = "<Users><User><Name>op</Name><Group><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name><CanConfigure>true</CanConfigure></Group><PassHash>pw</PassHash></User></Users>";
+            using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", users).Replace("<UserGroups />", groups)))
+            {
+                // the late start steps follow "Startup: Ready"
+                for (var i = 0; i < 150 && !server.Log.Contains("Config storage started on port " + server.RequestPort); i++)
+                    System.Threading.Thread.Sleep(200);
+                Assert.Contains("Config storage started on port " + server.RequestPort, server.Log);
+                var storageId = Assert.IsType<a010::Gardalor.Box<Guid>>(Assert.Single(server.Ask(new GetStorageIdRequest()))).Value;
+                Assert.Equal(new Guid("6f0b7c2e-3a1d-4c5e-9b8a-0d2f4e6a8c10"), storageId);   // the shipped config's server
+                Assert.Equal("http://127.0.0.1:" + server.RequestPort, Assert.Single(server.Ask(new GetStorageUrlRequest())));
+                Assert.True(Assert.IsType<StorageStatus>(Assert.Single(server.Ask(new GetStorageStatusRequest()))).IsActive);
+
+                string body;
+                Assert.Equal(HttpStatusCode.OK, Get(server.RequestPort, "/multiserverfeaturesinfo", out body));
+                Assert.False((bool)JObject.Parse(body)["Servers"][0]["IsVideoWallDisabled"]);
+                Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/configure/groups?login=op&password=pw", out body));
+                Assert.Equal("License error", body);
+                Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/command?command=gettime&login=op&password=pw", out body));
+            }
+        }
+    }
+}
