@@ -119,6 +119,11 @@ namespace Tests.NetworkServer
                 var configInfo = Assert.IsType<a010::Gardalor.ConfigProviding.CommonConfigInfo>(Assert.Single(answers));
                 Assert.Equal(new Guid("32b0e559-606f-4179-bec1-5ed425900d81"), (Guid)configInfo.RevId);   // the shipped config's revision
                 Assert.Equal(Guid.Empty, (Guid)configInfo.PrevRevId);
+                // an HTTP request on the same port is dispatched to 010's registered server-info processor (today the
+                // server cannot build it: 500 "No service is registered for AppServices.IServerCore")
+                var serverInfo = Http(server.RequestPort, "/serverinfo");
+                Assert.StartsWith("HTTP/1.1 ", serverInfo);
+                Assert.DoesNotContain("Unknown request", serverInfo);
             }
         }
     }

@@ -138,6 +138,7 @@ namespace Gardalor.Network
         /// </summary>
         private void ServeHttp(NetworkStream stream, IPEndPoint local, IPEndPoint remote)
         {
+            stream.ReadTimeout = 10000;
             var requestLine = ReadLine(stream).Split(' ');
             var headers = new System.Collections.Specialized.NameValueCollection();
             string line;
@@ -174,7 +175,17 @@ namespace Gardalor.Network
                 AnswerHttp(stream, 403, "License error");
                 return;
             }
-            var processor = CreateProcessor(registration.RequestProcessorType ?? processorType) as IHttpRequestProcessor;
+            object created;
+            try
+            {
+                created = CreateProcessor(registration.RequestProcessorType ?? processorType);
+            }
+            catch (Exception exception)
+            {
+                AnswerHttp(stream, 500, (exception is TargetInvocationException && exception.InnerException != null ? exception.InnerException : exception).Message);
+                return;
+            }
+            var processor = created as IHttpRequestProcessor;
             if (processor == null)
             {
                 AnswerHttp(stream, 501, "Not served over this port: " + name);
