@@ -21,8 +21,19 @@ namespace Gardalor.ConfigProviding
         public AuthInfo AuthInfo { get; set; }
 
         // <gen>
-        public Guid GetStorageId() { throw new NotImplementedException(); }
-        public dynamic GetStorageLocation(bool withChecks) { throw new NotImplementedException(); }
+        /// <summary>The id of the storage at StorageConfigUrls, as the storage server answers it.</summary>
+        public Guid GetStorageId()
+        {
+            var request = new GetStorageIdRequest { ServerUrls = StorageConfigUrls, AuthInfo = AuthInfo };
+            return ((Box<Guid>)AppEnvironment.ProxyRequestSession.ReceiveObject(request)).Value;
+        }
+
+        /// <summary>Where the storage at StorageConfigUrls says the storage is.</summary>
+        public dynamic GetStorageLocation(bool withChecks)
+        {
+            var request = new GetStorageLocationRequest { ServerUrls = StorageConfigUrls, AuthInfo = AuthInfo };
+            return (Gardalor.ClientServer.ServerLocation)AppEnvironment.ProxyRequestSession.ReceiveObject(request);
+        }
         // </gen>
     }
 }

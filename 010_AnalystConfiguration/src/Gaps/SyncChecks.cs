@@ -10,7 +10,8 @@ namespace AppEnvironment
     {
         // <gen>
         public static dynamic ClassifyException(ConfigStorageException configException) { throw new NotImplementedException(); }
-        public static bool IsRevisionMismatch(dynamic revId, SingleServerConfig? singleConfigCached) { throw new NotImplementedException(); }
+        /// <summary>The storage's config revision differs from the one this server holds (or it holds none).</summary>
+        public static bool IsRevisionMismatch(dynamic revId, SingleServerConfig? singleConfigCached) => singleConfigCached?.Config == null || (Guid)singleConfigCached.Config.RevId != (Guid)revId;
         // </gen>
     }
 }
