@@ -125,6 +125,7 @@ namespace App.Client
             services. x065Mp1dD55<ExternalServices, ServerFacade>();
             services. x065Mp1dD55<ServerEventBase, CoreEventRelay>();
             services. x065Mp1dD55<WrappedCommandHandler, ServerApplication>();
+            services. x065Mp1dD55<IServerCore, ServerApplication>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<Abstractions.dw2uVmJhz1tJTsC1TIp0, fAWn8G31s1NQkF6Hl7SN>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<fqY52R67pmfHq4EgHU6, ruNDyK6sL3K5yBUBpQI>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<Abstractions.Q4JVbPJ7lJMTYvCGbYXW, fqZuZk3NAx0A5ctEmoSZ>();
