@@ -121,7 +121,7 @@ namespace Tests.NetworkServer
                 Assert.Equal(Guid.Empty, (Guid)configInfo.PrevRevId);
                 // an HTTP request on the same port is dispatched to 010's registered server-info processor (today the
                 // server cannot build it: 500 "No service is registered for AppServices.IServerCore")
-                var serverInfo = Http(server.RequestPort, "/serverinfo");
+                var serverInfo = server.Http("/serverinfo");
                 Assert.StartsWith("HTTP/1.1 ", serverInfo);
                 Assert.DoesNotContain("Unknown request", serverInfo);
             }

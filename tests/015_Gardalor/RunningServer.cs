@@ -81,6 +81,18 @@ namespace Tests.NetworkServer
             }
         }
 
+        /// <summary>Sends one HTTP GET on a new connection and reads the whole response.</summary>
+        public string Http(string path)
+        {
+            using (var client = new TcpClient("127.0.0.1", RequestPort))
+            {
+                client.ReceiveTimeout = 20000;
+                var request = Encoding.ASCII.GetBytes("GET " + path + " HTTP/1.1\r\nHost: 127.0.0.1\r\n\r\n");
+                client.GetStream().Write(request, 0, request.Length);
+                return new StreamReader(client.GetStream()).ReadToEnd();
+            }
+        }
+
         public void Dispose()
         {
             try
