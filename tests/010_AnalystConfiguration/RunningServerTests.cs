@@ -36,7 +36,8 @@ namespace Tests.AnalystConfiguration
         /// <summary>
         /// The built server (045 exe, its shipped config with one signed-in user) under Mono: at its start it
         /// keeps the config storage on itself (job 1), so the storage protocol requests on its request port answer
-        /// this server's id, its own request-port URL and an active storage (job 3); the raw HTTP endpoints on
+        /// this server's id, its own request-port URL and an active storage (job 3), and its clock is synchronized
+        /// with the storage's time (job 11); the raw HTTP endpoints on
         /// the same port answer multiserverfeaturesinfo from the stored config (job 4), while the licensed
         /// endpoints (configure, api, command) refuse without a licence.
         /// </summary>
@@ -55,6 +56,10 @@ namespace Tests.AnalystConfiguration
                 Assert.Equal(new Guid("6f0b7c2e-3a1d-4c5e-9b8a-0d2f4e6a8c10"), storageId);   // the shipped config's server
                 Assert.Equal("http://127.0.0.1:" + server.RequestPort, Assert.Single(server.Ask(new GetStorageUrlRequest())));
                 Assert.True(Assert.IsType<StorageStatus>(Assert.Single(server.Ask(new GetStorageStatusRequest()))).IsActive);
+                // job 11: the server's clock is synchronized with its storage's time label (asked over its request port)
+                for (var i = 0; i < 150 && !server.Log.Contains("Server and ECC time is synchronized."); i++)
+                    System.Threading.Thread.Sleep(200);
+                Assert.Contains("Server and ECC time is synchronized.", server.Log);
 
                 string body;
                 Assert.Equal(HttpStatusCode.OK, Get(server.RequestPort, "/multiserverfeaturesinfo", out body));
