@@ -38,7 +38,7 @@ namespace Tests.AnalystConfiguration
         /// keeps the config storage on itself (job 1), so the storage protocol requests on its request port answer
         /// this server's id, its own request-port URL and an active storage (job 3), and its clock is synchronized
         /// with the storage's time (job 11); the raw HTTP endpoints on
-        /// the same port answer multiserverfeaturesinfo from the stored config (job 4), while the licensed
+        /// the same port answer multiserverfeaturesinfo from the stored config and serverinfo from the running server (job 4), while the licensed
         /// endpoints (configure, api, command) refuse without a licence.
         /// </summary>
         [Fact]
@@ -64,6 +64,16 @@ namespace Tests.AnalystConfiguration
                 string body;
                 Assert.Equal(HttpStatusCode.OK, Get(server.RequestPort, "/multiserverfeaturesinfo", out body));
                 Assert.False((bool)JObject.Parse(body)["Servers"][0]["IsVideoWallDisabled"]);
+                // serverinfo: the running server's state, gzip-compressed and base64-encoded (as 050's agent reads it)
+                Assert.Equal(HttpStatusCode.OK, Get(server.RequestPort, "/serverinfo", out body));
+                using (var zip = new System.IO.Compression.GZipStream(new MemoryStream(Convert.FromBase64String(body)), System.IO.Compression.CompressionMode.Decompress))
+                using (var reader = new StreamReader(zip))
+                {
+                    var info = JObject.Parse(reader.ReadToEnd());
+                    Assert.Equal("LicenseError", (string)info["ServerState"]);     // no licence key here
+                    Assert.True((bool)info["Problems"]["LicenseProblem"]);
+                    Assert.True((int)info["Threads"] > 0);
+                }
                 Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/configure/groups?login=op&password=pw", out body));
                 Assert.Equal("License error", body);
                 Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/command?command=gettime&login=op&password=pw", out body));

@@ -41,6 +41,7 @@ namespace AnalystConfiguration
             applicationServices.Register<IPortNotifier, ConnectedClients>();
             applicationServices.Register<AppEnvironment.INotificationSettings, AppEnvironment.NotificationSettings>();
             applicationServices.Register<ICommonConfigController, ServerConfigChanges>();
+            applicationServices.Register<Gardalor.ClientServer.RemoteClientControl.IRtChannelsProvider, Gardalor.ClientServer.RemoteClientControl.LiveChannelsProvider>();
         }
 
         public override void RegisterRequestProcessors(IRequestProcessorRegistrator processorRegistrator, AppEnvironment.IUIEnvironment environment)

@@ -10,3 +10,16 @@ namespace Gardalor.ClientServer.RemoteClientControl
         RealTimeCameraChannel GetRealTimeCameraChannel(Guid channelId);
     }
 }
+
+namespace Gardalor.ClientServer.RemoteClientControl
+{
+    /// <summary>The live channels this server runs, from the server's live-channel list (ChannelEventPublisher).</summary>
+    public class LiveChannelsProvider : IRtChannelsProvider
+    {
+        public RealTimeCameraChannel GetRealTimeCameraChannel(Guid channelId)
+        {
+            RealTimeCameraChannel channel;
+            return AppEnvironment.ChannelEventPublisher.GetChannelInfo().TryGetValue(channelId, out channel) ? channel : null;
+        }
+    }
+}
