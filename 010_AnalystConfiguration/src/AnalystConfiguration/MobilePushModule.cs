@@ -42,6 +42,8 @@ namespace AnalystConfiguration
             applicationServices.Register<AppEnvironment.INotificationSettings, AppEnvironment.NotificationSettings>();
             applicationServices.Register<ICommonConfigController, ServerConfigChanges>();
             applicationServices.Register<Gardalor.ClientServer.RemoteClientControl.IRtChannelsProvider, Gardalor.ClientServer.RemoteClientControl.LiveChannelsProvider>();
+            applicationServices.Register<AppEnvironment.ISystemContext, AppEnvironment.SystemContext>();
+            applicationServices.Register<IChannelsConfigReader, AppEnvironment.ChannelsConfigReader>();
         }
 
         public override void RegisterRequestProcessors(IRequestProcessorRegistrator processorRegistrator, AppEnvironment.IUIEnvironment environment)

@@ -8,6 +8,12 @@ namespace AppEnvironment
 
     public class ChannelsConfigReader : AnalystConfiguration.IChannelsConfigReader
     {
+        /// <summary>The channels of the config the server holds (its common config reader).</summary>
+        public ChannelsConfigReader(Gardalor.Config.ICommonConfigReader serverConfig)
+        {
+            ConfigHolder = new ServerConfigHolder(serverConfig);
+        }
+
         public ChannelsConfigReader()
         {
         }
@@ -18,6 +24,18 @@ namespace AppEnvironment
         }
 
         public dynamic ConfigHolder { get; set; }
+
+        public class ServerConfigHolder
+        {
+            private readonly Gardalor.Config.ICommonConfigReader _reader;
+
+            public ServerConfigHolder(Gardalor.Config.ICommonConfigReader reader)
+            {
+                _reader = reader;
+            }
+
+            public Gardalor.Config.CommonConfig GetConfig() => _reader.GetCommonConfig();
+        }
 
         /// <summary>Resolves which server hosts a channel.</summary>
         public Gardalor.Config.ConfigProviding.IServerForChannelResolver ServerForChannelResolver { get; set; }
