@@ -39,15 +39,24 @@ namespace Tests.AnalystConfiguration
         /// this server's id, its own request-port URL and an active storage (job 3), and its clock is synchronized
         /// with the storage's time (job 11); the raw HTTP endpoints on
         /// the same port answer multiserverfeaturesinfo from the stored config and serverinfo from the running server (job 4), while the licensed
-        /// endpoints (configure, api, command) refuse without a licence.
+        /// endpoints (configure, api, command) refuse without a licence; its heartbeat reports the system to the
+        /// monitoring server (stand-in) its config names (job 10).
         /// </summary>
         [Fact]
         public void RunningServerKeepsItsConfigStorageAndAnswersItsEndpoints()
         {
             const string groups = "<UserGroups><UserGroup><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name><CanConfigure>true</CanConfigure></UserGroup></UserGroups>";
             const string users = "<Users><User><Name>op</Name><Group><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name><CanConfigure>true</CanConfigure></Group><PassHash>pw</PassHash></User></Users>";
-            using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", users).Replace("<UserGroups />", groups)))
+            var listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var monitoringPort = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            const string monitoring = "<MonitoringInfo><MonitoringUrl>http://127.0.0.1:{0}</MonitoringUrl><MonitoringUserName>mon</MonitoringUserName><MonitoringPass>secret</MonitoringPass>";
+            using (var receiver = new MonitoringReceiverStandIn.MonitoringReceiver(monitoringPort))
+            using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", users).Replace("<UserGroups />", groups)
+                .Replace("<MonitoringInfo>", string.Format(monitoring, monitoringPort))))
             {
+                receiver.Start();
                 // the late start steps follow "Startup: Ready"
                 for (var i = 0; i < 150 && !server.Log.Contains("Config storage started on port " + server.RequestPort); i++)
                     System.Threading.Thread.Sleep(200);
@@ -77,6 +86,15 @@ namespace Tests.AnalystConfiguration
                 Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/configure/groups?login=op&password=pw", out body));
                 Assert.Equal("License error", body);
                 Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/command?command=gettime&login=op&password=pw", out body));
+
+                // job 10: the storage server's heartbeat reports its system to the monitoring server its config names
+                for (var i = 0; i < 150 && receiver.GetReceived().Count == 0; i++)
+                    System.Threading.Thread.Sleep(200);
+                var report = JObject.Parse(receiver.GetReceived()[0].Value);
+                Assert.Equal("mon", (string)report["Login"]);
+                // the storage's config: the shipped system under a fresh config id (a new storage's config takes one)
+                Assert.NotEqual(Guid.Empty, (Guid)report["Data"]["Id"]);
+                Assert.NotEqual(new Guid("8d0d3b74-7679-4e20-a1fa-59e2856559b1"), (Guid)report["Data"]["Id"]);
             }
         }
     }
