@@ -1,13 +1,5 @@
 using System;
 
-namespace Gardalor.Config.ConfigProviding
-{
-  /// <summary>Gives the config of the servers of the system.</summary>
-  public interface IServersConfigReader
-  {
-  }
-}
-
 namespace Gardalor.Security
 {
 }

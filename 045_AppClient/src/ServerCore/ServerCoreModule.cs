@@ -66,7 +66,7 @@ namespace App.Client
       services.x065Mp1dD55<Abstractions.IItemActionFactory, ServerParts>();
       services.x065Mp1dD55<IConfigActionFactory, ServerParts>();
       services.x065Mp1dD55<Abstractions.IDiagnosticCompositesFactory, ServerParts>();
-      services.x065Mp1dD55<IServersConfigReader, ServerParts>();
+      services.x065Mp1dD55<IServersConfigReader, CommonConfigServersReader>();
       services.x065Mp1dD55<IAuthorizator, ConfigAuthorizator>();
       services.x065Mp1dD55<aXDAXIdGllOaXcuGlAAu.IClusterMonitor, ServerParts>();
     }
@@ -361,7 +361,7 @@ namespace App.Client
   /// <summary>The server's parts whose contracts have no member the server calls yet.</summary>
   public class ServerParts : IArchiveAccess, IClientNotifier, IEventArchive, IRtspFrameSource, IDeviceRegistry, IEdiChannelDataController,
     IArchiveLocator, IServerForChannelResolver, Abstractions.IItemActionFactory, IConfigActionFactory, Abstractions.IDiagnosticCompositesFactory,
-    IServersConfigReader, aXDAXIdGllOaXcuGlAAu.IClusterMonitor
+    aXDAXIdGllOaXcuGlAAu.IClusterMonitor
   {
   }
 }

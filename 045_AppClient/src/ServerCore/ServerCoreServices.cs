@@ -201,7 +201,7 @@ namespace AppServices
     public static IDiagnostic CreateStreamsDiagnostic(IChannelsConfigReader reader, IRtChannelsController controller) =>
       new FuncDiagnostic("streams", () => controller.GetAllRealTimeCameraChannels().Count() + " channels with streams");
 
-    public static IDiagnostic CreateReservingDiagnostic(IChannelsConfigReader reader, IRtChannelsController controller, IServersConfigReader serversConfigReader) =>
+    public static IDiagnostic CreateReservingDiagnostic(IChannelsConfigReader reader, IRtChannelsController controller, Gardalor.ConfigProviding.IServersConfigReader serversConfigReader) =>
       new FuncDiagnostic("reserving", () => reader.SecChannels.Count() + " channels");
 
     public static IDiagnostic CreateFrameRateDiagnostic(IChannelsConfigReader reader, IRtChannelsController controller) =>

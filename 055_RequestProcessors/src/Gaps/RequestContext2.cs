@@ -9,6 +9,7 @@ using System;
 using System.Reflection;
 using Gardalor;
 using Gardalor.Config;
+using Gardalor.ConfigProviding;
 using Logging;
 
 namespace ServerCore

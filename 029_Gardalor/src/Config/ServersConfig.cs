@@ -1,13 +1,5 @@
-using Gardalor;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
 using System.Collections.Generic;
-using ServerCore;
 
 namespace Gardalor.Config
 {
@@ -15,6 +7,19 @@ namespace Gardalor.Config
     [Serializable]
     public class ServersConfig
     {
+        public ServersConfig()
+        {
+        }
+
+        /// <summary>The servers and channel bindings of a common config.</summary>
+        public ServersConfig(CommonConfig config)
+        {
+            if (config == null)
+                return;
+            Servers = config.Servers;
+            ChannelBindings = config.ChannelsBindings;
+        }
+
         public Dictionary<Guid, ChannelBindings> ChannelBindings { get; set; } = new Dictionary<Guid, ChannelBindings>();
         public List<SecServer> Servers { get; set; } = new List<SecServer>();
     }
