@@ -2384,8 +2384,9 @@ namespace App.Client
     void AppServices.CommandHandler.Dispatch(AppServices.CommandRequest request) => Start2(request);
 
     /// <summary>
-    /// Stops the server's own loops, timers, frame provider, statistics, UPnP publishing and the
-    /// archive's worker (which marks the archive cleanly stopped). Called by the host on stop and
+    /// Stops the server's own loops, timers, frame provider, statistics, UPnP publishing, the
+    /// archive's worker (which marks the archive cleanly stopped) and the network server (its ports
+    /// are free again). Called by the host on stop and
     /// before a restart (critical config change, critical error).
     /// </summary>
     public void Release()
@@ -2403,6 +2404,7 @@ namespace App.Client
       _upnpPublisher = null;
       _channelProcessorsHost?.SetEnabled(false);
       _archive?.Manager.StopWorker(30000);
+      _networkServer?.Stop();
     }
 
     /// <summary>

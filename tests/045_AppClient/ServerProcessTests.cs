@@ -41,6 +41,12 @@ namespace Tests.VideoServer
             Directory.CreateDirectory(Path.Combine(app, "Plugins"));
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "035_AutoZoom.dll"), Path.Combine(app, "Plugins", "035_AutoZoom.dll"));
 
+            // The unnumbered server ends at once while another copy runs (its instance guard counts every 045_AppClient
+            // process, numbered ones too): wait until other tests' servers have ended.
+            var others = new AppServices.ProcessProvider();
+            for (var waited = 0; others.GetProcesses(new AppServices.ProcessQuery("045_AppClient")).Length > 0 && waited < 60000; waited += 500)
+                Thread.Sleep(500);
+
             var output = new StringBuilder();
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(app, "045_AppClient.exe") + "\"")
             {
@@ -89,7 +95,7 @@ namespace Tests.VideoServer
                 Assert.False(server.HasExited, log());
                 server.StandardInput.WriteLine();
                 Assert.True(server.WaitForExit(30000), log());
-                Assert.Equal(0, server.ExitCode);
+                Assert.True(server.ExitCode == 0, "exit code " + server.ExitCode + "\n" + log());
             }
             finally
             {
