@@ -107,6 +107,8 @@ namespace App.Client
             modules. XgS5MVwNXHo<Gardalor.NetworkServer.WebApiServerModule>();
             modules. XgS5MVwNXHo<a010::AnalystConfiguration.MobilePushModule>();
             modules. XgS5MVwNXHo<App.Client.PluginLoading.PluginsModule>();
+            // The request layer (055): its services and every request processor of its assembly.
+            modules. XgS5MVwNXHo<RequestProcessors.AppServicesModule>();
             // The services the server core resolves that no other part registers (045 ServerCore).
             modules. XgS5MVwNXHo<ServerCoreModule>();
         }
