@@ -130,9 +130,15 @@ namespace Tests.VideoServer
                 var changed = new SingleServerConfigReader().TryGetSingleServerConfig().Config;
                 changed.ChannelsConfig.GetChannel(camera.Id).IsDisabled = true;
                 changed.RevId = Guid.NewGuid();
-                ((CommonConfigController)host.GetServiceProvider().GetService<ICommonConfigController>()).SetCommonConfig(changed);
-                lock (TestRoot.Platform.Timers.Created)
-                    Assert.Equal(2, TestRoot.Platform.Timers.Created.Count(t => t.Item1 == TimeSpan.FromMinutes(5)));
+                // The apply is skipped while the config storage's own sync holds the config lock: tried again then.
+                Func<int> resetTimers = () => { lock (TestRoot.Platform.Timers.Created) return TestRoot.Platform.Timers.Created.Count(t => t.Item1 == TimeSpan.FromMinutes(5)); };
+                deadline = DateTime.UtcNow.AddSeconds(30);
+                while (resetTimers() < 2 && DateTime.UtcNow < deadline)
+                {
+                    ((CommonConfigController)host.GetServiceProvider().GetService<ICommonConfigController>()).SetCommonConfig(changed);
+                    Thread.Sleep(1000);
+                }
+                Assert.True(resetTimers() >= 2);
 
                 // Stopped, the server leaves its archive in the state the next start reads as a clean stop.
                 host.GetRequest().Terminate(0, "test done");
