@@ -1,6 +1,7 @@
+extern alias rp055;
 using System.Collections.Generic;
 using System.Linq;
-using Gardalor.MobilePush;
+using MobilePushDeviceInfo = rp055::Gardalor.MobilePushDeviceInfo;
 
 namespace AnalystConfiguration
 {
@@ -8,26 +9,23 @@ namespace AnalystConfiguration
     /// In-memory device list, loaded once at construction and written back in full after every
     /// change; all access goes through _locker.
     /// </summary>
-    public class MobilePushDeviceRegistry : EventUtilities.IMobilePushDeviceRegistry, AccessRules.IAccessRule
+    public class MobilePushDeviceRegistry : EventUtilities.IMobilePushDeviceRegistry, AccessRules.IAccessRule, rp055::RequestProcessors.IMobilePushService
     {
         private readonly List<MobilePushDeviceInfo> _mobilePushDeviceInfoList;
         private readonly PushSettingsStore _mobileDevicesConfigStorage = new PushSettingsStore();
         private readonly object _locker = new object();
 
-        public IEnumerable<MobilePushDeviceInfo> Devices
+        public IEnumerable<MobilePushDeviceInfo> Devices()
         {
-            get
+            lock (_locker)
             {
-                lock (_locker)
-                {
-                    // Returns a snapshot, so callers can enumerate while other threads change the
-                    // list.
-                    return _mobilePushDeviceInfoList.ToList();
-                }
+                // Returns a snapshot, so callers can enumerate while other threads change the
+                // list.
+                return _mobilePushDeviceInfoList.ToList();
             }
         }
 
-        public bool DeviceIsSubscribe(MobilePushDeviceInfo mobilePushDeviceInfo)
+        public bool IsDeviceSubscribed(MobilePushDeviceInfo mobilePushDeviceInfo)
         {
             lock (_locker)
             {
@@ -43,7 +41,7 @@ namespace AnalystConfiguration
         /// </summary>
         public bool SubscribeDevice(MobilePushDeviceInfo mobilePushDeviceInfo)
         {
-            if (DeviceIsSubscribe(mobilePushDeviceInfo))
+            if (IsDeviceSubscribed(mobilePushDeviceInfo))
             {
                 lock (_locker)
                 {
@@ -71,7 +69,7 @@ namespace AnalystConfiguration
 
         public bool UnsubscribeDevice(MobilePushDeviceInfo mobilePushDeviceInfo)
         {
-            if (!DeviceIsSubscribe(mobilePushDeviceInfo))
+            if (!IsDeviceSubscribed(mobilePushDeviceInfo))
             {
                 // Unsubscribing an unknown device counts as success and leaves the file untouched.
                 return true;

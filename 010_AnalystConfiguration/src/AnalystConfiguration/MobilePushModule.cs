@@ -1,3 +1,4 @@
+extern alias rp055;
 using Gardalor;
 using Gardalor.ClientServer.RemoteClientControl.Processors;
 using Gardalor.ConfigProviding;
@@ -24,6 +25,8 @@ namespace AnalystConfiguration
             applicationServices.Register<AccessRules.IAnalyticsPlanProvider, AnalyticsPlanProvider>();
             applicationServices.Register<EventUtilities.IApplicationServerCapture, ServerConfigProvider>();
             applicationServices.Register<EventUtilities.IMobilePushDeviceRegistry, MobilePushDeviceRegistry>();
+            // The same registry keeps the push subscriptions of the request layer (055 IMobilePushService).
+            applicationServices.Register<rp055::RequestProcessors.IMobilePushService, MobilePushDeviceRegistry>();
             applicationServices.Register<AccessRules.IAnalyticsPlanProvider, AnalyticsPlanProvider>();
             applicationServices.Register<IStorageConnector, StorageManager>();
 

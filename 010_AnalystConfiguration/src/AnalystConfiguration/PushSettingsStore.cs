@@ -1,10 +1,11 @@
+extern alias rp055;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
 using System.Xml;
 using System.Xml.Serialization;
-using Gardalor.MobilePush;
+using MobilePushDeviceInfo = rp055::Gardalor.MobilePushDeviceInfo;
 
 namespace AnalystConfiguration
 {
