@@ -44,16 +44,6 @@ namespace Gardalor.RealTimeFrameProviding
 			lock (_sync)
 				_eventQueues.Remove(workerId);
 		}
-
-		/// <summary>Turns a stream type off: the queues attached to it are dropped.</summary>
-		public void DisableStreamType(ChannelStreamTypes streamType)
-		{
-			lock (_sync)
-			{
-				_disabledStreamTypes.Add(streamType);
-				_frameQueues.Remove(streamType);
-			}
-		}
 	}
 
 	/// <summary>A stream's state: stopped, starting or stopping, or delivering frames.</summary>

@@ -39,8 +39,6 @@ namespace Gardalor.RealTimeFrameProviding
 
 		public Guid ChannelId { get; set; }
 
-		public object CameraService { get; set; }
-
 		public object EventReceiver { get; set; }
 
 		/// <summary>The receiver of the channel's frame temperatures (thermal cameras), or null.</summary>
@@ -74,7 +72,10 @@ namespace Gardalor.RealTimeFrameProviding
 				if (!_frameQueues.TryGetValue(streamType, out var queues))
 					_frameQueues[streamType] = queues = new Dictionary<Guid, IDataQueue<FrameRef>>();
 				queues[workerId] = queue;
+				if (_autoStartOff.Contains(streamType))
+					return;
 			}
+			OpenStream(streamType);
 		}
 
 		public void DetachFrameQueue(ChannelStreamTypes streamType, Guid workerId)
@@ -104,12 +105,14 @@ namespace Gardalor.RealTimeFrameProviding
 					throw new ObjectDisposedException(nameof(RealTimeCameraChannel));
 				_receivingFrames = true;
 			}
+			OpenAttachedStreams();
 		}
 
 		public void FullStopReceivingFrames()
 		{
 			lock (_sync)
 				_receivingFrames = false;
+			CloseAllStreams();
 		}
 
 		public void StartEventsProcessing()
@@ -130,6 +133,7 @@ namespace Gardalor.RealTimeFrameProviding
 
 		public void Dispose()
 		{
+			CloseAllStreams();
 			lock (_sync)
 			{
 				_disposed = true;

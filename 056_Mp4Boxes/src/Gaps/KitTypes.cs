@@ -7,6 +7,7 @@ using Basic.Utils.Endianess;
 using Gardalor.Config;
 using Gardalor.IpDevices.NetworkPorts;
 using Gardalor.IpDevices.Registration;
+using Gardalor.RealTimeFrameProviding;
 
 namespace Basic.Parsing.ContentLevel.HEVC
 {
@@ -432,8 +433,8 @@ namespace Mp4Boxes
     /// <summary>Hands on a received packet: its header and its payload.</summary>
     public delegate void PacketReceivedHandler(object header, ByteBuffer payload);
 
-    /// <summary>Called when a camera of a registered format connects.</summary>
-    public delegate void ConnectionCallback(FormatRequest request);
+    /// <summary>Called when the server connects a camera of a registered format: the driver's frame channel for it.</summary>
+    public delegate IFrameChannel ConnectionCallback(ConnectionParameters connection, SubStreamParameters[] subStreams);
 
     /// <summary>A camera format a driver offers the server.</summary>
     public class FormatRequest

@@ -77,6 +77,7 @@ namespace Mp4Boxes
             host.RegisterEventType(typeof(CameraBuiltInFlameDetectionEvent));
             host.RegisterEventType(typeof(CameraBuiltInUpdatingInformationStringsEvent));
             host.RegisterEventType(typeof(CameraBuiltInAccessControlEvent));
+            GenericDeviceTypes.Register(host);
             // Settings and the string transformer are set last, so nothing above may read them
             // during initialization.
             SettingsProvider.SetSettings(host.GetSettings());

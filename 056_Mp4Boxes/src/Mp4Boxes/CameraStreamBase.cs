@@ -853,10 +853,10 @@ namespace Mp4Boxes
             this.ChannelId = Connection.Id;
 
             // Every enum value gets an entry up front so the indexers in the Notify and
-            // OnFrameReceived methods never meet a missing key.
+            // OnFrameReceived methods never meet a missing key. Names that share a value share it.
             foreach (ChannelStreamTypes ft in typeof(ChannelStreamTypes).GetEnumValues())
             {
-                this.StreamFlags.Add(ft, false);
+                this.StreamFlags[ft] = false;
             }
 
             if (subStream?.AdditionalParams != null)

@@ -64,11 +64,11 @@ namespace Mp4Boxes
             SubStreams = b;
 
             // Every enum value gets a null slot in both maps, so lookups by any stream type never
-            // throw KeyNotFoundException.
+            // throw KeyNotFoundException. Names that share a value share the slot.
             foreach (ChannelStreamTypes streamType in Enum.GetValues(typeof(ChannelStreamTypes)))
             {
-                _channels.Add(streamType, null);
-                ChannelTypeMap.Add(streamType, null);
+                _channels[streamType] = null;
+                ChannelTypeMap[streamType] = null;
             }
         }
 
