@@ -24,6 +24,7 @@ namespace Gardalor.RealTimeFrameProviding
 		private readonly HashSet<ChannelStreamTypes> _openStreams = new HashSet<ChannelStreamTypes>();
 		private readonly Dictionary<ChannelStreamTypes, FrameSequence> _sequences = new Dictionary<ChannelStreamTypes, FrameSequence>();
 		private ICameraService _cameraService;
+		private object _otherCameraService;
 
 		/// <summary>Frames dropped because a queue's free-frames queue had no item.</summary>
 		public long DroppedFrames { get; private set; }
@@ -95,16 +96,21 @@ namespace Gardalor.RealTimeFrameProviding
 			CloseStream(streamType);
 		}
 
-		public ICameraService CameraService
+		/// <summary>
+		/// The channel's camera service; its streams and frames are used when it is an ICameraService
+		/// (a gateway's proxy service is only kept).
+		/// </summary>
+		public object CameraService
 		{
-			get => _cameraService;
+			get => (object)_cameraService ?? _otherCameraService;
 			set
 			{
 				lock (_sync)
 				{
 					if (_cameraService != null)
 						_cameraService.FrameReceived -= OnCameraFrame;
-					_cameraService = value;
+					_cameraService = value as ICameraService;
+					_otherCameraService = _cameraService == null ? value : null;
 					if (_cameraService != null)
 						_cameraService.FrameReceived += OnCameraFrame;
 				}
