@@ -12,6 +12,7 @@ using IpCamera;
 using Mp4Boxes;
 using Tests.CameraKit;
 using Xunit;
+using FrameQueue = Gardalor.RealTimeFrameProviding.FrameQueue;
 
 namespace Tests.CameraChannel
 {
@@ -35,7 +36,7 @@ namespace Tests.CameraChannel
             return new RealTimeCameraChannel(config) { CameraService = Registry.CreateCameraService(config) };
         }
 
-        private static List<FrameRef> Wait(DataQueue<FrameRef> queue, int count, int seconds = 20)
+        private static List<FrameRef> Wait(ColorTools.IDataQueue<FrameRef> queue, int count, int seconds = 20)
         {
             List<FrameRef> frames = new List<FrameRef>();
             DateTime end = DateTime.UtcNow.AddSeconds(seconds);
@@ -68,9 +69,9 @@ namespace Tests.CameraChannel
             using (StandInCamera camera = new StandInCamera(video, null, "admin", "secret"))
             using (RealTimeCameraChannel channel = OpenChannel(GenericDeviceTypes.RtspCamera, "127.0.0.1:" + camera.RtspPort + "/live", "admin", "secret"))
             {
-                DataQueue<FrameRef> all = new DataQueue<FrameRef>(100);
-                DataQueue<FrameRef> limited = new DataQueue<FrameRef>(100);
-                DataQueue<FrameRef> free = new DataQueue<FrameRef>(10);
+                FrameQueue all = new FrameQueue(100);
+                FrameQueue limited = new FrameQueue(100);
+                FrameQueue free = new FrameQueue(10);
                 for (int i = 0; i < 3; i++)
                 {
                     free.Enqueue(new FrameRef(new RawFrameWrapper[0], Guid.Empty));
@@ -119,7 +120,8 @@ namespace Tests.CameraChannel
             using (RealTimeCameraChannel channel = OpenChannel(GenericDeviceTypes.MjpegCamera, "127.0.0.1:" + camera.HttpPort))
             {
                 DataQueue<FrameRef> queue = new DataQueue<FrameRef>(100);
-                channel.AttachFrameQueue(ChannelStreamTypes.MainVideo, queue, null);
+                // A worker's queue (the form the server's streaming to clients attaches) starts the stream too.
+                channel.AttachFrameQueue(ChannelStreamTypes.MainVideo, Guid.NewGuid(), queue);
                 List<FrameRef> frames = Wait(queue, pictures.Count);
 
                 Assert.Equal(pictures.Count, frames.Count);

@@ -220,9 +220,14 @@ namespace Gardalor.RealTimeFrameProviding
 			}
 		}
 
-		/// <summary>Writes through the queue's own Enqueue(FrameRef) (the data queues of ColorTools).</summary>
+		/// <summary>Writes through the queue's own Enqueue(FrameRef) (FrameQueue, or the data queues of ColorTools).</summary>
 		private static void Write(IDataQueue<FrameRef> queue, FrameRef frameRef)
 		{
+			if (queue is FrameQueue frameQueue)
+			{
+				frameQueue.Enqueue(frameRef);
+				return;
+			}
 			Action<object, FrameRef> writer;
 			lock (_writers)
 			{
