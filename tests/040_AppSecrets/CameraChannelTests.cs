@@ -30,9 +30,8 @@ namespace Tests.CameraChannel
             Registry.AddDrivers(typeof(BasicPlugin).Assembly, null);
         }
 
-        private static RealTimeCameraChannel OpenChannel(Guid devTypeId, string address, string login = null, string password = null)
+        private static RealTimeCameraChannel OpenChannel(SecChannel config)
         {
-            SecChannel config = new SecChannel { Id = Guid.NewGuid(), Name = "Stand-in", DevTypeId = devTypeId, Ip = address, Login = login, Password = password };
             return new RealTimeCameraChannel(config) { CameraService = Registry.CreateCameraService(config) };
         }
 
@@ -67,7 +66,7 @@ namespace Tests.CameraChannel
             byte[] video = CameraKitHost.H264();
             List<byte[]> units = StandInCamera.SplitAnnexB(video);
             using (StandInCamera camera = new StandInCamera(video, null, "admin", "secret"))
-            using (RealTimeCameraChannel channel = OpenChannel(GenericDeviceTypes.RtspCamera, "127.0.0.1:" + camera.RtspPort + "/live", "admin", "secret"))
+            using (RealTimeCameraChannel channel = OpenChannel(CameraKitHost.RtspChannel(camera)))
             {
                 FrameQueue all = new FrameQueue(100);
                 FrameQueue limited = new FrameQueue(100);
@@ -117,7 +116,7 @@ namespace Tests.CameraChannel
             byte[] jpegs = CameraKitHost.Mjpeg();
             List<byte[]> pictures = StandInCamera.SplitJpegs(jpegs);
             using (StandInCamera camera = new StandInCamera(null, jpegs))
-            using (RealTimeCameraChannel channel = OpenChannel(GenericDeviceTypes.MjpegCamera, "127.0.0.1:" + camera.HttpPort))
+            using (RealTimeCameraChannel channel = OpenChannel(new SecChannel { Id = Guid.NewGuid(), DevTypeId = GenericDeviceTypes.MjpegCamera, Ip = "127.0.0.1:" + camera.HttpPort }))
             {
                 DataQueue<FrameRef> queue = new DataQueue<FrameRef>(100);
                 // A worker's queue (the form the server's streaming to clients attaches) starts the stream too.

@@ -73,6 +73,13 @@ namespace Tests.CameraKit
                 ports ?? new Dictionary<int, ExternalNetworkPortInfo>(), null, null, new Dictionary<string, string>(), false, false, false);
         }
 
+        /// <summary>A camera channel of the kit's generic RTSP device type pointing at the stand-in camera's H.264 stream.</summary>
+        public static SecChannel RtspChannel(IpCamera.StandInCamera camera, string name = "Stand-in camera")
+        {
+            return new SecChannel { Id = Guid.NewGuid(), Name = name, DevTypeId = GenericDeviceTypes.RtspCamera, Ip = "127.0.0.1:" + camera.RtspPort + "/live",
+                Login = camera.Login, Password = camera.Password, ArchiveEnabled = true };
+        }
+
         /// <summary>Pictures made by ffmpeg from its test pattern: H.264 (Annex-B or MP4) or MJPEG.</summary>
         public static byte[] MakeVideo(string codecArguments, string format, int frames, string size = "160x120")
         {
