@@ -130,5 +130,69 @@ namespace Tests.CameraChannel
                 Assert.Equal(StreamState.Running, channel.State.GetStreamState(ChannelStreamTypes.MainVideo));
             }
         }
+    
+        private sealed class CameraCalls : ICameraService
+        {
+            public readonly List<string> Calls = new List<string>();
+
+            public event Action<ChannelStreamTypes, Gardalor.Frames.RawFrame> FrameReceived;
+
+            public void Send(ChannelStreamTypes streamType, Gardalor.Frames.RawFrame frame) => FrameReceived?.Invoke(streamType, frame);
+
+            public object CreatePTZController() => null;
+
+            public object CreateAnalyticEventsService() => null;
+
+            public static string Call(string verb, ChannelStreamTypes streamType) => verb + " " + (int)streamType;
+
+            public void StartStream(ChannelStreamTypes streamType) => Calls.Add(Call("start", streamType));
+
+            public void StopStream(ChannelStreamTypes streamType) => Calls.Add(Call("stop", streamType));
+
+            public void Dispose()
+            {
+            }
+        }
+
+        /// <summary>
+        /// The channel's stream rules: a stream opens on start (auto-start off) and only then delivers; a P picture
+        /// before the first key picture is dropped, later ones carry the pictures since the key picture; frames
+        /// of a stream not opened go nowhere; a disabled stream is closed, gets no frames and does not start
+        /// again; a device type no driver serves has no camera service.
+        /// </summary>
+        [Fact]
+        public void StreamsOpenCloseAndNumberFramesByTheChannelsRules()
+        {
+            Assert.Throws<NotSupportedException>(() => Registry.CreateCameraService(new SecChannel { DevTypeId = Guid.NewGuid() }));
+            CameraCalls camera = new CameraCalls();
+            using (RealTimeCameraChannel channel = new RealTimeCameraChannel(new SecChannel { Id = Guid.NewGuid() }) { CameraService = camera })
+            {
+                FrameQueue queue = new FrameQueue(10);
+                channel.DisableAutoStart(ChannelStreamTypes.MainVideo);
+                channel.AttachFrameQueue(ChannelStreamTypes.MainVideo, queue, null);
+                channel.AttachFrameQueue(ChannelStreamTypes.MainSound, new FrameQueue(10), null);
+                Assert.Equal(new[] { CameraCalls.Call("start", ChannelStreamTypes.MainSound) }, camera.Calls);
+                camera.Send(ChannelStreamTypes.MainVideo, new RawH264IFrame());
+                channel.StartReceivingFrames(ChannelStreamTypes.MainVideo);
+                camera.Send(ChannelStreamTypes.MainVideo, new RawH264PFrame());
+                camera.Send(ChannelStreamTypes.MainVideo, new RawH264IFrame());
+                camera.Send(ChannelStreamTypes.MainVideo, new RawH264PFrame());
+                camera.Send(ChannelStreamTypes.MainVideo, new RawH264PFrame());
+                camera.Send(ChannelStreamTypes.AlternativeVideo, new RawH264IFrame());
+
+                List<FrameRef> frames = queue.DequeueAll(0);
+                Assert.Equal(new[] { 1, 2, 3 }, frames.Select(f => f.FrameWithDepends.Length));
+                Assert.Equal(new long[] { 0, 1, 2 }, frames.Select(f => f.FrameWrapper.Id.NumInSeq));
+                Assert.Equal(frames[1].FrameWithDepends[0].Id, frames[1].FrameWrapper.PrevFrameId);
+
+                channel.DisableStreamType(ChannelStreamTypes.MainVideo);
+                camera.Send(ChannelStreamTypes.MainVideo, new RawH264IFrame());
+                channel.StartReceivingFrames(ChannelStreamTypes.MainVideo);
+                channel.FullStopReceivingFrames();
+                Assert.Null(queue.Dequeue(0));
+                Assert.Equal(new[] { CameraCalls.Call("start", ChannelStreamTypes.MainSound), CameraCalls.Call("start", ChannelStreamTypes.MainVideo),
+                    CameraCalls.Call("stop", ChannelStreamTypes.MainVideo), CameraCalls.Call("stop", ChannelStreamTypes.MainSound) }, camera.Calls);
+            }
+        }
     }
 }
