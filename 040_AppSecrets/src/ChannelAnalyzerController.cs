@@ -139,7 +139,7 @@ namespace App.Secrets
         {
             // An unknown channel throws before the factory is touched, so no analyzer is built for
             // it.
-            Gardalor.Config.ChannelFullConfig channelConfig = this.channelsConfigReader.FindChannelConfig(channelId);
+            ServerCore.ChannelFullConfig channelConfig = this.channelsConfigReader.FindChannelConfig(channelId);
 
             if(channelConfig == null)
                 throw new ServerCore.ServerCoreException(string.Format("Channel {0} not found in the system.It is impossible to create analizer.", channelId));
@@ -178,7 +178,7 @@ namespace App.Secrets
                 return analyser;
             }
 
-            if(channelInServerType == Gardalor.Config.ChannelInServerType.Backup)
+            if(channelInServerType == Gardalor.Config.ChannelInServerType.Reserved)
             {
                 lock(syncRoot)
                 {

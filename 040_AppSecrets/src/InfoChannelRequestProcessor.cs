@@ -40,7 +40,7 @@ namespace App.Secrets
 
 		public void SubscribeEvents(SubscribeEventsRequest request) { _requestProcessor.UpdateSubscriptions(request); }
 
-		HostHelpers.ClientIdentity HostHelpers.IChannelProcessor.o855SXPwh6c()
+		AppEnvironment.ClientData HostHelpers.IChannelProcessor.o855SXPwh6c()
 		{ return this.ClientData; }
 		void HostHelpers.IChannelProcessor.wuZ5SIjHFHM(CoreEvent e)
 		{ _requestProcessor.EventQueue.Enqueue(e); }
@@ -60,12 +60,12 @@ namespace App.Secrets
 		/// <summary>
 		/// Runs once per stream, before any data is prepared for sending.
 		/// </summary>
-		protected override void _Initialize(InfoChannelRequest request) { _requestProcessor.StartInfoChannel(request); }
+		protected override void _Initialize(InfoChannelRequest request) { HostHelpers.WorkerRegistry.Register(request.Id, this); _requestProcessor.StartInfoChannel(request); }
 		protected override void _PrepareDataForSending(InfoChannelRequest requestType) { _requestProcessor.CheckClientStatus(requestType); }
 		/// <summary>
 		/// Stops the session when the stream is released.
 		/// </summary>
-		protected override void _Release() { _requestProcessor.StopInfoChannel(); }
+		protected override void _Release() { _requestProcessor.StopInfoChannel(); HostHelpers.WorkerRegistry.Unregister(_requestProcessor.CurrentRequest?.Id ?? Guid.Empty); }
 		/// <summary>
 		/// A non-null exception rejects the request; null accepts it.
 		/// </summary>

@@ -62,7 +62,7 @@ namespace App.Secrets
         /// <summary>
         /// Request context used for error logging
         /// </summary>
-        private readonly ServerRequestContext requestContext;
+        private readonly AppEnvironment.IRequestProcessor requestContext;
         /// <summary>
         /// The flag that the init queue has completed
         /// </summary>
@@ -139,7 +139,7 @@ namespace App.Secrets
         /// <summary>
         /// constructor
         /// </summary>
-        public InfoChannelSession(Gardalor.Config.IChannelsConfigReader a, Gardalor.Config.IMultiServerConfigReader x, Gardalor.Config.ILicenseParametersReader am, ClientIdentity an, ServerRequestContext ao)
+        public InfoChannelSession(Gardalor.Config.IChannelsConfigReader a, Gardalor.Config.IMultiServerConfigReader x, Gardalor.Config.ILicenseParametersReader am, AppEnvironment.ClientData an, AppEnvironment.IRequestProcessor ao)
         {
             channelsConfig = a;
             licenseParameters = am;
@@ -320,7 +320,7 @@ namespace App.Secrets
                 // the keep-alive.
                 statusEvent = clientLimitExceeded ? (Gardalor.RealTimeFrameProviding.RawEvent)new Gardalor.RealTimeFrameProviding.ClientLimitExceededEvent(licenseParameters.LicenseParameters.MaxClients) : (Gardalor.RealTimeFrameProviding.RawEvent)new Gardalor.ClientServer.KeepAliveEvent();
 
-                Gardalor.RealTimeFrameProviding.CoreEvent coreEvent = Gardalor.RealTimeFrameProviding.CoreEvent.CreateSystemEvent(statusEvent, SystemInitiators.MYCgUZDTBf(Gardalor.SystemInitiatorTypes.Unknown), Gardalor.RealTimeFrameProviding.EventCategories.Unknown);
+                Gardalor.RealTimeFrameProviding.CoreEvent coreEvent = Gardalor.RealTimeFrameProviding.CoreEvent.CreateSystemEvent(statusEvent, SystemInitiators.MYCgUZDTBf(Gardalor.SystemInitiatorTypes.None), Gardalor.RealTimeFrameProviding.EventCategories.None);
                 EventQueue.Enqueue(coreEvent);
             }
             // Stop all events if the license is exceeded
@@ -759,7 +759,7 @@ namespace App.Secrets
             if (clientLimitExceeded)
             {
                 Gardalor.RealTimeFrameProviding.ClientLimitExceededEvent limitEvent = new Gardalor.RealTimeFrameProviding.ClientLimitExceededEvent(licenseParameters.LicenseParameters.MaxClients);
-                Gardalor.RealTimeFrameProviding.CoreEvent coreEvent = Gardalor.RealTimeFrameProviding.CoreEvent.CreateSystemEvent(limitEvent, SystemInitiators.MYCgUZDTBf(Gardalor.SystemInitiatorTypes.Unknown), Gardalor.RealTimeFrameProviding.EventCategories.Unknown);
+                Gardalor.RealTimeFrameProviding.CoreEvent coreEvent = Gardalor.RealTimeFrameProviding.CoreEvent.CreateSystemEvent(limitEvent, SystemInitiators.MYCgUZDTBf(Gardalor.SystemInitiatorTypes.None), Gardalor.RealTimeFrameProviding.EventCategories.None);
                 EventQueue.Enqueue(coreEvent);
             }
             // Always returns null. The limit is reported only through the event queue.

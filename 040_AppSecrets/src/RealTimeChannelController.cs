@@ -17,6 +17,10 @@ using Gardalor.SoundProcessing;
 using Gardalor.Ptz;
 using Gardalor.IpDevices;
 using ServerCore;
+using HostHelpers;
+using FrameDecoding;
+using G4EFVDJVMq4VsLsUOiIq;
+using IRawFramesProvider = AppServices.IRawFramesProvider;
 
 namespace App.Secrets
 {
@@ -63,7 +67,7 @@ namespace App.Secrets
 		/// <summary>
 		/// Provides read access to channel settings stored on the server.
 		/// </summary>
-		private readonly IChannelsConfigReader m_configReader;
+		private readonly ChannelsConfigReader m_configReader;
 
 		/// <summary>
 		/// Add new real-time channel to the server
@@ -223,9 +227,9 @@ namespace App.Secrets
 			RtChannelRemoving?.Invoke(channelId);
 			// Only some channels have an analytics controller, so it is suspended only when one is
 			// registered.
-			if (((IAnalyzerRegistry)m_analyticChannelsEsController).IsControllerExist(channelId))
+			if (((IAnalyzerRegistry)m_analyticChannelsEsController).HasMainAnalyzer(channelId))
 			{
-				m_analyticChannelsEsController.SuspendController(channelId);
+				m_analyticChannelsEsController.StopMainAnalyzer(channelId);
 			}
 			lock (m_rtChannelSynchronization)
 			{
@@ -261,9 +265,9 @@ namespace App.Secrets
 					// Dictionary while enumerating it throws InvalidOperationException.
 					foreach (RealTimeCameraChannel realTimeCameraChannel in new List<RealTimeCameraChannel>(m_realTimeCameraChannels.Values))
 					{
-						if (((IAnalyzerRegistry)m_analyticChannelsEsController).IsControllerExist(realTimeCameraChannel.ChannelId))
+						if (((IAnalyzerRegistry)m_analyticChannelsEsController).HasMainAnalyzer(realTimeCameraChannel.ChannelId))
 						{
-							m_analyticChannelsEsController.SuspendController(realTimeCameraChannel.ChannelId);
+							m_analyticChannelsEsController.StopMainAnalyzer(realTimeCameraChannel.ChannelId);
 						}
 						DisposeRTChannel(realTimeCameraChannel);
 						m_realTimeCameraChannels.Remove(realTimeCameraChannel.ChannelId);
@@ -305,7 +309,7 @@ namespace App.Secrets
 			{
 				try
 				{
-					((IAnalyzerRegistry)m_analyticChannelsEsController).GetReplicaCommunicationChannel(channelId).LaunchChannel();
+					((IAnalyzerRegistry)m_analyticChannelsEsController).GetReplicationAnalyzer(channelId).LaunchChannel();
 				}
 				catch (Gardalor.GardalorException exception)
 				{
@@ -328,7 +332,7 @@ namespace App.Secrets
 			SecChannel channelDef = initialChannelConfig.ChDef;
 			RealTimeCameraChannel realTimeCameraChannel = GetRealTimeCameraChannel(channelId);
 			ChannelAnalyser currentCommunicationChannel;
-			if (((IAnalyzerRegistry)m_analyticChannelsEsController).IsChannelSyncWithReplica(channelId))
+			if (((IAnalyzerRegistry)m_analyticChannelsEsController).HasReplicationAnalyzer(channelId))
 			{
 				// When the channel is synced with a replica, the master channel is used, and only
 				// if starting the reserve succeeds. On false the method returns quietly: nothing
@@ -337,11 +341,11 @@ namespace App.Secrets
 				{
 					return;
 				}
-				currentCommunicationChannel = ((IAnalyzerRegistry)m_analyticChannelsEsController).GetMasterCommunicationChannel(channelId);
+				currentCommunicationChannel = ((IAnalyzerRegistry)m_analyticChannelsEsController).GetMainAnalyzer(channelId);
 			}
 			else
 			{
-				currentCommunicationChannel = ((IAnalyzerRegistry)m_analyticChannelsEsController).GetCurrentCommunicationChannel(channelId);
+				currentCommunicationChannel = ((IAnalyzerRegistry)m_analyticChannelsEsController).GetMainAnalyzer(channelId);
 			}
 			// The communication channel is launched before event processing and stream auto-start
 			// are turned on.
@@ -402,10 +406,10 @@ namespace App.Secrets
 				throw new ServerCoreException(string.Format("Attempt to break the non-existent real-time channel {0} on server. 7458tqoiwawhg.", channelId));
 			}
 			RealTimeCameraChannel realTimeCameraChannel = GetRealTimeCameraChannel(channelId);
-			bool isSyncWithReplica = ((IAnalyzerRegistry)m_analyticChannelsEsController).IsChannelSyncWithReplica(channelId);
+			bool isSyncWithReplica = ((IAnalyzerRegistry)m_analyticChannelsEsController).HasReplicationAnalyzer(channelId);
 			// The channel is chosen by the same rule as in StartRtChannel, so the one that was
 			// launched is the one that gets freed.
-			ChannelAnalyser communicationChannelWrapper = isSyncWithReplica ? ((IAnalyzerRegistry)m_analyticChannelsEsController).GetMasterCommunicationChannel(channelId) : ((IAnalyzerRegistry)m_analyticChannelsEsController).GetCurrentCommunicationChannel(channelId);
+			ChannelAnalyser communicationChannelWrapper = isSyncWithReplica ? ((IAnalyzerRegistry)m_analyticChannelsEsController).GetMainAnalyzer(channelId) : ((IAnalyzerRegistry)m_analyticChannelsEsController).GetMainAnalyzer(channelId);
 			
 			// Event processing and frame reception are stopped before the communication channel is
 			// released.
@@ -441,7 +445,7 @@ namespace App.Secrets
 			{
 				// Any failure during add is wrapped in a ServerCoreException, and RtChannelAdded
 				// is raised only when the add succeeds.
-				AddRtChannel(channelFullConfig.ChDef, addChannelType == ChannelInServerType.Reserve);
+				AddRtChannel(channelFullConfig.ChDef, addChannelType == ChannelInServerType.Reserved);
 			}
 			catch (Exception innerException)
 			{
@@ -459,7 +463,7 @@ namespace App.Secrets
 		{
 			// The channel object and its event receiver are created for every process type,
 			// including replicas.
-			RealTimeCameraChannel realTimeCameraChannel = new RealTimeCameraChannel(withSoundRecording: true, withMotionDetection: true);
+			RealTimeCameraChannel realTimeCameraChannel = new RealTimeCameraChannel(receiveFrames: true, processEvents: false);
 			ServerEventReceiver serverEventReceiver = new ServerEventReceiver(channelDef.Id);
 			serverEventReceiver.Start();
 			ServerCommandProcessor serverCommandProcessor = new ServerCommandProcessor(realTimeCameraChannel);
@@ -483,11 +487,11 @@ namespace App.Secrets
 				realTimeCameraChannel.Name = channelDef.Name;
 				if (channelDef.IsPTZ)
 				{
-					serverCommandProcessor.IpDeviceCommandsService.CheckPtzProtocol(realTimeCameraChannel.CameraService.CreatePTZController(), channelDef.PTZTours, channelDef.StreamsSettings);
+					serverCommandProcessor.IpDeviceCommandsService.CheckPtzProtocol(cameraService.CreatePTZController(), channelDef.PTZTours, channelDef.StreamsSettings);
 				}
 				if (channelDef.IsIOProcessingOn)
 				{
-					serverCommandProcessor.IpDeviceCommandsService.CheckAnalyticProtocol(realTimeCameraChannel.CameraService.CreateAnalyticEventsService());
+					serverCommandProcessor.IpDeviceCommandsService.CheckAnalyticProtocol(cameraService.CreateAnalyticEventsService());
 				}
 				// If the device type has no plugin entry, IsUpdateCapabilitiesEnabled keeps its
 				// default value.
@@ -499,15 +503,15 @@ namespace App.Secrets
 			ChannelInServerType addChannelType = ChannelInServerType.Main;
 			if (addingAsReserved)
 			{
-				addChannelType = ChannelInServerType.Reserve;
+				addChannelType = ChannelInServerType.Reserved;
 			}
 			// The replica check comes after the reserve check, so in a replica process Replica
 			// overrides Reserve.
 			if (ProcessIsReplicaService())
 			{
-				addChannelType = ChannelInServerType.Replica;
+				addChannelType = ChannelInServerType.Replication;
 			}
-			ChannelAnalyser communicationChannelWrapper = m_analyticChannelsEsController.AddChannelToCommunicationServer(channelDef.Id, serverEventReceiver, addChannelType);
+			ChannelAnalyser communicationChannelWrapper = m_analyticChannelsEsController.CreateAnalyzer(channelDef.Id, serverEventReceiver, addChannelType);
 			// This changes the shared channelDef itself. Without alternative streams, archive and
 			// analysis are both forced to the main stream, and the code below relies on that.
 			if (!channelDef.UseAlternativeStreams)
@@ -614,11 +618,11 @@ namespace App.Secrets
 				{
 					if (channelDef.EventProcessorsSettings.TryGetValue(attachedEventProcessor, out var value2))
 					{
-						ruleEngineConfig = SerializationHelper.Deserialize(value2);
+						ruleEngineConfig = (IConfigRemoteStorage)SerializationHelper.Deserialize(value2);
 					}
 					if (m_commonConfigController.GetCommonConfig().PluginSettings.TryGetValue(attachedEventProcessor, out value2))
 					{
-						pluginConfig = SerializationHelper.Deserialize(value2);
+						pluginConfig = (IConfigRemoteStorage)SerializationHelper.Deserialize(value2);
 					}
 				}
 				catch (Exception ex)

@@ -35,5 +35,8 @@ namespace AppEnvironment
         public NetworkType NetworkType { get; set; }
         public string ClientAddress => ClientIp ?? Host;
         public string KYi3fsycUEY => ClientAddress;
+        public int dZd3fXIVXsm => ClientPort;
+        /// <summary>The client's code as the network layer set it (0 when it set none).</summary>
+        public int mu43ftOjHFE { get; set; }
     }
 }

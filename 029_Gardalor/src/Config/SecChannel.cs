@@ -68,7 +68,8 @@ namespace Gardalor.Config
         [XmlIgnore]
         public Dictionary<Guid, List<ScenarioAction>> EventHandlers { get; set; } = new Dictionary<Guid, List<ScenarioAction>>();
         public List<ScheduledTask> SheduledTasksList { get; set; } = new List<ScheduledTask>();
-        public object EventProcessorsSettings { get; set; }
+        [XmlIgnore]
+        public Dictionary<Guid, byte[]> EventProcessorsSettings { get; set; } = new Dictionary<Guid, byte[]>();
         public object ArchiveSheduleWeekIntervals { get; set; }
         public object ExternalDeviceInformation { get; set; }
         public object OnvifSettings { get; set; }

@@ -75,6 +75,18 @@ namespace Gardalor.IpDevices
     [System.ComponentModel.Description("Configurator.CamDiagnostic.StreamTypeNames.SecondAlternativeSound")]
     SecondAlternativeSound = 2048,
     [System.ComponentModel.Description("Configurator.CamDiagnostic.StreamTypeNames.ThirdAlternativeSound")]
-    ThirdAlternativeSound = 4096
+    ThirdAlternativeSound = 4096,
+    // The names the server's real-time core (040) gives the same streams, and the streams only it uses.
+    UncompressedMainStream = MainVideo,
+    CompressedMainStream = ArchiveVideo,
+    UncompressedMainSound = MainSound,
+    CompressedMainSound = ArchiveSound,
+    UncompressedAlternativeSound = AlternativeSound,
+    AnalyticStream = IO,
+    MDAlternativeStream = MotionDetection,
+    BlackWhiteMainStream = 8192,
+    SegmentationMaskMainStream = 16384,
+    CompressedAlternativeSound = 32768,
+    MDMainStream = 65536
   }
 }

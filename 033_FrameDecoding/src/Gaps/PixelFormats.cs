@@ -61,6 +61,9 @@ namespace Gardalor
         Decoded = 16384,
         H20 = 32768,
         VST_VIDEO_DATA = 65536,
+        /// <summary>The server's real-time core's names: a channel's analysis (the picture for the analysts), its sound analysis.</summary>
+        NoNeedCloneStreams = ImageBgrBuffer | Analytics,
+        NoNecessaryNoSound = Audio,
     }
 
     /// <summary>JPEG chroma sampling.</summary>

@@ -9,7 +9,7 @@ namespace aXDAXIdGllOaXcuGlAAu
   /// The server's config service on its ports: the request handler of the network front end is the
   /// host's request processors; configs, availability and channel requests go to the server's handlers.
   /// </summary>
-  public class ServerConfigService : IServerConfigService, Gardalor.Archiving.IReplicationArchiveProvider
+  public class ServerConfigService : IServerConfigService, Gardalor.ConfigProviding.IReplicationArchiveProvider
   {
     private readonly RequestHandler _requestHandler;
     private Action<SingleServerConfig> _configReceived;

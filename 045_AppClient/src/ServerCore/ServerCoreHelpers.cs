@@ -7,14 +7,6 @@ using Gardalor.Config;
 using Gardalor.ConfigProviding;
 using Gardalor.RealTimeFrameProviding;
 
-namespace Gardalor.Archiving
-{
-  /// <summary>The archive the channel processors replicate into (the config service of the server gives it).</summary>
-  public interface IReplicationArchiveProvider
-  {
-  }
-}
-
 namespace App.Client
 {
   /// <summary>The system info the action factories read (machine, OS).</summary>
@@ -81,14 +73,6 @@ namespace App.Client
     {
       Controller = controller;
     }
-  }
-
-  /// <summary>Gives a channel's events to the channel's event subscribers.</summary>
-  public class ServerEventReceiver
-  {
-    public event Action<CoreEvent> EventGenerated;
-
-    public void GenerateEvent(CoreEvent coreEvent) => EventGenerated?.Invoke(coreEvent);
   }
 
   /// <summary>The scheduled tasks of the analytics of a config, compared on each config change.</summary>

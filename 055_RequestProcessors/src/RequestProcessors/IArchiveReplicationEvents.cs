@@ -9,7 +9,7 @@ namespace RequestProcessors
     /// Replication archive provider that also raises channel, availability and config change
     /// events.
     /// </summary>
-    public interface IArchiveReplicationEvents : IReplicationArchiveProvider
+    public interface IArchiveReplicationEvents : ServerCore.IReplicationArchiveProvider
     {
         event Action<AvailabilityStatus> AvailabilityChanged;
         event Action<System.Guid> ChannelAdded;

@@ -1,0 +1,801 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using Gardalor;
+using Gardalor.ClientServer;
+using Gardalor.Config;
+using Gardalor.ConfigProviding;
+using Gardalor.IpDevices;
+using Gardalor.Logging;
+using Gardalor.Ptz;
+using Gardalor.RealTimeFrameProviding;
+using Gardalor.SoundProcessing;
+
+namespace HostHelpers
+{
+	/// <summary>Where the channel analysers write the frames of their channels (the server's archive).</summary>
+	public interface IArchiveWriter
+	{
+		/// <summary>Writes a frame of the channel; false when the archive did not take it.</summary>
+		bool WriteFrame(Guid channelId, FrameRef frame);
+	}
+
+	/// <summary>The archive's synchronization with other servers (replication), as the analysers get it.</summary>
+	public interface IArchiveSynchronizer
+	{
+	}
+
+	/// <summary>Makes the reader of the archive's events the analysis hub shares.</summary>
+	public interface IArchiveEventsReaderFactory
+	{
+		object CreateReader();
+	}
+
+	/// <summary>
+	/// The server's state as the real-time core reads and writes it: the saved state (channel
+	/// analyser states, PTZ tours) under the state manager's read or write access.
+	/// </summary>
+	public class AnalyzerMode
+	{
+		private readonly AppServices.ManagedServiceBase _states;
+
+		public AnalyzerMode(AppServices.ManagedServiceBase states)
+		{
+			_states = states ?? throw new ArgumentNullException(nameof(states));
+		}
+
+		/// <summary>The saved state of the server.</summary>
+		public ServerStateSaveable bmj5RTDAQH6() => _states.GetSavedState();
+
+		public ServerStateSaveable GetCurrentState() => _states.GetSavedState();
+
+		public void ExecuteInLockAccess(ServerStateAccess access, Action action)
+		{
+			_states.BeginAccess(access);
+			try
+			{
+				action();
+			}
+			finally
+			{
+				_states.EndAccess();
+			}
+		}
+	}
+
+	/// <summary>The time source of the analysis (UTC).</summary>
+	public class ClockAdapter
+	{
+	}
+
+	/// <summary>Turns the analysis results into server events.</summary>
+	public class AnalysisEventAdapter
+	{
+	}
+
+	/// <summary>
+	/// What the channel analysers share: the common config, the archive's events reader and the
+	/// analysis host that takes the frames each analyser decoded for analysis.
+	/// </summary>
+	public class ArchiveAnalysisHub : G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu
+	{
+		private readonly G4EFVDJVMq4VsLsUOiIq.AnalysisHost _host;
+
+		public ArchiveAnalysisHub(ICommonConfigReader commonConfigReader, object eventsReader, ClockAdapter clock, AnalysisEventAdapter eventAdapter, G4EFVDJVMq4VsLsUOiIq.AnalysisHost host)
+		{
+			_host = host;
+		}
+
+		public void OnAnalysisFrame(Guid channelId, FrameRef frame) => _host?.OnFrame(channelId, frame);
+	}
+
+	/// <summary>The channel analysers of the server (main, backup, replication), by channel.</summary>
+	public interface ChannelAnalysersController
+	{
+		void Initialize(IArchiveWriter archiveWriter, IArchiveSynchronizer archiveSynchronizer, IReplicationArchiveProvider replicationArchiveProvider);
+
+		ChannelAnalyser CreateAnalyzer(Guid channelId, ServerEventReceiver eventReceiver, ChannelInServerType channelInServerType);
+
+		void StopMainAnalyzer(Guid channelId);
+	}
+
+	/// <summary>Lookup of the channel analysers.</summary>
+	public interface IAnalyzerRegistry
+	{
+		bool HasMainAnalyzer(Guid channelId);
+
+		bool HasReplicationAnalyzer(Guid channelId);
+
+		ChannelAnalyser GetMainAnalyzer(Guid channelId);
+
+		ChannelAnalyser GetReplicationAnalyzer(Guid channelId);
+	}
+
+	/// <summary>The settings of a channel analyser: whether it works, and whether it only reads.</summary>
+	public class AnalyserSettings
+	{
+		public volatile bool Enabled;
+
+		/// <summary>The analyser only reads (writes nothing to the archive).</summary>
+		public volatile bool wAX3DH2l5Vc;
+	}
+
+	/// <summary>
+	/// The engine of one channel: while launched, its worker takes the frames the channel's camera put
+	/// into the decoding queues (main and alternative), writes them to the archive (archive enabled,
+	/// analyser enabled and not only reading) and gives each queue a free item back; the analysis
+	/// pipelines attached to it (decoding for the analysts) run while it is launched too. The
+	/// channel's events come through its event receiver and are counted.
+	/// </summary>
+	public class ChannelAnalyser
+	{
+		public const int PoolSize = 50;
+
+		private readonly SecChannel _channel;
+		private readonly IArchiveWriter _archiveWriter;
+		private readonly ServerEventReceiver _eventReceiver;
+		private readonly G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu _analysisHub;
+		private readonly FrameQueues _pipeline = new FrameQueues(PoolSize);
+		private readonly List<AnalysisStreamPipeline> _analysisPipelines = new List<AnalysisStreamPipeline>();
+		private readonly object _sync = new object();
+		private Thread _worker;
+		private volatile bool _stopping;
+		private volatile bool _replicating;
+
+		public readonly AnalyserSettings mOX3KDS24Ww = new AnalyserSettings();
+
+		public readonly ChannelProfile m_channelDebugLogger = new ChannelProfile();
+
+		private static int _displayNumbers;
+
+		private ChannelAnalyser(SecChannel channel, ChannelAnalyserState state, IArchiveWriter archiveWriter, ServerEventReceiver eventReceiver,
+			G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu analysisHub, bool enabled)
+		{
+			_channel = channel;
+			State = state;
+			_archiveWriter = archiveWriter;
+			_eventReceiver = eventReceiver;
+			_analysisHub = analysisHub;
+			mOX3KDS24Ww.Enabled = enabled;
+			DisplayChannelNumber = Interlocked.Increment(ref _displayNumbers);
+			UncompressedSoundFramesList = new SoundFramesList(DisplayChannelNumber);
+			_eventReceiver.EventGenerated += e => m_channelDebugLogger.CountEvent();
+		}
+
+		/// <summary>Makes the analyser of a channel (the saved state of the channel, or null).</summary>
+		public static ChannelAnalyser uWl3K954PIm(SecChannel cfg, ChannelAnalyserState state, IArchiveWriter archiveWriter, IArchiveSynchronizer archiveSynchronizer,
+			ServerEventReceiver eventReceiver, bool isServerGu, IReplicationArchiveProvider replicationArchive, G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu analysisHub,
+			IMultiServerConfigReader serverConfig, IChannelsConfigReader channelsConfig, bool enabled)
+		{
+			return new ChannelAnalyser(cfg, state, archiveWriter, eventReceiver, analysisHub, enabled);
+		}
+
+		public Guid ChannelId => _channel.Id;
+
+		public ChannelAnalyserState State { get; }
+
+		public AnalyserSettings Settings => mOX3KDS24Ww;
+
+		public int DisplayChannelNumber { get; }
+
+		public DetectorData DetectorData { get; } = new DetectorData();
+
+		public SoundFramesList UncompressedSoundFramesList { get; }
+
+		/// <summary>The queue of the channel's events and sound frames for this analyser.</summary>
+		public FrameQueue FramesQueue { get; } = new FrameQueue(PoolSize);
+
+		private readonly FrameQueue _freeSoundFrames = FrameQueues.CreateFreeQueue(PoolSize);
+		private readonly FrameQueue _freeEvents = FrameQueues.CreateFreeQueue(PoolSize);
+
+		public FrameQueue GetFreeSoundFramesQueue() => _freeSoundFrames;
+
+		public FrameQueue GetEventFreeQueue() => _freeEvents;
+
+		public bool IsLaunched
+		{
+			get { lock (_sync) return _worker != null && _worker.IsAlive; }
+		}
+
+		public bool IsReplicating => _replicating;
+
+		public FrameQueues GetDecoderPipeline() => _pipeline;
+
+		/// <summary>The archive side of the analyser for its channel: the archive controller the channel keeps.</summary>
+		public object CreateRawFramesProvidingService() => new ChannelArchiveController(this);
+
+		public void AttachAnalysisStreamPipeline(AnalysisStreamPipeline pipeline)
+		{
+			lock (_sync)
+			{
+				_analysisPipelines.Add(pipeline);
+				if (_worker != null && _worker.IsAlive)
+					pipeline.Start(this);
+			}
+		}
+
+		/// <summary>Counts the analysis channels of the request on the detector's pipelines.</summary>
+		public static void AttachAnalyticChannel(VideoFrameRequest request, DetectorData detectorData)
+		{
+			detectorData.AttachAnalysis(request.AnalysisPipelinesCount);
+		}
+
+		/// <summary>Starts the worker (and the analysis pipelines); nothing when it runs already.</summary>
+		public void LaunchChannel()
+		{
+			lock (_sync)
+			{
+				if (_worker != null && _worker.IsAlive)
+					return;
+				_stopping = false;
+				_worker = new Thread(Work) { IsBackground = true, Name = "Channel analyser " + _channel.Name };
+				_worker.Start();
+				foreach (var pipeline in _analysisPipelines)
+					pipeline.Start(this);
+			}
+		}
+
+		public void Start() => LaunchChannel();
+
+		public void Stop()
+		{
+			_stopping = true;
+			lock (_sync)
+				foreach (var pipeline in _analysisPipelines)
+					pipeline.Stop();
+		}
+
+		/// <summary>Waits for the worker to end; true when it ended (or never ran) in time.</summary>
+		public bool Join(int timeoutMs)
+		{
+			Thread worker;
+			lock (_sync)
+				worker = _worker;
+			return worker == null || worker.Join(Math.Max(timeoutMs, 0));
+		}
+
+		public void Abort()
+		{
+			Thread worker;
+			lock (_sync)
+				worker = _worker;
+			worker?.Abort();
+		}
+
+		/// <summary>Stops the worker and waits for it (10 s).</summary>
+		public void FreeChannel()
+		{
+			Stop();
+			if (!Join(10000))
+				Abort();
+		}
+
+		public void FreeReplicaCommunicationChannelServiceChannel()
+		{
+			_replicating = false;
+			FreeChannel();
+		}
+
+		public void StartReplication()
+		{
+			_replicating = true;
+		}
+
+		/// <summary>Analysed frames go to the analysis host shared by the analysers.</summary>
+		internal void OnAnalysisFrame(FrameRef frame)
+		{
+			m_channelDebugLogger.CountAnalysed();
+			(_analysisHub as ArchiveAnalysisHub)?.OnAnalysisFrame(ChannelId, frame);
+		}
+
+		private void Work()
+		{
+			while (!_stopping)
+			{
+				bool any = Take(_pipeline.GetDecodingFramesQueue(), _pipeline.GetFreeFramesQueue(), 50);
+				any |= Take(_pipeline.GetAlterDecodingFramesQueue(), _pipeline.GetAlterFreeFramesQueue(), any ? 0 : 50);
+			}
+		}
+
+		private bool Take(FrameQueue frames, FrameQueue free, int timeoutMs)
+		{
+			var frame = frames.Dequeue(timeoutMs);
+			if (frame == null)
+				return false;
+			try
+			{
+				m_channelDebugLogger.CountReceived();
+				if (_channel.ArchiveEnabled && mOX3KDS24Ww.Enabled && !mOX3KDS24Ww.wAX3DH2l5Vc && _archiveWriter != null)
+				{
+					if (_archiveWriter.WriteFrame(ChannelId, frame))
+						m_channelDebugLogger.CountArchived();
+				}
+			}
+			catch (Exception ex)
+			{
+				AppLogger.LogException(ex, "Channel analyser " + ChannelId + ": archive write");
+			}
+			finally
+			{
+				free.Enqueue(FrameQueues.FreeItem);
+			}
+			return true;
+		}
+	}
+
+	/// <summary>The archive side of a channel's analyser: whether its frames are written now.</summary>
+	public class ChannelArchiveController
+	{
+		private readonly ChannelAnalyser _analyser;
+
+		public ChannelArchiveController(ChannelAnalyser analyser)
+		{
+			_analyser = analyser;
+		}
+
+		public bool IsRecording => _analyser.IsLaunched && _analyser.Settings.Enabled && !_analyser.Settings.wAX3DH2l5Vc;
+	}
+
+	/// <summary>
+	/// The decoding queues of a channel analyser, main and alternative stream, each with its free
+	/// queue (filled with the pool's items: a frame is put into a decoding queue only when it took a
+	/// free item, so a slow analyser drops frames instead of queueing them without end).
+	/// </summary>
+	public class FrameQueues
+	{
+		internal static readonly FrameRef FreeItem = new FrameRef(new Gardalor.RealTimeFrameProviding.RawFrameWrapper[0], Guid.Empty);
+
+		private readonly FrameQueue _decoding;
+		private readonly FrameQueue _free;
+		private readonly FrameQueue _alterDecoding;
+		private readonly FrameQueue _alterFree;
+
+		public FrameQueues(int poolSize)
+		{
+			_decoding = new FrameQueue(poolSize);
+			_alterDecoding = new FrameQueue(poolSize);
+			_free = CreateFreeQueue(poolSize);
+			_alterFree = CreateFreeQueue(poolSize);
+		}
+
+		internal static FrameQueue CreateFreeQueue(int poolSize)
+		{
+			var queue = new FrameQueue(poolSize);
+			for (int i = 0; i < poolSize; i++)
+				queue.Enqueue(FreeItem);
+			return queue;
+		}
+
+		public FrameQueue GetDecodingFramesQueue() => _decoding;
+
+		public FrameQueue GetFreeFramesQueue() => _free;
+
+		public FrameQueue GetAlterDecodingFramesQueue() => _alterDecoding;
+
+		public FrameQueue GetAlterFreeFramesQueue() => _alterFree;
+	}
+
+	/// <summary>The analysis pipelines of a channel's detector: how many it has and how many are taken.</summary>
+	public class DetectorData
+	{
+		private int _attached;
+
+		public int AvailableAnalysisPiplelinesCount { get; } = Environment.ProcessorCount;
+
+		public int AttachedAnalysisCount => _attached;
+
+		internal void AttachAnalysis(int count) => Interlocked.Add(ref _attached, count);
+	}
+
+	/// <summary>The sound frames of a channel analyser and the sound analysis attached to them.</summary>
+	public class SoundFramesList
+	{
+		private readonly List<SoundProcessor> _processors = new List<SoundProcessor>();
+
+		public SoundFramesList(int displayChannelNumber)
+		{
+			DisplayChannelNumber = displayChannelNumber;
+		}
+
+		public int DisplayChannelNumber { get; }
+
+		public void AttachAnalysisStreamPipeline(SoundProcessor processor)
+		{
+			lock (_processors)
+				_processors.Add(processor);
+		}
+	}
+
+	/// <summary>The decoding asked for by a channel's analysis: channel number, what to decode, on how many pipelines.</summary>
+	public class VideoFrameRequest
+	{
+		public VideoFrameRequest(int displayChannelNumber, Gardalor.VideoRequiredTypes requiredTypes, int analysisPipelinesCount)
+		{
+			DisplayChannelNumber = displayChannelNumber;
+			RequiredTypes = requiredTypes;
+			AnalysisPipelinesCount = analysisPipelinesCount;
+		}
+
+		public int DisplayChannelNumber { get; }
+
+		public Gardalor.VideoRequiredTypes RequiredTypes { get; }
+
+		public int AnalysisPipelinesCount { get; }
+
+		public AnalyticChannelsWorkInfo AnalyticChannelsWorkInfo { get; } = new AnalyticChannelsWorkInfo();
+	}
+
+	public class AnalyticChannelsWorkInfo
+	{
+		public FrameDecoding.AdditionalDecodingInfo AdditionalDecodingInfo { get; set; }
+	}
+
+	/// <summary>
+	/// The decoding of the channels' frames for their analysis: a pipeline takes the frames of one
+	/// stream of a frame provider (the channel) through its own queue.
+	/// </summary>
+	public class FrameDecodingService
+	{
+		public AnalysisStreamPipeline AttachDecodingChannel(AppServices.IRawFramesProvider provider, ChannelStreamTypes streamType, VideoFrameRequest request)
+		{
+			return new AnalysisStreamPipeline(provider, streamType, request);
+		}
+
+		public SoundProcessor GetRawFramesForAnalyster(RealTimeCameraChannel channel, ChannelStreamTypes streamType, VideoFrameRequest request)
+		{
+			return new SoundProcessor(channel.ChannelId, streamType);
+		}
+	}
+
+	/// <summary>
+	/// One stream of a channel decoded for its analysis: while started, the frames of the stream
+	/// come through its queue (attached to the provider under its own worker id) and go to the
+	/// analyser's analysis host.
+	/// </summary>
+	public class AnalysisStreamPipeline
+	{
+		private readonly AppServices.IRawFramesProvider _provider;
+		private readonly ChannelStreamTypes _streamType;
+		private readonly Guid _workerId = Guid.NewGuid();
+		private readonly FrameQueue _queue = new FrameQueue(ChannelAnalyser.PoolSize);
+		private Thread _thread;
+		private volatile bool _stopping;
+
+		public AnalysisStreamPipeline(AppServices.IRawFramesProvider provider, ChannelStreamTypes streamType, VideoFrameRequest request)
+		{
+			_provider = provider;
+			_streamType = streamType;
+			Request = request;
+		}
+
+		public VideoFrameRequest Request { get; }
+
+		internal void Start(ChannelAnalyser analyser)
+		{
+			lock (this)
+			{
+				if (_thread != null && _thread.IsAlive)
+					return;
+				_stopping = false;
+				_provider.AttachFrameQueue(_streamType, _workerId, _queue);
+				_thread = new Thread(() =>
+				{
+					while (!_stopping)
+					{
+						var frame = _queue.Dequeue(50);
+						if (frame != null)
+							analyser.OnAnalysisFrame(frame);
+					}
+				}) { IsBackground = true, Name = "Analysis " + analyser.ChannelId };
+				_thread.Start();
+			}
+		}
+
+		internal void Stop()
+		{
+			lock (this)
+			{
+				_stopping = true;
+				_provider.DetachFrameQueue(_streamType, _workerId);
+			}
+		}
+	}
+
+	/// <summary>Whether an analyst of a channel needs the channel's video frames.</summary>
+	public interface IChannelAnalyst
+	{
+		bool NeedsVideoFrames();
+	}
+
+	/// <summary>
+	/// The push notifications of the server to the operators' devices. No push service is reachable
+	/// from here: it keeps what it was asked to send.
+	/// </summary>
+	public class PushSubsystem
+	{
+	}
+
+	/// <summary>
+	/// The camera service of a channel whose device pushes its video through a push service. No push
+	/// service is reachable from here (a stand-in): it opens no stream and gives no frame.
+	/// </summary>
+	public class PushCameraService : ICameraService
+	{
+		public PushCameraService(object serverForChannelResolver, PushSubsystem pushSubsystem, ConnectionParameters connection, SubStreamParameters[] subStreams)
+		{
+		}
+
+		public event Action<ChannelStreamTypes, Gardalor.Frames.RawFrame> FrameReceived
+		{
+			add { }
+			remove { }
+		}
+
+		public object CreatePTZController() => null;
+
+		public object CreateAnalyticEventsService() => null;
+
+		public void StartStream(ChannelStreamTypes streamType)
+		{
+		}
+
+		public void StopStream(ChannelStreamTypes streamType)
+		{
+		}
+
+		public void Dispose()
+		{
+		}
+	}
+
+	/// <summary>Carries the commands of a channel to its device: PTZ tours, I/O, work-state events.</summary>
+	public class ServerCommandProcessor
+	{
+		public ServerCommandProcessor(RealTimeCameraChannel channel)
+		{
+			IpDeviceCommandsService = new IpDeviceCommandsService(channel);
+		}
+
+		public IpDeviceCommandsService IpDeviceCommandsService { get; }
+	}
+
+	/// <summary>
+	/// The device side of a channel's commands: its PTZ (tours played by a PtzTourPlayer over the
+	/// driver's PTZ), its analytic I/O service, and the work-state changes it reports to the
+	/// channel's event receiver.
+	/// </summary>
+	public class IpDeviceCommandsService
+	{
+		private readonly RealTimeCameraChannel _channel;
+		private PtzTourPlayer _ptz;
+
+		public IpDeviceCommandsService(RealTimeCameraChannel channel)
+		{
+			_channel = channel;
+		}
+
+		public ServerEventReceiver WorkStateReceiver { get; private set; }
+
+		public object AnalyticEventsService { get; private set; }
+
+		public void SubscribeToWorkStateChange(ServerEventReceiver receiver) => WorkStateReceiver = receiver;
+
+		public void CheckPtzProtocol(object ptzController, List<PtzTour> tours, Dictionary<StreamTypes, CameraStreamSettings> streamsSettings)
+		{
+			_ptz = new PtzTourPlayer(ptzController, tours);
+		}
+
+		public void CheckAnalyticProtocol(object analyticEventsService) => AnalyticEventsService = analyticEventsService;
+
+		public PtzTourPlayer GetPtzController() => _ptz;
+	}
+
+	/// <summary>Counts of the server's channels for its diagnostics, by channel.</summary>
+	public class PerformanceRegistry
+	{
+		private static readonly PerformanceRegistry Instance = new PerformanceRegistry();
+		private readonly Dictionary<Guid, Tuple<RtPerformanceCounter, ChannelProfile>> _channels = new Dictionary<Guid, Tuple<RtPerformanceCounter, ChannelProfile>>();
+
+		public static PerformanceRegistry GetInstance() => Instance;
+
+		public void AddGettingDebugValues(Guid channelId, RtPerformanceCounter counter, ChannelProfile profile)
+		{
+			lock (_channels)
+				_channels[channelId] = Tuple.Create(counter, profile);
+		}
+
+		public void RemoveGettingDebugValues(Guid channelId)
+		{
+			lock (_channels)
+				_channels.Remove(channelId);
+		}
+
+		public bool TryGetValues(Guid channelId, out RtPerformanceCounter counter, out ChannelProfile profile)
+		{
+			lock (_channels)
+			{
+				counter = null;
+				profile = null;
+				if (!_channels.TryGetValue(channelId, out var values))
+					return false;
+				counter = values.Item1;
+				profile = values.Item2;
+				return true;
+			}
+		}
+	}
+}
+
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+	/// <summary>
+	/// The host of the channels' analysis: the frames the analysers decoded for analysis go to the
+	/// handler the server sets (its analysts).
+	/// </summary>
+	public class AnalysisHost
+	{
+		public event Action<Guid, FrameRef> FrameReady;
+
+		public void OnFrame(Guid channelId, FrameRef frame) => FrameReady?.Invoke(channelId, frame);
+	}
+}
+
+namespace Gardalor.Logging
+{
+	/// <summary>The counts of a channel analyser: frames received, archived, analysed, events.</summary>
+	public class ChannelProfile
+	{
+		private long _received;
+		private long _archived;
+		private long _analysed;
+		private long _events;
+
+		public long Received => Interlocked.Read(ref _received);
+
+		public long Archived => Interlocked.Read(ref _archived);
+
+		public long Analysed => Interlocked.Read(ref _analysed);
+
+		public long Events => Interlocked.Read(ref _events);
+
+		internal void CountReceived() => Interlocked.Increment(ref _received);
+
+		internal void CountArchived() => Interlocked.Increment(ref _archived);
+
+		internal void CountAnalysed() => Interlocked.Increment(ref _analysed);
+
+		internal void CountEvent() => Interlocked.Increment(ref _events);
+	}
+}
+
+namespace Gardalor.SoundProcessing
+{
+	/// <summary>The sound frames of one stream of a channel given to its sound analysis.</summary>
+	public class SoundProcessor
+	{
+		public SoundProcessor(Guid channelId, Gardalor.IpDevices.ChannelStreamTypes streamType)
+		{
+			ChannelId = channelId;
+			StreamType = streamType;
+		}
+
+		public Guid ChannelId { get; }
+
+		public Gardalor.IpDevices.ChannelStreamTypes StreamType { get; }
+	}
+}
+
+namespace Gardalor.RawFrameProviding
+{
+	/// <summary>
+	/// The frames of a reserve channel as its analysis takes them: the channel's frames, under a
+	/// worker id of its own so the reserve's attachments never replace the main channel's.
+	/// </summary>
+	public class RawFramesProviderForReserving : AppServices.IRawFramesProvider
+	{
+		private readonly AppServices.IRawFramesProvider _channel;
+		private readonly Guid _reserveId = Guid.NewGuid();
+
+		public RawFramesProviderForReserving(AppServices.IRawFramesProvider channel)
+		{
+			_channel = channel;
+		}
+
+		public Guid SourceId => _channel.SourceId;
+
+		private Guid ReserveWorker(Guid workerId)
+		{
+			var bytes = workerId.ToByteArray();
+			var reserve = _reserveId.ToByteArray();
+			for (int i = 0; i < bytes.Length; i++)
+				bytes[i] ^= reserve[i];
+			return new Guid(bytes);
+		}
+
+		public void AttachFrameQueue(Gardalor.IpDevices.ChannelStreamTypes streamType, Guid workerId, ColorTools.IDataQueue<Gardalor.RealTimeFrameProviding.FrameRef> queue) =>
+			_channel.AttachFrameQueue(streamType, ReserveWorker(workerId), queue);
+
+		public void DetachFrameQueue(Gardalor.IpDevices.ChannelStreamTypes streamType, Guid workerId) =>
+			_channel.DetachFrameQueue(streamType, ReserveWorker(workerId));
+	}
+}
+
+namespace Gardalor.Ptz
+{
+	using Gardalor.Tour;
+
+	/// <summary>
+	/// Plays the PTZ tours of a channel over its driver's PTZ: the current tour and position, and
+	/// the handlers told when either changes.
+	/// </summary>
+	public class PtzTourPlayer
+	{
+		private readonly List<Gardalor.Config.PtzTour> _tours;
+		private EventHandler<TourStateChangedEventArgs> _positionChanged;
+		private EventHandler<TourChangedEventArgs> _tourChanged;
+
+		public PtzTourPlayer(object ptzController, List<Gardalor.Config.PtzTour> tours)
+		{
+			PtzController = ptzController;
+			_tours = tours ?? new List<Gardalor.Config.PtzTour>();
+		}
+
+		public object PtzController { get; }
+
+		public Guid CurrentTourId { get; private set; }
+
+		public int CurrentPosition { get; private set; }
+
+		/// <summary>Starts the tour from the position (a tour the channel does not have is refused).</summary>
+		public void ExecuteTour(Guid tourId, int position, bool restart)
+		{
+			var tour = _tours.FirstOrDefault(x => x.Id == tourId);
+			if (tour == null)
+				throw new ArgumentException("The channel has no tour " + tourId);
+			CurrentTourId = tourId;
+			CurrentPosition = tour.Positions.Count == 0 ? 0 : Math.Max(0, Math.Min(position, tour.Positions.Count - 1));
+			_tourChanged?.Invoke(this, new TourChangedEventArgs(tourId));
+			_positionChanged?.Invoke(this, new TourStateChangedEventArgs(CurrentPosition));
+		}
+
+		public void AddPositionChangedHandler(EventHandler<TourStateChangedEventArgs> handler) => _positionChanged += handler;
+
+		public void AddTourChangedHandler(EventHandler<TourChangedEventArgs> handler) => _tourChanged += handler;
+	}
+}
+
+namespace Gardalor.Tour
+{
+	public class TourStateChangedEventArgs : EventArgs
+	{
+		private readonly int _position;
+
+		public TourStateChangedEventArgs(int position)
+		{
+			_position = position;
+		}
+
+		public int GetTourPosition() => _position;
+	}
+
+	public class TourChangedEventArgs : EventArgs
+	{
+		private readonly Guid _tourId;
+
+		public TourChangedEventArgs(Guid tourId)
+		{
+			_tourId = tourId;
+		}
+
+		public Guid GetTourId() => _tourId;
+	}
+}
+
+namespace Gardalor.Protocol
+{
+	/// <summary>An offline config of an event processor (rule engine or plug-in), as stored in the channel settings.</summary>
+	public interface IConfigRemoteStorage
+	{
+	}
+}
