@@ -24,6 +24,9 @@ namespace AppServices
 
         public string UserLogin => _authInfo?.UserName;
 
+        /// <summary>This login's id, sent with the requests that tell the server which client session asks.</summary>
+        public System.Guid SessionId { get; } = System.Guid.NewGuid();
+
         public int WorkingServerIndex { get; }
 
         public AuthInfo GetAuthInfo() => _authInfo;
@@ -54,6 +57,16 @@ namespace AppServices
         public static NetworkProtocol GetNetworkProtocol() => _current?.GetNetworkProtocol() ?? NetworkProtocol.Tcp;
 
         public static ConfigRequestContext GetConfigRequestContext() => new ConfigRequestContext(_current);
+
+        /// <summary>The current login's request context; null before a login.</summary>
+        public static ConfigRequestContext GetRequestContext() => _current == null ? null : new ConfigRequestContext(_current);
+
+        /// <summary>The user of the current login (its name and password hash, as the servers sign it in); null before a login.</summary>
+        public static Gardalor.Config.User GetCurrentUser()
+        {
+            var authInfo = _current?.GetAuthInfo();
+            return authInfo == null ? null : new Gardalor.Config.User { Name = authInfo.UserName, PassHash = authInfo.Password, IsExternal = authInfo.IsExternalUser };
+        }
     }
 
     /// <summary>Who asks for the config, and from which server address.</summary>
@@ -69,6 +82,8 @@ namespace AppServices
         public string GetServerCloudIp() => _session?.GetServerAddress();
 
         public string GetUserName() => _session?.UserLogin;
+
+        public System.Guid SessionId => _session?.SessionId ?? System.Guid.Empty;
     }
 }
 

@@ -89,38 +89,6 @@ namespace AppServices
         }
     }
 
-    /// <summary>
-    /// The client's connection settings: whether the servers are reached through a proxy server,
-    /// and that proxy's URLs per destination server.
-    /// </summary>
-    public static class ArchiveConnection
-    {
-        private static readonly Dictionary<Guid, ServerUrls> ProxyServerUrls = new Dictionary<Guid, ServerUrls>();
-
-        public static void SetProxyServerUrls(Guid serverId, ServerUrls proxyServerUrls)
-        {
-            lock (ProxyServerUrls)
-            {
-                if (proxyServerUrls == null)
-                    ProxyServerUrls.Remove(serverId);
-                else
-                    ProxyServerUrls[serverId] = proxyServerUrls;
-            }
-        }
-
-        public static bool IsUsedProxyForConnection()
-        {
-            lock (ProxyServerUrls)
-                return ProxyServerUrls.Count > 0;
-        }
-
-        public static ServerUrls GetProxyServerUrls(Guid serverId)
-        {
-            lock (ProxyServerUrls)
-                return ProxyServerUrls.TryGetValue(serverId, out var urls) ? urls : null;
-        }
-    }
-
     /// <summary>The client's JSON form of its data objects (Newtonsoft.Json).</summary>
     public static class JsonSerializer
     {

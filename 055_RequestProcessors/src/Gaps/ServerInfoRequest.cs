@@ -15,5 +15,13 @@ namespace ServerCore
     [Serializable]
     public class ServerInfoRequest : ServerRequest
     {
+        public ServerInfoRequest()
+        {
+        }
+
+        /// <summary>As the client asks a server for its information (053 ServerInfoReceiver).</summary>
+        public ServerInfoRequest(ServerUrls serverUrls) : base(serverUrls, null)
+        {
+        }
     }
 }

@@ -24,6 +24,9 @@ namespace ServerCore
         public AuthInfo AuthInfo { get; set; }
         public ServerUrls ServerUrls { get; set; }
 
+        /// <summary>Milliseconds the sender waits for the answer (as the client's connection reads it).</summary>
+        public int TimeoutMs { get; set; } = 60000;
+
         /// <summary>The channel the request is about (empty when it is about none).</summary>
         public Guid ChannelId { get; set; }
     }

@@ -1,3 +1,4 @@
+extern alias rp055;
 using Gardalor;
 using Gardalor.Archiving;
 using Gardalor.ClientServer;
@@ -7,6 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using ArchiveDateTimeIntervalsRequest = rp055::Gardalor.ClientServer.ArchiveDateTimeIntervalsRequest;
 
 namespace App.Archiving
 {

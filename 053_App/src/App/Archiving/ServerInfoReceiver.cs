@@ -1,3 +1,4 @@
+extern alias rp055;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -7,6 +8,8 @@ using Gardalor.ClientServer;
 using Gardalor.Util;
 using AppServices;
 using DeviceTypes;
+using ServerInfoRequest = rp055::ServerCore.ServerInfoRequest;
+using ServerInfoEx = rp055::ServerCore.ServerInfoEx;
 
 namespace App.Archiving;
 

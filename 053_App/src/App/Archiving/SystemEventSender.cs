@@ -1,3 +1,4 @@
+extern alias rp055;
 using System;
 using System.Collections.Generic;
 using Gardalor;
@@ -5,6 +6,9 @@ using Gardalor.ClientServer;
 using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Util;
+using GenerateSystemEventsRequest = rp055::ServerCore.GenerateSystemEventsRequest;
+using TaskUtility = Gardalor.Util.TaskUtility;
+using CommonTools.DataQueue;
 
 namespace App.Archiving
 {
