@@ -1,5 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
@@ -8,6 +11,30 @@ namespace Gardalor.Util
 	/// <summary>Binary serialization of [Serializable] objects to and from bytes.</summary>
 	public static class SerializationHelper
 	{
+		// A type marked [TypeForwardedFrom(name)] is written under that older assembly name (ArchiveTypes:
+		// "Common"); the reader finds it in the assembly that holds it now.
+		private static readonly ILookup<string, Assembly> ForwardedFrom = ForwardedFromNames();
+
+		static SerializationHelper()
+		{
+			AppDomain.CurrentDomain.AssemblyResolve += (sender, args) => ForwardedFrom[new AssemblyName(args.Name).Name].FirstOrDefault();
+		}
+
+		private static ILookup<string, Assembly> ForwardedFromNames()
+		{
+			Type[] types;
+			try
+			{
+				types = typeof(SerializationHelper).Assembly.GetTypes();
+			}
+			catch (ReflectionTypeLoadException e)
+			{
+				types = e.Types.Where(t => t != null).ToArray();
+			}
+			return types.Select(t => t.GetCustomAttribute<TypeForwardedFromAttribute>()).Where(a => a != null)
+				.ToLookup(a => new AssemblyName(a.AssemblyFullName).Name, a => typeof(SerializationHelper).Assembly);
+		}
+
 		public static byte[] Serialize(object obj)
 		{
 			using (var stream = new MemoryStream())
