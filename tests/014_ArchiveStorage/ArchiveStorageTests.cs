@@ -22,9 +22,9 @@ namespace Tests.ArchiveStorage
     /// channels registered with their thinning plan, frames handed in through the archive task, events
     /// through AddEvent (into the Firebird server of .ci/run).
     /// </summary>
-    public class ArchiveStorageTests : IDisposable
+    public partial class ArchiveStorageTests : IDisposable
     {
-        private static readonly DateTime T0 = DateTime.UtcNow.AddSeconds(-30);
+        private readonly DateTime T0 = DateTime.UtcNow.AddSeconds(-30);
         private readonly string root = Path.Combine(Path.GetTempPath(), "archive014-" + Guid.NewGuid().ToString("N"));
         private readonly ArchiveConfig config = new ArchiveConfig();
         private readonly ArchiveCommon.ArchiveSettings settings = new ArchiveCommon.ArchiveSettings();
@@ -58,7 +58,9 @@ namespace Tests.ArchiveStorage
                 new List<Guid>(), new List<string>(), archiveConfig, ArchiveManager.LocalArchiveId);
         }
 
-        private ArchiveManager Start(ArchiveDriveSettings drive, bool withDatabase)
+        private ArchiveManager Start(ArchiveDriveSettings drive, bool withDatabase) => Start(drive, withDatabase, config);
+
+        private ArchiveManager Start(ArchiveDriveSettings drive, bool withDatabase, ArchiveConfig config)
         {
             var archive = new ArchiveManager(config, true, settings, new ArchiveCommon.FrameDecodingService(), new ConfigReader());
             archive.AddArchive(ArchiveManager.LocalArchiveId, true);

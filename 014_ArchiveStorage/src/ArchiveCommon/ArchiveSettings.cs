@@ -6,13 +6,14 @@ namespace ArchiveCommon
 {
     /// <summary>
     /// Settings of the archive that come from the machine: the drives and where the Firebird
-    /// tools are (FirebirdToolsFolder; empty means the given default folder).
+    /// tools are (FirebirdToolsFolder, by default the program's setting of that name; empty means
+    /// the given default folder).
     /// </summary>
     public class ArchiveSettings
     {
         private readonly ConcurrentDictionary<string, DateTime> directoriesToWait = new ConcurrentDictionary<string, DateTime>(StringComparer.OrdinalIgnoreCase);
 
-        public string FirebirdToolsFolder { get; set; }
+        public string FirebirdToolsFolder { get; set; } = System.Configuration.ConfigurationManager.AppSettings["FirebirdToolsFolder"];
 
         public virtual DriveInfo[] GetDrives() => DriveInfo.GetDrives();
 

@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading;
+using System.Xml.Serialization;
+using ArchiveStorage;
+using Gardalor;
+using Gardalor.Archiving;
+using Gardalor.Config;
+using Gardalor.RealTimeFrameProviding;
+using Xunit;
+
+namespace Tests.ArchiveStorage
+{
+    public partial class ArchiveStorageTests
+    {
+        /// <summary>
+        /// The built server (045 exe, `-instance 48`, its archive data folder and Firebird tools folder set in its
+        /// config file) with a drive folder in its server settings: it sets the drive up for its archive, its archive
+        /// worker's write-speed event goes through the server's event entry (GenerateEvent) into the drive's unified
+        /// log database, a stop leaves the archive cleanly stopped, a killed server's next start recovers it; the
+        /// stored event is found again on the same drive afterwards.
+        /// </summary>
+        [Fact]
+        public void RunningServerSetsItsDriveUpStoresItsEventsAndKeepsItsArchiveStateOverARestart()
+        {
+            var built = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(built, "Gardalor.sln")))
+                built = Path.GetDirectoryName(built.TrimEnd(Path.DirectorySeparatorChar));
+            built = Path.Combine(built, "045_AppClient", "bin", "Debug", "net48");
+            var app = Path.Combine(root, "server");
+            foreach (var file in Directory.GetFiles(built, "*", SearchOption.AllDirectories))
+            {
+                var relative = file.Substring(built.Length + 1);
+                if (relative.StartsWith("Logs") || (relative.StartsWith("Config") && !relative.EndsWith("SingleServerConfig.xml")) || !relative.Contains(".") && !relative.Contains("/"))
+                    continue;
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(app, relative)));
+                File.Copy(file, Path.Combine(app, relative));
+            }
+            var exeConfig = Path.Combine(app, "045_AppClient.exe.config");
+            File.WriteAllText(exeConfig, File.ReadAllText(exeConfig).Replace("<configuration>",
+                "<configuration><appSettings><add key=\"ArchiveDataFolder\" value=\"ArchiveData\" /><add key=\"FirebirdToolsFolder\" value=\"/usr/bin\" /></appSettings>"));
+            var drive = NewDrive("d4");
+            var serverSettings = ServerSettings.GetDefaultServerSettings(1);
+            serverSettings.archiveDrivesList.Add(drive);
+            var settingsPath = Path.Combine(app, "Config", "ServerSettings.xml");
+            using (var stream = File.Create(settingsPath))
+                new XmlSerializer(typeof(ServerSettings)).Serialize(stream, serverSettings);
+
+            var log = RunServer(app, 90, "system event ArchiveWriteSpeedEvent", false);
+            Assert.Contains("%%% launched an archive record.", log);
+            Assert.Contains("system event ArchiveWriteSpeedEvent", log);
+            Assert.Contains("Exit code 0", log);
+            using (var stream = File.OpenRead(settingsPath))
+                drive = ((ServerSettings)new XmlSerializer(typeof(ServerSettings)).Deserialize(stream)).archiveDrivesList.Single();
+            var archiveConfig = ArchiveConfig.Deserialize(Path.Combine(app, "Config", "ArchiveConfig.xml"), null);
+            Assert.Equal(archiveConfig.ArchiveId, ArchiveLogicDriveConfig.Deserialize(Path.Combine(drive.DriveName, "Archive", "ArchiveLogicDrive.xml"), null).ArchiveId);
+            Assert.Single(Directory.GetFiles(Path.Combine(drive.DriveName, "Archive", "db"), "FDBU_*.fdb"));
+
+            // Stopped cleanly, the next start finds the archive in order; killed, the next start recovers it.
+            log = RunServer(app, 10, "%%% launched an archive record.", true);
+            Assert.DoesNotContain("Start recovery", log);
+            log = RunServer(app, 10, "%%% launched an archive record.", false);
+            Assert.Contains("%%% The incorrect completion of the application is detected.Start recovery.", log);
+
+            // The event the server stored is found on its drive.
+            SetUp(archiveConfig, settings, drive);
+            var archive = Start(drive, true, archiveConfig);
+            List<IArchiveEventWithInitiator> found = null;
+            Assert.True(Wait(() => archive.FindUnifiedLogEvents(new FindUnifiedLogEventsOptions(SelectedItemsStrict<Guid>.CreateStrictSelective(new[] { CoreEvent.SystemEventId }),
+                SelectedItems<EventCategories>.CreateAll(), SelectedItemsStrict<Guid>.CreateStrictSelective(new[] { typeof(ArchiveWriteSpeedEvent).GUID }),
+                DateTime.UtcNow.AddHours(-1), DateTime.UtcNow, SelectedItems<EventInitiatorTypes>.CreateAll(), SelectedItems<Guid>.CreateAll(), true, 0, 100, null,
+                Gardalor.NewArchive.ArchiveTypes.Video), out found) > 0, 30000));
+            Assert.IsType<ArchiveWriteSpeedEvent>(found.Single().RawEvent);
+            Assert.Equal(EventInitiatorTypes.System, found.Single().EventInitiator.EventInitiatorType);
+        }
+
+        /// <summary>Starts the server, waits for a line of its output, then stops it with a console line (or kills it); returns its output.</summary>
+        private static string RunServer(string app, int waitSeconds, string line, bool kill)
+        {
+            var output = new StringBuilder();
+            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(app, "045_AppClient.exe") + "\" -instance 48")
+            {
+                UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = app
+            };
+            info.EnvironmentVariables["MONO_IOMAP"] = "all";
+            using (var server = Process.Start(info))
+            {
+                server.OutputDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                server.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
+                server.BeginOutputReadLine();
+                server.BeginErrorReadLine();
+                Wait(() => { lock (output) return server.HasExited || output.ToString().Contains(line); }, (waitSeconds + 30) * 1000);
+                if (kill)
+                {
+                    server.Kill();
+                    server.WaitForExit(30000);
+                }
+                else
+                {
+                    server.StandardInput.WriteLine();
+                    if (!server.WaitForExit(60000))
+                        server.Kill();
+                    server.WaitForExit(30000);
+                    lock (output) output.AppendLine("Exit code " + server.ExitCode);
+                }
+                lock (output) return output.ToString();
+            }
+        }
+    }
+}
