@@ -57,7 +57,7 @@ namespace Gardalor.Config
 		[XmlIgnore]
 		public Dictionary<Guid, byte[]> PluginSettings { get; set; } = new Dictionary<Guid, byte[]>();
 		public ArchiveServiceSettings ArchiveServiceSettings { get; set; } = new ArchiveServiceSettings();
-		public BotServiceSettings BotServiceSettings { get; set; }
+		public BotServiceSettings BotServiceSettings { get; set; } = new BotServiceSettings();
 		public bool NeedUseIncreasedUpdateIntervals { get; set; }
 		public bool OnlySecureConnectionsAllowedForInternalClients { get; set; }
 
