@@ -53,7 +53,17 @@ namespace AppEnvironment
                 request.Headers.Add(headers);
             var response = new RawHttpResponse();
             Attach(request, response, authInfo, user);
-            ProcessRequest();
+            try
+            {
+                ProcessRequest();
+            }
+            catch (Exception exception)
+            {
+                // A processor that wrote its error answer rethrows for the host to see: logged here, the answer still goes out.
+                ErrorLog.LogException(exception, GetType().Name + ": " + url);
+                if (((MemoryStream)response.OutputStream).Length == 0)
+                    response.StatusCode = HttpStatusCode.InternalServerError;
+            }
             var content = ((MemoryStream)response.OutputStream).ToArray();
             var head = new StringBuilder();
             head.Append("HTTP/1.1 ").Append((int)response.StatusCode).Append(' ').Append(response.StatusCode).Append("\r\n");

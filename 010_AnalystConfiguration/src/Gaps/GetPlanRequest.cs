@@ -14,8 +14,8 @@ namespace Gardalor.ConfigProviding
 
         public GetPlanRequest(ServerUrls _serverUrls, AuthInfo _authInfo, Guid serverId)
         {
-            _serverUrls = _serverUrls;
-            _authInfo = _authInfo;
+            ServerUrls = _serverUrls;
+            AuthInfo = _authInfo;
             ServerId = serverId;
         }
 

@@ -12,14 +12,9 @@ namespace Gardalor.ConfigProviding
         {
         }
 
-        public GetStorageCommonConfigInfoRequest(ServerUrls _serverUrls, AuthInfo _authInfo)
+        public GetStorageCommonConfigInfoRequest(ServerUrls serverUrls, AuthInfo authInfo) : base(serverUrls, authInfo)
         {
-            _serverUrls = _serverUrls;
-            _authInfo = _authInfo;
         }
-
-        public ServerUrls _serverUrls { get; set; }
-        public AuthInfo _authInfo { get; set; }
 
         // <gen>
         public string ServerUrl { get; set; }

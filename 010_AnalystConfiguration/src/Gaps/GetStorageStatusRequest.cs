@@ -14,8 +14,8 @@ namespace Gardalor.ConfigProviding
 
         public GetStorageStatusRequest(ServerUrls _serverUrls, AuthInfo _authInfo)
         {
-            _serverUrls = _serverUrls;
-            _authInfo = _authInfo;
+            ServerUrls = _serverUrls;
+            AuthInfo = _authInfo;
         }
 
         public ServerUrls _serverUrls { get; set; }

@@ -14,10 +14,11 @@ namespace Gardalor.ConfigProviding
 
         public SaveServerPlatformInformationRequest(ServerUrls _serverUrls, Guid serverId, PlatformInformation platformInformation, AuthInfo _authInfo)
         {
-            _serverUrls = _serverUrls;
+            ServerUrls = _serverUrls;
             ServerId = serverId;
             PlatformInformation = platformInformation;
-            _authInfo = _authInfo;
+            AuthInfo = _authInfo;
+            ChangedServerId = serverId;   // the processor reads the server under this name
         }
 
         public ServerUrls _serverUrls { get; set; }

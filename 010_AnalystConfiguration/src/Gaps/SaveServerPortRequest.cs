@@ -14,11 +14,15 @@ namespace Gardalor.ConfigProviding
 
         public SaveServerPortRequest(ServerUrls _serverUrls, Guid serverId, dynamic getHttpPort, dynamic getHttpsPort, AuthInfo _authInfo)
         {
-            _serverUrls = _serverUrls;
+            ServerUrls = _serverUrls;
             ServerId = serverId;
             GetHttpPort = getHttpPort;
             GetHttpsPort = getHttpsPort;
-            _authInfo = _authInfo;
+            // The processor reads the changed server and ports under these names.
+            ChangedServerId = serverId;
+            ChangedServerPort = getHttpPort;
+            ChangedSslServerPort = getHttpsPort;
+            AuthInfo = _authInfo;
         }
 
         public ServerUrls _serverUrls { get; set; }

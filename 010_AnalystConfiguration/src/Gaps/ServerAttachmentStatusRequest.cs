@@ -13,8 +13,8 @@ namespace Gardalor.ClientServer
 
         public ServerAttachmentStatusRequest(ServerUrls _serverUrls, AuthInfo _authInfo, Guid serverId)
         {
-            _serverUrls = _serverUrls;
-            _authInfo = _authInfo;
+            ServerUrls = _serverUrls;
+            AuthInfo = _authInfo;
             ServerId = serverId;
         }
 

@@ -13,8 +13,8 @@ namespace Gardalor.ClientServer.RemoteClientControl
 
         public SystemRemoteClientsInfoRequest(ServerUrls _serverUrls, AuthInfo _authInfo)
         {
-            _serverUrls = _serverUrls;
-            _authInfo = _authInfo;
+            ServerUrls = _serverUrls;
+            AuthInfo = _authInfo;
         }
 
         public ServerUrls _serverUrls { get; set; }
