@@ -111,10 +111,10 @@ namespace App.Client
             modules. XgS5MVwNXHo<RequestProcessors.AppServicesModule>();
             // The services the server core resolves that no other part registers (045 ServerCore).
             modules. XgS5MVwNXHo<ServerCoreModule>();
-        }
-
             // The messenger bot (001), after the server core: its bot service replaces the core's config follower.
             modules. XgS5MVwNXHo<SmartAssistantHandlers.MessengerBotModule>();
+        }
+
         public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
         {
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<wL0fhdVSD29m1demo7U, n7eRbJVUSkhwe8Ln70a>();
