@@ -102,6 +102,8 @@ namespace App.Client
             // network front end (015), the config storage's HTTP/REST layer (010), the Linux
             // platform layer (022) and the plug-ins (045).
             modules. XgS5MVwNXHo<App.Licensing.LicensingModule>();
+            // The real-time core (040): the channels controller, the channel analysers, the info channel.
+            modules. XgS5MVwNXHo<App.Secrets.RealTimeFrameModule>();
             modules. XgS5MVwNXHo<LinuxPlatformModule>();
             modules. XgS5MVwNXHo<PeerConnectionManagement.ServiceRegistrationModule>();
             modules. XgS5MVwNXHo<Gardalor.NetworkServer.WebApiServerModule>();

@@ -11,7 +11,9 @@ namespace App.Client
   /// ones (read under GetChannelsLock), the disabled ones, and the change lists the config apply
   /// fills. CheckLicense puts the server into LicenseError when no licence is found or the enabled
   /// channels exceed the licensed cameras; a later change of the licence parameters is reported to
-  /// the licence-changed and restart-channels handlers.
+  /// the licence-changed and restart-channels handlers. Starting the channels adds and starts the
+  /// real-time channel of each enabled channel (the server's IRtChannelsController, 040's); a restart
+  /// removes the running ones first.
   /// </summary>
   internal class ChannelsManager : AppServices.IChannelsManager
   {
@@ -31,10 +33,12 @@ namespace App.Client
     private LicParams _checkedLicense;
     private Action _licenseChanged;
     private Action _restartChannels;
+    private readonly AppServices.ServiceProvider _services;
 
     public ChannelsManager(IChannelsConfigReader channelsConfigReader, ILicenseParametersReader licenseParametersReader,
-      AppServices.ManagedServiceBase serviceBase)
+      AppServices.ManagedServiceBase serviceBase, AppServices.ServiceProvider services)
     {
+      _services = services;
       _channelsConfigReader = channelsConfigReader ?? throw new ArgumentNullException(nameof(channelsConfigReader));
       _licenseParametersReader = licenseParametersReader ?? throw new ArgumentNullException(nameof(licenseParametersReader));
       _serviceBase = serviceBase ?? throw new ArgumentNullException(nameof(serviceBase));
@@ -64,12 +68,15 @@ namespace App.Client
     {
       ApplyChanges();
       _firstStart = false;
+      StartRtChannels();
       _log.Info("Channels started: " + _channels.Count + ", disabled: " + _disabledChannels.Count + ".");
     }
 
     public void RestartChannels()
     {
       ApplyChanges();
+      RemoveRtChannels();
+      StartRtChannels();
       _log.Info("Channels restarted: " + _channels.Count + ", disabled: " + _disabledChannels.Count + ".");
     }
 
@@ -116,6 +123,57 @@ namespace App.Client
       {
         _licenseChanged?.Invoke();
         _restartChannels?.Invoke();
+      }
+    }
+
+    private Gardalor.RealTimeFrameProviding.IRtChannelsController RtChannels() =>
+      _services != null && _services.IsRegistered(typeof(Gardalor.RealTimeFrameProviding.IRtChannelsController))
+        ? _services.GetService<Gardalor.RealTimeFrameProviding.IRtChannelsController>() : null;
+
+    /// <summary>Adds (when new) and starts the real-time channel of each enabled channel; a channel that fails is logged and skipped.</summary>
+    private void StartRtChannels()
+    {
+      var controller = RtChannels();
+      if (controller == null)
+        return;
+      if (_services.IsRegistered(typeof(AppServices.IServerCore)) && _services.IsRegistered(typeof(HostHelpers.ChannelAnalysersController)))
+        (_services.GetService<AppServices.IServerCore>() as ServerApplication)?.InitializeChannelEngine(_services.GetService<HostHelpers.ChannelAnalysersController>());
+      List<SecChannel> channels;
+      lock (_channelsLock)
+        channels = _channels.ToList();
+      foreach (var channel in channels)
+      {
+        try
+        {
+          if (!controller.IsRealTimeCameraChannelExist(channel.Id))
+            controller.AddRtChannel(channel.Id);
+          controller.StartRtChannel(channel.Id);
+          _log.Info("Channel " + channel.Name + " (" + channel.Id + ") started.");
+        }
+        catch (Exception ex)
+        {
+          _log.Warn(ex, "Channel " + channel.Name + " (" + channel.Id + ") did not start.");
+        }
+      }
+    }
+
+    /// <summary>Stops and removes every running real-time channel.</summary>
+    private void RemoveRtChannels()
+    {
+      var controller = RtChannels();
+      if (controller == null)
+        return;
+      foreach (var channel in controller.GetAllRealTimeCameraChannels().ToList())
+      {
+        try
+        {
+          controller.StopRtChannel(channel.ChannelId);
+          controller.RemoveRtChannel(channel.ChannelId);
+        }
+        catch (Exception ex)
+        {
+          _log.Warn(ex, "Channel " + channel.ChannelId + " was not removed.");
+        }
       }
     }
 

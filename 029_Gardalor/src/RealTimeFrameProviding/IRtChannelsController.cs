@@ -19,6 +19,9 @@ namespace Gardalor.RealTimeFrameProviding
 
 		IEnumerable<RealTimeCameraChannel> GetAllRealTimeCameraChannels();
 
+		/// <summary>Makes the live channel of a channel of the config (stopped: its streams open on start).</summary>
+		void AddRtChannel(Guid channelId);
+
 		void StartRtChannel(Guid channelId);
 
 		void StopRtChannel(Guid channelId);

@@ -70,6 +70,9 @@ namespace App.Client.PluginLoading
                     continue;
                 }
 
+                // Camera driver plug-ins (the kit's IPlugin) go to the device-type registry of the real-time core.
+                Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().AddDrivers(assembly, _log);
+
                 foreach (var type in GetLoadableTypes(assembly).Where(IsDescriptor))
                 {
                     try

@@ -37,7 +37,9 @@ namespace App.Client
       services.x065Mp1dD55<Gardalor.Network.IConnectionFactory, NetworkFrontEndHost>();
       services.x065Mp1dD55<Gardalor.Network.IPortRegistry, NetworkFrontEndHost>();
       services.x065Mp1dD55<Gardalor.NetworkServer.IWebApiDependencyResolver, NetworkFrontEndHost>();
-      services.x065Mp1dD55<IRtChannelsController, RtChannelsController>();
+      // The real-time channels controller is 040's (its RealTimeFrameModule); the engine's archive-events reader and the servers of the config for it.
+      services.x065Mp1dD55<HostHelpers.IArchiveEventsReaderFactory, ArchiveEventsReaderFactory>();
+      services.x065Mp1dD55<IMultiServerConfigReader, Gardalor.Config.MultiServerConfigReader>();
       services.x065Mp1dD55<aXDAXIdGllOaXcuGlAAu.ServerConfigProvider, ServerStatePublisher>();
       services.x065Mp1dD55<IDiagnosticsService, DiagnosticsHost>();
       services.x065Mp1dD55<IReplicationService, ReplicationService>();
@@ -137,74 +139,6 @@ namespace App.Client
       var config = _controller.GetCommonConfig();
       var channel = config?.ChannelsConfig.GetChannel(channelId);
       return channel == null ? null : new ChannelFullConfig { ChDef = channel, Bindings = config.TryGetBindings(channelId) };
-    }
-  }
-
-  /// <summary>The real-time channels of the server, by id: started channels exist until removed.</summary>
-  public class RtChannelsController : IRtChannelsController
-  {
-    private readonly IChannelsConfigReader _reader;
-    private readonly Dictionary<Guid, RealTimeCameraChannel> _channels = new Dictionary<Guid, RealTimeCameraChannel>();
-
-    public RtChannelsController(IChannelsConfigReader reader)
-    {
-      _reader = reader;
-    }
-
-    public event Action<Guid> RtChannelStoped;
-
-    public event Action<Guid> RtChannelStarted;
-
-    public bool IsRealTimeCameraChannelExist(Guid channelId)
-    {
-      lock (_channels)
-        return _channels.ContainsKey(channelId);
-    }
-
-    public RealTimeCameraChannel GetRealTimeCameraChannel(Guid channelId)
-    {
-      lock (_channels)
-        return _channels.TryGetValue(channelId, out var channel) ? channel : null;
-    }
-
-    public IEnumerable<RealTimeCameraChannel> GetAllRealTimeCameraChannels()
-    {
-      lock (_channels)
-        return _channels.Values.ToList();
-    }
-
-    public void StartRtChannel(Guid channelId)
-    {
-      var config = _reader.FindChannelConfig(channelId)?.ChDef;
-      if (config == null)
-        return;
-      lock (_channels)
-      {
-        if (!_channels.ContainsKey(channelId))
-          _channels[channelId] = new RealTimeCameraChannel { ChannelId = channelId, ChDef = config };
-      }
-
-      RtChannelStarted?.Invoke(channelId);
-    }
-
-    public void StopRtChannel(Guid channelId)
-    {
-      if (!IsRealTimeCameraChannelExist(channelId))
-        return;
-      RtChannelStoped?.Invoke(channelId);
-    }
-
-    public void RemoveRtChannel(Guid channelId)
-    {
-      RealTimeCameraChannel channel;
-      lock (_channels)
-      {
-        if (!_channels.TryGetValue(channelId, out channel))
-          return;
-        _channels.Remove(channelId);
-      }
-
-      channel.Dispose();
     }
   }
 
