@@ -6,7 +6,8 @@ namespace App.Client
     /// <summary>
     /// The server's Linux platform layer (022), bound to its contracts: timers, ports in the
     /// firewall, power and clock, CPU and performance, disks and drives, nginx, the database
-    /// password, the dispatcher thread and the platform's features and version.
+    /// password, the dispatcher thread and the platform's features and version; the server's UpdateConfig
+    /// hands its firewall, power manager and timers on to them.
     /// </summary>
     internal class LinuxPlatformModule : L4nNO4Boe8MBstod2C5
     {
@@ -26,6 +27,8 @@ namespace App.Client
             services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IDispatcherHostFactory, DispatcherHostFactory>();
             services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IPlatformInformationProvider, PlatformInformationProvider>();
             services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IVersionProvider, ProductVersionProvider>();
+            // The server's platform services (firewall, power, timers) handed on to the contracts above.
+            services.x065Mp1dD55<UpdateConfig, LinuxUpdateConfig>();
         }
     }
 }

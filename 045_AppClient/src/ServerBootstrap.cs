@@ -13,6 +13,7 @@ namespace App.Client
     {
         private static void Main()
         {
+            Gardalor.DebugParams.Instance = Gardalor.DebugParams.Load(Path.Combine(AppInfo.GetAppDirectory(), "DebugParams.xml"));
             var service = new ServerService("GalsaVel");
             var host = new ServiceHost(new CommandHandlerProxy(), service);
             // The instance name is saved when an interrupt is requested and deleted when working

@@ -21,9 +21,15 @@ namespace Tests.ActiveDirectoryAuth
     /// The Linux platform layer (022). One class, so the tests that swap the program runner run one at a time.
     /// Commands that would change this machine are recorded and run as a harmless program instead.
     /// </summary>
+    [Collection("Licensing")]   // starts a host (the current host is process-wide)
     public class PlatformLayerTests : IDisposable
     {
         private readonly List<string> commands = new List<string>();
+
+        /// <summary>The server's platform services as the server's registration of this layer (045 LinuxPlatformModule) gives them.</summary>
+        private static AppServices.UpdateConfig ServerPlatform() =>
+            AppServices.ServiceHostFactory.Start<App.Client.LinuxPlatformModule>(new ServiceHosting.ServiceHost(new App.Client.CommandHandlerProxy(), new App.Client.ServerService("GalsaVelTest")),
+                new ServiceHosting.StartupArguments(new[] { "exe" }, true)).GetServiceProvider().GetService<AppServices.UpdateConfig>();
 
         public void Dispose() => ProcessHelper.BeforeStart = null;
 
@@ -157,15 +163,16 @@ namespace Tests.ActiveDirectoryAuth
             }
         }
 
-        // Job 5: OS control, checked by the command lines it builds (run as echo).
+        // Job 5: OS control, checked by the command lines it builds (run as echo); the server's firewall and power manager hand on to it.
         [Fact]
         public void OsControlBuildsTheCommandLines()
         {
             Intercept();
+            var server = ServerPlatform();
 
-            Assert.True(new IptablesPortOpener().OpenTcpPort(8080, "Cam"));
-            Assert.False(new IptablesPortOpener().OpenUdpPort(8080, "-bad"));
-            new PowerController().Reboot();
+            server.GetFirewall().OpenTcpPort(8080, "Cam");
+            server.GetFirewall().OpenUdpPort(8080, "-bad");     // refused: no command
+            server.GetPowerManager().Reboot();
             new SystemClockSetter().SetSystemTime(new DateTime(2020, 1, 1, 0, 0, 0, DateTimeKind.Utc));
 
             Assert.Equal(new[]
@@ -219,27 +226,34 @@ namespace Tests.ActiveDirectoryAuth
             }
         }
 
-        // Job 8: a timer's ticks run on the dispatcher host's single thread.
+        // Job 8: the server's timers are this layer's: their ticks run on the dispatcher host's single thread, from Start,
+        // and a timer whose schedule does not repeat ticks once.
         [Fact]
         public void TimerTicksRunOnTheDispatcherThread()
         {
-            var host = new DispatcherHostFactory().CreateHost();
+            var timers = ServerPlatform().GetTimerFactory();
             var ticks = new List<int>();
+            var once = 0;
             var twoTicks = new CountdownEvent(2);
-            ITimer timer = null;
-            timer = ((ITimerFactory)new TimerFactory()).CreateTimer(TimeSpan.FromMilliseconds(50), null, (sender, args) =>
+            var timer = timers.CreateTimer(TimeSpan.FromMilliseconds(50), new Scheduling.Schedule(true), (sender, args) =>
             {
                 Assert.IsType<DispatcherSynchronizationContext>(SynchronizationContext.Current);
                 ticks.Add(Thread.CurrentThread.ManagedThreadId);
                 if (twoTicks.CurrentCount > 0)
                     twoTicks.Signal();
-            }, host);
+            }, null);
+            var single = timers.CreateTimer(TimeSpan.FromMilliseconds(50), new Scheduling.Schedule(false), (sender, args) => Interlocked.Increment(ref once), null);
+            Thread.Sleep(200);
+            Assert.Empty(ticks);
 
+            timer.Start();
+            single.Start();
             Assert.True(twoTicks.Wait(5000));
             timer.Stop();
-            host.Dispose();
+            Thread.Sleep(200);
             Assert.Single(ticks.Distinct());
             Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, ticks[0]);
+            Assert.Equal(1, once);
         }
 
         private static string Run(string program, string arguments)

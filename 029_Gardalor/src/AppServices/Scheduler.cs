@@ -9,7 +9,7 @@ namespace AppServices
 	public class Scheduler : IScheduler
 	{
 		private readonly object _sync = new object();
-		private readonly List<PeriodicTimer> _waiting = new List<PeriodicTimer>();
+		private readonly List<IPeriodicTimer> _waiting = new List<IPeriodicTimer>();
 		private bool _started;
 
 		public bool IsStarted
@@ -19,7 +19,7 @@ namespace AppServices
 
 		public void Start()
 		{
-			PeriodicTimer[] waiting;
+			IPeriodicTimer[] waiting;
 			lock (_sync)
 			{
 				_started = true;
@@ -33,7 +33,7 @@ namespace AppServices
 		/// <summary>
 		/// False when the scheduler is not started yet; the timer is then started with it.
 		/// </summary>
-		internal bool TryStart(PeriodicTimer timer)
+		public bool TryStart(IPeriodicTimer timer)
 		{
 			lock (_sync)
 			{

@@ -16,7 +16,7 @@ namespace Gardalor.Config
             _configReader = configReader;
         }
 
-        public User TryGetAuthenticatedUser(AuthInfo authInfo)
+        public virtual User TryGetAuthenticatedUser(AuthInfo authInfo)
         {
             var config = _configReader.GetCommonConfig();
             if (config == null || authInfo == null || string.IsNullOrEmpty(authInfo.UserName))

@@ -7,6 +7,12 @@ namespace Gardalor.ActiveDirectory
     [Serializable]
     public class ActiveDirectoryGroup : User
     {
+        /// <summary>For the config's XML (its fields come from the file).</summary>
+        public ActiveDirectoryGroup()
+        {
+            IsExternal = true;
+        }
+
         public ActiveDirectoryGroup(string groupName, string domain, string objectSid)
         {
             GroupName = groupName;

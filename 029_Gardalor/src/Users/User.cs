@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace Gardalor.Config
 {
     [Serializable]
-
+    [System.Xml.Serialization.XmlInclude(typeof(Gardalor.ActiveDirectory.ActiveDirectoryGroup))]
     public class User
     {
         // <gen>

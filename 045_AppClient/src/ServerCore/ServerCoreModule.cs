@@ -69,7 +69,7 @@ namespace App.Client
       services.x065Mp1dD55<IConfigActionFactory, ServerParts>();
       services.x065Mp1dD55<Abstractions.IDiagnosticCompositesFactory, ServerParts>();
       services.x065Mp1dD55<IServersConfigReader, CommonConfigServersReader>();
-      services.x065Mp1dD55<IAuthorizator, ConfigAuthorizator>();
+      services.x065Mp1dD55<IAuthorizator, ActiveDirectoryAuth.DirectoryAuthorizator>();   // the config's sign-in; directory users through 022
       services.x065Mp1dD55<aXDAXIdGllOaXcuGlAAu.IClusterMonitor, ServerParts>();
     }
   }

@@ -179,14 +179,20 @@ namespace AppServices
   {
     public static IDiagnostic CreateGpuDiagnostic() => null;
 
+    /// <summary>The platform layer's metrics (022's provider, as the started host registers it), sampled every few seconds.</summary>
+    private static readonly Lazy<m7PtxAxH3O98Jrwsbct.IPerformanceProvider> Performance = new Lazy<m7PtxAxH3O98Jrwsbct.IPerformanceProvider>(() =>
+      ServiceHostFactory.GetInstance()?.GetServiceProvider().GetService<m7PtxAxH3O98Jrwsbct.PerformanceProviderFactoryBase>().CreateProvider());
+
     public static IDiagnostic CreateCpuDiagnostic()
     {
       var process = System.Diagnostics.Process.GetCurrentProcess();
-      return new FuncDiagnostic("cpu", () => process.TotalProcessorTime.TotalSeconds.ToString("0.0") + " s");
+      return new FuncDiagnostic("cpu", () => process.TotalProcessorTime.TotalSeconds.ToString("0.0") + " s"
+        + (Performance.Value?.GetProcessSample() is m7PtxAxH3O98Jrwsbct.ProcessSample sample ? ", " + sample.CpuLoad.ToString("0.0") + " %, " + sample.ThreadCount + " threads" : ""));
     }
 
     public static IDiagnostic CreateMemoryDiagnostic() =>
-      new FuncDiagnostic("memory", () => (GC.GetTotalMemory(false) / (1024 * 1024)) + " MB");
+      new FuncDiagnostic("memory", () => (GC.GetTotalMemory(false) / (1024 * 1024)) + " MB"
+        + (Performance.Value?.GetSharedLoad() is m7PtxAxH3O98Jrwsbct.SharedLoad load ? ", system " + (load.FreeMemoryBytes >> 20) + " of " + (load.TotalMemoryBytes >> 20) + " MB free" : ""));
 
     public static IDiagnostic CreateServerDiagnostic(IServerInfoSource source) =>
       new FuncDiagnostic("server", () => ConfigLockHelper.GetServerState().ToString());
