@@ -19,7 +19,8 @@ namespace Tests.ArchiveStorage
     {
         /// <summary>
         /// The built server (045 exe, `-instance 48`, its archive data folder and Firebird tools folder set in its
-        /// config file) with a drive folder in its server settings: it sets the drive up for its archive, its archive
+        /// config file, one plug-in) with a drive folder in its server settings: its plug-in's saveable event types
+        /// join the archive's event types, it sets the drive up for its archive, its archive
         /// worker's write-speed event goes through the server's event entry (GenerateEvent) into the drive's unified
         /// log database, a stop leaves the archive cleanly stopped, a killed server's next start recovers it; the
         /// stored event is found again on the same drive afterwards.
@@ -43,6 +44,9 @@ namespace Tests.ArchiveStorage
             var exeConfig = Path.Combine(app, "045_AppClient.exe.config");
             File.WriteAllText(exeConfig, File.ReadAllText(exeConfig).Replace("<configuration>",
                 "<configuration><appSettings><add key=\"ArchiveDataFolder\" value=\"ArchiveData\" /><add key=\"FirebirdToolsFolder\" value=\"/usr/bin\" /></appSettings>"));
+            // A plug-in with two saveable event types (037's shelf state and alert).
+            Directory.CreateDirectory(Path.Combine(app, "Plugins"));
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "037_ShelfFullness.dll"), Path.Combine(app, "Plugins", "037_ShelfFullness.dll"));
             var drive = NewDrive("d4");
             var serverSettings = ServerSettings.GetDefaultServerSettings(1);
             serverSettings.archiveDrivesList.Add(drive);
@@ -51,6 +55,7 @@ namespace Tests.ArchiveStorage
                 new XmlSerializer(typeof(ServerSettings)).Serialize(stream, serverSettings);
 
             var log = RunServer(app, 90, "system event ArchiveWriteSpeedEvent", false);
+            Assert.Contains("Archive: saveable event types of the plug-ins: 2", log);
             Assert.Contains("%%% launched an archive record.", log);
             Assert.Contains("system event ArchiveWriteSpeedEvent", log);
             Assert.Contains("Exit code 0", log);

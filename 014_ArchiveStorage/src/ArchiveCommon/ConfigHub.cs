@@ -59,6 +59,28 @@ namespace ArchiveCommon
             return description;
         }
 
+        /// <summary>
+        /// Adds the event types the host hands (its plug-ins' event types) that declare how they are saved
+        /// ([EventSaveable]: save mode, table, frequency); the archive's own registrations stay. A type without a
+        /// fixed id ([Guid]) is left out: under Mono all such types have the id Guid.Empty. Returns how many were added.
+        /// </summary>
+        public int RegisterSaveable(IEnumerable<Type> eventTypes)
+        {
+            var added = 0;
+            foreach (var eventType in eventTypes)
+            {
+                var saveable = (EventSaveable)Attribute.GetCustomAttribute(eventType, typeof(EventSaveable));
+                if (saveable == null || eventType.GUID == Guid.Empty)
+                    continue;
+                lock (EventDescriptions)
+                    if (EventDescriptions.ContainsKey(eventType.GUID))
+                        continue;
+                Register(eventType, saveable.SaveMode, saveable.GenerationFrequency, saveable.DatabaseUniqueName?.ToUpperInvariant());
+                added++;
+            }
+            return added;
+        }
+
         public SystemInfo GetSystemInfo() => systemInfo;
     }
 

@@ -16,6 +16,7 @@ namespace App.Client
   {
     private readonly WrappedCommandHandler _handler;
     private readonly a010::EventUtilities.IServerConfigProviderSource _configStorage;
+    private readonly Gardalor.PluginHosting.PluginRegistry _plugins;
     private bool _started;
 
     public ServerStartSteps(WrappedCommandHandler handler)
@@ -29,11 +30,20 @@ namespace App.Client
       _configStorage = configStorage;
     }
 
+    /// <summary>... and the plug-ins, whose saveable event types the archive engine (014's ConfigHub) stores.</summary>
+    public ServerStartSteps(WrappedCommandHandler handler, a010::EventUtilities.IServerConfigProviderSource configStorage,
+      Gardalor.PluginHosting.PluginRegistry plugins) : this(handler, configStorage)
+    {
+      _plugins = plugins;
+    }
+
     public void Start()
     {
       Logger.Info("Server start: late services");
       if (!_started && _handler is ServerApplication core)
         ArchiveCommon.ArchiveTimeSourceProvider.SetCore(new ArchiveEngine.ArchiveHostCore(core));
+      if (!_started && _plugins != null)
+        Logger.Info("Archive: saveable event types of the plug-ins: " + ArchiveCommon.ConfigHub.GetInstance().RegisterSaveable(_plugins.EventTypes));
       RunSteps();
       if (!_started && _handler is ServerApplication server)
         server.Started += (sender, args) => RunSteps();
