@@ -417,7 +417,7 @@ namespace AnalystConfiguration
                 }
 
                 // When the platform info is unchanged, nothing is saved.
-                if (server.PlatformInformation.Equals(platformInformation))
+                if (Equals(server.PlatformInformation, platformInformation))
                 {
                     return;
                 }
