@@ -27,7 +27,8 @@ namespace Tests.CameraChannel
 
         static CameraChannelTests()
         {
-            Registry.AddDrivers(typeof(BasicPlugin).Assembly, null);
+            // The kit in a plug-ins folder, loaded by the server's loader, which hands its driver to the registry.
+            Tests.PluginLoading.PluginFolder.Load(null, "056_Mp4Boxes");
         }
 
         private static RealTimeCameraChannel OpenChannel(SecChannel config)
@@ -60,6 +61,7 @@ namespace Tests.CameraChannel
         [Fact]
         public void RtspH264CameraFillsTheAttachedQueuesOfItsChannel()
         {
+            Assert.Equal("Basic", Registry.PluginsMap[GenericDeviceTypes.RtspCamera].PluginName);
             Assert.Equal(DevType_Capabilities.SupportsCameras | DevType_Capabilities.SupportsAlternativeVideoStream | DevType_Capabilities.GettingCapabilitiesSupports,
                 Registry.PluginsMap[GenericDeviceTypes.RtspCamera].Flags);
             Assert.Empty(Registry.SoundStreamsWorkInfo[GenericDeviceTypes.RtspCamera]);
