@@ -22,11 +22,13 @@ namespace Tests.ArchiveStorage
         /// config file, one plug-in) with a drive folder in its server settings: its plug-in's saveable event types
         /// join the archive's event types, it sets the drive up for its archive, its archive
         /// worker's write-speed event goes through the server's event entry (GenerateEvent) into the drive's unified
-        /// log database, a stop leaves the archive cleanly stopped, a killed server's next start recovers it; the
-        /// stored event is found again on the same drive afterwards.
+        /// log database; with yesterday's level-0 backup beside its database and the database left locked by nbackup
+        /// without its delta file, its backup pass repairs the database and takes and checks the next backup level; a
+        /// stop leaves the archive cleanly stopped, a killed server's next start recovers it; the stored event is found
+        /// again on the same drive afterwards.
         /// </summary>
         [Fact]
-        public void RunningServerSetsItsDriveUpStoresItsEventsAndKeepsItsArchiveStateOverARestart()
+        public void RunningServerSetsUpItsDriveStoresBacksUpAndRepairsItsEventsAndKeepsItsStateOverARestart()
         {
             var built = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(built, "Gardalor.sln")))
@@ -54,7 +56,7 @@ namespace Tests.ArchiveStorage
             using (var stream = File.Create(settingsPath))
                 new XmlSerializer(typeof(ServerSettings)).Serialize(stream, serverSettings);
 
-            var log = RunServer(app, 90, "system event ArchiveWriteSpeedEvent", false);
+            var log = RunServer(app, output => output.Contains("system event ArchiveWriteSpeedEvent"), false);
             Assert.Contains("Archive: saveable event types of the plug-ins: 2", log);
             Assert.Contains("%%% launched an archive record.", log);
             Assert.Contains("system event ArchiveWriteSpeedEvent", log);
@@ -63,12 +65,21 @@ namespace Tests.ArchiveStorage
                 drive = ((ServerSettings)new XmlSerializer(typeof(ServerSettings)).Deserialize(stream)).archiveDrivesList.Single();
             var archiveConfig = ArchiveConfig.Deserialize(Path.Combine(app, "Config", "ArchiveConfig.xml"), null);
             Assert.Equal(archiveConfig.ArchiveId, ArchiveLogicDriveConfig.Deserialize(Path.Combine(drive.DriveName, "Archive", "ArchiveLogicDrive.xml"), null).ArchiveId);
-            Assert.Single(Directory.GetFiles(Path.Combine(drive.DriveName, "Archive", "db"), "FDBU_*.fdb"));
+            var db = Directory.GetFiles(Path.Combine(drive.DriveName, "Archive", "db"), "FDBU_*.fdb").Single();
 
+            // Yesterday's level-0 backup (the server's own first one waits until the database is a day old), then the
+            // database left locked by nbackup with its delta file lost: the server's backup pass repairs the database
+            // (nbackup -F) and takes the next level (nbackup -B 1), kept only when its restore (nbackup -R) opens.
+            Nbackup("-B", "0", db, db + ".BKP0");
+            File.SetLastWriteTimeUtc(db + ".BKP0", DateTime.UtcNow.AddDays(-2));
+            Nbackup("-L", db);
+            File.Delete(db + ".delta");
             // Stopped cleanly, the next start finds the archive in order; killed, the next start recovers it.
-            log = RunServer(app, 10, "%%% launched an archive record.", true);
+            log = RunServer(app, output => output.Contains("%%% launched an archive record.") && File.Exists(db + ".BKP1")
+                && File.GetLastWriteTimeUtc(db + ".BKP1") < DateTime.UtcNow.AddSeconds(-5), true);
             Assert.DoesNotContain("Start recovery", log);
-            log = RunServer(app, 10, "%%% launched an archive record.", false);
+            Assert.True(File.Exists(db + ".BKP1") && !File.Exists(db + ".delta") && !File.Exists(db + ".RST"));
+            log = RunServer(app, output => output.Contains("%%% launched an archive record."), false);
             Assert.Contains("%%% The incorrect completion of the application is detected.Start recovery.", log);
 
             // The event the server stored is found on its drive.
@@ -83,8 +94,19 @@ namespace Tests.ArchiveStorage
             Assert.Equal(EventInitiatorTypes.System, found.Single().EventInitiator.EventInitiatorType);
         }
 
-        /// <summary>Starts the server, waits for a line of its output, then stops it with a console line (or kills it); returns its output.</summary>
-        private static string RunServer(string app, int waitSeconds, string line, bool kill)
+        private static void Nbackup(params string[] arguments)
+        {
+            var info = new ProcessStartInfo("/usr/bin/nbackup", "-U SYSDBA -P " + Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD") + " " + string.Join(" ", arguments))
+                { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var process = Process.Start(info))
+            {
+                process.StandardOutput.ReadToEnd();
+                Assert.True(process.WaitForExit(30000) && process.ExitCode == 0);
+            }
+        }
+
+        /// <summary>Starts the server, waits (up to 2 min) until its output is as asked, then stops it with a console line (or kills it); returns its output.</summary>
+        private static string RunServer(string app, Func<string, bool> until, bool kill)
         {
             var output = new StringBuilder();
             var info = new ProcessStartInfo("mono", "\"" + Path.Combine(app, "045_AppClient.exe") + "\" -instance 48")
@@ -98,7 +120,7 @@ namespace Tests.ArchiveStorage
                 server.ErrorDataReceived += (s, e) => { lock (output) output.AppendLine(e.Data); };
                 server.BeginOutputReadLine();
                 server.BeginErrorReadLine();
-                Wait(() => { lock (output) return server.HasExited || output.ToString().Contains(line); }, (waitSeconds + 30) * 1000);
+                Wait(() => { lock (output) return server.HasExited || until(output.ToString()); }, 120000);
                 if (kill)
                 {
                     server.Kill();
