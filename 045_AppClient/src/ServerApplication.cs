@@ -1523,7 +1523,7 @@ namespace App.Client
           var sslPort = sslEnabled ? _serverPorts.GetSslPort() : -1;
           new AppServices.ServerInfo2(_serverPorts.GetPort(), sslPort);
           _networkServer.SetRequestProcessorsFactory(_serverConfigService.GetRequestHandler());
-          _networkServer.Start(new Gardalor.Network.ServerStartOptions(_serverId));
+          _networkServer.Start(new Gardalor.Network.ServerStartOptions(_serverId, _serverPorts.GetPort()));
           _webServer.SetRequestHandler(_serverConfigService.GetRequestHandler());
         }
         catch (GardalorException ex)

@@ -8,23 +8,18 @@ using System.Threading;
 using System.Threading.Tasks;
 using Gardalor;
 using Gardalor.Network;
-using Gardalor.Network.WebSockets;
 using Gardalor.NetworkServer;
 using Xunit;
 
 namespace Tests.NetworkServer
 {
-    [WebSocketRoute("/echo")]
-    class EchoController : WebSocketController
+    [rp055::Gardalor.Network.WebSockets.WebSocketRoute("/echo")]
+    class EchoController : rp055::Gardalor.Network.WebSockets.WebSocketController
     {
-        protected override async Task RunAsync(IWebSocketConnection connection)
+        protected override async Task OnMessageReceivedAsync(byte[] message, WebSocketMessageType type)
         {
-            var buffer = new byte[256];
-            var received = await connection.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
-            var text = Encoding.UTF8.GetString(buffer, 0, received.Count);
-            var answer = Encoding.UTF8.GetBytes((Context.IsAuthorized() ? "ok:" : "no:") + text);
-            await connection.SendTextAsync(new ArraySegment<byte>(answer), true, CancellationToken.None);
-            await connection.CloseAsync(WebSocketCloseStatus.NormalClosure, "done", CancellationToken.None);
+            await SendTextAsync(Encoding.UTF8.GetBytes((Context.IsOnline ? "ok:" : "no:") + Encoding.UTF8.GetString(message)), true);
+            await CloseAsync(WebSocketCloseStatus.NormalClosure, "done");
         }
     }
 
@@ -65,6 +60,14 @@ namespace Tests.NetworkServer
                 Assert.InRange(ports.Client, 8100, 8999);
                 Assert.InRange(ports.WebApi, 8100, 8999);
                 Assert.NotEqual(ports.Client, ports.WebApi);
+                // the server's client port is taken when given; while another program holds it, the first free one of the range
+                var secondPorts = new Ports();
+                var second = new NetworkServerService(null, new Resolver(), secondPorts, null);
+                second.SetRequestProcessorsFactory(new Factory());
+                second.Start(new ServerStartOptions(Guid.NewGuid(), ports.Client));
+                second.Stop();
+                Assert.InRange(secondPorts.Client, 8100, 8999);
+                Assert.NotEqual(ports.Client, secondPorts.Client);
 
                 using (var client = new ClientWebSocket())
                 {
@@ -130,7 +133,7 @@ namespace Tests.NetworkServer
             var socket = new RecordingSocket();
             var connection = new WebSocketConnection(socket);
             var sends = Enumerable.Range(0, 5)
-                .Select(i => connection.SendTextAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes("m" + i)), true, CancellationToken.None))
+                .Select(i => connection.SendCompleteAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes("m" + i)), true, CancellationToken.None))
                 .ToArray();
             await Task.WhenAll(sends);
             Assert.Equal(1, socket.MaxInside);

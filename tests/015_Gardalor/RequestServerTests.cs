@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Sockets;
+using System.Text;
 using AppServices;
 using Gardalor;
 using Gardalor.ClientServer;
@@ -115,6 +116,7 @@ namespace Tests.NetworkServer
         {
             using (var server = new RunningServer())
             {
+                Assert.Equal(server.ServerPort, server.RequestPort);   // the server's client port, the one 043/050 call
                 var answers = server.Ask(new a010::Gardalor.ConfigProviding.GetSingleServerCommonConfigInfoRequest());
                 var configInfo = Assert.IsType<a010::Gardalor.ConfigProviding.CommonConfigInfo>(Assert.Single(answers));
                 Assert.Equal(new Guid("32b0e559-606f-4179-bec1-5ed425900d81"), (Guid)configInfo.RevId);   // the shipped config's revision
@@ -124,6 +126,16 @@ namespace Tests.NetworkServer
                 var serverInfo = server.Http("/serverinfo");
                 Assert.StartsWith("HTTP/1.1 ", serverInfo);
                 Assert.DoesNotContain("Unknown request", serverInfo);
+                // the web API (Kestrel, its own port): no part has a WebSocket controller (055's base is abstract), so the
+                // route the first commit's agent connection calls (/webapi/ws) is mapped to nothing
+                using (var tcp = new TcpClient("127.0.0.1", server.WebApiPort))
+                {
+                    tcp.ReceiveTimeout = 10000;
+                    var upgrade = Encoding.ASCII.GetBytes("GET /webapi/ws HTTP/1.1\r\nHost: 127.0.0.1\r\nConnection: Upgrade\r\nUpgrade: websocket\r\n" +
+                        "Sec-WebSocket-Version: 13\r\nSec-WebSocket-Key: dGhlIHNhbXBsZSBub25jZQ==\r\n\r\n");
+                    tcp.GetStream().Write(upgrade, 0, upgrade.Length);
+                    Assert.StartsWith("HTTP/1.1 404", new StreamReader(tcp.GetStream()).ReadLine());
+                }
             }
         }
     }

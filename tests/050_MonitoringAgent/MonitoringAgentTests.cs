@@ -182,6 +182,23 @@ namespace Tests.MonitoringAgentJobs
             }
         }
 
+        /// <summary>The poller asks the running server on the port of its config (the server's client port): 010's processor answers through it.</summary>
+        [Fact]
+        public void PollerReadsTheRunningServersInfoOnItsPort()
+        {
+            using (var server = new Tests.NetworkServer.RunningServer())
+            {
+                var path = Path.Combine(Path.GetTempPath(), "agent050-" + Guid.NewGuid() + ".xml");
+                SingleServerConfigReader.Save(new SingleServerConfig { Config = Config(server.ServerPort) }, path);
+                var state = new MonitoringState();
+                new ServerInfoPoller(state, new CachedConfigReader(new SingleServerConfigReader(path)), new MonitoringOptions()).FetchServerInfo();
+                File.Delete(path);
+                var info = state.BuildWorkstationInfo(ServerId, "Local", "").ServerInfo;
+                Assert.Equal("LicenseError", info.ServerState);   // no key here
+                Assert.True(info.Problems.LicenseProblem && info.Threads > 0);
+            }
+        }
+
         [Fact]
         public void CollectorSamplesThisMachine()
         {

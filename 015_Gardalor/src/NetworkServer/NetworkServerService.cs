@@ -66,9 +66,16 @@ namespace Gardalor.NetworkServer
             _webApiServerHost?.StopHost();
         }
 
+        /// <summary>
+        /// The request server (binary requests and HTTP requests to the registered processors) listens
+        /// on the server's client port, the one its clients call (8080 by default); when none is given,
+        /// or another program holds it, on the first free port of 8100..8999.
+        /// </summary>
         private void StartClient(ServerStartOptions options)
         {
-            var port = GetUnusedPort();
+            var port = options.GetPort() > 0 && !IsPortUsed(options.GetPort()) ? options.GetPort() : GetUnusedPort();
+            if (options.GetPort() > 0 && port != options.GetPort())
+                ErrorLogger.LogException(new UnusedPortNotFoundException("Port " + options.GetPort() + " is in use"), "Request server on port " + port);
             var client = this;
             var configurationClient = new TcpNetworkServer(port, options.GetGuid(), 
                 "NetworkServer", _authorizator, (IExternalProxyConnectionChecker)_macroscopIntegration, _connectionFactory);
@@ -96,6 +103,11 @@ namespace Gardalor.NetworkServer
             {
                 ErrorLogger.LogException(exception, "Can't started WebApiServer");
             }
+        }
+
+        private static bool IsPortUsed(int port)
+        {
+            return IPGlobalProperties.GetIPGlobalProperties().GetActiveTcpListeners().Any(listener => listener.Port == port);
         }
 
         private int GetUnusedPort()

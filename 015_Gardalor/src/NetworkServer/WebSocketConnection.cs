@@ -1,4 +1,4 @@
-using Gardalor.Network.WebSockets;
+using RequestProcessors;
 using System;
 using System.Net.WebSockets;
 using System.Threading;
@@ -9,39 +9,33 @@ namespace Gardalor.NetworkServer
     class WebSocketConnection : IWebSocketConnection
     {
         private readonly WebSocket _webSocket;
-        private readonly MessageQueue _messageQueue;
+        private readonly ThrottledTaskQueue _messageQueue;
 
         public WebSocketConnection(WebSocket webSocket)
         {
             _webSocket = webSocket;
-            _messageQueue = new MessageQueue();
+            _messageQueue = new ThrottledTaskQueue();
         }
 
-        public WebSocketCloseStatus? GetCloseStatus()
+        public WebSocketCloseStatus? CloseStatus => _webSocket.CloseStatus;
+
+        public string CloseStatusDescription => _webSocket.CloseStatusDescription;
+
+        public Task SendFragmentAsync(System.ArraySegment<byte> buffer, bool v, CancellationToken cancellationToken)
         {
-            return _webSocket.CloseStatus;
+            return SendWithTypeAsync(buffer, WebSocketMessageType.Binary, v, cancellationToken);
         }
 
-        public string GetCloseStatusDescription()
+        public Task SendCompleteAsync(System.ArraySegment<byte> buffer, bool v, CancellationToken cancellationToken)
         {
-            return _webSocket.CloseStatusDescription;
+            return SendWithTypeAsync(buffer, WebSocketMessageType.Text, v, cancellationToken);
         }
 
-        public Task SendBinaryAsync(System.ArraySegment<byte> buffer, bool v, CancellationToken cancellationToken)
-        {
-            return SendMessageAsync(buffer, WebSocketMessageType.Binary, v, cancellationToken);
-        }
-
-        public Task SendTextAsync(System.ArraySegment<byte> buffer, bool v, CancellationToken cancellationToken)
-        {
-            return SendMessageAsync(buffer, WebSocketMessageType.Text, v, cancellationToken);
-        }
-
-        public Task SendMessageAsync(System.ArraySegment<byte> buffer, WebSocketMessageType messageType,
+        public Task SendWithTypeAsync(System.ArraySegment<byte> buffer, WebSocketMessageType messageType,
             bool endOfMessage, System.Threading.CancellationToken cancellationToken)
         {
-            var message = new WebSocketMessage(buffer, endOfMessage, messageType, cancellationToken);
-            return _messageQueue.EnqueueAsync(SendAsyncInternal, message);
+            var message = new OutgoingMessage(buffer, endOfMessage, messageType, cancellationToken);
+            return _messageQueue.Enqueue(SendAsyncInternal, message);
         }
 
         public async Task<WebSocketReceiveResult> ReceiveAsync(ArraySegment<byte> buffer, CancellationToken cancellationToken)
@@ -54,7 +48,7 @@ namespace Gardalor.NetworkServer
             return _webSocket.CloseAsync(code, description, cancellationToken);
         }
 
-        private async Task SendAsyncInternal(WebSocketMessage message)
+        private async Task SendAsyncInternal(OutgoingMessage message)
         {
             await _webSocket.SendAsync(message.Buffer, message.MessageType, message.EndOfMessage, message.CancellationToken);
         }

@@ -1,5 +1,7 @@
 using Gardalor.Network.WebSockets;
 using Gardalor.Util;
+using RequestProcessors;
+using ServerCore;
 using Microsoft.AspNetCore.Http;
 using System;
 using System.Collections.Generic;
@@ -9,12 +11,12 @@ using System.Threading.Tasks;
 
 namespace Gardalor.NetworkServer
 {
-    class WebSocketRequestHandler : IWebSocketSessionHandler
+    class WebSocketRequestHandler : IMetadataProvider
     {
         private readonly HttpContext _context;
         private readonly IExternalProxyConnectionChecker _externalProxyConnectionChecker;
         private readonly IReadOnlyDictionary<string, string> _headers;
-        private readonly ClientRequestInfo _clientInfo;
+        private readonly ClientConnectionRequest _clientInfo;
 
         public WebSocketRequestHandler(HttpContext context, IExternalProxyConnectionChecker externalProxyConnectionChecker)
         {
@@ -24,11 +26,13 @@ namespace Gardalor.NetworkServer
 
             var remoteEndPoint = GetRemoteEndpoint(_context);
             var requestHashCode = _context.Request.GetHashCode();
-            _clientInfo = ClientInfoFactory.Create(remoteEndPoint, requestHashCode, GetHeaders());
+            _clientInfo = ClientFactory.CreateClient(remoteEndPoint, requestHashCode, Properties);
         }
 
-        public bool IsAuthorized()
+        public bool IsOnline
         {
+            get
+            {
             var queryParameters = new Dictionary<string, string>();
 
             foreach (var kvp in _context.Request.Query)
@@ -38,19 +42,14 @@ namespace Gardalor.NetworkServer
             }
 
             return _externalProxyConnectionChecker.CheckConnection(queryParameters);
+            }
         }
 
-        public IReadOnlyDictionary<string, string> GetHeaders()
-        {
-            return _headers;
-        }
+        public IReadOnlyDictionary<string, string> Properties => _headers;
 
-        public ClientRequestInfo GetClientInfo()
-        {
-            return _clientInfo;
-        }
+        public ClientConnectionRequest ProviderInfo => _clientInfo;
 
-        public async Task HandleWebSocketAsync(Func<IWebSocketConnection, Task> controllerAction)
+        public async Task ProcessItemsAsync(Func<IWebSocketConnection, Task> controllerAction)
         {
             if (!_context.WebSockets.IsWebSocketRequest)
             {

@@ -41,6 +41,17 @@ namespace Gardalor.Util
 			return baseUrl.TrimEnd('/') + "/" + relativeUrl.TrimStart('/');
 		}
 
+		/// <summary>
+		/// The WebSocket form of an HTTP URL: ws for http, wss for https (a URL without a scheme is
+		/// taken as http); its path is kept, without a trailing slash.
+		/// </summary>
+		public static string GetWebSocketUrl(string url)
+		{
+			var uri = Parse(url);
+			var scheme = uri.Scheme == Uri.UriSchemeHttps ? "wss" : "ws";
+			return (scheme + "://" + uri.Authority + uri.PathAndQuery).TrimEnd('/');
+		}
+
 		private static Uri Parse(string url)
 		{
 			if (string.IsNullOrWhiteSpace(url))

@@ -43,7 +43,7 @@ namespace App.Client
     public bool CheckConnection(IReadOnlyDictionary<string, string> parameters) => false;
 
     public IEnumerable<Type> GetImplementations(Type serviceType) =>
-      typeof(Gardalor.NetworkServer.WebApiServerModule).Assembly.GetTypes()
+      typeof(Gardalor.Network.WebSockets.WebSocketController).Assembly.GetTypes()
         .Where(t => !t.IsAbstract && !t.IsInterface && serviceType.IsAssignableFrom(t));
   }
 }
