@@ -26,10 +26,12 @@ namespace Tests.ActiveDirectoryAuth
     {
         private readonly List<string> commands = new List<string>();
 
-        /// <summary>The server's platform services as the server's registration of this layer (045 LinuxPlatformModule) gives them.</summary>
-        private static AppServices.UpdateConfig ServerPlatform() =>
-            AppServices.ServiceHostFactory.Start<App.Client.LinuxPlatformModule>(new ServiceHosting.ServiceHost(new App.Client.CommandHandlerProxy(), new App.Client.ServerService("GalsaVelTest")),
-                new ServiceHosting.StartupArguments(new[] { "exe" }, true)).GetServiceProvider().GetService<AppServices.UpdateConfig>();
+        /// <summary>The server's services as its module tree registers them (this layer through 045 LinuxPlatformModule).</summary>
+        private static AppServices.ServiceProvider Server() =>
+            AppServices.ServiceHostFactory.Start<App.Client.RootModule>(new ServiceHosting.ServiceHost(new App.Client.CommandHandlerProxy(), new App.Client.ServerService("GalsaVelTest")),
+                new ServiceHosting.StartupArguments(new[] { "exe" }, true)).GetServiceProvider();
+
+        private static AppServices.UpdateConfig ServerPlatform() => Server().GetService<AppServices.UpdateConfig>();
 
         public void Dispose() => ProcessHelper.BeforeStart = null;
 
@@ -202,7 +204,7 @@ namespace Tests.ActiveDirectoryAuth
             Assert.Throws<DaemonNotFoundException>(() => services.GetServiceStatus("gardalor-no-such-service"));
         }
 
-        // Job 7: the database password from the file DB_CONFIG names.
+        // Job 7: the server's archive database password comes from the file DB_CONFIG names; without it, from the session's setting.
         [Fact]
         public void FirebirdPasswordComesFromDbConfig()
         {
@@ -210,14 +212,15 @@ namespace Tests.ActiveDirectoryAuth
             File.WriteAllText(file, "ISC_USER=\"SYSDBA\"\nISC_PASSWORD=\"s3cret\"\n");
             try
             {
-                var provider = new FirebirdPasswordProvider();
+                var provider = Server().GetService<AppServices.IDatabasePasswordProvider>();
                 Environment.SetEnvironmentVariable("DB_CONFIG", file);
-                Assert.True(provider.YE25HyEof4D(out var password));
+                Assert.True(provider.TryGetPassword(out var password));
                 Assert.Equal("s3cret", password);
 
                 Environment.SetEnvironmentVariable("DB_CONFIG", file + ".missing");
-                Assert.False(provider.YE25HyEof4D(out password));
+                Assert.False(new FirebirdPasswordProvider().YE25HyEof4D(out password));
                 Assert.Equal(string.Empty, password);
+                Assert.Equal(Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD") != null, provider.TryGetPassword(out password));
             }
             finally
             {

@@ -229,11 +229,17 @@ namespace App.Client
     }
   }
 
-  /// <summary>The archive database's password: the GARDALOR_FIREBIRD_PASSWORD environment variable when set.</summary>
+  /// <summary>The archive database's password: from the file DB_CONFIG names (the platform layer's provider, 022), else the GARDALOR_FIREBIRD_PASSWORD environment variable when set.</summary>
   public class DatabasePasswordProvider : IDatabasePasswordProvider
   {
+    private readonly G4EFVDJVMq4VsLsUOiIq.IDbPasswordProvider _platform;
+
+    public DatabasePasswordProvider(G4EFVDJVMq4VsLsUOiIq.IDbPasswordProvider platform) => _platform = platform;
+
     public bool TryGetPassword(out string password)
     {
+      if (_platform is m7PtxAxH3O98Jrwsbct.PasswordProviderBase dbConfig && dbConfig.YE25HyEof4D(out password))
+        return true;
       password = Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD");
       return !string.IsNullOrEmpty(password);
     }
