@@ -1,3 +1,4 @@
+extern alias sa001;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -74,6 +75,17 @@ namespace Tests.SmartAssistantHandlers
                     Assert.Equal(ShippedServerId, (Guid)answer.Arguments[0]["ServerId"]);
                     Assert.Equal("LicenseError", (string)answer.Arguments[0]["ServerInfo"]["ServerState"]);
                     Assert.Equal(0, (int)answer.Arguments[0]["ChannelsInfo"]["TotalChannelsCount"]);
+
+                    // Job 8: the diagnostic request on the server's request port is answered from its config.
+                    var port = int.Parse(File.ReadAllText(Path.Combine(app, "Config", "netports")).Split(' ')[0]);
+                    using (var tcp = new System.Net.Sockets.TcpClient("127.0.0.1", port))
+                    {
+                        tcp.ReceiveTimeout = 20000;
+                        Gardalor.Network.RequestFraming.WriteObject(tcp.GetStream(),
+                            new sa001::MessengerBotIntegration.SmartAssistant.RequestProcessors.ServerDiagnosticInfoRequest(new Gardalor.ClientServer.ServerUrls("http://127.0.0.1:" + port)));
+                        Assert.True(Gardalor.Network.RequestFraming.TryReadObject(tcp.GetStream(), out var diagnostic), log.ToString());
+                        Assert.Equal(ShippedServerId, Assert.IsType<sa001::Gardalor.MessengerBotIntegration.DataTransferObject.ServerInfoResponse>(diagnostic).ServerId);
+                    }
                 }
                 finally
                 {

@@ -69,6 +69,7 @@ namespace Gardalor.MessengerBotIntegration.DataTransferObject
     }
 
     [EventAttachments.ApiContract]
+    [Serializable]
     public class ChannelsInfo
     {
         public int BrokenChannelsCount { get; set; }

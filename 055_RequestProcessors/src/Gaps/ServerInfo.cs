@@ -11,6 +11,8 @@ using System.Collections.Generic;
 
 namespace ServerCore
 {
+    /// <summary>The server's state as its info answers carry it over the request port (binary serialized).</summary>
+    [Serializable]
     public class ServerInfo
     {
         public bool IsErrorInDbSaving { get; set; }
