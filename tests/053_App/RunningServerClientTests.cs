@@ -1,0 +1,135 @@
+extern alias app053;
+extern alias rp055;
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using app053::App.Archiving;
+using app053::AppServices;
+using app053::Gardalor.ClientServer.ClientLib;
+using app053::Gardalor.GUI.ArchiveEpisodes;
+using app053::Gardalor.ServerWeb.Interfaces.Auth;
+using Gardalor;
+using Gardalor.ClientServer;
+using Gardalor.Config;
+using Gardalor.Events;
+using Gardalor.RealTimeFrameProviding;
+using Tests.NetworkServer;
+using Xunit;
+using rq = rp055::ServerCore;
+
+namespace Tests.ClientServiceLayer
+{
+    /// <summary>
+    /// The client's service layer against the running server (the built 045 server as -instance 43, its
+    /// config given the user "op"): the binary connection (ArchiveConnection) on the server's request
+    /// port, and the episode routes over HTTP on the same port. Without a licence key the server refuses
+    /// what needs one; the server processors that are left out answer "Unknown request".
+    /// </summary>
+    [Collection("053 client session")]
+    public class RunningServerClientTests : IClassFixture<RunningServerClientTests.Server>
+    {
+        public sealed class Server : IDisposable
+        {
+            internal readonly RunningServer Running = new RunningServer(c => c.Replace("<Users />", "<Users><User><Name>op</Name><PassHash>pw</PassHash></User></Users>"), 43);
+            internal string Url => "http://127.0.0.1:" + Running.RequestPort;
+            public void Dispose() => Running.Dispose();
+        }
+
+        private readonly Server _server;
+
+        public RunningServerClientTests(Server server)
+        {
+            _server = server;
+            AppSession.Start(new ClientSession(server.Url, AuthInfo.CreateFromStrings("op", "pw")));
+        }
+
+        /// <summary>Runs the client code with its log in a fresh folder and gives the log once it holds the text.</summary>
+        private static string LogOf(Action clientWork, string awaited)
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "h053-log-" + Guid.NewGuid().ToString("N"));
+            string before = global::AppServices.Logger.LogDirectory, log = "";
+            global::AppServices.Logger.LogDirectory = folder;
+            try
+            {
+                clientWork();
+                for (var deadline = DateTime.UtcNow.AddSeconds(20); DateTime.UtcNow < deadline && !log.Contains(awaited); Thread.Sleep(100))
+                    log = Directory.Exists(folder) ? string.Concat(Directory.GetFiles(folder).Select(File.ReadAllText)) : "";
+                return log;
+            }
+            finally
+            {
+                global::AppServices.Logger.LogDirectory = before;
+            }
+        }
+
+        [Fact]
+        public async Task ServerInfo_AskedOfTheRunningServer()
+        {
+            // The receiver asks the login's server (no URL added: the session's address); the server's
+            // ServerInfo processor is left out of 055, so it answers the refusal below and the receiver
+            // gives no info.
+            Assert.Empty(await new ServerInfoReceiver(new ServerUrlSet()).ReceiveServerInfosAsync());
+            var refusal = Assert.IsType<GardalorException>(Record.Exception(() => ArchiveConnection.ReceiveObject(new rq.ServerInfoRequest(new ServerUrls(_server.Url)))));
+            Assert.Equal("Unknown request: ServerCore.ServerInfoRequest", refusal.Message);
+
+            // The local URL unreachable: the external one is asked; none reachable: no connection.
+            Assert.Equal(refusal.Message, Record.Exception(() => ArchiveConnection.ReceiveObject(new rq.ServerInfoRequest(new ServerUrls("http://127.0.0.1:1", _server.Url)))).Message);
+            Assert.IsType<ServerConnectionException>(Record.Exception(() => ArchiveConnection.ReceiveObject(new rq.ServerInfoRequest(new ServerUrls("http://127.0.0.1:1")))));
+        }
+
+        [Fact]
+        public void SystemEvents_SentToTheRunningServer()
+        {
+            // The sender sends each queued event to the login's server as the login's user: signed in,
+            // then refused for want of a licence; a wrong password is refused at the sign-in.
+            var sender = new SystemEventSender(new ServerUrlSet());
+            var notice = CoreEvent.CreateSystemEvent(new PluginNotificationEvent(Guid.NewGuid(), "door open", false), null);
+            string log = LogOf(() => sender.QueueEvent(notice), "License error");
+            Assert.Contains("Critical Exception in SendingEventsToServer", log);
+            Assert.Contains("License error", log);
+
+            AppSession.Start(new ClientSession(_server.Url, AuthInfo.CreateFromStrings("op", "wrong")));
+            Assert.Contains("Incorrect login or password", LogOf(() => sender.QueueEvent(notice), "Incorrect login"));
+        }
+
+        private class TheRunningServer : IServerInfoQuery
+        {
+            public string Url;
+            public List<ArchiveKey> GetCameras(Guid channelId, AuthInfo authInfo) =>
+                new List<ArchiveKey> { new ArchiveKey(new ServerUrls(Url), Gardalor.NewArchive.ArchiveTypes.Main, authInfo, 0, 120) };
+            public bool TestConnection(ServerUrls serverUrls, AuthInfo authInfo) => false;
+        }
+
+        [Fact]
+        public async Task ArchiveIntervals_AskedOfTheRunningServer()
+        {
+            // The loader asks the archive server of each channel for its intervals: the server signs the
+            // login in and refuses for want of a licence; the loader logs it and gives no intervals.
+            var loader = new ArchiveIntervalLoader(new TheRunningServer { Url = _server.Url });
+            List<Gardalor.Archiving.ArchiveDateTimeInterval> intervals = null;
+            string log = LogOf(() => intervals = loader.GetIntervalsAsync(new List<Guid> { Guid.NewGuid() }, DateTime.UtcNow.AddDays(-1), DateTime.UtcNow).Result, "License error");
+            Assert.Empty(intervals);
+            Assert.Contains("An error occurred when receiving fragments.", log);
+            Assert.Contains("License error", log);
+        }
+
+        [Fact]
+        public async Task ArchiveEpisodes_AskedOfTheRunningServer()
+        {
+            // The episode routes go to the login's working server over HTTP; its episode processors are
+            // left out of 055, so it answers 404 and the loader gives empty answers.
+            var config = new CommonConfig { Id = Guid.NewGuid() };
+            config.Users.Add(new User { Name = "op" });
+            config.Servers.Add(new SecServer { Id = Guid.NewGuid(), Name = "Main", Ip = "127.0.0.1", Port = _server.Running.RequestPort });
+            var manager = new CommonConfigManager(null, null);
+            manager.SetCommonConfig(config);
+            var loader = new ArchiveEpisodeLoader(manager, new ArchiveServices());
+            Assert.Empty(await loader.GetArchiveEpisodesFromServerAsync(new ArchiveEpisodeLoadParameters { Limit = 10 }));
+            Assert.False((await loader.GetStorageStatusFromServerAsync()).IsLowFreeStorageSpace);
+            Assert.StartsWith("HTTP/1.1 404", _server.Running.Http("/episodes-storage-status"));
+        }
+    }
+}
