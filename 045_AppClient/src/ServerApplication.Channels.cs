@@ -21,6 +21,8 @@ namespace App.Client
         return;
       var writer = new ArchiveFrameWriter(_archive);
       analysers.Initialize(writer, writer, (IReplicationArchiveProvider)_serverConfigService);
+      // the archive records from here on (as the channel processors host is enabled)
+      analysers.SetAllEnabled(true);
       _channelEngineInitialized = true;
     }
   }

@@ -98,6 +98,8 @@ namespace HostHelpers
 		ChannelAnalyser CreateAnalyzer(Guid channelId, ServerEventReceiver eventReceiver, ChannelInServerType channelInServerType);
 
 		void StopMainAnalyzer(Guid channelId);
+
+		void SetAllEnabled(bool value);
 	}
 
 	/// <summary>Lookup of the channel analysers.</summary>
@@ -112,19 +114,23 @@ namespace HostHelpers
 		ChannelAnalyser GetReplicationAnalyzer(Guid channelId);
 	}
 
-	/// <summary>The settings of a channel analyser: whether it works, and whether it only reads.</summary>
+	/// <summary>The settings of a channel analyser: whether it works (the archive records).</summary>
 	public class AnalyserSettings
 	{
 		public volatile bool Enabled;
 
-		/// <summary>The analyser only reads (writes nothing to the archive).</summary>
-		public volatile bool wAX3DH2l5Vc;
+		/// <summary>The enabled flag as the analysers' factory sets it at creation.</summary>
+		public bool wAX3DH2l5Vc
+		{
+			get => Enabled;
+			set => Enabled = value;
+		}
 	}
 
 	/// <summary>
 	/// The engine of one channel: while launched, its worker takes the frames the channel's camera put
 	/// into the decoding queues (main and alternative), writes them to the archive (archive enabled,
-	/// analyser enabled and not only reading) and gives each queue a free item back; the analysis
+	/// analyser enabled) and gives each queue a free item back; the analysis
 	/// pipelines attached to it (decoding for the analysts) run while it is launched too. The
 	/// channel's events come through its event receiver and are counted.
 	/// </summary>
@@ -150,14 +156,13 @@ namespace HostHelpers
 		private static int _displayNumbers;
 
 		private ChannelAnalyser(SecChannel channel, ChannelAnalyserState state, IArchiveWriter archiveWriter, ServerEventReceiver eventReceiver,
-			G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu analysisHub, bool enabled)
+			G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu analysisHub)
 		{
 			_channel = channel;
 			State = state;
 			_archiveWriter = archiveWriter;
 			_eventReceiver = eventReceiver;
 			_analysisHub = analysisHub;
-			mOX3KDS24Ww.Enabled = enabled;
 			DisplayChannelNumber = Interlocked.Increment(ref _displayNumbers);
 			UncompressedSoundFramesList = new SoundFramesList(DisplayChannelNumber);
 			_eventReceiver.EventGenerated += e => m_channelDebugLogger.CountEvent();
@@ -166,9 +171,9 @@ namespace HostHelpers
 		/// <summary>Makes the analyser of a channel (the saved state of the channel, or null).</summary>
 		public static ChannelAnalyser uWl3K954PIm(SecChannel cfg, ChannelAnalyserState state, IArchiveWriter archiveWriter, IArchiveSynchronizer archiveSynchronizer,
 			ServerEventReceiver eventReceiver, bool isServerGu, IReplicationArchiveProvider replicationArchive, G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu analysisHub,
-			IMultiServerConfigReader serverConfig, IChannelsConfigReader channelsConfig, bool enabled)
+			IMultiServerConfigReader serverConfig, IChannelsConfigReader channelsConfig, bool simulation)
 		{
-			return new ChannelAnalyser(cfg, state, archiveWriter, eventReceiver, analysisHub, enabled);
+			return new ChannelAnalyser(cfg, state, archiveWriter, eventReceiver, analysisHub);
 		}
 
 		public Guid ChannelId => _channel.Id;
@@ -306,7 +311,7 @@ namespace HostHelpers
 			try
 			{
 				m_channelDebugLogger.CountReceived();
-				if (_channel.ArchiveEnabled && mOX3KDS24Ww.Enabled && !mOX3KDS24Ww.wAX3DH2l5Vc && _archiveWriter != null)
+				if (_channel.ArchiveEnabled && mOX3KDS24Ww.Enabled && _archiveWriter != null)
 				{
 					if (_archiveWriter.WriteFrame(ChannelId, frame))
 						m_channelDebugLogger.CountArchived();
@@ -334,7 +339,7 @@ namespace HostHelpers
 			_analyser = analyser;
 		}
 
-		public bool IsRecording => _analyser.IsLaunched && _analyser.Settings.Enabled && !_analyser.Settings.wAX3DH2l5Vc;
+		public bool IsRecording => _analyser.IsLaunched && _analyser.Settings.Enabled;
 	}
 
 	/// <summary>

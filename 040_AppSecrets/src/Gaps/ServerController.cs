@@ -35,8 +35,8 @@ namespace App.Secrets
 		/// <summary>The mask of the licence blocks written at the time.</summary>
 		public static int GetTimeSeed(DateTime time)
 		{
-			long fileTime = time.ToFileTimeUtc();
-			return unchecked((int)fileTime ^ (int)(fileTime >> 32));
+			long ticks = time.Ticks;
+			return unchecked((int)ticks ^ (int)(ticks >> 32));
 		}
 
 		/// <summary>The logged-in key handle, or null when no key answers (tried once).</summary>

@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using App.Licensing;
+using App.Secrets;
+using AppServices;
+using aXDAXIdGllOaXcuGlAAu;
+using Gardalor;
+using Gardalor.ClientServer;
+using Gardalor.Config;
+using Gardalor.IpDevices;
+using Gardalor.RealTimeFrameProviding;
+using HostHelpers;
+using IpCamera;
+using Mp4Boxes;
+using ServiceHosting;
+using Tests.CameraKit;
+using Xunit;
+
+namespace Tests.RealTimeCore
+{
+    /// <summary>
+    /// 040's real-time core as the server joins it: its RealTimeFrameModule (with the licensing module)
+    /// in a module tree, the config holding a channel of the stand-in camera.
+    /// </summary>
+    [Collection("Licensing")]
+    public class RealTimeCoreTests
+    {
+        public class Config : ICommonConfigController, ICommonConfigReader
+        {
+            public static CommonConfig Current = new CommonConfig();
+            public CommonConfig GetCommonConfig() => Current;
+            public event Action ConfigOnServerChanged { add { } remove { } }
+            public void OnConfigChangedCritical() { }
+        }
+
+        public class Reserving : IServerReserving
+        {
+            public bool IsReservedModeActived => false;
+            public IEnumerable<SecChannel> AllReservedChannels => new SecChannel[0];
+            public IEnumerable<SecChannel> ChangedReservedChannels => new SecChannel[0];
+            public void UpdateServerUnavailableStatus(Guid serverId, bool isAvailable) { }
+        }
+
+        public class Module : L4nNO4Boe8MBstod2C5
+        {
+            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+            {
+                modules.XgS5MVwNXHo<LicensingModule>();
+                modules.XgS5MVwNXHo<RealTimeFrameModule>();
+            }
+
+            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            {
+                services.x065Mp1dD55<ICommonConfigController, Config>();
+                services.x065Mp1dD55<ICommonConfigReader, Config>();
+                services.x065Mp1dD55<IChannelsConfigReader, ChannelsConfigReader>();
+                services.x065Mp1dD55<IMultiServerConfigReader, MultiServerConfigReader>();
+                services.x065Mp1dD55<IServerReserving, Reserving>();
+                services.x065Mp1dD55<ServerConfigProvider, Tests.VideoServer.ChannelsManagerTests.Publisher>();
+                services.x065Mp1dD55<ManagedServiceBase, App.Client.ServerStateManager>();
+                services.x065Mp1dD55<IArchiveEventsReaderFactory, App.Client.ArchiveEventsReaderFactory>();
+            }
+        }
+
+        class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("RealTimeCoreTest") { } }
+
+        class Handler : CommandHandler
+        {
+            public void Handle(ServiceProvider serviceProvider) { }
+            public void Dispatch(CommandRequest request) { request.Terminate(0, "test done"); }
+            public void Release() { }
+        }
+
+        class Archive : HostHelpers.IArchiveWriter, IArchiveSynchronizer, Gardalor.ConfigProviding.IReplicationArchiveProvider
+        {
+            public int Frames;
+            public bool WriteFrame(Guid channelId, FrameRef frame) { Interlocked.Increment(ref Frames); return frame.FrameWrapper != null; }
+        }
+
+        private static ServiceProvider Start()
+        {
+            return ServiceHostFactory.Start<Module>(new ServiceHost(new Handler(), new Service()), new StartupArguments(new string[0], false)).GetServiceProvider();
+        }
+
+        private static bool WaitFor(Func<bool> condition, int seconds)
+        {
+            var end = DateTime.UtcNow.AddSeconds(seconds);
+            while (!condition() && DateTime.UtcNow < end)
+                Thread.Sleep(100);
+            return condition();
+        }
+
+        [Fact]
+        public void ChannelIsAddedStartedIntoItsAnalyserAndTheArchiveStoppedAndRemoved()
+        {
+            DeviceTypeRegistry.GetWrapper().AddDrivers(typeof(BasicPlugin).Assembly, null);
+            using (var camera = new StandInCamera(CameraKitHost.H264(), null, "admin", "secret"))
+            {
+                var channel = CameraKitHost.RtspChannel(camera);
+                Config.Current = new CommonConfig();
+                Config.Current.ChannelsConfig.AddChannel(null, channel);
+                var services = Start();
+                var controller = services.GetService<IRtChannelsController>();
+                var analysers = (ChannelAnalyzerController)services.GetService<ChannelAnalysersController>();
+                Assert.Same(analysers, services.GetService<IAnalyzerRegistry>());
+                var archive = new Archive();
+                var started = new List<Guid>();
+                var stopped = new List<Guid>();
+                controller.RtChannelStarted += started.Add;
+                controller.RtChannelStoped += stopped.Add;
+
+                // analysers are made only after the archive is given to them
+                Assert.Throws<ServerCore.ServerCoreException>(() => controller.AddRtChannel(channel.Id));
+                analysers.Initialize(archive, archive, archive);
+                analysers.SetAllEnabled(true);
+                Assert.Throws<ServerCore.ServerCoreException>(() => controller.AddRtChannel(Guid.NewGuid()));
+
+                controller.AddRtChannel(channel.Id);
+                Assert.True(controller.IsRealTimeCameraChannelExist(channel.Id));
+                Assert.True(analysers.HasMainAnalyzer(channel.Id));
+                Assert.Equal(0, archive.Frames);
+
+                controller.StartRtChannel(channel.Id);
+                Assert.Equal(new[] { channel.Id }, started);
+                Assert.True(WaitFor(() => archive.Frames >= 5, 20), "frames received: " + analysers.GetMainAnalyzer(channel.Id).m_channelDebugLogger.Received);
+                Assert.True(analysers.GetMainAnalyzer(channel.Id).m_channelDebugLogger.Archived >= 5);
+                Assert.Same(channel, controller.GetRealTimeCameraChannel(channel.Id).ChDef);
+
+                controller.StopRtChannel(channel.Id);
+                Assert.Equal(new[] { channel.Id }, stopped);
+                analysers.WaitForAllAnalyzers(5000);
+                var afterStop = archive.Frames;
+                Thread.Sleep(1000);
+                Assert.Equal(afterStop, archive.Frames);
+
+                controller.RemoveRtChannel(channel.Id);
+                Assert.False(controller.IsRealTimeCameraChannelExist(channel.Id));
+                Assert.False(analysers.HasMainAnalyzer(channel.Id));
+                Assert.Empty(controller.GetAllRealTimeCameraChannels());
+                Assert.Throws<ServerCore.ServerCoreException>(() => controller.StartRtChannel(channel.Id));
+            }
+        }
+
+        [Fact]
+        public void InfoChannelKeepsAliveThenReportsTheClientLimitAndSubscriptionsNeedTheChannelLicence()
+        {
+            Config.Current = new CommonConfig();
+            var services = Start();
+            var systemEvents = new ServerRealTimeSystemEventsChannel();
+            ReplicaMode.Initialize(null, Guid.NewGuid(), () => systemEvents, systemEvents.DistributeSystemEvent);
+            var info = services.GetService<InfoChannelRequestProcessor>();
+            info.Attach(new AppEnvironment.ClientData("127.0.0.1", 5000, Guid.NewGuid()), null, new AuthInfo { UserName = "operator" });
+            var request = new InfoChannelRequest();
+            var sent = new List<CoreEvent>();
+            var stop = false;
+            Exception ended = null;
+            var stream = new Thread(() =>
+            {
+                try
+                {
+                    info.Execute(request, e => { if (stop) throw new ObjectDisposedException("client"); lock (sent) sent.Add((CoreEvent)e); });
+                }
+                catch (Exception ex) { ended = ex; }
+            }) { IsBackground = true };
+            stream.Start();
+            try
+            {
+                // keep-alive every 5 s; no key: no client is allowed, so after 10 s the limit is reported
+                Assert.True(WaitFor(() => { lock (sent) return sent.Any(e => e.RawEvent is KeepAliveEvent); }, 8), ended?.ToString());
+                Assert.True(WaitFor(() => { lock (sent) return sent.Any(e => e.RawEvent is ClientLimitExceededEvent); }, 10));
+
+                var subscribe = services.GetService<SubscribeEventsRequestProcessor>();
+                var unknown = new SubscribeEventsRequest(Guid.NewGuid(), null, SelectedItems<Guid>.CreateAll());
+                Assert.IsType<ServerRequestErrorException>(subscribe.Execute(unknown, o => { }));
+
+                // the system events it asks for reach it; the channel subscription needs the key's channel licence
+                var subscription = new SubscribeEventsRequest(request.Id, new[] { new ChannelEventSubscription(Guid.NewGuid(), ChannelEventTypes.All) }, SelectedItems<Guid>.CreateAll());
+                Assert.ThrowsAny<Exception>(() => new SubscribeEventsRequestProcessor().Execute(subscription, o => { }));
+                systemEvents.DistributeSystemEvent(CoreEvent.CreateSystemEvent(new ServerFcmMessageEvent(), new SystemInitiator(SystemInitiatorTypes.System)));
+                Assert.True(WaitFor(() => { lock (sent) return sent.Any(e => e.RawEvent is ServerFcmMessageEvent); }, 5));
+            }
+            finally
+            {
+                stop = true;
+                Assert.True(stream.Join(10000));
+            }
+            Assert.IsType<ObjectDisposedException>(ended);
+            Assert.Null(WorkerRegistry.w7x3mVXK3DR(request.Id));
+        }
+    }
+}
