@@ -18,7 +18,7 @@ namespace Tests.NetworkServer
     {
         protected override async Task OnMessageReceivedAsync(byte[] message, WebSocketMessageType type)
         {
-            await SendTextAsync(Encoding.UTF8.GetBytes((Context.IsOnline ? "ok:" : "no:") + Encoding.UTF8.GetString(message)), true);
+            await SendTextAsync(Encoding.UTF8.GetBytes((Context.IsOnline ? "ok:" : "no:") + Context.ProviderInfo.HostName + ":" + Encoding.UTF8.GetString(message)), true);
             await CloseAsync(WebSocketCloseStatus.NormalClosure, "done");
         }
     }
@@ -71,11 +71,12 @@ namespace Tests.NetworkServer
 
                 using (var client = new ClientWebSocket())
                 {
+                    client.Options.SetRequestHeader("X-Forwarded-For", "10.1.2.3:5000, 127.0.0.1");   // the client behind a proxy
                     await client.ConnectAsync(new Uri($"ws://127.0.0.1:{ports.WebApi}/webapi/echo?token=secret"), CancellationToken.None);
                     await client.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes("hi")), WebSocketMessageType.Text, true, CancellationToken.None);
                     var buffer = new byte[256];
                     var result = await client.ReceiveAsync(new ArraySegment<byte>(buffer), CancellationToken.None);
-                    Assert.Equal("ok:hi", Encoding.UTF8.GetString(buffer, 0, result.Count));
+                    Assert.Equal("ok:10.1.2.3:5000:hi", Encoding.UTF8.GetString(buffer, 0, result.Count));
                 }
 
                 using (var tcp = new System.Net.Sockets.TcpClient("127.0.0.1", ports.WebApi))
