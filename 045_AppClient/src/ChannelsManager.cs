@@ -68,6 +68,7 @@ namespace App.Client
     {
       ApplyChanges();
       _firstStart = false;
+      StartAnalysts();
       StartRtChannels();
       _log.Info("Channels started: " + _channels.Count + ", disabled: " + _disabledChannels.Count + ".");
     }
@@ -155,6 +156,31 @@ namespace App.Client
           _log.Warn(ex, "Channel " + channel.Name + " (" + channel.Id + ") did not start.");
         }
       }
+    }
+
+    /// <summary>Starts the sessions of the analysts each enabled channel uses (the plug-ins' registered analysts), once.</summary>
+    private void StartAnalysts()
+    {
+      if (_services == null || !_services.IsRegistered(typeof(PluginLoading.AnalystFeeder)))
+        return;
+      var feeder = _services.GetService<PluginLoading.AnalystFeeder>();
+      var registry = _services.GetService<Gardalor.PluginHosting.PluginRegistry>();
+      List<SecChannel> channels;
+      lock (_channelsLock)
+        channels = _channels.ToList();
+      foreach (var channel in channels)
+        foreach (var analyst in channel.AttachedAnalysts.Where(id => channel.IsAnalyticEnabled(id) && registry.FindType(registry.AnalystTypes, id) != null))
+        {
+          try
+          {
+            feeder.Start(new[] { new PluginLoading.AnalystChannelSetting(channel.Id, analyst, null) });
+            _log.Info("Analyst " + analyst + " started on channel " + channel.Name + ".");
+          }
+          catch (Exception ex)
+          {
+            _log.Warn(ex, "Analyst " + analyst + " did not start on channel " + channel.Name + ".");
+          }
+        }
     }
 
     /// <summary>Stops and removes every running real-time channel.</summary>

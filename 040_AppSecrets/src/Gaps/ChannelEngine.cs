@@ -290,7 +290,8 @@ namespace HostHelpers
 		/// <summary>Analysed frames go to the analysis host shared by the analysers.</summary>
 		internal void OnAnalysisFrame(FrameRef frame)
 		{
-			m_channelDebugLogger.CountAnalysed();
+			if (m_channelDebugLogger.CountAnalysed() == 1)
+				AppServices.Logger.Info("Channel analyser " + _channel.Name + " (" + ChannelId + "): first frame given to the analysis.");
 			(_analysisHub as ArchiveAnalysisHub)?.OnAnalysisFrame(ChannelId, frame);
 		}
 
@@ -313,8 +314,8 @@ namespace HostHelpers
 				m_channelDebugLogger.CountReceived();
 				if (_channel.ArchiveEnabled && mOX3KDS24Ww.Enabled && _archiveWriter != null)
 				{
-					if (_archiveWriter.WriteFrame(ChannelId, frame))
-						m_channelDebugLogger.CountArchived();
+					if (_archiveWriter.WriteFrame(ChannelId, frame) && m_channelDebugLogger.CountArchived() == 1)
+						AppServices.Logger.Info("Channel analyser " + _channel.Name + " (" + ChannelId + "): first frame archived.");
 				}
 			}
 			catch (Exception ex)
@@ -666,9 +667,9 @@ namespace Gardalor.Logging
 
 		internal void CountReceived() => Interlocked.Increment(ref _received);
 
-		internal void CountArchived() => Interlocked.Increment(ref _archived);
+		internal long CountArchived() => Interlocked.Increment(ref _archived);
 
-		internal void CountAnalysed() => Interlocked.Increment(ref _analysed);
+		internal long CountAnalysed() => Interlocked.Increment(ref _analysed);
 
 		internal void CountEvent() => Interlocked.Increment(ref _events);
 	}

@@ -19,7 +19,14 @@ namespace App.Client.PluginLoading
 
             services.ory5MHSQobW(registry);
             services.ory5MHSQobW(events);
-            services.ory5MHSQobW(new AnalystFeeder(registry, events.Raise));
+            var feeder = new AnalystFeeder(registry, events.Raise);
+            services.ory5MHSQobW(feeder);
+            // The real-time core's analysis: its analysts are the registered ones, and the frames its
+            // channel analysers give to the analysis go to the analysts of their channel.
+            Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().UseAnalysts(registry);
+            var analysis = new G4EFVDJVMq4VsLsUOiIq.AnalysisHost();
+            analysis.FrameReady += (channelId, frame) => feeder.OnFrame(channelId, frame.FrameWrapper?.TimeStamp ?? System.DateTime.UtcNow, new System.Windows.Rect[0]);
+            services.ory5MHSQobW(analysis);
             services.ory5MHSQobW(new ServerFunctionHost(registry));
         }
     }
