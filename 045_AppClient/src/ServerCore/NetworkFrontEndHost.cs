@@ -9,10 +9,10 @@ namespace App.Client
   /// <summary>
   /// What the network front end (015) asks of its host: the ports it took (written to the file
   /// "netports" in the config folder: request server port, web API port), the proxy check, the
-  /// web API's controllers (015's own WebSocket controllers) and the connection hook.
+  /// web API's controllers (the WebSocket controllers beside their 055 base; none exists yet) and the connection hook.
   /// </summary>
   internal class NetworkFrontEndHost : Gardalor.Network.IConnectionFactory, Gardalor.Network.IPortRegistry,
-    Gardalor.NetworkServer.IWebApiDependencyResolver
+    Gardalor.NetworkServer.IWebApiDependencyResolver, Gardalor.NetworkServer.IWebSocketControllerResolver
   {
     public const string PortsFileName = "netports";
     private int _clientPort;
@@ -45,5 +45,8 @@ namespace App.Client
     public IEnumerable<Type> GetImplementations(Type serviceType) =>
       typeof(Gardalor.Network.WebSockets.WebSocketController).Assembly.GetTypes()
         .Where(t => !t.IsAbstract && !t.IsInterface && serviceType.IsAssignableFrom(t));
+
+    /// <summary>A new controller for each WebSocket request (the web API's middleware asks it per request).</summary>
+    public object GetWebSocketControllerType(Type controllerType) => Activator.CreateInstance(controllerType);
   }
 }
