@@ -5,7 +5,7 @@ namespace Gardalor.ConfigProviding
 {
     [Serializable]
 
-    public class ConfigStorageAuthException : Exception
+    public class ConfigStorageAuthException : Gardalor.ConfigProviding.ConfigStorageException
     {
         public ConfigStorageAuthException()
         {

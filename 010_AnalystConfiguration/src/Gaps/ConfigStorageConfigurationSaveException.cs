@@ -5,7 +5,7 @@ namespace Gardalor.ConfigProviding
 {
     [Serializable]
 
-    public class ConfigStorageConfigurationSaveException : Exception
+    public class ConfigStorageConfigurationSaveException : Gardalor.ConfigProviding.ConfigStorageException
     {
         public ConfigStorageConfigurationSaveException()
         {

@@ -5,7 +5,7 @@ namespace Gardalor.ConfigProviding
 {
     [Serializable]
 
-    public class ConfigStorageCorruptedException : Exception
+    public class ConfigStorageCorruptedException : Gardalor.ConfigProviding.ConfigStorageException
     {
         public ConfigStorageCorruptedException()
         {

@@ -5,7 +5,7 @@ namespace Gardalor.Util.TaskUtility
 {
     [Serializable]
 
-    public class ConfigStorageInactiveException : Exception
+    public class ConfigStorageInactiveException : Gardalor.ConfigProviding.ConfigStorageException
     {
         public ConfigStorageInactiveException()
         {

@@ -5,7 +5,7 @@ namespace Gardalor.ConfigProviding
 {
     [Serializable]
 
-    public class ConfigStorageNoRigthsToConfigureException : Exception
+    public class ConfigStorageNoRigthsToConfigureException : Gardalor.ConfigProviding.ConfigStorageException
     {
         public ConfigStorageNoRigthsToConfigureException()
         {
