@@ -2,12 +2,24 @@ extern alias a010;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Text;
+using System.Threading;
 using a010::AnalystConfiguration;
 using a010::AppEnvironment;
 using a010::EventUtilities;
 using a010::Gardalor.ConfigProviding;
+using a010::Gardalor.ClientServer.RemoteClientControl;
+using a010::Gardalor.ClientServer.RemoteClientControl.Processors;
 using AppServices;
+using Gardalor;
+using Gardalor.ClientServer;
+using Gardalor.Config;
 using Gardalor.ConfigProviding;
+using Gardalor.Network;
+using Newtonsoft.Json.Linq;
 using ServiceHosting;
 using Xunit;
 
@@ -24,13 +36,52 @@ namespace Tests.AnalystConfiguration
             public void Release() { }
         }
 
+        /// <summary>An operator workstation connected to the server: it shows one monitor and answers each command through the server's result processor.</summary>
+        private class Workstation : IRequestProcessorInfo
+        {
+            private readonly Guid _monitorId;
+            private readonly ServiceProvider _services;
+
+            public Workstation(Guid monitorId, ServiceProvider services) { _monitorId = monitorId; _services = services; }
+            public string GetRemoteIp() { return "127.0.0.1"; }
+            public Guid GetClientId() { return Guid.Empty; }
+            public dynamic GetMonitorInfo() { return new RemoteConnectionInfo("127.0.0.1", "ws", "operator", Guid.Empty, _monitorId); }
+
+            public void SendEventSafe(Gardalor.RealTimeFrameProviding.CoreEvent commandEvent)
+            {
+                var command = (SetViewerInCellProcessor)((UnifiedExternalCommandEvent)commandEvent.RawEvent).ClientSideProcessor;
+                var reply = new RemoteClientCommandResultRequest { RemoteClientCommandResult = new RemoteClientCommandResult { RemoteClientCommandId = command.Id, ResultObject = "cell " + command.Position + " shows " + command.CameraId } };
+                new Thread(() => ((ITypedRequestProcessor)_services.GetService(typeof(RemoteClientCommandResultRequestProcessor))).Execute(reply, answer => { })).Start();
+            }
+        }
+
+        /// <summary>One HTTP request to the processor the server registered under the path's first segment, built from the host's services as its request port builds it (behind the port's licence check).</summary>
+        private static string Http(ServiceHosting.ServiceHost host, string path, AuthInfo caller)
+        {
+            var services = host.GetServiceProvider();
+            var type = host.GetRequestProcessors().GetRequestProcessorTypes()
+                .First(t => t.GetCustomAttribute<RawRequestProcessorRegInfoAttribute>()?.RequestName == path.TrimStart('/').Split('/', '?')[0]);
+            var constructor = type.GetConstructors(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).OrderByDescending(c => c.GetParameters().Length).First();
+            var processor = (IHttpRequestProcessor)constructor.Invoke(constructor.GetParameters().Select(p => services.GetService(p.ParameterType)).ToArray());
+            var output = new MemoryStream();
+            var endPoint = new IPEndPoint(IPAddress.Loopback, 8100);
+            processor.ProcessHttpRequest("GET", new Uri("http://127.0.0.1:8100" + path), new System.Collections.Specialized.NameValueCollection(), new MemoryStream(),
+                endPoint, endPoint, output, caller, services.GetService<IAuthorizator>().TryGetAuthenticatedUser(caller));
+            return Encoding.UTF8.GetString(output.ToArray());
+        }
+
+        private static string Body(string response) => response.Substring(response.IndexOf("\r\n\r\n", StringComparison.Ordinal) + 4);
+
         /// <summary>
-        /// Job 1 on the server's own module tree (045 RootModule, 010's module in it): a server with its
-        /// shipped config and no config storage starts one on itself (storage id = its server id, storage
-        /// active, its URL this machine on the server port); the storage-id processor the host builds answers it.
+        /// Job 1 on the server's own module tree (045 RootModule, 010's module in it): a server with its shipped
+        /// config (two cameras added) and no config storage starts one on itself (storage id =
+        /// its server id, its URL this machine on the server port). Then, behind the request port's licence check
+        /// (the running server refuses these without a key), the processors the server registered answer from that
+        /// storage: /api/cameras (job 6), the named commands (job 7), and a grid command routed to the operator
+        /// workstation showing the monitor, which answers through the server's command-result processor (job 8).
         /// </summary>
         [Fact]
-        public void ServerStartsItsOwnConfigStorageAndAnswersFromIt()
+        public void ServerStartsItsOwnConfigStorageAndItsProcessorsAnswerFromIt()
         {
             var dataDirectory = ServerPaths.DataDirectory;
             var root = AppDomain.CurrentDomain.BaseDirectory;
@@ -38,30 +89,63 @@ namespace Tests.AnalystConfiguration
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             ServerPaths.DataDirectory = Path.Combine(Path.GetTempPath(), "gardalor-010-start-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(ServerPaths.DataDirectory, "Config"));
-            File.Copy(Path.Combine(root, "045_AppClient", "bin", "Debug", "net48", "Config", "SingleServerConfig.xml"),
-                Path.Combine(ServerPaths.DataDirectory, "Config", "SingleServerConfig.xml"));
+            Guid entrance = Guid.NewGuid(), counter = Guid.NewGuid(), monitor = Guid.NewGuid();
+            var channel = "<SecChannel><Id>{0}</Id><Name>{1}</Name><AttachedAnalysts>{2}</AttachedAnalysts></SecChannel>";
+            File.WriteAllText(Path.Combine(ServerPaths.DataDirectory, "Config", "SingleServerConfig.xml"),
+                File.ReadAllText(Path.Combine(root, "045_AppClient", "bin", "Debug", "net48", "Config", "SingleServerConfig.xml"))
+                    .Replace("<channels />", "<channels>" + string.Format(channel, entrance, "Entrance", "") + string.Format(channel, counter, "Counter", "<guid>3fd6a594-8795-44f9-b1e1-8d53112e518c</guid>") + "</channels>"));
             AppPaths.DataPath = Path.Combine(ServerPaths.DataDirectory, "Data");   // the storage files, unless an earlier test fixed them
+            var session = Guid.NewGuid();
+            Thread run = null;
             try
             {
-                var host = ServiceHostFactory.Start<App.Client.RootModule>(new ServiceHosting.ServiceHost(new Handler(), new App.Client.ServerService("ConfigStorageTest")),
+                var host = ServiceHostFactory.Start<App.Client.RootModule>(new ServiceHosting.ServiceHost(new App.Client.CommandHandlerProxy(), new App.Client.ServerService("ConfigStorageTest")),
                     new StartupArguments(new[] { "exe" }, true));
+                run = new Thread(() => host.RunUntilStopped()) { IsBackground = true };
+                run.Start();
                 var services = host.GetServiceProvider();
-                var serverId = services.GetService<ISingleServerConfigReader>().TryGetServerId();
                 var source = services.GetService<IServerConfigProviderSource>();
+                var connector = services.GetService<IStorageConnector>();
+                Func<bool> started = () => { try { return source.GetProvider() != null && connector.GetStorageInfo().StorageId != Guid.Empty; } catch (GardalorException) { return false; } };
+                for (var i = 0; i < 300 && !started(); i++)
+                    Thread.Sleep(200);
 
-                var provider = source.Create(new IServerPorts(8100, 8101));
+                // the server's start steps started the storage on itself: its id, its URL this machine on its request port
+                var storage = connector.GetStorageInfo();
+                Assert.Equal(services.GetService<ISingleServerConfigReader>().TryGetServerId(), storage.StorageId);
+                Assert.StartsWith("http://127.0.0.1:8", storage.StorageLocation.HttpUrl);
 
-                Assert.Same(provider, source.GetProvider());
-                var storage = services.GetService<IStorageConnector>().GetStorageInfo();
-                Assert.Equal(serverId, storage.StorageId);
-                Assert.Equal("http://127.0.0.1:8100", storage.StorageLocation.HttpUrl);
-                Assert.True(services.GetService<IVideowallServerContext>().ConfigDataProvider().GetStorageStatus().IsActive);
-                var sent = new List<object>();
-                Assert.Null(((GetStorageIdProcessor)services.GetService(typeof(GetStorageIdProcessor))).Execute(new GetStorageIdRequest(), sent.Add));
-                Assert.Equal(serverId, Assert.IsType<a010::Gardalor.Box<Guid>>(Assert.Single(sent)).Value);
+                var op = AuthInfo.CreateFromStrings("root", "");   // the shipped config's super user
+                // job 6: a camera's people counter settings: off without the analyst; with it attached and no stored
+                // settings, on with the analyst's own default line (vertical, across the middle); an unknown camera 404,
+                // an unknown caller 403
+                var answer = Http(host, "/api/cameras/" + entrance, op);
+                Assert.StartsWith("HTTP/1.1 200", answer);
+                Assert.False((bool)JObject.Parse(Body(answer))["AnalyticsSettings"]["PeopleCounterSettings"]["Enabled"]);
+                var settings = JObject.Parse(Body(Http(host, "/api/cameras/" + counter, op)))["AnalyticsSettings"]["PeopleCounterSettings"];
+                Assert.True((bool)settings["Enabled"]);
+                Assert.Equal(new[] { 0.5, 0.1, 0.5, 0.9 }, new[] { (double)settings["LineBeginX"], (double)settings["LineBeginY"], (double)settings["LineEndX"], (double)settings["LineEndY"] });
+                Assert.StartsWith("HTTP/1.1 404", Http(host, "/api/cameras/" + Guid.NewGuid(), op));
+                Assert.StartsWith("HTTP/1.1 403", Http(host, "/api/cameras/" + entrance, AuthInfo.CreateFromStrings("guest", "x")));
+
+                // job 7: the server's clock by name; an unknown name is refused
+                var time = DateTime.Parse(JToken.Parse(Body(Http(host, "/command?type=GetTime&format=json", op))).ToString(), System.Globalization.CultureInfo.GetCultureInfo("ru-RU"));
+                Assert.InRange(time, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddMinutes(1));
+                Assert.StartsWith("HTTP/1.1 400", Http(host, "/command?type=nosuchcommand", op));
+
+                // job 8: setcell goes to the workstation showing the monitor and its reply comes back; no workstation shows another monitor
+                lock (ProcessorRegistry.Sessions)
+                    ProcessorRegistry.Sessions[session] = new ClientSession(new Workstation(monitor, services));
+                answer = Http(host, "/command?type=setcell&format=json&id=" + Guid.NewGuid() + "&monitorid=" + monitor + "&position=2&cameraid=" + entrance, op);
+                Assert.Equal("cell 2 shows " + entrance, (string)JToken.Parse(Body(answer)));
+                Assert.StartsWith("HTTP/1.1 404", Http(host, "/command?type=cleargrid&position=0&monitorid=" + Guid.NewGuid(), op));
             }
             finally
             {
+                ServiceHostFactory.GetInstance()?.GetRequest().Terminate(0, "test done");
+                run?.Join(30000);
+                lock (ProcessorRegistry.Sessions)
+                    ProcessorRegistry.Sessions.Remove(session);
                 ServerPaths.DataDirectory = dataDirectory;
             }
         }

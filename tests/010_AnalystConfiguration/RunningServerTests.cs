@@ -39,7 +39,7 @@ namespace Tests.AnalystConfiguration
         /// this server's id, its own request-port URL and an active storage (job 3), and its clock is synchronized
         /// with the storage's time (job 11); the raw HTTP endpoints on
         /// the same port answer multiserverfeaturesinfo from the stored config and serverinfo from the running server (job 4), while the licensed
-        /// endpoints (configure, api, command) refuse without a licence; its heartbeat reports the system to the
+        /// endpoints (configure, api, command) and a workstation's command result refuse without a licence (jobs 5-8); its heartbeat reports the system to the
         /// monitoring server (stand-in) its config names (job 10).
         /// </summary>
         [Fact]
@@ -54,7 +54,7 @@ namespace Tests.AnalystConfiguration
             const string monitoring = "<MonitoringInfo><MonitoringUrl>http://127.0.0.1:{0}</MonitoringUrl><MonitoringUserName>mon</MonitoringUserName><MonitoringPass>secret</MonitoringPass>";
             using (var receiver = new MonitoringReceiverStandIn.MonitoringReceiver(monitoringPort))
             using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", users).Replace("<UserGroups />", groups)
-                .Replace("<MonitoringInfo>", string.Format(monitoring, monitoringPort))))
+                .Replace("<MonitoringInfo>", string.Format(monitoring, monitoringPort)), 47))
             {
                 receiver.Start();
                 // the late start steps follow "Startup: Ready"
@@ -85,7 +85,11 @@ namespace Tests.AnalystConfiguration
                 }
                 Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/configure/groups?login=op&password=pw", out body));
                 Assert.Equal("License error", body);
-                Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/command?command=gettime&login=op&password=pw", out body));
+                Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/command?type=gettime&login=op&password=pw", out body));
+                Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/api/cameras/" + Guid.NewGuid() + "?login=op&password=pw", out body));
+                // a workstation's command result (job 8) is refused the same way
+                var refusal = Assert.Single(server.Ask(new a010::Gardalor.ClientServer.RemoteClientControl.Processors.RemoteClientCommandResultRequest { AuthInfo = Gardalor.AuthInfo.CreateFromStrings("op", "pw") }));
+                Assert.Equal("License error", Assert.IsAssignableFrom<Exception>(refusal).Message);
 
                 // job 10: the storage server's heartbeat reports its system to the monitoring server its config names
                 for (var i = 0; i < 150 && receiver.GetReceived().Count == 0; i++)
@@ -95,6 +99,41 @@ namespace Tests.AnalystConfiguration
                 // the storage's config: the shipped system under a fresh config id (a new storage's config takes one)
                 Assert.NotEqual(Guid.Empty, (Guid)report["Data"]["Id"]);
                 Assert.NotEqual(new Guid("8d0d3b74-7679-4e20-a1fa-59e2856559b1"), (Guid)report["Data"]["Id"]);
+            }
+        }
+
+        private static void WaitFor(Tests.NetworkServer.RunningServer server, string line)
+        {
+            for (var i = 0; i < 150 && !server.Log.Contains(line); i++)
+                System.Threading.Thread.Sleep(200);
+            Assert.Contains(line, server.Log);
+        }
+
+        /// <summary>
+        /// Job 9 (multi-server): a second built server, joined to the first one's config storage over its request
+        /// port (ModifyStorageLocation, as the administrator's tool joins a server), no longer answers storage
+        /// requests from its own storage: it proxies them to the storage server and returns that server's answer.
+        /// </summary>
+        [Fact]
+        public void ServerJoinedToAnotherStorageProxiesItsStorageRequestsThere()
+        {
+            var storageId = new Guid("6f0b7c2e-3a1d-4c5e-9b8a-0d2f4e6a8c10");   // the shipped config's server
+            using (var storage = new Tests.NetworkServer.RunningServer(null, 47))
+            using (var second = new Tests.NetworkServer.RunningServer(config => config.Replace(storageId.ToString(), "7a1c8d3f-4b2e-4d6f-8c9b-1e3f5a7b9d21"), 47))
+            {
+                WaitFor(storage, "Config storage started on port " + storage.RequestPort);
+                WaitFor(second, "Config storage started on port " + second.RequestPort);
+                var root = Gardalor.AuthInfo.CreateFromStrings("root", "");
+                Func<Tests.NetworkServer.RunningServer, object> revision = server =>
+                    Assert.IsType<CommonConfigInfo>(Assert.Single(server.Ask(new GetStorageCommonConfigInfoRequest { AuthInfo = root }))).RevId;
+                var storageRevision = revision(storage);
+                Assert.NotEqual(storageRevision, revision(second));   // each keeps its own storage
+
+                Assert.Empty(second.Ask(new ModifyStorageLocationRequest { AuthInfo = root, StorageSuperAuthInfo = root, StorageId = storageId,
+                    StorageLocation = new Gardalor.ClientServer.ServerLocation("127.0.0.1", storage.RequestPort, 0), InitiatorName = "test" }));
+
+                Assert.Equal("http://127.0.0.1:" + storage.RequestPort, Assert.Single(second.Ask(new GetStorageUrlRequest())));
+                Assert.Equal(storageRevision, revision(second));   // the storage server's, through the second
             }
         }
     }
