@@ -14,7 +14,7 @@ namespace Tests.NetworkServer
     /// <summary>
     /// The built server (045_AppClient.exe, copied with its folder to a temp folder, its shipped config
     /// edited as the test asks) started under Mono as a numbered instance (the instance guard lets it run
-    /// beside another test run's server), until it is ready; requests go to its TCP request port (first
+    /// beside another test run's server) on a free client port, until it is ready; requests go to its TCP request port (first
     /// number of Config/netports). Dispose stops it with a console line.
     /// </summary>
     sealed class RunningServer : IDisposable
@@ -23,7 +23,7 @@ namespace Tests.NetworkServer
         private readonly string _app;
         private readonly StringBuilder _output = new StringBuilder();
 
-        public RunningServer(Func<string, string> editConfig = null, int instance = 15)
+        public RunningServer(Func<string, string> editConfig = null, int instance = 46, Action<string> prepareApp = null)
         {
             var root = AppDomain.CurrentDomain.BaseDirectory;
             while (root != null && !File.Exists(Path.Combine(root, "Gardalor.sln")))
@@ -43,7 +43,12 @@ namespace Tests.NetworkServer
             var config = Path.Combine(_app, "Config", "SingleServerConfig.xml");
             if (editConfig != null)
                 File.WriteAllText(config, editConfig(File.ReadAllText(config)));
-            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(_app, "045_AppClient.exe") + "\" -instance " + instance)
+            prepareApp?.Invoke(_app);
+            var free = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            ServerPort = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(_app, "045_AppClient.exe") + "\" -instance " + instance + " -port " + ServerPort)
             {
                 UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = _app
             };
@@ -58,8 +63,15 @@ namespace Tests.NetworkServer
             while (DateTime.UtcNow < deadline && !Log.Contains("Startup: Ready") && !_server.HasExited)
                 Thread.Sleep(200);
             Assert.True(File.Exists(portsFile), Log);
-            RequestPort = int.Parse(File.ReadAllText(portsFile).Split(' ')[0]);
+            var ports = File.ReadAllText(portsFile).Split(' ');
+            RequestPort = int.Parse(ports[0]);
+            WebApiPort = int.Parse(ports[1]);
         }
+
+        /// <summary>The server's client port (its -port option), on which its request server listens.</summary>
+        public int ServerPort { get; }
+
+        public int WebApiPort { get; }
 
         public int RequestPort { get; }
 
