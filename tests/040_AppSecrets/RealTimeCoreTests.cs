@@ -144,6 +144,38 @@ namespace Tests.RealTimeCore
         }
 
         [Fact]
+        public void ChannelEventsReachTheQueuesOfTheKindsTheyTakeOnlyWhileEventsAreProcessed()
+        {
+            var receiver = new ServerEventReceiver(Guid.NewGuid());
+            receiver.Start();
+            var channel = new RealTimeCameraChannel { ChannelId = receiver.ChannelId, EventReceiver = receiver };
+            channel.AttachEventQueue(new Gardalor.RealTimeFrameProviding.FrameQueue(1), null);
+            var alarms = new Gardalor.InfoChannelEventQueue(10);
+            var all = new Gardalor.InfoChannelEventQueue(10);
+            channel.AttachEventQueue(Guid.NewGuid(), alarms, ChannelEventTypes.Alarm);
+            var allId = Guid.NewGuid();
+            channel.AttachEventQueue(allId, all, ChannelEventTypes.All);
+            Func<EventCategories, CoreEvent> raise = category =>
+            {
+                var e = CoreEvent.CreateChannelEvent(channel.ChannelId, new KeepAliveEvent(), new SystemInitiator(SystemInitiatorTypes.Server), category);
+                receiver.GenerateEvent(e);
+                return e;
+            };
+
+            raise(EventCategories.Alarm);   // events not processed yet: nothing delivered
+            channel.StartEventsProcessing();
+            var alarm = raise(EventCategories.Alarm);
+            var analytics = raise(EventCategories.Alerts);
+            Assert.Equal(new[] { alarm }, alarms.DequeueAll());
+            Assert.Equal(new[] { alarm, analytics }, all.DequeueAll());
+            channel.DetachEventQueue(allId);
+            Assert.False(channel.IsAttachedToEvents(allId));
+            raise(EventCategories.Alarm);
+            Assert.False(all.HasData);
+            Assert.Equal(3, channel.RtChannelPerfomanceCounter.EventsCount);
+        }
+
+        [Fact]
         public void InfoChannelKeepsAliveThenReportsTheClientLimitAndSubscriptionsNeedTheChannelLicence()
         {
             Config.Current = new CommonConfig();

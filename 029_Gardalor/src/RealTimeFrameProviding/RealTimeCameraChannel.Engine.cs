@@ -70,7 +70,7 @@ namespace Gardalor.RealTimeFrameProviding
 		public bool IsAttachedToEvents(Guid workerId)
 		{
 			lock (_sync)
-				return _eventLinks.ContainsKey(workerId);
+				return _eventLinks.ContainsKey(workerId) && _eventQueues.ContainsKey(workerId);
 		}
 
 		/// <summary>
