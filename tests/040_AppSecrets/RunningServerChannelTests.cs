@@ -52,6 +52,8 @@ namespace Tests.RealTimeCore
                     var config = new SingleServerConfigReader(Path.Combine(app, "Config", "SingleServerConfig.xml")).TryGetSingleServerConfig();
                     config.Config.ChannelsConfig.AddChannel(null, channel);
                     new ServerConfigReader().WriteConfig(config);
+                    var written = Path.Combine(app, "Config", "SingleServerConfig.xml");
+                    File.WriteAllText(written, File.ReadAllText(written).Replace("<Users />", "<Users><User><Name>op</Name><PassHash>pw</PassHash></User></Users>"));
                     var settings = ServerSettings.GetDefaultServerSettings(2);
                     settings.archiveDrivesList.Add(new ArchiveDriveSettings { DriveName = app + "/", Path = "Archive", MaxArchiveSize = 2000, MinFreeSpace = 100 });
                     new ServerConfigReader().Save(settings);
@@ -89,6 +91,10 @@ namespace Tests.RealTimeCore
                         Assert.True(logged("Channel " + channel.Name + " (" + channel.Id + ") started."), output);
                         Assert.True(logged(channel.Id + "): first frame archived."), output);
                         Assert.True(logged(channel.Id + "): first frame given to the analysis."), output);
+                        // a client's event stream and subscription: the server has their processors, and refuses both without a key
+                        var auth = new Gardalor.AuthInfo { UserName = "op", Password = "pw" };
+                        Assert.Equal("License error", Ask(app, new Gardalor.ClientServer.InfoChannelRequest { AuthInfo = auth }).Message);
+                        Assert.Equal("Incorrect login or password", Ask(app, new Gardalor.ClientServer.InfoChannelRequest { AuthInfo = new Gardalor.AuthInfo { UserName = "op" } }).Message);
                     }
                     finally
                     {
@@ -105,6 +111,20 @@ namespace Tests.RealTimeCore
             // the frames are in the archive's media files of the channel on the settings drive
             Assert.NotEmpty(Directory.GetFiles(Path.Combine(app, "Archive"), "*", SearchOption.AllDirectories).Where(f => f.Contains("media")));
             try { Directory.Delete(app, true); } catch (IOException) { }
+        }
+
+        /// <summary>One request on the server's request port (first number of Config/netports); its single answer.</summary>
+        private static Exception Ask(string app, object request)
+        {
+            var port = int.Parse(File.ReadAllText(Path.Combine(app, "Config", "netports")).Split(' ')[0]);
+            using (var client = new TcpClient("127.0.0.1", port))
+            {
+                client.ReceiveTimeout = 20000;
+                Gardalor.Network.RequestFraming.WriteObject(client.GetStream(), request);
+                object answer;
+                Assert.True(Gardalor.Network.RequestFraming.TryReadObject(client.GetStream(), out answer));
+                return (Exception)answer;
+            }
         }
     }
 }
