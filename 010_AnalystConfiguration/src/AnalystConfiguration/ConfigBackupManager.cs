@@ -100,7 +100,7 @@ namespace AnalystConfiguration
                     StorageLoggers.LogError(ex, $"Error while saving the plan while saving the config: {plan.ImageId}.");
                 }
             }
-            if (config.Servers.Any(x => x.LicParams.IsVideoWallDisabled))
+            if (config.Servers.Any(x => x.LicParams != null && x.LicParams.IsVideoWallDisabled))
             {
                 return;
             }
