@@ -133,6 +133,7 @@ namespace Tests.AnalystConfiguration
                     StorageLocation = new Gardalor.ClientServer.ServerLocation("127.0.0.1", storage.RequestPort, 0), InitiatorName = "test" }));
 
                 Assert.Equal("http://127.0.0.1:" + storage.RequestPort, Assert.Single(second.Ask(new GetStorageUrlRequest())));
+                Assert.Equal(storageId, Assert.IsType<a010::Gardalor.Box<Guid>>(Assert.Single(second.Ask(new GetStorageIdRequest()))).Value);
                 Assert.Equal(storageRevision, revision(second));   // the storage server's, through the second
             }
         }
