@@ -23,7 +23,7 @@ namespace Tests.RealTimeCore
     public class RunningServerChannelTests
     {
         [Fact]
-        public void StartedServerArchivesTheStandInCamerasFramesAndGivesThemToTheAnalysis()
+        public void StartedServerArchivesTheStandInCamerasFramesAndGivesThemToTheChannelsAnalysts()
         {
             var root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "Gardalor.sln")))
@@ -40,11 +40,16 @@ namespace Tests.RealTimeCore
             }
             Directory.CreateDirectory(Path.Combine(app, "Plugins"));
             File.Copy(Path.Combine(built, "056_Mp4Boxes.dll"), Path.Combine(app, "Plugins", "056_Mp4Boxes.dll"));
+            foreach (var plugin in new[] { "003_AutoZoomPlugins.dll", "035_AutoZoom.dll" })   // an analyst (auto zoom) and its part
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, plugin), Path.Combine(app, "Plugins", plugin));
 
             using (var camera = new StandInCamera(CameraKitHost.H264(), null, "admin", "secret"))
             {
                 var channel = CameraKitHost.RtspChannel(camera);
                 channel.IsMotionDetectorEnabled = true;   // motion detection on the server: the channel's frames go to the analysis
+                var autoZoom = new Guid("87206A47-7423-4060-B4EC-A9EFC518EA78");
+                channel.UseAnalysts = true;
+                channel.AttachedAnalysts.Add(autoZoom);
                 var dataDirectory = ServerPaths.DataDirectory;
                 try
                 {
@@ -89,6 +94,7 @@ namespace Tests.RealTimeCore
                         Assert.True(logged("Licence check: no licence found."), output);
                         Assert.True(logged("Driver plug-in registered"), output);
                         Assert.True(logged("Channel " + channel.Name + " (" + channel.Id + ") started."), output);
+                        Assert.True(logged("Analyst " + autoZoom.ToString().ToLowerInvariant() + " started on channel " + channel.Name + "."), output);
                         Assert.True(logged(channel.Id + "): first frame archived."), output);
                         Assert.True(logged(channel.Id + "): first frame given to the analysis."), output);
                         // a client's event stream and subscription: the server has their processors, and refuses both without a key
