@@ -23,7 +23,7 @@ namespace AppEnvironment
         }
 
         // <gen>
-        public XmlConfig GetLicenseInfo() { throw new NotImplementedException(); }
+        public LicParams GetLicenseInfo() => GetLicParams();
         public Settings GetSettings() => new Settings { IsMonitoringDisabled = GetLicParams().IsMonitoringDisabled };
         public GeneralProjectOptions GetGeneralProjectOptions() => new GeneralProjectOptions { IsMonitoringDisabled = GetLicParams().IsMonitoringDisabled };
         public LicParams GetConfig() { return GetLicParams(); }
