@@ -51,6 +51,7 @@ namespace Tests.ArchiveStorage
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "037_ShelfFullness.dll"), Path.Combine(app, "Plugins", "037_ShelfFullness.dll"));
             var drive = NewDrive("d4");
             var serverSettings = ServerSettings.GetDefaultServerSettings(1);
+            serverSettings.IsPortOpeningEnable = false; // no iptables call from a test server
             serverSettings.archiveDrivesList.Add(drive);
             var settingsPath = Path.Combine(app, "Config", "ServerSettings.xml");
             using (var stream = File.Create(settingsPath))

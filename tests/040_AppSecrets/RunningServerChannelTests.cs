@@ -60,6 +60,7 @@ namespace Tests.RealTimeCore
                     var written = Path.Combine(app, "Config", "SingleServerConfig.xml");
                     File.WriteAllText(written, File.ReadAllText(written).Replace("<Users />", "<Users><User><Name>op</Name><PassHash>pw</PassHash></User></Users>"));
                     var settings = ServerSettings.GetDefaultServerSettings(2);
+                    settings.IsPortOpeningEnable = false; // no iptables call from a test server
                     settings.archiveDrivesList.Add(new ArchiveDriveSettings { DriveName = app + "/", Path = "Archive", MaxArchiveSize = 2000, MinFreeSpace = 100 });
                     new ServerConfigReader().Save(settings);
                 }
