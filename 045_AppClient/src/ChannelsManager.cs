@@ -112,7 +112,7 @@ namespace App.Client
         _log.Info("Licence check: no licence found.");
         _serviceBase.SetServerState(ServerStates.LicenseError);
       }
-      else if (enabled > parameters.MaxCameras)
+      else if (ExcessCameraChannels(parameters).Count > 0)
       {
         _log.Info("Licence check: " + enabled + " channels, the licence allows " + parameters.MaxCameras + ".");
         _serviceBase.SetServerState(ServerStates.LicenseError);
@@ -126,6 +126,11 @@ namespace App.Client
         _restartChannels?.Invoke();
       }
     }
+
+    // The channels of this server (the common config's bindings) beyond the licensed cameras: 067's LicenseLimiter.
+    private List<Guid> ExcessCameraChannels(LicParams parameters) =>
+      App.Licensing.LicenseLimiter.GetExcessCameraChannels(parameters, _services.GetService<ICommonConfigController>().GetCommonConfig(),
+        Gardalor.ConfigProviding.SingleServerConfigReaderExtensions.TryGetServerId(_services.GetService<Gardalor.ConfigProviding.ISingleServerConfigReader>()));
 
     private Gardalor.RealTimeFrameProviding.IRtChannelsController RtChannels() =>
       _services != null && _services.IsRegistered(typeof(Gardalor.RealTimeFrameProviding.IRtChannelsController))

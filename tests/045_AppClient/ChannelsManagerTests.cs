@@ -24,6 +24,16 @@ namespace Tests.VideoServer
             public ChannelFullConfig FindChannelConfig(Guid channelId) => null;
         }
 
+        // This server's common config: the channels above, bound to it.
+        public class Config : ICommonConfigController, Gardalor.ConfigProviding.ISingleServerConfigReader
+        {
+            public static readonly CommonConfig Common = new CommonConfig { Servers = { new SecServer { Id = Guid.NewGuid() } } };
+            public CommonConfig GetCommonConfig() => Common;
+            public event Action ConfigOnServerChanged { add { } remove { } }
+            public void OnConfigChangedCritical() { }
+            public Gardalor.ConfigProviding.SingleServerConfig TryGetSingleServerConfig() => new Gardalor.ConfigProviding.SingleServerConfig(Common);
+        }
+
         public class Publisher : ServerConfigProvider, IServerStatePublisher
         {
             public IServerStatePublisher fiO5SrgOqaR() => this;
@@ -43,6 +53,8 @@ namespace Tests.VideoServer
                 services.x065Mp1dD55<IChannelsConfigReader, Channels>();
                 services.x065Mp1dD55<ServerConfigProvider, Publisher>();
                 services.x065Mp1dD55<ManagedServiceBase, ServerStateManager>();
+                services.x065Mp1dD55<ICommonConfigController, Config>();
+                services.x065Mp1dD55<Gardalor.ConfigProviding.ISingleServerConfigReader, Config>();
                 services.x065Mp1dD55<IChannelsManager, ChannelsManager>();
             }
         }
@@ -62,6 +74,11 @@ namespace Tests.VideoServer
             Channels.All.Clear();
             Channels.All.AddRange(new[] { new SecChannel { Id = Guid.NewGuid() }, new SecChannel { Id = Guid.NewGuid() },
                 new SecChannel { Id = Guid.NewGuid(), IsDisabled = true } });
+            foreach (var channel in Channels.All)
+            {
+                Config.Common.ChannelsConfig.AddChannel(null, channel);
+                Config.Common.BindChannelToServer(channel.Id, Config.Common.Servers[0].Id);
+            }
             var services = ServiceHostFactory.Start<Module>(new ServiceHost(new Handler(), new Service()),
                 new StartupArguments(new string[0], false)).GetServiceProvider();
             var channels = services.GetService<IChannelsManager>();
