@@ -39,7 +39,7 @@ namespace Tests.SmartAssistantHandlers
 
         /// <summary>The server's side the module reads: its config, channels, users and reserve state.</summary>
         private class ServerSide : ISingleServerConfigReader, ICommonConfigReader, ICommonConfigController, IServerReserving, ILicenseParametersReader,
-            IDeviceRegistry, rp055::RequestProcessors.IRtChannelsProvider, rp055::RequestProcessors.IMobilePushService, Gardalor.Config.IAuthorizator
+            IDeviceRegistry, Gardalor.RealTimeFrameProviding.IRtChannelsProvider, rp055::RequestProcessors.IMobilePushService, Gardalor.Config.IAuthorizator
         {
             public CommonConfig Config;
             public readonly Dictionary<Guid, RealTimeCameraChannel> Channels = new Dictionary<Guid, RealTimeCameraChannel>();
@@ -101,7 +101,7 @@ namespace Tests.SmartAssistantHandlers
                 services.ory5MHSQobW<IServerReserving>(Server);
                 services.ory5MHSQobW<ILicenseParametersReader>(Server);
                 services.ory5MHSQobW<IDeviceRegistry>(Server);
-                services.ory5MHSQobW<rp055::RequestProcessors.IRtChannelsProvider>(Server);
+                services.ory5MHSQobW<Gardalor.RealTimeFrameProviding.IRtChannelsProvider>(Server);
                 services.ory5MHSQobW<rp055::RequestProcessors.IMobilePushService>(Server);
                 services.ory5MHSQobW<Gardalor.Config.IAuthorizator>(Server);
                 services.ory5MHSQobW<IChannelEventRelay>(Events);

@@ -250,35 +250,12 @@ namespace MessengerBotCommon
         public string GetServerUrl(string host) => "http://" + host + ":" + _port;
     }
 
-    /// <summary>
-    /// The server's real-time channels as the module reads them (055's IRtChannelsProvider), from the
-    /// server's channel controller. The controller tells of started channels only; nothing here
-    /// subscribes to the added/removed events, which it does not raise.
-    /// </summary>
-    public class RtChannelsProvider : RequestProcessors.IRtChannelsProvider
-    {
-        private readonly Gardalor.RealTimeFrameProviding.IRtChannelsController _controller;
-
-        public RtChannelsProvider(Gardalor.RealTimeFrameProviding.IRtChannelsController controller)
-        {
-            _controller = controller;
-        }
-
-        public Gardalor.RealTimeFrameProviding.RealTimeCameraChannel GetRealTimeCameraChannel(Guid channelId) => _controller.GetRealTimeCameraChannel(channelId);
-
-        public event Action<Guid> RtChannelAdded { add { } remove { } }
-
-        public event Action<Guid> RtChannelStarted { add { _controller.RtChannelStarted += value; } remove { _controller.RtChannelStarted -= value; } }
-
-        public event Action<Guid> RtChannelRemoved { add { } remove { } }
-    }
-
     /// <summary>Which channels of this server are recording, from their real-time channels.</summary>
     public class ArchiveRecordProvider
     {
-        private readonly RequestProcessors.IRtChannelsProvider _channels;
+        private readonly Gardalor.RealTimeFrameProviding.IRtChannelsProvider _channels;
 
-        public ArchiveRecordProvider(RequestProcessors.IRtChannelsProvider channels)
+        public ArchiveRecordProvider(Gardalor.RealTimeFrameProviding.IRtChannelsProvider channels)
         {
             _channels = channels;
         }
@@ -297,9 +274,9 @@ namespace MessengerBotCommon
     public class ArchiveSettings : ServerCore.ApiClientFactory
     {
         private readonly Gardalor.ConfigProviding.ISingleServerConfigReader _configReader;
-        private readonly RequestProcessors.IRtChannelsProvider _channels;
+        private readonly Gardalor.RealTimeFrameProviding.IRtChannelsProvider _channels;
 
-        public ArchiveSettings(Gardalor.ConfigProviding.ISingleServerConfigReader configReader, RequestProcessors.IRtChannelsProvider channels)
+        public ArchiveSettings(Gardalor.ConfigProviding.ISingleServerConfigReader configReader, Gardalor.RealTimeFrameProviding.IRtChannelsProvider channels)
         {
             _configReader = configReader;
             _channels = channels;

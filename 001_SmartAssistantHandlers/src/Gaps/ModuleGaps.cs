@@ -133,7 +133,7 @@ namespace SmartAssistantHandlers
         /// A channel with no running real-time channel is undefined; connected while its main stream
         /// delivers frames.
         /// </summary>
-        public static CameraStatistic CreateStatistic(SecChannel channel, MessengerBotCommon.ArchiveRecordProvider recordProvider, RequestProcessors.IRtChannelsProvider channelsProvider)
+        public static CameraStatistic CreateStatistic(SecChannel channel, MessengerBotCommon.ArchiveRecordProvider recordProvider, Gardalor.RealTimeFrameProviding.IRtChannelsProvider channelsProvider)
         {
             var statistic = new CameraStatistic { Id = channel.Id, Name = channel.Name, IsRecording = recordProvider.IsRecording(channel.Id) };
             var rtChannel = channelsProvider.GetRealTimeCameraChannel(channel.Id);

@@ -49,7 +49,6 @@ namespace SmartAssistantHandlers
 			registrar.Register<MessengerBotCommon.DecodingFrameProvider, MessengerBotCommon.DecodingFrameProvider>();
 			registrar.Register<MessengerBotCommon.IEventBus, MessengerBotCommon.SystemEventBus>();
 			registrar.Register<MessengerBotCommon.ServerStateNotifier, MessengerBotCommon.ServerStateNotifier>();
-			registrar.Register<RequestProcessors.IRtChannelsProvider, MessengerBotCommon.RtChannelsProvider>();
         }
         public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, AppServices.hmxTE7Vzd6mMBPOFLPd context)
         {

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Gardalor.Config;
 using Gardalor.ConfigProviding;
-using IRtChannelsProvider = RequestProcessors.IRtChannelsProvider;
+using IRtChannelsProvider = Gardalor.RealTimeFrameProviding.IRtChannelsProvider;
 using Gardalor.MessengerBotIntegration.DataTransferObject;
 using Gardalor.Monitoring;
 using Gardalor.RealTimeFrameProviding;

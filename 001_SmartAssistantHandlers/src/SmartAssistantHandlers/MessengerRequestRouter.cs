@@ -1,7 +1,7 @@
 using System;
 using Gardalor.Config;
 using Gardalor.ConfigProviding;
-using IRtChannelsProvider = RequestProcessors.IRtChannelsProvider;
+using IRtChannelsProvider = Gardalor.RealTimeFrameProviding.IRtChannelsProvider;
 using Gardalor.RealTimeFrameProviding;
 
 namespace SmartAssistantHandlers

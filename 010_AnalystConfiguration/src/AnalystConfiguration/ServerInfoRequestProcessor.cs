@@ -15,6 +15,7 @@ using Gardalor.Monitoring.Extensions;
 using Gardalor.RealTimeFrameProviding;
 using AppEnvironment;
 using EventUtilities;
+using IRtChannelsProvider = Gardalor.ClientServer.RemoteClientControl.IRtChannelsProvider;
 
 namespace AnalystConfiguration
 {

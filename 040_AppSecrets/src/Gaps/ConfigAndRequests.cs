@@ -212,21 +212,3 @@ namespace t9kiZkoDsmlwZSpCin08
 		public static string SocWOzAaeet() => Localization.LocalizationStore.GetInstance().GetString("Server.InfoChannel.NotFound");
 	}
 }
-
-namespace App.Secrets
-{
-	/// <summary>
-	/// Read side of the server's real-time channels: a channel's live object by id, and the events of
-	/// channels being added, started and removed (the members of 055's gap copy; 010's has the first).
-	/// </summary>
-	public interface IRtChannelsProvider
-	{
-		Gardalor.RealTimeFrameProviding.RealTimeCameraChannel GetRealTimeCameraChannel(Guid channelId);
-
-		event Action<Guid> RtChannelAdded;
-
-		event Action<Guid> RtChannelStarted;
-
-		event Action<Guid> RtChannelRemoved;
-	}
-}

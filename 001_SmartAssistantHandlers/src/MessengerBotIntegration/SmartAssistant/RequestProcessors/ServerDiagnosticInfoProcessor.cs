@@ -12,7 +12,7 @@ using Gardalor.RealTimeFrameProviding;
 using MessengerBotIntegration.SmartAssistant.RequestProcessors;
 using ApiContract = EventAttachments.ApiContractAttribute;
 using SingleObjectRequest = ServerCore.SingleObjectRequest;
-using IRtChannelsProvider = RequestProcessors.IRtChannelsProvider;
+using IRtChannelsProvider = Gardalor.RealTimeFrameProviding.IRtChannelsProvider;
 using IInventoryProvider = aXDAXIdGllOaXcuGlAAu.IInventoryProvider;
 using ITimeSource = MessengerBotCommon.ITimeSource;
 using IDeviceRegistry = AppServices.IDeviceRegistry;
