@@ -44,6 +44,15 @@ namespace Tests.NetworkServer
             if (editConfig != null)
                 File.WriteAllText(config, editConfig(File.ReadAllText(config)));
             prepareApp?.Invoke(_app);
+            var settings = Path.Combine(_app, "Config", "ServerSettings.xml");
+            if (!File.Exists(settings))
+            {
+                // The default settings open the server's ports through iptables (022's firewall): a test server calls none.
+                var defaults = Gardalor.Config.ServerSettings.GetDefaultServerSettings(Environment.ProcessorCount);
+                defaults.IsPortOpeningEnable = false;
+                using (var stream = File.Create(settings))
+                    new System.Xml.Serialization.XmlSerializer(typeof(Gardalor.Config.ServerSettings)).Serialize(stream, defaults);
+            }
             var free = new TcpListener(System.Net.IPAddress.Loopback, 0);
             free.Start();
             ServerPort = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
