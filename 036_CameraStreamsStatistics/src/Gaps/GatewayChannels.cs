@@ -88,18 +88,6 @@ namespace CameraStreamsStatistics
         public AuthInfo AuthInfo { get; }
     }
 
-    /// <summary>Which kinds of a channel's events the gateway passes on.</summary>
-    [Flags]
-    public enum ChannelEventTypes
-    {
-        None = 0,
-        Motion = 1,
-        Alarm = 2,
-        Recording = 4,
-        Analytics = 8,
-        All = Motion | Alarm | Recording | Analytics
-    }
-
     /// <summary>The events of one gateway channel: which kinds it takes, and whether it runs.</summary>
     public class ChannelEventReceiver
     {
