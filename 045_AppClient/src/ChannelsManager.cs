@@ -178,7 +178,8 @@ namespace App.Client
         {
           try
           {
-            feeder.Start(new[] { new PluginLoading.AnalystChannelSetting(channel.Id, analyst, null) });
+            channel.AnalystsSettings.TryGetValue(analyst, out var settings);
+            feeder.Start(new[] { new PluginLoading.AnalystChannelSetting(channel.Id, analyst, settings) { Channel = channel } });
             _log.Info("Analyst " + analyst + " started on channel " + channel.Name + ".");
           }
           catch (Exception ex)

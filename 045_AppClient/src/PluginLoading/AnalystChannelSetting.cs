@@ -18,6 +18,14 @@ namespace App.Client.PluginLoading
 
         public Guid AnalystId { get; }
 
+        /// <summary>
+        /// The analyst's settings: an object, or the bytes the channel's config stores for it.
+        /// </summary>
         public object Settings { get; }
+
+        /// <summary>
+        /// The channel's config (zones, perspective), when the server starts the analyst.
+        /// </summary>
+        public Gardalor.Config.SecChannel Channel { get; set; }
     }
 }

@@ -24,11 +24,19 @@ namespace App.Client.PluginLoading
         /// </summary>
         public const int MaxQueuedFrames = 25;
 
-        private readonly Dictionary<RealTimeFrameProviderPlugin, DataQueue<Tuple<FrameEvent, FrameData>>> _queues = new Dictionary<RealTimeFrameProviderPlugin, DataQueue<Tuple<FrameEvent, FrameData>>>();
+        /// <summary>
+        /// The analyst base classes the feeder runs; an analyst of none of them is refused.
+        /// </summary>
+        public static readonly List<IAnalystKind> Kinds = new List<IAnalystKind>
+        {
+            new FrameProviderAnalysts(),
+        };
+
+        private readonly Dictionary<IAnalystSession, DataQueue<ChannelAnalysisFrame>> _queues = new Dictionary<IAnalystSession, DataQueue<ChannelAnalysisFrame>>();
         private readonly List<Thread> _workers = new List<Thread>();
         private readonly PluginRegistry _registry;
         private readonly PluginEventSink _sink;
-        private readonly Dictionary<Guid, List<RealTimeFrameProviderPlugin>> _byChannel = new Dictionary<Guid, List<RealTimeFrameProviderPlugin>>();
+        private readonly Dictionary<Guid, List<IAnalystSession>> _byChannel = new Dictionary<Guid, List<IAnalystSession>>();
 
         public AnalystFeeder(PluginRegistry registry, PluginEventSink sink)
         {
@@ -37,7 +45,8 @@ namespace App.Client.PluginLoading
         }
 
         /// <summary>
-        /// Starts a session for each setting; a setting naming no registered analyst is refused.
+        /// Starts a session for each setting; a setting naming no registered analyst, or one of no
+        /// kind the feeder runs, is refused.
         /// </summary>
         public void Start(IEnumerable<AnalystChannelSetting> settings)
         {
@@ -46,44 +55,49 @@ namespace App.Client.PluginLoading
                 var type = _registry.FindType(_registry.AnalystTypes, setting.AnalystId);
                 if (type == null)
                     throw new InvalidOperationException($"No registered analyst {setting.AnalystId} for channel {setting.ChannelId}");
+                var kind = Kinds.FirstOrDefault(k => k.Takes(type));
+                if (kind == null)
+                    throw new InvalidOperationException($"Analyst {type.FullName} is of no kind the server runs");
 
-                var analyst = (RealTimeFrameProviderPlugin)Activator.CreateInstance(type, true);
-                var channelId = setting.ChannelId;
-                analyst.EventProduced = (rawEvent, alarm) => _sink(channelId, rawEvent, alarm);
-                analyst.StartSession(setting.AnalystId, new EventsDeclaration(_registry.EventTypes),
-                    new DataProvidingStartingParameters(new DataObtainingParameters(channelId, setting.Settings)));
-
-                if (!_byChannel.TryGetValue(channelId, out var analysts))
-                    _byChannel[channelId] = analysts = new List<RealTimeFrameProviderPlugin>();
-                analysts.Add(analyst);
-                if (analyst.IsAsynchronous())
-                    StartWorker(analyst, type.Name);
+                var session = kind.Start(type, setting, _sink, _registry);
+                lock (_byChannel)
+                {
+                    if (!_byChannel.TryGetValue(setting.ChannelId, out var sessions))
+                        _byChannel[setting.ChannelId] = sessions = new List<IAnalystSession>();
+                    sessions.Add(session);
+                }
+                if (session.IsAsynchronous)
+                    StartWorker(session, type.Name);
             }
         }
 
-        private void StartWorker(RealTimeFrameProviderPlugin analyst, string name)
+        private void StartWorker(IAnalystSession session, string name)
         {
-            var queue = new DataQueue<Tuple<FrameEvent, FrameData>>(MaxQueuedFrames) { IsAnalyserQueue = true };
-            _queues[analyst] = queue;
+            var queue = new DataQueue<ChannelAnalysisFrame>(MaxQueuedFrames) { IsAnalyserQueue = true };
+            _queues[session] = queue;
             var worker = new Thread(() =>
             {
                 while (!queue.IsDisposed)
                 {
                     var frame = queue.Dequeue(100);
-                    if (frame == null)
-                        continue;
-                    try
-                    {
-                        analyst.ProcessFrame(frame.Item1, frame.Item2, new ProducedEvents());
-                    }
-                    catch (Exception e)
-                    {
-                        Logger.GetLogger("Plugins").Error(e, $"Analyst {name} failed on a frame of channel {frame.Item1.ChannelId}");
-                    }
+                    if (frame != null)
+                        Process(session, frame, name);
                 }
             }) { IsBackground = true, Name = "Analyst " + name };
             _workers.Add(worker);
             worker.Start();
+        }
+
+        private static void Process(IAnalystSession session, ChannelAnalysisFrame frame, string name)
+        {
+            try
+            {
+                session.OnFrame(frame);
+            }
+            catch (Exception e)
+            {
+                Logger.GetLogger("Plugins").Error(e, $"Analyst {name} failed on a frame of channel {frame.ChannelId}");
+            }
         }
 
         /// <summary>
@@ -92,17 +106,38 @@ namespace App.Client.PluginLoading
         /// </summary>
         public void OnFrame(Guid channelId, DateTime time, IEnumerable<Rect> objects)
         {
-            if (!_byChannel.TryGetValue(channelId, out var analysts))
-                return;
-            var items = objects.Select(r => (IFrameDataItem)new FrameDataItem(r)).ToList();
-            var produced = new ProducedEvents();
-            foreach (var analyst in analysts)
+            OnFrame(new ChannelAnalysisFrame(channelId, time, null, objects.ToList()));
+        }
+
+        /// <summary>
+        /// Gives one frame of a channel, with its picture and detected objects, to each analyst of
+        /// that channel.
+        /// </summary>
+        public void OnFrame(ChannelAnalysisFrame frame)
+        {
+            List<IAnalystSession> sessions;
+            lock (_byChannel)
             {
-                if (_queues.TryGetValue(analyst, out var queue))
-                    queue.Enqueue(Tuple.Create(new FrameEvent(channelId, time), new FrameData(items)));
-                else
-                    analyst.ProcessFrame(new FrameEvent(channelId, time), new FrameData(items), produced);
+                if (!_byChannel.TryGetValue(frame.ChannelId, out sessions))
+                    return;
+                sessions = sessions.ToList();
             }
+            foreach (var session in sessions)
+            {
+                if (_queues.TryGetValue(session, out var queue))
+                    queue.Enqueue(frame);
+                else
+                    Process(session, frame, session.GetType().Name);
+            }
+        }
+
+        /// <summary>
+        /// Whether any analyst runs on the channel.
+        /// </summary>
+        public bool HasAnalysts(Guid channelId)
+        {
+            lock (_byChannel)
+                return _byChannel.ContainsKey(channelId);
         }
 
         /// <summary>
@@ -110,12 +145,8 @@ namespace App.Client.PluginLoading
         /// </summary>
         public OutputData PassThroughOutput(Guid channelId, OutputData output)
         {
-            if (!_byChannel.TryGetValue(channelId, out var analysts))
-                return output;
-            var parameters = new DataObtainingParameters(channelId, null);
-            foreach (var analyst in analysts)
-                output = analyst.PassThroughOutput(channelId, parameters, output);
-            return output;
+            lock (_byChannel)
+                return _byChannel.TryGetValue(channelId, out var sessions) ? FrameProviderAnalysts.PassThroughOutput(channelId, sessions, output) : output;
         }
 
         public void Dispose()
@@ -126,8 +157,8 @@ namespace App.Client.PluginLoading
                 worker.Join();
             _queues.Clear();
             _workers.Clear();
-            foreach (var analyst in _byChannel.Values.SelectMany(a => a))
-                analyst.Dispose();
+            foreach (var session in _byChannel.Values.SelectMany(a => a))
+                session.Dispose();
             _byChannel.Clear();
         }
     }

@@ -1,0 +1,59 @@
+using System;
+using System.Linq;
+using Gardalor.PluginHosting;
+using MelteRo.Providing;
+
+namespace App.Client.PluginLoading
+{
+    /// <summary>
+    /// The real-time frame analysts (RealTimeFrameProviderPlugin): a session per channel started
+    /// with the channel's settings, then each frame with its detected objects' boxes.
+    /// </summary>
+    public class FrameProviderAnalysts : IAnalystKind
+    {
+        public bool Takes(Type analystType) => typeof(RealTimeFrameProviderPlugin).IsAssignableFrom(analystType);
+
+        public IAnalystSession Start(Type analystType, AnalystChannelSetting setting, PluginEventSink sink, PluginRegistry registry)
+        {
+            var analyst = (RealTimeFrameProviderPlugin)Activator.CreateInstance(analystType, true);
+            var channelId = setting.ChannelId;
+            analyst.EventProduced = (rawEvent, alarm) => sink(channelId, rawEvent, alarm);
+            analyst.StartSession(setting.AnalystId, new EventsDeclaration(registry.EventTypes),
+                new DataProvidingStartingParameters(new DataObtainingParameters(channelId, setting.Settings)));
+            return new Session(analyst);
+        }
+
+        private class Session : IAnalystSession
+        {
+            private readonly RealTimeFrameProviderPlugin _analyst;
+
+            public Session(RealTimeFrameProviderPlugin analyst)
+            {
+                _analyst = analyst;
+            }
+
+            public RealTimeFrameProviderPlugin Analyst => _analyst;
+
+            public bool IsAsynchronous => _analyst.IsAsynchronous();
+
+            public void OnFrame(ChannelAnalysisFrame frame)
+            {
+                var items = frame.Objects.Select(r => (IFrameDataItem)new FrameDataItem(r)).ToList();
+                _analyst.ProcessFrame(new FrameEvent(frame.ChannelId, frame.Time), new FrameData(items), new ProducedEvents());
+            }
+
+            public void Dispose() => _analyst.Dispose();
+        }
+
+        /// <summary>
+        /// Passes a channel's output through the real-time frame analysts of the sessions.
+        /// </summary>
+        public static OutputData PassThroughOutput(Guid channelId, System.Collections.Generic.IEnumerable<IAnalystSession> sessions, OutputData output)
+        {
+            var parameters = new DataObtainingParameters(channelId, null);
+            foreach (var session in sessions.OfType<Session>())
+                output = session.Analyst.PassThroughOutput(channelId, parameters, output);
+            return output;
+        }
+    }
+}
