@@ -30,6 +30,7 @@ namespace App.Client.PluginLoading
         public static readonly List<IAnalystKind> Kinds = new List<IAnalystKind>
         {
             new FrameProviderAnalysts(),
+            new VideoAnalysts(),
         };
 
         private readonly Dictionary<IAnalystSession, DataQueue<ChannelAnalysisFrame>> _queues = new Dictionary<IAnalystSession, DataQueue<ChannelAnalysisFrame>>();

@@ -27,6 +27,12 @@ namespace App.Client.PluginLoading
         public ImageFrame Image { get; }
 
         public IReadOnlyList<Rect> Objects { get; }
+
+        /// <summary>
+        /// The frame processor's results on its grid (the cells analysed and the regions found);
+        /// null when no frame processor ran on the frame.
+        /// </summary>
+        public FrameProcessor Processor { get; set; }
     }
 
     /// <summary>

@@ -1,0 +1,53 @@
+using System;
+using G4EFVDJVMq4VsLsUOiIq;
+using Gardalor.PluginHosting;
+using Gardalor.Util;
+
+namespace App.Client.PluginLoading
+{
+    /// <summary>
+    /// The video analysts (r4E2SfJjrYi8Q65DHhVe): one per channel, initialised with the channel's
+    /// stored settings (the object, or the bytes the config keeps for it) and perspective, then
+    /// given each decoded picture with the frame processor's results.
+    /// </summary>
+    public class VideoAnalysts : IAnalystKind
+    {
+        private readonly kkOAA6J7YFaks5XeAgZu _host = new kkOAA6J7YFaks5XeAgZu();
+
+        public bool Takes(Type analystType) => typeof(r4E2SfJjrYi8Q65DHhVe).IsAssignableFrom(analystType);
+
+        public IAnalystSession Start(Type analystType, AnalystChannelSetting setting, PluginEventSink sink, PluginRegistry registry)
+        {
+            var analyst = (r4E2SfJjrYi8Q65DHhVe)Activator.CreateInstance(analystType, true);
+            var channelId = setting.ChannelId;
+            analyst.HcFJjN9jIkZ = (rawEvent, alarm) => sink(channelId, rawEvent, alarm);
+            var initialisation = new S1XxOKJV12VVLeRsrxc4();
+            initialisation.qT9JVNwE5NN.h2RJVDOJYbT = setting.Settings is byte[] bytes ? SerializationHelper.Deserialize(bytes) : setting.Settings;
+#pragma warning disable CS0618
+            initialisation.bgNJV8U245m.EXfJVrFIFTu = setting.Channel?.PerspectiveSettings as Gardalor.Analysis.BasePerspectiveInitialiseSettings;
+#pragma warning restore CS0618
+            analyst.Initialise(channelId, _host, initialisation);
+            return new Session(analyst);
+        }
+
+        private class Session : IAnalystSession
+        {
+            private readonly r4E2SfJjrYi8Q65DHhVe _analyst;
+
+            public Session(r4E2SfJjrYi8Q65DHhVe analyst)
+            {
+                _analyst = analyst;
+            }
+
+            public bool IsAsynchronous => true;
+
+            public void OnFrame(ChannelAnalysisFrame frame)
+            {
+                if (frame.Image != null)
+                    _analyst.ProcessFrame(frame.Image, frame.Processor, new PYHK4OJhDKwoeOqxU7C8());
+            }
+
+            public void Dispose() => _analyst.Dispose();
+        }
+    }
+}
