@@ -77,6 +77,42 @@ namespace Tests.NetworkServer
             WebApiPort = int.Parse(ports[1]);
         }
 
+        /// <summary>
+        /// A prepareApp step: the plug-in assemblies (files of the tests' folder) and the camera driver kit go into
+        /// the server's Plugins folder, and the channels into its shipped config.
+        /// </summary>
+        public static Action<string> WithPlugins(string[] plugins, params Gardalor.Config.SecChannel[] channels)
+        {
+            return app =>
+            {
+                Directory.CreateDirectory(Path.Combine(app, "Plugins"));
+                foreach (var plugin in plugins.Concat(new[] { "056_Mp4Boxes.dll" }))
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, plugin), Path.Combine(app, "Plugins", plugin), true);
+                var dataDirectory = AppServices.ServerPaths.DataDirectory;
+                try
+                {
+                    AppServices.ServerPaths.DataDirectory = app;
+                    var config = new Gardalor.ConfigProviding.SingleServerConfigReader(Path.Combine(app, "Config", "SingleServerConfig.xml")).TryGetSingleServerConfig();
+                    foreach (var channel in channels)
+                        config.Config.ChannelsConfig.AddChannel(null, channel);
+                    new App.Client.ServerConfigReader().WriteConfig(config);
+                }
+                finally
+                {
+                    AppServices.ServerPaths.DataDirectory = dataDirectory;
+                }
+            };
+        }
+
+        /// <summary>Waits until the server's log holds the text (true), or the server ends or the time is up (false).</summary>
+        public bool WaitForLog(string text, int seconds = 90)
+        {
+            var deadline = DateTime.UtcNow.AddSeconds(seconds);
+            while (DateTime.UtcNow < deadline && !Log.Contains(text) && !_server.HasExited)
+                Thread.Sleep(200);
+            return Log.Contains(text);
+        }
+
         /// <summary>The server's client port (its -port option), on which its request server listens.</summary>
         public int ServerPort { get; }
 
