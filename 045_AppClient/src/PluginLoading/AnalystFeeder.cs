@@ -31,6 +31,7 @@ namespace App.Client.PluginLoading
         {
             new FrameProviderAnalysts(),
             new VideoAnalysts(),
+            new InstanceAnalysts(),
         };
 
         private readonly Dictionary<IAnalystSession, DataQueue<ChannelAnalysisFrame>> _queues = new Dictionary<IAnalystSession, DataQueue<ChannelAnalysisFrame>>();

@@ -39,41 +39,4 @@ namespace Capture
 
         public byte[] GetPixels() => _data;
     }
-
-    /// <summary>
-    /// A picture with the mask of its valid pixels (or blocks).
-    /// </summary>
-    public class FrameData
-    {
-        public FrameHeader Header { get; set; }
-
-        public bool[] Mask { get; set; }
-    }
-
-    /// <summary>
-    /// The channel's motion detector output: Cells[row, column] is non-zero where there was motion.
-    /// </summary>
-    public class MotionGrid
-    {
-        public MotionGrid(byte[,] cells)
-        {
-            Cells = cells;
-        }
-
-        public byte[,] Cells { get; }
-
-        public int Rows => Cells.GetLength(0);
-
-        public int Columns => Cells.GetLength(1);
-    }
-}
-
-namespace ImageTampering.Detection
-{
-    /// <summary>
-    /// What a detector computes from one frame before deciding.
-    /// </summary>
-    public abstract class DetectorFrame
-    {
-    }
 }

@@ -1,0 +1,7 @@
+namespace Capture
+{
+    public interface IPluginInitParams
+    {
+        ChnAnalyticParams AnalyticParams { get; }
+    }
+}
