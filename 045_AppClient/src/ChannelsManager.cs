@@ -69,6 +69,7 @@ namespace App.Client
       ApplyChanges();
       _firstStart = false;
       StartAnalysts();
+      StartEventProcessors();
       StartRtChannels();
       _log.Info("Channels started: " + _channels.Count + ", disabled: " + _disabledChannels.Count + ".");
     }
@@ -77,6 +78,8 @@ namespace App.Client
     {
       ApplyChanges();
       RemoveRtChannels();
+      _eventProcessors?.Dispose();
+      StartEventProcessors();
       StartRtChannels();
       _log.Info("Channels restarted: " + _channels.Count + ", disabled: " + _disabledChannels.Count + ".");
     }
@@ -185,6 +188,39 @@ namespace App.Client
           catch (Exception ex)
           {
             _log.Warn(ex, "Analyst " + analyst + " did not start on channel " + channel.Name + ".");
+          }
+        }
+    }
+
+    private PluginLoading.EventProcessorHost _eventProcessors;
+
+    /// <summary>
+    /// Starts the event processors each enabled channel attaches (the plug-ins' registered ones), with the general
+    /// settings the common config keeps for the processor and the channel's own settings for it.
+    /// </summary>
+    private void StartEventProcessors()
+    {
+      if (_services == null || !_services.IsRegistered(typeof(PluginLoading.PluginEventFlow)))
+        return;
+      var registry = _services.GetService<Gardalor.PluginHosting.PluginRegistry>();
+      if (_eventProcessors == null)
+        _eventProcessors = new PluginLoading.EventProcessorHost(registry, _services.GetService<PluginLoading.PluginEventFlow>().Raise);
+      var pluginSettings = _services.GetService<ICommonConfigController>().GetCommonConfig()?.PluginSettings ?? new Dictionary<Guid, byte[]>();
+      List<SecChannel> channels;
+      lock (_channelsLock)
+        channels = _channels.ToList();
+      foreach (var channel in channels)
+        foreach (var processor in channel.AttachedEventProcessors.Where(id => registry.FindType(registry.EventProcessorTypes, id) != null))
+        {
+          try
+          {
+            pluginSettings.TryGetValue(processor, out var general);
+            channel.EventProcessorsSettings.TryGetValue(processor, out var settings);
+            _eventProcessors.Start(channel.Id, processor, general, settings);
+          }
+          catch (Exception ex)
+          {
+            _log.Warn(ex, "Event processor " + processor + " did not start on channel " + channel.Name + ".");
           }
         }
     }
