@@ -102,7 +102,7 @@ namespace ColorTools
                 // The open generic is resolved in the outer assembly, and each argument is bound
                 // on its own.
                 var gen = Type.GetType(m.Groups["gen"].Value + ", " + assemblyName);
-                var types = m.Groups["type"].Captures.Cast<Capture>().Select(BindCapturedType).ToArray();
+                var types = m.Groups["type"].Captures.Cast<System.Text.RegularExpressions.Capture>().Select(BindCapturedType).ToArray();
 
                 return gen.MakeGenericType(types);
             }
@@ -132,7 +132,7 @@ namespace ColorTools
             return null;
         }
 
-        private Type BindCapturedType(Capture capture)
+        private Type BindCapturedType(System.Text.RegularExpressions.Capture capture)
         {
             // The last four comma-separated fields are the assembly part, as in name, Version,
             // Culture and PublicKeyToken; everything before them is the type name.
