@@ -27,6 +27,8 @@ namespace FaceStorage
             ConfigurationStore networkSettings = context.GetConfigurationStore();
             var server = new FaceResourceResolver(new FacesModuleService(connect), networkSettings);
             context.RegisterService(server);
+            // The recognition module the server runs on channels (nothing registered it).
+            context.StN54qb1Yxn(typeof(FaceRecognitionModule));
         }
     }
 }

@@ -57,16 +57,6 @@ namespace ArchiveQueries
     }
 
     /// <summary>
-    /// A plug-in's settings on a channel: general and per channel.
-    /// </summary>
-    public class PluginSettings
-    {
-        public object GeneralSettings { get; set; }
-
-        public object ChannelSettings { get; set; }
-    }
-
-    /// <summary>
     /// A channel of the server as its session lists it.
     /// </summary>
     public class CameraConfig

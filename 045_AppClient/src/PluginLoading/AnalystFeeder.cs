@@ -31,6 +31,8 @@ namespace App.Client.PluginLoading
         {
             new FrameProviderAnalysts(),
             new VideoAnalysts(),
+            new AnalyticsTaskAnalysts(),
+            new DetectionTrackingAnalysts(),
             new InstanceAnalysts(),
         };
 
