@@ -21,7 +21,7 @@ namespace Tests.DetectionTrackingBaseAnalyst
     [Collection("NeuralNetworks")]
     public class DetectionTrackingBaseAnalystTests
     {
-        private sealed class Settings : IDetectionAndTrackingSettings
+        private sealed class Settings : ColorTools.IDetectionOptionsProvider
         {
             public DetectionAndTrackingOptions GetDetectionAndTrackingOptions { get; set; }
         }
@@ -35,7 +35,7 @@ namespace Tests.DetectionTrackingBaseAnalyst
         {
             var environment = new PluginEnvironment();
             environment.channelSettings.ServerRole = role;
-            environment.channelSettings.mdZones.Add(new MDZone { MinObjWidth = 0.05f, MinObjHeight = 0.05f });
+            environment.channelSettings.mdZones.Add(new global::Gardalor.Config.MDZoneDef { MinObjWidth = 0.05f, MinObjHeight = 0.05f });
             environment.pluginSettings.channelSpecificSettings = settings;
             return environment;
         }

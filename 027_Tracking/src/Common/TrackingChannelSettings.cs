@@ -13,7 +13,7 @@ namespace Tracking.Common
 {
     [Serializable]
     [IsZkAttribute]
-    public class TrackingChannelSettings : ChannelSettingsBase
+    public class TrackingChannelSettings : ChannelSettingsBase, ColorTools.IDetectionOptionsProvider
     {
         private readonly Rect _minObjectSize;
         private readonly Rect _maxObjectSize;

@@ -63,7 +63,8 @@ namespace G4EFVDJVMq4VsLsUOiIq
     /// <summary>
     /// An analyst working on the trajectories of the detection and tracking module, on the 029
     /// analyst contract: the host's initialisation configures the channel, a frame whose output
-    /// carries trajectories is processed with its time (the time it reaches the analyst).
+    /// (or the module's newest result on the channel) carries trajectories is processed with its
+    /// time (the time it reaches the analyst).
     /// </summary>
     internal abstract class xthO7wJjLCIU5UmmN9GT : r4E2SfJjrYi8Q65DHhVe
     {
@@ -83,12 +84,31 @@ namespace G4EFVDJVMq4VsLsUOiIq
 
         public abstract object GetHealthStatus();
 
-        public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation) => ConfigureChannel(id, host, initialisation, new yI1Z8FJjSSXsc56IxyGB());
+        private Guid _channelId;
+        private long _moduleOutputTaken;
+
+        public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation)
+        {
+            _channelId = id;
+            ConfigureChannel(id, host, initialisation, new yI1Z8FJjSSXsc56IxyGB());
+        }
 
         public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output)
         {
-            if (output is kIlsIoJjc7jRXgBbF4XP trajectories)
+            var trajectories = output as kIlsIoJjc7jRXgBbF4XP ?? ModuleOutput();
+            if (trajectories != null)
                 ProcessTrajectories(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, trajectories);
+        }
+
+        /// <summary>
+        /// The detection and tracking module's newest result on the channel (its analyst runs
+        /// beside this one), as the tracking output; null when there is none not yet processed.
+        /// </summary>
+        private kIlsIoJjc7jRXgBbF4XP ModuleOutput()
+        {
+            if (!AnalystModuleOutputs.TryTakeNewer(_channelId, GetModuleId(), ref _moduleOutputTaken, out var result) || !(result is DetectionTrackingBaseAnalyst.DetectionAndTrackingBaseData data))
+                return null;
+            return new idExp9m5mIvsOYwvewAL.xZciRmm5yu9kG3X2slxg(data.BaseAnalystStatus, data.Fps, data.Trajectories, data.MotionObjectTrajectories);
         }
 
         public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => output;

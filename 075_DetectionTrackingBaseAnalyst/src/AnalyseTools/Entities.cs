@@ -11,32 +11,6 @@ using Size = System.Drawing.Size;
 namespace AnalyseTools.Entities
 {
     /// <summary>
-    /// A BGR picture handed to the analyst; it is a FrameData, so the inference parts take it as it is.
-    /// </summary>
-    public class ImageData : FrameData
-    {
-        public ImageData(int width, int height, byte[] data, DateTime timestamp, int bitsPerPixel = 24, int stride = 0)
-            : base(width, height, data, timestamp, bitsPerPixel, stride)
-        {
-        }
-
-        public byte[] Data => GetPixelData();
-
-        public int Width => GetWidth();
-
-        public int Height => GetHeight();
-
-        public int Stride => GetStride();
-
-        public DateTime Timestamp => GetTimestamp();
-
-        public static ImageData From(FrameData frame)
-        {
-            return frame as ImageData ?? new ImageData(frame.GetWidth(), frame.GetHeight(), frame.GetPixelData(), frame.GetTimestamp(), frame.GetBitsPerPixel(), frame.GetStride());
-        }
-    }
-
-    /// <summary>
     /// A detected object in picture units (0..1) with its class label and score.
     /// </summary>
     public class BoundingBox
@@ -103,14 +77,6 @@ namespace AnalyseTools.Entities
         public PointF RelPoint { get; }
 
         public float Confidence { get; }
-    }
-
-    /// <summary>
-    /// The server's picture scaler as the analyst asks for it.
-    /// </summary>
-    public interface IImageResizer : IImageScaler
-    {
-        ImageData ScaleImage(ImageData image, Size size, ScaleQuality quality);
     }
 }
 

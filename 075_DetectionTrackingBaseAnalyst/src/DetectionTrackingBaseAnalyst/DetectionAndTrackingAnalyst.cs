@@ -25,6 +25,8 @@ using DetectionTrackingBaseAnalyst.Utils;
 using NeuralInference;
 using MotionMap = Gardalor.Common.FrameMetadata;
 using MotionObject = Gardalor.Common.MotionObject;
+using IDetectionAndTrackingSettings = ColorTools.IDetectionOptionsProvider;
+using MDZone = Gardalor.Config.MDZoneDef;
 
 namespace DetectionTrackingBaseAnalyst {
     [Guid("8D265EBF-BE7A-4370-A131-4EDEB60E12C3")]

@@ -9,74 +9,8 @@ using MotionMap = Gardalor.Common.FrameMetadata;
 
 namespace DetectionTrackingBaseAnalyst
 {
-    // What the server hands a picture analyst of this plug-in and what it gets back.
-
-    /// <summary>
-    /// A per-channel analyst: Initialize once, then Process for every picture.
-    /// </summary>
-    public abstract class BaseVideoAnalyst : IDisposable
-    {
-        public abstract void Initialize(Guid channelId, IPluginAnalystToolSet analystToolSet, PluginEnvironment pluginEnvironment);
-
-        public abstract IVideoAnalystBaseData Process(ImageData image, MotionMap motionMap, double fps);
-
-        public virtual void Dispose()
-        {
-        }
-
-        public virtual void LogProfileInfo(string logInfo)
-        {
-        }
-    }
-
-    /// <summary>
-    /// Result of one picture.
-    /// </summary>
-    public interface IVideoAnalystBaseData
-    {
-    }
-
-    public interface IPluginAnalystToolSet
-    {
-        IImageResizer ImageResizer { get; }
-    }
-
-    public class PluginEnvironment
-    {
-        public ChannelSettings channelSettings = new ChannelSettings();
-        public PluginSettings pluginSettings = new PluginSettings();
-    }
-
-    public class ChannelSettings
-    {
-        public Gardalor.Config.ServerRole ServerRole;
-        public List<MDZone> mdZones = new List<MDZone>();
-    }
-
-    public class PluginSettings
-    {
-        /// <summary>
-        /// For this analyst: a List&lt;object&gt; of the dependent analysts' IDetectionAndTrackingSettings.
-        /// </summary>
-        public object channelSpecificSettings;
-    }
-
-    /// <summary>
-    /// A motion-detection zone; the smallest object it accepts, relative to the picture.
-    /// </summary>
-    public class MDZone
-    {
-        public float MinObjWidth;
-        public float MinObjHeight;
-    }
-
-    /// <summary>
-    /// What an analyst that uses this one needs from it.
-    /// </summary>
-    public interface IDetectionAndTrackingSettings
-    {
-        DetectionAndTrackingOptions GetDetectionAndTrackingOptions { get; }
-    }
+    // The host contract the server names (BaseVideoAnalyst, IVideoAnalystBaseData, IPluginAnalystToolSet,
+    // PluginEnvironment, ImageData, IImageResizer) is in 029; the motion-detection zones are 029's MDZoneDef.
 
     public interface IDetectionAndTrackingAnalyst
     {

@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// The results of a channel's module analysts (analysts other analysts of the channel depend on,
+    /// e.g. the detection and tracking module 8D265EBF, whose detections and trajectories the
+    /// tracking, safety-gear and search analysts use). The host publishes the module's result for
+    /// each picture; an analyst of that module takes the newest result it has not taken yet.
+    /// </summary>
+    public static class AnalystModuleOutputs
+    {
+        private sealed class Output
+        {
+            public long Number;
+            public object Result;
+        }
+
+        private static readonly Dictionary<Tuple<Guid, Guid>, Output> Latest = new Dictionary<Tuple<Guid, Guid>, Output>();
+        private static long _published;
+
+        public static void Publish(Guid channelId, Guid moduleId, object result)
+        {
+            var key = Tuple.Create(channelId, moduleId);
+            lock (Latest)
+            {
+                if (!Latest.TryGetValue(key, out var output))
+                    Latest[key] = output = new Output();
+                output.Number = ++_published;
+                output.Result = result;
+            }
+        }
+
+        /// <summary>
+        /// The module's newest result on the channel when it is newer than the one numbered
+        /// lastTaken (0: none taken yet); lastTaken becomes its number.
+        /// </summary>
+        public static bool TryTakeNewer(Guid channelId, Guid moduleId, ref long lastTaken, out object result)
+        {
+            result = null;
+            lock (Latest)
+            {
+                if (!Latest.TryGetValue(Tuple.Create(channelId, moduleId), out var output) || output.Number == lastTaken)
+                    return false;
+                lastTaken = output.Number;
+                result = output.Result;
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// The module stopped on the channel: its last result is gone.
+        /// </summary>
+        public static void Remove(Guid channelId, Guid moduleId)
+        {
+            lock (Latest)
+                Latest.Remove(Tuple.Create(channelId, moduleId));
+        }
+    }
+}
