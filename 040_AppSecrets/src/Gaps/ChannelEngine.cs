@@ -87,7 +87,10 @@ namespace HostHelpers
 			_host = host;
 		}
 
-		public void OnAnalysisFrame(Guid channelId, FrameRef frame) => _host?.OnFrame(channelId, frame);
+		/// <summary>Whether the analysis takes the channel's frames decoded (the server says which channels it analyses).</summary>
+		public bool WantsPictures(SecChannel channel) => _host != null && _host.WantsPictures(channel);
+
+		public void OnAnalysisFrame(SecChannel channel, FrameRef frame, G4EFVDJVMq4VsLsUOiIq.ImageFrame picture) => _host?.OnFrame(channel, frame, picture);
 	}
 
 	/// <summary>The channel analysers of the server (main, backup, replication), by channel.</summary>
@@ -287,13 +290,20 @@ namespace HostHelpers
 			_replicating = true;
 		}
 
-		/// <summary>Analysed frames go to the analysis host shared by the analysers.</summary>
-		internal void OnAnalysisFrame(FrameRef frame)
+		/// <summary>Whether the analysis of the channel takes its frames decoded now.</summary>
+		internal bool WantsPictures() => (_analysisHub as ArchiveAnalysisHub)?.WantsPictures(_channel) ?? false;
+
+		/// <summary>Analysed frames (with their decoded picture, or null) go to the analysis host shared by the analysers.</summary>
+		internal void OnAnalysisFrame(FrameRef frame, G4EFVDJVMq4VsLsUOiIq.ImageFrame picture)
 		{
 			if (m_channelDebugLogger.CountAnalysed() == 1)
 				AppServices.Logger.Info("Channel analyser " + _channel.Name + " (" + ChannelId + "): first frame given to the analysis.");
-			(_analysisHub as ArchiveAnalysisHub)?.OnAnalysisFrame(ChannelId, frame);
+			if (picture != null && Interlocked.Increment(ref _decodedForAnalysis) == 1)
+				AppServices.Logger.Info("Channel analyser " + _channel.Name + " (" + ChannelId + "): first decoded picture given to the analysis (" + picture.yWRJBfJAlO0() + "x" + picture.fieJBZUDgb3() + ").");
+			(_analysisHub as ArchiveAnalysisHub)?.OnAnalysisFrame(_channel, frame, picture);
 		}
+
+		private int _decodedForAnalysis;
 
 		private void Work()
 		{
@@ -457,7 +467,8 @@ namespace HostHelpers
 	/// <summary>
 	/// One stream of a channel decoded for its analysis: while started, the frames of the stream
 	/// come through its queue (attached to the provider under its own worker id) and go to the
-	/// analyser's analysis host.
+	/// analyser's analysis host; while the analysis takes the channel's pictures, each frame is
+	/// decoded by 033's decoders (H.264, HEVC) to a 24-bit BGR picture first.
 	/// </summary>
 	public class AnalysisStreamPipeline
 	{
@@ -491,7 +502,7 @@ namespace HostHelpers
 					{
 						var frame = _queue.Dequeue(50);
 						if (frame != null)
-							analyser.OnAnalysisFrame(frame);
+							analyser.OnAnalysisFrame(frame, analyser.WantsPictures() ? Decode(frame) : Forget());
 					}
 				}) { IsBackground = true, Name = "Analysis " + analyser.ChannelId };
 				_thread.Start();
@@ -506,12 +517,101 @@ namespace HostHelpers
 				_provider.DetachFrameQueue(_streamType, _workerId);
 			}
 		}
+
+		private static readonly FrameDecoding.FFmpegDecoderFactory Decoders =
+			new FrameDecoding.FFmpegDecoderFactory(new FrameDecoding.CameraStreamsInfoList(), new FrameDecoding.SoftwareRendering());
+
+		private FrameDecoding.VideoDecoderBase2 _decoder;
+		private FrameEncodingFormats _decoderFormat;
+		private bool _keyFrameSeen;
+
+		/// <summary>
+		/// The frame's picture (24-bit BGR, original size), or null: a format of no decoder here, a
+		/// dependent frame before the first key frame, or a frame the decoder refused.
+		/// </summary>
+		private G4EFVDJVMq4VsLsUOiIq.ImageFrame Decode(FrameRef frame)
+		{
+			var wrapper = frame.FrameWrapper;
+			if (wrapper?.UndecodedRefData == null)
+				return null;
+			var format = wrapper.EncodingFormat;
+			FrameDecoderTypes type;
+			bool key;
+			switch (format)
+			{
+				case FrameEncodingFormats.H264_I: case FrameEncodingFormats.H264_P: case FrameEncodingFormats.H264_B:
+					type = FrameDecoderTypes.FFmpegH264Lav53;
+					key = format == FrameEncodingFormats.H264_I;
+					break;
+				case FrameEncodingFormats.HevcI: case FrameEncodingFormats.HevcP: case FrameEncodingFormats.HevcB:
+					type = FrameDecoderTypes.FFmpegHevc;
+					key = format == FrameEncodingFormats.HevcI;
+					break;
+				default:
+					return null;
+			}
+			if (_decoder != null && (_decoderFormat == FrameEncodingFormats.H264_I) != (type == FrameDecoderTypes.FFmpegH264Lav53))
+				Forget();
+			if (_decoder == null)
+			{
+				var parameters = new DecodingSubscriberParams { PostDecodingParameters = new Gardalor.DecodingSystem.VideoConvertorParameters { PixelFormat = McPixelFormats.BGR } };
+				_decoder = (FrameDecoding.VideoDecoderBase2)Decoders.CreateDecoder(type, parameters);
+				_decoderFormat = type == FrameDecoderTypes.FFmpegH264Lav53 ? FrameEncodingFormats.H264_I : FrameEncodingFormats.HevcI;
+				_decoder.Init(new byte[3]);
+				_keyFrameSeen = false;
+			}
+			if (!key && !_keyFrameSeen)
+				return null;
+			_keyFrameSeen = true;
+			// a key frame carries its parameter sets (SPS/PPS) beside its data: they go in front of it
+			byte[] data = wrapper.UndecodedRefData.GetPixels();
+			byte[] parameterSets = (wrapper.Frame as Gardalor.Frames.Video.RawH264IFrame)?.SpecInitData ?? (wrapper.Frame as Gardalor.Frames.Video.RawHevcIFrame)?.SpecInitData;
+			if (parameterSets != null && parameterSets.Length > 3)
+				data = parameterSets.Concat(data).ToArray();
+			var request = new FrameDecoding.VideoConversionRequest();
+			var encoded = new FrameDecoding.EncodedVideoFrame(new BufferContracts.UndecodedData(data),
+				key ? Gardalor.Decoders.Frames.VideoCodecFrameType.Iframe : Gardalor.Decoders.Frames.VideoCodecFrameType.Pframe);
+			try
+			{
+				if (_decoder.Decode_A(encoded, new FrameDecoding.VideoDecodingParams(BufferContracts.FrameSize.Flex, VideoRequiredTypes.ImageBgrBuffer), ref request) != Gardalor.Decoders.Decoders.Video.Common.DecodeStatus.Success
+					|| request.SourceBuffer == null)
+					return null;
+			}
+			catch (Exception ex)
+			{
+				AppLogger.LogException(ex, "Analysis decoding of channel " + frame.SrcId);
+				Forget();
+				return null;
+			}
+			int width = request.Target.Width, height = request.Target.Height;
+			return new G4EFVDJVMq4VsLsUOiIq.ImageFrame(width, height, width * 3, request.SourceBuffer);
+		}
+
+		/// <summary>Drops the decoder (the channel's pictures are not taken now); the next decoding starts at a key frame.</summary>
+		private G4EFVDJVMq4VsLsUOiIq.ImageFrame Forget()
+		{
+			if (_decoder != null)
+			{
+				_decoder.FreeUnmanaged();
+				_decoder = null;
+			}
+			return null;
+		}
 	}
 
 	/// <summary>Whether an analyst of a channel needs the channel's video frames.</summary>
 	public interface IChannelAnalyst
 	{
 		bool NeedsVideoFrames();
+	}
+
+	/// <summary>
+	/// The services of a plug-in analyst the server's registry holds (a frame or video analyst, not
+	/// an IChannelAnalyst itself): the server feeds each one the channel's decoded video frames.
+	/// </summary>
+	public class PluginAnalystServices : IChannelAnalyst
+	{
+		public bool NeedsVideoFrames() => true;
 	}
 
 	/// <summary>
@@ -641,9 +741,16 @@ namespace G4EFVDJVMq4VsLsUOiIq
 	/// </summary>
 	public class AnalysisHost
 	{
-		public event Action<Guid, FrameRef> FrameReady;
+		/// <summary>The channel, the frame's time and its decoded picture (24-bit BGR; null when not decoded).</summary>
+		public event Action<Gardalor.Config.SecChannel, DateTime, ImageFrame> FrameReady;
 
-		public void OnFrame(Guid channelId, FrameRef frame) => FrameReady?.Invoke(channelId, frame);
+		/// <summary>Which channels' frames are decoded for the analysis (set by the server: those its analysts or its motion detection take).</summary>
+		public Func<Gardalor.Config.SecChannel, bool> PicturesWanted;
+
+		public bool WantsPictures(Gardalor.Config.SecChannel channel) => PicturesWanted != null && PicturesWanted(channel);
+
+		public void OnFrame(Gardalor.Config.SecChannel channel, FrameRef frame, ImageFrame picture) =>
+			FrameReady?.Invoke(channel, frame.FrameWrapper?.TimeStamp ?? DateTime.UtcNow, picture);
 	}
 }
 

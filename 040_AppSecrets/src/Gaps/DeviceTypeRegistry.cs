@@ -41,7 +41,7 @@ namespace Gardalor.IpDevices
 		/// <summary>The event types the drivers registered.</summary>
 		public List<Type> EventTypes { get; } = new List<Type>();
 
-		/// <summary>The analysts of the plug-in registry in use, by their Guid.</summary>
+		/// <summary>The analysts of the plug-in registry in use, by their Guid (a plug-in analyst that is no IChannelAnalyst needs the video frames: PluginAnalystServices).</summary>
 		public Dictionary<Guid, AnalysisPluginInfo> AnalysisPluginsMap
 		{
 			get
@@ -50,7 +50,8 @@ namespace Gardalor.IpDevices
 				return registry == null
 					? new Dictionary<Guid, AnalysisPluginInfo>()
 					: registry.AnalystTypes.Where(t => t.IsDefined(typeof(GuidAttribute), false))
-						.GroupBy(t => t.GUID).ToDictionary(g => g.Key, g => new AnalysisPluginInfo(g.First()));
+						.GroupBy(t => t.GUID).ToDictionary(g => g.Key, g => new AnalysisPluginInfo(
+							typeof(HostHelpers.IChannelAnalyst).IsAssignableFrom(g.First()) ? g.First() : typeof(HostHelpers.PluginAnalystServices)));
 			}
 		}
 

@@ -25,7 +25,12 @@ namespace App.Client.PluginLoading
             // channel analysers give to the analysis go to the analysts of their channel.
             Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().UseAnalysts(registry);
             var analysis = new G4EFVDJVMq4VsLsUOiIq.AnalysisHost();
-            analysis.FrameReady += (channelId, frame) => feeder.OnFrame(channelId, frame.FrameWrapper?.TimeStamp ?? System.DateTime.UtcNow, new System.Windows.Rect[0]);
+            // Only the channels with analysts get their frames decoded (033's decoders, in the channel's analysis pipeline);
+            // the motion detection of a channel with it on gives each picture its objects and frame processor's results.
+            var motion = new ChannelMotionDetection(registry);
+            analysis.PicturesWanted = channel => feeder.HasAnalysts(channel.Id);
+            analysis.FrameReady += (channel, time, picture) => feeder.OnFrame(motion.Analyse(channel, time, picture));
+            services.ory5MHSQobW(motion);
             services.ory5MHSQobW(analysis);
             services.ory5MHSQobW(new ServerFunctionHost(registry));
         }

@@ -1,0 +1,203 @@
+using System;
+using System.Collections.Generic;
+
+namespace FPuwtrlniVJtOi8EbWOB
+{
+    // The video filters' contract (moved from 024's gaps): the server runs the filters plug-ins register
+    // (PluginRegistry.VideoFilterTypes) on the channels' decoded pictures.
+
+    /// <summary>
+    /// A video filter the server runs on a channel's frames: detection settings and flags, and the
+    /// zones it watches.
+    /// </summary>
+    public abstract class VideoFilterBase
+    {
+        public bool p0jJ7KPkIhP;
+        public bool QH5J7DwQUQI;
+        public bool KepJ7ze0k46;
+        /// <summary>Sensitivity, 1 (least) to 10.</summary>
+        public double TCRJ7wZc1Mq;
+        public bool hPTJ7n1Olu1;
+        public bool bVdJ4YxVXI5;
+        public bool V5U3zdb4a6c;
+
+        /// <summary>The zones; they are loaded into the detector by Af25KCjaPd7.</summary>
+        public readonly List<ImagePlane> iGWJ78y1Lo2 = new List<ImagePlane>();
+
+        public int pkbJ7IXhcij() => iGWJ78y1Lo2.Count;
+
+        /// <summary>The motion regions of a frame, or null.</summary>
+        public abstract DetectionResult vOr51FsO3B4(VideoFrame frame);
+
+        public abstract void tAU510bquV0(byte[] colors, int[] results);
+
+        /// <summary>The per-pixel motion map of the last frame.</summary>
+        public abstract MotionResult tAU510bquV0();
+
+        /// <summary>Loads the zones and their masks into the detector.</summary>
+        protected abstract void Af25KCjaPd7();
+    }
+
+    /// <summary>
+    /// A zone: its mask (rows x columns, nonzero inside), stretched over the frame size it is set to.
+    /// </summary>
+    public class ImagePlane
+    {
+        private readonly byte[,] _mask;
+        private readonly int _minPixels;
+        private int _frameWidth;
+        private int _frameHeight;
+
+        public ImagePlane(byte[,] mask, int minPixels)
+        {
+            _mask = mask;
+            _minPixels = minPixels;
+        }
+
+        public void A2WJ7TXAYth(int frameWidth, int frameHeight)
+        {
+            _frameWidth = frameWidth;
+            _frameHeight = frameHeight;
+        }
+
+        public byte[,] sGnJ7Q44cfg() => _mask;
+
+        public int jEVJ7fGMQYJ() => _mask.GetLength(1);
+
+        public int wxnJ7GsQRws() => _mask.GetLength(0);
+
+        public int vbwJ7eGwduP() => _frameWidth;
+
+        public int svdJ7ZK5Adh() => _frameHeight;
+
+        public int wBNJ70fVujm() => _minPixels;
+    }
+
+    /// <summary>
+    /// A frame given to video filters: size, 24-bit RGB pixels and, when the decoder gives it, the
+    /// luma plane.
+    /// </summary>
+    public class VideoFrame
+    {
+        private readonly int _width;
+        private readonly int _height;
+        private readonly byte[] _rgb;
+        private readonly byte[] _luma;
+
+        public VideoFrame(int width, int height, byte[] rgb, byte[] luma)
+        {
+            _width = width;
+            _height = height;
+            _rgb = rgb;
+            _luma = luma;
+        }
+
+        public int JuI5sdUSy71() => _width;
+
+        public int Ivs5slvglJp() => _height;
+
+        public byte[] DJr5soBr3Xq() => _rgb;
+
+        public byte[] FWJ5sWM97yM() => _luma;
+    }
+
+    public class TimestampedFrame : VideoFrame
+    {
+        private readonly DateTime _time;
+        private readonly bool _flag;
+
+        public TimestampedFrame(int width, int height, byte[] rgb, byte[] luma, DateTime time, bool flag)
+            : base(width, height, rgb, luma)
+        {
+            _time = time;
+            _flag = flag;
+        }
+
+        public DateTime xQL5tnG9rKi() => _time;
+
+        public bool Ang5tzCah8g() => _flag;
+    }
+
+    /// <summary>
+    /// A motion region: its pixels' coordinates and their bounding box.
+    /// </summary>
+    public class RegionSegment
+    {
+        public int[] VceJj2pa4OX;
+        public int[] wssJjpvf3vE;
+        private int _left, _top, _right, _bottom;
+
+        public RegionSegment(int[] x, int[] y)
+        {
+            VceJj2pa4OX = new int[0];
+            wssJjpvf3vE = new int[0];
+            _left = _top = int.MaxValue;
+            _right = _bottom = int.MinValue;
+            VqTJjJQD68n(x, y);
+        }
+
+        public int hEkJjaVqDRt() => _left;
+
+        public int wRZJj9kQIR4() => _top;
+
+        public int XPWJjQeu46t() => _right;
+
+        public int V2KJjxt5rja() => _bottom;
+
+        public int VCHJjeNiVtu() => VceJj2pa4OX.Length;
+
+        /// <summary>Takes in another region's pixels and grows the box over them.</summary>
+        public void VqTJjJQD68n(int[] x, int[] y)
+        {
+            var xs = new int[VceJj2pa4OX.Length + x.Length];
+            var ys = new int[xs.Length];
+            VceJj2pa4OX.CopyTo(xs, 0);
+            x.CopyTo(xs, VceJj2pa4OX.Length);
+            wssJjpvf3vE.CopyTo(ys, 0);
+            y.CopyTo(ys, wssJjpvf3vE.Length);
+            VceJj2pa4OX = xs;
+            wssJjpvf3vE = ys;
+            for (int i = 0; i < x.Length; i++)
+            {
+                _left = Math.Min(_left, x[i]);
+                _right = Math.Max(_right, x[i]);
+                _top = Math.Min(_top, y[i]);
+                _bottom = Math.Max(_bottom, y[i]);
+            }
+        }
+    }
+
+    /// <summary>
+    /// The regions found in a frame, with the label grid (row, column): 0 no motion, n region n.
+    /// </summary>
+    public class DetectionResult
+    {
+        public readonly short[,] Labels;
+        public readonly List<RegionSegment> a2cJ4nlLnYj;
+
+        public DetectionResult(short[,] labels, List<RegionSegment> regions)
+        {
+            Labels = labels;
+            a2cJ4nlLnYj = regions;
+        }
+
+        public int sPHJ4IUbRaJ() => a2cJ4nlLnYj.Count;
+    }
+
+    /// <summary>
+    /// The server's picture type, under the name video filters use.
+    /// </summary>
+    public class FrameData : Gardalor.Common.FrameData
+    {
+        public FrameData(int width, int height, byte[] data, DateTime time, int bitsPerPixel, int stride)
+            : base(width, height, data, time, bitsPerPixel, stride)
+        {
+        }
+    }
+
+    public class MotionResult
+    {
+        public FrameData zYQJhn4i6NE;
+        public bool[] BPvJhw1Yua6;
+    }
+}
