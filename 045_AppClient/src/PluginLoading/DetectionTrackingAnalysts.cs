@@ -5,7 +5,7 @@ using System.Linq;
 using Abstractions;
 using AnalyseTools.Entities;
 using AppServices;
-using ColorTools;
+using IDetectionOptionsProvider = ColorTools.IDetectionOptionsProvider;
 using DetectionTrackingBaseAnalyst;
 using G4EFVDJVMq4VsLsUOiIq;
 using Gardalor.Common;
