@@ -59,7 +59,7 @@ namespace App.Client.PluginLoading
                 }
                 catch (Exception e)
                 {
-                    Logger.GetLogger("Plugins").Warn(e, $"Settings of analyst {analystId} on channel {channel.Id} are not readable here");
+                    AppServices.Logger.GetLogger("Plugins").Warn(e, $"Settings of analyst {analystId} on channel {channel.Id} are not readable here");
                 }
             }
             return dependents;
@@ -69,7 +69,7 @@ namespace App.Client.PluginLoading
         {
             private const int FramesForRate = 10;
 
-            private readonly ComponentLogger _log = Logger.GetLogger("Plugins");
+            private readonly ComponentLogger _log = AppServices.Logger.GetLogger("Plugins");
             private readonly BaseVideoAnalyst _analyst;
             private readonly Guid _channelId;
             private readonly Guid _moduleId;
