@@ -125,6 +125,22 @@ namespace Tests.Tampering
             {
                 File.Delete("TDEBUG");
             }
+            // The same analyst as the server runs it: through the feeder's raw-frame kind (the picture
+            // with the frame processor's grid, the background learnt from the still pictures).
+            var flow = new PluginEventFlow();
+            var served = new List<RawEvent>();
+            flow.Raised += (c, e, alarm) => { lock (served) served.Add(e); };
+            var feeder = new AnalystFeeder(registry, flow.Raise);
+            var channel = Guid.NewGuid();
+            feeder.Start(new[] { new AnalystChannelSetting(channel, DetectorId, null) });
+            var feederTime = new DateTime(2026, 1, 1, 12, 0, 0);
+            void Serve(byte[] picture, int frames)
+            {
+                for (int i = 0; i < frames; i++, feederTime = feederTime.AddMilliseconds(200), Thread.Sleep(5))
+                    feeder.OnFrame(new ChannelAnalysisFrame(channel, feederTime, new G4EFVDJVMq4VsLsUOiIq.ImageFrame(W, H, W * 3, picture), null)
+                        { Processor = new G4EFVDJVMq4VsLsUOiIq.FrameProcessor(16, 12, new byte[12, 16], new List<G4EFVDJVMq4VsLsUOiIq.monXKLJj3rFPgg4MY7tI>()) });
+            }
+            Serve(Scene(), 20);
 
             // Within the first 15 s the frames are not analysed.
             dark.Play(Scene(), 5);
@@ -139,6 +155,10 @@ namespace Tests.Tampering
             dark.Play(Scene(gain: 0.15), 100);
             turned.Play(Scene(turned: true), 100, motionFrames: 5);
             onlyMoved.Play(Scene(gain: 0.15), 100);
+            Serve(Scene(), 100);
+            Serve(Scene(gain: 0.15), 100);
+            feeder.Dispose();
+            Assert.Equal(TamperingType.CoveredCamera, served.OfType<TamperingAlertEvent>().Single().TamperingType);
 
             Assert.Equal(TamperingType.Defocusing, blurred.Alerted);
             Assert.True(glare.Alerted.HasFlag(TamperingType.Lightering));

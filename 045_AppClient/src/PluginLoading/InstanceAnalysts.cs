@@ -9,8 +9,8 @@ namespace App.Client.PluginLoading
     /// <summary>
     /// The raw-frame analysts (Capture.PluginInstance): one per channel, started with the channel's
     /// stored settings, then given each decoded picture at analysis size (AnalysisWidth wide, the
-    /// picture's aspect kept), its motion grid at the same size (the frame processor's motion
-    /// regions; none when no frame processor ran) and the learnt background: the picture averaged
+    /// picture's aspect kept), its motion grid at the same size (the frame processor's grid of
+    /// cells with motion; none when no frame processor ran) and the learnt background: the picture averaged
     /// over BackgroundSeconds where nothing moves.
     /// </summary>
     public class InstanceAnalysts : IAnalystKind
@@ -87,18 +87,15 @@ namespace App.Client.PluginLoading
             }
 
             /// <summary>
-            /// 1 at each analysis pixel inside a motion region of the frame processor's grid.
+            /// The frame processor's grid (1 where there was motion) at analysis size.
             /// </summary>
             private static byte[,] MotionCells(G4EFVDJVMq4VsLsUOiIq.FrameProcessor processor, int width, int height)
             {
                 var cells = new byte[height, width];
                 int columns = processor.gPjJ4Laroin(), rows = processor.dtPJ4cIDGBW();
-                foreach (var region in processor.a2cJ4nlLnYj ?? new System.Collections.Generic.List<G4EFVDJVMq4VsLsUOiIq.monXKLJj3rFPgg4MY7tI>())
-                {
-                    for (int y = region.wRZJj9kQIR4() * height / rows; y < Math.Min(height, (region.V2KJjxt5rja() + 1) * height / rows); y++)
-                    for (int x = region.hEkJjaVqDRt() * width / columns; x < Math.Min(width, (region.XPWJjQeu46t() + 1) * width / columns); x++)
-                        cells[y, x] = 1;
-                }
+                for (int y = 0; y < height; y++)
+                for (int x = 0; x < width; x++)
+                    cells[y, x] = processor.HUeJ4D5h4lQ[y * rows / height, x * columns / width];
                 return cells;
             }
 
