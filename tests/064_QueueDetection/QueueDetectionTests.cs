@@ -6,6 +6,7 @@ using Gardalor.Rest.Exceptions;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using PluginHost;
+using GUISDK;
 using QueueCounter.Common;
 using QueueDetection;
 using QueueZone = QueueDetection.QueueZone;
@@ -82,6 +83,47 @@ namespace Tests.QueueDetection
             // The first sample leaves the 10 s window: (4 + 2*6) / 3 = 5.33.
             zone.AddCount(new KeyValuePair<DateTime, int>(t0.AddSeconds(12), 6), TimeSpan.FromSeconds(10));
             Assert.Equal(5, zone.GetCurrentCount());
+        }
+
+        [Fact]
+        public void QueueAnalystCountsThePeopleInEachZoneAlertsOverTheLimitAndGivesTheZonesToTheRestSide()
+        {
+            var registry = PluginFolder.Load(null, "005_QueueCounter", "064_QueueDetection");
+            var analyst = (QueueCounterAnalyst)Activator.CreateInstance(registry.FindType(registry.AnalystTypes, QueueAnalyst), true);
+            var events = new List<Tuple<Gardalor.RealTimeFrameProviding.RawEvent, bool>>();
+            analyst.HcFJjN9jIkZ = (e, alarm) => events.Add(Tuple.Create(e, alarm));
+            // the lane (left half, at most 1 person, alerts) and the exit (right half)
+            ZonePolygon Half(string name, double left) => new ZonePolygon(name, new[] { new Point(left, 0), new Point(left + 0.5, 0), new Point(left + 0.5, 1), new Point(left, 1) });
+            var lane = new QueueDetectionZone(Guid.NewGuid(), Half("Lane", 0), SmoothingMode.None, Sensitivity.Medium, 1, true);
+            var exit = new QueueDetectionZone(Guid.NewGuid(), Half("Exit", 0.5), SmoothingMode.None, Sensitivity.Medium, 0, false);
+            var init = new G4EFVDJVMq4VsLsUOiIq.S1XxOKJV12VVLeRsrxc4();
+            init.qT9JVNwE5NN.h2RJVDOJYbT = new ChannelSpecificSettings(new List<QueueDetectionZone> { lane, exit });
+            var channel = Guid.NewGuid();
+            analyst.Initialise(channel, new G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu(), init);
+            // no people detector model is installed here: the host is told, the engine is not started
+            Assert.IsType<global::QueueCounter.Common.Events.ModuleNotInstalledEvent>(events.Single().Item1);
+            analyst.ProcessFrame(new G4EFVDJVMq4VsLsUOiIq.ImageFrame(160, 120, 480, new byte[480 * 120]), null, null);
+
+            // detection passes (boxes in pixels of the 160x120 picture): 2 people in the lane and 1 in the exit,
+            // then the lane empties, then 2 again, one of them on the border (half in each zone: share 0.5, Medium, counts in both)
+            var t0 = DateTime.UtcNow;
+            DetectedPerson Person(double x) => new DetectedPerson(new Rect(x, 30, 20, 60), 0.9f);
+            analyst.OnDetectionCompleted(new ChannelSnapshot(channel, new[] { Person(10), Person(30), Person(120) }, t0));
+            analyst.OnDetectionCompleted(new ChannelSnapshot(channel, new[] { Person(120) }, t0.AddSeconds(1)));
+            analyst.OnDetectionCompleted(new ChannelSnapshot(channel, new[] { Person(10), Person(70) }, t0.AddSeconds(2)));
+            analyst.OnDetectionCompleted(new ChannelSnapshot(Guid.NewGuid(), new[] { Person(10) }, t0.AddSeconds(3)));
+            Assert.Equal(new[] { "1:2;2:1;", "1:0;2:1;", "1:2;2:1;" }, events.Select(e => e.Item1).OfType<QueueCountEvent>().Select(e => e.Comment));
+            var alerts = events.Where(e => e.Item1 is QueueCountAlertEvent).ToList();
+            Assert.Equal(2, alerts.Count);
+            Assert.All(alerts, a => Assert.True(a.Item2));
+            Assert.Equal("Lane", ((QueueCountAlertEvent)alerts[1].Item1).ZoneName);
+            Assert.Equal(6, events.Count(e => e.Item1.GetType() == typeof(global::QueueCounter.Common.Events.VisualizationEvent)));
+
+            // the REST side reads the channel's zones with their counts from the analyst
+            var handler = (IRequestHandler)registry.RequestHandlers.Single();
+            Assert.True(handler.TryMatch("/api/queues/" + channel, out var one));
+            var data = JObject.Parse(JsonConvert.SerializeObject(one.Execute()));
+            Assert.Equal(new[] { "Lane:2", "Exit:1" }, data["zones"].Select(z => (string)z["name"] + ":" + (int)z["count"]));
         }
 
         [Fact]

@@ -28,6 +28,8 @@ internal class QueueApiPlugin : BFsp1SJEkBwEHxQCyGl7
 	{
 		QueueRouteHandler endpointProvider = new QueueRouteHandler(placebo.GetServerContext());
 		placebo.RegisterRequestHandler(endpointProvider);
+		QueueCounterAnalyst.Context = placebo.GetServerContext();
+		placebo.StN54qb1Yxn(typeof(QueueCounterAnalyst));
 	}
 }
 }
