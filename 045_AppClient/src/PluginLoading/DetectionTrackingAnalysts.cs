@@ -95,10 +95,10 @@ namespace App.Client.PluginLoading
                 var image = new ImageData(picture.yWRJBfJAlO0(), picture.fieJBZUDgb3(), picture.R0yJBAGeUJZ(), frame.Time, 24, picture.vnVJB0quWTK());
                 var result = _analyst.Process(image, null, FrameRate(frame.Time));
                 AnalystModuleOutputs.Publish(_channelId, _moduleId, result);
-                if (result != null && !_resultLogged)
+                if (!_resultLogged)
                 {
                     _resultLogged = true;
-                    _log.Info($"Analyst {_name} gives its results on channel {_channelId}");
+                    _log.Info(result != null ? $"Analyst {_name} gives its results on channel {_channelId}" : $"Analyst {_name} gives no result on channel {_channelId} (disabled)");
                 }
             }
 
