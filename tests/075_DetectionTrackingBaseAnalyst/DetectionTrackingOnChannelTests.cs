@@ -77,16 +77,23 @@ namespace Tests.DetectionTrackingBaseAnalyst
                 // The marker walks right, 8 px a frame at 10 fps, across the middle line into the right side.
                 for (int i = 0; i < 30; i++)
                 {
-                    feeder.OnFrame(new ChannelAnalysisFrame(channel.Id, start.AddMilliseconds(100 * i), Picture(40 + 8 * i), null));
+                    feeder.OnFrame(new ChannelAnalysisFrame(channel.Id, start.AddMilliseconds(100 * i), Picture(40 + 8 * i), new[] { new Rect((40 + 8 * i) / 320.0, 100 / 240.0, 16 / 320.0, 40 / 240.0) }));
                     Thread.Sleep(40);
                 }
                 var deadline = DateTime.UtcNow.AddSeconds(20);
                 while (DateTime.UtcNow < deadline && !Raised(events, "TrackAlertSaveableEvent Right side"))
                     Thread.Sleep(100);
 
+                // The module's result of the last picture: its object box on the 32x24 grid is the motion object.
                 long taken = 0;
-                Assert.True(AnalystModuleOutputs.TryTakeNewer(channel.Id, Module, ref taken, out var output));
-                var result = Assert.IsType<DetectionAndTrackingBaseData>(output);
+                DetectionAndTrackingBaseData result = null;
+                while (DateTime.UtcNow < deadline && (result == null || result.MotionObjects.Count != 1 || result.MotionObjects[0].GetMinX() != 27))
+                {
+                    if (AnalystModuleOutputs.TryTakeNewer(channel.Id, Module, ref taken, out var output))
+                        result = Assert.IsType<DetectionAndTrackingBaseData>(output);
+                    Thread.Sleep(50);
+                }
+                Assert.Equal(new short[] { 27, 28 }, Assert.Single(result.MotionObjects).XBlocks.Distinct().OrderBy(x => x).ToArray());
                 var trajectory = Assert.Single(result.Trajectories);
                 Assert.True(trajectory.Nodes.Count >= 20);
                 Assert.InRange(trajectory.Nodes.Last().ObjRect.X * 320, 40 + 8 * 29 - 8, 40 + 8 * 29 + 8);

@@ -93,13 +93,44 @@ namespace App.Client.PluginLoading
                     return;
                 var picture = frame.Image;
                 var image = new ImageData(picture.yWRJBfJAlO0(), picture.fieJBZUDgb3(), picture.R0yJBAGeUJZ(), frame.Time, 24, picture.vnVJB0quWTK());
-                var result = _analyst.Process(image, null, FrameRate(frame.Time));
+                var result = _analyst.Process(image, MotionMap(frame), FrameRate(frame.Time));
                 AnalystModuleOutputs.Publish(_channelId, _moduleId, result);
                 if (!_resultLogged)
                 {
                     _resultLogged = true;
                     _log.Info(result != null ? $"Analyst {_name} gives its results on channel {_channelId}" : $"Analyst {_name} gives no result on channel {_channelId} (disabled)");
                 }
+            }
+
+            /// <summary>
+            /// The frame's moving objects (the boxes of its detected objects, in the cells of the frame
+            /// processor's grid, or of a 32x24 grid without one) with their map of cells (object number,
+            /// 0 = none); null when the frame has no objects.
+            /// </summary>
+            private static FrameMetadata MotionMap(ChannelAnalysisFrame frame)
+            {
+                if (frame.Objects.Count == 0)
+                    return null;
+                int columns = frame.Processor?.gPjJ4Laroin() ?? 32, rows = frame.Processor?.dtPJ4cIDGBW() ?? 24;
+                var map = new short[rows, columns];
+                var objects = new List<MotionObject>();
+                foreach (var box in frame.Objects)
+                {
+                    var xs = new List<short>();
+                    var ys = new List<short>();
+                    int left = Math.Max(0, (int)(box.X * columns)), right = Math.Min(columns - 1, (int)Math.Ceiling(box.Right * columns) - 1);
+                    int top = Math.Max(0, (int)(box.Y * rows)), bottom = Math.Min(rows - 1, (int)Math.Ceiling(box.Bottom * rows) - 1);
+                    for (int y = top; y <= bottom; y++)
+                        for (int x = left; x <= right; x++)
+                        {
+                            xs.Add((short)x);
+                            ys.Add((short)y);
+                            map[y, x] = (short)(objects.Count + 1);
+                        }
+                    if (xs.Count > 0)
+                        objects.Add(new MotionObject(xs.ToArray(), ys.ToArray(), (short)columns, (short)rows));
+                }
+                return new FrameMetadata(map, objects);
             }
 
             /// <summary>
@@ -129,7 +160,7 @@ namespace App.Client.PluginLoading
         /// <summary>
         /// Scales pictures for the analysts (bilinear, any bytes per pixel).
         /// </summary>
-        private class PictureResizer : IImageResizer
+        internal class PictureResizer : IImageResizer
         {
             public ImageData ScaleImage(ImageData image, Size size, ScaleQuality quality) => ImageData.From(Resize(image, size, quality));
 
