@@ -16,7 +16,7 @@ namespace Tests.SmokeFireDetectorLogic
             var registry = FaceDetectorTests.LoadPlugins("012_SmokeFireDetectorLogic");
 
             Assert.Equal("SmokeFireDetector.Common", registry.Plugins[new Guid("F41B3543-2738-4D8B-9FCE-E2399A7E9220")].Name);
-            Assert.Equal(new[] { "SmokeAlarmEvent", "SmokeFireVisualisationEvent", "FireAlarmEvent", "FireDebugEvent" }, registry.EventTypes.Select(t => t.Name));
+            Assert.Equal(new[] { "SmokeAlarmEvent", "SmokeFireVisualisationEvent", "FireAlarmEvent", "FireDebugEvent", "ModuleNotInstalledEvent" }, registry.EventTypes.Select(t => t.Name));
             Assert.Equal("SmokeFireDetector", PluginContext.GetPluginStorage().Name);
             Assert.NotNull(PluginContext.GetPluginSettings());
         }

@@ -1,9 +1,13 @@
+extern alias a010;
+
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
+using App.Client.PluginLoading;
 using DetectionModels;
+using Gardalor.RealTimeFrameProviding;
 using FireDetection;
 using SmokeFireDetector.Server.Utils;
 using SmokeFireDetectorLogic;
@@ -115,60 +119,74 @@ namespace Tests.FireDetection
         }
 
         [Fact]
-        public void LoadedFireAnalystAlarmsOnAFlickeringFireByItsChannelsLogic()
+        public void ServersFeederRunsTheLoadedFireAnalystByItsChannelsLogic()
         {
             var log = new List<string>();
-            var registry = PluginFolder.Load(log, "069_FireDetection");
+            var registry = PluginFolder.Load(log, "012_SmokeFireDetectorLogic", "069_FireDetection");
             Assert.Contains(log, l => l.StartsWith("Plug-in registered: SmokeFireDetector.Server (3d952e8d-a729-4348-9865-da2fb92e5801"));
-            G4EFVDJVMq4VsLsUOiIq.r4E2SfJjrYi8Q65DHhVe Analyst(FireLogicType logic, List<Tuple<Gardalor.RealTimeFrameProviding.RawEvent, bool>> events)
-            {
-                var analyst = (G4EFVDJVMq4VsLsUOiIq.r4E2SfJjrYi8Q65DHhVe)Activator.CreateInstance(registry.AnalystTypes.Single());
-                var init = new G4EFVDJVMq4VsLsUOiIq.S1XxOKJV12VVLeRsrxc4();
-                var settings = SmokeFireDetectorSettings.GetDefaultSettings();
-                settings.FireLogicType = logic;
-                init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
-                analyst.Initialise(Guid.NewGuid(), new G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu(), init);
-                analyst.HcFJjN9jIkZ = (e, alarm) => events.Add(Tuple.Create(e, alarm));
-                return analyst;
-            }
+            var analystId = registry.AnalystTypes.Single().GUID;
             var motion = new byte[4, 4];
             for (var y = 0; y < 4; y++)
                 for (var x = 0; x < 4; x++)
                     motion[y, x] = 1;
+            // The channel's analyst with its stored settings (the bytes 010's channel binding writes);
+            // the events go through the server's plug-in event flow. Frames every 20 ms until the
+            // condition holds or 20 s pass.
+            List<Tuple<Guid, RawEvent, bool>> Run(FireLogicType logic, Func<int, byte[]> picture, Func<List<Tuple<Guid, RawEvent, bool>>, bool> done)
+            {
+                var settings = SmokeFireDetectorSettings.GetDefaultSettings();
+                settings.FireLogicType = logic;
+                var channel = Guid.NewGuid();
+                var flow = new PluginEventFlow();
+                var events = new List<Tuple<Guid, RawEvent, bool>>();
+                flow.Raised += (c, e, alarm) => { lock (events) events.Add(Tuple.Create(c, e, alarm)); };
+                using (var feeder = new AnalystFeeder(registry, flow.Raise))
+                {
+                    feeder.Start(new[] { new AnalystChannelSetting(channel, analystId, a010::ConfigSerializer.BinarySerializer.Serialize(settings)) });
+                    var deadline = DateTime.UtcNow.AddSeconds(20);
+                    for (var i = 0; DateTime.UtcNow < deadline; i++)
+                    {
+                        lock (events)
+                            if (done(events))
+                                break;
+                        feeder.OnFrame(new ChannelAnalysisFrame(channel, DateTime.UtcNow, new G4EFVDJVMq4VsLsUOiIq.ImageFrame(32, 32, 96, picture(i)), null)
+                            { Processor = new G4EFVDJVMq4VsLsUOiIq.FrameProcessor(4, 4, motion, new List<G4EFVDJVMq4VsLsUOiIq.monXKLJj3rFPgg4MY7tI>()) });
+                        System.Threading.Thread.Sleep(20);
+                    }
+                }
+                Assert.All(events, e => Assert.Equal(channel, e.Item1));
+                Assert.All(events, e => Assert.Contains(e.Item2.GetType(), registry.EventTypes));
+                return events;
+            }
 
-            // Colour logic (the default): a flickering block in a moving picture, then a still dark picture.
-            var colour = new List<Tuple<Gardalor.RealTimeFrameProviding.RawEvent, bool>>();
-            var cv = Analyst(FireLogicType.FireLogicYastr, colour);
-            for (var i = 0; i < 16; i++)
-                cv.ProcessFrame(new G4EFVDJVMq4VsLsUOiIq.ImageFrame(32, 32, 96, Frame(i < 12 && i % 2 == 0)),
-                    new G4EFVDJVMq4VsLsUOiIq.FrameProcessor(4, 4, motion, new List<G4EFVDJVMq4VsLsUOiIq.monXKLJj3rFPgg4MY7tI>()), null);
-            Assert.Equal(16, colour.Count(e => e.Item1 is SmokeFireVisualisationEvent && !e.Item2));
-            var alarm = Assert.Single(colour, e => e.Item1 is FireAlarmEvent);
-            Assert.True(alarm.Item2);
-            Assert.Equal(new Rect(0.25, 0.25, 0.5, 0.5), ((FireAlarmEvent)alarm.Item1).Rect);
-            Assert.Contains(new Rect(0.25, 0.25, 0.5, 0.5), ((SmokeFireVisualisationEvent)colour[colour.IndexOf(alarm) - 1].Item1).FireRects);
+            // Colour logic (the default): a flickering block in a moving picture, then a still grey
+            // (smoke-coloured) block, then a dark picture: one alarm, over the block.
+            var colour = Run(FireLogicType.FireLogicYastr, i => i < 12 ? Frame(i % 2 == 0) : i < 20 ? Grey(i % 2 == 0) : Frame(false), e => e.Count(x => x.Item2 is SmokeFireVisualisationEvent) >= 24);
+            Assert.Equal(24, colour.Count(e => e.Item2 is SmokeFireVisualisationEvent && !e.Item3));
+            var alarm = Assert.Single(colour, e => e.Item2 is FireAlarmEvent);
+            Assert.True(alarm.Item3);
+            Assert.Equal(new Rect(0.25, 0.25, 0.5, 0.5), ((FireAlarmEvent)alarm.Item2).Rect);
+            Assert.Contains(new Rect(0.25, 0.25, 0.5, 0.5), ((SmokeFireVisualisationEvent)colour[colour.IndexOf(alarm) - 1].Item2).FireRects);
+            Assert.Empty(((SmokeFireVisualisationEvent)colour.Last().Item2).FireRects);
 
             // Neural logic (the YOLOv5 stand-in scores a tile by its flame-coloured share): the block's
             // tiles score above 0.99 on three detections in a row (a detection every 9th frame), then a
             // fire zone comes with its overlay and one alarm.
-            var neural = new List<Tuple<Gardalor.RealTimeFrameProviding.RawEvent, bool>>();
-            var nn = Analyst(FireLogicType.FireLogicKonst, neural);
-            try
-            {
-                var deadline = DateTime.UtcNow.AddSeconds(20);
-                while (!neural.ToArray().Any(e => e.Item1 is FireAlarmEvent) && DateTime.UtcNow < deadline)
-                {
-                    nn.ProcessFrame(new G4EFVDJVMq4VsLsUOiIq.ImageFrame(32, 32, 96, Frame(true)), null, null);
-                    System.Threading.Thread.Sleep(20);
-                }
-                var fire = (FireAlarmEvent)Assert.Single(neural.ToArray(), e => e.Item1 is FireAlarmEvent && e.Item2).Item1;
-                Assert.True(fire.Rect.Contains(new Point(0.5, 0.5)) && fire.Rect.Width < 0.75, fire.Rect.ToString());
-                Assert.Contains(neural.ToArray(), e => e.Item1 is SmokeFireVisualisationEvent v && v.FireRects.Count == 1);
-            }
-            finally
-            {
-                nn.Dispose();
-            }
+            var neural = Run(FireLogicType.FireLogicKonst, i => Frame(true), e => e.Any(x => x.Item2 is FireAlarmEvent));
+            var fire = (FireAlarmEvent)Assert.Single(neural, e => e.Item2 is FireAlarmEvent && e.Item3).Item2;
+            Assert.True(fire.Rect.Contains(new Point(0.5, 0.5)) && fire.Rect.Width < 0.75, fire.Rect.ToString());
+            Assert.Contains(neural, e => e.Item2 is SmokeFireVisualisationEvent v && v.FireRects.Count == 1);
+        }
+
+        // The frame with a grey block (smoke-coloured) where Frame has its flame-coloured one, lighter when lit.
+        private static byte[] Grey(bool lit)
+        {
+            var data = new byte[32 * 32 * 3];
+            for (var y = 8; y < 24; y++)
+                for (var x = 8; x < 24; x++)
+                    for (var c = 0; c < 3; c++)
+                        data[(y * 32 + x) * 3 + c] = (byte)(lit ? 170 : 130);
+            return data;
         }
     }
 }

@@ -1,7 +1,10 @@
+extern alias a010;
+
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using AbandonedObject.Common;
+using App.Client.PluginLoading;
 using AbandonedObjectDetection;
 using G4EFVDJVMq4VsLsUOiIq;
 using Gardalor.RealTimeFrameProviding;
@@ -26,14 +29,15 @@ namespace Tests.AbandonedObjectDetection
         }
 
         [Fact]
-        public void LoadedDetectorAlertsOnceForAnObjectLeftInTheZoneForTheAlarmTime()
+        public void ServersFeederRunsTheLoadedDetectorWhichAlertsOnceForAnObjectLeftInTheZoneForTheAlarmTime()
         {
             var log = new List<string>();
-            var registry = PluginFolder.Load(log, "074_AbandonedObjectDetection");
+            var registry = PluginFolder.Load(log, "AbandonedObject.Common", "074_AbandonedObjectDetection");
             Assert.Contains(log, l => l.StartsWith("Plug-in registered: AbandonedObject.Server (fe9e559d-b9a8-496e-aa15-86715c864b11"));
-            var detector = (RealTimeFramesAnalysisPlugin)Activator.CreateInstance(registry.AnalystTypes.Single());
+            var analystId = registry.AnalystTypes.Single().GUID;
 
-            // Settings: 60 s alarm time, fast mode (a frame every 250 ms), a zone over the middle of the picture.
+            // Settings: 60 s alarm time, fast mode (a frame every 250 ms), a zone over the middle of
+            // the picture, stored as the bytes 010's channel binding writes.
             var settings = AbandonedObjectSettings.DefaultSettings();
             settings.PerfMode = PerfMode.HighPerformance;
             var map = new byte[30, 40];
@@ -41,26 +45,43 @@ namespace Tests.AbandonedObjectDetection
                 for (var x = 10; x < 30; x++)
                     map[y, x] = 1;
             settings.Zone = new GUISDK.ZoneBase(map);
-            var init = new S1XxOKJV12VVLeRsrxc4();
-            init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
-            detector.Initialise(Guid.NewGuid(), new kkOAA6J7YFaks5XeAgZu(), init);
-            Assert.Equal(TimeSpan.FromMilliseconds(250), detector.ProcessingInterval);
-            var events = new List<Tuple<RawEvent, bool, int>>();
-            var frame = 0;
-            detector.HcFJjN9jIkZ = (e, alarm) => events.Add(Tuple.Create(e, alarm, frame));
+            var channel = Guid.NewGuid();
+            var flow = new PluginEventFlow();
+            var events = new List<Tuple<Guid, RawEvent, bool>>();
+            flow.Raised += (c, e, alarm) => { lock (events) events.Add(Tuple.Create(c, e, alarm)); };
 
-            // A frame every 7 s; the object is put down at frame 30 (210 s) and stays.
+            // A frame every 7 s of its time (given at 100 ms intervals); the object is put down at
+            // frame 30 (210 s), stays, and is taken away at frame 45.
             var t0 = new DateTime(2026, 1, 1, 12, 0, 0);
-            for (frame = 0; frame < 45; frame++)
-                detector.ProcessFrame(new ImageInfo(320, 240, 960, Scene(frame >= 30), t0.AddSeconds(7 * frame)), new MacroscopSdk.FrameContext(), new FrameOptions());
+            using (var feeder = new AnalystFeeder(registry, flow.Raise))
+            {
+                feeder.Start(new[] { new AnalystChannelSetting(channel, analystId, a010::ConfigSerializer.BinarySerializer.Serialize(settings)) });
+                void Give(int from, int to)
+                {
+                    for (var frame = from; frame < to; frame++)
+                    {
+                        feeder.OnFrame(new ChannelAnalysisFrame(channel, t0.AddSeconds(7 * frame), new ImageInfo(320, 240, 960, Scene(frame >= 30 && frame < 45), t0.AddSeconds(7 * frame)), null));
+                        System.Threading.Thread.Sleep(100);
+                    }
+                }
+                Give(0, 45);
+                // The analyst's thread may still be on the last frames: the alert, then the object taken away.
+                var deadline = DateTime.UtcNow.AddSeconds(20);
+                while (DateTime.UtcNow < deadline && events.Count == 0)
+                    System.Threading.Thread.Sleep(100);
+                Give(45, 60);
+                System.Threading.Thread.Sleep(3000);
+            }
 
-            // One alert, once the object has stayed about the alarm time (frame 38, 56 s later), over the object.
+            // One alert, once the object has stayed about the alarm time (frame 38, 56 s later), over
+            // the object; none when it is taken away.
             var alert = Assert.Single(events);
-            Assert.IsType<AbandonedObjectAlertEvent>(alert.Item1);
-            Assert.True(alert.Item2);
-            Assert.Equal(38, alert.Item3);
-            Assert.Equal(t0.AddSeconds(7 * 38), alert.Item1.EventTime);
-            var box = ((AbandonedObjectAlertEvent)alert.Item1).Rect;
+            Assert.Equal(channel, alert.Item1);
+            Assert.Contains(alert.Item2.GetType(), registry.EventTypes);
+            Assert.IsType<AbandonedObjectAlertEvent>(alert.Item2);
+            Assert.True(alert.Item3);
+            Assert.Equal(t0.AddSeconds(7 * 38), alert.Item2.EventTime);
+            var box = ((AbandonedObjectAlertEvent)alert.Item2).Rect;
             Assert.True(box.Contains(new System.Windows.Point(160 / 320.0, 120 / 240.0)), box.ToString());
             Assert.True(box.Width < 0.3 && box.Height < 0.4, box.ToString());
         }

@@ -25,6 +25,7 @@ namespace SmokeFirePlugins
             context.HYv54fBohts(typeof(SmokeFireDetectorLogic.SmokeFireVisualisationEvent));
             context.HYv54fBohts(typeof(SmokeFireDetectorLogic.FireAlarmEvent));
             context.HYv54fBohts(typeof(SmokeFireDetectorLogic.FireDebugEvent));
+            context.HYv54fBohts(typeof(SmokeFireDetectorLogic.ModuleNotInstalledEvent));
         }
     }
 }

@@ -92,7 +92,7 @@ namespace FireDetection
                 var image = new RgbImage { Pixels = pixels, Width = frame.yWRJBfJAlO0(), Height = frame.fieJBZUDgb3(), Stride = frame.vnVJB0quWTK() };
                 result = _pixels.Detect(new DetectionRequest(new DetectionFrame(cells.GetLength(1), cells.GetLength(0), cells, regions), image, context));
             }
-            var fire = result.Bounds.IsEmpty ? new List<Rect>() : new List<Rect> { result.Bounds };
+            var fire = result.Bounds.IsEmpty || result.Bounds.Width * result.Bounds.Height <= 0 ? new List<Rect>() : new List<Rect> { result.Bounds };
             HcFJjN9jIkZ?.Invoke(new SmokeFireVisualisationEvent(fire, new List<Rect>()) { EventTime = time }, false);
             if (result.IsFireConfirmed)
                 HcFJjN9jIkZ?.Invoke(new FireAlarmEvent(result.Bounds) { EventTime = time }, true);
