@@ -29,7 +29,8 @@ namespace App.Client
 
   /// <summary>
   /// The channel analysers' archive: a channel's frames go to the server archive's video task of the
-  /// channel (014 ArchiveManager.CreateArchiveTask, one per channel).
+  /// channel (014 ArchiveManager.CreateArchiveTask, one per channel), its events to the archive's event
+  /// queue (014 ArchiveManager.AddEvent).
   /// </summary>
   public class ArchiveFrameWriter : HostHelpers.IArchiveWriter, HostHelpers.IArchiveSynchronizer
   {
@@ -53,6 +54,8 @@ namespace App.Client
       }
       return task.TryArchiveFrame(frame.FrameWrapper);
     }
+
+    public void WriteEvent(CoreEvent coreEvent) => _archive.Manager.AddEvent(coreEvent);
   }
 
   /// <summary>The archive's events reader the channel analysers share: the channel processors host's archive reader (set when the archive opens).</summary>

@@ -2328,6 +2328,7 @@ namespace App.Client
       _rtChannelsController.RtChannelStarted += OnRtChannelStarted;
       
       _cameraFrameAttacher = new CameraFrameAttacher(_rtChannelsController, _channelsConfigReader);
+      JoinPluginEvents(services);
       _watchdog = services.GetService<aXDAXIdGllOaXcuGlAAu.IWatchdogDevice>();
       _sslCertificateManager = services.GetService<AppServices.ISslCertificateManager>();
       _portsPublisher = services.GetService<AppServices.IPortsPublisher>();

@@ -77,6 +77,8 @@ namespace Tests.RealTimeCore
         {
             public int Frames;
             public bool WriteFrame(Guid channelId, FrameRef frame) { Interlocked.Increment(ref Frames); return frame.FrameWrapper != null; }
+            public readonly List<CoreEvent> Events = new List<CoreEvent>();
+            public void WriteEvent(CoreEvent coreEvent) { lock (Events) Events.Add(coreEvent); }
         }
 
         private static ServiceProvider Start()

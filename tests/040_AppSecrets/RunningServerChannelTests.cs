@@ -16,14 +16,15 @@ using Xunit;
 namespace Tests.RealTimeCore
 {
     /// <summary>
-    /// The whole channel path on the built server (README start command, -instance 41): a config with a
-    /// channel of the stand-in camera, the driver kit in Plugins, an archive drive in the settings.
+    /// The whole channel path on the built server (README start command, -instance 51): a config with a
+    /// channel of the stand-in camera (a white square moving over grey), the driver kit and the plug-ins
+    /// of issue 17 (003, 035, 042, 044) and 024's motion detection in Plugins, an archive drive in the settings.
     /// </summary>
     [Collection("Licensing")]
     public class RunningServerChannelTests
     {
         [Fact]
-        public void StartedServerArchivesTheStandInCamerasFramesAndGivesThemToTheChannelsAnalysts()
+        public void StartedServerArchivesTheStandInCamerasFramesAndItsAnalystGetsTheMovingObjectAndRaisesItsZoom()
         {
             var root = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(root, "Gardalor.sln")))
@@ -40,10 +41,18 @@ namespace Tests.RealTimeCore
             }
             Directory.CreateDirectory(Path.Combine(app, "Plugins"));
             File.Copy(Path.Combine(built, "056_Mp4Boxes.dll"), Path.Combine(app, "Plugins", "056_Mp4Boxes.dll"));
-            foreach (var plugin in new[] { "003_AutoZoomPlugins.dll", "035_AutoZoom.dll" })   // an analyst (auto zoom) and its part
+            // an analyst (auto zoom) and its event type, the motion blur function and its part, motion detection with its native library
+            foreach (var plugin in new[] { "003_AutoZoomPlugins.dll", "035_AutoZoom.dll", "042_MotionBlur.dll", "044_MotionBlurPlugin.dll", "024_MotionDetection.dll", "MotionDetector.dll", "libMotionDetector.so" })
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, plugin), Path.Combine(app, "Plugins", plugin));
 
-            using (var camera = new StandInCamera(CameraKitHost.H264(), null, "admin", "secret"))
+            // a 40x40 white square crossing a grey picture, 12 pixels a frame
+            var video = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".h264");
+            using (var ffmpeg = Process.Start(new ProcessStartInfo("ffmpeg", "-hide_banner -loglevel error -y -f lavfi -i \"color=c=gray:s=320x240:r=10[bg];color=c=white:s=40x40:r=10[box];"
+                + "[bg][box]overlay=x='20+mod(n*12,240)':y=100:shortest=1\" -frames:v 20 -c:v libx264 -g 5 -bf 0 -pix_fmt yuv420p -f h264 " + video) { UseShellExecute = false }))
+                Assert.True(ffmpeg.WaitForExit(60000) && ffmpeg.ExitCode == 0);
+            var moving = File.ReadAllBytes(video);
+            File.Delete(video);
+            using (var camera = new StandInCamera(moving, null, "admin", "secret"))
             {
                 var channel = CameraKitHost.RtspChannel(camera);
                 channel.IsMotionDetectorEnabled = true;   // motion detection on the server: the channel's frames go to the analysis
@@ -73,7 +82,7 @@ namespace Tests.RealTimeCore
                 free.Start();
                 var port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
                 free.Stop();
-                var info = new ProcessStartInfo("mono", "\"" + Path.Combine(app, "045_AppClient.exe") + "\" -instance 41 -port " + port)
+                var info = new ProcessStartInfo("mono", "\"" + Path.Combine(app, "045_AppClient.exe") + "\" -instance 51 -port " + port)
                 {
                     UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = app
                 };
@@ -87,7 +96,7 @@ namespace Tests.RealTimeCore
                     server.BeginErrorReadLine();
                     Func<string, bool> logged = text => { lock (log) return log.ToString().Contains(text); };
                     var end = DateTime.UtcNow.AddSeconds(120);
-                    while (DateTime.UtcNow < end && !server.HasExited && !(logged("first frame archived") && logged("first frame given to the analysis")))
+                    while (DateTime.UtcNow < end && !server.HasExited && !(logged("first frame archived") && logged("first event AutoZoomEvent")))
                         Thread.Sleep(500);
                     try
                     {
@@ -98,6 +107,23 @@ namespace Tests.RealTimeCore
                         Assert.True(logged("Analyst " + autoZoom.ToString().ToLowerInvariant() + " started on channel " + channel.Name + "."), output);
                         Assert.True(logged(channel.Id + "): first frame archived."), output);
                         Assert.True(logged(channel.Id + "): first frame given to the analysis."), output);
+                        // issue 17: each plug-in registered; the analyst gets the decoded pictures with the moving square as object
+                        foreach (var id in new[] { "7ea8aaaf-58ee-444b-ba89-f44fe458de1a", "a82d87c3-7cf2-421d-aa70-4a6583d1e0c6", "d1df4d7d-05d4-4895-8327-c095b9acf7fb", "7bdcc5b6-b4ea-4878-a011-f3d4faadb4ab", "45f357f5-e3a3-4b23-a891-6d78bc327ed1" })
+                            Assert.True(logged("Plug-in registered: ") && output.Split('\n').Any(l => l.Contains("Plug-in registered: ") && l.Contains("(" + id + ",")), id + "\n" + output);
+                        Assert.True(logged(channel.Id + "): first decoded picture given to the analysis (320x240)."), output);
+                        var lines = output.Split('\n');
+                        var found = lines.First(l => l.Contains("Motion detection on channel " + channel.Name + " (" + channel.Id + "): first objects "));
+                        var objects = found.Substring(found.IndexOf("first objects ") + 14).Trim().Split(';').Select(o => System.Windows.Rect.Parse(o.Trim())).ToList();
+                        var union = objects.Aggregate(System.Windows.Rect.Union);
+                        Assert.True(Math.Abs(union.Y - 100 / 240.0) < 0.02 && Math.Abs(union.Height - 40 / 240.0) < 0.02, found);   // the square's rows
+                        // the first zoom is for those objects: a square 2.5 times their larger side, centred on them, moved into the picture
+                        var zoom = lines.First(l => l.Contains("Plug-in event AutoZoomEvent on channel " + channel.Id + ": ZoomRect="));
+                        var r = System.Windows.Rect.Parse(zoom.Substring(zoom.IndexOf("ZoomRect=") + 9).Trim());
+                        double side = 2.5 * Math.Max(union.Width, union.Height);
+                        double x = Math.Min(Math.Max(union.X + union.Width / 2 - side / 2, 0), 1 - side), y = Math.Min(Math.Max(union.Y + union.Height / 2 - side / 2, 0), 1 - side);
+                        Assert.True(Math.Abs(r.Width - side) < 1e-6 && Math.Abs(r.Height - side) < 1e-6 && Math.Abs(r.X - x) < 1e-6 && Math.Abs(r.Y - y) < 1e-6, found + "\n" + zoom);
+                        // the event went through the server's event entry into the channel (its analyser hands it to the archive)
+                        Assert.True(logged(channel.Id + "): first event AutoZoomEvent (Alerts) to the archive."), output);
                         // a client's event stream and subscription: the server has their processors, and refuses both without a key
                         var auth = new Gardalor.AuthInfo { UserName = "op", Password = "pw" };
                         Assert.Equal("License error", Ask(app, new Gardalor.ClientServer.InfoChannelRequest { AuthInfo = auth }).Message);

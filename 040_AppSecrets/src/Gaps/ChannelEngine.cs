@@ -19,6 +19,9 @@ namespace HostHelpers
 	{
 		/// <summary>Writes a frame of the channel; false when the archive did not take it.</summary>
 		bool WriteFrame(Guid channelId, FrameRef frame);
+
+		/// <summary>Hands an event of the channel to the archive's event database (it keeps those of a save mode it stores).</summary>
+		void WriteEvent(CoreEvent coreEvent);
 	}
 
 	/// <summary>The archive's synchronization with other servers (replication), as the analysers get it.</summary>
@@ -168,7 +171,22 @@ namespace HostHelpers
 			_analysisHub = analysisHub;
 			DisplayChannelNumber = Interlocked.Increment(ref _displayNumbers);
 			UncompressedSoundFramesList = new SoundFramesList(DisplayChannelNumber);
-			_eventReceiver.EventGenerated += e => m_channelDebugLogger.CountEvent();
+			_eventReceiver.EventGenerated += OnEvent;
+		}
+
+		/// <summary>An event of the channel (its event receiver) is counted and goes to the archive's event database.</summary>
+		private void OnEvent(CoreEvent coreEvent)
+		{
+			if (m_channelDebugLogger.CountEvent() == 1)
+				AppServices.Logger.Info("Channel analyser " + _channel.Name + " (" + ChannelId + "): first event " + coreEvent.RawEvent?.GetType().Name + " (" + coreEvent.EventCategory + ") to the archive.");
+			try
+			{
+				_archiveWriter?.WriteEvent(coreEvent);
+			}
+			catch (Exception ex)
+			{
+				AppLogger.LogException(ex, "Channel analyser " + ChannelId + ": archive event");
+			}
 		}
 
 		/// <summary>Makes the analyser of a channel (the saved state of the channel, or null).</summary>
@@ -778,7 +796,7 @@ namespace Gardalor.Logging
 
 		internal long CountAnalysed() => Interlocked.Increment(ref _analysed);
 
-		internal void CountEvent() => Interlocked.Increment(ref _events);
+		internal long CountEvent() => Interlocked.Increment(ref _events);
 	}
 }
 

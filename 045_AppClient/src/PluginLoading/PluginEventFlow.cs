@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Abstractions;
 using AppServices;
 using Gardalor.RealTimeFrameProviding;
@@ -6,8 +7,9 @@ using Gardalor.RealTimeFrameProviding;
 namespace App.Client.PluginLoading
 {
     /// <summary>
-    /// Where plug-in events enter the server's event flow: each is logged and handed to the
-    /// server's event relays (archive event database, clients' event streams) that subscribe.
+    /// Where plug-in events enter the server's event flow: each is logged (with the values of its own
+    /// properties) and handed to the server's event entry (045 ServerApplication subscribes: the
+    /// channel's event receiver, the archive's event database, clients' event queues).
     /// </summary>
     public class PluginEventFlow
     {
@@ -17,7 +19,9 @@ namespace App.Client.PluginLoading
 
         public void Raise(Guid channelId, RawEvent rawEvent, bool alarm)
         {
-            _log.Info($"Plug-in event {rawEvent.GetType().Name} on channel {channelId}{(alarm ? " (alarm)" : "")}");
+            var values = rawEvent.GetType().GetProperties(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.DeclaredOnly)
+                .Where(p => p.GetIndexParameters().Length == 0).Select(p => p.Name + "=" + Convert.ToString(p.GetValue(rawEvent), System.Globalization.CultureInfo.InvariantCulture));
+            _log.Info($"Plug-in event {rawEvent.GetType().Name} on channel {channelId}{(alarm ? " (alarm)" : "")}: {string.Join("; ", values)}");
             Raised?.Invoke(channelId, rawEvent, alarm);
         }
     }
