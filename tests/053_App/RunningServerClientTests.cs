@@ -26,7 +26,7 @@ namespace Tests.ClientServiceLayer
     /// The client's service layer against the running server (the built 045 server as -instance 43, its
     /// config given the user "op"): the binary connection (ArchiveConnection) on the server's request
     /// port, and the episode routes over HTTP on the same port. Without a licence key the server refuses
-    /// what needs one; the server processors that are left out answer "Unknown request".
+    /// what needs one.
     /// </summary>
     [Collection("053 client session")]
     public class RunningServerClientTests : IClassFixture<RunningServerClientTests.Server>
@@ -68,15 +68,13 @@ namespace Tests.ClientServiceLayer
         [Fact]
         public async Task ServerInfo_AskedOfTheRunningServer()
         {
-            // The receiver asks the login's server (no URL added: the session's address); the server's
-            // ServerInfo processor is left out of 055, so it answers the refusal below and the receiver
-            // gives no info.
-            Assert.Empty(await new ServerInfoReceiver(new ServerUrlSet()).ReceiveServerInfosAsync());
-            var refusal = Assert.IsType<GardalorException>(Record.Exception(() => ArchiveConnection.ReceiveObject(new rq.ServerInfoRequest(new ServerUrls(_server.Url)))));
-            Assert.Equal("Unknown request: ServerCore.ServerInfoRequest", refusal.Message);
+            // The receiver asks the login's server (no URL added: the session's address): the server's info
+            // processor (055, no licence needed) answers with the name the shipped config gives the server.
+            var info = Assert.Single(await new ServerInfoReceiver(new ServerUrlSet()).ReceiveServerInfosAsync());
+            Assert.Equal("Server", info.ServerName);
 
             // The local URL unreachable: the external one is asked; none reachable: no connection.
-            Assert.Equal(refusal.Message, Record.Exception(() => ArchiveConnection.ReceiveObject(new rq.ServerInfoRequest(new ServerUrls("http://127.0.0.1:1", _server.Url)))).Message);
+            Assert.Equal(info.ServerId, ((rq.ServerInfoEx)ArchiveConnection.ReceiveObject(new rq.ServerInfoRequest(new ServerUrls("http://127.0.0.1:1", _server.Url)))).ServerId);
             Assert.IsType<ServerConnectionException>(Record.Exception(() => ArchiveConnection.ReceiveObject(new rq.ServerInfoRequest(new ServerUrls("http://127.0.0.1:1")))));
         }
 

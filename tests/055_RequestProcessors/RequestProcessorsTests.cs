@@ -20,6 +20,7 @@ using sc = rp055::ServerCore;
 using dto = rp055::Gardalor.Network.WebSockets.Dto;
 using gcs = rp055::Gardalor.ClientServer;
 using ws = rp055::Gardalor.ClientServer.WebSockets;
+using raw = rp055::Gardalor.ClientServer.RawProcessors;
 
 namespace Tests.RequestProcessors
 {
@@ -41,7 +42,7 @@ namespace Tests.RequestProcessors
             return sent;
         }
 
-        private static string Http(sc.RequestProcessorBase processor, string path, string post = null)
+        private static string Http(sc.RequestProcessorBase processor, string path, string post = null, int expectedStatus = 200)
         {
             var body = new MemoryStream();
             var request = new sc.ServerRequestInfo(post == null ? "GET" : "POST", new Uri("http://127.0.0.1:8080/" + path), new NameValueCollection(),
@@ -50,7 +51,7 @@ namespace Tests.RequestProcessors
             var response = new sc.ResponseWrapper(body);
             processor.Attach(request, response, new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), null, null);
             processor.Run();
-            Assert.Equal(200, response.StatusCode);
+            Assert.Equal(expectedStatus, response.StatusCode);
             return Encoding.UTF8.GetString(body.ToArray());
         }
 
@@ -190,6 +191,83 @@ namespace Tests.RequestProcessors
                 var call = (IMethodCallMessage)msg;
                 return new ReturnMessage(answers[call.MethodName], null, 0, call.LogicalCallContext, call);
             }
+        }
+
+        /// <summary>A response body that takes writes until the reader has seen enough, then fails them (the client left).</summary>
+        private class ClientStream : MemoryStream
+        {
+            public volatile bool Gone;
+            public string Text { get { lock (this) return Encoding.ASCII.GetString(ToArray()); } }
+            public override void Write(byte[] buffer, int offset, int count)
+            {
+                if (Gone)
+                    throw new IOException("client gone");
+                lock (this) base.Write(buffer, offset, count);
+            }
+        }
+
+        private static void Serve(sc.RequestProcessorBase processor, string path, string post, Stream output)
+        {
+            var request = new sc.ServerRequestInfo(post == null ? "GET" : "POST", new Uri("http://127.0.0.1:8080/" + path), new NameValueCollection(),
+                new MemoryStream(Encoding.UTF8.GetBytes(post ?? string.Empty)), new IPEndPoint(IPAddress.Loopback, 8080), new IPEndPoint(IPAddress.Loopback, 50000));
+            processor.Attach(request, new sc.ResponseWrapper(output), new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), null,
+                new AuthInfo { UserName = "op", Password = "pw" });
+            processor.Run();
+        }
+
+        private static bool WaitFor(Func<bool> condition)
+        {
+            for (var deadline = DateTime.UtcNow.AddSeconds(20); DateTime.UtcNow < deadline; System.Threading.Thread.Sleep(50))
+                if (condition())
+                    return true;
+            return false;
+        }
+
+        /// <summary>
+        /// /data (behind its licence check): a session starts its stream with a keep-alive part; an update names the
+        /// camera queries, each read from the server's own /video (here the core's address is the gateway stand-in)
+        /// and streamed as parts stamped with the query id; a second stream of the same session is refused.
+        /// </summary>
+        [Fact]
+        public void DataSessionStreamsWhatItsQueriesReceive()
+        {
+            using (var gateway = new GatewayStandIn())
+            {
+                sc.AddressEncoder.SetCore((sc.IServerCore)new Core(new Dictionary<string, object> { { "ToBaseUri", "http://127.0.0.1:" + gateway.Port } }).GetTransparentProxy());
+                var output = new ClientStream();
+                var session = Guid.NewGuid();
+                var streaming = new System.Threading.Thread(() => Serve(new rp.ArchiveStreamProcessor(new sc.RequestContext(), new NoSettings()), "data?session=" + session, null, output));
+                try
+                {
+                    streaming.Start();
+                    Assert.True(WaitFor(() => output.Text.Contains("--myboundary")), output.Text);
+                    Assert.Contains("parameter session already exists", Http(new rp.ArchiveStreamProcessor(new sc.RequestContext(), new NoSettings()), "data?session=" + session, expectedStatus: 400));
+
+                    var query = Guid.NewGuid();
+                    var channel = Guid.NewGuid();
+                    var update = new raw.DataQueryParams();
+                    update.QueryCameras.Add(new raw.DataQueryChannelParams { QueryId = query, ChannelId = channel, rawh264 = "true" });
+                    var xml = new StringWriter();
+                    new System.Xml.Serialization.XmlSerializer(typeof(raw.DataQueryParams)).Serialize(xml, update);
+                    Serve(new rp.ArchiveStreamProcessor(new sc.RequestContext(), new NoSettings()), "data?update=1&session=" + session, xml.ToString(), new MemoryStream());
+
+                    Assert.True(WaitFor(() => output.Text.Contains(GatewayStandIn.FrameText)), output.Text);
+                    Assert.Contains("Content-Type: image/jpeg\r\nSubContent-Type: realtime", output.Text);
+                    Assert.Contains("QueryId: " + query, output.Text);
+                    Assert.Contains(gateway.Requests, r => r.StartsWith("GET /video?channelid=" + channel) && r.Contains("login=op") && r.Contains("localrequest=true"));
+                }
+                finally
+                {
+                    output.Gone = true;
+                    streaming.Join(10000);
+                    sc.AddressEncoder.SetCore(null);
+                }
+            }
+        }
+
+        private class NoSettings : rp.IServerSettingsCache
+        {
+            public ServerSettings GetCachedServerSettings() => null;
         }
 
         [Fact]

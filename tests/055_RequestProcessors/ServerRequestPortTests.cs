@@ -1,7 +1,15 @@
 extern alias rp055;
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
 using Xunit;
 using gcs = rp055::Gardalor.ClientServer;
+using raw = rp055::Gardalor.ClientServer.RawProcessors;
+using sc = rp055::ServerCore;
 
 namespace Tests.RequestProcessors
 {
@@ -9,28 +17,128 @@ namespace Tests.RequestProcessors
     [Collection("Licensing")]
     public class ServerRequestPortTests
     {
+        private const string Groups = "<UserGroups><UserGroup><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name><CanConfigure>true</CanConfigure></UserGroup>" +
+                                      "<UserGroup><Id>11111111-0000-0000-0000-000000000002</Id><Name>Guests</Name></UserGroup></UserGroups>";
+        private const string Users = "<Users><User><Name>op</Name><Group><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name><CanConfigure>true</CanConfigure></Group><PassHash>pw</PassHash></User>" +
+                                     "<User><Name>guest</Name><Group><Id>11111111-0000-0000-0000-000000000002</Id><Name>Guests</Name></Group><PassHash>pw</PassHash></User></Users>";
+
         /// <summary>
-        /// The running server registers 055's processors: over its TCP request port, the configure-rights check
-        /// signs in the config's users (a group with configure rights passes, another is denied), and a request
-        /// that needs a licence is refused without a key; the policy file comes over HTTP on the same port.
+        /// The running server (-instance 57) answers from 055's processors: over its TCP request port the
+        /// configure-rights check signs in the config's users, a request that needs a licence is refused without
+        /// a key, the server info (no licence needed) describes the server of the config; over HTTP on the same
+        /// port the policy file is served, the archive fragments go to the server's gateway (a listener on the
+        /// gateway port of the server settings stands in for the separate gateway program) and its answer comes
+        /// back; a /data session needs a licence.
         /// </summary>
         [Fact]
         public void TheRunningServerAnswersFrom055sProcessors()
         {
-            const string groups = "<UserGroups><UserGroup><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name><CanConfigure>true</CanConfigure></UserGroup>" +
-                                  "<UserGroup><Id>11111111-0000-0000-0000-000000000002</Id><Name>Guests</Name></UserGroup></UserGroups>";
-            const string users = "<Users><User><Name>op</Name><Group><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name><CanConfigure>true</CanConfigure></Group><PassHash>pw</PassHash></User>" +
-                                 "<User><Name>guest</Name><Group><Id>11111111-0000-0000-0000-000000000002</Id><Name>Guests</Name></Group><PassHash>pw</PassHash></User></Users>";
-            using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", users).Replace("<UserGroups />", groups)))
+            using (var gateway = new GatewayStandIn())
+            using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", Users).Replace("<UserGroups />", Groups),
+                       57, app => WriteSettings(app, gateway.Port)))
             {
                 Assert.Empty(server.Ask(new gcs.CheckCanConfigureCommand { AuthInfo = new Gardalor.AuthInfo { UserName = "op", Password = "pw" } }));
                 var denied = Assert.Single(server.Ask(new gcs.CheckCanConfigureCommand { AuthInfo = new Gardalor.AuthInfo { UserName = "guest", Password = "pw" } }));
-                Assert.IsType<rp055::ServerCore.ServerAccessDeniedException>(denied);
+                Assert.IsType<sc.ServerAccessDeniedException>(denied);
                 Assert.Equal("Incorrect login or password",
                     ((Exception)Assert.Single(server.Ask(new gcs.CheckCanConfigureCommand { AuthInfo = new Gardalor.AuthInfo { UserName = "op", Password = "x" } }))).Message);
                 Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new gcs.ServerConfigurationInfoRequest()))).Message);
                 Assert.Contains("<allow-access-from domain=\"*\" />", server.Http("/crossdomain.xml"));   // HTTP, same port
+
+                // (4) server info: the server as the shipped config names it, this machine's processors, no licence id.
+                var info = Assert.IsType<sc.ServerInfoEx>(Assert.Single(server.Ask(new sc.ServerInfoRequest())));
+                Assert.Equal("Server", info.ServerName);
+                Assert.Equal(Environment.ProcessorCount, info.CoreNumber);
+                Assert.Null(info.LicenseId);
+                Assert.True(info.TotalRamBytes > 0);
+
+                // (2) archive fragments: forwarded to the gateway with the client's parameters and a pass count.
+                var channel = Guid.NewGuid();
+                var fragments = server.Http("/archivefragments?login=op&password=pw&channelid=" + channel + "&fromtime=01.12.2026%2010:00:00&totime=01.12.2026%2011:00:00");
+                Assert.StartsWith("HTTP/1.1 200", fragments);
+                Assert.Contains("GET /archivefragments?", fragments);
+                Assert.Contains("channelid=" + channel, fragments);
+                Assert.Contains("rawrequestlifetime=1", fragments);
+                Assert.StartsWith("HTTP/1.1 403", server.Http("/archivefragments?login=op&password=x&channelid=" + channel));
+
+                // (1) /data needs a licence: refused here (its streaming is tested behind the check, RequestProcessorsTests).
+                Assert.Contains("License error", server.Http("/data?login=op&password=pw&session=" + Guid.NewGuid()));
             }
         }
+
+        private static void WriteSettings(string app, int gatewayPort)
+        {
+            var settings = Gardalor.Config.ServerSettings.GetDefaultServerSettings(Environment.ProcessorCount);
+            settings.IsPortOpeningEnable = false;
+            settings.GatewaySettings.Port = gatewayPort;
+            using (var stream = File.Create(Path.Combine(app, "Config", "ServerSettings.xml")))
+                new System.Xml.Serialization.XmlSerializer(typeof(Gardalor.Config.ServerSettings)).Serialize(stream, settings);
+        }
+
+    }
+
+    /// <summary>
+    /// Stands in for the server's gateway (036, a separate program): records each request line; answers /video
+    /// with a multipart frame stream (one frame part, then the connection stays open a while), anything else
+    /// with the request line it got.
+    /// </summary>
+    internal sealed class GatewayStandIn : IDisposable
+    {
+        public const string FrameText = "frame-bytes-of-the-gateway";
+        private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+        public readonly List<string> Requests = new List<string>();
+
+        public GatewayStandIn()
+        {
+            listener.Start();
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var client = listener.AcceptTcpClient();
+                        new Thread(() => Serve(client)) { IsBackground = true }.Start();
+                    }
+                }
+                catch (SocketException) { }
+                catch (ObjectDisposedException) { }
+            }) { IsBackground = true }.Start();
+        }
+
+        public int Port => ((IPEndPoint)listener.LocalEndpoint).Port;
+
+        private void Serve(TcpClient client)
+        {
+            using (client)
+            {
+                try
+                {
+                    var reader = new StreamReader(client.GetStream(), Encoding.ASCII);
+                    var line = reader.ReadLine();
+                    lock (Requests)
+                        Requests.Add(line);
+                    while (!string.IsNullOrEmpty(reader.ReadLine())) { }
+                    var stream = client.GetStream();
+                    if (line.StartsWith("GET /video"))
+                    {
+                        var frame = Encoding.ASCII.GetBytes(FrameText);
+                        var part = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: multipart/x-mixed-replace; boundary=myboundary\r\n\r\n" +
+                            "--myboundary\r\nContent-Type: image/jpeg\r\nBinaryTimestamp: " + DateTime.UtcNow.ToBinary() + "\r\nContent-Length: " + frame.Length + "\r\n\r\n");
+                        stream.Write(part, 0, part.Length);
+                        stream.Write(frame, 0, frame.Length);
+                        Thread.Sleep(5000);
+                        return;
+                    }
+                    var body = Encoding.ASCII.GetBytes(line);
+                    var head = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/plain\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+                    stream.Write(head, 0, head.Length);
+                    stream.Write(body, 0, body.Length);
+                }
+                catch (IOException) { }
+            }
+        }
+
+        public void Dispose() => listener.Stop();
     }
 }

@@ -94,7 +94,7 @@ namespace aXDAXIdGllOaXcuGlAAu
 
         public ServerCore.ServerInfo GetServerInfo()
         {
-            var states = new Dictionary<string, string>
+            var states = new ServerCore.SubSystemStates
             {
                 { "ReservedMode", _dependencies.ServerReserving.IsReservedModeActived.ToString() },
                 { "License", (_dependencies.LicenseParametersReader?.LicenseParameters != null).ToString() },
@@ -102,7 +102,7 @@ namespace aXDAXIdGllOaXcuGlAAu
             };
             return new ServerCore.ServerInfo
             {
-                ServerState = _dependencies.InventoryProvider.GetServerState(),
+                ServerState = (Gardalor.ServerStates)Enum.Parse(typeof(Gardalor.ServerStates), _dependencies.InventoryProvider.GetServerState()),
                 SubSystemStates = states
             };
         }

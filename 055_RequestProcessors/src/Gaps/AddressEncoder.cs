@@ -32,7 +32,7 @@ namespace ServerCore
         string GetServerProblem();
         string GetIncorrectConfigProblem();
         string GetArchiveProblemsDescription();
-        Dictionary<string, string> GetSubSystemStates();
+        SubSystemStates GetSubSystemStates();
         List<string> GetSmartState();
         ServerSettings GetLastConfigCopy();
         bool IsReplicationMode();
@@ -59,7 +59,8 @@ namespace ServerCore
 
         public static void SetCore(IServerCore serverCore) => core = serverCore;
 
-        public static IServerCore GetInstance() => core ?? throw new InvalidOperationException("The server core has not started.");
+        /// <summary>The core set at start, else the running host's (HostServerCore over its services).</summary>
+        public static IServerCore GetInstance() => core ?? (core = HostServerCore.TryCreate()) ?? throw new InvalidOperationException("The server core has not started.");
 
         public static RealTimeCameraChannel GetRealTimeCamera(Guid channelId) => GetInstance().GetRealTimeCamera(channelId);
         public static bool IF3EEo43iI(Guid channelId) => GetInstance().HasRealTimeCamera(channelId);
@@ -79,8 +80,8 @@ namespace ServerCore
         public static string GetIncorrectConfigProblem() => GetInstance().GetIncorrectConfigProblem();
         public static string xp5EsAcXXi() => GetIncorrectConfigProblem();
         public static string GetArchiveProblemsDescription() => GetInstance().GetArchiveProblemsDescription();
-        public static Dictionary<string, string> GetSubSystemStates() => GetInstance().GetSubSystemStates();
-        public static Dictionary<string, string> fafEIpOYs3() => GetSubSystemStates();
+        public static SubSystemStates GetSubSystemStates() => GetInstance().GetSubSystemStates();
+        public static SubSystemStates fafEIpOYs3() => GetSubSystemStates();
         public static List<string> GetSmartState() => GetInstance().GetSmartState();
         public static List<string> TvBE1U7Go0() => GetSmartState();
         public static ServerSettings GetLastConfigCopy() => GetInstance().GetLastConfigCopy();

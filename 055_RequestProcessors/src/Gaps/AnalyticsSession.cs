@@ -13,6 +13,6 @@ namespace ServerCore
 {
     public class AnalyticsSession
     {
-        public int ShrinkedFramesCount { get; set; }
+        public static int ShrinkedFramesCount { get; set; }
     }
 }

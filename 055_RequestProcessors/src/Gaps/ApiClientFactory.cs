@@ -11,9 +11,32 @@ using System.Collections.Generic;
 
 namespace ServerCore
 {
+    /// <summary>The clients of the services beside the server: its gateway's address, its licence parameters.</summary>
     public class ApiClientFactory
     {
         public object ArchiveMedia { get; set; }
         public Guid ArchiveId { get; set; }
+
+        public GatewayAddressProvider GetHttpGatewayAddressProvider() => new GatewayAddressProvider();
+
+        /// <summary>The licence parameters the server read from its key (null without one).</summary>
+        public LicParams GetAPIViaProtectionParams()
+        {
+            var services = AppServices.ServiceHostFactory.GetInstance()?.GetServiceProvider();
+            return services != null && services.IsRegistered(typeof(ILicenseParametersReader))
+                ? services.GetService<ILicenseParametersReader>().LicenseParameters
+                : null;
+        }
+    }
+
+    /// <summary>Where the server's gateway (the separate mobile/web video program) listens.</summary>
+    public class GatewayAddressProvider
+    {
+        /// <summary>The gateway's address on the host the client reached (its port from the server settings), null when it has none.</summary>
+        public string GetMobileAddress(string host)
+        {
+            var settings = AddressEncoder.GetServerSettings()?.GatewaySettings;
+            return settings == null || settings.Port <= 0 ? null : "http://" + host + ":" + settings.Port;
+        }
     }
 }

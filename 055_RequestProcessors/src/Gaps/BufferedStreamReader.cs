@@ -47,6 +47,9 @@ namespace ServerCore
 
         public abstract RequestProcessors.DataChunk<byte> GetNextData();
 
+        /// <summary>The next block (null at the end of the stream).</summary>
+        public RequestProcessors.DataChunk<byte> ReadChunk() => GetNextData();
+
         /// <summary>Makes room for size more bytes; returns whether the previous read took longer than the threshold.</summary>
         protected bool TryReceiveStream(int size)
         {

@@ -17,7 +17,8 @@ namespace ServerCore
     /// </summary>
     public class DateTimeFlowStatistics
     {
-        public object Avg { get; set; }
+        /// <summary>Items per second over the window.</summary>
+        public double Avg => GetRate();
         private readonly int windowMs;
         private readonly int minItems;
         private readonly Queue<DateTime> items = new Queue<DateTime>();

@@ -11,8 +11,10 @@ using System.Collections.Generic;
 
 namespace ServerCore
 {
+    [Serializable]
     public class PerformanceServerInfo
     {
+        public double CpuLoadPercent { get; set; }
         public object WorstAverageTimePoCreateFrameInMilliseconds { get; set; }
         public object WorstAverageTimePoCreateFrameTime { get; set; }
     }

@@ -80,6 +80,17 @@ namespace ServerCore
         /// <summary>Answers a request that cannot be served as asked: 400 with the reason.</summary>
         protected void WriteError(string text) => WriteResultAndClose(HttpStatusCode.BadRequest, text);
 
+        /// <summary>The root address leads to the web client (/web/).</summary>
+        protected void SendRedirect() => Response.Redirect("/web/");
+
+        /// <summary>Another web address leads to the same file under /web/.</summary>
+        protected void ProcessWebRequest()
+        {
+            var path = new Uri(Request.UriToString()).AbsolutePath.TrimStart('/');
+            var slash = path.IndexOf('/');
+            Response.Redirect("/web/" + (slash < 0 ? "" : path.Substring(slash + 1)) + Request.GetQueryInRawFormat());
+        }
+
         protected void NotFoundResponse() => WriteResultAndClose(HttpStatusCode.NotFound, "Not found");
         protected void SetErrorMessage(string text) => WriteResultAndClose(HttpStatusCode.InternalServerError, text);
         protected Gardalor.Config.User Login => User;

@@ -42,6 +42,7 @@ namespace ServerCore
             ClientData = clientData;
             User = user;
             AuthInfo = authInfo;
+            RequestContext.SetCurrentResponse(response);
         }
 
         /// <summary>Runs AfterConstruct then ProcessRequest, and completes the response.</summary>

@@ -11,9 +11,11 @@ using System.Collections.Generic;
 
 namespace ServerCore
 {
-    public class ServerInfoEx
+    /// <summary>The server's full description as ServerInfoRequest answers it (binary serialized to the client).</summary>
+    [Serializable]
+    public class ServerInfoEx : ServerInfo
     {
-        public string IsCloudVersion { get; set; }
+        public bool IsCloudVersion { get; set; }
         public ulong TotalRamBytes { get; set; }
         public PerformanceServerInfo PerformServerInfo { get; set; }
         public int CoreNumber { get; set; }
@@ -28,14 +30,8 @@ namespace ServerCore
         public bool IsReservedModeActivated { get; set; }
         public bool IsDatabaseUnavailable { get; set; }
         public string ServerName { get; set; }
-        public int ServerLatestRecordTime { get; set; }
-        public long TotalArchiveSizeInMb { get; set; }
-        public double ArchiveWriteBytesPerSecond { get; set; }
         public double ArchiveWriteVideoFramesPerSecond { get; set; }
         public double ArchiveWriteSoundFramesPerSecond { get; set; }
-        public bool IsErrorInFramesSaving { get; set; }
-        public bool IsErrorInDbSaving { get; set; }
-        public bool IsErrorInAllDrivesCorrupted { get; set; }
         public object ArchiveWritingDriveTypes { get; set; }
         public object CachedLogicDrives { get; set; }
         public Guid ServerId { get; set; }
@@ -45,23 +41,21 @@ namespace ServerCore
         public bool IsEnableManualReplication { get; set; }
         public object MacroscopEdition { get; set; }
         public bool IsClientAutoUpdateEnabled { get; set; }
-        public object UnavailableConfigSynchronization { get; set; }
+        public bool UnavailableConfigSynchronization { get; set; }
         public DateTime ServerInitTime { get; set; }
-        public ServerStates ServerState { get; set; }
         public string ServerArchiveProblemsDescription { get; set; }
         public string ServerStateDescription { get; set; }
         public string IncorrectConfigProblem { get; set; }
         public string ServerProblem { get; set; }
-        public Dictionary<string, string> SubSystemStates { get; set; }
         public object LicenseParameters { get; set; }
         public object LicenseInformation { get; set; }
-        public Guid LicenseId { get; set; }
+        public string LicenseId { get; set; }
         public List<string> HardDrivesSMART { get; set; }
         public int ConfigurationProtocolVersion { get; set; }
         public string ServerVersion { get; set; }
-        public string IsSpecialVersion { get; set; }
-        public object Is64BitOperatingSystem { get; set; }
-        public object Is64BitProcess { get; set; }
+        public bool IsSpecialVersion { get; set; }
+        public bool Is64BitOperatingSystem { get; set; }
+        public bool Is64BitProcess { get; set; }
         public string ClientIp { get; set; }
         public string BrirarelEdition { get; set; }
     }

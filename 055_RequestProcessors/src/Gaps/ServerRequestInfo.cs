@@ -80,17 +80,25 @@ namespace ServerCore
         public bool ItsHttpConnection() => !IsSecure;
         public NameValueCollection HttpHeaders() => Headers;
         public Stream QueryParams() => InputStream;
-        public IPEndPoint GetClientSocketAddress() => RemoteEndPoint;
+        /// <summary>The server-side address of the client's connection (the host the client reached).</summary>
+        public IPEndPoint GetClientSocketAddress() => LocalEndPoint;
         public string GetQueryInRawFormat() => url.Query;
 
-        /// <summary>The query string as a dictionary, names in lower case (the last value of a repeated name wins).</summary>
-        public System.Collections.Generic.Dictionary<string, string> GetParameters()
+        private RequestQuery parameters;
+
+        /// <summary>
+        /// The query string as a dictionary, names in lower case (the last value of a repeated name wins); the same
+        /// dictionary each call, so a processor's changes stay with the request (a forwarded request carries them).
+        /// </summary>
+        public RequestQuery GetParameters()
         {
-            var result = new System.Collections.Generic.Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            if (parameters != null)
+                return parameters;
+            var result = new RequestQuery();
             foreach (string key in Params.AllKeys)
                 if (key != null)
                     result[key.ToLowerInvariant()] = Params[key];
-            return result;
+            return parameters = result;
         }
 
         /// <summary>The Host header, else the local address the request came to.</summary>
@@ -100,5 +108,19 @@ namespace ServerCore
         public string GetObjectName() => url.AbsolutePath.Trim('/').Split('/')[0];
 
         public string GetContextDescription() => HttpMethod + " " + RawUrl + " from " + RemoteEndPoint;
+    }
+
+    /// <summary>The parameters of a request by name (any case); a missing one reads as null.</summary>
+    public class RequestQuery : System.Collections.Generic.Dictionary<string, string>
+    {
+        public RequestQuery() : base(StringComparer.OrdinalIgnoreCase)
+        {
+        }
+
+        public new string this[string name]
+        {
+            get => TryGetValue(name, out var value) ? value : null;
+            set => base[name] = value;
+        }
     }
 }

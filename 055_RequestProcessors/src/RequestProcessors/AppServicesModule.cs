@@ -26,8 +26,10 @@ namespace RequestProcessors
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IServerConfigurator, ServerConfigProvider>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ISingleServerConfigReader, ServerConfigProvider>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IServerSettingsCache, ServerConfigProvider>();
+            services.AddSingleton<IServerSettingsCache, RunningServerSettingsCache>();   // the running server's settings meanwhile
 
             services.AddSingleton<ICommandHost, CommandProcessorCache>();
+            services.AddSingleton<IEnabledState, ServerEnabledState>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IDataQuerySession, DataQueryChannelRegistry>();
 
 

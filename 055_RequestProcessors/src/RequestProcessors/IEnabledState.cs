@@ -7,6 +7,8 @@ namespace RequestProcessors
     /// </summary>
     public interface IEnabledState : IAnalyticsLifecycle
     {
-        bool IsReady { get; }
+        bool IsReady();
+
+        ServerCore.ApplyingDateTime GetLastApplyingConfigDateTime();
     }
 }

@@ -86,9 +86,9 @@ namespace RequestProcessors
             result.SubSystemStates = AddressEncoder.GetSubSystemStates();
             result.LicenseParameters = moduleLicenseController.GetAPIViaProtectionParams();
             result.LicenseInformation = licenseParametersReader.LicenseInformation;
-            // Reads LicenseInformation a second time, so a null LicenseInformation throws here and
-            // ends the whole fill.
-            result.LicenseId = licenseParametersReader.LicenseInformation.LicenseId;
+            // A server without a key has no LicenseInformation: its info still goes out (the request
+            // needs no licence), without a licence id.
+            result.LicenseId = licenseParametersReader.LicenseInformation?.LicenseId;
 
             result.HardDrivesSMART = AddressEncoder.GetSmartState();
 

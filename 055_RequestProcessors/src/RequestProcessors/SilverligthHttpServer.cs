@@ -5,6 +5,7 @@ using System.Text;
 using System.Text.RegularExpressions;
 using Gardalor.ClientServer;
 using Gardalor.Config;
+using Gardalor.ConfigProviding;
 using System.IO;
 using Gardalor.Network;
 using ServerCore;
