@@ -12,7 +12,7 @@ namespace Tests.CydaTraClient
         /// port): the login reaches 010's configex processor, which is refused behind the licence check (no key here), so
         /// the jobs that start from the loaded config (archive fragments, PTZ, live /data, multi-server) cannot start; their
         /// routes answer as the server has them: ptz, session_keep_alive, delete_session refused behind the licence after
-        /// the sign-in, archivefragments and data served by no processor (055's are left out of the build).
+        /// the sign-in, as is data; archivefragments goes to the server's gateway, which this server's settings do not name.
         /// </summary>
         [Fact]
         public void TheClientsRequestsReachTheRunningServerAndAreRefusedBehindTheLicence()
@@ -32,10 +32,9 @@ namespace Tests.CydaTraClient
                 var query = "?login=operator&password=secret&usertype=internal&sessionid=" + Guid.NewGuid();
                 Assert.Contains("License error", server.Http("/configex" + query + "&whoami=webclient"));
                 Assert.Contains("Incorrect login or password", server.Http("/configex?login=operator&password=wrong"));
-                foreach (var route in new[] { "/ptz", "/session_keep_alive", "/delete_session" })
+                foreach (var route in new[] { "/ptz", "/session_keep_alive", "/delete_session", "/data" })
                     Assert.Contains("License error", server.Http(route + query + "&channelid=" + Guid.NewGuid()));
-                foreach (var route in new[] { "/archivefragments", "/data" })
-                    Assert.StartsWith("HTTP/1.1 404", server.Http(route + query));
+                Assert.Contains("SymeZo not found", server.Http("/archivefragments" + query));
             }
         }
     }
