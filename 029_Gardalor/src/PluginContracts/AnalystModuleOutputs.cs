@@ -7,7 +7,9 @@ namespace G4EFVDJVMq4VsLsUOiIq
     /// The results of a channel's module analysts (analysts other analysts of the channel depend on,
     /// e.g. the detection and tracking module 8D265EBF, whose detections and trajectories the
     /// tracking, safety-gear and search analysts use). The host publishes the module's result for
-    /// each picture; an analyst of that module takes the newest result it has not taken yet.
+    /// each picture; an analyst of that module takes the newest result it has not taken yet. The
+    /// module works on its result's objects (trajectories grow) while making the next one: the host
+    /// makes and publishes a result, and an analyst uses one, holding the pair's Gate.
     /// </summary>
     public static class AnalystModuleOutputs
     {
@@ -19,6 +21,22 @@ namespace G4EFVDJVMq4VsLsUOiIq
 
         private static readonly Dictionary<Tuple<Guid, Guid>, Output> Latest = new Dictionary<Tuple<Guid, Guid>, Output>();
         private static long _published;
+
+        private static readonly Dictionary<Tuple<Guid, Guid>, object> Gates = new Dictionary<Tuple<Guid, Guid>, object>();
+
+        /// <summary>
+        /// The lock of the module's results on the channel.
+        /// </summary>
+        public static object Gate(Guid channelId, Guid moduleId)
+        {
+            var key = Tuple.Create(channelId, moduleId);
+            lock (Gates)
+            {
+                if (!Gates.TryGetValue(key, out var gate))
+                    Gates[key] = gate = new object();
+                return gate;
+            }
+        }
 
         public static void Publish(Guid channelId, Guid moduleId, object result)
         {

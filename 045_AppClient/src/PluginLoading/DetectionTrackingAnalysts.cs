@@ -93,8 +93,12 @@ namespace App.Client.PluginLoading
                     return;
                 var picture = frame.Image;
                 var image = new ImageData(picture.yWRJBfJAlO0(), picture.fieJBZUDgb3(), picture.R0yJBAGeUJZ(), frame.Time, 24, picture.vnVJB0quWTK());
-                var result = _analyst.Process(image, MotionMap(frame), FrameRate(frame.Time));
-                AnalystModuleOutputs.Publish(_channelId, _moduleId, result);
+                IVideoAnalystBaseData result;
+                lock (AnalystModuleOutputs.Gate(_channelId, _moduleId))
+                {
+                    result = _analyst.Process(image, MotionMap(frame), FrameRate(frame.Time));
+                    AnalystModuleOutputs.Publish(_channelId, _moduleId, result);
+                }
                 if (!_resultLogged)
                 {
                     _resultLogged = true;

@@ -95,9 +95,18 @@ namespace G4EFVDJVMq4VsLsUOiIq
 
         public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output)
         {
-            var trajectories = output as kIlsIoJjc7jRXgBbF4XP ?? ModuleOutput();
-            if (trajectories != null)
-                ProcessTrajectories(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, trajectories);
+            if (output is kIlsIoJjc7jRXgBbF4XP given)
+            {
+                ProcessTrajectories(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, given);
+                return;
+            }
+            // The module's trajectories are used while it makes no new result.
+            lock (AnalystModuleOutputs.Gate(_channelId, GetModuleId()))
+            {
+                var trajectories = ModuleOutput();
+                if (trajectories != null)
+                    ProcessTrajectories(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, trajectories);
+            }
         }
 
         /// <summary>
