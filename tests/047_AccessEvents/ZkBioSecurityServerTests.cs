@@ -14,7 +14,7 @@ namespace Tests.ZkBioSecurity
         /// <summary>
         /// The server started with 047 and 060 in Plugins and a channel attaching the ZKBioSecurity event processor
         /// (monitoring Door 2): the processor polls the stand-in with the token, and the Door 2 transaction enters the
-        /// server's event flow on that channel once; the Door 3 one does not.
+        /// server's event flow on that channel once, though the Door 3 one of the same second came first and is not forwarded.
         /// </summary>
         [Fact]
         public void RunningServerForwardsTheMonitoredDoorsTransactionsToTheChannel()
@@ -35,7 +35,7 @@ namespace Tests.ZkBioSecurity
                     var now = DateTime.Now;
                     now = now.AddTicks(-(now.Ticks % TimeSpan.TicksPerSecond)).AddSeconds(1);
                     zk.AddTransaction(now, new { name = "Bob", devName = "Panel B", doorName = "Door 3", readerName = "Reader 3", eventNo = 0, eventLevel = "0" });
-                    zk.AddTransaction(now.AddSeconds(1), new { name = "Ann", devName = "Panel A", doorName = "Door 2", readerName = "Reader 2", eventNo = 0, eventLevel = "0" });
+                    zk.AddTransaction(now, new { name = "Ann", devName = "Panel A", doorName = "Door 2", readerName = "Reader 2", eventNo = 0, eventLevel = "0" });
                     var line = "Plug-in event ZkBioSecurityRawEvent on channel " + channelId;
                     Assert.True(server.WaitForLog(line, 30), zk.Requests + " requests\n" + server.Log);
                     System.Threading.Thread.Sleep(1000);

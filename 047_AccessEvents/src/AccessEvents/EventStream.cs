@@ -114,16 +114,12 @@ namespace AccessEvents
             var eventEnd = this.eventLast.EventLastDate + TimeSpan.FromDays(1);
             var eventDtos = await this.transactionService.GetTransactionsAsync(eventStart, eventEnd, cancellationToken);
             var result = new List<AccessEvent>();
-            foreach (var eventDto in eventDtos)
+            // Every event of the batch is checked against the previous state before any is
+            // marked, so events of the same second in one batch all come.
+            foreach (var eventDto in eventDtos.Where(this.IsNewEvent).ToList())
             {
-                // Checking and marking inside one loop means a later event in the batch is
-                // compared against the date set by an earlier one; events older than that are
-                // dropped.
-                if (this.IsNewEvent(eventDto))
-                {
-                    this.eventLast.MarkSeen(eventDto);
-                    result.Add(eventDto);
-                }
+                this.eventLast.MarkSeen(eventDto);
+                result.Add(eventDto);
             }
             // Runs after the loop so IsNewEvent compares against the previous batch, not the one
             // being built.
