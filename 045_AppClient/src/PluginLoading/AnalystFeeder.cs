@@ -34,6 +34,7 @@ namespace App.Client.PluginLoading
             new AnalyticsTaskAnalysts(),
             new DetectionTrackingAnalysts(),
             new InstanceAnalysts(),
+            new EventDetectorAnalysts(),
         };
 
         private readonly Dictionary<IAnalystSession, DataQueue<ChannelAnalysisFrame>> _queues = new Dictionary<IAnalystSession, DataQueue<ChannelAnalysisFrame>>();

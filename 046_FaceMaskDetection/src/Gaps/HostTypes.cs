@@ -55,89 +55,6 @@ namespace HostServices
 
 namespace FrameProcessing
 {
-    public sealed class FrameContext
-    {
-    }
-
-    public sealed class ProcessingState
-    {
-    }
-
-    public sealed class ProcessingOptions
-    {
-    }
-
-    public sealed class SourceInfo
-    {
-    }
-
-    public sealed class DetectorParameters
-    {
-        public object Settings { get; set; }
-    }
-
-    /// <summary>
-    /// A channel's detector settings as the server hands them to Configure.
-    /// </summary>
-    public sealed class DetectorConfiguration
-    {
-        public DetectorParameters Parameters { get; set; } = new DetectorParameters();
-    }
-
-    /// <summary>
-    /// A channel with its name, as the channel reader finds it.
-    /// </summary>
-    public class NamedChannel
-    {
-        public string Name { get; set; }
-    }
-
-    public interface IChannelDirectory
-    {
-        object FindChannel(Guid channelId);
-    }
-
-    /// <summary>
-    /// The server services a detector gets for its channel: the frame resizer and the channels.
-    /// </summary>
-    public class FrameSource
-    {
-        private readonly IImageScaler _scaler;
-        private readonly IChannelDirectory _channels;
-
-        public FrameSource(IImageScaler scaler, IChannelDirectory channels)
-        {
-            _scaler = scaler;
-            _channels = channels;
-        }
-
-        public ModuleHost.ImageResizer GetImageResizer() => new ModuleHost.ImageResizer(_scaler);
-
-        public IChannelDirectory GetChannels() => _channels;
-    }
-
-    /// <summary>
-    /// Base of the per-channel detectors the server creates from the registered type, configures
-    /// once and feeds frames every UpdateInterval; events go back through OnEventReady (event,
-    /// alarm flag).
-    /// </summary>
-    public abstract class EventDetectorBase : IDisposable
-    {
-        public Action<RawEvent, bool> OnEventReady;
-
-        public virtual TimeSpan UpdateInterval => TimeSpan.FromSeconds(1);
-
-        public abstract void Configure(Guid channelId, FrameSource source, DetectorConfiguration info);
-
-        public abstract void ProcessFrame(FrameData frame, FrameContext context, ProcessingState state);
-
-        public abstract ProcessingOptions TransformOptions(Guid channelId, SourceInfo info, ProcessingOptions options);
-
-        public abstract object GetModuleHandle();
-
-        public abstract void Dispose();
-    }
-
     /// <summary>
     /// Converts a 24 or 32 bit frame into a bitmap.
     /// </summary>
@@ -255,23 +172,6 @@ namespace ModuleHost
                 : new ComputeDevice("CPU", 0, AnalyseTools.NeuralNetworks.Invokers.DeviceQueue.DeviceType.CPU, false, 0);
             return new ModelHandle(ModelLocator.FindModuleFolder(_moduleId), device);
         }
-    }
-
-    /// <summary>
-    /// Resizes frames through the server's image scaler.
-    /// </summary>
-    public sealed class ImageResizer
-    {
-        private readonly IImageScaler _scaler;
-
-        public ImageResizer(IImageScaler scaler)
-        {
-            _scaler = scaler;
-        }
-
-        public IImageScaler Scaler => _scaler;
-
-        public FrameData Resize(FrameData source, Size size, ScaleQuality quality) => _scaler.Resize(source, size, quality);
     }
 
     /// <summary>

@@ -1,0 +1,7 @@
+namespace FrameProcessing
+{
+    public sealed class DetectorParameters
+    {
+        public object Settings { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace FrameProcessing
+{
+    public interface IChannelDirectory
+    {
+        object FindChannel(Guid channelId);
+    }
+}

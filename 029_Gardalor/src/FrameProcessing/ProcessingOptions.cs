@@ -1,0 +1,6 @@
+namespace FrameProcessing
+{
+    public sealed class ProcessingOptions
+    {
+    }
+}
