@@ -600,10 +600,11 @@ namespace FPuwtrlniVJtOi8EbWOB
     internal static class LineCrossingDetector
     {
         /// <summary>
-        /// Whether the move from a to b crosses the line from start to end: 0 when it does not,
-        /// 1 when it crosses from the line's right to its left (seen from start to end, y down),
-        /// -1 the other way; the flow counter's first direction (flow towards the line's right is
-        /// positive) is then the same walk.
+        /// Whether the move from a to b crosses (or reaches or leaves) the line from start to end: 0
+        /// when it does not, 1 when it goes from the line's right towards its left (seen from start to
+        /// end, y down), -1 the other way; the flow counter's first direction (flow towards the line's
+        /// right is positive) is then the same walk. A move onto the line and the move off it on the
+        /// other side both report the crossing (the caller counts such a pair once).
         /// </summary>
         public static int VectorMergingWithLine(System.Windows.Point a, System.Windows.Point b, System.Windows.Point start, System.Windows.Point end)
         {
@@ -611,11 +612,12 @@ namespace FPuwtrlniVJtOi8EbWOB
             double Cross(System.Windows.Point p, System.Windows.Point q, System.Windows.Point r) => (q.X - p.X) * (r.Y - p.Y) - (q.Y - p.Y) * (r.X - p.X);
             var sideA = Side(a);
             var sideB = Side(b);
-            if (sideA == 0 || sideB == 0 || Math.Sign(sideA) == Math.Sign(sideB))
+            if (Math.Sign(sideA) == Math.Sign(sideB))
                 return 0;
-            if (Math.Sign(Cross(a, b, start)) == Math.Sign(Cross(a, b, end)))
+            var crossStart = Math.Sign(Cross(a, b, start));
+            if (crossStart != 0 && crossStart == Math.Sign(Cross(a, b, end)))
                 return 0;
-            return sideA > 0 ? 1 : -1;
+            return sideA - sideB > 0 ? 1 : -1;
         }
     }
 }
