@@ -47,6 +47,8 @@ namespace Tests.DetectionTrackingBaseAnalyst
                     Assert.True(server.WaitForLog("Analyst DetectionAndTrackingAnalyst gives no result on channel " + channel.Id), server.Log);
                     Assert.Contains("Plug-in registered: DetectionTrackingBaseAnalyst (c543a6bc", server.Log);
                     Assert.Contains("Plug-in registered: Tracking.Server (72c46aa5", server.Log);
+                    Assert.Contains("Plug-in registered: Tracking.Common (ff28c80b-ccaf-4f57-82a6-3c8079771005, ", server.Log);
+                    Assert.Matches("Tracking.Common \\(ff28c80b[^)]*\\): 6 event types", server.Log);
                     Assert.Contains("Analyst " + Module.ToString().ToLowerInvariant() + " started on channel " + channel.Name + ".", server.Log);
                     Assert.Contains("Analyst " + Tracker.ToString().ToLowerInvariant() + " started on channel " + channel.Name + ".", server.Log);
                     // The tracker's options ask for the neural detector: its module folder is missing (or, when the tests'
