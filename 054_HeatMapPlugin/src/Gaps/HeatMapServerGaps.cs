@@ -234,6 +234,9 @@ namespace Uy9I3iZRjfstgyeONgNf
 
         private static PresetCommonDomainResult ToResult(object settings)
         {
+            // the server's channel config keeps the settings object serialised
+            if (settings is byte[] bytes)
+                settings = Gardalor.Util.SerializationHelper.Deserialize(bytes);
             if (settings is PresetCommonDomainResult result)
                 return result;
             return new PresetCommonDomainResult { Settings = settings as FullPluginSettings ?? new FullPluginSettings { ChannelSpecificSettings = settings } };
