@@ -44,12 +44,15 @@ namespace Tests.FaceDetection
                 channel.UseAnalysts = true;
                 channel.AttachedAnalysts.Add(FaceDetectionChannel);
                 channel.AnalystsSettings[FaceDetectionChannel] = SerializationHelper.Serialize(new FaceDetectorSettings(FdModes.Basic));
-                var plugins = new[] { "018_FaceDetection.dll", "062_FaceDetector.dll", "066_AnalysisBricks.dll", "libBricks.Invokators64.so" };
+                var plugins = new[] { "018_FaceDetection.dll", "062_FaceDetector.dll", "066_AnalysisBricks.dll", "libBricks.Invokators64.so", "024_MotionDetection.dll", "MotionDetector.dll", "libMotionDetector.so" };
                 using (var server = new RunningServer(instance: 55, prepareApp: RunningServer.WithPlugins(plugins, channel)))
                 {
                     Assert.True(server.WaitForLog("Analyst " + FaceDetectionChannel.ToString().ToLowerInvariant() + " started on channel " + channel.Name + "."), server.Log);
                     Assert.Contains("Plug-in registered: Face detection (c485ab38-cd38-4791-b7d0-6b9a9cc50764, Northwind Systems)", server.Log);
                     Assert.Contains("Plug-in registered: Face detector (a8961185-c0d5-4c74-bcf3-0596e4f3daef, Example Vision, LLC)", server.Log);
+                    // The server's motion detection (024 in Plugins) marks the moving square's cells; the detector finds the face in them.
+                    Assert.True(server.WaitForLog("Plug-in event FaceDetectedEvent on channel " + channel.Id, 60), server.Log);
+                    Assert.Contains("Plug-in event FacesDetectedResultsEvent on channel " + channel.Id, server.Log);
                 }
             }
         }
