@@ -12,9 +12,10 @@ using Xunit;
 namespace Tests.Tampering
 {
     /// <summary>
-    /// The built server (-instance 53) with the tampering plug-ins (and 037's event-type plug-in) in its
-    /// Plugins folder and a channel of the stand-in camera running the tampering analyst; the camera
-    /// shows a still scene, then the scene blurred, dark, covered (a flat grey) and shifted.
+    /// The built server (-instance 53) with the tampering plug-ins (and 037's, the face-mask and the
+    /// safety-gear plug-ins) in its Plugins folder and a channel of the stand-in camera running their
+    /// analysts; the camera shows a still scene, then the scene blurred, dark, covered (a flat grey) and
+    /// mirrored (the camera turned).
     /// </summary>
     [Collection("Licensing")]
     public class RunningServerTamperingTests
@@ -47,7 +48,7 @@ namespace Tests.Tampering
         }
 
         [Fact]
-        public void ServerLoadsTheTamperingPluginsAndItsAnalystAlertsOnTheTamperedChannel()
+        public void ServerLoadsTheTamperingMaskAndSafetyGearPluginsAndTheTamperingAnalystAlertsOnTheTamperedChannel()
         {
             var detector = new Guid("37EA4B56-949B-4AB7-B8A7-80EB116BF56D");
             using (var camera = new StandInCamera(TamperedVideo(), null, "admin", "secret") { FramesPerSecond = Fps })
@@ -56,8 +57,14 @@ namespace Tests.Tampering
                 channel.IsMotionDetectorEnabled = true;
                 channel.UseAnalysts = true;
                 channel.AttachedAnalysts.Add(detector);
+                // Issues 31 and 22 on the same channel: the face-mask detector (046) and the safety-gear analyst (007).
+                var maskDetector = new Guid("2C3CA5DE-0BDA-41E5-AF97-8E226BA4E444");
+                var hardHat = new Guid("AC4507D5-3F91-43B2-BD43-7832E7A984AD");
+                channel.AttachedAnalysts.Add(maskDetector);
+                channel.AttachedAnalysts.Add(hardHat);
                 // 024 with its native detector stand-in: the server's motion detection gives the analyst its motion grid
-                var plugins = new[] { "059_Tampering.dll", "031_ImageTamperingDetection.dll", "037_ShelfFullness.dll", "024_MotionDetection.dll", "MotionDetector.dll", "libMotionDetector.so" };
+                var plugins = new[] { "059_Tampering.dll", "031_ImageTamperingDetection.dll", "037_ShelfFullness.dll", "024_MotionDetection.dll", "MotionDetector.dll", "libMotionDetector.so",
+                    "028_MaskDetection.dll", "046_FaceMaskDetection.dll", "038_HardHatDetection.dll", "007_AlertZoneRules.dll", "065_NeuralInference.dll", "066_AnalysisBricks.dll" };
                 using (var server = new RunningServer(instance: 53, prepareApp: RunningServer.WithPlugins(plugins, channel)))
                 {
                     Assert.True(server.WaitForLog("Analyst " + detector.ToString().ToLowerInvariant() + " started on channel " + channel.Name + ".", 60), server.Log);
@@ -75,6 +82,15 @@ namespace Tests.Tampering
                     var alerts = Regex.Matches(log, "Plug-in event TamperingAlertEvent on channel " + channel.Id + @" \(alarm\)").Count;
                     var onScreen = Regex.Matches(log, "Plug-in event TamperingOnScreenEvent on channel " + channel.Id).Count;
                     Assert.True(alerts >= 3 && onScreen == alerts, log);
+                    // 028 and 046: the mask events and the detector, which reports its missing module (no key for its
+                    // encrypted models here) on the channel's pictures.
+                    Assert.Contains("Plug-in registered: MaskDetection.Common (6bd43794", log);
+                    Assert.Contains("Plug-in registered: MaskDetection.Server (b673fb04", log);
+                    Assert.Contains("Plug-in event ModuleNotInstalled on channel " + channel.Id, log);
+                    // 038 and 007: the safety-gear events and analyst, started on the channel.
+                    Assert.Contains("Plug-in registered: HardHatDetection.Common (c06a8906", log);
+                    Assert.Contains("Plug-in registered: HardHatDetection.Server (cc375333", log);
+                    Assert.Contains("Analyst " + hardHat.ToString().ToLowerInvariant() + " started on channel " + channel.Name + ".", log);
                 }
             }
         }
