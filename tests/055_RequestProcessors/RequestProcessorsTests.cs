@@ -181,15 +181,23 @@ namespace Tests.RequestProcessors
         {
             private readonly Dictionary<string, object> answers;
 
+            private readonly Func<IMethodCallMessage, object> answer;
+
             public Core(Dictionary<string, object> answers) : base(typeof(sc.IServerCore))
             {
                 this.answers = answers;
             }
 
+            /// <summary>Any interface, each call answered by the function.</summary>
+            public Core(Type contract, Func<IMethodCallMessage, object> answer) : base(contract)
+            {
+                this.answer = answer;
+            }
+
             public override IMessage Invoke(IMessage msg)
             {
                 var call = (IMethodCallMessage)msg;
-                return new ReturnMessage(answers[call.MethodName], null, 0, call.LogicalCallContext, call);
+                return new ReturnMessage(answer != null ? answer(call) : answers[call.MethodName], null, 0, call.LogicalCallContext, call);
             }
         }
 
@@ -263,6 +271,24 @@ namespace Tests.RequestProcessors
                     sc.AddressEncoder.SetCore(null);
                 }
             }
+        }
+
+        /// <summary>
+        /// The legacy channel list (/config, behind its licence check): the config's channels as XML for a user who may
+        /// configure; anyone else is refused.
+        /// </summary>
+        [Fact]
+        public void ConfigListsTheChannelsToThoseWhoMayConfigure()
+        {
+            var channels = new[] { new SecChannel { Id = Guid.NewGuid(), Name = "Gate" }, new SecChannel { Id = Guid.NewGuid(), Name = "Yard" } };
+            var reader = (IChannelsConfigReader)new Core(typeof(IChannelsConfigReader), call => channels).GetTransparentProxy();
+            Func<bool, IAuthorizator> rights = may => (IAuthorizator)new Core(typeof(IAuthorizator), call => may).GetTransparentProxy();
+
+            var xml = Http(new rp.ConfigRequestProcessor(rights(true), reader), "config");
+            var listed = (List<gcs.ChannelInfo>)new System.Xml.Serialization.XmlSerializer(typeof(List<gcs.ChannelInfo>)).Deserialize(new StringReader(xml.Substring(xml.IndexOf('<'))));
+            Assert.Equal(new[] { "Gate", "Yard" }, listed.ConvertAll(c => c.Name));
+            Assert.Equal(channels[1].Id, listed[1].Id);
+            Assert.Contains("Access denied", Http(new rp.ConfigRequestProcessor(rights(false), reader), "config", expectedStatus: 400));
         }
 
         private class NoSettings : rp.IServerSettingsCache

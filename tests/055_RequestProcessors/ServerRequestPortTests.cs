@@ -61,6 +61,21 @@ namespace Tests.RequestProcessors
                 Assert.Contains("rawrequestlifetime=1", fragments);
                 Assert.StartsWith("HTTP/1.1 403", server.Http("/archivefragments?login=op&password=x&channelid=" + channel));
 
+                // (1) live video (video, flv), (3) channel status, (6) events: forwarded to the gateway the same way.
+                foreach (var route in new[] { "/video", "/flv", "/channelstatus", "/events" })
+                {
+                    Assert.Contains(route == "/video" ? GatewayStandIn.FrameText : "GET " + route + "?", server.Http(route + "?login=op&password=pw&channelid=" + channel));
+                    Assert.Contains(gateway.Requests, r => r.StartsWith("GET " + route + "?") && r.Contains("channelid=" + channel));
+                }
+
+                // (4) status (no sign-in, no licence): the server's name in its config, its state, time and version.
+                var status = server.Http("/status");
+                Assert.Contains("Server: Server", status);
+                Assert.Contains("System status: LicenseError", status);
+                // (3) the camera lists need a licence: refused here (/config is tested behind the check).
+                foreach (var route in new[] { "/config", "/getcameraswithanalystmodules", "/hddstatus" })
+                    Assert.Contains("License error", server.Http(route + "?login=op&password=pw"));
+
                 // (1) /data needs a licence: refused here (its streaming is tested behind the check, RequestProcessorsTests).
                 Assert.Contains("License error", server.Http("/data?login=op&password=pw&session=" + Guid.NewGuid()));
             }

@@ -30,6 +30,7 @@ namespace RequestProcessors
 
             services.AddSingleton<ICommandHost, CommandProcessorCache>();
             services.AddSingleton<IEnabledState, ServerEnabledState>();
+            services.AddSingleton<Gardalor.ClientServer.IGeneralConfigParamsReader, Gardalor.ClientServer.GeneralConfigParams>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IDataQuerySession, DataQueryChannelRegistry>();
 
 
