@@ -18,7 +18,7 @@ namespace Tests.MotionDetection
         /// </summary>
         private static VideoFilterBase LoadFilter()
         {
-            var registry = FaceDetectorTests.LoadPlugins("024_MotionDetection");
+            var registry = FaceDetectorTests.LoadPlugins("024_MotionDetection", "libMotionDetector.so");
             var filter = (VideoFilterBase)Activator.CreateInstance(registry.VideoFilterTypes.Single());
             filter.iGWJ78y1Lo2.Add(new ImagePlane(new byte[,] { { 1, 0 }, { 1, 0 } }, 2));
             filter.iGWJ78y1Lo2.Add(new ImagePlane(new byte[,] { { 0, 1 }, { 0, 1 } }, 2));
@@ -39,7 +39,7 @@ namespace Tests.MotionDetection
         [Fact]
         public void LoadedPluginRegistersTheMotionFilter()
         {
-            var registry = FaceDetectorTests.LoadPlugins("024_MotionDetection");
+            var registry = FaceDetectorTests.LoadPlugins("024_MotionDetection", "libMotionDetector.so");
 
             var plugin = registry.Plugins[new Guid("45F357F5-E3A3-4B23-A891-6D78BC327ED1")];
             Assert.Equal("MotionDetector.Server", plugin.Name);

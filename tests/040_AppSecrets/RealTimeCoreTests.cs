@@ -61,8 +61,12 @@ namespace Tests.RealTimeCore
                 services.x065Mp1dD55<ServerConfigProvider, Tests.VideoServer.ChannelsManagerTests.Publisher>();
                 services.x065Mp1dD55<ManagedServiceBase, App.Client.ServerStateManager>();
                 services.x065Mp1dD55<IArchiveEventsReaderFactory, App.Client.ArchiveEventsReaderFactory>();
+                services.ory5MHSQobW(Analysis);
             }
         }
+
+        /// <summary>The analysis host the channel analysers give their analysed frames to.</summary>
+        public static readonly G4EFVDJVMq4VsLsUOiIq.AnalysisHost Analysis = new G4EFVDJVMq4VsLsUOiIq.AnalysisHost();
 
         class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("RealTimeCoreTest") { } }
 
@@ -101,9 +105,14 @@ namespace Tests.RealTimeCore
             using (var camera = new StandInCamera(CameraKitHost.H264(), null, "admin", "secret"))
             {
                 var channel = CameraKitHost.RtspChannel(camera);
+                channel.IsMotionDetectorEnabled = true;   // the channel's frames go to the analysis
                 Config.Current = new CommonConfig();
                 Config.Current.ChannelsConfig.AddChannel(null, channel);
                 var services = Start();
+                var wanted = false;
+                var pictures = new List<G4EFVDJVMq4VsLsUOiIq.ImageFrame>();
+                Analysis.PicturesWanted = c => c.Id == channel.Id && wanted;
+                Analysis.FrameReady += (c, time, picture) => { lock (pictures) pictures.Add(picture); };
                 var controller = services.GetService<IRtChannelsController>();
                 var analysers = (ChannelAnalyzerController)services.GetService<ChannelAnalysersController>();
                 Assert.Same(analysers, services.GetService<IAnalyzerRegistry>());
@@ -129,6 +138,27 @@ namespace Tests.RealTimeCore
                 Assert.True(WaitFor(() => archive.Frames >= 5, 20), "frames received: " + analysers.GetMainAnalyzer(channel.Id).m_channelDebugLogger.Received);
                 Assert.True(analysers.GetMainAnalyzer(channel.Id).m_channelDebugLogger.Archived >= 5);
                 Assert.Same(channel, controller.GetRealTimeCameraChannel(channel.Id).ChDef);
+
+                // analysed frames are decoded only while the analysis wants the channel's pictures: then to 24-bit BGR of the stream's size
+                Assert.True(WaitFor(() => { lock (pictures) return pictures.Count >= 3; }, 20));
+                lock (pictures)
+                {
+                    Assert.All(pictures, Assert.Null);
+                    pictures.Clear();
+                }
+                wanted = true;
+                Assert.True(WaitFor(() => { lock (pictures) return pictures.Count(p => p != null) >= 3; }, 20));
+                lock (pictures)
+                {
+                    var picture = pictures.Last(p => p != null);
+                    Assert.Equal(new[] { 160, 120, 480, 160 * 120 * 3 }, new[] { picture.yWRJBfJAlO0(), picture.fieJBZUDgb3(), picture.vnVJB0quWTK(), picture.R0yJBAGeUJZ().Length });
+                    Assert.Contains(picture.R0yJBAGeUJZ(), b => b > 100);   // ffmpeg's test pattern, not a black picture
+                }
+                // an event of the channel goes to the archive through the channel's analyser
+                var coreEvent = CoreEvent.CreateChannelEvent(channel.Id, new KeepAliveEvent(), new SystemInitiator(SystemInitiatorTypes.Server), EventCategories.Alerts);
+                ((ServerEventReceiver)controller.GetRealTimeCameraChannel(channel.Id).EventReceiver).GenerateEvent(coreEvent);
+                lock (archive.Events)
+                    Assert.Equal(new[] { coreEvent }, archive.Events);
 
                 controller.StopRtChannel(channel.Id);
                 Assert.Equal(new[] { channel.Id }, stopped);

@@ -14,7 +14,8 @@ namespace Tests.PluginLoading
         private static readonly string[] FirstPlugins = { "035_AutoZoom", "003_AutoZoomPlugins", "042_MotionBlur", "044_MotionBlurPlugin" };
 
         /// <summary>
-        /// The folder holds the named plug-ins, or the first four when none are named.
+        /// The folder holds the named plug-ins, or the first four when none are named; a native library
+        /// a plug-in calls is named with its extension (libX.so) and goes beside it.
         /// </summary>
         public static string Create(params string[] plugins)
         {
@@ -23,7 +24,10 @@ namespace Tests.PluginLoading
             var dir = Path.Combine(Path.GetTempPath(), "gardalor-plugins-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dir);
             foreach (var plugin in plugins)
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, plugin + ".dll"), Path.Combine(dir, plugin + ".dll"));
+            {
+                var file = plugin.EndsWith(".so") ? plugin : plugin + ".dll";
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(dir, file));
+            }
             return dir;
         }
 
