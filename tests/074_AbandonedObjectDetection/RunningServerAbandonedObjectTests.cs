@@ -1,0 +1,46 @@
+using System;
+using System.Text.RegularExpressions;
+using AbandonedObject.Common;
+using IpCamera;
+using Tests.CameraKit;
+using Tests.CrowdCounter;
+using Tests.NetworkServer;
+using Xunit;
+
+namespace Tests.AbandonedObjectDetection
+{
+    [Collection("Licensing")]
+    public class RunningServerAbandonedObjectTests
+    {
+        [Fact]
+        public void ServerFromPluginsFolderAlertsOnceForAnObjectLeftPastTheAlarmTime()
+        {
+            // A flat grey scene; a gridded box is put down at 20 s and taken away at 30 s (40 s, looped).
+            var scene = SceneVideo.Make("color=c=0x646464:s=160x120:r=10:d=40[bg];color=c=white:s=20x20:r=10:d=40,drawgrid=w=4:h=4:t=2:c=black[o];"
+                + "[bg][o]overlay=x=70:y=50:enable='between(t,20,30)':shortest=1");
+            var analyst = new Guid("EDF48EE0-55B0-75C0-93A0-98E739AA6124");
+            // Alarm time 5 s, fast mode; stored as the config keeps the channel's analyst settings.
+            var settings = AbandonedObjectSettings.DefaultSettings();
+            settings.AlarmTimeSec = 5;
+            settings.PerfMode = PerfMode.HighPerformance;
+            using (var camera = new StandInCamera(scene, null, "admin", "secret") { FramesPerSecond = 10 })
+            {
+                var channel = CameraKitHost.RtspChannel(camera);
+                channel.IsMotionDetectorEnabled = true;
+                channel.UseAnalysts = true;
+                channel.AttachedAnalysts.Add(analyst);
+                channel.AnalystsSettings[analyst] = Gardalor.Util.SerializationHelper.Serialize(settings);
+                var plugins = new[] { "AbandonedObject.Common.dll", "074_AbandonedObjectDetection.dll", "066_AnalysisBricks.dll", "024_MotionDetection.dll", "MotionDetector.dll", "libMotionDetector.so" };
+                using (var server = new RunningServer(instance: 52, prepareApp: RunningServer.WithPlugins(plugins, channel)))
+                {
+                    var alert = "Plug-in event AbandonedObjectAlertEvent on channel " + channel.Id + " (alarm)";
+                    Assert.True(server.WaitForLog(alert, 90), server.Log);
+                    Assert.Contains("Plug-in registered: AbandonedObject.Server", server.Log);
+                    // The object stays, then goes: no other alert.
+                    System.Threading.Thread.Sleep(12000);
+                    Assert.Equal(1, Regex.Matches(server.Log, Regex.Escape(alert)).Count);
+                }
+            }
+        }
+    }
+}
