@@ -163,6 +163,26 @@ namespace idExp9m5mIvsOYwvewAL
     {
     }
 
+    /// <summary>
+    /// The analytics of a channel without an engine: its moving objects only (no detection, no features or colours).
+    /// </summary>
+    public class MovingObjectsSource : AnalysisTypes.AnalyticsSource
+    {
+        public override InteractiveSearch.Common.DetectionAndTrackingOptions GetDetectionAndTrackingOptions() => InteractiveSearch.Common.DetectionAndTrackingOptions.Nothing;
+
+        public override CommonTools.DetectionAndTracking.DetectionAndTrackingOptions GetTrackingOptions() => CommonTools.DetectionAndTracking.DetectionAndTrackingOptions.TrackingMotionObjects;
+
+        public override IEnumerable<AnalysisTypes.DetectionItem> Detect(FrameBuffer frame) => new AnalysisTypes.DetectionItem[0];
+
+        public override float[] GetPersonFeatures(FrameBuffer crop) => null;
+
+        public override float[] GetVehicleFeatures(FrameBuffer crop) => null;
+
+        public override IEnumerable<ObjectColor> GetPersonColors(FrameBuffer crop) => new ObjectColor[0];
+
+        public override Tuple<ObjectColor, VehicleCategories> GetVehicleColorAndCategory(FrameBuffer crop, VehicleCategories category) => null;
+    }
+
     /// <summary>What the server hands a channel analyst at its start (the analyst setting's object).</summary>
     public class ChannelSetup
     {
@@ -253,7 +273,15 @@ namespace idExp9m5mIvsOYwvewAL
 
         public override void StartSession(Guid provider, EventsDeclaration e, DataProvidingStartingParameters p)
         {
-            _setup = p.Parameters.Settings as ChannelSetup ?? new ChannelSetup();
+            // The server hands the channel's stored settings (their bytes in the channel's config): the channel's
+            // own settings, with the server's PostgreSQL (the default one) and no analytics engine (moving objects only).
+            var settings = p.Parameters.Settings is byte[] bytes ? Gardalor.Util.SerializationHelper.Deserialize(bytes) : p.Parameters.Settings;
+            _setup = settings as ChannelSetup ?? new ChannelSetup
+            {
+                Request = new ChannelRequest(new ChannelConfiguration(null, null), null),
+                Context = new ChannelContext { ChannelConfiguration = { Value = settings } },
+                Search = new MovingObjectsSource()
+            };
             _setup.Context = _setup.Context ?? new ChannelContext();
             _role = _setup.Context.Role;
             InitializeChannel(p.Parameters.ChannelId, _setup.Request, _setup.Context, _setup.Search);
