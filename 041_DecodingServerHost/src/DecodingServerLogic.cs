@@ -71,10 +71,10 @@ namespace DecodingServerHost
             // The worker resolves the decoding server factory (DecodingModule2), which needs the
             // decoder factory (DecodingModule2's sub-module) and a channel config (this one).
             registry.XgS5MVwNXHo<DecodingServerConfigModule>();
-            // Held out: placeholder names, in no part, and nothing the worker resolves needs them (README): registry.XgS5MVwNXHo<IModuleThree>();
+            registry.XgS5MVwNXHo<DecodingSubscribers.DecodingModule>();
             registry.XgS5MVwNXHo<CommonConfigModule<CommonConfigHolder>>();
 
-            // Held out (as above): registry.XgS5MVwNXHo<IModuleFour>();
+            // Held out: a placeholder name, in no part, and nothing the worker resolves needs it (README): registry.XgS5MVwNXHo<IModuleFour>();
         }
 
         public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registry, hmxTE7Vzd6mMBPOFLPd context)

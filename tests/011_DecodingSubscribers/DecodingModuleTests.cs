@@ -33,7 +33,8 @@ namespace Tests.DecodingSubscribers
 
             public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
             {
-                modules.XgS5MVwNXHo<global::DecodingSubscribers.DecodingModule>();
+                // the decoding server program's modules (041), which load 011's module among them
+                modules.XgS5MVwNXHo<global::DecodingServerHost.DecodingServerModule>();
             }
 
             public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
@@ -53,7 +54,7 @@ namespace Tests.DecodingSubscribers
         }
 
         [Fact]
-        public void TheModulesRegistrationsGiveASubscriberThatDecodesH264From033()
+        public void TheDecodingServerProgramsModulesRegister011sSubscriberThatDecodesH264Through033()
         {
             RootModule.Context = new Context();
             var host = ServiceHostFactory.Start<RootModule>(new ServiceHost(new Handler(), new Service()), new StartupArguments(new[] { "exe" }, true));

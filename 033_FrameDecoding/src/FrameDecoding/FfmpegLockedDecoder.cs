@@ -6,7 +6,7 @@ using System;
 using Gardalor;
 
     
-    internal class FfmpegLockedDecoder: SimpleVideoDecoderBase,  IDisposable
+    public class FfmpegLockedDecoder: SimpleVideoDecoderBase,  IDisposable
     {
         readonly FfmpegVideoDecoder2 decoder;
         
