@@ -68,6 +68,11 @@ namespace Tests.RequestProcessors
                     Assert.Contains(gateway.Requests, r => r.StartsWith("GET " + route + "?") && r.Contains("channelid=" + channel));
                 }
 
+                // (4) server settings (no licence; configure rights): the settings the server was started with.
+                var settings = Assert.IsType<Gardalor.Config.ServerSettings>(Assert.Single(server.Ask(new sc.ServerSettingsRequest { AuthInfo = new Gardalor.AuthInfo { UserName = "op", Password = "pw" } })));
+                Assert.Equal(gateway.Port, settings.GatewaySettings.Port);
+                Assert.IsType<sc.ServerAccessDeniedException>(Assert.Single(server.Ask(new sc.ServerSettingsRequest { AuthInfo = new Gardalor.AuthInfo { UserName = "guest", Password = "pw" } })));
+
                 // (4) status (no sign-in, no licence): the server's name in its config, its state, time and version.
                 var status = server.Http("/status");
                 Assert.Contains("Server: Server", status);

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace ServerCore
 {
+    [Serializable]
     public class NetworkDriveSettings
     {
         public string DriveLetter { get; set; }

@@ -19,6 +19,9 @@ namespace ServerCore
 
         public GatewayAddressProvider GetHttpGatewayAddressProvider() => new GatewayAddressProvider();
 
+        /// <summary>The settings the running server holds.</summary>
+        public ServerSettings GetSettings() => AddressEncoder.GetServerSettings();
+
         /// <summary>The licence parameters the server read from its key (null without one).</summary>
         public LicParams GetAPIViaProtectionParams()
         {

@@ -32,6 +32,7 @@ namespace ServerCore
         public PerformanceCounterHub GetPerformanceCounterHub() => new PerformanceCounterHub();
         public PerformanceCounterHub kmX5pdjxdRJ() => GetPerformanceCounterHub();
         public SystemDeviceInfo GetSystemDeviceInfo() => new SystemDeviceInfo();
+        public DriveEnumerator GetDriveEnumerator() => new DriveEnumerator();
 
         /// <summary>The context of the running operation: its output writers.</summary>
         public RequestOperationContext ItsOperationContext() => new RequestOperationContext();
