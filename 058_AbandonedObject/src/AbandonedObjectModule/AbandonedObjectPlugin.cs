@@ -4,7 +4,7 @@ using G4EFVDJVMq4VsLsUOiIq;
 
 namespace AbandonedObjectModule
 {
-	[Guid("AF3C58E2-68B4-4B7C-8C5A-F01B89B6DBCB")]
+	[Guid("AF3C58E2-68B4-4B7C-8C5A-F01B89B6DBC1")]
 	public class AbandonedObjectPlugin : BFsp1SJEkBwEHxQCyGl7
 	{
 		public Guid Id => new Guid("AF3C58E2-68B4-4B7C-8C5A-F01B89B6DBC1");
