@@ -73,6 +73,11 @@ namespace Tests.RequestProcessors
                 Assert.Equal(gateway.Port, settings.GatewaySettings.Port);
                 Assert.IsType<sc.ServerAccessDeniedException>(Assert.Single(server.Ask(new sc.ServerSettingsRequest { AuthInfo = new Gardalor.AuthInfo { UserName = "guest", Password = "pw" } })));
 
+                // (6) the unified log and special events need a licence: refused after the sign-in.
+                var op = new Gardalor.AuthInfo { UserName = "op", Password = "pw" };
+                Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new sc.UnifiedLogEventsRequest { AuthInfo = op }))).Message);
+                Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new sc.SpecialEventsRequest { AuthInfo = op }))).Message);
+
                 // (4) status (no sign-in, no licence): the server's name in its config, its state, time and version.
                 var status = server.Http("/status");
                 Assert.Contains("Server: Server", status);
