@@ -50,12 +50,26 @@ namespace App.Client.PluginLoading
                 return new ChannelAnalysisFrame(channel.Id, time, picture, null);
             int width = picture.yWRJBfJAlO0(), height = picture.fieJBZUDgb3();
             VideoFilterBase filter;
-            lock (_filters)
-                if (!_filters.TryGetValue(channel.Id, out filter))
-                    _filters[channel.Id] = filter = CreateFilter(channel, width, height);
             DetectionResult result;
-            lock (filter)
-                result = filter.vOr51FsO3B4(new TimestampedFrame(width, height, Packed(picture, width, height), null, time, false));
+            try
+            {
+                lock (_filters)
+                    if (!_filters.TryGetValue(channel.Id, out filter))
+                        _filters[channel.Id] = filter = CreateFilter(channel, width, height);
+                if (filter == null)
+                    return new ChannelAnalysisFrame(channel.Id, time, picture, null);
+                lock (filter)
+                    result = filter.vOr51FsO3B4(new TimestampedFrame(width, height, Packed(picture, width, height), null, time, false));
+            }
+            catch (Exception e)
+            {
+                // a filter that cannot be made (its native library missing) or fails: the channel goes on without motion results
+                var error = e is System.Reflection.TargetInvocationException && e.InnerException != null ? e.InnerException : e;
+                lock (_filters)
+                    _filters[channel.Id] = null;
+                AppServices.Logger.GetLogger("Plugins").Error(error, $"Motion detection on channel {channel.Name} ({channel.Id}) stopped");
+                return new ChannelAnalysisFrame(channel.Id, time, picture, null);
+            }
             var regions = result?.a2cJ4nlLnYj ?? new List<RegionSegment>();
             var objects = regions.Select(r => new Rect((double)r.hEkJjaVqDRt() / width, (double)r.wRZJj9kQIR4() / height,
                 (double)(r.XPWJjQeu46t() - r.hEkJjaVqDRt() + 1) / width, (double)(r.V2KJjxt5rja() - r.wRZJj9kQIR4() + 1) / height)).ToList();
