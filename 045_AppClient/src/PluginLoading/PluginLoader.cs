@@ -70,10 +70,21 @@ namespace App.Client.PluginLoading
                     continue;
                 }
 
-                // Camera driver plug-ins (the kit's IPlugin) go to the device-type registry of the real-time core.
-                Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().AddDrivers(assembly, _log);
+                List<Type> descriptors;
+                try
+                {
+                    // Camera driver plug-ins (the kit's IPlugin) go to the device-type registry of the real-time core.
+                    Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().AddDrivers(assembly, _log);
+                    descriptors = GetLoadableTypes(assembly).Where(IsDescriptor).ToList();
+                }
+                catch (Exception e)
+                {
+                    // A type the assembly needs from a library that is not there.
+                    _log($"Plug-in assembly {file} not loaded: {e.Message}");
+                    continue;
+                }
 
-                foreach (var type in GetLoadableTypes(assembly).Where(IsDescriptor))
+                foreach (var type in descriptors)
                 {
                     try
                     {
