@@ -143,7 +143,8 @@ namespace MacroscopSdk
     /// <summary>
     /// A real-time frame analysis plug-in on the 029 analyst contract: the host's initialisation
     /// gives it the channel's stored settings and the host services, frames come with their time
-    /// (the time they reach it when the host gives none), events go out through the host's handler.
+    /// (the time they reach it when the host gives none), one per ProcessingInterval, events go out
+    /// through the host's handler.
     /// </summary>
     public abstract class RealTimeFramesAnalysisPlugin : r4E2SfJjrYi8Q65DHhVe
     {
@@ -160,8 +161,19 @@ namespace MacroscopSdk
         public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation) =>
             Initialize(id, new PluginServices(), new PluginSettings { Model = new PluginModel { Parameters = initialisation.qT9JVNwE5NN.h2RJVDOJYbT } });
 
-        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output) =>
-            ProcessFrame(frame as ImageInfo ?? new ImageInfo(frame.yWRJBfJAlO0(), frame.fieJBZUDgb3(), frame.vnVJB0quWTK(), frame.R0yJBAGeUJZ(), DateTime.Now), new FrameContext(), new FrameOptions());
+        private DateTime _lastFrameTime = DateTime.MinValue;
+
+        /// <summary>
+        /// The host gives the plug-in one frame per ProcessingInterval; the frames between are skipped.
+        /// </summary>
+        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output)
+        {
+            var info = frame as ImageInfo ?? new ImageInfo(frame.yWRJBfJAlO0(), frame.fieJBZUDgb3(), frame.vnVJB0quWTK(), frame.R0yJBAGeUJZ(), DateTime.Now);
+            if (info.FrameTime - _lastFrameTime < ProcessingInterval)
+                return;
+            _lastFrameTime = info.FrameTime;
+            ProcessFrame(info, new FrameContext(), new FrameOptions());
+        }
 
         public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => output;
     }
