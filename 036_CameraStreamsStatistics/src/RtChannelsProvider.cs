@@ -40,9 +40,11 @@ namespace CameraStreamsStatistics
         }
 
         readonly Gardalor.Config.ICommonConfigReader _providerOfCommonConfig;
-        public RtChannelsProvider(Gardalor.Config.ICommonConfigReader commonConfigReader)
+        readonly CameraStreamsSource _cameraStreamsSource;
+        public RtChannelsProvider(Gardalor.Config.ICommonConfigReader commonConfigReader, CameraStreamsSource cameraStreamsSource)
         {
             _providerOfCommonConfig = commonConfigReader;
+            _cameraStreamsSource = cameraStreamsSource;
             // A reassigned channel triggers DeleteChannel, which stops channels by the id carried
             // in the event args.
             _rtChannelDictionary.ChannelReassigned += DeleteChannel;
@@ -160,6 +162,13 @@ namespace CameraStreamsStatistics
                 result.DisableStreamType(ChannelStreamTypes.ArchiveSound); //Звук архива 
                 result.DisableStreamType(ChannelStreamTypes.ArchiveSound); //Звук архива  
             }
+
+            // The frames the channel receives from its server are measured for the streams' statistics.
+            var cameraService = (CameraService)result.CameraService;
+            var statistics = _cameraStreamsSource as CameraStreamsSettingsProvider;
+            if (statistics != null)
+                cameraService.FrameReceived += (streamType, frame) => statistics.FrameReceived(channelId, streamType, frame);
+            result.StartReceivingFrames(ChannelStreamTypes.MainVideo);
 
             return result;
         }

@@ -26,6 +26,7 @@ namespace Tests.CameraStreamsStatistics
         private readonly TcpListener _mainServer = new TcpListener(IPAddress.Loopback, 0);
         private readonly int _port = FreePort();
         private Process _gateway;
+        private readonly StringBuilder _output = new StringBuilder();
 
         public GatewayTests()
         {
@@ -51,7 +52,9 @@ namespace Tests.CameraStreamsStatistics
         {
             var config = new CommonConfig { Id = Guid.NewGuid(), RevId = Guid.NewGuid(), SuperUser = "root", SuperPass = "rootHash" };
             config.Servers.Add(new SecServer { Id = _serverId, Name = "Local", Ip = "127.0.0.1", Port = ((IPEndPoint)_mainServer.LocalEndpoint).Port });
-            config.ChannelsConfig.AddChannel(null, new SecChannel { Id = _camera, Name = "Gate" });
+            var gate = new SecChannel { Id = _camera, Name = "Gate" };
+            gate.StreamsSettings[Gardalor.StreamTypes.Main] = new CameraStreamSettings(Gardalor.StreamTypes.Main) { IsEnabled = true };
+            config.ChannelsConfig.AddChannel(null, gate);
             config.ChannelsConfig.AddChannel(null, new SecChannel { Id = _disabledCamera, Name = "Old", IsDisabled = true });
             if (withNewCamera)
                 config.ChannelsConfig.AddChannel(null, new SecChannel { Id = _newCamera, Name = "Yard" });
@@ -72,8 +75,8 @@ namespace Tests.CameraStreamsStatistics
             };
             info.EnvironmentVariables["GARDALOR_DATA"] = _data;
             var process = Process.Start(info);
-            process.OutputDataReceived += (s, e) => { };
-            process.ErrorDataReceived += (s, e) => { };
+            process.OutputDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
+            process.ErrorDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
             return process;
@@ -186,6 +189,82 @@ namespace Tests.CameraStreamsStatistics
             Assert.Equal(1, (int)JObject.Parse(answer)["ErrorCode"]);
             Send("POST", "/channelstatus?login=operator&password=hash1", Encoding.UTF8.GetBytes("[1,"), out answer);
             Assert.Empty((JArray)JObject.Parse(answer)["Statuses"]);
+        }
+
+        [Fact]
+        public void ChannelStatusAndStreamSizeComeFromTheFramesTheServerSends()
+        {
+            // The server answers the gateway's frames request for a channel with H.264 key frames (320x240), 10 a second.
+            var h264 = Tests.CameraKit.CameraKitHost.H264("320x240");
+            var requested = new System.Collections.Concurrent.ConcurrentQueue<Guid>();
+            new System.Threading.Thread(() => ServeFrames(h264, requested)) { IsBackground = true }.Start();
+            _gateway = StartGateway();
+            Assert.True(WaitForPort());
+            string answer;
+            var body = Encoding.UTF8.GetBytes("[\"" + _camera + "\"]");
+            var streaming = false;
+            for (var i = 0; i < 50 && !streaming; i++)
+            {
+                Assert.Equal(HttpStatusCode.OK, Send("POST", "/channelstatus?login=operator&password=hash1", body, out answer));
+                streaming = !(bool)JObject.Parse(answer)["Statuses"][0]["IsConError"];
+                if (!streaming)
+                    System.Threading.Thread.Sleep(200);
+            }
+            Assert.True(streaming, "the channel did not stream the server's frames\n" + _output);
+            Assert.Contains(_camera, requested);
+
+            // The streams' statistics (behind the licence in the program) measure the picture size of those frames.
+            var statistics = new gw036::CameraStreamsStatistics.CameraStreamsSettingsProvider();
+            statistics.Start();
+            statistics.FrameReceived(_camera, Gardalor.IpDevices.ChannelStreamTypes.MainVideo, new Gardalor.Frames.Video.RawH264IFrame { SpecInitData = h264 });
+            gw036::CameraStreamsStatistics.StreamStatistics stream;
+            Assert.True(statistics.GetAllStreamsInfos().Single().ChannelStatistics.TryGetStreamStatistics(Gardalor.IpDevices.ChannelStreamTypes.MainVideo, out stream));
+            gw036::Gardalor.RealTimeFrameProviding.Statistics.StreamSizeStat size;
+            Assert.True(stream.TryGetStreamSize(out size));
+            Assert.Equal(320, size.Size.Width);
+            Assert.Equal(240, size.Size.Height);
+        }
+
+        /// <summary>The main server's side of the gateway's frames requests, until the test ends.</summary>
+        private void ServeFrames(byte[] h264, System.Collections.Concurrent.ConcurrentQueue<Guid> requested)
+        {
+            while (true)
+            {
+                TcpClient client;
+                try
+                {
+                    client = _mainServer.AcceptTcpClient();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                new System.Threading.Thread(() =>
+                {
+                    using (client)
+                    {
+                        try
+                        {
+                            var stream = client.GetStream();
+                            stream.ReadTimeout = 10000;
+                            object request;
+                            if (!Gardalor.Network.RequestFraming.TryReadObject(stream, out request) || request.GetType().Name != "ProxyDeviceArchiveFramesRequest")
+                                return;
+                            var channelId = (Guid)request.GetType().GetProperty("ChannelId").GetValue(request);
+                            requested.Enqueue(channelId);
+                            for (var i = 0; i < 100; i++)
+                            {
+                                var frame = new Gardalor.Frames.Video.RawH264IFrame { SpecInitData = h264, TimeStamp = DateTime.UtcNow };
+                                Gardalor.Network.RequestFraming.WriteObject(stream, new Gardalor.RealTimeFrameProviding.FrameRef(Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(frame), channelId));
+                                System.Threading.Thread.Sleep(100);
+                            }
+                        }
+                        catch (Exception)
+                        {
+                        }
+                    }
+                }) { IsBackground = true }.Start();
+            }
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.Linq;
 using Gardalor;
 using Gardalor.RealTimeFrameProviding;
 using ServerConnection;
+using Imaging;
 
 namespace Gardalor.Config
 {
@@ -23,11 +24,16 @@ namespace Gardalor.Config
 
         public IServerForChannelResolver ServerForChannelResolver { get; }
 
-        /// <summary>Where the gateway takes the channel from: the server the channel is bound to, or null.</summary>
+        /// <summary>
+        /// Where the gateway takes the channel from: the server the channel is bound to; a channel bound to
+        /// none is taken from the gateway's own server (its info channel on loopback); null without either.
+        /// </summary>
         public CameraStreamsStatistics.ProxyConnectionParameters ExtractProxyConnectionParameters(Guid channelId)
         {
             var config = _configReader.GetCommonConfig();
             var server = config?.GetServerByChannel(channelId);
+            if (server == null && ForLocalGatewayResolver.Host != null)
+                return new CameraStreamsStatistics.ProxyConnectionParameters(channelId, Guid.Empty, ForLocalGatewayResolver.Host, ForLocalGatewayResolver.Port);
             return server == null ? null : new CameraStreamsStatistics.ProxyConnectionParameters(channelId, server.Id, server.Ip, server.Port);
         }
     }
@@ -67,10 +73,100 @@ namespace CameraStreamsStatistics
 
     /// <summary>
     /// A gateway channel's link to the camera on its server: the server, the sub-streams the camera
-    /// has and the client's credentials. Receiving the server's streams over it is not built (see GAPS.md).
+    /// has and the client's credentials. An open stream is a connection to the server's request port
+    /// (ConnectionParameters) carrying the server's proxy frames request for the channel with the
+    /// client's credentials; each frame the server answers is handed on with the stream's type, and
+    /// an error it answers (refusal, unknown request) ends the stream.
     /// </summary>
-    public class CameraService
+    public class CameraService : Gardalor.IpDevices.ICameraService
     {
+        private readonly Dictionary<Gardalor.IpDevices.ChannelStreamTypes, System.Net.Sockets.TcpClient> _streams =
+            new Dictionary<Gardalor.IpDevices.ChannelStreamTypes, System.Net.Sockets.TcpClient>();
+
+        public event Action<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.Frames.RawFrame> FrameReceived;
+
+        /// <summary>The last error the server answered on a stream of this link, or null.</summary>
+        public Exception LastError { get; private set; }
+
+        public object CreatePTZController() => null;
+
+        public object CreateAnalyticEventsService() => null;
+
+        public void StartStream(Gardalor.IpDevices.ChannelStreamTypes streamType)
+        {
+            lock (_streams)
+            {
+                if (_streams.ContainsKey(streamType) || ConnectionParameters == null)
+                    return;
+                var client = new System.Net.Sockets.TcpClient();
+                _streams[streamType] = client;
+                new System.Threading.Thread(() => Receive(streamType, client)) { IsBackground = true, Name = "Server stream " + ConnectionParameters.ChannelId }.Start();
+            }
+        }
+
+        public void StopStream(Gardalor.IpDevices.ChannelStreamTypes streamType)
+        {
+            System.Net.Sockets.TcpClient client;
+            lock (_streams)
+            {
+                if (!_streams.TryGetValue(streamType, out client))
+                    return;
+                _streams.Remove(streamType);
+            }
+            client.Close();
+        }
+
+        public void Dispose()
+        {
+            List<Gardalor.IpDevices.ChannelStreamTypes> open;
+            lock (_streams)
+                open = _streams.Keys.ToList();
+            foreach (var streamType in open)
+                StopStream(streamType);
+        }
+
+        private void Receive(Gardalor.IpDevices.ChannelStreamTypes streamType, System.Net.Sockets.TcpClient client)
+        {
+            try
+            {
+                if (!client.ConnectAsync(ConnectionParameters.Host, ConnectionParameters.Port).Wait(5000))
+                    throw new TimeoutException("Connecting to the server " + ConnectionParameters.Host + ":" + ConnectionParameters.Port + " timed out");
+                var stream = client.GetStream();
+                Gardalor.Network.RequestFraming.WriteObject(stream, new ServerCore.ProxyDeviceArchiveFramesRequest
+                {
+                    ChannelId = ConnectionParameters.ChannelId, AuthInfo = AuthInfo, StartTime = DateTime.UtcNow, Forward = true, Speed = 1
+                });
+                object answer;
+                while (Gardalor.Network.RequestFraming.TryReadObject(stream, out answer))
+                {
+                    if (answer is Exception error)
+                    {
+                        LastError = error;
+                        Log.Warning("Channel " + ConnectionParameters.ChannelId + ": the server refused its frames: " + error.Message);
+                        break;
+                    }
+                    var frame = (answer as FrameRef)?.FrameWrapper?.Frame;
+                    if (frame != null)
+                        FrameReceived?.Invoke(streamType, frame);
+                }
+            }
+            catch (Exception e)
+            {
+                lock (_streams)
+                    if (!_streams.ContainsValue(client))
+                        return;
+                LastError = e;
+                Log.Warning("Channel " + ConnectionParameters.ChannelId + ": no frames from the server: " + e.Message);
+            }
+            finally
+            {
+                lock (_streams)
+                    if (_streams.TryGetValue(streamType, out var current) && current == client)
+                        _streams.Remove(streamType);
+                client.Close();
+            }
+        }
+
         public CameraService(IServerForChannelResolver serverForChannelResolver, Gardalor.Config.MultiServerConfigReader serversReader,
             ProxyConnectionParameters connectionParameters, SubStreamParameters[] subStreams, AuthInfo authInfo)
         {

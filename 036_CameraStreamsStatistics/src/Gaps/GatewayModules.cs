@@ -233,6 +233,21 @@ namespace CameraStreamsStatistics
                     _infos[channelId] = info = new CameraStreamsInfo(channelId);
             info.ChannelStatistics.GetOrAddStreamStatistics(streamType).AddFrame(size, time);
         }
+
+        /// <summary>
+        /// A frame a channel received: its picture size is read from the sequence parameter set an H.264 key
+        /// frame carries (its init data, or its own bytes); other frames keep the size the stream showed last.
+        /// </summary>
+        public void FrameReceived(Guid channelId, Gardalor.IpDevices.ChannelStreamTypes streamType, Gardalor.Frames.RawFrame frame)
+        {
+            var key = frame as Gardalor.Frames.Video.RawH264IFrame;
+            if (key == null)
+                return;
+            var sps = CydaTra.Utils.H264SpsHelper.Read(key.SpecInitData);
+            if (sps.Width == 0 && key.UndecodedRefData != null)
+                sps = CydaTra.Utils.H264SpsHelper.Read(key.UndecodedRefData.GetPixels());
+            FrameReceived(channelId, streamType, new Gardalor.RealTimeFrameProviding.Statistics.FrameSize(sps.Width, sps.Height), DateTime.UtcNow);
+        }
     }
 }
 
