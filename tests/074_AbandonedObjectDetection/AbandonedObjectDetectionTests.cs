@@ -85,5 +85,24 @@ namespace Tests.AbandonedObjectDetection
             Assert.True(box.Contains(new System.Windows.Point(160 / 320.0, 120 / 240.0)), box.ToString());
             Assert.True(box.Width < 0.3 && box.Height < 0.4, box.ToString());
         }
+
+        [Fact]
+        public void PerformanceModeSetsTheSamplingIntervalAndSensitivityTheStaticThreshold()
+        {
+            var settings = AbandonedObjectSettings.DefaultSettings();
+            Assert.Equal(TimeSpan.FromSeconds(1), new SamplingIntervalProvider().CalculateAlarmTime(settings));
+            settings.PerfMode = PerfMode.HighPerformance;
+            Assert.Equal(TimeSpan.FromMilliseconds(250), new SamplingIntervalProvider().CalculateAlarmTime(settings));
+            settings.PerfMode = (PerfMode)7;
+            Assert.Throws<ArgumentException>(() => new SamplingIntervalProvider().CalculateAlarmTime(settings));
+
+            // 60 s alarm time: 10 baseline frames, 10 * 3 ln 2 recent ones; the threshold falls as the sensitivity rises.
+            settings.Sensitivity = DetectionSensitivity.Minimum;
+            var parameters = DetectorParameterFactory.CreateDetectorParameters(settings);
+            Assert.Equal(30.0, parameters.StaticThreshold);
+            Assert.Equal(20, parameters.RecentFrames);
+            settings.Sensitivity = DetectionSensitivity.Maximum;
+            Assert.Equal(10.0, DetectorParameterFactory.CreateDetectorParameters(settings).StaticThreshold);
+        }
     }
 }
