@@ -48,10 +48,10 @@ namespace Tests.CameraStreamsStatistics
             return port;
         }
 
-        private void SaveConfig(bool withNewCamera)
+        private void SaveConfig(bool withNewCamera, int serverPort = 0)
         {
             var config = new CommonConfig { Id = Guid.NewGuid(), RevId = Guid.NewGuid(), SuperUser = "root", SuperPass = "rootHash" };
-            config.Servers.Add(new SecServer { Id = _serverId, Name = "Local", Ip = "127.0.0.1", Port = ((IPEndPoint)_mainServer.LocalEndpoint).Port });
+            config.Servers.Add(new SecServer { Id = _serverId, Name = "Local", Ip = "127.0.0.1", Port = serverPort > 0 ? serverPort : ((IPEndPoint)_mainServer.LocalEndpoint).Port });
             var gate = new SecChannel { Id = _camera, Name = "Gate" };
             gate.StreamsSettings[Gardalor.StreamTypes.Main] = new CameraStreamSettings(Gardalor.StreamTypes.Main) { IsEnabled = true };
             config.ChannelsConfig.AddChannel(null, gate);
@@ -223,6 +223,50 @@ namespace Tests.CameraStreamsStatistics
             Assert.True(stream.TryGetStreamSize(out size));
             Assert.Equal(320, size.Size.Width);
             Assert.Equal(240, size.Size.Height);
+        }
+
+        [Fact]
+        public void GatewayBesideTheRunningServerAsksItForItsChannelsFrames()
+        {
+            // The built server (-instance 60) with a channel of the stand-in camera, its gateway port set to this gateway's.
+            using (var camera = new IpCamera.StandInCamera(Tests.CameraKit.CameraKitHost.H264("320x240"), null, "admin", "secret"))
+            {
+                var channel = Tests.CameraKit.CameraKitHost.RtspChannel(camera);
+                channel.Id = _camera;
+                var withPlugins = Tests.NetworkServer.RunningServer.WithPlugins(new string[0], channel);
+                Action<string> prepare = app =>
+                {
+                    withPlugins(app);
+                    var written = Path.Combine(app, "Config", "SingleServerConfig.xml");
+                    File.WriteAllText(written, File.ReadAllText(written).Replace("<Users />", "<Users><User><Name>operator</Name><PassHash>hash1</PassHash></User></Users>"));
+                    var settings = ServerSettings.GetDefaultServerSettings(2);
+                    settings.IsPortOpeningEnable = false;
+                    settings.GatewaySettings.Port = _port;
+                    using (var file = File.Create(Path.Combine(app, "Config", "ServerSettings.xml")))
+                        new System.Xml.Serialization.XmlSerializer(typeof(ServerSettings)).Serialize(file, settings);
+                };
+                using (var server = new Tests.NetworkServer.RunningServer(instance: 60, prepareApp: prepare))
+                {
+                    Assert.True(server.WaitForLog("Channel " + channel.Name + " (" + channel.Id + ") started.", 60), server.Log);
+                    SaveConfig(withNewCamera: false, serverPort: server.ServerPort);
+                    _gateway = StartGateway();
+                    Assert.True(WaitForPort());
+                    string answer;
+                    var body = Encoding.UTF8.GetBytes("[\"" + _camera + "\"]");
+                    Assert.Equal(HttpStatusCode.OK, Send("POST", "/channelstatus?login=operator&password=hash1", body, out answer));
+                    Assert.True((bool)JObject.Parse(answer)["Statuses"][0]["IsExist"], answer);
+                    // The channel asked the server for its frames; the server has no processor for that request yet.
+                    var deadline = DateTime.UtcNow.AddSeconds(20);
+                    while (DateTime.UtcNow < deadline && !_output.ToString().Contains("the server refused its frames"))
+                        System.Threading.Thread.Sleep(200);
+                    Assert.Contains("Channel " + _camera + ": the server refused its frames: Unknown request: ServerCore.ProxyDeviceArchiveFramesRequest", _output.ToString());
+                    Send("POST", "/channelstatus?login=operator&password=hash1", body, out answer);
+                    Assert.True((bool)JObject.Parse(answer)["Statuses"][0]["IsConError"], answer);
+                    // A client of the server reaches the gateway through the server's forward.
+                    var forwarded = server.Http("/channelstatus?login=operator&password=hash1");
+                    Assert.Contains("ErrorCode", forwarded);
+                }
+            }
         }
 
         /// <summary>The main server's side of the gateway's frames requests, until the test ends.</summary>
