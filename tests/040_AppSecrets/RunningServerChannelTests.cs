@@ -56,6 +56,7 @@ namespace Tests.RealTimeCore
             {
                 var channel = CameraKitHost.RtspChannel(camera);
                 channel.IsMotionDetectorEnabled = true;   // motion detection on the server: the channel's frames go to the analysis
+                channel.Zones.Add(new MDZoneDef { Name = "whole picture", MinObjWidth = 0.05f, MinObjHeight = 0.05f });   // objects from 16x12 pixels
                 var autoZoom = new Guid("87206A47-7423-4060-B4EC-A9EFC518EA78");
                 channel.UseAnalysts = true;
                 channel.AttachedAnalysts.Add(autoZoom);
