@@ -52,7 +52,9 @@ namespace Tests.RealTimeCore
                 Assert.True(ffmpeg.WaitForExit(60000) && ffmpeg.ExitCode == 0);
             var moving = File.ReadAllBytes(video);
             File.Delete(video);
-            using (var camera = new StandInCamera(moving, null, "admin", "secret"))
+            // ffmpeg's test pattern as MJPEG for the camera's HTTP stream (issues 13 and 20: an MJPEG channel through the kit, decoded in process)
+            var jpegs = CameraKitHost.MakeVideo("-c:v mjpeg", "mjpeg", 20, "320x240");
+            using (var camera = new StandInCamera(moving, jpegs, "admin", "secret"))
             {
                 var channel = CameraKitHost.RtspChannel(camera);
                 channel.IsMotionDetectorEnabled = true;   // motion detection on the server: the channel's frames go to the analysis
@@ -60,12 +62,17 @@ namespace Tests.RealTimeCore
                 var autoZoom = new Guid("87206A47-7423-4060-B4EC-A9EFC518EA78");
                 channel.UseAnalysts = true;
                 channel.AttachedAnalysts.Add(autoZoom);
+                var mjpeg = CameraKitHost.MjpegChannel(camera);
+                mjpeg.IsMotionDetectorEnabled = true;
+                mjpeg.UseAnalysts = true;
+                mjpeg.AttachedAnalysts.Add(autoZoom);
                 var dataDirectory = ServerPaths.DataDirectory;
                 try
                 {
                     ServerPaths.DataDirectory = app;
                     var config = new SingleServerConfigReader(Path.Combine(app, "Config", "SingleServerConfig.xml")).TryGetSingleServerConfig();
                     config.Config.ChannelsConfig.AddChannel(null, channel);
+                    config.Config.ChannelsConfig.AddChannel(null, mjpeg);
                     new ServerConfigReader().WriteConfig(config);
                     var written = Path.Combine(app, "Config", "SingleServerConfig.xml");
                     File.WriteAllText(written, File.ReadAllText(written).Replace("<Users />", "<Users><User><Name>op</Name><PassHash>pw</PassHash></User></Users>"));
@@ -97,7 +104,7 @@ namespace Tests.RealTimeCore
                     server.BeginErrorReadLine();
                     Func<string, bool> logged = text => { lock (log) return log.ToString().Contains(text); };
                     var end = DateTime.UtcNow.AddSeconds(120);
-                    while (DateTime.UtcNow < end && !server.HasExited && !(logged("first frame archived") && logged("first event AutoZoomEvent")))
+                    while (DateTime.UtcNow < end && !server.HasExited && !(logged("first frame archived") && logged("first event AutoZoomEvent") && logged(mjpeg.Id + "): first decoded picture given")))
                         Thread.Sleep(500);
                     try
                     {
@@ -112,6 +119,7 @@ namespace Tests.RealTimeCore
                         foreach (var id in new[] { "7ea8aaaf-58ee-444b-ba89-f44fe458de1a", "a82d87c3-7cf2-421d-aa70-4a6583d1e0c6", "d1df4d7d-05d4-4895-8327-c095b9acf7fb", "7bdcc5b6-b4ea-4878-a011-f3d4faadb4ab", "45f357f5-e3a3-4b23-a891-6d78bc327ed1" })
                             Assert.True(logged("Plug-in registered: ") && output.Split('\n').Any(l => l.Contains("Plug-in registered: ") && l.Contains("(" + id + ",")), id + "\n" + output);
                         Assert.True(logged(channel.Id + "): first decoded picture given to the analysis (320x240)."), output);
+                        Assert.True(logged(mjpeg.Id + "): first decoded picture given to the analysis (320x240)."), output);
                         var lines = output.Split('\n');
                         var found = lines.First(l => l.Contains("Motion detection on channel " + channel.Name + " (" + channel.Id + "): first objects "));
                         var objects = found.Substring(found.IndexOf("first objects ") + 14).Trim().Split(';').Select(o => System.Windows.Rect.Parse(o.Trim())).ToList();

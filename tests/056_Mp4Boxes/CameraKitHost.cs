@@ -80,6 +80,13 @@ namespace Tests.CameraKit
                 Login = camera.Login, Password = camera.Password, ArchiveEnabled = true };
         }
 
+        /// <summary>A camera channel of the kit's generic HTTP MJPEG device type pointing at the stand-in camera's multipart stream.</summary>
+        public static SecChannel MjpegChannel(IpCamera.StandInCamera camera, string name = "Stand-in MJPEG camera")
+        {
+            return new SecChannel { Id = Guid.NewGuid(), Name = name, DevTypeId = GenericDeviceTypes.MjpegCamera, Ip = "127.0.0.1:" + camera.HttpPort,
+                Login = camera.Login, Password = camera.Password, ArchiveEnabled = true };
+        }
+
         /// <summary>Pictures made by ffmpeg from its test pattern: H.264 (Annex-B or MP4) or MJPEG.</summary>
         public static byte[] MakeVideo(string codecArguments, string format, int frames, string size = "160x120")
         {

@@ -101,9 +101,10 @@ namespace Tests.CameraKit
         [Fact]
         public void HttpCameraDeliversMjpegPictures()
         {
-            using (StandInCamera camera = new StandInCamera(null, CameraKitHost.Mjpeg()))
+            using (StandInCamera camera = new StandInCamera(null, CameraKitHost.Mjpeg(), "admin", "secret"))
             {
-                ConnectionParameters connection = CameraKitHost.Camera("127.0.0.1:" + camera.HttpPort);
+                // the first request goes without credentials; the camera's 401 makes the kit send them
+                ConnectionParameters connection = CameraKitHost.Camera("127.0.0.1:" + camera.HttpPort, "admin", "secret");
                 List<object> got = RunChannel(connection, ChannelStreamTypes.MainVideo, typeof(GenericMjpegCamera),
                     r => r.OfType<RawMJPEGFrame>().Count() >= 2);
 
@@ -133,6 +134,23 @@ namespace Tests.CameraKit
                 Assert.Contains("gotopreset=7", camera.PtzCalls);
                 Assert.Contains(camera.PtzCalls, c => c.StartsWith("move=MoveRight", StringComparison.Ordinal));
                 Assert.Contains("move=StopMove", camera.PtzCalls);
+            }
+        }
+
+        [Fact]
+        public void CgiKeyValueAnswerIsReadWithTheCamerasCredentialsAndAWrongPasswordIsReported()
+        {
+            using (StandInCamera camera = new StandInCamera(null, null, "admin", "secret"))
+            {
+                camera.Presets[3] = "Gate";
+                camera.Presets[7] = "Door";
+                string uri = "http://127.0.0.1:" + camera.HttpPort + "/cgi-bin/ptz.cgi?query=presetlist";
+
+                Dictionary<string, string> map = HttpRequestUtils.GetKeyValueMap(new NetworkCredential("admin", "secret"), uri);
+                Assert.Equal(new Dictionary<string, string> { { "3", "Gate" }, { "7", "Door" } }, map);
+                // a wrong password: the camera answers 401, the helper reports wrong credentials; a page it lacks gives an empty map
+                Assert.Throws<Gardalor.IpDevices.Exceptions.UnauthorizedException>(() => HttpRequestUtils.GetKeyValueMap(new NetworkCredential("admin", "wrong"), uri));
+                Assert.Empty(HttpRequestUtils.GetKeyValueMap(new NetworkCredential("admin", "secret"), uri.Replace("ptz.cgi", "none.cgi")));
             }
         }
 

@@ -486,7 +486,7 @@ namespace HostHelpers
 	/// One stream of a channel decoded for its analysis: while started, the frames of the stream
 	/// come through its queue (attached to the provider under its own worker id) and go to the
 	/// analyser's analysis host; while the analysis takes the channel's pictures, each frame is
-	/// decoded by 033's decoders (H.264, HEVC) to a 24-bit BGR picture first.
+	/// decoded by 033's decoders (H.264, HEVC, MJPEG) to a 24-bit BGR picture first.
 	/// </summary>
 	public class AnalysisStreamPipeline
 	{
@@ -565,6 +565,8 @@ namespace HostHelpers
 					type = FrameDecoderTypes.FFmpegHevc;
 					key = format == FrameEncodingFormats.HevcI;
 					break;
+				case FrameEncodingFormats.MJPEG:
+					return DecodeJpeg(wrapper.UndecodedRefData.GetPixels(), frame);
 				default:
 					return null;
 			}
@@ -605,13 +607,43 @@ namespace HostHelpers
 			return new G4EFVDJVMq4VsLsUOiIq.ImageFrame(width, height, width * 3, request.SourceBuffer);
 		}
 
-		/// <summary>Drops the decoder (the channel's pictures are not taken now); the next decoding starts at a key frame.</summary>
+		private FrameDecoding.FfmpegLockedDecoder _jpegDecoder;
+
+		/// <summary>An MJPEG frame's picture (24-bit BGR, original size) by 033's FFmpeg MJPEG decoder, or null when refused.</summary>
+		private G4EFVDJVMq4VsLsUOiIq.ImageFrame DecodeJpeg(byte[] data, FrameRef frame)
+		{
+			if (_jpegDecoder == null)
+				_jpegDecoder = (FrameDecoding.FfmpegLockedDecoder)Decoders.CreateDecoder(FrameDecoderTypes.FFmpegMjpegDecoder,
+					new DecodingSubscriberParams { PostDecodingParameters = new Gardalor.DecodingSystem.VideoConvertorParameters { PixelFormat = McPixelFormats.BGR } });
+			var request = new FrameDecoding.VideoConversionRequest();
+			try
+			{
+				if (_jpegDecoder.DecodeFrame(new FrameDecoding.EncodedVideoFrame(new BufferContracts.UndecodedData(data), Gardalor.Decoders.Frames.VideoCodecFrameType.Iframe),
+						new FrameDecoding.VideoDecodingParams(BufferContracts.FrameSize.Flex, VideoRequiredTypes.ImageBgrBuffer), ref request) != Gardalor.Decoders.Decoders.Video.Common.DecodeStatus.Success
+					|| request.SourceBuffer == null)
+					return null;
+			}
+			catch (Exception ex)
+			{
+				AppLogger.LogException(ex, "Analysis decoding of channel " + frame.SrcId);
+				Forget();
+				return null;
+			}
+			return new G4EFVDJVMq4VsLsUOiIq.ImageFrame(request.Target.Width, request.Target.Height, request.Target.Width * 3, request.SourceBuffer);
+		}
+
+		/// <summary>Drops the decoders (the channel's pictures are not taken now); the next decoding starts at a key frame.</summary>
 		private G4EFVDJVMq4VsLsUOiIq.ImageFrame Forget()
 		{
 			if (_decoder != null)
 			{
 				_decoder.FreeUnmanaged();
 				_decoder = null;
+			}
+			if (_jpegDecoder != null)
+			{
+				_jpegDecoder.Dispose();
+				_jpegDecoder = null;
 			}
 			return null;
 		}

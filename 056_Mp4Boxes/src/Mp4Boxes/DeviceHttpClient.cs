@@ -55,7 +55,7 @@ namespace Mp4Boxes
             }
             catch (Exception ex)
             {
-                if (!ex.Message.Contains("401") && !_settings.KeepAlive)
+                if (!(ex is UnauthorizedException) && !ex.Message.Contains("401") && !_settings.KeepAlive)
                 {
                     throw;
                 }
@@ -85,7 +85,7 @@ namespace Mp4Boxes
             }
             catch (Exception ex)
             {
-                if (!ex.Message.Contains("401"))
+                if (!(ex is UnauthorizedException) && !ex.Message.Contains("401"))
                 {
                     throw;
                 }
