@@ -107,6 +107,8 @@ namespace App.Client
             modules. XgS5MVwNXHo<LinuxPlatformModule>();
             modules. XgS5MVwNXHo<PeerConnectionManagement.ServiceRegistrationModule>();
             modules. XgS5MVwNXHo<Gardalor.NetworkServer.WebApiServerModule>();
+            // The plug-ins' REST handlers: /api paths none of the server's own routes takes (ahead of 010's /api processor).
+            modules. XgS5MVwNXHo<App.Client.PluginLoading.PluginRestModule>();
             modules. XgS5MVwNXHo<a010::AnalystConfiguration.MobilePushModule>();
             modules. XgS5MVwNXHo<App.Client.PluginLoading.PluginsModule>();
             // The request layer (055): its services and every request processor of its assembly.
