@@ -35,8 +35,7 @@ namespace Gardalor.RealTimeFrameProviding
 		/// <summary>Attaches a worker's queue for the channel's events; a queue the worker attached before is replaced.</summary>
 		public void AttachEventQueue(System.Guid workerId, ColorTools.IDataQueue<CoreEvent> queue)
 		{
-			lock (_sync)
-				_eventQueues[workerId] = queue;
+			AttachEventQueue(workerId, queue, ChannelEventTypes.All);
 		}
 
 		public void DetachEventQueue(System.Guid workerId)
