@@ -46,7 +46,7 @@ namespace Tests.SmartAssistantHandlers
                     Assert.True(answer != null, server.Log);
                     Assert.Equal(requestId, (Guid)answer.Arguments[0]["RequestId"]);
                     Assert.Equal(ShippedServerId, (Guid)answer.Arguments[0]["ServerId"]);
-                    Assert.Equal("LicenseError", (string)answer.Arguments[0]["ServerInfo"]["ServerState"]);
+                    Assert.Equal(Gardalor.ServerStates.LicenseError, (Gardalor.ServerStates)(int)answer.Arguments[0]["ServerInfo"]["ServerState"]);
                     Assert.Equal(0, (int)answer.Arguments[0]["ChannelsInfo"]["TotalChannelsCount"]);
 
                     // Job 8: the diagnostic request on the server's request port is answered from its config.

@@ -30,21 +30,21 @@ namespace aXDAXIdGllOaXcuGlAAu
     /// <summary>The server's running state.</summary>
     public interface IInventoryProvider
     {
-        string GetServerState();
+        Gardalor.ServerStates GetServerState();
     }
 
-    /// <summary>The state the server's control reports (Unknown while no server control is registered).</summary>
+    /// <summary>The state the server's control reports (the default state while no server control is registered).</summary>
     public class InventoryProvider : IInventoryProvider
     {
-        public string GetServerState()
+        public Gardalor.ServerStates GetServerState()
         {
             try
             {
-                return AppServices.ConfigLockHelper.GetServerState().ToString();
+                return AppServices.ConfigLockHelper.GetServerState();
             }
             catch (Exception)
             {
-                return "Unknown";
+                return default(Gardalor.ServerStates);
             }
         }
     }
@@ -102,7 +102,7 @@ namespace aXDAXIdGllOaXcuGlAAu
             };
             return new ServerCore.ServerInfo
             {
-                ServerState = (Gardalor.ServerStates)Enum.Parse(typeof(Gardalor.ServerStates), _dependencies.InventoryProvider.GetServerState()),
+                ServerState = _dependencies.InventoryProvider.GetServerState(),
                 SubSystemStates = states
             };
         }
