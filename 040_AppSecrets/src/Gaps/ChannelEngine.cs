@@ -588,38 +588,20 @@ namespace HostHelpers
 			byte[] parameterSets = (wrapper.Frame as Gardalor.Frames.Video.RawH264IFrame)?.SpecInitData ?? (wrapper.Frame as Gardalor.Frames.Video.RawHevcIFrame)?.SpecInitData;
 			if (parameterSets != null && parameterSets.Length > 3)
 				data = parameterSets.Concat(data).ToArray();
-			var request = new FrameDecoding.VideoConversionRequest();
 			var encoded = new FrameDecoding.EncodedVideoFrame(new BufferContracts.UndecodedData(data),
 				key ? Gardalor.Decoders.Frames.VideoCodecFrameType.Iframe : Gardalor.Decoders.Frames.VideoCodecFrameType.Pframe);
-			try
-			{
-				if (_decoder.Decode_A(encoded, new FrameDecoding.VideoDecodingParams(BufferContracts.FrameSize.Flex, VideoRequiredTypes.ImageBgrBuffer), ref request) != Gardalor.Decoders.Decoders.Video.Common.DecodeStatus.Success
-					|| request.SourceBuffer == null)
-					return null;
-			}
-			catch (Exception ex)
-			{
-				AppLogger.LogException(ex, "Analysis decoding of channel " + frame.SrcId);
-				Forget();
-				return null;
-			}
-			int width = request.Target.Width, height = request.Target.Height;
-			return new G4EFVDJVMq4VsLsUOiIq.ImageFrame(width, height, width * 3, request.SourceBuffer);
+			return Picture((FrameDecoding.VideoDecodingParams parameters, ref FrameDecoding.VideoConversionRequest request) => _decoder.Decode_A(encoded, parameters, ref request), frame);
 		}
 
-		private FrameDecoding.FfmpegLockedDecoder _jpegDecoder;
+		private delegate Gardalor.Decoders.Decoders.Video.Common.DecodeStatus DecodeCall(FrameDecoding.VideoDecodingParams parameters, ref FrameDecoding.VideoConversionRequest request);
 
-		/// <summary>An MJPEG frame's picture (24-bit BGR, original size) by 033's FFmpeg MJPEG decoder, or null when refused.</summary>
-		private G4EFVDJVMq4VsLsUOiIq.ImageFrame DecodeJpeg(byte[] data, FrameRef frame)
+		/// <summary>The picture a decoder's call gives (24-bit BGR, original size), or null when refused or failed.</summary>
+		private G4EFVDJVMq4VsLsUOiIq.ImageFrame Picture(DecodeCall decode, FrameRef frame)
 		{
-			if (_jpegDecoder == null)
-				_jpegDecoder = (FrameDecoding.FfmpegLockedDecoder)Decoders.CreateDecoder(FrameDecoderTypes.FFmpegMjpegDecoder,
-					new DecodingSubscriberParams { PostDecodingParameters = new Gardalor.DecodingSystem.VideoConvertorParameters { PixelFormat = McPixelFormats.BGR } });
 			var request = new FrameDecoding.VideoConversionRequest();
 			try
 			{
-				if (_jpegDecoder.DecodeFrame(new FrameDecoding.EncodedVideoFrame(new BufferContracts.UndecodedData(data), Gardalor.Decoders.Frames.VideoCodecFrameType.Iframe),
-						new FrameDecoding.VideoDecodingParams(BufferContracts.FrameSize.Flex, VideoRequiredTypes.ImageBgrBuffer), ref request) != Gardalor.Decoders.Decoders.Video.Common.DecodeStatus.Success
+				if (decode(new FrameDecoding.VideoDecodingParams(BufferContracts.FrameSize.Flex, VideoRequiredTypes.ImageBgrBuffer), ref request) != Gardalor.Decoders.Decoders.Video.Common.DecodeStatus.Success
 					|| request.SourceBuffer == null)
 					return null;
 			}
@@ -630,6 +612,18 @@ namespace HostHelpers
 				return null;
 			}
 			return new G4EFVDJVMq4VsLsUOiIq.ImageFrame(request.Target.Width, request.Target.Height, request.Target.Width * 3, request.SourceBuffer);
+		}
+
+		private FrameDecoding.FfmpegLockedDecoder _jpegDecoder;
+
+		/// <summary>An MJPEG frame's picture (24-bit BGR, original size) by 033's FFmpeg MJPEG decoder, or null when refused.</summary>
+		private G4EFVDJVMq4VsLsUOiIq.ImageFrame DecodeJpeg(byte[] data, FrameRef frame)
+		{
+			if (_jpegDecoder == null)
+				_jpegDecoder = (FrameDecoding.FfmpegLockedDecoder)Decoders.CreateDecoder(FrameDecoderTypes.FFmpegMjpegDecoder,
+					new DecodingSubscriberParams { PostDecodingParameters = new Gardalor.DecodingSystem.VideoConvertorParameters { PixelFormat = McPixelFormats.BGR } });
+			var encoded = new FrameDecoding.EncodedVideoFrame(new BufferContracts.UndecodedData(data), Gardalor.Decoders.Frames.VideoCodecFrameType.Iframe);
+			return Picture((FrameDecoding.VideoDecodingParams parameters, ref FrameDecoding.VideoConversionRequest request) => _jpegDecoder.DecodeFrame(encoded, parameters, ref request), frame);
 		}
 
 		/// <summary>Drops the decoders (the channel's pictures are not taken now); the next decoding starts at a key frame.</summary>
