@@ -84,6 +84,13 @@ namespace App.Client
       _log.Info("Channels restarted: " + _channels.Count + ", disabled: " + _disabledChannels.Count + ".");
     }
 
+    /// <summary>Stops the running real-time channels and the channels' event processors (the server stops).</summary>
+    public void StopAllChannels()
+    {
+      RemoveRtChannels();
+      _eventProcessors?.Dispose();
+    }
+
     /// <summary>
     /// Takes the channels of the current config; the change lists start empty again.
     /// </summary>

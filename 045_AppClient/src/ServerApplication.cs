@@ -2386,7 +2386,7 @@ namespace App.Client
 
     /// <summary>
     /// Stops the server's own loops, timers, frame provider, statistics, UPnP publishing, the
-    /// archive's worker (which marks the archive cleanly stopped) and the network server (its ports
+    /// channels with their event processors, the archive's worker (which marks the archive cleanly stopped) and the network server (its ports
     /// are free again). Called by the host on stop and
     /// before a restart (critical config change, critical error).
     /// </summary>
@@ -2404,6 +2404,7 @@ namespace App.Client
       _upnpPublisher?.Dispose();
       _upnpPublisher = null;
       _channelProcessorsHost?.SetEnabled(false);
+      _channelsManager?.StopAllChannels();
       _archive?.Manager.StopWorker(30000);
       _networkServer?.Stop();
     }

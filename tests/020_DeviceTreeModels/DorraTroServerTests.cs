@@ -45,6 +45,8 @@ namespace Tests.DorraTro
                     Assert.True(server.WaitForLog(line, 30), server.Log);
                     System.Threading.Thread.Sleep(1000);
                     Assert.Single(Regex.Matches(server.Log, Regex.Escape(line)));
+                    server.Dispose();   // the server's stop stops the channel's event processor
+                    Assert.Contains("Event processor ChannelEventPlugin stopped", server.Log);
                 }
             }
         }

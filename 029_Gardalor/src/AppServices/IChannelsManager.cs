@@ -35,6 +35,8 @@ namespace AppServices
 
 		void RestartChannels();
 
+		void StopAllChannels();
+
 		void ApplyChanges();
 
 		void CheckLicense();

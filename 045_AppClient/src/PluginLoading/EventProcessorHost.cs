@@ -76,6 +76,7 @@ namespace App.Client.PluginLoading
             try
             {
                 processor.Dispose();
+                _log.Info($"Event processor {processor.GetType().Name} stopped");
             }
             catch (Exception e)
             {
