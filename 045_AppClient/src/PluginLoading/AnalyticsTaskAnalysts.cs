@@ -1,6 +1,7 @@
 using System;
 using ArchiveQueries;
 using Gardalor.PluginHosting;
+using Gardalor.Util;
 
 namespace App.Client.PluginLoading
 {
@@ -26,7 +27,7 @@ namespace App.Client.PluginLoading
             task.EventRaised = (rawEvent, alarm) => sink(channelId, rawEvent, alarm);
             var settings = new MacroscopChannelTaskSettings();
             settings.General.TaskId = setting.AnalystId;
-            settings.ModuleSettings.ChannelSettings = setting.ReadSettings();
+            settings.ModuleSettings.ChannelSettings = setting.Settings is byte[] bytes ? SerializationHelper.Deserialize(bytes) : setting.Settings;
             task.StartModule(channelId, new EngineOptions(new ServerConfiguration(), null, new RemoteChannelInformation()), settings);
             return new Session(task);
         }

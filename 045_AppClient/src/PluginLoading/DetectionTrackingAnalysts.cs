@@ -41,7 +41,7 @@ namespace App.Client.PluginLoading
 
         private static object DependentSettings(AnalystChannelSetting setting)
         {
-            var own = setting.ReadSettings();
+            var own = setting.Settings is byte[] bytes ? SerializationHelper.Deserialize(bytes) : setting.Settings;
             if (own != null)
                 return own;
             var dependents = new List<object>();

@@ -1,6 +1,7 @@
 using System;
 using FrameProcessing;
 using Gardalor.PluginHosting;
+using Gardalor.Util;
 
 namespace App.Client.PluginLoading
 {
@@ -19,7 +20,7 @@ namespace App.Client.PluginLoading
             var channelId = setting.ChannelId;
             detector.OnEventReady = (rawEvent, alarm) => sink(channelId, rawEvent, alarm);
             var configuration = new DetectorConfiguration();
-            configuration.Parameters.Settings = setting.ReadSettings();
+            configuration.Parameters.Settings = setting.Settings is byte[] bytes ? SerializationHelper.Deserialize(bytes) : setting.Settings;
             detector.Configure(channelId, new FrameSource(new DetectionTrackingAnalysts.PictureResizer(), new ChannelDirectory(setting)), configuration);
             return new Session(detector);
         }

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using Capture;
 using Gardalor.PluginHosting;
+using Gardalor.Util;
 
 namespace App.Client.PluginLoading
 {
@@ -25,7 +26,7 @@ namespace App.Client.PluginLoading
             var analyst = (PluginInstance)Activator.CreateInstance(analystType, true);
             var channelId = setting.ChannelId;
             analyst.EventProduced = (rawEvent, alarm) => sink(channelId, rawEvent, alarm);
-            var parameters = new ChnAnalyticParams { DetectionSensorParams = setting.ReadSettings() };
+            var parameters = new ChnAnalyticParams { DetectionSensorParams = setting.Settings is byte[] bytes ? SerializationHelper.Deserialize(bytes) : setting.Settings };
             analyst.StartSession(channelId, parameters, new PluginInitParams(parameters));
             return new Session(analyst);
         }
