@@ -24,6 +24,11 @@ namespace App.Client.PluginLoading
         public object Settings { get; }
 
         /// <summary>
+        /// The analyst's settings object: the stored bytes deserialised, or the object as given.
+        /// </summary>
+        public object ReadSettings() => Settings is byte[] bytes ? Gardalor.Util.SerializationHelper.Deserialize(bytes) : Settings;
+
+        /// <summary>
         /// The channel's config (zones, perspective), when the server starts the analyst.
         /// </summary>
         public Gardalor.Config.SecChannel Channel { get; set; }

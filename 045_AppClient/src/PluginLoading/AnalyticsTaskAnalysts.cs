@@ -1,7 +1,6 @@
 using System;
 using ArchiveQueries;
 using Gardalor.PluginHosting;
-using Gardalor.Util;
 
 namespace App.Client.PluginLoading
 {
@@ -27,7 +26,7 @@ namespace App.Client.PluginLoading
             task.EventRaised = (rawEvent, alarm) => sink(channelId, rawEvent, alarm);
             var settings = new MacroscopChannelTaskSettings();
             settings.General.TaskId = setting.AnalystId;
-            settings.ModuleSettings.ChannelSettings = setting.Settings is byte[] bytes ? SerializationHelper.Deserialize(bytes) : setting.Settings;
+            settings.ModuleSettings.ChannelSettings = setting.ReadSettings();
             task.StartModule(channelId, new EngineOptions(new ServerConfiguration(), null, new RemoteChannelInformation()), settings);
             return new Session(task);
         }

@@ -41,7 +41,7 @@ namespace App.Client.PluginLoading
 
         private static object DependentSettings(AnalystChannelSetting setting)
         {
-            var own = setting.Settings is byte[] bytes ? SerializationHelper.Deserialize(bytes) : setting.Settings;
+            var own = setting.ReadSettings();
             if (own != null)
                 return own;
             var dependents = new List<object>();

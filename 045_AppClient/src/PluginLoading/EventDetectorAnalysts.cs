@@ -1,7 +1,6 @@
 using System;
 using FrameProcessing;
 using Gardalor.PluginHosting;
-using Gardalor.Util;
 
 namespace App.Client.PluginLoading
 {
@@ -20,7 +19,7 @@ namespace App.Client.PluginLoading
             var channelId = setting.ChannelId;
             detector.OnEventReady = (rawEvent, alarm) => sink(channelId, rawEvent, alarm);
             var configuration = new DetectorConfiguration();
-            configuration.Parameters.Settings = setting.Settings is byte[] bytes ? SerializationHelper.Deserialize(bytes) : setting.Settings;
+            configuration.Parameters.Settings = setting.ReadSettings();
             detector.Configure(channelId, new FrameSource(new DetectionTrackingAnalysts.PictureResizer(), new ChannelDirectory(setting)), configuration);
             return new Session(detector);
         }

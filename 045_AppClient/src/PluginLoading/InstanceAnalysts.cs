@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Capture;
 using Gardalor.PluginHosting;
-using Gardalor.Util;
 
 namespace App.Client.PluginLoading
 {
@@ -26,7 +25,7 @@ namespace App.Client.PluginLoading
             var analyst = (PluginInstance)Activator.CreateInstance(analystType, true);
             var channelId = setting.ChannelId;
             analyst.EventProduced = (rawEvent, alarm) => sink(channelId, rawEvent, alarm);
-            var parameters = new ChnAnalyticParams { DetectionSensorParams = setting.Settings is byte[] bytes ? SerializationHelper.Deserialize(bytes) : setting.Settings };
+            var parameters = new ChnAnalyticParams { DetectionSensorParams = setting.ReadSettings() };
             analyst.StartSession(channelId, parameters, new PluginInitParams(parameters));
             return new Session(analyst);
         }

@@ -1,7 +1,6 @@
 using System;
 using G4EFVDJVMq4VsLsUOiIq;
 using Gardalor.PluginHosting;
-using Gardalor.Util;
 
 namespace App.Client.PluginLoading
 {
@@ -22,7 +21,7 @@ namespace App.Client.PluginLoading
             var channelId = setting.ChannelId;
             analyst.HcFJjN9jIkZ = (rawEvent, alarm) => sink(channelId, rawEvent, alarm);
             var initialisation = new S1XxOKJV12VVLeRsrxc4();
-            initialisation.qT9JVNwE5NN.h2RJVDOJYbT = setting.Settings is byte[] bytes ? SerializationHelper.Deserialize(bytes) : setting.Settings;
+            initialisation.qT9JVNwE5NN.h2RJVDOJYbT = setting.ReadSettings();
 #pragma warning disable CS0618
             initialisation.bgNJV8U245m.EXfJVrFIFTu = setting.Channel?.PerspectiveSettings as Gardalor.Analysis.BasePerspectiveInitialiseSettings;
 #pragma warning restore CS0618
