@@ -48,11 +48,22 @@ namespace Gardalor.ConfigProviding
 			}
 		}
 
+		private static readonly object SaveLock = new object();
+
+		/// <summary>Writes a temporary file and puts it in place, so a reader never meets a half-written config.</summary>
 		public static void Save(SingleServerConfig config, string path)
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(path)));
-			using (var stream = File.Create(path))
-				Serializer.Serialize(stream, config);
+			lock (SaveLock)
+			{
+				var temporary = path + ".tmp";
+				using (var stream = File.Create(temporary))
+					Serializer.Serialize(stream, config);
+				if (File.Exists(path))
+					File.Replace(temporary, path, null);
+				else
+					File.Move(temporary, path);
+			}
 		}
 	}
 }
