@@ -4,7 +4,7 @@ namespace Gardalor.Config
 {
     /// <summary>Settings of the archive service shared by the servers of the system.</summary>
     [Serializable]
-    public class ArchiveServiceSettings
+    public partial class ArchiveServiceSettings
     {
     }
 }

@@ -32,7 +32,7 @@ namespace Gardalor.Util
 		/// <summary>
 		/// Joins a base URL and a relative path with one slash between them.
 		/// </summary>
-		public static string CombineUrl(string baseUrl, string relativeUrl)
+		public static string CombineUrl(string baseUrl, string relativeUrl = null)
 		{
 			if (string.IsNullOrEmpty(relativeUrl))
 				return baseUrl;

@@ -19,6 +19,9 @@ namespace ServerCore
         public static bool GetIsErrorInDbSaving(this ArchiveManager archive) => archive.IsErrorInDbSaving() ?? false;
         public static bool GetIsErrorInAllDrivesCorrupted(this ArchiveManager archive) => archive.IsErrorInAllDrivesCorrupted() ?? false;
         public static object GetArchiveWritingDriveTypes(this ArchiveManager archive) => null;
+        /// <summary>The engine keeps no real-time cache of JPEG/MP4 archives: no cache, its interval starts nowhere.</summary>
+        public static bool IsCacheEnabled(this ArchiveManager archive) => false;
+        public static DateTime GetCacheIntervalStart(this ArchiveManager archive) => DateTime.MaxValue;
 
         public static double CSr5rnCK7sk(this ArchiveManager archive) => archive.GetArchiveWriteBytesPerSecond();
         public static bool aIG5bl63T1G(this ArchiveManager archive) => archive.GetIsErrorInDbSaving();

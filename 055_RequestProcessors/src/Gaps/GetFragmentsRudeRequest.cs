@@ -18,6 +18,6 @@ namespace ServerCore
         public DateTime QueryTimeUtc { get; set; }
         public System.Guid ChannelId { get; set; }
         public ArchiveTypes ArchiveType { get; set; }
-        public object MediaType { get; set; }
+        public MediaTypes MediaType { get; set; }
     }
 }

@@ -18,11 +18,11 @@ namespace RequestProcessors
             try
             {
                 ArchiveManager archiveManager = AddressEncoder.GetArchiveService();
-                ArchiveCapabilities capabilities = archiveManager;
+                DateTime lastArchiveTimeUtc = archiveManager.GetServerLatestRecordTime() ?? toTimeUtc;
 
                 // The end of the real-time search is capped at the last archived time; the
                 // database query below uses the uncapped range.
-                var result = archiveManager.GetRealTimeArchive().FindFragments(channleId, fromTimeUtc, toTimeUtc > capabilities.GetLastArchiveTimeUtc() ? capabilities.GetLastArchiveTimeUtc() : toTimeUtc, maxFrgms, out VideoFragment[] videoFragments);
+                var result = archiveManager.Statistics().FindFragments(channleId, fromTimeUtc, toTimeUtc > lastArchiveTimeUtc ? lastArchiveTimeUtc : toTimeUtc, maxFrgms, out VideoFragment[] videoFragments);
 
                 // A negative count, a null array or a length that does not match the count throws
                 // away the real-time results, leaving only database fragments.
@@ -32,7 +32,7 @@ namespace RequestProcessors
                     videoFragments = null;
                 }
 
-                using (var dbAccessor = archiveManager.OpenReader(new ArchiveQuery(archiveType, MediaTypes.Frames, channleId)))
+                using (var dbAccessor = archiveManager.GetEventReader(new ArchiveCommon.ArchiveKey(archiveType, MediaTypes.Frames, channleId)))
                 {
                     var dbFragments = dbAccessor.FindFragments(fromTimeUtc, toTimeUtc);
 
@@ -74,11 +74,11 @@ namespace RequestProcessors
         public static IEnumerable<VideoFragment> EnumerateArchiveFragments(Guid channleId, DateTime fromTimeUtc, DateTime toTimeUtc)
         {
 
-            using (var dbAccessor = AddressEncoder.GetArchiveService().OpenReader(new ArchiveQuery(ArchiveTypes.MetadataOnFiles, MediaTypes.Frames, channleId)))
+            using (var dbAccessor = AddressEncoder.GetArchiveService().GetEventReader(new ArchiveCommon.ArchiveKey(ArchiveTypes.MetadataOnFiles, MediaTypes.Frames, channleId)))
             {
                 // The intervals are mapped with a lazy Select, so the mapping of each fragment
                 // runs only when the caller enumerates the result.
-                var dbFragments = dbAccessor.GetRecordedIntervals(fromTimeUtc, toTimeUtc);
+                var dbFragments = dbAccessor.GetDateTimeIntervals(fromTimeUtc, toTimeUtc);
 
                 return dbFragments.Select(videoFragment => new VideoFragment(channleId, new FrameLink(channleId, videoFragment.StartArchiveDateTime, null), new FrameLink(channleId, videoFragment.EndArchiveDateTime, null)));
             }

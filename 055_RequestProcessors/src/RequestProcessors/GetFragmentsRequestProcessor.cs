@@ -73,14 +73,14 @@ namespace RequestProcessors
             List<RecordFragment> list2 = new List<RecordFragment>();
 
 
-            using (ArchiveReader<ArchiveQuery> reader =
-                archiveManager.OpenReader(new ArchiveQuery(request.ArchiveType, request.MediaType, request.ChannelId)))
+            using (ArchiveCommon.ILayerSource<ArchiveCommon.ArchiveKey> reader =
+                archiveManager.GetEventReader(new ArchiveCommon.ArchiveKey(request.ArchiveType, request.MediaType, request.ChannelId)))
            {
                 if (reader == null)
                 {
                     return list;
                 }
-                list2.AddRange(reader.GetFragments(request.QueryTimeUtc));
+                list2.AddRange(reader.FindFragmentsAt(request.QueryTimeUtc));
             }
             var isFromBegin = true;
             if (list2.Count > 0)
