@@ -122,10 +122,23 @@ namespace Tests.NetworkServer
 
         public string Log { get { lock (_output) return _output.ToString(); } }
 
+        /// <summary>A connection to the request port; refused, the server's log goes with the error.</summary>
+        private TcpClient Connect()
+        {
+            try
+            {
+                return new TcpClient("127.0.0.1", RequestPort);
+            }
+            catch (SocketException e)
+            {
+                throw new IOException(e.Message + Environment.NewLine + Log, e);
+            }
+        }
+
         /// <summary>Sends one request on a new connection and reads its answer frames.</summary>
         public List<object> Ask(object request)
         {
-            using (var client = new TcpClient("127.0.0.1", RequestPort))
+            using (var client = Connect())
             {
                 client.ReceiveTimeout = 20000;
                 var stream = client.GetStream();
@@ -141,7 +154,7 @@ namespace Tests.NetworkServer
         /// <summary>Sends one HTTP GET on a new connection and reads the whole response.</summary>
         public string Http(string path)
         {
-            using (var client = new TcpClient("127.0.0.1", RequestPort))
+            using (var client = Connect())
             {
                 client.ReceiveTimeout = 20000;
                 var request = Encoding.ASCII.GetBytes("GET " + path + " HTTP/1.1\r\nHost: 127.0.0.1\r\n\r\n");

@@ -85,6 +85,7 @@ namespace Gardalor.Network
             }
             catch (ObjectDisposedException) { }
             catch (SocketException) { }
+            catch (InvalidOperationException) { }   // stopped before the first accept
         }
 
         private void Serve(TcpClient client)
