@@ -319,7 +319,7 @@ namespace CameraStreamsStatistics
             return ValidateArchiveAccess(request.AuthInfo, request.ChannelId, cancellationScheduler);
         }
 
-        public Exception ValidateServerRequest(ServerRequest serverRequest, OperationToken cancellationScheduler)
+        public Exception ValidateServerRequest(ServerCore.ServerRequest serverRequest, OperationToken cancellationScheduler)
         {
             return ValidateArchiveAccess(serverRequest.AuthInfo, serverRequest.ChannelId, cancellationScheduler);
         }
@@ -378,7 +378,7 @@ namespace CameraStreamsStatistics
             }
         }
 
-        public Exception ValidateConfigurationAccess(ServerRequest serverRequest, OperationToken token)
+        public Exception ValidateConfigurationAccess(ServerCore.ServerRequest serverRequest, OperationToken token)
         {
             var u = _authorizator.TryGetAuthenticatedUser(serverRequest.AuthInfo);
             // Group users with CanConfigure pass without the super-user check. Everyone else needs
@@ -417,7 +417,7 @@ namespace CameraStreamsStatistics
         /// <summary>
         /// Any failure, including an exception, returns false.
         /// </summary>
-        public bool CanReceiveSound(ServerRequest authInfo, OperationToken cancellationScheduler)
+        public bool CanReceiveSound(ServerCore.ServerRequest authInfo, OperationToken cancellationScheduler)
         {
             try
             {

@@ -112,8 +112,8 @@ namespace CameraStreamsStatistics
                     result.Fragments.Add(new SymeZo.RequestProcessors.XmlFragment
                     {
                         Id = Guid.NewGuid(),
-                        FromTime = fragment.begLink.timestmp,
-                        ToTime = fragment.endLink.timestmp,
+                        FromTime = fragment.begLink.Timestmp,
+                        ToTime = fragment.endLink.Timestmp,
                     });
                 }
             }

@@ -5,7 +5,7 @@ using Gardalor.Config;
 
 namespace CameraStreamsStatistics
 {
-    internal class ArchiveTimeRangeProcessor : ServerCore.RequestProcessor
+    internal class ArchiveTimeRangeProcessor : RequestProcessors.ChannelResolver2
     {
         public DateTime FromTime;
         public DateTime ToTime;
@@ -22,8 +22,8 @@ namespace CameraStreamsStatistics
         {
             try
             {
-                ReadDateTimeParameter(requestParams, "fromtime", ref FromTime);
-                ReadDateTimeParameter(requestParams, "totime", ref ToTime);
+                ParseDateParameter(requestParams, "fromtime", out FromTime);
+                ParseDateParameter(requestParams, "totime", out ToTime);
             }
             catch (ParameterParseException exception)
             {

@@ -1,4 +1,5 @@
 extern alias gw036;
+extern alias rp055;
 using System;
 using System.Diagnostics;
 using System.IO;
@@ -226,9 +227,29 @@ namespace Tests.CameraStreamsStatistics
         }
 
         [Fact]
+        public void ArchiveFragmentsComeFromTheChannelsServer()
+        {
+            new System.Threading.Thread(() => ServeFrames(null, new System.Collections.Concurrent.ConcurrentQueue<Guid>())) { IsBackground = true }.Start();
+            _gateway = StartGateway();
+            Assert.True(WaitForPort(), _output.ToString());
+            string answer;
+            var query = "/archivefragments?channelid=" + _camera + "&login=operator&password=hash1&fromtime=01.12.2026 10:00:00&totime=01.12.2026 11:00:00";
+            Assert.Equal(HttpStatusCode.OK, Send("GET", query, null, out answer));
+            var fragments = System.Xml.Linq.XDocument.Parse(answer).Descendants("ArchiveFragment").ToList();
+            Assert.Equal(2, fragments.Count);
+            Assert.Equal(new DateTime(2026, 12, 1, 10, 5, 0), DateTime.Parse(fragments[1].Element("FromTime").Value, null, System.Globalization.DateTimeStyles.AdjustToUniversal));
+            Assert.Equal(new DateTime(2026, 12, 1, 10, 9, 0), DateTime.Parse(fragments[1].Element("ToTime").Value, null, System.Globalization.DateTimeStyles.AdjustToUniversal));
+
+            // A time the processor cannot read is a bad request; an unknown channel is not found.
+            Assert.Equal(HttpStatusCode.BadRequest, Send("GET", query.Replace("fromtime=01.12.2026", "fromtime=2026-12-01"), null, out answer));
+            Assert.Contains("fromtime", answer);
+            Assert.Equal(HttpStatusCode.NotFound, Send("GET", query.Replace(_camera.ToString(), Guid.NewGuid().ToString()), null, out answer));
+        }
+
+        [Fact]
         public void GatewayBesideTheRunningServerAsksItForItsChannelsFrames()
         {
-            // The built server (-instance 60) with a channel of the stand-in camera, its gateway port set to this gateway's.
+            // The built server (-instance 66) with a channel of the stand-in camera, its gateway port set to this gateway's.
             using (var camera = new IpCamera.StandInCamera(Tests.CameraKit.CameraKitHost.H264("320x240"), null, "admin", "secret"))
             {
                 var channel = Tests.CameraKit.CameraKitHost.RtspChannel(camera);
@@ -245,7 +266,7 @@ namespace Tests.CameraStreamsStatistics
                     using (var file = File.Create(Path.Combine(app, "Config", "ServerSettings.xml")))
                         new System.Xml.Serialization.XmlSerializer(typeof(ServerSettings)).Serialize(file, settings);
                 };
-                using (var server = new Tests.NetworkServer.RunningServer(instance: 60, prepareApp: prepare))
+                using (var server = new Tests.NetworkServer.RunningServer(instance: 66, prepareApp: prepare))
                 {
                     Assert.True(server.WaitForLog("Channel " + channel.Name + " (" + channel.Id + ") started.", 60), server.Log);
                     SaveConfig(withNewCamera: false, serverPort: server.ServerPort);
@@ -255,11 +276,11 @@ namespace Tests.CameraStreamsStatistics
                     var body = Encoding.UTF8.GetBytes("[\"" + _camera + "\"]");
                     Assert.Equal(HttpStatusCode.OK, Send("POST", "/channelstatus?login=operator&password=hash1", body, out answer));
                     Assert.True((bool)JObject.Parse(answer)["Statuses"][0]["IsExist"], answer);
-                    // The channel asked the server for its frames; the server has no processor for that request yet.
+                    // The channel asked the server for its live frames; the server (no licence key) refuses them.
                     var deadline = DateTime.UtcNow.AddSeconds(20);
                     while (DateTime.UtcNow < deadline && !_output.ToString().Contains("the server refused its frames"))
                         System.Threading.Thread.Sleep(200);
-                    Assert.Contains("Channel " + _camera + ": the server refused its frames: Unknown request: ServerCore.ProxyDeviceArchiveFramesRequest", _output.ToString());
+                    Assert.Contains("Channel " + _camera + ": the server refused its frames: License error", _output.ToString());
                     Send("POST", "/channelstatus?login=operator&password=hash1", body, out answer);
                     Assert.True((bool)JObject.Parse(answer)["Statuses"][0]["IsConError"], answer);
                     // A client of the server reaches the gateway through the server's forward.
@@ -292,9 +313,23 @@ namespace Tests.CameraStreamsStatistics
                             var stream = client.GetStream();
                             stream.ReadTimeout = 10000;
                             object request;
-                            if (!Gardalor.Network.RequestFraming.TryReadObject(stream, out request) || request.GetType().Name != "ProxyDeviceArchiveFramesRequest")
+                            if (!Gardalor.Network.RequestFraming.TryReadObject(stream, out request))
                                 return;
                             var channelId = (Guid)request.GetType().GetProperty("ChannelId").GetValue(request);
+                            if (request is rp055::ServerCore.GetFragmentsIntervalRequest fragments)
+                            {
+                                // The channel's recordings: two fragments in the asked range.
+                                var from = fragments.FromTime;
+                                Gardalor.Network.RequestFraming.WriteObject(stream, new[]
+                                {
+                                    new Gardalor.Archiving.VideoFragment(Guid.NewGuid(), new Gardalor.Archiving.FrameLink(channelId, from.AddMinutes(1), null), new Gardalor.Archiving.FrameLink(channelId, from.AddMinutes(2), null)),
+                                    new Gardalor.Archiving.VideoFragment(Guid.NewGuid(), new Gardalor.Archiving.FrameLink(channelId, from.AddMinutes(5), null), new Gardalor.Archiving.FrameLink(channelId, from.AddMinutes(9), null))
+                                });
+                                Gardalor.Network.RequestFraming.WriteEnd(stream);
+                                return;
+                            }
+                            if (!(request is rp055::ServerCore.ProxyRequest live) || !live.IsVideo || live.StreamType != Gardalor.StreamTypes.Main)
+                                return;
                             requested.Enqueue(channelId);
                             for (var i = 0; i < 100; i++)
                             {

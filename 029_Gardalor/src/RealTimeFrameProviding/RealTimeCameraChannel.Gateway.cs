@@ -22,6 +22,12 @@ namespace Gardalor.RealTimeFrameProviding
 				StartEventsProcessing();
 		}
 
+		/// <summary>Closes the stream on the camera now (its queues stay attached).</summary>
+		public void StopReceivingFrames(ChannelStreamTypes streamType)
+		{
+			CloseStream(streamType);
+		}
+
 		public string Name { get; set; }
 
 		/// <summary>What the channel's streams and recording are doing, as its camera service reports them.</summary>

@@ -74,8 +74,8 @@ namespace CameraStreamsStatistics
     /// <summary>
     /// A gateway channel's link to the camera on its server: the server, the sub-streams the camera
     /// has and the client's credentials. An open stream is a connection to the server's request port
-    /// (ConnectionParameters) carrying the server's proxy frames request for the channel with the
-    /// client's credentials; each frame the server answers is handed on with the stream's type, and
+    /// (ConnectionParameters) carrying the server's live proxy request (ProxyRequest) for the channel's
+    /// stream with the client's credentials; each frame the server answers is handed on with the stream's type, and
     /// an error it answers (refusal, unknown request) ends the stream.
     /// </summary>
     public class CameraService : Gardalor.IpDevices.ICameraService
@@ -84,6 +84,14 @@ namespace CameraStreamsStatistics
             new Dictionary<Gardalor.IpDevices.ChannelStreamTypes, System.Net.Sockets.TcpClient>();
 
         public event Action<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.Frames.RawFrame> FrameReceived;
+
+        /// <summary>This link's id on the server: its video and sound requests of a stream are paired by it.</summary>
+        private readonly Guid _requesterId = Guid.NewGuid();
+
+        /// <summary>The stream (main, alternative...) a video or sound stream type belongs to.</summary>
+        private static Gardalor.StreamTypes StreamTypeOf(Gardalor.IpDevices.ChannelStreamTypes streamType) =>
+            new[] { Gardalor.StreamTypes.Main, Gardalor.StreamTypes.Alternative, Gardalor.StreamTypes.SecondAlternative, Gardalor.StreamTypes.ThirdAlternative }
+                .FirstOrDefault(t => ServerCore.StreamTypesExtensions.ToVideoChannelStreamType(t) == streamType || ServerCore.StreamTypesExtensions.ToSoundChannelStreamType(t) == streamType);
 
         /// <summary>The last error the server answered on a stream of this link, or null.</summary>
         public Exception LastError { get; private set; }
@@ -132,9 +140,11 @@ namespace CameraStreamsStatistics
                 if (!client.ConnectAsync(ConnectionParameters.Host, ConnectionParameters.Port).Wait(5000))
                     throw new TimeoutException("Connecting to the server " + ConnectionParameters.Host + ":" + ConnectionParameters.Port + " timed out");
                 var stream = client.GetStream();
-                Gardalor.Network.RequestFraming.WriteObject(stream, new ServerCore.ProxyDeviceArchiveFramesRequest
+                var isVideo = ServerCore.StreamTypesExtensions.ToSoundChannelStreamType(streamType) != streamType;
+                Gardalor.Network.RequestFraming.WriteObject(stream, new ServerCore.ProxyRequest
                 {
-                    ChannelId = ConnectionParameters.ChannelId, AuthInfo = AuthInfo, StartTime = DateTime.UtcNow, Forward = true, Speed = 1
+                    ChannelId = ConnectionParameters.ChannelId, AuthInfo = AuthInfo, IsVideo = isVideo, RequesterId = _requesterId,
+                    StreamType = StreamTypeOf(streamType)
                 });
                 object answer;
                 while (Gardalor.Network.RequestFraming.TryReadObject(stream, out answer))

@@ -44,6 +44,7 @@ namespace CameraStreamsStatistics
             registrator.x065Mp1dD55<SdkConnectionController, SdkConnectionController>();
             registrator.x065Mp1dD55<ConfigUpdateController, ConfigUpdateController>();
             registrator.x065Mp1dD55<Imaging.CameraSource, Imaging.CameraSource>();
+            registrator.x065Mp1dD55<Imaging.IArchiveProvider, Imaging.ServerArchive>();
         }
     }
 

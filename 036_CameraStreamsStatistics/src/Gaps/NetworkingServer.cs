@@ -206,7 +206,7 @@ namespace CameraStreamsStatistics
                 Answer(response, HttpStatusCode.BadRequest, "Expected " + processor.RequestType.Name);
                 return;
             }
-            processor.Attach(null, null, (requestObject as ServerRequest)?.AuthInfo);
+            processor.Attach(null, null, (requestObject as ServerCore.ServerRequest)?.AuthInfo);
             Exception error;
             try
             {

@@ -15,7 +15,7 @@ namespace ServerCore
     [Serializable]
     public class ProxyRequest : ServerRequest
     {
-        public Gardalor.IpDevices.ChannelStreamTypes StreamType { get; set; }
+        public Gardalor.StreamTypes StreamType { get; set; }
         public bool IsVideo { get; set; }
         public Guid RequesterId { get; set; }
     }

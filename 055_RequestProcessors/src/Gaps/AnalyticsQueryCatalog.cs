@@ -1,0 +1,22 @@
+using System;
+using Gardalor.Config;
+
+namespace ServerCore
+{
+    /// <summary>
+    /// The server's catalogue of device types as the request layer reaches it (other members in other partial files).
+    /// </summary>
+    public partial class AnalyticsQueryCatalog
+    {
+        private static readonly AnalyticsQueryCatalog Instance = new AnalyticsQueryCatalog();
+
+        public static AnalyticsQueryCatalog WUj0NMvqJe() => Instance;
+
+        /// <summary>
+        /// A camera service of its own for a channel (to play the camera's device archive). The device-type
+        /// registry that makes camera services (040 DeviceTypeRegistry) is not reached from this layer: none is made.
+        /// </summary>
+        public object y8tHBA32gh(SecChannel chDef) =>
+            throw new NotSupportedException("No camera service can be made for channel " + chDef.Name + " here: the device archive is not served");
+    }
+}

@@ -1,0 +1,50 @@
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using Gardalor.IpDevices.Storage.Archive;
+
+namespace ServerCore
+{
+    /// <summary>The kind of result a connection's method gives; the plug-in command answers as an output stream.</summary>
+    public enum MethodResultType
+    {
+        OutputStream
+    }
+
+    /// <summary>
+    /// A camera's own (device) archive as its driver serves it: play from a time, or list its fragments.
+    /// No driver of the camera kit keeps one.
+    /// </summary>
+    public interface IDeviceArchive
+    {
+        void Lo15cmDmcaH(DateTime startTime, object dvrSearchMode, bool forward, double speed);
+
+        CancellationTokenSource hKF5cfZIbbQ(DateTime startTime, DateTime endTime, Action<DateTime, DateTime, List<ArchiveFragment>> onFragments);
+    }
+
+    /// <summary>The names the proxy and plug-in command processors (RequestProcessors.cs) call.</summary>
+    public static class ProxyProcessorsGaps
+    {
+        /// <summary>The device archive of a channel's camera service.</summary>
+        public static IDeviceArchive jTL56b5idu7(this object cameraService) =>
+            cameraService as IDeviceArchive ?? throw new NotSupportedException("The channel's camera keeps no device archive");
+
+        /// <summary>Releases a camera service made for one request.</summary>
+        public static void v1956z1LViZ(this object cameraService) => (cameraService as IDisposable)?.Dispose();
+
+        public static RequestConnection iyF5pYJOeV8(this RequestContext context) => context.GetConnection();
+
+        public static ResponseStream IGJ5Hd0HXT8(this RequestConnection connection, MethodResultType resultType, int timeoutSeconds, int flags) =>
+            connection.CreateResponseStream(resultType.ToString(), timeoutSeconds, flags);
+
+        /// <summary>
+        /// A channel's analytics session. This server runs its channels' analysts without sessions (045's analyst
+        /// kinds), so no channel has one.
+        /// </summary>
+        public static AnalyticsSession bpW51PNfRlE(this AnalyticsSessionProvider provider, Guid channelId, bool local, bool create, bool wait) => null;
+
+        /// <summary>A plug-in command to the session's analyst; no session exists to take it (see bpW51PNfRlE).</summary>
+        public static object ProcessAnalystCommand(this AnalyticsSession session, Guid clientId, Guid pluginId, object command) =>
+            throw new NotSupportedException("No analytics session takes plug-in commands");
+    }
+}
