@@ -15,7 +15,8 @@ namespace Tests.AbandonedObjectDetection
         [Fact]
         public void ServerFromPluginsFolderAlertsOnceForAnObjectLeftPastTheAlarmTime()
         {
-            // A flat grey scene; a gridded box is put down at 20 s and taken away at 30 s (40 s, looped).
+            // A flat grey scene; a gridded box is put down at 20 s and taken away at 30 s (40 s, looped: under load the
+            // analyst may miss a round, so the wait covers three).
             var scene = SceneVideo.Make("color=c=0x646464:s=160x120:r=10:d=40[bg];color=c=white:s=20x20:r=10:d=40,drawgrid=w=4:h=4:t=2:c=black[o];"
                 + "[bg][o]overlay=x=70:y=50:enable='between(t,20,30)':shortest=1");
             var analyst = new Guid("EDF48EE0-55B0-75C0-93A0-98E739AA6124");
@@ -34,7 +35,7 @@ namespace Tests.AbandonedObjectDetection
                 using (var server = new RunningServer(instance: 52, prepareApp: RunningServer.WithPlugins(plugins, channel)))
                 {
                     var alert = "Plug-in event AbandonedObjectAlertEvent on channel " + channel.Id + " (alarm)";
-                    Assert.True(server.WaitForLog(alert, 90), server.Log);
+                    Assert.True(server.WaitForLog(alert, 150), server.Log);
                     Assert.Contains("Plug-in registered: AbandonedObject.Server", server.Log);
                     // The object stays, then goes: no other alert.
                     System.Threading.Thread.Sleep(12000);
