@@ -12,7 +12,7 @@ using System.Collections.Generic;
 namespace ServerCore
 {
     /// <summary>The clients of the services beside the server: its gateway's address, its licence parameters.</summary>
-    public class ApiClientFactory
+    public partial class ApiClientFactory
     {
         public object ArchiveMedia { get; set; }
         public Guid ArchiveId { get; set; }

@@ -11,7 +11,14 @@ using System;
 
 namespace ServerCore
 {
-    public class ArchiveCamera
+    /// <summary>A search over one channel's archive for a user.</summary>
+    public class ArchiveCamera : ArchiveSearcher
     {
+        public ArchiveCamera(ArchiveFramesReceiverFabric fabric, Guid channelId, User user, object receiverParams, bool withEvents)
+        {
+            ChannelId = channelId;
+        }
+
+        public Guid ChannelId { get; }
     }
 }

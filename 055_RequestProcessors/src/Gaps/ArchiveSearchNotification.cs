@@ -11,8 +11,12 @@ using System.Collections.Generic;
 
 namespace ServerCore
 {
-    public class ArchiveSearchNotification
+    public class ArchiveSearchNotification : IFrameSearchResult
     {
+        /// <summary>The frame the search found (null with a notice of the search's end).</summary>
+        public FrameRef FoundFrame { get; set; }
+        public FrameRef Frame => FoundFrame;
+
         public bool IsSearchFinished { get; set; }
         public DateTime? EndOfStreamDateTimeUTC { get; set; }
         public DateTime? CompletedAt { get; set; }

@@ -11,7 +11,26 @@ using System;
 
 namespace ServerCore
 {
-    public class ArchiveSearcher
+    /// <summary>
+    /// A search over a channel's archive that hands the frames it finds to a callback. The frame search
+    /// itself is not here yet (055/GAPS.md): StartSearch refuses.
+    /// </summary>
+    public class ArchiveSearcher : IDisposable
     {
+        protected Action<Guid, ArchiveSearchNotification> frameCallback;
+
+        public void SetFrameCallback(Action<Guid, ArchiveSearchNotification> callback) => frameCallback = callback;
+
+        public virtual void StartSearch(bool forward, double speed, bool withVideo, bool withSound, int queryKind, DateTime startTimeUtc,
+            bool keyFramesOnly, bool withEvents, bool loop, SearchTypes searchType) =>
+            throw new NotSupportedException("The archive frame search is not available on this server");
+
+        public virtual void Stop()
+        {
+        }
+
+        public virtual void Dispose()
+        {
+        }
     }
 }

@@ -14,5 +14,8 @@ namespace ServerCore
     public class FrameDecodingService
     {
         public bool SoundFifoSize { get; set; }
+
+        /// <summary>The encoder a live HTTP stream sends its sound frames with.</summary>
+        public VideoEncoder CreateEncoder() => new VideoEncoder();
     }
 }

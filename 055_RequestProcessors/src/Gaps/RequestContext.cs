@@ -12,7 +12,7 @@ using System;
 namespace ServerCore
 {
     /// <summary>The server's platform services as a request processor reaches them.</summary>
-    public class RequestContext
+    public partial class RequestContext
     {
         [ThreadStatic]
         private static ResponseWrapper currentResponse;

@@ -417,7 +417,7 @@ namespace RequestProcessors
             }
             else
             {
-                chan = channelsConfigReader.FindChannelConfig(channelId).ChDef;
+                chan = channelsConfigReader.FindChannelConfig(channelId)?.ChDef;
             }
 
             if (chan == null)
@@ -527,7 +527,7 @@ namespace RequestProcessors
                             }
                             else
                             {
-                                jpegFrame = frameRef.FrameWrapper.UndecodedRefData;
+                                jpegFrame = new ByteSegment(frameRef.FrameWrapper.UndecodedRefData.GetPixels());
                             }
 
                             var ImgsBytes = frameRef.FrameWrapper.IsVideoFrame() ? GetMessage(jpegFrame, frameRef.FrameWrapper.TimeStamp) : GetMessageAudio(jpegFrame, frameRef.FrameWrapper.TimeStamp); 

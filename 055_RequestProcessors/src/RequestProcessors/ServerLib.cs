@@ -13,6 +13,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 
+#if GARDALOR_REPORT_ENGINE // left out until ReportEngine (the scheduled report chain) builds
 namespace RequestProcessors
 {
     /// <summary>
@@ -132,6 +133,7 @@ namespace RequestProcessors
         }
 	}
 }
+#endif
 
 namespace RequestProcessors
 {
@@ -691,6 +693,7 @@ namespace RequestProcessors
 	}
 }
 
+#if GARDALOR_RTSP_SERVER // left out until the RTSP server (IStreamRegistry, RequestParameters) builds
 namespace RequestProcessors
 {
     internal sealed class RtspAuthorizer
@@ -742,3 +745,4 @@ namespace RequestProcessors
         }
     }
 }
+#endif

@@ -1,0 +1,172 @@
+extern alias rp055;
+
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Net;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Text;
+using System.Threading;
+using Gardalor;
+using Gardalor.Config;
+using Gardalor.IpDevices;
+using Gardalor.RealTimeFrameProviding;
+using Xunit;
+using rp = rp055::RequestProcessors;
+using sc = rp055::ServerCore;
+
+namespace Tests.LiveVideo
+{
+    public class LiveVideoTests
+    {
+        /// <summary>Any interface, each call answered by the function (by its method name).</summary>
+        private class Answers : RealProxy
+        {
+            private readonly Func<string, object> answer;
+            public Answers(Type contract, Func<string, object> answer) : base(contract) { this.answer = answer; }
+            public static T Of<T>(Func<string, object> answer) => (T)new Answers(typeof(T), answer).GetTransparentProxy();
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                return new ReturnMessage(answer(call.MethodName), null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        /// <summary>A camera whose main video stream sends a JPEG picture every 50 ms while open.</summary>
+        private class JpegCamera : ICameraService
+        {
+            public static readonly byte[] Jpeg = { 0xFF, 0xD8, 0xFF, 0xE0, 1, 2, 3, 4, 0xFF, 0xD9 };
+            private volatile bool open;
+            public event Action<ChannelStreamTypes, Gardalor.Frames.RawFrame> FrameReceived;
+            public object CreatePTZController() => null;
+            public object CreateAnalyticEventsService() => null;
+            public void StartStream(ChannelStreamTypes streamType)
+            {
+                open = true;
+                new Thread(() => { for (int i = 0; i < 400 && open; i++, Thread.Sleep(50)) FrameReceived?.Invoke(streamType, new Gardalor.Frames.Video.RawMJPEGFrame(new Mp4Boxes.ByteBuffer(Jpeg)) { TimeStamp = DateTime.UtcNow }); }) { IsBackground = true }.Start();
+            }
+            public void StopStream(ChannelStreamTypes streamType) => open = false;
+            public void Dispose() => open = false;
+        }
+
+        /// <summary>A response body that fails its writes once the client has gone.</summary>
+        private class ClientStream : MemoryStream
+        {
+            public volatile bool Gone;
+            public string Text { get { lock (this) return Encoding.ASCII.GetString(ToArray()); } }
+            public override void Write(byte[] buffer, int offset, int count)
+            {
+                if (Gone)
+                    throw new IOException("client gone");
+                lock (this) base.Write(buffer, offset, count);
+            }
+        }
+
+        private static void Serve(sc.RequestProcessorBase processor, string path, Stream output)
+        {
+            var request = new sc.ServerRequestInfo("GET", new Uri("http://127.0.0.1:8080/" + path), new NameValueCollection(), new MemoryStream(),
+                new IPEndPoint(IPAddress.Loopback, 8080), new IPEndPoint(IPAddress.Loopback, 50000));
+            processor.Attach(request, new sc.ResponseWrapper(output), new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), null,
+                new AuthInfo { UserName = "op", Password = "pw" });
+            processor.Run();
+        }
+
+        private static bool WaitFor(Func<bool> condition)
+        {
+            for (var deadline = DateTime.UtcNow.AddSeconds(20); DateTime.UtcNow < deadline; Thread.Sleep(50))
+                if (condition())
+                    return true;
+            return false;
+        }
+
+        /// <summary>
+        /// mjpeg (live): the channel's frames are streamed as multipart JPEG parts while the client reads; when it
+        /// leaves, the stream's queue leaves the channel. Refused: a server that is not active, an unknown channel,
+        /// a user without live rights.
+        /// </summary>
+        [Fact]
+        public void MjpegStreamsTheChannelsLiveFrames()
+        {
+            var gate = new SecChannel { Id = Guid.NewGuid(), Name = "Gate" };
+            var channel = new RealTimeCameraChannel(gate) { CameraService = new JpegCamera() };
+            var state = ServerStates.Active;
+            var may = true;
+            var reader = Answers.Of<IChannelsConfigReader>(m => m == "get_SecChannels" ? (object)new[] { gate } : new global::ServerCore.ChannelFullConfig { ChDef = gate });
+            Func<sc.RequestProcessorBase> mjpeg = () => new rp.MjpegRequestProcessor(new sc.RequestContext(), new sc.FrameDecodingService(),
+                new sc.ArchiveFramesReceiverFabric(), Answers.Of<IAuthorizator>(m => may), reader);
+            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetServerState" ? (object)state : channel));
+            var output = new ClientStream();
+            var streaming = new Thread(() => Serve(mjpeg(), "mjpeg?channel=Gate", output));
+            try
+            {
+                streaming.Start();
+                Assert.True(WaitFor(() => output.Text.Split(new[] { "--myboundary\r\nContent-Type: image/jpeg" }, StringSplitOptions.None).Length > 3), output.Text);
+                Assert.Contains("Content-Length: " + JpegCamera.Jpeg.Length + "\r\n\r\n" + Encoding.ASCII.GetString(JpegCamera.Jpeg), output.Text);
+                output.Gone = true;
+                Assert.True(streaming.Join(10000));
+
+                var answer = new MemoryStream();
+                reader = Answers.Of<IChannelsConfigReader>(m => null);
+                Serve(mjpeg(), "mjpeg?channelid=" + Guid.NewGuid(), answer);
+                Assert.Contains("Channel is not found", Encoding.UTF8.GetString(answer.ToArray()));
+                may = false;
+                reader = Answers.Of<IChannelsConfigReader>(m => m == "get_SecChannels" ? (object)new[] { gate } : new global::ServerCore.ChannelFullConfig { ChDef = gate });
+                answer = new MemoryStream();
+                Serve(mjpeg(), "mjpeg?channel=Gate", answer);
+                Assert.Contains("Access denied", Encoding.UTF8.GetString(answer.ToArray()));
+                state = ServerStates.LicenseError;
+                answer = new MemoryStream();
+                Serve(mjpeg(), "mjpeg?channel=Gate", answer);
+                Assert.Contains("Server state is not active", Encoding.UTF8.GetString(answer.ToArray()));
+            }
+            finally
+            {
+                output.Gone = true;
+                streaming.Join(10000);
+                sc.AddressEncoder.SetCore(null);
+                channel.Dispose();
+            }
+        }
+
+        private class Settings : rp.IServerSettingsCache
+        {
+            public ServerSettings Value;
+            public ServerSettings GetCachedServerSettings() => Value;
+        }
+
+        /// <summary>
+        /// hls: the request goes on to the server's gateway (its port in the server settings) with the client's query
+        /// and localrequest=true, and the gateway's answer comes back; a forbidden gateway, or none, is answered as such.
+        /// </summary>
+        [Fact]
+        public void HlsIsServedThroughTheServersGateway()
+        {
+            using (var gateway = new Tests.RequestProcessors.GatewayStandIn())
+            {
+                var settings = new Settings { Value = ServerSettings.GetDefaultServerSettings(1) };
+                settings.Value.GatewaySettings.Port = gateway.Port;
+                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => settings.Value));
+                Func<string> hls = () =>
+                {
+                    var body = new MemoryStream();
+                    Serve(new rp.HlsProxyRequestProcessor(settings, new sc.ApiClientFactory()), "hls/index.m3u8?channelid=7", body);
+                    return Encoding.UTF8.GetString(body.ToArray());
+                };
+                try
+                {
+                    Assert.Equal("GET /hls/index.m3u8?channelid=7&localrequest=true HTTP/1.1", hls());
+                    settings.Value.GatewaySettings.ForbidGateway = true;
+                    Assert.Equal("SymeZo is forbidden", hls());
+                    settings.Value.GatewaySettings = new GatewaySettings();
+                    Assert.Equal("No end point", hls());
+                }
+                finally
+                {
+                    sc.AddressEncoder.SetCore(null);
+                }
+            }
+        }
+    }
+}
