@@ -156,11 +156,11 @@ namespace Tests.LiveVideo
                 };
                 try
                 {
-                    Assert.Equal("GET /hls/index.m3u8?channelid=7&localrequest=true HTTP/1.1", hls());
+                    Assert.EndsWith("\r\n\r\nGET /hls/index.m3u8?channelid=7&localrequest=true HTTP/1.1", hls());
                     settings.Value.GatewaySettings.ForbidGateway = true;
-                    Assert.Equal("SymeZo is forbidden", hls());
-                    settings.Value.GatewaySettings = new GatewaySettings();
-                    Assert.Equal("No end point", hls());
+                    Assert.EndsWith("\r\n\r\nSymeZo is forbidden", hls());
+                    settings.Value.GatewaySettings = new global::ServerCore.GatewaySettings();
+                    Assert.EndsWith("\r\n\r\nNo end point", hls());
                 }
                 finally
                 {
