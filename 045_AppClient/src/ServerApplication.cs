@@ -27,8 +27,8 @@ using CommonTools.DataQueue;
 using ServerServices = aXDAXIdGllOaXcuGlAAu;
 // the disk S.M.A.R.T. data is 022's (the platform layer's disk inventory)
 using DriveHardwareSmartInfo = ActiveDirectoryAuth.DriveHardwareSmartInfo;
-// the client's server request is 010's
-using ServerRequest = a010::Gardalor.ClientServer.ServerRequest;
+// the client's server request is 029's (one copy for 010, 040, 053 and 055)
+using ServerRequest = Gardalor.ClientServer.ServerRequest;
 
 namespace App.Client
 {

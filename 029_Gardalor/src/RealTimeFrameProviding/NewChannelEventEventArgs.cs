@@ -10,6 +10,14 @@ namespace Gardalor.RealTimeFrameProviding
             ChEvent = chEvent;
         }
 
+        /// <summary>An event that a client's subscription (its id; empty for none) received.</summary>
+        public NewChannelEventEventArgs(CoreEvent chEvent, Guid subscriptionId) : this(chEvent)
+        {
+            SubscriptionId = subscriptionId;
+        }
+
         public CoreEvent ChEvent { get; }
+
+        public Guid SubscriptionId { get; }
     }
 }

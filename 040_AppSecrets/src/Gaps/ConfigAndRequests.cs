@@ -102,61 +102,10 @@ namespace App.Secrets
 	}
 }
 
-namespace Gardalor.ClientServer
-{
-	/// <summary>A client opens its event stream (info channel) on the server.</summary>
-	[Serializable]
-	public class InfoChannelRequest
-	{
-		public Guid Id { get; set; } = Guid.NewGuid();
-
-		/// <summary>The client is another program (not the operator's client).</summary>
-		public bool ExternalClient { get; set; }
-
-		public AuthInfo AuthInfo { get; set; } = new AuthInfo();
-	}
-
-	/// <summary>A client sets the channel and system events its info channel streams.</summary>
-	[Serializable]
-	public class SubscribeEventsRequest
-	{
-		public SubscribeEventsRequest(Guid infoChannelId, IEnumerable<ChannelEventSubscription> subscriptions, SelectedItems<Guid> systemEvents)
-		{
-			InfoChannelId = infoChannelId;
-			ChannelEventSubscriptions = new ReadOnlyCollection<ChannelEventSubscription>((subscriptions ?? new ChannelEventSubscription[0]).ToList());
-			SubscribedSystemEvents = systemEvents ?? SelectedItems<Guid>.CreateNothing();
-		}
-
-		public Guid Id { get; set; } = Guid.NewGuid();
-
-		/// <summary>The id of the info channel request the subscription is for.</summary>
-		public Guid InfoChannelId { get; }
-
-		public ReadOnlyCollection<ChannelEventSubscription> ChannelEventSubscriptions { get; }
-
-		public SelectedItems<Guid> SubscribedSystemEvents { get; }
-	}
-
-	/// <summary>Sent on a client's info channel at each status check while it stays within the licence.</summary>
-	[Serializable]
-	public class KeepAliveEvent : RawEvent
-	{
-	}
-}
-
 namespace Gardalor.RealTimeFrameProviding
 {
-	/// <summary>Sent on a client's info channel when more clients are connected than the licence allows.</summary>
-	[Serializable]
-	public class ClientLimitExceededEvent : RawEvent
-	{
-		public ClientLimitExceededEvent(int maxClients)
-		{
-			MaxClients = maxClients;
-		}
-
-		public int MaxClients { get; }
-	}
+	// InfoChannelRequest, SubscribeEventsRequest, KeepAliveEvent (Gardalor.ClientServer) and ClientLimitExceededEvent are
+	// 029's (one copy for the server here and the client, 053's InfoChannel).
 
 	/// <summary>The server's message to the operators (its code), raised when the licence key stops answering.</summary>
 	[Serializable]

@@ -1,4 +1,3 @@
-extern alias rp055;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -6,7 +5,6 @@ using System.Net.Sockets;
 using Gardalor.ClientServer;
 using Gardalor.ClientServer.ClientLib;
 using Gardalor.Network;
-using ServerRequest = rp055::ServerCore.ServerRequest;
 
 namespace AppServices
 {
@@ -129,6 +127,13 @@ namespace AppServices
         {
             ReceiveObject(request);
         }
+
+        /// <summary>How long a request to a server waits for its answer: shorter for a server that reserves channels fast.</summary>
+        public static int GetRequestTimeout(bool useFastReservation) => useFastReservation ? FastReservationTimeoutMs : RequestTimeoutMs;
+
+        private const int RequestTimeoutMs = 30000;
+
+        private const int FastReservationTimeoutMs = 10000;
 
         private static readonly Dictionary<Guid, ServerUrls> ProxyServerUrls = new Dictionary<Guid, ServerUrls>();
 

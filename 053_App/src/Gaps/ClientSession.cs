@@ -84,6 +84,21 @@ namespace AppServices
         public string GetUserName() => _session?.UserLogin;
 
         public System.Guid SessionId => _session?.SessionId ?? System.Guid.Empty;
+
+        /// <summary>The URL of the server the login connected to.</summary>
+        public string GetServerUrl() => _session?.GetServerAddress();
+
+        public AuthInfo GetAuthInfo() => _session?.GetAuthInfo();
+
+        public NetworkProtocol GetNetworkProtocol() => _session?.GetNetworkProtocol() ?? NetworkProtocol.Tcp;
+
+        /// <summary>The host of the server's URL.</summary>
+        public string Ip => ServerUri?.Host;
+
+        /// <summary>The port of the server's URL.</summary>
+        public int Port => ServerUri?.Port ?? 0;
+
+        private System.Uri ServerUri => System.Uri.TryCreate(GetServerUrl(), System.UriKind.Absolute, out var uri) ? uri : null;
     }
 }
 

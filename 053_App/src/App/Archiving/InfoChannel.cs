@@ -1,3 +1,4 @@
+extern alias rp055;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,10 @@ using Gardalor.Util;
 using AppServices;
 using DeviceTypes;
 using LocalizedMessages;
+using Logger = DeviceTypes.Logger;
+using ServerInfoRequest = rp055::ServerCore.ServerInfoRequest;
+using ServerInfoEx = rp055::ServerCore.ServerInfoEx;
+using ServerRequestErrorException = rp055::ServerCore.ServerRequestErrorException;
 
 namespace App.Archiving
 {
@@ -128,7 +133,7 @@ namespace App.Archiving
                                 // an object arrives. A null read goes to CheckInfoChannelFailed
                                 // and skips this check. While nothing comes in, the subscription
                                 // is not renewed.
-                                if (TimeHelper.CheckTimeoutTicks(_lastChannelReservationTimeTicks, 60000d))
+                                if (TimeHelper.IsElapsed(_lastChannelReservationTimeTicks, 60000d))
                                 {
                                     SendSubscribeEventsRequest();
                                     _lastChannelReservationTimeTicks = Environment.TickCount;
@@ -158,7 +163,7 @@ namespace App.Archiving
 
                                             foreach (var channelId in channels)
                                             {
-                                                var coreEvent = CoreEvent.CreateChannelEvent(channelId, new ClientLimitExceededEvent(limitExceeded.Limit), SystemInitiators.FromType(default(SystemInitiatorTypes)), default(EventCategories));
+                                                var coreEvent = CoreEvent.CreateChannelEvent(channelId, new ClientLimitExceededEvent(limitExceeded.MaxClients), SystemInitiators.FromType(default(SystemInitiatorTypes)), default(EventCategories));
                                                 channelEventHandler(this, new NewChannelEventEventArgs(coreEvent, Guid.Empty));
                                             }
                                         }
