@@ -13,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using Gardalor.ClientServer.Watchdog;
+using KeepAliveEvent = Gardalor.ClientServer.KeepAliveEvent;
 
 namespace RequestProcessors
 {

@@ -30,7 +30,15 @@ namespace RequestProcessors
         #region Fields
 
         private static readonly Type[]
-            localOnlyProcessorTypes = {typeof(CamerasRequestProcessor), typeof(DeviceInfoRequestProcessor), typeof(DownloadArchiveFileProcessor)};
+            localOnlyProcessorTypes = {
+#if GARDALOR_STREAMS_STATISTICS // CamerasRequestProcessor is left out until the channels' streams statistics build
+                typeof(CamerasRequestProcessor),
+#endif
+                typeof(DeviceInfoRequestProcessor)
+#if GARDALOR_ARCHIVE_EXPORT // DownloadArchiveFileProcessor is left out until the archive exporter builds
+                , typeof(DownloadArchiveFileProcessor)
+#endif
+            };
 
         protected readonly Guid ServerId;
         private readonly ILicenseParametersReader licenseReader;
@@ -139,7 +147,7 @@ namespace RequestProcessors
             SecServer server = ServersConfiguration.Servers.First(candidate => candidate.Id == serverId);
             ServerUrls serversUrl = server.GetServerUrls(NetworkProtocol.Https);
 
-            var DortevikProxy = new ArchiveHttpClient(GetSessionId());
+            var DortevikProxy = new ArchiveHttpClient(GetContext());
 
             if (!TaskLauncher.RunTaskSynchronously(async () => await DortevikProxy
                                                                      .SendRequestAsync(serversUrl, null)

@@ -123,13 +123,6 @@ namespace RequestProcessors
         }
     }
 
-    internal sealed class UnsupportedEventException : RequestProcessorException
-    {
-        public UnsupportedEventException(string message) : base(message)
-        {
-        }
-    }
-
     /// <summary>
     /// Converts only event types that have a converter in the catalog, using that type's own
     /// converter.

@@ -1,0 +1,142 @@
+extern alias rp055;
+
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Net;
+using System.Text;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using Gardalor;
+using Gardalor.ClientServer;
+using Gardalor.Config;
+using Gardalor.ConfigProviding;
+using Gardalor.RealTimeFrameProviding;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using rp = rp055::RequestProcessors;
+using sc = rp055::ServerCore;
+
+namespace Tests.RequestProcessors
+{
+    /// <summary>055's server services (issue 6 areas 4, 5, 10, 12) run in process, behind their licence checks.</summary>
+    [Collection("Licensing")]
+    public class ServerServicesTests
+    {
+        private class Answers : RealProxy
+        {
+            private readonly Func<IMethodCallMessage, object> answer;
+            public Answers(Type contract, Func<IMethodCallMessage, object> answer) : base(contract) { this.answer = answer; }
+            public static T Of<T>(Func<IMethodCallMessage, object> answer) => (T)new Answers(typeof(T), answer).GetTransparentProxy();
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                return new ReturnMessage(answer(call), null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        private class Commands : List<object>, IChannelCommandProcessor
+        {
+            public void ExecCommand(object command, bool waitForResult) => Add(command);
+        }
+
+        private class Rights : IAuthorizator
+        {
+            private readonly bool may;
+            public Rights(bool may) { this.may = may; }
+            public User TryGetAuthenticatedUser(AuthInfo authInfo) => may ? new User() : null;
+            public bool AuthenticateSuperUser(AuthInfo authInfo) => false;
+            public bool CanConfigure(AuthInfo authInfo) => may;
+            public bool CanConfigure(User user) => may;
+            public bool IsGrantedRtForUser(User user, Guid channelId) => may;
+            public bool IsGrantedRtForUser(AuthInfo authInfo, Guid channelId) => may;
+            public bool IsGrantedArchiveForUser(User user, Guid channelId) => may;
+            public bool IsGrantedArchiveForUser(AuthInfo authInfo, Guid channelId) => may;
+        }
+
+        /// <summary>(4) time: anyone signed in reads the server's clock (UTC, offset, daylight saving); setting it needs configure rights.</summary>
+        [Fact]
+        public void TheServerClockIsReadAndOnlyAConfiguratorMaySetIt()
+        {
+            var before = DateTime.UtcNow.Ticks;
+            var processor = new rp.SetOrGetTimeRequestProcessor(new sc.RequestContext(), new Rights(false));
+            var sent = new List<object>();
+            Assert.Null(((ITypedRequestProcessor)processor).Execute(new sc.SetOrGetTimeRequest { Action = sc.SetOrGetTimeRequest.SetOrGetTimeAction.GetMcTime }, sent.Add));
+            var status = Assert.IsType<sc.SetOrGetTimeRequest.McTimeStatus>(Assert.Single(sent));
+            Assert.InRange(status.UtcTicks, before, DateTime.UtcNow.Ticks);
+            Assert.Equal(TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now), status.UtcOffset);
+
+            var set = new sc.SetOrGetTimeRequest { Action = sc.SetOrGetTimeRequest.SetOrGetTimeAction.SetMcTime, SetTimeInUtcTicks = before };
+            Assert.IsType<sc.ServerAccessDeniedException>(((ITypedRequestProcessor)new rp.SetOrGetTimeRequestProcessor(new sc.RequestContext(), new Rights(false))).Execute(set, sent.Add));
+            Assert.Single(sent);
+        }
+    
+
+        /// <summary>(5) channel commands: a signed-in user's command goes to each channel it lists, stamped with the client; wrong credentials are refused.</summary>
+        [Fact]
+        public void AChannelCommandGoesToEachListedChannel()
+        {
+            var commands = new Commands();
+            var channels = new Dictionary<Guid, RealTimeCameraChannel> { { Guid.NewGuid(), new RealTimeCameraChannel { CommandProcessor = commands } }, { Guid.NewGuid(), new RealTimeCameraChannel { CommandProcessor = commands } } };
+            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(call => channels[(Guid)call.Args[0]]));
+            try
+            {
+                var command = new sc.ChannelCommand { ChannelIds = new List<Guid>(channels.Keys) };
+                var request = new sc.ChannelCommandRequest { ChannelCommand = command, AuthInfo = new AuthInfo { UserName = "op", Password = "pw" } };
+                ITypedRequestProcessor processor = new rp.ChannelCommandRequestProcessor(new sc.RequestContext2(new Rights(true), null));
+                processor.Attach(new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), null, request.AuthInfo);
+                Assert.Null(processor.Execute(request, _ => { }));
+                Assert.Equal(new object[] { command, command }, commands);
+                Assert.Equal(("127.0.0.1" + "50000").GetHashCode(), command.ClientId);
+
+                processor = new rp.ChannelCommandRequestProcessor(new sc.RequestContext2(new Rights(false), null));
+                processor.Attach(new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), null, request.AuthInfo);
+                Assert.IsType<sc.IncorrectLoginOrPasswordException>(processor.Execute(request, _ => { }));
+                Assert.Equal(2, commands.Count);
+            }
+            finally
+            {
+                sc.AddressEncoder.SetCore(null);
+            }
+        }
+    
+
+        private static string Http(sc.RequestProcessorBase processor, string path, int expectedStatus = 200)
+        {
+            var body = new MemoryStream();
+            var request = new sc.ServerRequestInfo("GET", new Uri("http://127.0.0.1:8080/" + path), new NameValueCollection(), new MemoryStream(),
+                new IPEndPoint(IPAddress.Loopback, 8080), new IPEndPoint(IPAddress.Loopback, 50000));
+            var response = new sc.ResponseWrapper(body);
+            processor.Attach(request, response, new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), null, null);
+            processor.Run();
+            Assert.Equal(expectedStatus, response.StatusCode);
+            var text = Encoding.UTF8.GetString(body.ToArray());
+            return text.Substring(text.IndexOf("\r\n\r\n") + 4);
+        }
+
+        /// <summary>
+        /// (5) Dortevik API device info (behind its licence flag and server setting): this server as the device, its id the
+        /// serial number; without the licence flag or the setting the answer is the error in JSON.
+        /// </summary>
+        [Fact]
+        public void TheDortevikDeviceInfoDescribesThisServerWhenLicensedAndEnabled()
+        {
+            var serverId = Guid.NewGuid();
+            var config = new CommonConfig("");
+            config.Servers.Add(new SecServer { Id = serverId });
+            var single = Answers.Of<ISingleServerConfigReader>(call => new SingleServerConfig { Config = config });
+            var servers = Answers.Of<IServersConfigReader>(call => new ServersConfig(config));
+            Func<bool, bool, sc.RequestProcessorBase> deviceInfo = (enabled, licensed) => new rp.DeviceInfoRequestProcessor(single,
+                Answers.Of<rp.IServerSettingsCache>(call => new ServerSettings { IsDortevikIntegrationEnabled = enabled }),
+                Answers.Of<ILicenseParametersReader>(call => new LicParams { DortevikIntegration = licensed }), single, servers);
+
+            var info = JObject.Parse(Http(deviceInfo(true, true), "getdeviceinfo"));
+            Assert.Equal(serverId, (Guid)info["serial_number"]);
+            Assert.Equal("Example Vendor Ltd", (string)info["vendor"]);
+            Assert.Equal("supported", (string)info["ptz_status"]);
+            foreach (var refused in new[] { deviceInfo(true, false), deviceInfo(false, true) })
+                Assert.Equal("Dortevik integration is not enabled in server settings", (string)JObject.Parse(Http(refused, "getdeviceinfo", 400))["error_message"]);
+        }
+    }
+}
