@@ -16,6 +16,8 @@ namespace RequestProcessors
   using Gardalor.IpDevices;
   using Gardalor.RealTimeFrameProviding;
   using Gardalor.Frames.Video;
+  using AppEnvironment;
+  using ServerEventReceiver = Gardalor.RealTimeFrameProviding.ServerEventReceiver;
 
   [Obsolete("Leaving for compatibility!Use ExecutePlugIncommandRequestProcessor.November 2017.")]
   [RequestProcessorRegInfo(NeedAuth = true, NeedConfig = true, NeedLicense = true, NeedSameVersion = false)]
@@ -248,7 +250,7 @@ namespace RequestProcessors
   class ProxyRequestProcessor : StreamedRequestProcessor<ProxyRequest, FrameRef>
   {
     private readonly RequestContext2 requestValidator;
-    private readonly ICommonConfigReader commonConfigReader;
+    private readonly ICommonConfigController commonConfigReader;
     private readonly IAuthorizator authorizator;
     private readonly Guid queueId = Guid.NewGuid();
     private DataQueue<FrameRef> frameQueue = new FrameQueueOptions(20, 20);
@@ -267,7 +269,7 @@ namespace RequestProcessors
       return "ProxyRequestProcessor";
     }
 
-    public ProxyRequestProcessor(RequestContext2 requestValidator, ICommonConfigReader commonConfigReader, IAuthorizator authorizator)
+    public ProxyRequestProcessor(RequestContext2 requestValidator, ICommonConfigController commonConfigReader, IAuthorizator authorizator)
     {
       this.requestValidator = requestValidator;
       this.commonConfigReader = commonConfigReader;
