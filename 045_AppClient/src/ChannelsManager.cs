@@ -180,6 +180,7 @@ namespace App.Client
         return;
       var feeder = _services.GetService<PluginLoading.AnalystFeeder>();
       var registry = _services.GetService<Gardalor.PluginHosting.PluginRegistry>();
+      var configuration = new PluginLoading.ServerSystemConfiguration(_services.GetService<ICommonConfigController>());
       List<SecChannel> channels;
       lock (_channelsLock)
         channels = _channels.ToList();
@@ -189,7 +190,7 @@ namespace App.Client
           try
           {
             channel.AnalystsSettings.TryGetValue(analyst, out var settings);
-            feeder.Start(new[] { new PluginLoading.AnalystChannelSetting(channel.Id, analyst, settings) { Channel = channel } });
+            feeder.Start(new[] { new PluginLoading.AnalystChannelSetting(channel.Id, analyst, settings) { Channel = channel, Configuration = configuration } });
             _log.Info("Analyst " + analyst + " started on channel " + channel.Name + ".");
           }
           catch (Exception ex)

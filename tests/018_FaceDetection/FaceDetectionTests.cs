@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using App.Client.PluginLoading;
 using FaceDetector.Common;
 using G4EFVDJVMq4VsLsUOiIq;
+using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
 using Tests.PluginLoading;
 using Xunit;
@@ -66,6 +68,37 @@ namespace Tests.FaceDetection
             Assert.Equal(new[] { face.Left, face.Top, face.Right, face.Bottom }, new[] { one.L, one.T, one.R, one.B });
             // Inside the searched region (cells 6..13 x 3..10 = 48..112 x 24..88 pixels).
             Assert.True(face.Left >= 0.3 && face.Right <= 0.7 && face.Top >= 0.2 && face.Bottom <= 88 / 120.0 && face.Width > 0, face.ToString());
+        }
+
+        internal class Config : ICommonConfigController
+        {
+            public readonly CommonConfig Common = new CommonConfig();
+            public CommonConfig GetCommonConfig() => Common;
+            public event Action ConfigOnServerChanged { add { } remove { } }
+            public void OnConfigChangedCritical() { }
+        }
+
+        [Fact]
+        public void ChannelWithoutStoredSettingsRunsItsLegacyModeFromTheServersConfiguration()
+        {
+            var registry = PluginFolder.Load(null, "018_FaceDetection");
+            var config = new Config();
+            var channel = new SecChannel { Id = Guid.NewGuid(), IsLegacyFaceDetectorEnabled = true, LegacyFaceDetectorMode = (int)FdModes.SimpleDetection };
+            config.Common.ChannelsConfig.RootSecObject.channels.Add(channel);
+            // The map region around the face, but no cell of it with motion: the simple detection searches
+            // only where motion is, the default (basic) mode the whole region.
+            var still = new FrameProcessor(20, 15, new byte[15, 20], new List<monXKLJj3rFPgg4MY7tI> { new monXKLJj3rFPgg4MY7tI(6, 3, 13, 10, 8, 64) });
+            int Faces(bool legacy)
+            {
+                channel.IsLegacyFaceDetectorEnabled = legacy;
+                var events = new List<RawEvent>();
+                var setting = new AnalystChannelSetting(channel.Id, registry.AnalystTypes.Single().GUID, null) { Channel = channel, Configuration = new ServerSystemConfiguration(config) };
+                using (var session = new VideoAnalysts().Start(registry.AnalystTypes.Single(), setting, (c, e, alarm) => events.Add(e), registry))
+                    session.OnFrame(new ChannelAnalysisFrame(channel.Id, DateTime.Now, Picture(true), null) { Processor = still });
+                return events.OfType<FaceDetectedEvent>().Count();
+            }
+            Assert.Equal(0, Faces(legacy: true));
+            Assert.Equal(1, Faces(legacy: false));
         }
     }
 }

@@ -40,7 +40,7 @@ namespace Tests.CrowdCounter
                 {
                     // The server's frame processor (its motion detection) marks the person: counts every 3 s
                     // and the overlay reach the server's event flow. More people than a limit of 1 is out of
-                    // its reach: it gives one region per channel (GAPS.md).
+                    // its reach here: a zone without a shape gives one region (RunningServerCrowdAlertTests gives the zones shapes).
                     var count = "Plug-in event CrowdCountEvent on channel " + channel.Id;
                     Assert.True(server.WaitForLog(count, 90), server.Log);
                     Assert.True(server.WaitForLog("Plug-in event CrowdCountVisEvent on channel " + channel.Id, 10), server.Log);

@@ -102,14 +102,13 @@ namespace G4EFVDJVMq4VsLsUOiIq
 namespace GB0cfxmvKM8w2bW6njs2
 {
     /// <summary>
-    /// The channel host's services, one set per host: the system configuration (none unless the
-    /// server sets it), the video quality evaluator and the frame resizer.
+    /// The channel host's services, one set per host: the video quality evaluator and the frame
+    /// resizer (the system configuration is 029's ChannelHostConfiguration).
     /// </summary>
     internal static class ChannelHostServices
     {
         private class Services
         {
-            public ISystemConfiguration Configuration;
             public readonly IdyuajJunbp8ntppikjf Evaluator = new IdyuajJunbp8ntppikjf();
             public readonly ljY83BJuDby7wV3nALQE Resizer = new ljY83BJuDby7wV3nALQE();
         }
@@ -117,10 +116,6 @@ namespace GB0cfxmvKM8w2bW6njs2
         private static readonly ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services> All = new ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services>();
 
         private static Services Get(kkOAA6J7YFaks5XeAgZu host) => All.GetValue(host, h => new Services());
-
-        public static void SetConfiguration(this kkOAA6J7YFaks5XeAgZu host, ISystemConfiguration configuration) => Get(host).Configuration = configuration;
-
-        public static ISystemConfiguration zCS57hVWpTg(this kkOAA6J7YFaks5XeAgZu host) => Get(host).Configuration;
 
         public static IdyuajJunbp8ntppikjf CrD57UxqY24(this kkOAA6J7YFaks5XeAgZu host) => Get(host).Evaluator;
 

@@ -41,7 +41,7 @@ namespace ActivityReporting
 
                 // A repeated channel and zone pair overwrites the earlier entry; Segments start
                 // unfilled here.
-                periodsByChannel[periodsData[i].Id][periodsData[i].GetZoneId()] = detailedData;
+                periodsByChannel[periodsData[i].Id][periodsData[i].ZoneId] = detailedData;
             }
         }
 

@@ -17,6 +17,9 @@ namespace ActivityReporting
         public DateTime Stop;
         public bool IsMarked;
 
+        /// <summary>The end of the period, as the timelines set and read it.</summary>
+        public DateTime bCRm1ZeRPPI { get => Stop; set => Stop = value; }
+
         public ActivityPeriod()
         {
             IsMarked = false;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 namespace Gardalor.Config
 {
     [Serializable]
-    public class MDZoneDef
+    public partial class MDZoneDef
     {
         public MDZoneDef()
         {

@@ -32,5 +32,10 @@ namespace App.Client.PluginLoading
         /// The channel's config (zones, perspective), when the server starts the analyst.
         /// </summary>
         public Gardalor.Config.SecChannel Channel { get; set; }
+
+        /// <summary>
+        /// The server's system configuration the analyst's host gives it, when the server starts the analyst.
+        /// </summary>
+        public Gardalor.Common.ISystemConfiguration Configuration { get; set; }
     }
 }

@@ -13,7 +13,7 @@ namespace App.Client.PluginLoading
     /// The server's motion detection, the detector of the channels' analysis: on a channel with motion
     /// detection on the server (on, and not the camera's own), the video filter a plug-in registered
     /// (024's MotionDetectionFilter) runs on each decoded picture, watching the channel's zones (each
-    /// zone the whole picture, its smallest object from the zone's minimum object size). Its merged
+    /// zone its cells, or the whole picture, its smallest object from the zone's minimum object size). Its merged
     /// motion regions are the picture's detected objects (boxes normalised 0..1); the frame
     /// processor's results are the grid of cells (CellSize pixels a side) with motion and the regions
     /// in cells.
@@ -85,8 +85,20 @@ namespace App.Client.PluginLoading
             var filter = (VideoFilterBase)Activator.CreateInstance(FilterType());
             var zones = channel.Zones != null && channel.Zones.Count > 0 ? channel.Zones : new List<MDZoneDef> { new MDZoneDef { MinObjWidth = channel.MinObjWidth, MinObjHeight = channel.MinObjHeight } };
             foreach (var zone in zones)
-                filter.iGWJ78y1Lo2.Add(new ImagePlane(new byte[,] { { 1 } }, Math.Max(1, (int)Math.Round(zone.MinObjWidth * width * zone.MinObjHeight * height))));
+                filter.iGWJ78y1Lo2.Add(new ImagePlane(Mask(zone), Math.Max(1, (int)Math.Round(zone.MinObjWidth * width * zone.MinObjHeight * height))));
             return filter;
+        }
+
+        /// <summary>The zone's cells as the filter's mask; the whole picture for a zone without a shape.</summary>
+        private static byte[,] Mask(MDZoneDef zone)
+        {
+            if (zone.Cells == null || zone.Cells.Length == 0)
+                return new byte[,] { { 1 } };
+            var mask = new byte[zone.Cells.Length, zone.Cells[0].Length];
+            for (int y = 0; y < mask.GetLength(0); y++)
+                for (int x = 0; x < mask.GetLength(1); x++)
+                    mask[y, x] = zone.Cells[y][x];
+            return mask;
         }
 
         /// <summary>The picture's pixels without row padding.</summary>

@@ -6,7 +6,8 @@ namespace App.Client.PluginLoading
 {
     /// <summary>
     /// The video analysts (r4E2SfJjrYi8Q65DHhVe): one per channel, initialised with the channel's
-    /// stored settings (the object, or the bytes the config keeps for it) and perspective, then
+    /// stored settings (the object, or the bytes the config keeps for it) and perspective, on a host
+    /// that gives the server's system configuration, then
     /// given each decoded picture with the frame processor's results.
     /// </summary>
     public class VideoAnalysts : IAnalystKind
@@ -25,6 +26,7 @@ namespace App.Client.PluginLoading
 #pragma warning disable CS0618
             initialisation.bgNJV8U245m.EXfJVrFIFTu = setting.Channel?.PerspectiveSettings as Gardalor.Analysis.BasePerspectiveInitialiseSettings;
 #pragma warning restore CS0618
+            _host.SetConfiguration(setting.Configuration);
             analyst.Initialise(channelId, _host, initialisation);
             return new Session(analyst);
         }

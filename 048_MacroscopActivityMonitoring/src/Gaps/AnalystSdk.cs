@@ -48,9 +48,9 @@ namespace MZsVJXm1JG16hIYv0Zve
 
         public kkOAA6J7YFaks5XeAgZu Host => _host;
 
-        public object zu15742UUY0() => null;
+        public object zu15742UUY0() => _host.zu15742UUY0();
 
-        public object zCS57hVWpTg() => null;
+        public object zCS57hVWpTg() => _host.zCS57hVWpTg();
     }
 
     /// <summary>
@@ -105,8 +105,8 @@ namespace MacroscopActivityMonitoring
     }
 
     /// <summary>
-    /// 021's scheduled report provider under the names 048 calls. 021 holds that provider out of
-    /// its build (it needs EPPlus and the archive), so a report request ends here with that reason.
+    /// 021's scheduled report provider under the names 048 calls: the host's archive and system
+    /// configuration (the channels' zone settings) are what it reads.
     /// </summary>
     public class ReportService
     {
@@ -114,10 +114,9 @@ namespace MacroscopActivityMonitoring
 
         public static ReportService TGLm1v2XL07() => Instance;
 
-        public Task<IScheduledReportResult> X5em1oNA3SG(IScheduledReportSettings settings, object archive, object settingsProvider, CancellationToken token)
-        {
-            throw new NotSupportedException("The activity monitoring report provider (021 ScheduledReportProvider) is not built");
-        }
+        public Task<IScheduledReportResult> X5em1oNA3SG(IScheduledReportSettings settings, object archive, object settingsProvider, CancellationToken token) =>
+            ScheduledReportProvider.GetInstance().GenerateReportAsync(settings, (Gardalor.Common.IArchiveService)archive,
+                new Archiving2.PluginSettingsProvider((Gardalor.Common.ISystemConfiguration)settingsProvider), token);
     }
 }
 

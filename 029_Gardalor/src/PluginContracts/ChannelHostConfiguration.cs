@@ -1,0 +1,29 @@
+using System.Runtime.CompilerServices;
+using Gardalor.Common;
+
+namespace G4EFVDJVMq4VsLsUOiIq
+{
+    /// <summary>
+    /// What a channel host gives the analysts it runs from the server: the system configuration (the
+    /// channels' models, the plug-ins' settings) and the archive's event search; none unless the server
+    /// sets them on the host.
+    /// </summary>
+    public static class ChannelHostConfiguration
+    {
+        private class Services
+        {
+            public ISystemConfiguration Configuration;
+            public IArchiveService Archive;
+        }
+
+        private static readonly ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services> All = new ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services>();
+
+        public static void SetConfiguration(this kkOAA6J7YFaks5XeAgZu host, ISystemConfiguration configuration) => All.GetOrCreateValue(host).Configuration = configuration;
+
+        public static void SetArchive(this kkOAA6J7YFaks5XeAgZu host, IArchiveService archive) => All.GetOrCreateValue(host).Archive = archive;
+
+        public static ISystemConfiguration zCS57hVWpTg(this kkOAA6J7YFaks5XeAgZu host) => All.TryGetValue(host, out var services) ? services.Configuration : null;
+
+        public static IArchiveService zu15742UUY0(this kkOAA6J7YFaks5XeAgZu host) => All.TryGetValue(host, out var services) ? services.Archive : null;
+    }
+}

@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Gardalor.Common;
+using Gardalor.Config;
+
+namespace App.Client.PluginLoading
+{
+    /// <summary>
+    /// The server's system configuration as the plug-ins read it (ISystemConfiguration, given to the
+    /// analysts through their channel host): the channels and the plug-ins' stored settings of the
+    /// common config the server runs with now. What no plug-in on the server asks for is not offered.
+    /// </summary>
+    public class ServerSystemConfiguration : ISystemConfiguration
+    {
+        private readonly ICommonConfigController _config;
+
+        public ServerSystemConfiguration(ICommonConfigController config)
+        {
+            _config = config;
+        }
+
+        private CommonConfig Config => _config.GetCommonConfig();
+
+        public bool ConfigExists => Config != null;
+
+        public ICameraSettings FindChannel(Guid channelId) => Config?.ChannelsConfig?.SecChannels.FirstOrDefault(c => c.Id == channelId);
+
+        public bool IsChannelExist(Guid channelId) => FindChannel(channelId) != null;
+
+        public IEnumerable<ICameraSettings> GetChannels() => Config?.ChannelsConfig?.SecChannels ?? new List<SecChannel>();
+
+        /// <summary>The plug-in's general settings the common config stores.</summary>
+        public object FindGeneralPluginSettings(Guid pluginId) =>
+            Config?.PluginSettings != null && Config.PluginSettings.TryGetValue(pluginId, out var bytes) ? Read(bytes) : null;
+
+        /// <summary>The plug-in's general settings (First) and the channel's own settings for it (Second).</summary>
+        public ContextPair GetFullPluginSettingsForChannel(Guid pluginId, Guid channelId)
+        {
+            var channel = FindChannel(channelId) as SecChannel;
+            byte[] bytes = null;
+            channel?.AnalystsSettings?.TryGetValue(pluginId, out bytes);
+            return new ContextPair { First = FindGeneralPluginSettings(pluginId), Second = Read(bytes) };
+        }
+
+        private static object Read(byte[] bytes) => bytes == null ? null : Gardalor.Util.SerializationHelper.Deserialize(bytes);
+
+        public ISecurityObject RootSecObjectDescription => throw NotOffered();
+
+        public Guid GetServerIdByChannel(Guid channelId) => throw NotOffered();
+
+        public string GetServerName(Guid serverId) => throw NotOffered();
+
+        public Guid GetSystemIdByServer(Guid serverId) => throw NotOffered();
+
+        public string GetSystemName(Guid systemId) => throw NotOffered();
+
+        public IEnumerable<ICameraSettings> GetCurrentServerChannels() => throw NotOffered();
+
+        public IEnumerable<IFloorPlan> GetPlans() => throw NotOffered();
+
+        public IEnumerable<ISecurityObject> GetSecObjects() => throw NotOffered();
+
+        public DatabaseConfig GetDatabaseConfig(ArchiveDatabaseType databaseType = ArchiveDatabaseType.Firebird) => throw NotOffered();
+
+        private static NotSupportedException NotOffered() => new NotSupportedException("The server's system configuration offers the channels and the plug-ins' settings only");
+    }
+}
