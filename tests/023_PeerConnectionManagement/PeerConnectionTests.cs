@@ -2,6 +2,7 @@ extern alias p2p023;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Text;
 using System.Threading;
@@ -189,6 +190,171 @@ namespace Tests.PeerConnectionManagement
 			}
 		}
 
+		/// <summary>
+		/// Job 1: the cloud account signs in (a wrong password is refused), the cloud names the
+		/// user's systems, their configs are merged into one (servers and channels of both, the
+		/// cloud's server login as user, configuring turned off) and a system that gives no config
+		/// is named in the warning.
+		/// </summary>
+		[Fact]
+		public void CloudSignInMergesTheConfigsOfTheUsersSystems()
+		{
+			using (var cloud = new CloudStandIn())
+			{
+				var user = new global::Gardalor.AuthInfo { UserName = ClientAccount.UserEmail, Password = ClientAccount.Password };
+				cloud.AddAccount(user.UserName, PasswordEncoder.Encode(user));
+				cloud.ConnectionInformation = JObject.FromObject(new CloudUserConnectionInformation
+				{
+					ServerLogin = "viewer", PasswordHash = "hash",
+					SystemsInformation = { new CloudSystemInfo { Name = "hall", ServerUrl = "http://127.0.0.1:8081" }, new CloudSystemInfo { Name = "yard", ServerUrl = "http://127.0.0.1:8082" }, new CloudSystemInfo { Name = "gone", ServerUrl = "http://127.0.0.1:8083" } }
+				});
+				var servers = new ConfigServers { ["http://127.0.0.1:8081"] = SystemConfig("hall"), ["http://127.0.0.1:8082"] = SystemConfig("yard") };
+				var endpoint = CloudClients(cloud, out _, out var auth);
+				var cache = new p2p023::ConfigStorage.ConfigCache();
+				var service = new CloudConnectionService(auth, new CloudConfigMerger(new p2p023::Gardalor.ClientServer.ServerRegistry()), new CloudConnectionStore(), servers, endpoint, new p2p023::ConfigStorage.PlanRegistry(), cache);
+				var port = new Uri(cloud.CloudUrl).Port;
+
+				var result = service.ConnectUser(new UserContext(user, port));
+				var config = result.GetConfig();
+				Assert.Equal(new[] { "hall", "yard" }, config.Servers.Select(s => s.Name).OrderBy(n => n));
+				Assert.Equal(2, config.ChannelsConfig.SecChannels.Count());
+				Assert.Equal("viewer", config.Users[0].Name);
+				Assert.False(config.Users[0].Group.CanConfigure);
+				Assert.Equal(p2p023::Gardalor.CloudIntegration.Common.CloudConfigReceivingWarnings.ServerAddressError, result.Warnings);
+				Assert.EndsWith("http://127.0.0.1:8083", result.Message);
+				Assert.Equal("yard", cache.Get("yard").Name);
+
+				var wrong = new global::Gardalor.AuthInfo { UserName = ClientAccount.UserEmail, Password = "other" };
+				Assert.Throws<p2p023::Gardalor.ClientServer.ServerNotAuthentificatedException>(() => service.ConnectUser(new UserContext(wrong, port)));
+			}
+		}
+
+		/// <summary>
+		/// Job 7: the server's cloud sync checks that its config is the main server's and sends the
+		/// system information; refused (unknown account) it sends again 10 s later, until accepted.
+		/// </summary>
+		[Fact]
+		public async Task CloudSyncResendsTheSystemInformationUntilAccepted()
+		{
+			using (var cloud = new CloudStandIn())
+			{
+				CloudClients(cloud, out _, out var auth);
+				var config = SystemConfig("main");
+				config.SuperUser = "root";
+				config.SuperPass = "root-hash";
+				config.CloudSettings = new CloudSettings { IsConnected = true, CloudAccountCredentials = ServerAccount, PeerToPeerSettings = new PeerToPeerSettings { SystemId = 7 } };
+				var sync = new CloudSyncService(auth, new ThisServerConfig(config));
+
+				var done = sync.SynchronizeAsync(config, new CloudSettings(), CancellationToken.None);
+				await Task.Delay(1000);
+				Assert.False(done.IsCompleted);
+				Assert.Null(cloud.LastSystemInformation);
+				cloud.AddAccount(ServerAccount.UserEmail, ServerAccount.Password);
+				Assert.Same(done, await Task.WhenAny(done, Task.Delay(15000)));
+				Assert.Equal(7, (int)cloud.LastSystemInformation["SystemId"]);
+				Assert.Equal(config.Servers[0].Id, (Guid)cloud.LastSystemInformation["ServersInformation"][0]["ServerGuid"]);
+			}
+		}
+
+		/// <summary>
+		/// The running server with its cloud URL file pointing at the cloud stand-in and peer-to-peer
+		/// on in its config: it sends its system information (job 7) and holds a signal session; a
+		/// client signed in to the cloud gets a peer link to it through the signal server and STUN.
+		/// </summary>
+		[Fact]
+		public void RunningServerHoldsASignalSessionAndAClientReachesIt()
+		{
+			using (var cloud = new CloudStandIn())
+			{
+				cloud.AddAccount(ServerAccount.UserEmail, ServerAccount.Password);
+				cloud.AddAccount(ClientAccount.UserEmail, ClientAccount.Password);
+				var serverId = Guid.Empty;
+				using (var server = new Tests.NetworkServer.RunningServer(instance: 69, prepareApp: app =>
+				{
+					File.WriteAllText(Path.Combine(app, "CloudUrl"), cloud.CloudUrl);
+					var path = Path.Combine(app, "Config", "SingleServerConfig.xml");
+					var single = new global::Gardalor.ConfigProviding.SingleServerConfigReader(path).TryGetSingleServerConfig();
+					single.Config.CloudSettings = new CloudSettings { IsConnected = true, CloudAccountCredentials = ServerAccount, PeerToPeerSettings = new PeerToPeerSettings { IsPeerToPeerEnabled = true, SystemId = 7 } };
+					serverId = single.Config.Servers[0].Id;
+					global::Gardalor.ConfigProviding.SingleServerConfigReader.Save(single, path);
+				}))
+				{
+					Assert.True(server.WaitForLog("Connection to signal server done successfully", 60), server.Log);
+					Assert.True(cloud.HasSession(serverId));
+					Assert.Equal(serverId, (Guid)cloud.LastSystemInformation["ServersInformation"][0]["ServerGuid"]);
+
+					var clientCloud = CloudClients(cloud, out var clientApi, out var clientAuth);
+					var store = new CloudConnectionStore();
+					store.OnUserConnectionInfo(new CloudUserConnectionInformation { MainServerConnectionInformation = new SystemServerConnectionInformation { SystemServerInformation = new SystemServerInformation { ServerGuid = serverId, IsMainServer = true } } });
+					var provider = new PeerConnectionProvider(new StunEndPointResolver(new StunServerProvider(clientApi, clientCloud)),
+						new PeerServerClient2(new PeerServerClient(clientApi), clientAuth), new NoMultiServerConfig(), new CountingCriticalChange(), store);
+					var peer = provider.GetOrCreatePeer(ClientAccount, "http://127.0.0.1:" + server.RequestPort);
+					Assert.NotNull(peer.GetRemoteEndPoint());
+					peer.Disconnect(PeerCloseStatusCode.Normal);
+				}
+			}
+		}
+
+		private static CommonConfig SystemConfig(string name)
+		{
+			var config = new CommonConfig { Name = name };
+			config.AddServer(new SecServer { Id = Guid.NewGuid(), Name = name, ServerNetworkInfo = new global::Gardalor.ClientServer.Videowall.ServerNetworkInfo { Ip = "127.0.0.1", Port = 8080, SslPort = 8443 } });
+			config.Users.Add(new User { Name = "cloud", Group = new UserGroup { Id = Guid.NewGuid(), CanConfigure = true } });
+			config.ChannelsConfig.AddChannel(null, new SecChannel { Id = Guid.NewGuid(), Name = name + " camera" });
+			return config;
+		}
+
+		/// <summary>The client's sign-in as the test plays it: the cloud's address and the account.</summary>
+		private class UserContext : IUserContext
+		{
+			private readonly global::Gardalor.AuthInfo _authInfo;
+
+			public UserContext(global::Gardalor.AuthInfo authInfo, int port)
+			{
+				_authInfo = authInfo;
+				ServerPort = port;
+			}
+
+			public string ServerAddress => "127.0.0.1";
+
+			public int ServerPort { get; }
+
+			public bool UseSecureConnection() => false;
+
+			public p2p023::Gardalor.CloudIntegration.AuthenticationMode GetAuthenticationMode() => p2p023::Gardalor.CloudIntegration.AuthenticationMode.Cloud;
+
+			public global::Gardalor.AuthInfo GetAuthInfo() => _authInfo;
+
+			public string GetServerUrl() => null;
+		}
+
+		/// <summary>The systems' servers as the test plays them: each answers its config to the cloud's server login.</summary>
+		private class ConfigServers : Dictionary<string, CommonConfig>, ServerClientFactory
+		{
+			public IServerConfigClient CreateClient(global::Gardalor.ClientServer.ServerUrls serverUrls, global::Gardalor.AuthInfo authInfo) => new Client(this, serverUrls.LocalUrl, authInfo);
+
+			private class Client : IServerConfigClient
+			{
+				private readonly ConfigServers _servers;
+				private readonly string _url;
+				private readonly global::Gardalor.AuthInfo _authInfo;
+
+				public Client(ConfigServers servers, string url, global::Gardalor.AuthInfo authInfo)
+				{
+					_servers = servers;
+					_url = url;
+					_authInfo = authInfo;
+				}
+
+				public CommonConfig GetSingleUserConfig(p2p023::Gardalor.ClientServer.ClientsConfigPriority priority)
+				{
+					if (!_servers.TryGetValue(_url, out var config) || _authInfo.UserName != "viewer" || _authInfo.Password != "hash")
+						throw new p2p023::Gardalor.Config.ConfigProviderException("No config from " + _url);
+					return config;
+				}
+			}
+		}
+
 		private static ApiEndpointProvider CloudClients(CloudStandIn cloud, out ICloudApiClient api, out CloudAuthClient auth)
 		{
 			var endpoint = new CloudUrlProvider { CloudUrl = cloud.CloudUrl };
@@ -215,7 +381,7 @@ namespace Tests.PeerConnectionManagement
 			public global::Gardalor.ConfigProviding.SingleServerConfig TryGetSingleServerConfig() => new global::Gardalor.ConfigProviding.SingleServerConfig { Config = _config };
 		}
 
-		/// <summary>The cloud sync of the server (CloudSyncService) is held out of the build; the test's does nothing.</summary>
+		/// <summary>No cloud sync: the settings test looks at the signal session only.</summary>
 		private class NoCloudSync : CloudClient
 		{
 			public Task SynchronizeAsync(CommonConfig config, CloudSettings cloudSettings, CancellationToken cancellationToken) => Task.CompletedTask;

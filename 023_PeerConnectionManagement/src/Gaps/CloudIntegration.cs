@@ -97,6 +97,9 @@ namespace Gardalor.CloudIntegration.DataTransferObjects
 
 		public string PasswordHash { get; set; }
 
+		/// <summary>The main server's address as the cloud gives it.</summary>
+		public string ServerUrl { get; set; }
+
 		public List<CloudSystemInfo> SystemsInformation { get; set; } = new List<CloudSystemInfo>();
 
 		public SystemServerConnectionInformation MainServerConnectionInformation { get; set; }

@@ -73,6 +73,14 @@ namespace Contracts
 	{
 		public static readonly MessageSerializer Default2 = new MessageSerializer();
 
+		/// <summary>Deep copies of configs, through their serialized form.</summary>
+		public static readonly MessageSerializer ConfigCloner = new MessageSerializer();
+
+		public T Clone<T>(T value)
+		{
+			return Deserialize<T>(Serialize(value));
+		}
+
 		public byte[] Serialize(object value)
 		{
 			using (var stream = new MemoryStream())

@@ -35,7 +35,7 @@ namespace PeerConnectionManagement
             // The first config is cloned, so merging never changes the caller's copy. Later
             // configs are merged without cloning, and their plans and servers may be taken over as
             // they are.
-            CommonConfig mergedConfig = MessageSerializer.ConfigCloner.Clone<CommonConfig>(firstConfig);
+            CommonConfig mergedConfig = Contracts.MessageSerializer.ConfigCloner.Clone<CommonConfig>(firstConfig);
             ServerUrls localServerUrls = configs.First().Item1;
             serverRegistry.AddServerUrls(localServerUrls);
 
@@ -60,7 +60,7 @@ namespace PeerConnectionManagement
 
             try
             {
-                NetworkProtocol mainNetworkProtocol = UrlHelper.GetNetworkProtocolFromUrl(connectionInformation.ServerUrl);
+                NetworkProtocol mainNetworkProtocol = UrlHelper.GetNetworkProtocolFromUrl(connectionInformation.ServerUrl) == "https" ? NetworkProtocol.Https : NetworkProtocol.Http;
                 ServerUrls mainServerUrls = peerConfig.GetServer(connectionInformation.MainServerConnectionInformation.SystemServerInformation.ServerGuid).GetServerUrls(mainNetworkProtocol);
 
                 foreach (SecServer server in peerConfig.Servers)
@@ -173,7 +173,7 @@ namespace PeerConnectionManagement
             CommonConfig target,
             CommonConfig source)
         {
-            target.ChannelsConfig.AddChannelsConfig(target.ChannelsConfig.RootSecObject, source.ChannelsConfig, source.ChannelsBindings);
+            target.ChannelsConfig.AddChannelsConfig(target.ChannelsConfig.RootSecObject, source.ChannelsConfig, null);
 
             // Bindings from the source overwrite existing ones that have the same key.
             foreach (var pair in source.ChannelsBindings)
@@ -216,7 +216,7 @@ namespace PeerConnectionManagement
                 // uniqueness. For example, two incoming plans named "Hall" become "Hall 1" and
                 // "Hall 2" if "Hall" already exists, depending on the generator.
                 var names = target.Plans.Select(existingPlan => existingPlan.Name);
-                plan.Name = Contracts.NameGenerator.GenerateUniqueName(plan.Name, names, " {0}");
+                plan.Name = Gardalor.Common.UniqueNameGenerator.GenerateUniqueName(plan.Name, names, " {0}");
                 // Only plans whose parent is the target root's Id are linked under it. Other plans
                 // keep their parent Ids as they are.
                 if (plan.Parent == rootPlan.Id)

@@ -86,7 +86,7 @@ namespace PeerConnectionManagement
             // A failure in local mode throws. In any other mode it only returns RequestFailed.
             if (flag3 && flag)
             {
-                throw new CloudMergeUtilities.CloudRequestException("Error during get user connection information. " + string.Format("Status code: {0}", cloudResponse.Status));
+                throw new CloudRequestException("Error during get user connection information. " + string.Format("Status code: {0}", cloudResponse.Status));
             }
             if (flag3)
             {
@@ -251,7 +251,7 @@ namespace PeerConnectionManagement
                         // An empty ConnectionServerId falls back to the id of the first server in
                         // the received config. First throws if that list is empty.
                         Guid serverId = cloudSystemInfo.ConnectionServerId != Guid.Empty ? cloudSystemInfo.ConnectionServerId : commonConfig.Servers.First<SecServer>().Id;
-                        ServerUrls item = new ServerUrls(server, serverId);
+                        ServerUrls item = new ServerUrls(server) { DestinationServerId = serverId };
                         concurrentBag.Add(new Tuple(item, commonConfig));
                         string name = cloudSystemInfo.Name;
                         this.configCache.Store(name, commonConfig);
@@ -311,7 +311,7 @@ namespace PeerConnectionManagement
                 Password = CloudMergeUtilities.PasswordEncoder.Encode(userContext.GetAuthInfo())
             };
             // Blocks the calling thread until the cloud request completes.
-            return TaskLauncher.RunTaskSynchronously<CloudResponse<CloudUserConnectionInformation>>(() => this.authClient.GetUserConnectionInformation(cloudAccountCredentials));
+            return TaskLauncher.RunTaskSynchronously<CloudResponse<CloudUserConnectionInformation>>(() => this.authClient.GetConnectionInformationAsync(cloudAccountCredentials));
         }
     }
 }

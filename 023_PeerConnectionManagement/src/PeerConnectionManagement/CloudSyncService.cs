@@ -28,11 +28,13 @@ namespace PeerConnectionManagement
 		IBackgroundWorker
 	{
 		private readonly CloudAuthClient authClient;
+		private readonly Gardalor.ConfigProviding.ISingleServerConfigReader localServer;
 		
 		public CloudSyncService(
-			CloudAuthClient authClient)
+			CloudAuthClient authClient, Gardalor.ConfigProviding.ISingleServerConfigReader localServer)
 		{
 			this.authClient = authClient;
+			this.localServer = localServer;
 		}
 
 		public async Task SynchronizeAsync(
@@ -46,7 +48,7 @@ namespace PeerConnectionManagement
 			SecServer secServer = secServers.First();
 			// A null result means the storage id did not match the configured server, so nothing
 			// is synchronized.
-			CommonConfig? fullConfig = await CloudSyncService.FetchConfigAsync(secServer, config);
+			CommonConfig? fullConfig = await CloudSyncService.FetchConfigAsync(secServer, config, localServer);
 			if (fullConfig == null)
 				return;
 
@@ -79,13 +81,13 @@ namespace PeerConnectionManagement
 
 		private static async Task<CommonConfig?> FetchConfigAsync(
 			SecServer server,
-			CommonConfig config)
+			CommonConfig config, Gardalor.ConfigProviding.ISingleServerConfigReader localServer)
 		{
-			ServerUrls serverUrls = server.GetServerUrls(NetworkProtocol.HTTPS);
+			ServerUrls serverUrls = server.GetServerUrls(NetworkProtocol.Https);
 			string superUser = config.SuperUser;
 			string superPass = config.SuperPass;
 			AuthInfo authInfo = AuthInfo.CreateFromStrings(superUser, superPass);
-			ConfigProviderRequestSender sender = new ConfigProviderRequestSender(serverUrls, authInfo);
+			ConfigProviderRequestSender sender = new ConfigProviderRequestSender(serverUrls, authInfo, localServer);
 			Guid guid = await TaskLauncher.RunLongRunningTaskAsync(new Func<Guid>(sender.GetStorageId));
 			Guid id = server.Id;
 			// A different storage id means another server answered at this address, so its

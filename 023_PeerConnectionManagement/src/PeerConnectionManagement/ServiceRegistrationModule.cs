@@ -22,7 +22,9 @@ namespace PeerConnectionManagement
             registry.Register<CloudMergeUtilities.PeerConnection, PeerConnectionManager>();
             registry.Register<IPeerSessionControl, SignalServerConnection> ();
             registry.Register<CloudMergeUtilities.PeerClientBase, PeerToPeerController>();
-            // Held out until its class compiles (README): registry.Register<CloudMergeUtilities.CloudClient, CloudSyncService>();
+            // The server follows its config through this part's peer-to-peer controller.
+            registry.Register<AppServices.IPeerToPeerService, PeerToPeerController>();
+            registry.Register<CloudMergeUtilities.CloudClient, CloudSyncService>();
             registry.Register<CloudMergeUtilities.IStunServerProvider, StunServerProvider>();
             registry.Register<CloudMergeUtilities.ICriticalConfigChangeHandler, CriticalConfigChangeHandler>();
             // CloudConnectionStore is registered under two contracts, IConnectionInfoHolder and
@@ -30,9 +32,11 @@ namespace PeerConnectionManagement
             // registry's lifetime rules, not on these lines.
             registry.Register<CloudMergeUtilities.IConnectionInfoHolder, CloudConnectionStore>();
             registry.Register<IUserConnectionListener, CloudConnectionStore>();
-            // Held out until its class compiles (README): registry.Register<ISignalServerSelector, CloudConfigMerger>();
-            // Held out until its class compiles (README): registry.Register<CloudMergeUtilities.ICloudConnectionService, CloudConnectionService>();
-            // Held out until its class compiles (README): registry.Register<Plans.IPlanRegistry, Plans.PlanRegistry>();
+            registry.Register<ISignalServerSelector, CloudConfigMerger>();
+            registry.Register<CloudMergeUtilities.ICloudConnectionService, CloudConnectionService>();
+            // The plan registry CloudConnectionService takes (ConfigStorage), and its config cache.
+            registry.Register<ConfigStorage.IPlanRegistry, ConfigStorage.PlanRegistry>();
+            registry.Register<ConfigStorage.IConfigCache, ConfigStorage.ConfigCache>();
         }
 
         /// <summary>

@@ -63,7 +63,7 @@ namespace PeerConnectionManagement
             target.FullConfigAccess &= other.FullConfigAccess;
             target.IsLimitOfClientConnectionsPerUserEnabled &= other.IsLimitOfClientConnectionsPerUserEnabled;
             // The lower priority level wins. For example, levels 3 and 1 give 1.
-            target.PtzPriority = (Gardalor.Config.PtzPriorityLevel)Math.Min((int)target.PtzPriority, (int)other.PtzPriority);
+            target.PtzPriority = (ConfigStorage.Rest.Configure.Objects.DeviceManufacturers.PtzPriorityLevel)Math.Min((int)target.PtzPriority, (int)other.PtzPriority);
             // The smaller connection limit wins. For example, 5 and 2 give 2.
             target.LimitOfClientConnectionsPerUser = Math.Min(target.LimitOfClientConnectionsPerUser, other.LimitOfClientConnectionsPerUser);
         }

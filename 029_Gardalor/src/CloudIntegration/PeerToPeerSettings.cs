@@ -9,5 +9,8 @@ namespace Gardalor.CloudIntegration
 		public bool IsPeerToPeerEnabled { get; set; }
 
 		public int SystemId { get; set; }
+
+		/// <summary>The user the peer-to-peer clients sign in to this system as.</summary>
+		public Gardalor.Config.User PeerToPeerUser { get; set; }
 	}
 }

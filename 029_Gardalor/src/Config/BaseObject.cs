@@ -22,6 +22,7 @@ namespace Gardalor.Gis
     [Serializable]
     public class GisPlan
     {
+        public List<Guid> Children { get; set; } = new List<Guid>();
         public List<BaseObject> Objects { get; set; } = new List<BaseObject>();
     }
 }

@@ -9,6 +9,7 @@ namespace Gardalor.ConfigProviding
     {
         // <gen>
         public Guid Id { get; set; }
+        public string Name { get; set; }
         public int ChildrenCount { get; set; }
         public List<Guid> Children { get; set; }
         public Guid Parent { get; set; }

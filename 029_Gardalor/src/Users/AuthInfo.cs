@@ -15,6 +15,7 @@ namespace Gardalor
         public string Password { get; set; }
         public bool IsExternalUser { get; set; }
         public UserType UserType { get; set; }
+        public string UserDisplayName { get; set; }
 
         public static AuthInfo CreateFromStrings(string userName, string password)
         {

@@ -56,6 +56,7 @@ namespace Gardalor.Config
         public bool CanAccessNewCamera { get; set; }
         public bool CanGetTranscodedVideoFromMobileServer { get; set; }
         public bool CanAccessVideoViaWeb { get; set; }
+        public bool CanAccessVideoViaSmartTV { get; set; }
         public bool CanReceiveMobilePush { get; set; }
         public bool IsLimitOfClientConnectionsPerUserEnabled { get; set; }
         public int LimitOfClientConnectionsPerUser { get; set; }

@@ -6,6 +6,7 @@ namespace Gardalor
         User,
         SuperUser,
         LocalServer,
-        RemoteServer
+        RemoteServer,
+        CloudUser
     }
 }

@@ -53,7 +53,7 @@ namespace App.Client
       services.x065Mp1dD55<ILateStartService, ServerStartSteps>();
       services.x065Mp1dD55<IExternalDataSync, ExternalDataSync>();
       services.x065Mp1dD55<IBotService, ConfigFollowers>();
-      services.x065Mp1dD55<IPeerToPeerService, ConfigFollowers>();
+      // The peer-to-peer service is 023's PeerToPeerController (its module registers it).
       services.x065Mp1dD55<Abstractions.IProcessorsRegistry, ProcessorsRegistry>();
       // Contracts with no member the server calls: one plain holder each.
       services.x065Mp1dD55<IPlatformInfo, PlatformInfo>();
@@ -270,7 +270,7 @@ namespace App.Client
     public void Stop() => Running = false;
   }
 
-  /// <summary>The bot and peer-to-peer services follow the config: no bot or peer is configured here, so they only log the revision.</summary>
+  /// <summary>The bot service follows the config: no bot is configured here, so it only logs the revision (peer-to-peer: 023's controller).</summary>
   public class ConfigFollowers : IBotService, IPeerToPeerService
   {
     public Task UpdateConfigAsync(CommonConfig config)
