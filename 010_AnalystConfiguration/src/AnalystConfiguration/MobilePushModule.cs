@@ -44,7 +44,6 @@ namespace AnalystConfiguration
             applicationServices.Register<IPortNotifier, ConnectedClients>();
             applicationServices.Register<AppEnvironment.INotificationSettings, AppEnvironment.NotificationSettings>();
             applicationServices.Register<ICommonConfigController, ServerConfigChanges>();
-            applicationServices.Register<Gardalor.ClientServer.RemoteClientControl.IRtChannelsProvider, Gardalor.ClientServer.RemoteClientControl.LiveChannelsProvider>();
             applicationServices.Register<AppEnvironment.ISystemContext, AppEnvironment.SystemContext>();
             applicationServices.Register<IChannelsConfigReader, AppEnvironment.ChannelsConfigReader>();
         }

@@ -15,7 +15,7 @@ using Gardalor.Monitoring.Extensions;
 using Gardalor.RealTimeFrameProviding;
 using AppEnvironment;
 using EventUtilities;
-using IRtChannelsProvider = Gardalor.ClientServer.RemoteClientControl.IRtChannelsProvider;
+using IRtChannelsProvider = Gardalor.RealTimeFrameProviding.IRtChannelsProvider;
 
 namespace AnalystConfiguration
 {

@@ -57,7 +57,11 @@ namespace AnalystConfiguration
 
 		protected override object Execute(ExecutionContext context)
 		{
-			context.GetRealTimeCameraChannel(ChannelId).CameraService.TRE56refPUp().WCM586nXWQ2(recordModeCommand, 1);
+			// The server's channel keeps its camera as an object: only a camera with a recording-mode control takes the command.
+			var cameraService = context.GetRealTimeCameraChannel(ChannelId)?.CameraService as AccessRules.ICameraService;
+			if (cameraService == null)
+				throw new ConfigStorage.RequestProcessors.ExecuteException(string.Format("The camera of channel {0} takes no recording-mode commands", ChannelId));
+			cameraService.TRE56refPUp().WCM586nXWQ2(recordModeCommand, 1);
 			return null;
 		}
 

@@ -21,7 +21,8 @@ namespace  AnalystConfiguration
 
     public abstract class UserCommandProcessorBase : ConfigCommandProcessorBase, ExecutionContext, ICommand, IAccessRule
     {
-        public User user;
+        /// <summary>The caller the command runs for (the authenticated user the command endpoint gave it).</summary>
+        public User user => Initiator;
 
         private readonly ChannelFactory m_rtProvider;
 

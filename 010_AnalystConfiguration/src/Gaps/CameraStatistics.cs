@@ -14,7 +14,7 @@ namespace AppEnvironment
         /// One camera as monitoring sees it: connected while a live channel runs for it on this
         /// server, recording while that channel writes the archive.
         /// </summary>
-        public static CameraStatistic GetStatistic(Gardalor.Config.SecChannel secChannel, Dictionary<Guid, Gardalor.RealTimeFrameProviding.RealTimeCameraChannel> channelInfo, IRtChannelsProvider _channelsProvider)
+        public static CameraStatistic GetStatistic(Gardalor.Config.SecChannel secChannel, Dictionary<Guid, Gardalor.RealTimeFrameProviding.RealTimeCameraChannel> channelInfo, Gardalor.RealTimeFrameProviding.IRtChannelsProvider _channelsProvider)
         {
             Gardalor.RealTimeFrameProviding.RealTimeCameraChannel channel;
             if (!channelInfo.TryGetValue(secChannel.Id, out channel) && _channelsProvider != null)

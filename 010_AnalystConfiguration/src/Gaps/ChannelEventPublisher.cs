@@ -17,10 +17,15 @@ namespace AppEnvironment
         public static void AddChannel(RealTimeCameraChannel channel) { lock (LiveChannels) LiveChannels[channel.ChannelId] = channel; }
         public static void RemoveChannel(Guid id) { lock (LiveChannels) LiveChannels.Remove(id); }
 
+        /// <summary>The server's channel list (set when the server's container builds the channel factory).</summary>
+        public static IRtChannelsProvider ChannelsProvider { get; set; }
+
         public static RealTimeCameraChannel FindChannel(Guid id)
         {
             lock (LiveChannels)
-                return LiveChannels.TryGetValue(id, out var channel) ? channel : null;
+                if (LiveChannels.TryGetValue(id, out var channel))
+                    return channel;
+            return ChannelsProvider?.GetRealTimeCameraChannel(id);
         }
         /// <summary>True when the channel runs on this server (a live channel of it); else the request goes to its server.</summary>
         public static bool IsLocalChannel(Guid getChannelId) => FindChannel(getChannelId) != null;

@@ -3,24 +3,21 @@ using System.Collections.Generic;
 
 namespace Gardalor.RealTimeFrameProviding.Statistics
 {
+    /// <summary>
+    /// A request's queue of a channel's events (attached to the server's channel by the request
+    /// processor): the channel writes each event in, the processor takes them with a timeout;
+    /// past its size the oldest are dropped.
+    /// </summary>
     [Serializable]
 
-    public class ChannelEventQueue
+    public class ChannelEventQueue : CommonTools.DataQueue.DataQueue<CoreEvent>
     {
-        public ChannelEventQueue()
+        public ChannelEventQueue() : this(100)
         {
         }
 
-        public ChannelEventQueue(int arg0)
+        public ChannelEventQueue(int maxCount) : base(maxCount)
         {
-            Arg0 = arg0;
         }
-
-        public int Arg0 { get; set; }
-
-        // <gen>
-        public void Dispose() { throw new NotImplementedException(); }
-        public dynamic Dequeue(int arg0) { throw new NotImplementedException(); }
-        // </gen>
     }
 }

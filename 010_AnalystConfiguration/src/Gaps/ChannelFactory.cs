@@ -5,13 +5,26 @@ using System.Collections.Generic;
 
 namespace AppEnvironment
 {
+    /// <summary>
+    /// The live channels as the command processors reach them: the server's channel list
+    /// (029 IRtChannelsProvider, 040's real-time controller in the server); null for a channel
+    /// that does not run on this server. The publisher's static look-ups read the same list.
+    /// </summary>
     [Serializable]
 
     public class ChannelFactory
     {
+        private readonly IRtChannelsProvider _channelsProvider;
+
+        public ChannelFactory(IRtChannelsProvider channelsProvider)
+        {
+            _channelsProvider = channelsProvider;
+            ChannelEventPublisher.ChannelsProvider = channelsProvider;
+        }
+
         // <gen>
-        public RealTimeCameraChannel GetRealTimeCameraChannel(Guid id, AuthInfo authInfo) { throw new NotImplementedException(); }
-        public dynamic FlW57AA3w33(dynamic mPLAJrOlPTt, dynamic p2Wdrmktl5r) { throw new NotImplementedException(); }
+        public RealTimeCameraChannel GetRealTimeCameraChannel(Guid id, AuthInfo authInfo) => _channelsProvider.GetRealTimeCameraChannel(id);
+        public RealTimeCameraChannel FlW57AA3w33(Guid channelId, AuthInfo authInfo) => GetRealTimeCameraChannel(channelId, authInfo);
         // </gen>
     }
 }

@@ -11,14 +11,13 @@ namespace Gardalor.Serialization
         {
         }
 
-        public DisableRecordingCommand(Guid channelId, dynamic unknown)
+        public DisableRecordingCommand(Guid channelId, RecordInitiatorTypes initiator)
         {
             ChannelId = channelId;
-            Unknown = unknown;
+            Initiator = initiator;
         }
 
-        public Guid ChannelId { get; set; }
-        public dynamic Unknown { get; set; }
+        public RecordInitiatorTypes Initiator { get; set; }
 
     }
 }

@@ -11,16 +11,16 @@ namespace Gardalor.Serialization
         {
         }
 
-        public EnableRecordingCommand(Guid channelId, dynamic unknown, dynamic arg2)
+        public EnableRecordingCommand(Guid channelId, RecordInitiatorTypes initiator, int interval)
         {
             ChannelId = channelId;
-            Unknown = unknown;
-            Arg2 = arg2;
+            Initiator = initiator;
+            Interval = interval;
         }
 
-        public Guid ChannelId { get; set; }
-        public dynamic Unknown { get; set; }
-        public dynamic Arg2 { get; set; }
+        public RecordInitiatorTypes Initiator { get; set; }
+        /// <summary>How long the recording runs, in milliseconds.</summary>
+        public int Interval { get; set; }
 
     }
 }

@@ -11,16 +11,15 @@ namespace AppEnvironment
         {
         }
 
-        public LimitArchiveRecordRateCommand(Guid channelId, dynamic unknown, int interval, bool arg3)
+        public LimitArchiveRecordRateCommand(Guid channelId, Gardalor.RecordInitiatorTypes initiator, int interval, bool arg3)
         {
             ChannelId = channelId;
-            Unknown = unknown;
+            Initiator = initiator;
             Interval = interval;
             Arg3 = arg3;
         }
 
-        public Guid ChannelId { get; set; }
-        public dynamic Unknown { get; set; }
+        public Gardalor.RecordInitiatorTypes Initiator { get; set; }
         public int Interval { get; set; }
         public bool Arg3 { get; set; }
 

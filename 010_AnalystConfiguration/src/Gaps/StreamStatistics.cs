@@ -1,29 +1,28 @@
 using System;
 using System.Collections.Generic;
+using LocalStreamTypes = AnalystConfiguration.ChannelStreamTypes;
 
 namespace Gardalor.RealTimeFrameProviding.Statistics
 {
-    [Serializable]
-
-    public class StreamStatistics
+    /// <summary>
+    /// The server channel's stream statistics (029 ChannelStatistics) as the PTZ handler reads them:
+    /// by its stream names, and the frame size of a stream, which the channel's statistics do not
+    /// keep (frame counts and bitrates only): none is known.
+    /// </summary>
+    public static class StreamStatisticsExtensions
     {
-        public StreamSize LastFrameSize { get; set; }
-
-        public bool TryGetStreamSize(out StreamSize size)
+        public static bool TryGetStreamStatistics(this ChannelStatistics statistics, LocalStreamTypes type, out StreamStatistics streamStatistics)
         {
-            size = LastFrameSize;
-            return size != null;
+            streamStatistics = null;
+            var stream = type.ToChannelStream();
+            return stream != null && statistics.TryGetStreamStatistics(stream.Value, out streamStatistics);
         }
-    }
 
-    /// <summary>The statistics of a channel's streams.</summary>
-    public class StreamsStatistics
-    {
-        private readonly Dictionary<AnalystConfiguration.ChannelStreamTypes, StreamStatistics> _streams = new Dictionary<AnalystConfiguration.ChannelStreamTypes, StreamStatistics>();
-
-        public void Set(AnalystConfiguration.ChannelStreamTypes type, StreamStatistics statistics) => _streams[type] = statistics;
-
-        public bool TryGetStreamStatistics(AnalystConfiguration.ChannelStreamTypes type, out StreamStatistics statistics) => _streams.TryGetValue(type, out statistics);
+        public static bool TryGetStreamSize(this StreamStatistics statistics, out StreamSize size)
+        {
+            size = null;
+            return false;
+        }
     }
 
     /// <summary>A frame size as the stream statistics give it.</summary>

@@ -119,8 +119,8 @@ namespace  AnalystConfiguration
                 var channelState = new ChannelState(
                     channelId,
                     channel.State.ArchiveRec,
-                    channel.State.GetStreamStateCopy().Select(pair => new Stream(pair.Key, pair.Value)).ToArray(),
-                    channel.State.IsAnalogCameraConnected);
+                    channel.GetStreamStateCopy().Select(pair => new Stream(pair.Key, pair.Value)).ToArray(),
+                    channel.IsAnalogCameraConnected);
 
                 result.Add(channelState);
             }
