@@ -168,5 +168,50 @@ namespace Tests.LiveVideo
                 }
             }
         }
+
+        /// <summary>
+        /// Camera streams info and channel statistics (behind their licence check): what the channel's camera sent on
+        /// each stream since the statistics were first asked for, for the enabled channels; a channel's statistics only
+        /// for a channel of this server.
+        /// </summary>
+        [Fact]
+        public void StreamsStatisticsTellWhatTheChannelsReceived()
+        {
+            var gate = new SecChannel { Id = Guid.NewGuid(), Name = "Gate" };
+            var off = new SecChannel { Id = Guid.NewGuid(), Name = "Off", IsDisabled = true };
+            var channel = new RealTimeCameraChannel(gate) { CameraService = new JpegCamera() };
+            var server = Guid.NewGuid();
+            var bindings = new ChannelBindings { ServerId = server };
+            var reader = Answers.Of<IChannelsConfigReader>(m => m == "get_SecChannels" ? (object)new[] { gate, off } : new global::ServerCore.ChannelFullConfig { ChDef = gate, Bindings = bindings });
+            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetServerId" ? (object)server : channel));
+            try
+            {
+                channel.GetStreamsStatistics();
+                channel.AttachFrameQueue(ChannelStreamTypes.MainVideo, Guid.NewGuid(), new sc.DependentFrameQueue(10, 0));
+                Thread.Sleep(500);
+                var sent = new List<object>();
+                Assert.Null(((Gardalor.ClientServer.ITypedRequestProcessor)new rp.CameraStreamsInfoRequestProcessor(reader)).Execute(new sc.CameraStreamsInfoRequest(), sent.Add));
+                var info = Assert.Single(Assert.IsType<sc.CameraStreamsInfoRequestResponse>(Assert.Single(sent)).StreamsInfos);
+                Assert.Equal(gate.Id, info.ChannelId);
+                Assert.True(info.ChannelStatistics.TryGetStreamStatistics(ChannelStreamTypes.MainVideo, out var video));
+                Assert.True(video.FramesCount >= 3);
+                Assert.True(video.TryGetAvgFrameBitrate5Sec(out var bytesPerSecond) && bytesPerSecond >= 3 * JpegCamera.Jpeg.Length / 5.0);
+                Assert.False(info.ChannelStatistics.TryGetStreamStatistics(ChannelStreamTypes.MainSound, out _));
+
+                var auth = Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? new User() : (object)true);
+                Func<Exception> statistics = () => ((Gardalor.ClientServer.ITypedRequestProcessor)new rp.ChannelStatisticsRequestProcessor(new sc.RequestContext2(auth, null), reader,
+                    Answers.Of<IRtChannelsProvider>(m => channel))).Execute(new sc.ChannelStatisticsRequest { ChannelId = gate.Id, AuthInfo = new AuthInfo { UserName = "op" } }, sent.Add);
+                sent.Clear();
+                Assert.Null(statistics());
+                Assert.True(Assert.IsType<Gardalor.RealTimeFrameProviding.Statistics.ChannelStatistics>(Assert.Single(sent)).TryGetStreamStatistics(ChannelStreamTypes.MainVideo, out _));
+                bindings.ServerId = Guid.NewGuid();
+                Assert.Contains("Does not belong to the server", statistics().Message);
+            }
+            finally
+            {
+                sc.AddressEncoder.SetCore(null);
+                channel.Dispose();
+            }
+        }
     }
 }

@@ -11,7 +11,15 @@ using System;
 
 namespace ServerCore
 {
+    /// <summary>The streams of the server's enabled channels that run.</summary>
+    [Serializable]
     public class CameraStreamsInfoRequestResponse
     {
+        public CameraStreamsInfoRequestResponse(List<CameraStreamsInfo> streamsInfos)
+        {
+            StreamsInfos = streamsInfos;
+        }
+
+        public List<CameraStreamsInfo> StreamsInfos { get; }
     }
 }

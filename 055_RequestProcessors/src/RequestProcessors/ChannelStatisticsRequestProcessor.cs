@@ -5,6 +5,7 @@ using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.RealTimeFrameProviding.Statistics;
 using ServerCore;
+using ServerRequest = ServerCore.ServerRequest;
 
 namespace RequestProcessors
 {

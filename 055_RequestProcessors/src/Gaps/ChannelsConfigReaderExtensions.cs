@@ -1,0 +1,14 @@
+using Gardalor.Config;
+
+namespace ServerCore
+{
+    /// <summary>Members the request layer reads from a channels config reader beyond its 029 contract.</summary>
+    public static class ChannelsConfigReaderExtensions
+    {
+        extension(IChannelsConfigReader reader)
+        {
+            /// <summary>The server has a channels config (its reader lists channels, possibly none).</summary>
+            public bool ConfigExists => reader.SecChannels != null;
+        }
+    }
+}
