@@ -138,5 +138,41 @@ namespace Tests.RequestProcessors
             foreach (var refused in new[] { deviceInfo(true, false), deviceInfo(false, true) })
                 Assert.Equal("Dortevik integration is not enabled in server settings", (string)JObject.Parse(Http(refused, "getdeviceinfo", 400))["error_message"]);
         }
+    
+
+        /// <summary>
+        /// The running server (-instance 65, no key): (4) its clock for a signed-in user, setting it refused to a guest, the time
+        /// sync refused for the licence; (5) channel commands and the Dortevik device info refused for the licence; (10) the static files of its Web folder, a missing one 404.
+        /// </summary>
+        [Fact]
+        public void TheRunningServerAnswersItsServices()
+        {
+            const string groups = "<UserGroups><UserGroup><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name><CanConfigure>true</CanConfigure></UserGroup>" +
+                                  "<UserGroup><Id>11111111-0000-0000-0000-000000000002</Id><Name>Guests</Name></UserGroup></UserGroups>";
+            const string users = "<Users><User><Name>op</Name><Group><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name><CanConfigure>true</CanConfigure></Group><PassHash>pw</PassHash></User>" +
+                                 "<User><Name>guest</Name><Group><Id>11111111-0000-0000-0000-000000000002</Id><Name>Guests</Name></Group><PassHash>pw</PassHash></User></Users>";
+            using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", users).Replace("<UserGroups />", groups), 65,
+                       app => { Directory.CreateDirectory(Path.Combine(app, "Web")); File.WriteAllText(Path.Combine(app, "Web", "index.html"), "<html>gardalor web</html>"); }))
+            {
+                var op = new AuthInfo { UserName = "op", Password = "pw" };
+                var before = DateTime.UtcNow.Ticks;
+                var time = Assert.IsType<sc.SetOrGetTimeRequest.McTimeStatus>(Assert.Single(server.Ask(new sc.SetOrGetTimeRequest { AuthInfo = op })));
+                Assert.InRange(time.UtcTicks, before, DateTime.UtcNow.Ticks);
+                var set = new sc.SetOrGetTimeRequest { Action = sc.SetOrGetTimeRequest.SetOrGetTimeAction.SetMcTime, SetTimeInUtcTicks = before, AuthInfo = new AuthInfo { UserName = "guest", Password = "pw" } };
+                Assert.IsType<sc.ServerAccessDeniedException>(Assert.Single(server.Ask(set)));
+                Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new sc.SyncTimeRequest { AuthInfo = op }))).Message);
+
+                Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new sc.ChannelCommandRequest { AuthInfo = op, ChannelCommand = new sc.ChannelCommand() }))).Message);
+                var deviceInfo = server.Http("/getdeviceinfo");
+                Assert.StartsWith("HTTP/1.1 403", deviceInfo);
+                Assert.Contains("License error", deviceInfo);
+
+                var page = server.Http("/web/index.html");
+                Assert.StartsWith("HTTP/1.1 200", page);
+                Assert.Contains("Content-Type: text/html", page);
+                Assert.EndsWith("<html>gardalor web</html>", page);
+                Assert.StartsWith("HTTP/1.1 404", server.Http("/web/missing.html"));
+            }
+        }
     }
 }
