@@ -35,7 +35,8 @@ namespace ArchiveStorage
 
         ArchiveStream ILayerSource<ArchiveKey>.CreateReader(DateTime time, SearchTypes searchType) => BeginRead(time, searchType);
 
-        List<RecordFragment> ILayerSource<ArchiveKey>.FindFragmentsAt(DateTime at) => FindFragments(at, at);
+        // The fragments of the day up to the moment (CamerasArchive.FindFragmentsAt: the segments recorded that day).
+        List<RecordFragment> ILayerSource<ArchiveKey>.FindFragmentsAt(DateTime at) => FindFragments(at.AddDays(-1), at);
 
         List<ArchiveDateTimeInterval> ILayerSource<ArchiveKey>.GetDateTimeIntervals(DateTime from, DateTime to) => GetDateIntervals(from, to);
 

@@ -6,7 +6,7 @@ namespace RequestProcessors {
     [RawRequestProcessorRegInfo(
         NeedAuth = false,
         RequestName = "archive-service-graphql",
-        RequestProcessorType = typeof(EpisodesRequestProcessor))]
+        RequestProcessorType = typeof(ArchiveGraphqlProcessor))]
     class ArchiveGraphqlProcessor : ProxyRequestProcessorBase {
         public ArchiveGraphqlProcessor(ICommonConfigReader commonConfigReader)
             : base(commonConfigReader) {

@@ -9,7 +9,7 @@ namespace RequestProcessors
     [RawRequestProcessorRegInfo(
         NeedAuth = false,
         RequestName = "episode-fragments",
-        RequestProcessorType = typeof(EpisodesRequestProcessor))]
+        RequestProcessorType = typeof(EpisodeFragmentsProcessor))]
     class EpisodeFragmentsProcessor : ProxyRequestProcessorBase
     {
         public EpisodeFragmentsProcessor(ICommonConfigReader commonConfigReader) : base(commonConfigReader)

@@ -1,0 +1,294 @@
+extern alias rp055;
+
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Text;
+using System.Threading;
+using ArchiveStorage;
+using Gardalor;
+using Gardalor.Archiving;
+using Gardalor.ClientServer;
+using Gardalor.Config;
+using Gardalor.Frames;
+using Gardalor.Frames.Video;
+using Gardalor.RealTimeFrameProviding;
+using Xunit;
+using rp = rp055::RequestProcessors;
+using sc = rp055::ServerCore;
+using ArchiveTypes = Gardalor.NewArchive.ArchiveTypes;
+using MediaTypes = Gardalor.NewArchive.MediaTypes;
+
+namespace Tests.ArchiveRequests
+{
+    /// <summary>
+    /// Issue 6 area 2 in process, behind the licence check the keyless running server answers with: fragments of a
+    /// channel recorded by 014's engine, and the archive-service proxies (episodes, drives, storage status, ping, graphql).
+    /// </summary>
+    [Collection("Licensing")]
+    public class ArchiveRequestTests
+    {
+        private class Answers : RealProxy
+        {
+            private readonly Func<string, object> answer;
+            public Answers(Type contract, Func<string, object> answer) : base(contract) { this.answer = answer; }
+            public static T Of<T>(Func<string, object> answer) => (T)new Answers(typeof(T), answer).GetTransparentProxy();
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                return new ReturnMessage(answer(call.MethodName), null, 0, call.LogicalCallContext, call);
+            }
+        }
+
+        private class Config : ICommonConfigReader
+        {
+            public readonly CommonConfig Common = new CommonConfig("");
+            public CommonConfig GetCommonConfig() => Common;
+        }
+
+        private class Sizes : IItemSizeProvider
+        {
+            public double GetSize(Guid itemId) => 1;
+        }
+
+        private class HostCore : ArchiveCommon.IArchiveHostCore
+        {
+            public readonly ServerSettings Settings = new ServerSettings();
+            public void SubscribeEvents(Guid subscriberId, SystemEventsSubscriber subscriber) { }
+            public void UnsubscribeEvents(Guid subscriberId) { }
+            public void PublishEvent(CoreEvent coreEvent) { }
+            public ServerSettings GetServerSettings() => Settings;
+            public bool IsSimulationMode => false;
+            public bool IsParticipationMode => false;
+            public ArchiveCommon.ArchiveInfo2 GetArchiveInfo() => new ArchiveCommon.ArchiveInfo2(null);
+        }
+
+        private static ArchiveManager StartArchive(ArchiveDriveSettings drive, Guid channel)
+        {
+            var config = new ArchiveConfig();
+            var archive = new ArchiveManager(config, false, new ArchiveCommon.ArchiveSettings(), new ArchiveCommon.FrameDecodingService(), new Config());   // no event database
+            archive.AddArchive(ArchiveManager.LocalArchiveId, true);
+            ArchiveDriveProcessor.LoadArchiveFromDrives(archive, new Sizes(), new List<ArchiveDriveSettings> { drive }, new List<ArchiveDriveSettings>(),
+                new List<Guid>(), new List<string>(), config, ArchiveManager.LocalArchiveId);
+            var core = new HostCore();
+            core.Settings.archiveDrivesList.Add(drive);
+            ArchiveCommon.ArchiveTimeSourceProvider.SetCore(core);
+            var camera = new SecChannel { Id = channel, Name = "Camera 1", ArchiveEnabled = true, ArchiveMinDeepnessInDays = 1, ArchiveMaxDeepnessInDays = 30 };
+            Assert.True(archive.AddChannel(ArchiveManager.LocalArchiveId, channel, camera.Name, ArchiveChannelType.Camera,
+                ThinningPlan.Create(camera, new ArchiveCommon.ArchiveOptions())));
+            archive.StartWorker();
+            for (var waited = 0; archive.LoadState() != ArchiveSystemState.Working && waited < 20000; waited += 100)
+                Thread.Sleep(100);
+            return archive;
+        }
+
+        private static List<object> Run(ITypedRequestProcessor processor, object request)
+        {
+            var sent = new List<object>();
+            var refused = processor.Execute(request, sent.Add);
+            if (refused != null)
+                sent.Add(refused);
+            return sent;
+        }
+
+        [Fact]
+        public void FragmentsOfARecordedChannelAreAnsweredFromTheArchive()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "h055-fragments-" + Guid.NewGuid().ToString("N"));
+            var oldFolder = ArchiveCommon.ArchivePaths.DataFolder;
+            ArchiveCommon.ArchivePaths.DataFolder = Path.Combine(root, "data");
+            var drive = new ArchiveDriveSettings { DriveName = Path.Combine(root, "d") + "/", Path = "Archive", MaxArchiveSize = 2000, MinFreeSpace = 100 };
+            Directory.CreateDirectory(drive.DriveName);
+            var channel = Guid.NewGuid();
+            var t0 = DateTime.UtcNow.AddSeconds(-30);
+            ArchiveManager reloaded = null;
+            try
+            {
+                var config = new ArchiveConfig();
+                ArchiveDriveProcessor.ProcessArchiveDrives(new ArchiveCommon.ArchiveSettings(), new List<ArchiveDriveSettings>(), new List<ArchiveDriveSettings> { drive },
+                    new List<Guid>(), new List<string>(), config, ArchiveManager.LocalArchiveId);
+                // The server's channel recording: 20 H.264 frames, 200 ms apart, a key frame every 5 (045 ServerApplication.Channels).
+                var archive = StartArchive(drive, channel);
+                var task = archive.CreateArchiveTask(ArchiveTypes.Video, channel);
+                var sequence = Guid.NewGuid();
+                for (var i = 0; i < 20; i++)
+                {
+                    RawFrame frame = i % 5 == 0 ? (RawFrame)new RawH264IFrame() : new RawH264PFrame();
+                    frame.TimeStamp = t0.AddMilliseconds(200 * i);
+                    var wrapper = RawFrameWrapper.CreateFromRawFrame(frame);
+                    wrapper.Id = new FrameId { SeqId = sequence, NumInSeq = i };
+                    if (i % 5 != 0)
+                    {
+                        wrapper.PrevFrameId = new FrameId { SeqId = sequence, NumInSeq = i - 1 };
+                        wrapper.DependenciesCount = i % 5;
+                    }
+                    Assert.True(task.TryArchiveFrame(wrapper));
+                }
+                Assert.True(archive.StopWorker(20000));
+                reloaded = StartArchive(drive, channel);
+                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? reloaded : null));
+                var user = new User { Name = "op" };
+                var validator = new sc.RequestContext2(Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? user : (object)false), null);
+                var op = new AuthInfo { UserName = "op", Password = "pw" };
+
+                // The fragments of the day up to a moment (053 RemoteArchiveFetcher, 001 ArchiveFragmentsHandler): the recording from t0 to its last frame.
+                var rude = Run(new rp.GetFragmentsRequestProcessor(validator), new sc.GetFragmentsRudeRequest
+                    { AuthInfo = op, ChannelId = channel, ArchiveType = ArchiveTypes.Video, MediaType = MediaTypes.Video, QueryTimeUtc = t0.AddSeconds(20) });
+                var found = Assert.Single(Assert.IsType<VideoFragment[]>(Assert.Single(rude)));
+                Assert.Equal(t0, found.begLink.Timestmp);
+                Assert.Equal(t0.AddSeconds(3.8), found.endLink.Timestmp);
+
+                // The fragments of an interval (053 ArchiveFragmentFetcher): the same recording, found between two times.
+                var interval = Run(new rp.GetFragmentsIntervalRequestProcessor(validator), new sc.GetFragmentsIntervalRequest
+                    { AuthInfo = op, ChannelId = channel, ArchiveType = ArchiveTypes.Video, FromTime = t0.AddMinutes(-1), ToTime = t0.AddMinutes(1), MaxObjectsNum = 100 });
+                found = Assert.Single(Assert.IsType<VideoFragment[]>(Assert.Single(interval)));
+                Assert.Equal(new[] { t0, t0.AddSeconds(3.8) }, new[] { found.begLink.Timestmp, found.endLink.Timestmp });
+
+                // Wrong credentials: refused before the archive is read.
+                var wrong = new sc.RequestContext2(Answers.Of<IAuthorizator>(m => null), null);
+                Assert.IsType<sc.IncorrectLoginOrPasswordException>(Assert.Single(Run(new rp.GetFragmentsIntervalRequestProcessor(wrong), new sc.GetFragmentsIntervalRequest
+                    { AuthInfo = op, ChannelId = channel, ArchiveType = ArchiveTypes.Video, FromTime = t0, ToTime = t0.AddMinutes(1), MaxObjectsNum = 100 })));
+            }
+            finally
+            {
+                sc.AddressEncoder.SetCore(null);
+                reloaded?.StopWorker(20000);
+                ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
+                ArchiveCommon.ArchivePaths.DataFolder = oldFolder;
+                try { Directory.Delete(root, true); } catch (IOException) { }
+            }
+        }
+
+        /// <summary>The archive service (its REST API under /api/v1): answers each request with what it received.</summary>
+        private sealed class ArchiveService : IDisposable
+        {
+            private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            public ArchiveService()
+            {
+                listener.Start();
+                new Thread(() =>
+                {
+                    try
+                    {
+                        while (true)
+                            using (var client = listener.AcceptTcpClient())
+                            {
+                                client.ReceiveTimeout = 5000;
+                                var stream = client.GetStream();
+                                var head = new StringBuilder();
+                                while (!head.ToString().EndsWith("\r\n\r\n"))
+                                    head.Append((char)stream.ReadByte());
+                                var lines = head.ToString().Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+                                var length = lines.Where(l => l.StartsWith("Content-Length:", StringComparison.OrdinalIgnoreCase)).Select(l => int.Parse(l.Substring(15).Trim())).FirstOrDefault();
+                                var body = new byte[length];
+                                for (var read = 0; read < length; read += stream.Read(body, read, length - read)) { }
+                                var auth = lines.FirstOrDefault(l => l.StartsWith("Authorization:"));
+                                var answer = Encoding.UTF8.GetBytes("{\"request\":\"" + lines[0] + "\",\"auth\":\"" + auth + "\",\"body\":" + (length > 0 ? Encoding.UTF8.GetString(body) : "null") + "}");
+                                var reply = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: application/json\r\nContent-Length: " + answer.Length + "\r\nConnection: close\r\n\r\n");
+                                stream.Write(reply, 0, reply.Length);
+                                stream.Write(answer, 0, answer.Length);
+                            }
+                    }
+                    catch (SocketException) { }
+                    catch (ObjectDisposedException) { }
+                }) { IsBackground = true }.Start();
+            }
+            public string Url => "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            public void Dispose() => listener.Stop();
+        }
+
+        /// <summary>Runs the processor the server creates for the request's name (its registration's RequestProcessorType).</summary>
+        private static string Http(ICommonConfigReader config, string path, string post = null)
+        {
+            var name = path.Split('?', '/')[0];
+            var registered = typeof(rp.ProxyRequestProcessorBase).Assembly.GetTypes()
+                .Select(t => t.GetCustomAttribute<RawRequestProcessorRegInfoAttribute>()).Single(a => a != null && a.RequestName == name);
+            var processor = (sc.RequestProcessorBase)Activator.CreateInstance(registered.RequestProcessorType, config);
+            var body = new MemoryStream();
+            var headers = new NameValueCollection();
+            if (post != null)
+                headers["Content-Type"] = "application/json";
+            var request = new sc.ServerRequestInfo(post == null ? "GET" : "POST", new Uri("http://127.0.0.1:8080/" + path), headers,
+                new MemoryStream(Encoding.UTF8.GetBytes(post ?? string.Empty)), new IPEndPoint(IPAddress.Loopback, 8080), new IPEndPoint(IPAddress.Loopback, 50000));
+            var response = new sc.ResponseWrapper(body);
+            processor.Attach(request, response, new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), null, null);
+            processor.Run();
+            Assert.Equal(200, response.StatusCode);
+            return Encoding.UTF8.GetString(body.ToArray());
+        }
+
+        [Fact]
+        public void EpisodeAndDriveRequestsGoToTheArchiveServiceWithItsCredentials()
+        {
+            using (var service = new ArchiveService())
+            {
+                var config = new Config();
+                config.Common.ArchiveServiceSettings.ArchiveServiceUrl = service.Url;
+                config.Common.ArchiveServiceSettings.Credential.Login = "svc";
+                config.Common.ArchiveServiceSettings.Credential.Password = "key";
+                var auth = "Authorization: Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("svc:key"));
+
+                // 053 ArchiveEpisodeLoader's requests, as the server's request port hands them on.
+                var search = Http(config, "episodes/search", "{\"channelIds\":[]}");
+                Assert.Contains("\"request\":\"POST /api/v1/episodes/search HTTP/1.1\"", search);
+                Assert.Contains(auth, search);
+                Assert.Contains("\"body\":{\"channelIds\":[]}", search);
+                Assert.Contains("GET /api/v1/episodes/42 ", Http(config, "episodes/42"));
+                Assert.Contains("GET /api/v1/storage-status ", Http(config, "episodes-storage-status"));
+                Assert.Contains("POST /api/v1/graphql ", Http(config, "archive-service-graphql", "{\"query\":\"{episodes{id}}\"}"));
+                Assert.Contains("GET /api/v1/episode-fragments?episodeId=7 ", Http(config, "episode-fragments?episodeId=7"));
+                Assert.Contains("GET /api/v1/drives ", Http(config, "drives"));
+                Assert.Contains("GET /api/v1/ping-with-auth ", Http(config, "archive-service-ping"));
+
+                // No archive service there: the request fails.
+                config.Common.ArchiveServiceSettings.ArchiveServiceUrl = "http://127.0.0.1:1";
+                var failed = Assert.ThrowsAny<Exception>(() => Http(config, "drives"));
+                Assert.Contains("Internal error during proxy request", failed.Message);
+            }
+        }
+
+        /// <summary>
+        /// The built server (-instance 64) records a stand-in camera channel to the drive of its settings; its archive
+        /// requests are registered and, the server having no key, answered "License error" (their answers are tested above).
+        /// </summary>
+        [Fact]
+        public void TheRunningServerRecordsTheChannelAndRefusesItsArchiveRequestsBehindTheLicence()
+        {
+            using (var camera = new IpCamera.StandInCamera(Tests.CameraKit.CameraKitHost.H264("320x240"), Tests.CameraKit.CameraKitHost.Mjpeg(), "admin", "secret"))
+            {
+                var channel = Tests.CameraKit.CameraKitHost.RtspChannel(camera);
+                string drive = null;
+                Action<string> prepare = app =>
+                {
+                    Tests.NetworkServer.RunningServer.WithPlugins(new string[0], channel)(app);
+                    var settings = ServerSettings.GetDefaultServerSettings(2);
+                    settings.IsPortOpeningEnable = false;
+                    settings.archiveDrivesList.Add(new ArchiveDriveSettings { DriveName = (drive = app) + "/", Path = "Archive", MaxArchiveSize = 2000, MinFreeSpace = 100 });
+                    using (var stream = File.Create(Path.Combine(app, "Config", "ServerSettings.xml")))
+                        new System.Xml.Serialization.XmlSerializer(typeof(ServerSettings)).Serialize(stream, settings);
+                };
+                using (var server = new Tests.NetworkServer.RunningServer(c => c.Replace("<Users />", "<Users><User><Name>op</Name><PassHash>pw</PassHash></User></Users>"), 64, prepare))
+                {
+                    Assert.True(server.WaitForLog(channel.Id + "): first frame archived.", 90), server.Log);
+                    Assert.True(File.Exists(Path.Combine(drive, "Archive", "ArchiveLogicDrive.xml")), server.Log);   // the drive of the settings
+                    var op = new AuthInfo { UserName = "op", Password = "pw" };
+                    Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new sc.GetFragmentsRudeRequest
+                        { AuthInfo = op, ChannelId = channel.Id, ArchiveType = ArchiveTypes.Video, MediaType = MediaTypes.Video, QueryTimeUtc = DateTime.UtcNow }))).Message);
+                    Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new sc.GetFragmentsIntervalRequest
+                        { AuthInfo = op, ChannelId = channel.Id, ArchiveType = ArchiveTypes.Video, FromTime = DateTime.UtcNow.AddHours(-1), ToTime = DateTime.UtcNow, MaxObjectsNum = 10 }))).Message);
+                    Assert.Equal("Incorrect login or password", ((Exception)Assert.Single(server.Ask(new sc.GetFragmentsIntervalRequest
+                        { AuthInfo = new AuthInfo { UserName = "op", Password = "x" }, ChannelId = channel.Id }))).Message);
+                    foreach (var route in new[] { "/episodes/search", "/episode-fragments", "/episodes-storage-status", "/archive-service-graphql", "/archive-service-ping", "/drives" })
+                        Assert.Contains("License error", server.Http(route));
+                }
+            }
+        }
+    }
+}
