@@ -141,6 +141,68 @@ namespace Tests.RequestProcessors
     
 
         /// <summary>
+        /// (12) mobile push: the device check asks the push service (a loopback stand-in at the debug address) for each OS's
+        /// inactive devices and unsubscribes their tokens; with no device subscribed the service is not asked.
+        /// </summary>
+        [Fact]
+        public void InactiveMobileDevicesAreUnsubscribed()
+        {
+            var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            var address = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+            free.Stop();
+            var service = new HttpListener();
+            service.Prefixes.Add(address);
+            service.Start();
+            var asked = new List<string>();
+            new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var exchange = service.GetContext();
+                        lock (asked)
+                            asked.Add(exchange.Request.Url.PathAndQuery);
+                        var body = Encoding.UTF8.GetBytes("<InactiveDevices><Token>" + exchange.Request.Url.Segments[2] + "-gone</Token></InactiveDevices>");
+                        exchange.Response.OutputStream.Write(body, 0, body.Length);
+                        exchange.Response.Close();
+                    }
+                }
+                catch (Exception) { }
+            }) { IsBackground = true }.Start();
+            var old = DebugParams.Instance.DebugMobilePushParams.WebServiceAddress;
+            try
+            {
+                DebugParams.Instance.DebugMobilePushParams.WebServiceAddress = address;
+                var devices = new List<rp055::Gardalor.MobilePushDeviceInfo>();
+                var unsubscribed = new List<rp055::Gardalor.MobilePushDeviceInfo>();
+                var push = Answers.Of<rp.IMobilePushService>(call =>
+                {
+                    if (call.MethodName == "UnsubscribeDevice")
+                        unsubscribed.Add((rp055::Gardalor.MobilePushDeviceInfo)call.Args[0]);
+                    return call.MethodName == "Devices" ? devices : (object)true;
+                });
+                using (var cleaner = new rp.InactiveDeviceCleaner(push))
+                    cleaner.Start();
+                Assert.Empty(asked);
+
+                devices.Add(new rp.MobilePushAndroidDeviceInfo { Token = "t1" });
+                using (var cleaner = new rp.InactiveDeviceCleaner(push))
+                    cleaner.Start();
+                Assert.Equal(new[] { "/inactivedevices/android?ostype=release&brand=Brightview", "/inactivedevices/ios?ostype=release&brand=Brightview" }, asked);
+                Assert.Collection(unsubscribed,
+                    d => { Assert.IsType<rp.MobilePushAndroidDeviceInfo>(d); Assert.Equal("android-gone", d.Token); },
+                    d => { Assert.IsType<rp.MobilePushAppleDeviceInfo>(d); Assert.Equal("ios-gone", d.Token); });
+            }
+            finally
+            {
+                DebugParams.Instance.DebugMobilePushParams.WebServiceAddress = old;
+                service.Stop();
+            }
+        }
+
+        /// <summary>
         /// The running server (-instance 65, no key): (4) its clock for a signed-in user, setting it refused to a guest, the time
         /// sync refused for the licence; (5) channel commands and the Dortevik device info refused for the licence; (10) the static files of its Web folder, a missing one 404.
         /// </summary>

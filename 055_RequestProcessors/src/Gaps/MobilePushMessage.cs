@@ -16,8 +16,8 @@ namespace Gardalor
         public List<MobilePushDeviceInfo> UsersToSend { get; set; }
         public string InitiatorName { get; set; }
         public string EventType { get; set; }
-        public Guid ServerId { get; set; }
-        public Guid ChannelId { get; set; }
+        public string ServerId { get; set; }
+        public string ChannelId { get; set; }
         public string ChannelName { get; set; }
         public string MessageToSend { get; set; }
         public DateTime DateTime { get; set; }
