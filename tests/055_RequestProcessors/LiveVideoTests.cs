@@ -214,4 +214,35 @@ namespace Tests.LiveVideo
             }
         }
     }
+
+    [Collection("Licensing")]
+    public class LiveVideoServerTests
+    {
+        /// <summary>
+        /// The running server (-instance 63) without a key: mjpeg and hls (their registrations need a licence by default),
+        /// camera streams info and channel statistics are refused "License error" (their answers are tested in process
+        /// behind the check, LiveVideoTests); wrong credentials are refused first.
+        /// </summary>
+        [Fact]
+        public void TheRunningServerRefusesLiveVideoWithoutALicence()
+        {
+            const string groups = "<UserGroups><UserGroup><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name></UserGroup></UserGroups>";
+            const string users = "<Users><User><Name>op</Name><Group><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name></Group><PassHash>pw</PassHash></User></Users>";
+            var channel = Guid.NewGuid();
+            using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", users).Replace("<UserGroups />", groups), 63))
+            {
+                foreach (var path in new[] { "/hls/index.m3u8?channelid=", "/mjpeg?login=op&password=pw&channelid=" })
+                {
+                    var answer = server.Http(path + channel);
+                    Assert.StartsWith("HTTP/1.1 403", answer);
+                    Assert.EndsWith("\r\n\r\nLicense error", answer);
+                }
+                Assert.EndsWith("\r\n\r\nIncorrect login or password", server.Http("/mjpeg?login=op&password=x&channelid=" + channel));
+
+                var op = new AuthInfo { UserName = "op", Password = "pw" };
+                Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new sc.CameraStreamsInfoRequest { AuthInfo = op }))).Message);
+                Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new sc.ChannelStatisticsRequest { AuthInfo = op, ChannelId = channel }))).Message);
+            }
+        }
+    }
 }
