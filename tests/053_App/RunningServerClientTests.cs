@@ -23,7 +23,7 @@ using rq = rp055::ServerCore;
 namespace Tests.ClientServiceLayer
 {
     /// <summary>
-    /// The client's service layer against the running server (the built 045 server as -instance 43, its
+    /// The client's service layer against the running server (the built 045 server as -instance 68, its
     /// config given the user "op"): the binary connection (ArchiveConnection) on the server's request
     /// port, and the episode routes over HTTP on the same port. Without a licence key the server refuses
     /// what needs one.
@@ -33,7 +33,7 @@ namespace Tests.ClientServiceLayer
     {
         public sealed class Server : IDisposable
         {
-            internal readonly RunningServer Running = new RunningServer(c => c.Replace("<Users />", "<Users><User><Name>op</Name><PassHash>pw</PassHash></User></Users>"), 43);
+            internal readonly RunningServer Running = new RunningServer(c => c.Replace("<Users />", "<Users><User><Name>op</Name><PassHash>pw</PassHash></User></Users>"), 68);
             internal string Url => "http://127.0.0.1:" + Running.RequestPort;
             public void Dispose() => Running.Dispose();
         }
@@ -93,6 +93,28 @@ namespace Tests.ClientServiceLayer
             Assert.Contains("Incorrect login or password", LogOf(() => sender.QueueEvent(notice), "Incorrect login"));
         }
 
+        [Fact]
+        public void InfoChannel_OpenedOnTheRunningServer()
+        {
+            // The channel opens its event stream on the login's server as the login's user: the server's
+            // info-channel processor (040) signs the user in and refuses for want of a licence; the channel
+            // reports the stream cut, logs the refusal and tries again.
+            var channel = new InfoChannel(new ServerUrls(_server.Url), AuthInfo.CreateFromStrings("op", "pw"), 5000);
+            var cut = new ManualResetEventSlim();
+            channel.Disconnected += (s, e) => cut.Set();
+            try
+            {
+                string log = LogOf(() => channel.AddSubscription(new ChannelEventSubscription(Guid.NewGuid(), ChannelEventTypes.Motion)), "License error");
+                Assert.True(cut.Wait(10000));
+                Assert.Contains("Cut the Info Channel with the server " + _server.Url, log);
+                Assert.Contains("License error", log);
+            }
+            finally
+            {
+                channel.ScheduleSwitchOff(true);
+            }
+        }
+
         private class TheRunningServer : IServerInfoQuery
         {
             public string Url;
@@ -117,8 +139,8 @@ namespace Tests.ClientServiceLayer
         [Fact]
         public async Task ArchiveEpisodes_AskedOfTheRunningServer()
         {
-            // The episode routes go to the login's working server over HTTP; its episode processors are
-            // left out of 055, so it answers 404 and the loader gives empty answers.
+            // The episode routes go to the login's working server over HTTP; its episode processors (055's
+            // proxies to the archive service) refuse for want of a licence, and the loader gives empty answers.
             var config = new CommonConfig { Id = Guid.NewGuid() };
             config.Users.Add(new User { Name = "op" });
             config.Servers.Add(new SecServer { Id = Guid.NewGuid(), Name = "Main", Ip = "127.0.0.1", Port = _server.Running.RequestPort });
@@ -127,7 +149,9 @@ namespace Tests.ClientServiceLayer
             var loader = new ArchiveEpisodeLoader(manager, new ArchiveServices());
             Assert.Empty(await loader.GetArchiveEpisodesFromServerAsync(new ArchiveEpisodeLoadParameters { Limit = 10 }));
             Assert.False((await loader.GetStorageStatusFromServerAsync()).IsLowFreeStorageSpace);
-            Assert.StartsWith("HTTP/1.1 404", _server.Running.Http("/episodes-storage-status"));
+            var answer = _server.Running.Http("/episodes-storage-status");
+            Assert.StartsWith("HTTP/1.1 403", answer);
+            Assert.Contains("License error", answer);
         }
     }
 }

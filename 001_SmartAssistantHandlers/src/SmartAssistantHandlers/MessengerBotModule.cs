@@ -38,7 +38,7 @@ namespace SmartAssistantHandlers
 			registrar.Register<IQueueApiProvider, QueuedDataProvider>();
 			registrar.Register<IBotSession, ServerConfigCache>();
 			registrar.Register<IChannelHost, SmartAssistantNotifier>();
-			// Held out until its class compiles (GAPS.md): registrar.Register<IChannelEventRelay, ChannelEventRelay>();
+			registrar.Register<IChannelEventRelay, ChannelEventRelay>();
 			registrar.Register<IFrameDataProvider, FrameImageLoader>();
 			// The module's own gap services (src/Gaps): the server registers none of these.
 			registrar.Register<MessengerBotCommon.IProxyResolver, ProxyResolver>();

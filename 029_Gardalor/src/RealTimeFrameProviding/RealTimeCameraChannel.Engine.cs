@@ -147,7 +147,9 @@ namespace Gardalor.RealTimeFrameProviding
 		Alarm = 2,
 		Recording = 4,
 		Analytics = 8,
-		All = Motion | Alarm | Recording | Analytics
+		All = Motion | Alarm | Recording | Analytics,
+		/// <summary>Every kind (the name the smart-assistant relay subscribes with).</summary>
+		AnyEvents = All
 	}
 
 	/// <summary>A client's subscription to the events of one channel.</summary>
