@@ -35,8 +35,8 @@ namespace ArchiveStorage
 
         ArchiveStream ILayerSource<ArchiveKey>.CreateReader(DateTime time, SearchTypes searchType) => BeginRead(time, searchType);
 
-        // The fragments of the day up to the moment (CamerasArchive.FindFragmentsAt: the segments recorded that day).
-        List<RecordFragment> ILayerSource<ArchiveKey>.FindFragmentsAt(DateTime at) => FindFragments(at.AddDays(-1), at);
+        // The segments recorded about the day of the moment (CamerasArchive.FindFragmentsAt; the files cache's rough fragments).
+        List<RecordFragment> ILayerSource<ArchiveKey>.FindFragmentsAt(DateTime at) => GetDayFragments(at);
 
         List<ArchiveDateTimeInterval> ILayerSource<ArchiveKey>.GetDateTimeIntervals(DateTime from, DateTime to) => GetDateIntervals(from, to);
 

@@ -17,12 +17,15 @@ using Gardalor;
 using Gardalor.Archiving;
 using Gardalor.ClientServer;
 using Gardalor.Config;
+using Gardalor.ConfigProviding;
 using Gardalor.Frames;
 using Gardalor.Frames.Video;
 using Gardalor.RealTimeFrameProviding;
+using Newtonsoft.Json.Linq;
 using Xunit;
 using rp = rp055::RequestProcessors;
 using sc = rp055::ServerCore;
+using gcs = rp055::Gardalor.ClientServer;
 using ArchiveTypes = Gardalor.NewArchive.ArchiveTypes;
 using MediaTypes = Gardalor.NewArchive.MediaTypes;
 
@@ -151,6 +154,29 @@ namespace Tests.ArchiveRequests
                 found = Assert.Single(Assert.IsType<VideoFragment[]>(Assert.Single(interval)));
                 Assert.Equal(new[] { t0, t0.AddSeconds(3.8) }, new[] { found.begLink.Timestmp, found.endLink.Timestmp });
 
+                // The intervals of the channels (053 ArchiveIntervalLoader): the recording's.
+                var days = Run(new rp.ArchiveDateTimeIntervalsProcessor(), new gcs.ArchiveDateTimeIntervalsRequest
+                    { AuthInfo = op, ChannelIds = { channel }, ArchiveType = ArchiveTypes.Video, FromTime = t0.AddHours(-1), ToTime = t0.AddHours(1) });
+                var day = Assert.Single(Assert.IsType<List<ArchiveDateTimeInterval>>(Assert.Single(days)));
+                Assert.Equal(new[] { t0, t0.AddSeconds(3.8) }, new[] { day.StartArchiveDateTime, day.EndArchiveDateTime });
+
+                // The Dortevik API's archive ranges of the camera (behind its licence flag and server setting): Unix seconds.
+                var serverId = Guid.NewGuid();
+                var common = new CommonConfig("");
+                common.Servers.Add(new SecServer { Id = serverId });
+                common.ChannelsBindings[channel] = new ChannelBindings { ServerId = serverId };
+                var single = Answers.Of<ISingleServerConfigReader>(m => new SingleServerConfig { Config = common });
+                typeof(rp.DortevikRequestProcessorBase).GetField("ServersConfiguration", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new ServersConfig(common));
+                Func<bool, sc.RequestProcessorBase> ranges = licensed => new rp.ArchiveRangesRequestProcessor(
+                    Answers.Of<rp.IServerSettingsCache>(m => new ServerSettings { IsDortevikIntegrationEnabled = true }),
+                    Answers.Of<ILicenseParametersReader>(m => new LicParams { DortevikIntegration = licensed }), single, Answers.Of<IServersConfigReader>(m => new ServersConfig(common)));
+                var json = JObject.Parse(Http(ranges(true), "getarchiveranges?cameraid=" + channel));
+                Assert.Equal(channel, (Guid)json["cameraid"]);
+                var range = (JObject)Assert.Single(json["ranges"]);
+                Assert.Equal(new DateTimeOffset(t0).ToUnixTimeSeconds(), (long)range["from"]);
+                Assert.Equal(new DateTimeOffset(t0.AddSeconds(3.8)).ToUnixTimeSeconds(), (long)range["to"]);
+                Assert.Contains("Dortevik integration is not enabled", Http(ranges(false), "getarchiveranges?cameraid=" + channel, expectedStatus: 400));
+
                 // Wrong credentials: refused before the archive is read.
                 var wrong = new sc.RequestContext2(Answers.Of<IAuthorizator>(m => null), null);
                 Assert.IsType<sc.IncorrectLoginOrPasswordException>(Assert.Single(Run(new rp.GetFragmentsIntervalRequestProcessor(wrong), new sc.GetFragmentsIntervalRequest
@@ -205,12 +231,16 @@ namespace Tests.ArchiveRequests
         }
 
         /// <summary>Runs the processor the server creates for the request's name (its registration's RequestProcessorType).</summary>
-        private static string Http(ICommonConfigReader config, string path, string post = null)
+        private static string Proxy(ICommonConfigReader config, string path, string post = null)
         {
             var name = path.Split('?', '/')[0];
             var registered = typeof(rp.ProxyRequestProcessorBase).Assembly.GetTypes()
                 .Select(t => t.GetCustomAttribute<RawRequestProcessorRegInfoAttribute>()).Single(a => a != null && a.RequestName == name);
-            var processor = (sc.RequestProcessorBase)Activator.CreateInstance(registered.RequestProcessorType, config);
+            return Http((sc.RequestProcessorBase)Activator.CreateInstance(registered.RequestProcessorType, config), path, post);
+        }
+
+        private static string Http(sc.RequestProcessorBase processor, string path, string post = null, int expectedStatus = 200)
+        {
             var body = new MemoryStream();
             var headers = new NameValueCollection();
             if (post != null)
@@ -220,8 +250,9 @@ namespace Tests.ArchiveRequests
             var response = new sc.ResponseWrapper(body);
             processor.Attach(request, response, new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), null, null);
             processor.Run();
-            Assert.Equal(200, response.StatusCode);
-            return Encoding.UTF8.GetString(body.ToArray());
+            Assert.Equal(expectedStatus, response.StatusCode);
+            var text = Encoding.UTF8.GetString(body.ToArray());
+            return text.Substring(text.IndexOf("\r\n\r\n") + (text.Contains("\r\n\r\n") ? 4 : 1));
         }
 
         [Fact]
@@ -236,20 +267,20 @@ namespace Tests.ArchiveRequests
                 var auth = "Authorization: Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes("svc:key"));
 
                 // 053 ArchiveEpisodeLoader's requests, as the server's request port hands them on.
-                var search = Http(config, "episodes/search", "{\"channelIds\":[]}");
+                var search = Proxy(config, "episodes/search", "{\"channelIds\":[]}");
                 Assert.Contains("\"request\":\"POST /api/v1/episodes/search HTTP/1.1\"", search);
                 Assert.Contains(auth, search);
                 Assert.Contains("\"body\":{\"channelIds\":[]}", search);
-                Assert.Contains("GET /api/v1/episodes/42 ", Http(config, "episodes/42"));
-                Assert.Contains("GET /api/v1/storage-status ", Http(config, "episodes-storage-status"));
-                Assert.Contains("POST /api/v1/graphql ", Http(config, "archive-service-graphql", "{\"query\":\"{episodes{id}}\"}"));
-                Assert.Contains("GET /api/v1/episode-fragments?episodeId=7 ", Http(config, "episode-fragments?episodeId=7"));
-                Assert.Contains("GET /api/v1/drives ", Http(config, "drives"));
-                Assert.Contains("GET /api/v1/ping-with-auth ", Http(config, "archive-service-ping"));
+                Assert.Contains("GET /api/v1/episodes/42 ", Proxy(config, "episodes/42"));
+                Assert.Contains("GET /api/v1/storage-status ", Proxy(config, "episodes-storage-status"));
+                Assert.Contains("POST /api/v1/graphql ", Proxy(config, "archive-service-graphql", "{\"query\":\"{episodes{id}}\"}"));
+                Assert.Contains("GET /api/v1/episode-fragments?episodeId=7 ", Proxy(config, "episode-fragments?episodeId=7"));
+                Assert.Contains("GET /api/v1/drives ", Proxy(config, "drives"));
+                Assert.Contains("GET /api/v1/ping-with-auth ", Proxy(config, "archive-service-ping"));
 
                 // No archive service there: the request fails.
                 config.Common.ArchiveServiceSettings.ArchiveServiceUrl = "http://127.0.0.1:1";
-                var failed = Assert.ThrowsAny<Exception>(() => Http(config, "drives"));
+                var failed = Assert.ThrowsAny<Exception>(() => Proxy(config, "drives"));
                 Assert.Contains("Internal error during proxy request", failed.Message);
             }
         }
@@ -285,7 +316,7 @@ namespace Tests.ArchiveRequests
                         { AuthInfo = op, ChannelId = channel.Id, ArchiveType = ArchiveTypes.Video, FromTime = DateTime.UtcNow.AddHours(-1), ToTime = DateTime.UtcNow, MaxObjectsNum = 10 }))).Message);
                     Assert.Equal("Incorrect login or password", ((Exception)Assert.Single(server.Ask(new sc.GetFragmentsIntervalRequest
                         { AuthInfo = new AuthInfo { UserName = "op", Password = "x" }, ChannelId = channel.Id }))).Message);
-                    foreach (var route in new[] { "/episodes/search", "/episode-fragments", "/episodes-storage-status", "/archive-service-graphql", "/archive-service-ping", "/drives" })
+                    foreach (var route in new[] { "/episodes/search", "/episode-fragments", "/episodes-storage-status", "/archive-service-graphql", "/archive-service-ping", "/drives", "/getarchiveranges?cameraid=" + channel.Id })
                         Assert.Contains("License error", server.Http(route));
                 }
             }

@@ -74,7 +74,7 @@ namespace RequestProcessors
         public static IEnumerable<VideoFragment> EnumerateArchiveFragments(Guid channleId, DateTime fromTimeUtc, DateTime toTimeUtc)
         {
 
-            using (var dbAccessor = AddressEncoder.GetArchiveService().GetEventReader(new ArchiveCommon.ArchiveKey(ArchiveTypes.MetadataOnFiles, MediaTypes.Frames, channleId)))
+            using (var dbAccessor = AddressEncoder.GetArchiveService().GetEventReader(new ArchiveCommon.ArchiveKey(ArchiveTypes.Video, MediaTypes.Frames, channleId)))
             {
                 // The intervals are mapped with a lazy Select, so the mapping of each fragment
                 // runs only when the caller enumerates the result.
