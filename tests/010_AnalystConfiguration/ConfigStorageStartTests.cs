@@ -56,7 +56,7 @@ namespace Tests.AnalystConfiguration
         }
 
         /// <summary>One HTTP request to the processor the server registered under the path's first segment, built from the host's services as its request port builds it (behind the port's licence check).</summary>
-        private static string Http(ServiceHosting.ServiceHost host, string path, AuthInfo caller)
+        internal static string Http(ServiceHosting.ServiceHost host, string path, AuthInfo caller)
         {
             var services = host.GetServiceProvider();
             var type = host.GetRequestProcessors().GetRequestProcessorTypes()
@@ -70,7 +70,7 @@ namespace Tests.AnalystConfiguration
             return Encoding.UTF8.GetString(output.ToArray());
         }
 
-        private static string Body(string response) => response.Substring(response.IndexOf("\r\n\r\n", StringComparison.Ordinal) + 4);
+        internal static string Body(string response) => response.Substring(response.IndexOf("\r\n\r\n", StringComparison.Ordinal) + 4);
 
         /// <summary>
         /// Job 1 on the server's own module tree (045 RootModule, 010's module in it): a server with its shipped

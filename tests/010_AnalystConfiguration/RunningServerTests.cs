@@ -86,6 +86,9 @@ namespace Tests.AnalystConfiguration
                 Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/configure/groups?login=op&password=pw", out body));
                 Assert.Equal("License error", body);
                 Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/command?type=gettime&login=op&password=pw", out body));
+                // the named commands acting on a channel too (run behind the check: ChannelCommandTests)
+                Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/command?type=recording&mode=start&interval=1&channelid=" + Guid.NewGuid() + "&login=op&password=pw", out body));
+                Assert.Equal("License error", body);
                 Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/api/cameras/" + Guid.NewGuid() + "?login=op&password=pw", out body));
                 // a workstation's command result (job 8) is refused the same way
                 var refusal = Assert.Single(server.Ask(new a010::Gardalor.ClientServer.RemoteClientControl.Processors.RemoteClientCommandResultRequest { AuthInfo = Gardalor.AuthInfo.CreateFromStrings("op", "pw") }));
