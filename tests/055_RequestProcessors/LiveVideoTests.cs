@@ -130,6 +130,95 @@ namespace Tests.LiveVideo
             }
         }
 
+        private class NoConfig : ICommonConfigReader
+        {
+            public CommonConfig GetCommonConfig() => new CommonConfig("");
+        }
+
+        private class OneSize : global::ArchiveStorage.IItemSizeProvider
+        {
+            public double GetSize(Guid itemId) => 1;
+        }
+
+        private class ArchiveHost : global::ArchiveCommon.IArchiveHostCore
+        {
+            public readonly ServerSettings Settings = new ServerSettings();
+            public void SubscribeEvents(Guid subscriberId, SystemEventsSubscriber subscriber) { }
+            public void UnsubscribeEvents(Guid subscriberId) { }
+            public void PublishEvent(CoreEvent coreEvent) { }
+            public ServerSettings GetServerSettings() => Settings;
+            public bool IsSimulationMode => false;
+            public bool IsParticipationMode => false;
+            public global::ArchiveCommon.ArchiveInfo2 GetArchiveInfo() => new global::ArchiveCommon.ArchiveInfo2(null);
+        }
+
+        /// <summary>An archive (014) on a temporary drive, started with the channel.</summary>
+        private static global::ArchiveStorage.ArchiveManager StartArchive(Gardalor.Archiving.ArchiveConfig config, ArchiveDriveSettings drive, SecChannel channel)
+        {
+            var settings = new global::ArchiveCommon.ArchiveSettings();
+            var archive = new global::ArchiveStorage.ArchiveManager(config, true, settings, new global::ArchiveCommon.FrameDecodingService(), new NoConfig());
+            archive.AddArchive(global::ArchiveStorage.ArchiveManager.LocalArchiveId, true);
+            global::ArchiveStorage.ArchiveDriveProcessor.LoadArchiveFromDrives(archive, new OneSize(), new List<ArchiveDriveSettings> { drive }, new List<ArchiveDriveSettings>(),
+                new List<Guid>(), new List<string>(), config, global::ArchiveStorage.ArchiveManager.LocalArchiveId);
+            var host = new ArchiveHost();
+            host.Settings.archiveDrivesList.Add(drive);
+            global::ArchiveCommon.ArchiveTimeSourceProvider.SetCore(host);
+            Assert.True(archive.AddChannel(global::ArchiveStorage.ArchiveManager.LocalArchiveId, channel.Id, channel.Name, Gardalor.Archiving.ArchiveChannelType.Camera,
+                global::ArchiveStorage.ThinningPlan.Create(channel, new global::ArchiveCommon.ArchiveOptions())));
+            archive.StartWorker();
+            Assert.True(WaitFor(() => archive.LoadState() == ArchiveSystemState.Working));
+            return archive;
+        }
+
+        /// <summary>
+        /// mjpeg (archive mode): the channel's recorded frames from the key frame before the start time on, as multipart
+        /// JPEG parts; the stream ends with the archive.
+        /// </summary>
+        [Fact]
+        public void MjpegPlaysTheChannelsArchive()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "h055-mjpeg-" + Guid.NewGuid().ToString("N"));
+            var oldFolder = global::ArchiveCommon.ArchivePaths.DataFolder;
+            global::ArchiveCommon.ArchivePaths.DataFolder = Path.Combine(root, "data");
+            var gate = new SecChannel { Id = Guid.NewGuid(), Name = "Gate", ArchiveEnabled = true, ArchiveMinDeepnessInDays = 1, ArchiveMaxDeepnessInDays = 30 };
+            var drive = new ArchiveDriveSettings { DriveName = Path.Combine(root, "d") + "/", Path = "Archive", MaxArchiveSize = 2000, MinFreeSpace = 100 };
+            Directory.CreateDirectory(drive.DriveName);
+            var config = new Gardalor.Archiving.ArchiveConfig();
+            var t0 = DateTime.UtcNow.AddSeconds(-30);
+            try
+            {
+                global::ArchiveStorage.ArchiveDriveProcessor.ProcessArchiveDrives(new global::ArchiveCommon.ArchiveSettings(), new List<ArchiveDriveSettings>(), new List<ArchiveDriveSettings> { drive },
+                    new List<Guid>(), new List<string>(), config, global::ArchiveStorage.ArchiveManager.LocalArchiveId);
+                var archive = StartArchive(config, drive, gate);
+                var task = archive.CreateArchiveTask(Gardalor.NewArchive.ArchiveTypes.Video, gate.Id);
+                var sequence = Guid.NewGuid();
+                for (var i = 0; i < 6; i++)
+                {
+                    var wrapper = RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Video.RawMJPEGFrame(new Mp4Boxes.ByteBuffer(JpegCamera.Jpeg)) { TimeStamp = t0.AddMilliseconds(100 * i) });
+                    wrapper.Id = new FrameId { SeqId = sequence, NumInSeq = i };
+                    Assert.True(task.TryArchiveFrame(wrapper));
+                }
+                Assert.True(archive.StopWorker(20000));
+                archive = StartArchive(config, drive, gate);
+                var reader = Answers.Of<IChannelsConfigReader>(m => m == "get_SecChannels" ? (object)new[] { gate } : new global::ServerCore.ChannelFullConfig { ChDef = gate });
+                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetServerState" ? (object)ServerStates.Active : m == "GetArchiveService" ? archive : null));
+                var output = new MemoryStream();
+                Serve(new rp.MjpegRequestProcessor(new sc.RequestContext(), new sc.FrameDecodingService(), new sc.ArchiveFramesReceiverFabric(), Answers.Of<IAuthorizator>(m => true), reader),
+                    "mjpeg?mode=archive&speed=1.5&channel=Gate&starttime=" + Uri.EscapeDataString(t0.AddMilliseconds(250).ToString("o")), output);
+                var text = Encoding.ASCII.GetString(output.ToArray());
+                Assert.InRange(text.Split(new[] { "--myboundary\r\nContent-Type: image/jpeg" }, StringSplitOptions.None).Length - 1, 3, 6);
+                Assert.Contains("Content-Length: " + JpegCamera.Jpeg.Length + "\r\n\r\n" + Encoding.ASCII.GetString(JpegCamera.Jpeg), text);
+                archive.StopWorker(20000);
+            }
+            finally
+            {
+                sc.AddressEncoder.SetCore(null);
+                global::ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
+                global::ArchiveCommon.ArchivePaths.DataFolder = oldFolder;
+                try { Directory.Delete(root, true); } catch (IOException) { }
+            }
+        }
+
         private class Settings : rp.IServerSettingsCache
         {
             public ServerSettings Value;

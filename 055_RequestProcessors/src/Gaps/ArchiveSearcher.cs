@@ -12,8 +12,8 @@ using System;
 namespace ServerCore
 {
     /// <summary>
-    /// A search over a channel's archive that hands the frames it finds to a callback. The frame search
-    /// itself is not here yet (055/GAPS.md): StartSearch refuses.
+    /// A search over a channel's archive that hands the frames it finds to a callback (ArchiveCamera searches
+    /// a channel's video archive; this base refuses).
     /// </summary>
     public class ArchiveSearcher : IDisposable
     {
