@@ -12,7 +12,7 @@ using Gardalor;
 using Gardalor.ClientServer;
 using Gardalor.Config;
 using Gardalor.Config.CameraStreams;
-using Gardalor.Exceptions;
+
 using Gardalor.Frames;
 using Gardalor.Frames.Video;
 using Gardalor.NewArchive;
@@ -34,7 +34,8 @@ namespace CameraStreamsStatistics
         private readonly ICameraStreamSettingsProvider streamSettingsProvider;
 
         private FrameQueue frameQueue;
-        private StreamTypes streamType;
+        private const StreamTypes UndefinedStreamType = (StreamTypes)(-1);
+        private StreamTypes streamType = UndefinedStreamType;
         private ArchiveFrameFeeder archiveFeeder;
         private readonly IFrameConverter frameConverter;
 
@@ -53,7 +54,7 @@ namespace CameraStreamsStatistics
             cameraSource = source;
             // The queue is created per request and shared by the video and sound channels or by
             // the archive feeder.
-            frameQueue = new FrameQueue(300, 20);
+            frameQueue = new FrameQueue(300);
             frameConverter = frameSourceFactory.CreateFrameConverter();
             streamSettingsProvider = new CameraStreamSettingsProvider(channelsConfigReader);
         }
@@ -63,7 +64,7 @@ namespace CameraStreamsStatistics
             // Chunked multipart/x-mixed-replace lets the response stay open indefinitely, with
             // each frame replacing the previous one.
             GetResponse().SetSendChunked(true);
-            GetResponse().SetContentType(ResponseContentType.MultipartMixedReplace);
+            GetResponse().SetContentType(ContentTypes.MultipartMixedReplace);
             // The cache headers and an expiry in the past keep proxies and browsers from storing
             // live video.
             GetResponse().AddHeader("Cache-Control",
@@ -76,7 +77,7 @@ namespace CameraStreamsStatistics
         {
             if (!IsArchive)
             {
-                var channel = channelsProvider.GetOrCreateChannel(GetCameraId(), GetUser());
+                var channel = channelsProvider.GetOrCreateChannel(GetChannelId(), GetUser());
                 channel.AttachFrameQueue(streamType.ToVideoChannelStreamType(), requestId, frameQueue);
                 // Sound is attached to the same queue as video, so both arrive interleaved in one
                 // multipart stream.
@@ -87,8 +88,8 @@ namespace CameraStreamsStatistics
             }
             else
             {
-                var query = new ArchiveSearchQuery(GetCameraId(), StartTime, GetUser(),
-                                         PlaybackSpeed, ArchiveDirection, CanPlaySound(), SearchTypes.FromStreamArchive);
+                var query = new ArchiveSearchQuery(GetChannelId(), StartTime, GetUser(),
+                                         PlaybackSpeed, IsForward, CanPlaySound(), SearchTypes.GreaterOrEqual);
                 // In archive mode frames come from the feeder instead of a live channel.
                 archiveFeeder = new ArchiveFrameFeeder(archiveProvider, query, frameQueue, true);
             }
@@ -98,7 +99,7 @@ namespace CameraStreamsStatistics
         {
             // GetOrCreateChannel is called on detach in both modes, so a channel may be created
             // here for archive requests too.
-            var channel = channelsProvider.GetOrCreateChannel(GetCameraId(), GetUser());
+            var channel = channelsProvider.GetOrCreateChannel(GetChannelId(), GetUser());
             if (channel != null)
             {
                 channel.FullDetachFrameQueue(requestId);
@@ -112,30 +113,30 @@ namespace CameraStreamsStatistics
 
         private bool ParseRequestParameters()
         {
-            if (!CheckRequest())
+            if (!CheckMemResources())
                 return false;
             ParseArchiveMode();
             // A start time is required only in archive mode; a missing or bad one ends the
             // request.
-            if (IsArchive && !ParseStartTime())
+            if (IsArchive && !ParseSpeedAndTime())
                 return false;
-            if (!CheckCameraId())
+            if (!CheckChannel())
                 return false;
-            ParseSoundMode();
+            CheckSoundParam();
             if (GetQueryParameters().ContainsKey("streamtype"))
                 streamType =
-                    GatewayHelpers.ParseStreamType(GetQueryParameters()["streamtype"], StreamTypes.Undefined);
+                    GatewayHelpers.ParseStreamType(GetQueryParameters()["streamtype"], UndefinedStreamType);
 
             if (IsArchive)
             {
                 // Archive playback must name exactly the camera's archive-role stream; a missing
                 // or different streamtype parameter is rejected here.
-                var availableStreamType = streamSettingsProvider.GetAnyStreamTypeByRole(GetCameraId(), CameraStreamRole.Achive);
+                var availableStreamType = streamSettingsProvider.GetAnyStreamTypeByRole(GetChannelId(), CameraStreamRole.Archive);
                 if (streamType != availableStreamType)
                 {
                     // Errors are sent with status 200 and a text message rather than an HTTP error
                     // status.
-                    SendError(HttpStatusCode.OK,
+                    SendResponse(HttpStatusCode.OK,
                                 string.Format("Requeried stream ({0}) is not an archive stream ({1})",
                                               streamType, availableStreamType));
                     return false;
@@ -148,28 +149,30 @@ namespace CameraStreamsStatistics
                 // unspecified stream type falls back to the first defined receiving one.
                 if (GetUser()?.Group?.CanReceiveMainStream != true)
                 {
-                    var recieving = streamSettingsProvider.GetAllStreamTypesByRole(GetCameraId(), CameraStreamRole.Recieving);
-                    if (!recieving.Exists(x => x != StreamTypes.Undefined))
+                    var recieving = streamSettingsProvider.GetAllStreamTypesByRole(GetChannelId(), CameraStreamRole.Live);
+                    if (!recieving.Exists(x => x != UndefinedStreamType))
                     {
-                        SendError(HttpStatusCode.OK,
+                        SendResponse(HttpStatusCode.OK,
                                     String.Format("Receiving ({0}) stream type is forbidden", streamType));
                         return false;
                     }
-                    if (streamType == StreamTypes.Undefined)
+                    if (streamType == UndefinedStreamType)
                     {
-                        streamType = recieving.First(x => x != StreamTypes.Undefined);
+                        streamType = recieving.First(x => x != UndefinedStreamType);
                     }
                 }
-                if (!streamSettingsProvider.GetStreamSettings(GetCameraId(), streamType).IsEnabled)
+                else if (streamType == UndefinedStreamType)
+                    streamType = StreamTypes.Main;
+                if (!streamSettingsProvider.GetEnabledStreamTypes(GetChannelId()).Contains(streamType))
                 {
-                    SendError(HttpStatusCode.OK,
+                    SendResponse(HttpStatusCode.OK,
                                 String.Format("On requested camera requeried stream ({0}) is disabled", streamType));
                     return false;
                 }
             }
 
             // Rights are checked after the stream type is settled.
-            if (!CheckUserRights())
+            if (!CheckGroupForLocalRequest())
                 return false;
             ParseLocalRequest();
             return true;
@@ -195,7 +198,7 @@ namespace CameraStreamsStatistics
                 try
                 {
                     AttachFrameQueues();
-                    while (!StopRequested)
+                    while (!IsStopped)
                     {
                         // Each wait lasts at most one second, so about 50 consecutive empty waits
                         // (roughly 50 seconds with no frame) end the stream; any dequeued frame
@@ -203,10 +206,10 @@ namespace CameraStreamsStatistics
                         if (!dataWaitHandle.WaitOne(1000))
                         {
                             if (hangCounter++ >= 50)
-                                StopRequested = true;
+                                IsStopped = true;
                         }
                         // Dequeue runs even after a timed-out wait; a null result just loops back
-                        // to check StopRequested and wait again.
+                        // to check IsStopped and wait again.
                         using (var frame = frameQueue.Dequeue())
                         {
                             if (frame == null)
@@ -256,7 +259,7 @@ namespace CameraStreamsStatistics
                             if (
                                 !data.Write(bfData.GetArray(), bfData.GetOffset(),
                                                   bfData.GetCount(), false))
-                                StopRequested = true;
+                                IsStopped = true;
                         }
                     }
                 }

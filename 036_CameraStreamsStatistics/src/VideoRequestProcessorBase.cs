@@ -8,7 +8,7 @@ namespace CameraStreamsStatistics
 {
    
     [RawRequestProcessorRegInfo(RequestName = "test", NeedAuth = true, NeedLicense = false, RequestProcessorType = typeof(VideoRequestProcessorBase))]
-    internal abstract class VideoRequestProcessorBase : RequestProcessorBase
+    internal abstract partial class VideoRequestProcessorBase : RequestProcessorBase
     {
         private readonly CameraSource _macroscopSdkFactory;
         protected readonly Guid requestId = Guid.NewGuid();
@@ -70,9 +70,9 @@ namespace CameraStreamsStatistics
                 {
                     // When a buffer size is set, the message reports it and the required RAM in
                     // place of total and available RAM.
-                    WriteErrorResponse(
+                    SendError(
                         $@"There is not enough memory (total RAM - {(maxExportTasksCountInObs != -1 ? maxExportTasksCountInObs : totalRam)} mb, available RAM - {(maxExportTasksCountInObs != -1 ? requiredRam : availRam)} mb)."); 
-                    Log.WriteInfo($@"Reject query {QueryInfo().URL}becauseNot enough RAM");
+                    Log.WriteInfo($@"Reject query {GetRequest().RawUrl}becauseNot enough RAM");
                     return false;
                 }
             }
@@ -86,7 +86,7 @@ namespace CameraStreamsStatistics
         protected void ParseArchiveMode()
         {
             // Any mode other than "archive" leaves IsArchive unchanged, so it defaults to live.
-            if (RequestParams.ContainsKey("mode") && string.Compare(RequestParams["mode"], "archive", StringComparison.OrdinalIgnoreCase) == 0 )
+            if (RequestParameters.ContainsKey("mode") && string.Compare(RequestParameters["mode"], "archive", StringComparison.OrdinalIgnoreCase) == 0 )
             {
                 IsArchive = true;
             }
@@ -95,9 +95,9 @@ namespace CameraStreamsStatistics
         protected void CheckSoundParam()
         {
             bool play = false;
-            if (RequestParams.ContainsKey("sound"))
+            if (RequestParameters.ContainsKey("sound"))
             {
-                play = string.Compare(RequestParams["sound"], "on", StringComparison.OrdinalIgnoreCase) == 0;       
+                play = string.Compare(RequestParameters["sound"], "on", StringComparison.OrdinalIgnoreCase) == 0;       
             }
 
             if (play)
@@ -113,17 +113,17 @@ namespace CameraStreamsStatistics
         protected bool ParseSpeedAndTime()
         {
             PlaybackSpeed = 1;
-            if (RequestParams.ContainsKey("speed"))
+            if (RequestParameters.ContainsKey("speed"))
             {
                 try
                 {
                     // Parsed with en-US culture so a dot is always the decimal separator, whatever
                     // the server locale.
-                    PlaybackSpeed = double.Parse(RequestParams["speed"],System.Globalization.CultureInfo.GetCultureInfo("en-US"));
+                    PlaybackSpeed = double.Parse(RequestParameters["speed"],System.Globalization.CultureInfo.GetCultureInfo("en-US"));
                 }
                 catch
                 {
-                    WriteErrorResponse("Parsing \"Speed\" parameter is failed");
+                    SendError("Parsing \"Speed\" parameter is failed");
                     return false;
                 }
             }
@@ -138,7 +138,7 @@ namespace CameraStreamsStatistics
                 PlaybackSpeed = 0.1;
             }
 
-            if (!GetRequiredDateTimeValue("starttime", ref StartTime))
+            if (!TryGetDateTimeParameter("starttime", out StartTime))
             {
                 return false;
             }
@@ -146,9 +146,9 @@ namespace CameraStreamsStatistics
             IsForward = true;
             // IsForward defaults to true when the parameter is absent; a value that is present but
             // not a boolean fails the request.
-            if (RequestParams.ContainsKey("isforward") && !bool.TryParse(RequestParams["isforward"], out IsForward))
+            if (RequestParameters.ContainsKey("isforward") && !bool.TryParse(RequestParameters["isforward"], out IsForward))
             {
-                WriteErrorResponse("Parsing \"IsForward\" parameter is failed");
+                SendError("Parsing \"IsForward\" parameter is failed");
                 return false;
             }
 
@@ -168,19 +168,19 @@ namespace CameraStreamsStatistics
 
             if (!GetUser().Group.CanGetTranscodedVideoFromMobileServer)
             {
-                WriteErrorResponse("Access to SymeZo denied for this usergroup");
+                SendError("Access to SymeZo denied for this usergroup");
                 return false;
             }
 
             // Archive requests need export rights, live requests need view rights.
-            return IsArchive ? CanExportVideo() : CanViewVideo();
+            return IsArchive ? CheckArchivePermission() : CheckRealtimePermission();
         }
         
         protected void ParseLocalRequest()
         {
             // Only the exact lowercase string "true" counts; other spellings leave IsLocalRequest
             // false.
-            if (RequestParams.ContainsKey("localrequest") && RequestParams["localrequest"] == "true") {
+            if (RequestParameters.ContainsKey("localrequest") && RequestParameters["localrequest"] == "true") {
                 IsLocalRequest = true;
             }
         }

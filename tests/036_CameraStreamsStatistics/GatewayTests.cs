@@ -60,6 +60,7 @@ namespace Tests.CameraStreamsStatistics
             if (withNewCamera)
                 config.ChannelsConfig.AddChannel(null, new SecChannel { Id = _newCamera, Name = "Yard" });
             config.Users.Add(new User { Id = Guid.NewGuid(), Name = "operator", PassHash = "hash1" });
+            config.Users.Add(new User { Id = Guid.NewGuid(), Name = "viewer", PassHash = "hash2", Group = new UserGroup { CanGetTranscodedVideoFromMobileServer = true, CanReceiveMainStream = true } });
             File.WriteAllBytes(Path.Combine(_data, "ConfigStorageBackup", "BackupConfig.CmnConf"), Gardalor.Util.SerializationHelper.Serialize(config));
         }
 
@@ -335,6 +336,7 @@ namespace Tests.CameraStreamsStatistics
                             {
                                 var frame = new Gardalor.Frames.Video.RawH264IFrame { SpecInitData = h264, TimeStamp = DateTime.UtcNow };
                                 Gardalor.Network.RequestFraming.WriteObject(stream, new Gardalor.RealTimeFrameProviding.FrameRef(Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(frame), channelId));
+                                Gardalor.Network.RequestFraming.WriteObject(stream, new[] { h264 });
                                 System.Threading.Thread.Sleep(100);
                             }
                         }
@@ -343,6 +345,43 @@ namespace Tests.CameraStreamsStatistics
                         }
                     }
                 }) { IsBackground = true }.Start();
+            }
+        }
+
+        [Fact]
+        public void VideoStreamsTheChannelsLiveFramesAsMultipartParts()
+        {
+            var h264 = Tests.CameraKit.CameraKitHost.H264("320x240");
+            var requested = new System.Collections.Concurrent.ConcurrentQueue<Guid>();
+            new System.Threading.Thread(() => ServeFrames(h264, requested)) { IsBackground = true }.Start();
+            _gateway = StartGateway();
+            Assert.True(WaitForPort());
+            string answer;
+            Assert.Equal(HttpStatusCode.NotFound, Send("GET", "/video?channelid=" + Guid.NewGuid() + "&login=viewer&password=hash2", null, out answer));
+            Assert.Equal(HttpStatusCode.OK, Send("GET", "/video?channelid=" + _camera + "&streamtype=Alternative&login=viewer&password=hash2", null, out answer));
+            Assert.Contains("(Alternative) is disabled", answer);
+
+            // The channel's frames as the server sends them: a part per frame, its header then its bytes.
+            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + _port + "/video?channelid=" + _camera + "&login=viewer&password=hash2");
+            request.Timeout = 15000;
+            request.ReadWriteTimeout = 15000;
+            using (var response = (HttpWebResponse)request.GetResponse())
+            using (var stream = response.GetResponseStream())
+            {
+                Assert.StartsWith("multipart/x-mixed-replace", response.ContentType);
+                var header = new StringBuilder();
+                while (!header.ToString().EndsWith("\r\n\r\n"))
+                {
+                    var b = stream.ReadByte();
+                    Assert.True(b >= 0, "the stream ended: " + header + "\n" + _output);
+                    header.Append((char)b);
+                }
+                Assert.StartsWith("--myboundary\r\nContent-Type: video, h264, I-frame\r\n", header.ToString());
+                Assert.Contains("Content-Length: " + h264.Length + "\r\n", header.ToString());
+                var picture = new byte[h264.Length];
+                for (var read = 0; read < picture.Length;)
+                    read += stream.Read(picture, read, picture.Length - read);
+                Assert.Equal(h264, picture);
             }
         }
 

@@ -65,6 +65,7 @@ namespace Tests.GatewayProxy
             try
             {
                 var received = new List<FrameRef>();
+                var pictures = new List<byte[][]>();
                 var proxy = new rp.ProxyRequestProcessor(validator, Answers.Of<ICommonConfigController>(m => null), authorizator);
                 Exception refusal = null;
                 var streaming = new Thread(() =>
@@ -75,7 +76,10 @@ namespace Tests.GatewayProxy
                         {
                             if (received.Count == 5)
                                 throw new System.IO.IOException("the gateway left");
-                            received.Add((FrameRef)answer);
+                            if (answer is byte[][] bytes)
+                                pictures.Add(bytes);
+                            else
+                                received.Add((FrameRef)answer);
                         });
                     }
                     catch (System.IO.IOException)
@@ -87,6 +91,8 @@ namespace Tests.GatewayProxy
                 Assert.Null(refusal);
                 Assert.Equal(5, received.Count);
                 Assert.All(received, f => Assert.Equal(gate.Id, f.SrcId));
+                // Each frame is followed by its picture bytes (not serialized with it).
+                Assert.Equal(new byte[] { 0xFF, 0xD8, 0xFF, 0xD9 }, pictures[0][0]);
                 Assert.Contains(ChannelStreamTypes.MainVideo, camera.Open);
 
                 mayWatch = false;

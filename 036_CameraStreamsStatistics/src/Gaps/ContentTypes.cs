@@ -7,5 +7,6 @@ namespace Imaging
 	public static class ContentTypes
 	{
 		public const string MultipartMixed = "multipart/mixed; boundary=" + DateParser.Boundary;
+		public const string MultipartMixedReplace = "multipart/x-mixed-replace; boundary=" + DateParser.Boundary;
 	}
 }

@@ -155,6 +155,11 @@ namespace CameraStreamsStatistics
                         Log.Warning("Channel " + ConnectionParameters.ChannelId + ": the server refused its frames: " + error.Message);
                         break;
                     }
+                    // Each frame is followed by its frames' picture bytes (not serialized with the frame).
+                    if (answer is FrameRef frameRef && Gardalor.Network.RequestFraming.TryReadObject(stream, out var bytes) && bytes is byte[][] pictures)
+                        for (var i = 0; i < pictures.Length && i < frameRef.FrameWithDepends.Length; i++)
+                            if (pictures[i] != null && frameRef.FrameWithDepends[i]?.Frame != null)
+                                frameRef.FrameWithDepends[i].Frame.UndecodedRefData = EventStreamChunkFactory.Create(pictures[i]);
                     var frame = (answer as FrameRef)?.FrameWrapper?.Frame;
                     if (frame != null)
                         FrameReceived?.Invoke(streamType, frame);

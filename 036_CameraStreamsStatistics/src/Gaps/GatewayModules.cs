@@ -45,6 +45,7 @@ namespace CameraStreamsStatistics
             registrator.x065Mp1dD55<ConfigUpdateController, ConfigUpdateController>();
             registrator.x065Mp1dD55<Imaging.CameraSource, Imaging.CameraSource>();
             registrator.x065Mp1dD55<Imaging.IArchiveProvider, Imaging.ServerArchive>();
+            registrator.x065Mp1dD55<Frames2.FrameSourceFactory, Frames2.FrameSourceFactory>();
         }
     }
 
@@ -264,6 +265,9 @@ namespace Imaging
 
         /// <summary>Makes the queued writers the streaming processors send their parts through.</summary>
         public ResponseStreamFactory GetStreamFactory() => _streamFactory;
+
+        /// <summary>This machine's SDK view: its memory.</summary>
+        public IMacroscopSdk CreateSdk() => new MachineSdk();
     }
 
     public class SystemEnvironment
@@ -331,5 +335,7 @@ namespace Imaging
         {
             LoadMonitor = loadMonitor;
         }
+
+        public static RamManager CreateRamManager(MemoryManager memoryManager) => new RamManager();
     }
 }

@@ -10,5 +10,7 @@ namespace CameraStreamsStatistics
             var request = host?.GetRequest();
             Imaging.Log.Error(exception, request == null ? message : message + " (" + request.GetContextDescription() + ")");
         }
+
+        public static void LogDebug(RequestHost host, string message) => Imaging.Log.Write(message);
     }
 }

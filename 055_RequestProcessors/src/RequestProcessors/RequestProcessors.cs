@@ -322,6 +322,20 @@ namespace RequestProcessors
       }
     }
 
+    /// <summary>
+    /// A frame's picture bytes (RawFrame.UndecodedRefData) are not serialized with it: each frame sent is followed by
+    /// its frames' bytes (byte[][], one per frame of FrameWithDepends, null where a frame has none).
+    /// </summary>
+    protected override void Run(ProxyRequest request, Action<object> send)
+    {
+      base.Run(request, answer =>
+      {
+        send(answer);
+        if (answer is FrameRef frame)
+          send(System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(frame.FrameWithDepends, f => f?.Frame?.UndecodedRefData?.GetPixels())));
+      });
+    }
+
     protected override void _Initialize(ProxyRequest request)
     {
       this.request = request;
