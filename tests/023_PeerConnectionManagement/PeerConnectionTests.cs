@@ -1,4 +1,5 @@
 extern alias p2p023;
+extern alias rp055;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -259,7 +260,9 @@ namespace Tests.PeerConnectionManagement
 		/// <summary>
 		/// The running server with its cloud URL file pointing at the cloud stand-in and peer-to-peer
 		/// on in its config: it sends its system information (job 7) and holds a signal session; a
-		/// client signed in to the cloud gets a peer link to it through the signal server and STUN.
+		/// client signed in to the cloud gets a peer link to it through the signal server and STUN, and
+		/// the server's request processing answers requests sent over it: the server info (no licence
+		/// needed) and, for a request that needs a licence, the refusal "License error".
 		/// </summary>
 		[Fact]
 		public void RunningServerHoldsASignalSessionAndAClientReachesIt()
@@ -269,6 +272,7 @@ namespace Tests.PeerConnectionManagement
 				cloud.AddAccount(ServerAccount.UserEmail, ServerAccount.Password);
 				cloud.AddAccount(ClientAccount.UserEmail, ClientAccount.Password);
 				var serverId = Guid.Empty;
+				string serverName = null;
 				using (var server = new Tests.NetworkServer.RunningServer(instance: 69, prepareApp: app =>
 				{
 					File.WriteAllText(Path.Combine(app, "CloudUrl"), cloud.CloudUrl);
@@ -276,6 +280,7 @@ namespace Tests.PeerConnectionManagement
 					var single = new global::Gardalor.ConfigProviding.SingleServerConfigReader(path).TryGetSingleServerConfig();
 					single.Config.CloudSettings = new CloudSettings { IsConnected = true, CloudAccountCredentials = ServerAccount, PeerToPeerSettings = new PeerToPeerSettings { IsPeerToPeerEnabled = true, SystemId = 7 } };
 					serverId = single.Config.Servers[0].Id;
+					serverName = single.Config.Servers[0].Name;
 					global::Gardalor.ConfigProviding.SingleServerConfigReader.Save(single, path);
 				}))
 				{
@@ -290,9 +295,29 @@ namespace Tests.PeerConnectionManagement
 						new PeerServerClient2(new PeerServerClient(clientApi), clientAuth), new NoMultiServerConfig(), new CountingCriticalChange(), store);
 					var peer = provider.GetOrCreatePeer(ClientAccount, "http://127.0.0.1:" + server.RequestPort);
 					Assert.NotNull(peer.GetRemoteEndPoint());
+					var info = Assert.IsType<rp055::ServerCore.ServerInfoEx>(Assert.Single(AskOverPeer(peer, 3, new rp055::ServerCore.ServerInfoRequest())));
+					Assert.Equal(serverName, info.ServerName);
+					Assert.Equal("License error", ((Exception)Assert.Single(AskOverPeer(peer, 4, new rp055::Gardalor.ClientServer.ServerConfigurationInfoRequest()))).Message);
 					peer.Disconnect(PeerCloseStatusCode.Normal);
 				}
 			}
+		}
+
+		/// <summary>Sends one request frame over the peer link and reads the answer frames that come back.</summary>
+		private static List<object> AskOverPeer(IPeer peer, int channel, object request)
+		{
+			var requestId = Guid.NewGuid();
+			var answer = new TaskCompletionSource<DataPeerMessage>();
+			peer.SubscribeMessageReceived((sender, e) => { if (e.Message is DataPeerMessage data && data.RequestId == requestId) answer.TrySetResult(data); });
+			var frame = new MemoryStream();
+			global::Gardalor.Network.RequestFraming.WriteObject(frame, request);
+			peer.SendMessage(new InitializeRequestPeerMessage { ChannelId = channel, RequestId = requestId, PeerRequestData = new PeerRequestData { Data = frame.ToArray() } });
+			Assert.True(answer.Task.Wait(20000), "no answer over the peer link");
+			var answers = new List<object>();
+			var stream = new MemoryStream(answer.Task.Result.Data);
+			while (global::Gardalor.Network.RequestFraming.TryReadObject(stream, out var item))
+				answers.Add(item);
+			return answers;
 		}
 
 		private static CommonConfig SystemConfig(string name)

@@ -19,8 +19,9 @@ namespace Gardalor.Network
     /// registration asks for (sign-in, licence); each object it sends is one answer frame, a refusal or
     /// failure is answered with the exception, and an empty frame ends the answer. A connection that starts
     /// with an HTTP method carries one HTTP request for the registered HTTP processor its path names.
+    /// A request that comes over a peer link (023) is answered the same way (HandleRequest).
     /// </summary>
-    class TcpNetworkServer
+    class TcpNetworkServer : Gardalor.ClientServer.ClientLib.IPeerMessageHandler
     {
         private readonly int _port;
         private readonly string _name;
@@ -107,8 +108,7 @@ namespace Gardalor.Network
                         object request;
                         if (!RequestFraming.TryReadObject(stream, out request))
                             continue;
-                        Process(request, clientData, answer => RequestFraming.WriteObject(stream, answer));
-                        RequestFraming.WriteEnd(stream);
+                        Answer(request, clientData, stream);
                     }
                 }
             }
@@ -220,6 +220,26 @@ namespace Gardalor.Network
             while (offset < count && (read = stream.Read(buffer, offset, count - offset)) > 0)
                 offset += read;
             return buffer;
+        }
+
+        /// <summary>
+        /// A request that came over a peer link: its data is one request frame, the answer is the answer frames
+        /// and the end frame, as on a connection.
+        /// </summary>
+        public byte[] HandleRequest(Gardalor.ClientServer.ClientLib.PeerRequestData request)
+        {
+            var remote = request.RemoteEndPoint;
+            object received;
+            RequestFraming.TryReadObject(new MemoryStream(request.Data), out received);
+            var answers = new MemoryStream();
+            Answer(received, new ClientData(remote?.Address.ToString(), remote?.Port ?? 0, Guid.NewGuid()), answers);
+            return answers.ToArray();
+        }
+
+        private void Answer(object request, ClientData clientData, Stream stream)
+        {
+            Process(request, clientData, answer => RequestFraming.WriteObject(stream, answer));
+            RequestFraming.WriteEnd(stream);
         }
 
         private void Process(object request, ClientData clientData, Action<object> send)

@@ -82,6 +82,10 @@ namespace Gardalor.NetworkServer
             configurationClient.SetRequestProcessorsFactory(GetRequestProcessorsFactory());
             configurationClient.SetEnabled(!_onlySecureConnectionsAllowed);
             client._client = configurationClient;
+            // requests over the server's peer links (023) go to the same request processing
+            var services = AppServices.ServiceHostFactory.GetInstance()?.GetServiceProvider();
+            if (services != null && services.IsRegistered(typeof(CloudMergeUtilities.PeerConnection)))
+                services.GetService<CloudMergeUtilities.PeerConnection>().SetMessageSink(configurationClient);
             if(_client.Connect())
             {
                 _macroscopIntegration.SetPortClient(port);

@@ -115,6 +115,8 @@ namespace CloudMergeUtilities
 		Task<IPeer> ConnectAsync(IPEndPoint clientInternalEndPoint, IPEndPoint clientExternalEndPoint, EncryptionInfo encryptionInfo, ServerConnectionDelayInfo delay);
 
 		void CloseAllPeers(PeerCloseStatusCode closeStatus);
+
+		void SetMessageSink(Gardalor.ClientServer.ClientLib.IPeerMessageHandler handler);
 	}
 
 	/// <summary>Punches the NAT towards a client and opens the peer link.</summary>
