@@ -15,10 +15,12 @@ namespace Tests.AbandonedObjectDetection
         [Fact]
         public void ServerFromPluginsFolderAlertsOnceForAnObjectLeftPastTheAlarmTime()
         {
-            // A flat grey scene; a gridded box is put down at 20 s and taken away at 30 s (40 s, looped: under load the
-            // analyst may miss a round, so the wait covers three).
+            // A flat grey scene; a gridded box is put down at 20 s and taken away at 34 s (40 s, looped). With alarm time
+            // 5 s the detector keeps a frame every 0.5 s and needs the box in 70 % of its 28 recent ones: the box stays long
+            // enough for an analyst taking up to 0.7 s a frame, and goes before the tracked object is swept (2 alarm times
+            // after it appeared), so it gives one alert. Under load the analyst may miss a round: the wait covers three.
             var scene = SceneVideo.Make("color=c=0x646464:s=160x120:r=10:d=40[bg];color=c=white:s=20x20:r=10:d=40,drawgrid=w=4:h=4:t=2:c=black[o];"
-                + "[bg][o]overlay=x=70:y=50:enable='between(t,20,30)':shortest=1");
+                + "[bg][o]overlay=x=70:y=50:enable='between(t,20,34)':shortest=1");
             var analyst = new Guid("EDF48EE0-55B0-75C0-93A0-98E739AA6124");
             // Alarm time 5 s, fast mode; stored as the config keeps the channel's analyst settings.
             var settings = AbandonedObjectSettings.DefaultSettings();
