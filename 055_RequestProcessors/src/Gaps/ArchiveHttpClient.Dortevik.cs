@@ -36,16 +36,7 @@ namespace ServerCore
                 LoggerFactory.LogError(exception, "The server " + serverUrls.LocalUrl + " cannot be reached");
                 return false;
             }
-            using (answer)
-            {
-                var response = exchange.GetResponse();
-                response.StatusCode = (int)answer.StatusCode;
-                response.ContentType = answer.Content.Headers.ContentType?.ToString();
-                var body = await answer.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-                response.ContentLength64 = body.Length;
-                response.OutputStream.Write(body, 0, body.Length);
-                response.Complete();
-            }
+            await WriteAnswerAsync(answer).ConfigureAwait(false);
             return true;
         }
     }

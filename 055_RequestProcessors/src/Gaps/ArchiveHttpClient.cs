@@ -59,6 +59,13 @@ namespace ServerCore
                 LoggerFactory.LogError(exception, "The archive service did not answer in time");
                 return false;
             }
+            await WriteAnswerAsync(answer).ConfigureAwait(false);
+            return true;
+        }
+
+        /// <summary>Writes the answer (status, content type, body) back to the client.</summary>
+        private async Task WriteAnswerAsync(HttpResponseMessage answer)
+        {
             using (answer)
             {
                 var response = exchange.GetResponse();
@@ -69,7 +76,6 @@ namespace ServerCore
                 response.OutputStream.Write(body, 0, body.Length);
                 response.Complete();
             }
-            return true;
         }
     }
 
