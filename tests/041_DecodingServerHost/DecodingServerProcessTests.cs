@@ -115,8 +115,7 @@ namespace Tests.DecodingServerHost
             try {
                 // the client's watch starts the server program, which takes its single-instance lock
                 Assert.True(WaitUntil(() => AppMutexChecker.IsAppRunning("DecodingServerAppMutex"), 30000), "server started");
-                started = Servers();
-                Assert.NotEmpty(started);
+                Assert.True(WaitUntil(() => (started = Servers()).Length > 0, 30000), "server process");
                 Assert.DoesNotContain(started, p => p.Id == Process.GetCurrentProcess().Id);
 
                 // a second instance finds the lock taken and ends at once
@@ -131,8 +130,7 @@ namespace Tests.DecodingServerHost
                     process.Kill();
                 Assert.True(WaitUntil(() => !AppMutexChecker.IsAppRunning("DecodingServerAppMutex"), 10000), "server killed");
                 Assert.True(WaitUntil(() => AppMutexChecker.IsAppRunning("DecodingServerAppMutex"), 30000), "server started again");
-                started = Servers();
-                Assert.NotEmpty(started);
+                Assert.True(WaitUntil(() => (started = Servers()).Length > 0, 30000), "server process");
 
                 // an H.264 camera and an MJPEG one (4:2:2, as cameras send it), each with its subscriber
                 foreach (var codec in new[] { "h264", "mjpeg" }) {
