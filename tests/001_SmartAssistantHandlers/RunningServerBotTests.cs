@@ -56,5 +56,45 @@ namespace Tests.SmartAssistantHandlers
                 }
             }
         }
+
+        [Fact]
+        public void TheRunningServerSendsTheBotAMonitoringEventWhenItsChannelConnects()
+        {
+            using (var services = new BotServicesStandIn())
+            using (var camera = new IpCamera.StandInCamera(Tests.CameraKit.CameraKitHost.H264(), null, "admin", "secret") { FramesPerSecond = 10 })
+            {
+                services.AddAccount("company", "hash1");
+                var bot = "<BotServiceSettings><SystemToken>" + Guid.NewGuid() + "</SystemToken><CompanyAccount><UserName>company</UserName>"
+                    + "<PasswordHash>hash1</PasswordHash></CompanyAccount></BotServiceSettings>";
+                var channel = Tests.CameraKit.CameraKitHost.RtspChannel(camera);
+                channel.IsMotionDetectorEnabled = true;   // the channel's analysis takes its frames: its main stream opens
+                var plugins = new[] { "024_MotionDetection.dll", "MotionDetector.dll", "libMotionDetector.so" };
+                using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("</Config>", bot + "</Config>"), 73, app =>
+                {
+                    Tests.NetworkServer.RunningServer.WithPlugins(plugins, channel)(app);
+                    File.WriteAllText(Path.Combine(app, "BotUrl"), services.BaseUrl);
+                    var dataDirectory = AppServices.ServerPaths.DataDirectory;
+                    try
+                    {
+                        // the channel runs on this server (its binding; the bot's config names each channel's server)
+                        AppServices.ServerPaths.DataDirectory = app;
+                        var config = new Gardalor.ConfigProviding.SingleServerConfigReader(Path.Combine(app, "Config", "SingleServerConfig.xml")).TryGetSingleServerConfig();
+                        config.Config.ChannelsBindings[channel.Id] = new Gardalor.Config.ChannelBindings { ServerId = ShippedServerId };
+                        new App.Client.ServerConfigReader().WriteConfig(config);
+                    }
+                    finally
+                    {
+                        AppServices.ServerPaths.DataDirectory = dataDirectory;
+                    }
+                }))
+                {
+                    // Job 6: the channel's stream runs (its camera connected): the bot gets the channel's status change.
+                    var monitoring = services.WaitForCall(BotServicesStandIn.BotHub, "PostSystemEvent", Wait);
+                    Assert.True(monitoring != null, server.Log);
+                    Assert.Equal(channel.Id, (Guid)monitoring.Arguments[0]["EventSourceId"]);
+                    Assert.Equal(channel.Name, (string)monitoring.Arguments[0]["EventSourceName"]);
+                }
+            }
+        }
     }
 }

@@ -177,7 +177,9 @@ namespace Tests.SmartAssistantHandlers
                 Assert.Equal(1, (int)info.Arguments[0]["ChannelsInfo"]["TotalChannelsCount"]);
                 Assert.Equal("Gate", (string)info.Arguments[0]["ChannelsInfo"]["BrokenChannelsName"][0]);
 
-                // Job 6: a channel status change goes to the bot; other system events do not.
+                // Job 6: as the session opens the bus finds the channel's status (its stream stopped: disconnected) and the bot gets it;
+                // a published channel status change goes to the bot, other system events do not.
+                Assert.Equal(Camera, (Guid)services.WaitForCall(BotServicesStandIn.BotHub, "PostSystemEvent", Wait).Arguments[0]["EventSourceId"]);
                 var bus = (sa001::MessengerBotCommon.SystemEventBus)provider.GetService<sa001::MessengerBotCommon.IEventBus>();
                 bus.Publish(new sa001::MessengerBotCommon.SystemEventArgs(sa001::Gardalor.SelfDiagnostics.Issues.IssueCode.Unknown, Guid.NewGuid(), "other"));
                 bus.Publish(new sa001::MessengerBotCommon.SystemEventArgs(sa001::Gardalor.SelfDiagnostics.Issues.IssueCode.ChannelStatusChanged, Camera, "Gate"));

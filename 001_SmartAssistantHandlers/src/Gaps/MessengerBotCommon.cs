@@ -3,6 +3,7 @@
 // server-state and system-event notices the module listens to, and the frame sources it reads.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Net;
 using System.Threading.Tasks;
@@ -175,22 +176,72 @@ namespace MessengerBotCommon
         void Unsubscribe(SystemEventHandler handler);
     }
 
-    /// <summary>Delivers each published system event to every subscribed handler.</summary>
+    /// <summary>
+    /// Delivers each published system event to every subscribed handler. While it has subscribers it follows the
+    /// server's channels each second and publishes a channel status change for each channel whose connection status
+    /// (as the bot is told it, CameraStatisticsFactory) differs from the one last seen (undefined when not seen yet).
+    /// </summary>
     public class SystemEventBus : IEventBus
     {
         private readonly object _sync = new object();
         private SystemEventHandler _handlers;
+        private readonly ISingleServerConfigReader _configReader;
+        private readonly Gardalor.RealTimeFrameProviding.IRtChannelsProvider _channelsProvider;
+        private readonly Dictionary<Guid, SmartAssistantHandlers.CameraStatus> _statuses = new Dictionary<Guid, SmartAssistantHandlers.CameraStatus>();
+        private System.Threading.Timer _timer;
+
+        public SystemEventBus(ISingleServerConfigReader configReader, Gardalor.RealTimeFrameProviding.IRtChannelsProvider channelsProvider)
+        {
+            _configReader = configReader;
+            _channelsProvider = channelsProvider;
+        }
 
         public void Subscribe(SystemEventHandler handler)
         {
             lock (_sync)
+            {
                 _handlers += handler;
+                if (_timer == null)
+                    _timer = new System.Threading.Timer(_ => FollowChannels(), null, 0, 1000);
+            }
         }
 
         public void Unsubscribe(SystemEventHandler handler)
         {
             lock (_sync)
+            {
                 _handlers -= handler;
+                if (_handlers == null && _timer != null)
+                {
+                    _timer.Dispose();
+                    _timer = null;
+                    _statuses.Clear();
+                }
+            }
+        }
+
+        private void FollowChannels()
+        {
+            try
+            {
+                var channels = _configReader.TryGetSingleServerConfig().Config.GetServerChannels(_configReader.TryGetServerId());
+                var records = new ArchiveRecordProvider(_channelsProvider);
+                foreach (var channel in channels.Where(x => !x.IsDisabled))
+                {
+                    var status = SmartAssistantHandlers.CameraStatisticsFactory.CreateStatistic(channel, records, _channelsProvider).ConnectionStatus;
+                    lock (_sync)
+                    {
+                        if (_timer == null || (_statuses.TryGetValue(channel.Id, out var last) ? last : SmartAssistantHandlers.CameraStatus.Undefined) == status)
+                            continue;
+                        _statuses[channel.Id] = status;
+                    }
+                    Publish(new SystemEventArgs(Gardalor.SelfDiagnostics.Issues.IssueCode.ChannelStatusChanged, channel.Id, channel.Name));
+                }
+            }
+            catch (Exception e)
+            {
+                ErrorReporter.GetLogger("MessengerChannelsMonitoring").Error(e, e.Message);
+            }
         }
 
         public void Publish(SystemEventArgs eventArgs)
