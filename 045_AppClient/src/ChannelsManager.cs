@@ -70,6 +70,7 @@ namespace App.Client
       _firstStart = false;
       StartAnalysts();
       StartEventProcessors();
+      StartFunctions();
       StartRtChannels();
       _log.Info("Channels started: " + _channels.Count + ", disabled: " + _disabledChannels.Count + ".");
     }
@@ -80,6 +81,7 @@ namespace App.Client
       RemoveRtChannels();
       _eventProcessors?.Dispose();
       StartEventProcessors();
+      StartFunctions();
       StartRtChannels();
       _log.Info("Channels restarted: " + _channels.Count + ", disabled: " + _disabledChannels.Count + ".");
     }
@@ -229,6 +231,36 @@ namespace App.Client
           catch (Exception ex)
           {
             _log.Warn(ex, "Event processor " + processor + " did not start on channel " + channel.Name + ".");
+          }
+        }
+    }
+
+    /// <summary>
+    /// Configures the plug-ins' server functions for each enabled channel with the channel's own settings for the
+    /// function (a plug-in's channel settings are kept in AnalystsSettings under its id, as 010's ChannelAnalystBinding
+    /// stores them; a channel without them gets the function's defaults).
+    /// </summary>
+    private void StartFunctions()
+    {
+      if (_services == null || !_services.IsRegistered(typeof(PluginLoading.ServerFunctionHost)))
+        return;
+      var functions = _services.GetService<PluginLoading.ServerFunctionHost>();
+      var registry = _services.GetService<Gardalor.PluginHosting.PluginRegistry>();
+      List<SecChannel> channels;
+      lock (_channelsLock)
+        channels = _channels.ToList();
+      foreach (var channel in channels)
+        foreach (var function in registry.FunctionTypes.Select(t => t.GUID))
+        {
+          try
+          {
+            channel.AnalystsSettings.TryGetValue(function, out var settings);
+            functions.Configure(function, channel.Id, settings == null ? null : Gardalor.Util.SerializationHelper.Deserialize(settings));
+            _log.Info("Server function " + function + " configured on channel " + channel.Name + ".");
+          }
+          catch (Exception ex)
+          {
+            _log.Warn(ex, "Server function " + function + " was not configured on channel " + channel.Name + ".");
           }
         }
     }

@@ -32,7 +32,10 @@ namespace App.Client.PluginLoading
             analysis.FrameReady += (channel, time, picture) => feeder.OnFrame(motion.Analyse(channel, time, picture));
             services.ory5MHSQobW(motion);
             services.ory5MHSQobW(analysis);
-            services.ory5MHSQobW(new ServerFunctionHost(registry));
+            var functions = new ServerFunctionHost(registry);
+            services.ory5MHSQobW(functions);
+            // The request layer's plug-in commands (055's ExecutePluginCommandRequest) go to the function for the channel.
+            services.ory5MHSQobW(new ServerCore.PluginCommandExecutor((channel, function, command) => functions.SendCommand(function, channel, command)));
         }
     }
 }

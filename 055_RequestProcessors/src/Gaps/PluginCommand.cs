@@ -11,6 +11,7 @@ using System.Collections.Generic;
 
 namespace Gardalor
 {
+    [Serializable]
     public class PluginCommand
     {
         public byte[] ObjectBytes { get; set; }

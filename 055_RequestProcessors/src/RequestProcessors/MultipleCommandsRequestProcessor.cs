@@ -16,7 +16,9 @@ using ServerCore;
 using AppPaths = ServerCore.AppPaths;
 using BinarySerializer = StreamBuffers.BinarySerializer;
 namespace RequestProcessors
-{    [RequestProcessorRegInfoAttribute(NeedAuth = true, NeedConfig = true, NeedLicense = true, NeedSameVersion = false)]
+{
+#if GARDALOR_MULTIPLE_COMMANDS // held out: DataStream, streams statistics, channel sound (see GAPS.md); drop the #if when it builds
+    [RequestProcessorRegInfoAttribute(NeedAuth = true, NeedConfig = true, NeedLicense = true, NeedSameVersion = false)]
     class MultipleCommandsRequestProcessor : RequestProcessor<MultipleCommandsRequest>
     {
         private readonly RequestContext2 _commandHandlerList;
@@ -327,6 +329,7 @@ namespace RequestProcessors
 
         static readonly ConcurrentDictionary<Guid, CameraActivityTracker> _soundSessions = new ConcurrentDictionary<Guid, CameraActivityTracker>();
     }
+#endif
 
     [RequestProcessorRegInfoAttribute(NeedAuth = true, NeedConfig = true, NeedLicense = true, NeedSameVersion = false)]
     class ExecutePluginCommandRequestProcessor : SingleObjectRequestProcessor<ExecutePluginCommandRequest, object>
