@@ -58,7 +58,7 @@ namespace Tests.SmartAssistantHandlers
         }
 
         [Fact]
-        public void TheRunningServerSendsTheBotAMonitoringEventWhenItsChannelConnects()
+        public void TheRunningServerSendsTheBotMonitoringEventsAsItsChannelConnectsAndDisconnects()
         {
             using (var services = new BotServicesStandIn())
             using (var camera = new IpCamera.StandInCamera(Tests.CameraKit.CameraKitHost.H264(), null, "admin", "secret") { FramesPerSecond = 10 })
@@ -88,11 +88,28 @@ namespace Tests.SmartAssistantHandlers
                     }
                 }))
                 {
-                    // Job 6: the channel's stream runs (its camera connected): the bot gets the channel's status change.
+                    // Job 6: as the session opens the bot gets the channel's status; then each change of it.
                     var monitoring = services.WaitForCall(BotServicesStandIn.BotHub, "PostSystemEvent", Wait);
                     Assert.True(monitoring != null, server.Log);
                     Assert.Equal(channel.Id, (Guid)monitoring.Arguments[0]["EventSourceId"]);
                     Assert.Equal(channel.Name, (string)monitoring.Arguments[0]["EventSourceName"]);
+                    // The camera connects: the server tells the bot its channel is not broken.
+                    var connected = false;
+                    for (var i = 0; i < 30 && !connected; i++)
+                    {
+                        System.Threading.Thread.Sleep(1000);
+                        services.SendRequest(BotServicesStandIn.BotHub, new { RequestId = Guid.NewGuid(), Type = "GetServerInfo", Parameters = new { } });
+                        connected = (int?)services.WaitForCall(BotServicesStandIn.BotHub, "PostServerInfo", Wait)?.Arguments[0]["ChannelsInfo"]["BrokenChannelsCount"] == 0;
+                    }
+                    Assert.True(connected, server.Log);
+                    while (services.WaitForCall(BotServicesStandIn.BotHub, "PostSystemEvent", TimeSpan.FromSeconds(2)) != null)
+                    {
+                    }
+                    // The camera goes away: its frames stop and the bot gets the channel's status change.
+                    camera.Dispose();
+                    monitoring = services.WaitForCall(BotServicesStandIn.BotHub, "PostSystemEvent", TimeSpan.FromSeconds(30));
+                    Assert.True(monitoring != null, server.Log);
+                    Assert.Equal(channel.Id, (Guid)monitoring.Arguments[0]["EventSourceId"]);
                 }
             }
         }

@@ -131,7 +131,7 @@ namespace SmartAssistantHandlers
     {
         /// <summary>
         /// A channel with no running real-time channel is undefined; connected while its main stream
-        /// delivers frames.
+        /// delivers frames (running, and a frame in the last 5 s once the channel measures its streams).
         /// </summary>
         public static CameraStatistic CreateStatistic(SecChannel channel, MessengerBotCommon.ArchiveRecordProvider recordProvider, Gardalor.RealTimeFrameProviding.IRtChannelsProvider channelsProvider)
         {
@@ -140,7 +140,9 @@ namespace SmartAssistantHandlers
             if (rtChannel == null)
                 statistic.ConnectionStatus = CameraStatus.Undefined;
             else
-                statistic.ConnectionStatus = rtChannel.State.GetStreamState(ChannelStreamTypes.MainVideo) == StreamState.Running ? CameraStatus.Connected : CameraStatus.Disconnected;
+                statistic.ConnectionStatus = rtChannel.State.GetStreamState(ChannelStreamTypes.MainVideo) == StreamState.Running
+                    && (!rtChannel.GetStreamsStatistics().TryGetStreamStatistics(ChannelStreamTypes.MainVideo, out var main) || main.TryGetAvgFrameBitrate5Sec(out _))
+                    ? CameraStatus.Connected : CameraStatus.Disconnected;
             return statistic;
         }
     }
