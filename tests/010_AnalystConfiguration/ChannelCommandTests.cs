@@ -25,19 +25,12 @@ namespace Tests.AnalystConfiguration
     [Collection("Licensing")]
     public class ChannelCommandTests
     {
-        /// <summary>A device's command side on the channel: keeps the commands it is handed.</summary>
-        private class Device : IChannelCommandProcessor
-        {
-            public readonly List<object> Commands = new List<object>();
-            public void ExecCommand(object command, bool waitForResult) { lock (Commands) Commands.Add(command); }
-        }
-
         /// <summary>
         /// Job 7, the named commands acting on a channel, on the server's own module tree (045 RootModule) with a
         /// channel of the stand-in camera, behind the request port's licence check (the running server refuses them
         /// without a key, RunningServerTests): they reach the server's channel object (040's real-time controller's
         /// 029 channel): its stream states, external events and alarms into its event queues; commands for its device
-        /// go to the channel's command processor (the server's own carries none yet: refused), here a device's.
+        /// go to the channel's command processor (040's): manual recording to its analyser's archive writing, PTZ to the camera.
         /// </summary>
         [Fact]
         public void NamedChannelCommandsActOnTheServersChannel()
@@ -48,7 +41,7 @@ namespace Tests.AnalystConfiguration
             while (!File.Exists(Path.Combine(root, "Gardalor.sln")))
                 root = Path.GetDirectoryName(root.TrimEnd(Path.DirectorySeparatorChar));
             Thread run = null;
-            using (var camera = new StandInCamera(CameraKitHost.H264(), null, "admin", "secret"))
+            using (var camera = new StandInCamera(CameraKitHost.H264(), CameraKitHost.Mjpeg(), "admin", "secret"))
             {
                 try
                 {
@@ -56,12 +49,16 @@ namespace Tests.AnalystConfiguration
                     var file = Path.Combine(ServerPaths.DataDirectory, "Config", "SingleServerConfig.xml");
                     Directory.CreateDirectory(Path.GetDirectoryName(file));
                     File.Copy(Path.Combine(root, "045_AppClient", "bin", "Debug", "net48", "Config", "SingleServerConfig.xml"), file);
-                    var channel = CameraKitHost.RtspChannel(camera);
+                    var channel = CameraKitHost.MjpegChannel(camera);
+                    channel.ArchiveEnabled = false;
+                    channel.IsPTZ = true;
+                    camera.Presets[3] = "Gate";
+                    camera.Presets[7] = "Door";
                     var config = new SingleServerConfigReader(file).TryGetSingleServerConfig();
                     config.Config.ChannelsConfig.AddChannel(null, channel);
                     config.Config.BindChannelToServer(channel.Id, config.Config.Servers[0].Id);
                     new App.Client.ServerConfigReader().WriteConfig(config);
-                    var group = "<Id>" + Guid.NewGuid() + "</Id><Name>Operators</Name><CanManageRec>true</CanManageRec>";
+                    var group = "<Id>" + Guid.NewGuid() + "</Id><Name>Operators</Name><CanManageRec>true</CanManageRec><CanPTZ>true</CanPTZ>";
                     File.WriteAllText(file, File.ReadAllText(file).Replace("<Users />", "<Users><User><Name>op</Name><Group>" + group + "</Group><PassHash>pw</PassHash></User></Users>")
                         .Replace("<UserGroups />", "<UserGroups><UserGroup>" + group + "</UserGroup></UserGroups>"));
                     AppPaths.DataPath = Path.Combine(ServerPaths.DataDirectory, "Data");
@@ -76,8 +73,20 @@ namespace Tests.AnalystConfiguration
                     var op = AuthInfo.CreateFromStrings("op", "pw");
                     Func<string, string> command = query => Http(host, "/command?format=json&channelid=" + channel.Id + "&type=" + query, op);
 
+                    // commands for the archive and the device: manual recording archives the channel (its archive is off) while it
+                    // runs; the channel's I/O is off (outputs refused); PTZ reaches the camera (010's ptz request)
+                    Func<long> archived = () => HostHelpers.PerformanceRegistry.GetInstance().TryGetValues(channel.Id, out _, out var profile) ? profile.Archived : -1;
+                    Assert.True(SpinWait.SpinUntil(() => archived() == 0, 30000));   // started, nothing archived
+                    Assert.StartsWith("HTTP/1.1 200", command("recording&mode=start&interval=2"));
+                    Assert.True(SpinWait.SpinUntil(() => archived() > 0, 30000), "archived " + archived());
+                    Assert.StartsWith("HTTP/1.1 200", command("recording&mode=stop"));
+                    Thread.Sleep(500);
+                    var stopped = archived();
+                    Thread.Sleep(1500);
+                    Assert.Equal(stopped, archived());
+
                     // the channel's state: recording, and each stream it uses with its state
-                    Assert.True(SpinWait.SpinUntil(() => live.State.GetStreamState(Gardalor.IpDevices.ChannelStreamTypes.MainVideo) == StreamState.Running, 30000));
+                    Assert.True(SpinWait.SpinUntil(() => live.State.GetStreamState(Gardalor.IpDevices.ChannelStreamTypes.MainVideo) == StreamState.Running, 30000), "main video");
                     var state = (JObject)Assert.Single(JArray.Parse(Body(command("getchannelsstates"))));
                     Assert.Equal(channel.Id, (Guid)state["Id"]);
                     Assert.Contains(state["StreamsStates"], s => (string)s["Type"] == Gardalor.IpDevices.ChannelStreamTypes.MainVideo.ToString() && (string)s["State"] == "Running");
@@ -91,23 +100,12 @@ namespace Tests.AnalystConfiguration
                     Assert.StartsWith("HTTP/1.1 200", command("externalalarmstart&reason=smoke"));
                     Assert.Equal("smoke", Assert.IsType<ExternalAlarmStartEvent>(events.Dequeue(5000)?.RawEvent).Comment);
                     Assert.StartsWith("HTTP/1.1 400", Http(host, "/command?type=externalalarmstart&channelid=" + Guid.NewGuid(), op));   // no such channel
-
-                    // commands for the device: the server's channel carries none yet; a device's command side gets them
-                    Assert.StartsWith("HTTP/1.1 500", command("recording&mode=start&interval=2"));
-                    var device = new Device();
-                    live.CommandProcessor = device;
-                    Assert.StartsWith("HTTP/1.1 200", command("recording&mode=start&interval=2"));
-                    Assert.StartsWith("HTTP/1.1 200", command("recording&mode=stop"));
                     Assert.StartsWith("HTTP/1.1 400", command("recording&mode=pause"));
                     Assert.StartsWith("HTTP/1.1 200", command("disablelimitarchiverecordrate&interval=5"));
-                    Assert.StartsWith("HTTP/1.1 200", command("setdeviceoutput&outputindex=1&outputvalue=1"));
-                    Assert.Equal(4, device.Commands.Count);
-                    var start = Assert.IsType<EnableRecordingCommand>(device.Commands[0]);
-                    Assert.Equal(new object[] { channel.Id, 120000 }, new object[] { start.ChannelId, start.Interval });
-                    Assert.Equal(channel.Id, Assert.IsType<DisableRecordingCommand>(device.Commands[1]).ChannelId);
-                    Assert.Equal(5, Assert.IsType<LimitArchiveRecordRateCommand>(device.Commands[2]).Interval);
-                    var output = Assert.IsType<SetDigitalOutputCommand>(device.Commands[3]);
-                    Assert.Equal(new[] { 1, 1 }, new[] { output.OutputIndex, output.OutputValue });
+                    Assert.StartsWith("HTTP/1.1 500", command("setdeviceoutput&outputindex=1&outputvalue=1"));
+                    Assert.Contains("OK", Http(host, "/ptz?channelid=" + channel.Id + "&command=gotopreset&presetindex=1", op));
+                    Assert.Contains("OK", Http(host, "/ptz?channelid=" + channel.Id + "&command=stop", op));   // nothing moves: no call
+                    Assert.Equal(new[] { "query=presetlist", "gotopreset=7" }, camera.PtzCalls);
                     // a camera without a recording-mode control refuses the mode
                     Assert.StartsWith("HTTP/1.1 500", command("recordingondevice&recordingmode=motion"));
                 }

@@ -323,6 +323,22 @@ namespace HostHelpers
 
 		private int _decodedForAnalysis;
 
+		private long _manualRecordingEnd;
+		private long _rateLimitLiftedEnd;
+
+		/// <summary>Manual recording: the channel's frames are archived for the interval (ms) even when its archive is off; 0 ends it.</summary>
+		internal void RecordManually(int intervalMs) => Interlocked.Exchange(ref _manualRecordingEnd, intervalMs > 0 ? DateTime.UtcNow.AddMilliseconds(intervalMs).Ticks : 0);
+
+		internal bool IsRecordingManually => DateTime.UtcNow.Ticks < Interlocked.Read(ref _manualRecordingEnd);
+
+		/// <summary>
+		/// Lifts the channel's archive record-rate limit for the interval (minutes, as the recording interval is given).
+		/// This engine thins no frames (029's channel config carries no limited rate), so nothing it writes changes.
+		/// </summary>
+		internal void LiftRecordRateLimit(int minutes) => Interlocked.Exchange(ref _rateLimitLiftedEnd, DateTime.UtcNow.AddMinutes(Math.Max(minutes, 0)).Ticks);
+
+		internal bool IsRecordRateLimitLifted => DateTime.UtcNow.Ticks < Interlocked.Read(ref _rateLimitLiftedEnd);
+
 		private void Work()
 		{
 			while (!_stopping)
@@ -340,7 +356,7 @@ namespace HostHelpers
 			try
 			{
 				m_channelDebugLogger.CountReceived();
-				if (_channel.ArchiveEnabled && mOX3KDS24Ww.Enabled && _archiveWriter != null)
+				if ((_channel.ArchiveEnabled || IsRecordingManually) && mOX3KDS24Ww.Enabled && _archiveWriter != null)
 				{
 					if (_archiveWriter.WriteFrame(ChannelId, frame) && m_channelDebugLogger.CountArchived() == 1)
 						AppServices.Logger.Info("Channel analyser " + _channel.Name + " (" + ChannelId + "): first frame archived.");
@@ -369,6 +385,8 @@ namespace HostHelpers
 		}
 
 		public bool IsRecording => _analyser.IsLaunched && _analyser.Settings.Enabled;
+
+		internal ChannelAnalyser Analyser => _analyser;
 	}
 
 	/// <summary>
@@ -699,15 +717,72 @@ namespace HostHelpers
 		}
 	}
 
-	/// <summary>Carries the commands of a channel to its device: PTZ tours, I/O, work-state events.</summary>
-	public class ServerCommandProcessor
+	/// <summary>
+	/// Carries the commands of a channel: PTZ and device outputs to its device (PTZ tours, I/O, work-state events),
+	/// manual recording and the record-rate limit to its archive side (the channel's analyser). The commands are
+	/// the command layer's (010's named commands and ptz request), told apart by their type's name.
+	/// </summary>
+	public class ServerCommandProcessor : IChannelCommandProcessor
 	{
+		private readonly RealTimeCameraChannel _channel;
+		private bool _ptzInitialized;
+
 		public ServerCommandProcessor(RealTimeCameraChannel channel)
 		{
+			_channel = channel;
 			IpDeviceCommandsService = new IpDeviceCommandsService(channel);
 		}
 
 		public IpDeviceCommandsService IpDeviceCommandsService { get; }
+
+		/// <summary>Carries the command out before returning; a command the channel has no service for is refused.</summary>
+		public void ExecCommand(object command, bool waitForResult)
+		{
+			dynamic c = command;
+			var archive = _channel.ArchiveConroller as ChannelArchiveController;
+			switch (command.GetType().Name)
+			{
+				case "EnableRecordingCommand":
+					var analyser = Need(archive).Analyser;
+					if (_channel.ChDef != null && !_channel.ChDef.ArchiveEnabled)
+					{
+						// the archive queue is attached only to channels whose archive is on (RealTimeChannelController)
+						var pipeline = analyser.GetDecoderPipeline();
+						_channel.AttachFrameQueue(ChannelStreamTypes.UncompressedMainStream, pipeline.GetDecodingFramesQueue(), pipeline.GetFreeFramesQueue());
+						_channel.StartReceivingFrames(ChannelStreamTypes.UncompressedMainStream);
+					}
+					analyser.RecordManually((int)c.Interval);
+					break;
+				case "DisableRecordingCommand": Need(archive).Analyser.RecordManually(0); break;
+				case "LimitArchiveRecordRateCommand": Need(archive).Analyser.LiftRecordRateLimit((int)c.Interval); break;
+				case "SetDigitalOutputCommand":
+					Need(IpDeviceCommandsService.AnalyticEventsService as Mp4Boxes.CameraDeviceContract).SetOutput((int)c.OutputIndex, (int)c.OutputValue);
+					break;
+				case "GoToPresetPtzCommand": Ptz().GoToPreset((int)c.Index - 1); break;   // 1-based (010 ptz: presetindex + 1)
+				case "GoHomePtzCommand": Ptz().GoHome(); break;
+				case "StopPtzCommand": Ptz().Stop(); break;
+				case "MovePtzCommand": Ptz().MoveRelative((int)c.Xstep, (int)c.Ystep); break;
+				case "StartMovePtzCommand": Ptz().Move((int)c.Panspeed, (int)c.Tiltspeed); break;
+				case "StartZoomPtzCommand": Ptz().SetZoomSpeed((int)c.Speed); break;
+				default: throw new NotSupportedException("Channel " + _channel.Name + " takes no " + command.GetType().Name);
+			}
+		}
+
+		/// <summary>The camera's PTZ, initialised (its presets read) at the first command.</summary>
+		private Mp4Boxes.IPtzExtended Ptz()
+		{
+			var ptz = Need(IpDeviceCommandsService.GetPtzController()?.PtzController as Mp4Boxes.IPtzExtended);
+			lock (this)
+			{
+				if (!_ptzInitialized)
+					ptz.Initialize();
+				_ptzInitialized = true;
+			}
+			return ptz;
+		}
+
+		private T Need<T>(T service) where T : class =>
+			service ?? throw new NotSupportedException("Channel " + _channel.Name + " has no " + typeof(T).Name + " for this command");
 	}
 
 	/// <summary>
