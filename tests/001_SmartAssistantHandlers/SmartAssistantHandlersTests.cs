@@ -81,12 +81,9 @@ namespace Tests.SmartAssistantHandlers
             public void Raise(CoreEvent e) => CoreEventRaised?.Invoke(e);
         }
 
-        /// <summary>A face-recognition event of a person.</summary>
-        private class FaceSeen : RawEvent
-        {
-            public Guid Person;
-            public override object GetAttachments() => new sa001::EventAttachments.AttachmentInfo { PersonId = Person };
-        }
+        /// <summary>The face plug-in's (019) recognition event of a person.</summary>
+        private static FaceRecognition.Events.FaceDetectedNotifyEvent FaceSeen(Guid person) => new FaceRecognition.Events.FaceDetectedNotifyEvent(DateTime.UtcNow, person, "", true,
+            "Doe", "Jane", "", "", "", new System.Windows.Rect(0.1, 0.2, 0.3, 0.4), null, 0.93, 30, FaceRecognition.Common.FaceGender.Female, null, FaceRecognition.Common.FaceEmotion.Neutral, 0.5, Guid.NewGuid(), false, false);
 
         private class Root : L4nNO4Boe8MBstod2C5
         {
@@ -267,9 +264,9 @@ namespace Tests.SmartAssistantHandlers
                 while (!Root.Events.Started && DateTime.UtcNow < deadline)
                     System.Threading.Thread.Sleep(50);
                 Assert.True(Root.Events.Started);
-                Root.Events.Raise(CoreEvent.CreateChannelEvent(Guid.NewGuid(), new FaceSeen { Person = person, EventTime = DateTime.UtcNow }, null));
-                Root.Events.Raise(CoreEvent.CreateChannelEvent(Camera, new FaceSeen { Person = Guid.NewGuid(), EventTime = DateTime.UtcNow }, null));
-                Root.Events.Raise(CoreEvent.CreateChannelEvent(Camera, new FaceSeen { Person = person, EventTime = DateTime.UtcNow }, null));
+                Root.Events.Raise(CoreEvent.CreateChannelEvent(Guid.NewGuid(), FaceSeen(person), null));
+                Root.Events.Raise(CoreEvent.CreateChannelEvent(Camera, FaceSeen(Guid.NewGuid()), null));
+                Root.Events.Raise(CoreEvent.CreateChannelEvent(Camera, FaceSeen(person), null));
                 var notification = services.WaitForCall(BotServicesStandIn.AssistantHub, "PostNotifyPersonAsync", Wait);
                 var told = notification.Arguments[0]["Payload"];
                 Assert.Equal(person, (Guid)told["PersonId"]);

@@ -1,5 +1,5 @@
 // Gaps of 001 (written from the callers; the layer exists in no part): the bot components' marker,
-// the component logger, the API-contract marker and the face attachment of a recognition event.
+// the component logger and the API-contract marker (the face attachment is 029's).
 using System;
 using System.Drawing;
 
@@ -56,21 +56,5 @@ namespace EventAttachments
 
         /// <summary>The error sink handed to helpers that report failures on their own.</summary>
         public Action<Exception, string> GetErrorAction() => LogError;
-    }
-
-    /// <summary>
-    /// The recognised face a face-recognition event carries: the person, the face's box in the frame
-    /// (fractions of the frame size) and the module that recognised it.
-    /// </summary>
-    [Serializable]
-    public class AttachmentInfo
-    {
-        public Guid PersonId { get; set; }
-
-        public RectangleF FaceRegion { get; set; }
-
-        public string ModuleName { get; set; }
-
-        public Guid GetPersonId() => PersonId;
     }
 }

@@ -172,10 +172,11 @@ namespace FaceRecognition.Common.Internal
 namespace FaceRecognition.Events
 {
     /// <summary>
-    /// What a face event hands to scenarios and clients with it: the face's id, box and similarity.
+    /// What a face event hands to scenarios and clients with it: the face's id, box and similarity; as 029's
+    /// attachment, the recognised person (the face's id) and box the assistant's notifier reads.
     /// </summary>
     [Serializable]
-    public sealed class FaceDetectedNotifyEventAttachment
+    public sealed class FaceDetectedNotifyEventAttachment : EventAttachments.AttachmentInfo
     {
         public FaceDetectedNotifyEventAttachment(Guid faceId, double faceWidth, double faceHeight, double faceLeft, double faceTop, double similarity)
         {
@@ -185,6 +186,8 @@ namespace FaceRecognition.Events
             FaceLeft = faceLeft;
             FaceTop = faceTop;
             Similarity = similarity;
+            PersonId = faceId;
+            FaceRegion = new System.Drawing.RectangleF((float)faceLeft, (float)faceTop, (float)faceWidth, (float)faceHeight);
         }
 
         public Guid FaceId { get; }
