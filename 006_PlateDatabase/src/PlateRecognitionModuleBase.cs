@@ -95,20 +95,6 @@ namespace PlateDatabase
 
                     var pCh = host.GetConfiguration().FindChannel( id );
 
-                    // Auto-save needs both the flag and a non-empty path; with either missing no
-                    // saver is created and frames are silently skipped.
-                    if ( channelSettings.PluginUseAutoSave && channelSettings.AutoSaveFullPath != "" )
-                    {
-                        // dbContext is still null here because it is assigned further down, so the
-                        // saver receives a null store.
-                        plateReportAutomaticSaver = new AutoSaveWriter( ( (IIdentifiedItem)pCh ).Name,
-                            channelSettings.AutoSaveFullPath,
-                            channelSettings.AutoSaveMaxFolderSize,
-                            dbContext,
-                            host.GetContext(),
-                            id );
-                    }
-
                     pluginBarrierControler = new BarrierEventSender( NotifyEvent, chSettings );
 
                     if ( channelSettings.PluginBarrierControlEnabled )
@@ -132,6 +118,18 @@ namespace PlateDatabase
                     // The sync service sits over both the cache and the repository, and every
                     // lookup in the recognition loop goes through it.
                     dbContext = new CarRecordSyncService( carCache, carRepository );
+
+                    // Auto-save needs both the flag and a non-empty path; with either missing no
+                    // saver is created and frames are silently skipped.
+                    if ( channelSettings.PluginUseAutoSave && channelSettings.AutoSaveFullPath != "" )
+                    {
+                        plateReportAutomaticSaver = new AutoSaveWriter( ( (IIdentifiedItem)pCh ).Name,
+                            channelSettings.AutoSaveFullPath,
+                            channelSettings.AutoSaveMaxFolderSize,
+                            dbContext,
+                            host.GetContext(),
+                            id );
+                    }
 
                     // The barrier sender must exist before this call because its command queue is
                     // handed to the processor, even when plugin barrier control is disabled.
