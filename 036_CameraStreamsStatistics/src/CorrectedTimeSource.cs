@@ -1,5 +1,6 @@
 using System;
 using Gardalor.Util;
+using Gardalor.Config;
 
 namespace CameraStreamsStatistics
 {

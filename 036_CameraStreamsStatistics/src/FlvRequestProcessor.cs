@@ -31,7 +31,7 @@ namespace CameraStreamsStatistics
 
 		public ChannelStreamTypes? RequestedStreamType;
 
-		private readonly FrameQueue frameRefQueue = new FrameQueue(300, 20);
+		private readonly FrameQueue frameRefQueue = new FrameQueue(300);
 
 		private int maxAudioChunkLength = 200;
 
@@ -66,11 +66,11 @@ namespace CameraStreamsStatistics
 			ParseStreamType();
 			// Archive rights are checked only in archive mode, while channel rights are always
 			// checked.
-			if (IsArchive && !CheckArchiveRights())
+			if (IsArchive && !CheckArchivePermission())
 			{
 				return false;
 			}
-			if (!CheckChannelRights())
+			if (!CheckRealtimePermission())
 			{
 				return false;
 			}
@@ -85,10 +85,10 @@ namespace CameraStreamsStatistics
 				switch (value.ToLowerInvariant())
 				{
 				case "mainvideo":
-					RequestedStreamType = ChannelStreamTypes.Main;
+					RequestedStreamType = ChannelStreamTypes.MainVideo;
 					break;
 				case "alternativevideo":
-					RequestedStreamType = ChannelStreamTypes.Alternative;
+					RequestedStreamType = ChannelStreamTypes.AlternativeVideo;
 					break;
 				}
 			}
@@ -106,7 +106,7 @@ namespace CameraStreamsStatistics
 				{
 					// Sound is attached to the same queue as video, matching the chosen main or
 					// alternative stream, so both interleave in arrival order.
-					ChannelStreamTypes type = ((streamType == ChannelStreamTypes.Main) ? ChannelStreamTypes.MainSoundOnly : ChannelStreamTypes.ALternativeSoundOnly);
+					ChannelStreamTypes type = ((streamType == ChannelStreamTypes.MainVideo) ? ChannelStreamTypes.MainSound : ChannelStreamTypes.AlternativeSound);
 					realTimeCameraChannel.AttachFrameQueue(type, requestId, frameRefQueue);
 				}
 				return;
@@ -128,18 +128,18 @@ namespace CameraStreamsStatistics
 				throw new GardalorException($"Requested H264 FLV for channel with no H264 stream, channelId={channel.ChannelId}");
 			}
 			// A missing or unrecognized streamtype falls back to the main stream.
-			ChannelStreamTypes channelStreamTypes = RequestedStreamType ?? ChannelStreamTypes.Main;
+			ChannelStreamTypes channelStreamTypes = RequestedStreamType ?? ChannelStreamTypes.MainVideo;
 			// An alternative-stream request on a channel without alternative streams is served
 			// from the main stream.
-			if (!chDef.UseAlternativeStreams && channelStreamTypes == ChannelStreamTypes.Alternative)
+			if (!chDef.UseAlternativeStreams && channelStreamTypes == ChannelStreamTypes.AlternativeVideo)
 			{
-				return ChannelStreamTypes.Main;
+				return ChannelStreamTypes.MainVideo;
 			}
 			// At this point the alternative stream is known to be H.264, so it is used whenever
 			// main is not H.264, regardless of the request.
 			if (chDef.MainStreamSettings.StreamFormat != VideoStreamFormats.H264)
 			{
-				return ChannelStreamTypes.Alternative;
+				return ChannelStreamTypes.AlternativeVideo;
 			}
 			return channelStreamTypes;
 		}
@@ -161,7 +161,7 @@ namespace CameraStreamsStatistics
 				ChannelParameters channelParameters = new ChannelParameters();
 				channelParameters.SetIsKeyFrameOnly(IsKeyFrameOnly);
 				channelParameters.SetGopLength(PlaybackSpeed);
-				channelParameters.SetChannelId(base.GetCameraId());
+				channelParameters.SetChannelId(GetChannelId());
 				channelParameters.SetUsesGop(IsArchive);
 				channelParameters.SetStreamType(streamType);
 				channelParameters.SetUser(base.GetUser());
@@ -190,7 +190,7 @@ namespace CameraStreamsStatistics
 								// lastFrameTime still at MinValue means the archive finished
 								// without any frame being dequeued, so an empty-stream end is
 								// written instead of a normal one.
-								if (archiveFramesQueueReader.IsCompleted() && lastFrameTime == DateTime.MinValue)
+								if (archiveFramesQueueReader.IsFinished() && lastFrameTime == DateTime.MinValue)
 								{
 									byte[] buffer3 = flvWriter.KeepAliveTag(DateTime.UtcNow);
 									responseStream.Write(buffer3, 0, buffer3.Length, false);
@@ -199,7 +199,7 @@ namespace CameraStreamsStatistics
 								}
 								// The normal end tag is written only once the archive reader is
 								// done and the queue is drained, so no queued frames are lost.
-								if (archiveFramesQueueReader.IsCompleted() && !frameRefQueue.HasData)
+								if (archiveFramesQueueReader.IsFinished() && !frameRefQueue.HasData)
 								{
 									byte[] buffer4 = flvWriter.MetaKeepAliveTag(DateTime.UtcNow);
 									responseStream.Write(buffer4, 0, buffer4.Length, false);
@@ -264,7 +264,11 @@ namespace CameraStreamsStatistics
 
 		private bool WriteSoundFrame(IResponseStream stream, FlvStreamWriter flvWriter, FrameRef frameRef, DateTime moment)
 		{
-			using EventStreamChunk soundChunk = mp3FramePreprocessor.Convert(frameRef);
+			using EventStreamChunk soundChunk = mp3FramePreprocessor.ConvertSound(frameRef);
+			if (soundChunk == null)
+			{
+				return true;
+			}
 			// The audio split size only ever shrinks, to the smallest chunk seen so far, with a
 			// floor of 50. For example, a first chunk of 120 sets the limit to 120, and a later
 			// chunk of 300 is then split.

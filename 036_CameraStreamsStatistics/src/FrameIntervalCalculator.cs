@@ -3,6 +3,7 @@ using Gardalor;
 using Gardalor.ClientServer;
 using Gardalor.RealTimeFrameProviding.Statistics;
 using Imaging;
+using ServerConnection;
 
 namespace CameraStreamsStatistics
 {
@@ -49,8 +50,8 @@ namespace CameraStreamsStatistics
                 request.TimeoutMs = 15000;
                 using (ServerRequestReader reader = new ServerRequestReader(request))
                 {
-                    ChannelStatistics statistics = reader.GetNextObject() as ChannelStatistics;
-                    StreamStatistics streamStatistics;
+                    Gardalor.RealTimeFrameProviding.Statistics.ChannelStatistics statistics = reader.GetNextObject() as Gardalor.RealTimeFrameProviding.Statistics.ChannelStatistics;
+                    Gardalor.RealTimeFrameProviding.Statistics.StreamStatistics streamStatistics;
                     if (statistics != null && statistics.TryGetStreamStatistics(parameters.GetStreamType(), out streamStatistics))
                     {
                         // GOP intervals are used unless the GOP length is under 2 and only key

@@ -55,6 +55,7 @@ namespace Tests.CameraStreamsStatistics
             config.Servers.Add(new SecServer { Id = _serverId, Name = "Local", Ip = "127.0.0.1", Port = serverPort > 0 ? serverPort : ((IPEndPoint)_mainServer.LocalEndpoint).Port });
             var gate = new SecChannel { Id = _camera, Name = "Gate" };
             gate.StreamsSettings[Gardalor.StreamTypes.Main] = new CameraStreamSettings(Gardalor.StreamTypes.Main) { IsEnabled = true };
+            gate.StreamsSettings[Gardalor.StreamTypes.Main].Parameters.StreamFormat = VideoStreamFormats.H264;
             config.ChannelsConfig.AddChannel(null, gate);
             config.ChannelsConfig.AddChannel(null, new SecChannel { Id = _disabledCamera, Name = "Old", IsDisabled = true });
             if (withNewCamera)
@@ -292,7 +293,7 @@ namespace Tests.CameraStreamsStatistics
         }
 
         /// <summary>The main server's side of the gateway's frames requests, until the test ends.</summary>
-        private void ServeFrames(byte[] h264, System.Collections.Concurrent.ConcurrentQueue<Guid> requested)
+        private void ServeFrames(byte[] h264, System.Collections.Concurrent.ConcurrentQueue<Guid> requested, byte[] parameterSets = null)
         {
             while (true)
             {
@@ -334,7 +335,7 @@ namespace Tests.CameraStreamsStatistics
                             requested.Enqueue(channelId);
                             for (var i = 0; i < 100; i++)
                             {
-                                var frame = new Gardalor.Frames.Video.RawH264IFrame { SpecInitData = h264, TimeStamp = DateTime.UtcNow };
+                                var frame = new Gardalor.Frames.Video.RawH264IFrame { SpecInitData = parameterSets ?? h264, TimeStamp = DateTime.UtcNow };
                                 Gardalor.Network.RequestFraming.WriteObject(stream, new Gardalor.RealTimeFrameProviding.FrameRef(Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(frame), channelId));
                                 Gardalor.Network.RequestFraming.WriteObject(stream, new[] { h264 });
                                 System.Threading.Thread.Sleep(100);
@@ -382,6 +383,68 @@ namespace Tests.CameraStreamsStatistics
                 for (var read = 0; read < picture.Length;)
                     read += stream.Read(picture, read, picture.Length - read);
                 Assert.Equal(h264, picture);
+            }
+        }
+
+        /// <summary>The stream's SPS and PPS, each after a 4-byte start code, as a camera's key frame carries them.</summary>
+        private static byte[] ParameterSets(byte[] h264)
+        {
+            var starts = Enumerable.Range(0, h264.Length - 4).Where(i => h264[i] == 0 && h264[i + 1] == 0 && h264[i + 2] == 0 && h264[i + 3] == 1).ToList();
+            var sets = new System.Collections.Generic.List<byte>();
+            for (var n = 0; n < starts.Count - 1; n++)
+                if ((h264[starts[n] + 4] & 0x1f) == 7 || (h264[starts[n] + 4] & 0x1f) == 8)
+                    sets.AddRange(h264.Skip(starts[n]).Take(starts[n + 1] - starts[n]));
+            return sets.ToArray();
+        }
+
+        private static byte[] ReadExactly(Stream stream, int count)
+        {
+            var bytes = new byte[count];
+            for (var read = 0; read < count;)
+            {
+                var n = stream.Read(bytes, read, count - read);
+                Assert.True(n > 0, "the stream ended");
+                read += n;
+            }
+            return bytes;
+        }
+
+        [Fact]
+        public void FlvStreamsTheChannelsH264FramesAsFlvTags()
+        {
+            var h264 = Tests.CameraKit.CameraKitHost.H264("320x240");
+            var sets = ParameterSets(h264);
+            var requested = new System.Collections.Concurrent.ConcurrentQueue<Guid>();
+            new System.Threading.Thread(() => ServeFrames(h264, requested, sets)) { IsBackground = true }.Start();
+            _gateway = StartGateway();
+            Assert.True(WaitForPort(), _output.ToString());
+            string answer;
+            Assert.Equal(HttpStatusCode.NotFound, Send("GET", "/flv?channelid=" + Guid.NewGuid() + "&login=viewer&password=hash2", null, out answer));
+
+            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + _port + "/flv?channelid=" + _camera + "&streamtype=mainvideo&login=viewer&password=hash2");
+            request.Timeout = 20000;
+            request.ReadWriteTimeout = 20000;
+            using (var response = (HttpWebResponse)request.GetResponse())
+            using (var stream = response.GetResponseStream())
+            {
+                Assert.StartsWith("video/x-flv", response.ContentType);
+                Assert.Equal(new byte[] { (byte)'F', (byte)'L', (byte)'V', 1, 5, 0, 0, 0, 9, 0, 0, 0, 0 }, ReadExactly(stream, 13));
+                // Tags: metadata (0x12), the video config (0x09, AVC sequence header with the SPS), then per frame a
+                // time tag (0x80) and the frame (0x09, key frame, NAL unit, its bytes).
+                var tags = new System.Collections.Generic.List<Tuple<byte, byte[]>>();
+                while (tags.Count < 5)
+                {
+                    var header = ReadExactly(stream, 11);
+                    var size = header[1] << 16 | header[2] << 8 | header[3];
+                    tags.Add(Tuple.Create(header[0], ReadExactly(stream, size)));
+                    ReadExactly(stream, 4);
+                }
+                Assert.Equal(new byte[] { 0x12, 0x09, 0x80, 0x09, 0x80 }, tags.Select(t => t.Item1).ToArray());
+                var config = tags[1].Item2;
+                Assert.Equal(new byte[] { 0x17, 0, 0, 0, 1, 1, sets[5], sets[6], sets[7] }, config.Take(9).ToArray());
+                var frame = tags[3].Item2;
+                Assert.Equal(new byte[] { 0x17, 1 }, frame.Take(2).ToArray());
+                Assert.Equal(h264, frame.Skip(9).ToArray());
             }
         }
 

@@ -23,6 +23,8 @@ namespace ServerConnection
             _configReader = configReader;
         }
 
+        public ICommonConfigReader ConfigReader => _configReader;
+
         public Guid GetServerForChannel(Guid channelId)
         {
             var config = _configReader.GetCommonConfig();
@@ -36,11 +38,51 @@ namespace ServerConnection
     {
     }
 
-    /// <summary>Where the gateway's own requests to a server are read from and sent through.</summary>
-    public static class ServerRequestReader
+    /// <summary>
+    /// Where the gateway's own requests to a server are read from and sent through. An instance sends one
+    /// typed request about a channel to the channel's server (as the config names it, else the gateway's own
+    /// server on loopback) over its request port, and reads the objects answered; an exception answered is
+    /// thrown.
+    /// </summary>
+    public class ServerRequestReader : IDisposable
     {
         public static IServerForChannelResolver ServerForChannelResolver { get; set; }
         public static RequestSender RequestSender { get; set; }
+
+        private readonly TcpClient _client;
+        private readonly System.IO.Stream _stream;
+
+        public ServerRequestReader(Gardalor.ClientServer.ServerRequest request)
+        {
+            var configReader = (ServerForChannelResolver as ConfigServerForChannelResolver)?.ConfigReader;
+            var server = configReader == null ? null : new ChannelsConfigReader(configReader).ExtractProxyConnectionParameters(request.ChannelId);
+            if (server == null)
+                throw new GardalorException("No server known for the channel " + request.ChannelId);
+            _client = new TcpClient();
+            if (!_client.ConnectAsync(server.Host, server.Port).Wait(5000))
+            {
+                _client.Close();
+                throw new TimeoutException("Connecting to the server " + server.Host + ":" + server.Port + " timed out");
+            }
+            _stream = _client.GetStream();
+            _stream.ReadTimeout = request.TimeoutMs;
+            RequestFraming.WriteObject(_stream, request);
+        }
+
+        /// <summary>The next object the server answered; null once it has answered all.</summary>
+        public object GetNextObject()
+        {
+            if (!RequestFraming.TryReadObject(_stream, out var answer))
+                return null;
+            if (answer is Exception error)
+                throw error;
+            return answer;
+        }
+
+        public void Dispose()
+        {
+            _client.Close();
+        }
     }
 
     /// <summary>

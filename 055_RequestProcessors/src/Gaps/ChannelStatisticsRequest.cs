@@ -15,5 +15,14 @@ namespace ServerCore
     [Serializable]
     public class ChannelStatisticsRequest : ServerRequest
     {
+        public ChannelStatisticsRequest()
+        {
+        }
+
+        /// <summary>The statistics of a channel's streams, asked by a user (the gateway asks this way).</summary>
+        public ChannelStatisticsRequest(ServerUrls serverUrls, Guid channelId, User user) : base(serverUrls, user?.GetAuthInfo())
+        {
+            ChannelId = channelId;
+        }
     }
 }
