@@ -97,7 +97,7 @@ namespace Tests.AutoVprPlugin
         }
 
         [Fact]
-        public void ChannelSettingsTravelAsBytesAndComeBack()
+        public void ChannelSettingsTravelAsBytesAndAreImportedBehindTheDongle()
         {
             var module = new AutoPlateModule();
             var settings = ChannelSettings.GetDefaultSettings();
@@ -109,6 +109,15 @@ namespace Tests.AutoVprPlugin
             copy.LoadSettings(module.SaveSettings());
             Assert.Equal("gate-1", copy.CurrentSettings.DbId);
             Assert.Equal(15, copy.CurrentSettings.TimeSecNotRecognizeSamePlate);
+
+            // The settings exchange stays behind the dongle (no key: not loaded); an imported
+            // settings file becomes the SDK's channel settings file.
+            var exported = (global::PlateRecognition.Settings.Calvara.Settings.SettingsTranslationOutput)module.GetSettings();
+            Assert.False(exported.IsLoadedKey);
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(PluginPaths.ChannelSettingsPath)));
+            var lines = new[] { "<ChannelSettings>", "  <DbId>gate-2</DbId>", "</ChannelSettings>" };
+            module.HandleCommand(new global::PlateRecognition.Commands.ImportSettingsCommand(new global::PlateRecognition.Common.SettingsFileContent(lines)));
+            Assert.Equal(lines, File.ReadAllLines(PluginPaths.ChannelSettingsPath));
         }
     }
 }
