@@ -274,7 +274,7 @@ namespace Tests.PlateDatabase
         }
 
         [Fact]
-        public void TheParkingCountingReportCountsTheZonesEntriesAndExitsPerHour()
+        public void TheParkingReportsCountTheZonesEntriesAndExitsPerHourAndListTheVisits()
         {
             var zone = new ParkingZoneSettings("North");
             var general = GeneralSettings.GetDefaultSettings();
@@ -291,16 +291,21 @@ namespace Tests.PlateDatabase
             var worker = StartReportingWorker(archive, general);
             try
             {
-                var report = new PlateScheduledReportSettings(new List<CarGroup>(), new List<Directions>(), ScheduledReportContentType.ParkingCountingCars)
+                PlateScheduledReportSettings Report(ScheduledReportContentType content) => new PlateScheduledReportSettings(new List<CarGroup>(), new List<Directions>(), content)
                 {
                     Period = new ReportPeriod(now, TimeSpan.FromHours(3)), ScheduledReportType = ScheduledReportType.Csv, ChartStep = ChartStep.Hour,
                     ChannelIds = new List<Guid> { channel }, ParkingIds = new List<Guid> { zone.ZoneId },
                     Intervals = new List<Gardalor.Action_.TimeInterval> { new Gardalor.Action_.TimeInterval(DateTime.MinValue, DateTime.MinValue.AddDays(1).AddTicks(-1)) }
                 };
-                var csv = ((Gardalor.ScheduledReports.ReportResults.CsvReportResult)worker.GenerateReportAsync(report, CancellationToken.None).Result).CsvReports;
+                var csv = ((Gardalor.ScheduledReports.ReportResults.CsvReportResult)worker.GenerateReportAsync(Report(ScheduledReportContentType.ParkingCountingCars), CancellationToken.None).Result).CsvReports;
                 Assert.Equal(new[] { "General", "Detailed" }, csv.Select(c => c.CameraName));
                 Assert.EndsWith(";North;1;1", csv[0].CsvString.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)[1]);
                 Assert.Equal(4, csv[1].CsvString.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).Count(l => l.Contains(";North;")));
+
+                // The traffic (occupancy) report lists each car's visit of the zone.
+                var visits = ((Gardalor.ScheduledReports.ReportResults.CsvReportResult)worker.GenerateReportAsync(Report(ScheduledReportContentType.ParkingTraffic), CancellationToken.None).Result).CsvReports.Single()
+                    .CsvString.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+                Assert.Equal(new[] { "AB123C", "XY987Z" }, visits.Where(l => l.Contains(";North;")).Select(l => l.Split(';')[0]).OrderBy(p => p));
             }
             finally
             {
