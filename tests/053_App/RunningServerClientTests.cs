@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 using app053::App.Archiving;
 using app053::AppServices;
 using app053::Gardalor.ClientServer.ClientLib;
+using app053::Gardalor.ConfigProviding;
 using app053::Gardalor.GUI.ArchiveEpisodes;
 using app053::Gardalor.ServerWeb.Interfaces.Auth;
 using Gardalor;
@@ -23,7 +24,7 @@ using rq = rp055::ServerCore;
 namespace Tests.ClientServiceLayer
 {
     /// <summary>
-    /// The client's service layer against the running server (the built 045 server as -instance 68, its
+    /// The client's service layer against the running server (the built 045 server as -instance 78, its
     /// config given the user "op"): the binary connection (ArchiveConnection) on the server's request
     /// port, and the episode routes over HTTP on the same port. Without a licence key the server refuses
     /// what needs one.
@@ -33,7 +34,7 @@ namespace Tests.ClientServiceLayer
     {
         public sealed class Server : IDisposable
         {
-            internal readonly RunningServer Running = new RunningServer(c => c.Replace("<Users />", "<Users><User><Name>op</Name><PassHash>pw</PassHash></User></Users>"), 68);
+            internal readonly RunningServer Running = new RunningServer(c => c.Replace("<Users />", "<Users><User><Name>op</Name><PassHash>pw</PassHash></User></Users>"), 78);
             internal string Url => "http://127.0.0.1:" + Running.RequestPort;
             public void Dispose() => Running.Dispose();
         }
@@ -76,6 +77,26 @@ namespace Tests.ClientServiceLayer
             // The local URL unreachable: the external one is asked; none reachable: no connection.
             Assert.Equal(info.ServerId, ((rq.ServerInfoEx)ArchiveConnection.ReceiveObject(new rq.ServerInfoRequest(new ServerUrls("http://127.0.0.1:1", _server.Url)))).ServerId);
             Assert.IsType<ServerConnectionException>(Record.Exception(() => ArchiveConnection.ReceiveObject(new rq.ServerInfoRequest(new ServerUrls("http://127.0.0.1:1")))));
+        }
+
+        [Fact]
+        public void CommonConfig_AskedOfTheRunningServer()
+        {
+            // The user's config client asks the login's server for the config's hash and the config as the
+            // login's user: 010's processors refuse for want of a licence; the caching client reports the
+            // config not loaded, so the client's shared config stays and no change is raised.
+            var urls = new ServerUrls(_server.Url);
+            var auth = AuthInfo.CreateFromStrings("op", "pw");
+            Assert.Contains("License error", Record.Exception(() => new ConfigProvider(urls, auth).GetSingleUserConfigHash())?.Message);
+            Assert.Contains("License error", Record.Exception(() => new ConfigProvider(urls, auth).GetSingleUserConfig())?.Message);
+            var manager = new CommonConfigManager(new ConfigClientTests.TimedOutHolder(), new ConfigClientTests.CachingFactory());
+            var current = new CommonConfig { Id = Guid.NewGuid() };
+            manager.SetCommonConfig(current);
+            int changed = 0;
+            manager.ConfigOnServerChanged += () => changed++;
+            manager.OnConfigChanged();
+            Assert.Same(current, manager.GetCommonConfig());
+            Assert.Equal(0, changed);
         }
 
         [Fact]

@@ -1,5 +1,9 @@
+extern alias a010;
 using System;
+using System.Collections.Generic;
 using Gardalor.ClientServer;
+using VideowallConfig = a010::Gardalor.ClientServer.Videowall.VideowallConfig;
+using SingleUserConfigHash = a010::Gardalor.Config.ConfigHash.SingleUserConfigHash;
 
 namespace Gardalor.Config
 {
@@ -41,19 +45,7 @@ namespace Gardalor.Config
 namespace AppServices
 {
     using Gardalor.Config;
-
-    /// <summary>Why the client reads its config.</summary>
-    public enum ClientsConfigPriority
-    {
-        normal,
-        FromConfigSrv
-    }
-
-    /// <summary>Reads one user's config from a config server.</summary>
-    public interface ISingleUserConfigProvider
-    {
-        CommonConfig GetSingleUserConfig(ClientsConfigPriority pri);
-    }
+    using Gardalor.ConfigProviding;
 
     /// <summary>Creates the config services of the client.</summary>
     public interface IConfigServiceFactory
@@ -86,5 +78,52 @@ namespace AppServices
     public interface ICloudConfigClient
     {
         ConfigHolderResult GetCommonConfigFromLocalHolder(ConfigRequestContext context);
+    }
+}
+
+namespace Gardalor.ConfigProviding
+{
+    using Gardalor.Config;
+
+    /// <summary>Why the client reads its config.</summary>
+    public enum ClientsConfigPriority
+    {
+        normal,
+        FromConfigSrv
+    }
+
+    /// <summary>Reads one user's config (its hash, plans and video-wall layout) from a config server.</summary>
+    public interface ISingleUserConfigProvider
+    {
+        CommonConfig GetSingleUserConfig(ClientsConfigPriority pri = ClientsConfigPriority.normal);
+
+        SingleUserConfigHash GetSingleUserConfigHash();
+
+        void SaveVideowallConfig(VideowallConfig config);
+
+        byte[] GetPlan(Guid planId);
+
+        List<Guid> GetNonExistedPlans(List<Guid> plansIds);
+
+        VideowallConfig GetVideowallConfig();
+    }
+}
+
+namespace Gardalor.Config.ConfigHash
+{
+    /// <summary>The config hashes the client last saw, by config and user.</summary>
+    public interface ISingleUserConfigHashCache
+    {
+        string GetConfigHash(Guid configId, Guid userId);
+
+        void SaveConfigHash(string hash, Guid configId, Guid userId);
+    }
+
+    /// <summary>The client's copies of the user configs it loaded.</summary>
+    public interface ISingleUserConfigCache
+    {
+        void SaveConfig(CommonConfig config);
+
+        CommonConfig GetConfig(Guid configId, Guid userId);
     }
 }

@@ -1,3 +1,4 @@
+extern alias a010;
 namespace App.Archiving {
     using System;
     using System.Collections.Generic;
@@ -6,6 +7,7 @@ namespace App.Archiving {
     using Gardalor.Config;
     using Gardalor.Config.ConfigHash;
     using Gardalor.ConfigProviding;
+    using SingleUserConfigHash = a010::Gardalor.Config.ConfigHash.SingleUserConfigHash;
 
     /// <summary>
     /// Wraps another provider and serves a cached copy of the user config while the server's hash
@@ -48,7 +50,7 @@ namespace App.Archiving {
                 onlyOneConfigAtTimeSemaphore.Release();
             }
         }
-        public void SaveVideowallConfig(Gardalor.ClientServer.Videowall.VideowallConfig config) {
+        public void SaveVideowallConfig(a010::Gardalor.ClientServer.Videowall.VideowallConfig config) {
             innerProvider.SaveVideowallConfig(config);
         }
         public byte[] GetPlan(Guid planId) {
@@ -57,7 +59,7 @@ namespace App.Archiving {
         public List<Guid> GetNonExistedPlans(List<Guid> plansIds) {
             return innerProvider.GetNonExistedPlans(plansIds);
         }
-        public Gardalor.ClientServer.Videowall.VideowallConfig GetVideowallConfig() {
+        public a010::Gardalor.ClientServer.Videowall.VideowallConfig GetVideowallConfig() {
             return innerProvider.GetVideowallConfig();
         }
         private CommonConfig OnGetSingleUserConfig(ClientsConfigPriority pri) {

@@ -1,6 +1,7 @@
 using System;
 using Gardalor.ClientServer;
 using Gardalor.Config;
+using ClientsConfigPriority = Gardalor.ConfigProviding.ClientsConfigPriority;
 using AppServices;
 using DeviceTypes;
 

@@ -1,0 +1,12 @@
+namespace App.Archiving
+{
+    /// <summary>The service registration in the form the client's modules call it (029's module registry binds it).</summary>
+    public static class ServiceRegistration
+    {
+        /// <summary>Binds TService to TImplementation, created on first resolve.</summary>
+        public static void Register<TService, TImplementation>(this AppServices.cOnbdTBlwhmpOD3QC0k registry) where TImplementation : TService
+        {
+            registry.x065Mp1dD55<TService, TImplementation>();
+        }
+    }
+}
