@@ -117,6 +117,8 @@ namespace App.Client
             modules. XgS5MVwNXHo<ServerCoreModule>();
             // The messenger bot (001), after the server core: its bot service replaces the core's config follower.
             modules. XgS5MVwNXHo<SmartAssistantHandlers.MessengerBotModule>();
+            // The interactive search (004): its analysis services and search request processors.
+            modules. XgS5MVwNXHo<CrossCameraGrouping.InteractiveSearchModuleRegistration>();
         }
 
         public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
@@ -142,6 +144,8 @@ namespace App.Client
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<AvRqg8hVGCNXjJbbnyG, nFt6tLhhtWhk9gAZhHM>();
             services. x065Mp1dD55<ISystemInfoProvider, SystemInfoProvider>();
             services. x065Mp1dD55<IChannelsManager, ChannelsManager>();
+            // The archive the interactive search (004) reads its channels' footage ranges from.
+            CrossCameraGrouping.ArchiveHelper.CurrentArchiveHelper = new App.Client.PluginLoading.InteractiveSearchArchive();
         }
 
         public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd context)

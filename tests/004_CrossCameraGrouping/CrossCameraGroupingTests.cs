@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using System.Windows;
 using AppServices;
 using CrossCameraGrouping;
@@ -213,6 +216,103 @@ namespace Tests.CrossCameraGrouping
             none.IndexatorParams.ObjectPatterns.Add(new IndexatorPattern { ChannelId = unrecorded, Index = Person(0, 1).Serialize() });
             var status = Run("CrossCameraTrackingStepRequestProcessor", new CrossCameraTrackingProcessStepRequest { SearchParams = none }).OfType<ArchiveFramePartResultStatus>().Single();
             Assert.True(status.NoArchive);
+        }
+        /// <summary>
+        /// Another video server of a multi-server system (stand-in): answers each request on its port with
+        /// 004's step processor run in process (behind the licence check), as a server runs it.
+        /// </summary>
+        private sealed class OtherServer : IDisposable
+        {
+            private readonly TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+            public readonly List<object> Requests = new List<object>();
+
+            public OtherServer()
+            {
+                listener.Start();
+                new Thread(() =>
+                {
+                    try
+                    {
+                        while (true)
+                            using (var client = listener.AcceptTcpClient())
+                            {
+                                object request;
+                                if (!Gardalor.Network.RequestFraming.TryReadObject(client.GetStream(), out request))
+                                    continue;
+                                lock (Requests) Requests.Add(request);
+                                foreach (var answer in Run("CrossCameraTrackingStepRequestProcessor", request))
+                                    Gardalor.Network.RequestFraming.WriteObject(client.GetStream(), answer);
+                            }
+                    }
+                    catch (Exception) { }
+                }) { IsBackground = true }.Start();
+            }
+
+            public Gardalor.Config.SecServer Server => new Gardalor.Config.SecServer { Id = Guid.NewGuid(), Ip = "127.0.0.1", Port = ((IPEndPoint)listener.LocalEndpoint).Port };
+
+            public void Dispose() => listener.Stop();
+        }
+
+        /// <summary>The client's config: the servers and the server each channel is bound to.</summary>
+        private class ClientConfig : Gardalor.Config.IMultiServerConfigReader, Gardalor.Config.ICommonConfigReader
+        {
+            private readonly Gardalor.Config.CommonConfig config = new Gardalor.Config.CommonConfig();
+            public void Bind(Guid channel, Gardalor.Config.SecServer server)
+            {
+                config.Servers.Add(server);
+                config.ChannelsBindings[channel] = new Gardalor.Config.ChannelBindings { ServerId = server.Id };
+            }
+            public Gardalor.Config.CommonConfig GetCommonConfig() => config;
+            public bool ConfigExists => true;
+            public IEnumerable<Gardalor.Config.SecServer> Servers => config.Servers;
+            public string GetServerName(Guid serverId) => null;
+        }
+
+        /// <summary>A client's UI thread: posted work runs one item after another on one thread.</summary>
+        private sealed class UiThread : SynchronizationContext
+        {
+            private readonly System.Collections.Concurrent.BlockingCollection<Action> work = new System.Collections.Concurrent.BlockingCollection<Action>();
+            public UiThread()
+            {
+                new Thread(() => { SetSynchronizationContext(this); foreach (var a in work.GetConsumingEnumerable()) a(); }) { IsBackground = true }.Start();
+            }
+            public override void Post(SendOrPostCallback d, object state) => work.Add(() => d(state));
+        }
+
+        [Fact]
+        public void MultiServerSearchAsksEachChannelsServerAndMergesWhatTheyFind()
+        {
+            PluginFolder.Load(null, "004_CrossCameraGrouping");
+            Start = DateTime.UtcNow;
+            Guid first = Guid.NewGuid(), second = Guid.NewGuid();
+            ArchiveHelper.CurrentArchiveHelper = new Archive(Start, Start.AddMinutes(5), first, second);
+            // The person seen on the first camera (the search starts from it), then on the second; someone else passes by.
+            var seen = Store(first, 10, Person(0, 1));
+            var onSecond = Store(second, 60, Person(0, 1), 0.5);
+            Store(second, 61, Person(100, 0.1f), 0.1);
+            using (var one = new OtherServer())
+            using (var two = new OtherServer())
+            {
+                var servers = new ClientConfig();
+                servers.Bind(first, one.Server);
+                servers.Bind(second, two.Server);
+                var search = Search(first, second);
+                search.IndexatorParams.TypeOfObjects = new List<PossibleClasses> { PossibleClasses.Human };
+                search.IndexatorParams.ObjectPatterns.Add(new IndexatorPattern { ChannelId = first, Index = Person(0, 1).Serialize() });
+                var found = new List<FramePartLink>();
+                bool? noArchive = null;
+                var done = new ManualResetEventSlim();
+                new UiThread().Post(_ => new InteractiveSearchCoordinator(search, new Md5Prov(new Gardalor.AuthInfo { UserName = "op" }), servers, d => found.Add(d.Link),
+                    n => { noArchive = n; done.Set(); }, new FramePartLink(seen, first, Start.AddSeconds(10), null, new Rect(), null),
+                    new Dictionary<Guid, List<Guid>> { { first, new List<Guid> { first } }, { second, new List<Guid> { second } } }).StartSearches(), null);
+
+                Assert.True(done.Wait(60000));
+                Assert.False(noArchive);
+                // Each server got one step for its own channel, signed in as the client; the object the search started from is not sent back.
+                Assert.Equal(first, ((Gardalor.Analysis.CrossCameraTracking.CrossCameraTrackingProcessStepRequest)Assert.Single(one.Requests)).SearchParams.ChannelParams.Single().Channel);
+                Assert.Equal("op", ((Gardalor.ClientServer.ServerRequest)Assert.Single(two.Requests)).AuthInfo.UserName);
+                Assert.Equal(new[] { onSecond }, found.Select(l => l.id));
+            }
         }
     }
 }

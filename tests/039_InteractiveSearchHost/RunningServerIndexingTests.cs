@@ -1,8 +1,12 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Gardalor.Analysis.VideoAnalysts;
+using Gardalor.Archiving;
+using Gardalor.Archiving.InteractiveSearch;
 using InteractiveSearch.Common;
 using IpCamera;
+using Tests.CrossCameraGrouping;
 using Tests.PeopleCounting;
 using Xunit;
 
@@ -11,6 +15,14 @@ namespace Tests.InteractiveSearchHost
     [Collection("Licensing")]
     public class RunningServerIndexingTests
     {
+        private const string Users = "<Users><User><Name>op</Name><Group><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name><CanConfigure>true</CanConfigure></Group><PassHash>pw</PassHash></User></Users>";
+        private const string Groups = "<UserGroups><UserGroup><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name><CanConfigure>true</CanConfigure></UserGroup></UserGroups>";
+
+        /// <summary>
+        /// The server (-instance 80) with 004 and 039 in its Plugins folder: 039's channel on a stand-in camera
+        /// publishes and stores the walking person; 004's search processors are registered (a keyless server
+        /// refuses them: licence error); behind that check the search finds what the server stored.
+        /// </summary>
         [Fact]
         public void ServersChannelPublishesItsMovingObjectsForTheSearch()
         {
@@ -18,24 +30,35 @@ namespace Tests.InteractiveSearchHost
             // a person walks across the picture
             var video = Scene.Video(40, ("20x50", "-20+t*45", "35"));
             var settings = new InteractiveSearchChannelSettings(new System.Windows.Rect(0, 0, 0.02, 0.02), new System.Windows.Rect(0, 0, 0.8, 0.8), new GUISDK.ZoneBase(), true, DetectionClasses.Person | DetectionClasses.Vehicle);
+            var from = DateTime.UtcNow.AddSeconds(-5);
             using (var camera = new StandInCamera(video, null, "admin", "secret") { FramesPerSecond = 10 })
             {
                 var channel = Scene.Channel(camera, analyst, settings);
                 channel.IsInteractiveSearchEnabled = true;
-                // the plug-ins in Plugins, the PostgreSQL client library (Npgsql and what it needs) beside the server
+                // the plug-ins in Plugins (the PostgreSQL client library lies beside the server)
                 var plugins = Tests.NetworkServer.RunningServer.WithPlugins(new[] { "004_CrossCameraGrouping.dll", "039_InteractiveSearchHost.dll", "024_MotionDetection.dll", "MotionDetector.dll", "libMotionDetector.so" }, channel);
-                Action<string> prepare = app =>
-                {
-                    plugins(app);
-                    foreach (var library in new[] { "Npgsql.dll", "Microsoft.Bcl.HashCode.dll", "System.Threading.Channels.dll" })
-                        System.IO.File.Copy(System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, library), System.IO.Path.Combine(app, library), true);
-                };
-                using (var server = new Tests.NetworkServer.RunningServer(instance: 58, prepareApp: prepare))
+                using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", Users).Replace("<UserGroups />", Groups), 80, plugins))
                 {
                     Assert.True(server.WaitForLog("Analyst " + analyst.ToString().ToLowerInvariant() + " started on channel " + channel.Name + ".", 60), server.Log);
                     // each new moving object of the channel goes to the server's event flow (and to the search store)
                     Assert.True(server.WaitForLog("Plug-in event MotionObjectEvent on channel " + channel.Id, 30), server.Log);
                     Assert.DoesNotContain("Failed to initialize postgre", server.Log);
+
+                    var op = new Gardalor.AuthInfo { UserName = "op", Password = "pw" };
+                    var search = new InteractiveSearchParams
+                    {
+                        place = new System.Windows.Rect(0, 0, 1, 1), objectsNum = 50, fromTime = from, toTime = from.AddMinutes(5),
+                        ChannelParams = new List<InteractiveSearchChannelParams> { new InteractiveSearchChannelParams { Channel = channel.Id, FromTime = from, ToTime = from.AddMinutes(5) } },
+                        IndexatorParams = new InteractiveSearchIndexatorParams()
+                    };
+                    Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new InteractiveSearchRequest { AuthInfo = op, SearchParams = search }))).Message);
+                    Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new Gardalor.Analysis.CrossCameraTracking.CrossCameraTrackingProcessStepRequest { AuthInfo = op, SearchParams = search }))).Message);
+
+                    // the search processor, run behind the licence check, finds the server's objects in the database
+                    global::CrossCameraGrouping.ArchiveHelper.CurrentArchiveHelper = new CrossCameraGroupingTests.Archive(from, from.AddMinutes(5), channel.Id);
+                    var found = CrossCameraGroupingTests.Run("InteractiveSearchRequestProcessor", new InteractiveSearchRequest { SearchParams = search });
+                    Assert.NotEmpty(found.OfType<FramePartLink>());
+                    Assert.All(found.OfType<FramePartLink>(), l => Assert.Equal(channel.Id, l.srcid));
                 }
             }
         }

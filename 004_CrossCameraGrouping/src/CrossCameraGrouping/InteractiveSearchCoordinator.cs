@@ -7,6 +7,7 @@ using Gardalor.Archiving;
 using Gardalor.Archiving.InteractiveSearch;
 using Gardalor.Config;
 using Timing;
+using CommonTools.DataQueue;
 
 namespace CrossCameraGrouping
 {

@@ -8,7 +8,7 @@ namespace CrossCameraGrouping
     /// Registers the analysis factory service and the request processor for this module. No
     /// submodules are registered.
     /// </summary>
-    internal class InteractiveSearchModuleRegistration : L4nNO4Boe8MBstod2C5
+    public class InteractiveSearchModuleRegistration : L4nNO4Boe8MBstod2C5
     {
         public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ registrar, hmxTE7Vzd6mMBPOFLPd context)
         {

@@ -17,7 +17,7 @@ namespace Gardalor.Archiving.InteractiveSearch
 {
     /// <summary>A client's interactive search over the object database of the server's channels.</summary>
     [Serializable]
-    public class InteractiveSearchRequest
+    public class InteractiveSearchRequest : ServerRequest
     {
         public InteractiveSearchParams SearchParams { get; set; } = new InteractiveSearchParams();
 
@@ -29,6 +29,9 @@ namespace Gardalor.Archiving.InteractiveSearch
     public class ArchiveFramePartResultStatus
     {
         public DateTime CurrentTime;
+
+        /// <summary>The channel the status (or the part it goes with) is of.</summary>
+        public Guid Channel;
 
         public bool SearchFinished;
 
@@ -62,12 +65,21 @@ namespace Gardalor.Archiving
         public FramePartLink events => Link;
     }
 
-    /// <summary>A found part of one request of a multi-channel search.</summary>
-    public class FramePartWithReqId
+    /// <summary>An answer of one search request of a multi-server search (reqId: the request it answers).</summary>
+    public class DataWithReqId
     {
-        public Guid ReqId;
+        public Guid reqId;
+    }
 
+    /// <summary>
+    /// A found part (or, with no part, the search's status) of one request of a multi-channel search;
+    /// the status names the channel of the part.
+    /// </summary>
+    public class FramePartWithReqId : DataWithReqId
+    {
         public FramePartLink Link;
+
+        public ArchiveFramePartResultStatus SearchStatus = new ArchiveFramePartResultStatus();
 
         public Timing.MotionObjectFrame MotionObjectFrame;
     }
@@ -77,8 +89,19 @@ namespace Gardalor.Analysis.CrossCameraTracking
 {
     /// <summary>One step of a cross-camera tracking search over the archive of several channels.</summary>
     [Serializable]
-    public class CrossCameraTrackingProcessStepRequest
+    public class CrossCameraTrackingProcessStepRequest : Gardalor.ClientServer.ServerRequest
     {
+        public CrossCameraTrackingProcessStepRequest()
+        {
+        }
+
+        /// <summary>A step sent to the server of the searched channels.</summary>
+        public CrossCameraTrackingProcessStepRequest(Gardalor.ClientServer.ServerUrls urls, Gardalor.AuthInfo authInfo, InteractiveSearchParams searchParams, ArchiveTypes archiveType) : base(urls, authInfo)
+        {
+            SearchParams = searchParams;
+            ArchiveType = archiveType;
+        }
+
         public InteractiveSearchParams SearchParams { get; set; } = new InteractiveSearchParams();
 
         public ArchiveTypes ArchiveType { get; set; }
