@@ -1,3 +1,4 @@
+extern alias rp055;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -19,6 +20,8 @@ using MelteRo.Providing;
 using Tests.PluginLoading;
 using Uy9I3iZRjfstgyeONgNf;
 using Xunit;
+using rp = rp055::RequestProcessors;
+using sc = rp055::ServerCore;
 
 namespace Tests.HeatMaps
 {
@@ -122,6 +125,39 @@ namespace Tests.HeatMaps
             worker.HandleCommand(new HeatMapChangeShowCommand(false));
             Frame(worker, t = t.AddSeconds(10), Left);
             Assert.Single(events);
+        }
+
+        [Fact]
+        public void TheServerGivesTheWorkerItsConfigurationAndAClientsShowCommand()
+        {
+            var registry = Load();
+            var events = new List<RawEvent>();
+            var channel = Guid.NewGuid();
+            var folder = Path.Combine(Path.GetTempPath(), "gardalor-heatmaps-" + Guid.NewGuid().ToString("N"));
+            var general = new HeatMapGeneralSettings { PathToSavedHMData = folder, SaveHMDataUnloadPeriod = PeopleCountingReportPeriodDuration.Hour };
+            var settings = new HeatMapChannelSpecificSettings { IsSaveHMData = true };
+            var configuration = HeatMapConfiguration.Create(new Dictionary<Guid, string> { [channel] = "Entrance" }, new List<IFloorPlan>(), general, settings);
+            using (var feeder = new AnalystFeeder(registry, (c, e, alarm) => events.Add(e)))
+            using (var functions = new ServerFunctionHost(registry))
+            {
+                // Started as the server starts it (stored bytes, the server's configuration): the plan saver takes its
+                // folder from the plug-in's general settings there.
+                feeder.Start(new[] { new AnalystChannelSetting(channel, Worker, Gardalor.Util.SerializationHelper.Serialize(settings)) { Configuration = configuration } });
+                Assert.True(Directory.Exists(folder));
+                Directory.Delete(folder);
+                feeder.OnFrame(channel, DateTime.UtcNow, Left);
+                Assert.Empty(events);
+
+                // A client's show command through the request layer (055's processor, 045's executor as PluginsModule joins it).
+                var processor = new rp.ExecutePluginCommandRequestProcessor(new sc.PluginCommandExecutor((c, p, command) =>
+                    feeder.TrySendCommand(c, p, command, out var answer) ? answer : functions.SendCommand(p, c, command)));
+                object results = null;
+                processor.Execute(new sc.ExecutePluginCommandRequest { Command = new rp055::Gardalor.PluginCommand { PluginId = Worker, ChannelIds = new List<Guid> { channel },
+                    ObjectBytes = Gardalor.Util.SerializationHelper.Serialize(new HeatMapChangeShowCommand(true)) } }, a => results = a);
+                Assert.Equal(new[] { channel }, ((Dictionary<Guid, object>)results).Keys);
+                feeder.OnFrame(channel, DateTime.UtcNow.AddSeconds(1), Left);
+                Assert.IsType<HeatMapShowOnScreenEvent>(Assert.Single(events));
+            }
         }
 
         [Fact]

@@ -17,7 +17,7 @@ namespace App.Client.PluginLoading
     /// frames through an analyser queue on its own thread; when it falls behind, the oldest
     /// frames are dropped.
     /// </summary>
-    public class AnalystFeeder : IDisposable
+    public partial class AnalystFeeder : IDisposable
     {
         /// <summary>
         /// About one second of video.
@@ -42,6 +42,7 @@ namespace App.Client.PluginLoading
         private readonly PluginRegistry _registry;
         private readonly PluginEventSink _sink;
         private readonly Dictionary<Guid, List<IAnalystSession>> _byChannel = new Dictionary<Guid, List<IAnalystSession>>();
+        private readonly Dictionary<IAnalystSession, Guid> _analystIds = new Dictionary<IAnalystSession, Guid>();
 
         public AnalystFeeder(PluginRegistry registry, PluginEventSink sink)
         {
@@ -70,6 +71,7 @@ namespace App.Client.PluginLoading
                     if (!_byChannel.TryGetValue(setting.ChannelId, out var sessions))
                         _byChannel[setting.ChannelId] = sessions = new List<IAnalystSession>();
                     sessions.Add(session);
+                    _analystIds[session] = setting.AnalystId;
                 }
                 if (session.IsAsynchronous)
                     StartWorker(session, type.Name);
@@ -146,6 +148,24 @@ namespace App.Client.PluginLoading
         }
 
         /// <summary>
+        /// Hands a plug-in command to the analyst's session on the channel (false when that analyst
+        /// runs not on it); an analyst that takes no commands throws.
+        /// </summary>
+        public bool TrySendCommand(Guid channelId, Guid analystId, object command, out object result)
+        {
+            IAnalystSession session;
+            lock (_byChannel)
+                session = _byChannel.TryGetValue(channelId, out var sessions) ? sessions.FirstOrDefault(s => _analystIds[s] == analystId) : null;
+            result = null;
+            if (session == null)
+                return false;
+            if (!(session is IPluginCommandHandler handler))
+                throw new NotSupportedException($"Analyst {analystId} takes no commands");
+            result = handler.HandleCommand(command);
+            return true;
+        }
+
+        /// <summary>
         /// Passes a channel's output through its analysts.
         /// </summary>
         public OutputData PassThroughOutput(Guid channelId, OutputData output)
@@ -165,6 +185,7 @@ namespace App.Client.PluginLoading
             foreach (var session in _byChannel.Values.SelectMany(a => a))
                 session.Dispose();
             _byChannel.Clear();
+            _analystIds.Clear();
         }
     }
 }

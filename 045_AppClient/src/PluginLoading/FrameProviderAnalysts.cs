@@ -7,7 +7,8 @@ namespace App.Client.PluginLoading
 {
     /// <summary>
     /// The real-time frame analysts (RealTimeFrameProviderPlugin): a session per channel started
-    /// with the channel's settings, then each frame with its detected objects' boxes.
+    /// with the channel's settings (and the server's system configuration, to an analyst that reads
+    /// it), then each frame with its detected objects' boxes; the plug-in commands sent to it.
     /// </summary>
     public class FrameProviderAnalysts : IAnalystKind
     {
@@ -18,12 +19,14 @@ namespace App.Client.PluginLoading
             var analyst = (RealTimeFrameProviderPlugin)Activator.CreateInstance(analystType, true);
             var channelId = setting.ChannelId;
             analyst.EventProduced = (rawEvent, alarm) => sink(channelId, rawEvent, alarm);
+            if (setting.Configuration != null)
+                (analyst as ISystemConfigurationConsumer)?.UseSystemConfiguration(setting.Configuration);
             analyst.StartSession(setting.AnalystId, new EventsDeclaration(registry.EventTypes),
                 new DataProvidingStartingParameters(new DataObtainingParameters(channelId, setting.Settings)));
             return new Session(analyst);
         }
 
-        private class Session : IAnalystSession
+        private class Session : IAnalystSession, IPluginCommandHandler
         {
             private readonly RealTimeFrameProviderPlugin _analyst;
 
@@ -41,6 +44,9 @@ namespace App.Client.PluginLoading
                 var items = frame.Objects.Select(r => (IFrameDataItem)new FrameDataItem(r)).ToList();
                 _analyst.ProcessFrame(new FrameEvent(frame.ChannelId, frame.Time), new FrameData(items), new ProducedEvents());
             }
+
+            public object HandleCommand(object command) =>
+                _analyst is IPluginCommandHandler handler ? handler.HandleCommand(command) : throw new NotSupportedException($"Analyst {_analyst.GetType().FullName} takes no commands");
 
             public void Dispose() => _analyst.Dispose();
         }

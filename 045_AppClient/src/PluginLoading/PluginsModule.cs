@@ -34,8 +34,10 @@ namespace App.Client.PluginLoading
             services.ory5MHSQobW(analysis);
             var functions = new ServerFunctionHost(registry);
             services.ory5MHSQobW(functions);
-            // The request layer's plug-in commands (055's ExecutePluginCommandRequest) go to the function for the channel.
-            services.ory5MHSQobW(new ServerCore.PluginCommandExecutor((channel, function, command) => functions.SendCommand(function, channel, command)));
+            // The request layer's plug-in commands (055's ExecutePluginCommandRequest) go to the analyst of that id on the
+            // channel (e.g. 054's heat-map worker), else to the function for the channel.
+            services.ory5MHSQobW(new ServerCore.PluginCommandExecutor((channel, plugin, command) =>
+                feeder.TrySendCommand(channel, plugin, command, out var answer) ? answer : functions.SendCommand(plugin, channel, command)));
         }
     }
 }

@@ -156,18 +156,21 @@ namespace Uy9I3iZRjfstgyeONgNf
     /// FullPluginSettings or the channel's own settings object) and feeds it the channel's frames;
     /// the moving objects' boxes of a frame become its motion grid (GridColumns x GridRows cells,
     /// each cell a box covers holds that object's number). Events go out through the server's
-    /// event flow.
+    /// event flow. The server gives it its system configuration before the session starts, and
+    /// hands it the plug-in commands clients send to it on the channel.
     /// </summary>
-    public abstract class EventDrivenPluginCommonBase : RealTimeFrameProviderPlugin
+    public abstract class EventDrivenPluginCommonBase : RealTimeFrameProviderPlugin, IPluginCommandHandler, ISystemConfigurationConsumer
     {
         public const int GridColumns = 40;
         public const int GridRows = 30;
 
         /// <summary>
-        /// The server's context for all workers (configuration, libraries, role); the server sets
-        /// it before it starts them.
+        /// The host's context for all workers (configuration, libraries, role): none and Solo unless a
+        /// host sets it. The server gives each worker its system configuration (UseSystemConfiguration).
         /// </summary>
         public static IHandlerContext HostContext = new HandlerContext(null, null, ServerRole.Solo);
+
+        private ISystemConfiguration configuration;
 
         private Dictionary<string, string> parameters = new Dictionary<string, string>();
 
@@ -178,7 +181,14 @@ namespace Uy9I3iZRjfstgyeONgNf
         public override void StartSession(Guid provider, EventsDeclaration e, DataProvidingStartingParameters p)
         {
             ChannelId = p.Parameters.ChannelId;
-            OnChannelSettingsChanged(ChannelId, HostContext, ToResult(p.Parameters.Settings));
+            // the server's configuration, when it gave one, with the host's libraries and role
+            var context = configuration == null ? HostContext : new HandlerContext(configuration, HostContext.GetLibInterface(), HostContext.GetServerRole());
+            OnChannelSettingsChanged(ChannelId, context, ToResult(p.Parameters.Settings));
+        }
+
+        public void UseSystemConfiguration(ISystemConfiguration systemConfiguration)
+        {
+            configuration = systemConfiguration;
         }
 
         public override void ProcessFrame(FrameEvent frameEvent, MelteRo.Providing.FrameData frame, ProducedEvents producedEvents)
