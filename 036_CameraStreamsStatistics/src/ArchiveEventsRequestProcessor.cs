@@ -18,7 +18,7 @@ using System.Text;
 namespace CameraStreamsStatistics
 {
     /// <summary>
-    /// NeedAuth is set here, and RecvAuth still runs first in RecvParameters.
+    /// NeedAuth is set here, and CheckAuthentication still runs first in RecvParameters.
     /// </summary>
     [RawRequestProcessorRegInfo(RequestName = "archiveevents", NeedAuth = true, RequestProcessorType = typeof(ArchiveEventsRequestProcessor))]
     internal class ArchiveEventsRequestProcessor : RequestProcessorBase
@@ -38,7 +38,7 @@ namespace CameraStreamsStatistics
             GetResponse().SetContentEncoding(Encoding.UTF8);
             GetResponse().SetHeaderValue("Access-Control-Allow-Origin", "*");
             GetResponse().SetHeaderValue("Access-Control-Allow-Headers", "*");
-            CommonSetup();
+            CompleteConstruction();
         }
 
         //eventId=00000000-0000-0000-0000-000000000000&starttime=2019-12-24T14:48:02.289Z&endtime=2021-01-26T14:48:02.289Z
@@ -65,17 +65,17 @@ namespace CameraStreamsStatistics
 
         private bool RecvParameters()
         {
-            if (!RecvAuth())
+            if (!CheckAuthentication())
             {
                 return false;
             }
 
             // The result is ignored; the query later uses GetChannelId whatever this call reports.
-            RecvChannelId();
+            GetChannelId();
             // eventid is the only required parameter; a missing or non-GUID value returns 400.
             if (!RecvEventId(Field_EventId, out _cameraEventId))
             {
-                SendSimpleResponse(HttpStatusCode.BadRequest, $"{Field_EventId} is required");
+                SendResponse(HttpStatusCode.BadRequest, $"{Field_EventId} is required");
                 return false;
             }
             // Omitted or unparsable bounds widen the range: start falls back to DateTime.MinValue,

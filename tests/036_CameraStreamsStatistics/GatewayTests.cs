@@ -27,6 +27,7 @@ namespace Tests.CameraStreamsStatistics
         private readonly TcpListener _mainServer = new TcpListener(IPAddress.Loopback, 0);
         private readonly int _port = FreePort();
         private Process _gateway;
+        private readonly System.Collections.Concurrent.ConcurrentQueue<rp055::ServerCore.SpecialEventsRequest> _eventSearches = new System.Collections.Concurrent.ConcurrentQueue<rp055::ServerCore.SpecialEventsRequest>();
         private readonly StringBuilder _output = new StringBuilder();
 
         public GatewayTests()
@@ -164,6 +165,10 @@ namespace Tests.CameraStreamsStatistics
             var wrongPassword = answer;
             Assert.Equal(HttpStatusCode.Forbidden, Send("POST", "/streamsstatistics?login=operator&password=hash1", Encoding.UTF8.GetBytes("{}"), out answer));
             Assert.NotEqual(wrongPassword, answer);
+
+            // The archive events stay behind the licence too.
+            Assert.Equal(HttpStatusCode.Forbidden, Send("GET", "/archiveevents?eventid=" + Guid.NewGuid() + "&login=operator&password=hash1", null, out answer));
+            Assert.Contains("licence", answer);
 
             // Unknown request names are not served.
             Assert.Equal(HttpStatusCode.NotFound, Send("GET", "/nosuchrequest", null, out answer));
@@ -330,6 +335,16 @@ namespace Tests.CameraStreamsStatistics
                                 Gardalor.Network.RequestFraming.WriteEnd(stream);
                                 return;
                             }
+                            if (request is rp055::ServerCore.SpecialEventsRequest special)
+                            {
+                                // The channel's recorded events: one face event.
+                                _eventSearches.Enqueue(special);
+                                var face = new Gardalor.RealTimeFrameProviding.FaceDetectedEvent(DateTime.UtcNow, new byte[] { 1 }, Guid.NewGuid(), Guid.Empty, 0.1, 0.2, 0.3, 0.4);
+                                var found = Gardalor.RealTimeFrameProviding.CoreEvent.CreateChannelEvent(channelId, face, new Gardalor.RealTimeFrameProviding.SystemInitiator(Gardalor.SystemInitiatorTypes.ArchiveModule), Gardalor.RealTimeFrameProviding.EventCategories.Alarm);
+                                Gardalor.Network.RequestFraming.WriteObject(stream, new Gardalor.Archiving.FindSpecialEventsResult(null, new Gardalor.RealTimeFrameProviding.IArchiveEvent[] { found }));
+                                Gardalor.Network.RequestFraming.WriteEnd(stream);
+                                return;
+                            }
                             if (!(request is rp055::ServerCore.ProxyRequest live) || !live.IsVideo || live.StreamType != Gardalor.StreamTypes.Main)
                                 return;
                             requested.Enqueue(channelId);
@@ -446,6 +461,50 @@ namespace Tests.CameraStreamsStatistics
                 Assert.Equal(new byte[] { 0x17, 1 }, frame.Take(2).ToArray());
                 Assert.Equal(h264, frame.Skip(9).ToArray());
             }
+        }
+
+        private class ConfigReader : ICommonConfigReader
+        {
+            public CommonConfig Config;
+            public CommonConfig GetCommonConfig() => Config;
+        }
+
+        /// <summary>The gateway's archive events processor behind its licence check (the program refuses it without a key).</summary>
+        [Fact]
+        public void ArchiveEventsAreSearchedOnTheChannelsServer()
+        {
+            new System.Threading.Thread(() => ServeFrames(new byte[0], new System.Collections.Concurrent.ConcurrentQueue<Guid>())) { IsBackground = true }.Start();
+            var config = (CommonConfig)Gardalor.Util.SerializationHelper.Deserialize(File.ReadAllBytes(Path.Combine(_data, "ConfigStorageBackup", "BackupConfig.CmnConf")));
+            config.ChannelsBindings[_camera] = new ChannelBindings { ServerId = _serverId };
+            var reader = new ConfigReader { Config = config };
+            var type = typeof(gw036::CameraStreamsStatistics.GatewayService).Assembly.GetType("CameraStreamsStatistics.ArchiveEventsRequestProcessor");
+            Func<string, string> ask = query =>
+            {
+                var processor = (rp055::ServerCore.RequestProcessorBase)Activator.CreateInstance(type, new object[] { new rp055::ServerCore.RequestContext(),
+                    new ConfigAuthorizator(reader), new gw036::CameraStreamsStatistics.GatewayChannelsConfigReader(reader), new gw036::Imaging.ServerEventArchive(reader) });
+                var output = new MemoryStream();
+                var endPoint = new IPEndPoint(IPAddress.Loopback, 1);
+                processor.ProcessHttpRequest("GET", new Uri("http://127.0.0.1/archiveevents?channelid=" + _camera + query), new System.Collections.Specialized.NameValueCollection(),
+                    new MemoryStream(), endPoint, endPoint, output, null, config.Users.First(u => u.Name == "viewer"));
+                return Encoding.UTF8.GetString(output.ToArray());
+            };
+            Assert.StartsWith("HTTP/1.1 400 ", ask(""));
+            Assert.EndsWith("eventid is required", ask(""));
+            Assert.True(_eventSearches.IsEmpty);
+
+            var eventType = Guid.NewGuid();
+            var answer = ask("&eventid=" + eventType + "&starttime=2026-12-01T10:00:00.000Z&endtime=2026-12-02T10:00:00.000Z&searchlimit=5");
+            rp055::ServerCore.SpecialEventsRequest search;
+            Assert.True(_eventSearches.TryDequeue(out search));
+            Assert.Equal(new[] { _camera }, search.Options.SelectedChannels.Items.ToArray());
+            Assert.Equal(eventType, search.Options.SelectedEventTypeId);
+            Assert.Equal(new DateTime(2026, 12, 1, 10, 0, 0, DateTimeKind.Utc), search.Options.StartTime);
+            Assert.Equal(new DateTime(2026, 12, 2, 10, 0, 0, DateTimeKind.Utc), search.Options.FinishTime);
+            Assert.Equal(5, search.Options.Limit);
+            Assert.Equal(config.SuperUser, search.AuthInfo.UserName);
+            // The gateway loads no plug-ins, so it has no DTO converter for the face event: it is skipped.
+            Assert.StartsWith("HTTP/1.1 200 ", answer);
+            Assert.EndsWith("[]", answer);
         }
 
         [Fact]

@@ -45,6 +45,7 @@ namespace CameraStreamsStatistics
             registrator.x065Mp1dD55<ConfigUpdateController, ConfigUpdateController>();
             registrator.x065Mp1dD55<Imaging.CameraSource, Imaging.CameraSource>();
             registrator.x065Mp1dD55<Imaging.IArchiveProvider, Imaging.ServerArchive>();
+            registrator.x065Mp1dD55<Imaging.IEventArchive, Imaging.ServerEventArchive>();
             registrator.x065Mp1dD55<Frames2.FrameSourceFactory, Frames2.FrameSourceFactory>();
         }
     }

@@ -10,3 +10,5 @@ global using EventStreamChunk = Gardalor.Common.IPixelBuffer;
 global using RequestHost = ServerCore.RequestProcessorBase;
 // The bounded queue the streaming processors fill (072).
 global using CommonTools.DataQueue;
+// The archive events processor's query is the 029 special-events search request.
+global using ArchiveEventQuery = Gardalor.Common.FindSpecialEventsRequest;

@@ -22,7 +22,8 @@ namespace Imaging
 	{
 		/// <summary>
 		/// maxQueuedParts parts may wait for a slow client; a part that finds the queue full waits
-		/// up to waitMs for room (0: it is dropped at once) and is dropped after that.
+		/// up to waitMs for room and is dropped after that (0: it waits for room without limit, until
+		/// the client is gone: a stream that can lose no part, as FLV's header and tags).
 		/// </summary>
 		public IResponseStream CreateStream(Stream output, int maxQueuedParts, int waitMs)
 		{
@@ -59,6 +60,11 @@ namespace Imaging
 					var deadline = Environment.TickCount + _waitMs;
 					while (_parts.Count >= _maxQueuedParts && !_failed)
 					{
+						if (_waitMs == 0)
+						{
+							Monitor.Wait(_parts);
+							continue;
+						}
 						var left = deadline - Environment.TickCount;
 						if (left <= 0)
 							return true;

@@ -123,48 +123,4 @@ namespace RequestProcessors
         }
     }
 
-    /// <summary>
-    /// Converts only event types that have a converter in the catalog, using that type's own
-    /// converter.
-    /// </summary>
-    public class LiveEventDtoConverter : IEventConverter
-    {
-        private readonly Lazy<List<Type>> eventTypes = new Lazy<List<Type>>(LoadEventTypes);
-
-        public IEnumerable<Type> EventTypes()
-        {
-            return this.eventTypes.Value;
-        }
-
-        public EventDtoBase ConvertEvent(CoreEvent coreEvent)
-        {
-            RawEvent rawEvent = coreEvent.RawEvent;
-            Type eventType = rawEvent.GetType();
-
-            // Matches the exact runtime type, so subclasses of a registered type are rejected.
-            if (!this.EventTypes().Contains(eventType))
-            {
-                throw new Logging.PmmDWKJMn8SkKTADOlOP();
-            }
-
-            return ServerCore.AnalyticsQueryCatalog.WUj0NMvqJe().i13H4611ew[eventType].Convert(rawEvent);
-        }
-
-        /// <summary>
-        /// Copies the catalog keys once; types added to the catalog later are not picked up.
-        /// </summary>
-        private static List<Type> LoadEventTypes()
-        {
-            var types = new List<Type>();
-
-            var tmpTypes = ServerCore.AnalyticsQueryCatalog.WUj0NMvqJe().i13H4611ew.Keys;
-
-            foreach (var type in tmpTypes)
-            {
-                types.Add(type);
-            }
-
-            return types;
-        }
-    }
 }
