@@ -236,10 +236,13 @@ namespace idExp9m5mIvsOYwvewAL
     /// <summary>
     /// A channel analyst: the server creates one per channel whose settings name it, starts it with the
     /// channel's setup (InitializeChannel), gives it each frame (ProcessAnalysisFrame) and the commands sent
-    /// to it (ProcessCommand); what it raises goes to the server's event flow.
+    /// to it (ProcessCommand: the plug-in commands of the request layer, through the server's analyst session);
+    /// what it raises goes to the server's event flow.
     /// </summary>
-    public abstract class ChannelModuleBase : RealTimeFrameProviderPlugin
+    public abstract class ChannelModuleBase : RealTimeFrameProviderPlugin, IPluginCommandHandler
     {
+        public object HandleCommand(object command) => ProcessCommand(command);
+
         private DetectionClasses _objectClasses;
         private ServerRole _role;
         private ChannelSetup _setup;
