@@ -17,6 +17,9 @@ using Xunit;
 using ConfigHash = a010::Gardalor.Config.ConfigHash.SingleUserConfigHash;
 using HashRequest = a010::Gardalor.Config.ConfigHash.Requests.GetSingleUserConfigHashRequest;
 using ConfigRequest = a010::Gardalor.ConfigProviding.CommonConfigRequest;
+using Videowall = a010::Gardalor.ClientServer.Videowall.VideowallConfig;
+using VideowallRequest = a010::Gardalor.ClientServer.Videowall.GetVideowallConfigRequest;
+using SaveVideowall = a010::Gardalor.ConfigProviding.SaveVideowallConfigRequest;
 
 namespace Tests.ClientServiceLayer
 {
@@ -34,6 +37,7 @@ namespace Tests.ClientServiceLayer
             public readonly ConcurrentQueue<object> Requests = new ConcurrentQueue<object>();
             public volatile CommonConfig Config;
             public volatile string Hash = "h1";
+            public volatile Videowall Videowall;
 
             public ConfigServer()
             {
@@ -57,6 +61,8 @@ namespace Tests.ClientServiceLayer
                                 RequestFraming.WriteObject(client.GetStream(), new ConfigHash { HashString = Hash, ConfigId = Config.Id, UserId = Config.Users[0].Id });
                             else if (request is ConfigRequest)
                                 RequestFraming.WriteObject(client.GetStream(), Config);
+                            else if (request is VideowallRequest)
+                                RequestFraming.WriteObject(client.GetStream(), Videowall);
                             RequestFraming.WriteEnd(client.GetStream());
                         }
                 }
@@ -133,6 +139,40 @@ namespace Tests.ClientServiceLayer
                 manager.OnConfigChanged();
                 Assert.Equal(5, server.Requests.Count);
                 Assert.Equal("renamed", manager.GetCommonConfig().Name);
+            }
+        }
+
+        [Fact]
+        public void VideowallLayout_WatchedAndSaved()
+        {
+            // The watcher polls the server's video-wall layout each second: a later change time raises
+            // the handlers, an equal one does not; a save goes to the server as its command.
+            using (var server = new ConfigServer())
+            {
+                var first = new Videowall { ChangeTime = new DateTime(2026, 1, 1) };
+                first.Monitors[1] = Guid.NewGuid();
+                server.Videowall = first;
+                var seen = new BlockingCollection<Videowall>();
+                var watcher = new VideowallConfigWatcher(AuthInfo.CreateFromStrings("op", "pw"), new ServerUrls(server.Url));
+                try
+                {
+                    watcher.AddConfigChangedHandler(seen.Add);
+                    Videowall got;
+                    Assert.True(seen.TryTake(out got, 5000));
+                    Assert.Equal(first.Monitors[1], got.Monitors[1]);
+                    server.Videowall = new Videowall { ChangeTime = first.ChangeTime };
+                    Assert.False(seen.TryTake(out got, 1500));
+                    server.Videowall = new Videowall { ChangeTime = first.ChangeTime.AddMinutes(1) };
+                    Assert.True(seen.TryTake(out got, 5000));
+                    Assert.Same(got, watcher.GetCurrentConfig());
+
+                    watcher.SaveConfig(first);
+                    Assert.Contains(server.Requests, r => r is SaveVideowall save && save.NewVideowallConfig.Monitors[1] == first.Monitors[1]);
+                }
+                finally
+                {
+                    watcher.Dispose();
+                }
             }
         }
     }

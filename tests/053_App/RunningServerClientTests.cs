@@ -82,13 +82,14 @@ namespace Tests.ClientServiceLayer
         [Fact]
         public void CommonConfig_AskedOfTheRunningServer()
         {
-            // The user's config client asks the login's server for the config's hash and the config as the
+            // The user's config client asks the login's server for the config's hash, the config and the video-wall layout as the
             // login's user: 010's processors refuse for want of a licence; the caching client reports the
             // config not loaded, so the client's shared config stays and no change is raised.
             var urls = new ServerUrls(_server.Url);
             var auth = AuthInfo.CreateFromStrings("op", "pw");
             Assert.Contains("License error", Record.Exception(() => new ConfigProvider(urls, auth).GetSingleUserConfigHash())?.Message);
             Assert.Contains("License error", Record.Exception(() => new ConfigProvider(urls, auth).GetSingleUserConfig())?.Message);
+            Assert.Contains("License error", Record.Exception(() => new ConfigProvider(urls, auth).GetVideowallConfig())?.Message);
             var manager = new CommonConfigManager(new ConfigClientTests.TimedOutHolder(), new ConfigClientTests.CachingFactory());
             var current = new CommonConfig { Id = Guid.NewGuid() };
             manager.SetCommonConfig(current);

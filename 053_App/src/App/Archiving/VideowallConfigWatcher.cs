@@ -1,8 +1,10 @@
+extern alias a010;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Gardalor;
 using Gardalor.ClientServer;
+using Gardalor.Config;
 
 namespace App.Archiving
 {
@@ -12,16 +14,16 @@ namespace App.Archiving
 	/// </summary>
 	internal class VideowallConfigWatcher : AppServices.VideowallConfigSourceBase, IDisposable
 	{
-		private event Action<Gardalor.ClientServer.Videowall.VideowallConfig> configChanged;
+		private event Action<a010::Gardalor.ClientServer.Videowall.VideowallConfig> configChanged;
 		private volatile bool disposed;
-		private Gardalor.ClientServer.Videowall.VideowallConfig currentConfig;
+		private a010::Gardalor.ClientServer.Videowall.VideowallConfig currentConfig;
 		private readonly Gardalor.ConfigProviding.ConfigProvider configProvider;
 
-		public void AddConfigChangedHandler(Action<Gardalor.ClientServer.Videowall.VideowallConfig> handler)
+		public void AddConfigChangedHandler(Action<a010::Gardalor.ClientServer.Videowall.VideowallConfig> handler)
 		{
 			configChanged += handler;
 		}
-		public void RemoveConfigChangedHandler(Action<Gardalor.ClientServer.Videowall.VideowallConfig> handler)
+		public void RemoveConfigChangedHandler(Action<a010::Gardalor.ClientServer.Videowall.VideowallConfig> handler)
 		{
 			configChanged -= handler;
 		}
@@ -45,7 +47,7 @@ namespace App.Archiving
 			// saves and change events are ignored from then on.
 			disposed = true;
 		}
-		public Gardalor.ClientServer.Videowall.VideowallConfig FetchConfig()
+		public a010::Gardalor.ClientServer.Videowall.VideowallConfig FetchConfig()
 		{
 			try
 			{
@@ -58,11 +60,11 @@ namespace App.Archiving
 				return null;
 			}
 		}
-		public Gardalor.ClientServer.Videowall.VideowallConfig GetCurrentConfig()
+		public a010::Gardalor.ClientServer.Videowall.VideowallConfig GetCurrentConfig()
 		{
 			return currentConfig;
 		}
-		public void SaveConfig(Gardalor.ClientServer.Videowall.VideowallConfig config)
+		public void SaveConfig(a010::Gardalor.ClientServer.Videowall.VideowallConfig config)
 		{
 			if (disposed)
 			{
@@ -83,7 +85,7 @@ namespace App.Archiving
 			{
 				try
 				{
-					Gardalor.ClientServer.Videowall.VideowallConfig videowallConfig = FetchConfig();
+					a010::Gardalor.ClientServer.Videowall.VideowallConfig videowallConfig = FetchConfig();
 					if (videowallConfig == null)
 					{
 						// The finally block still sleeps, so a failed fetch does not make the loop
@@ -91,10 +93,10 @@ namespace App.Archiving
 						continue;
 					}
 
-					Gardalor.ClientServer.Videowall.VideowallConfig videowallConfig2 = currentConfig;
-					// Accepts only a strictly later ChangedTimeUtc. An equal or older timestamp is
+					a010::Gardalor.ClientServer.Videowall.VideowallConfig videowallConfig2 = currentConfig;
+					// Accepts only a strictly later ChangeTime. An equal or older timestamp is
 					// ignored even if the content differs.
-					if (videowallConfig2 == null || videowallConfig2.ChangedTimeUtc < videowallConfig.ChangedTimeUtc)
+					if (videowallConfig2 == null || videowallConfig2.ChangeTime < videowallConfig.ChangeTime)
 					{
 						currentConfig = videowallConfig;
 						RaiseConfigChanged(videowallConfig);
@@ -112,7 +114,7 @@ namespace App.Archiving
 				}
 			}
 		}
-		private void RaiseConfigChanged(Gardalor.ClientServer.Videowall.VideowallConfig config)
+		private void RaiseConfigChanged(a010::Gardalor.ClientServer.Videowall.VideowallConfig config)
 		{
 			if (!disposed)
 			{
