@@ -45,18 +45,20 @@ namespace Tests.InteractiveSearchHost
                     Assert.DoesNotContain("Failed to initialize postgre", server.Log);
 
                     var op = new Gardalor.AuthInfo { UserName = "op", Password = "pw" };
-                    var search = new InteractiveSearchParams
+                    Func<InteractiveSearchParams> search = () => new InteractiveSearchParams
                     {
                         place = new System.Windows.Rect(0, 0, 1, 1), objectsNum = 50, fromTime = from, toTime = from.AddMinutes(5),
                         ChannelParams = new List<InteractiveSearchChannelParams> { new InteractiveSearchChannelParams { Channel = channel.Id, FromTime = from, ToTime = from.AddMinutes(5) } },
                         IndexatorParams = new InteractiveSearchIndexatorParams()
                     };
-                    Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new InteractiveSearchRequest { AuthInfo = op, SearchParams = search }))).Message);
-                    Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new Gardalor.Analysis.CrossCameraTracking.CrossCameraTrackingProcessStepRequest { AuthInfo = op, SearchParams = search }))).Message);
+                    Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new InteractiveSearchRequest { AuthInfo = op, SearchParams = search() }))).Message);
+                    Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new Gardalor.Analysis.CrossCameraTracking.CrossCameraTrackingProcessStepRequest { AuthInfo = op, SearchParams = search() }))).Message);
 
-                    // the search processor, run behind the licence check, finds the server's objects in the database
+                    // the search processor, run behind the licence check, finds the server's objects in the database (stored just after they are published)
                     global::CrossCameraGrouping.ArchiveHelper.CurrentArchiveHelper = new CrossCameraGroupingTests.Archive(from, from.AddMinutes(5), channel.Id);
-                    var found = CrossCameraGroupingTests.Run("InteractiveSearchRequestProcessor", new InteractiveSearchRequest { SearchParams = search });
+                    var found = new List<object>();
+                    for (var i = 0; i < 20 && !found.OfType<FramePartLink>().Any(); i++, System.Threading.Thread.Sleep(500))
+                        found = CrossCameraGroupingTests.Run("InteractiveSearchRequestProcessor", new InteractiveSearchRequest { SearchParams = search() });
                     Assert.NotEmpty(found.OfType<FramePartLink>());
                     Assert.All(found.OfType<FramePartLink>(), l => Assert.Equal(channel.Id, l.srcid));
                 }
