@@ -101,41 +101,51 @@ namespace Tests.ArchiveRequests
             return sent;
         }
 
+        /// <summary>
+        /// The server's channel recording (045 ServerApplication.Channels) by 014 on a drive under root: 20 H.264 frames from t0,
+        /// 200 ms apart, a key frame every 5 (frame i carries pictures[i % count] when given); returns the archive opened again
+        /// from the drive.
+        /// </summary>
+        private static ArchiveManager Record(string root, Guid channel, DateTime t0, List<byte[]> pictures = null)
+        {
+            ArchiveCommon.ArchivePaths.DataFolder = Path.Combine(root, "data");
+            var drive = new ArchiveDriveSettings { DriveName = Path.Combine(root, "d") + "/", Path = "Archive", MaxArchiveSize = 2000, MinFreeSpace = 100 };
+            Directory.CreateDirectory(drive.DriveName);
+            ArchiveDriveProcessor.ProcessArchiveDrives(new ArchiveCommon.ArchiveSettings(), new List<ArchiveDriveSettings>(), new List<ArchiveDriveSettings> { drive },
+                new List<Guid>(), new List<string>(), new ArchiveConfig(), ArchiveManager.LocalArchiveId);
+            var archive = StartArchive(drive, channel);
+            var task = archive.CreateArchiveTask(ArchiveTypes.Video, channel);
+            var sequence = Guid.NewGuid();
+            for (var i = 0; i < 20; i++)
+            {
+                RawFrame frame = i % 5 == 0 ? (RawFrame)new RawH264IFrame() : new RawH264PFrame();
+                frame.TimeStamp = t0.AddMilliseconds(200 * i);
+                if (pictures != null)
+                    frame.UndecodedRefData = new ArchiveKeys.ChunkBytes(pictures[i % pictures.Count]);
+                var wrapper = RawFrameWrapper.CreateFromRawFrame(frame);
+                wrapper.Id = new FrameId { SeqId = sequence, NumInSeq = i };
+                if (i % 5 != 0)
+                {
+                    wrapper.PrevFrameId = new FrameId { SeqId = sequence, NumInSeq = i - 1 };
+                    wrapper.DependenciesCount = i % 5;
+                }
+                Assert.True(task.TryArchiveFrame(wrapper));
+            }
+            Assert.True(archive.StopWorker(20000));
+            return StartArchive(drive, channel);
+        }
+
         [Fact]
         public void FragmentsOfARecordedChannelAreAnsweredFromTheArchive()
         {
             var root = Path.Combine(Path.GetTempPath(), "h055-fragments-" + Guid.NewGuid().ToString("N"));
             var oldFolder = ArchiveCommon.ArchivePaths.DataFolder;
-            ArchiveCommon.ArchivePaths.DataFolder = Path.Combine(root, "data");
-            var drive = new ArchiveDriveSettings { DriveName = Path.Combine(root, "d") + "/", Path = "Archive", MaxArchiveSize = 2000, MinFreeSpace = 100 };
-            Directory.CreateDirectory(drive.DriveName);
             var channel = Guid.NewGuid();
             var t0 = DateTime.UtcNow.AddSeconds(-30);
             ArchiveManager reloaded = null;
             try
             {
-                var config = new ArchiveConfig();
-                ArchiveDriveProcessor.ProcessArchiveDrives(new ArchiveCommon.ArchiveSettings(), new List<ArchiveDriveSettings>(), new List<ArchiveDriveSettings> { drive },
-                    new List<Guid>(), new List<string>(), config, ArchiveManager.LocalArchiveId);
-                // The server's channel recording: 20 H.264 frames, 200 ms apart, a key frame every 5 (045 ServerApplication.Channels).
-                var archive = StartArchive(drive, channel);
-                var task = archive.CreateArchiveTask(ArchiveTypes.Video, channel);
-                var sequence = Guid.NewGuid();
-                for (var i = 0; i < 20; i++)
-                {
-                    RawFrame frame = i % 5 == 0 ? (RawFrame)new RawH264IFrame() : new RawH264PFrame();
-                    frame.TimeStamp = t0.AddMilliseconds(200 * i);
-                    var wrapper = RawFrameWrapper.CreateFromRawFrame(frame);
-                    wrapper.Id = new FrameId { SeqId = sequence, NumInSeq = i };
-                    if (i % 5 != 0)
-                    {
-                        wrapper.PrevFrameId = new FrameId { SeqId = sequence, NumInSeq = i - 1 };
-                        wrapper.DependenciesCount = i % 5;
-                    }
-                    Assert.True(task.TryArchiveFrame(wrapper));
-                }
-                Assert.True(archive.StopWorker(20000));
-                reloaded = StartArchive(drive, channel);
+                reloaded = Record(root, channel, t0);
                 sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? reloaded : null));
                 var user = new User { Name = "op" };
                 var validator = new sc.RequestContext2(Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? user : (object)false), null);
@@ -181,6 +191,146 @@ namespace Tests.ArchiveRequests
                 var wrong = new sc.RequestContext2(Answers.Of<IAuthorizator>(m => null), null);
                 Assert.IsType<sc.IncorrectLoginOrPasswordException>(Assert.Single(Run(new rp.GetFragmentsIntervalRequestProcessor(wrong), new sc.GetFragmentsIntervalRequest
                     { AuthInfo = op, ChannelId = channel, ArchiveType = ArchiveTypes.Video, FromTime = t0, ToTime = t0.AddMinutes(1), MaxObjectsNum = 100 })));
+            }
+            finally
+            {
+                sc.AddressEncoder.SetCore(null);
+                reloaded?.StopWorker(20000);
+                ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
+                ArchiveCommon.ArchivePaths.DataFolder = oldFolder;
+                try { Directory.Delete(root, true); } catch (IOException) { }
+            }
+        }
+
+        private class ConfigController : ICommonConfigController
+        {
+            public CommonConfig GetCommonConfig() => new CommonConfig("");
+            public event Action ConfigOnServerChanged;
+            public void OnConfigChangedCritical() { }
+        }
+
+        [Fact]
+        public void ArchiveFramesOfARecordedChannelStreamFromTheRequestedMoment()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "h055-frames-" + Guid.NewGuid().ToString("N"));
+            var oldFolder = ArchiveCommon.ArchivePaths.DataFolder;
+            var channel = Guid.NewGuid();
+            var t0 = DateTime.UtcNow.AddSeconds(-30);
+            ArchiveManager reloaded = null;
+            try
+            {
+                reloaded = Record(root, channel, t0);
+                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? reloaded : null));
+                var user = new User { Name = "op", Group = new UserGroup() };
+                Func<IAuthorizator, sc.ArchiveFramesRequest, List<object>> play = (authorizator, request) =>
+                    Run(new rp.ArchiveFramesRequestProcessor(new sc.RequestContext2(authorizator, null), new ConfigController(), authorizator), request);
+                // 053 RemoteArchiveReceiver's request: forward from the key frame at t0 + 1 s, at most 8 video frames buffered.
+                var frames = new sc.ArchiveFramesRequest { AuthInfo = new AuthInfo { UserName = "op", Password = "pw" }, ChannelId = channel, MaxBufferedVideoFrames = 8,
+                    ArchiveType = ArchiveTypes.Main, ReceiverParams = new ArchiveFramesReceiverParams(Guid.NewGuid(), channel, new FrameLink(channel, t0.AddSeconds(1), null),
+                        null, Guid.NewGuid(), true, 1.0, false, false, false, false, Gardalor.NewArchive.SearchTypes.Nearest, false) };
+                var sent = play(Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? user : (object)false), frames);
+
+                // Each frame as recorded, followed by its link (the client pairs them), then the end of the video stream.
+                var recorded = Enumerable.Range(5, 15).Select(i => t0.AddMilliseconds(200 * i)).ToList();
+                Assert.Equal(recorded, sent.OfType<RawFrameWrapper>().Select(f => f.TimeStamp));
+                Assert.All(sent.OfType<RawFrameWrapper>(), f => Assert.IsType<FrameLink>(sent[sent.IndexOf(f) + 1]));
+                Assert.Equal(recorded, sent.OfType<FrameLink>().Select(l => l.Timestmp));
+                var end = Assert.IsType<ServerTransferDataSplitter>(sent.Last());
+                Assert.True(end.IsVideoData == true && end.IsEndOfData == true);
+
+                // Wrong credentials: refused before the archive is read.
+                Assert.IsType<sc.IncorrectLoginOrPasswordException>(Assert.Single(play(Answers.Of<IAuthorizator>(m => null), frames)));
+            }
+            finally
+            {
+                sc.AddressEncoder.SetCore(null);
+                reloaded?.StopWorker(20000);
+                ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
+                ArchiveCommon.ArchivePaths.DataFolder = oldFolder;
+                try { Directory.Delete(root, true); } catch (IOException) { }
+            }
+        }
+
+        /// <summary>The camera kit's H.264 test video (10 pictures, a key picture every 5) as Annex B pictures, each with its parameter sets.</summary>
+        private static List<byte[]> Pictures()
+        {
+            var pictures = new List<byte[]>();
+            var picture = new List<byte>();
+            foreach (var unit in IpCamera.StandInCamera.SplitAnnexB(Tests.CameraKit.CameraKitHost.H264()))
+            {
+                picture.AddRange(new byte[] { 0, 0, 0, 1 }.Concat(unit));
+                if ((unit[0] & 0x1f) == 1 || (unit[0] & 0x1f) == 5)
+                {
+                    pictures.Add(picture.ToArray());
+                    picture.Clear();
+                }
+            }
+            return pictures;
+        }
+
+        private static string Probe(byte[] mp4)
+        {
+            var file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".mp4");
+            File.WriteAllBytes(file, mp4);
+            try
+            {
+                using (var probe = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("ffprobe",
+                           "-v error -count_packets -show_entries stream=codec_name,nb_read_packets -of csv=p=0 " + file) { UseShellExecute = false, RedirectStandardOutput = true }))
+                {
+                    var output = probe.StandardOutput.ReadToEnd().Trim();
+                    Assert.True(probe.WaitForExit(30000));
+                    return output;
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void ExportWritesTheRecordedIntervalAsAnMp4File()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "h055-export-" + Guid.NewGuid().ToString("N"));
+            var oldFolder = ArchiveCommon.ArchivePaths.DataFolder;
+            var channel = Guid.NewGuid();
+            var t0 = new DateTime(DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Utc).AddMinutes(-5);
+            ArchiveManager reloaded = null;
+            try
+            {
+                reloaded = Record(root, channel, t0, Pictures());
+                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? reloaded : null));
+                var serverId = Guid.NewGuid();
+                var common = new CommonConfig("");
+                common.Servers.Add(new SecServer { Id = serverId });
+                common.ChannelsBindings[channel] = new ChannelBindings { ServerId = serverId };
+                var servers = Answers.Of<IServersConfigReader>(m => new ServersConfig(common));
+                var camera = new SecChannel { Id = channel, Name = "Camera 1" };
+                var channels = Answers.Of<IChannelsConfigReader>(m => m == "FindChannelConfig" ? new global::ServerCore.ChannelFullConfig { ChDef = camera } : null);
+                var user = new User { Name = "op", Group = new UserGroup() };
+                var authorizator = Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? user : (object)false);
+                Func<string, int, byte[]> export = (query, status) => HttpBody(new rp.ExportArchiveProcessor(new sc.RequestContext2(authorizator, servers), authorizator,
+                    channels, new sc.FrameDecodingService(), new sc.ArchiveFramesReceiverFabric(), null, new sc.RequestContext(), new sc.ExportSettings(servers)),
+                    "exportarchive?channelid=" + channel + query, null, status, user, user.GetAuthInfo());
+                Func<double, string> at = seconds => t0.AddSeconds(seconds).ToString("yyyy-MM-ddTHH:mm:ss.fffZ");
+
+                // From the key picture at 1 s to 3 s: the file holds every picture of the interval (11), stream copied.
+                Assert.Equal("h264,11", Probe(export("&fromtime=" + at(1) + "&totime=" + at(3), 200)));
+
+                // The Dortevik API's download of the same interval (behind its licence flag and server setting).
+                typeof(rp.DortevikRequestProcessorBase).GetField("ServersConfiguration", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new ServersConfig(common));
+                var download = new rp.DownloadArchiveFileProcessor(channels, new sc.ExportSettings(servers), new sc.FrameDecodingService(), null, new sc.RequestContext(),
+                    Answers.Of<rp.IServerSettingsCache>(m => new ServerSettings { IsDortevikIntegrationEnabled = true }),
+                    Answers.Of<ILicenseParametersReader>(m => new LicParams { DortevikIntegration = true }),
+                    Answers.Of<ISingleServerConfigReader>(m => new SingleServerConfig { Config = common }), servers, new sc.ArchiveFramesReceiverFabric());
+                Assert.Equal("h264,11", Probe(HttpBody(download, "downloadarchivefile?cameraid=" + channel + "&fromdatetime=" + at(1) + "&todatetime=" + at(3))));
+
+                // An interval with no recording, one the wrong way round, one over an hour; a group barred from the channel.
+                Assert.Equal("Archive not found", Encoding.UTF8.GetString(export("&fromtime=" + at(-120) + "&totime=" + at(-60), 404)));
+                Assert.Contains("must be greater", Encoding.UTF8.GetString(export("&fromtime=" + at(3) + "&totime=" + at(1), 400)));
+                Assert.Contains("should not exceed 3600", Encoding.UTF8.GetString(export("&fromtime=" + at(0) + "&totime=" + at(3601), 400)));
+                common.ChannelsBindings[channel].ForbidRealTimeForGroup(user.Group);
+                Assert.Equal("Access denied", Encoding.UTF8.GetString(export("&fromtime=" + at(1) + "&totime=" + at(3), 403)));
             }
             finally
             {
@@ -239,7 +389,10 @@ namespace Tests.ArchiveRequests
             return Http((sc.RequestProcessorBase)Activator.CreateInstance(registered.RequestProcessorType, config), path, post);
         }
 
-        private static string Http(sc.RequestProcessorBase processor, string path, string post = null, int expectedStatus = 200)
+        private static string Http(sc.RequestProcessorBase processor, string path, string post = null, int expectedStatus = 200) =>
+            Encoding.UTF8.GetString(HttpBody(processor, path, post, expectedStatus));
+
+        private static byte[] HttpBody(sc.RequestProcessorBase processor, string path, string post = null, int expectedStatus = 200, User user = null, AuthInfo auth = null)
         {
             var body = new MemoryStream();
             var headers = new NameValueCollection();
@@ -248,11 +401,12 @@ namespace Tests.ArchiveRequests
             var request = new sc.ServerRequestInfo(post == null ? "GET" : "POST", new Uri("http://127.0.0.1:8080/" + path), headers,
                 new MemoryStream(Encoding.UTF8.GetBytes(post ?? string.Empty)), new IPEndPoint(IPAddress.Loopback, 8080), new IPEndPoint(IPAddress.Loopback, 50000));
             var response = new sc.ResponseWrapper(body);
-            processor.Attach(request, response, new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), null, null);
+            processor.Attach(request, response, new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), user, auth);
             processor.Run();
             Assert.Equal(expectedStatus, response.StatusCode);
-            var text = Encoding.UTF8.GetString(body.ToArray());
-            return text.Substring(text.IndexOf("\r\n\r\n") + (text.Contains("\r\n\r\n") ? 4 : 1));
+            var bytes = body.ToArray();
+            var end = Encoding.ASCII.GetString(bytes).IndexOf("\r\n\r\n");
+            return bytes.Skip(end < 0 ? 0 : end + 4).ToArray();
         }
 
         [Fact]

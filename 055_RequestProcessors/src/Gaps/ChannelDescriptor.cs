@@ -11,7 +11,10 @@ using System;
 
 namespace Logging
 {
+    /// <summary>A channel as the request layer names it: its id and name.</summary>
     public class ChannelDescriptor
     {
+        public Guid Id { get; set; }
+        public string Name { get; set; }
     }
 }

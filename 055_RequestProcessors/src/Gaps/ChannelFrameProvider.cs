@@ -11,7 +11,56 @@ using System;
 
 namespace ServerCore
 {
-    public class ChannelFrameProvider
+    /// <summary>
+    /// A channel's archive frames for an export, read by the server's playback reader (FrameReceiver) from the key frame
+    /// before the start on, up to the end of the interval.
+    /// </summary>
+    public class ChannelFrameProvider : ExportOptions
     {
+        /// <summary>How long a read waits for the archive's next frame before it gives up.</summary>
+        private const int ReadTimeoutMs = 30000;
+
+        private readonly ArchiveFramesReceiverFabric fabric;
+        private readonly IChannelsConfigReader channelsConfigReader;
+        private readonly IMultiServerConfigReader multiServerConfigReader;
+        private readonly User user;
+        private readonly ServerUrls serverUrls;
+
+        public ChannelFrameProvider(ArchiveFramesReceiverFabric fabric, IChannelsConfigReader channelsConfigReader, IMultiServerConfigReader multiServerConfigReader,
+            User user, ServerUrls serverUrls)
+        {
+            this.fabric = fabric;
+            this.channelsConfigReader = channelsConfigReader;
+            this.multiServerConfigReader = multiServerConfigReader;
+            this.user = user;
+            this.serverUrls = serverUrls;
+        }
+
+        public override IEnumerable<RawFrameWrapper> ReadFrames(Guid channelId, DateTime from, DateTime to)
+        {
+            var queue = new DataQueue<object>(2048);
+            var receiverParams = new ArchiveFramesReceiverParams(Guid.Empty, channelId, new FrameLink(channelId, from, null), null, Guid.NewGuid(), true, 1.0,
+                false, false, false, false, SearchTypes.Nearest, true);
+            using (var reader = new FrameReceiver(new FrameReceiverSource(AddressEncoder.GetArchiveService()), receiverParams, queue, 32, ArchiveTypes.Main))
+            {
+                reader.StartSendingArchiveFrames();
+                var started = false;
+                while (true)
+                {
+                    var item = queue.Dequeue(ReadTimeoutMs);
+                    if (item == null && (!reader.IsSending || queue.Count == 0))
+                        yield break;
+                    if (item is ServerTransferDataSplitter splitter && splitter.IsVideoData == true && splitter.IsEndOfData == true)
+                        yield break;
+                    // Frames before the first key frame can't be decoded: the file starts with a key frame.
+                    if (item is RawFrameWrapper frame && frame.IsVideoFrame() && (started || (started = frame.IsIFrame())))
+                    {
+                        if (frame.TimeStamp > to)
+                            yield break;
+                        yield return frame;
+                    }
+                }
+            }
+        }
     }
 }

@@ -11,13 +11,19 @@ using System.Collections.Generic;
 
 namespace Logging
 {
-    public class ChannelInfo2
+    /// <summary>A channel's settings as the request layer reads them (the config's SecChannel).</summary>
+    public class ChannelInfo2 : ChannelDescriptor
     {
         public bool IsDisabled { get; set; }
         public Guid DevTypeId { get; set; }
         public bool IsSoundOn { get; set; }
         public bool ArchiveEnabled { get; set; }
         public bool IsSoundRecOn { get; set; }
-        public Guid Id { get; set; }
+
+        public static implicit operator ChannelInfo2(SecChannel channel) => channel == null ? null : new ChannelInfo2
+        {
+            Id = channel.Id, Name = channel.Name, IsDisabled = channel.IsDisabled, DevTypeId = channel.DevTypeId, IsSoundOn = channel.IsSoundOn,
+            ArchiveEnabled = channel.ArchiveEnabled, IsSoundRecOn = channel.IsSoundRecOn
+        };
     }
 }

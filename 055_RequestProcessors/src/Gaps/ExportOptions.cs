@@ -11,7 +11,9 @@ using System;
 
 namespace ServerCore
 {
-    public class ExportOptions
+    /// <summary>What an archive export reads: a channel's recorded video frames within an interval, in time order.</summary>
+    public abstract class ExportOptions
     {
+        public abstract IEnumerable<RawFrameWrapper> ReadFrames(Guid channelId, DateTime from, DateTime to);
     }
 }

@@ -1,17 +1,15 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
-using System;
+using ArchiveStorage;
 
 namespace Gardalor.ClientServer
 {
-    public class FrameReceiverSource
+    /// <summary>
+    /// The server's archive (014) as the playback readers (026) read it.
+    /// </summary>
+    public class FrameReceiverSource : ArchiveFrameReaders.ArchiveSource
     {
+        public FrameReceiverSource(ArchiveManager archiveManager)
+            : base(new m7PtxAxH3O98Jrwsbct.ArchiveAccessor(new ArchivePlaybackIndex(archiveManager)))
+        {
+        }
     }
 }

@@ -98,6 +98,9 @@ namespace ServerCore
         protected Dictionary<string, string> Parameters => InputParameters;
         protected Dictionary<string, string> GetRequestUrlParams() => InputParameters;
         protected Dictionary<string, string> GetQueryParameters() => InputParameters;
+        protected Dictionary<string, string> GetUrlQuery() => InputParameters;
+        /// <summary>The caller, as the archive readers take it.</summary>
+        protected Gardalor.Config.User GetClientInfo() => User;
         protected Stream OutputStream => Response.OutputStream;
         protected Logger LoggerInstance => LoggerFactory.GetLogger("HttpServer");
 

@@ -43,6 +43,7 @@ namespace ServerCore
             User = user;
             AuthInfo = authInfo;
             RequestContext.SetCurrentResponse(response);
+            NetworkProtocolProvider.SetCurrentUser(user);
         }
 
         /// <summary>Runs AfterConstruct then ProcessRequest, and completes the response.</summary>

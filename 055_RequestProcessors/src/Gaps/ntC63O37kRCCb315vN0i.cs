@@ -11,7 +11,19 @@ using System;
 
 namespace ServerCore
 {
+    /// <summary>A user's session on the server's archive: what it holds of a channel.</summary>
     public class ntC63O37kRCCb315vN0i
     {
+        public ntC63O37kRCCb315vN0i(AuthInfo authInfo)
+        {
+            AuthInfo = authInfo;
+        }
+
+        public AuthInfo AuthInfo { get; }
+
+        /// <summary>The channel's recorded video fragments within the interval (at most max).</summary>
+        public List<VideoFragment> GetOriginalFragments(Guid channelId, DateTime from, DateTime to, int max, AuthInfo authInfo) =>
+            new List<VideoFragment>(RequestProcessors.ArchiveFragmentReader.FindArchiveFragments(channelId, from, to, max, Gardalor.NewArchive.ArchiveTypes.Video)
+                                    ?? new VideoFragment[0]);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using AppEnvironment;
 using Gardalor;
 using Gardalor.Archiving;
 using Gardalor.ClientServer;
@@ -12,7 +13,7 @@ namespace RequestProcessors
     public class ArchiveFramesRequestProcessor : StreamedRequestProcessor<ArchiveFramesRequest, object>
     {
         private readonly RequestContext2 _server;
-        private readonly ICommonConfigReader _commonConfigReader;
+        private readonly ICommonConfigController _commonConfigReader;
         private readonly IAuthorizator _authorizator;
         private AuthInfo _authInfo;
         private Guid channelId;
@@ -26,7 +27,7 @@ namespace RequestProcessors
             return $"ArchiveFramesRequestProcessor";
         }
 
-        public ArchiveFramesRequestProcessor(RequestContext2 server, ICommonConfigReader commonConfigReader, IAuthorizator authorizator)
+        public ArchiveFramesRequestProcessor(RequestContext2 server, ICommonConfigController commonConfigReader, IAuthorizator authorizator)
         {
             _queue = new DataQueue<object>(2048);
             _server = server;

@@ -43,7 +43,7 @@ namespace RequestProcessors
                 return new User { Name = "root", Group = group };
             }
 
-            return Authenticator.TryGetAuthenticatedUser(GetSessionId());
+            return Authenticator.TryGetAuthenticatedUser(AuthInfo);
         }
 
         public ChannelProcessorBase(

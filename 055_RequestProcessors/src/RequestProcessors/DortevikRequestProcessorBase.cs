@@ -35,9 +35,7 @@ namespace RequestProcessors
                 typeof(CamerasRequestProcessor),
 #endif
                 typeof(DeviceInfoRequestProcessor)
-#if GARDALOR_ARCHIVE_EXPORT // DownloadArchiveFileProcessor is left out until the archive exporter builds
                 , typeof(DownloadArchiveFileProcessor)
-#endif
             };
 
         protected readonly Guid ServerId;

@@ -45,8 +45,7 @@ namespace RequestProcessors
 
         public override void ProcessRequest() {
             ActivityLog.Log("ExportArchive");
-            ValidateChannel();
-            CheckViewAccess();
+            if (!ValidateChannel() || !CheckViewAccess()) return;
 
             if (!TryGetDateTimeParameter("fromtime", out var fromTime)) return;
             if (!TryGetDateTimeParameter("totime", out var toTime)) return;

@@ -1,0 +1,8 @@
+namespace Gardalor.Archiving.ArchiveExport
+{
+    /// <summary>What an archive export writes.</summary>
+    public enum ExportType
+    {
+        Video
+    }
+}

@@ -1,0 +1,7 @@
+namespace ServerCore
+{
+    public partial class RequestContext
+    {
+        public GatewayClient GetGatewayClient() => new GatewayClient();
+    }
+}
