@@ -265,6 +265,9 @@ namespace ArchiveStorage
             stopwatch.Start("");
             foreach (var file in filesForDelete)
             {
+                // A file an earlier pass deleted (the pending list hands it out again until then).
+                if (EntryRecord.IsReleased(file.Address))
+                    continue;
                 // Each file is marked WaitingDeletion before removal. The result of TryDeleteFile
                 // is ignored, so a failed file keeps that status until a later sweep.
                 if (EntryRecord.Read(file.Address).GetStatus() != FileStatuses.WaitingDeletion)

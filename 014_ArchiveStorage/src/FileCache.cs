@@ -84,9 +84,8 @@ namespace ArchiveStorage
 			lock (mediaDescriptionFiles.Owner())
 			{
 				watch.Stop($"TryGetLastFile Step 2");
-				// Returns the first file of the sequence, or whatever GetFirstFile gives when it
-				// is empty.
-				return mediaDescriptionFiles.FirstFrame();
+				// The last (newest) file of the sequence: the one being written.
+				return mediaDescriptionFiles.LatestFrame();
 			}
 		}
 

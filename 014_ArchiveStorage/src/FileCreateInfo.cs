@@ -45,6 +45,7 @@ namespace ArchiveStorage
         /// with a Read or Release on any pointer.
         /// </summary>
         private static readonly object SyncRoot = new object();
+        private static readonly System.Collections.Generic.HashSet<IntPtr> Live = new System.Collections.Generic.HashSet<IntPtr>();
 
         private EntryRecord(FileLocation location, FileStatuses status, HeaderInfo header)
         {
@@ -69,7 +70,22 @@ namespace ArchiveStorage
                 // record is held by a GC handle: it refers to managed objects (the location's
                 // key), which a copy into unmanaged memory would not keep valid once the GC moves
                 // them.
-                return GCHandle.ToIntPtr(GCHandle.Alloc(value));
+                IntPtr pointer = GCHandle.ToIntPtr(GCHandle.Alloc(value));
+                Live.Add(pointer);
+                return pointer;
+            }
+        }
+
+        /// <summary>
+        /// A record released already (a file deleted once and handed to a second deletion pass):
+        /// its GC handle is freed, and reading it would bring the runtime down, where the unmanaged
+        /// copy gave the stale record.
+        /// </summary>
+        public static bool IsReleased(IntPtr pointer)
+        {
+            lock (SyncRoot)
+            {
+                return !Live.Contains(pointer);
             }
         }
 
@@ -83,6 +99,8 @@ namespace ArchiveStorage
             lock (SyncRoot)
             {
                 // The pointer must come from Allocate and not yet be released.
+                if (!Live.Contains(pointer))
+                    throw new ObjectDisposedException(nameof(EntryRecord));
                 return (EntryRecord)GCHandle.FromIntPtr(pointer).Target;
             }
         }
@@ -95,8 +113,9 @@ namespace ArchiveStorage
         {
             lock (SyncRoot)
             {
-                // After this call the pointer is invalid for Read, Write and Release.
-                GCHandle.FromIntPtr(pointer).Free();
+                // After this call the pointer is invalid for Read and Write; a second Release does nothing.
+                if (Live.Remove(pointer))
+                    GCHandle.FromIntPtr(pointer).Free();
             }
         }
 
@@ -113,6 +132,8 @@ namespace ArchiveStorage
             {
                 EntryRecord value = new EntryRecord(location, status, header);
                 // The handle must already hold a record written by Allocate or Write.
+                if (!Live.Contains(pointer))
+                    throw new ObjectDisposedException(nameof(EntryRecord));
                 var handle = GCHandle.FromIntPtr(pointer);
                 handle.Target = value;
             }
