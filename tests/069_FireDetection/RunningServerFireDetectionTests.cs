@@ -26,7 +26,7 @@ namespace Tests.FireDetection
             var networks = Path.Combine(Path.GetTempPath(), "gardalor-fire-nn-" + Guid.NewGuid().ToString("N"), "NeuralNetworks");
             Directory.CreateDirectory(Path.Combine(networks, "FireSmoke36"));
             File.WriteAllBytes(Path.Combine(networks, "libtensorflow.so"), new byte[0]);
-            var path = Environment.GetEnvironmentVariable("PATH");
+            var onPath = ":" + networks;
             using (var camera = new StandInCamera(scene, null, "admin", "secret") { FramesPerSecond = 10 })
             using (var fireCamera = new StandInCamera(large, null, "admin", "secret") { FramesPerSecond = 10 })
             {
@@ -48,13 +48,14 @@ namespace Tests.FireDetection
                 RunningServer server;
                 try
                 {
-                    Environment.SetEnvironmentVariable("PATH", networks + ":" + path);
+                    // (last on the PATH the server inherits, taken off again once it runs: the test process keeps its own)
+                    Environment.SetEnvironmentVariable("PATH", Environment.GetEnvironmentVariable("PATH") + onPath);
                     // The FIREDEBUG file in the server's working folder turns the debug mode on.
                     server = new RunningServer(instance: 81, prepareApp: a => { withPlugins(a); File.WriteAllText(Path.Combine(a, "FIREDEBUG"), ""); app = a; });
                 }
                 finally
                 {
-                    Environment.SetEnvironmentVariable("PATH", path);
+                    Environment.SetEnvironmentVariable("PATH", Environment.GetEnvironmentVariable("PATH").Replace(onPath, ""));
                 }
                 using (server)
                 {
