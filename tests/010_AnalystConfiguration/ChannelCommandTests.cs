@@ -58,9 +58,11 @@ namespace Tests.AnalystConfiguration
                     config.Config.ChannelsConfig.AddChannel(null, channel);
                     config.Config.BindChannelToServer(channel.Id, config.Config.Servers[0].Id);
                     new App.Client.ServerConfigReader().WriteConfig(config);
-                    var group = "<Id>" + Guid.NewGuid() + "</Id><Name>Operators</Name><CanManageRec>true</CanManageRec><CanPTZ>true</CanPTZ>";
-                    File.WriteAllText(file, File.ReadAllText(file).Replace("<Users />", "<Users><User><Name>op</Name><Group>" + group + "</Group><PassHash>pw</PassHash></User></Users>")
-                        .Replace("<UserGroups />", "<UserGroups><UserGroup>" + group + "</UserGroup></UserGroups>"));
+                    var group = "<Id>" + Guid.NewGuid() + "</Id><Name>Operators</Name><CanManageRec>true</CanManageRec><CanPTZ>true</CanPTZ><PtzPriority>High</PtzPriority>";
+                    var guests = "<Id>" + Guid.NewGuid() + "</Id><Name>Guests</Name><CanPTZ>true</CanPTZ><PtzPriority>Low</PtzPriority>";
+                    File.WriteAllText(file, File.ReadAllText(file).Replace("<Users />", "<Users><User><Name>op</Name><Group>" + group + "</Group><PassHash>pw</PassHash></User>"
+                            + "<User><Name>guest</Name><Group>" + guests + "</Group><PassHash>pw</PassHash></User></Users>")
+                        .Replace("<UserGroups />", "<UserGroups><UserGroup>" + group + "</UserGroup><UserGroup>" + guests + "</UserGroup></UserGroups>"));
                     AppPaths.DataPath = Path.Combine(ServerPaths.DataDirectory, "Data");
 
                     var host = ServiceHostFactory.Start<App.Client.RootModule>(new ServiceHosting.ServiceHost(new App.Client.CommandHandlerProxy(), new App.Client.ServerService("ChannelCommandTest")),
@@ -106,6 +108,21 @@ namespace Tests.AnalystConfiguration
                     Assert.Contains("OK", Http(host, "/ptz?channelid=" + channel.Id + "&command=gotopreset&presetindex=1", op));
                     Assert.Contains("OK", Http(host, "/ptz?channelid=" + channel.Id + "&command=stop", op));   // nothing moves: no call
                     Assert.Equal(new[] { "query=presetlist", "gotopreset=7" }, camera.PtzCalls);
+                    // queries are answered by the channel's command processor through the channel's event queue
+                    Func<string, AuthInfo, string> ptz = (query, user) => Body(Http(host, "/ptz?format=json&channelid=" + channel.Id + "&command=" + query, user));
+                    var guest = AuthInfo.CreateFromStrings("guest", "pw");
+                    Assert.Equal(new[] { "Gate", "Door" }, JArray.Parse(ptz("getpresets", op)).Select(p => (string)p));
+                    Assert.False((bool)JObject.Parse(ptz("getcapabilities", op))["PtzCapabilities"]["ZoomSupports"]);
+                    Assert.Contains("does not support 'zoom'", ptz("zoom&zoomstep=2", op));   // the capabilities the camera gave
+                    Assert.Equal("true", ptz("canoperate", guest));
+                    // a continuous move holds the camera for its user (auto-stop after stoptimeout): a lower priority may not operate
+                    Assert.Contains("OK", ptz("startmove&panspeed=2&tiltspeed=0&stoptimeout=4000", op));
+                    Assert.Equal("false", ptz("canoperate", guest));
+                    Assert.Equal("true", ptz("canoperate", op));
+                    Assert.Contains("OK", ptz("stop", op));
+                    Assert.Equal("true", ptz("canoperate", guest));
+                    Assert.Equal("move=StopMove", camera.PtzCalls.Last());
+                    Assert.Contains(camera.PtzCalls, c => c.StartsWith("move=") && c.Contains("pan=2&tilt=0"));
                     // a camera without a recording-mode control refuses the mode
                     Assert.StartsWith("HTTP/1.1 500", command("recordingondevice&recordingmode=motion"));
                 }

@@ -90,10 +90,13 @@ namespace Tests.AnalystConfiguration
             ServerPaths.DataDirectory = Path.Combine(Path.GetTempPath(), "gardalor-010-start-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(ServerPaths.DataDirectory, "Config"));
             Guid entrance = Guid.NewGuid(), counter = Guid.NewGuid(), monitor = Guid.NewGuid();
+            var admins = "<Id>" + Guid.NewGuid() + "</Id><Name>Admins</Name><IsAdmin>true</IsAdmin>";
             var channel = "<SecChannel><Id>{0}</Id><Name>{1}</Name><AttachedAnalysts>{2}</AttachedAnalysts></SecChannel>";
             File.WriteAllText(Path.Combine(ServerPaths.DataDirectory, "Config", "SingleServerConfig.xml"),
                 File.ReadAllText(Path.Combine(root, "045_AppClient", "bin", "Debug", "net48", "Config", "SingleServerConfig.xml"))
-                    .Replace("<channels />", "<channels>" + string.Format(channel, entrance, "Entrance", "") + string.Format(channel, counter, "Counter", "<guid>3fd6a594-8795-44f9-b1e1-8d53112e518c</guid>") + "</channels>"));
+                    .Replace("<channels />", "<channels>" + string.Format(channel, entrance, "Entrance", "") + string.Format(channel, counter, "Counter", "<guid>3fd6a594-8795-44f9-b1e1-8d53112e518c</guid>") + "</channels>")
+                    .Replace("<Users />", "<Users><User><Name>admin</Name><Group>" + admins + "</Group><PassHash>pw</PassHash></User></Users>")
+                    .Replace("<UserGroups />", "<UserGroups><UserGroup>" + admins + "</UserGroup></UserGroups>"));
             AppPaths.DataPath = Path.Combine(ServerPaths.DataDirectory, "Data");   // the storage files, unless an earlier test fixed them
             var session = Guid.NewGuid();
             Thread run = null;
@@ -132,6 +135,12 @@ namespace Tests.AnalystConfiguration
                 var time = DateTime.Parse(JToken.Parse(Body(Http(host, "/command?type=GetTime&format=json", op))).ToString(), System.Globalization.CultureInfo.GetCultureInfo("ru-RU"));
                 Assert.InRange(time, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddMinutes(1));
                 Assert.StartsWith("HTTP/1.1 400", Http(host, "/command?type=nosuchcommand", op));
+
+                // job 5: the REST configuration lists the channels to an administrator of the config (the licence holder gives
+                // an empty licence without a key: edition Unknown, REST configuration on)
+                answer = Http(host, "/configure/channels", AuthInfo.CreateFromStrings("admin", "pw"));
+                Assert.StartsWith("HTTP/1.1 200", answer);
+                Assert.Equal(new[] { "Counter", "Entrance" }, JArray.Parse(Body(answer)).Select(c => (string)c["Name"]).OrderBy(n => n));
 
                 // job 8: setcell goes to the workstation showing the monitor and its reply comes back; no workstation shows another monitor
                 lock (ProcessorRegistry.Sessions)

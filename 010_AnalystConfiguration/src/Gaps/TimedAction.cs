@@ -21,11 +21,23 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
         public Action Arg1 { get; set; }
 
         // <gen>
-        /// <summary>Runs the action once after the timeout (ms), unless cancelled before.</summary>
+        /// <summary>Runs the action once after the timeout (ms), unless cancelled before; its failure is logged under its name.</summary>
         public void h45BBkYxMk(int timeoutMs)
         {
             _timer?.Dispose();
-            _timer = new System.Threading.Timer(_ => Arg1?.Invoke(), null, timeoutMs, System.Threading.Timeout.Infinite);
+            _timer = new System.Threading.Timer(_ => Run(), null, timeoutMs, System.Threading.Timeout.Infinite);
+        }
+
+        private void Run()
+        {
+            try
+            {
+                Arg1?.Invoke();
+            }
+            catch (Exception exception)
+            {
+                AppEnvironment.ErrorLog.LogException(exception, ChannelId);
+            }
         }
 
         private System.Threading.Timer _timer;

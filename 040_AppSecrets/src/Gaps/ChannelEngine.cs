@@ -11,6 +11,7 @@ using Gardalor.Logging;
 using Gardalor.Ptz;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.SoundProcessing;
+using PtzLevel = ConfigStorage.Rest.Configure.Objects.DeviceManufacturers.PtzPriorityLevel;
 
 namespace HostHelpers
 {
@@ -726,6 +727,7 @@ namespace HostHelpers
 	{
 		private readonly RealTimeCameraChannel _channel;
 		private bool _ptzInitialized;
+		private dynamic _holder;
 
 		public ServerCommandProcessor(RealTimeCameraChannel channel)
 		{
@@ -764,9 +766,49 @@ namespace HostHelpers
 				case "MovePtzCommand": Ptz().MoveRelative((int)c.Xstep, (int)c.Ystep); break;
 				case "StartMovePtzCommand": Ptz().Move((int)c.Panspeed, (int)c.Tiltspeed); break;
 				case "StartZoomPtzCommand": Ptz().SetZoomSpeed((int)c.Speed); break;
+				case "ZoomPtzCommand": ((Mp4Boxes.IPtzControl)Ptz()).MoveRelativeSteps(0, 0, (int)c.ZoomValue); break;
+				case "StartChangeFocusPtzCommand": Ptz().SetFocusSpeed((int)c.Speed); break;
+				case "SetAutoFoucsPtzCommand": Ptz().AutoFocus(); break;
+				case "MoveToPtzCommand":
+					Ptz().ZoomToPoint(new System.Drawing.Point((int)c.Point.X, (int)c.Point.Y), new System.Drawing.Size((int)c.Size.Width, (int)c.Size.Height));
+					break;
+				case "ShowRectPtzCommand":
+					Ptz().ZoomToArea(new System.Drawing.Rectangle((int)c.Rect.X, (int)c.Rect.Y, (int)c.Rect.Width, (int)c.Rect.Height),
+						new System.Drawing.Size((int)c.Size.Width, (int)c.Size.Height));
+					break;
+				// the queries' answers go to the channel's event queues (010's ptz request waits for them there)
+				case "GetCapabilitiesPtzCommand": Answer(new Gardalor.RealTimeFrameProviding.Statistics.PtzCapabilitiesEvent { Capabilities = Ptz().GetPtzCapabilities() }); break;
+				case "PresetsQueryPtzCommand": Answer(new Gardalor.RealTimeFrameProviding.Statistics.PtzPresetRefreshEvent { PresetsNames = Ptz().GetPresets() }); break;
+				case "PriorityLevelQueryPtzCommand":
+					lock (this)
+						Answer(new Gardalor.RealTimeFrameProviding.Statistics.PtzPriorityLevelStateEvent
+							{ PriorityLevel = _holder != null ? (PtzLevel)_holder.PtzPriorityLevel : PtzLevel.Lowest });
+					break;
 				default: throw new NotSupportedException("Channel " + _channel.Name + " takes no " + command.GetType().Name);
 			}
+			TrackHolder(command);
 		}
+
+		/// <summary>
+		/// A continuous move (start move, zoom, focus) holds the camera for its user until a stop of that user
+		/// or of one with at least its priority; the priority query answers the holder's level.
+		/// </summary>
+		private void TrackHolder(object command)
+		{
+			var name = command.GetType().Name;
+			dynamic c = command;
+			lock (this)
+			{
+				if (name == "StartMovePtzCommand" || name == "StartZoomPtzCommand" || name == "StartChangeFocusPtzCommand")
+					_holder = c;
+				else if (name == "StopPtzCommand" && _holder != null && (Equals(c.PtzPriorityToken, _holder.PtzPriorityToken)
+					|| (int)c.PtzPriorityLevel >= (int)_holder.PtzPriorityLevel))
+					_holder = null;
+			}
+		}
+
+		private void Answer(RawEvent answer) =>
+			_channel.DeliverEvent(CoreEvent.CreateChannelEvent(_channel.ChannelId, answer, new SystemInitiator(SystemInitiatorTypes.Server)));
 
 		/// <summary>The camera's PTZ, initialised (its presets read) at the first command.</summary>
 		private Mp4Boxes.IPtzExtended Ptz()
