@@ -2,6 +2,8 @@ extern alias a010;
 extern alias app053;
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Linq;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -9,6 +11,7 @@ using System.Threading;
 using app053::App.Archiving;
 using app053::AppServices;
 using app053::Gardalor.ConfigProviding;
+using Plan = Gardalor.ConfigProviding.Plan;
 using Gardalor;
 using Gardalor.ClientServer;
 using Gardalor.Config;
@@ -20,6 +23,8 @@ using ConfigRequest = a010::Gardalor.ConfigProviding.CommonConfigRequest;
 using Videowall = a010::Gardalor.ClientServer.Videowall.VideowallConfig;
 using VideowallRequest = a010::Gardalor.ClientServer.Videowall.GetVideowallConfigRequest;
 using SaveVideowall = a010::Gardalor.ConfigProviding.SaveVideowallConfigRequest;
+using PlanRequest = a010::Gardalor.ConfigProviding.GetPlanRequest;
+using MissingPlansRequest = a010::Gardalor.ClientServer.RemoteClientControl.Processors.GetNonExistedPlansRequest;
 
 namespace Tests.ClientServiceLayer
 {
@@ -38,6 +43,7 @@ namespace Tests.ClientServiceLayer
             public volatile CommonConfig Config;
             public volatile string Hash = "h1";
             public volatile Videowall Videowall;
+            public readonly List<Guid> MissingPlans = new List<Guid>();
 
             public ConfigServer()
             {
@@ -61,6 +67,10 @@ namespace Tests.ClientServiceLayer
                                 RequestFraming.WriteObject(client.GetStream(), new ConfigHash { HashString = Hash, ConfigId = Config.Id, UserId = Config.Users[0].Id });
                             else if (request is ConfigRequest)
                                 RequestFraming.WriteObject(client.GetStream(), Config);
+                            else if (request is MissingPlansRequest)
+                                RequestFraming.WriteObject(client.GetStream(), MissingPlans);
+                            else if (request is PlanRequest plan)
+                                RequestFraming.WriteObject(client.GetStream(), plan.PlanId.ToByteArray());
                             else if (request is VideowallRequest)
                                 RequestFraming.WriteObject(client.GetStream(), Videowall);
                             RequestFraming.WriteEnd(client.GetStream());
@@ -90,6 +100,9 @@ namespace Tests.ClientServiceLayer
                 var auth = AppSession.GetCurrentSession().GetAuthInfo();
                 return new CachingConfigProvider(new ConfigProvider(serverUrls, auth), new SingleUserConfigHashCache(_hashFolder), _configs, serverUrls, auth);
             }
+
+            public ISingleUserConfigProvider GetSingleUserConfigProvider(ServerUrls serverUrls, AuthInfo authInfo) =>
+                new CachingConfigProvider(new ConfigProvider(serverUrls, authInfo), new SingleUserConfigHashCache(_hashFolder), _configs, serverUrls, authInfo);
         }
 
         private static CommonConfig Config(params Guid[] channels)
@@ -175,5 +188,42 @@ namespace Tests.ClientServiceLayer
                 }
             }
         }
-    }
+
+        [Fact]
+        public void PlanImages_DownloadedAndOrphansDeleted()
+        {
+            // Plan images the client lacks are asked of the server (the first plan never, nor those the
+            // server reports missing) and written under the group's folder; Guid-named files of no plan go.
+            string before = AppPaths.DataDirectory;
+            AppPaths.DataDirectory = Path.Combine(Path.GetTempPath(), "h053-plans-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                using (var server = new ConfigServer())
+                {
+                    Guid group = Guid.NewGuid();
+                    var plans = Enumerable.Range(0, 4).Select(i => new Plan { ImageId = Guid.NewGuid() }).ToList();
+                    string folder = Path.Combine(AppPaths.GetPlansDirectory(), group.ToString());
+                    Directory.CreateDirectory(folder);
+                    File.WriteAllText(Path.Combine(folder, plans[3].ImageId.ToString()), "local");
+                    File.WriteAllText(Path.Combine(folder, Guid.NewGuid().ToString()), "orphan");
+                    File.WriteAllText(Path.Combine(folder, "notes.txt"), "");
+                    server.MissingPlans.Add(plans[2].ImageId);
+                    var synchronizer = new PlanImageSynchronizer(new CachingFactory());
+
+                    synchronizer.SaveNewPlanImages(plans, group, server.Url, AuthInfo.CreateFromStrings("op", "pw"));
+                    Assert.Equal(new[] { plans[1].ImageId, plans[2].ImageId }, server.Requests.OfType<MissingPlansRequest>().Single().PlansIds);
+                    Assert.Equal(plans[1].ImageId, server.Requests.OfType<PlanRequest>().Single().PlanId);
+                    Assert.Equal(plans[1].ImageId.ToByteArray(), File.ReadAllBytes(Path.Combine(folder, plans[1].ImageId.ToString())));
+
+                    synchronizer.DeleteOrphanedPlanImages(plans, group);
+                    Assert.Equal(new[] { plans[1].ImageId.ToString(), plans[3].ImageId.ToString(), "notes.txt" }.OrderBy(n => n),
+                        Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n));
+                }
+            }
+            finally
+            {
+                AppPaths.DataDirectory = before;
+            }
+        }
+}
 }

@@ -82,7 +82,7 @@ namespace Tests.ClientServiceLayer
         [Fact]
         public void CommonConfig_AskedOfTheRunningServer()
         {
-            // The user's config client asks the login's server for the config's hash, the config and the video-wall layout as the
+            // The user's config client asks the login's server for the config's hash, the config, the video-wall layout and missing plans as the
             // login's user: 010's processors refuse for want of a licence; the caching client reports the
             // config not loaded, so the client's shared config stays and no change is raised.
             var urls = new ServerUrls(_server.Url);
@@ -90,6 +90,7 @@ namespace Tests.ClientServiceLayer
             Assert.Contains("License error", Record.Exception(() => new ConfigProvider(urls, auth).GetSingleUserConfigHash())?.Message);
             Assert.Contains("License error", Record.Exception(() => new ConfigProvider(urls, auth).GetSingleUserConfig())?.Message);
             Assert.Contains("License error", Record.Exception(() => new ConfigProvider(urls, auth).GetVideowallConfig())?.Message);
+            Assert.Contains("License error", Record.Exception(() => new ConfigProvider(urls, auth).GetNonExistedPlans(new List<Guid> { Guid.NewGuid() }))?.Message);
             var manager = new CommonConfigManager(new ConfigClientTests.TimedOutHolder(), new ConfigClientTests.CachingFactory());
             var current = new CommonConfig { Id = Guid.NewGuid() };
             manager.SetCommonConfig(current);

@@ -51,6 +51,8 @@ namespace AppServices
     public interface IConfigServiceFactory
     {
         ISingleUserConfigProvider GetClientConfigProvider(ServerUrls serverUrls, string userName);
+
+        ISingleUserConfigProvider GetSingleUserConfigProvider(ServerUrls serverUrls, Gardalor.AuthInfo authInfo);
     }
 
     /// <summary>

@@ -21,5 +21,9 @@ namespace AppServices
         public static void LogInformation(string message) => GetDefaultLogger().Info(message);
 
         public static void ErrorInOperation(Exception exception, string message) => GetDefaultLogger().Error(exception, message);
+
+        public static void LogExc(Exception exception, string message) => GetDefaultLogger().Error(exception, message);
+
+        public static void LogWarning(string message) => GetDefaultLogger().Warn(message);
     }
 }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Gardalor;
 using Gardalor.Config;
+using Gardalor.ConfigProviding;
 using DeviceTypes;
 
 namespace App.Archiving;

@@ -5,6 +5,7 @@ using System.Linq;
 using Gardalor;
 using Gardalor.ClientServer;
 using Gardalor.Config;
+using Gardalor.ConfigProviding;
 using AppServices;
 using DeviceTypes;
 
@@ -14,7 +15,7 @@ namespace App.Archiving
     /// Keeps the local folder of plan images for a group in step with a list of plans: missing
     /// images are downloaded and files with no matching plan are deleted.
     /// </summary>
-    public class PlanImageSynchronizer : IPlansReceiver, IArchiveServerLocator
+    public class PlanImageSynchronizer : IPlanImageStore, IArchiveServerLocator
     {
         private readonly IConfigServiceFactory allConfigProvider;
 
