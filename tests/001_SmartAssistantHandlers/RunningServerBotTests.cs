@@ -26,8 +26,10 @@ namespace Tests.SmartAssistantHandlers
                 var token = Guid.NewGuid();
                 var bot = "<BotServiceSettings><SystemToken>" + token + "</SystemToken><CompanyAccount><UserName>company</UserName>"
                     + "<PasswordHash>hash1</PasswordHash></CompanyAccount></BotServiceSettings>";
-                using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("</Config>", bot + "</Config>"), 44,
-                    app => File.WriteAllText(Path.Combine(app, "BotUrl"), services.BaseUrl)))
+                const string users = "<Users><User><Name>operator</Name><Group><Id>11111111-0000-0000-0000-000000000001</Id><Name>Operators</Name></Group><PassHash>secret</PassHash></User></Users>";
+                var assistant = "<DebugParams><DebugSmartAssistantParams><WebServiceAddress>" + services.BaseUrl + "</WebServiceAddress></DebugSmartAssistantParams></DebugParams>";
+                using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("</Config>", bot + "</Config>").Replace("<Users />", users), 44,
+                    app => { File.WriteAllText(Path.Combine(app, "BotUrl"), services.BaseUrl); File.WriteAllText(Path.Combine(app, "DebugParams.xml"), assistant); }))
                 {
                     // Job 1: the config the server applies at start opens the session with its id, the system token and the account.
                     var client = services.WaitForClient(BotServicesStandIn.BotHub, Wait);
@@ -53,6 +55,20 @@ namespace Tests.SmartAssistantHandlers
                     var diagnostic = server.Ask(new sa001::MessengerBotIntegration.SmartAssistant.RequestProcessors.ServerDiagnosticInfoRequest(
                         new Gardalor.ClientServer.ServerUrls("http://127.0.0.1:" + server.RequestPort)));
                     Assert.Equal(ShippedServerId, Assert.IsType<sa001::Gardalor.MessengerBotIntegration.DataTransferObject.ServerInfoResponse>(diagnostic.Single()).ServerId);
+
+                    // Job 3: a signed-in "connecttosmartassistant" opens the assistant link (its address from the server's
+                    // settings file), which names the server and sends its configs.
+                    Assert.Contains("200 OK", server.Http("/connecttosmartassistant?login=operator&password=secret&usertype=internal"));
+                    var link = services.WaitForClient(BotServicesStandIn.AssistantHub, Wait);
+                    Assert.True(link != null, server.Log);
+                    Assert.Equal(ShippedServerId.ToString(), link.Query["ServerId"]);
+                    Assert.True(services.WaitForCall(BotServicesStandIn.AssistantHub, "UpdateConfigsAsync", Wait) != null, server.Log);
+
+                    // Job 4: the assistant's request is answered for the server's user it names.
+                    services.SendRequest(BotServicesStandIn.AssistantHub, new { RequestId = Guid.NewGuid(), Type = "GetUser", Parameters = new Newtonsoft.Json.Linq.JObject(), Login = "operator", Password = "secret" });
+                    var user = services.WaitForCall(BotServicesStandIn.AssistantHub, "PostServerResponseAsync", Wait);
+                    Assert.True(user != null, server.Log);
+                    Assert.Equal("operator", (string)Newtonsoft.Json.Linq.JObject.Parse((string)Newtonsoft.Json.Linq.JObject.Parse((string)user.Arguments[0])["Response"])["Payload"]["Name"]);
                 }
             }
         }
