@@ -459,7 +459,7 @@ namespace Tests.ArchiveRequests
                     using (var stream = File.Create(Path.Combine(app, "Config", "ServerSettings.xml")))
                         new System.Xml.Serialization.XmlSerializer(typeof(ServerSettings)).Serialize(stream, settings);
                 };
-                using (var server = new Tests.NetworkServer.RunningServer(c => c.Replace("<Users />", "<Users><User><Name>op</Name><PassHash>pw</PassHash></User></Users>"), 64, prepare))
+                using (var server = new Tests.NetworkServer.RunningServer(c => c.Replace("<Users />", "<Users><User><Name>op</Name><PassHash>pw</PassHash></User></Users>"), 74, prepare))
                 {
                     Assert.True(server.WaitForLog(channel.Id + "): first frame archived.", 90), server.Log);
                     Assert.True(File.Exists(Path.Combine(drive, "Archive", "ArchiveLogicDrive.xml")), server.Log);   // the drive of the settings
@@ -470,7 +470,13 @@ namespace Tests.ArchiveRequests
                         { AuthInfo = op, ChannelId = channel.Id, ArchiveType = ArchiveTypes.Video, FromTime = DateTime.UtcNow.AddHours(-1), ToTime = DateTime.UtcNow, MaxObjectsNum = 10 }))).Message);
                     Assert.Equal("Incorrect login or password", ((Exception)Assert.Single(server.Ask(new sc.GetFragmentsIntervalRequest
                         { AuthInfo = new AuthInfo { UserName = "op", Password = "x" }, ChannelId = channel.Id }))).Message);
-                    foreach (var route in new[] { "/episodes/search", "/episode-fragments", "/episodes-storage-status", "/archive-service-graphql", "/archive-service-ping", "/drives", "/getarchiveranges?cameraid=" + channel.Id })
+                    Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new sc.ArchiveFramesRequest { AuthInfo = op, ChannelId = channel.Id, MaxBufferedVideoFrames = 8,
+                        ReceiverParams = new ArchiveFramesReceiverParams(Guid.NewGuid(), channel.Id, new FrameLink(channel.Id, DateTime.UtcNow.AddMinutes(-1), null), null, Guid.NewGuid(),
+                            true, 1.0, false, false, false, false, Gardalor.NewArchive.SearchTypes.Nearest, false) }))).Message);
+                    var interval = "&fromtime=" + DateTime.UtcNow.AddMinutes(-1).ToString("o") + "&totime=" + DateTime.UtcNow.ToString("o");
+                    foreach (var route in new[] { "/episodes/search", "/episode-fragments", "/episodes-storage-status", "/archive-service-graphql", "/archive-service-ping", "/drives",
+                                 "/getarchiveranges?cameraid=" + channel.Id, "/exportarchive?login=op&password=pw&channelid=" + channel.Id + interval,
+                                 "/downloadarchivefile?cameraid=" + channel.Id + interval.Replace("time=", "datetime=") })
                         Assert.Contains("License error", server.Http(route));
                 }
             }
