@@ -15,8 +15,9 @@ namespace ArchiveStorage
         /// </summary>
         /// <param name="databaseBackupManager">Manager for working with database backups</param>
         /// <param name="databaseRegistry">Registry of the databases to recover</param>
-        public DatabaseRecoveryService(BackupTaskBase databaseBackupManager, FrameSourceRegistry databaseRegistry)
+        public DatabaseRecoveryService(BackupTaskBase databaseBackupManager, FrameSourceRegistry databaseRegistry, ArchiveCommon.ArchiveSettings settings)
         {
+            this.settings = settings;
             this.databaseRegistry = databaseRegistry;
             this.backupManager = databaseBackupManager;
             this.logger = ArchiveCommon.LogManager.GetLogger("DatabaseBackup");
@@ -93,8 +94,12 @@ namespace ArchiveStorage
         {
             try
             {
+                if(!string.IsNullOrEmpty(settings.FirebirdRestartCommand))
+                {
+                    return RunRestartCommand(settings.FirebirdRestartCommand);
+                }
                 System.ServiceProcess.ServiceController firebirdService = 
-                    new System.ServiceProcess.ServiceController("FirebirdServerDefaultInstance");
+                    new System.ServiceProcess.ServiceController(settings.FirebirdServiceName);
                 // The service is only stopped if it is Running; a stopped service is just started,
                 // so Start must not be called on one already running.
                 if(firebirdService.Status == System.ServiceProcess.ServiceControllerStatus.Running)
@@ -127,6 +132,31 @@ namespace ArchiveStorage
             return false;
         }
 
+        /// <summary>
+        /// The restart as a command: it has the same 20 seconds the service gets to stop and start
+        /// again, and succeeds when it ends with 0.
+        /// </summary>
+        private bool RunRestartCommand(string command)
+        {
+            var startInfo = new System.Diagnostics.ProcessStartInfo("/bin/sh", "-c \"" + command.Replace("\"", "\\\"") + "\"") { UseShellExecute = false };
+            using(var process = System.Diagnostics.Process.Start(startInfo))
+            {
+                if(!process.WaitForExit(20000))
+                {
+                    process.Kill();
+                    logger.Error("Firebird service has not been restarted for allocated time.");
+                    return false;
+                }
+                if(process.ExitCode != 0)
+                {
+                    logger.Error($"Failed to restart Firebird: {command} ended with {process.ExitCode}");
+                    return false;
+                }
+                return true;
+            }
+        }
+
+        private readonly ArchiveCommon.ArchiveSettings settings;
         private readonly BackupTaskBase backupManager;
         private readonly FrameSourceRegistry databaseRegistry;
         private readonly ArchiveKeys.ActivityLogger logger;

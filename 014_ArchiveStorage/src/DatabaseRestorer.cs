@@ -33,7 +33,7 @@ namespace ArchiveStorage
             FirebirdBackupProcessor backupProcessor = new FirebirdBackupProcessor(driveService, config, settings);
             registry = sourceRegistry;
             backupManager = new BackupManager(backupProcessor, sourceRegistry);
-            recoveryService = new DatabaseRecoveryService(backupProcessor, sourceRegistry);
+            recoveryService = new DatabaseRecoveryService(backupProcessor, sourceRegistry, settings);
             registry.AddStopped(new CompletionCallback(StartRestore));
             backupManager.AddCompletedHandler(new CompletionCallback(StartRestore));
             backupManager.AddCompletedHandler(new CompletionCallback(OnStopRequested));

@@ -15,6 +15,19 @@ namespace ArchiveCommon
 
         public string FirebirdToolsFolder { get; set; } = System.Configuration.ConfigurationManager.AppSettings["FirebirdToolsFolder"];
 
+        /// <summary>
+        /// The Firebird server's service, restarted before the databases are restored from their
+        /// backups (the program's setting FirebirdServiceName; by default the Windows service).
+        /// </summary>
+        public string FirebirdServiceName { get; set; } = System.Configuration.ConfigurationManager.AppSettings["FirebirdServiceName"] ?? "FirebirdServerDefaultInstance";
+
+        /// <summary>
+        /// Where there is no such service (Linux): the command that restarts the Firebird server and
+        /// ends once it runs again, e.g. "systemctl restart firebird3.0" (the program's setting
+        /// FirebirdRestartCommand, run by /bin/sh; empty: the service above).
+        /// </summary>
+        public string FirebirdRestartCommand { get; set; } = System.Configuration.ConfigurationManager.AppSettings["FirebirdRestartCommand"];
+
         public virtual DriveInfo[] GetDrives() => DriveInfo.GetDrives();
 
         /// <summary>
