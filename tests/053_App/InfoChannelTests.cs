@@ -147,5 +147,28 @@ namespace Tests.ClientServiceLayer
                 }
             }
         }
+
+        [Fact]
+        public void SystemEventsChannel_DeliversTheSelectedEventTypes()
+        {
+            // The client's system events channel hands each system event to the subscribers selecting its
+            // type (the GUID of the raw event's type, as the server's info channel selects), or all types.
+            var channel = new SystemEventsChannel(new ServerUrlSet());
+            var notes = new List<CoreEvent>();
+            var all = new List<CoreEvent>();
+            Guid allId = Guid.NewGuid();
+            channel.SubscribeEvents(Guid.NewGuid(), new SystemEventsSubscriber(SelectedItems<Guid>.CreateSelective(typeof(Gardalor.ClientServer.Watchdog.WatchdogResetInvokedEvent).GUID), (s, e) => notes.Add(e.ChEvent)));
+            channel.SubscribeEvents(allId, new SystemEventsSubscriber(SelectedItems<Guid>.CreateAll(), (s, e) => all.Add(e.ChEvent)));
+            var note = CoreEvent.CreateSystemEvent(new Gardalor.ClientServer.Watchdog.WatchdogResetInvokedEvent(), null);
+            var keepAlive = CoreEvent.CreateSystemEvent(new Gardalor.ClientServer.Watchdog.WatchdogNotRespondEvent(), null);
+            channel.DistributeSystemEvent(note);
+            channel.DistributeSystemEvent(keepAlive);
+            Assert.Equal(new[] { note }, notes);
+            Assert.Equal(new[] { note, keepAlive }, all);
+
+            channel.UnsubscribeEvents(allId);
+            channel.DistributeSystemEvent(keepAlive);
+            Assert.Equal(2, all.Count);
+        }
     }
 }

@@ -567,6 +567,9 @@ namespace App.Archiving
             _infoChannels.Add(server.Id, infoChannel);
         }
 
+        /// <summary>The info channels of all servers.</summary>
+        public static List<InfoChannel> GetAllInstances() => _infoChannels.Values.ToList();
+
         /// <summary>
         /// Получить инф. канал для канала с заданным Id
         /// </summary>

@@ -64,7 +64,7 @@ namespace App.Archiving
     {
       // System events go to the shared channel under the lock; other events go to the camera
       // channel of their id, and are dropped when that channel is missing.
-      if (args.IsSystemEvent())
+      if (args.IsSystemEvent)
         lock(_lockObj)
           _clientRealTimeSystemEventsChannel.OnCoreEvent(args);
       else _rtChannelsController.GetRealTimeCameraChannel(args.ChannelId)?.ExecCommand(new GenerateEventCommand(args));
@@ -154,7 +154,7 @@ namespace App.Archiving
     {
       // The id is recorded only after the channel subscription call returns; if that call throws,
       // nothing is tracked for the connection.
-      _clientRealTimeSystemEventsChannel.SubscribeEvents(connectionId, new SystemEventsSubscriber(selectedItems, handler));
+      _clientRealTimeSystemEventsChannel.SubscribeEvents(connectionId, new SystemEventsSubscriber(selectedItems, handler.Invoke));
       _commandsDispatchers.Add(connectionId);
     }
   }
