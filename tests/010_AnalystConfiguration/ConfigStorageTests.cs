@@ -78,6 +78,15 @@ namespace Tests.AnalystConfiguration
 
             Assert.Throws<RestParsingException>(() => endpoint.Post(config, json));
             Assert.Throws<RestNotFoundException>(() => router.Route("http://127.0.0.1:8080/configure/groups/not-a-guid"));
+
+            // a view profile places bound channels in the cells of its grid (3x3: 0..8; the processor posts on a copy of the config)
+            var channel = Guid.NewGuid();
+            config.ChannelsBindings[channel] = new ChannelBindings();
+            var profiles = router.Route("http://127.0.0.1:8080/configure/viewprofiles");
+            Func<int, string> profile = cell => "[{\"Name\":\"Hall\",\"GridType\":\"p3x3\",\"ChannelsPositions\":[{\"ChannelId\":\"" + channel + "\",\"GridIndex\":" + cell + "}]}]";
+            Assert.Throws<RestParsingException>(() => profiles.Post(config, profile(9)));
+            profiles.Post(config, profile(8));
+            Assert.Contains("{\"GridIndex\":8,\"ChannelId\":\"" + channel + "\"}", Newtonsoft.Json.JsonConvert.SerializeObject(profiles.Get(config)));
         }
     }
 }
