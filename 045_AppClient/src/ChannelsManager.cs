@@ -83,6 +83,7 @@ namespace App.Client
       StartEventProcessors();
       StartFunctions();
       StartRtChannels();
+      ReloadScheduledReports();
       _log.Info("Channels restarted: " + _channels.Count + ", disabled: " + _disabledChannels.Count + ".");
     }
 
@@ -200,6 +201,23 @@ namespace App.Client
             _log.Warn(ex, "Analyst " + analyst + " did not start on channel " + channel.Name + ".");
           }
         }
+      ReloadScheduledReports();
+    }
+
+    /// <summary>Schedules the config's analytic reports on the running analysts (055's report runner, started by the feeder).</summary>
+    private void ReloadScheduledReports()
+    {
+      if (_services == null || !_services.IsRegistered(typeof(PluginLoading.AnalystFeeder)))
+        return;
+      try
+      {
+        _services.GetService<PluginLoading.AnalystFeeder>().ReloadScheduledReports(_services.GetService<ICommonConfigController>() as ICommonConfigReader,
+          Gardalor.ConfigProviding.SingleServerConfigReaderExtensions.TryGetServerId(_services.GetService<Gardalor.ConfigProviding.ISingleServerConfigReader>()));
+      }
+      catch (Exception ex)
+      {
+        _log.Warn(ex, "The scheduled reports did not start.");
+      }
     }
 
     private PluginLoading.EventProcessorHost _eventProcessors;

@@ -31,7 +31,7 @@ namespace App.Client.PluginLoading
             return new Session(task);
         }
 
-        private class Session : IAnalystSession
+        private class Session : IAnalystSession, IAnalystInstance
         {
             private readonly RemoteTaskBase _task;
 
@@ -41,6 +41,8 @@ namespace App.Client.PluginLoading
             }
 
             public bool IsAsynchronous => true;
+
+            public object Analyst => _task;
 
             public void OnFrame(ChannelAnalysisFrame frame)
             {

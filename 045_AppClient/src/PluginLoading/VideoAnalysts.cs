@@ -31,7 +31,7 @@ namespace App.Client.PluginLoading
             return new Session(analyst);
         }
 
-        private class Session : IAnalystSession
+        private class Session : IAnalystSession, IAnalystInstance
         {
             private readonly r4E2SfJjrYi8Q65DHhVe _analyst;
 
@@ -41,6 +41,8 @@ namespace App.Client.PluginLoading
             }
 
             public bool IsAsynchronous => true;
+
+            public object Analyst => _analyst;
 
             public void OnFrame(ChannelAnalysisFrame frame)
             {

@@ -1,3 +1,4 @@
+using System.Linq;
 using Gardalor;
 using Gardalor.Config;
 using Gardalor.ClientServer;
@@ -11,8 +12,22 @@ using System.Collections.Generic;
 
 namespace ServerCore
 {
+    /// <summary>The analysts running on one channel of the server.</summary>
     public class AnalyticsSession
     {
+        private readonly List<object> _analysts;
+
+        public AnalyticsSession(Guid channelId, IEnumerable<object> analysts)
+        {
+            ChannelId = channelId;
+            _analysts = analysts.ToList();
+        }
+
         public static int ShrinkedFramesCount { get; set; }
+
+        public Guid ChannelId { get; }
+
+        /// <summary>The channel's analyst objects.</summary>
+        public IEnumerable<object> Jcq3K2ZSjrG() => _analysts;
     }
 }

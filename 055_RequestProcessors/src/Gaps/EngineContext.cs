@@ -1,17 +1,65 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
 using System;
+using System.Threading;
+using System.Threading.Tasks;
+using MailKit.Net.Smtp;
+using MailKit.Security;
+using MimeKit;
 
 namespace ServerCore
 {
+    /// <summary>The server's engine as the report senders reach it: the mail client for an SMTP server.</summary>
     public class EngineContext
     {
+        public SmtpMailClient T9m5tjE7S2L(string serverAddress) => new SmtpMailClient(serverAddress);
+    }
+
+    /// <summary>Sends a mail through an SMTP server (MailKit), signing in when the settings give a login.</summary>
+    public class SmtpMailClient
+    {
+        private readonly string _serverAddress;
+
+        public SmtpMailClient(string serverAddress)
+        {
+            _serverAddress = serverAddress;
+        }
+
+        public async Task FJp5tCJbVg8(MimeMessage message, SmtpServerSettings server, CancellationToken cancellationToken)
+        {
+            using (var client = new SmtpClient())
+            {
+                client.Timeout = 60000;
+                await client.ConnectAsync(_serverAddress, server.Port, server.UseSsl ? SecureSocketOptions.SslOnConnect : SecureSocketOptions.Auto, cancellationToken);
+                if (!string.IsNullOrEmpty(server.Login))
+                    await client.AuthenticateAsync(server.Login, server.Password ?? string.Empty, cancellationToken);
+                await client.SendAsync(message, cancellationToken);
+                await client.DisconnectAsync(true, cancellationToken);
+            }
+        }
+    }
+
+    /// <summary>Makes the mail of a report: its parts in one mixed body, from, to and subject of the mail info.</summary>
+    public static class MailMessageFactory
+    {
+        public static MimeMessage AY13PqoFfMd(System.Collections.Generic.List<MimeEntity> parts, MailInfo mailInfo)
+        {
+            var message = new MimeMessage();
+            message.From.Add(MailboxAddress.Parse(mailInfo.From));
+            foreach (var to in (mailInfo.To ?? string.Empty).Split(new[] { ',', ';' }, StringSplitOptions.RemoveEmptyEntries))
+                message.To.Add(MailboxAddress.Parse(to.Trim()));
+            message.Subject = mailInfo.Subject ?? string.Empty;
+            var body = new Multipart("mixed");
+            foreach (var part in parts)
+                body.Add(part);
+            message.Body = body;
+            return message;
+        }
+    }
+
+    /// <summary>The time formats of the server's file names.</summary>
+    public static class DateFormats
+    {
+        public const string ReportPeriodFileNameTemplate = "yyyy-MM-dd_HH-mm-ss";
+
+        public const string KvkANLT3sQ = ReportPeriodFileNameTemplate;
     }
 }

@@ -1,20 +1,17 @@
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
 using System;
-using System.Collections.Generic;
+using Gardalor.ScheduledReports;
 
 namespace RequestProcessors
 {
-    public class FileScheduledReportSettingsForSend
+    /// <summary>A report saved as files into the folder FilePath.</summary>
+    public class FileScheduledReportSettingsForSend : IScheduledReportSettingsForSend
     {
         public Guid AnalystId { get; set; }
+
+        public ScheduledReportSenderType SenderType => ScheduledReportSenderType.File;
+
+        public IScheduledReportSettings ReportSettings { get; set; }
+
         public string FilePath { get; set; }
     }
 }

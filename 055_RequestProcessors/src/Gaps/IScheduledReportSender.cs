@@ -1,18 +1,12 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
-using System;
+using System.Threading;
+using System.Threading.Tasks;
+using Gardalor.ScheduledReports;
 
 namespace RequestProcessors
 {
+    /// <summary>Sends a built report the way its settings say.</summary>
     public interface IScheduledReportSender<T>
     {
+        Task SendAsync(IScheduledReportResult reportResult, T settings, CancellationToken cancellationToken);
     }
 }

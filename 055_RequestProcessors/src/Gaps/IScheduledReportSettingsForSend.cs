@@ -1,19 +1,25 @@
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using ServerCore;
 using System;
-using System.Collections.Generic;
+using Gardalor.ScheduledReports;
 
 namespace RequestProcessors
 {
+    /// <summary>
+    /// One report to build and send: the analytic that builds it, its report settings (period, channels,
+    /// form) and how it is sent.
+    /// </summary>
     public interface IScheduledReportSettingsForSend
     {
-        object ReportSettings { get; set; }
+        Guid AnalystId { get; }
+
+        ScheduledReportSenderType SenderType { get; }
+
+        IScheduledReportSettings ReportSettings { get; set; }
+    }
+
+    /// <summary>How a scheduled report is sent.</summary>
+    public enum ScheduledReportSenderType
+    {
+        Mail,
+        File
     }
 }

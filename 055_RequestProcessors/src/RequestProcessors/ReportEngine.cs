@@ -137,7 +137,7 @@ namespace RequestProcessors
 
                 foreach (var settings in settingsList)
                 {
-                    ReportData.GetSettingsToSend().Add(settings);
+                    ReportData.SettingsToSend.Add(settings);
                 }
             }
             catch (Exception ex)
@@ -240,7 +240,7 @@ namespace RequestProcessors
                     ReportData = new ScheduledReportBatch(ActionId);
                     _ReportData.Add(ReportData);
                     var runner = new ScheduledReportRunner2(reportGenerator);
-                    ReportData.GetPendingResults().Add(runner);
+                    ReportData.PendingResults.Add(runner);
                 }
             }
         }
@@ -304,7 +304,7 @@ namespace RequestProcessors
             // Only one settings entry is taken per call. If the bag is empty, the action is
             // skipped until its id comes round again.
             if (!wrapReportIntegration
-                    .GetSettingsToSend()
+                    .SettingsToSend
                     .TryTake(out var reportSettings) || reportSettings is null)
             {
                 return;
@@ -312,7 +312,7 @@ namespace RequestProcessors
 
             Guid analystId = default;
 
-            foreach (var item in wrapReportIntegration.GetPendingResults())
+            foreach (var item in wrapReportIntegration.PendingResults)
             {
                 // Получаем идентификатор аналитики
                 analystId = reportSettings.AnalystId;

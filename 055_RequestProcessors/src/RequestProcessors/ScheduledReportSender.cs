@@ -35,7 +35,7 @@ namespace RequestProcessors
             string sAnalyticName = dAnalytics.ContainsKey(analyticId) ? dAnalytics[analyticId] : string.Empty;
             // The file name is the analytic name followed by the current local time. If the
             // analytic is unknown, the name starts with "_".
-            string filePath = sendSettings.FilePath + "\\" + sAnalyticName + "_" + DateTime.Now.ToString(ServerCore.DateFormats.ReportPeriodFileNameTemplate);
+            string filePath = Path.Combine(sendSettings.FilePath, sAnalyticName) + "_" + DateTime.Now.ToString(ServerCore.DateFormats.ReportPeriodFileNameTemplate);
 
             await ScheduledReportsToFile(filePath, cancellationToken);
         }
@@ -169,7 +169,7 @@ namespace RequestProcessors
                 // FileMode.CreateNew throws if the PNG already exists, so a second run that
                 // produces the same timestamped path fails here instead of overwriting the earlier
                 // images.
-                using (FileStream fileStream = new FileStream(string.Format("{0}\\{1}.png", filePath, counter), FileMode.CreateNew))
+                using (FileStream fileStream = new FileStream(Path.Combine(filePath, counter + ".png"), FileMode.CreateNew))
                 {
                     ChartImageRenderer.CreateImage(x.GetImage().Width, x.GetImage().Height, x.GetTimeZoneInfoId()).Save(fileStream, ImageFormat.Png);
                 }

@@ -13,7 +13,6 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 
-#if GARDALOR_REPORT_ENGINE // left out until ReportEngine (the scheduled report chain) builds
 namespace RequestProcessors
 {
     /// <summary>
@@ -73,7 +72,7 @@ namespace RequestProcessors
             List<IScheduledReportGenerator> generators = new List<IScheduledReportGenerator>();
             foreach (ServerCore.AnalyticsSession session in sessionProvider.Tv55y1y19NK())
             {
-                foreach (Logging.AnalyticsRule analyst in session.Jcq3K2ZSjrG().Where(rule => rule is IScheduledReportGenerator))
+                foreach (object analyst in session.Jcq3K2ZSjrG().Where(rule => rule is IScheduledReportGenerator))
                 {
                     if (!generators.Any(generator => generator.GetType() == analyst.GetType()))
                     {
@@ -133,7 +132,6 @@ namespace RequestProcessors
         }
 	}
 }
-#endif
 
 namespace RequestProcessors
 {
