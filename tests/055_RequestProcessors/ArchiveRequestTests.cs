@@ -342,6 +342,37 @@ namespace Tests.ArchiveRequests
             }
         }
 
+        [Fact]
+        public void CheckLogicDriveTellsWhetherAFolderCanTakeAnArchive()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "h055-drive-" + Guid.NewGuid().ToString("N"));
+            var settings = new ServerSettings();
+            settings.archiveDrivesList.Add(new ArchiveDriveSettings { DriveName = root + "/used/", Path = "Archive" });
+            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetLastConfigCopy" ? settings : null));
+            Func<gcs.CheckLogicDriveRequest.CheckLogicDriveRequestType, string, gcs.CheckLogicDriveRequest.CheckLogicDriveAnswer> check = (type, drive) =>
+                Assert.IsType<gcs.CheckLogicDriveRequest.CheckLogicDriveAnswer>(Assert.Single(Run(new rp.CheckLogicDriveRequestProcessor(new sc.RequestContext(),
+                    Answers.Of<IAuthorizator>(m => m == "CanConfigure")), new gcs.CheckLogicDriveRequest
+                    { checkLogicDriveRequestType = type, drive = new ArchiveDriveSettings { DriveName = drive, Path = "Archive" } })));
+            try
+            {
+                // A drive the server already has; a new folder: a new logic drive, its file written there; editing it keeps its id.
+                Assert.Equal(gcs.CheckLogicDriveRequest.CheckLogicDriveAnswerResult.dublicateDrive,
+                    check(gcs.CheckLogicDriveRequest.CheckLogicDriveRequestType.addArchiveLogikDrive, root + "/used/").Result);
+                var added = check(gcs.CheckLogicDriveRequest.CheckLogicDriveRequestType.addArchiveLogikDrive, root + "/new/");
+                Assert.Equal(gcs.CheckLogicDriveRequest.CheckLogicDriveAnswerResult.canCreate, added.Result);
+                Assert.NotEqual(Guid.Empty, added.ArchiveLogicDriveId);
+                Assert.True(File.Exists(Path.Combine(root, "new", "Archive", "ArchiveLogicDrive.xml")));
+                var edited = check(gcs.CheckLogicDriveRequest.CheckLogicDriveRequestType.editArchiveLogikDrive, root + "/new/");
+                Assert.Equal(new object[] { gcs.CheckLogicDriveRequest.CheckLogicDriveAnswerResult.canCreate, added.ArchiveLogicDriveId },
+                    new object[] { edited.Result, edited.ArchiveLogicDriveId });
+            }
+            finally
+            {
+                sc.AddressEncoder.SetCore(null);
+                try { Directory.Delete(root, true); } catch (IOException) { }
+            }
+        }
+
         /// <summary>The archive service (its REST API under /api/v1): answers each request with what it received.</summary>
         private sealed class ArchiveService : IDisposable
         {
@@ -473,6 +504,9 @@ namespace Tests.ArchiveRequests
                     Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new sc.ArchiveFramesRequest { AuthInfo = op, ChannelId = channel.Id, MaxBufferedVideoFrames = 8,
                         ReceiverParams = new ArchiveFramesReceiverParams(Guid.NewGuid(), channel.Id, new FrameLink(channel.Id, DateTime.UtcNow.AddMinutes(-1), null), null, Guid.NewGuid(),
                             true, 1.0, false, false, false, false, Gardalor.NewArchive.SearchTypes.Nearest, false) }))).Message);
+                    // CheckLogicDrive needs no licence: its processor answers, and op may not configure the server.
+                    Assert.IsType<sc.ServerRequestErrorException>(Assert.Single(server.Ask(new gcs.CheckLogicDriveRequest { AuthInfo = op,
+                        checkLogicDriveRequestType = gcs.CheckLogicDriveRequest.CheckLogicDriveRequestType.addArchiveLogikDrive, drive = new ArchiveDriveSettings { DriveName = drive + "/", Path = "Archive" } })));
                     var interval = "&fromtime=" + DateTime.UtcNow.AddMinutes(-1).ToString("o") + "&totime=" + DateTime.UtcNow.ToString("o");
                     foreach (var route in new[] { "/episodes/search", "/episode-fragments", "/episodes-storage-status", "/archive-service-graphql", "/archive-service-ping", "/drives",
                                  "/getarchiveranges?cameraid=" + channel.Id, "/exportarchive?login=op&password=pw&channelid=" + channel.Id + interval,

@@ -42,7 +42,8 @@ namespace ServerCore
                    ?? new DriveInfo(root);
         }
 
-        public DriveInfo GetDriveInfo() => GetDriveInfo(AppDomain.CurrentDomain.BaseDirectory);
+        /// <summary>The drives of this machine (mount points here).</summary>
+        public DriveInfo[] GetDriveInfo() => DriveInfo.GetDrives();
 
         /// <summary>Creates the directory when it is missing and gives its drive.</summary>
         public DriveInfo PrepareDirectoryPath(string path)

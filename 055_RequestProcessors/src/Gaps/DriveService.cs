@@ -18,7 +18,7 @@ namespace ServerCore
     {
         public SystemDiskState GetSystemDiskState()
         {
-            var drive = new DriveEnumerator().GetDriveInfo();
+            var drive = new DriveEnumerator().GetDriveInfo(AppDomain.CurrentDomain.BaseDirectory);
             var ready = drive.IsReady;
             return new SystemDiskState
             {

@@ -33,6 +33,7 @@ namespace ServerCore
     {
         public ServerRequestErrorException(string message) : base(message) { }
         public ServerRequestErrorException(string message, Exception inner) : base(message, inner) { }
+        protected ServerRequestErrorException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
     }
 
     /// <summary>The channel's PTZ manipulator cannot be used now.</summary>

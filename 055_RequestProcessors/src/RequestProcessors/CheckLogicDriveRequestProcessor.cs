@@ -10,6 +10,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using DirectoryHelper = ServerCore.DirectoryHelper;
 using AppPaths = ServerCore.AppPaths;
+using KeepAliveEvent = Gardalor.ClientServer.KeepAliveEvent;
 using Result = Gardalor.ClientServer.CheckLogicDriveRequest.CheckLogicDriveAnswerResult;
 
 namespace RequestProcessors
@@ -115,7 +116,7 @@ namespace RequestProcessors
                     return;
                 }
                 var configPath = Path.Combine(_CheckLogicDriveRequest.drive.DriveName, _CheckLogicDriveRequest.drive.Path, "ArchiveLogicDrive.xml");
-                var pathConfig = AppPaths.GetConfigPath();
+                var pathConfig = AppPaths.GetArchiveConfigPath();
                 ArchiveConfig archiveConfig = null;
                 if (FileSystemHelper.FileExists(pathConfig))
                 {
