@@ -30,7 +30,8 @@ namespace Tests.AnalystConfiguration
         /// channel of the stand-in camera, behind the request port's licence check (the running server refuses them
         /// without a key, RunningServerTests): they reach the server's channel object (040's real-time controller's
         /// 029 channel): its stream states, external events and alarms into its event queues; commands for its device
-        /// go to the channel's command processor (040's): manual recording to its analyser's archive writing, PTZ to the camera.
+        /// go to the channel's command processor (040's): manual recording to its analyser's archive writing, PTZ to the camera
+        /// (its queries answered into the channel's event queue). Job 4's user-scenario activation on the same channel.
         /// </summary>
         [Fact]
         public void NamedChannelCommandsActOnTheServersChannel()
@@ -52,6 +53,8 @@ namespace Tests.AnalystConfiguration
                     var channel = CameraKitHost.MjpegChannel(camera);
                     channel.ArchiveEnabled = false;
                     channel.IsPTZ = true;
+                    var lights = new Gardalor.Scenario.UserScenario { Id = Guid.NewGuid(), Name = "Lights" };
+                    channel.UserScenarios.Add(lights);
                     camera.Presets[3] = "Gate";
                     camera.Presets[7] = "Door";
                     var config = new SingleServerConfigReader(file).TryGetSingleServerConfig();
@@ -102,6 +105,21 @@ namespace Tests.AnalystConfiguration
                     Assert.StartsWith("HTTP/1.1 200", command("externalalarmstart&reason=smoke"));
                     Assert.Equal("smoke", Assert.IsType<ExternalAlarmStartEvent>(events.Dequeue(5000)?.RawEvent).Comment);
                     Assert.StartsWith("HTTP/1.1 400", Http(host, "/command?type=externalalarmstart&channelid=" + Guid.NewGuid(), op));   // no such channel
+                    // job 4: a user scenario of the channel is activated by its caller (address and user in the published event)
+                    var published = new List<CoreEvent>();
+                    Action<CoreEvent> listen = e => { lock (published) published.Add(e); };
+                    ChannelEventPublisher.Published += listen;
+                    try
+                    {
+                        Http(host, "/activateuserscenario?channelid=" + channel.Id + "&scenarioid=" + lights.Id, op);
+                    }
+                    finally
+                    {
+                        ChannelEventPublisher.Published -= listen;
+                    }
+                    var activated = Assert.Single(published, e => e.RawEvent is a010::Gardalor.RealTimeFrameProviding.SaveableEvents.UserActions.UserScenariosEvent);
+                    Assert.Equal(new object[] { channel.Id, "Lights", "127.0.0.1" },
+                        new object[] { activated.ChannelId, ((dynamic)activated.RawEvent).UserScenario.Name, (string)((dynamic)activated.EventInitiator).UserExternalSystemId });
                     Assert.StartsWith("HTTP/1.1 400", command("recording&mode=pause"));
                     Assert.StartsWith("HTTP/1.1 200", command("disablelimitarchiverecordrate&interval=5"));
                     Assert.StartsWith("HTTP/1.1 500", command("setdeviceoutput&outputindex=1&outputvalue=1"));

@@ -8,10 +8,13 @@ namespace AppEnvironment
     public class CoreEventPublisher
     {
         // <gen>
-        /// <summary>Publishes an event the server raises itself (a system event) to the server's event subscribers.</summary>
+        /// <summary>
+        /// Publishes an event to the server's event subscribers: a channel's event as it is made (a user scenario's
+        /// activation), a bare event as one the server raises itself (a system event).
+        /// </summary>
         public void Publish(object @event)
         {
-            ChannelEventPublisher.Publish(Gardalor.RealTimeFrameProviding.CoreEvent.CreateSystemEvent((Gardalor.RealTimeFrameProviding.RawEvent)@event, EventInitiatorFactory.CreateSystemInitiator(Gardalor.SystemInitiatorTypes.Server)));
+            ChannelEventPublisher.Publish(@event as Gardalor.RealTimeFrameProviding.CoreEvent ?? Gardalor.RealTimeFrameProviding.CoreEvent.CreateSystemEvent((Gardalor.RealTimeFrameProviding.RawEvent)@event, EventInitiatorFactory.CreateSystemInitiator(Gardalor.SystemInitiatorTypes.Server)));
         }
         // </gen>
     }

@@ -16,7 +16,8 @@ namespace AppEnvironment
     public class RawHttpRequest
     {
         // <gen>
-        public RemoteEndPoint GetRemoteEndPoint() { throw new NotImplementedException(); }
+        /// <summary>The caller's address, or null when the request came with none.</summary>
+        public RemoteEndPoint GetRemoteEndPoint() => RemoteEndPoint == null ? null : new RemoteEndPoint { Address = RemoteEndPoint.Address.ToString() };
         // </gen>
         public RawHttpRequest(string httpMethod, Uri url, Stream body = null, IPEndPoint remoteEndPoint = null)
         {
