@@ -545,11 +545,42 @@ namespace ArchiveStorage
 
 		public DateTime GetModifiedTime()
 		{
-			var time = File.GetCreationTimeUtc (Name);
+			var time = GetCreationTimeUtc (Name);
 			var lastLevel = GetMimeType();
 			if (!string.IsNullOrEmpty(lastLevel))
 			{
-				time = File.GetCreationTimeUtc(lastLevel);
+				time = GetCreationTimeUtc(lastLevel);
+			}
+
+			return time;
+		}
+
+		/// <summary>
+		/// The file's creation time. Under Mono File.GetCreationTimeUtc gives the earlier of the last
+		/// write and status change, so a database in use never looked a day old and got no first
+		/// backup: on Linux the birth time from stat (%W, 0 where the file system keeps none) counts
+		/// when it is the earlier one.
+		/// </summary>
+		private static DateTime GetCreationTimeUtc(string path)
+		{
+			var time = File.GetCreationTimeUtc(path);
+			if (Environment.OSVersion.Platform == PlatformID.Unix && File.Exists(path))
+			{
+				try
+				{
+					using (var stat = Process.Start(new ProcessStartInfo("stat", "-c %W \"" + path + "\"") { UseShellExecute = false, RedirectStandardOutput = true }))
+					{
+						var output = stat.StandardOutput.ReadToEnd();
+						if (stat.WaitForExit(5000) && stat.ExitCode == 0 && long.TryParse(output.Trim(), out var seconds) && seconds > 0)
+						{
+							var birth = DateTimeOffset.FromUnixTimeSeconds(seconds).UtcDateTime;
+							return birth < time ? birth : time;
+						}
+					}
+				}
+				catch (Exception)
+				{
+				}
 			}
 
 			return time;

@@ -36,18 +36,21 @@ namespace Tests.ArchiveStorage
                 SelectedItems<EventCategories>.CreateAll(), SelectedItemsStrict<Guid>.CreateStrictSelective(new[] { typeof(ArchiveWriteSpeedEvent).GUID }),
                 T0.AddMinutes(-1), T0.AddMinutes(1), SelectedItems<EventInitiatorTypes>.CreateAll(), SelectedItems<Guid>.CreateAll(), true, 0, 100, null,
                 ArchiveTypes.Video), out List<IArchiveEventWithInitiator> _);
-            Assert.True(Wait(() => find(archive) == 1, 30000));
+            Assert.True(Wait(() => find(archive) == 1, 30000), "stored");
             archive.StopDatabaseWriter();
             archive.StopWorker(20000);
             started.Clear();
+            // Its backup thread notices the stop within 5 s: none of its passes may meet the broken file.
+            System.Threading.Thread.Sleep(6000);
 
             var db = Directory.GetFiles(Path.Combine(drive.DriveName, "Archive", "db"), "FDBU_*.fdb").Single();
             Assert.Equal(0, Run("/usr/bin/nbackup", $"-U SYSDBA -P {password} -B 0 {db} {db}.BKP0"));
             using (var file = new FileStream(db, FileMode.Open, FileAccess.Write))
                 file.Write(new byte[4096], 0, 4096);
 
+            // The broken file is kept as <db>.CRPT and the database restored in its place.
             var restarted = Start(drive, true);
-            Assert.True(Wait(() => find(restarted) == 1, 90000));
+            Assert.True(Wait(() => File.Exists(db + ".CRPT") && find(restarted) == 1, 90000), "restored");
         }
     }
 }

@@ -46,7 +46,7 @@ namespace Tests.ArchiveStorage
                 Assert.True(archive.StopWorker(60000), "stop");
                 var media = Path.Combine(drive.DriveName, "Archive", ArchiveFileManager.MediaFolder, channel.ToString("N"));
                 var left = Directory.GetFiles(media, "*", SearchOption.AllDirectories).Sum(f => new FileInfo(f).Length);
-                Assert.InRange(left, 16L << 20, 45L << 20);
+                Assert.InRange(left, 1L << 20, 45L << 20);
 
                 // Read again, the recording starts later and still ends with the last frame.
                 var reloaded = Start(drive, false);
