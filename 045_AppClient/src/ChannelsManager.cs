@@ -184,6 +184,7 @@ namespace App.Client
       var feeder = _services.GetService<PluginLoading.AnalystFeeder>();
       var registry = _services.GetService<Gardalor.PluginHosting.PluginRegistry>();
       var configuration = new PluginLoading.ServerSystemConfiguration(_services.GetService<ICommonConfigController>());
+      var archive = new PluginLoading.ServerArchiveService(ServerCore.AddressEncoder.GetArchiveService, _services.GetService<ICommonConfigController>());
       List<SecChannel> channels;
       lock (_channelsLock)
         channels = _channels.ToList();
@@ -193,7 +194,7 @@ namespace App.Client
           try
           {
             channel.AnalystsSettings.TryGetValue(analyst, out var settings);
-            feeder.Start(new[] { new PluginLoading.AnalystChannelSetting(channel.Id, analyst, settings) { Channel = channel, Configuration = configuration } });
+            feeder.Start(new[] { new PluginLoading.AnalystChannelSetting(channel.Id, analyst, settings) { Channel = channel, Configuration = configuration, Archive = archive } });
             _log.Info("Analyst " + analyst + " started on channel " + channel.Name + ".");
           }
           catch (Exception ex)
@@ -264,6 +265,12 @@ namespace App.Client
         return;
       var functions = _services.GetService<PluginLoading.ServerFunctionHost>();
       var registry = _services.GetService<Gardalor.PluginHosting.PluginRegistry>();
+      // The plug-ins' view of the server (functions' start, plug-in REST resources): its configuration and database,
+      // its event flow, the command path to the modules on a channel.
+      var commands = _services.GetService<ServerCore.PluginCommandExecutor>();
+      Gardalor.PluginHosting.ServerPluginContext.Set(registry, new Gardalor.PluginHosting.ServerPluginContext(
+        new PluginLoading.ServerSystemConfiguration(_services.GetService<ICommonConfigController>(), _services.GetService<AppServices.IDatabasePasswordProvider>()),
+        _services.GetService<PluginLoading.PluginEventFlow>().Raise, commands.ExecuteCommand));
       List<SecChannel> channels;
       lock (_channelsLock)
         channels = _channels.ToList();

@@ -37,5 +37,10 @@ namespace App.Client.PluginLoading
         /// The server's system configuration the analyst's host gives it, when the server starts the analyst.
         /// </summary>
         public Gardalor.Common.ISystemConfiguration Configuration { get; set; }
+
+        /// <summary>
+        /// The server's archive the analyst's host gives it (its event search), when the server starts the analyst.
+        /// </summary>
+        public Gardalor.Common.IArchiveService Archive { get; set; }
     }
 }

@@ -7,7 +7,7 @@ namespace App.Client.PluginLoading
     /// <summary>
     /// The video analysts (r4E2SfJjrYi8Q65DHhVe): one per channel, initialised with the channel's
     /// stored settings (the object, or the bytes the config keeps for it) and perspective, on a host
-    /// that gives the server's system configuration, then
+    /// that gives the server's system configuration and archive, then
     /// given each decoded picture with the frame processor's results.
     /// </summary>
     public class VideoAnalysts : IAnalystKind
@@ -27,6 +27,8 @@ namespace App.Client.PluginLoading
             initialisation.bgNJV8U245m.EXfJVrFIFTu = setting.Channel?.PerspectiveSettings as Gardalor.Analysis.BasePerspectiveInitialiseSettings;
 #pragma warning restore CS0618
             _host.SetConfiguration(setting.Configuration);
+            if (setting.Archive != null)
+                _host.SetArchive(setting.Archive);
             analyst.Initialise(channelId, _host, initialisation);
             return new Session(analyst);
         }
