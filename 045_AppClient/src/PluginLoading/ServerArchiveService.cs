@@ -15,7 +15,7 @@ namespace App.Client.PluginLoading
     /// <summary>
     /// The server's archive as the plug-ins search it (029 IArchiveService, given to the analysts
     /// through their channel host; their scheduled reports read it): the special events and the
-    /// unified log of 014's archive (the main archive), the channels of the common config the server
+    /// unified log of 014's archive (its Video drive parts: the server's channels record there), the channels of the common config the server
     /// runs with now. What no plug-in on the server asks for is not offered.
     /// </summary>
     public class ServerArchiveService : IArchiveService
@@ -35,13 +35,13 @@ namespace App.Client.PluginLoading
                 .Where(c => channelId == null || c.Id == channelId)
                 .Select(c => new RawChannelInfo(c.Id, c.Name, c.Ip)).ToList();
 
-        /// <summary>014's search over the main archive; the result's start is the archive's earliest time.</summary>
+        /// <summary>014's search over the archive; the result's start is the archive's earliest time.</summary>
         public FindSpecialEventsResult FindSpecialEvents(FindSpecialEventsRequest request)
         {
             var archive = _archive();
             var options = new FindSpecialEventsOptions(request.SelectedChannels, request.SelectedEventTypeId, request.SelectedCategories,
                 request.StartTime, request.FinishTime, request.IsSearchFromBegin, request.Offset, request.Limit, request.Comment,
-                ArchiveTypes.Main, request.QueryOptions, request.NeedOptionalFields, request.SelectedEventTypeIds);
+                ArchiveTypes.Video, request.QueryOptions, request.NeedOptionalFields, request.SelectedEventTypeIds);
             archive.FindSpecialEvents(options, out var events);
             return new FindSpecialEventsResult(archive.GetArchiveCollection()?.GetMinTimeArchive(), (events ?? new List<IArchiveEvent>()).ToArray());
         }
@@ -54,7 +54,7 @@ namespace App.Client.PluginLoading
             var archive = _archive();
             var options = new FindUnifiedLogEventsOptions(request.SelectedChannels, request.SelectedCategories, request.SelectedEventTypes,
                 request.StartTime, request.FinishTime, request.SelectedInitiatorTypes, request.SelectedInitiators, request.IsSearchFromBegin,
-                request.Offset, request.Limit, request.Comment, ArchiveTypes.Main, request.TypeAndCategoryComparisonType);
+                request.Offset, request.Limit, request.Comment, ArchiveTypes.Video, request.TypeAndCategoryComparisonType);
             archive.FindUnifiedLogEvents(options, out var events);
             return new FindUnifiedLogEventsResult(archive.GetArchiveCollection()?.GetMinTimeArchive(), (events ?? new List<IArchiveEventWithInitiator>()).ToArray());
         });
