@@ -105,6 +105,47 @@ namespace Tests.PlateDatabase
             Assert.Equal(new[] { "AB123C", "XY987Z" }, records.Records.Select(r => r.LicensePlateNumber).OrderBy(p => p));
         }
 
+        private class ServerConfig : ICommonConfigController
+        {
+            private readonly CommonConfig common;
+            public ServerConfig(CommonConfig common) { this.common = common; }
+            public CommonConfig GetCommonConfig() => common;
+            public event Action ConfigOnServerChanged { add { } remove { } }
+            public void OnConfigChangedCritical() { }
+        }
+
+        [Fact]
+        public void OnTheServerTheWorkerStartsFromItsConfigAndTheRestRoutesSeeItsChannels()
+        {
+            // The server's config: a channel with the plate module and its stored settings; the archive's database password.
+            var settings = ChannelSettings.GetDefaultSettings();
+            settings.DbId = dbId;
+            var gate = new SecChannel { Id = channel, Name = "Gate" };
+            gate.AttachedAnalysts.Add(ModuleId);
+            gate.AnalystsSettings[ModuleId] = Gardalor.Util.SerializationHelper.Serialize(settings);
+            var common = new CommonConfig();
+            common.ChannelsConfig.AddChannel(null, gate);
+            var raised = new List<Guid>();
+            ServerPluginContext.Set(registry, new ServerPluginContext(
+                new ServerSystemConfiguration(new ServerConfig(common), new App.Client.DatabasePasswordProvider(null)),
+                (id, e, alarm) => { lock (events) { raised.Add(id); events.Add(Tuple.Create(e, alarm)); } }, (id, plugin, command) => functions.SendCommand(plugin, id, command)));
+            // Configured as the server's ChannelsManager.StartFunctions does: the channel's stored settings only.
+            functions.Configure(ModuleId, channel, Gardalor.Util.SerializationHelper.Deserialize(gate.AnalystsSettings[ModuleId]));
+
+            // The REST routes, given no channels or client by hand, find the channel's database and reach its worker.
+            var router = (IRestRouter)registry.RequestHandlers.Single();
+            Assert.True(router.TryGetResource("/api/cars", out var cars));
+            cars.SetRequest(new RequestContext(new Dictionary<string, string> { { "dbid", dbId } }), new RestClientInfo("admin", new UserInfo(new[] { ModuleId }, true)));
+            cars.Post("{\"license_plate_number\":\"AB123C\"}");
+            Assert.Contains("\"license_plate_number\":\"AB123C\"", JsonConvert.SerializeObject(cars.Get()));
+
+            // The worker's events go to the server's event flow for its channel.
+            functions.SendCommand(ModuleId, channel, new ProcessEventFromVideoAnalyticsServerCommand(new PlateRecognizedEvent("AB123C", "NL", DateTime.UtcNow, 0.1, 0.1, 0.3, 0.2, 90, 1, 0)));
+            Assert.True(WaitFor(() => events.Select(e => e.Item1).OfType<PlateRecognizedEvent>().FirstOrDefault())?.IsIdentified);
+            lock (events)
+                Assert.Equal(channel, raised.First());
+        }
+
         private T WaitFor<T>(Func<T> find) where T : class
         {
             for (var i = 0; i < 100; i++)

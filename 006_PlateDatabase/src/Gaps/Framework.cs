@@ -45,13 +45,28 @@ namespace Framework
 
     public class PluginHostProvider : IPluginHostProvider
     {
+        private readonly wYpV9WJE9FfpD6VSlJtZ host;
+
+        public PluginHostProvider(wYpV9WJE9FfpD6VSlJtZ host = null)
+        {
+            this.host = host;
+        }
+
         public IPluginHost PluginHost { get; set; }
 
         public IRestClient RestClient { get; set; }
 
-        public IPluginHost GetPluginHost() => PluginHost;
+        /// <summary>The channels set here, else those of the running server the host is loaded in (null before it has set its context).</summary>
+        public IPluginHost GetPluginHost() => PluginHost ?? (Server == null ? null : new SystemConfigurationPluginHost(Server.Configuration));
 
-        public IRestClient GetRestClient() => RestClient;
+        /// <summary>The client set here, else the running server's command path to the modules on a channel.</summary>
+        public IRestClient GetRestClient()
+        {
+            var server = Server;
+            return RestClient ?? (server == null ? null : new FunctionHostRestClient((moduleId, channelId, command) => server.SendCommand(channelId, moduleId, command)));
+        }
+
+        private Gardalor.PluginHosting.ServerPluginContext Server => Gardalor.PluginHosting.ServerPluginContext.Find(host);
     }
 
     public static class PluginHostProviders
@@ -59,7 +74,7 @@ namespace Framework
         private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, PluginHostProvider> All =
             new System.Runtime.CompilerServices.ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, PluginHostProvider>();
 
-        public static PluginHostProvider For(wYpV9WJE9FfpD6VSlJtZ host) => All.GetValue(host, h => new PluginHostProvider());
+        public static PluginHostProvider For(wYpV9WJE9FfpD6VSlJtZ host) => All.GetValue(host, h => new PluginHostProvider(h));
     }
 
     /// <summary>
@@ -118,6 +133,28 @@ namespace Framework
         {
             lock (channels)
                 return settings.TryGetValue(Tuple.Create(analystId, channelId), out var s) ? s : new FullPluginSettings();
+        }
+    }
+
+    /// <summary>
+    /// The running server's channels and the plug-in settings on each, read from its system configuration.
+    /// </summary>
+    public class SystemConfigurationPluginHost : IPluginHost
+    {
+        private readonly Gardalor.Common.ISystemConfiguration system;
+
+        public SystemConfigurationPluginHost(Gardalor.Common.ISystemConfiguration system)
+        {
+            this.system = system;
+        }
+
+        public IEnumerable<ServerChannel> GetCurrentServerChannels() => system.GetCurrentServerChannels()
+            .Select(c => new ServerChannel { Id = c.Id, IsDisabled = c.IsDisabled, AttachedAnalysts = c.AttachedAnalysts.ToList() }).ToList();
+
+        public FullPluginSettings GetFullPluginSettingsForChannel(Guid analystId, Guid channelId)
+        {
+            var pair = system.GetFullPluginSettingsForChannel(analystId, channelId);
+            return new FullPluginSettings { GeneralSettings = pair.First, PluginSettings = pair.Second };
         }
     }
 

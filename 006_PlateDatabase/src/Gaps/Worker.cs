@@ -181,7 +181,38 @@ namespace Framework
         public override void Configure(Guid objectId, FunctionConfiguration configuration, BackgroundTaskContext context)
         {
             this.objectId = objectId;
-            startInfo = context.ObjectSettings.Task as WorkerStartInfo;
+            startInfo = context.ObjectSettings.Task as WorkerStartInfo
+                ?? (context.Server == null ? null : ServerStartInfo(configuration.FunctionId, context.ObjectSettings.Task, context.Server));
+        }
+
+        /// <summary>
+        /// The start info on the running server: its channels, database server and archive, the worker's general
+        /// settings the server keeps, the channel's stored settings, and the server's event flow for the channel.
+        /// </summary>
+        private WorkerStartInfo ServerStartInfo(Guid workerId, object channelSettings, Gardalor.PluginHosting.ServerPluginContext server)
+        {
+            var system = server.Configuration;
+            var general = system.FindGeneralPluginSettings(workerId);
+            var pluginSettings = new PluginSettingsSource();
+            pluginSettings.SetGeneralPluginSettings(workerId, general);
+            var channels = system.GetCurrentServerChannels().Select(c => (IIdentifiedItem)new ServerChannelItem(c.Id, c.Name));
+            var host = new PluginHost(new ChannelInfoSource(server.Archive), new WorkerConfiguration(channels, system.GetDatabaseConfig()), pluginSettings, system);
+            var channelId = objectId;
+            return new WorkerStartInfo(host, new WorkerData { ChannelSettings = channelSettings, GeneralSettings = general },
+                (rawEvent, alarm) => server.RaiseEvent(channelId, rawEvent, alarm));
+        }
+
+        private class ServerChannelItem : IIdentifiedItem
+        {
+            public ServerChannelItem(Guid id, string name)
+            {
+                Id = id;
+                Name = name;
+            }
+
+            public Guid Id { get; }
+
+            public string Name { get; }
         }
 
         public override void Start(FunctionStartArgs args, DetectObjectsCallback delegateDetect, FrameDetectorSet frameDetectors)

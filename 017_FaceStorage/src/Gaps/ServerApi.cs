@@ -35,21 +35,30 @@ namespace ArchiveQueries
     {
         private static readonly ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, ServerContext> All = new ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, ServerContext>();
 
-        public static ServerContext GetServerContext(this wYpV9WJE9FfpD6VSlJtZ host) => All.GetValue(host, h => new ServerContext());
+        public static ServerContext GetServerContext(this wYpV9WJE9FfpD6VSlJtZ host) => All.GetValue(host, h => new ServerContext(h));
     }
 
     /// <summary>
     /// The server's session (its channels and their plug-in settings) and the command path to the
-    /// modules running on its channels; both are null until the server has set them.
+    /// modules running on its channels: those set here, else those of the running server the host is
+    /// loaded in; both are null until the server has set them.
     /// </summary>
     public class ServerContext
     {
+        private readonly wYpV9WJE9FfpD6VSlJtZ _host;
         private ServerSession _session;
         private CommandSender _commandSender;
 
-        public ServerSession GetServerSession() => _session;
+        public ServerContext(wYpV9WJE9FfpD6VSlJtZ host = null)
+        {
+            _host = host;
+        }
 
-        public CommandSender GetCommandSender() => _commandSender;
+        private Gardalor.PluginHosting.ServerPluginContext Server => Gardalor.PluginHosting.ServerPluginContext.Find(_host);
+
+        public ServerSession GetServerSession() => _session ?? (Server == null ? null : new ServerSession(Server.Configuration));
+
+        public CommandSender GetCommandSender() => _commandSender ?? (Server == null ? null : new CommandSender(Server.SendCommand));
 
         public void SetServerSession(ServerSession session) => _session = session;
 
@@ -77,6 +86,13 @@ namespace ArchiveQueries
     {
         private readonly List<ChannelInfo> _channels = new List<ChannelInfo>();
         private readonly Dictionary<Tuple<Guid, Guid>, PluginSettings> _settings = new Dictionary<Tuple<Guid, Guid>, PluginSettings>();
+        private readonly ISystemConfiguration _system;
+
+        /// <summary>A session of its own channels, or (system given) the running server's channels and settings.</summary>
+        public ServerSession(ISystemConfiguration system = null)
+        {
+            _system = system;
+        }
 
         public void AddChannel(ChannelInfo channel, Guid analystId, PluginSettings settings)
         {
@@ -89,6 +105,13 @@ namespace ArchiveQueries
 
         public IEnumerable<CameraConfig> GetCurrentServerChannels()
         {
+            if (_system != null)
+                return _system.GetCurrentServerChannels().Select(c =>
+                {
+                    var channel = new ChannelInfo { Id = c.Id, Name = c.Name, IsDisabled = c.IsDisabled };
+                    channel.AttachedAnalysts.AddRange(c.AttachedAnalysts);
+                    return (CameraConfig)channel;
+                }).ToList();
             lock (_channels)
                 return _channels.Cast<CameraConfig>().ToList();
         }
@@ -98,6 +121,11 @@ namespace ArchiveQueries
         /// </summary>
         public PluginSettings GetFullPluginSettingsForChannel(Guid analystId, Guid channelId)
         {
+            if (_system != null)
+            {
+                var pair = _system.GetFullPluginSettingsForChannel(analystId, channelId);
+                return new PluginSettings { GeneralSettings = pair.First, ChannelSettings = pair.Second };
+            }
             lock (_channels)
                 return _settings.TryGetValue(Tuple.Create(analystId, channelId), out var s) ? s : new PluginSettings();
         }
@@ -109,6 +137,13 @@ namespace ArchiveQueries
     public class CommandSender
     {
         private readonly Dictionary<Tuple<Guid, Guid>, RemoteTaskBase> _modules = new Dictionary<Tuple<Guid, Guid>, RemoteTaskBase>();
+        private readonly Func<Guid, Guid, object, object> _server;
+
+        /// <summary>Modules set here; else (server given) the running server's command path to the module on the channel.</summary>
+        public CommandSender(Func<Guid, Guid, object, object> server = null)
+        {
+            _server = server;
+        }
 
         public void SetModule(Guid channelId, Guid analystId, RemoteTaskBase module)
         {
@@ -124,7 +159,7 @@ namespace ArchiveQueries
             RemoteTaskBase module;
             lock (_modules)
                 _modules.TryGetValue(Tuple.Create(channelId, analystId), out module);
-            return module?.ExecuteCommand(command);
+            return module != null ? module.ExecuteCommand(command) : _server?.Invoke(channelId, analystId, command);
         }
     }
 

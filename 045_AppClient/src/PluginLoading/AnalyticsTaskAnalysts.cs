@@ -31,7 +31,8 @@ namespace App.Client.PluginLoading
             return new Session(task);
         }
 
-        private class Session : IAnalystSession, IAnalystInstance
+        /// <summary>A task's session; the commands sent to it (e.g. the face database's) go to the task.</summary>
+        private class Session : IAnalystSession, IAnalystInstance, MelteRo.Providing.IPluginCommandHandler
         {
             private readonly RemoteTaskBase _task;
 
@@ -50,6 +51,8 @@ namespace App.Client.PluginLoading
                 if (image != null)
                     _task.ProcessFrame(new FaceTemplate(image.yWRJBfJAlO0(), image.fieJBZUDgb3(), image.R0yJBAGeUJZ(), frame.Time, 0, image.vnVJB0quWTK()), new FrameInfo(), new TaskContext());
             }
+
+            public object HandleCommand(object command) => _task.ExecuteCommand(command);
 
             public void Dispose() => _task.Dispose();
         }

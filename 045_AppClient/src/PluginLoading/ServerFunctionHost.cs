@@ -21,7 +21,7 @@ namespace App.Client.PluginLoading
         }
 
         /// <summary>
-        /// Creates (or re-creates) the function for the object with the object's settings.
+        /// Creates (or re-creates) the function for the object with the object's settings and the server's context.
         /// </summary>
         public void Configure(Guid functionId, Guid objectId, object settings)
         {
@@ -34,7 +34,7 @@ namespace App.Client.PluginLoading
                 old.Dispose();
 
             var function = (ObjectSegmentatorService)Activator.CreateInstance(type, true);
-            function.Configure(objectId, new FunctionConfiguration(functionId), new BackgroundTaskContext(new ObjectSettings(settings)));
+            function.Configure(objectId, new FunctionConfiguration(functionId), new BackgroundTaskContext(new ObjectSettings(settings)) { Server = ServerPluginContext.Find(_registry) });
             function.Start(new FunctionStartArgs(objectId), null, new FrameDetectorSet(Enumerable.Empty<Guid>()));
             _functions[key] = function;
         }

@@ -14,10 +14,12 @@ namespace App.Client.PluginLoading
     public class ServerSystemConfiguration : ISystemConfiguration
     {
         private readonly ICommonConfigController _config;
+        private readonly AppServices.IDatabasePasswordProvider _databasePassword;
 
-        public ServerSystemConfiguration(ICommonConfigController config)
+        public ServerSystemConfiguration(ICommonConfigController config, AppServices.IDatabasePasswordProvider databasePassword = null)
         {
             _config = config;
+            _databasePassword = databasePassword;
         }
 
         private CommonConfig Config => _config.GetCommonConfig();
@@ -55,13 +57,21 @@ namespace App.Client.PluginLoading
 
         public string GetSystemName(Guid systemId) => throw NotOffered();
 
-        public IEnumerable<ICameraSettings> GetCurrentServerChannels() => throw NotOffered();
+        /// <summary>The server's channels (it serves every channel of its config).</summary>
+        public IEnumerable<ICameraSettings> GetCurrentServerChannels() => GetChannels();
 
         public IEnumerable<IFloorPlan> GetPlans() => throw NotOffered();
 
         public IEnumerable<ISecurityObject> GetSecObjects() => throw NotOffered();
 
-        public DatabaseConfig GetDatabaseConfig(ArchiveDatabaseType databaseType = ArchiveDatabaseType.Firebird) => throw NotOffered();
+        /// <summary>The server's database server: the archive's Firebird on this machine (port 3050) with the archive's password.</summary>
+        public DatabaseConfig GetDatabaseConfig(ArchiveDatabaseType databaseType = ArchiveDatabaseType.Firebird)
+        {
+            string password = null;
+            if (_databasePassword == null || !_databasePassword.TryGetPassword(out password))
+                throw new InvalidOperationException("The server has no database password");
+            return new DatabaseConfig("127.0.0.1", 3050, "SYSDBA", password);
+        }
 
         private static NotSupportedException NotOffered() => new NotSupportedException("The server's system configuration offers the channels and the plug-ins' settings only");
     }

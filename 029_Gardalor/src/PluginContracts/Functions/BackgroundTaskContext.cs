@@ -1,6 +1,6 @@
 namespace MacroscopSdk
 {
-    public class BackgroundTaskContext
+    public partial class BackgroundTaskContext
     {
         public BackgroundTaskContext(ObjectSettings objectSettings)
         {
