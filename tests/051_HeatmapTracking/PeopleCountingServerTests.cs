@@ -43,7 +43,9 @@ namespace Tests.PeopleCountingServer
             var module = (r4E2SfJjrYi8Q65DHhVe)Activator.CreateInstance(registry.FindType(registry.AnalystTypes, ModuleId), true);
             module.HcFJjN9jIkZ = (e, alarm) => _raised.Add(Tuple.Create(e, alarm));
             var host = new kkOAA6J7YFaks5XeAgZu();
-            host.SetArchive(archive, new ChannelNames(_channel, "Door"));
+            // the archive as the server gives it (029's channel host), the names through the module's own host services
+            G4EFVDJVMq4VsLsUOiIq.ChannelHostConfiguration.SetArchive(host, archive);
+            host.SetArchive(null, new ChannelNames(_channel, "Door"));
             var init = new S1XxOKJV12VVLeRsrxc4();
             init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
             module.Initialise(_channel, host, init);

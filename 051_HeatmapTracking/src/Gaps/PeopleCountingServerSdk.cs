@@ -158,7 +158,7 @@ namespace HeatmapTracking
 
     /// <summary>
     /// The channel host's services for a module: the archive it searches and the configuration
-    /// reader (channel names). None unless the server sets them (ChannelHostArchive.SetArchive).
+    /// reader (channel names). None unless set (ChannelHostArchive.SetArchive); the server gives the archive through 029's host.
     /// </summary>
     public class ReportContext
     {
@@ -196,7 +196,8 @@ namespace HeatmapTracking
             services.Configuration = configuration;
         }
 
-        public static ArchiveSearcher GetArchive(this kkOAA6J7YFaks5XeAgZu host) => host == null ? null : All.GetValue(host, h => new Services()).Archive;
+        /// <summary>The archive set here, else the one the server gives the channel host (029 ChannelHostConfiguration.SetArchive).</summary>
+        public static ArchiveSearcher GetArchive(this kkOAA6J7YFaks5XeAgZu host) => host == null ? null : All.GetValue(host, h => new Services()).Archive ?? host.zu15742UUY0();
 
         public static ArchiveSession GetConfigurationReader(this kkOAA6J7YFaks5XeAgZu host) => host == null ? null : All.GetValue(host, h => new Services()).Configuration;
     }
