@@ -270,7 +270,8 @@ namespace App.Client
       var commands = _services.GetService<ServerCore.PluginCommandExecutor>();
       Gardalor.PluginHosting.ServerPluginContext.Set(registry, new Gardalor.PluginHosting.ServerPluginContext(
         new PluginLoading.ServerSystemConfiguration(_services.GetService<ICommonConfigController>(), _services.GetService<AppServices.IDatabasePasswordProvider>()),
-        _services.GetService<PluginLoading.PluginEventFlow>().Raise, commands.ExecuteCommand));
+        _services.GetService<PluginLoading.PluginEventFlow>().Raise, commands.ExecuteCommand)
+        { Archive = new PluginLoading.ServerArchiveService(ServerCore.AddressEncoder.GetArchiveService, _services.GetService<ICommonConfigController>()) });
       List<SecChannel> channels;
       lock (_channelsLock)
         channels = _channels.ToList();

@@ -23,10 +23,12 @@ namespace Tests.AutoVprPlugin
                 var plugins = new[] { "070_PlateRecognition.dll", "068_AutoVprPlugin.dll", "006_PlateDatabase.dll", "EPPlus.dll", "FuzzySharp.dll" };
                 // The SDK plug-in is installed beside the module (a folder named by its Guid).
                 Action<string> prepare = app => { RunningServer.WithPlugins(plugins, channel)(app); System.IO.Directory.CreateDirectory(System.IO.Path.Combine(app, "Plugins", PlateModule.ToString(), "cfg")); };
-                using (var server = new RunningServer(instance: 55, prepareApp: prepare))
+                using (var server = new RunningServer(instance: 86, prepareApp: prepare))
                 {
                     Assert.True(server.WaitForLog("Analyst " + PlateModule.ToString().ToLowerInvariant() + " did not start on channel " + channel.Name + "."), server.Log);
                     Assert.Contains("PlateRecognition.CarException: Fail try read hasp-keys info.", server.Log);   // no dongle licence manager at 127.0.0.1:1947
+                    // 006's worker (server function of the same id) started on the channel from the server's context (database config, settings, events).
+                    Assert.True(server.WaitForLog("Server function " + PlateModule.ToString().ToLowerInvariant() + " configured on channel " + channel.Name + "."), server.Log);
                     Assert.Contains("Plug-in registered: PlateRecognition.Server.Calvara (5e5767e8-f848-48fd-974c-c04e5ca187aa, Northwind Imaging Ltd): 0 event types, 1 analysts", server.Log);
                     Assert.Contains("Plug-in registered: PlateRecognition.Common (ac0f04f7-218c-420a-a777-f45bad8506a8, Example Vendor): 7 event types", server.Log);
                     Assert.Contains("Plug-in registered: Cars REST API plugin (6a6e0ae3-1e51-438a-a028-d49723295a7b, ): 0 event types, 0 analysts, 0 video filters, 0 event processors, 1 functions, 1 REST handlers", server.Log);
