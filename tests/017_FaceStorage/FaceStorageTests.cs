@@ -129,6 +129,15 @@ namespace Tests.FaceStorage
             return JToken.FromObject(method(resource));
         }
 
+        private class ServerConfig : ICommonConfigController
+        {
+            private readonly CommonConfig _common;
+            public ServerConfig(CommonConfig common) { _common = common; }
+            public CommonConfig GetCommonConfig() => _common;
+            public event Action ConfigOnServerChanged { add { } remove { } }
+            public void OnConfigChangedCritical() { }
+        }
+
         [Fact]
         public void RestPluginStoresGroupsAndFacesInTheFirebirdFaceDatabaseAndTheModuleRecognisesThem()
         {
@@ -144,14 +153,14 @@ namespace Tests.FaceStorage
             // no face licence here, so the host would not start it) started on a Firebird face database.
             Assert.Equal(false, (bool?)new FaceRecognitionModule().IsLicensed());
             var module = StartModule();
-            var camera = new ChannelInfo { Id = _channel, Name = "Entrance", AttachedAnalysts = { Light } };
-            var session = new ServerSession();
-            session.AddChannel(camera, Light, new PluginSettings { ChannelSettings = new ChannelSettings { DbId = "db1" } });
-            var sender = new CommandSender();
-            sender.SetModule(_channel, Light, module);
-            var context = registry.GetServerContext();
-            context.SetServerSession(session);
-            context.SetCommandSender(sender);
+            // The running server's context (045's system configuration of its config; its command path, here straight to the module).
+            var camera = new SecChannel { Id = _channel, Name = "Entrance" };
+            camera.AttachedAnalysts.Add(Light);
+            camera.AnalystsSettings[Light] = Gardalor.Util.SerializationHelper.Serialize(new ChannelSettings { DbId = "db1" });
+            var common = new CommonConfig();
+            common.ChannelsConfig.AddChannel(null, camera);
+            Gardalor.PluginHosting.ServerPluginContext.Set(registry, new Gardalor.PluginHosting.ServerPluginContext(
+                new App.Client.PluginLoading.ServerSystemConfiguration(new ServerConfig(common)), null, (channel, analyst, command) => module.ExecuteCommand(command)));
 
             var config = Call(resolver, "/api/faceconfig", r => r.GetModulesConfigurations());
             Assert.Equal(new[] { "light:True", "complete:False" }, config["faces_modules"].Select(m => (string)m["name"] + ":" + (bool)m["enabled"]));
