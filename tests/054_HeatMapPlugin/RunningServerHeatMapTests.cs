@@ -38,6 +38,7 @@ namespace Tests.HeatMaps
                     try
                     {
                         AppServices.ServerPaths.DataDirectory = app;
+                        HeatMapCaching.ReportContext.Initialize(new Gardalor.PluginHosting.PluginRegistry(new App.Client.PluginLoading.PluginLocalization()));
                         var config = new Gardalor.ConfigProviding.SingleServerConfigReader(Path.Combine(app, "Config", "SingleServerConfig.xml")).TryGetSingleServerConfig();
                         config.Config.PluginSettings[worker] = Gardalor.Util.SerializationHelper.Serialize(
                             new HeatMapGeneralSettings { PathToSavedHMData = plans, SaveHMDataUnloadPeriod = PeopleCountingReportPeriodDuration.Hour });

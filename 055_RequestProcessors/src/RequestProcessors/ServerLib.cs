@@ -62,6 +62,7 @@ namespace RequestProcessors
         public void Dispose()
         {
             timer?.Dispose();
+            reportEngine.ResetReports();
         }
         /// <summary>
         /// Keeps one generator per concrete rule type across all sessions; the first instance found
