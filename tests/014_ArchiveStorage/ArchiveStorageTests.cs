@@ -82,8 +82,12 @@ namespace Tests.ArchiveStorage
 
         private static bool Wait(Func<bool> condition, int timeoutMs)
         {
-            for (var waited = 0; !condition() && waited < timeoutMs; waited += 100)
+            for (var waited = 0; waited < timeoutMs; waited += 100)
+            {
+                if (condition())
+                    return true;
                 Thread.Sleep(100);
+            }
             return condition();
         }
 
