@@ -37,7 +37,7 @@ namespace ArchiveStorage
         }
 
         /// <summary>
-        /// With getLargeRawFrames the frames from the key frame before the link's time come first and
+        /// With getLargeRawFrames (forward) the frames from the key frame before the link's time come first and
         /// mainIndex is the first one at the time; otherwise reading goes on after (or before) the link,
         /// skipping offset - 1 more frames.
         /// </summary>
@@ -48,7 +48,7 @@ namespace ArchiveStorage
             List<RawFrameWrapper> read;
             if (getLargeRawFrames)
             {
-                read = Read(link.Srcid, link.Timestmp, forward, count, SearchTypes.NearestIFrame);
+                read = Read(link.Srcid, link.Timestmp, forward, count, SearchTypes.NearestIFrame, forward);
                 mainIndex = Math.Max(0, read.FindIndex(f => forward ? f.TimeStamp >= link.Timestmp : f.TimeStamp <= link.Timestmp));
             }
             else
@@ -63,8 +63,11 @@ namespace ArchiveStorage
 
         private ArchiveCommon.ArchiveKey Key(Guid channelId, MediaTypes mediaType) => new ArchiveCommon.ArchiveKey(archiveType, mediaType, channelId);
 
-        /// <summary>Up to count frames of each stream from the time, merged in time order and cut to count.</summary>
-        private List<RawFrameWrapper> Read(Guid channelId, DateTime time, bool forward, int count, SearchTypes searchType)
+        /// <summary>
+        /// Up to count frames of each stream from the time, merged in time order and cut to count; withDependencies
+        /// puts the frames the first video frame depends on (the engine reads them with it) before it.
+        /// </summary>
+        private List<RawFrameWrapper> Read(Guid channelId, DateTime time, bool forward, int count, SearchTypes searchType, bool withDependencies = false)
         {
             var result = new List<RawFrameWrapper>();
             foreach (var mediaType in new[] { MediaTypes.Video, MediaTypes.Photo })
@@ -80,6 +83,10 @@ namespace ArchiveStorage
                         var chunks = reader.ReadRawFrames(new ArchiveCommon.ChunkRequest { Count = count, Forward = forward }, out _);
                         if (chunks != null)
                             result.AddRange(chunks.Where(c => c?.Chunk != null).Select(c => c.Chunk));
+                        var first = chunks?.FirstOrDefault(c => c?.Chunk != null);
+                        if (withDependencies && mediaType == MediaTypes.Video && first?.Dependencies != null)
+                            result.AddRange(first.Dependencies.Where(d => d != null && d.TimeStamp < first.Chunk.TimeStamp)
+                                .GroupBy(d => d.TimeStamp).Select(g => g.First()));
                     }
                 }
             }

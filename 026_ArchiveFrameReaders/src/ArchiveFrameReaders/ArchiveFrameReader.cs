@@ -10,7 +10,8 @@ namespace ArchiveFrameReaders
     /// <summary>
     /// Reads one stream (video or sound) of a channel through the regular archive. The first call
     /// returns the frame at the link's moment with the frames it depends on; later calls go on
-    /// from the last frame read.
+    /// from the last frame read. Backward, key-frame-only (needResize) or fast with skipping (needDeinterlace
+    /// above speed 2) it gives key frames only, as FramesArchiveReader steps by time.
     /// </summary>
     public class ArchiveFrameReader : IArchiveReader
     {
@@ -58,6 +59,7 @@ namespace ArchiveFrameReaders
                 return null;
             var index = source.Accessor().GetIndex();
             bool first = _lastLink == null;
+            bool keyFramesOnly = !forward || needResize || needDeinterlace && timeDifference > 2.0;
             var ownFrames = new List<RawFrameWrapper>();
             var ownLinks = new List<FrameLink>();
             // The archive gives the channel's frames of both streams; this reader keeps its own.
@@ -73,7 +75,7 @@ namespace ArchiveFrameReaders
                 _lastLink = links[links.Length - 1];
                 for (int i = 0; i < frames.Length; i++)
                 {
-                    if (frames[i] != null && frames[i].FrameType == _frameType)
+                    if (frames[i] != null && frames[i].FrameType == _frameType && (!keyFramesOnly || !frames[i].IsVideoFrame() || !frames[i].IsDependentFrame()))
                     {
                         ownFrames.Add(frames[i]);
                         ownLinks.Add(links[i]);
