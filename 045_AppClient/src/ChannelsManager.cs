@@ -183,8 +183,8 @@ namespace App.Client
         return;
       var feeder = _services.GetService<PluginLoading.AnalystFeeder>();
       var registry = _services.GetService<Gardalor.PluginHosting.PluginRegistry>();
-      var configuration = new PluginLoading.ServerSystemConfiguration(_services.GetService<ICommonConfigController>());
-      var archive = new PluginLoading.ServerArchiveService(ServerCore.AddressEncoder.GetArchiveService, _services.GetService<ICommonConfigController>());
+      var configuration = PluginConfiguration();
+      var archive = PluginArchive();
       List<SecChannel> channels;
       lock (_channelsLock)
         channels = _channels.ToList();
@@ -204,6 +204,17 @@ namespace App.Client
         }
       ReloadScheduledReports();
     }
+
+    private PluginLoading.ServerSystemConfiguration _pluginConfiguration;
+    private PluginLoading.ServerArchiveService _pluginArchive;
+
+    /// <summary>The server's system configuration (with its database password) the plug-ins read: one for the analysts and the functions.</summary>
+    private PluginLoading.ServerSystemConfiguration PluginConfiguration() => _pluginConfiguration ?? (_pluginConfiguration =
+      new PluginLoading.ServerSystemConfiguration(_services.GetService<ICommonConfigController>(), _services.GetService<AppServices.IDatabasePasswordProvider>()));
+
+    /// <summary>The server's archive the plug-ins search: one for the analysts and the functions.</summary>
+    private PluginLoading.ServerArchiveService PluginArchive() => _pluginArchive ?? (_pluginArchive =
+      new PluginLoading.ServerArchiveService(ServerCore.AddressEncoder.GetArchiveService, _services.GetService<ICommonConfigController>()));
 
     /// <summary>Schedules the config's analytic reports on the running analysts (055's report runner, started by the feeder).</summary>
     private void ReloadScheduledReports()
@@ -255,9 +266,9 @@ namespace App.Client
     }
 
     /// <summary>
-    /// Configures the plug-ins' server functions for each enabled channel with the channel's own settings for the
-    /// function (a plug-in's channel settings are kept in AnalystsSettings under its id, as 010's ChannelAnalystBinding
-    /// stores them; a channel without them gets the function's defaults).
+    /// Configures the plug-ins' server functions on each enabled channel that attaches them (AttachedAnalysts, as 010's
+    /// ChannelAnalystBinding enables a plug-in on a channel) with the channel's own settings for the function (kept in
+    /// AnalystsSettings under its id, as ChannelAnalystBinding stores them; a channel without them gets the function's defaults).
     /// </summary>
     private void StartFunctions()
     {
@@ -269,14 +280,12 @@ namespace App.Client
       // its event flow, the command path to the modules on a channel.
       var commands = _services.GetService<ServerCore.PluginCommandExecutor>();
       Gardalor.PluginHosting.ServerPluginContext.Set(registry, new Gardalor.PluginHosting.ServerPluginContext(
-        new PluginLoading.ServerSystemConfiguration(_services.GetService<ICommonConfigController>(), _services.GetService<AppServices.IDatabasePasswordProvider>()),
-        _services.GetService<PluginLoading.PluginEventFlow>().Raise, commands.ExecuteCommand)
-        { Archive = new PluginLoading.ServerArchiveService(ServerCore.AddressEncoder.GetArchiveService, _services.GetService<ICommonConfigController>()) });
+        PluginConfiguration(), _services.GetService<PluginLoading.PluginEventFlow>().Raise, commands.ExecuteCommand) { Archive = PluginArchive() });
       List<SecChannel> channels;
       lock (_channelsLock)
         channels = _channels.ToList();
       foreach (var channel in channels)
-        foreach (var function in registry.FunctionTypes.Select(t => t.GUID))
+        foreach (var function in registry.FunctionTypes.Select(t => t.GUID).Where(channel.IsAnalyticEnabled))
         {
           try
           {

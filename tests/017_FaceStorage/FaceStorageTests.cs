@@ -66,7 +66,23 @@ namespace Tests.FaceStorage
         private static DatabaseConfig FaceDatabase() => new DatabaseConfig("127.0.0.1", 3050, "SYSDBA", Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD"));
 
         /// <summary>
-        /// Starts the module on the channel (database id db1) and waits until its database is loaded.
+        /// The running server's system configuration (045's, of a config with the channel "Entrance" attaching the
+        /// light module, and the server's database password provider).
+        /// </summary>
+        private App.Client.PluginLoading.ServerSystemConfiguration ServerSystem()
+        {
+            var camera = new SecChannel { Id = _channel, Name = "Entrance" };
+            camera.AttachedAnalysts.Add(Light);
+            camera.AnalystsSettings[Light] = Gardalor.Util.SerializationHelper.Serialize(new ChannelSettings { DbId = "db1" });
+            var common = new CommonConfig();
+            common.ChannelsConfig.AddChannel(null, camera);
+            return new App.Client.PluginLoading.ServerSystemConfiguration(new ServerConfig(common), new App.Client.DatabasePasswordProvider(null));
+        }
+
+        /// <summary>
+        /// Starts the module on the channel (database id db1) behind the licence check, with what the server's
+        /// analytics-task kind gives it (045 AnalyticsTaskAnalysts.Options: the server's channels, database server and
+        /// archive), and waits until its database is loaded.
         /// </summary>
         private TestModule StartModule(Gardalor.Common.IArchiveService archive = null, RemoteTaskBase.ServerRole role = RemoteTaskBase.ServerRole.Main, TemperatureSensor sensor = null)
         {
@@ -74,14 +90,12 @@ namespace Tests.FaceStorage
             var module = new TestModule { Folder = _sdk };
             module.SetServerRole(role);
             module.EventRaised = (e, alarm) => { lock (_events) _events.Add(e); };
-            var config = new ServerConfiguration();
-            config.SetDatabaseConfig(RemoteTaskBase.ArchiveDatabaseType.Face, FaceDatabase());
             var settings = new MacroscopChannelTaskSettings();
             settings.General.TaskId = Guid.NewGuid();
             settings.ModuleSettings.ChannelSettings = new ChannelSettings { DbId = "db1", Threshold = 90 };
-            var channels = new RemoteChannelInformation();
-            channels.GetChannelInfo().SetSensor(_channel, sensor);
-            module.StartModule(_channel, new EngineOptions(config, archive, channels), settings);
+            var options = App.Client.PluginLoading.AnalyticsTaskAnalysts.Options(new App.Client.PluginLoading.AnalystChannelSetting(_channel, Light, null) { Configuration = ServerSystem(), Archive = archive });
+            options.GetRemoteChannelInformation().GetChannelInfo().SetSensor(_channel, sensor);
+            module.StartModule(_channel, options, settings);
             if (role == RemoteTaskBase.ServerRole.Worker)
                 return module;
             for (var i = 0; i < 200 && ((FaceCommandResult)module.ExecuteCommand(new GetGroupsCommand())).IsCommandFail; i++)
@@ -154,13 +168,8 @@ namespace Tests.FaceStorage
             Assert.Equal(false, (bool?)new FaceRecognitionModule().IsLicensed());
             var module = StartModule();
             // The running server's context (045's system configuration of its config; its command path, here straight to the module).
-            var camera = new SecChannel { Id = _channel, Name = "Entrance" };
-            camera.AttachedAnalysts.Add(Light);
-            camera.AnalystsSettings[Light] = Gardalor.Util.SerializationHelper.Serialize(new ChannelSettings { DbId = "db1" });
-            var common = new CommonConfig();
-            common.ChannelsConfig.AddChannel(null, camera);
             Gardalor.PluginHosting.ServerPluginContext.Set(registry, new Gardalor.PluginHosting.ServerPluginContext(
-                new App.Client.PluginLoading.ServerSystemConfiguration(new ServerConfig(common)), null, (channel, analyst, command) => module.ExecuteCommand(command)));
+                ServerSystem(), null, (channel, analyst, command) => module.ExecuteCommand(command)));
 
             var config = Call(resolver, "/api/faceconfig", r => r.GetModulesConfigurations());
             Assert.Equal(new[] { "light:True", "complete:False" }, config["faces_modules"].Select(m => (string)m["name"] + ":" + (bool)m["enabled"]));
@@ -214,6 +223,7 @@ namespace Tests.FaceStorage
             Assert.Equal("Smith", faces[0].LastName);
             Assert.False(faces[1].IsIdentified);
             Assert.Contains(_events, e => e is FaceRectsUpdatedEvent);
+            Assert.DoesNotContain(_events, e => e is DebugTrajEvent);
 
             // Removing the person removes it from the database.
             Call(resolver, "/api/faces/" + personId, r => { r.DeleteFace(); return new object(); });
@@ -334,7 +344,11 @@ namespace Tests.FaceStorage
         {
             var archive = new FaceArchive(_channel);
             var t0 = DateTime.UtcNow.AddMinutes(-10);
-            var module = StartModule(archive, RemoteTaskBase.ServerRole.Main, new Thermal { Hot = t0 });
+            // The debug switch: an FRDEBUG file in the server's folder (first line: the output folder) makes the module send its face trajectories.
+            File.WriteAllText("FRDEBUG", Path.Combine(_sdk, "debug"));
+            TestModule module;
+            try { module = StartModule(archive, RemoteTaskBase.ServerRole.Main, new Thermal { Hot = t0 }); }
+            finally { File.Delete("FRDEBUG"); }
             var patterns = Patterns(Blue);
             var index = Run<FindFaceDataCommandResult>(new FindFaceDataCommand(patterns.Array[0])).FaceData.Index;
             var person = new FaceRecord { FirstName = "John", LastName = "Smith" };
@@ -349,6 +363,9 @@ namespace Tests.FaceStorage
             Assert.Equal(38.0, archive.Events[0].TemperatureDegreesCelsius);
             lock (_events)
                 Assert.Equal(38.0, _events.OfType<FaceHighTemperatureAlarm>().Single().TemperatureDegreesCelsius);
+            lock (_events)
+                Assert.Equal(2, _events.OfType<DebugTrajEvent>().Count());
+            Assert.True(Directory.Exists(Path.Combine(_sdk, "debug")));
 
             // Find face: the archived events whose face is like the photo.
             var found = Run<FindFaceCommandResult>(new FindFaceCommand(index, 10, t0.AddMinutes(-1), t0.AddMinutes(1), false, new List<Guid> { _channel }, 90));

@@ -50,8 +50,8 @@ namespace Tests.PluginCommands
         }
 
         /// <summary>
-        /// The running server (-instance 71) with 042/044 in Plugins and one stand-in camera channel configures 044's
-        /// function on the channel at start; a signed-in mask request over the request port is refused without a key.
+        /// The running server (-instance 71) with 042/044 in Plugins and one stand-in camera channel attaching 044's
+        /// function configures it on the channel at start; a signed-in mask request over the request port is refused without a key.
         /// </summary>
         [Fact]
         public void TheRunningServerConfiguresTheFunctionAndRefusesTheRequestWithoutAKey()
@@ -60,6 +60,8 @@ namespace Tests.PluginCommands
             using (var camera = new StandInCamera(null, CameraKitHost.MakeVideo("-c:v mjpeg", "mjpeg", 10), "admin", "secret"))
             {
                 var channel = CameraKitHost.MjpegChannel(camera);
+                channel.UseAnalysts = true;
+                channel.AttachedAnalysts.Add(FunctionId);
                 using (var server = new RunningServer(config => config.Replace("<Users />", users), 71,
                            RunningServer.WithPlugins(new[] { "042_MotionBlur.dll", "044_MotionBlurPlugin.dll" }, channel)))
                 {

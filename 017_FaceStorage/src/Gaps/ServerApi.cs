@@ -40,14 +40,12 @@ namespace ArchiveQueries
 
     /// <summary>
     /// The server's session (its channels and their plug-in settings) and the command path to the
-    /// modules running on its channels: those set here, else those of the running server the host is
-    /// loaded in; both are null until the server has set them.
+    /// modules running on its channels, those of the running server the host is loaded in; both are
+    /// null until the server has set them.
     /// </summary>
     public class ServerContext
     {
         private readonly wYpV9WJE9FfpD6VSlJtZ _host;
-        private ServerSession _session;
-        private CommandSender _commandSender;
 
         public ServerContext(wYpV9WJE9FfpD6VSlJtZ host = null)
         {
@@ -56,13 +54,9 @@ namespace ArchiveQueries
 
         private Gardalor.PluginHosting.ServerPluginContext Server => Gardalor.PluginHosting.ServerPluginContext.Find(_host);
 
-        public ServerSession GetServerSession() => _session ?? (Server == null ? null : new ServerSession(Server.Configuration));
+        public ServerSession GetServerSession() => Server == null ? null : new ServerSession(Server.Configuration);
 
-        public CommandSender GetCommandSender() => _commandSender ?? (Server == null ? null : new CommandSender(Server.SendCommand));
-
-        public void SetServerSession(ServerSession session) => _session = session;
-
-        public void SetCommandSender(CommandSender commandSender) => _commandSender = commandSender;
+        public CommandSender GetCommandSender() => Server == null ? null : new CommandSender(Server.SendCommand);
     }
 
     /// <summary>
@@ -82,85 +76,51 @@ namespace ArchiveQueries
         public string Name { get; set; }
     }
 
+    /// <summary>
+    /// The running server's channels and the plug-in settings on each, read from its system configuration.
+    /// </summary>
     public class ServerSession
     {
-        private readonly List<ChannelInfo> _channels = new List<ChannelInfo>();
-        private readonly Dictionary<Tuple<Guid, Guid>, PluginSettings> _settings = new Dictionary<Tuple<Guid, Guid>, PluginSettings>();
         private readonly ISystemConfiguration _system;
 
-        /// <summary>A session of its own channels, or (system given) the running server's channels and settings.</summary>
-        public ServerSession(ISystemConfiguration system = null)
+        public ServerSession(ISystemConfiguration system)
         {
             _system = system;
         }
 
-        public void AddChannel(ChannelInfo channel, Guid analystId, PluginSettings settings)
+        public IEnumerable<CameraConfig> GetCurrentServerChannels() => _system.GetCurrentServerChannels().Select(c =>
         {
-            lock (_channels)
-            {
-                _channels.Add(channel);
-                _settings[Tuple.Create(analystId, channel.Id)] = settings;
-            }
-        }
-
-        public IEnumerable<CameraConfig> GetCurrentServerChannels()
-        {
-            if (_system != null)
-                return _system.GetCurrentServerChannels().Select(c =>
-                {
-                    var channel = new ChannelInfo { Id = c.Id, Name = c.Name, IsDisabled = c.IsDisabled };
-                    channel.AttachedAnalysts.AddRange(c.AttachedAnalysts);
-                    return (CameraConfig)channel;
-                }).ToList();
-            lock (_channels)
-                return _channels.Cast<CameraConfig>().ToList();
-        }
+            var channel = new ChannelInfo { Id = c.Id, Name = c.Name, IsDisabled = c.IsDisabled };
+            channel.AttachedAnalysts.AddRange(c.AttachedAnalysts);
+            return (CameraConfig)channel;
+        }).ToList();
 
         /// <summary>
-        /// The plug-in's settings on the channel; empty settings when the channel has none.
+        /// The plug-in's general settings and its settings on the channel.
         /// </summary>
         public PluginSettings GetFullPluginSettingsForChannel(Guid analystId, Guid channelId)
         {
-            if (_system != null)
-            {
-                var pair = _system.GetFullPluginSettingsForChannel(analystId, channelId);
-                return new PluginSettings { GeneralSettings = pair.First, ChannelSettings = pair.Second };
-            }
-            lock (_channels)
-                return _settings.TryGetValue(Tuple.Create(analystId, channelId), out var s) ? s : new PluginSettings();
+            var pair = _system.GetFullPluginSettingsForChannel(analystId, channelId);
+            return new PluginSettings { GeneralSettings = pair.First, ChannelSettings = pair.Second };
         }
     }
 
     /// <summary>
-    /// Sends a command to the module of an analyst on a channel and gives back its answer.
+    /// Sends a command to the module of an analyst on a channel through the running server's command path and gives back its answer.
     /// </summary>
     public class CommandSender
     {
-        private readonly Dictionary<Tuple<Guid, Guid>, RemoteTaskBase> _modules = new Dictionary<Tuple<Guid, Guid>, RemoteTaskBase>();
         private readonly Func<Guid, Guid, object, object> _server;
 
-        /// <summary>Modules set here; else (server given) the running server's command path to the module on the channel.</summary>
-        public CommandSender(Func<Guid, Guid, object, object> server = null)
+        public CommandSender(Func<Guid, Guid, object, object> server)
         {
             _server = server;
-        }
-
-        public void SetModule(Guid channelId, Guid analystId, RemoteTaskBase module)
-        {
-            lock (_modules)
-                _modules[Tuple.Create(channelId, analystId)] = module;
         }
 
         /// <summary>
         /// The module's answer, or null when no such module runs on the channel.
         /// </summary>
-        public object SendCommand(Guid channelId, Guid analystId, object command)
-        {
-            RemoteTaskBase module;
-            lock (_modules)
-                _modules.TryGetValue(Tuple.Create(channelId, analystId), out module);
-            return module != null ? module.ExecuteCommand(command) : _server?.Invoke(channelId, analystId, command);
-        }
+        public object SendCommand(Guid channelId, Guid analystId, object command) => _server(channelId, analystId, command);
     }
 
     /// <summary>

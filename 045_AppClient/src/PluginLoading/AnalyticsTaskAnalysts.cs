@@ -7,7 +7,8 @@ namespace App.Client.PluginLoading
     /// <summary>
     /// The analytics tasks (ArchiveQueries.RemoteTaskBase, e.g. the face module): one per channel on
     /// this (main) server, started only when its licence is in force, with the channel's stored
-    /// settings as the module's channel settings, then given each decoded picture.
+    /// settings as the module's channel settings (the plug-in's general settings with them), the server's
+    /// channels, database server and archive, then given each decoded picture.
     /// </summary>
     public class AnalyticsTaskAnalysts : IAnalystKind
     {
@@ -27,8 +28,25 @@ namespace App.Client.PluginLoading
             var settings = new MacroscopChannelTaskSettings();
             settings.General.TaskId = setting.AnalystId;
             settings.ModuleSettings.ChannelSettings = setting.ReadSettings();
-            task.StartModule(channelId, new EngineOptions(new ServerConfiguration(), null, new RemoteChannelInformation()), settings);
+            settings.ModuleSettings.GeneralSettings = setting.Configuration?.FindGeneralPluginSettings(setting.AnalystId);
+            task.StartModule(channelId, Options(setting), settings);
             return new Session(task);
+        }
+
+        /// <summary>
+        /// What the server gives a task at its start: its channels and its database server (where the face database
+        /// goes), from the server's system configuration, and the server's archive.
+        /// </summary>
+        public static EngineOptions Options(AnalystChannelSetting setting)
+        {
+            var config = new ServerConfiguration();
+            if (setting.Configuration != null)
+            {
+                foreach (var channel in setting.Configuration.GetCurrentServerChannels())
+                    config.AddChannel(channel);
+                config.SetDatabaseConfig(RemoteTaskBase.ArchiveDatabaseType.Face, setting.Configuration.GetDatabaseConfig());
+            }
+            return new EngineOptions(config, setting.Archive, new RemoteChannelInformation());
         }
 
         /// <summary>A task's session; the commands sent to it (e.g. the face database's) go to the task.</summary>
