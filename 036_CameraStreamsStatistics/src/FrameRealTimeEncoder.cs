@@ -2,6 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using Gardalor;
 using Gardalor.Config;
+using Frames2;
 using Gardalor.NewArchive;
 using Gardalor.RealTimeFrameProviding;
 using Imaging;
@@ -50,7 +51,7 @@ namespace CameraStreamsStatistics
 		frameSourceFactory,
 		resolutionX,
 		resolutionY,
-	        settings.FpsLimit.GetValueOrDefault(),
+	        settings.FpsLimit,
 	        settings.UsePFrames,
 		false,
 		rotationModes,

@@ -37,7 +37,7 @@ namespace CameraStreamsStatistics
             // Only H.264 video and A-law audio are accepted; any other frame type aborts
             // processing with an exception.
             if (frame.IsVideoFrame() && !frame.IsH264()
-                || frame.IsSoundFrame() && frame.EncodingFormat != FrameEncodingFormats.Alaw)
+                || frame.IsSoundFrame() && frame.EncodingFormat != FrameEncodingFormats.G711A)
             {
                 throw new HlsException("Wrong frame type came in processing HLS Worker.");
             }

@@ -1,4 +1,5 @@
 using Gardalor.Util;
+using Gardalor.Config;
 using SymeZo.Hls;
 using System;
 using System.Collections.Generic;

@@ -36,7 +36,7 @@ namespace CameraStreamsStatistics
             if (frame == null) { throw new ArgumentNullException("frame"); }
             // Only H.264 video and AAC sound pass; any other video or sound format is rejected
             // with an HlsException rather than skipped.
-            if (((frame.IsVideoFrame() && !frame.IsH264()) || (frame.IsSoundFrame() && frame.EncodingFormat != Gardalor.FrameEncodingFormats.aac))) //не обрабатываем кадр иного формата
+            if (((frame.IsVideoFrame() && !frame.IsH264()) || (frame.IsSoundFrame() && frame.EncodingFormat != Gardalor.FrameEncodingFormats.AAC))) //не обрабатываем кадр иного формата
                 throw new HlsException("Wrong frame type came in HLS Packager.");
             ioBuffer.WriteFrame(frame);
         }

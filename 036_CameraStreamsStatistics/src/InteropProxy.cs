@@ -189,7 +189,7 @@ namespace CameraStreamsStatistics
     /// Owns an unmanaged buffer and the native muxer handle created over it. Both live until
     /// Dispose or finalization.
     /// </summary>
-    internal class NativeIoBuffer : IDisposable
+    internal partial class NativeIoBuffer : IDisposable
     {
         private bool _disposed;
         private IntPtr _bufferPtr;

@@ -3,6 +3,7 @@ using System.Threading;
 using Gardalor.Config;
 using Gardalor.ConfigProviding;
 using Imaging;
+using ServerConnection;
 
 
 namespace CameraStreamsStatistics

@@ -5,6 +5,7 @@ using Gardalor.Config.CameraStreams;
 using Gardalor.IpDevices;
 using Gardalor.NewArchive;
 using Gardalor.RealTimeFrameProviding;
+using Gardalor.RealTimeFrameProviding.Statistics;
 using Frames2;
 using CameraStreamsStatistics;
 using Imaging;
@@ -45,7 +46,7 @@ namespace CameraStreamsStatistics
         private readonly IFrameConverter frameConverter;
         private readonly ICameraStreamSettingsProvider streamSettingsProvider;
         private bool withContentType;
-        private FrameQueue outputQueue = new FrameQueue(300, 20);
+        private DependentFrameQueue outputQueue = new DependentFrameQueue(300, 20);
         private volatile bool firstFrame = true;
 
         public MobileStreamRequestProcessor(
@@ -130,13 +131,13 @@ namespace CameraStreamsStatistics
         {
             // The cap comes from the encoder's own sizing rule, so the per-request queue matches
             // what the encoder expects.
-            outputQueue.SetMaxSize(FrameStreamEncoder.ComputeMaxQueueSize(
+            outputQueue.MaxSize = (FrameStreamEncoder.ComputeMaxQueueSize(
               ChannelSettings.IsPTZ, ChannelNumber, 1));
             AttachEncoder();
-            if (CanPlaySound() && !OneFrameOnly)
+            if (CanPlaySound() && !IsUseOneFrame)
             {
-                channelsProvider.GetOrCreateChannel(GetCameraId(), GetUser())
-                  .AttachFrameQueue(ChannelStreamTypes.SoundStreamRef,
+                channelsProvider.GetOrCreateChannel(GetChannelId(), GetUser())
+                  .AttachFrameQueue(ChannelStreamTypes.MainSound,
                   requestId, outputQueue);
             }
         }
@@ -145,12 +146,12 @@ namespace CameraStreamsStatistics
         {
             lock (encoders)
             {
-                if (!encoders.TryGetValue(GetCameraId(),
+                if (!encoders.TryGetValue(GetChannelId(),
                         out Dictionary<ResolutionStreamKey, FrameStreamEncoder> dictionary))
                 {
                     dictionary = new Dictionary<ResolutionStreamKey,
                       FrameStreamEncoder>();
-                    encoders.Add(GetCameraId(), dictionary);
+                    encoders.Add(GetChannelId(), dictionary);
                 }
                 GetOrCreateEncoder(dictionary);
             }
@@ -162,7 +163,7 @@ namespace CameraStreamsStatistics
             bool isOriginal = resolution.Type == ResolutionTypes.Original;
             if (!channelEncoders.TryGetValue(streamKey, out FrameStreamEncoder encoder))
             {
-                var channel = channelsProvider.GetOrCreateChannel(GetCameraId(), GetUser());
+                var channel = channelsProvider.GetOrCreateChannel(GetChannelId(), GetUser());
                 encoder = new RealTimeCameraStreamSource(frameSourceFactory, channel, streamSettingsProvider, cameraStreamsSource,
                   resolution.Width, resolution.Height, resolution.FpsLimit,
                   resolution.UsePFrames || fullScreen, isOriginal, Rotation,
@@ -184,10 +185,10 @@ namespace CameraStreamsStatistics
             }
             // Only low-latency encoders are kept. Any other encoder, new or reused, is disposed
             // and replaced under the same key before the subscription is added.
-            if (!encoder.IsLowLatency())
+            if (!encoder.IsLowLatency)
             {
                 encoder.Dispose();
-                var channel = channelsProvider.GetOrCreateChannel(GetCameraId(), GetUser());
+                var channel = channelsProvider.GetOrCreateChannel(GetChannelId(), GetUser());
                 encoder = new RealTimeCameraStreamSource(frameSourceFactory, channel, streamSettingsProvider, cameraStreamsSource,
                   resolution.Width, resolution.Height,
                   resolution.FpsLimit, resolution.UsePFrames || fullScreen, isOriginal, Rotation,
@@ -248,7 +249,7 @@ namespace CameraStreamsStatistics
             Tuple<int, int> value;
             lock (sourceSizes)
             {
-                if (!sourceSizes.TryGetValue(GetCameraId(), out value))
+                if (!sourceSizes.TryGetValue(GetChannelId(), out value))
                 {
                     return false;
                 }
@@ -259,7 +260,7 @@ namespace CameraStreamsStatistics
 
             lock (encoders)
             {
-                if (encoders.TryGetValue(GetCameraId(),
+                if (encoders.TryGetValue(GetChannelId(),
                         out Dictionary<ResolutionStreamKey, FrameStreamEncoder> channelEncoders))
                 {
                     if (!channelEncoders.TryGetValue(streamKey, out encoder))
@@ -283,7 +284,7 @@ namespace CameraStreamsStatistics
                     Tuple<int, int> size = new Tuple<int, int>(encoder.SourceWidth, encoder.SourceHeight);
                     lock (sourceSizes)
                     {
-                        sourceSizes[GetCameraId()] = size;
+                        sourceSizes[GetChannelId()] = size;
                     }
                     oldKey = new ResolutionStreamKey(streamKey.Resolution, streamKey.StreamType);
                     resolution = GatewayHelpers.GetNearestGatewayResolution(ResolutionX,
@@ -310,7 +311,7 @@ namespace CameraStreamsStatistics
                     channelEncoders.Remove(oldKey);
                     if (channelEncoders.Count == 0)
                     {
-                        encoders.Remove(GetCameraId());
+                        encoders.Remove(GetChannelId());
                     }
                 }
             }
@@ -338,7 +339,7 @@ namespace CameraStreamsStatistics
             Tuple<int, int> size = new Tuple<int, int>(archivePipeline.SourceWidth, archivePipeline.SourceHeight);
             lock (sourceSizes)
             {
-                sourceSizes[GetCameraId()] = size;
+                sourceSizes[GetChannelId()] = size;
             }
             ResolutionTypes previousType = resolution.Type;
             resolution = GatewayHelpers.GetNearestGatewayResolution(ResolutionX, QualityLevel,
@@ -394,7 +395,7 @@ namespace CameraStreamsStatistics
                 if (CanPlaySound())
                 {
                     channelsProvider.GetOrCreateChannel(GetChannelId(), GetUser())
-                      .DetachFrameQueue(ChannelStreamTypes.SoundStreamRef,
+                      .DetachFrameQueue(ChannelStreamTypes.MainSound,
                       requestId);
                 }
             }
@@ -409,7 +410,7 @@ namespace CameraStreamsStatistics
             FrameStreamEncoder encoderToDispose = null;
             lock (encoders)
             {
-                if (!encoders.TryGetValue(GetCameraId(), out Dictionary<ResolutionStreamKey, FrameStreamEncoder> encodersForClient))
+                if (!encoders.TryGetValue(GetChannelId(), out Dictionary<ResolutionStreamKey, FrameStreamEncoder> encodersForClient))
                 {
                     return;
                 }
@@ -436,7 +437,7 @@ namespace CameraStreamsStatistics
 
                     if (encodersForClient.Count == 0)
                     {
-                        encoders.Remove(GetCameraId());
+                        encoders.Remove(GetChannelId());
                     }
                     encoderToDispose = encoder;
                 }
@@ -479,7 +480,7 @@ namespace CameraStreamsStatistics
                     encodersForClient.Remove(key);
                     if (encodersForClient.Count == 0)
                     {
-                        encoders.Remove(GetCameraId());
+                        encoders.Remove(GetChannelId());
                     }
                 }
                 var channel = channelsProvider.GetOrCreateChannel(GetChannelId(), GetUser());
@@ -499,16 +500,16 @@ namespace CameraStreamsStatistics
         /// </summary>
         private bool ParseParameters()
         {
-            if (!CheckAuthorization())
+            if (!CheckAuthentication())
             {
                 return false;
             }
-            if (!ResolveChannel())
+            if (!CheckChannel())
             {
                 return false;
             }
             ParseArchiveMode();
-            if (IsArchive && !ParseArchiveParameters())
+            if (IsArchive && !ParseSpeedAndTime())
             {
                 return false;
             }
@@ -516,7 +517,7 @@ namespace CameraStreamsStatistics
             // that default.
             if (GetParameters().ContainsKey("sound"))
             {
-                soundFormat = FrameEncodingFormats.PCMU;
+                soundFormat = FrameEncodingFormats.G711U;
                 if (GetParameters().ContainsKey("soundformat"))
                 {
                     string text = GetParameters()["soundformat"];
@@ -526,11 +527,11 @@ namespace CameraStreamsStatistics
                     }
                     else if (text.ToLowerInvariant() == "g711u")
                     {
-                        soundFormat = FrameEncodingFormats.PCMU;
+                        soundFormat = FrameEncodingFormats.G711U;
                     }
                     else if (text.ToLowerInvariant() == "g711a")
                     {
-                        soundFormat = FrameEncodingFormats.PCMA;
+                        soundFormat = FrameEncodingFormats.G711A;
                     }
                     else if (text.ToLowerInvariant() == "aac")
                     {
@@ -582,22 +583,22 @@ namespace CameraStreamsStatistics
                 fullScreen = string.Compare(GetParameters()["fullscreen"], "on",
                   StringComparison.InvariantCulture) == 0;
             }
-            List<StreamTypes> list = streamSettingsProvider.GetAllStreamTypesByRole(GetCameraId(),
-              CameraStreamRole.MobileClients);
+            List<StreamTypes> list = streamSettingsProvider.GetAllStreamTypesByRole(GetChannelId(),
+              CameraStreamRole.MobileClient);
             StreamTypes? streamTypes = null;
             if (GetParameters().ContainsKey("streamtype"))
             {
                 string text2 = GetParameters()["streamtype"];
                 // The fallback for streamtype parsing is the first stream type with the
                 // mobile-clients role that is not NoStream.
-                StreamTypes typeToUse = list.FirstOrDefault(x => x != StreamTypes.NoStream);
+                StreamTypes typeToUse = list.FirstOrDefault(x => x != NoStreamType);
                 streamTypes = GatewayHelpers.ParseStreamType(text2, typeToUse);
             }
             if (GetParameters().ContainsKey("oneframeonly"))
             {
                 try
                 {
-                    OneFrameOnly = bool.Parse(GetParameters()["oneframeonly"]);
+                    IsUseOneFrame = bool.Parse(GetParameters()["oneframeonly"]);
                 }
                 catch
                 {
@@ -615,17 +616,17 @@ namespace CameraStreamsStatistics
             {
                 // Before any frame reveals the real source size, 240x180 is assumed and stored for
                 // the camera.
-                if (!sourceSizes.TryGetValue(GetCameraId(), out tuple))
+                if (!sourceSizes.TryGetValue(GetChannelId(), out tuple))
                 {
                     tuple = new Tuple<int, int>(240, 180);
-                    sourceSizes[GetCameraId()] = tuple;
+                    sourceSizes[GetChannelId()] = tuple;
                 }
             }
             bool num = streamTypes.HasValue;
             StreamTypes streamType;
             if (IsArchive)
             {
-                streamType = streamSettingsProvider.GetAnyStreamTypeByRole(GetCameraId(),
+                streamType = streamSettingsProvider.GetAnyStreamTypeByRole(GetChannelId(),
                   CameraStreamRole.Archive);
             }
             else if (num)
@@ -634,7 +635,7 @@ namespace CameraStreamsStatistics
                 // reply, and streaming does not start.
                 if (!list.Contains(streamTypes.Value))
                 {
-                    SendText(HttpStatusCode.OK, string.Format("Requeried stream type ({0}) hasn't mobile clients role",
+                    SendResponse(HttpStatusCode.OK, string.Format("Requeried stream type ({0}) hasn't mobile clients role",
                       streamTypes.Value));
                     return false;
                 }
@@ -646,10 +647,10 @@ namespace CameraStreamsStatistics
                 // role, based on the requested size.
                 FrameSize streamSizeProvider = new FrameSize(ResolutionX, QualityLevel);
                 StreamSelector streamSelector = new StreamSelector(
-                  GetCameraId(), streamSettingsProvider, cameraStreamsSource, list, streamSizeProvider);
+                  GetChannelId(), streamSettingsProvider, cameraStreamsSource, list, streamSizeProvider);
                 streamType = streamSelector.SelectStream();
             }
-            CameraStreamSettings cameraStreamSettings = streamSettingsProvider.GetStreamSettings(GetCameraId(), streamType);
+            CameraStreamSettings cameraStreamSettings = streamSettingsProvider.GetStreamSettings(GetChannelId(), streamType);
             Rotation = cameraStreamSettings.RotationMode;
             streamFormat = cameraStreamSettings.Parameters.StreamFormat;
             resolution = GatewayHelpers.GetNearestGatewayResolution(ResolutionX, QualityLevel,
@@ -676,7 +677,7 @@ namespace CameraStreamsStatistics
                 {
                     return;
                 }
-                if (!CheckChannelAccess())
+                if (!CheckGroupForLocalRequest())
                 {
                     return;
                 }
@@ -717,7 +718,7 @@ namespace CameraStreamsStatistics
                                     // IsStopped is set before writing, so ReleaseResources
                                     // disposes the encoder at once instead of scheduling the 30 s
                                     // switch-off.
-                                    if (OneFrameOnly)
+                                    if (IsUseOneFrame)
                                     {
                                         IsStopped = true;
                                         responseStream.Write(chunk.GetBuffer(),
@@ -736,7 +737,7 @@ namespace CameraStreamsStatistics
                             else if (archiveEnded && !archivePipeline.FrameQueue().HasData
                               && !outputQueue.HasData)
                             {
-                                byte[] array = GetMessageBytes("End of archive");
+                                byte[] array = CreateTextPart("End of archive");
                                 responseStream.Write(array, 0, array.Length, false);
                                 break;
                             }
@@ -776,7 +777,7 @@ namespace CameraStreamsStatistics
                 chunk = frameConverter.ConvertSound(frame, soundFormat);
                 // With no sound format requested (NONE), the header names the frame's own
                 // encoding.
-                string arg = (soundFormat == FrameEncodingFormats.NONE) ?
+                string arg = (soundFormat == FrameEncodingFormats.Undefined) ?
                   frame.FrameWrapper.EncodingFormat.ToString().ToUpper() : soundFormat.ToString().ToUpper();
                 byte[] array = DateParser.BuildFrameHeader("audio, " + arg,
                   chunk.GetCount(), frame.FrameWrapper.TimeStamp);

@@ -4,6 +4,7 @@ using Gardalor;
 using Gardalor.Config;
 using Gardalor.Config.CameraStreams;
 using Gardalor.RealTimeFrameProviding;
+using Gardalor.RealTimeFrameProviding.Statistics;
 using Frames2;
 using Imaging;
 
@@ -98,7 +99,7 @@ namespace CameraStreamsStatistics
             _replicaFrameQueue.Dispose();
             // InstanceId holds the original queue attachment and _checkKey the replica one; both
             // are detached because disposal may come while either is attached.
-            _realTimeCameraChannel.FullDetachFrameQueue(InstanceId); // to ensure detached
+            _realTimeCameraChannel.FullDetachFrameQueue(InstanceId()); // to ensure detached
             _realTimeCameraChannel.FullDetachFrameQueue(_checkKey); // to ensure detached
         }
 
@@ -107,11 +108,11 @@ namespace CameraStreamsStatistics
             var channelOriginalStreamType = _usingStreamType.ToVideoChannelStreamType();
             _realTimeCameraChannel.AttachFrameQueue(
                 channelOriginalStreamType,
-                InstanceId,
+                InstanceId(),
                 frameQueue);
 
             var otherRoleStreamTypes = _cameraStreamSettingsProvider
-                .GetAllStreamTypesByRole(_realTimeCameraChannel.ChannelId, CameraStreamRole.LocalRecord);
+                .GetAllStreamTypesByRole(_realTimeCameraChannel.ChannelId, CameraStreamRole.Record);
 
             // The stream already in use is removed so it cannot be picked as its own alternative.
             otherRoleStreamTypes.Remove(_usingStreamType);
@@ -191,7 +192,7 @@ namespace CameraStreamsStatistics
                 // Saves the setting in use before the fallback so the else branch can restore it
                 // on return.
                 _previousUsingFrameStreamWasMain = acceptsPartialFrames;
-                acceptsPartialFrames = _usingStreamType == StreamTypes.Stream;
+                acceptsPartialFrames = _usingStreamType == StreamTypes.Main;
             }
             else
             {

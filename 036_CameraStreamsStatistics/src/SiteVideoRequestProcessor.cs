@@ -7,6 +7,7 @@ using Gardalor.ClientServer;
 using Gardalor.Config;
 using Gardalor.Config.CameraStreams;
 using Gardalor.RealTimeFrameProviding;
+using Gardalor.RealTimeFrameProviding.Statistics;
 using Frames2;
 using Imaging;
 
@@ -137,7 +138,7 @@ namespace CameraStreamsStatistics
 
 	private void InitRealTimeStream(ref DelayedAction streamSwitcher)
 	{
-	    mLocalStreamQueue = new FrameQueue(1, 1);
+	    mLocalStreamQueue = new FrameQueue(1);
 	    mLocalStreamQueue.IsClientServerQueue = true;
 
 	    lock (rtStreams)
@@ -177,7 +178,7 @@ namespace CameraStreamsStatistics
 			mCameraStreamsSource,
 			ResolutionX,
 			QualityLevel,
-			settings.FpsLimit.GetValueOrDefault(),
+			settings.FpsLimit,
 			settings.UsePFrames,
 			false,
 			Rotation,
@@ -363,7 +364,7 @@ namespace CameraStreamsStatistics
 	private void ReleaseRealTimeStreamChannel(FrameStreamEncoder streamChannel)
 	{
 	    var fullChannel = mRtChannelsProvider.GetOrCreateChannel(
-		base.GetCameraId(),
+		base.GetChannelId(),
 		base.GetUser());
 
 	    // GetOrCreateChannel may create the channel just to detach from it; the null check covers
@@ -392,7 +393,7 @@ namespace CameraStreamsStatistics
 		    }
 		    catch
 		    {
-			base.ProcessingError(
+			base.SendError(
 			    "Parsing \"Sessionid\" parameter is failed");
 			return false;
 		    }
@@ -412,7 +413,7 @@ namespace CameraStreamsStatistics
 		}
 		catch
 		{
-		    base.ProcessingError("Parsing \"fps\" parameter is failed");
+		    base.SendError("Parsing \"fps\" parameter is failed");
 		    return false;
 		}
 	    }
@@ -431,7 +432,7 @@ namespace CameraStreamsStatistics
 		}
 		catch
 		{
-		    base.ProcessingError(
+		    base.SendError(
 			"Parsing \"resolutionX\" parameter is failed");
 		    return false;
 		}
@@ -446,7 +447,7 @@ namespace CameraStreamsStatistics
 		}
 		catch
 		{
-		    base.ProcessingError(
+		    base.SendError(
 			"Parsing \"resolutionY\" parameter is failed");
 		    return false;
 		}
@@ -461,7 +462,7 @@ namespace CameraStreamsStatistics
 		}
 		catch
 		{
-		    base.ProcessingError(
+		    base.SendError(
 			"Parsing \"OneFrameOnly\" parameter is failed");
 		    return false;
 		}
@@ -478,7 +479,7 @@ namespace CameraStreamsStatistics
 	    var mobileStreams = mStreamSettingsProvider
 		.GetAllStreamTypesByRole(
 		    GetChannelId(),
-		    CameraStreamRole.MobileTranscoding);
+		    CameraStreamRole.MobileClient);
 
 	    var isStreamTypeParamExist = requerName.HasValue;
 
@@ -495,7 +496,7 @@ namespace CameraStreamsStatistics
 		// 200 with a text body rather than as an error status.
 		if (!mobileStreams.Contains(requerName.Value))
 		{
-		    base.SimpleAnswer(
+		    base.SendResponse(
 			HttpStatusCode.OK,
 			string.Format(
 			    "Requeried stream type ({0}) hasn't mobile clients role",
@@ -571,7 +572,7 @@ namespace CameraStreamsStatistics
 
 	    if (!user.Group.CanGetTranscodedVideoFromMobileServer)
 	    {
-		base.ProcessingError("Access to SymeZo denied for this usergroup");
+		base.SendError("Access to SymeZo denied for this usergroup");
 		return;
 	    }
 
@@ -598,7 +599,7 @@ namespace CameraStreamsStatistics
 
 		    if (archiveSession.IsEndOfArchive())
 		    {
-			ProcessingError("End of archive");
+			SendError("End of archive");
 			return;
 		    }
 

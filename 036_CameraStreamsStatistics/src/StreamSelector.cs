@@ -70,7 +70,7 @@ namespace CameraStreamsStatistics
         {
             RegionMap<FrameSize> regions = new RegionMap<FrameSize>(default(FrameSize));
             // An unknown channel returns an empty map, so every stream keeps the default size.
-            CameraStreamsInfo streamsInfo = _cameraStreamsSource.GetCameraStreamsInfos().FirstOrDefault(info => info.ChannelId == channelId);
+            CameraStreamsInfo streamsInfo = _cameraStreamsSource.GetAllStreamsInfos().FirstOrDefault(info => info.ChannelId == channelId);
             if (streamsInfo == null)
             {
                 return regions;
@@ -78,7 +78,7 @@ namespace CameraStreamsStatistics
 
             foreach (StreamTypes streamType in streamTypes)
             {
-                StreamSizeStatistic sizeStatistic = streamsInfo.GetStreamSize(streamType.ToVideoChannelStreamType());
+                StreamSizeStat sizeStatistic = streamsInfo.GetStreamSize(streamType.ToVideoChannelStreamType());
                 regions.Set(streamType, sizeStatistic.Size);
             }
 
@@ -90,7 +90,7 @@ namespace CameraStreamsStatistics
             foreach (StreamTypes streamType in _streamTypes)
             {
                 // Streams of unknown size are left out, so they never win on distance.
-                if (_streamSizes.Get(streamType) != FrameSize.Empty)
+                if (_streamSizes.Get(streamType) != FrameSize.Inactive)
                 {
                     double widthDifference = _streamSizes.Get(streamType).Width - _targetSize.Width;
                     double heightDifference = _streamSizes.Get(streamType).Height - _targetSize.Height;
@@ -114,7 +114,7 @@ namespace CameraStreamsStatistics
 
         private bool IsRotated(RotationModes rotationMode)
         {
-            return rotationMode == RotationModes.Rotate90 || rotationMode == RotationModes.Rotate270;
+            return rotationMode == RotationModes.By90ClockwiseDegree || rotationMode == RotationModes.By90AntiClockwiseDegree;
         }
     }
 }

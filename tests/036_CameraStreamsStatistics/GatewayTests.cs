@@ -37,7 +37,7 @@ namespace Tests.CameraStreamsStatistics
             Directory.CreateDirectory(Path.Combine(_data, "Config"));
             // This server's own settings: with them the gateway opens its info channel to the server.
             using (var file = File.Create(Path.Combine(_data, "Config", "ServerSettings.xml")))
-                new System.Xml.Serialization.XmlSerializer(typeof(ServerSettings)).Serialize(file, new ServerSettings());
+                new System.Xml.Serialization.XmlSerializer(typeof(ServerSettings)).Serialize(file, new ServerSettings { GatewaySettings = new ServerCore.GatewaySettings() });
             SaveConfig(withNewCamera: false);
         }
 
@@ -461,6 +461,104 @@ namespace Tests.CameraStreamsStatistics
                 Assert.Equal(new byte[] { 0x17, 1 }, frame.Take(2).ToArray());
                 Assert.Equal(h264, frame.Skip(9).ToArray());
             }
+        }
+
+        [Fact]
+        public void SiteSnapshotsAreBehindTheLicenceAndItsPipelineEncodesTheFramesAsJpeg()
+        {
+            var h264 = Tests.CameraKit.CameraKitHost.H264("320x240");
+            new System.Threading.Thread(() => ServeFrames(h264, new System.Collections.Concurrent.ConcurrentQueue<Guid>())) { IsBackground = true }.Start();
+            _gateway = StartGateway();
+            Assert.True(WaitForPort(), _output.ToString());
+            string answer;
+            // The site processor checks the gateway's licence itself: no key here, so it is refused.
+            Assert.Equal(HttpStatusCode.Forbidden, Send("GET", "/site?channelid=" + _camera + "&resolutionx=160&resolutiony=120&login=viewer&password=hash2", null, out answer));
+            Assert.Contains("licence", answer);
+
+            // Behind it, its frame pipeline: a key frame decoded at the asked size, turned as the stream's
+            // rotation says and encoded as JPEG for each subscriber.
+            var type = typeof(gw036::CameraStreamsStatistics.GatewayService).Assembly.GetType("CameraStreamsStatistics.RotatingFramePipeline");
+            using (var pipeline = (IDisposable)Activator.CreateInstance(type, new gw036::Frames2.FrameSourceFactory(), 160, 120, 0, true, false, RotationModes.By90ClockwiseDegree, false))
+            {
+                var output = new Gardalor.RealTimeFrameProviding.FrameQueue(5);
+                type.GetMethod("Subscribe", new[] { typeof(Guid), typeof(Gardalor.RealTimeFrameProviding.FrameQueue), typeof(int), typeof(bool) }).Invoke(pipeline, new object[] { Guid.NewGuid(), output, 0, false });
+                var input = type.GetMethod("FrameQueue").Invoke(pipeline, null);
+                var frame = new Gardalor.RealTimeFrameProviding.FrameRef(Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Video.RawH264IFrame { SpecInitData = h264, TimeStamp = DateTime.UtcNow }), _camera);
+                frame.FrameWrapper.UndecodedRefData = gw036::Imaging.EventStreamChunkFactory.Create(h264);
+                input.GetType().GetMethod("Enqueue").Invoke(input, new object[] { frame });
+                using (var jpeg = output.Dequeue(15000))
+                {
+                    Assert.NotNull(jpeg);
+                    Assert.Equal(Gardalor.FrameEncodingFormats.MJPEG, jpeg.FrameWrapper.EncodingFormat);
+                    using (var picture = System.Drawing.Image.FromStream(new MemoryStream(jpeg.FrameWrapper.UndecodedRefData.GetPixels())))
+                    {
+                        Assert.Equal(120, picture.Width);
+                        Assert.Equal(160, picture.Height);
+                    }
+                }
+            }
+        }
+
+        [Fact]
+        public void MobileStreamsJpegPicturesOfItsOwnChannelsAndLeavesOthersServersChannelsToThem()
+        {
+            // The camera is this server's; the new camera is bound to another server that answers.
+            var other = new TcpListener(IPAddress.Loopback, 0);
+            other.Start();
+            var config = (CommonConfig)Gardalor.Util.SerializationHelper.Deserialize(File.ReadAllBytes(Path.Combine(_data, "ConfigStorageBackup", "BackupConfig.CmnConf")));
+            var otherServer = new SecServer { Id = Guid.NewGuid(), Name = "Other", Ip = "127.0.0.1", Port = ((IPEndPoint)other.LocalEndpoint).Port };
+            config.Servers.Add(otherServer);
+            config.ChannelsConfig.AddChannel(null, new SecChannel { Id = _newCamera, Name = "Yard" });
+            config.ChannelsBindings[_camera] = new ChannelBindings { ServerId = _serverId };
+            config.ChannelsBindings[_newCamera] = new ChannelBindings { ServerId = otherServer.Id };
+            File.WriteAllBytes(Path.Combine(_data, "ConfigStorageBackup", "BackupConfig.CmnConf"), Gardalor.Util.SerializationHelper.Serialize(config));
+            Gardalor.ConfigProviding.SingleServerConfigReader.Save(new Gardalor.ConfigProviding.SingleServerConfig { Config = config }, Path.Combine(_data, "Config", "SingleServerConfig.xml"));
+            var pinged = false;
+            new System.Threading.Thread(() =>
+            {
+                using (var client = other.AcceptTcpClient())
+                {
+                    pinged = true;
+                    var answer = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 0\r\n\r\n");
+                    client.GetStream().Write(answer, 0, answer.Length);
+                }
+            }) { IsBackground = true }.Start();
+            var h264 = Tests.CameraKit.CameraKitHost.H264("320x240");
+            var requested = new System.Collections.Concurrent.ConcurrentQueue<Guid>();
+            new System.Threading.Thread(() => ServeFrames(h264, requested)) { IsBackground = true }.Start();
+            _gateway = StartGateway();
+            Assert.True(WaitForPort(), _output.ToString());
+
+            // The other server's channel: it answers, so the request is left to it (no picture here).
+            string answer;
+            Assert.Equal(HttpStatusCode.OK, Send("GET", "/mobile?channelid=" + _newCamera + "&login=viewer&password=hash2", null, out answer));
+            Assert.Equal("", answer);
+            Assert.True(pinged);
+            Assert.DoesNotContain(_newCamera, requested);
+
+            // This server's channel: the channel's H.264 frames come as JPEG pictures, one part each.
+            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + _port + "/mobile?channelid=" + _camera + "&login=viewer&password=hash2&fps=5");
+            request.Timeout = 20000;
+            request.ReadWriteTimeout = 20000;
+            using (var response = (HttpWebResponse)request.GetResponse())
+            using (var stream = response.GetResponseStream())
+            {
+                var header = new StringBuilder();
+                while (!header.ToString().EndsWith("\r\n\r\n"))
+                {
+                    var b = stream.ReadByte();
+                    Assert.True(b >= 0, "the stream ended: " + header + "\n" + _output);
+                    header.Append((char)b);
+                }
+                Assert.StartsWith("--myboundary\r\nContent-Type: image/jpeg\r\n", header.ToString());
+                var length = int.Parse(System.Text.RegularExpressions.Regex.Match(header.ToString(), "Content-Length: (\\d+)").Groups[1].Value);
+                using (var picture = System.Drawing.Image.FromStream(new MemoryStream(ReadExactly(stream, length))))
+                {
+                    Assert.Equal(320, picture.Width);
+                    Assert.Equal(240, picture.Height);
+                }
+            }
+            other.Stop();
         }
 
         private class ConfigReader : ICommonConfigReader

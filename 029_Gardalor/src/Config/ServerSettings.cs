@@ -68,7 +68,7 @@ namespace ServerCore
 
     /// <summary>Whether clients may reach cameras through this server's gateway or proxy, and the gateway's port, CPU limit, frame rate limit and the picture sizes it offers.</summary>
     [Serializable]
-    public class GatewaySettings
+    public partial class GatewaySettings
     {
         public bool ForbidGateway { get; set; }
         public bool ForbidProxy { get; set; }

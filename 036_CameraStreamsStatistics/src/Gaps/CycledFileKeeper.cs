@@ -92,6 +92,12 @@ namespace CameraStreamsStatistics
     /// </summary>
     public class GatewaySingleServerConfigReader : SingleServerConfigReader, IServerSettingsSource
     {
+        /// <summary>This server's stored config in the same data folder (Config/SingleServerConfig.xml), not
+        /// beside the program.</summary>
+        public GatewaySingleServerConfigReader() : base(Path.Combine(PathProvider.GetDataFolder(), "Config", FileName))
+        {
+        }
+
         public ServerSettings TryGetServerSettings()
         {
             var path = Path.Combine(PathProvider.GetDataFolder(), "Config", "ServerSettings.xml");

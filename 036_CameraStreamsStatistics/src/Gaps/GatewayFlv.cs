@@ -15,14 +15,15 @@ namespace CameraStreamsStatistics
         }
 
         /// <summary>The sound switch, and in archive mode the speed, start time and direction.</summary>
-        protected void ParseCommonParameters()
+        protected bool ParseCommonParameters()
         {
             CheckSoundParam();
             PlaybackSpeed = 1;
             if (IsArchive)
             {
-                ParseSpeedAndTime();
+                return ParseSpeedAndTime();
             }
+            return true;
         }
     }
 

@@ -152,7 +152,11 @@ namespace CameraStreamsStatistics
         public SdkServerController(ILicenseParametersReader licence)
         {
             _licence = licence;
+            Current = this;
         }
+
+        /// <summary>The gateway's licence gate (the last made), for the processors that check the licence themselves.</summary>
+        public static SdkServerController Current { get; private set; }
 
         public bool IsLicensed()
         {
@@ -269,6 +273,16 @@ namespace Imaging
 
         /// <summary>This machine's SDK view: its memory.</summary>
         public IMacroscopSdk CreateSdk() => new MachineSdk();
+
+        private readonly CameraStreamsStatistics.JpegEncoderTask _jpegEncoderTask = new CameraStreamsStatistics.JpegEncoderTask();
+
+        private readonly HttpClientContext _httpClientContext = new HttpClientContext();
+
+        /// <summary>The HTTP client the mobile stream's load balancing pings other servers with.</summary>
+        public HttpClientContext AssignToken() => _httpClientContext;
+
+        /// <summary>The JPEG writer of the site request's pictures.</summary>
+        public CameraStreamsStatistics.JpegEncoderTask GetJpegEncoderTask() => _jpegEncoderTask;
     }
 
     public class SystemEnvironment

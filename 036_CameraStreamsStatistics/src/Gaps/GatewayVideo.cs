@@ -10,14 +10,20 @@ using Imaging;
 namespace Frames2
 {
     /// <summary>Makes the converters the video processor turns a channel's frames with.</summary>
-    public class FrameSourceFactory
+    public class FrameSourceFactory : PipelineHost.IStreamHost
     {
         public IFrameConverter CreateFrameConverter() => new SoundPassConverter();
+
+        /// <summary>The decoder and JPEG encoder of one frame pipeline (site, mobile).</summary>
+        public CameraStreamsStatistics.FramePictureCoder CreatePictureCoder() => new CameraStreamsStatistics.FramePictureCoder();
     }
 
-    public interface IFrameConverter
+    public interface IFrameConverter : IDisposable
     {
         EventStreamChunk ConvertSound(FrameRef frame);
+
+        /// <summary>The sound frame in the asked codec (Undefined: as it came), or null where it can't be.</summary>
+        EventStreamChunk ConvertSound(FrameRef frame, FrameEncodingFormats format);
     }
 
     /// <summary>The video stream labels every sound part "audio, PCMU": G.711 mu-law sound goes out as it
@@ -28,6 +34,18 @@ namespace Frames2
         {
             var wrapper = frame?.FrameWrapper;
             return wrapper != null && wrapper.EncodingFormat == FrameEncodingFormats.G711U ? wrapper.UndecodedRefData : null;
+        }
+
+        public EventStreamChunk ConvertSound(FrameRef frame, FrameEncodingFormats format)
+        {
+            var wrapper = frame?.FrameWrapper;
+            if (wrapper == null)
+                return null;
+            return format == FrameEncodingFormats.Undefined || format == wrapper.EncodingFormat ? wrapper.UndecodedRefData : null;
+        }
+
+        public void Dispose()
+        {
         }
     }
 }

@@ -149,6 +149,15 @@ namespace ServerConnection
                 Channels.Add(Tuple.Create(channel, user));
             }
         }
+
+        /// <summary>The protocol the gateway reaches servers by: the program's app setting "NetworkProtocol"
+        /// (a NetworkProtocol name), TCP where it names none.</summary>
+        public static NetworkProtocol GetProtocolFromAppConfig()
+        {
+            NetworkProtocol protocol;
+            var setting = System.Configuration.ConfigurationManager.AppSettings["NetworkProtocol"];
+            return Enum.TryParse(setting, true, out protocol) ? protocol : NetworkProtocol.Tcp;
+        }
     }
 
     /// <summary>How the gateway reaches one server: address, protocol and sign-in.</summary>

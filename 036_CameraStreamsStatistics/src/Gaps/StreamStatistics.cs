@@ -102,7 +102,7 @@ namespace CameraStreamsStatistics
         }
     }
     /// <summary>The streams the gateway knows of one camera, with their statistics.</summary>
-    public class CameraStreamsInfo
+    public partial class CameraStreamsInfo
     {
         public CameraStreamsInfo(Guid channelId)
         {
@@ -118,5 +118,21 @@ namespace CameraStreamsStatistics
     {
         public abstract IEnumerable<CameraStreamsInfo> GetAllStreamsInfos();
         public abstract void Start();
+    }
+}
+
+namespace CameraStreamsStatistics
+{
+    public partial class CameraStreamsInfo
+    {
+        /// <summary>The size last measured of a stream of the camera (Inactive before any).</summary>
+        public StreamSizeStat GetStreamSize(Gardalor.IpDevices.ChannelStreamTypes streamType)
+        {
+            StreamStatistics statistics;
+            StreamSizeStat size;
+            if (ChannelStatistics.TryGetStreamStatistics(streamType, out statistics) && statistics.TryGetStreamSize(out size))
+                return size;
+            return new StreamSizeStat(FrameSize.Inactive, DateTime.MinValue);
+        }
     }
 }
