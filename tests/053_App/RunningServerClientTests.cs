@@ -8,6 +8,9 @@ using System.Threading;
 using System.Threading.Tasks;
 using app053::App.Archiving;
 using app053::AppServices;
+using GeneralConfigParamsReader = app053::Gardalor.Config.GeneralConfigParamsReader;
+using ChannelsConfigReader = app053::App.Archiving.ChannelsConfigReader;
+using MultiServerConfigReader = app053::App.Archiving.MultiServerConfigReader;
 using app053::Gardalor.ClientServer.ClientLib;
 using app053::Gardalor.ConfigProviding;
 using app053::Gardalor.GUI.ArchiveEpisodes;
@@ -156,6 +159,28 @@ namespace Tests.ClientServiceLayer
             string log = LogOf(() => intervals = loader.GetIntervalsAsync(new List<Guid> { Guid.NewGuid() }, DateTime.UtcNow.AddDays(-1), DateTime.UtcNow).Result, "License error");
             Assert.Empty(intervals);
             Assert.Contains("An error occurred when receiving fragments.", log);
+            Assert.Contains("License error", log);
+        }
+
+        [Fact]
+        public void ArchiveSearch_AskedOfTheRunningServer()
+        {
+            // The archive search asks the server its channel is bound to for special events as the login's user:
+            // 055's processor refuses for want of a licence; the search logs it and gives no events.
+            var config = new CommonConfig { Id = Guid.NewGuid() };
+            Guid serverId = Guid.NewGuid(), channelId = Guid.NewGuid();
+            config.Servers.Add(new SecServer { Id = serverId, Name = "Main", Ip = "127.0.0.1", Port = _server.Running.RequestPort });
+            config.ChannelsConfig.AddChannel(null, new SecChannel { Id = channelId, Name = "Cam" });
+            config.ChannelsBindings[channelId] = new ChannelBindings { ServerId = serverId };
+            var manager = new CommonConfigManager(null, null);
+            manager.SetCommonConfig(config);
+            var search = new ChannelProcessorFactory(new ArchiveServerStore(), new ArchiveSearchTests.NoPlayback(), new ArchiveSearchTests.NoPlayback(), new ChannelsConfigReader(manager),
+                new MultiServerConfigReader(manager), new GeneralConfigParamsReader(manager), null).Create();
+            Gardalor.Archiving.FindSpecialEventsResult found = null;
+            string log = LogOf(() => found = search.FindSpecialEvents(new SpecialEventsSelector(SelectedItemsStrict<Guid>.CreateStrictSelective(new[] { channelId }),
+                Guid.Empty, SelectedItems<EventCategories>.CreateAll(), DateTime.UtcNow.AddDays(-1), DateTime.UtcNow, true, 0, 10, null)), "License error");
+            Assert.Empty(found.Events);
+            Assert.Contains("Getting Special Events from a Specific Server", log);
             Assert.Contains("License error", log);
         }
 

@@ -42,5 +42,21 @@ namespace AppServices
         public void SetArchiveServer(Guid archiveId, ArchiveServerInfo info) => _servers[archiveId] = info;
 
         public List<KeyValuePair<Guid, ArchiveServerInfo>> GetArchiveServers() => new List<KeyValuePair<Guid, ArchiveServerInfo>>(_servers);
+
+        /// <summary>The known servers' archive information by id (the archive search reads the archive types each offers).</summary>
+        public Dictionary<Guid, ArchiveServerInfo> GetServerInfoCache() => new Dictionary<Guid, ArchiveServerInfo>(_servers);
+    }
+}
+
+namespace AppServices
+{
+    /// <summary>Creates the receivers of archive frames (playback; its members come with the playback files left out).</summary>
+    public interface IArchiveFramesReceiverFactory
+    {
+    }
+
+    /// <summary>The client's frame decoders (the archive search's frame; its members come with it).</summary>
+    public interface IConnectionPool
+    {
     }
 }

@@ -14,7 +14,7 @@ namespace AppServices
 
         private const string Logger_MainName = AppServices.Logger.MainLoggerName;
 
-        public static void LogError(Exception exception, string message) => GetDefaultLogger().Error(exception, message);
+        public static void LogError(Exception exception, string message = null) => GetDefaultLogger().Error(exception, message);
 
         public static void ShowWarning(Exception exception, string message) => GetDefaultLogger().Warn(exception, message);
 

@@ -1,3 +1,4 @@
+extern alias rp055;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,10 +13,13 @@ using Gardalor.Network;
 using Gardalor.RealTimeFrameProviding;
 using AppServices;
 using DeviceTypes;
+using ServerCore;
+using SpecialEventsRequest = rp055::ServerCore.SpecialEventsRequest;
+using UnifiedLogEventsRequest = rp055::ServerCore.UnifiedLogEventsRequest;
 
 namespace App.Archiving
 {
-    class ArchiveSearchService : IArchiveSearch, IArchiveServerLocator, IDisposable
+    partial class ArchiveSearchService : IArchiveSearch, IArchiveServerLocator, IDisposable
     {
         private readonly ArchiveServerStore _archiveInfoService;
         private readonly IConnectionPool _frameDecodingService;
@@ -63,7 +67,7 @@ namespace App.Archiving
             _multiServerConfigReader = multiServerConfigReader;
             _generalConfigParamsReader = generalConfigParamsReader;
             _clock = clock;
-            _eventDescriptionIndex = new EventDescriptionIndex(ApplicationContext.GetCurrent().EventDescriptions);
+            _eventDescriptionIndex = new EventDescriptionIndex(ApplicationContext.GetInstance().EventDescriptions);
         }
 
         /// <summary>
@@ -114,9 +118,9 @@ namespace App.Archiving
             List<EventDescriptionInfo> result = new List<EventDescriptionInfo>();
             try
             {
-                if (ApplicationContext.GetCurrent().EventDescriptions  != null)
+                if (ApplicationContext.GetInstance().EventDescriptions  != null)
                 {
-                    foreach (KeyValuePair<Guid, EventDescription> evDescriptionPair in ApplicationContext.GetCurrent().EventDescriptions )
+                    foreach (KeyValuePair<Guid, EventDescription> evDescriptionPair in ApplicationContext.GetInstance().EventDescriptions )
                     {
                         if (!onlyGui || !string.IsNullOrEmpty(evDescriptionPair.Value.GUIName))
                         {
@@ -273,102 +277,6 @@ namespace App.Archiving
             return _resultMerger.ApplyTextFilters(result, selector);
         }
 
-        public bool TryGetFrame(Guid channelId, DateTime time, out int width, out int height, out int stride, out int format, out byte[] data, out DateTime? timeStamp, ArchiveFrameSearchDirection direction = ArchiveFrameSearchDirection.Backward)
-        {
-            width = 0;
-            height = 0;
-            stride = 0;
-            format = 0;
-            data = null;
-            timeStamp = default(DateTime?);
-            // Any direction other than Forward or Next searches backward.
-            SearchTypes searchType;
-            if (direction== ArchiveFrameSearchDirection.Forward)
-            {
-                searchType = SearchTypes.Forward;
-            }
-            else if (direction== ArchiveFrameSearchDirection.Next)
-            {
-                searchType = SearchTypes.Next;
-            }
-            else
-            {
-                searchType = SearchTypes.Backward;
-            }
-
-            try
-            {
-                if (_isDisposed)
-                {
-                    return false;
-                }
-                User user = new User();
-                // In local mode, with no session user, the request uses the configured super
-                // user's credentials.
-                if (FeatureFlags.IsLocalMode && (object) AppSession.GetCurrentUser() == null)
-                {
-                    user.Name = _generalConfigParamsReader.SuperUser;
-                    user.PassHash = _generalConfigParamsReader.SuperPass;
-                }
-                else
-                {
-                    user = AppSession.GetCurrentUser();
-                }
-
-                using (var archiveWorker = new ArchiveWorker(_archiveFramesReceiverFabric, channelId, user, null, false))
-                {
-                    // One frame is requested with a 60000 timeout, starting from the given time in
-                    // the chosen direction.
-                    using (
-                        ArchiveFrame fullFrame =
-                            ((IArchiveFramesSource) archiveWorker).GetNextFrames(true, 1, false, false, 1,
-                                60000, Guid.Empty, searchType, time, false, false, true))
-                    {
-                        // Only video frames are decoded; no frame or a non-video frame returns
-                        // false with all outputs left at their defaults.
-                        if (fullFrame != null && ((IFrameWithRef) fullFrame).Frame != null &&
-                            ((IFrameWithRef) fullFrame).Frame.FrameWrapper.IsVideoFrame())
-                        {
-                            using (FrameDecoder frameDecoder =
-                                _frameDecodingService.CreateDecoder(false))
-                            {
-                                using (DecodedFrame frame =
-                                    frameDecoder.Decode(((IFrameWithRef) fullFrame).Frame, true))
-                                {
-                                    if (frame == null)
-                                    {
-                                        return false;
-                                    }
-
-                                    width = ((IDecodedImage) frame).GetWidth();
-                                    height = ((IDecodedImage) frame).GetHeight();
-                                    stride = ((IDecodedImage) frame).GetStride();
-                                    format = 0;
-                                    data = frame.ToByteArray();
-                                    // The returned timestamp is that of the frame actually found,
-                                    // which can differ from the requested time.
-                                    timeStamp = ((IFrameWithRef) fullFrame).Frame.FrameWrapper.TimeStamp;
-                                    return true;
-                                }
-                            }
-                        }
-                    }
-                }
-            }
-            catch (ThreadInterruptedException)
-            {
-            }
-            catch (ThreadAbortException)
-            {
-            }
-            catch (Exception ex)
-            {
-                ErrorLogger.LogError(ex);
-            }
-
-            return false;
-        }
-
         private Dictionary<Guid, List<Guid>> GetServerChannels(LabelsSearchSelector selector)
         {
             Dictionary<Guid, List<Guid>> result = new Dictionary<Guid, List<Guid>>();
@@ -429,13 +337,13 @@ namespace App.Archiving
             ServerUrls serverUrl = _multiServerConfigReader.FindServer(serverId).GetServerUrls(networkProtocol);
 
             List<FindUnifiedLogEventsOptions> archiveTypes = new List<FindUnifiedLogEventsOptions>();
-            FindUnifiedLogEventsOptions mainArchiveResultSelector = CreateUnifiedLogEventsOptions(selector, channelIds, ArchiveTypes.MainArchive);
+            FindUnifiedLogEventsOptions mainArchiveResultSelector = CreateUnifiedLogEventsOptions(selector, channelIds, ArchiveTypes.Main);
             archiveTypes.Add(mainArchiveResultSelector);
             // The main archive is always queried; the conference archive only when the cached
             // server info lists it as available.
-            if (IsArchiveTypeAvailable(_archiveInfoService, ArchiveTypes.ConferenceEventArchive, serverId))
+            if (IsArchiveTypeAvailable(_archiveInfoService, ArchiveTypes.Reserved, serverId))
             {
-                FindUnifiedLogEventsOptions conferResultSelector = CreateUnifiedLogEventsOptions(selector, channelIds, ArchiveTypes.ConferenceEventArchive);
+                FindUnifiedLogEventsOptions conferResultSelector = CreateUnifiedLogEventsOptions(selector, channelIds, ArchiveTypes.Reserved);
                 archiveTypes.Add(conferResultSelector);
             }
 
@@ -443,7 +351,7 @@ namespace App.Archiving
             FindUnifiedLogEventsResult result = new FindUnifiedLogEventsResult();
             foreach (FindUnifiedLogEventsOptions resultSelectorInfo in archiveTypes)
             {
-                UnifiedLogEventsRequest request = new UnifiedLogEventsRequest(serverUrl, authInfo, resultSelectorInfo);
+                UnifiedLogEventsRequest request = new UnifiedLogEventsRequest { ServerUrls = serverUrl, AuthInfo = authInfo, Options = resultSelectorInfo };
                 try
                 {
                     using (ArchiveConnection archiveEventsReply = new ArchiveConnection(request))
@@ -483,21 +391,21 @@ namespace App.Archiving
             AuthInfo authInfo = AuthInfo.GetCurrent();
 
             List<FindSpecialEventsOptions> archiveTypes = new List<FindSpecialEventsOptions>();
-            FindSpecialEventsOptions mainArchiveResultSelector = CreateSpecialEventsOptions(selector, ArchiveTypes.MainArchive);
+            FindSpecialEventsOptions mainArchiveResultSelector = CreateSpecialEventsOptions(selector, ArchiveTypes.Main);
             archiveTypes.Add(mainArchiveResultSelector);
 
             // The conference archive does not exist on every server, so it is queried only when
             // the cached server info lists it.
-            if (IsArchiveTypeAvailable(_archiveInfoService, ArchiveTypes.ConferenceEventArchive, serverGuid))
+            if (IsArchiveTypeAvailable(_archiveInfoService, ArchiveTypes.Reserved, serverGuid))
             {
-                FindSpecialEventsOptions conferResultSelector = CreateSpecialEventsOptions(selector, ArchiveTypes.ConferenceEventArchive);
+                FindSpecialEventsOptions conferResultSelector = CreateSpecialEventsOptions(selector, ArchiveTypes.Reserved);
                 archiveTypes.Add(conferResultSelector);
             }
 
             FindSpecialEventsResult result = new FindSpecialEventsResult();
             foreach (FindSpecialEventsOptions resultSelectorInfo in archiveTypes)
             {
-                SpecialEventsRequest request = new SpecialEventsRequest(serverUrl, authInfo, resultSelectorInfo);
+                SpecialEventsRequest request = new SpecialEventsRequest { ServerUrls = serverUrl, AuthInfo = authInfo, Options = resultSelectorInfo };
                 try
                 {
                     using (ArchiveConnection archiveEventsReply = new ArchiveConnection(request))
@@ -552,7 +460,7 @@ namespace App.Archiving
         private FindUnifiedLogEventsResult GetEarlyResult(LabelsSearchSelector selector)
         {
             FindUnifiedLogEventsResult result = new FindUnifiedLogEventsResult();
-            bool IsCase1And2AreEmpty = (selector.SourceIds.Nothing && selector.EventDescriptionIds.Nothing && selector.CompareType==ComparisonType.LogicalAnd);
+            bool IsCase1And2AreEmpty = (selector.SourceIds.Nothing && selector.EventDescriptionIds.Nothing && selector.CompareType==ComparisonType.And);
             // The early empty result covers two cases: with a comparison type other than
             // LogicalAnd, any unset filter (channels, sources, event types, left or right bound)
             // ends the search; with LogicalAnd, only having both sources and event types unset
@@ -561,7 +469,7 @@ namespace App.Archiving
             if(
                 (selector.ChannelIds.Nothing || selector.SourceIds.Nothing || selector.EventDescriptionIds.Nothing
                  || selector.LeftPoint.Nothing || selector.RightPoint.Nothing)
-                && selector.CompareType != ComparisonType.LogicalAnd || IsCase1And2AreEmpty)//если хотя бы какой то из условий неопределен, то сразу отдаем уже сформированный пустой result
+                && selector.CompareType != ComparisonType.And || IsCase1And2AreEmpty)//если хотя бы какой то из условий неопределен, то сразу отдаем уже сформированный пустой result
             {
                 return _resultMerger.ApplyTextFilters(result, selector);
             }

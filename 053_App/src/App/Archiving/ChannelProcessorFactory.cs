@@ -14,7 +14,7 @@ namespace App.Archiving {
         
         private readonly AppServices.IArchiveFramesReceiverFactory framesReceiverFactory;
         
-        private readonly global::Gardalor.Config.IChannelsConfigReader channelsConfigReader;
+        private readonly IChannelsConfigReader channelsConfigReader;
         
         private readonly global::Gardalor.Config.IMultiServerConfigReader multiServerConfigReader;
         
@@ -22,7 +22,7 @@ namespace App.Archiving {
         
         private readonly AppServices.IClock clock;
 
-        public ChannelProcessorFactory(AppServices.ArchiveServerStore serverStore, AppServices.IConnectionPool connectionPool, AppServices.IArchiveFramesReceiverFactory framesReceiverFactory, global::Gardalor.Config.IChannelsConfigReader channelsConfigReader, global::Gardalor.Config.IMultiServerConfigReader multiServerConfigReader, global::Gardalor.Config.IGeneralConfigParamsReader generalConfigParamsReader, AppServices.IClock clock) {
+        public ChannelProcessorFactory(AppServices.ArchiveServerStore serverStore, AppServices.IConnectionPool connectionPool, AppServices.IArchiveFramesReceiverFactory framesReceiverFactory, IChannelsConfigReader channelsConfigReader, global::Gardalor.Config.IMultiServerConfigReader multiServerConfigReader, global::Gardalor.Config.IGeneralConfigParamsReader generalConfigParamsReader, AppServices.IClock clock) {
             this.serverStore = serverStore;
             this.connectionPool = connectionPool;
             this.framesReceiverFactory = framesReceiverFactory;
