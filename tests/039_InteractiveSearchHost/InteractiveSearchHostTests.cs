@@ -173,6 +173,28 @@ namespace Tests.InteractiveSearchHost
         }
 
         [Fact]
+        public void ChannelStartedByTheServerTakesItsLegacySettingsFromTheServersChannelConfig()
+        {
+            var registry = Load();
+            var channel = new SecChannel { Id = Guid.NewGuid(), Name = "Hall", IsInteractiveSearchEnabled = true, IsLegacyInteractiveSearchEnabled = true,
+                MinIxObjWidth = 0.2f, MaxIxObjWidth = 0.8f, MinIxObjHeight = 0.02f, MaxIxObjHeight = 0.8f };
+            var common = new Tests.FaceDetection.FaceDetectionTests.Config();
+            common.Common.ChannelsConfig.RootSecObject.channels.Add(channel);
+            var events = new List<RawEvent>();
+            using (var feeder = new AnalystFeeder(registry, (c, e, alarm) => events.Add(e)))
+            {
+                // as the server starts it: no settings stored for it on the channel, the server's configuration
+                feeder.Start(new[] { new AnalystChannelSetting(channel.Id, ChannelType, null) { Channel = channel, Configuration = new ServerSystemConfiguration(common) } });
+                var time = DateTime.UtcNow;
+                // narrower than the channel's smallest object, then wide enough
+                feeder.OnFrame(channel.Id, time, new[] { new Rect(0.1, 0.3, 0.1, 0.4) });
+                feeder.OnFrame(channel.Id, time.AddSeconds(1), new[] { new Rect(0.6, 0.3, 0.3, 0.4) });
+            }
+
+            Assert.Equal(0.6, Assert.IsType<MotionObjectEvent>(Assert.Single(events)).L, 6);
+        }
+
+        [Fact]
         public void AnalysedPersonIsPublishedWithItsAppearanceAndFailuresOfTheAnalyticsAreReported()
         {
             var registry = Load();

@@ -201,15 +201,9 @@ namespace Tests.HeatMaps
             var plan = FloorPlan.Create("Shop", camera);
             var archive = new HeatMapArchive();
             var configuration = HeatMapConfiguration.Create(new Dictionary<Guid, string> { [camera] = "Entrance" }, new List<IFloorPlan> { plan }, general, settings);
-            EventDrivenPluginCommonBase.HostContext = new HandlerContext(configuration, new LibInterface(archive), ServerRole.Solo);
-            try
-            {
-                Start(registry, settings, new List<RawEvent>());
-            }
-            finally
-            {
-                EventDrivenPluginCommonBase.HostContext = new HandlerContext(null, null, ServerRole.Solo);
-            }
+            // started as the server starts it: its configuration and archive given through 045's feeder
+            using (var feeder = new AnalystFeeder(registry, (c, e, alarm) => { }))
+                feeder.Start(new[] { new AnalystChannelSetting(camera, Worker, settings) { Configuration = configuration, Archive = archive } });
 
             // The last hour's activity is in the archive; the saver's period began two hours ago.
             var saver = registry.FindType(registry.AnalystTypes, Worker).Assembly.GetType("HeatMapPlugin.PlanHeatMapSaver");

@@ -239,13 +239,25 @@ namespace idExp9m5mIvsOYwvewAL
     /// to it (ProcessCommand: the plug-in commands of the request layer, through the server's analyst session);
     /// what it raises goes to the server's event flow.
     /// </summary>
-    public abstract class ChannelModuleBase : RealTimeFrameProviderPlugin, IPluginCommandHandler
+    public abstract class ChannelModuleBase : RealTimeFrameProviderPlugin, IPluginCommandHandler, ISystemConfigurationConsumer, IFramePictureConsumer
     {
         public object HandleCommand(object command) => ProcessCommand(command);
 
         private DetectionClasses _objectClasses;
         private ServerRole _role;
         private ChannelSetup _setup;
+        private Guid _channelId;
+        private IEnumerable<SecChannel> _serverChannels;
+        private long _moduleOutputTaken;
+        private bool _moduleGivesResults;
+        private G4EFVDJVMq4VsLsUOiIq.ImageFrame _picture;
+
+        /// <summary>The decoded picture of the frame the server gives next.</summary>
+        public void UsePicture(G4EFVDJVMq4VsLsUOiIq.ImageFrame picture) => _picture = picture;
+
+        /// <summary>The server's channels (their config), which a channel started with its stored settings reads.</summary>
+        public void UseSystemConfiguration(Gardalor.Common.ISystemConfiguration configuration) =>
+            _serverChannels = configuration?.GetChannels()?.OfType<SecChannel>().ToList();
 
         public abstract Guid GetTypeId();
 
@@ -277,11 +289,13 @@ namespace idExp9m5mIvsOYwvewAL
         public override void StartSession(Guid provider, EventsDeclaration e, DataProvidingStartingParameters p)
         {
             // The server hands the channel's stored settings (their bytes in the channel's config): the channel's
-            // own settings, with the server's PostgreSQL (the default one) and no analytics engine (moving objects only).
+            // own settings, with the server's channels (when it gave its configuration), the server's PostgreSQL
+            // (the default one) and no analytics engine (moving objects only).
+            _channelId = p.Parameters.ChannelId;
             var settings = p.Parameters.Settings is byte[] bytes ? Gardalor.Util.SerializationHelper.Deserialize(bytes) : p.Parameters.Settings;
             _setup = settings as ChannelSetup ?? new ChannelSetup
             {
-                Request = new ChannelRequest(new ChannelConfiguration(null, null), null),
+                Request = new ChannelRequest(new ChannelConfiguration(_serverChannels, null), null),
                 Context = new ChannelContext { ChannelConfiguration = { Value = settings } },
                 Search = new MovingObjectsSource()
             };
@@ -291,13 +305,37 @@ namespace idExp9m5mIvsOYwvewAL
         }
 
         /// <summary>
-        /// A frame fed with the boxes of its moving objects: each box becomes a detection without class
-        /// (a moving object), analysed on the channel's picture when the setup gives one.
+        /// A frame fed with the boxes of its moving objects: analysed from the newest result of the detection
+        /// and tracking module the channel names (GetTypeId; 075 publishes it in AnalystModuleOutputs when it
+        /// runs on the channel; while it gives results, a frame without a new one is skipped), else each box
+        /// becomes a detection without class (a moving object); on the channel's picture when the setup gives one,
+        /// else on the decoded picture the server gave.
         /// </summary>
         public override void ProcessFrame(FrameEvent frameEvent, FrameData frame, ProducedEvents producedEvents)
         {
             var time = frameEvent.GetTime();
-            var picture = _setup?.Picture?.Invoke(time) ?? new FrameBuffer(0, 0, new byte[0], time, 24, 0);
+            var given = _picture;
+            _picture = null;
+            var picture = _setup?.Picture?.Invoke(time)
+                ?? (given != null ? new FrameBuffer(given.yWRJBfJAlO0(), given.fieJBZUDgb3(), given.R0yJBAGeUJZ(), time, 24, given.vnVJB0quWTK()) : null)
+                ?? new FrameBuffer(0, 0, new byte[0], time, 24, 0);
+            var moduleId = GetTypeId();
+            // the module works on its result's trajectories while it makes the next one
+            lock (G4EFVDJVMq4VsLsUOiIq.AnalystModuleOutputs.Gate(_channelId, moduleId))
+            {
+                if (G4EFVDJVMq4VsLsUOiIq.AnalystModuleOutputs.TryTakeNewer(_channelId, moduleId, ref _moduleOutputTaken, out var output))
+                {
+                    var module = output == null ? null : DetectionModuleFrames.ToAnalysisFrame(output);
+                    _moduleGivesResults = module != null;
+                    if (module != null)
+                    {
+                        ProcessAnalysisFrame(picture, null, module);
+                        return;
+                    }
+                }
+                else if (_moduleGivesResults)
+                    return;
+            }
             var detections = frame.Items.Select(i => new DetectionItem(i.CalcFinalBoundingRect(), -1, string.Empty)).ToList();
             var analysed = new AnalysisFrame(detections, null, null, null, null, null, null, null, null, null, AnalystStatusCodes.Ok);
             ProcessAnalysisFrame(picture, null, analysed);
@@ -316,5 +354,42 @@ namespace idExp9m5mIvsOYwvewAL
 
             public void Invoke(RawEvent rawEvent, bool alarm) => _owner.EventProduced?.Invoke(rawEvent, alarm);
         }
+    }
+
+    /// <summary>
+    /// The detection and tracking module's result (075 DetectionAndTrackingBaseData) as an analysed frame: its
+    /// boxes are the detections (class by label), with their person colours, vehicle colour and category and
+    /// appearance features (person and vehicle), its trajectories the current ones, and its status. Kept apart
+    /// so that 075's assembly is loaded only when the module runs on the channel.
+    /// </summary>
+    internal static class DetectionModuleFrames
+    {
+        public static AnalysisFrame ToAnalysisFrame(object output)
+        {
+            if (!(output is DetectionTrackingBaseAnalyst.DetectionAndTrackingBaseData data))
+                return null;
+            var items = new Dictionary<AnalyseTools.Entities.BoundingBox, DetectionItem>();
+            foreach (var box in data.Boxes ?? new AnalyseTools.Entities.BoundingBox[0])
+                items[box] = new DetectionItem(box, ClassId(box.Label), box.Label);
+            var features = Map(items, data.HumanEmbeddings);
+            foreach (var vehicle in Map(items, data.VehicleEmbeddings))
+                features[vehicle.Key] = vehicle.Value;
+            return new AnalysisFrame(items.Values.ToList(), data.Trajectories?.ToList(), Map(items, data.HumanColors), features,
+                Map(items, data.VehicleAttribs), null, null, null, null, null, data.BaseAnalystStatus);
+        }
+
+        private static int ClassId(string label)
+        {
+            switch (ClassMapper.ParseRawLabel(label).Item1)
+            {
+                case PossibleClasses.Human: return 0;
+                case PossibleClasses.Vehicle: return 1;
+                case PossibleClasses.Misc: return 2;
+                default: return -1;
+            }
+        }
+
+        private static Dictionary<DetectionItem, T> Map<T>(Dictionary<AnalyseTools.Entities.BoundingBox, DetectionItem> items, Dictionary<AnalyseTools.Entities.BoundingBox, T> byBox) =>
+            (byBox ?? new Dictionary<AnalyseTools.Entities.BoundingBox, T>()).Where(p => items.ContainsKey(p.Key)).ToDictionary(p => items[p.Key], p => p.Value);
     }
 }

@@ -7,8 +7,9 @@ namespace App.Client.PluginLoading
 {
     /// <summary>
     /// The real-time frame analysts (RealTimeFrameProviderPlugin): a session per channel started
-    /// with the channel's settings (and the server's system configuration, to an analyst that reads
-    /// it), then each frame with its detected objects' boxes; the plug-in commands sent to it.
+    /// with the channel's settings (and the server's system configuration and archive, to an analyst
+    /// that reads them), then each frame with its detected objects' boxes (and its decoded picture, to an
+    /// analyst that works on it); the plug-in commands sent to it.
     /// </summary>
     public class FrameProviderAnalysts : IAnalystKind
     {
@@ -21,6 +22,8 @@ namespace App.Client.PluginLoading
             analyst.EventProduced = (rawEvent, alarm) => sink(channelId, rawEvent, alarm);
             if (setting.Configuration != null)
                 (analyst as ISystemConfigurationConsumer)?.UseSystemConfiguration(setting.Configuration);
+            if (setting.Archive != null)
+                (analyst as IArchiveConsumer)?.UseArchive(setting.Archive);
             analyst.StartSession(setting.AnalystId, new EventsDeclaration(registry.EventTypes),
                 new DataProvidingStartingParameters(new DataObtainingParameters(channelId, setting.Settings)));
             return new Session(analyst);
@@ -42,6 +45,8 @@ namespace App.Client.PluginLoading
             public void OnFrame(ChannelAnalysisFrame frame)
             {
                 var items = frame.Objects.Select(r => (IFrameDataItem)new FrameDataItem(r)).ToList();
+                if (frame.Image != null)
+                    (_analyst as IFramePictureConsumer)?.UsePicture(frame.Image);
                 _analyst.ProcessFrame(new FrameEvent(frame.ChannelId, frame.Time), new FrameData(items), new ProducedEvents());
             }
 

@@ -156,21 +156,23 @@ namespace Uy9I3iZRjfstgyeONgNf
     /// FullPluginSettings or the channel's own settings object) and feeds it the channel's frames;
     /// the moving objects' boxes of a frame become its motion grid (GridColumns x GridRows cells,
     /// each cell a box covers holds that object's number). Events go out through the server's
-    /// event flow. The server gives it its system configuration before the session starts, and
-    /// hands it the plug-in commands clients send to it on the channel.
+    /// event flow. The server gives it its system configuration and archive before the session
+    /// starts, and hands it the plug-in commands clients send to it on the channel.
     /// </summary>
-    public abstract class EventDrivenPluginCommonBase : RealTimeFrameProviderPlugin, IPluginCommandHandler, ISystemConfigurationConsumer
+    public abstract class EventDrivenPluginCommonBase : RealTimeFrameProviderPlugin, IPluginCommandHandler, ISystemConfigurationConsumer, IArchiveConsumer
     {
         public const int GridColumns = 40;
         public const int GridRows = 30;
 
         /// <summary>
         /// The host's context for all workers (configuration, libraries, role): none and Solo unless a
-        /// host sets it. The server gives each worker its system configuration (UseSystemConfiguration).
+        /// host sets it. The server gives each worker its system configuration and archive (UseSystemConfiguration, UseArchive).
         /// </summary>
         public static IHandlerContext HostContext = new HandlerContext(null, null, ServerRole.Solo);
 
         private ISystemConfiguration configuration;
+
+        private LibInterface library;
 
         private Dictionary<string, string> parameters = new Dictionary<string, string>();
 
@@ -181,14 +183,20 @@ namespace Uy9I3iZRjfstgyeONgNf
         public override void StartSession(Guid provider, EventsDeclaration e, DataProvidingStartingParameters p)
         {
             ChannelId = p.Parameters.ChannelId;
-            // the server's configuration, when it gave one, with the host's libraries and role
-            var context = configuration == null ? HostContext : new HandlerContext(configuration, HostContext.GetLibInterface(), HostContext.GetServerRole());
+            // the server's configuration and archive, where it gave them, else the host's; the host's role
+            var context = configuration == null && library == null ? HostContext
+                : new HandlerContext(configuration ?? HostContext.GetConfiguration(), library ?? HostContext.GetLibInterface(), HostContext.GetServerRole());
             OnChannelSettingsChanged(ChannelId, context, ToResult(p.Parameters.Settings));
         }
 
         public void UseSystemConfiguration(ISystemConfiguration systemConfiguration)
         {
             configuration = systemConfiguration;
+        }
+
+        public void UseArchive(IArchiveService archive)
+        {
+            library = new LibInterface(archive);
         }
 
         public override void ProcessFrame(FrameEvent frameEvent, MelteRo.Providing.FrameData frame, ProducedEvents producedEvents)
