@@ -16,13 +16,6 @@ namespace Gardalor.Config
                 return null;
             return config.Servers.ElementAtOrDefault(serverIndex) ?? config.Servers.FirstOrDefault();
         }
-
-        /// <summary>The server that reserves the channel (its bindings' reserving server); null when none.</summary>
-        public static SecServer GetReservingServerByChannel(this CommonConfig config, System.Guid channelId)
-        {
-            var bindings = config.TryGetBindings(channelId);
-            return bindings == null ? null : config.GetServerOrNull(bindings.ReservedServerId);
-        }
     }
 
     /// <summary>
