@@ -1,4 +1,5 @@
 extern alias a010;
+extern alias rp055;
 using System;
 using System.IO;
 using System.Net;
@@ -138,6 +139,8 @@ namespace Tests.AnalystConfiguration
                 Assert.Equal("http://127.0.0.1:" + storage.RequestPort, Assert.Single(second.Ask(new GetStorageUrlRequest())));
                 Assert.Equal(storageId, Assert.IsType<a010::Gardalor.Box<Guid>>(Assert.Single(second.Ask(new GetStorageIdRequest()))).Value);
                 Assert.Equal(storageRevision, revision(second));   // the storage server's, through the second
+                // failover (FailoverTests): the availability request a reserve server's monitor sends is licensed, refused here
+                Assert.Equal("License error", Assert.IsAssignableFrom<Exception>(Assert.Single(storage.Ask(new rp055::ServerCore.ServerIsAvailableRequest()))).Message);
             }
         }
     }

@@ -1,3 +1,4 @@
+extern alias rp055;
 using System.Linq;
 using Gardalor.ConfigProviding;
 
@@ -138,7 +139,7 @@ namespace AnalystConfiguration
 				var networkProtocol = AppEnvironment.NetworkProtocolProvider.GetProtocol();
 				// A failed or mistyped response becomes null here, which GetServerStatus treats as
 				// UnknownError.
-				var response = AppEnvironment.ProxyRequestSession.SendRequest(new Gardalor.ClientServer.ServerIsAvailableRequest(Gardalor.Config.SecServerExtensions.GetServerUrls(secServer, networkProtocol))) as Gardalor.ClientServer.ServerIsAvailableInfo;
+				var response = AppEnvironment.ProxyRequestSession.SendRequest(new rp055::ServerCore.ServerIsAvailableRequest { ServerUrls = Gardalor.Config.SecServerExtensions.GetServerUrls(secServer, networkProtocol) }) as rp055::ServerCore.ServerIsAvailableInfo;
 
 				serverStatus = GetServerStatus(response, secServer);
 
@@ -178,13 +179,13 @@ namespace AnalystConfiguration
 		/// </summary>
 		/// <param name="server">Сервер</param>
 		/// <returns>Ответ сервера</returns>
-		private Gardalor.ClientServer.ServerIsAvailableInfo RequestServerAvailability(Gardalor.Config.SecServer server)
+		private rp055::ServerCore.ServerIsAvailableInfo RequestServerAvailability(Gardalor.Config.SecServer server)
 		{
 			var networkProtocol = AppEnvironment.NetworkProtocolProvider.GetProtocol();
-			var topLevelRequest = new Gardalor.ClientServer.ServerIsAvailableRequest(Gardalor.Config.SecServerExtensions.GetServerUrls(server, networkProtocol));
+			var topLevelRequest = new rp055::ServerCore.ServerIsAvailableRequest { ServerUrls = Gardalor.Config.SecServerExtensions.GetServerUrls(server, networkProtocol) };
 			// A short timeout keeps the fast path from blocking the caller.
 			topLevelRequest.TimeoutMs = 1000; // 1 - секунда
-			return AppEnvironment.ProxyRequestSession.SendRequest(topLevelRequest) as Gardalor.ClientServer.ServerIsAvailableInfo;
+			return AppEnvironment.ProxyRequestSession.SendRequest(topLevelRequest) as rp055::ServerCore.ServerIsAvailableInfo;
 		}
 		/// <summary>
 		/// Called by the interval timer every 1000 ms for each tracked server; does nothing until a
@@ -310,7 +311,7 @@ namespace AnalystConfiguration
 		/// <param name="response">Ответ от сервера.</param>
 		/// <param name="server">Сервер.</param>
 		/// <returns>Состояние сервера.</returns>
-		private Gardalor.RealTimeFrameProviding.ReservedServerStatus GetServerStatus(Gardalor.ClientServer.ServerIsAvailableInfo response, Gardalor.Config.SecServer server)
+		private Gardalor.RealTimeFrameProviding.ReservedServerStatus GetServerStatus(rp055::ServerCore.ServerIsAvailableInfo response, Gardalor.Config.SecServer server)
 		{
 			// A reply counts when it comes from the expected server or reports itself active.
 			var isResponseOk = response != null && (response.ServerId == server.Id || response.IsActive);

@@ -1,3 +1,4 @@
+extern alias rp055;
 using System;
 using System.Collections.Generic;
 
@@ -11,7 +12,7 @@ namespace AppEnvironment
         public System.Threading.Tasks.Task<bool> CanProxyRequestAsync(Gardalor.ClientServer.ServerUrls serverUrls, object options)
         {
             // A request can be proxied when the other server answers at its URL.
-            return System.Threading.Tasks.Task.FromResult(AppEnvironment.ProxyRequestSession.TryReceiveObject(new Gardalor.ClientServer.ServerIsAvailableRequest(serverUrls)) != null);
+            return System.Threading.Tasks.Task.FromResult(AppEnvironment.ProxyRequestSession.TryReceiveObject(new rp055::ServerCore.ServerIsAvailableRequest { ServerUrls = serverUrls }) != null);
         }
         // </gen>
         public ServerRestProvider()
