@@ -30,6 +30,7 @@ namespace Tests.ArchiveStorage
         private readonly ArchiveCommon.ArchiveSettings settings = new ArchiveCommon.ArchiveSettings();
         private readonly Guid channel = Guid.NewGuid();
         private readonly List<ArchiveManager> started = new List<ArchiveManager>();
+        private ArchiveThinningSettings thinning;
 
         public ArchiveStorageTests()
         {
@@ -64,14 +65,14 @@ namespace Tests.ArchiveStorage
         {
             var archive = new ArchiveManager(config, true, settings, new ArchiveCommon.FrameDecodingService(), new ConfigReader());
             archive.AddArchive(ArchiveManager.LocalArchiveId, true);
-            ArchiveDriveProcessor.LoadArchiveFromDrives(archive, new Sizes(), new List<ArchiveDriveSettings> { drive }, new List<ArchiveDriveSettings>(),
+            ArchiveDriveProcessor.LoadArchiveFromDrives(archive, new Sizes { Days = config.ArchiveMaxHoleSizeForDeepnessCalculationInDays }, new List<ArchiveDriveSettings> { drive }, new List<ArchiveDriveSettings>(),
                 new List<Guid>(), new List<string>(), config, ArchiveManager.LocalArchiveId);
             if (withDatabase)
                 Assert.True(archive.StartDatabaseWriter());
             var core = new HostCore();
             core.Settings.archiveDrivesList.Add(drive);
             ArchiveCommon.ArchiveTimeSourceProvider.SetCore(core);
-            var camera = new SecChannel { Id = channel, Name = "Camera 1", ArchiveEnabled = true, ArchiveMinDeepnessInDays = 1, ArchiveMaxDeepnessInDays = 30 };
+            var camera = new SecChannel { Id = channel, Name = "Camera 1", ArchiveEnabled = true, ArchiveMinDeepnessInDays = 1, ArchiveMaxDeepnessInDays = 30, ArchiveThinningSettings = thinning };
             Assert.True(archive.AddChannel(ArchiveManager.LocalArchiveId, channel, camera.Name, ArchiveChannelType.Camera,
                 ThinningPlan.Create(camera, new ArchiveCommon.ArchiveOptions())));
             archive.StartWorker();
@@ -236,7 +237,8 @@ namespace Tests.ArchiveStorage
 
         private class Sizes : IItemSizeProvider
         {
-            public double GetSize(Guid itemId) => 1;
+            public double Days = 1;
+            public double GetSize(Guid itemId) => Days;
         }
 
         /// <summary>The server core the archive talks to: its settings hold the archive drives.</summary>
