@@ -61,8 +61,9 @@ namespace ArchiveCommon
 
         /// <summary>
         /// Adds the event types the host hands (its plug-ins' event types) that declare how they are saved
-        /// ([EventSaveable]: save mode, table, frequency); the archive's own registrations stay. A type without a
-        /// fixed id ([Guid]) is left out: under Mono all such types have the id Guid.Empty. Returns how many were added.
+        /// ([EventSaveable]: save mode, kept as the store it means (StoreOf), table, frequency); the archive's own registrations
+        /// stay. A type without a fixed id ([Guid]) is left out: under Mono all such types have the id Guid.Empty. Returns how
+        /// many were added.
         /// </summary>
         public int RegisterSaveable(IEnumerable<Type> eventTypes)
         {
@@ -75,10 +76,33 @@ namespace ArchiveCommon
                 lock (EventDescriptions)
                     if (EventDescriptions.ContainsKey(eventType.GUID))
                         continue;
-                Register(eventType, saveable.SaveMode, saveable.GenerationFrequency, saveable.DatabaseUniqueName?.ToUpperInvariant());
+                Register(eventType, StoreOf(saveable.SaveMode), saveable.GenerationFrequency, saveable.DatabaseUniqueName?.ToUpperInvariant());
                 added++;
             }
             return added;
+        }
+
+        /// <summary>
+        /// Where the archive keeps an event of a declared save mode. The archive has two stores: the event type's own
+        /// table (special events, found by type: the plug-ins' reports read theirs there) and the unified log. The
+        /// plug-ins' own modes all name their table ([EventSaveable]), so they go to the special events; "both" also
+        /// to the unified log; the modes that say the event is not saved are not written.
+        /// </summary>
+        public static EventSaveMode StoreOf(EventSaveMode declared)
+        {
+            switch (declared)
+            {
+                case EventSaveMode.None:
+                case EventSaveMode.DisabledAndCanNotBeChanged:
+                    return EventSaveMode.None;
+                case EventSaveMode.UnifiedLog:
+                case EventSaveMode.SpecialAndUnifiedLog:
+                    return declared;
+                case EventSaveMode.Both:
+                    return EventSaveMode.SpecialAndUnifiedLog;
+                default:
+                    return EventSaveMode.Special;
+            }
         }
 
         public SystemInfo GetSystemInfo() => systemInfo;

@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ActivityMonitoring.Common;
+using Gardalor;
+using Gardalor.Archiving;
+using Gardalor.RealTimeFrameProviding;
+using Xunit;
+using ArchiveTypes = Gardalor.NewArchive.ArchiveTypes;
+using ZoneAlert = global::PeopleCounting.Common.PeopleCountingZoneAlertEvent;
+using AbandonedAlert = global::AbandonedObject.Common.AbandonedObjectAlertEvent;
+
+namespace Tests.ArchiveStorage
+{
+    // The plug-ins' event types as the server hands them to the archive (ConfigHub.RegisterSaveable), written by their save modes.
+    public partial class ArchiveStorageTests
+    {
+        [Fact]
+        public void PluginEventsAreWrittenByTheStoreTheirSaveModeMeans()
+        {
+            ArchiveCommon.ConfigHub.GetInstance().RegisterSaveable(new[] { typeof(ActivityMonitoringReportEvent),
+                typeof(ZoneAlert), typeof(AbandonedAlert) });
+            var drive = NewDrive("p1");
+            SetUp(config, settings, drive);
+            var archive = Start(drive, true);
+            var initiator = new SystemInitiator(SystemInitiatorTypes.ArchiveModule);
+            var zone = Guid.NewGuid();
+            // not saved (and the user cannot change it), then a report (the event only), then an alert saved both ways
+            archive.AddEvent(CoreEvent.CreateChannelEvent(channel, new ZoneAlert("Door") { EventTime = T0.AddSeconds(1) }, initiator, EventCategories.Alarm));
+            archive.AddEvent(CoreEvent.CreateChannelEvent(channel, new ActivityMonitoringReportEvent(zone, Activity.Active) { EventTime = T0.AddSeconds(2) }, initiator, EventCategories.Info));
+            var alert = new AbandonedAlert(Guid.NewGuid(), zone, new System.Windows.Rect(0.1, 0.2, 0.3, 0.4), T0) { EventTime = T0.AddSeconds(3) };
+            archive.AddEvent(CoreEvent.CreateChannelEvent(channel, alert, initiator, EventCategories.Alarm));
+
+            var channels = SelectedItemsStrict<Guid>.CreateStrictSelective(new[] { channel });
+            var types = SelectedItemsStrict<Guid>.CreateStrictSelective(new[] { typeof(ZoneAlert).GUID, typeof(ActivityMonitoringReportEvent).GUID, typeof(AbandonedAlert).GUID });
+            Func<Type, List<IArchiveEvent>> special = type =>
+            {
+                archive.FindSpecialEvents(new FindSpecialEventsOptions(channels, type.GUID, SelectedItems<EventCategories>.CreateAll(),
+                    T0.AddMinutes(-1), T0.AddMinutes(1), true, 0, 100, null, ArchiveTypes.Video, null), out var events);
+                return events ?? new List<IArchiveEvent>();
+            };
+            List<IArchiveEventWithInitiator> log = null;
+            Assert.True(Wait(() => archive.FindUnifiedLogEvents(new FindUnifiedLogEventsOptions(channels, SelectedItems<EventCategories>.CreateAll(),
+                types, T0.AddMinutes(-1), T0.AddMinutes(1), SelectedItems<EventInitiatorTypes>.CreateAll(),
+                SelectedItems<Guid>.CreateAll(), true, 0, 100, null, ArchiveTypes.Video), out log) > 0, 30000));
+            Assert.True(Wait(() => special(typeof(AbandonedAlert)).Count > 0, 30000));
+
+            var report = Assert.IsType<ActivityMonitoringReportEvent>(special(typeof(ActivityMonitoringReportEvent)).Single().RawEvent);
+            Assert.Equal(new object[] { zone, (int)Activity.Active }, new object[] { report.ZoneId, report.ZoneActivity });
+            Assert.Equal(alert.Id, Assert.IsType<AbandonedAlert>(log.Single().RawEvent).Id);
+            Assert.Empty(special(typeof(ZoneAlert)));
+        }
+    }
+}
