@@ -25,5 +25,14 @@ namespace Logging
         {
             return archive().FindSpecialEvents(options, out events);
         }
+
+        /// <summary>The events found with the archive's first time (none: an empty result).</summary>
+        public FindSpecialEventsResult FindSpecialEvents(SpecialEventsQuery query)
+        {
+            var manager = archive();
+            if (manager.FindSpecialEvents(query, out var events) <= 0 || events == null)
+                return new FindSpecialEventsResult();
+            return new FindSpecialEventsResult(manager.GetArchiveCollection().GetMinTimeArchive(), events.ToArray());
+        }
     }
 }

@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using Gardalor.Config;
 
 namespace ServerCore
@@ -9,6 +11,10 @@ namespace ServerCore
         {
             /// <summary>The server has a channels config (its reader lists channels, possibly none).</summary>
             public bool ConfigExists => reader.SecChannels != null;
+
+            /// <summary>Every channel of the config with its bindings (a channel without bindings is left out).</summary>
+            public IEnumerable<ChannelFullConfig> GetAllConfigs() =>
+                reader.SecChannels.Select(c => reader.FindChannelConfig(c.Id)).Where(c => c != null && c.Bindings != null).ToList();
         }
     }
 }

@@ -55,11 +55,17 @@ namespace ServerCore
         }
     }
 
-    /// <summary>The time formats of the server's file names.</summary>
+    /// <summary>The time formats of the server's file names and HTTP answers.</summary>
     public static class DateFormats
     {
         public const string ReportPeriodFileNameTemplate = "yyyy-MM-dd_HH-mm-ss";
 
         public const string KvkANLT3sQ = ReportPeriodFileNameTemplate;
+
+        /// <summary>An event's time in the HTTP answers (as the server's other HTTP texts write times).</summary>
+        public const string eXPAL2np4t = "dd.MM.yyyy HH:mm:ss";
+
+        /// <summary>An event's time with its zone offset.</summary>
+        public const string sKXA1JgeYg = "dd.MM.yyyy HH:mm:ss zzz";
     }
 }

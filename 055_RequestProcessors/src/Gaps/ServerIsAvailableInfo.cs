@@ -11,6 +11,7 @@ using System.Collections.Generic;
 
 namespace ServerCore
 {
+    [Serializable]
     public class ServerIsAvailableInfo
     {
         public Guid ServerId { get; set; }

@@ -307,6 +307,8 @@ namespace RequestProcessors
                     .SettingsToSend
                     .TryTake(out var reportSettings) || reportSettings is null)
             {
+                // Nothing due: wait as the loop does on an empty queue, or cycling idle ids spins.
+                await Task.Delay(100, token);
                 return;
             }
 

@@ -1,0 +1,186 @@
+extern alias rp055;
+
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Text;
+using System.Threading;
+using AbandonedObject.Common;
+using ArchiveStorage;
+using Gardalor;
+using Gardalor.Archiving;
+using Gardalor.ClientServer;
+using Gardalor.Config;
+using Gardalor.RealTimeFrameProviding;
+using Newtonsoft.Json.Linq;
+using Xunit;
+using rp = rp055::RequestProcessors;
+using sc = rp055::ServerCore;
+
+namespace Tests.SpecialArchiveEvents
+{
+    /// <summary>
+    /// Issue 6 area 6 in process, behind the licence check the keyless running server answers with: the HTTP
+    /// "specialarchiveevents" request over events 014's engine stored in its event database.
+    /// </summary>
+    [Collection("Licensing")]
+    public class SpecialArchiveEventsTests
+    {
+        private class Answers : RealProxy
+        {
+            private readonly Func<string, object> answer;
+            public Answers(Type contract, Func<string, object> answer) : base(contract) { this.answer = answer; }
+            public static T Of<T>(Func<string, object> answer) => (T)new Answers(typeof(T), answer).GetTransparentProxy();
+            public override IMessage Invoke(IMessage msg) =>
+                new ReturnMessage(answer(((IMethodCallMessage)msg).MethodName), null, 0, ((IMethodCallMessage)msg).LogicalCallContext, (IMethodCallMessage)msg);
+        }
+
+        private class Config : ICommonConfigReader, ICommonConfigController
+        {
+            public readonly CommonConfig Common = new CommonConfig("");
+            public CommonConfig GetCommonConfig() => Common;
+            public event Action ConfigOnServerChanged;
+            public void OnConfigChangedCritical() { }
+        }
+
+        private class Sizes : IItemSizeProvider
+        {
+            public double GetSize(Guid itemId) => 1;
+        }
+
+        private class HostCore : ArchiveCommon.IArchiveHostCore
+        {
+            public readonly ServerSettings Settings = new ServerSettings();
+            public void SubscribeEvents(Guid subscriberId, SystemEventsSubscriber subscriber) { }
+            public void UnsubscribeEvents(Guid subscriberId) { }
+            public void PublishEvent(CoreEvent coreEvent) { }
+            public ServerSettings GetServerSettings() => Settings;
+            public bool IsSimulationMode => false;
+            public bool IsParticipationMode => false;
+            public ArchiveCommon.ArchiveInfo2 GetArchiveInfo() => new ArchiveCommon.ArchiveInfo2(null);
+        }
+
+        /// <summary>014's engine with its event database (the Firebird server of .ci/run) on a drive under root.</summary>
+        private static ArchiveManager StartArchive(string root, IEnumerable<Guid> channels)
+        {
+            ArchiveCommon.ArchivePaths.DataFolder = Path.Combine(root, "data");
+            var drive = new ArchiveDriveSettings { DriveName = Path.Combine(root, "d") + "/", Path = "Archive", MaxArchiveSize = 2000, MinFreeSpace = 100 };
+            Directory.CreateDirectory(drive.DriveName);
+            var config = new ArchiveConfig();
+            config.FirebirdConfig.Password = Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD");
+            var settings = new ArchiveCommon.ArchiveSettings();
+            ArchiveDriveProcessor.ProcessArchiveDrives(settings, new List<ArchiveDriveSettings>(), new List<ArchiveDriveSettings> { drive },
+                new List<Guid>(), new List<string>(), config, ArchiveManager.LocalArchiveId);
+            var archive = new ArchiveManager(config, true, settings, new ArchiveCommon.FrameDecodingService(), new Config());
+            archive.AddArchive(ArchiveManager.LocalArchiveId, true);
+            ArchiveDriveProcessor.LoadArchiveFromDrives(archive, new Sizes(), new List<ArchiveDriveSettings> { drive }, new List<ArchiveDriveSettings>(),
+                new List<Guid>(), new List<string>(), config, ArchiveManager.LocalArchiveId);
+            Assert.True(archive.StartDatabaseWriter());
+            var core = new HostCore();
+            core.Settings.archiveDrivesList.Add(drive);
+            ArchiveCommon.ArchiveTimeSourceProvider.SetCore(core);
+            foreach (var channel in channels)
+            {
+                var camera = new SecChannel { Id = channel, Name = "Camera", ArchiveEnabled = true, ArchiveMinDeepnessInDays = 1, ArchiveMaxDeepnessInDays = 30 };
+                Assert.True(archive.AddChannel(ArchiveManager.LocalArchiveId, channel, camera.Name, ArchiveChannelType.Camera,
+                    ThinningPlan.Create(camera, new ArchiveCommon.ArchiveOptions())));
+            }
+            archive.StartWorker();
+            for (var waited = 0; archive.LoadState() != ArchiveSystemState.Working && waited < 20000; waited += 100)
+                Thread.Sleep(100);
+            return archive;
+        }
+
+        private static string Http(sc.RequestProcessorBase processor, string path, User user, int expectedStatus = 200)
+        {
+            var body = new MemoryStream();
+            var headers = new NameValueCollection { ["Accept"] = "application/json" };
+            var request = new sc.ServerRequestInfo("GET", new Uri("http://127.0.0.1:8080/" + path), headers, new MemoryStream(),
+                new IPEndPoint(IPAddress.Loopback, 8080), new IPEndPoint(IPAddress.Loopback, 50000));
+            var response = new sc.ResponseWrapper(body);
+            processor.Attach(request, response, new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), user, user.GetAuthInfo());
+            processor.Run();
+            Assert.Equal(expectedStatus, response.StatusCode);
+            // The head, then the body in chunks (hex size, CRLF, bytes, CRLF) up to the empty one.
+            var bytes = body.ToArray();
+            var text = Encoding.ASCII.GetString(bytes);
+            var content = new MemoryStream();
+            for (var at = text.IndexOf("\r\n\r\n") + 4; at < bytes.Length;)
+            {
+                var line = text.IndexOf("\r\n", at);
+                var size = Convert.ToInt32(text.Substring(at, line - at), 16);
+                content.Write(bytes, line + 2, size);
+                at = line + 2 + size + 2;
+            }
+            return Encoding.UTF8.GetString(content.ToArray()).TrimStart('\uFEFF');
+        }
+
+        [Fact]
+        public void SpecialArchiveEventsAnswersTheStoredEventsOfATypeOnTheChannelsTheUserMaySee()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "h055-special-" + Guid.NewGuid().ToString("N"));
+            var oldFolder = ArchiveCommon.ArchivePaths.DataFolder;
+            var till = Guid.NewGuid();
+            var door = Guid.NewGuid();
+            var t0 = new DateTime(DateTime.UtcNow.Ticks / TimeSpan.TicksPerSecond * TimeSpan.TicksPerSecond, DateTimeKind.Utc).AddMinutes(-1);
+            ArchiveManager archive = null;
+            try
+            {
+                // The server registers its plug-ins' saveable event types with the archive at start (045 ServerStartSteps).
+                ArchiveCommon.ConfigHub.GetInstance().RegisterSaveable(new[] { typeof(AbandonedObjectAlertEvent) });
+                archive = StartArchive(root, new[] { till, door });
+                var initiator = new SystemInitiator(SystemInitiatorTypes.ArchiveModule);
+                var alert = new AbandonedObjectAlertEvent(Guid.NewGuid(), Guid.NewGuid(), new System.Windows.Rect(0.1, 0.2, 0.3, 0.4), t0) { EventTime = t0.AddSeconds(3) };
+                archive.AddEvent(CoreEvent.CreateChannelEvent(till, alert, initiator, EventCategories.Alarm));
+                archive.AddEvent(CoreEvent.CreateChannelEvent(door, new AbandonedObjectAlertEvent(Guid.NewGuid(), Guid.NewGuid(),
+                    new System.Windows.Rect(0, 0, 1, 1), t0) { EventTime = t0.AddSeconds(4) }, initiator, EventCategories.Alarm));
+                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? archive : null));
+
+                // The config: two channels; the user's group may not see Door's archive.
+                var user = new User { Name = "op", Group = new UserGroup() };
+                var config = new Config();
+                foreach (var channel in new[] { new SecChannel { Id = till, Name = "Till" }, new SecChannel { Id = door, Name = "Door" } })
+                {
+                    config.Common.ChannelsConfig.RootSecObject.channels.Add(channel);
+                    config.Common.ChannelsBindings[channel.Id] = new ChannelBindings();
+                }
+                config.Common.ChannelsBindings[door].ForbidArchiveForGroup(user.Group);
+                var channels = new App.Client.ChannelsConfigReader(config);
+                Func<string, int, string> ask = (query, status) => Http(new rp.SpecialArchiveEventsProcessor(new sc.RequestContext2(null, null),
+                    Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? user : (object)true), channels, new sc.ArchiveQueryService()),
+                    "specialarchiveevents?" + query, user, status);
+                Func<int, string> from = seconds => "starttime=" + t0.AddSeconds(seconds).ToString("yyyy-MM-ddTHH:mm:ssZ")
+                    + "&endtime=" + t0.AddMinutes(2).ToString("yyyy-MM-ddTHH:mm:ssZ") + "&eventid=" + typeof(AbandonedObjectAlertEvent).GUID;
+                var period = from(0);
+
+                // Both events stored, then Till's alone is answered, with its fields.
+                Assert.True(SpinWait.SpinUntil(() => new sc.ArchiveQueryService().GetArchive().FindSpecialEvents(new sc.SpecialEventsQuery(
+                    SelectedItemsStrict<Guid>.CreateStrictSelective(new[] { till, door }), typeof(AbandonedObjectAlertEvent).GUID,
+                    SelectedItems<EventCategories>.CreateAll(), t0, t0.AddMinutes(2))).Events.Length == 2, 30000));
+                var json = (JObject)Assert.Single(JArray.Parse(ask(period, 200)));
+                Assert.Equal(new object[] { typeof(AbandonedObjectAlertEvent).GUID, till, "Till", "Abandoned object", true, t0.AddSeconds(3).ToString("dd.MM.yyyy HH:mm:ss"), 0.3 },
+                    new object[] { (Guid)json["EventId"], (Guid)json["ChannelId"], (string)json["ChannelName"], (string)json["EventDescription"],
+                        (bool)json["IsAlarmEvent"], (string)json["Timestamp"], (double)json["Width"] });
+                Assert.Equal(t0.AddSeconds(3), DateTime.FromBinary((long)json["BinaryTimestamp"]));
+
+                // One channel named: the same; another time: none; no event id: 400.
+                Assert.Single(JArray.Parse(ask(period + "&channelid=" + till, 200)));
+                Assert.Empty(JArray.Parse(ask(from(30), 200)));
+                Assert.Equal("eventid is required", ask(period.Substring(0, period.IndexOf("&eventid")), 400));
+            }
+            finally
+            {
+                sc.AddressEncoder.SetCore(null);
+                archive?.StopWorker(20000);
+                ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
+                ArchiveCommon.ArchivePaths.DataFolder = oldFolder;
+                try { Directory.Delete(root, true); } catch (IOException) { }
+            }
+        }
+    }
+}
