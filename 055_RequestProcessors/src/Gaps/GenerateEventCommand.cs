@@ -11,9 +11,20 @@ using System.Collections.Generic;
 
 namespace ServerCore
 {
+    /// <summary>A channel event a client has the server raise on the event's channel.</summary>
+    [Serializable]
     public class GenerateEventCommand
     {
         public Guid ClientId { get; set; }
         public List<Guid> ChannelIds { get; set; } = new List<Guid>();
+        public CoreEvent Event { get; set; }
+
+        public GenerateEventCommand() { }
+
+        public GenerateEventCommand(CoreEvent coreEvent)
+        {
+            Event = coreEvent;
+            ChannelIds.Add(coreEvent.ChannelId);
+        }
     }
 }
