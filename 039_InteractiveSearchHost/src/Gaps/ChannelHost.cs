@@ -359,23 +359,37 @@ namespace idExp9m5mIvsOYwvewAL
     /// <summary>
     /// The detection and tracking module's result (075 DetectionAndTrackingBaseData) as an analysed frame: its
     /// boxes are the detections (class by label), with their person colours, vehicle colour and category and
-    /// appearance features (person and vehicle), its trajectories the current ones, and its status. Kept apart
-    /// so that 075's assembly is loaded only when the module runs on the channel.
+    /// appearance features (person and vehicle), its trajectories the current ones, and its status. Kept apart,
+    /// with no 075 type in a signature or a generated class, so that 075's assembly is loaded only when the module
+    /// runs on the channel (the server's plug-in loader scans each plug-in's types).
     /// </summary>
     internal static class DetectionModuleFrames
     {
         public static AnalysisFrame ToAnalysisFrame(object output)
         {
-            if (!(output is DetectionTrackingBaseAnalyst.DetectionAndTrackingBaseData data))
+            var data = output as DetectionTrackingBaseAnalyst.DetectionAndTrackingBaseData;
+            if (data == null)
                 return null;
-            var items = new Dictionary<AnalyseTools.Entities.BoundingBox, DetectionItem>();
-            foreach (var box in data.Boxes ?? new AnalyseTools.Entities.BoundingBox[0])
-                items[box] = new DetectionItem(box, ClassId(box.Label), box.Label);
-            var features = Map(items, data.HumanEmbeddings);
-            foreach (var vehicle in Map(items, data.VehicleEmbeddings))
-                features[vehicle.Key] = vehicle.Value;
-            return new AnalysisFrame(items.Values.ToList(), data.Trajectories?.ToList(), Map(items, data.HumanColors), features,
-                Map(items, data.VehicleAttribs), null, null, null, null, null, data.BaseAnalystStatus);
+            var items = new List<DetectionItem>();
+            var colours = new Dictionary<DetectionItem, IReadOnlyList<ObjectColor>>();
+            var features = new Dictionary<DetectionItem, float[]>();
+            var vehicles = new Dictionary<DetectionItem, Tuple<ObjectColor, VehicleCategories>>();
+            if (data.Boxes != null)
+                foreach (var box in data.Boxes)
+                {
+                    var item = new DetectionItem(box, ClassId(box.Label), box.Label);
+                    items.Add(item);
+                    if (data.HumanColors != null && data.HumanColors.TryGetValue(box, out var humanColours))
+                        colours[item] = humanColours;
+                    if (data.HumanEmbeddings != null && data.HumanEmbeddings.TryGetValue(box, out var humanFeatures))
+                        features[item] = humanFeatures;
+                    if (data.VehicleEmbeddings != null && data.VehicleEmbeddings.TryGetValue(box, out var vehicleFeatures))
+                        features[item] = vehicleFeatures;
+                    if (data.VehicleAttribs != null && data.VehicleAttribs.TryGetValue(box, out var vehicle))
+                        vehicles[item] = vehicle;
+                }
+            var trajectories = data.Trajectories == null ? null : new List<CommonTools.Algorithms.Tracking.Trajectory>(data.Trajectories);
+            return new AnalysisFrame(items, trajectories, colours, features, vehicles, null, null, null, null, null, data.BaseAnalystStatus);
         }
 
         private static int ClassId(string label)
@@ -388,8 +402,5 @@ namespace idExp9m5mIvsOYwvewAL
                 default: return -1;
             }
         }
-
-        private static Dictionary<DetectionItem, T> Map<T>(Dictionary<AnalyseTools.Entities.BoundingBox, DetectionItem> items, Dictionary<AnalyseTools.Entities.BoundingBox, T> byBox) =>
-            (byBox ?? new Dictionary<AnalyseTools.Entities.BoundingBox, T>()).Where(p => items.ContainsKey(p.Key)).ToDictionary(p => items[p.Key], p => p.Value);
     }
 }
