@@ -9,6 +9,7 @@ using Xunit;
 using ArchiveTypes = Gardalor.NewArchive.ArchiveTypes;
 using ZoneAlert = global::PeopleCounting.Common.PeopleCountingZoneAlertEvent;
 using AbandonedAlert = global::AbandonedObject.Common.AbandonedObjectAlertEvent;
+using HeatMapDump = global::HeatMaps.Common.HeatMapDbDumpEvent;
 
 namespace Tests.ArchiveStorage
 {
@@ -19,15 +20,19 @@ namespace Tests.ArchiveStorage
         public void PluginEventsAreWrittenByTheStoreTheirSaveModeMeans()
         {
             ArchiveCommon.ConfigHub.GetInstance().RegisterSaveable(new[] { typeof(ActivityMonitoringReportEvent),
-                typeof(ZoneAlert), typeof(AbandonedAlert) });
+                typeof(ZoneAlert), typeof(AbandonedAlert), typeof(HeatMapDump) });
             var drive = NewDrive("p1");
             SetUp(config, settings, drive);
             var archive = Start(drive, true);
             var initiator = new SystemInitiator(SystemInitiatorTypes.ArchiveModule);
             var zone = Guid.NewGuid();
-            // not saved (and the user cannot change it), then a report (the event only), then an alert saved both ways
+            // not saved (and the user cannot change it), then a report (the event only), a heat map, an alert saved both ways
             archive.AddEvent(CoreEvent.CreateChannelEvent(channel, new ZoneAlert("Door") { EventTime = T0.AddSeconds(1) }, initiator, EventCategories.Alarm));
             archive.AddEvent(CoreEvent.CreateChannelEvent(channel, new ActivityMonitoringReportEvent(zone, Activity.Active) { EventTime = T0.AddSeconds(2) }, initiator, EventCategories.Info));
+            // 054's stored heat map (saved "automatic and forced"): its activity field is kept with it
+            var dump = Tests.HeatMaps.HeatMapArchive.Dump(5, 9, 200, 3600);
+            dump.EventTime = T0.AddSeconds(2);
+            archive.AddEvent(CoreEvent.CreateChannelEvent(channel, dump, initiator, EventCategories.Info));
             var alert = new AbandonedAlert(Guid.NewGuid(), zone, new System.Windows.Rect(0.1, 0.2, 0.3, 0.4), T0) { EventTime = T0.AddSeconds(3) };
             archive.AddEvent(CoreEvent.CreateChannelEvent(channel, alert, initiator, EventCategories.Alarm));
 
@@ -47,6 +52,9 @@ namespace Tests.ArchiveStorage
 
             var report = Assert.IsType<ActivityMonitoringReportEvent>(special(typeof(ActivityMonitoringReportEvent)).Single().RawEvent);
             Assert.Equal(new object[] { zone, (int)Activity.Active }, new object[] { report.ZoneId, report.ZoneActivity });
+            var heat = Assert.IsType<HeatMapDump>(special(typeof(HeatMapDump)).Single().RawEvent);
+            Assert.Equal(new object[] { 40, 30, "3600" }, new object[] { heat.Width, heat.Height, heat.Comment });
+            Assert.Equal(dump.SerializedAggregator, heat.SerializedAggregator);
             Assert.Equal(alert.Id, Assert.IsType<AbandonedAlert>(log.Single().RawEvent).Id);
             Assert.Empty(special(typeof(ZoneAlert)));
         }
