@@ -182,5 +182,23 @@ namespace Tests.SpecialArchiveEvents
                 try { Directory.Delete(root, true); } catch (IOException) { }
             }
         }
+
+        /// <summary>
+        /// The running server (-instance 99, no key) has the processor registered under its name: a signed-in request is
+        /// refused for the licence (the raw registrations need one by default), where a name nothing registers is not found.
+        /// </summary>
+        [Fact]
+        public void TheRunningServerRefusesSpecialArchiveEventsForTheLicence()
+        {
+            const string users = "<Users><User><Name>op</Name><Group><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name></Group><PassHash>pw</PassHash></User></Users>";
+            using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", users), 99))
+            {
+                var answer = server.Http("/specialarchiveevents?login=op&password=pw&starttime=2026-01-01T00:00:00Z&endtime=2026-01-02T00:00:00Z&eventid="
+                    + typeof(AbandonedObjectAlertEvent).GUID);
+                Assert.StartsWith("HTTP/1.1 403", answer);
+                Assert.Contains("License error", answer);
+                Assert.DoesNotContain("License error", server.Http("/nosuchrequest?login=op&password=pw"));
+            }
+        }
     }
 }
