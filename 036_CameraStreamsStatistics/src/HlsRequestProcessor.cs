@@ -156,8 +156,8 @@ namespace CameraStreamsStatistics
             SetSessionId(Guid.NewGuid());
             _logger.Write("Create new sesion id and gnerate play list name. Compute ID = {0}", _computerId);            
             var playListName = GetPlayListName(_sessionId);
-            var playListSettings = new HlsParameters(playListName, GetCameraId(), GetUser(), _streamType,
-                IsArchive, ArchiveOption, PlaybackSpeed, StartTime, false);
+            var playListSettings = new HlsParameters(playListName, GetChannelId(), GetUser(), _streamType,
+                IsArchive, IsForward, PlaybackSpeed, StartTime, false);
             _logger.Write("Create new worker with params {0}", playListSettings.DescribeParameters());
             // The worker is registered in the cache before Get, so later playlist and segment
             // requests on other processor instances can find it by session id.
@@ -324,10 +324,10 @@ namespace CameraStreamsStatistics
                 _requestType = RequestTypes.Auth;
                 if (!RecvAuth())
                     return false;
-                if (!RecvChannelId())
+                if (!CheckChannel())
                     return false;
                 ParseArchiveMode();
-                ParsePlaybackParameters();
+                ParseCommonParameters();
                 // Headers take priority: the Authorization header is used when present, otherwise
                 // credentials come from query parameters.
                 var user = GetAuthenticatedUser();               
@@ -338,18 +338,18 @@ namespace CameraStreamsStatistics
                 }
 
                 SetUser(user);
-                if (IsArchive && !CheckArchiveAccess())
+                if (IsArchive && !CheckArchivePermission())
                 {
                     return false;
                 }
-                if (!CheckChannelAccess())
+                if (!CheckGroupForLocalRequest())
                     return false;
                 // Live requests may only use stream types with the mobile role; archive requests
                 // skip this check, and without the parameter the default stream type is kept.
                 if (GetParameters().ContainsKey("streamtype"))
                 {
                     _streamType = GatewayHelpers.ParseStreamType(GetParameters()["streamtype"], default(StreamTypes));
-                    var streams = _streamSettingsProvider.GetAllStreamTypesByRole(GetCameraId(), CameraStreamRole.Mobile);
+                    var streams = _streamSettingsProvider.GetAllStreamTypesByRole(GetChannelId(), CameraStreamRole.MobileClient);
                     if (!IsArchive &&
                         !streams.Contains(_streamType)) //Проверка на прямые ссылки для мобильных клиентов
                         throw new HlsException(
@@ -369,7 +369,7 @@ namespace CameraStreamsStatistics
             var authInfo = authorization == null
                 ? AuthInfoFactory.FromParameters(GetParameters())
                 : HeaderAuthInfoFactory.FromHeader(authorization, t);
-            return Authorizator.TryGetAuthenticatedUser(authInfo);
+            return GetAuthorizator().TryGetAuthenticatedUser(authInfo);
         }
 
         private void ReadComputerId()

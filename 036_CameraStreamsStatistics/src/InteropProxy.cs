@@ -205,6 +205,7 @@ namespace CameraStreamsStatistics
             // allocation.
             var size = System.Runtime.InteropServices.Marshal.SizeOf(managedArray[0]) * managedArray.Length;
             _managedBuffer = System.Runtime.InteropServices.Marshal.AllocHGlobal(size);
+            System.Runtime.InteropServices.Marshal.Copy(managedArray, 0, _managedBuffer, managedArray.Length);
             var opaque = ioFabric.GetHandle();
 
             var ioWrapper = new NativeStreamConfig(opaque, _managedBuffer, size, request);

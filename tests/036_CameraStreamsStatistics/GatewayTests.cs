@@ -561,6 +561,47 @@ namespace Tests.CameraStreamsStatistics
             other.Stop();
         }
 
+        [Fact]
+        public void HlsSessionGivesAPlaylistOfTransportStreamSegmentsOfTheChannel()
+        {
+            var h264 = Tests.CameraKit.CameraKitHost.H264("320x240");
+            new System.Threading.Thread(() => ServeFrames(h264, new System.Collections.Concurrent.ConcurrentQueue<Guid>(), ParameterSets(h264))) { IsBackground = true }.Start();
+            _gateway = StartGateway();
+            Assert.True(WaitForPort(), _output.ToString());
+            string answer;
+            // The session: signed in by the query, it answers the playlist's name once a first segment is made.
+            Assert.Equal(HttpStatusCode.Forbidden, Send("GET", "/hls/auth?channelid=" + _camera, null, out answer));
+            Assert.Equal(HttpStatusCode.OK, Send("GET", "/hls/auth?channelid=" + _camera + "&login=viewer&password=hash2", null, out answer));
+            Assert.Matches("^[0-9a-f]{32}\\.m3u8$", answer);
+
+            // The playlist lists the segments (2 s each, from key frame to key frame); a segment is MPEG-TS.
+            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + _port + "/hls/" + answer);
+            string playlist;
+            using (var response = (HttpWebResponse)request.GetResponse())
+            using (var reader = new StreamReader(response.GetResponseStream()))
+            {
+                Assert.StartsWith("application/vnd.apple.mpegurl", response.ContentType);
+                playlist = reader.ReadToEnd();
+            }
+            Assert.StartsWith("#EXTM3U", playlist);
+            var segment = playlist.Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries).First(line => line.EndsWith(".ts"));
+            Assert.StartsWith(answer.Substring(0, 32), segment);
+            Assert.InRange(double.Parse(System.Text.RegularExpressions.Regex.Match(playlist, "#EXTINF:([0-9.]+),").Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture), 2.0, 3.0);
+            request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + _port + "/hls/" + segment);
+            var file = Path.Combine(_data, segment);
+            using (var response = (HttpWebResponse)request.GetResponse())
+            using (var stream = response.GetResponseStream())
+            using (var copy = File.Create(file))
+                stream.CopyTo(copy);
+            // FFmpeg reads it as the channel's H.264 video.
+            var probe = new ProcessStartInfo("ffprobe", "-v error -show_entries stream=codec_name,width,height -of csv=p=0 " + file) { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var process = Process.Start(probe))
+            {
+                Assert.StartsWith("h264,320,240", process.StandardOutput.ReadToEnd().Trim());
+                process.WaitForExit(10000);
+            }
+        }
+
         private class ConfigReader : ICommonConfigReader
         {
             public CommonConfig Config;

@@ -3,6 +3,11 @@ using System.Runtime.InteropServices;
 using Gardalor;
 using Gardalor.RealTimeFrameProviding;
 using SymeZo.Hls.FFmpeg.Interop;
+using System.Collections.Generic;
+using System.Net;
+using System.Text;
+using Gardalor.Config;
+using Gardalor.ClientServer;
 
 namespace CameraStreamsStatistics
 {
@@ -50,6 +55,73 @@ namespace CameraStreamsStatistics
             Guid sessionId, Gardalor.NewArchive.SearchTypes searchType, DateTime from, bool onlyKeyFrames, bool oneSequence, bool continuous)
         {
             throw new NotSupportedException("Archive playback through the gateway is not built");
+        }
+    }
+}
+
+namespace CameraStreamsStatistics
+{
+    /// <summary>The hls request signs its client in itself (the request name needs no sign-in at the server).</summary>
+    internal abstract partial class VideoRequestProcessorBase
+    {
+        /// <summary>Credentials are given (an Authorization header, or login in the query); else 403.</summary>
+        protected bool RecvAuth()
+        {
+            if (GetRequest().GetHeaders()["Authorization"] != null || GetParameters().ContainsKey("login"))
+                return true;
+            SendAccessDenied();
+            return false;
+        }
+
+        protected void SendAccessDenied()
+        {
+            SendResponse(HttpStatusCode.Forbidden, Language.ErrorMessages.IncorrectLoginOrPassword());
+        }
+
+        /// <summary>The request goes on as this signed-in user (its rights checks read it).</summary>
+        protected void SetUser(User user)
+        {
+            Attach(GetRequest(), GetResponse(), ClientData, user, AuthInfo);
+        }
+
+        /// <summary>A request that could not be served: logged (its answer, if any, is already sent).</summary>
+        protected void ReportError(string message)
+        {
+            Imaging.Log.Warning(GetType().Name + ": " + message + " (" + GetRequest().GetRawUrl() + ")");
+        }
+    }
+
+    /// <summary>Credentials from the query: login and password.</summary>
+    internal static class AuthInfoFactory
+    {
+        public static AuthInfo FromParameters(Dictionary<string, string> parameters)
+        {
+            string login, password;
+            parameters.TryGetValue("login", out login);
+            parameters.TryGetValue("password", out password);
+            return AuthInfo.CreateFromStrings(login, password);
+        }
+    }
+
+    /// <summary>Credentials from an HTTP Basic Authorization header ("Basic base64(login:password)").</summary>
+    internal static class HeaderAuthInfoFactory
+    {
+        public static AuthInfo FromHeader(string authorization, string userType)
+        {
+            var value = authorization.Trim();
+            if (value.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase))
+                value = value.Substring(6).Trim();
+            string decoded;
+            try
+            {
+                decoded = Encoding.UTF8.GetString(Convert.FromBase64String(value));
+            }
+            catch (FormatException)
+            {
+                return AuthInfo.CreateFromStrings(null, null);
+            }
+            var colon = decoded.IndexOf(':');
+            return colon < 0 ? AuthInfo.CreateFromStrings(decoded, null) : AuthInfo.CreateFromStrings(decoded.Substring(0, colon), decoded.Substring(colon + 1));
         }
     }
 }
