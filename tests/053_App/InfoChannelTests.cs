@@ -1,4 +1,5 @@
 extern alias app053;
+extern alias rp055;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
@@ -13,6 +14,7 @@ using Gardalor.Events;
 using Gardalor.Network;
 using Gardalor.RealTimeFrameProviding;
 using Xunit;
+using rq = rp055::ServerCore;
 
 namespace Tests.ClientServiceLayer
 {
@@ -146,6 +148,64 @@ namespace Tests.ClientServiceLayer
                     channel.ScheduleSwitchOff(true);
                 }
             }
+        }
+
+        private sealed class Commands : IChannelCommandProcessor
+        {
+            public readonly List<object> Received = new List<object>();
+            public void ExecCommand(object command, bool waitForResult) => Received.Add(command);
+        }
+
+        /// <summary>The client's open real-time channels (one channel, its commands recorded).</summary>
+        private sealed class OneChannel : IRtChannelsController
+        {
+            public readonly RealTimeCameraChannel Channel = new RealTimeCameraChannel { ChannelId = Guid.NewGuid(), CommandProcessor = new Commands() };
+            public event Action<Guid> RtChannelStoped { add { } remove { } }
+            public event Action<Guid> RtChannelStarted { add { } remove { } }
+            public bool IsRealTimeCameraChannelExist(Guid channelId) => channelId == Channel.ChannelId;
+            public RealTimeCameraChannel GetRealTimeCameraChannel(Guid channelId) => channelId == Channel.ChannelId ? Channel : null;
+            public IEnumerable<RealTimeCameraChannel> GetAllRealTimeCameraChannels() => new[] { Channel };
+            public void AddRtChannel(Guid channelId) { }
+            public void StartRtChannel(Guid channelId) { }
+            public void StopRtChannel(Guid channelId) { }
+            public void RemoveRtChannel(Guid channelId) { }
+        }
+
+        [Fact]
+        public void SystemEventSubscriptions_ByConnectionAndCameraEventsAsCommands()
+        {
+            // The subscription manager keeps one subscription per connection on the system events channel
+            // (by event type or all); a camera channel's event goes to that channel as 055's GenerateEventCommand
+            // carrying it (its command processor sends it to the channel's server), dropped for a channel not open.
+            var rt = new OneChannel();
+            var events = new SystemEventsChannel(new ServerUrlSet());
+            var manager = new SystemEventSubscriptionManager(rt, events);
+            var byType = new List<CoreEvent>();
+            var all = new List<CoreEvent>();
+            Guid first = Guid.NewGuid(), second = Guid.NewGuid();
+            manager.Subscribe(first, (s, e) => all.Add(e.ChEvent));
+            manager.Subscribe(first, typeof(Gardalor.ClientServer.Watchdog.WatchdogResetInvokedEvent), (s, e) => byType.Add(e.ChEvent));
+            manager.Subscribe(second, (s, e) => all.Add(e.ChEvent));
+            var note = CoreEvent.CreateSystemEvent(new Gardalor.ClientServer.Watchdog.WatchdogResetInvokedEvent(), null);
+            var other = CoreEvent.CreateSystemEvent(new Gardalor.ClientServer.Watchdog.WatchdogNotRespondEvent(), null);
+            events.DistributeSystemEvent(note);
+            events.DistributeSystemEvent(other);
+            Assert.Equal(new[] { note }, byType);
+            Assert.Equal(new[] { note, other }, all);
+
+            manager.Unsubscribe(second);
+            events.DistributeSystemEvent(other);
+            Assert.Equal(2, all.Count);
+            manager.UnsubscribeAll();
+            events.DistributeSystemEvent(note);
+            Assert.Single(byType);
+
+            var motion = CoreEvent.CreateChannelEvent(rt.Channel.ChannelId, new Gardalor.ClientServer.Watchdog.WatchdogNotRespondEvent(), null);
+            manager.PublishEvent(motion);
+            manager.PublishEvent(CoreEvent.CreateChannelEvent(Guid.NewGuid(), new Gardalor.ClientServer.Watchdog.WatchdogNotRespondEvent(), null));
+            var command = Assert.IsType<rq.GenerateEventCommand>(Assert.Single(((Commands)rt.Channel.CommandProcessor).Received));
+            Assert.Same(motion, command.Event);
+            Assert.Equal(new[] { rt.Channel.ChannelId }, command.ChannelIds);
         }
 
         [Fact]

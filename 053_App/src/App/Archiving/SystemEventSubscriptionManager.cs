@@ -1,8 +1,10 @@
+extern alias rp055;
 using System;
 using System.Collections.Generic;
 using Gardalor;
 using Gardalor.RealTimeFrameProviding;
 using AppServices;
+using GenerateEventCommand = rp055::ServerCore.GenerateEventCommand;
 
 namespace App.Archiving
 {
