@@ -55,7 +55,8 @@ namespace Tests.AnalystConfiguration
             const string monitoring = "<MonitoringInfo><MonitoringUrl>http://127.0.0.1:{0}</MonitoringUrl><MonitoringUserName>mon</MonitoringUserName><MonitoringPass>secret</MonitoringPass>";
             using (var receiver = new MonitoringReceiverStandIn.MonitoringReceiver(monitoringPort))
             using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", users).Replace("<UserGroups />", groups)
-                .Replace("<MonitoringInfo>", string.Format(monitoring, monitoringPort)), 47))
+                .Replace("<MonitoringInfo>", string.Format(monitoring, monitoringPort))
+                .Replace("<ServerNetworkInfo>", "<ServerNetworkInfo><Ip>127.0.0.1</Ip>"), 47))   // its address (the shipped config names none)
             {
                 receiver.Start();
                 // the late start steps follow "Startup: Ready"
@@ -103,6 +104,16 @@ namespace Tests.AnalystConfiguration
                 // the storage's config: the shipped system under a fresh config id (a new storage's config takes one)
                 Assert.NotEqual(Guid.Empty, (Guid)report["Data"]["Id"]);
                 Assert.NotEqual(new Guid("8d0d3b74-7679-4e20-a1fa-59e2856559b1"), (Guid)report["Data"]["Id"]);
+
+                // job 3: the administrator's tool deactivates the storage (inactive, emptied), then activates it again
+                // (rebuilt from its file backup: it answers a config again)
+                var root = Gardalor.AuthInfo.CreateFromStrings("root", "");
+                Func<bool> active = () => Assert.IsType<StorageStatus>(Assert.Single(server.Ask(new GetStorageStatusRequest()))).IsActive;
+                Assert.Empty(server.Ask(new a010::Gardalor.ConfigProviding.Requests.ConfigWriter.DeactivateStorageRequest { AuthInfo = root }));
+                Assert.False(active());
+                Assert.Empty(server.Ask(new a010::ConfigStorage.Requests.ActivateStorageRequest(null, root, storageId)));
+                Assert.True(active());
+                Assert.NotNull(Assert.IsType<CommonConfigInfo>(Assert.Single(server.Ask(new GetStorageCommonConfigInfoRequest { AuthInfo = root }))).RevId);
             }
         }
 
