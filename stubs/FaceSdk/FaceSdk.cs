@@ -3,7 +3,8 @@
 // is a region outlined in one marker colour (saturated red) in the picture; its index (embedding)
 // is an 8-bin-per-channel colour histogram of the pixels inside the outline, unit length; two
 // faces are as similar as the cosine of their indexes. A photo with no outline is one face.
-// No age, gender, emotion or quality estimates; no visitor reports.
+// No age, gender, emotion or quality estimates. The visitor report is counted by 017's
+// VisitorReportBuilder over the archive, with this engine's indexes and threshold.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -51,7 +52,8 @@ namespace FaceSdk
 
         public IFaceDebugger GetStorageContext() => _debugger;
 
-        public IVisitorReportBuilder CreateReportBuilder(Gardalor.Common.IArchiveService archiveReader, IFaceIndexMapper indexMapper, IFaceIndex faceIndex) => null;
+        public IVisitorReportBuilder CreateReportBuilder(Gardalor.Common.IArchiveService archiveReader, IFaceIndexMapper indexMapper, IFaceIndex faceIndex) =>
+            new VisitorReportBuilder(archiveReader, indexMapper, faceIndex, GetSourceImage().Threshold / 100);
 
         /// <summary>
         /// The SDK's default channel settings: unknown-face threshold 85 %, as 019's default

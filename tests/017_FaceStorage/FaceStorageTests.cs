@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using ArchiveQueries;
+using FaceRecognition;
 using FaceRecognition.Commands;
 using FaceRecognition.Common;
 using FaceRecognition.Events;
@@ -385,6 +386,51 @@ namespace Tests.FaceStorage
             var csv = Assert.IsType<Gardalor.ScheduledReports.ReportResults.CsvReportResult>(module.GenerateReportAsync(settings, CancellationToken.None).Result);
             Assert.Equal("Entrance", csv.CsvReports.Single().CameraName);
             Assert.Contains("Smith", csv.CsvReports.Single().CsvString);
+        }
+
+        [Fact]
+        public void TheVisitorReportCountsTheArchivedFacesPerStepAndTheUniqueVisitorsOfTheSelectedGroups()
+        {
+            var archive = new FaceArchive(_channel);
+            StartModule(archive);
+            var guests = new FaceGroup(Guid.NewGuid(), "", "Guests", 0x00ff00);
+            Run<FaceCommandResult>(new AddGroupsCommand(new List<FaceGroup> { guests }));
+            var photo = Patterns(Blue);
+            var annIndex = Run<FindFaceDataCommandResult>(new FindFaceDataCommand(photo.Array[0])).FaceData.Index;
+            var ann = new FaceRecord { LastName = "Ann", Groups = new List<FaceGroup> { guests } };
+            Run<FaceCommandResult>(new AddPersonCommand(ann, photo, new List<byte[]> { annIndex }));
+            var strangerIndex = Run<FindFaceDataCommandResult>(new FindFaceDataCommand(Patterns(Green).Array[0])).FaceData.Index;
+            // The report reads the persons' stored indexes, which the module's cache loads from the database when it starts.
+            _module.Dispose();
+            StartModule(archive);
+
+            // The archive: Ann (recognised, a woman of 25) twice and a stranger (unknown, a man of 50) in the first hour, each once in the second.
+            var t0 = new DateTime(2026, 3, 2, 10, 0, 0, DateTimeKind.Utc);
+            FaceDetectedNotifyEvent Face(int minute, bool isAnn, FaceEmotion emotion) => new FaceDetectedNotifyEvent(t0.AddMinutes(minute),
+                isAnn ? ann.Id : Guid.NewGuid(), "", isAnn, isAnn ? "Ann" : null, null, null, null, null, new System.Windows.Rect(0.1, 0.1, 0.2, 0.2),
+                isAnn ? annIndex : strangerIndex, 0.9, isAnn ? 25 : 50, isAnn ? FaceGender.Female : FaceGender.Male, null, emotion, 0.8, Guid.NewGuid(), false, false);
+            archive.Events.AddRange(new[] { Face(5, true, FaceEmotion.Happiness), Face(20, true, FaceEmotion.Happiness), Face(30, false, FaceEmotion.Sadness),
+                Face(60, true, FaceEmotion.Neutral), Face(80, false, FaceEmotion.Sadness) });
+            BuildVisitorReportCommandResult Report(params FaceGroup[] groups) => Run<BuildVisitorReportCommandResult>(new BuildVisitorReportCommand(t0, t0.AddHours(2),
+                new List<Guid> { _channel }, SelectedTimeStep.Hour, new Dictionary<SelectedAgeRangeUpperValue, bool>(), SelectedGender.Both,
+                SelectedEmotion.Positive | SelectedEmotion.Neutral | SelectedEmotion.Negative, groups.ToList(), Guid.NewGuid(), false));
+
+            var all = Report();
+            Assert.Equal(new[] { 3, 2 }, all.VisitorsCounts);
+            Assert.Equal(new[] { 2, 2 }, all.UniqueVisitorsCounts);
+            Assert.Equal(3, all.GenderCounts[FaceGender.Female]);
+            Assert.Equal(1, all.UniqueGenderCounts[FaceGender.Male]);
+            Assert.Equal(2, all.AgeCounts[SelectedAgeRangeUpperValue.Senior]);
+            Assert.Equal(1, all.UniqueAgeCounts[SelectedAgeRangeUpperValue.Adult]);
+            Assert.Equal(2, all.EmotionCounts[SelectedEmotion.Positive]);
+            Assert.Equal(1, all.UniqueEmotionCounts[SelectedEmotion.Negative]);
+            Assert.Equal(1.0, all.CurrentProgress);
+            Assert.False(all.IsReportBuildingExecuting);
+
+            // With the group selected only Ann's face counts.
+            var guestsOnly = Report(guests);
+            Assert.Equal(new[] { 2, 1 }, guestsOnly.VisitorsCounts);
+            Assert.Equal(new[] { 1, 1 }, guestsOnly.UniqueVisitorsCounts);
         }
 
         [Fact]
