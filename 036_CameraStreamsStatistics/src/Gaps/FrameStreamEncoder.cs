@@ -186,13 +186,13 @@ namespace CameraStreamsStatistics
             if (!key && !_usePFrames)
                 return;
             needsKeyFrame = false;
+            var size = _originalSize ? new Size(0, 0) : new Size(TargetWidth, TargetHeight);
             if (_fpsLimit > 0 && _anyEncoded && !AppServices.TimeHelper.IsElapsed(_lastEncodedTick, 1000d / _fpsLimit))
             {
                 // the decoder still takes the frame (P-frames depend on it), its picture is not sent
-                coder.Decode(frame, 0, 0);
+                coder.Decode(frame, size.Width, size.Height)?.Dispose();
                 return;
             }
-            var size = _originalSize ? new Size(0, 0) : new Size(TargetWidth, TargetHeight);
             var picture = coder.Decode(frame, size.Width, size.Height);
             if (picture == null)
                 return;
