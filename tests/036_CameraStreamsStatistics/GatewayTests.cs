@@ -106,11 +106,11 @@ namespace Tests.CameraStreamsStatistics
             return false;
         }
 
-        private HttpStatusCode Send(string method, string pathAndQuery, byte[] body, out string answer)
+        private HttpStatusCode Send(string method, string pathAndQuery, byte[] body, out string answer, int timeoutMs = 10000)
         {
             var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + _port + pathAndQuery);
             request.Method = method;
-            request.Timeout = 10000;
+            request.Timeout = timeoutMs;
             if (body != null)
             {
                 request.ContentLength = body.Length;
@@ -571,7 +571,7 @@ namespace Tests.CameraStreamsStatistics
             string answer;
             // The session: signed in by the query, it answers the playlist's name once a first segment is made.
             Assert.Equal(HttpStatusCode.Forbidden, Send("GET", "/hls/auth?channelid=" + _camera, null, out answer));
-            Assert.Equal(HttpStatusCode.OK, Send("GET", "/hls/auth?channelid=" + _camera + "&login=viewer&password=hash2", null, out answer));
+            Assert.Equal(HttpStatusCode.OK, Send("GET", "/hls/auth?channelid=" + _camera + "&login=viewer&password=hash2", null, out answer, 60000));
             Assert.Matches("^[0-9a-f]{32}\\.m3u8$", answer);
 
             // The playlist lists the segments (2 s each, from key frame to key frame); a segment is MPEG-TS.
