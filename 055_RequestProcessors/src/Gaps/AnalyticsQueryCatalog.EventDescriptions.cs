@@ -35,6 +35,8 @@ namespace ServerCore
 
         public Dictionary<Guid, EventDescription> njNH8c9GmV => EventDescriptions;
 
+        public Dictionary<Guid, EventDescription> DescriptionMap => EventDescriptions;
+
         private static string GetEventName(Type eventType)
         {
             var name = (EventLocalizedName)Attribute.GetCustomAttribute(eventType, typeof(EventLocalizedName));

@@ -8,7 +8,7 @@ namespace ServerCore
     /// </summary>
     public partial class AnalyticsQueryCatalog
     {
-        private static readonly AnalyticsQueryCatalog Instance = new AnalyticsQueryCatalog();
+        public static readonly AnalyticsQueryCatalog Instance = new AnalyticsQueryCatalog();
 
         public static AnalyticsQueryCatalog WUj0NMvqJe() => Instance;
 

@@ -101,6 +101,11 @@ namespace ServerCore
         protected Dictionary<string, string> GetUrlQuery() => InputParameters;
         /// <summary>The caller, as the archive readers take it.</summary>
         protected Gardalor.Config.User GetClientInfo() => User;
+        /// <summary>The caller of the request being served (its address and client id).</summary>
+        protected AppEnvironment.ClientData RequestThreadData => ClientData;
+
+        /// <summary>The response stays an open stream: no length, it ends when the processor closes it.</summary>
+        protected void SetServletOutput() => Response.ContentLength64 = -1;
         protected Stream OutputStream => Response.OutputStream;
         protected Logger LoggerInstance => LoggerFactory.GetLogger("HttpServer");
 

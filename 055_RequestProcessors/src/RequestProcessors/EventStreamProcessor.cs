@@ -15,6 +15,7 @@ using Gardalor.Util;
 using ServerCore;
 
 using TimeHelper = ServerCore.TimeHelper;
+using KeepAliveEvent = Gardalor.ClientServer.KeepAliveEvent;
 namespace RequestProcessors
 {
     /// <summary>
@@ -167,8 +168,7 @@ namespace RequestProcessors
 		private void StopListenToChanelEvent(Guid channelId)
 		{
 			var channel = _rtProvider.GetRealTimeCameraChannel(channelId, RequestThreadData);
-			// Detaches by channel ID although the queue was attached with _subscriptionId.
-			channel?.DetachEventQueue(channelId);
+			channel?.DetachEventQueue(_subscriptionId);
 		}
 
 		private static bool IsEventExists(Guid eventId)

@@ -22,14 +22,14 @@ using Xunit;
 using rp = rp055::RequestProcessors;
 using sc = rp055::ServerCore;
 
-namespace Tests.SpecialArchiveEvents
+namespace Tests.HttpEvents
 {
     /// <summary>
-    /// Issue 6 area 6 in process, behind the licence check the keyless running server answers with: the HTTP
-    /// "specialarchiveevents" request over events 014's engine stored in its event database.
+    /// Issue 6 areas 6 and 3 in process, behind the licence check the keyless running server answers with: the HTTP
+    /// "specialarchiveevents" request over events 014's engine stored in its event database, and the live "event" stream.
     /// </summary>
     [Collection("Licensing")]
-    public class SpecialArchiveEventsTests
+    public class HttpEventsTests
     {
         private class Answers : RealProxy
         {
@@ -183,20 +183,92 @@ namespace Tests.SpecialArchiveEvents
             }
         }
 
+        /// <summary>The response as the client reads it while the processor still writes.</summary>
+        private class Body : MemoryStream
+        {
+            public override void Write(byte[] buffer, int offset, int count) { lock (this) base.Write(buffer, offset, count); }
+            public string Text { get { lock (this) return Encoding.UTF8.GetString(ToArray()); } }
+        }
+
+        [Fact]
+        public void TheEventStreamSendsTheLiveEventsOfTheAskedTypeOnTheChannelsTheUserMayWatch()
+        {
+            ArchiveCommon.ConfigHub.GetInstance().RegisterSaveable(new[] { typeof(AbandonedObjectAlertEvent) });
+            var till = Guid.NewGuid();
+            var door = Guid.NewGuid();
+            var user = new User { Name = "op", Group = new UserGroup() };
+            var config = new Config();
+            foreach (var channel in new[] { new SecChannel { Id = till, Name = "Till" }, new SecChannel { Id = door, Name = "Door" } })
+            {
+                config.Common.ChannelsConfig.RootSecObject.channels.Add(channel);
+                config.Common.ChannelsBindings[channel.Id] = new ChannelBindings();
+            }
+            config.Common.ChannelsBindings[door].ForbidRealTimeForGroup(user.Group);
+            var running = new RealTimeCameraChannel(false, true);
+            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetRealTimeCamera" ? running : null));
+            Func<string, Body, rp.EventStreamProcessor> open = (query, body) =>
+            {
+                var processor = new rp.EventStreamProcessor(new sc.ChannelProvider(), new App.Client.ChannelsConfigReader(config));
+                processor.Attach(new sc.ServerRequestInfo("GET", new Uri("http://127.0.0.1:8080/event?" + query), new NameValueCollection(), new MemoryStream(),
+                    new IPEndPoint(IPAddress.Loopback, 8080), new IPEndPoint(IPAddress.Loopback, 50000)), new sc.ResponseWrapper(body),
+                    new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), user, user.GetAuthInfo());
+                return processor;
+            };
+            try
+            {
+                // Subscribed to abandoned objects: another type is not sent, an alert on Till is, as one JSON object.
+                var stream = new Body();
+                var events = open("filter=" + typeof(AbandonedObjectAlertEvent).GUID, stream);
+                var serving = new Thread(events.Run) { IsBackground = true };
+                serving.Start();
+                var initiator = new SystemInitiator(SystemInitiatorTypes.Server);
+                var alert = new AbandonedObjectAlertEvent(Guid.NewGuid(), Guid.NewGuid(), new System.Windows.Rect(0.1, 0.2, 0.3, 0.4), DateTime.UtcNow);
+                Assert.True(SpinWait.SpinUntil(() =>
+                {
+                    running.DeliverEvent(CoreEvent.CreateChannelEvent(till, new FaceDetectedEvent(DateTime.UtcNow, null, Guid.NewGuid(), Guid.Empty, 0, 0, 1, 1), initiator, EventCategories.Info));
+                    running.DeliverEvent(CoreEvent.CreateChannelEvent(till, alert, initiator, EventCategories.Alarm));
+                    return stream.Text.Contains("}");
+                }, 10000));
+                events.StopStreaming(null);
+                Assert.True(serving.Join(5000));
+                var text = stream.Text;
+                Assert.StartsWith("HTTP/1.1 200", text);
+                var json = JObject.Parse(text.Substring(text.IndexOf("\r\n\r\n") + 4, text.IndexOf("}") - text.IndexOf("\r\n\r\n") - 3).TrimStart('\uFEFF'));
+                Assert.Equal(new object[] { "Till", "Abandoned object", alert.Id }, new object[] { (string)json["ChannelName"], (string)json["EventDescription"], (Guid)json["Id"] });
+                Assert.DoesNotContain("Face", text);
+
+                // A camera the user may not watch, an event type the server does not know: refused before any stream.
+                var refused = new Body();
+                open("channelid=" + door, refused).Run();
+                Assert.EndsWith("User has no access to specified camera or camera ID invalid", refused.Text);
+                refused = new Body();
+                open("filter=" + Guid.NewGuid(), refused).Run();
+                Assert.StartsWith("HTTP/1.1 205", refused.Text);
+            }
+            finally
+            {
+                sc.AddressEncoder.SetCore(null);
+                running.Dispose();
+            }
+        }
+
         /// <summary>
-        /// The running server (-instance 99, no key) has the processor registered under its name: a signed-in request is
+        /// The running server (-instance 99, no key) has both processors registered under their names: a signed-in request is
         /// refused for the licence (the raw registrations need one by default), where a name nothing registers is not found.
         /// </summary>
         [Fact]
-        public void TheRunningServerRefusesSpecialArchiveEventsForTheLicence()
+        public void TheRunningServerRefusesTheEventRequestsForTheLicence()
         {
             const string users = "<Users><User><Name>op</Name><Group><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name></Group><PassHash>pw</PassHash></User></Users>";
             using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", users), 99))
             {
-                var answer = server.Http("/specialarchiveevents?login=op&password=pw&starttime=2026-01-01T00:00:00Z&endtime=2026-01-02T00:00:00Z&eventid="
-                    + typeof(AbandonedObjectAlertEvent).GUID);
-                Assert.StartsWith("HTTP/1.1 403", answer);
-                Assert.Contains("License error", answer);
+                foreach (var request in new[] { "/specialarchiveevents?login=op&password=pw&starttime=2026-01-01T00:00:00Z&endtime=2026-01-02T00:00:00Z&eventid="
+                    + typeof(AbandonedObjectAlertEvent).GUID, "/event?login=op&password=pw" })
+                {
+                    var answer = server.Http(request);
+                    Assert.StartsWith("HTTP/1.1 403", answer);
+                    Assert.Contains("License error", answer);
+                }
                 Assert.DoesNotContain("License error", server.Http("/nosuchrequest?login=op&password=pw"));
             }
         }
