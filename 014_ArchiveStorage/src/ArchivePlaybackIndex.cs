@@ -38,7 +38,7 @@ namespace ArchiveStorage
 
         /// <summary>
         /// With getLargeRawFrames (forward) the frames from the key frame before the link's time come first and
-        /// mainIndex is the first one at the time; otherwise reading goes on after (or before) the link,
+        /// mainIndex is the first one at the time (before the recording: from its start); otherwise reading goes on after (or before) the link,
         /// skipping offset - 1 more frames.
         /// </summary>
         public int ReadRawFrames(FrameLink link, int offset, int count, bool forward, RawFrameWrapper[] cachedFrames, FrameLink[] cachedLinks,
@@ -49,6 +49,9 @@ namespace ArchiveStorage
             if (getLargeRawFrames)
             {
                 read = Read(link.Srcid, link.Timestmp, forward, count, SearchTypes.NearestIFrame, forward);
+                // The engine's key frame search looks at or before the time: from before the recording, its start.
+                if (read.Count == 0 && forward)
+                    read = Read(link.Srcid, link.Timestmp, true, count, SearchTypes.Greater);
                 mainIndex = Math.Max(0, read.FindIndex(f => forward ? f.TimeStamp >= link.Timestmp : f.TimeStamp <= link.Timestmp));
             }
             else

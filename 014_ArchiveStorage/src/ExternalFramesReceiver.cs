@@ -22,9 +22,10 @@ namespace ArchiveStorage
         public virtual double GetSyncReceiveFrameDelay() => 0;
 
         /// <summary>
-        /// Milliseconds of delay added to imitate a slow peer (tests of replication; 0: none).
+        /// Milliseconds a download session holds its slot (ExternalSyncRunner opens the session with it as the
+        /// lease's lifetime; with 0 every session expired after its first frame and nothing was written).
         /// </summary>
-        public virtual double GetSyncEmulateExternalArchiveDelay() => 0;
+        public virtual double GetSyncEmulateExternalArchiveDelay() => 600000;
 
         /// <summary>
         /// Starts (or restarts) receiving from the time.

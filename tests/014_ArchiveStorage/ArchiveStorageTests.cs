@@ -250,7 +250,8 @@ namespace Tests.ArchiveStorage
             public void PublishEvent(CoreEvent coreEvent) { }
             public ServerSettings GetServerSettings() => Settings;
             public bool IsSimulationMode => false;
-            public bool IsParticipationMode => false;
+            public bool Participation;
+            public bool IsParticipationMode => Participation;
             public ArchiveCommon.ArchiveInfo2 GetArchiveInfo() => new ArchiveCommon.ArchiveInfo2(null);
         }
     }

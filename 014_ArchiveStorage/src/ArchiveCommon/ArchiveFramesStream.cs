@@ -10,9 +10,13 @@ namespace ArchiveCommon
     }
 
     /// <summary>
-    /// A recording, reading or replication task the archive runs for a channel.
+    /// A recording, reading or replication task the archive runs for a channel: the host gives it the
+    /// source of the frames (for replication the peer server's archive) and starts it.
     /// </summary>
-    public interface IArchiveSyncTarget
+    public interface IArchiveSyncTarget : System.IDisposable
     {
+        void InitializeSync(ArchiveStorage.ArchiveInfo archiveInfo, ArchiveStorage.ArchiveWriter archiveWriter, ArchiveStorage.ExternalFramesReceiver frameReceiver, System.Guid nameMonitor);
+
+        void StartSync();
     }
 }
