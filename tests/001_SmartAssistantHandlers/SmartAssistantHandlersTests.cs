@@ -82,7 +82,7 @@ namespace Tests.SmartAssistantHandlers
         }
 
         /// <summary>The face plug-in's (019) recognition event of a person.</summary>
-        private static FaceRecognition.Events.FaceDetectedNotifyEvent FaceSeen(Guid person) => new FaceRecognition.Events.FaceDetectedNotifyEvent(DateTime.UtcNow, person, "", true,
+        private static FaceRecognition.Events.FaceDetectedNotifyEvent FaceSeen(Guid person, DateTime? at = null) => new FaceRecognition.Events.FaceDetectedNotifyEvent(at ?? DateTime.UtcNow, person, "", true,
             "Doe", "Jane", "", "", "", new System.Windows.Rect(0.1, 0.2, 0.3, 0.4), null, 0.93, 30, FaceRecognition.Common.FaceGender.Female, null, FaceRecognition.Common.FaceEmotion.Neutral, 0.5, Guid.NewGuid(), false, false);
 
         private class Root : L4nNO4Boe8MBstod2C5
@@ -310,6 +310,101 @@ namespace Tests.SmartAssistantHandlers
                 int code = services.GetConfirmationCode("company");
                 Assert.Equal(ResultStatus.BadRequest, api.ValidateConfirmationCode("company", code + 1).Result.Status);
                 Assert.Equal(ResultStatus.Success, api.ValidateConfirmationCode("company", code).Result.Status);
+            }
+        }
+
+        /// <summary>
+        /// The server's request port as the person search meets it: special-event requests (request protocol) answered from
+        /// its face events, and the single-frame HTTP API ("mobile?oneframeonly") answered with a JPEG.
+        /// </summary>
+        private sealed class ArchivePort : IDisposable
+        {
+            private readonly System.Net.Sockets.TcpListener _listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            public readonly System.Collections.Concurrent.ConcurrentQueue<object> Requests = new System.Collections.Concurrent.ConcurrentQueue<object>();
+            public readonly List<CoreEvent> Events = new List<CoreEvent>();
+
+            public ArchivePort()
+            {
+                _listener.Start();
+                new System.Threading.Thread(Serve) { IsBackground = true }.Start();
+            }
+
+            public int Port => ((IPEndPoint)_listener.LocalEndpoint).Port;
+
+            private void Serve()
+            {
+                try
+                {
+                    while (true)
+                        using (var client = _listener.AcceptTcpClient())
+                        {
+                            var stream = client.GetStream();
+                            var head = new byte[4];
+                            client.Client.Receive(head, System.Net.Sockets.SocketFlags.Peek);
+                            if (Encoding.ASCII.GetString(head) == "GET ")
+                            {
+                                var line = new System.IO.StreamReader(stream).ReadLine();
+                                Requests.Enqueue(line);
+                                var jpeg = new System.IO.MemoryStream();
+                                using (var picture = new System.Drawing.Bitmap(64, 48))
+                                    picture.Save(jpeg, System.Drawing.Imaging.ImageFormat.Jpeg);
+                                var body = Encoding.ASCII.GetBytes("Content-Type: image/jpeg\r\n\r\n").Concat(jpeg.ToArray()).ToArray();
+                                var header = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: " + body.Length + "\r\nConnection: close\r\n\r\n");
+                                stream.Write(header, 0, header.Length);
+                                stream.Write(body, 0, body.Length);
+                                continue;
+                            }
+                            Gardalor.Network.RequestFraming.TryReadObject(stream, out object request);
+                            Requests.Enqueue(request);
+                            var options = ((rp055::ServerCore.SpecialEventsRequest)request).Options;
+                            Gardalor.Network.RequestFraming.WriteObject(stream, new Gardalor.Archiving.FindSpecialEventsResult(null, Events.Where(e => options.SelectedChannels.Items.Contains(e.ChannelId))
+                                .Where(e => options.QueryOptions.Comparisons[0][0].Data.Equals(((FaceRecognition.Events.FaceDetectedNotifyEvent)e.RawEvent).FaceId)).Take(options.Limit).ToArray()));
+                            Gardalor.Network.RequestFraming.WriteEnd(stream);
+                        }
+                }
+                catch (Exception)
+                {
+                }
+            }
+
+            public void Dispose() => _listener.Stop();
+        }
+
+        [Fact]
+        public void PersonSearchFindsThePersonsFaceEventsInTheServersArchiveWithAPhotoOfTheLast()
+        {
+            using (var services = new BotServicesStandIn())
+            using (var archive = new ArchivePort())
+            {
+                var server = CreateServer(Guid.NewGuid());
+                server.Config.Servers[0].Port = archive.Port;
+                var host = StartHost(server, services);
+                var person = Guid.NewGuid();
+                var t0 = new DateTime(2026, 12, 1, 10, 0, 0, DateTimeKind.Utc);
+                archive.Events.AddRange(new[] { CoreEvent.CreateChannelEvent(Camera, FaceSeen(person, t0.AddMinutes(3)), null),
+                    CoreEvent.CreateChannelEvent(Camera, FaceSeen(Guid.NewGuid(), t0.AddMinutes(2)), null), CoreEvent.CreateChannelEvent(Camera, FaceSeen(person, t0.AddMinutes(1)), null) });
+                var processor = host.GetServiceProvider().GetService<ConnectToSmartAssistantProcessor>();
+                processor.Attach(new a010::AppEnvironment.RawHttpRequest("GET", new Uri(services.BaseUrl + "connecttosmartassistant")), new a010::AppEnvironment.RawHttpResponse(), AuthInfo.GetDefault(), null);
+                processor.ProcessRequest();
+                Assert.NotNull(services.WaitForCall(BotServicesStandIn.AssistantHub, "UpdateConfigsAsync", Wait));
+
+                // Job 4 "showwhen/faceseen": the face events (019's type) of the person on the face cameras, oldest first, the last with its photo.
+                services.SendRequest(BotServicesStandIn.AssistantHub, new { RequestId = Guid.NewGuid(), Type = "showwhen/faceseen", Login = "op", Password = "pw",
+                    Parameters = new JObject { ["PersonId"] = person, ["StartTimeUtc"] = t0, ["FinishTimeUtc"] = t0.AddHours(1), ["MaxEntryCount"] = 5, ["SearchLastAppearance"] = false } });
+                var answer = JObject.Parse((string)JObject.Parse((string)services.WaitForCall(BotServicesStandIn.AssistantHub, "PostServerResponseAsync", Wait).Arguments[0])["Response"]);
+                Assert.Equal(200, (int)answer["Code"]);
+                var found = (JArray)answer["Payload"];
+                Assert.Equal(new[] { t0.AddMinutes(1), t0.AddMinutes(3) }, found.Select(f => ((DateTime)f["found_time_utc"]).ToUniversalTime()));
+                Assert.All(found, f => Assert.Equal(Camera, (Guid)f["camera_id"]));
+                Assert.Equal("", (string)found[0]["photo_base64"]);
+                using (var photo = new System.Drawing.Bitmap(new System.IO.MemoryStream(Convert.FromBase64String((string)found[1]["photo_base64"]))))
+                    Assert.Equal(64, photo.Width);
+
+                var asked = archive.Requests.OfType<rp055::ServerCore.SpecialEventsRequest>().Single();
+                Assert.Equal(new Guid("427F1CC3-2C2F-4F50-8865-56AE99C3610D"), asked.Options.SelectedEventTypeId);
+                Assert.Equal(new[] { Camera }, asked.Options.SelectedChannels.Items);
+                Assert.Equal(Gardalor.NewArchive.ArchiveTypes.Main, asked.Options.ArchiveType);
+                Assert.Contains(archive.Requests.OfType<string>(), l => l.Contains("/mobile?oneframeonly=true&channelid=" + Camera) && l.Contains("mode=archive"));
             }
         }
     }

@@ -28,6 +28,8 @@ namespace MessengerBotCommon
 
         public static void Log(Exception exception, string message) => Default.LogError(exception, message);
 
+        public static void ExmRWlpQOA(Exception exception, string message) => Default.LogError(exception, message);
+
         public static void ReportError(string message) => Default.Error(message);
 
         public static void ReportError(Exception exception, string message) => Default.LogError(exception, message);

@@ -45,6 +45,7 @@ namespace SmartAssistantHandlers
 			registrar.Register<MessengerBotCommon.ITimeSource, MessengerBotCommon.SystemTimeSource>();
 			registrar.Register<aXDAXIdGllOaXcuGlAAu.IInventoryProvider, aXDAXIdGllOaXcuGlAAu.InventoryProvider>();
 			registrar.Register<MessengerBotCommon.ArchiveSettings, MessengerBotCommon.ArchiveSettings>();
+			registrar.Register<MessengerBotCommon.ArchiveConnection, MessengerBotCommon.ArchiveConnection>();
 			registrar.Register<MessengerBotCommon.IFrameProvider, MessengerBotCommon.DecodingFrameProvider>();
 			registrar.Register<MessengerBotCommon.DecodingFrameProvider, MessengerBotCommon.DecodingFrameProvider>();
 			registrar.Register<MessengerBotCommon.IEventBus, MessengerBotCommon.SystemEventBus>();

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Threading.Tasks;
 
 using Gardalor.MessengerBotIntegration.DataTransferObject;
+using MessengerBotCommon;
 using MessengerBotIntegration.SmartAssistant.RequestParameters;
 using MessengerBotIntegration.SmartAssistant.Types;
 

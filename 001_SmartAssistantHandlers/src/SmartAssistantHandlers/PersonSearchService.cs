@@ -7,6 +7,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Types = MessengerBotIntegration.SmartAssistant.Types;
 
 namespace SmartAssistantHandlers
 {
@@ -46,7 +47,7 @@ namespace SmartAssistantHandlers
 
             var optionQuery = new RawQueryOptions();
             optionQuery.AddComparison(ArchiveDbDataField.DeviceId,
-                                      ArchiveDbDataComparisonTypes.Equals,
+                                      ArchiveDbDataComparisonTypes.Equal,
                                       channelId);
 
             var queryParameters = new EventAttachments.ArchiveQuery(

@@ -15,7 +15,7 @@ namespace SmartAssistantHandlers
         private readonly RequestProcessors.IMobilePushService _notificationService;
         // Held out until its class compiles (GAPS.md): private readonly FaceEventService _faceEventService;
         private readonly IBotSession _botSession;
-        // Held out until its class compiles (GAPS.md): private readonly ArchiveConnection _archiveConnection;
+        private readonly ArchiveConnection _archiveConnection;
         private readonly IChannelHost _channelHost;
         private readonly IFrameDataProvider _frameDataProvider;
         private readonly Gardalor.Config.IAuthorizator _authorizator;
@@ -24,7 +24,7 @@ namespace SmartAssistantHandlers
 
         public SmartAssistantRequestProcessorFactory(
             IBotSession botSession,
-            // Held out until its class compiles (GAPS.md): ArchiveConnection archiveConnection,
+            ArchiveConnection archiveConnection,
             IChannelHost channelHost,
             IFrameDataProvider frameDataProvider,
             IPersonApiProvider personApiProvider,
@@ -37,7 +37,7 @@ namespace SmartAssistantHandlers
             )
         {
             _botSession = botSession;
-            // Held out until its class compiles (GAPS.md): _archiveConnection = archiveConnection;
+            _archiveConnection = archiveConnection;
             _channelHost = channelHost;
             _frameDataProvider = frameDataProvider;
             _personApiProvider = personApiProvider;
@@ -83,8 +83,8 @@ namespace SmartAssistantHandlers
                 case "deleteface":
                     return new DeletePersonHandler(_personApiProvider, smartAssistantRequest, smartAssistantClient);
                 // Compound types use a slash, so the names must match exactly apart from case.
-                // Held out until its class compiles (GAPS.md): case "showwhen/faceseen":
-                    // return new PersonSearchProcessor(smartAssistantClient, smartAssistantRequest, _botSession, _archiveConnection, _frameDataProvider);
+                case "showwhen/faceseen":
+                    return new PersonSearchProcessor(smartAssistantClient, smartAssistantRequest, _botSession, _archiveConnection, _frameDataProvider);
                 case "notifywhen/facecome":
                     return new SubscribeOnPersonNotificationHandler(smartAssistantClient, smartAssistantRequest, _channelHost, _notificationService);
                 case "getsysteminfo":

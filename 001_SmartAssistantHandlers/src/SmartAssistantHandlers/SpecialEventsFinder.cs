@@ -10,6 +10,7 @@ using Gardalor.NewArchive;
 using Gardalor.Util;
 using MessengerBotCommon;
 using SmartAssistantHandlers;
+using ServerCore;
 
 // ReSharper disable once CheckNamespace
 namespace SmartAssistantHandlers
@@ -114,15 +115,15 @@ namespace SmartAssistantHandlers
 
             var optionsList = new List<FindSpecialEventsOptions>();
 
-            // The ArchiveV3 archive is always searched; the export archive is added only when the
+            // The main archive is always searched; the reserved archive is added only when the
             // server reports support for it.
-            var archiveOptions = CreateOptions(query, ArchiveTypes.ArchiveV3);
+            var archiveOptions = CreateOptions(query, ArchiveTypes.Main);
 
             optionsList.Add(archiveOptions);
 
-            if (SupportsArchiveType(archiveConnection, ArchiveTypes.ExportManager, server.Id))
+            if (SupportsArchiveType(archiveConnection, ArchiveTypes.Reserved, server.Id))
             {
-                var exportOptions = CreateOptions(query, ArchiveTypes.ExportManager);
+                var exportOptions = CreateOptions(query, ArchiveTypes.Reserved);
 
                 optionsList.Add(exportOptions);
             }
@@ -131,7 +132,7 @@ namespace SmartAssistantHandlers
 
             foreach (var options in optionsList)
             {
-                var request = new SpecialEventsRequest(serverUrls, currentAuthInfo, options);
+                var request = new SpecialEventsRequest { ServerUrls = serverUrls, AuthInfo = currentAuthInfo, Options = options };
                 try
                 {
                     using (var executor = new ServerRequestExecutor(request))
