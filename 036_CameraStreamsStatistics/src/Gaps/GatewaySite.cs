@@ -58,12 +58,12 @@ namespace CameraStreamsStatistics
             return true;
         }
 
-        /// <summary>A picture size must be asked: resolutionx and resolutiony.</summary>
+        /// <summary>A picture size is asked whole or not at all: resolutionx and resolutiony together.</summary>
         protected bool IsValidResolutionParametrs()
         {
-            if (GetQueryParameters().ContainsKey("resolutionx") && GetQueryParameters().ContainsKey("resolutiony"))
+            if (GetQueryParameters().ContainsKey("resolutionx") == GetQueryParameters().ContainsKey("resolutiony"))
                 return true;
-            SendError("resolutionx and resolutiony are required");
+            SendError("resolutionx and resolutiony go together");
             return false;
         }
 
