@@ -13,6 +13,7 @@ using a010::EventUtilities;
 using a010::Gardalor.ConfigProviding;
 using a010::Gardalor.ClientServer.RemoteClientControl;
 using a010::Gardalor.ClientServer.RemoteClientControl.Processors;
+using a010::Gardalor.ConfigProviding.Requests.ConfigWriter;
 using AppServices;
 using Gardalor;
 using Gardalor.ClientServer;
@@ -90,7 +91,7 @@ namespace Tests.AnalystConfiguration
             ServerPaths.DataDirectory = Path.Combine(Path.GetTempPath(), "gardalor-010-start-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(ServerPaths.DataDirectory, "Config"));
             Guid entrance = Guid.NewGuid(), counter = Guid.NewGuid(), monitor = Guid.NewGuid();
-            var admins = "<Id>" + Guid.NewGuid() + "</Id><Name>Admins</Name><IsAdmin>true</IsAdmin>";
+            var admins = "<Id>" + Guid.NewGuid() + "</Id><Name>Admins</Name><IsAdmin>true</IsAdmin><CanConfigure>true</CanConfigure>";
             var channel = "<SecChannel><Id>{0}</Id><Name>{1}</Name><AttachedAnalysts>{2}</AttachedAnalysts></SecChannel>";
             File.WriteAllText(Path.Combine(ServerPaths.DataDirectory, "Config", "SingleServerConfig.xml"),
                 File.ReadAllText(Path.Combine(root, "045_AppClient", "bin", "Debug", "net48", "Config", "SingleServerConfig.xml"))
@@ -141,6 +142,15 @@ namespace Tests.AnalystConfiguration
                 answer = Http(host, "/configure/channels", AuthInfo.CreateFromStrings("admin", "pw"));
                 Assert.StartsWith("HTTP/1.1 200", answer);
                 Assert.Equal(new[] { "Counter", "Entrance" }, JArray.Parse(Body(answer)).Select(c => (string)c["Name"]).OrderBy(n => n));
+
+                // job 3: the administrator's tool takes the config for configuring and saves it back with a channel renamed
+                var admin = AuthInfo.CreateFromStrings("admin", "pw");
+                Func<Type, ITypedRequestProcessor> processor = type => (ITypedRequestProcessor)services.GetService(type);
+                CommonConfig config = null;
+                Assert.Null(processor(typeof(GetConfigForConfigureRequestProcessor)).Execute(new GetConfigForConfigureRequest { AuthInfo = admin }, a => config = config ?? a as CommonConfig));
+                config.ChannelsConfig.GetChannel(entrance).Name = "Front door";
+                Assert.Null(processor(typeof(SaveConfigProcessor)).Execute(new SaveConfigRequest { AuthInfo = admin, CommonConfig = config }, a => { }));
+                Assert.Equal(new[] { "Counter", "Front door" }, JArray.Parse(Body(Http(host, "/configure/channels", admin))).Select(c => (string)c["Name"]).OrderBy(n => n));
 
                 // job 8: setcell goes to the workstation showing the monitor and its reply comes back; no workstation shows another monitor
                 lock (ProcessorRegistry.Sessions)

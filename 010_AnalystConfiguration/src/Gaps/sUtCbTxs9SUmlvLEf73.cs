@@ -23,7 +23,13 @@ namespace Gardalor.ConfigProviding
         public MDXUE230CxxvLbFuxdbP MDXUE230CxxvLbFuxdbP { get; set; }
 
         // <gen>
-        public bool IsUserBlocked(Gardalor.AuthInfo authInfo) { throw new NotImplementedException(); }
+        /// <summary>Whether the config held names the user of these credentials as blocked (a name it does not know is no blocked user).</summary>
+        public bool IsUserBlocked(Gardalor.AuthInfo authInfo)
+        {
+            Gardalor.Config.CommonConfig config = CommonConfigHolder?.VideowallConfigStore;
+            var user = config?.GetUserByName(authInfo.UserName);
+            return user != null && user.IsBlocked;
+        }
         // </gen>
     }
 }
