@@ -35,7 +35,7 @@ namespace Tests.PeopleCountingServer
         /// <summary>
         /// The module as the server runs it: both plug-ins loaded from a plug-ins folder by the
         /// server's loader, the registered analyst created and initialised for the channel with its
-        /// stored settings, the channel host giving it an archive and the channel's name.
+        /// stored settings, the channel host giving it an archive and the system configuration.
         /// </summary>
         private r4E2SfJjrYi8Q65DHhVe Start(ChannelSettings settings, Gardalor.Common.IArchiveService archive = null)
         {
@@ -43,9 +43,11 @@ namespace Tests.PeopleCountingServer
             var module = (r4E2SfJjrYi8Q65DHhVe)Activator.CreateInstance(registry.FindType(registry.AnalystTypes, ModuleId), true);
             module.HcFJjN9jIkZ = (e, alarm) => _raised.Add(Tuple.Create(e, alarm));
             var host = new kkOAA6J7YFaks5XeAgZu();
-            // the archive as the server gives it (029's channel host), the names through the module's own host services
+            // the archive and the system configuration (the channel's name) as the server gives them (029's channel host)
             G4EFVDJVMq4VsLsUOiIq.ChannelHostConfiguration.SetArchive(host, archive);
-            host.SetArchive(null, new ChannelNames(_channel, "Door"));
+            var config = new Tests.FaceDetection.FaceDetectionTests.Config();
+            config.Common.ChannelsConfig.RootSecObject.channels.Add(new Gardalor.Config.SecChannel { Id = _channel, Name = "Door" });
+            G4EFVDJVMq4VsLsUOiIq.ChannelHostConfiguration.SetConfiguration(host, new App.Client.PluginLoading.ServerSystemConfiguration(config));
             var init = new S1XxOKJV12VVLeRsrxc4();
             init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
             module.Initialise(_channel, host, init);

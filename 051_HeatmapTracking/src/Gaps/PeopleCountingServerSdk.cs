@@ -199,7 +199,19 @@ namespace HeatmapTracking
         /// <summary>The archive set here, else the one the server gives the channel host (029 ChannelHostConfiguration.SetArchive).</summary>
         public static ArchiveSearcher GetArchive(this kkOAA6J7YFaks5XeAgZu host) => host == null ? null : All.GetValue(host, h => new Services()).Archive ?? host.zu15742UUY0();
 
-        public static ArchiveSession GetConfigurationReader(this kkOAA6J7YFaks5XeAgZu host) => host == null ? null : All.GetValue(host, h => new Services()).Configuration;
+        /// <summary>The reader set here, else the channels of the system configuration the server gives the channel host.</summary>
+        public static ArchiveSession GetConfigurationReader(this kkOAA6J7YFaks5XeAgZu host) => host == null ? null
+            : All.GetValue(host, h => new Services()).Configuration ?? (host.zCS57hVWpTg() is Gardalor.Common.ISystemConfiguration system ? new SystemChannels(system) : null);
+
+        /// <summary>The channels of the server's system configuration (029 ISystemConfiguration.FindChannel) as the module reads them.</summary>
+        private sealed class SystemChannels : ArchiveSession
+        {
+            private readonly Gardalor.Common.ISystemConfiguration _system;
+
+            public SystemChannels(Gardalor.Common.ISystemConfiguration system) => _system = system;
+
+            public ChannelHandle FindChannel(Guid channelId) => _system.FindChannel(channelId);
+        }
     }
 
     /// <summary>
