@@ -95,12 +95,6 @@ namespace Tests.ClientServiceLayer
             private readonly string _hashFolder = Path.Combine(Path.GetTempPath(), "h053-hash-" + Guid.NewGuid().ToString("N"));
             private readonly SingleUserConfigCache _configs = new SingleUserConfigCache();
 
-            public ISingleUserConfigProvider GetClientConfigProvider(ServerUrls serverUrls, string userName)
-            {
-                var auth = AppSession.GetCurrentSession().GetAuthInfo();
-                return new CachingConfigProvider(new ConfigProvider(serverUrls, auth), new SingleUserConfigHashCache(_hashFolder), _configs, serverUrls, auth);
-            }
-
             public ISingleUserConfigProvider GetSingleUserConfigProvider(ServerUrls serverUrls, AuthInfo authInfo) =>
                 new CachingConfigProvider(new ConfigProvider(serverUrls, authInfo), new SingleUserConfigHashCache(_hashFolder), _configs, serverUrls, authInfo);
         }

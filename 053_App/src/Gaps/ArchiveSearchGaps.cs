@@ -18,6 +18,9 @@ namespace App.Archiving
         bool ConfigExists { get; }
 
         IEnumerable<ChannelFullConfig> GetAllConfigs();
+
+        /// <summary>The servers a channel is bound to (main, replication, reserve) and servers by id.</summary>
+        Gardalor.Config.ConfigProviding.IServerForChannelResolver ServerForChannelResolver { get; }
     }
 
     /// <summary>The channels of the client's common config (its config manager).</summary>
@@ -58,6 +61,36 @@ namespace App.Archiving
             return config.ChannelsConfig.SecChannels.Select(c => new ChannelFullConfig { ChDef = c, Bindings = config.TryGetBindings(c.Id) })
                 .Where(c => c.Bindings != null).ToList();
         }
+
+        public Gardalor.Config.ConfigProviding.IServerForChannelResolver ServerForChannelResolver => new ServerForChannelResolver(_reader);
+    }
+
+    /// <summary>The servers of a channel as the client's common config binds them (null when no config or no such server).</summary>
+    public class ServerForChannelResolver : Gardalor.Config.ConfigProviding.IServerForChannelResolver
+    {
+        private readonly ICommonConfigReader _reader;
+
+        public ServerForChannelResolver(ICommonConfigReader reader)
+        {
+            _reader = reader;
+        }
+
+        private CommonConfig Config
+        {
+            get
+            {
+                try { return _reader.GetCommonConfig(); }
+                catch (CommonConfigNotFoundException) { return null; }
+            }
+        }
+
+        public SecServer FindServerByChannel(Guid channelId) => Config?.GetServerByChannel(channelId);
+
+        public SecServer FindReplicationServerByChannel(Guid channelId) => Config?.GetReplicationServerByChannel(channelId);
+
+        public SecServer FindReservingServerByChannel(Guid channelId) => Config?.GetReservingServerByChannel(channelId);
+
+        public SecServer FindServer(Guid serverId) => Config?.GetServerOrNull(serverId);
     }
 
     /// <summary>The servers of the client's common config.</summary>

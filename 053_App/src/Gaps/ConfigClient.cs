@@ -50,8 +50,6 @@ namespace AppServices
     /// <summary>Creates the config services of the client.</summary>
     public interface IConfigServiceFactory
     {
-        ISingleUserConfigProvider GetClientConfigProvider(ServerUrls serverUrls, string userName);
-
         ISingleUserConfigProvider GetSingleUserConfigProvider(ServerUrls serverUrls, Gardalor.AuthInfo authInfo);
     }
 

@@ -18,7 +18,7 @@ namespace App.Archiving
 
         private readonly AppServices.ArchiveServerStore _archiveServerStore;
 
-        private readonly Gardalor.Config.IChannelsConfigReader _channelsConfig;
+        private readonly IChannelsConfigReader _channelsConfig;
 
         private readonly Gardalor.Config.IMultiServerConfigReader _multiServerConfig;
 
@@ -31,7 +31,7 @@ namespace App.Archiving
                 return ArchiveServerResolver._log ?? (ArchiveServerResolver._log = AppServices.ErrorLogger.GetLogger("RemoteArchives"));
             }
         }
-        public ArchiveServerResolver(AppServices.ArchiveServerStore archiveServerStore, Gardalor.Config.IChannelsConfigReader channelsConfig, Gardalor.Config.IMultiServerConfigReader multiServerConfig)
+        public ArchiveServerResolver(AppServices.ArchiveServerStore archiveServerStore, IChannelsConfigReader channelsConfig, Gardalor.Config.IMultiServerConfigReader multiServerConfig)
         {
             this._archiveServerStore = archiveServerStore;
             this._channelsConfig = channelsConfig;
@@ -50,7 +50,7 @@ namespace App.Archiving
             {
                 return list;
             }
-            Gardalor.Config.ChannelFullConfig channelFullConfig = this._channelsConfig.FindChannelConfig(channelId);
+            ServerCore.ChannelFullConfig channelFullConfig = this._channelsConfig.FindChannelConfig(channelId);
             if (channelFullConfig is null)
             {
                 return list;
@@ -99,7 +99,7 @@ namespace App.Archiving
                 if (reservedServer is object)
                 {
                     Gardalor.ClientServer.ServerUrls reservedServerUrls = reservedServer.GetServerUrls(protocol);
-                    list.Add(new ArchiveKey(reservedServerUrls, Gardalor.NewArchive.ArchiveTypes.Reserve, authInfo, 30, 15));
+                    list.Add(new ArchiveKey(reservedServerUrls, Gardalor.NewArchive.ArchiveTypes.Reserved, authInfo, 30, 15));
                     if (this.SupportsNewCompressed(reservedServerUrls, authInfo))
                     {
                         list.Add(new ArchiveKey(reservedServerUrls, Gardalor.NewArchive.ArchiveTypes.NewCompressed, authInfo, 35, 15));
@@ -149,14 +149,14 @@ namespace App.Archiving
                     }
                     // A configured server with matching URLs is queried only if the store has info
                     // for it.
-                    if (!archiveServerUrls.IsUrlsNullOrEmpty() && archiveServerUrls.Equals(serverUrls))
+                    if (!Gardalor.ClientServer.ServerUrlsExtensions.IsUrlsNullOrEmpty(archiveServerUrls) && archiveServerUrls.Equals(serverUrls))
                     {
                         Gardalor.Archiving.ArchiveServerInfo value = archiveInfo.Value;
                         return value is null;
                     }
                     if (archiveInfo.Value is object)
                     {
-                        if (!archiveInfo.Value.ServerUrls.IsUrlsNullOrEmpty())
+                        if (!Gardalor.ClientServer.ServerUrlsExtensions.IsUrlsNullOrEmpty(archiveInfo.Value.ServerUrls))
                         {
                             if (archiveInfo.Value.ServerUrls.Equals(serverUrls))
                             {
@@ -181,7 +181,7 @@ namespace App.Archiving
             {
                 return true;
             }
-            if (AppServices.TimeHelper.HasElapsed(ArchiveServerResolver._startTickCount, 120000.0))
+            if (AppServices.TimeHelper.IsElapsed(ArchiveServerResolver._startTickCount, 120000.0))
             {
                 ArchiveServerResolver._initialPeriodPassed = true;
             }
@@ -211,7 +211,7 @@ namespace App.Archiving
                     catch (Exception)
                     {
                     }
-                    if (!archiveServerUrls.IsUrlsNullOrEmpty() && archiveServerUrls.Equals(serverUrls))
+                    if (!Gardalor.ClientServer.ServerUrlsExtensions.IsUrlsNullOrEmpty(archiveServerUrls) && archiveServerUrls.Equals(serverUrls))
                     {
                         if (archiveInfo.Value is null)
                         {

@@ -219,7 +219,7 @@ namespace App.Archiving
       {
         // A ConfigProviderException leaves the result null, which the caller treats as "no config
         // received".
-        resultConfig = _configServiceFactory.GetClientConfigProvider(connectionParameters, context.GetUserName())
+        resultConfig = _configServiceFactory.GetSingleUserConfigProvider(connectionParameters, context.GetAuthInfo())
                        .GetSingleUserConfig(ClientsConfigPriority.FromConfigSrv);
       }
       catch (ConfigProviderException)

@@ -4,17 +4,13 @@ namespace App.Archiving {
     /// <summary>
     /// Creates archive session, videowall and user config objects. Each call builds new instances.
     /// </summary>
-    class ConfigServiceFactory : AppServices.IConfigServiceFactory, DeviceTypes.IArchiveServerLocator {
-        
-        public AppServices.IArchiveFramesReceiverFactory CreateChannelSession(AppServices.IArchiveSource archiveSource, AppServices.IArchiveFramesReceiverFactory receiverFactory) {
-            return new ArchiveSessionReceiverFactory(archiveSource, receiverFactory);
-        }
+    partial class ConfigServiceFactory : AppServices.IConfigServiceFactory, DeviceTypes.IArchiveServerLocator {
         
         public AppServices.VideowallConfigSourceBase CreateServerConnection(global::Gardalor.AuthInfo authInfo, global::Gardalor.ClientServer.ServerUrls serverUrls) {
             return new VideowallConfigWatcher(authInfo, serverUrls);
         }
         
-        public global::Gardalor.ConfigProviding.ISingleUserConfigProvider CreateUserConfigProvider(global::Gardalor.ClientServer.ServerUrls serverUrls, global::Gardalor.AuthInfo authInfo) {
+        public global::Gardalor.ConfigProviding.ISingleUserConfigProvider GetSingleUserConfigProvider(global::Gardalor.ClientServer.ServerUrls serverUrls, global::Gardalor.AuthInfo authInfo) {
             // Hashes are cached on disk in the config cache directory, while config contents are
             // cached in memory. Both caches are new on every call.
             global::Gardalor.ConfigProviding.SingleUserConfigHashCache hashCache = new global::Gardalor.ConfigProviding.SingleUserConfigHashCache(AppServices.AppPaths.GetConfigCacheDirectory());
