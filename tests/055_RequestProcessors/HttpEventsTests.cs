@@ -253,11 +253,12 @@ namespace Tests.HttpEvents
         }
 
         /// <summary>
-        /// The running server (-instance 99, no key) has both processors registered under their names: a signed-in request is
-        /// refused for the licence (the raw registrations need one by default), where a name nothing registers is not found.
+        /// The running server (-instance 99, no key) has both event processors registered under their names: a signed-in request
+        /// is refused for the licence (the raw registrations need one by default), where a name nothing registers is not found;
+        /// the licensing info of its platform is answered.
         /// </summary>
         [Fact]
-        public void TheRunningServerRefusesTheEventRequestsForTheLicence()
+        public void TheRunningServerRefusesTheEventRequestsForTheLicenceAndAnswersWhatItsPlatformLacks()
         {
             const string users = "<Users><User><Name>op</Name><Group><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name></Group><PassHash>pw</PassHash></User></Users>";
             using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", users), 99))
@@ -270,6 +271,11 @@ namespace Tests.HttpEvents
                     Assert.Contains("License error", answer);
                 }
                 Assert.DoesNotContain("License error", server.Http("/nosuchrequest?login=op&password=pw"));
+
+                // Area 7: what the server's platform lacks needs no licence (022's Linux platform information).
+                var features = Assert.IsType<sc.ServerLicensingDisabledFeatures>(Assert.Single(server.Ask(
+                    new sc.ServerLicensingDisabledFeaturesRequest { AuthInfo = new AuthInfo { UserName = "op", Password = "pw" } })));
+                Assert.Equal("CasperSdk, JpegSdk, PowerOn, Bin2ImgSdk, Deinterlace", features.PlatformModules.DisabledFeatures.ToString());
             }
         }
     }

@@ -17,7 +17,7 @@ namespace ServerCore
             }
             catch (Exception exception) when (exception is IOException || exception is InvalidOperationException || exception is UnauthorizedAccessException || exception is FormatException)
             {
-                throw new CpuInfoException("The processor clock rate could not be read", exception);
+                throw new Gardalor.PlatformDependent.SystemDeviceInfo.Exceptions.CpuInfoException("The processor clock rate could not be read", exception);
             }
         }
     }

@@ -17,7 +17,7 @@ namespace ServerCore
             }
             catch (Exception exception) when (exception is IOException || exception is InvalidOperationException || exception is UnauthorizedAccessException || exception is FormatException)
             {
-                throw new MemoryStatusReadException("The memory status could not be read", exception);
+                throw new Gardalor.PlatformDependent.PerfomanceCounters.Exceptions.MemoryStatusReadException("The memory status could not be read", exception);
             }
         }
 

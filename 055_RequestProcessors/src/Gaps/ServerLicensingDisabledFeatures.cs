@@ -11,7 +11,15 @@ using System;
 
 namespace ServerCore
 {
+    /// <summary>What this server cannot offer, as ServerLicensingDisabledFeaturesRequest answers it.</summary>
+    [Serializable]
     public class ServerLicensingDisabledFeatures
     {
+        public ServerLicensingDisabledFeatures(ServerPlatformDisabledModules platformModules)
+        {
+            PlatformModules = platformModules;
+        }
+
+        public ServerPlatformDisabledModules PlatformModules { get; }
     }
 }

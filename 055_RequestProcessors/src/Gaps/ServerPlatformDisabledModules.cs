@@ -11,7 +11,15 @@ using System;
 
 namespace ServerCore
 {
+    /// <summary>The features the server's platform lacks (022's platform information).</summary>
+    [Serializable]
     public class ServerPlatformDisabledModules
     {
+        public ServerPlatformDisabledModules(Gardalor.PlatformDependent.PlatformInfo.PlatformDisabledFeatures disabledFeatures)
+        {
+            DisabledFeatures = disabledFeatures;
+        }
+
+        public Gardalor.PlatformDependent.PlatformInfo.PlatformDisabledFeatures DisabledFeatures { get; }
     }
 }

@@ -14,6 +14,7 @@ using System.Collections.Generic;
 using System.Threading;
 using Gardalor.ClientServer.Watchdog;
 using KeepAliveEvent = Gardalor.ClientServer.KeepAliveEvent;
+using NetworkAdapterInfo = ServerCore.NetworkAdapterInfo;
 
 namespace RequestProcessors
 {
