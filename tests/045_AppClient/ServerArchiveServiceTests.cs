@@ -1,10 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using App.Client.PluginLoading;
 using Gardalor;
 using Gardalor.Archiving;
 using Gardalor.Common;
 using Gardalor.Config;
+using Gardalor.Frames;
+using Gardalor.Frames.Video;
 using Gardalor.RealTimeFrameProviding;
 using Xunit;
 
@@ -46,6 +49,62 @@ namespace Tests.ArchiveStorage
 
             Assert.Equal(new[] { "Till", "Door" }, service.GetChannelInfos(null).Select(c => c.Name));
             Assert.Equal("127.0.0.1", service.GetChannelInfos(channel).Single().Ip);
+        }
+
+        [Fact]
+        public void ServerArchiveServiceGivesThePluginsTheDecodedFrameNearATime()
+        {
+            // the camera kit's H.264 video (320x240, a key picture every 5) recorded as 10 frames, 200 ms apart
+            var pictures = new List<byte[]>();
+            var picture = new List<byte>();
+            foreach (var unit in IpCamera.StandInCamera.SplitAnnexB(Tests.CameraKit.CameraKitHost.H264("320x240")))
+            {
+                picture.AddRange(new byte[] { 0, 0, 0, 1 }.Concat(unit));
+                if ((unit[0] & 0x1f) == 1 || (unit[0] & 0x1f) == 5)
+                {
+                    pictures.Add(picture.ToArray());
+                    picture.Clear();
+                }
+            }
+            var drive = NewDrive("frames");
+            SetUp(config, settings, drive);
+            var archive = Start(drive, false);
+            var task = archive.CreateArchiveTask(Gardalor.NewArchive.ArchiveTypes.Video, channel);
+            var sequence = Guid.NewGuid();
+            for (var i = 0; i < 10; i++)
+            {
+                RawFrame frame = i % 5 == 0 ? (RawFrame)new RawH264IFrame() : new RawH264PFrame();
+                frame.TimeStamp = T0.AddMilliseconds(200 * i);
+                frame.UndecodedRefData = new ArchiveKeys.ChunkBytes(pictures[i]);
+                var wrapper = RawFrameWrapper.CreateFromRawFrame(frame);
+                wrapper.Id = new FrameId { SeqId = sequence, NumInSeq = i };
+                if (i % 5 != 0)
+                {
+                    wrapper.PrevFrameId = new FrameId { SeqId = sequence, NumInSeq = i - 1 };
+                    wrapper.DependenciesCount = i % 5;
+                }
+                Assert.True(task.TryArchiveFrame(wrapper));
+            }
+            Assert.True(archive.StopWorker(20000));
+            var reloaded = Start(drive, false);
+            IArchiveService service = new ServerArchiveService(() => reloaded, new Tests.FaceDetection.FaceDetectionTests.Config());
+
+            // near 1.25 s: the P frame at 1.2 s, decoded after the key frame at 1.0 s it depends on
+            Assert.True(service.TryGetFrame(channel, T0.AddMilliseconds(1250), out var width, out var height, out var format, out var stride, out var data, out var time));
+            Assert.Equal(new[] { 320, 240, 0, 960 }, new[] { width, height, format, stride });
+            Assert.True(data.Length >= 960 * 240);
+            Assert.Equal(T0.AddMilliseconds(1200), time);
+            // after / before a frame's time; the earliest frame (004's store cleanup asks after DateTime.MinValue)
+            Assert.True(service.TryGetFrame(channel, T0.AddMilliseconds(1200), out _, out _, out _, out _, out _, out time, ArchiveFrameSearchDirection.Greater));
+            Assert.Equal(T0.AddMilliseconds(1400), time);
+            Assert.True(service.TryGetFrame(channel, T0.AddMilliseconds(1200), out _, out _, out _, out _, out _, out time, ArchiveFrameSearchDirection.Less));
+            Assert.Equal(T0.AddMilliseconds(1000), time);
+            Assert.True(service.TryGetFrame(channel, DateTime.MinValue, out _, out _, out _, out _, out _, out time, ArchiveFrameSearchDirection.Greater));
+            Assert.Equal(T0, time);
+            // nothing before the recording, nothing on another channel
+            Assert.False(service.TryGetFrame(channel, T0, out _, out _, out _, out _, out data, out time, ArchiveFrameSearchDirection.Less));
+            Assert.Null(time);
+            Assert.False(service.TryGetFrame(Guid.NewGuid(), T0.AddSeconds(1), out _, out _, out _, out _, out _, out _));
         }
     }
 }

@@ -61,8 +61,43 @@ namespace App.Client.PluginLoading
 
         public List<ChannelFilter> FindRecords(bool? isActive, bool includeHidden) => throw NotOffered();
 
+        /// <summary>Frames read at most to find a frame: from the key frame before the time on.</summary>
+        private const int FramesRead = 500;
+
+        /// <summary>
+        /// The channel's recorded video frame nearest the time (Near), the nearest after it (Greater) or before it (Less),
+        /// read with the frames it depends on by 014's playback index and decoded: a 24-bit BGR picture (format 0, rows of
+        /// width * 3 bytes) and the frame's time. False when the archive has no such frame or it does not decode.
+        /// </summary>
         public bool TryGetFrame(Guid channelId, DateTime time, out int width, out int height, out int format, out int stride, out byte[] data,
-            out DateTime? frameTime, ArchiveFrameSearchDirection direction = ArchiveFrameSearchDirection.Near) => throw NotOffered();
+            out DateTime? frameTime, ArchiveFrameSearchDirection direction = ArchiveFrameSearchDirection.Near)
+        {
+            width = height = format = stride = 0;
+            data = null;
+            frameTime = null;
+            if (direction == ArchiveFrameSearchDirection.Less ? time == DateTime.MinValue : direction == ArchiveFrameSearchDirection.Greater && time == DateTime.MaxValue)
+                return false;
+            var at = direction == ArchiveFrameSearchDirection.Greater ? time.AddTicks(1) : direction == ArchiveFrameSearchDirection.Less ? time.AddTicks(-1) : time;
+            // from the key frame at or before the time (before the recording: from its start) on
+            new ArchivePlaybackIndex(_archive()).ReadRawFrames(new FrameLink(channelId, at, null), 0, FramesRead, true, null, null, true,
+                out _, out var read, out _);
+            var video = (read ?? new RawFrameWrapper[0]).Where(f => f.IsVideoFrame()).ToList();
+            var before = video.FindLastIndex(f => f.TimeStamp <= at);
+            var after = video.FindIndex(f => f.TimeStamp >= at);
+            var found = direction == ArchiveFrameSearchDirection.Greater ? after : direction == ArchiveFrameSearchDirection.Less ? before
+                : before < 0 || after >= 0 && video[after].TimeStamp - at < at - video[before].TimeStamp ? after : before;
+            if (found < 0)
+                return false;
+            var key = Math.Max(0, video.FindLastIndex(found, f => !f.IsDependentFrame()));
+            using (var decoder = new ArchiveFrameDecoder())
+                for (var i = key; i <= found; i++)
+                    data = decoder.Decode(video[i], out width, out height);
+            if (data == null)
+                return false;
+            stride = width * 3;
+            frameTime = video[found].TimeStamp;
+            return true;
+        }
 
         private static NotSupportedException NotOffered() => new NotSupportedException("The server's archive does not offer this to the plug-ins.");
 
