@@ -42,9 +42,8 @@ namespace Gardalor.NewArchive
     FramesJpegMp4V1 = 262144,
     MotionFragment = 524288,
     StorageApiMergedMotion = 1048576,
-    // The archives a client lists per channel (053's archive server resolver): the archive as
-    // recorded (a server keeps it as its main archive), its compressed copy and the snapshots.
-    Original = Main,
+    // The archives a client lists per channel besides the main one (053's archive server resolver):
+    // its compressed copy and the snapshots.
     NewCompressed = 2097152,
     Snapshots = 4194304,
     video = Video,

@@ -69,7 +69,7 @@ namespace App.Archiving
             bool hasSnapshot = AppServices.ChannelRules.IsSnapshotSupported(chDef);
             Gardalor.Network.NetworkProtocol protocol = AppServices.AppSession.GetNetworkProtocol();
             Gardalor.ClientServer.ServerUrls serverUrls = secServer.GetServerUrls(protocol);
-            list.Add(new ArchiveKey(serverUrls, Gardalor.NewArchive.ArchiveTypes.Original, authInfo, 0, 120));
+            list.Add(new ArchiveKey(serverUrls, Gardalor.NewArchive.ArchiveTypes.Main, authInfo, 0, 120));
             // During the first 120 s SupportsNewCompressed always returns true, so a NewCompressed
             // source is added for every server.
             if (this.SupportsNewCompressed(serverUrls, authInfo))
@@ -86,7 +86,7 @@ namespace App.Archiving
                 if (replicationServer is object)
                 {
                     Gardalor.ClientServer.ServerUrls replicationServerUrls = replicationServer.GetServerUrls(protocol);
-                    list.Add(new ArchiveKey(replicationServerUrls, Gardalor.NewArchive.ArchiveTypes.Original, authInfo, 20, 120));
+                    list.Add(new ArchiveKey(replicationServerUrls, Gardalor.NewArchive.ArchiveTypes.Main, authInfo, 20, 120));
                     if (this.SupportsNewCompressed(replicationServerUrls, authInfo))
                     {
                         list.Add(new ArchiveKey(replicationServerUrls, Gardalor.NewArchive.ArchiveTypes.NewCompressed, authInfo, 25, 120));
@@ -117,7 +117,7 @@ namespace App.Archiving
                     return list;
                 }
                 Gardalor.ClientServer.ServerUrls previousServerUrls = previousServer.GetServerUrls(protocol);
-                list.Add(new ArchiveKey(previousServerUrls, Gardalor.NewArchive.ArchiveTypes.Original, authInfo, 0, 15));
+                list.Add(new ArchiveKey(previousServerUrls, Gardalor.NewArchive.ArchiveTypes.Main, authInfo, 0, 15));
             }
             return list;
         }
