@@ -39,12 +39,13 @@ namespace Tests.SmartAssistantHandlers
 
         /// <summary>The server's side the module reads: its config, channels, users and reserve state.</summary>
         private class ServerSide : ISingleServerConfigReader, ICommonConfigReader, ICommonConfigController, IServerReserving, ILicenseParametersReader,
-            IDeviceRegistry, Gardalor.RealTimeFrameProviding.IRtChannelsProvider, rp055::RequestProcessors.IMobilePushService, Gardalor.Config.IAuthorizator
+            IDeviceRegistry, Gardalor.RealTimeFrameProviding.IRtChannelsProvider, rp055::RequestProcessors.IMobilePushService, Gardalor.Config.IAuthorizator, IServersConfigReader
         {
             public CommonConfig Config;
             public readonly Dictionary<Guid, RealTimeCameraChannel> Channels = new Dictionary<Guid, RealTimeCameraChannel>();
             public SingleServerConfig TryGetSingleServerConfig() => new SingleServerConfig { Config = Config };
             public CommonConfig GetCommonConfig() => Config;
+            public ServersConfig GetConfig() => new ServersConfig(Config);
             public event Action ConfigOnServerChanged { add { } remove { } }
             public void OnConfigChangedCritical() { }
             public bool IsReservedModeActived => false;
@@ -102,6 +103,7 @@ namespace Tests.SmartAssistantHandlers
                 services.ory5MHSQobW<rp055::RequestProcessors.IMobilePushService>(Server);
                 services.ory5MHSQobW<Gardalor.Config.IAuthorizator>(Server);
                 services.ory5MHSQobW<IChannelEventRelay>(Events);
+                services.ory5MHSQobW<IServersConfigReader>(Server);
             }
         }
 
@@ -322,6 +324,7 @@ namespace Tests.SmartAssistantHandlers
             private readonly System.Net.Sockets.TcpListener _listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
             public readonly System.Collections.Concurrent.ConcurrentQueue<object> Requests = new System.Collections.Concurrent.ConcurrentQueue<object>();
             public readonly List<CoreEvent> Events = new List<CoreEvent>();
+            public readonly List<Tuple<DateTime, DateTime>> Fragments = new List<Tuple<DateTime, DateTime>>();
 
             public ArchivePort()
             {
@@ -356,6 +359,13 @@ namespace Tests.SmartAssistantHandlers
                             }
                             Gardalor.Network.RequestFraming.TryReadObject(stream, out object request);
                             Requests.Enqueue(request);
+                            if (request is rp055::ServerCore.GetFragmentsRudeRequest rude)
+                            {
+                                Gardalor.Network.RequestFraming.WriteObject(stream, Fragments.Select(f => new Gardalor.Archiving.VideoFragment(rude.ChannelId,
+                                    new Gardalor.Archiving.FrameLink(rude.ChannelId, f.Item1, null), new Gardalor.Archiving.FrameLink(rude.ChannelId, f.Item2, null))).ToArray());
+                                Gardalor.Network.RequestFraming.WriteEnd(stream);
+                                continue;
+                            }
                             var options = ((rp055::ServerCore.SpecialEventsRequest)request).Options;
                             Gardalor.Network.RequestFraming.WriteObject(stream, new Gardalor.Archiving.FindSpecialEventsResult(null, Events.Where(e => options.SelectedChannels.Items.Contains(e.ChannelId))
                                 .Where(e => options.QueryOptions.Comparisons[0][0].Data.Equals(((FaceRecognition.Events.FaceDetectedNotifyEvent)e.RawEvent).FaceId)).Take(options.Limit).ToArray()));
@@ -368,6 +378,14 @@ namespace Tests.SmartAssistantHandlers
             }
 
             public void Dispose() => _listener.Stop();
+        }
+
+        private static void ConnectAssistant(ServiceHosting.ServiceHost host, BotServicesStandIn services)
+        {
+            var processor = host.GetServiceProvider().GetService<ConnectToSmartAssistantProcessor>();
+            processor.Attach(new a010::AppEnvironment.RawHttpRequest("GET", new Uri(services.BaseUrl + "connecttosmartassistant")), new a010::AppEnvironment.RawHttpResponse(), AuthInfo.GetDefault(), null);
+            processor.ProcessRequest();
+            Assert.NotNull(services.WaitForCall(BotServicesStandIn.AssistantHub, "UpdateConfigsAsync", Wait));
         }
 
         [Fact]
@@ -383,10 +401,7 @@ namespace Tests.SmartAssistantHandlers
                 var t0 = new DateTime(2026, 12, 1, 10, 0, 0, DateTimeKind.Utc);
                 archive.Events.AddRange(new[] { CoreEvent.CreateChannelEvent(Camera, FaceSeen(person, t0.AddMinutes(3)), null),
                     CoreEvent.CreateChannelEvent(Camera, FaceSeen(Guid.NewGuid(), t0.AddMinutes(2)), null), CoreEvent.CreateChannelEvent(Camera, FaceSeen(person, t0.AddMinutes(1)), null) });
-                var processor = host.GetServiceProvider().GetService<ConnectToSmartAssistantProcessor>();
-                processor.Attach(new a010::AppEnvironment.RawHttpRequest("GET", new Uri(services.BaseUrl + "connecttosmartassistant")), new a010::AppEnvironment.RawHttpResponse(), AuthInfo.GetDefault(), null);
-                processor.ProcessRequest();
-                Assert.NotNull(services.WaitForCall(BotServicesStandIn.AssistantHub, "UpdateConfigsAsync", Wait));
+                ConnectAssistant(host, services);
 
                 // Job 4 "showwhen/faceseen": the face events (019's type) of the person on the face cameras, oldest first, the last with its photo.
                 services.SendRequest(BotServicesStandIn.AssistantHub, new { RequestId = Guid.NewGuid(), Type = "showwhen/faceseen", Login = "op", Password = "pw",
@@ -405,6 +420,35 @@ namespace Tests.SmartAssistantHandlers
                 Assert.Equal(new[] { Camera }, asked.Options.SelectedChannels.Items);
                 Assert.Equal(Gardalor.NewArchive.ArchiveTypes.Main, asked.Options.ArchiveType);
                 Assert.Contains(archive.Requests.OfType<string>(), l => l.Contains("/mobile?oneframeonly=true&channelid=" + Camera) && l.Contains("mode=archive"));
+            }
+        }
+
+        [Fact]
+        public void ArchiveFragmentsAreGatheredFromTheCamerasServerAndItsReserveWithoutRepeats()
+        {
+            using (var services = new BotServicesStandIn())
+            using (var main = new ArchivePort())
+            using (var reserve = new ArchivePort())
+            {
+                var server = CreateServer(Guid.NewGuid());
+                var t0 = new DateTime(2026, 12, 1, 10, 0, 0, DateTimeKind.Utc);
+                var mainServer = new SecServer { Id = Guid.NewGuid(), Name = "main", Ip = "127.0.0.1", Port = main.Port };
+                var reserveServer = new SecServer { Id = Guid.NewGuid(), Name = "reserve", Ip = "127.0.0.1", Port = reserve.Port };
+                server.Config.Servers.AddRange(new[] { mainServer, reserveServer });
+                server.Config.ChannelsBindings[Camera] = new ChannelBindings { ServerId = mainServer.Id, ReservedServerId = reserveServer.Id };
+                main.Fragments.AddRange(new[] { Tuple.Create(t0, t0.AddMinutes(10)), Tuple.Create(t0.AddMinutes(20), t0.AddMinutes(30)) });
+                reserve.Fragments.AddRange(new[] { Tuple.Create(t0.AddMinutes(20), t0.AddMinutes(30)), Tuple.Create(t0.AddMinutes(40), t0.AddMinutes(50)) });
+                ConnectAssistant(StartHost(server, services), services);
+
+                // Job 4 "getarchivefragments": the camera's server (main archive, then its preview archive asked as main) and its reserve server, each fragment once.
+                services.SendRequest(BotServicesStandIn.AssistantHub, new { RequestId = Guid.NewGuid(), Type = "getarchivefragments", Login = "op", Password = "pw",
+                    Parameters = new JObject { ["requestedDateTimeUtc"] = t0.AddMinutes(25), ["cameraId"] = Camera } });
+                var answer = JObject.Parse((string)JObject.Parse((string)services.WaitForCall(BotServicesStandIn.AssistantHub, "PostServerResponseAsync", Wait).Arguments[0])["Response"]);
+                Assert.Equal(200, (int)answer["Code"]);
+                Assert.Equal(new[] { 0, 20, 40 }, answer["Payload"].Select(f => (int)(((DateTime)f["fromTimeUtc"]).ToUniversalTime() - t0).TotalMinutes).OrderBy(m => m));
+                var asked = main.Requests.Concat(reserve.Requests).Cast<rp055::ServerCore.GetFragmentsRudeRequest>().ToList();
+                Assert.Equal(new[] { 2, 1 }, new[] { main.Requests.Count, reserve.Requests.Count });
+                Assert.All(asked, r => Assert.True(r.ArchiveType == Gardalor.NewArchive.ArchiveTypes.Main && r.ChannelId == Camera && r.QueryTimeUtc == t0.AddMinutes(25) && r.AuthInfo.UserName == "op"));
             }
         }
     }

@@ -36,6 +36,8 @@ namespace EventAttachments
 
         public void Catch(Exception exception, string message) => _logger.Error(exception, message);
 
+        public void LogExceptionMessage(Exception exception, string message) => _logger.Error(exception, message);
+
         public void Log(Exception exception, string message) => _logger.Error(exception, message);
 
         public void f9y57Vlv7Ml(Exception exception, string message) => _logger.Error(exception, message);

@@ -303,6 +303,33 @@ namespace MessengerBotCommon
         public string GetServerUrl(string host) => "http://" + host + ":" + _port;
     }
 
+    /// <summary>The record fragments of one channel's media in one archive of this server (014's archive key).</summary>
+    public class GetRecordFragmentsRequest
+    {
+        public GetRecordFragmentsRequest(Gardalor.NewArchive.ArchiveTypes archiveType, Gardalor.NewArchive.MediaTypes mediaType, Guid channelId)
+        {
+            Key = new ArchiveCommon.ArchiveKey(archiveType, mediaType, channelId);
+        }
+
+        public ArchiveCommon.ArchiveKey Key { get; }
+    }
+
+    /// <summary>A query on this server's archive (014's reader of one archive key).</summary>
+    public sealed class ArchiveQueryRunner : IDisposable
+    {
+        private readonly ArchiveCommon.ILayerSource<ArchiveCommon.ArchiveKey> _reader;
+
+        public ArchiveQueryRunner(ArchiveCommon.ILayerSource<ArchiveCommon.ArchiveKey> reader)
+        {
+            _reader = reader;
+        }
+
+        /// <summary>The recorded fragments around the time.</summary>
+        public List<Gardalor.NewArchive.RecordFragment> GetRecordsForDateTime(DateTime timeUtc) => _reader.FindFragmentsAt(timeUtc);
+
+        public void Dispose() => _reader.Dispose();
+    }
+
     /// <summary>Which channels of this server are recording, from their real-time channels.</summary>
     public class ArchiveRecordProvider
     {
@@ -311,6 +338,13 @@ namespace MessengerBotCommon
         public ArchiveRecordProvider(Gardalor.RealTimeFrameProviding.IRtChannelsProvider channels)
         {
             _channels = channels;
+        }
+
+        /// <summary>The query on the server's archive (055's view of the running server); null when the archive has no such key.</summary>
+        public ArchiveQueryRunner enqueueArchiveQuery(GetRecordFragmentsRequest query)
+        {
+            var reader = ServerCore.AddressEncoder.GetArchiveService().GetEventReader(query.Key);
+            return reader == null ? null : new ArchiveQueryRunner(reader);
         }
 
         public bool IsRecording(Guid channelId)
@@ -343,6 +377,11 @@ namespace MessengerBotCommon
         }
 
         public ArchiveRecordProvider GetRecordProvider() => new ArchiveRecordProvider(_channels);
+
+        public ArchiveRecordProvider GetMobileProvider() => GetRecordProvider();
+
+        /// <summary>This server's id in the config.</summary>
+        public Guid GetShortServerId() => _configReader.TryGetServerId();
 
         public ArchiveRecordProvider GetCameraStatisticsProviderImpl() => GetRecordProvider();
     }

@@ -67,20 +67,20 @@ namespace SmartAssistantHandlers
                     ArchiveTypes.Main,
                     smartAssistantRequestParameters.RequestedDateTimeUtc,
                     serversConfig));
-            // The reserved server is queried for the Mem archive; an empty reserved id makes this
+            // The reserved server is queried for the reserved archive; an empty reserved id makes this
             // task yield nothing.
             aggregator.StartNew(string.Empty, () =>
                 CollectFragments(
                     cameraReservedShortServerId,
                     smartAssistantRequestParameters.CameraId,
-                    ArchiveTypes.Mem,
+                    ArchiveTypes.Reserved,
                     smartAssistantRequestParameters.RequestedDateTimeUtc,
                     serversConfig));
             aggregator.StartNew(string.Empty, () =>
                 CollectFragments(
                     cameraShortServerId,
                     smartAssistantRequestParameters.CameraId,
-                    ArchiveTypes.Preview,
+                    ArchiveTypes.FramesJpegMp4V1,
                     smartAssistantRequestParameters.RequestedDateTimeUtc,
                     serversConfig));
 
@@ -145,8 +145,9 @@ namespace SmartAssistantHandlers
             DateTime requestedUtcDateTime)
         {
             var archiveFragments = Enumerable.Empty<ArchiveFragment>();
-            var fragmentsRequest = new GetFragmentsRudeRequest(serverUrl, cameraId, type, MediaTypes.Video, requestedUtcDateTime, GetAuthInfo())
+            var fragmentsRequest = new ServerCore.GetFragmentsRudeRequest
             {
+                ServerUrls = serverUrl, ChannelId = cameraId, ArchiveType = type, MediaType = MediaTypes.Video, QueryTimeUtc = requestedUtcDateTime, AuthInfo = GetAuthInfo(),
                 TimeoutMs = 15000
             };
 
@@ -161,7 +162,7 @@ namespace SmartAssistantHandlers
 
                 // ToList materialises the fragments before the executor is disposed.
                 archiveFragments = receivedFragments
-                    .Select(fragment => new ArchiveFragment(fragment.begLink.timestmp, fragment.endLink.timestmp))
+                    .Select(fragment => new ArchiveFragment(fragment.begLink.Timestmp, fragment.endLink.Timestmp))
                     .ToList();
             }
 

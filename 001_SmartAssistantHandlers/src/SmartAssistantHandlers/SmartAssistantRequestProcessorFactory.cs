@@ -20,7 +20,7 @@ namespace SmartAssistantHandlers
         private readonly IFrameDataProvider _frameDataProvider;
         private readonly Gardalor.Config.IAuthorizator _authorizator;
         private readonly ArchiveSettings _archiveSettings;
-        // Held out until its class compiles (GAPS.md): private readonly Gardalor.Config.IServersConfigReader _serversConfigReader;
+        private readonly Gardalor.ConfigProviding.IServersConfigReader _serversConfigReader;
 
         public SmartAssistantRequestProcessorFactory(
             IBotSession botSession,
@@ -33,7 +33,7 @@ namespace SmartAssistantHandlers
             // Held out until its class compiles (GAPS.md): FaceEventService faceEventService,
             Gardalor.Config.IAuthorizator authorizator,
             ArchiveSettings archiveSettings
-            // Held out until its class compiles (GAPS.md): , Gardalor.Config.IServersConfigReader serversConfigReader
+            , Gardalor.ConfigProviding.IServersConfigReader serversConfigReader
             )
         {
             _botSession = botSession;
@@ -46,7 +46,7 @@ namespace SmartAssistantHandlers
             // Held out until its class compiles (GAPS.md): _faceEventService = faceEventService;
             _authorizator = authorizator;
             _archiveSettings = archiveSettings;
-            // Held out until its class compiles (GAPS.md): _serversConfigReader = serversConfigReader;
+            _serversConfigReader = serversConfigReader;
         }
 
         /// <summary>
@@ -95,8 +95,8 @@ namespace SmartAssistantHandlers
                     // return new SendPushNotificationsHandler(_faceEventService, smartAssistantRequest);
                 case "getuser":
                     return new GetCurrentUserRequestProcessor(smartAssistantClient, smartAssistantRequest, _authorizator);
-                // Held out until its class compiles (GAPS.md): case "getarchivefragments":
-                    // return new ArchiveFragmentsHandler(smartAssistantClient, smartAssistantRequest, _archiveSettings, _serversConfigReader);
+                case "getarchivefragments":
+                    return new ArchiveFragmentsHandler(smartAssistantClient, smartAssistantRequest, _archiveSettings, _serversConfigReader);
             }
 
             // Logged before throwing so that unsupported types show up in diagnostics even when
