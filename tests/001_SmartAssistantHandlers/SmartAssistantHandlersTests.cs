@@ -451,5 +451,35 @@ namespace Tests.SmartAssistantHandlers
                 Assert.All(asked, r => Assert.True(r.ArchiveType == Gardalor.NewArchive.ArchiveTypes.Main && r.ChannelId == Camera && r.QueryTimeUtc == t0.AddMinutes(25) && r.AuthInfo.UserName == "op"));
             }
         }
+
+        [Fact]
+        public void BotFramesAreReadFromTheServersSingleFrameApi()
+        {
+            using (var services = new BotServicesStandIn())
+            using (var port = new ArchivePort())
+            {
+                services.AddAccount("company", "hash1");
+                var server = CreateServer(Guid.NewGuid());
+                server.Config.Servers[0].Port = port.Port;
+                Assert.True(StartHost(server, services).GetServiceProvider().GetService<IBotService>().UpdateConfigAsync(server.Config).Wait(Wait));
+                Assert.NotNull(services.WaitForCall(BotServicesStandIn.BotHub, "UpdateConfig", Wait));
+
+                // Job 2 "getrealtimeframe"/"getarchiveframe": the frame of the server's "mobile?oneframeonly" API (current, or archive at the time) goes to the bot.
+                foreach (var type in new[] { "GetRealTimeFrame", "GetArchiveFrame" })
+                {
+                    var requestId = Guid.NewGuid();
+                    services.SendRequest(BotServicesStandIn.BotHub, new { RequestId = requestId, Type = type, Parameters = new { ChannelId = Camera, FrameTime = new DateTime(2026, 12, 1, 10, 0, 0) } });
+                    var frame = services.WaitForCall(BotServicesStandIn.BotHub, "PostFrame", Wait).Arguments[0];
+                    Assert.Equal(requestId, (Guid)frame["RequestId"]);
+                    using (var picture = new System.Drawing.Bitmap(new System.IO.MemoryStream((byte[])frame["Frame"])))
+                        Assert.True(picture.Width > 0);
+                }
+                var asked = port.Requests.OfType<string>().ToList();
+                Assert.Equal(2, asked.Count);
+                Assert.All(asked, l => Assert.Contains("/mobile?oneframeonly=true&channelid=" + Camera, l));
+                Assert.DoesNotContain("mode=archive", asked[0]);
+                Assert.Contains("mode=archive", asked[1]);
+            }
+        }
     }
 }
