@@ -136,6 +136,9 @@ namespace Tests.AnalystConfiguration
                 var time = DateTime.Parse(JToken.Parse(Body(Http(host, "/command?type=GetTime&format=json", op))).ToString(), System.Globalization.CultureInfo.GetCultureInfo("ru-RU"));
                 Assert.InRange(time, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddMinutes(1));
                 Assert.StartsWith("HTTP/1.1 400", Http(host, "/command?type=nosuchcommand", op));
+                // job 4: the plate events export checks its arguments, then the server's state (no licence here: not active)
+                Assert.Contains("channelid option required", Http(host, "/autovprs_export?starttime=2030-01-01", op));
+                Assert.Contains("Server state is not active", Http(host, "/autovprs_export?channelid=" + entrance + "&starttime=2030-01-01&finishtime=2030-01-02", op));
 
                 // job 5: the REST configuration lists the channels to an administrator of the config (the licence holder gives
                 // an empty licence without a key: edition Unknown, REST configuration on)

@@ -72,7 +72,9 @@ namespace AppEnvironment
             foreach (string name in response.Headers)
                 if (!string.Equals(name, "Content-Length", StringComparison.OrdinalIgnoreCase) && !string.Equals(name, "Content-Type", StringComparison.OrdinalIgnoreCase))
                     head.Append(name).Append(": ").Append(response.Headers[name]).Append("\r\n");
-            head.Append("Content-Length: ").Append(content.Length).Append("\r\nConnection: close\r\n\r\n");
+            if (!response.ContentLengthDisabled)
+                head.Append("Content-Length: ").Append(content.Length).Append("\r\n");
+            head.Append("Connection: close\r\n\r\n");
             var headBytes = Encoding.ASCII.GetBytes(head.ToString());
             output.Write(headBytes, 0, headBytes.Length);
             output.Write(content, 0, content.Length);

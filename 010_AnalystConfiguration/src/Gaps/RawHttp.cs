@@ -76,7 +76,8 @@ namespace AppEnvironment
     public class RawHttpResponse
     {
         // <gen>
-        public object EnableContentLengthDisabling(bool arg0) { throw new NotImplementedException(); }
+        /// <summary>Sends the body without a Content-Length, ended by closing the connection (a streamed answer).</summary>
+        public object EnableContentLengthDisabling(bool disable) { ContentLengthDisabled = disable; return this; }
         // </gen>
         public RawHttpResponse(Stream output = null)
         {
@@ -92,6 +93,7 @@ namespace AppEnvironment
         public bool KeepAlive { get; set; } = true;
         public bool SendChunked { get; set; }
         public string ResponseUrl { get; set; }
+        public bool ContentLengthDisabled { get; private set; }
 
         public void AddHeader(string name, string value) => Headers[name] = value;
         public void AppendHeader(string name, string value) => Headers.Add(name, value);

@@ -8,8 +8,16 @@ namespace AppEnvironment
 
     public class ServerStateSource
     {
+        private readonly AppServices.IServerCore _serverCore;
+
+        public ServerStateSource(AppServices.IServerCore serverCore)
+        {
+            _serverCore = serverCore;
+        }
+
         // <gen>
-        public ServerStates GetState() { throw new NotImplementedException(); }
+        /// <summary>The running server's state, as its core keeps it.</summary>
+        public ServerStates GetState() { return _serverCore.ServerState; }
         // </gen>
     }
 }
