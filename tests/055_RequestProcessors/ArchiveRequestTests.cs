@@ -219,7 +219,8 @@ namespace Tests.ArchiveRequests
             ArchiveManager reloaded = null;
             try
             {
-                reloaded = Record(root, channel, t0);
+                var pictures = Pictures();
+                reloaded = Record(root, channel, t0, pictures);
                 sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? reloaded : null));
                 var user = new User { Name = "op", Group = new UserGroup() };
                 Func<IAuthorizator, sc.ArchiveFramesRequest, List<object>> play = (authorizator, request) =>
@@ -235,6 +236,15 @@ namespace Tests.ArchiveRequests
                 Assert.Equal(recorded, sent.OfType<RawFrameWrapper>().Select(f => f.TimeStamp));
                 Assert.All(sent.OfType<RawFrameWrapper>(), f => Assert.IsType<FrameLink>(sent[sent.IndexOf(f) + 1]));
                 Assert.Equal(recorded, sent.OfType<FrameLink>().Select(l => l.Timestmp));
+                // Read over the request port's framing: each frame's picture bytes follow its link.
+                var wire = new MemoryStream();
+                sent.ForEach(o => Gardalor.Network.RequestFraming.WriteObject(wire, o));
+                wire.Position = 0;
+                var read = new List<object>();
+                while (read.Count < sent.Count && Gardalor.Network.RequestFraming.TryReadObject(wire, out var o))
+                    read.Add(o);
+                Assert.Equal(Enumerable.Range(5, 15).Select(i => pictures[i % pictures.Count]), read.OfType<byte[]>());
+                Assert.All(read.OfType<byte[]>(), b => Assert.IsType<FrameLink>(read[read.IndexOf(b) - 1]));
                 var end = Assert.IsType<ServerTransferDataSplitter>(sent.Last());
                 Assert.True(end.IsVideoData == true && end.IsEndOfData == true);
 

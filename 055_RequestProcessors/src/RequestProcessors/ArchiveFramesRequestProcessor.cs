@@ -58,6 +58,29 @@ namespace RequestProcessors
             _archiveReader.StartSendingArchiveFrames();
         }
 
+        /// <summary>
+        /// A frame's picture bytes (RawFrame.UndecodedRefData) are not serialized with it: after each frame's link its bytes
+        /// follow as a byte[] (when it has any), which a reader puts back into the frame before the link; a reader that
+        /// pairs only frames and links (053 RemoteArchiveReceiver) passes over it.
+        /// </summary>
+        protected override void Run(ArchiveFramesRequest request, Action<object> send)
+        {
+            Gardalor.RealTimeFrameProviding.RawFrameWrapper frame = null;
+            base.Run(request, answer =>
+            {
+                send(answer);
+                if (answer is Gardalor.RealTimeFrameProviding.RawFrameWrapper wrapper)
+                    frame = wrapper;
+                else if (answer is FrameLink && frame != null)
+                {
+                    var bytes = frame.Frame?.UndecodedRefData?.GetPixels();
+                    if (bytes != null)
+                        send(bytes);
+                    frame = null;
+                }
+            });
+        }
+
         protected override void _PrepareDataForSending(ArchiveFramesRequest request)
         {
             
