@@ -94,6 +94,11 @@ namespace Tests.ArchiveStorage
             Assert.Equal(new[] { 320, 240, 0, 960 }, new[] { width, height, format, stride });
             Assert.True(data.Length >= 960 * 240);
             Assert.Equal(T0.AddMilliseconds(1200), time);
+            // 030's heat-map frame layer (the picture under the drawn map) gets the camera's picture at its size
+            var frameLayer = new HeatMapCaching.ArchiveFrameLayer(service, null, Tests.HeatMaps.HeatMapConfiguration.Create(new Dictionary<Guid, string>()), null,
+                new HeatMapCaching.QueryCriteria { ChannelId = channel, StartTime = T0, EndTime = T0.AddSeconds(2) });
+            frameLayer.Compose(false);
+            Assert.Equal(new System.Drawing.Size(320, 240), frameLayer.Image.Size);
             // after / before a frame's time; the earliest frame (004's store cleanup asks after DateTime.MinValue)
             Assert.True(service.TryGetFrame(channel, T0.AddMilliseconds(1200), out _, out _, out _, out _, out _, out time, ArchiveFrameSearchDirection.Greater));
             Assert.Equal(T0.AddMilliseconds(1400), time);
