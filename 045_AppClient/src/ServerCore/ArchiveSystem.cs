@@ -218,7 +218,9 @@ namespace ArchiveEngine
 
     public bool IsSimulationMode => false;
 
-    public bool IsParticipationMode => false;
+    /// <summary>This server is the config's replication server (014 creates replication tasks only then).</summary>
+    public bool IsParticipationMode => AppServices.ServiceHostFactory.GetInstance()?.GetServiceProvider()?.GetService<ICommonConfigController>()
+      ?.GetCommonConfig()?.GetServerOrNull(_server.ServerId)?.IsReplicationServer ?? false;
 
     public ArchiveCommon.ArchiveInfo2 GetArchiveInfo() =>
       (((AppServices.IServerCore)_server).GetArchive() as ArchiveSystem)?.Manager.GetArchiveCollection() ?? new ArchiveCommon.ArchiveInfo2(null);

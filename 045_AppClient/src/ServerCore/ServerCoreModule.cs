@@ -160,12 +160,166 @@ namespace App.Client
   {
     private readonly Dictionary<Guid, Gardalor.Archiving.ArchiveServerInfo> _infos = new Dictionary<Guid, Gardalor.Archiving.ArchiveServerInfo>();
 
+    private readonly Dictionary<Guid, ArchiveCommon.IArchiveSyncTarget> _tasks = new Dictionary<Guid, ArchiveCommon.IArchiveSyncTarget>();
+    private Func<CommonConfig> _getCommonConfig;
+    private System.Threading.Timer _timer;
+
     public Guid ServerId { get; private set; }
+
+    /// <summary>The archive the replicated frames go into (the server's).</summary>
+    public Func<ArchiveStorage.ArchiveManager> Archive { get; set; } = AddressEncoder.GetArchiveService;
 
     public void Start(Guid serverId, Func<CommonConfig> getCommonConfig, IArchiveInfoRequestCreator archiveInfoRequestCreator)
     {
       ServerId = serverId;
+      _getCommonConfig = getCommonConfig;
       Logger.Info("Replication started for server " + serverId);
+      _timer = new System.Threading.Timer(_ => Refresh(), null, 0, 30000);
+    }
+
+    /// <summary>
+    /// Per channel the config replicates to this server: the archive info of its own server (the peer), and one
+    /// replication task fed by the peer's archive frames; a channel that left the config ends its task.
+    /// </summary>
+    private void Refresh()
+    {
+      try
+      {
+        var config = _getCommonConfig();
+        if (config == null)
+          return;
+        var channels = config.GetReplicationChannels(ServerId);
+        lock (_tasks)
+        {
+          foreach (var gone in _tasks.Keys.Where(id => channels.All(c => c.Id != id)).ToList())
+          {
+            _tasks[gone].Dispose();
+            _tasks.Remove(gone);
+          }
+          foreach (var channel in channels)
+          {
+            var peer = config.GetServerByChannel(channel.Id);
+            if (peer == null)
+              continue;
+            var info = PeerFrames.Ask(peer, new ArchiveServerInfoRequest { AuthInfo = PeerFrames.Auth(ServerId) }).OfType<Gardalor.Archiving.ArchiveServerInfo>().FirstOrDefault();
+            if (info != null)
+              lock (_infos)
+                _infos[peer.Id] = info;
+            if (_tasks.ContainsKey(channel.Id))
+              continue;
+            var archive = Archive();
+            var stream = archive.CreateArchiveTask(Gardalor.NewArchive.ArchiveTypes.Video, channel.Id);
+            var task = archive.CreateReplicationTask(channel.Id, stream, Gardalor.NewArchive.ArchiveTypes.Video, config.GetReplicationSheduler(ServerId));
+            task.InitializeSync(new LocalArchive(archive, channel.Id), new StreamWriter(stream), new PeerFrames(peer, channel.Id, ServerId), Guid.NewGuid());
+            task.StartSync();
+            _tasks[channel.Id] = task;
+          }
+        }
+      }
+      catch (Exception ex)
+      {
+        Logger.LogException(ex, "Replication");
+      }
+    }
+
+    /// <summary>The last frame this archive holds of the channel (replication goes on from there).</summary>
+    private class LocalArchive : ArchiveStorage.ArchiveInfo
+    {
+      private readonly ArchiveStorage.ArchiveManager _archive;
+      private readonly Guid _channelId;
+
+      public LocalArchive(ArchiveStorage.ArchiveManager archive, Guid channelId)
+      {
+        _archive = archive;
+        _channelId = channelId;
+      }
+
+      public override DateTime? GetLastTimeFrame() =>
+        _archive.GetArchiveCollection().GetLastFrameTime(_channelId, Gardalor.NewArchive.ArchiveTypes.Video, Gardalor.NewArchive.MediaTypes.Frames);
+    }
+
+    private class StreamWriter : ArchiveStorage.ArchiveWriter
+    {
+      private readonly ArchiveCommon.ArchiveFramesStream _stream;
+
+      public StreamWriter(ArchiveCommon.ArchiveFramesStream stream) => _stream = stream;
+
+      public override bool CheckSupportCount() => true;
+
+      public override void AddFrames(RawFrameWrapper[] frames)
+      {
+        foreach (var frame in frames)
+          _stream.TryArchiveFrame(frame);
+      }
+    }
+
+    /// <summary>The peer's archive frames of the channel from a time on: its archive frames request over its request port.</summary>
+    private class PeerFrames : ArchiveStorage.ExternalFramesReceiver
+    {
+      private readonly SecServer _peer;
+      private readonly Guid _channelId;
+      private readonly Guid _serverId;
+
+      public PeerFrames(SecServer peer, Guid channelId, Guid serverId)
+      {
+        _peer = peer;
+        _channelId = channelId;
+        _serverId = serverId;
+      }
+
+      public static Gardalor.AuthInfo Auth(Guid serverId) => new Gardalor.AuthInfo { UserName = serverId.ToString(), UserType = Gardalor.UserType.RemoteServer };
+
+      /// <summary>The objects the peer answers the request with (none when it can't be reached); an exception it sends is thrown.</summary>
+      public static IEnumerable<object> Ask(SecServer peer, Gardalor.ClientServer.ServerRequest request)
+      {
+        using (var client = new System.Net.Sockets.TcpClient(peer.Ip, peer.Port))
+        using (var stream = client.GetStream())
+        {
+          client.ReceiveTimeout = 60000;
+          Gardalor.Network.RequestFraming.WriteObject(stream, request);
+          while (Gardalor.Network.RequestFraming.TryReadObject(stream, out var obj))
+            yield return obj is Exception ex ? throw ex : obj;
+        }
+      }
+
+      public override void GoToTime(DateTime time)
+      {
+        var request = new ArchiveFramesRequest
+        {
+          AuthInfo = Auth(_serverId), ChannelId = _channelId, MaxBufferedVideoFrames = 8, ArchiveType = Gardalor.NewArchive.ArchiveTypes.Video,
+          ReceiverParams = new Gardalor.Archiving.ArchiveFramesReceiverParams(Guid.NewGuid(), _channelId, new Gardalor.Archiving.FrameLink(_channelId, time, null), null,
+            Guid.NewGuid(), true, 1.0, false, false, false, false, Gardalor.NewArchive.SearchTypes.Nearest, true)
+        };
+        Task.Run(() =>
+        {
+          try
+          {
+            // A frame's bytes are not serialized with it: the peer sends them as a byte[] after the frame's link.
+            RawFrameWrapper frame = null;
+            foreach (var answer in Ask(_peer, request))
+            {
+              if (answer is byte[] bytes && frame?.Frame != null)
+                frame.Frame.UndecodedRefData = new ArchiveKeys.ChunkBytes(bytes);
+              if (!(answer is RawFrameWrapper next))
+                continue;
+              if (frame != null)
+                RaiseReceivedFrame(frame);
+              frame = next;
+            }
+            if (frame != null)
+              RaiseReceivedFrame(frame);
+          }
+          catch (Exception ex)
+          {
+            Logger.LogException(ex, "Replication from " + _peer.Name);
+          }
+          RaiseSyncEndArchive();
+        });
+      }
+
+      public override void GetFramesReceiver()
+      {
+      }
     }
 
     public Dictionary<Guid, Gardalor.Archiving.ArchiveServerInfo> GetReplicationServerInfos()
