@@ -50,7 +50,7 @@ namespace Tests.ArchiveStorage
             Assert.True(Wait(() => service.FindSpecialEvents(request).Events.Length == 1, 30000));
 
             // the render's activity over the range, loaded and normalised from the server's archive (054's request over 030's cache;
-            // drawing it needs the archive's frame of the camera, which the server's archive does not offer: 045/GAPS.md)
+            // the frame drawn under it is the server archive's TryGetFrame, tested in ServerArchiveServiceGivesThePluginsTheDecodedFrameNearATime)
             var request2 = HeatMapRequest.Create(new Uy9I3iZRjfstgyeONgNf.LibInterface(service), configuration, new List<Guid> { channel }, now.AddMinutes(-10), now.AddMinutes(10));
             using (var cache = new HeatMapCaching.HeatMapCache(service, null, configuration))
             {
