@@ -118,6 +118,14 @@ namespace Tests.SmartAssistantHandlers
                         connected = (int?)services.WaitForCall(BotServicesStandIn.BotHub, "PostServerInfo", Wait)?.Arguments[0]["ChannelsInfo"]["BrokenChannelsCount"] == 0;
                     }
                     Assert.True(connected, server.Log);
+                    // Job 2: a frame of the running channel is read from the server's "mobile?oneframeonly" API at the port the
+                    // config names for this server (the test server listens on another, its -port): the bot gets the empty frame reply.
+                    var frameRequest = Guid.NewGuid();
+                    services.SendRequest(BotServicesStandIn.BotHub, new { RequestId = frameRequest, Type = "GetRealTimeFrame", Parameters = new { ChannelId = channel.Id } });
+                    var frame = services.WaitForCall(BotServicesStandIn.BotHub, "PostFrame", Wait);
+                    Assert.True(frame != null, server.Log);
+                    Assert.Equal(frameRequest, (Guid)frame.Arguments[0]["RequestId"]);
+                    Assert.True(frame.Arguments[0]["Frame"] == null || frame.Arguments[0]["Frame"].Type == Newtonsoft.Json.Linq.JTokenType.Null, frame.Arguments[0].ToString() + server.Log);
                     while (services.WaitForCall(BotServicesStandIn.BotHub, "PostSystemEvent", TimeSpan.FromSeconds(2)) != null)
                     {
                     }

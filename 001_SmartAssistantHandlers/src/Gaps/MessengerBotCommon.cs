@@ -403,15 +403,29 @@ namespace MessengerBotCommon
 
         public bool TryGetRealTimeFrame(Guid channelId, out IFrameSource frame)
         {
-            frame = ReadFrame(channelId, null);
+            frame = TryReadFrame(channelId, null);
             return frame != null;
         }
 
         public bool TryGetArchiveFrame(Guid channelId, DateTime time, out IFrameSource frame, out DateTime actualFrameTime)
         {
-            frame = ReadFrame(channelId, time);
+            frame = TryReadFrame(channelId, time);
             actualFrameTime = frame?.GetFrameTime() ?? default(DateTime);
             return frame != null;
+        }
+
+        /// <summary>No frame (null) when the server's API cannot be reached.</summary>
+        private IFrameSource TryReadFrame(Guid channelId, DateTime? time)
+        {
+            try
+            {
+                return ReadFrame(channelId, time);
+            }
+            catch (System.Net.Http.HttpRequestException e)
+            {
+                ErrorReporter.Log(e, "No frame of channel " + channelId + " from the server's mobile API");
+                return null;
+            }
         }
 
         private IFrameSource ReadFrame(Guid channelId, DateTime? time)
