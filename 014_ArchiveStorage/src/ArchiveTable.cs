@@ -83,7 +83,7 @@ namespace ArchiveStorage
             {
                 case ArchiveDbDataType.Time: return "TIMESTAMP";
                 case ArchiveDbDataType.IdxText: return "VARCHAR(36)";
-                case ArchiveDbDataType.Text: return "VARCHAR(4000)";
+                case ArchiveDbDataType.Text: return "VARCHAR(1000)";
                 case ArchiveDbDataType.Int: return "INTEGER";
                 case ArchiveDbDataType.Long: return "BIGINT";
                 case ArchiveDbDataType.Double: return "DOUBLE PRECISION";
@@ -178,6 +178,13 @@ namespace ArchiveStorage
                         alternatives.Add(Column(item.ColIndex) + " BETWEEN @w" + parameter + " AND @w" + (parameter + 1));
                         cmd.Parameters.AddWithValue("@w" + parameter++, ToDbValue(type, range[0]));
                         cmd.Parameters.AddWithValue("@w" + parameter++, ToDbValue(type, range[1]));
+                        continue;
+                    }
+                    if (item.DbDataComparisonTypes == ArchiveDbDataComparisonTypes.BetweenExclusive && item.Data is Tuple<object, object> bounds)
+                    {
+                        alternatives.Add("(" + Column(item.ColIndex) + " > @w" + parameter + " AND " + Column(item.ColIndex) + " < @w" + (parameter + 1) + ")");
+                        cmd.Parameters.AddWithValue("@w" + parameter++, ToDbValue(type, bounds.Item1));
+                        cmd.Parameters.AddWithValue("@w" + parameter++, ToDbValue(type, bounds.Item2));
                         continue;
                     }
                     alternatives.Add(Column(item.ColIndex) + " " + item.DbDataComparisonTypesString + " @w" + parameter);

@@ -10,6 +10,7 @@ using ArchiveTypes = Gardalor.NewArchive.ArchiveTypes;
 using ZoneAlert = global::PeopleCounting.Common.PeopleCountingZoneAlertEvent;
 using AbandonedAlert = global::AbandonedObject.Common.AbandonedObjectAlertEvent;
 using HeatMapDump = global::HeatMaps.Common.HeatMapDbDumpEvent;
+using Face = global::FaceRecognition.Events.FaceDetectedNotifyEvent;
 
 namespace Tests.ArchiveStorage
 {
@@ -57,6 +58,33 @@ namespace Tests.ArchiveStorage
             Assert.Equal(dump.SerializedAggregator, heat.SerializedAggregator);
             Assert.Equal(alert.Id, Assert.IsType<AbandonedAlert>(log.Single().RawEvent).Id);
             Assert.Empty(special(typeof(ZoneAlert)));
+        }
+
+        [Fact]
+        public void TheFaceReportsAgeRangesAreSearchedStrictlyBetweenTheirBounds()
+        {
+            ArchiveCommon.ConfigHub.GetInstance().RegisterSaveable(new[] { typeof(Face) });
+            var drive = NewDrive("p1");
+            SetUp(config, settings, drive);
+            var archive = Start(drive, true);
+            foreach (var age in new[] { 18, 25, 30 })
+                archive.AddEvent(CoreEvent.CreateChannelEvent(channel, new Face(T0.AddSeconds(age), Guid.NewGuid(), "", false, null, null, null, null, null,
+                    new System.Windows.Rect(0.1, 0.1, 0.2, 0.2), null, 0.9, age, FaceRecognition.Common.FaceGender.Female, null, default, 0.8, Guid.NewGuid(), false, false),
+                    new SystemInitiator(SystemInitiatorTypes.ArchiveModule), EventCategories.Info));
+            // 019's adult range (18, 30), as the visitor report asks it
+            var adult = FaceRecognitionSupport.FaceReportQueryBuilder.AddDemographicFilters(new RawQueryOptions(), FaceRecognition.SelectedGender.Both,
+                new Dictionary<FaceRecognition.SelectedAgeRangeUpperValue, bool> { [FaceRecognition.SelectedAgeRangeUpperValue.Adult] = true,
+                    [FaceRecognition.SelectedAgeRangeUpperValue.Senior] = false }, FaceRecognition.SelectedEmotion.Positive
+                    | FaceRecognition.SelectedEmotion.Neutral | FaceRecognition.SelectedEmotion.Negative);
+            var channels = SelectedItemsStrict<Guid>.CreateStrictSelective(new[] { channel });
+            Func<RawQueryOptions, List<IArchiveEvent>> faces = query =>
+            {
+                archive.FindSpecialEvents(new FindSpecialEventsOptions(channels, typeof(Face).GUID, SelectedItems<EventCategories>.CreateAll(),
+                    T0.AddMinutes(-1), T0.AddMinutes(1), true, 0, 100, null, ArchiveTypes.Video, query), out var events);
+                return events ?? new List<IArchiveEvent>();
+            };
+            Assert.True(Wait(() => faces(null).Count == 3, 30000));
+            Assert.Equal(25, ((Face)faces(adult).Single().RawEvent).Age);
         }
     }
 }

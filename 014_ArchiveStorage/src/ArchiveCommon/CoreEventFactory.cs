@@ -64,7 +64,8 @@ namespace ArchiveCommon
                     case EventDataRow: row.Value = data; break;
                     case "EVENTTYPE": row.Value = description.Id; break;
                     default:
-                        row.Value = GetSaveableFields(description.EventType).First(f => f.Name.ToUpperInvariant() == row.Name).GetValue(raw);
+                        var value = GetSaveableFields(description.EventType).First(f => f.Name.ToUpperInvariant() == row.Name).GetValue(raw);
+                        row.Value = value is char[] chars ? new string(chars) : value;
                         break;
                 }
             }
@@ -106,7 +107,7 @@ namespace ArchiveCommon
 
         private static IEnumerable<FieldInfo> GetSaveableFields(Type eventType)
         {
-            return eventType.GetFields(BindingFlags.Instance | BindingFlags.Public)
+            return eventType.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
                 .Select(f => new { Field = f, Attribute = f.GetCustomAttribute<EventFieldSaveableOrScenariesUsable>() })
                 .Where(x => x.Attribute != null)
                 .OrderBy(x => x.Attribute.Order)
@@ -117,7 +118,7 @@ namespace ArchiveCommon
         {
             if (type == typeof(Guid)) return ArchiveDbDataType.IdxText;
             if (type == typeof(DateTime)) return ArchiveDbDataType.Time;
-            if (type == typeof(string)) return ArchiveDbDataType.Text;
+            if (type == typeof(string) || type == typeof(char[])) return ArchiveDbDataType.Text;
             if (type == typeof(bool)) return ArchiveDbDataType.Bool;
             if (type == typeof(long) || type == typeof(ulong) || type == typeof(uint)) return ArchiveDbDataType.Long;
             if (type == typeof(double) || type == typeof(float) || type == typeof(decimal)) return ArchiveDbDataType.Double;
@@ -132,6 +133,8 @@ namespace ArchiveCommon
                 return Enum.ToObject(fieldType, Convert.ToInt32(value));
             if (fieldType == typeof(Guid) || fieldType == typeof(byte[]) || fieldType == typeof(DateTime))
                 return value;
+            if (fieldType == typeof(char[]))
+                return value.ToString().ToCharArray();
             return Convert.ChangeType(value, fieldType);
         }
 
