@@ -106,7 +106,7 @@ namespace Tests.ArchiveStorage
                                 framesRequest.MaxBufferedVideoFrames, framesRequest.ArchiveType);
                             reader.StartSendingArchiveFrames();
                             for (var waited = 0; waited < 20000 && (reader.IsSending || queue.Count > 0); waited += 10)
-                                foreach (var item in queue.DequeueAll(10))
+                                foreach (var item in queue.DequeueAll(10) ?? Enumerable.Empty<object>()) // null while nothing is queued
                                 {
                                     RequestFraming.WriteObject(stream, item);
                                     // As 055's processor: the frame's bytes (not serialized with it) after its link.
