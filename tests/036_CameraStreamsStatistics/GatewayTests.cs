@@ -30,6 +30,9 @@ namespace Tests.CameraStreamsStatistics
         private readonly System.Collections.Concurrent.ConcurrentQueue<rp055::ServerCore.SpecialEventsRequest> _eventSearches = new System.Collections.Concurrent.ConcurrentQueue<rp055::ServerCore.SpecialEventsRequest>();
         private readonly StringBuilder _output = new StringBuilder();
 
+        /// <summary>What the gateway printed so far (its output is appended from other threads).</summary>
+        private string Output { get { lock (_output) return _output.ToString(); } }
+
         public GatewayTests()
         {
             _mainServer.Start();
@@ -218,7 +221,7 @@ namespace Tests.CameraStreamsStatistics
                 if (!streaming)
                     System.Threading.Thread.Sleep(200);
             }
-            Assert.True(streaming, "the channel did not stream the server's frames\n" + _output);
+            Assert.True(streaming, "the channel did not stream the server's frames\n" + Output);
             Assert.Contains(_camera, requested);
 
             // The streams' statistics (behind the licence in the program) measure the picture size of those frames.
@@ -238,7 +241,7 @@ namespace Tests.CameraStreamsStatistics
         {
             new System.Threading.Thread(() => ServeFrames(null, new System.Collections.Concurrent.ConcurrentQueue<Guid>())) { IsBackground = true }.Start();
             _gateway = StartGateway();
-            Assert.True(WaitForPort(), _output.ToString());
+            Assert.True(WaitForPort(), Output);
             string answer;
             var query = "/archivefragments?channelid=" + _camera + "&login=operator&password=hash1&fromtime=01.12.2026 10:00:00&totime=01.12.2026 11:00:00";
             Assert.Equal(HttpStatusCode.OK, Send("GET", query, null, out answer));
@@ -285,9 +288,9 @@ namespace Tests.CameraStreamsStatistics
                     Assert.True((bool)JObject.Parse(answer)["Statuses"][0]["IsExist"], answer);
                     // The channel asked the server for its live frames; the server (no licence key) refuses them.
                     var deadline = DateTime.UtcNow.AddSeconds(20);
-                    while (DateTime.UtcNow < deadline && !_output.ToString().Contains("the server refused its frames"))
+                    while (DateTime.UtcNow < deadline && !Output.Contains("the server refused its frames"))
                         System.Threading.Thread.Sleep(200);
-                    Assert.Contains("Channel " + _camera + ": the server refused its frames: License error", _output.ToString());
+                    Assert.Contains("Channel " + _camera + ": the server refused its frames: License error", Output);
                     Send("POST", "/channelstatus?login=operator&password=hash1", body, out answer);
                     Assert.True((bool)JObject.Parse(answer)["Statuses"][0]["IsConError"], answer);
                     // A client of the server reaches the gateway through the server's forward.
@@ -389,7 +392,7 @@ namespace Tests.CameraStreamsStatistics
                 while (!header.ToString().EndsWith("\r\n\r\n"))
                 {
                     var b = stream.ReadByte();
-                    Assert.True(b >= 0, "the stream ended: " + header + "\n" + _output);
+                    Assert.True(b >= 0, "the stream ended: " + header + "\n" + Output);
                     header.Append((char)b);
                 }
                 Assert.StartsWith("--myboundary\r\nContent-Type: video, h264, I-frame\r\n", header.ToString());
@@ -432,7 +435,7 @@ namespace Tests.CameraStreamsStatistics
             var requested = new System.Collections.Concurrent.ConcurrentQueue<Guid>();
             new System.Threading.Thread(() => ServeFrames(h264, requested, sets)) { IsBackground = true }.Start();
             _gateway = StartGateway();
-            Assert.True(WaitForPort(), _output.ToString());
+            Assert.True(WaitForPort(), Output);
             string answer;
             Assert.Equal(HttpStatusCode.NotFound, Send("GET", "/flv?channelid=" + Guid.NewGuid() + "&login=viewer&password=hash2", null, out answer));
 
@@ -469,7 +472,7 @@ namespace Tests.CameraStreamsStatistics
             var h264 = Tests.CameraKit.CameraKitHost.H264("320x240");
             new System.Threading.Thread(() => ServeFrames(h264, new System.Collections.Concurrent.ConcurrentQueue<Guid>())) { IsBackground = true }.Start();
             _gateway = StartGateway();
-            Assert.True(WaitForPort(), _output.ToString());
+            Assert.True(WaitForPort(), Output);
             string answer;
             // The site processor checks the gateway's licence itself: no key here, so it is refused.
             Assert.Equal(HttpStatusCode.Forbidden, Send("GET", "/site?channelid=" + _camera + "&resolutionx=160&resolutiony=120&login=viewer&password=hash2", null, out answer));
@@ -527,7 +530,7 @@ namespace Tests.CameraStreamsStatistics
             var requested = new System.Collections.Concurrent.ConcurrentQueue<Guid>();
             new System.Threading.Thread(() => ServeFrames(h264, requested)) { IsBackground = true }.Start();
             _gateway = StartGateway();
-            Assert.True(WaitForPort(), _output.ToString());
+            Assert.True(WaitForPort(), Output);
 
             // The other server's channel: it answers, so the request is left to it (no picture here).
             string answer;
@@ -547,7 +550,7 @@ namespace Tests.CameraStreamsStatistics
                 while (!header.ToString().EndsWith("\r\n\r\n"))
                 {
                     var b = stream.ReadByte();
-                    Assert.True(b >= 0, "the stream ended: " + header + "\n" + _output);
+                    Assert.True(b >= 0, "the stream ended: " + header + "\n" + Output);
                     header.Append((char)b);
                 }
                 Assert.StartsWith("--myboundary\r\nContent-Type: image/jpeg\r\n", header.ToString());
@@ -567,7 +570,7 @@ namespace Tests.CameraStreamsStatistics
             var h264 = Tests.CameraKit.CameraKitHost.H264("320x240");
             new System.Threading.Thread(() => ServeFrames(h264, new System.Collections.Concurrent.ConcurrentQueue<Guid>(), ParameterSets(h264))) { IsBackground = true }.Start();
             _gateway = StartGateway();
-            Assert.True(WaitForPort(), _output.ToString());
+            Assert.True(WaitForPort(), Output);
             string answer;
             // The session: signed in by the query, it answers the playlist's name once a first segment is made.
             Assert.Equal(HttpStatusCode.Forbidden, Send("GET", "/hls/auth?channelid=" + _camera, null, out answer));
