@@ -103,7 +103,7 @@ namespace AppServices
     /// The client application's context: the event types it knows (the event classes of the loaded assemblies
     /// with a fixed id ([Guid]): under Mono a type without one has the id Guid.Empty), by type GUID.
     /// </summary>
-    public class ApplicationContext
+    public partial class ApplicationContext
     {
         private static readonly ApplicationContext instance = new ApplicationContext();
 
