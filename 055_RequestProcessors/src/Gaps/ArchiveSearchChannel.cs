@@ -11,7 +11,12 @@ using System;
 
 namespace ServerCore
 {
-    public class ArchiveSearchChannel
+    /// <summary>The RTSP archive session's search over a channel's video archive (ArchiveCamera's, with the servers' URLs it is given).</summary>
+    public class ArchiveSearchChannel : ArchiveCamera
     {
+        public ArchiveSearchChannel(ArchiveFramesReceiverFabric fabric, Guid channelId, User user, ServerUrls serverUrls, bool withEvents)
+            : base(fabric, channelId, user, serverUrls, withEvents)
+        {
+        }
     }
 }

@@ -21,6 +21,17 @@ namespace ServerCore
 
         public void SetFrameCallback(Action<Guid, ArchiveSearchNotification> callback) => frameCallback = callback;
 
+        /// <summary>The RTSP archive session's name of SetFrameCallback.</summary>
+        public void SetFramesHandler(Action<Guid, ArchiveSearchNotification> callback) => SetFrameCallback(callback);
+
+        /// <summary>
+        /// The RTSP archive session's form of StartSearch: video and sound wanted, speed, one output connection,
+        /// the media type, the start (none: the archive's beginning), key frames only, looping, the search type.
+        /// </summary>
+        public void SetPlay(bool withVideo, double speed, bool oneOutputConnection, bool withSound, int mediaType, DateTime? startTimeUtc,
+            bool soundOnly, bool keyFramesOnly, bool loop, SearchTypes searchType) =>
+            StartSearch(true, speed, withVideo, withSound, mediaType, startTimeUtc ?? DateTime.MinValue, keyFramesOnly, false, loop, searchType);
+
         public virtual void StartSearch(bool forward, double speed, bool withVideo, bool withSound, int queryKind, DateTime startTimeUtc,
             bool keyFramesOnly, bool withEvents, bool loop, SearchTypes searchType) =>
             throw new NotSupportedException("The archive frame search is not available on this server");

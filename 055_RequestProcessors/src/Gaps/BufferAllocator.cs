@@ -23,6 +23,7 @@ namespace Logging
         public ByteSegment AllocArraySlice(int size) => new ByteSegment(size);
         public ByteSegment WEq57bPHiKh(int size) => new ByteSegment(size);
         public ByteSegment Wrap(byte[] data) => new ByteSegment(data);
+        public ByteSegment Take(byte[] data) => new ByteSegment(data);
     }
 }
 

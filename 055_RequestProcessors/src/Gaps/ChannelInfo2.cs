@@ -19,11 +19,13 @@ namespace Logging
         public bool IsSoundOn { get; set; }
         public bool ArchiveEnabled { get; set; }
         public bool IsSoundRecOn { get; set; }
+        /// <summary>The config's channel this was made from (its streams' settings).</summary>
+        public SecChannel Source { get; set; }
 
         public static implicit operator ChannelInfo2(SecChannel channel) => channel == null ? null : new ChannelInfo2
         {
             Id = channel.Id, Name = channel.Name, IsDisabled = channel.IsDisabled, DevTypeId = channel.DevTypeId, IsSoundOn = channel.IsSoundOn,
-            ArchiveEnabled = channel.ArchiveEnabled, IsSoundRecOn = channel.IsSoundRecOn
+            ArchiveEnabled = channel.ArchiveEnabled, IsSoundRecOn = channel.IsSoundRecOn, Source = channel
         };
     }
 }

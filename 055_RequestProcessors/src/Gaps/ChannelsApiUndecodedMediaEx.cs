@@ -11,7 +11,32 @@ using System;
 
 namespace ServerCore
 {
-    public class ChannelsApiUndecodedMediaEx
+    /// <summary>A frame's undecoded bytes held in a data chunk (a re-encoded picture put back into its frame).</summary>
+    public class ChannelsApiUndecodedMediaEx : Gardalor.Common.IPixelBuffer
     {
+        private readonly Gardalor.Common.IPixelBuffer bytes;
+
+        public ChannelsApiUndecodedMediaEx(RequestProcessors.DataChunk<byte> chunk)
+        {
+            bytes = RequestProcessors.NalUnitComparer.XcwXeIUsJF(chunk.CollectData());
+        }
+
+        public int GetWidth() => bytes.GetWidth();
+        public int GetHeight() => bytes.GetHeight();
+        public byte[] GetPixels() => bytes.GetPixels();
+
+        public byte this[int index]
+        {
+            get => bytes[index];
+            set => bytes[index] = value;
+        }
+
+        public Gardalor.Common.IPixelBuffer Clone() => bytes.Clone();
+        public Gardalor.Common.IPixelBuffer Crop(int offset, int length) => bytes.Crop(offset, length);
+        public IReferencedData CreateReferencedCopy() => bytes.CreateReferencedCopy();
+
+        public void Dispose()
+        {
+        }
     }
 }

@@ -102,7 +102,7 @@ namespace RequestProcessors
         {
             var result = VideoStreamFormats.MJPEG;
             // Only SecChannel carries per-stream settings; other channels report MJpeg.
-            if (!(c is SecChannel dvrChannel))
+            if (!(c?.Source is SecChannel dvrChannel))
             {
                 return result;
             }

@@ -19,7 +19,7 @@ namespace RequestProcessors
         {
             // Throws InvalidOperationException if no codec with the JPEG mime type is installed.
             var encoder = ImageCodecInfo.GetImageDecoders().First(t => t.MimeType == "image/jpeg");
-            ByteSegment initialData = input.FrameWrapper.UndecodedRefData;
+            ByteSegment initialData = new ByteSegment(input.FrameWrapper.UndecodedRefData.GetPixels());
             using (var sourceInputStream = new MemoryStream(initialData.Array, initialData.Offset, initialData.Count))
             using (var videoFrame = (Bitmap)Image.FromStream(sourceInputStream, true, false))
             using (var stream = new MemoryStream())

@@ -25,7 +25,7 @@ namespace RequestProcessors
 
         public IIdentified Source => framesProviderParams;
 
-        public LiveStreamSession(LiveStreamRequest framesProviderParams, ColorTools.IWorkQueue<FrameRef> queue)
+        public LiveStreamSession(LiveStreamRequest framesProviderParams, ColorTools.IDataQueue<FrameRef> queue)
         {
             if (framesProviderParams == null)
             {

@@ -81,7 +81,7 @@ namespace RequestProcessors
         private ReferencedList<RtpPacket> CreateH264(FrameRef frameRef)
         {
             var rawFrame = frameRef.FrameWrapper;
-            using var nalus = NalUnitSplitter.SplitNalUnits(rawFrame.Frame.UndecodedRefData, true);
+            using var nalus = NalUnitSplitter.SplitNalUnits(new ByteSegment(rawFrame.Frame.UndecodedRefData.GetPixels()), true);
             // The timestamp is advanced once per frame, so every packet of one access unit carries
             // the same RTP timestamp.
             uint rtpTimeStamp = _shouldUseFrameTimeStamp
@@ -111,7 +111,7 @@ namespace RequestProcessors
                 ? _videoTime.AdvanceTimestamp(rawFrame.TimeStamp)
                 : _videoTime.AdvanceTimestamp(DateTime.UtcNow);
 
-            using var nalus = NalUnitSplitter.SplitNalUnits(rawFrame.Frame.UndecodedRefData, true);
+            using var nalus = NalUnitSplitter.SplitNalUnits(new ByteSegment(rawFrame.Frame.UndecodedRefData.GetPixels()), true);
 
             using var frames = new ReferencedList<RtpPacket>();
             int naluCount = nalus.Count - 1;
@@ -129,7 +129,7 @@ namespace RequestProcessors
         private ReferencedList<RtpPacket> CreateMjpeg(FrameRef frameRef)
         {
             var raw = frameRef.FrameWrapper;
-            ByteSegment data = raw.Frame.UndecodedRefData;
+            ByteSegment data = new ByteSegment(raw.Frame.UndecodedRefData.GetPixels());
 
             // This check runs before the clock is advanced, so a skipped frame moves neither the
             // timestamp nor the sequence number.
@@ -154,7 +154,7 @@ namespace RequestProcessors
 
         private ReferencedList<RtpPacket> CreateSoundFrame(FrameRef frameRef)
         {
-            ByteSegment data = frameRef.FrameWrapper.Frame.UndecodedRefData;
+            ByteSegment data = new ByteSegment(frameRef.FrameWrapper.Frame.UndecodedRefData.GetPixels());
 
             // The audio timestamp is advanced by the payload length in bytes rather than by
             // elapsed time.

@@ -252,7 +252,7 @@ namespace RequestProcessors
 							startTime = sourceInfo?.StartTime() ?? request.GetStartTime();
 						}
 						DateTime archiveStart = startTime ?? DateTime.MinValue;
-						ArchiveSearchRequest archiveSource = new ArchiveSearchRequest(id, archiveStart, user, request.GetSpeed(), request.GetIsForward(), isSoundOn, SearchTypes.RemoteArchive);
+						ArchiveSearchRequest archiveSource = new ArchiveSearchRequest(id, archiveStart, user, request.GetSpeed(), request.GetIsForward(), isSoundOn, SearchTypes.NearestIFrame);
 						// Speeds above 4x put the archive session into uAPmode.
 						bool uAPmode = request.GetSpeed() > 4.0;
 						session = new ArchiveStreamSession(archiveReceiverFabric, archiveSource, frameQueue, uAPmode);

@@ -451,7 +451,7 @@ namespace RequestProcessors
             // Frames are pushed only while no text message is waiting. Each pass enumerates
             // records for up to the transmission timeout, so a new command is read at most about
             // one timeout late.
-            while (!cancellationToken.IsCancellationRequested && streamingWasStarted && !textMessager.IsConnected())
+            while (!cancellationToken.IsCancellationRequested && streamingWasStarted && !textMessager.IsConnected)
             {
               using (var packets = rtspResposeBytes.EnumerateRecords(_rtspTransmisionTimeout))
               {

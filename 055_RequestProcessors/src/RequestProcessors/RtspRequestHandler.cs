@@ -167,7 +167,7 @@ namespace RequestProcessors
 
             authorizer.Authorize(sOptions, authInfo);
 
-            var tracks = SessionDescription.Create(sOptions, streamRegistry).Channels;
+            var tracks = SessionDescription.CreateRealtime(sOptions, streamRegistry).Channels();
 
             // Track names are matched exactly against the track id in the SETUP request, and the
             // first match wins.
@@ -207,7 +207,7 @@ namespace RequestProcessors
             var responsePayload = cmd.Accept(parameters);
             // While playback is running and not paused, GET_PARAMETER acts as a keep-alive and
             // does not raise the counter.
-            if (streamingThread != null && !streamingThread.IsPaused)
+            if (streamingThread != null && !streamingThread.IsPaused())
             {
                 return new RtspResult(responsePayload, HandlingResult.Ok, RtspAction.None, null, null, null);
             }
@@ -216,7 +216,7 @@ namespace RequestProcessors
             // TerminateSession.
             if (consecutiveRealTimeSessions > 10)
             {
-                return new RtspResult(responsePayload, HandlingResult.Ok, RtspAction.TerminateSession, null, options.ChannelId, streamingThread?.StartTime);
+                return new RtspResult(responsePayload, HandlingResult.Ok, RtspAction.TerminateSession, null, options.ChannelId, streamingThread?.StartTime());
             }
             consecutiveRealTimeSessions++;
             return new RtspResult(responsePayload, HandlingResult.Ok, RtspAction.None, null, null, null);
@@ -258,7 +258,7 @@ namespace RequestProcessors
 
             // The comparison options and limit of the previous query are passed in, so the store
             // can carry on from the existing episode.
-            var subscriber = episodeStore.CreateEpisode(allocator, sOptions, sessionId, streamingThread?.CompareOptions(), streamingThread?.Limit);
+            var subscriber = episodeStore.CreateEpisode(allocator, sOptions, sessionId, streamingThread?.Priority(), streamingThread?.Limit());
             if (streamingThread == null || !ReferenceEquals(streamingThread, subscriber))
             {
                 streamingThread = subscriber;
@@ -276,15 +276,15 @@ namespace RequestProcessors
             foreach (var mediaTrack in configuredMediaTracks)
             {
                 var initialRtpClock = configuredStreamInfos.GetFlagBits(mediaTrack);
-                var initialSequenceNumber = configuredStreamInfos.ObtainInitialSequenceNumber(mediaTrack);
+                var initialSequenceNumber = configuredStreamInfos.NruAJlysHy0(mediaTrack);
                 var tI = new PlayInfo.PlayTrackInfo(mediaTrack, initialRtpClock, initialSequenceNumber);
                 trackInformation.Add(tI);
             }
 
-            var startTime = streamingThread.StartTime;
+            var startTime = streamingThread.StartTime();
             var response = cmd.Accept(trackInformation, startTime);
             ServerCore.ActivityLog.Log("RTSP");
-            return new RtspResult(response, HandlingResult.Ok, RtspAction.None, configuredStreamInfos, null, null);
+            return new RtspResult(response, HandlingResult.Ok, RtspAction.StartFramesSending, configuredStreamInfos, null, null);
         }
 
         private RtspResult HandleRtspPauseCommand(String alCommandStr, AuthInfo authInfo)
@@ -305,7 +305,7 @@ namespace RequestProcessors
 
             // The paused flag makes later GET_PARAMETER requests count toward the real-time
             // session limit again.
-            streamingThread.IsPaused = true;
+            streamingThread.IsPaused(true);
             return new RtspResult(response, HandlingResult.Ok, RtspAction.StopFramesSending, null, null, null);
         }
 

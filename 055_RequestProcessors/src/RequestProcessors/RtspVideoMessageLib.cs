@@ -37,9 +37,9 @@ namespace RequestProcessors
         /// <summary>
         /// Получение запроса с тем же номером транзакции.
         /// </summary>
-        public RtspRequest ToMessage()
+        public ResponseBase ToMessage()
         {
-            return new RtspRequest(this.TransactionNumber);
+            return new RtspOkResponse(this.TransactionNumber);
         }
 
         /// <summary>

@@ -692,7 +692,6 @@ namespace RequestProcessors
 	}
 }
 
-#if GARDALOR_RTSP_SERVER // left out until the RTSP server (IStreamRegistry, RequestParameters) builds
 namespace RequestProcessors
 {
     internal sealed class RtspAuthorizer
@@ -744,4 +743,3 @@ namespace RequestProcessors
         }
     }
 }
-#endif

@@ -93,7 +93,7 @@ namespace RequestProcessors
 			}
 			// This call runs outside the lock so that waiting for readiness does not block other
 			// sessions.
-			source.UpdateTimeoutConnectionThenReady(_timeoutConnection);
+			source.WaitForFrame(_timeoutConnection);
 			return source.Session;
 		}
 
@@ -105,7 +105,7 @@ namespace RequestProcessors
 		{
 			var source = new RtspSource(channelParameters, _rtspServerConfigsProvider, frameForwarder, _archiveFramesReceiverFabric, _frameDecodingService, _timeoutConnection, sessionId, default(uint?), default(ushort?));
 			source.Restart();
-			source.UpdateTimeoutConnectionThenReady(_timeoutConnection);
+			source.WaitForFrame(_timeoutConnection);
 			return source;
 		}
 

@@ -1,0 +1,82 @@
+using System;
+using System.Collections.Generic;
+using Gardalor.ClientServer.Rtsp.Exceptions;
+
+namespace RequestProcessors
+{
+    /// <summary>
+    /// Cuts a baseline JPEG picture into RTP/JPEG packets (payload type 26, RFC 2435): each packet has the JPEG
+    /// header (fragment offset, type from the luma sampling, Q, width/8, height/8), a restart header when the
+    /// picture has restart markers, the first the quantization tables when Q is 128 or more, then the scan data.
+    /// </summary>
+    internal static class MjpegPacketizer
+    {
+        public static Gardalor.ReferencedEnumerable<RtpPacket> CreateJPEG(Logging.BufferAllocator allocator, ByteSegment jpeg, ref ushort sequenceNumber,
+            uint timestamp, byte q, byte maxTablesQ, int maxPayloadSize)
+        {
+            var data = jpeg.GetBuffer();
+            int start = jpeg.GetOffset(), end = jpeg.GetOffset() + jpeg.GetLength();
+            int width = 0, height = 0, type = -1, restartInterval = 0, scan = -1;
+            var tables = new List<byte>();
+            for (int i = start + 2; i + 4 <= end && scan < 0;)
+            {
+                if (data[i] != 0xFF) { i++; continue; }
+                byte marker = data[i + 1];
+                int length = (data[i + 2] << 8) | data[i + 3];
+                switch (marker)
+                {
+                    case 0xDB: // quantization tables (8-bit precision), each its id byte and 64 values
+                        for (int t = i + 4; t + 65 <= i + 2 + length; t += 65)
+                            for (int k = 1; k <= 64; k++) tables.Add(data[t + k]);
+                        break;
+                    case 0xC0:
+                        height = (data[i + 5] << 8) | data[i + 6];
+                        width = (data[i + 7] << 8) | data[i + 8];
+                        var lumaSampling = data[i + 11];
+                        type = lumaSampling == 0x21 ? 0 : lumaSampling == 0x22 ? 1 : -1;
+                        break;
+                    case 0xDD:
+                        restartInterval = (data[i + 4] << 8) | data[i + 5];
+                        break;
+                    case 0xDA:
+                        scan = i + 2 + length;
+                        break;
+                }
+                i += 2 + length;
+            }
+            if (scan < 0 || type < 0 || width == 0 || width > 2040 || height > 2040)
+                throw new RtspHuffmanCoeffsException("The picture is no baseline 4:2:0/4:2:2 JPEG RTP/JPEG can carry");
+            if (end - 2 >= scan && data[end - 2] == 0xFF && data[end - 1] == 0xD9)
+                end -= 2;
+            if (restartInterval > 0)
+                type += 64;
+            bool sendTables = q >= 128 && q <= maxTablesQ;
+
+            using (var packets = new Gardalor.ReferencedList<RtpPacket>())
+            {
+                for (int offset = 0; scan + offset < end || offset == 0;)
+                {
+                    var header = new List<byte> { 0, (byte)(offset >> 16), (byte)(offset >> 8), (byte)offset, (byte)type, q, (byte)(width / 8), (byte)(height / 8) };
+                    if (restartInterval > 0)
+                        header.AddRange(new byte[] { (byte)(restartInterval >> 8), (byte)restartInterval, 0xFF, 0xFF });
+                    if (sendTables && offset == 0)
+                    {
+                        header.AddRange(new byte[] { 0, 0, (byte)(tables.Count >> 8), (byte)tables.Count });
+                        header.AddRange(tables);
+                    }
+                    int size = Math.Min(maxPayloadSize - header.Count, end - scan - offset);
+                    var payload = new byte[header.Count + size];
+                    header.CopyTo(payload);
+                    Buffer.BlockCopy(data, scan + offset, payload, header.Count, size);
+                    offset += size;
+                    using (var packet = new RtpPacket(26, scan + offset >= end, sequenceNumber, timestamp, 0, new ByteSegment(payload)))
+                        packets.Add(packet);
+                    sequenceNumber = (ushort)(sequenceNumber + 1);
+                    if (size == 0)
+                        break;
+                }
+                return packets.CreateReferencedListCopy();
+            }
+        }
+    }
+}
