@@ -33,9 +33,9 @@ namespace Tests.ClientServiceLayer
     [Collection("053 client session")]
     public class ServiceModuleStartTests
     {
-        private sealed class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("ClientServiceLayer") { } }
+        internal sealed class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("ClientServiceLayer") { } }
 
-        private sealed class Handler : CommandHandler
+        internal sealed class Handler : CommandHandler
         {
             public void Handle(ServiceProvider serviceProvider) { }
             public void Dispatch(CommandRequest request) { }
@@ -48,7 +48,7 @@ namespace Tests.ClientServiceLayer
             public bool IsServerSynchronized(string serverUrl) => false;
         }
 
-        private sealed class ClientHost : L4nNO4Boe8MBstod2C5
+        internal sealed class ClientHost : L4nNO4Boe8MBstod2C5
         {
             public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context) => modules.AddModule<ServiceModule>();
 

@@ -87,6 +87,8 @@ namespace Gardalor.IpDevices
     BlackWhiteMainStream = 8192,
     SegmentationMaskMainStream = 16384,
     CompressedAlternativeSound = 32768,
-    MDMainStream = 65536
+    MDMainStream = 65536,
+    // the client's JPEG thumbnails of a channel (053)
+    JpegThumbnail = 131072
   }
 }

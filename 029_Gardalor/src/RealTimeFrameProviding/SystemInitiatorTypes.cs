@@ -11,6 +11,8 @@ namespace Gardalor
         External,
         RemoteStorageServer,
         Default,
-        System
+        System,
+        /// <summary>The client program itself (its own events about its connections).</summary>
+        SimpleManaged
     }
 }

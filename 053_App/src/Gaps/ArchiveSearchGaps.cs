@@ -21,10 +21,13 @@ namespace App.Archiving
 
         /// <summary>The servers a channel is bound to (main, replication, reserve) and servers by id.</summary>
         Gardalor.Config.ConfigProviding.IServerForChannelResolver ServerForChannelResolver { get; }
+
+        /// <summary>The channel's parameters for a connection through its server (RealTimeChannelGaps.cs).</summary>
+        ConnectionParameters ExtractProxyConnectionParameters(Guid channelId);
     }
 
     /// <summary>The channels of the client's common config (its config manager).</summary>
-    public class ChannelsConfigReader : IChannelsConfigReader
+    public partial class ChannelsConfigReader : IChannelsConfigReader
     {
         private readonly ICommonConfigReader _reader;
 

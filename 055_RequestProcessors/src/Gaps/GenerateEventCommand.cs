@@ -13,10 +13,8 @@ namespace ServerCore
 {
     /// <summary>A channel event a client has the server raise on the event's channel.</summary>
     [Serializable]
-    public class GenerateEventCommand
+    public class GenerateEventCommand : ChannelCommand
     {
-        public Guid ClientId { get; set; }
-        public List<Guid> ChannelIds { get; set; } = new List<Guid>();
         public CoreEvent Event { get; set; }
 
         public GenerateEventCommand() { }

@@ -57,7 +57,7 @@ namespace App.Archiving {
             channel.Connected -= new System.EventHandler(this.OnConnected);
             channel.Connected += new System.EventHandler(this.OnConnected);
             channel.AddSubscription(new ChannelEventSubscription(this.ChannelId, this.ReceivingChannelEventTypes));
-            EventInitiator initiator = AppServices.SystemInitiators.GetInitiator(global::Gardalor.SystemInitiatorTypes.SimpleManaged);
+            EventInitiator initiator = SystemInitiators.FromType(global::Gardalor.SystemInitiatorTypes.SimpleManaged);
             bool isInstalling = channel.IsInstalling;
             // Reports right away whether the connection is present. When the channel is
             // installing, the event is marked as just started.
@@ -107,12 +107,12 @@ namespace App.Archiving {
         }
 
         private void OnConnected(object sender, System.EventArgs e) {
-            CoreEvent coreEvent = CoreEvent.CreateChannelEvent(this.ChannelId, new EstablishedInfoChannelConnectionEvent(), AppServices.SystemInitiators.GetInitiator(global::Gardalor.SystemInitiatorTypes.SimpleManaged));
+            CoreEvent coreEvent = CoreEvent.CreateChannelEvent(this.ChannelId, new EstablishedInfoChannelConnectionEvent(), SystemInitiators.FromType(global::Gardalor.SystemInitiatorTypes.SimpleManaged));
             this.FireChannelEvent(coreEvent);
         }
 
         private void OnDisconnected(object sender, System.EventArgs e) {
-            CoreEvent coreEvent = CoreEvent.CreateChannelEvent(this.ChannelId, new NoInfoChannelConnection(), AppServices.SystemInitiators.GetInitiator(global::Gardalor.SystemInitiatorTypes.SimpleManaged));
+            CoreEvent coreEvent = CoreEvent.CreateChannelEvent(this.ChannelId, new NoInfoChannelConnection(), SystemInitiators.FromType(global::Gardalor.SystemInitiatorTypes.SimpleManaged));
             this.FireChannelEvent(coreEvent);
             // After a disconnect, the receiver also listens to the reserving channel. The main
             // channel stays attached as well.

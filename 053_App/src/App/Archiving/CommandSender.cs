@@ -1,5 +1,8 @@
+extern alias rp055;
 namespace App.Archiving {
     using Gardalor.RealTimeFrameProviding;
+    using ChannelCommand = rp055::ServerCore.ChannelCommand;
+    using GenerateEventCommand = rp055::ServerCore.GenerateEventCommand;
     
     
     /// <summary>
@@ -49,7 +52,7 @@ namespace App.Archiving {
         /// Runs on the caller's thread when used directly. Errors are logged and not rethrown.
         /// </summary>
         public void SendSingleCommand(ChannelCommand command) {
-            System.Exception error = ServerRequestHelpers.ServerRequestExecutor.ExecuteServerCommand(new global::Gardalor.ClientServer.ChannelCommandRequest(this.serverUrls, command, this.authInfo));
+            System.Exception error = ServerRequestHelpers.ServerRequestExecutor.ExecuteServerCommand(new rp055::ServerCore.ChannelCommandRequest { ServerUrls = this.serverUrls, ChannelCommand = command, AuthInfo = this.authInfo });
             if ((error != null)) {
                 ServerRequestHelpers.Logger.LogException(error, "Command execution error.");
             }
@@ -67,7 +70,7 @@ namespace App.Archiving {
                     batch.Clear();
                     while ((args.IsNotCanceled 
                                     && ((batch.Count < 40) 
-                                    && !AppServices.TimeHelper.IsTimeOut(ref lastSendTick, 1000d)))) {
+                                    && !AppServices.TimeHelper.xHYMlHla6A(ref lastSendTick, 1000d)))) {
                         GenerateEventCommand eventCommand;
                         if (this.pendingEvents.TryDequeue(out eventCommand)) {
                             batch.Enqueue(eventCommand);
@@ -84,7 +87,7 @@ namespace App.Archiving {
                         GenerateEventCommand[] commands = batch.ToArray();
                         this.executor.ExecuteAsync(() => 
                         {
-                            System.Exception error = ServerRequestHelpers.ServerRequestExecutor.ExecuteServerCommand(new global::Gardalor.ClientServer.MultipleCommandsRequest(serverUrls, commands, authInfo));
+                            System.Exception error = ServerRequestHelpers.ServerRequestExecutor.ExecuteServerCommand(new rp055::ServerCore.MultipleCommandsRequest { ServerUrls = serverUrls, MultipleCommands = new System.Collections.Generic.List<GenerateEventCommand>(commands), AuthInfo = authInfo });
                             if ((error != null)) {
                                 ServerRequestHelpers.Logger.LogException(error, "MultiplecommandsRequest execution error.");
                             }

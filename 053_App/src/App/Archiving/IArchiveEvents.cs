@@ -4,21 +4,13 @@ using System.Collections.Generic;
 namespace App.Archiving;
 
 /// <summary>
-/// Setter-shaped methods each take one handler; whether a call replaces or adds is not set here.
+/// The archive seeker's events and work, as its user (ArchiveFrameReceiver) calls them.
 /// </summary>
 internal interface IArchiveEvents
 {
-	[System.Runtime.CompilerServices.SpecialName]
-	void Started2(Action value);
+	event Action Started;
 
-	[System.Runtime.CompilerServices.SpecialName]
-	void Started(Action value);
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void Recorded(Action<ArchiveKey, ArchiveMarker> value);
-
-	[System.Runtime.CompilerServices.SpecialName]
-	void Recorded2(Action<ArchiveKey, ArchiveMarker> value);
+	event Action<ArchiveKey, ArchiveMarker> Recorded;
 
 	void ArchiveRecords(ArchiveMarker marker, List<ArchiveKey> list);
 
@@ -28,9 +20,9 @@ internal interface IArchiveEvents
 	void PurgeBefore(DateTime expirationDate);
 
 	/// <summary>
-	/// Flush writes out buffered work; Close ends use of the store.
+	/// Loads again for the playback direction; Close ends use of the store.
 	/// </summary>
-	void Flush();
+	void RebootLoadingForPlaybackDirection();
 
 	void Close();
 }

@@ -6,6 +6,7 @@ using Gardalor.Config;
 using Gardalor.IpDevices;
 using Gardalor.RealTimeFrameProviding;
 using DeviceTypes;
+using ServerCore;
 
 namespace App.Archiving
 {
@@ -21,12 +22,12 @@ namespace App.Archiving
         /// change event only records it.
         /// </summary>
         private CommonConfig _lastConfig;
-        private readonly ICommonConfigReader _configReader;
+        private readonly CommonConfigManager _configReader;
         private readonly ChannelsConfigReader _channelsConfigReader;
         private readonly Dictionary<Guid, RealTimeCameraChannel> _channels;
         private readonly object _syncRoot = new object();
 
-        public RealTimeChannelController(ICommonConfigReader configReader)
+        public RealTimeChannelController(CommonConfigManager configReader)
         {
             _configReader = configReader;
             _channelsConfigReader = new ChannelsConfigReader(configReader);
@@ -210,16 +211,16 @@ namespace App.Archiving
             channel.ChannelId = channelId;
             channel.Name = channelDef.Name;
             channel.ChDef = channelDef;
-            channel.DisableAutoStart(ChannelStreamTypes.Md);
-            channel.DisableAutoStart(ChannelStreamTypes.Sound);
-            channel.DisableStreamType(ChannelStreamTypes.IoCage);
+            channel.DisableAutoStart(ChannelStreamTypes.MotionDetection);
+            channel.DisableAutoStart(ChannelStreamTypes.MainSound);
+            channel.DisableStreamType(ChannelStreamTypes.IO);
             // When the current user's group cannot receive the main stream, video and JPEG
             // thumbnails are both disabled and kept from auto-starting.
             if (AppServices.AppSession.GetCurrentUser() != null && AppServices.AppSession.GetCurrentUser().Group != null &&
                 !AppServices.AppSession.GetCurrentUser().Group.CanReceiveMainStream)
             {
-                channel.DisableStreamType(ChannelStreamTypes.Video);
-                channel.DisableAutoStart(ChannelStreamTypes.Video);
+                channel.DisableStreamType(ChannelStreamTypes.MainVideo);
+                channel.DisableAutoStart(ChannelStreamTypes.MainVideo);
                 channel.DisableStreamType(ChannelStreamTypes.JpegThumbnail);
                 channel.DisableAutoStart(ChannelStreamTypes.JpegThumbnail);
             }
@@ -248,7 +249,7 @@ namespace App.Archiving
 
             if (!channelDef.IsCamMDEnabled)
             {
-                channel.DisableStreamType(ChannelStreamTypes.Md);
+                channel.DisableStreamType(ChannelStreamTypes.MotionDetection);
             }
             return channel;
         }
@@ -268,8 +269,12 @@ namespace App.Archiving
                 ConnectionParameters connectionParameters = channelsConfigReader.ExtractProxyConnectionParameters(channelDef.Id);
                 if (multicastEnabled)
                 {
+#if GARDALOR_MULTICAST // held out: the multicast transport under MulticastSubstreamRouter is in no part (see GAPS.md)
                     cameraService = new MulticastSubstreamRouter(channelsConfigReader.ServerForChannelResolver, multiServerReader, settingsProvider, connectionParameters, channelDef.ExtractSubStreamParameters());
                     channel.IsMulticast = true;
+#else
+                    throw new NotSupportedException("Multicast streams are not received by this client (channel " + channelDef.Name + ")");
+#endif
                 }
                 else
                 {
@@ -307,8 +312,8 @@ namespace App.Archiving
                 // GetRealTimeCameraChannel creates the channel if it is not open yet.
                 GetRealTimeCameraChannel(channelId).FullStopReceivingFrames();
                 GetRealTimeCameraChannel(channelId).FullStartReceivingFrames();
-                GetRealTimeCameraChannel(channelId).EventReceiver.Stop();
-                GetRealTimeCameraChannel(channelId).EventReceiver.Start();
+                ((EventReceiver)GetRealTimeCameraChannel(channelId).EventReceiver).Stop();
+                ((EventReceiver)GetRealTimeCameraChannel(channelId).EventReceiver).Start();
                 InfoChannel.GetInstanceByChannel(channelId).ReportConnected();
             }
 
@@ -365,22 +370,22 @@ namespace App.Archiving
             CommandProcessor processor;
             if (channelDef.IsProxyEnabled)
             {
-                processor = new ServerChannelCommander(AppServices.AppSession.GetCurrentUser().GetAuthInfo(), _channelsConfigReader);
+                processor = new ServerChannelCommander(AppServices.AppSession.GetCurrentUser().GetAuthInfo(), _channelsConfigReader.ServerForChannelResolver);
             }
             else
             {
-                var serverProcessor = new ServerCommandProcessor(AppServices.AppSession.GetCurrentUser().GetAuthInfo(), _channelsConfigReader);
+                var serverProcessor = new ServerCommandProcessor(AppServices.AppSession.GetCurrentUser().GetAuthInfo(), _channelsConfigReader.ServerForChannelResolver);
                 serverProcessor.IpDeviceCommandsService.SetEventReceiver(eventReceiver);
                 processor = serverProcessor;
 
                 if (channelDef.IsPTZ)
                 {
-                    processor.IpDeviceCommandsService.InitPtz(cameraService.GetPtzController(), channelDef.PTZTours, channelDef.StreamsSettings);
+                    processor.IpDeviceCommandsService.InitPtz(cameraService.CreatePTZController(), channelDef.PTZTours, channelDef.StreamsSettings);
                 }
 
                 if (channelDef.IsIOProcessingOn)
                 {
-                    processor.IpDeviceCommandsService.InitIo(cameraService.GetIoController());
+                    processor.IpDeviceCommandsService.InitIo(cameraService.CreateAnalyticEventsService());
                 }
             }
 

@@ -1,3 +1,4 @@
+extern alias rp055;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,6 +11,7 @@ using Gardalor.NewArchive;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Util;
 using AppServices;
+using ArchiveFramesRequest = rp055::ServerCore.ArchiveFramesRequest;
 
 namespace App.Archiving
 {
@@ -189,8 +191,8 @@ namespace App.Archiving
 			                                                                  receiverParams.CanSkipFrames, receiverParams.ForceOnlyI,
 			                                                                  receiverParams.ForceOnlyIfromDb, receiverParams.OneVideoFrameOnly,
 			                                                                  searchType, receiverParams.DisableOldArchive);
-			return new ArchiveFramesRequest(_frameReceiver.GetSelectedServerUrls(), archiveFramesReceiverParams, BufferSize, _authInfo,
-			                                _frameReceiver.GetSelectedArchiveType());
+			return new ArchiveFramesRequest { ServerUrls = _frameReceiver.GetSelectedServerUrls(), ReceiverParams = archiveFramesReceiverParams, ChannelId = archiveFramesReceiverParams.ChannelId,
+			                                  MaxBufferedVideoFrames = BufferSize, AuthInfo = _authInfo, ArchiveType = _frameReceiver.GetSelectedArchiveType() };
 		}
 
 

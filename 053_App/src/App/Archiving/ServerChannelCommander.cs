@@ -1,4 +1,6 @@
+extern alias rp055;
 using Gardalor;
+using ChannelCommand = rp055::ServerCore.ChannelCommand;
 using Gardalor.Config.ConfigProviding;
 using Gardalor.RealTimeFrameProviding;
 

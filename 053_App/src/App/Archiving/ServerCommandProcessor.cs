@@ -1,5 +1,7 @@
+extern alias rp055;
 namespace App.Archiving {
     using Gardalor.Config;
+    using ChannelCommand = rp055::ServerCore.ChannelCommand;
     using Gardalor.RealTimeFrameProviding;
     
     

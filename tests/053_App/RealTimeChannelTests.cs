@@ -1,0 +1,186 @@
+extern alias app053;
+extern alias gw036;
+extern alias rp055;
+using System;
+using System.Collections.Concurrent;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using app053::App.Archiving;
+using app053::AppServices;
+using AppServices;
+using Gardalor;
+using Gardalor.ClientServer;
+using Gardalor.Config;
+using Gardalor.Frames;
+using Gardalor.IpDevices;
+using Gardalor.Network;
+using Gardalor.RealTimeFrameProviding;
+using ServiceHosting;
+using Tests.NetworkServer;
+using Xunit;
+
+namespace Tests.ClientServiceLayer
+{
+    /// <summary>
+    /// Job 3: the client's real-time channels (053 RealTimeChannelController) under the started service
+    /// layer (ServiceModuleStartTests' host), against a loopback server answering the live proxy request
+    /// as the server's request port does, and against the running server on this machine (-instance 124).
+    /// </summary>
+    [Collection("053 client session")]
+    public class RealTimeChannelTests
+    {
+        private sealed class Camera : ICameraService
+        {
+            public readonly ConcurrentQueue<ChannelStreamTypes> Started = new ConcurrentQueue<ChannelStreamTypes>();
+            public event Action<ChannelStreamTypes, RawFrame> FrameReceived;
+            public object CreatePTZController() => null;
+            public object CreateAnalyticEventsService() => null;
+            public void StartStream(ChannelStreamTypes streamType) => Started.Enqueue(streamType);
+            public void StopStream(ChannelStreamTypes streamType) { }
+            public void Dispose() { }
+        }
+
+        /// <summary>The started service layer's config manager with one server at the port and three channels bound to it.</summary>
+        private static CommonConfigManager StartClient(int port, Guid proxied, Guid direct, Guid multicast)
+        {
+            AppSession.Start(new ClientSession("http://127.0.0.1:" + port, AuthInfo.CreateFromStrings("op", "pw")));
+            var host = ServiceHostFactory.Start<ServiceModuleStartTests.ClientHost>(
+                new ServiceHosting.ServiceHost(new ServiceModuleStartTests.Handler(), new ServiceModuleStartTests.Service()), new StartupArguments(new string[0], false));
+            var manager = (CommonConfigManager)host.GetServiceProvider().GetService<ICommonConfigController>();
+            var config = new CommonConfig { Id = Guid.NewGuid() };
+            Guid serverId = Guid.NewGuid();
+            config.Servers.Add(new SecServer { Id = serverId, Name = "Main", Ip = "127.0.0.1", Port = port });
+            config.ChannelsConfig.AddChannel(null, new SecChannel { Id = proxied, Name = "Proxied", IsProxyEnabled = true });
+            config.ChannelsConfig.AddChannel(null, new SecChannel { Id = direct, Name = "Direct" });
+            config.ChannelsConfig.AddChannel(null, new SecChannel { Id = multicast, Name = "Multicast", IsProxyEnabled = true, MulticastEnabled = true });
+            foreach (var id in new[] { proxied, direct, multicast })
+                config.ChannelsBindings[id] = new ChannelBindings { ServerId = serverId };
+            manager.SetCommonConfig(config);
+            return manager;
+        }
+
+        /// <summary>The loopback server: each live proxy request is recorded and answered with frames, each followed by its picture bytes.</summary>
+        private static void Serve(TcpListener listener, ConcurrentQueue<rp055::ServerCore.ProxyRequest> requests, ConcurrentQueue<Guid> ended)
+        {
+            while (true)
+            {
+                TcpClient client;
+                try { client = listener.AcceptTcpClient(); }
+                catch (Exception) { return; }
+                new Thread(() =>
+                {
+                    using (client)
+                    {
+                        var stream = client.GetStream();
+                        stream.ReadTimeout = 10000;
+                        if (!RequestFraming.TryReadObject(stream, out var request) || !(request is rp055::ServerCore.ProxyRequest live))
+                            return;
+                        requests.Enqueue(live);
+                        try
+                        {
+                            for (var i = 0; i < 200; i++, Thread.Sleep(50))
+                            {
+                                var frame = new Gardalor.Frames.Video.RawH264IFrame { TimeStamp = DateTime.UtcNow };
+                                RequestFraming.WriteObject(stream, new FrameRef(RawFrameWrapper.CreateFromRawFrame(frame), live.ChannelId));
+                                RequestFraming.WriteObject(stream, new[] { new byte[] { 0, 0, 0, 1, 0x65, (byte)i } });
+                            }
+                        }
+                        catch (Exception)
+                        {
+                            ended.Enqueue(live.ChannelId);
+                        }
+                    }
+                }) { IsBackground = true }.Start();
+            }
+        }
+
+        [Fact]
+        public void RealTimeChannels_AddedStartedGetTheServersFramesStoppedRemoved()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var requests = new ConcurrentQueue<rp055::ServerCore.ProxyRequest>();
+            var ended = new ConcurrentQueue<Guid>();
+            new Thread(() => Serve(listener, requests, ended)) { IsBackground = true }.Start();
+            Guid proxied = Guid.NewGuid(), direct = Guid.NewGuid(), multicast = Guid.NewGuid();
+            var driver = new Camera();
+            ApplicationContext.GetInstance().CameraServiceFactory = c => c.Id == direct ? driver : null;
+            try
+            {
+                var controller = new RealTimeChannelController(StartClient(((IPEndPoint)listener.LocalEndpoint).Port, proxied, direct, multicast));
+                var raised = new ConcurrentQueue<string>();
+                controller.RtChannelAdded += id => raised.Enqueue("added");
+                controller.RtChannelStarted += id => raised.Enqueue("started");
+                controller.RtChannelStoped += id => raised.Enqueue("stopped");
+                controller.RtChannelRemoved += id => raised.Enqueue("removed");
+
+                // A proxied channel: its main video is one connection to its server carrying the live proxy
+                // request with the signed-in user; the server's frames reach the attached queue, with their pictures.
+                controller.AddRtChannel(proxied);
+                controller.StartRtChannel(proxied);
+                var channel = controller.GetRealTimeCameraChannel(proxied);
+                Assert.Equal("Proxied", channel.Name);
+                var queue = new FrameQueue(100);
+                channel.AttachFrameQueue(ChannelStreamTypes.MainVideo, queue, null);
+                FrameRef first = queue.Dequeue(10000);
+                Assert.NotNull(first);
+                Assert.Equal(proxied, first.SrcId);
+                Assert.NotNull(first.FrameWrapper.Frame.UndecodedRefData);
+                Assert.True(requests.TryDequeue(out var asked));
+                Assert.Equal(proxied, asked.ChannelId);
+                Assert.Equal("op", asked.AuthInfo.UserName);
+                Assert.True(asked.IsVideo);
+                Assert.Equal(StreamTypes.Main, asked.StreamType);
+                Assert.Equal(StreamState.Running, channel.State.GetStreamState(ChannelStreamTypes.MainVideo));
+                Assert.Throws<GardalorException>(() => controller.AddRtChannel(proxied));
+
+                // Stopped: removed and closed (the server's stream ends); a second stop finds no channel.
+                controller.StopRtChannel(proxied);
+                Assert.False(controller.IsRealTimeCameraChannelExist(proxied));
+                Assert.Equal(StreamState.Stopped, channel.State.GetStreamState(ChannelStreamTypes.MainVideo));
+                Assert.True(SpinWait.SpinUntil(() => ended.Contains(proxied), 10000));
+                Assert.Equal(new[] { "added", "started", "removed", "stopped" }, raised.ToArray());
+                Assert.Throws<GardalorException>(() => controller.StopRtChannel(proxied));
+
+                // The stream source choice: a direct channel is the client's own driver; multicast is not
+                // received by this client; a channel not in the config is none.
+                controller.GetRealTimeCameraChannel(direct).AttachFrameQueue(ChannelStreamTypes.MainVideo, new FrameQueue(10), null);
+                Assert.Equal(new[] { ChannelStreamTypes.MainVideo }, driver.Started.ToArray());
+                Assert.Throws<NotSupportedException>(() => controller.AddRtChannel(multicast));
+                Assert.Null(controller.GetRealTimeCameraChannel(Guid.NewGuid()));
+                controller.RemoveAllRtChannels();
+                Assert.Empty(controller.GetAllRealTimeCameraChannels());
+            }
+            finally
+            {
+                ApplicationContext.GetInstance().CameraServiceFactory = null;
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void RealTimeChannel_OpenedOnTheRunningServer()
+        {
+            using (var server = new RunningServer(c => c.Replace("<Users />", "<Users><User><Name>op</Name><PassHash>pw</PassHash></User></Users>"), 124))
+            {
+                Guid proxied = Guid.NewGuid();
+                var controller = new RealTimeChannelController(StartClient(server.RequestPort, proxied, Guid.NewGuid(), Guid.NewGuid()));
+                controller.AddRtChannel(proxied);
+                controller.StartRtChannel(proxied);
+                var channel = controller.GetRealTimeCameraChannel(proxied);
+                var queue = new FrameQueue(10);
+                channel.AttachFrameQueue(ChannelStreamTypes.MainVideo, queue, null);
+
+                // Keyless, the server signs the user in and refuses the live stream for want of a licence: no frames.
+                var link = (gw036::CameraStreamsStatistics.CameraService)channel.CameraService;
+                Assert.True(SpinWait.SpinUntil(() => link.LastError != null, 20000));
+                Assert.Contains("License error", link.LastError.Message);
+                Assert.Null(queue.Dequeue(0));
+                controller.StopRtChannel(proxied);
+                Assert.False(controller.IsRealTimeCameraChannelExist(proxied));
+            }
+        }
+    }
+}
