@@ -1,6 +1,6 @@
 // Stand-in IP camera (real cameras are devices that can't be had here). On loopback it serves:
 // RTSP with RTP/H.264 over TCP interleaved (Basic or Digest auth when credentials are set), HTTP
-// MJPEG (multipart/x-mixed-replace), CGI PTZ calls (recorded), an MP4 archive file, a UPnP device
+// MJPEG (multipart/x-mixed-replace), CGI PTZ calls (recorded), sound posted to its speaker (recorded), an MP4 archive file, a UPnP device
 // description with SSDP answers, and a Modbus TCP I/O module (coils and discrete inputs).
 // Its pictures come from the caller (an H.264 Annex-B stream and JPEG pictures made by a test).
 using System;
@@ -66,6 +66,9 @@ namespace IpCamera
 
         /// <summary>The PTZ CGI calls received, as their query strings.</summary>
         public List<string> PtzCalls { get; } = new List<string>();
+
+        /// <summary>The sound posted to the speaker (/cgi-bin/audio.cgi): content type and bytes of each post.</summary>
+        public List<KeyValuePair<string, byte[]>> SoundReceived { get; } = new List<KeyValuePair<string, byte[]>>();
 
         /// <summary>The RTSP methods received, in order.</summary>
         public List<string> RtspMethods { get; } = new List<string>();
@@ -299,7 +302,7 @@ namespace IpCamera
         }
 
         /// <summary>Reads one RTSP request; interleaved RTCP frames from the client are skipped.</summary>
-        private static string ReadRtspRequest(Stream stream)
+        private static string ReadRtspRequest(Stream stream, MemoryStream body = null)
         {
             StringBuilder text = new StringBuilder();
             while (true)
@@ -335,7 +338,11 @@ namespace IpCamera
 
                     for (int i = 0; i < contentLength; i++)
                     {
-                        stream.ReadByte();
+                        int read = stream.ReadByte();
+                        if (read >= 0)
+                        {
+                            body?.WriteByte((byte)read);
+                        }
                     }
 
                     return request.TrimEnd();
@@ -397,7 +404,8 @@ namespace IpCamera
         private void ServeHttp(TcpClient client)
         {
             NetworkStream stream = client.GetStream();
-            string request = ReadRtspRequest(stream);
+            MemoryStream body = new MemoryStream();
+            string request = ReadRtspRequest(stream, body);
             if (request == null)
             {
                 return;
@@ -441,6 +449,17 @@ namespace IpCamera
                     ? string.Join("\r\n", Presets.Select(p => p.Key + "=" + p.Value))
                     : "OK";
                 Reply(stream, "text/plain", Encoding.ASCII.GetBytes(answer));
+                return;
+            }
+
+            if (path == "/cgi-bin/audio.cgi")
+            {
+                lock (SoundReceived)
+                {
+                    SoundReceived.Add(new KeyValuePair<string, byte[]>(Header(lines, "Content-Type"), body.ToArray()));
+                }
+
+                Reply(stream, "text/plain", Encoding.ASCII.GetBytes("OK"));
                 return;
             }
 

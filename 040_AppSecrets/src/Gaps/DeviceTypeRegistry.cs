@@ -168,6 +168,8 @@ namespace Gardalor.IpDevices
 				if (probe is IAsyncCapabilityQuery)
 					deviceType.Flags |= DevType_Capabilities.GettingCapabilitiesSupports;
 
+				if ((served & ChannelStreamTypes.OutputSound) != 0)
+					deviceType.OutputSoundCodec = probe.OutputSoundCodec;
 				if (!SoundStreamsWorkInfo.TryGetValue(request.Id, out var sound))
 					SoundStreamsWorkInfo[request.Id] = sound = new Dictionary<VideoStreamFormats, SoundStreamWorkInfo>();
 				if ((served & (ChannelStreamTypes.MainSound | ChannelStreamTypes.AlternativeSound)) != 0)
@@ -207,6 +209,9 @@ namespace Gardalor.IpDevices
 		public DevType_Capabilities Flags { get; set; }
 
 		public List<VideoStreamFormats> Formats { get; } = new List<VideoStreamFormats>();
+
+		/// <summary>The codec the device type's speaker takes (its driver serves an output sound stream); null when none.</summary>
+		public Gardalor.IpDevices.OutputSoundCodecs.OutputSoundCodec OutputSoundCodec { get; set; }
 	}
 
 	/// <summary>The sound of a device type's format: the stream types its driver serves.</summary>

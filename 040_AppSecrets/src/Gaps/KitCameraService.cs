@@ -9,9 +9,10 @@ namespace Gardalor.IpDevices
 {
 	/// <summary>
 	/// A channel's camera service over the frame channel a camera driver of the kit gives: streams are
-	/// opened and closed on it by stream type, and its frames are handed on with their stream type.
+	/// opened and closed on it by stream type, and its frames are handed on with their stream type;
+	/// sound sent to the camera goes to the driver's output sound stream.
 	/// </summary>
-	public class KitCameraService : ICameraService
+	public class KitCameraService : ICameraService, ICameraSoundOutput
 	{
 		private readonly StreamingChannel _channel;
 
@@ -30,6 +31,9 @@ namespace Gardalor.IpDevices
 		public void StartStream(ChannelStreamTypes streamType) => _channel.EnsureStream(streamType);
 
 		public void StopStream(ChannelStreamTypes streamType) => _channel.StopStream(streamType);
+
+		/// <summary>To the camera's speaker: the driver's output sound stream (dropped when it has none).</summary>
+		public void SendSound(Gardalor.Frames.Sound.RawSoundFrame frame) => _channel.SendSound(frame);
 
 		public void Dispose()
 		{

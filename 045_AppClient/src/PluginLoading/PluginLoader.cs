@@ -32,6 +32,14 @@ namespace App.Client.PluginLoading
             _log = log;
         }
 
+        /// <summary>The device types of the driver plug-ins, with their speaker's codec, into the request layer's catalogue (055 sendsound).</summary>
+        internal static void PublishDeviceTypes()
+        {
+            foreach (var deviceType in Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().PluginsMap.Values.ToList())
+                ServerCore.AnalyticsQueryCatalog.GetInstance().DeviceTypes[deviceType.DevTypeId] =
+                    new Logging.DeviceTypeDescriptor(deviceType.DevTypeId, deviceType.OutputSoundCodec);
+        }
+
         public static string GetPluginsFolder()
         {
             return GetPluginsFolder(ConfigurationManager.AppSettings[PluginsFolderSetting]);
@@ -75,6 +83,7 @@ namespace App.Client.PluginLoading
                 {
                     // Camera driver plug-ins (the kit's IPlugin) go to the device-type registry of the real-time core.
                     Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().AddDrivers(assembly, _log);
+                    PublishDeviceTypes();
                     descriptors = GetLoadableTypes(assembly).Where(IsDescriptor).ToList();
                 }
                 catch (Exception e)

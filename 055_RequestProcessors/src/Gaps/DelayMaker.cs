@@ -10,7 +10,7 @@ namespace ServerCore
     public class DelayMaker
     {
         private readonly Stopwatch clock = Stopwatch.StartNew();
-        private int intervalMs;
+        private readonly int intervalMs;
         private long nextMs;
 
         public DelayMaker(int intervalMs)
@@ -18,7 +18,8 @@ namespace ServerCore
             this.intervalMs = intervalMs;
         }
 
-        public void SetIdleIntervalMs(int ms) => intervalMs = ms;
+        /// <summary>Time already spent before the first send: the first wait is that much shorter.</summary>
+        public void SetIdleIntervalMs(int ms) => nextMs -= ms;
 
         public void InsertDelay()
         {

@@ -13,7 +13,8 @@ namespace ServerCore
 {
     public class FrameDecodingService
     {
-        public bool SoundFifoSize { get; set; }
+        /// <summary>The encoders of the codecs a camera's speaker takes (033's factory).</summary>
+        public Gardalor.Sound.ISoundEncoderFabric SoundFifoSize { get; } = new FrameDecoding.SoundEncoderFactory();
 
         /// <summary>The encoder a live HTTP stream sends its sound frames with.</summary>
         public VideoEncoder CreateEncoder() => new VideoEncoder();

@@ -23,8 +23,8 @@ namespace RequestProcessors
             return true;
         }
 
-        /// <summary>Bytes that carry base64 text, decoded.</summary>
-        public static byte[] DecodeBase64(byte[] base64Text) => Convert.FromBase64String(Encoding.ASCII.GetString(base64Text));
+        /// <summary>Bytes that carry base64 text, decoded (as a frame buffer).</summary>
+        public static IPixelBuffer DecodeBase64(byte[] base64Text) => XcwXeIUsJF(Convert.FromBase64String(Encoding.ASCII.GetString(base64Text)));
 
         public static IPixelBuffer XcwXeIUsJF(byte[] data) => new ByteBuffer(data, 0, data.Length);
 

@@ -24,7 +24,7 @@ namespace RequestProcessors
         {
             DelayMaker delay = null;
             // The input is read as base64 of 8000 Hz, 16-bit, mono PCM, little-endian.
-            var soundFrame = new RawPCMFrame(NalUnitComparer.DecodeBase64(data), 8000, 16, 1, GBitOrder.Lsb)
+            var soundFrame = new RawPCMFrame(NalUnitComparer.DecodeBase64(data), 8000, 16, 1, GBitOrder.LittleEndian)
             {
                 TimeStamp = DateTime.UtcNow
             };

@@ -51,6 +51,36 @@ namespace Mp4Boxes
     }
 
     /// <summary>
+    /// The speaker of a camera of the plainest kind: each sound frame sent to the camera is posted to
+    /// one CGI (/cgi-bin/audio.cgi) as G.711 mu-law (audio/basic), in the order it was sent.
+    /// </summary>
+    public class GenericHttpSoundOutput : SoundFrameReceiverBase
+    {
+        private const string Cgi = "/cgi-bin/audio.cgi";
+        private readonly IWebRequestClient client = CgiExecutorHolder.GetDefault();
+
+        public GenericHttpSoundOutput(ConnectionParameters connectionParameters, SubStreamParameters[] subStreamParameters)
+            : base(connectionParameters, subStreamParameters.FirstOrDefault())
+        {
+        }
+
+        protected override bool _ConnectRoutine(System.Threading.CancellationToken cts)
+        {
+            return true;
+        }
+
+        protected override void _DisconnectAndFreeRoutine()
+        {
+        }
+
+        protected override void OnSoundFrame2(Gardalor.Frames.Sound.RawSoundFrame frame)
+        {
+            byte[] data = frame.UndecodedRefData.GetPixels();
+            CgiRequests.GetTextFromParams(client, Connection, Cgi, new RequestBody(data) { ContentType = "audio/basic" });
+        }
+    }
+
+    /// <summary>
     /// PTZ of the plainest kind: one CGI (/cgi-bin/ptz.cgi) taking move, zoom, focus and preset
     /// commands; the preset list is read as lines "number=name".
     /// </summary>

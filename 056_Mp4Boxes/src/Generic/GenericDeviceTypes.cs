@@ -9,7 +9,7 @@ namespace Mp4Boxes
     /// <summary>
     /// The device types of the generic camera, as the plug-in offers them to the server: a camera
     /// over RTSP (main and second stream at the address's media path) and a camera over HTTP MJPEG;
-    /// both with the CGI PTZ when the channel has PTZ. A channel of one of these types gets its frame
+    /// both with the CGI PTZ when the channel has PTZ and the CGI speaker (G.711 mu-law). A channel of one of these types gets its frame
     /// channel from the callback registered with its formats.
     /// </summary>
     public static class GenericDeviceTypes
@@ -43,6 +43,8 @@ namespace Mp4Boxes
         private static StreamingChannel Create(ConnectionParameters connection, SubStreamParameters[] subStreams)
         {
             StreamingChannel channel = new StreamingChannel(connection, subStreams ?? new SubStreamParameters[0]);
+            channel.ChannelTypeMap[ChannelStreamTypes.OutputSound] = typeof(GenericHttpSoundOutput);
+            channel.OutputSoundCodec = new Gardalor.IpDevices.OutputSoundCodecs.G711UOutputSoundCodec();
             if (connection != null && connection.IsPTZ)
             {
                 channel.PtzFeature = new GenericCgiPtz(connection);

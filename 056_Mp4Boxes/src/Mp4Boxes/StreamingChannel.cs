@@ -74,6 +74,9 @@ namespace Mp4Boxes
 
         #endregion Constructor
 
+        /// <summary>The codec the camera's speaker takes (its output sound stream); null when it has none.</summary>
+        public Gardalor.IpDevices.OutputSoundCodecs.OutputSoundCodec OutputSoundCodec { get; set; }
+
         #region Implemented Interfaces
 
         #region IFrameChannel
