@@ -20,6 +20,8 @@ using Gardalor.RealTimeFrameProviding;
 using ServiceHosting;
 using Tests.NetworkServer;
 using Xunit;
+using NoInfoChannelConnection = app053::Gardalor.RealTimeFrameProviding.NoInfoChannelConnection;
+using SwitchManualRecCommand = app053::Gardalor.RealTimeFrameProviding.SwitchManualRecCommand;
 
 namespace Tests.ClientServiceLayer
 {
@@ -61,8 +63,9 @@ namespace Tests.ClientServiceLayer
             return manager;
         }
 
-        /// <summary>The loopback server: each live proxy request is recorded and answered with frames, each followed by its picture bytes.</summary>
-        private static void Serve(TcpListener listener, ConcurrentQueue<rp055::ServerCore.ProxyRequest> requests, ConcurrentQueue<Guid> ended)
+        /// <summary>The loopback server: channel commands are recorded and done; each live proxy request is recorded and answered with frames, each followed by its picture bytes.</summary>
+        private static void Serve(TcpListener listener, ConcurrentQueue<rp055::ServerCore.ProxyRequest> requests, ConcurrentQueue<Guid> ended,
+            ConcurrentQueue<object> commands = null)
         {
             while (true)
             {
@@ -75,7 +78,15 @@ namespace Tests.ClientServiceLayer
                     {
                         var stream = client.GetStream();
                         stream.ReadTimeout = 10000;
-                        if (!RequestFraming.TryReadObject(stream, out var request) || !(request is rp055::ServerCore.ProxyRequest live))
+                        if (!RequestFraming.TryReadObject(stream, out var request))
+                            return;
+                        if (request is rp055::ServerCore.ChannelCommandRequest || request is rp055::ServerCore.MultipleCommandsRequest)
+                        {
+                            commands?.Enqueue(request);
+                            RequestFraming.WriteEnd(stream);
+                            return;
+                        }
+                        if (!(request is rp055::ServerCore.ProxyRequest live))
                             return;
                         requests.Enqueue(live);
                         try
@@ -156,6 +167,41 @@ namespace Tests.ClientServiceLayer
             finally
             {
                 ApplicationContext.GetInstance().CameraServiceFactory = null;
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void RealTimeChannel_CommandsGoToTheChannelsServer()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var commands = new ConcurrentQueue<object>();
+            new Thread(() => Serve(listener, new ConcurrentQueue<rp055::ServerCore.ProxyRequest>(), new ConcurrentQueue<Guid>(), commands)) { IsBackground = true }.Start();
+            try
+            {
+                Guid proxied = Guid.NewGuid();
+                var controller = new RealTimeChannelController(StartClient(((IPEndPoint)listener.LocalEndpoint).Port, proxied, Guid.NewGuid(), Guid.NewGuid()));
+                var channel = controller.GetRealTimeCameraChannel(proxied);
+
+                // A command waited for goes at once as the server's ChannelCommandRequest, with the user.
+                channel.ExecCommand(new SwitchManualRecCommand { ChannelIds = { proxied }, IsOn = true }, true);
+                var sent = Assert.IsType<rp055::ServerCore.ChannelCommandRequest>(Assert.Single(commands));
+                Assert.True(Assert.IsType<SwitchManualRecCommand>(sent.ChannelCommand).IsOn);
+                Assert.Equal(new[] { proxied }, sent.ChannelCommand.ChannelIds);
+                Assert.Equal("op", sent.AuthInfo.UserName);
+
+                // Generated events are queued and sent in batches (MultipleCommandsRequest, at most one a second).
+                commands.TryDequeue(out _);
+                var initiator = new SystemInitiator(SystemInitiatorTypes.SimpleManaged);
+                for (var i = 0; i < 2; i++)
+                    channel.ExecCommand(new rp055::ServerCore.GenerateEventCommand(CoreEvent.CreateChannelEvent(proxied, new NoInfoChannelConnection(), initiator)), false);
+                Assert.True(SpinWait.SpinUntil(() => commands.OfType<rp055::ServerCore.MultipleCommandsRequest>().Sum(r => r.MultipleCommands.Count) == 2, 10000));
+                Assert.All(commands, r => Assert.All(((rp055::ServerCore.MultipleCommandsRequest)r).MultipleCommands,
+                    c => Assert.IsType<NoInfoChannelConnection>(c.Event.RawEvent)));
+            }
+            finally
+            {
                 listener.Stop();
             }
         }
