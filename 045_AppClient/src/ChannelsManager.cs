@@ -1,3 +1,4 @@
+extern alias a010;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -99,7 +100,9 @@ namespace App.Client
     /// </summary>
     public void ApplyChanges()
     {
-      var all = (_channelsConfigReader.SecChannels ?? Enumerable.Empty<SecChannel>()).Where(x => x != null).ToList();
+      // A channel bound to another server is that server's: one this server backs up starts here on a take-over only.
+      var all = (_channelsConfigReader.SecChannels ?? Enumerable.Empty<SecChannel>()).Where(x => x != null && !IsBoundElsewhere(x.Id)).ToList();
+      FillReservedChannels();
       lock (_channelsLock)
       {
         _channels.Clear();
@@ -317,6 +320,83 @@ namespace App.Client
         {
           _log.Warn(ex, "Channel " + channel.ChannelId + " was not removed.");
         }
+      }
+    }
+
+    private Guid ServerId() => _services != null && _services.IsRegistered(typeof(Gardalor.ConfigProviding.ISingleServerConfigReader))
+      ? Gardalor.ConfigProviding.SingleServerConfigReaderExtensions.TryGetServerId(_services.GetService<Gardalor.ConfigProviding.ISingleServerConfigReader>()) : Guid.Empty;
+
+    private CommonConfig CommonConfig() => _services != null && _services.IsRegistered(typeof(ICommonConfigController))
+      ? _services.GetService<ICommonConfigController>().GetCommonConfig() : null;
+
+    private bool IsBoundElsewhere(Guid channelId)
+    {
+      var serverId = ServerId();
+      var bindings = CommonConfig()?.TryGetBindings(channelId);
+      return serverId != Guid.Empty && bindings != null && bindings.ServerId != Guid.Empty && bindings.ServerId != serverId;
+    }
+
+    private ChannelReservationManager Reserving() => _services != null && _services.IsRegistered(typeof(IServerReserving))
+      ? _services.GetService<IServerReserving>() as ChannelReservationManager : null;
+
+    /// <summary>The channels of other servers this server backs up (their servers' failures are counted for them).</summary>
+    private void FillReservedChannels()
+    {
+      var config = CommonConfig();
+      var serverId = ServerId();
+      if (config != null && serverId != Guid.Empty)
+        Reserving()?.FillMyReservedChannels(config.GetServerReservedChannels(serverId).Where(x => IsBoundElsewhere(x.Id)).ToList());
+    }
+
+    /// <summary>
+    /// The config storage's reserve monitor (010) takes over the channels of a failed server this server backs up and
+    /// gives them back when it answers again: they start and stop here.
+    /// </summary>
+    public void FollowReservation(a010::EventUtilities.IServerConfigProvider provider)
+    {
+      FillReservedChannels();
+      provider.AddServerIdChanged(StartReservedChannel);
+      provider.AddChannelRemoved(StopReservedChannel);
+    }
+
+    /// <summary>Starts a taken-over channel within the licence's reserve channels (none without a key).</summary>
+    public void StartReservedChannel(Guid channelId)
+    {
+      var controller = RtChannels();
+      var reserving = Reserving();
+      if (controller == null || reserving == null || !reserving.StartReserveUnavailableServers(channelId))
+        return;
+      try
+      {
+        if (!controller.IsRealTimeCameraChannelExist(channelId))
+          controller.AddRtChannel(channelId);
+        controller.StartRtChannel(channelId);
+        _log.Info("Reserved channel " + channelId + " started.");
+      }
+      catch (Exception ex)
+      {
+        reserving.StopReserveAvailableServers(channelId);
+        _log.Warn(ex, "Reserved channel " + channelId + " did not start.");
+      }
+    }
+
+    /// <summary>Stops a given-back channel (its own server runs it again).</summary>
+    public void StopReservedChannel(Guid channelId)
+    {
+      var controller = RtChannels();
+      var reserving = Reserving();
+      if (controller == null || reserving == null || !reserving.IsReserving(channelId))
+        return;
+      reserving.StopReserveAvailableServers(channelId);
+      try
+      {
+        controller.StopRtChannel(channelId);
+        controller.RemoveRtChannel(channelId);
+        _log.Info("Reserved channel " + channelId + " stopped.");
+      }
+      catch (Exception ex)
+      {
+        _log.Warn(ex, "Reserved channel " + channelId + " was not stopped.");
       }
     }
 

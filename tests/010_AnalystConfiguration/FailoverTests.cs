@@ -9,14 +9,27 @@ using System.Threading;
 using a010::AnalystConfiguration;
 using a010::AppEnvironment;
 using a010::Gardalor.ClientServer.Videowall;
+using App.Client;
+using App.Licensing;
+using AppServices;
+using aXDAXIdGllOaXcuGlAAu;
+using Gardalor;
 using Gardalor.Config;
 using Gardalor.ConfigProviding;
 using Gardalor.Network;
+using Gardalor.RealTimeFrameProviding;
+using ServiceHosting;
 using Xunit;
 using CoreEvent = Gardalor.RealTimeFrameProviding.CoreEvent;
+using ICommonConfigController = Gardalor.Config.ICommonConfigController;
+using ServerConfigProvider = aXDAXIdGllOaXcuGlAAu.ServerConfigProvider;
+using IChannelsConfigReader = Gardalor.Config.IChannelsConfigReader;
+using ServiceHost = ServiceHosting.ServiceHost;
 
 namespace Tests.AnalystConfiguration
 {
+    // The licence module's state and the current host are process-wide.
+    [Collection("Licensing")]
     public class FailoverTests
     {
         private class Store : IVideowallConfigStore
@@ -37,13 +50,61 @@ namespace Tests.AnalystConfiguration
             public SingleServerConfig TryGetSingleServerConfig() { return Config; }
         }
 
-        private class Reserving : IServerReserving
+        // The reserve server's services as its module joins them (045's channels keeper, reservation counter, licence),
+        // with the live channels recorded.
+        public class Module : L4nNO4Boe8MBstod2C5
         {
-            public readonly List<bool> Seen = new List<bool>();
-            public bool IsReservedModeActived => false;
-            public IEnumerable<SecChannel> AllReservedChannels => null;
-            public IEnumerable<SecChannel> ChangedReservedChannels => null;
-            public void UpdateServerUnavailableStatus(Guid serverId, bool isAvailable) { lock (Seen) Seen.Add(isAvailable); }
+            public static CommonConfig Config;
+            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context) => modules.XgS5MVwNXHo<LicensingModule>();
+            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            {
+                services.ory5MHSQobW<ICommonConfigController>(new ServerConfig());
+                services.x065Mp1dD55<ICommonConfigReader, ServerConfig>();
+                services.x065Mp1dD55<ISingleServerConfigReader, ServerConfig>();
+                services.x065Mp1dD55<IChannelsConfigReader, App.Client.ChannelsConfigReader>();
+                services.x065Mp1dD55<ServerConfigProvider, Publisher>();
+                services.x065Mp1dD55<ManagedServiceBase, ServerStateManager>();
+                services.x065Mp1dD55<IServerReserving, ChannelReservationManager>();
+                services.ory5MHSQobW<IRtChannelsController>(new LiveChannels());
+                services.x065Mp1dD55<IChannelsManager, ChannelsManager>();
+            }
+        }
+
+        public class ServerConfig : ICommonConfigController, ICommonConfigReader, ISingleServerConfigReader
+        {
+            public CommonConfig GetCommonConfig() => Module.Config;
+            public event Action ConfigOnServerChanged { add { } remove { } }
+            public void OnConfigChangedCritical() { }
+            public SingleServerConfig TryGetSingleServerConfig() => new SingleServerConfig(Module.Config);
+        }
+
+        public class Publisher : ServerConfigProvider, IServerStatePublisher
+        {
+            public IServerStatePublisher fiO5SrgOqaR() => this;
+            public void fxSAdxALxEW(ServerStates state) { }
+        }
+
+        public class LiveChannels : IRtChannelsController
+        {
+            public readonly List<string> Seen = new List<string>();
+            public event Action<Guid> RtChannelStoped { add { } remove { } }
+            public event Action<Guid> RtChannelStarted { add { } remove { } }
+            public bool IsRealTimeCameraChannelExist(Guid channelId) => false;
+            public RealTimeCameraChannel GetRealTimeCameraChannel(Guid channelId) => null;
+            public IEnumerable<RealTimeCameraChannel> GetAllRealTimeCameraChannels() => new RealTimeCameraChannel[0];
+            public void AddRtChannel(Guid channelId) { }
+            public void StartRtChannel(Guid channelId) { lock (Seen) Seen.Add("start " + channelId); }
+            public void StopRtChannel(Guid channelId) { lock (Seen) Seen.Add("stop " + channelId); }
+            public void RemoveRtChannel(Guid channelId) { }
+        }
+
+        class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("FailoverTest") { } }
+
+        class Handler : CommandHandler
+        {
+            public void Handle(ServiceProvider serviceProvider) { }
+            public void Dispatch(CommandRequest request) { request.Terminate(0, "test done"); }
+            public void Release() { }
         }
 
         private static void WaitFor(Func<bool> condition)
@@ -55,10 +116,12 @@ namespace Tests.AnalystConfiguration
 
         /// <summary>
         /// Job 9, failover, on the reserve server's side with the two servers' configs: its monitor asks the main server
-        /// (fast reservation) over the request protocol each second whether it is up. While nothing answers at its
-        /// address, the channel the reserve server backs up is taken over (once, with one ReservingStartedEvent); when
-        /// the main server answers with its id (here the test's listener on its port, answering as 055's
-        /// ServerIsAvailableRequestProcessor does behind the licence check), the channel is given back.
+        /// (fast reservation) over the request protocol each second whether it is up. The reserve server's channels keeper
+        /// (045) starts its own channel only; while nothing answers at the main server's address, the channel the reserve
+        /// server backs up is taken over (once, with one ReservingStartedEvent) and started there, within the licence's
+        /// reserve channels (none without a key); when the main server answers with its id (here the test's listener on
+        /// its port, answering as 055's ServerIsAvailableRequestProcessor does behind the licence check), the channel is
+        /// given back and stops on the reserve server.
         /// </summary>
         [Fact]
         public void ChannelsOfAFailedServerMoveToItsReserveAndGoBackWhenItAnswers()
@@ -68,42 +131,52 @@ namespace Tests.AnalystConfiguration
             var port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
             Guid reserve = Guid.NewGuid(), main = Guid.NewGuid();
+            // the reserve server's copy of the common config: it is named first (this server)
             var config = new CommonConfig("hash");
+            config.Servers.Add(new SecServer { Id = reserve, Name = "Reserve", ServerNetworkInfo = new Gardalor.ClientServer.Videowall.ServerNetworkInfo { Ip = "127.0.0.1", Port = 1 } });
             config.Servers.Add(new SecServer { Id = main, Name = "Main", UseFastReservation = true, ServerNetworkInfo = new Gardalor.ClientServer.Videowall.ServerNetworkInfo { Ip = "127.0.0.1", Port = port } });
-            var reserveServer = new SecServer { Id = reserve, Name = "Reserve", ServerNetworkInfo = new Gardalor.ClientServer.Videowall.ServerNetworkInfo { Ip = "127.0.0.1", Port = 1 } };
-            config.Servers.Add(reserveServer);
             var reserved = new SecChannel { Id = Guid.NewGuid(), Name = "Gate" };
             var other = new SecChannel { Id = Guid.NewGuid(), Name = "Yard" };
+            var own = new SecChannel { Id = Guid.NewGuid(), Name = "Hall" };
             config.ChannelsConfig.AddChannel(null, reserved);
             config.ChannelsConfig.AddChannel(null, other);
+            config.ChannelsConfig.AddChannel(null, own);
             config.ChannelsBindings[reserved.Id] = new ChannelBindings { ServerId = main, ReservedServerId = reserve };
             config.ChannelsBindings[other.Id] = new ChannelBindings { ServerId = main };
-            var own = new CommonConfig("own");
-            own.Servers.Add(reserveServer);
+            config.ChannelsBindings[own.Id] = new ChannelBindings { ServerId = reserve };
+            Module.Config = config;
+            var services = ServiceHostFactory.Start<Module>(new ServiceHost(new Handler(), new Service()),
+                new StartupArguments(new string[0], false)).GetServiceProvider();
+            var channels = (ChannelsManager)services.GetService<IChannelsManager>();
+            var live = (LiveChannels)services.GetService<IRtChannelsController>();
+            var reserving = (ChannelReservationManager)services.GetService<IServerReserving>();
+            channels.StartAllChannels();
+            lock (live.Seen) Assert.Equal(new[] { "start " + own.Id }, live.Seen);
+            // without a key the licence has no reserve channels: a take-over starts nothing
+            channels.StartReservedChannel(reserved.Id);
+            lock (live.Seen) Assert.Single(live.Seen);
+            services.GetService<ILicenseState>().LicenseParameters = new LicParams { MaxReservedChannels = 1 };
 
-            // The server's channel core hears of channels taken over and given back through the notifier.
+            // The server's channels keeper hears of channels taken over and given back through the notifier.
             var notifier = new ReplicationArchiveProvider(null, null, null, null, null, null);
-            var taken = new List<Guid>();
-            var givenBack = new List<Guid>();
-            notifier.AddServerIdChanged(id => { lock (taken) taken.Add(id); });
-            notifier.AddChannelRemoved(id => { lock (givenBack) givenBack.Add(id); });
+            channels.FollowReservation(notifier);
             var published = new List<CoreEvent>();
             Action<CoreEvent> listen = e => { lock (published) published.Add(e); };
             ChannelEventPublisher.Published += listen;
-            var reserving = new Reserving();
             var store = new Store { Config = config };
             var answering = true;
             Thread mainServer = null;
             try
             {
-                var monitor = new ReservedServerMonitor(null, new Reader { Config = new SingleServerConfig { Config = own } },
+                var monitor = new ReservedServerMonitor(null, new Reader { Config = new SingleServerConfig { Config = config } },
                     new ReservationChannelSwitcher(notifier, new CoreEventPublisher()), store, reserving);
                 monitor.StartServerListRefresh();
 
                 // nothing answers at the main server's address
-                WaitFor(() => { lock (taken) return taken.Count > 0; });
+                WaitFor(() => { lock (live.Seen) return live.Seen.Count > 1; });
                 Thread.Sleep(1500);   // more rounds: still taken over once
-                lock (taken) Assert.Equal(new[] { reserved.Id }, taken);
+                lock (live.Seen) Assert.Equal(new[] { "start " + own.Id, "start " + reserved.Id }, live.Seen);
+                Assert.True(reserving.IsReserving(reserved.Id));
                 lock (published) Assert.Single(published, e => e.RawEvent is a010::Gardalor.RealTimeFrameProviding.ReservingStartedEvent);
 
                 // the main server is back: it answers the availability request at its address
@@ -130,13 +203,12 @@ namespace Tests.AnalystConfiguration
                     }
                 }) { IsBackground = true };
                 mainServer.Start();
-                WaitFor(() => { lock (givenBack) return givenBack.Count > 0; });
-                lock (givenBack) Assert.Equal(new[] { reserved.Id }, givenBack);
+                WaitFor(() => { lock (live.Seen) return live.Seen.Count > 2; });
+                lock (live.Seen) Assert.Equal("stop " + reserved.Id, live.Seen[2]);
+                Assert.False(reserving.IsReserving(reserved.Id));
                 lock (published) Assert.Single(published, e => e.RawEvent is a010::Gardalor.RealTimeFrameProviding.ReservingStoppedEvent);
                 lock (requests)
                     Assert.Equal("http://127.0.0.1:" + port, Assert.IsType<rp055::ServerCore.ServerIsAvailableRequest>(requests[0]).ServerUrl);
-                lock (reserving.Seen)
-                    Assert.True(reserving.Seen.Contains(false) && reserving.Seen.Last());   // down, then up
 
                 // the monitor tracks nothing once no channel of another server is backed up here
                 config.ChannelsBindings.Remove(reserved.Id);

@@ -54,7 +54,7 @@ namespace App.Client
 
     /// <summary>
     /// The config storage on the ports the network server took (Config/netports: request port, web API
-    /// port); the storage is reached at the request port.
+    /// port); the storage is reached at the request port. The server's channels follow its reserve monitor.
     /// </summary>
     private void StartConfigStorage()
     {
@@ -63,7 +63,8 @@ namespace App.Client
       try
       {
         var ports = System.IO.File.ReadAllText(NetworkFrontEndHost.PortsFilePath).Split(' ');
-        _configStorage.Create(new a010::AppEnvironment.IServerPorts(int.Parse(ports[0]), int.Parse(ports[1])));
+        var provider = _configStorage.Create(new a010::AppEnvironment.IServerPorts(int.Parse(ports[0]), int.Parse(ports[1])));
+        (ServiceHostFactory.GetInstance()?.GetServiceProvider()?.GetService<IChannelsManager>() as ChannelsManager)?.FollowReservation(provider);
         Logger.Info("Config storage started on port " + ports[0]);
       }
       catch (Exception ex)
