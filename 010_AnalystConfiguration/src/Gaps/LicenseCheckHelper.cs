@@ -5,7 +5,7 @@ namespace Gardalor.Config
 {
     [Serializable]
 
-    public class LicenseCheckHelper
+    public partial class LicenseCheckHelper
     {
         // <gen>
         public static dynamic GetUsedLicParams(CommonConfig config, Guid id) { throw new NotImplementedException(); }

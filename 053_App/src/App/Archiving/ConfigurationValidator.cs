@@ -1,15 +1,24 @@
+extern alias a010;
 using Gardalor;
 using Gardalor.CameraAnalytics.Settings;
 using Gardalor.Config;
 using Gardalor.Scenario;
+// Held out (053/GAPS.md): PTZ tour states and the heat-map check (below).
+#if VALIDATOR_HELD_OUT
 using Gardalor.Tour;
+#endif
 using DeviceTypes;
+#if VALIDATOR_HELD_OUT
 using HeatMaps.Logic;
+#endif
 using AppServices;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+// The licence helper and the grid capacities are 010's.
+using LicenseCheckHelper = a010::Gardalor.Config.LicenseCheckHelper;
+using GridTypesHelper = a010::ConfigStorage.Rest.Configure.Objects.System.GridTypesHelper;
 namespace App.Archiving
 {
     public class ConfigurationValidator
@@ -51,7 +60,10 @@ namespace App.Archiving
             }
 
             CheckServerLicenses(config);
+            // Held out (053/GAPS.md): which channels restrict these analysts, and when they are allowed, is known in no part.
+#if VALIDATOR_HELD_OUT
             CheckRestrictedAnalysts(config);
+#endif
             // An empty group list is reported, and validation goes on to the users.
             if (config.UserGroups.Count() == 0)
             {
@@ -219,6 +231,8 @@ namespace App.Archiving
                         continue;
                     }
 
+                    // Held out (053/GAPS.md): the device-type catalogue (DeviceInfos, capabilities) and the single-stream feature flag are in no part.
+#if VALIDATOR_HELD_OUT
                     DeviceInfo deviceInfo = AppServices.ApplicationContext.GetInstance().DeviceInfos[channel.DevTypeId];
                     // Two capability bits are tested. A device with either bit set takes part in
                     // the alternative-stream checks below.
@@ -251,6 +265,7 @@ namespace App.Archiving
                             }
                         }
                     }
+#endif
 
                     // This indexes StreamsSettings by the analysed stream type, so that stream's
                     // settings entry must exist for the channel.
@@ -285,12 +300,15 @@ namespace App.Archiving
             }
 
             List<Guid> analyticsServerIds = analyticsServers.Select((SecServer server) => { return server.Id; }).ToList();
+            // Held out (053/GAPS.md): the built-in analytics server (its flag and id) is in no part.
+#if VALIDATOR_HELD_OUT
             // The built-in analytics server id joins the list, so cameras bound to it are treated
             // like cameras bound to any analytics server.
             if (AppServices.FeatureFlags.IsBuiltInAnalyticsServerEnabled())
             {
                 analyticsServerIds.Add(AppServices.WellKnownIds.BuiltInAnalyticsServerId);
             }
+#endif
 
             foreach (Guid channelId in config.ChannelsBindings.Keys)
             {
@@ -530,6 +548,8 @@ namespace App.Archiving
                 }
             }
 
+            // Held out (053/GAPS.md): the servers' platform (029 PlatformInformation has no members) and which OS versions are legacy are known in no part.
+#if VALIDATOR_HELD_OUT
             // Servers running a Linux OS version that PlatformHelper marks as legacy may not host
             // analytics or remote analytics. When any such server exists, the per-user connection
             // limit is rejected for every group that enables it.
@@ -559,6 +579,7 @@ namespace App.Archiving
                     ReportError(Gardalor.ClientServer.Config.NotificationInitiatorType.UserOrGroup, LocalizedMessages.LocalizedStrings.NotificationMessages.ConnectionLimitUnsupported(), group.Name);
                 }
             }
+#endif
 
             bool editionsConsistent = true;
             SystemEditions systemEdition = config.SystemEdition;
@@ -630,6 +651,8 @@ namespace App.Archiving
                                     {
                                         CheckAnalystSettingsAssigned(channelId, analystId);
                                     }
+                                    // Held out (053/GAPS.md): the heat-map settings (054) and the plans' camera fields of view are not joined to the client yet.
+#if VALIDATOR_HELD_OUT
                                     else if (analystId == new Guid("EDF48EE0-78B0-45C0-93A0-98E739996124"))
                                     {
                                         if (IsHeatMapCameraMissingOnPlans(channelId))
@@ -638,6 +661,7 @@ namespace App.Archiving
                                             ReportError(Gardalor.ClientServer.Config.NotificationInitiatorType.Camera, message, channel.Name);
                                         }
                                     }
+#endif
                                     else if (analystId == new Guid("19E81851-F745-4F71-AE70-1D4B7BC3900B"))
                                     {
                                         SystemEditions edition = LicenseCheckHelper.DetermineSystemEdition(server.LicParams);
@@ -660,7 +684,10 @@ namespace App.Archiving
                                         }
                                     }
 
+                                    // Held out (053/GAPS.md): camera-side analysts: CameraAnalystAttribute and the analyst catalogue's types are in no part.
+#if VALIDATOR_HELD_OUT
                                     CheckCameraAnalystSettings(channel.Id, analystId);
+#endif
                                 }
 
                                 CheckAnalyseStream(channel);
@@ -691,6 +718,8 @@ namespace App.Archiving
                             }
                         }
 
+                        // Held out (053/GAPS.md): scenario descriptors (ScenarioActionDescriptors, ScenarioEventDescriptors) and ScenarioCondition.IsConfigured are in no part.
+#if VALIDATOR_HELD_OUT
                         foreach (KeyValuePair<Guid, List<ScenarioAction>> handler in channel.EventHandlers)
                         {
                             foreach (ScenarioAction scenarioAction in handler.Value)
@@ -712,7 +741,10 @@ namespace App.Archiving
                                 }
                             }
                         }
+#endif
 
+                        // Held out (053/GAPS.md): PTZ tour states: 029's PtzTour keeps preset positions only (no PtzTourState, PresetNum, StayingInterval).
+#if VALIDATOR_HELD_OUT
                         foreach (PtzTour tour in channel.PTZTours)
                         {
                             if (String.IsNullOrWhiteSpace(tour.Name))
@@ -741,6 +773,7 @@ namespace App.Archiving
                                 }
                             }
                         }
+#endif
                     }
                 }
 
@@ -841,6 +874,8 @@ namespace App.Archiving
             ReportWarning(Gardalor.ClientServer.Config.NotificationInitiatorType.Camera, string.Format(LocalizedMessages.LocalizedStrings.NotificationMessages.AnalystStreamMismatchWarning(), channel.Name), channel.Name);
         }
 
+        // Held out (053/GAPS.md): camera-side analysts (above).
+#if VALIDATOR_HELD_OUT
         /// <summary>
         /// Reports a missing settings blob only for camera-side analysts (types carrying
         /// CameraAnalystAttribute) whose channel has a settings entry for them. An absent entry
@@ -871,6 +906,7 @@ namespace App.Archiving
                 ReportError(Gardalor.ClientServer.Config.NotificationInitiatorType.Camera, channel.Name + ". " + LocalizedMessages.CameraMessages.AnalystSettingsMissing() + " \"" + descriptor.Name + "\"", channel.Name);
             }
         }
+#endif
 
         /// <summary>
         /// Reads the flags by reflection after deserialising. Each missing piece returns early: no
@@ -935,6 +971,8 @@ namespace App.Archiving
             return (firstIsShared && secondIsShared);
         }
 
+        // Held out (053/GAPS.md): the heat-map check (above).
+#if VALIDATOR_HELD_OUT
         /// <summary>
         /// True when the heat-map settings ask to save data but no plan shows this camera with a
         /// visible field of view. An empty or null plan list also counts as missing.
@@ -970,6 +1008,7 @@ namespace App.Archiving
 
             return true;
         }
+#endif
 
         /// <summary>
         /// Any punctuation character other than underscore, hyphen, dot or space makes the name
@@ -988,10 +1027,13 @@ namespace App.Archiving
             return true;
         }
 
+        // Held out (053/GAPS.md): CameraAnalyticsMapper, CameraDevice and the built-in analyst ids are in no part.
+#if VALIDATOR_HELD_OUT
         private static bool HasExclusiveBuiltInAnalyst(SecChannel channel)
         {
             return CameraAnalyticsMapper.GetAnalytics((CameraDevice) (channel)).CameraBuiltInAnalystsSettings.Any((BaseCameraBuiltInAnalystSettings analyst) => { return analyst.IsAnalystEnabled && analyst.Id == AnalystTypeIds.ExclusiveBuiltInAnalyst; });
         }
+#endif
 
         /// <summary>
         /// Every server's licence is compared against the first server's. The first is compared
@@ -1009,6 +1051,8 @@ namespace App.Archiving
             }
         }
 
+        // Held out (053/GAPS.md): restricted analysts (above).
+#if VALIDATOR_HELD_OUT
         /// <summary>
         /// When restricted analysts are not allowed, the three listed analysts are reported on each
         /// restricted channel that has them attached.
@@ -1036,6 +1080,7 @@ namespace App.Archiving
 
             ReportError(Gardalor.ClientServer.Config.NotificationInitiatorType.Camera, string.Format(LocalizedMessages.LocalizedStrings.NotificationMessages.AnalystNotAllowed(), analystTitle), channel.Name);
         }
+#endif
 
         /// <summary>
         /// Each covering set that the grouping tables find becomes one message. The first and third
@@ -1056,6 +1101,8 @@ namespace App.Archiving
                 ReportAnalystGroups(channel, ptzNotRecommended, LocalizedMessages.LocalizedStrings.NotificationMessages.NotRecommendedAnalystsOnPtz(), false);
             }
 
+            // Held out (053/GAPS.md): the exclusive built-in analyst (above).
+#if VALIDATOR_HELD_OUT
             // When the exclusive built-in analyst is enabled and no minimal-table set is covered,
             // one error lists every id from that table. Each set in that table must hold exactly
             // one id, because Single() throws otherwise.
@@ -1066,6 +1113,7 @@ namespace App.Archiving
                 var exclusiveGroups = new List<HashSet<Guid>> { new HashSet<Guid>(exclusiveIds) };
                 ReportAnalystGroups(channel, exclusiveGroups, LocalizedMessages.LocalizedStrings.NotificationMessages.AnalystRequiresExclusiveUse(), true);
             }
+#endif
         }
 
         /// <summary>
