@@ -11,9 +11,11 @@ using System.Collections.Generic;
 
 namespace Gardalor
 {
+    /// <summary>A push message: the users whose devices get it, and what it tells of (event, server, channel, text, time).</summary>
+    [Serializable]
     public class MobilePushMessage
     {
-        public List<MobilePushDeviceInfo> UsersToSend { get; set; }
+        public List<Gardalor.Config.User> UsersToSend { get; set; } = new List<Gardalor.Config.User>();
         public string InitiatorName { get; set; }
         public string EventType { get; set; }
         public string ServerId { get; set; }

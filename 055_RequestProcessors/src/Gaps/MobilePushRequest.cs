@@ -14,6 +14,20 @@ namespace Gardalor.ClientServer
     [Serializable]
     public class MobilePushRequest : ServerRequest
     {
+        public MobilePushRequest()
+        {
+        }
+
+        /// <summary>Push messages for the server of that id, at those addresses, signed in as given.</summary>
+        public MobilePushRequest(ServerUrls serverUrls, Guid serverId, AuthInfo authInfo, Gardalor.MobilePush.MobilePushRunnableMessage[] messages)
+            : base(serverUrls, authInfo)
+        {
+            ServerId = serverId;
+            MessagesToSend.AddRange(messages);
+        }
+
+        public Guid ServerId { get; set; }
+
         public List<Gardalor.MobilePush.MobilePushRunnableMessage> MessagesToSend { get; set; } = new List<Gardalor.MobilePush.MobilePushRunnableMessage>();
     }
 }

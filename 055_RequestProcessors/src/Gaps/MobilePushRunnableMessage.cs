@@ -12,7 +12,9 @@ using System.Collections.Generic;
 
 namespace Gardalor.MobilePush
 {
-    public class MobilePushRunnableMessage
+    /// <summary>A push message queued for sending, with how far it goes (this server's users, or also the other servers').</summary>
+    [Serializable]
+    public class MobilePushRunnableMessage : MobilePushMessage
     {
         public MobilePushSendType SendType { get; set; }
     }

@@ -21,8 +21,9 @@ namespace RequestProcessors
         public override void RegisterServices(ServiceRegistrar registrar, ServiceContext context)
         {
             registrar.x065Mp1dD55<MobilePushService, MobilePushSender>();
-            // Held out: its class is left out of the build (GAPS.md): registrar.x065Mp1dD55<IMobilePushSender, MessageDispatcher>();
-            // Held out: its class is left out of the build (GAPS.md): registrar.x065Mp1dD55<ConnectionMonitor, InactiveDeviceCleaner>();
+            registrar.x065Mp1dD55<IMobilePushSender, MessageDispatcher>();
+            registrar.x065Mp1dD55<ConnectionMonitor, InactiveDeviceCleaner>();
+            registrar.x065Mp1dD55<IServerDirectory, ServerDirectory>();   // the push dispatcher's servers (src/Gaps)
 
             if (context.c5h5M0sl8Fq())
             {
