@@ -139,9 +139,9 @@ namespace Tests.HeatMaps
     internal class FloorPlan : IFloorPlan
     {
         private readonly string _image;
-        private readonly Gardalor.Config.Plan _layout;
+        private readonly Gardalor.ConfigProviding.Plan _layout;
 
-        public FloorPlan(string name, string image, Gardalor.Config.Plan layout)
+        public FloorPlan(string name, string image, Gardalor.ConfigProviding.Plan layout)
         {
             Name = name;
             _image = image;
@@ -170,7 +170,7 @@ namespace Tests.HeatMaps
                 TopLeftPoint = new System.Windows.Point(20, 20), TopRightPoint = new System.Windows.Point(120, 20),
                 BottomRightPoint = new System.Windows.Point(120, 100), BottomLeftPoint = new System.Windows.Point(20, 100)
             };
-            var layout = new Gardalor.Config.Plan();
+            var layout = new Gardalor.ConfigProviding.Plan();
             layout.cameras.Add(new Gardalor.Config.PlanCamera { channel_id = camera, CameraFieldOfView = view });
             return new FloorPlan(name, file, layout);
         }

@@ -1,3 +1,4 @@
+extern alias a010;
 extern alias rp055;
 using System;
 using System.Collections.Generic;
@@ -198,9 +199,28 @@ namespace Tests.HeatMaps
             var folder = Path.Combine(Path.GetTempPath(), "gardalor-heatmaps-" + Guid.NewGuid().ToString("N"));
             var general = new HeatMapGeneralSettings { PathToSavedHMData = folder, SaveHMDataUnloadPeriod = PeopleCountingReportPeriodDuration.Hour };
             var settings = new HeatMapChannelSpecificSettings { IsSaveHMData = true };
-            var plan = FloorPlan.Create("Shop", camera);
+            // the server's configuration (045) over its common config as the config file keeps it: the channel with its
+            // settings, the plug-in's general settings, the plan "Shop" with the camera's field of view; the plan's
+            // picture is the config storage's file of its image id
+            var shop = FloorPlan.Create("Shop", camera);
+            var plan = (Gardalor.ConfigProviding.Plan)shop.GetSource();
+            plan.Name = "Shop";
+            plan.ImageId = Guid.NewGuid();
+            Directory.CreateDirectory(a010::AnalystConfiguration.StoragePaths.PlansPath);
+            File.Copy(shop.GetFullPathToImage(), Path.Combine(a010::AnalystConfiguration.StoragePaths.PlansPath, plan.ImageId.ToString()));
+            var common = new Tests.FaceDetection.FaceDetectionTests.Config();
+            common.Common.ChannelsConfig.RootSecObject.channels.Add(new SecChannel { Id = camera, Name = "Entrance",
+                AnalystsSettings = { [Worker] = Gardalor.Util.SerializationHelper.Serialize(settings) } });
+            common.Common.PluginSettings[Worker] = Gardalor.Util.SerializationHelper.Serialize(general);
+            common.Common.Plans.Add(plan);
+            var xml = new System.Xml.Serialization.XmlSerializer(typeof(Gardalor.ConfigProviding.SingleServerConfig));
+            var written = new StringWriter();
+            xml.Serialize(written, new Gardalor.ConfigProviding.SingleServerConfig(common.Common));
+            var read = ((Gardalor.ConfigProviding.SingleServerConfig)xml.Deserialize(new StringReader(written.ToString()))).Config;
+            Assert.Equal(new System.Windows.Point(120, 100), read.Plans.Single().cameras.Single().CameraFieldOfView.BottomRightPoint);
+            common.Common.Plans[0] = read.Plans.Single();
             var archive = new HeatMapArchive();
-            var configuration = HeatMapConfiguration.Create(new Dictionary<Guid, string> { [camera] = "Entrance" }, new List<IFloorPlan> { plan }, general, settings);
+            var configuration = new ServerSystemConfiguration(common);
             // started as the server starts it: its configuration and archive given through 045's feeder
             using (var feeder = new AnalystFeeder(registry, (c, e, alarm) => { }))
                 feeder.Start(new[] { new AnalystChannelSetting(camera, Worker, settings) { Configuration = configuration, Archive = archive } });

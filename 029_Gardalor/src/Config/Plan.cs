@@ -5,7 +5,7 @@ namespace Gardalor.ConfigProviding
 {
     [Serializable]
 
-    public class Plan
+    public partial class Plan
     {
         // <gen>
         public Guid Id { get; set; }

@@ -198,38 +198,6 @@ namespace t9kiZkoDsmlwZSpCin08
     }
 }
 
-namespace Gardalor.Config
-{
-    /// <summary>
-    /// A floor plan's layout: the cameras placed on it, each with its field of view on the plan.
-    /// </summary>
-    [Serializable]
-    public class Plan
-    {
-        public List<PlanCamera> cameras = new List<PlanCamera>();
-    }
-
-    [Serializable]
-    public class PlanCamera
-    {
-        public Guid channel_id;
-
-        public CameraFieldOfView CameraFieldOfView;
-    }
-
-    /// <summary>
-    /// The quadrilateral a camera's picture covers on the plan, in plan pixels.
-    /// </summary>
-    [Serializable]
-    public class CameraFieldOfView
-    {
-        public System.Windows.Point TopLeftPoint;
-        public System.Windows.Point TopRightPoint;
-        public System.Windows.Point BottomRightPoint;
-        public System.Windows.Point BottomLeftPoint;
-    }
-}
-
 namespace HeatMapCaching
 {
     /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using Gardalor.Config;
+using Gardalor.ConfigProviding;
 using FPuwtrlniVJtOi8EbWOB;
 using G4EFVDJVMq4VsLsUOiIq;
 

@@ -1,3 +1,4 @@
+extern alias a010;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -9,7 +10,7 @@ namespace App.Client.PluginLoading
     /// <summary>
     /// The server's system configuration as the plug-ins read it (ISystemConfiguration, given to the
     /// analysts through their channel host): the channels and the plug-ins' stored settings of the
-    /// common config the server runs with now. What no plug-in on the server asks for is not offered.
+    /// common config the server runs with now, its plans. What no plug-in on the server asks for is not offered.
     /// </summary>
     public class ServerSystemConfiguration : ISystemConfiguration
     {
@@ -60,7 +61,23 @@ namespace App.Client.PluginLoading
         /// <summary>The server's channels (it serves every channel of its config).</summary>
         public IEnumerable<ICameraSettings> GetCurrentServerChannels() => GetChannels();
 
-        public IEnumerable<IFloorPlan> GetPlans() => throw NotOffered();
+        /// <summary>The config's plans with their cameras (GetSource); a plan's picture is the config storage's file of its image id.</summary>
+        public IEnumerable<IFloorPlan> GetPlans() => (Config?.Plans ?? new List<Gardalor.ConfigProviding.Plan>()).Select(p => new ConfigFloorPlan(p)).ToList();
+
+        private class ConfigFloorPlan : IFloorPlan
+        {
+            private readonly Gardalor.ConfigProviding.Plan _plan;
+
+            public ConfigFloorPlan(Gardalor.ConfigProviding.Plan plan) => _plan = plan;
+
+            public Guid ImageId => _plan.ImageId;
+
+            public string Name => _plan.Name;
+
+            public string GetFullPathToImage() => System.IO.Path.Combine(a010::AnalystConfiguration.StoragePaths.PlansPath, _plan.ImageId.ToString());
+
+            public object GetSource() => _plan;
+        }
 
         public IEnumerable<ISecurityObject> GetSecObjects() => throw NotOffered();
 
@@ -73,6 +90,6 @@ namespace App.Client.PluginLoading
             return new DatabaseConfig("127.0.0.1", 3050, "SYSDBA", password);
         }
 
-        private static NotSupportedException NotOffered() => new NotSupportedException("The server's system configuration offers the channels and the plug-ins' settings only");
+        private static NotSupportedException NotOffered() => new NotSupportedException("The server's system configuration offers the channels, the plans and the plug-ins' settings only");
     }
 }
