@@ -862,7 +862,7 @@ namespace ArchiveStorage
                     query.AddComparison(list, list2, list3);
                     // This check comes after the channel filter is added, but it still returns
                     // before any query runs.
-                    if (opts.SelectedEventTypeId == Guid.Empty)
+                    if (opts.SelectedEventTypeId == Guid.Empty || opts.SelectedChannels.Nothing)
                     {
                         return 0;
                     }

@@ -168,8 +168,9 @@ namespace Tests.HttpEvents
                         (bool)json["IsAlarmEvent"], (string)json["Timestamp"], (double)json["Width"] });
                 Assert.Equal(t0.AddSeconds(3), DateTime.FromBinary((long)json["BinaryTimestamp"]));
 
-                // One channel named: the same; another time: none; no event id: 400.
+                // One channel named: the same; the barred one: none; another time: none; no event id: 400.
                 Assert.Single(JArray.Parse(ask(period + "&channelid=" + till, 200)));
+                Assert.Empty(JArray.Parse(ask(period + "&channelid=" + door, 200)));
                 Assert.Empty(JArray.Parse(ask(from(30), 200)));
                 Assert.Equal("eventid is required", ask(period.Substring(0, period.IndexOf("&eventid")), 400));
             }
