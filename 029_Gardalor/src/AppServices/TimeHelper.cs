@@ -28,6 +28,16 @@ namespace AppServices
 		/// True when intervalMs have passed from last to now; last is then set to now. A last time
 		/// in the future (clock set back) is set to now without counting as elapsed.
 		/// </summary>
+		/// <summary>The earlier of two times; a missing one does not count (both missing: null).</summary>
+		public static DateTime? Min(DateTime? first, DateTime? second)
+		{
+			if (first == null)
+				return second;
+			if (second == null)
+				return first;
+			return first < second ? first : second;
+		}
+
 		public static bool tTdMqqbWrb(DateTime now, ref DateTime last, double intervalMs)
 		{
 			if (last > now)

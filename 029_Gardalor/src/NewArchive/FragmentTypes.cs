@@ -9,6 +9,9 @@ namespace Gardalor.NewArchive
         Motion = 1,
         AlarmEvent = 2,
         Frames = 3,
-        Video = Frames
+        Video = Frames,
+        // what the client's playback ranks before frames (053 FragmentAnalyzer): a video container, then a video fragment file
+        VideoContainer = 4,
+        VideFragment = 5
     }
 }

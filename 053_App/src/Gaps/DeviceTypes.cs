@@ -22,6 +22,11 @@ namespace DeviceTypes
         public Logger(string name) : base(name)
         {
         }
+
+        /// <summary>Details (the host's logs have no lower level than information).</summary>
+        public void Verbose(string message) => Info(message);
+
+        public void Exception(Exception exception, string message) => Error(exception, message);
     }
 }
 

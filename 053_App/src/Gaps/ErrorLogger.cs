@@ -25,5 +25,12 @@ namespace AppServices
         public static void LogExc(Exception exception, string message) => GetDefaultLogger().Error(exception, message);
 
         public static void LogWarning(string message) => GetDefaultLogger().Warn(message);
+
+        public static void LogError(string message) => GetDefaultLogger().Error(message);
+
+        /// <summary>Details of the client's work (the host's logs have no lower level than information).</summary>
+        public static void Debug(string message) => GetDefaultLogger().Info(message);
+
+        public static void Debug(Exception exception, string message) => GetDefaultLogger().Info(message + ": " + exception.Message);
     }
 }

@@ -250,6 +250,10 @@ namespace ServerRequestHelpers
     public static class Logger
     {
         public static void LogException(Exception exception, string message) => AppServices.ErrorLogger.LogError(exception, message);
+
+        public static void Exception(Exception exception, string message) => AppServices.ErrorLogger.LogError(exception, message);
+
+        public static void Verbose(string message) => AppServices.ErrorLogger.Debug(message);
     }
 }
 
@@ -267,6 +271,22 @@ namespace Utilities
                 stream.Position = 0;
                 return (T)formatter.Deserialize(stream);
             }
+        }
+    }
+}
+
+namespace AppServices
+{
+    /// <summary>Times moved by a span, kept within the calendar (the playback's fragment windows reach its ends).</summary>
+    public static class TimeWindowCalculator
+    {
+        public static DateTime AddTimeSpan(DateTime time, TimeSpan span)
+        {
+            if (span.Ticks > 0 && DateTime.MaxValue.Ticks - time.Ticks < span.Ticks)
+                return DateTime.MaxValue;
+            if (span.Ticks < 0 && time.Ticks - DateTime.MinValue.Ticks < -span.Ticks)
+                return DateTime.MinValue;
+            return time.Add(span);
         }
     }
 }

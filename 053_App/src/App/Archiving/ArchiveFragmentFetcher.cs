@@ -1,3 +1,4 @@
+extern alias rp055;
 using System;
 using System.Linq;
 using System.Threading.Tasks;
@@ -105,7 +106,7 @@ namespace App.Archiving {
         /// </summary>
         private System.Collections.Generic.List<Gardalor.Archiving.VideoFragment> GetArchiveFragments(System.Guid channelId, System.DateTime from, System.DateTime to, int quality, Gardalor.ClientServer.ServerUrls serverUrls, Gardalor.NewArchive.ArchiveTypes archiveTypes, Gardalor.AuthInfo authInfo)
         {
-            Gardalor.ClientServer.GetFragmentsIntervalRequest getFragmentsIntervalRequest = new Gardalor.ClientServer.GetFragmentsIntervalRequest(serverUrls, channelId, from, to, quality, archiveTypes, authInfo);
+            rp055::ServerCore.GetFragmentsIntervalRequest getFragmentsIntervalRequest = new rp055::ServerCore.GetFragmentsIntervalRequest { ServerUrls = serverUrls, ChannelId = channelId, FromTime = from, ToTime = to, MaxObjectsNum = quality, ArchiveType = archiveTypes, AuthInfo = authInfo };
             getFragmentsIntervalRequest.TimeoutMs = 30000;
             using (AppServices.ArchiveConnection connection = new AppServices.ArchiveConnection(getFragmentsIntervalRequest))
             {

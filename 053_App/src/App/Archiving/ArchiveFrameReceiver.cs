@@ -62,7 +62,7 @@ namespace App.Archiving
         }
 
 
-        public bool IsMediaTransmissionStopped()
+        public bool HasPendingArchive()
         {
             return stopMediaStreaming;
         }
@@ -118,7 +118,7 @@ namespace App.Archiving
                 // The two archives are given different values in the fourth argument (0 and 20)
                 // and the same value, 120, in the fifth.
                 ArchiveKey remoteArchiveInfoMain = new ArchiveKey(serverUrls, ArchiveTypes.Main, auth, 0, 120);
-                ArchiveKey remoteArchiveInfoGross = new ArchiveKey(serverUrls, ArchiveTypes.Gross, auth, 20, 120);
+                ArchiveKey remoteArchiveInfoGross = new ArchiveKey(serverUrls, ArchiveTypes.NewCompressed, auth, 20, 120);
                 remoteArchiveInfos.Add(remoteArchiveInfoMain);
                 remoteArchiveInfos.Add(remoteArchiveInfoGross);
             }
@@ -134,7 +134,7 @@ namespace App.Archiving
             writeLogInfoAboutFoundRemoteArchives(remoteArchiveInfos);
 
             ArchiveMarker playbackParams = new ArchiveMarker(receiverParams.ChannelId,
-                                                               receiverParams.VideoLink.timestmp, receiverParams.IsForward);
+                                                               receiverParams.VideoLink.Timestmp, receiverParams.IsForward);
             internalFramesLoader.ArchiveRecords(playbackParams, remoteArchiveInfos);
         }
 
@@ -167,7 +167,7 @@ namespace App.Archiving
                                      url, remoteArchiveInfo.GetArchiveType(), remoteArchiveInfo.GetChannelId());
             }
 
-            ArchiveServerResolver.Log().Verbose(builder.ToString());
+            ArchiveServerResolver.Log.Verbose(builder.ToString());
         }
     }
 }

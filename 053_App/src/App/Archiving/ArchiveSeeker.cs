@@ -97,7 +97,7 @@ namespace App.Archiving
                 // 10:00:00 and then 09:59:30 differ by 30 s and trigger a reselection.
                 if ((tLastTime - time).Duration() > TimeSpan.FromSeconds(toleranceTimeSec))
                 {
-                    LoadAppropriateFragmentList(currPlaybackParams.GetId(), currPlaybackParams.IsForward(), tLastTime, time);
+                    LoadAppropriateFragmentList(currPlaybackParams.GetId(), currPlaybackParams.IsUpDirection(), tLastTime, time);
                 }
             }
         }
@@ -112,8 +112,8 @@ namespace App.Archiving
             DateTime begTime = toleranceTime.HasValue ? toleranceTime.Value : currPlaybackParams.GetTimestamp();
             // The end is open in the playback direction, so the whole remaining archive is
             // weighed.
-            DateTime endTime = currPlaybackParams.IsForward() ? DateTime.MaxValue : DateTime.MinValue;
-            LoadAppropriateFragmentList(currPlaybackParams.GetId(), currPlaybackParams.IsForward(), begTime, endTime);
+            DateTime endTime = currPlaybackParams.IsUpDirection() ? DateTime.MaxValue : DateTime.MinValue;
+            LoadAppropriateFragmentList(currPlaybackParams.GetId(), currPlaybackParams.IsUpDirection(), begTime, endTime);
         }
 
         public void Close()
@@ -125,7 +125,7 @@ namespace App.Archiving
             // the last start, nothing is restarted.
             if (toleranceTime.HasValue)
             {
-                ArchiveMarker playbackParams = new ArchiveMarker(currPlaybackParams.GetId(), toleranceTime.Value, currPlaybackParams.IsForward());
+                ArchiveMarker playbackParams = new ArchiveMarker(currPlaybackParams.GetId(), toleranceTime.Value, currPlaybackParams.IsUpDirection());
                 toleranceTime = null;
                 currPlaybackParams = playbackParams;
                 start_loading_Frames(currRemoteArchiveInfo, currPlaybackParams);

@@ -166,7 +166,7 @@ namespace App.Archiving
 
                 // Strictly earlier: a fragment starting exactly at the limit would be empty after
                 // trimming and is dropped.
-                if (videoFragment.begLink.timestmp < limit)
+                if (videoFragment.begLink.Timestmp < limit)
                 {
                     var ch = TrimFragmentEnd(limit, videoFragment);
                     res.Add(ch);
@@ -181,8 +181,8 @@ namespace App.Archiving
         /// </summary>
         private static VideoFragment TrimFragmentEnd(DateTime limit, VideoFragment videoFragment)
         {
-            var ch2 = AppServices.TimeHelper.Min(limit, videoFragment.endLink.timestmp).Value;
-            var newF = new FrameLink(videoFragment.endLink.srcid, ch2, videoFragment.endLink.physicLink);
+            var ch2 = AppServices.TimeHelper.Min(limit, videoFragment.endLink.Timestmp).Value;
+            var newF = new FrameLink(videoFragment.endLink.Srcid, ch2, videoFragment.endLink.PhysicLink);
             return new VideoFragment(videoFragment.id, videoFragment.begLink, newF, videoFragment.FragmentType);
         }
 
@@ -195,7 +195,7 @@ namespace App.Archiving
                 {
                     // Takes the first fragment in input order, not the earliest time, so the input
                     // is assumed sorted by start time.
-                    var first = archiveD.First().begLink.timestmp;
+                    var first = archiveD.First().begLink.Timestmp;
                     fragmentsTimes.Add(archiveD.Key, first);
                 }
             }

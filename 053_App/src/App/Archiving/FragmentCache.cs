@@ -74,7 +74,7 @@ namespace App.Archiving {
             {
                 this._serverRequestInfo.Clear();
                 this._serverRequestInfo.AddRange(serversInfo);
-                this._loadRequest = new ArchiveMarker(request.GetId(), request.GetTimestamp(), request.GetArchiveTypes());
+                this._loadRequest = new ArchiveMarker(request.GetId(), request.GetTimestamp(), request.IsUpDirection());
                 this.StartSynchronizeTask(this._loadRequest.GetTimestamp());
             }
             this.Wait();
@@ -91,7 +91,7 @@ namespace App.Archiving {
             {
                 // Refresh times are null until one load has produced usable fragments. Until then
                 // this is false, and no background reload happens.
-                if (this.CalculateBackgroundDownloadTimeInterval(timeUtc, out isCompleted) && AppServices.TimeHelper.PeriodPassed(DateTime.Now, ref this._lastLoadTime, 60000.0))
+                if (this.CalculateBackgroundDownloadTimeInterval(timeUtc, out isCompleted) && AppServices.TimeHelper.tTdMqqbWrb(DateTime.Now, ref this._lastLoadTime, 60000.0))
                 {
                     this.StartSynchronizeTask(timeUtc);
                 }
@@ -112,7 +112,7 @@ namespace App.Archiving {
             }
             RefreshState refreshState = new RefreshState();
             refreshState.Owner = this;
-            refreshState.Window = new ArchiveMarker(this._loadRequest.GetId(), timeUtc, this._loadRequest.GetArchiveTypes());
+            refreshState.Window = new ArchiveMarker(this._loadRequest.GetId(), timeUtc, this._loadRequest.IsUpDirection());
             this._synchronizeTask = new Task(new Action(refreshState.RefreshWorker), TaskCreationOptions.LongRunning);
             this._synchronizeTask.Start();
         }

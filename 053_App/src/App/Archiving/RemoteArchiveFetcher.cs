@@ -1,3 +1,4 @@
+extern alias rp055;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -7,6 +8,7 @@ using Gardalor.Archiving;
 using Gardalor.ClientServer;
 using Gardalor.ClientServer.ClientLib;
 using Gardalor.NewArchive;
+using GetFragmentsRudeRequest = rp055::ServerCore.GetFragmentsRudeRequest;
 
 namespace App.Archiving
 {
@@ -81,8 +83,8 @@ namespace App.Archiving
                 // The request is made only when TestConnection returns false.
                 if (!remoteArchivesHelper.TestConnection(remoteArchiveInfo.GetServerUrls(), remoteArchiveInfo.GetAuth()))
                 {
-                    var request = new GetFragmentsRudeRequest(remoteArchiveInfo.GetServerUrls(), playbackParams.GetId(), remoteArchiveInfo.GetArchiveType(),
-                        MediaTypes.Archive, playbackParams.GetTimestamp(), remoteArchiveInfo.GetAuth());
+                    var request = new GetFragmentsRudeRequest { ServerUrls = remoteArchiveInfo.GetServerUrls(), ChannelId = playbackParams.GetId(), ArchiveType = remoteArchiveInfo.GetArchiveType(),
+                        MediaType = MediaTypes.Video, QueryTimeUtc = playbackParams.GetTimestamp(), AuthInfo = remoteArchiveInfo.GetAuth() };
                     // The 10 s timeout per request stays well inside the 30 s overall wait in
                     // MatchRecordings.
                     request.TimeoutMs = 10000;
@@ -127,8 +129,8 @@ namespace App.Archiving
             List<RecordFragment> resultList = new List<RecordFragment>();
             foreach (VideoFragment fragmentDepot_e in list)
             {
-                DateTime begDate = fragmentDepot_e.begLink.timestmp;
-                DateTime endDate = fragmentDepot_e.endLink.timestmp;
+                DateTime begDate = fragmentDepot_e.begLink.Timestmp;
+                DateTime endDate = fragmentDepot_e.endLink.Timestmp;
                 resultList.Add(new RecordFragment(begDate, endDate, fragmentDepot_e.FragmentType));
             }
             return resultList;

@@ -57,7 +57,7 @@ namespace App.Archiving
 			}
 			try
 			{
-				ArchiveServerResolver.Log().Info("Initialize: find archives");
+				ArchiveServerResolver.Log.Info("Initialize: find archives");
 				_frameReceiver.StartArchivePlayback(parameters, _serverUrls, _authInfo);
 				var isFirstRequest = true;
 				// Each pass opens one connection to the currently selected archive. Timeouts and
@@ -69,7 +69,7 @@ namespace App.Archiving
 					// over.
 					if (!isFirstRequest && !_frameReceiver.HasPendingArchive())
 					{
-						ArchiveServerResolver.Log().Info("Finish: no archives found");
+						ArchiveServerResolver.Log.Info("Finish: no archives found");
 						Sender.Send(new ArchiveFrame(parameters.SessionId, FrameTypes.Video));
 						return;
 					}
@@ -78,12 +78,12 @@ namespace App.Archiving
 					_frameReceiver.ClearActiveArchive();
 					var request = CreateRequest(parameters, isFirstRequest);
 					isFirstRequest = false;
-					ArchiveServerResolver.Log().Info(
+					ArchiveServerResolver.Log.Info(
 							string.Format("Try connect: url={0}, timeLocal={1:O}, type={2}", _frameReceiver.GetSelectedServerUrls(),
 							              _frameReceiver.GetSelectedTime().ToLocalTime(), _frameReceiver.GetSelectedArchiveType()));
 					using (var connection = new ArchiveConnection(request))
 					{
-						ArchiveServerResolver.Log().Info("Connected to archive");
+						ArchiveServerResolver.Log.Info("Connected to archive");
 						try
 						{
 							// Buffers left from a dropped connection are discarded so frames from
@@ -140,11 +140,11 @@ namespace App.Archiving
 						}
 						catch (ArchiveTimeoutException timeoutException)
 						{
-							ArchiveServerResolver.Log().Error(timeoutException, "Timeout exception: " + timeoutException.Message);
+							ArchiveServerResolver.Log.Error(timeoutException, "Timeout exception: " + timeoutException.Message);
 						}
 						catch (ArchiveSwitchException)
 						{
-							ArchiveServerResolver.Log()
+							ArchiveServerResolver.Log
 							                    .Warn(
 									string.Format("Switch to another archive, last received localTime={0}",
 									              _lastVideoTime.HasValue ? _lastVideoTime.Value.ToLocalTime().ToString("O") : ""));
@@ -155,19 +155,19 @@ namespace App.Archiving
 			}
 			catch (ArchiveFinishedException finishedException)
 			{
-				ArchiveServerResolver.Log().Info("Finish: reason = " + finishedException.Message);
+				ArchiveServerResolver.Log.Info("Finish: reason = " + finishedException.Message);
 				return;
 			}
 			catch (Gardalor.ClientServer.ClientLib.ServerConnectionException connectionException)
 			{
-				ArchiveServerResolver.Log().Error(connectionException, "Finish: connection exception");
+				ArchiveServerResolver.Log.Error(connectionException, "Finish: connection exception");
 				Sender.Send(new ArchiveFrame(parameters.SessionId, FrameTypes.Video));
 				return;
 			}
 			catch (Exception exc)
 			{
-				ErrorLogger.LogException(exc, "Unknown exception in RemoteArchive Receiving");
-				ArchiveServerResolver.Log().Error(exc, "Unknown exception in RemoteArchive Receiving");
+				ErrorLogger.LogExc(exc, "Unknown exception in RemoteArchive Receiving");
+				ArchiveServerResolver.Log.Error(exc, "Unknown exception in RemoteArchive Receiving");
 				Sender.Send(new ArchiveFrame(parameters.SessionId, FrameTypes.Video));
 				return;
 			}
@@ -185,7 +185,7 @@ namespace App.Archiving
 			var soundLink = receiverParams.SoundLink == null ? null : item;
 			// Only the first request uses the caller's search type. Reconnects resume from the
 			// selected time: exact when moving forward, default otherwise.
-			var searchType = isFirstRequest ? receiverParams.SearchType : receiverParams.IsForward ? SearchTypes.Exact : SearchTypes.Default;
+			var searchType = isFirstRequest ? receiverParams.SearchType : receiverParams.IsForward ? SearchTypes.Exact : SearchTypes.Auto;
 			var archiveFramesReceiverParams = new ArchiveFramesReceiverParams(receiverParams.GroupId, receiverParams.ChannelId, item, soundLink,
 			                                                                  receiverParams.SessionId, receiverParams.IsForward, receiverParams.Speed,
 			                                                                  receiverParams.CanSkipFrames, receiverParams.ForceOnlyI,
@@ -215,7 +215,7 @@ namespace App.Archiving
 			}
 			// A gap of 15000 ms with no objects counts as a stall. Playback is asked to continue
 			// before the throw so the outer loop can reconnect.
-			if (TimeHelper.HasElapsed(_lastActivityTick, 15000.0))
+			if (TimeHelper.IsElapsed(_lastActivityTick, 15000.0))
 			{
 				_frameReceiver.ContinuePlayback();
 				throw new ArchiveTimeoutException("no activity detected");
@@ -284,7 +284,7 @@ namespace App.Archiving
 			{
 				if (_lastVideoTime == null)
 				{
-					ArchiveServerResolver.Log()
+					ArchiveServerResolver.Log
 					                    .Info(
 							                    string.Format("Received first videoframe, timeLocal={0:O}",
 							                                  videoFrame.TimeStamp.ToLocalTime()));
