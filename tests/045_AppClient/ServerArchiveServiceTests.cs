@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using App.Client.PluginLoading;
+using ArchiveStorage;
 using Gardalor;
 using Gardalor.Archiving;
 using Gardalor.Common;
@@ -51,10 +52,12 @@ namespace Tests.ArchiveStorage
             Assert.Equal("127.0.0.1", service.GetChannelInfos(channel).Single().Ip);
         }
 
-        [Fact]
-        public void ServerArchiveServiceGivesThePluginsTheDecodedFrameNearATime()
+        /// <summary>
+        /// The camera kit's H.264 video (320x240, a key picture every 5) recorded on the channel as 10 frames, 200 ms apart
+        /// from T0; the archive started again on it (with its event database or not).
+        /// </summary>
+        private ArchiveManager RecordVideo(string name, bool withDatabase = false)
         {
-            // the camera kit's H.264 video (320x240, a key picture every 5) recorded as 10 frames, 200 ms apart
             var pictures = new List<byte[]>();
             var picture = new List<byte>();
             foreach (var unit in IpCamera.StandInCamera.SplitAnnexB(Tests.CameraKit.CameraKitHost.H264("320x240")))
@@ -66,7 +69,7 @@ namespace Tests.ArchiveStorage
                     picture.Clear();
                 }
             }
-            var drive = NewDrive("frames");
+            var drive = NewDrive(name);
             SetUp(config, settings, drive);
             var archive = Start(drive, false);
             var task = archive.CreateArchiveTask(Gardalor.NewArchive.ArchiveTypes.Video, channel);
@@ -86,7 +89,13 @@ namespace Tests.ArchiveStorage
                 Assert.True(task.TryArchiveFrame(wrapper));
             }
             Assert.True(archive.StopWorker(20000));
-            var reloaded = Start(drive, false);
+            return Start(drive, withDatabase);
+        }
+
+        [Fact]
+        public void ServerArchiveServiceGivesThePluginsTheDecodedFrameNearATime()
+        {
+            var reloaded = RecordVideo("frames");
             IArchiveService service = new ServerArchiveService(() => reloaded, new Tests.FaceDetection.FaceDetectionTests.Config());
 
             // near 1.25 s: the P frame at 1.2 s, decoded after the key frame at 1.0 s it depends on

@@ -15,7 +15,8 @@ using Xunit;
 namespace Tests.ArchiveStorage
 {
     // Issue 32, jobs 4 and 7 on the server's classes: the heat-map worker started by 045's feeder with the server's archive
-    // (045 ServerArchiveService over a 014 archive) stores its activity there; the render over the range loads it back.
+    // (045 ServerArchiveService over a 014 archive) stores its activity there; the render over the range loads it back and
+    // draws it over the camera's recorded picture.
     public partial class ArchiveStorageTests
     {
         [Fact]
@@ -25,9 +26,8 @@ namespace Tests.ArchiveStorage
             var registry = PluginFolder.Load(null, "030_HeatMapCaching", "054_HeatMapPlugin");
             // as the server hands the plug-ins' event types to the archive at its first start
             ArchiveCommon.ConfigHub.GetInstance().RegisterSaveable(registry.EventTypes);
-            var drive = NewDrive("h1");
-            SetUp(config, settings, drive);
-            var archive = Start(drive, true);
+            // the camera's recorded video (320x240 from T0, a little before now) in the server's archive, with its event database
+            var archive = RecordVideo("h1", true);
             var common = new Tests.FaceDetection.FaceDetectionTests.Config();
             common.Common.ChannelsConfig.RootSecObject.channels.Add(new SecChannel { Id = channel, Name = "Camera 1" });
             var heat = new HeatMapChannelSpecificSettings();
@@ -60,6 +60,17 @@ namespace Tests.ArchiveStorage
                 Assert.Equal(new[] { 40, 30 }, new[] { activity.Width, activity.Height });
                 // motion in the left quarter (columns 0..9) only, at the peak
                 Assert.Equal(new[] { 1.0, 1.0, 0.0, 0.0 }, new[] { activity.Field[0], activity.Field[29 * 40 + 9], activity.Field[10], activity.Field[39] });
+            }
+            // drawn as 054's plan saver draws a channel (its drawer over 030's layers) on the recorded picture the archive decodes
+            // (TryGetFrame): red where the camera saw motion, blue elsewhere
+            using (var drawer = new HeatMapDrawer(new Uy9I3iZRjfstgyeONgNf.LibInterface(service), configuration, null))
+            {
+                drawer.Load(request2);
+                using (var map = drawer.DrawChannel(channel))
+                {
+                    System.Drawing.Color hot = map.GetPixel(map.Width / 8, map.Height / 2), cold = map.GetPixel(map.Width * 5 / 8, map.Height / 2);
+                    Assert.True(hot.R > hot.B + 40 && cold.B > cold.R + 40, $"{hot} {cold}");
+                }
             }
         }
     }

@@ -239,7 +239,7 @@ namespace idExp9m5mIvsOYwvewAL
     /// to it (ProcessCommand: the plug-in commands of the request layer, through the server's analyst session);
     /// what it raises goes to the server's event flow.
     /// </summary>
-    public abstract class ChannelModuleBase : RealTimeFrameProviderPlugin, IPluginCommandHandler, ISystemConfigurationConsumer, IFramePictureConsumer
+    public abstract class ChannelModuleBase : RealTimeFrameProviderPlugin, IPluginCommandHandler, ISystemConfigurationConsumer, IFramePictureConsumer, IArchiveConsumer
     {
         public object HandleCommand(object command) => ProcessCommand(command);
 
@@ -258,6 +258,9 @@ namespace idExp9m5mIvsOYwvewAL
         /// <summary>The server's channels (their config), which a channel started with its stored settings reads.</summary>
         public void UseSystemConfiguration(Gardalor.Common.ISystemConfiguration configuration) =>
             _serverChannels = configuration?.GetChannels()?.OfType<SecChannel>().ToList();
+
+        /// <summary>The server's archive: the object store searches its frames (the store's cleanup).</summary>
+        public void UseArchive(Gardalor.Common.IArchiveService archive) => InteractiveSearchHost.ServiceHost.ServiceLocator.GetInstance().UseArchive(archive);
 
         public abstract Guid GetTypeId();
 

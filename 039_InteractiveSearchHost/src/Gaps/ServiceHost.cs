@@ -58,11 +58,40 @@ namespace InteractiveSearchHost.ServiceHost
 
         public static ServiceLocator GetInstance() => Locator;
 
-        /// <summary>The object database of the server (one for all channels), the channel added to its sources.</summary>
+        /// <summary>How often the store's cleanup is asked for (it runs at most once a minute).</summary>
+        public static readonly TimeSpan CleanupPoll = TimeSpan.FromSeconds(10);
+
+        private Gardalor.Common.IArchiveService _archive;
+        private System.Threading.Timer _cleanup;
+
+        /// <summary>The server's archive, whose frames the store searches.</summary>
+        public void UseArchive(Gardalor.Common.IArchiveService archive) => _archive = archive;
+
+        /// <summary>
+        /// The object database of the server (one for all channels), the channel added to its sources; with the
+        /// server's archive as its frame searcher, its periodic cleanup runs from then on (objects older than the
+        /// archive's recordings are dropped).
+        /// </summary>
         public RemoteStorage CreateStorage(Guid sourceId, PostgreSqlConnection connection, string libraryPath)
         {
             var database = DatabaseConnection.CreateModbConnection(connection.Host, connection.Port, connection.User, connection.Password);
-            return new RemoteStorage(MoDbStorageManager.GetInstance().GetStorage(sourceId, database, null));
+            var storage = new RemoteStorage(MoDbStorageManager.GetInstance().GetStorage(sourceId, database, _archive));
+            lock (this)
+                if (_archive != null && _cleanup == null)
+                    _cleanup = new System.Threading.Timer(_ => Cleanup(), null, TimeSpan.Zero, CleanupPoll);
+            return storage;
+        }
+
+        private static void Cleanup()
+        {
+            try
+            {
+                MoDbStorageManager.GetInstance().RunPeriodicCleanup();
+            }
+            catch (Exception exception)
+            {
+                AppLogger.GetInstance().Error(exception, "The object store's cleanup failed");
+            }
         }
 
         /// <summary>Each object is written by its own insert, so nothing waits here.</summary>
