@@ -108,6 +108,26 @@ namespace Tests.RequestAreas
             }
         }
             /// <summary>
+        /// The running server (-instance 114, no key): mobilepush (no licence needed) keeps a signed-in user's device
+        /// subscription; sendsound is refused for the licence.
+        /// </summary>
+        [Fact]
+        public void TheRunningServerKeepsPushSubscriptionsAndRefusesSoundForTheLicence()
+        {
+            const string users = "<Users><User><Name>op</Name><Group><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name>" +
+                                 "<CanTransmitSound>true</CanTransmitSound></Group><PassHash>pw</PassHash></User></Users>";
+            using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", users), 114))
+            {
+                var device = "/mobilepush?login=op&password=pw&token=tok1&id=dev1&devicename=Phone&os=android&mode=";
+                Assert.EndsWith("False", server.Http(device + "IsDeviceSubscribed"));
+                Assert.EndsWith("True", server.Http(device + "SubscribeDevice"));
+                Assert.EndsWith("True", server.Http(device + "IsDeviceSubscribed"));
+                Assert.StartsWith("HTTP/1.1 400", server.Http("/mobilepush?login=op&password=pw&mode=SubscribeDevice"));
+                Assert.Contains("License error", server.Http("/sendsound?login=op&password=pw&channelid=" + Guid.NewGuid() + "&clientid=" + Guid.NewGuid()));
+            }
+        }
+
+        /// <summary>
         /// The server's push sender: a message for a user goes to that user's device through the push service (a loopback
         /// stand-in), and on to the config's other server as its MobilePushRequest; a message for another user reaches no
         /// device; a server that is not active sends to no device.
