@@ -26,7 +26,7 @@ namespace Tests.ClientServiceLayer
     [Collection("053 client session")]
     public class InfoChannelTests
     {
-        private sealed class EventServer : IDisposable
+        internal sealed class EventServer : IDisposable
         {
             private readonly TcpListener _listener = new TcpListener(IPAddress.Loopback, 0);
             public readonly BlockingCollection<object> Requests = new BlockingCollection<object>();
@@ -67,7 +67,7 @@ namespace Tests.ClientServiceLayer
             public void Dispose() => _listener.Stop();
         }
 
-        private static T Next<T>(BlockingCollection<object> requests) where T : class
+        internal static T Next<T>(BlockingCollection<object> requests) where T : class
         {
             object request;
             while (requests.TryTake(out request, 10000))

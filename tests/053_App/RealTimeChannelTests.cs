@@ -22,6 +22,8 @@ using Tests.NetworkServer;
 using Xunit;
 using NoInfoChannelConnection = app053::Gardalor.RealTimeFrameProviding.NoInfoChannelConnection;
 using SwitchManualRecCommand = app053::Gardalor.RealTimeFrameProviding.SwitchManualRecCommand;
+using EstablishedInfoChannelConnectionEvent = app053::Gardalor.RealTimeFrameProviding.EstablishedInfoChannelConnectionEvent;
+using EventReceiver = app053::Gardalor.RealTimeFrameProviding.EventReceiver;
 
 namespace Tests.ClientServiceLayer
 {
@@ -203,6 +205,69 @@ namespace Tests.ClientServiceLayer
             finally
             {
                 listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void RealTimeChannel_EventsFromItsServersInfoChannel()
+        {
+            using (var server = new InfoChannelTests.EventServer())
+            {
+                Guid proxied = Guid.NewGuid(), other = Guid.NewGuid();
+                var manager = StartClient(new Uri(server.Url).Port, proxied, other, Guid.NewGuid());
+                var config = manager.GetCommonConfig();
+                InfoChannel.SetConfig(config);
+                InfoChannel.CreateInstanceForServer(config.GetServerByChannel(proxied).Id, config, AuthInfo.CreateFromStrings("op", "pw"));
+                var infoChannel = InfoChannel.GetInstanceByChannel(proxied);
+                try
+                {
+                    var controller = new RealTimeChannelController(manager);
+                    var receiver = (EventReceiver)controller.GetRealTimeCameraChannel(proxied).EventReceiver;
+                    var events = new BlockingCollection<CoreEvent>();
+                    receiver.NewChannelEvent += (s, e) => events.Add(e.ChEvent);
+
+                    // Started: the info channel opens the server's stream; the connection is reported established.
+                    receiver.Start();
+                    Assert.True(events.TryTake(out var established, 10000));
+                    Assert.IsType<EstablishedInfoChannelConnectionEvent>(established.RawEvent);
+                    Assert.Equal(proxied, established.ChannelId);
+                    Assert.NotNull(InfoChannelTests.Next<InfoChannelRequest>(server.Requests));
+
+                    // The kinds it takes are subscribed on the server; the stream's events of this channel are passed on, others not.
+                    receiver.ApplyChannelEventTypes(ChannelEventTypes.Motion);
+                    SubscribeEventsRequest subscribed;
+                    do
+                        subscribed = InfoChannelTests.Next<SubscribeEventsRequest>(server.Requests);
+                    while (subscribed != null && !subscribed.ChannelEventSubscriptions.Any(c => c.ChannelId == proxied && c.ChannelEventTypes == ChannelEventTypes.Motion));
+                    Assert.NotNull(subscribed);
+                    Assert.True(server.Streams.TryTake(out var stream, 10000));
+                    var initiator = new SystemInitiator(SystemInitiatorTypes.None);
+                    RequestFraming.WriteObject(stream.GetStream(), CoreEvent.CreateChannelEvent(other, new Gardalor.Events.PluginNotificationEvent(Guid.NewGuid(), "other", false), initiator));
+                    RequestFraming.WriteObject(stream.GetStream(), CoreEvent.CreateChannelEvent(proxied, new Gardalor.Events.PluginNotificationEvent(Guid.NewGuid(), "door open", false), initiator));
+                    CoreEvent passed;
+                    do
+                        Assert.True(events.TryTake(out passed, 10000));
+                    while (passed.RawEvent is EstablishedInfoChannelConnectionEvent);
+                    Assert.Equal(proxied, passed.ChannelId);
+                    Assert.IsType<Gardalor.Events.PluginNotificationEvent>(passed.RawEvent);
+
+                    // The server drops the stream: the channel has no connection.
+                    stream.Close();
+                    Assert.True(events.TryTake(out var cut, 10000));
+                    Assert.IsType<NoInfoChannelConnection>(cut.RawEvent);
+
+                    // Stopped: its subscription is removed from the server.
+                    receiver.Stop();
+                    Assert.False(receiver.Active);
+                    do
+                        subscribed = InfoChannelTests.Next<SubscribeEventsRequest>(server.Requests);
+                    while (subscribed != null && subscribed.ChannelEventSubscriptions.Any(c => c.ChannelId == proxied));
+                    Assert.NotNull(subscribed);
+                }
+                finally
+                {
+                    infoChannel.ScheduleSwitchOff(true);
+                }
             }
         }
 
