@@ -29,6 +29,7 @@ namespace Tests.CameraStreamsStatistics
         private Process _gateway;
         private readonly System.Collections.Concurrent.ConcurrentQueue<rp055::ServerCore.SpecialEventsRequest> _eventSearches = new System.Collections.Concurrent.ConcurrentQueue<rp055::ServerCore.SpecialEventsRequest>();
         private readonly StringBuilder _output = new StringBuilder();
+        private readonly System.Collections.Concurrent.ConcurrentQueue<Gardalor.Archiving.ArchiveFramesReceiverParams> _archiveStarts = new System.Collections.Concurrent.ConcurrentQueue<Gardalor.Archiving.ArchiveFramesReceiverParams>();
 
         /// <summary>What the gateway printed so far (its output is appended from other threads).</summary>
         private string Output { get { lock (_output) return _output.ToString(); } }
@@ -257,47 +258,71 @@ namespace Tests.CameraStreamsStatistics
         }
 
         [Fact]
-        public void GatewayBesideTheRunningServerAsksItForItsChannelsFrames()
+        public void TheRunningServerStartsItsGatewayWhichAsksItForItsChannelsFrames()
         {
-            // The built server (-instance 66) with a channel of the stand-in camera, its gateway port set to this gateway's.
+            // The built server (-instance 129) with a channel of the stand-in camera and a gateway port in its settings. The
+            // server's config names port P for it (the gateway reaches its server there): P is relayed to the server's port.
             using (var camera = new IpCamera.StandInCamera(Tests.CameraKit.CameraKitHost.H264("320x240"), null, "admin", "secret"))
             {
                 var channel = Tests.CameraKit.CameraKitHost.RtspChannel(camera);
                 channel.Id = _camera;
                 var withPlugins = Tests.NetworkServer.RunningServer.WithPlugins(new string[0], channel);
+                var relay = new TcpListener(IPAddress.Loopback, 0);
+                relay.Start();
                 Action<string> prepare = app =>
                 {
                     withPlugins(app);
                     var written = Path.Combine(app, "Config", "SingleServerConfig.xml");
-                    File.WriteAllText(written, File.ReadAllText(written).Replace("<Users />", "<Users><User><Name>operator</Name><PassHash>hash1</PassHash></User></Users>"));
+                    File.WriteAllText(written, File.ReadAllText(written).Replace("<Users />", "<Users><User><Name>operator</Name><PassHash>hash1</PassHash></User></Users>")
+                        .Replace("<Port>8080</Port>", "<Port>" + ((IPEndPoint)relay.LocalEndpoint).Port + "</Port>"));
                     var settings = ServerSettings.GetDefaultServerSettings(2);
                     settings.IsPortOpeningEnable = false;
                     settings.GatewaySettings.Port = _port;
                     using (var file = File.Create(Path.Combine(app, "Config", "ServerSettings.xml")))
                         new System.Xml.Serialization.XmlSerializer(typeof(ServerSettings)).Serialize(file, settings);
                 };
-                using (var server = new Tests.NetworkServer.RunningServer(instance: 66, prepareApp: prepare))
+                using (var server = new Tests.NetworkServer.RunningServer(instance: 129, prepareApp: prepare))
                 {
+                    Relay(relay, server.RequestPort);
+                    Assert.True(server.WaitForLog("Gateway: Network server started, port " + _port, 60), server.Log);
                     Assert.True(server.WaitForLog("Channel " + channel.Name + " (" + channel.Id + ") started.", 60), server.Log);
-                    SaveConfig(withNewCamera: false, serverPort: server.ServerPort);
-                    _gateway = StartGateway();
-                    Assert.True(WaitForPort());
+                    // A client of the server reaches the gateway through the server's forward; the gateway opens the channel,
+                    // which asks the server for its live frames: the server (no licence key) refuses them.
+                    var forwarded = server.Http("/channelstatus?login=operator&password=hash1&channelid=" + _camera);
+                    Assert.Contains("ErrorCode", forwarded);
                     string answer;
                     var body = Encoding.UTF8.GetBytes("[\"" + _camera + "\"]");
                     Assert.Equal(HttpStatusCode.OK, Send("POST", "/channelstatus?login=operator&password=hash1", body, out answer));
                     Assert.True((bool)JObject.Parse(answer)["Statuses"][0]["IsExist"], answer);
-                    // The channel asked the server for its live frames; the server (no licence key) refuses them.
-                    var deadline = DateTime.UtcNow.AddSeconds(20);
-                    while (DateTime.UtcNow < deadline && !Output.Contains("the server refused its frames"))
-                        System.Threading.Thread.Sleep(200);
-                    Assert.Contains("Channel " + _camera + ": the server refused its frames: License error", Output);
-                    Send("POST", "/channelstatus?login=operator&password=hash1", body, out answer);
-                    Assert.True((bool)JObject.Parse(answer)["Statuses"][0]["IsConError"], answer);
-                    // A client of the server reaches the gateway through the server's forward.
-                    var forwarded = server.Http("/channelstatus?login=operator&password=hash1");
-                    Assert.Contains("ErrorCode", forwarded);
+                    Assert.True(server.WaitForLog("Channel " + _camera + ": the server refused its frames: License error", 20), server.Log);
                 }
+                relay.Stop();
             }
+        }
+
+        /// <summary>Joins each connection the listener takes with one to the port, both ways, until the listener stops.</summary>
+        private static void Relay(TcpListener listener, int port)
+        {
+            new System.Threading.Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        var inner = listener.AcceptTcpClient();
+                        var outer = new TcpClient("127.0.0.1", port);
+                        foreach (var pair in new[] { Tuple.Create(inner, outer), Tuple.Create(outer, inner) })
+                            new System.Threading.Thread(() =>
+                            {
+                                try { pair.Item1.GetStream().CopyTo(pair.Item2.GetStream()); } catch (Exception) { }
+                                pair.Item2.Close();
+                            }) { IsBackground = true }.Start();
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }) { IsBackground = true }.Start();
         }
 
         /// <summary>The main server's side of the gateway's frames requests, until the test ends.</summary>
@@ -345,6 +370,20 @@ namespace Tests.CameraStreamsStatistics
                                 var face = new Gardalor.RealTimeFrameProviding.FaceDetectedEvent(DateTime.UtcNow, new byte[] { 1 }, Guid.NewGuid(), Guid.Empty, 0.1, 0.2, 0.3, 0.4);
                                 var found = Gardalor.RealTimeFrameProviding.CoreEvent.CreateChannelEvent(channelId, face, new Gardalor.RealTimeFrameProviding.SystemInitiator(Gardalor.SystemInitiatorTypes.ArchiveModule), Gardalor.RealTimeFrameProviding.EventCategories.Alarm);
                                 Gardalor.Network.RequestFraming.WriteObject(stream, new Gardalor.Archiving.FindSpecialEventsResult(null, new Gardalor.RealTimeFrameProviding.IArchiveEvent[] { found }));
+                                Gardalor.Network.RequestFraming.WriteEnd(stream);
+                                return;
+                            }
+                            if (request is rp055::ServerCore.ArchiveFramesRequest archive)
+                            {
+                                // The recorded frames from the time asked: each frame, its link, then its bytes.
+                                _archiveStarts.Enqueue(archive.ReceiverParams);
+                                for (var i = 0; i < 5; i++)
+                                {
+                                    var time = archive.ReceiverParams.VideoLink.Timestmp.AddSeconds(i);
+                                    Gardalor.Network.RequestFraming.WriteObject(stream, Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Video.RawH264IFrame { SpecInitData = h264, TimeStamp = time }));
+                                    Gardalor.Network.RequestFraming.WriteObject(stream, new Gardalor.Archiving.FrameLink(channelId, time, null));
+                                    Gardalor.Network.RequestFraming.WriteObject(stream, h264);
+                                }
                                 Gardalor.Network.RequestFraming.WriteEnd(stream);
                                 return;
                             }
@@ -540,7 +579,14 @@ namespace Tests.CameraStreamsStatistics
             Assert.DoesNotContain(_newCamera, requested);
 
             // This server's channel: the channel's H.264 frames come as JPEG pictures, one part each.
-            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + _port + "/mobile?channelid=" + _camera + "&login=viewer&password=hash2&fps=5");
+            Assert.Equal(new System.Drawing.Size(320, 240), FirstMobilePicture("/mobile?channelid=" + _camera + "&login=viewer&password=hash2&fps=5"));
+            other.Stop();
+        }
+
+        /// <summary>The size of the first JPEG part of a mobile stream.</summary>
+        private System.Drawing.Size FirstMobilePicture(string pathAndQuery)
+        {
+            var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + _port + pathAndQuery);
             request.Timeout = 20000;
             request.ReadWriteTimeout = 20000;
             using (var response = (HttpWebResponse)request.GetResponse())
@@ -556,12 +602,28 @@ namespace Tests.CameraStreamsStatistics
                 Assert.StartsWith("--myboundary\r\nContent-Type: image/jpeg\r\n", header.ToString());
                 var length = int.Parse(System.Text.RegularExpressions.Regex.Match(header.ToString(), "Content-Length: (\\d+)").Groups[1].Value);
                 using (var picture = System.Drawing.Image.FromStream(new MemoryStream(ReadExactly(stream, length))))
-                {
-                    Assert.Equal(320, picture.Width);
-                    Assert.Equal(240, picture.Height);
-                }
+                    return picture.Size;
             }
-            other.Stop();
+        }
+
+        [Fact]
+        public void MobileArchivePlaysTheChannelsRecordedFramesFromItsServer()
+        {
+            // The channel is this server's (load balancing leaves it here).
+            var config = (CommonConfig)Gardalor.Util.SerializationHelper.Deserialize(File.ReadAllBytes(Path.Combine(_data, "ConfigStorageBackup", "BackupConfig.CmnConf")));
+            config.ChannelsBindings[_camera] = new ChannelBindings { ServerId = _serverId };
+            File.WriteAllBytes(Path.Combine(_data, "ConfigStorageBackup", "BackupConfig.CmnConf"), Gardalor.Util.SerializationHelper.Serialize(config));
+            Gardalor.ConfigProviding.SingleServerConfigReader.Save(new Gardalor.ConfigProviding.SingleServerConfig { Config = config }, Path.Combine(_data, "Config", "SingleServerConfig.xml"));
+            var h264 = Tests.CameraKit.CameraKitHost.H264("320x240");
+            new System.Threading.Thread(() => ServeFrames(h264, new System.Collections.Concurrent.ConcurrentQueue<Guid>())) { IsBackground = true }.Start();
+            _gateway = StartGateway();
+            Assert.True(WaitForPort(), Output);
+
+            // The recorded frames the server answers (each frame's bytes after its link) come as JPEG pictures.
+            Assert.Equal(new System.Drawing.Size(320, 240), FirstMobilePicture("/mobile?channelid=" + _camera + "&login=viewer&password=hash2&mode=archive&starttime=2026-12-01T10:00:00Z"));
+            Assert.True(_archiveStarts.TryDequeue(out var start));
+            Assert.Equal(new DateTime(2026, 12, 1, 10, 0, 0, DateTimeKind.Utc), start.VideoLink.Timestmp);
+            Assert.True(start.IsForward);
         }
 
         [Fact]

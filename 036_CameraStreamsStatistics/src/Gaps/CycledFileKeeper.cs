@@ -70,6 +70,17 @@ namespace CameraStreamsStatistics
                 folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Gardalor");
             return folder;
         }
+
+        /// <summary>
+        /// This server's Config folder (its ServerSettings.xml, SingleServerConfig.xml): the data folder's when it has
+        /// one, else the server program's (029 ServerPaths: the gateway runs from the server's folder, whose data
+        /// folder, 010's, holds the config backup and no Config).
+        /// </summary>
+        public static string GetConfigFolder()
+        {
+            var folder = Path.Combine(GetDataFolder(), "Config");
+            return Directory.Exists(folder) ? folder : AppServices.ServerPaths.GetConfigDirectory();
+        }
     }
 
     /// <summary>The gateway's texts for refused requests.</summary>
@@ -92,15 +103,14 @@ namespace CameraStreamsStatistics
     /// </summary>
     public class GatewaySingleServerConfigReader : SingleServerConfigReader, IServerSettingsSource
     {
-        /// <summary>This server's stored config in the same data folder (Config/SingleServerConfig.xml), not
-        /// beside the program.</summary>
-        public GatewaySingleServerConfigReader() : base(Path.Combine(PathProvider.GetDataFolder(), "Config", FileName))
+        /// <summary>This server's stored config in its Config folder (SingleServerConfig.xml).</summary>
+        public GatewaySingleServerConfigReader() : base(Path.Combine(PathProvider.GetConfigFolder(), FileName))
         {
         }
 
         public ServerSettings TryGetServerSettings()
         {
-            var path = Path.Combine(PathProvider.GetDataFolder(), "Config", "ServerSettings.xml");
+            var path = Path.Combine(PathProvider.GetConfigFolder(), "ServerSettings.xml");
             if (!File.Exists(path))
                 return null;
             try

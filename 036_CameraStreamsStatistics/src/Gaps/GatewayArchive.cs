@@ -61,5 +61,43 @@ namespace Imaging
             }
             return fragments;
         }
+
+        /// <summary>
+        /// Plays the channel's recorded frames from its server over the client's connection (055's ArchiveFramesRequest
+        /// with the receiver parameters given), handing each frame to onFrame with its picture bytes put back (they
+        /// follow the frame's link as a byte[], as 045's replication client reads them), until the server ends its
+        /// answer; false when the config names no server for the channel. An error answered is thrown.
+        /// </summary>
+        public bool ReadFrames(ArchiveFramesReceiverParams receiverParams, AuthInfo authInfo, TcpClient client, Action<Gardalor.RealTimeFrameProviding.FrameRef> onFrame)
+        {
+            var server = new ChannelsConfigReader(_configReader).ExtractProxyConnectionParameters(receiverParams.ChannelId);
+            if (server == null)
+                return false;
+            if (!client.ConnectAsync(server.Host, server.Port).Wait(5000))
+                throw new TimeoutException("Connecting to the server " + server.Host + ":" + server.Port + " timed out");
+            var stream = client.GetStream();
+            Gardalor.Network.RequestFraming.WriteObject(stream, new ServerCore.ArchiveFramesRequest
+            {
+                ChannelId = receiverParams.ChannelId, AuthInfo = authInfo, ReceiverParams = receiverParams, MaxBufferedVideoFrames = 8,
+                ArchiveType = Gardalor.NewArchive.ArchiveTypes.Video
+            });
+            Gardalor.RealTimeFrameProviding.RawFrameWrapper frame = null;
+            object answer;
+            while (Gardalor.Network.RequestFraming.TryReadObject(stream, out answer))
+            {
+                if (answer is Exception error)
+                    throw error;
+                if (answer is byte[] bytes && frame?.Frame != null)
+                    frame.Frame.UndecodedRefData = EventStreamChunkFactory.Create(bytes);
+                if (!(answer is Gardalor.RealTimeFrameProviding.RawFrameWrapper next))
+                    continue;
+                if (frame != null)
+                    onFrame(new Gardalor.RealTimeFrameProviding.FrameRef(frame, receiverParams.ChannelId));
+                frame = next;
+            }
+            if (frame != null)
+                onFrame(new Gardalor.RealTimeFrameProviding.FrameRef(frame, receiverParams.ChannelId));
+            return true;
+        }
     }
 }

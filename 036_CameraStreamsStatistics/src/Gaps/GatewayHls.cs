@@ -51,10 +51,24 @@ namespace CameraStreamsStatistics
 
     public partial class ArchiveStreamClient
     {
+        private System.Collections.Concurrent.BlockingCollection<ArchiveFrameMessage> _pulled;
+
+        /// <summary>
+        /// The next frame of the archive playback (started at the first ask with the parameters given), waited for at most
+        /// timeoutMs: IsEndOfArchive at the archive's end, no frame when none came in time.
+        /// </summary>
         public ArchiveFramesResult GetNextFrames(bool isForward, double speed, bool canSkipFrames, bool withSound, ArchiveFrameModes mode, int timeoutMs,
             Guid sessionId, Gardalor.NewArchive.SearchTypes searchType, DateTime from, bool onlyKeyFrames, bool oneSequence, bool continuous)
         {
-            throw new NotSupportedException("Archive playback through the gateway is not built");
+            if (_pulled == null)
+            {
+                _pulled = new System.Collections.Concurrent.BlockingCollection<ArchiveFrameMessage>(64);
+                AddFrameHandler((channel, message) => _pulled.TryAdd(message, 60000));
+                Start(isForward, speed, canSkipFrames, withSound, null, from, onlyKeyFrames, oneSequence, continuous, searchType);
+            }
+            if (!_pulled.TryTake(out var next, timeoutMs))
+                return new ArchiveFramesResult();
+            return new ArchiveFramesResult { Frame = next.CurrentFrame, IsEndOfArchive = next.ArchiveEnd != null };
         }
     }
 }

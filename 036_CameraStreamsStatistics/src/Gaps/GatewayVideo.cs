@@ -52,31 +52,49 @@ namespace Frames2
 
 namespace CameraStreamsStatistics
 {
-    /// <summary>What the video processor asks the archive for (archive playback through the gateway is not built).</summary>
+    /// <summary>What the video and flv processors ask the archive for.</summary>
     internal class ArchiveSearchQuery
     {
         public ArchiveSearchQuery(Guid channelId, DateTime startTime, Gardalor.Config.User user, double speed, bool isForward, bool withSound, SearchTypes searchType)
         {
             ChannelId = channelId;
             StartTime = startTime;
+            User = user;
+            Speed = speed;
+            IsForward = isForward;
+            SearchType = searchType;
         }
 
         public Guid ChannelId { get; }
         public DateTime StartTime { get; }
+        public Gardalor.Config.User User { get; }
+        public double Speed { get; }
+        public bool IsForward { get; }
+        public SearchTypes SearchType { get; }
     }
 
-    /// <summary>Would feed the archive's frames of a query into the request's queue. The gateway's archive
-    /// client (IArchiveStreamClient) exists nowhere: an archive video request is refused here.</summary>
+    /// <summary>Feeds the archive's frames of a query (the gateway's archive client, ArchiveStreamClient) into the request's queue
+    /// until the archive's end.</summary>
     internal class ArchiveFrameFeeder : IDisposable
     {
+        private readonly ArchiveStreamClient _client;
+        private volatile bool _finished;
+
         public ArchiveFrameFeeder(IArchiveProvider archiveProvider, ArchiveSearchQuery query, FrameQueue queue, bool withSound)
         {
-            throw new NotSupportedException("Archive playback through the gateway is not built");
+            _client = new ArchiveStreamClient(archiveProvider, query.ChannelId, query.User, null, false);
+            _client.AddFrameHandler((channel, message) =>
+            {
+                if (message.CurrentFrame != null)
+                    queue.Enqueue(message.CurrentFrame);
+                _finished |= message.ArchiveEnd != null;
+            });
+            _client.StartProvider(!query.IsForward, query.Speed, true, withSound, VideoTypes.Mts, query.StartTime, false, false, false, query.SearchType);
         }
 
-        public bool IsFinished() => true;
+        public bool IsFinished() => _finished;
 
-        public void Dispose() { }
+        public void Dispose() => _client.Dispose();
     }
 
     /// <summary>A part's bytes as one array segment.</summary>

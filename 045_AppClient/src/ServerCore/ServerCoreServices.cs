@@ -364,26 +364,6 @@ namespace AppServices
       Logger.GetLogger("ServerConfiguration").Info(string.Format("config applied: RevId {0}, channels {1}", config?.RevId, config?.ChannelsConfig?.SecChannelsCount));
     }
   }
-
-  /// <summary>The gateway server: the gateway process run beside the server on the gateway port.</summary>
-  public class GatewayServer : NetworkInfo
-  {
-    private readonly ServerCore.GatewaySettings _settings;
-
-    public GatewayServer(ServerCore.GatewaySettings settings, ProcessProvider processProvider, SystemPaths systemPaths)
-    {
-      _settings = settings;
-    }
-
-    public override void Start()
-    {
-      Logger.Info("Gateway on port " + _settings.Port + " (the gateway is a separate program, 036)");
-    }
-
-    public override void OnCommonConfigChanged(CommonConfig commonConfig)
-    {
-    }
-  }
 }
 
 namespace ServiceHosting
