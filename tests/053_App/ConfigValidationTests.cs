@@ -9,6 +9,7 @@ using Gardalor;
 using Gardalor.ClientServer;
 using app053::Gardalor.ClientServer.Config;
 using Gardalor.Config;
+using Gardalor.Util;
 using Tests.NetworkServer;
 using Xunit;
 
@@ -21,6 +22,8 @@ namespace Tests.ClientServiceLayer
     [Collection("053 client session")]
     public class ConfigValidationTests
     {
+        private static readonly Guid HeatMap = new Guid("EDF48EE0-78B0-45C0-93A0-98E739996124");
+
         private sealed class Runner : ITaskRunner
         {
             public void Start() { }
@@ -75,13 +78,21 @@ namespace Tests.ClientServiceLayer
             Assert.Equal(SystemEditions.Lite, config.SystemEdition);
 
             // Editions that may not mix (Professional and Lite): one error, the stored edition kept; a server
-            // over its licence's camera count: the licence's error.
+            // over its licence's camera count: the licence's error; a camera saving heat-map data on no plan.
             config.ChannelsBindings[unbound].ServerId = lite.Id;
             main.LicParams = new LicParams { SystemEdition = SystemEditions.Professional, MaxCameras = 0 };
+            var gate = config.ChannelsConfig.GetChannel(bound);
+            gate.AttachedAnalysts.Add(HeatMap);
+            gate.AnalystsSettings[HeatMap] = SerializationHelper.Serialize(new global::HeatMaps.Logic.HeatMapChannelSpecificSettings { IsSaveHMData = true });
             (errors, _) = Validate(config, config.UserGroups[0]);
-            Assert.Equal(new[] { "The servers' licences are of different editions.", "1 channels on the server, the licence allows 0" },
+            Assert.Equal(new[] { "The servers' licences are of different editions.", "1 channels on the server, the licence allows 0", "Camera \"Gate\" saves heat-map data but is shown on no plan." },
                 errors.ConvertAll(e => e.GetDescription()));
             Assert.Equal(SystemEditions.Lite, config.SystemEdition);
+
+            // On a plan with its field of view shown the camera is fine.
+            config.Plans.Add(new Gardalor.ConfigProviding.Plan { Id = Guid.NewGuid(), cameras = { new PlanCamera { channel_id = bound, CameraFieldOfView = new CameraFieldOfView { IsVisible = true } } } });
+            (errors, _) = Validate(config, config.UserGroups[0]);
+            Assert.Equal(2, errors.Count);
         }
 
         [Fact]

@@ -136,6 +136,8 @@ namespace LocalizedMessages
 
             public static string EmptySecObject() => LocalizationStore.GetInstance().GetString("NotificationMessages.EmptySecObject");
 
+            public static string HeatMapCameraNotOnPlan() => LocalizationStore.GetInstance().GetString("NotificationMessages.HeatMapCameraNotOnPlan");
+
             public static string GroupHasNoViews() => LocalizationStore.GetInstance().GetString("NotificationMessages.GroupHasNoViews");
 
             public static string IncompatibleAnalysts() => LocalizationStore.GetInstance().GetString("NotificationMessages.IncompatibleAnalysts");

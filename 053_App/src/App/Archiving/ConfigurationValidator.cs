@@ -3,14 +3,12 @@ using Gardalor;
 using Gardalor.CameraAnalytics.Settings;
 using Gardalor.Config;
 using Gardalor.Scenario;
-// Held out (053/GAPS.md): PTZ tour states and the heat-map check (below).
+// Held out (053/GAPS.md): PTZ tour states (below).
 #if VALIDATOR_HELD_OUT
 using Gardalor.Tour;
 #endif
 using DeviceTypes;
-#if VALIDATOR_HELD_OUT
 using HeatMaps.Logic;
-#endif
 using AppServices;
 using System;
 using System.Collections.Generic;
@@ -19,6 +17,8 @@ using System.Reflection;
 // The licence helper and the grid capacities are 010's.
 using LicenseCheckHelper = a010::Gardalor.Config.LicenseCheckHelper;
 using GridTypesHelper = a010::ConfigStorage.Rest.Configure.Objects.System.GridTypesHelper;
+// The config's plans (their camera layout: 029 Plan.Cameras.cs).
+using Plan = Gardalor.ConfigProviding.Plan;
 namespace App.Archiving
 {
     public class ConfigurationValidator
@@ -651,8 +651,6 @@ namespace App.Archiving
                                     {
                                         CheckAnalystSettingsAssigned(channelId, analystId);
                                     }
-                                    // Held out (053/GAPS.md): the heat-map settings (054) and the plans' camera fields of view are not joined to the client yet.
-#if VALIDATOR_HELD_OUT
                                     else if (analystId == new Guid("EDF48EE0-78B0-45C0-93A0-98E739996124"))
                                     {
                                         if (IsHeatMapCameraMissingOnPlans(channelId))
@@ -661,7 +659,6 @@ namespace App.Archiving
                                             ReportError(Gardalor.ClientServer.Config.NotificationInitiatorType.Camera, message, channel.Name);
                                         }
                                     }
-#endif
                                     else if (analystId == new Guid("19E81851-F745-4F71-AE70-1D4B7BC3900B"))
                                     {
                                         SystemEditions edition = LicenseCheckHelper.DetermineSystemEdition(server.LicParams);
@@ -971,8 +968,6 @@ namespace App.Archiving
             return (firstIsShared && secondIsShared);
         }
 
-        // Held out (053/GAPS.md): the heat-map check (above).
-#if VALIDATOR_HELD_OUT
         /// <summary>
         /// True when the heat-map settings ask to save data but no plan shows this camera with a
         /// visible field of view. An empty or null plan list also counts as missing.
@@ -1008,7 +1003,6 @@ namespace App.Archiving
 
             return true;
         }
-#endif
 
         /// <summary>
         /// Any punctuation character other than underscore, hyphen, dot or space makes the name
