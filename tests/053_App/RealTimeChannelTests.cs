@@ -46,13 +46,17 @@ namespace Tests.ClientServiceLayer
             public void Dispose() { }
         }
 
+        /// <summary>The services of the service layer StartClient started last.</summary>
+        private static ServiceProvider Services;
+
         /// <summary>The started service layer's config manager with one server at the port and three channels bound to it.</summary>
         private static CommonConfigManager StartClient(int port, Guid proxied, Guid direct, Guid multicast)
         {
             AppSession.Start(new ClientSession("http://127.0.0.1:" + port, AuthInfo.CreateFromStrings("op", "pw")));
             var host = ServiceHostFactory.Start<ServiceModuleStartTests.ClientHost>(
                 new ServiceHosting.ServiceHost(new ServiceModuleStartTests.Handler(), new ServiceModuleStartTests.Service()), new StartupArguments(new string[0], false));
-            var manager = (CommonConfigManager)host.GetServiceProvider().GetService<ICommonConfigController>();
+            Services = host.GetServiceProvider();
+            var manager = (CommonConfigManager)Services.GetService<ICommonConfigController>();
             var config = new CommonConfig { Id = Guid.NewGuid() };
             Guid serverId = Guid.NewGuid();
             config.Servers.Add(new SecServer { Id = serverId, Name = "Main", Ip = "127.0.0.1", Port = port });
@@ -291,6 +295,23 @@ namespace Tests.ClientServiceLayer
                 Assert.Null(queue.Dequeue(0));
                 controller.StopRtChannel(proxied);
                 Assert.False(controller.IsRealTimeCameraChannelExist(proxied));
+
+                // Job 6, playback through the module's receiver factory: the server's archives refuse their fragments
+                // for want of a licence, so no archive is chosen; the playback ends with no frames.
+                var factory = (RemoteArchiveReceiverFactory)Services.GetService<IArchiveFramesReceiverFactory>();
+                var sender = new FrameSender(4);
+                var parameters = new Gardalor.Archiving.ArchiveFramesReceiverParams(Guid.NewGuid(), proxied, new Gardalor.Archiving.FrameLink(proxied, DateTime.UtcNow.AddMinutes(-5), null),
+                    null, Guid.NewGuid(), true, 1.0, false, false, false, false, Gardalor.NewArchive.SearchTypes.Nearest, true);
+                ArchiveFrame end = null;
+                string log = ServiceModuleStartTests.LogOf(() =>
+                {
+                    factory.CreateReceiver(parameters, sender, 8, null, new ServerUrls("http://127.0.0.1:" + server.RequestPort)).Start();
+                    end = sender.Take(30000);
+                }, "License error");
+                Assert.Contains("request rough fragments", log);
+                Assert.Contains("License error", log);
+                Assert.Null(end.Frames);
+                Assert.True(SpinWait.SpinUntil(() => sender.Completed == true, 10000));
             }
         }
     }

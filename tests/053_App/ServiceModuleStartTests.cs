@@ -65,7 +65,7 @@ namespace Tests.ClientServiceLayer
             }
         }
 
-        private static string LogOf(Action clientWork, string awaited)
+        internal static string LogOf(Action clientWork, string awaited)
         {
             var folder = Path.Combine(Path.GetTempPath(), "h053-log-" + Guid.NewGuid().ToString("N"));
             string before = global::AppServices.Logger.LogDirectory, log = "";
