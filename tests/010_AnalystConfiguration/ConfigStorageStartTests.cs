@@ -57,7 +57,7 @@ namespace Tests.AnalystConfiguration
         }
 
         /// <summary>One HTTP request to the processor the server registered under the path's first segment, built from the host's services as its request port builds it (behind the port's licence check).</summary>
-        internal static string Http(ServiceHosting.ServiceHost host, string path, AuthInfo caller)
+        internal static string Http(ServiceHosting.ServiceHost host, string path, AuthInfo caller, string method = "GET", string body = "")
         {
             var services = host.GetServiceProvider();
             var type = host.GetRequestProcessors().GetRequestProcessorTypes()
@@ -66,7 +66,7 @@ namespace Tests.AnalystConfiguration
             var processor = (IHttpRequestProcessor)constructor.Invoke(constructor.GetParameters().Select(p => services.GetService(p.ParameterType)).ToArray());
             var output = new MemoryStream();
             var endPoint = new IPEndPoint(IPAddress.Loopback, 8100);
-            processor.ProcessHttpRequest("GET", new Uri("http://127.0.0.1:8100" + path), new System.Collections.Specialized.NameValueCollection(), new MemoryStream(),
+            processor.ProcessHttpRequest(method, new Uri("http://127.0.0.1:8100" + path), new System.Collections.Specialized.NameValueCollection(), new MemoryStream(Encoding.UTF8.GetBytes(body)),
                 endPoint, endPoint, output, caller, services.GetService<IAuthorizator>().TryGetAuthenticatedUser(caller));
             return Encoding.UTF8.GetString(output.ToArray());
         }
@@ -154,6 +154,18 @@ namespace Tests.AnalystConfiguration
                 config.ChannelsConfig.GetChannel(entrance).Name = "Front door";
                 Assert.Null(processor(typeof(SaveConfigProcessor)).Execute(new SaveConfigRequest { AuthInfo = admin, CommonConfig = config }, a => { }));
                 Assert.Equal(new[] { "Counter", "Front door" }, JArray.Parse(Body(Http(host, "/configure/channels", admin))).Select(c => (string)c["Name"]).OrderBy(n => n));
+
+                // job 5: a channel of a model the server's camera drivers serve (the kit's generic RTSP camera, as the plug-in
+                // loader registers its drivers), created over REST: named "Camera N" (the first number free), bound to this server
+                Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().AddDrivers(typeof(Mp4Boxes.GenericDeviceTypes).Assembly, null);
+                App.Client.PluginLoading.PluginLoader.PublishDeviceTypes();
+                var added = Guid.NewGuid();
+                answer = Http(host, "/configure/channels", admin, "POST", "[{\"Id\":\"" + added + "\",\"ConnectionSettings\":{\"ModelId\":\"" + Mp4Boxes.GenericDeviceTypes.RtspCamera
+                    + "\",\"Hostname\":\"127.0.0.1:1/live\"},\"ServerBindingsSettings\":{\"OwnerServerId\":\"" + storage.StorageId + "\"}}]");
+                Assert.True(answer.StartsWith("HTTP/1.1 200"), answer);
+                var created = JObject.Parse(Body(Http(host, "/configure/channels/" + added, admin)));
+                Assert.Equal("Camera 1", (string)created["Name"]);
+                Assert.Equal(storage.StorageId, (Guid)created["ServerBindingsSettings"]["OwnerServerId"]);
 
                 // job 8: setcell goes to the workstation showing the monitor and its reply comes back; no workstation shows another monitor
                 lock (ProcessorRegistry.Sessions)

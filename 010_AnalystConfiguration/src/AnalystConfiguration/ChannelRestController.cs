@@ -199,6 +199,12 @@ namespace AnalystConfiguration
                 DevTypeId = description.ConnectionSettings.ModelId,
                 Id = description.Id
             };            
+            // The per-stream settings the description is applied to: one per stream type, the main stream on and in
+            // every role until the description gives the streams their roles.
+            foreach (Gardalor.StreamTypes streamType in Enum.GetValues(typeof(Gardalor.StreamTypes)))
+                channel.StreamsSettings[streamType] = new CameraStreamSettings(streamType) { IsEnabled = streamType == Gardalor.StreamTypes.Main };
+            foreach (CameraStreamRole role in Enum.GetValues(typeof(CameraStreamRole)))
+                channel.StreamsSettings[Gardalor.StreamTypes.Main].StreamRoles.Add(role);
 
             var allocator = new ChannelNameGenerator(config.ChannelsConfig);
             channel.Name = allocator.AllocateNewChannelName();

@@ -1,3 +1,4 @@
+extern alias a010;
 using System;
 using System.Collections.Generic;
 using System.Configuration;
@@ -38,6 +39,15 @@ namespace App.Client.PluginLoading
             foreach (var deviceType in Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().PluginsMap.Values.ToList())
                 ServerCore.AnalyticsQueryCatalog.GetInstance().DeviceTypes[deviceType.DevTypeId] =
                     new Logging.DeviceTypeDescriptor(deviceType.DevTypeId, deviceType.OutputSoundCodec);
+            // and to the config storage's device catalogue (010), which the REST configuration checks a channel's model against
+            foreach (var deviceType in Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().PluginsMap.Values.ToList())
+                a010::AppEnvironment.AnalystRegistry.GetEventRegistry().AddModel(new a010::Gardalor.Config.DeviceModelInfo
+                {
+                    Id = deviceType.DevTypeId, Name = deviceType.PluginName + " " + deviceType.DevTypeId, ManufacturerName = deviceType.PluginName,
+                    Streams = (deviceType.Flags & Gardalor.IpDevices.Registration.DevType_Capabilities.SupportsAlternativeVideoStream) != 0
+                        ? new List<Gardalor.StreamTypes> { Gardalor.StreamTypes.Main, Gardalor.StreamTypes.Alternative } : new List<Gardalor.StreamTypes> { Gardalor.StreamTypes.Main },
+                    VideoFormats = { [Gardalor.StreamTypes.Main] = deviceType.Formats.ToList() }
+                });
         }
 
         public static string GetPluginsFolder()
