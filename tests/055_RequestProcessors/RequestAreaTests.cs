@@ -109,7 +109,7 @@ namespace Tests.RequestAreas
         }
             /// <summary>
         /// The running server (-instance 114, no key): mobilepush (no licence needed) keeps a signed-in user's device
-        /// subscription; sendsound is refused for the licence.
+        /// subscription until it unsubscribes; sendsound is refused for the licence.
         /// </summary>
         [Fact]
         public void TheRunningServerKeepsPushSubscriptionsAndRefusesSoundForTheLicence()
@@ -118,10 +118,14 @@ namespace Tests.RequestAreas
                                  "<CanTransmitSound>true</CanTransmitSound></Group><PassHash>pw</PassHash></User></Users>";
             using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", users), 114))
             {
-                var device = "/mobilepush?login=op&password=pw&token=tok1&id=dev1&devicename=Phone&os=android&mode=";
+                // The registry keeps its devices machine-wide (010 PushSettingsStore): a new device, unsubscribed at the end.
+                var id = Guid.NewGuid().ToString("N");
+                var device = "/mobilepush?login=op&password=pw&token=t" + id + "&id=" + id + "&devicename=Phone&os=android&mode=";
                 Assert.EndsWith("False", server.Http(device + "IsDeviceSubscribed"));
                 Assert.EndsWith("True", server.Http(device + "SubscribeDevice"));
                 Assert.EndsWith("True", server.Http(device + "IsDeviceSubscribed"));
+                Assert.EndsWith("True", server.Http(device + "UnsubscribeDevice"));
+                Assert.EndsWith("False", server.Http(device + "IsDeviceSubscribed"));
                 Assert.StartsWith("HTTP/1.1 400", server.Http("/mobilepush?login=op&password=pw&mode=SubscribeDevice"));
                 Assert.Contains("License error", server.Http("/sendsound?login=op&password=pw&channelid=" + Guid.NewGuid() + "&clientid=" + Guid.NewGuid()));
             }
