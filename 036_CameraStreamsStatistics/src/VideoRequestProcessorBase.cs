@@ -138,7 +138,7 @@ namespace CameraStreamsStatistics
                 PlaybackSpeed = 0.1;
             }
 
-            if (!TryGetDateTimeParameter("starttime", out StartTime))
+            if (!GetRequiredDateTimeValue("starttime", ref StartTime))
             {
                 return false;
             }

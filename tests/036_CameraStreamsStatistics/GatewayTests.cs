@@ -620,7 +620,7 @@ namespace Tests.CameraStreamsStatistics
             Assert.True(WaitForPort(), Output);
 
             // The recorded frames the server answers (each frame's bytes after its link) come as JPEG pictures.
-            Assert.Equal(new System.Drawing.Size(320, 240), FirstMobilePicture("/mobile?channelid=" + _camera + "&login=viewer&password=hash2&mode=archive&starttime=2026-12-01T10:00:00Z"));
+            Assert.Equal(new System.Drawing.Size(320, 240), FirstMobilePicture("/mobile?channelid=" + _camera + "&login=viewer&password=hash2&mode=archive&starttime=01.12.2026%2010:00:00"));
             Assert.True(_archiveStarts.TryDequeue(out var start));
             Assert.Equal(new DateTime(2026, 12, 1, 10, 0, 0, DateTimeKind.Utc), start.VideoLink.Timestmp);
             Assert.True(start.IsForward);

@@ -143,6 +143,22 @@ namespace CameraStreamsStatistics
             var header = DateParser.BuildPartHeader("text/plain", body.Length, DateTime.UtcNow);
             return header.Concat(body).ToArray();
         }
+
+        /// <summary>
+        /// A required time parameter in the server's form, dd.MM.yyyy H:mm:ss[.fff] UTC (as 055's RequestParameters reads
+        /// starttime); missing or malformed: 400 and false.
+        /// </summary>
+        protected bool GetRequiredDateTimeValue(string name, ref DateTime value)
+        {
+            string text;
+            if (!RequestParameters.TryGetValue(name, out text) || !DateTime.TryParseExact(text, new[] { "dd.MM.yyyy H:mm:ss.fff", "dd.MM.yyyy H:mm:ss" },
+                    System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal, out value))
+            {
+                SendError("Parsing \"" + name + "\" parameter is failed");
+                return false;
+            }
+            return true;
+        }
     }
 
     /// <summary>Whether the gateway passes sound on at all; a channel's own sound switch (IsSoundOn of its
