@@ -41,7 +41,16 @@ namespace Tests.HeatMaps
                         HeatMapCaching.ReportContext.Initialize(new Gardalor.PluginHosting.PluginRegistry(new App.Client.PluginLoading.PluginLocalization()));
                         var config = new Gardalor.ConfigProviding.SingleServerConfigReader(Path.Combine(app, "Config", "SingleServerConfig.xml")).TryGetSingleServerConfig();
                         config.Config.PluginSettings[worker] = Gardalor.Util.SerializationHelper.Serialize(
-                            new HeatMapGeneralSettings { PathToSavedHMData = plans, SaveHMDataUnloadPeriod = PeopleCountingReportPeriodDuration.Hour });
+                            new HeatMapGeneralSettings { PathToSavedHMData = plans, SaveHMDataUnloadPeriod = PeopleCountingReportPeriodDuration.Minute });
+                        // the plan "Shop" with the camera's field of view; its picture in the config storage's backup (the
+                        // server's config storage, made anew at its start, takes its plans' pictures from there)
+                        var shop = FloorPlan.Create("Shop", channel.Id);
+                        var plan = (Gardalor.ConfigProviding.Plan)shop.GetSource();
+                        plan.Name = "Shop";
+                        plan.ImageId = Guid.NewGuid();
+                        Directory.CreateDirectory(Path.Combine(app, "Data", "ConfigStorageBackup", "Plans"));
+                        File.Copy(shop.GetFullPathToImage(), Path.Combine(app, "Data", "ConfigStorageBackup", "Plans", plan.ImageId.ToString()));
+                        config.Config.Plans.Add(plan);
                         new App.Client.ServerConfigReader().WriteConfig(config);
                     }
                     finally
@@ -49,7 +58,7 @@ namespace Tests.HeatMaps
                         AppServices.ServerPaths.DataDirectory = dataDirectory;
                     }
                 };
-                using (var server = new RunningServer(config => config.Replace("<Users />", users), 84, prepare))
+                using (var server = new RunningServer(config => config.Replace("<Users />", users), 132, prepare))
                 {
                     Assert.True(server.WaitForLog("Plug-in registered: HeatMaps.Server", 30), server.Log);
                     Assert.True(server.WaitForLog("Analyst " + worker.ToString().ToLowerInvariant() + " started on channel " + channel.Name + ".", 60), server.Log);
@@ -65,6 +74,13 @@ namespace Tests.HeatMaps
                         ObjectBytes = Gardalor.Util.SerializationHelper.Serialize(new HeatMapChangeShowCommand(true)) } };
                     request.AuthInfo = new Gardalor.AuthInfo { UserName = "operator", Password = "secret" };
                     Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(request))).Message);
+                    // when the minute ends, the plan saver saves the plan with the camera's heat map of that minute
+                    var saved = new string[0];
+                    for (var waited = 0; waited < 80 && saved.Length == 0; waited++, System.Threading.Thread.Sleep(1000))
+                        saved = Directory.GetFiles(plans, "PlanWithHeatMap_Shop_*.jpg");
+                    Assert.True(saved.Length == 1, server.Log);
+                    using (var image = new System.Drawing.Bitmap(saved[0]))
+                        Assert.Equal(new System.Drawing.Size(200, 150), image.Size);
                 }
             }
         }
