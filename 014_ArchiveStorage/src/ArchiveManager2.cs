@@ -1173,6 +1173,12 @@ namespace ArchiveStorage
                     if ((part != null) && this.logicDrives.TryGetValue(part.LogicDriveId, out ArchiveVolume config2))
                     {
                         config2.LogicDriveConfig.NewArchive_CurUpdateTimes(time);
+                        // the listed database's range takes in the time too: searches and the cutoff read the list's times
+                        var listed = config2.LogicDriveConfig.ArchiveDbConfigList?.Find(db => db.DbId == archiveId);
+                        if (listed != null && !(listed.StartTime <= time))
+                            listed.StartTime = time;
+                        if (listed != null && !(listed.FinishTime >= time))
+                            listed.FinishTime = time;
                     }
                 }
             }
