@@ -9,16 +9,13 @@ namespace AppServices
 {
     /// <summary>
     /// What the server's licence lets a junior administrator and priority PTZ do (the config validation's view
-    /// of the login's server; from the licence's disabled features).
+    /// of the login's server, as its licence's disabled features give it).
     /// </summary>
     public class ServerPolicy
     {
         public bool IsJuniorAdminDisabled { get; set; }
 
         public bool IsPriorityPtzDisabled { get; set; }
-
-        public static ServerPolicy FromLicense(LicParams licence) =>
-            new ServerPolicy { IsJuniorAdminDisabled = licence != null && licence.IsJuniorAdminDisabled };
     }
 
     /// <summary>Whether two servers' licences may serve one system: licences of the same kind (product edition).</summary>
@@ -28,18 +25,15 @@ namespace AppServices
             first != null && second != null && first.ProductEdition == second.ProductEdition;
     }
 
-    /// <summary>An analyst the client knows: its id (the type's [Guid]), name and type.</summary>
+    /// <summary>An analyst the client knows (by the type's [Guid]): its name and type.</summary>
     public class AnalystDescriptor
     {
-        public Guid Id { get; set; }
-
         public string Name { get; set; }
 
         public Type AnalystType { get; set; }
 
         public static AnalystDescriptor FromType(Type type) => new AnalystDescriptor
         {
-            Id = type.GUID,
             Name = type.GetCustomAttributes(typeof(DisplayNameAttribute), false).OfType<DisplayNameAttribute>().Select(a => a.DisplayName).FirstOrDefault() ?? type.Name,
             AnalystType = type
         };
