@@ -43,7 +43,11 @@ namespace Tests.ServerArchive
             // a person walks left to right across the door's line in 4 s, stays out 1 s, walks back, stays out 1 s
             var walk = Scene.Video(100, ("24x50", "if(lt(t,4),-24+t*46,if(lt(t,5),200,if(lt(t,9),170-(t-5)*46,200)))", "35"));
             var folders = new[] { "activity", "counts" }.Select(n => Path.Combine(Path.GetTempPath(), "reports-" + n + "-" + Guid.NewGuid().ToString("N"))).ToArray();
-            foreach (var folder in folders)
+            // the module's counts files and export go into their own folder; the archive drive is outside the server's
+            // folder: a second server is started on the same archive
+            var pcFolder = Path.Combine(Path.GetTempPath(), "pc-door-" + Guid.NewGuid().ToString("N"));
+            var drive = Path.Combine(Path.GetTempPath(), "reports-archive-" + Guid.NewGuid().ToString("N"));
+            foreach (var folder in folders.Concat(new[] { pcFolder, drive }))
                 Directory.CreateDirectory(folder);
             using (var camera = new StandInCamera(video, null, "admin", "secret") { FramesPerSecond = 10 })
             using (var doorCamera = new StandInCamera(walk, null, "admin", "secret") { FramesPerSecond = 10 })
@@ -66,22 +70,28 @@ namespace Tests.ServerArchive
                 var plugins = new[] { "ActivityMonitoring.Common.dll", "048_MacroscopActivityMonitoring.dll", "049_PeopleCountingPlugin.dll", "051_HeatmapTracking.dll",
                     "027_Tracking.dll", "043_CydaTra.dll", "065_NeuralInference.dll", "066_AnalysisBricks.dll", "PeopleCountingBricks.dll",
                     "024_MotionDetection.dll", "MotionDetector.dll", "libMotionDetector.so" };
-                Action<string> prepare = app =>
+                // the door's counts saved as CSV rows of each minute into its own folder (051's saver)
+                var doorSettings = Gardalor.Analysis.TrackerNS.ChannelSettings.GetDefaultSettings();
+                doorSettings.Alerts[0].IsSavePCData = true;
+                doorSettings.Alerts[0].PathToSavedPCData = pcFolder;
+                doorSettings.Alerts[0].SavePCDataDuration = Gardalor.Analysis.TrackerNS.PeopleCountingReportPeriodDuration.Minute;
+                doorSettings.Alerts[0].SavePCDataUnloadFrequency = Gardalor.Analysis.TrackerNS.PeopleCountingReportPeriodDuration.Day;
+                door.AnalystsSettings[counter] = Gardalor.Util.SerializationHelper.Serialize(doorSettings);
+                Func<SecChannel[], ScheduledReportTask[], Action<string>> prepare = (channels, tasks) => app =>
                 {
-                    RunningServer.WithPlugins(plugins, channel, door)(app);
+                    RunningServer.WithPlugins(plugins, channels)(app);
                     var dataDirectory = AppServices.ServerPaths.DataDirectory;
                     try
                     {
                         AppServices.ServerPaths.DataDirectory = app;
                         var config = new Gardalor.ConfigProviding.SingleServerConfigReader(Path.Combine(app, "Config", "SingleServerConfig.xml")).TryGetSingleServerConfig();
-                        config.Config.ScheduledReports.Add(Task("Shop", analyst, due, activity, folders[0]));
-                        config.Config.ScheduledReports.Add(Task("Entrance", counter, due, counts, folders[1]));
+                        config.Config.ScheduledReports.AddRange(tasks);
                         config.Config.CheckChannelBindingsInConfig();   // the channels are this server's (a report keeps the server's channels)
                         new App.Client.ServerConfigReader().WriteConfig(config);
                         // an archive drive: the server's event databases (the analysts' report and count events) are kept there
                         var serverSettings = ServerSettings.GetDefaultServerSettings(2);
                         serverSettings.IsPortOpeningEnable = false;
-                        serverSettings.archiveDrivesList.Add(new ArchiveDriveSettings { DriveName = app + "/", Path = "Archive", MaxArchiveSize = 2000, MinFreeSpace = 100 });
+                        serverSettings.archiveDrivesList.Add(new ArchiveDriveSettings { DriveName = drive + "/", Path = "Archive", MaxArchiveSize = 2000, MinFreeSpace = 100 });
                         new App.Client.ServerConfigReader().Save(serverSettings);
                     }
                     finally
@@ -89,10 +99,11 @@ namespace Tests.ServerArchive
                         AppServices.ServerPaths.DataDirectory = dataDirectory;
                     }
                 };
-                using (var server = new RunningServer(instance: 90, prepareApp: prepare))
+                int lastIn;
+                using (var server = new RunningServer(instance: 90, prepareApp: prepare(new[] { channel, door }, new[] { Task("Shop", analyst, due, activity, folders[0]), Task("Entrance", counter, due, counts, folders[1]) })))
                 {
                     Assert.True(server.WaitForLog("Analyst " + analyst.ToString().ToLowerInvariant() + " started on channel " + channel.Name + ".", 60), server.Log);
-                    for (var i = 0; i < 1800 && folders.Any(f => Directory.GetFiles(f).Length == 0); i++)
+                    for (var i = 0; i < 2400 && (folders.Any(f => Directory.GetFiles(f).Length == 0) || !Directory.GetFiles(pcFolder, "Counters_Door_*.csv").Any()); i++)
                         Thread.Sleep(100);
                     // the activity report over the server's archive: the till's report events (saved "event only": the
                     // event's own table) give its active period
@@ -106,10 +117,50 @@ namespace Tests.ServerArchive
                     var lines = File.ReadAllLines(file);
                     Assert.Equal("From;To;In;Out", lines[1]);
                     Assert.True(lines.Skip(2).Sum(l => int.Parse(l.Split(';')[2])) > 0 && lines.Skip(2).Sum(l => int.Parse(l.Split(';')[3])) > 0, string.Join("\n", lines));
+                    // the module's own counts file: a row of the minute's counts (time; in; out; balance)
+                    lines = File.ReadAllLines(Directory.GetFiles(pcFolder, "Counters_Door_*.csv").Single());
+                    Assert.True(lines.Skip(1).Sum(l => int.Parse(l.Split(';')[1])) > 0 && lines.Skip(1).Sum(l => int.Parse(l.Split(';')[2])) > 0, string.Join("\n", lines));
+                    lastIn = DoorCounts(server, door).Last()[0];
+                }
+                // The server again on the same archive: the door's counting period starts when the first one stopped (a day
+                // long), and the transaction export is on (its marker file in the server's folder).
+                doorSettings.Alerts[0].IsSavePCData = false;
+                doorSettings.UseChannelResetCounterSettings = true;
+                doorSettings.ZeroCountingTimeLocal = DateTime.Now;
+                door.AnalystsSettings[counter] = Gardalor.Util.SerializationHelper.Serialize(doorSettings);
+                Action<string> again = app =>
+                {
+                    prepare(new[] { door }, new ScheduledReportTask[0])(app);
+                    // the server's archive configuration (its archive id) as the first server kept it (its backup on the drive)
+                    foreach (var kept in Directory.GetFiles(Path.Combine(drive, "Archive", "ConfigsBackups"), "Archive*", SearchOption.AllDirectories).Where(f => f.Contains("ServerConfigs")))
+                        File.Copy(kept, Path.Combine(app, "Config", Path.GetFileName(kept)), true);
+                    File.WriteAllText(Path.Combine(app, HeatmapTracking.PeopleCountingExporter.name), "");
+                };
+                using (var server = new RunningServer(instance: 90, prepareApp: again))
+                {
+                    // 10 s after its start the module adds the archive's last totals (restored), then takes the period's
+                    // baseline from them: the counts go up to the first server's and back to those of this one
+                    bool Restored(List<int[]> c) => c.SkipWhile(n => n[0] < lastIn).Skip(1).Any(n => n[0] < lastIn);
+                    // the export: a row per person counted, in or out
+                    bool Both(string[] r) => r.Any(l => l.StartsWith("Door;") && l.EndsWith(";1;0;")) && r.Any(l => l.StartsWith("Door;") && l.EndsWith(";0;1;"));
+                    for (var i = 0; i < 600 && !(Restored(DoorCounts(server, door)) && Both(Exported(pcFolder))); i++)
+                        Thread.Sleep(100);
+                    var seen = DoorCounts(server, door);
+                    Assert.True(Restored(seen), lastIn + ": " + string.Join(" ", seen.Select(c => c[0] + "/" + c[1])) + server.Log);
+                    Assert.True(Both(Exported(pcFolder)), string.Join("\n", Exported(pcFolder)));
                 }
             }
-            foreach (var folder in folders)
+            foreach (var folder in folders.Concat(new[] { pcFolder }))
                 Directory.Delete(folder, true);
+            try { Directory.Delete(drive, true); } catch (IOException) { }
         }
+
+        /// <summary>The in and out counts of the channel's counters updates, as the server's event flow logged them.</summary>
+        private static List<int[]> DoorCounts(RunningServer server, SecChannel door) =>
+            Scene.Events(server, door).Where(e => e.StartsWith("CountersUpdatedEvent: "))
+                .Select(e => e.Substring(22).Split(';').Select(p => int.Parse(p.Split('=')[1])).ToArray()).ToList();
+
+        /// <summary>The lines of the transaction export files in the folder.</summary>
+        private static string[] Exported(string folder) => Directory.GetFiles(folder, "PeopleCounting*.csv").SelectMany(File.ReadAllLines).ToArray();
     }
 }
