@@ -62,7 +62,7 @@ namespace Tests.ClientServiceLayer
                                 {
                                     RequestFraming.WriteObject(stream, RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Video.RawH264IFrame { TimeStamp = t0.AddSeconds(i) }));
                                     RequestFraming.WriteObject(stream, new FrameLink(channel, t0.AddSeconds(i), new byte[] { (byte)i }));
-                                    RequestFraming.WriteObject(stream, new byte[] { 0, 0, 0, 1, 0x65 });
+                                    RequestFraming.WriteObject(stream, new byte[] { 0, 0, 0, 1, 0x65, (byte)i });
                                 }
                                 RequestFraming.WriteObject(stream, new ServerTransferDataSplitter(channel, true, null));
                                 RequestFraming.WriteObject(stream, new ServerTransferDataSplitter(channel, true, true));
@@ -109,6 +109,7 @@ namespace Tests.ClientServiceLayer
                     Assert.Equal(FrameTypes.Video, batch.FrameType);
                     Assert.Equal(3, batch.Frames.FrameWithDepends.Length);
                     Assert.Equal(t0.AddSeconds(2), batch.LastLink.Timestmp);
+                    Assert.Equal(new byte[] { 0, 0, 0, 1, 0x65, 1 }, batch.Frames.FrameWithDepends[1].Frame.UndecodedRefData.GetPixels());
                     var end = sender.Take(10000);
                     Assert.True(end.IsEnd);
                     Assert.True(SpinWait.SpinUntil(() => sender.Completed == true, 10000));

@@ -60,8 +60,7 @@ namespace RequestProcessors
 
         /// <summary>
         /// A frame's picture bytes (RawFrame.UndecodedRefData) are not serialized with it: after each frame's link its bytes
-        /// follow as a byte[] (when it has any), which a reader puts back into the frame before the link; a reader that
-        /// pairs only frames and links (053 RemoteArchiveReceiver) passes over it.
+        /// follow as a byte[] (when it has any), which a reader puts back into the frame before the link.
         /// </summary>
         protected override void Run(ArchiveFramesRequest request, Action<object> send)
         {

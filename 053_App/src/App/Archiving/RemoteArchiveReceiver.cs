@@ -1,4 +1,5 @@
 extern alias rp055;
+extern alias gw036;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -90,6 +91,7 @@ namespace App.Archiving
 							// two archives never end up in one batch.
 							ResetState();
 							RawVideoFrame lastVideoFrame = null;
+							RawFrameWrapper lastFrame = null;
 							while (threadArgs.IsNotCanceled && !IsStopped)
 							{
 								var obj = ReadNextObject(connection);
@@ -101,9 +103,17 @@ namespace App.Archiving
 								{
 									break;
 								}
+								// A frame's picture is not serialized with it: its bytes follow its link (055 ArchiveFramesRequestProcessor).
+								var bytes = obj as byte[];
+								if (bytes != null && lastFrame != null)
+								{
+									lastFrame.UndecodedRefData = gw036::Imaging.EventStreamChunkFactory.Create(bytes);
+									continue;
+								}
 								var raw = obj as RawFrameWrapper;
 								if (raw != null)
 								{
+									lastFrame = raw;
 									if (raw.IsVideoFrame())
 									{
 										HandleVideoFrame(parameters, raw, connection);
@@ -313,6 +323,8 @@ namespace App.Archiving
 				                                  _videoLinks.Last()))
 				{
 					Sender.Send(arg);
+					// The sent frames (and their pictures) are the player's now: not released with the buffer.
+					_videoFrames.Clear();
 					sendVideoFrame = true;
 				}
 			}
@@ -337,6 +349,7 @@ namespace App.Archiving
 				{
 					Sender.Send(arg);
 				}
+				_soundFrames.Clear();
 				ClearSoundFrames();
 			}
 		}
