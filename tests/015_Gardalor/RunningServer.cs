@@ -14,7 +14,7 @@ namespace Tests.NetworkServer
     /// <summary>
     /// The built server (045_AppClient.exe, copied with its folder to a temp folder, its shipped config
     /// edited as the test asks) started under Mono as a numbered instance (the instance guard lets it run
-    /// beside another test run's server) on a free client port, until it is ready; requests go to its TCP request port (first
+    /// beside another test run's server) on a free client port (or the port given: the one its config names), until it is ready; requests go to its TCP request port (first
     /// number of Config/netports). Dispose stops it with a console line.
     /// </summary>
     sealed class RunningServer : IDisposable
@@ -23,7 +23,7 @@ namespace Tests.NetworkServer
         private readonly string _app;
         private readonly StringBuilder _output = new StringBuilder();
 
-        public RunningServer(Func<string, string> editConfig = null, int instance = 46, Action<string> prepareApp = null)
+        public RunningServer(Func<string, string> editConfig = null, int instance = 46, Action<string> prepareApp = null, int port = 0)
         {
             var root = AppDomain.CurrentDomain.BaseDirectory;
             while (root != null && !File.Exists(Path.Combine(root, "Gardalor.sln")))
@@ -53,7 +53,7 @@ namespace Tests.NetworkServer
                 using (var stream = File.Create(settings))
                     new System.Xml.Serialization.XmlSerializer(typeof(Gardalor.Config.ServerSettings)).Serialize(stream, defaults);
             }
-            var free = new TcpListener(System.Net.IPAddress.Loopback, 0);
+            var free = new TcpListener(System.Net.IPAddress.Loopback, port);
             free.Start();
             ServerPort = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();

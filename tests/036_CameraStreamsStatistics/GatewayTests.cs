@@ -260,30 +260,28 @@ namespace Tests.CameraStreamsStatistics
         [Fact]
         public void TheRunningServerStartsItsGatewayWhichAsksItForItsChannelsFrames()
         {
-            // The built server (-instance 129) with a channel of the stand-in camera and a gateway port in its settings. The
-            // server's config names port P for it (the gateway reaches its server there): P is relayed to the server's port.
+            // The built server (-instance 129) with a channel of the stand-in camera and a gateway port in its settings, on the
+            // port its config names (the gateway reaches its server there).
             using (var camera = new IpCamera.StandInCamera(Tests.CameraKit.CameraKitHost.H264("320x240"), null, "admin", "secret"))
             {
                 var channel = Tests.CameraKit.CameraKitHost.RtspChannel(camera);
                 channel.Id = _camera;
                 var withPlugins = Tests.NetworkServer.RunningServer.WithPlugins(new string[0], channel);
-                var relay = new TcpListener(IPAddress.Loopback, 0);
-                relay.Start();
+                var serverPort = FreePort();
                 Action<string> prepare = app =>
                 {
                     withPlugins(app);
                     var written = Path.Combine(app, "Config", "SingleServerConfig.xml");
                     File.WriteAllText(written, File.ReadAllText(written).Replace("<Users />", "<Users><User><Name>operator</Name><PassHash>hash1</PassHash></User></Users>")
-                        .Replace("<Port>8080</Port>", "<Port>" + ((IPEndPoint)relay.LocalEndpoint).Port + "</Port>"));
+                        .Replace("<Port>8080</Port>", "<Port>" + serverPort + "</Port>"));
                     var settings = ServerSettings.GetDefaultServerSettings(2);
                     settings.IsPortOpeningEnable = false;
                     settings.GatewaySettings.Port = _port;
                     using (var file = File.Create(Path.Combine(app, "Config", "ServerSettings.xml")))
                         new System.Xml.Serialization.XmlSerializer(typeof(ServerSettings)).Serialize(file, settings);
                 };
-                using (var server = new Tests.NetworkServer.RunningServer(instance: 129, prepareApp: prepare))
+                using (var server = new Tests.NetworkServer.RunningServer(instance: 129, prepareApp: prepare, port: serverPort))
                 {
-                    Relay(relay, server.RequestPort);
                     Assert.True(server.WaitForLog("Gateway: Network server started, port " + _port, 60), server.Log);
                     Assert.True(server.WaitForLog("Channel " + channel.Name + " (" + channel.Id + ") started.", 60), server.Log);
                     // A client of the server reaches the gateway through the server's forward; the gateway opens the channel,
@@ -296,33 +294,7 @@ namespace Tests.CameraStreamsStatistics
                     Assert.True((bool)JObject.Parse(answer)["Statuses"][0]["IsExist"], answer);
                     Assert.True(server.WaitForLog("Channel " + _camera + ": the server refused its frames: License error", 20), server.Log);
                 }
-                relay.Stop();
             }
-        }
-
-        /// <summary>Joins each connection the listener takes with one to the port, both ways, until the listener stops.</summary>
-        private static void Relay(TcpListener listener, int port)
-        {
-            new System.Threading.Thread(() =>
-            {
-                try
-                {
-                    while (true)
-                    {
-                        var inner = listener.AcceptTcpClient();
-                        var outer = new TcpClient("127.0.0.1", port);
-                        foreach (var pair in new[] { Tuple.Create(inner, outer), Tuple.Create(outer, inner) })
-                            new System.Threading.Thread(() =>
-                            {
-                                try { pair.Item1.GetStream().CopyTo(pair.Item2.GetStream()); } catch (Exception) { }
-                                pair.Item2.Close();
-                            }) { IsBackground = true }.Start();
-                    }
-                }
-                catch (Exception)
-                {
-                }
-            }) { IsBackground = true }.Start();
         }
 
         /// <summary>The main server's side of the gateway's frames requests, until the test ends.</summary>
