@@ -21,7 +21,7 @@ using ServiceHosting;
 using Tests.NetworkServer;
 using Xunit;
 using NoInfoChannelConnection = app053::Gardalor.RealTimeFrameProviding.NoInfoChannelConnection;
-using SwitchManualRecCommand = app053::Gardalor.RealTimeFrameProviding.SwitchManualRecCommand;
+using SwitchManualRecCommand = gw036::Gardalor.RealTimeFrameProviding.SwitchManualRecCommand;
 using EstablishedInfoChannelConnectionEvent = app053::Gardalor.RealTimeFrameProviding.EstablishedInfoChannelConnectionEvent;
 using EventReceiver = app053::Gardalor.RealTimeFrameProviding.EventReceiver;
 

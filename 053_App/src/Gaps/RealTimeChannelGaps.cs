@@ -57,13 +57,6 @@ namespace Gardalor.RealTimeFrameProviding
     {
         public bool IsJustStarted { get; set; }
     }
-
-    /// <summary>Turns a channel's manual recording on or off (036's gateway has the same command).</summary>
-    [Serializable]
-    public class SwitchManualRecCommand : ChannelCommand
-    {
-        public bool IsOn { get; set; }
-    }
 }
 
 namespace App.Archiving

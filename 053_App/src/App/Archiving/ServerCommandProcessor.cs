@@ -1,7 +1,9 @@
 extern alias rp055;
+extern alias gw036;
 namespace App.Archiving {
     using Gardalor.Config;
     using ChannelCommand = rp055::ServerCore.ChannelCommand;
+    using SwitchManualRecCommand = gw036::Gardalor.RealTimeFrameProviding.SwitchManualRecCommand;
     using Gardalor.RealTimeFrameProviding;
     
     
