@@ -5,8 +5,9 @@ namespace CameraStreamsStatistics
 {
     internal abstract partial class VideoRequestProcessorBase
     {
-        /// <summary>Only key frames are wanted (archive playback; live streams send every frame).</summary>
-        protected bool IsKeyFrameOnly;
+        /// <summary>The playback direction, as the archive query and the channel parameters carry it under this name
+        /// (ChannelRequestExtensions sets it from the hls parameters' ArchiveIsForward).</summary>
+        protected bool IsKeyFrameOnly => IsForward;
 
         /// <summary>Enough memory and a channel the config knows; false after the error answer is sent.</summary>
         protected bool ValidateRequest()
