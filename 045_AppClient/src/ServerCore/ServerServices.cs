@@ -183,14 +183,18 @@ namespace aXDAXIdGllOaXcuGlAAu
     }
   }
 
-  /// <summary>The RTSP server of the channels (started only when the settings enable it).</summary>
+  /// <summary>The RTSP server of the channels (started only when the settings enable it): 055's RtspServerHost on the settings' port.</summary>
   public class RtspServer
   {
+    private readonly RequestProcessors.RtspServerHost _host;
+
     public RtspServer(AppServices.IRtspFrameSource frameSource, AppServices.IArchiveAccess archiveAccess, ServiceHosting.OnvifAuthorizator authorizator,
       IChannelsConfigReader channelsConfigReader, bool isMjpegEnabled, IServersConfigReader serversConfigReader, bool isDortevikIntegrationEnabled,
       Guid serverId, int port, int timeoutMs)
     {
       Port = port;
+      _host = new RequestProcessors.RtspServerHost(new global::ServerCore.ArchiveFramesReceiverFabric(), new global::ServerCore.FrameDecodingService(), authorizator.Authorizator,
+        channelsConfigReader, isMjpegEnabled, serversConfigReader, isDortevikIntegrationEnabled, serverId, port, timeoutMs);
     }
 
     public int Port { get; }
@@ -198,6 +202,7 @@ namespace aXDAXIdGllOaXcuGlAAu
     public void Start()
     {
       AppServices.Logger.Info("RTSP server on port " + Port);
+      _host.Start();
     }
   }
 }

@@ -59,7 +59,7 @@ namespace RequestProcessors
         {
             var chCfg = channelsConfigReader.FindChannelConfig(c);
             // Channels bound to another server are treated as not found, the same as unknown ids.
-            if (chCfg?.Bindings.ServerId == serverId)
+            if (chCfg != null && IsLocalChannel(chCfg))
             {
                 return chCfg?.ChDef;
             }
@@ -90,7 +90,7 @@ namespace RequestProcessors
         public Boolean SetUserAccess(User c, Guid d, Boolean f)
         {
             var chCfg = channelsConfigReader.FindChannelConfig(d);
-            if (chCfg == null || chCfg.Bindings.ServerId != serverId)
+            if (chCfg == null || !IsLocalChannel(chCfg))
             {
                 return true;
             }
@@ -107,8 +107,13 @@ namespace RequestProcessors
                 return result;
             }
 
-            // Throws if the channel has no settings for the requested stream type.
-            result = dvrChannel.StreamsSettings[d].Parameters.StreamFormat;
+            // A channel without settings for the requested stream type (the server's config keeps none for
+            // its channels): the format of the frames its running stream sends (MJpeg when none come).
+            if (dvrChannel.StreamsSettings == null || !dvrChannel.StreamsSettings.TryGetValue(d, out var streamSettings) || streamSettings.Parameters == null)
+            {
+                return LiveStreamFormat.Read(dvrChannel.Id, d, 5000) ?? result;
+            }
+            result = streamSettings.Parameters.StreamFormat;
             return result;
         }
 
@@ -169,7 +174,8 @@ namespace RequestProcessors
 
         private Boolean IsLocalChannel(ChannelFullConfig c)
         {
-            return c.Bindings.ServerId == serverId;
+            // A channel no binding names is the single server's own (045 runs it here).
+            return c.Bindings == null || c.Bindings.ServerId == serverId;
         }
     }
 }
