@@ -38,18 +38,6 @@ namespace Tests.ArchiveRequests
     [Collection("Licensing")]
     public class ArchiveRequestTests
     {
-        private class Answers : RealProxy
-        {
-            private readonly Func<string, object> answer;
-            public Answers(Type contract, Func<string, object> answer) : base(contract) { this.answer = answer; }
-            public static T Of<T>(Func<string, object> answer) => (T)new Answers(typeof(T), answer).GetTransparentProxy();
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                return new ReturnMessage(answer(call.MethodName), null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         private class Config : ICommonConfigReader
         {
             public readonly CommonConfig Common = new CommonConfig("");

@@ -17,18 +17,6 @@ namespace Tests.GatewayProxy
 {
     public class GatewayProxyTests
     {
-        private class Answers : RealProxy
-        {
-            private readonly Func<string, object> answer;
-            public Answers(Type contract, Func<string, object> answer) : base(contract) { this.answer = answer; }
-            public static T Of<T>(Func<string, object> answer) => (T)new Answers(typeof(T), answer).GetTransparentProxy();
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                return new ReturnMessage(answer(call.MethodName), null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         /// <summary>A camera whose open streams send an MJPEG frame every 20 ms.</summary>
         private class Camera : ICameraService
         {

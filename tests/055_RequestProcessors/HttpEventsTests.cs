@@ -31,15 +31,6 @@ namespace Tests.HttpEvents
     [Collection("Licensing")]
     public class HttpEventsTests
     {
-        private class Answers : RealProxy
-        {
-            private readonly Func<string, object> answer;
-            public Answers(Type contract, Func<string, object> answer) : base(contract) { this.answer = answer; }
-            public static T Of<T>(Func<string, object> answer) => (T)new Answers(typeof(T), answer).GetTransparentProxy();
-            public override IMessage Invoke(IMessage msg) =>
-                new ReturnMessage(answer(((IMethodCallMessage)msg).MethodName), null, 0, ((IMethodCallMessage)msg).LogicalCallContext, (IMethodCallMessage)msg);
-        }
-
         private class Config : ICommonConfigReader, ICommonConfigController
         {
             public readonly CommonConfig Common = new CommonConfig("");

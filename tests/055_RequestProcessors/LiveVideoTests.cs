@@ -22,18 +22,6 @@ namespace Tests.LiveVideo
     public class LiveVideoTests
     {
         /// <summary>Any interface, each call answered by the function (by its method name).</summary>
-        private class Answers : RealProxy
-        {
-            private readonly Func<string, object> answer;
-            public Answers(Type contract, Func<string, object> answer) : base(contract) { this.answer = answer; }
-            public static T Of<T>(Func<string, object> answer) => (T)new Answers(typeof(T), answer).GetTransparentProxy();
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                return new ReturnMessage(answer(call.MethodName), null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         /// <summary>A camera whose main video stream sends a JPEG picture every 50 ms while open.</summary>
         private class JpegCamera : ICameraService
         {

@@ -30,18 +30,6 @@ namespace Tests.RequestAreas
     [Collection("Licensing")]
     public class RequestAreaTests
     {
-        private class Answers : RealProxy
-        {
-            private readonly Func<string, object> answer;
-            public Answers(Type contract, Func<string, object> answer) : base(contract) { this.answer = answer; }
-            public static T Of<T>(Func<string, object> answer) => (T)new Answers(typeof(T), answer).GetTransparentProxy();
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                return new ReturnMessage(answer(call.MethodName), null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         private static string Post(sc.RequestProcessorBase processor, string path, byte[] body, User user)
         {
             var output = new MemoryStream();

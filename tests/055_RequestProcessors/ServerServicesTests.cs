@@ -24,18 +24,6 @@ namespace Tests.RequestProcessors
     [Collection("Licensing")]
     public class ServerServicesTests
     {
-        private class Answers : RealProxy
-        {
-            private readonly Func<IMethodCallMessage, object> answer;
-            public Answers(Type contract, Func<IMethodCallMessage, object> answer) : base(contract) { this.answer = answer; }
-            public static T Of<T>(Func<IMethodCallMessage, object> answer) => (T)new Answers(typeof(T), answer).GetTransparentProxy();
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                return new ReturnMessage(answer(call), null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         private class Commands : List<object>, IChannelCommandProcessor
         {
             public void ExecCommand(object command, bool waitForResult) => Add(command);
@@ -79,7 +67,7 @@ namespace Tests.RequestProcessors
         {
             var commands = new Commands();
             var channels = new Dictionary<Guid, RealTimeCameraChannel> { { Guid.NewGuid(), new RealTimeCameraChannel { CommandProcessor = commands } }, { Guid.NewGuid(), new RealTimeCameraChannel { CommandProcessor = commands } } };
-            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(call => channels[(Guid)call.Args[0]]));
+            sc.AddressEncoder.SetCore(Answers.OfCalls<sc.IServerCore>(call => channels[(Guid)call.Args[0]]));
             try
             {
                 var command = new sc.ChannelCommand { ChannelIds = new List<Guid>(channels.Keys) };
@@ -125,11 +113,11 @@ namespace Tests.RequestProcessors
             var serverId = Guid.NewGuid();
             var config = new CommonConfig("");
             config.Servers.Add(new SecServer { Id = serverId });
-            var single = Answers.Of<ISingleServerConfigReader>(call => new SingleServerConfig { Config = config });
-            var servers = Answers.Of<IServersConfigReader>(call => new ServersConfig(config));
+            var single = Answers.OfCalls<ISingleServerConfigReader>(call => new SingleServerConfig { Config = config });
+            var servers = Answers.OfCalls<IServersConfigReader>(call => new ServersConfig(config));
             Func<bool, bool, sc.RequestProcessorBase> deviceInfo = (enabled, licensed) => new rp.DeviceInfoRequestProcessor(single,
-                Answers.Of<rp.IServerSettingsCache>(call => new ServerSettings { IsDortevikIntegrationEnabled = enabled }),
-                Answers.Of<ILicenseParametersReader>(call => new LicParams { DortevikIntegration = licensed }), single, servers);
+                Answers.OfCalls<rp.IServerSettingsCache>(call => new ServerSettings { IsDortevikIntegrationEnabled = enabled }),
+                Answers.OfCalls<ILicenseParametersReader>(call => new LicParams { DortevikIntegration = licensed }), single, servers);
 
             var info = JObject.Parse(Http(deviceInfo(true, true), "getdeviceinfo"));
             Assert.Equal(serverId, (Guid)info["serial_number"]);
@@ -177,7 +165,7 @@ namespace Tests.RequestProcessors
                 DebugParams.Instance.DebugMobilePushParams.WebServiceAddress = address;
                 var devices = new List<rp055::Gardalor.MobilePushDeviceInfo>();
                 var unsubscribed = new List<rp055::Gardalor.MobilePushDeviceInfo>();
-                var push = Answers.Of<rp.IMobilePushService>(call =>
+                var push = Answers.OfCalls<rp.IMobilePushService>(call =>
                 {
                     if (call.MethodName == "UnsubscribeDevice")
                         unsubscribed.Add((rp055::Gardalor.MobilePushDeviceInfo)call.Args[0]);
