@@ -26,23 +26,31 @@ namespace App.Archiving
         ConnectionParameters ExtractProxyConnectionParameters(Guid channelId);
     }
 
-    /// <summary>The channels of the client's common config (its config manager).</summary>
-    public partial class ChannelsConfigReader : IChannelsConfigReader
+    /// <summary>A reader of the client's common config: null while there is none.</summary>
+    public abstract class ClientConfigReader
     {
-        private readonly ICommonConfigReader _reader;
+        protected readonly ICommonConfigReader _reader;
 
-        public ChannelsConfigReader(ICommonConfigReader reader)
+        protected ClientConfigReader(ICommonConfigReader reader)
         {
             _reader = reader;
         }
 
-        private CommonConfig Config
+        protected CommonConfig Config
         {
             get
             {
                 try { return _reader.GetCommonConfig(); }
                 catch (CommonConfigNotFoundException) { return null; }
             }
+        }
+    }
+
+    /// <summary>The channels of the client's common config (its config manager).</summary>
+    public partial class ChannelsConfigReader : ClientConfigReader, IChannelsConfigReader
+    {
+        public ChannelsConfigReader(ICommonConfigReader reader) : base(reader)
+        {
         }
 
         public bool ConfigExists => Config != null;
@@ -69,22 +77,10 @@ namespace App.Archiving
     }
 
     /// <summary>The servers of a channel as the client's common config binds them (null when no config or no such server).</summary>
-    public class ServerForChannelResolver : Gardalor.Config.ConfigProviding.IServerForChannelResolver
+    public class ServerForChannelResolver : ClientConfigReader, Gardalor.Config.ConfigProviding.IServerForChannelResolver
     {
-        private readonly ICommonConfigReader _reader;
-
-        public ServerForChannelResolver(ICommonConfigReader reader)
+        public ServerForChannelResolver(ICommonConfigReader reader) : base(reader)
         {
-            _reader = reader;
-        }
-
-        private CommonConfig Config
-        {
-            get
-            {
-                try { return _reader.GetCommonConfig(); }
-                catch (CommonConfigNotFoundException) { return null; }
-            }
         }
 
         public SecServer FindServerByChannel(Guid channelId) => Config?.GetServerByChannel(channelId);
@@ -97,22 +93,10 @@ namespace App.Archiving
     }
 
     /// <summary>The servers of the client's common config.</summary>
-    public class MultiServerConfigReader : IMultiServerConfigReader
+    public class MultiServerConfigReader : ClientConfigReader, IMultiServerConfigReader
     {
-        private readonly ICommonConfigReader _reader;
-
-        public MultiServerConfigReader(ICommonConfigReader reader)
+        public MultiServerConfigReader(ICommonConfigReader reader) : base(reader)
         {
-            _reader = reader;
-        }
-
-        private CommonConfig Config
-        {
-            get
-            {
-                try { return _reader.GetCommonConfig(); }
-                catch (CommonConfigNotFoundException) { return null; }
-            }
         }
 
         public bool ConfigExists => Config != null;
