@@ -16,7 +16,9 @@ namespace Gardalor.MobilePush
     {
         MobilePushSend,
         UsersOnly,
-        UsersThenServers
+        UsersThenServers,
+        /// <summary>The bot's push notifications (001 SendPushNotificationsHandler): to this server's users' devices.</summary>
+        AsText = UsersOnly
     }
 }
 
