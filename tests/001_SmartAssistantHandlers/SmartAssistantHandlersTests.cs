@@ -86,10 +86,19 @@ namespace Tests.SmartAssistantHandlers
         private static FaceRecognition.Events.FaceDetectedNotifyEvent FaceSeen(Guid person, DateTime? at = null) => new FaceRecognition.Events.FaceDetectedNotifyEvent(at ?? DateTime.UtcNow, person, "", true,
             "Doe", "Jane", "", "", "", new System.Windows.Rect(0.1, 0.2, 0.3, 0.4), null, 0.93, 30, FaceRecognition.Common.FaceGender.Female, null, FaceRecognition.Common.FaceEmotion.Neutral, 0.5, Guid.NewGuid(), false, false);
 
+        /// <summary>The server's push dispatcher (055 MessageDispatcher's interface): the batches its push queue gives it.</summary>
+        private class Dispatcher : rp055::RequestProcessors.IMobilePushSender
+        {
+            public readonly System.Collections.Concurrent.BlockingCollection<rp055::Gardalor.MobilePush.MobilePushRunnableMessage> Sent =
+                new System.Collections.Concurrent.BlockingCollection<rp055::Gardalor.MobilePush.MobilePushRunnableMessage>();
+            public void SendPushMessages(IEnumerable<rp055::Gardalor.MobilePush.MobilePushRunnableMessage> messages) { foreach (var m in messages) Sent.Add(m); }
+        }
+
         private class Root : L4nNO4Boe8MBstod2C5
         {
             public static ServerSide Server;
             public static Relay Events;
+            public static Dispatcher Pushes;
             public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context) { modules.AddModule<MessengerBotModule>(); }
             public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
             {
@@ -104,6 +113,7 @@ namespace Tests.SmartAssistantHandlers
                 services.ory5MHSQobW<Gardalor.Config.IAuthorizator>(Server);
                 services.ory5MHSQobW<IChannelEventRelay>(Events);
                 services.ory5MHSQobW<IServersConfigReader>(Server);
+                services.ory5MHSQobW<rp055::ServerCore.MobilePushService>(new rp055::RequestProcessors.MobilePushSender(Pushes, new rp055::RequestProcessors.InactiveDeviceCleaner(Server), Server));
             }
         }
 
@@ -136,6 +146,7 @@ namespace Tests.SmartAssistantHandlers
         {
             Root.Server = server;
             Root.Events = new Relay();
+            Root.Pushes = new Dispatcher();
             DebugParams.Instance.DebugSmartAssistantParams.WebServiceAddress = services.BaseUrl;
             var host = ServiceHostFactory.Start<Root>(new ServiceHosting.ServiceHost(new Handler(), new Service()), new StartupArguments(new string[0], false));
             host.GetServiceProvider().GetService<sa001::MessengerBotCommon.BotUrlProvider>().BotUrl = services.BaseUrl;
@@ -386,6 +397,34 @@ namespace Tests.SmartAssistantHandlers
             processor.Attach(new a010::AppEnvironment.RawHttpRequest("GET", new Uri(services.BaseUrl + "connecttosmartassistant")), new a010::AppEnvironment.RawHttpResponse(), AuthInfo.GetDefault(), null);
             processor.ProcessRequest();
             Assert.NotNull(services.WaitForCall(BotServicesStandIn.AssistantHub, "UpdateConfigsAsync", Wait));
+        }
+
+        [Fact]
+        public void BotPushNotificationsGoThroughTheServersPushQueueToItsDispatcher()
+        {
+            using (var services = new BotServicesStandIn())
+            {
+                var server = CreateServer(Guid.NewGuid());
+                var host = StartHost(server, services);
+                ConnectAssistant(host, services);
+                var op = server.Config.Users[0];
+                var at = new DateTime(2026, 12, 1, 10, 0, 0, DateTimeKind.Utc);
+
+                // "sendpushnotifications": each notification (a null one skipped) goes to the server's push queue as a message for this server's users' devices.
+                var notification = JObject.FromObject(new { ChannelId = Camera.ToString(), ServerId = ServerId.ToString(), EventType = "FaceSeen", ChannelName = "Gate",
+                    DateTime = at, MessageToSend = "Jane at the gate", UsersToSend = new[] { new { Id = op.Id, Name = op.Name } } });
+                services.SendRequest(BotServicesStandIn.AssistantHub, new { RequestId = Guid.NewGuid(), Type = "sendpushnotifications",
+                    Parameters = new JObject { ["PushNotifications"] = new JArray(notification, JValue.CreateNull()) } });
+                Assert.True(Root.Pushes.Sent.TryTake(out var message, Wait));
+                Assert.Equal(rp055::Gardalor.MobilePush.MobilePushSendType.UsersOnly, message.SendType);
+                Assert.Equal(new[] { "Jane at the gate", "FaceSeen", "Gate", Camera.ToString(), ServerId.ToString() },
+                    new[] { message.MessageToSend, message.EventType, message.ChannelName, message.ChannelId, message.ServerId });
+                Assert.Equal(at, message.DateTime.ToUniversalTime());
+                var user = Assert.Single(message.UsersToSend);
+                Assert.Equal(op.Id, user.Id);
+                Assert.Equal("op", user.Name);
+                Assert.False(Root.Pushes.Sent.TryTake(out _, 500));
+            }
         }
 
         [Fact]

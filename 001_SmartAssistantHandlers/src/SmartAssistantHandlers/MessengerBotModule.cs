@@ -50,6 +50,7 @@ namespace SmartAssistantHandlers
 			registrar.Register<MessengerBotCommon.DecodingFrameProvider, MessengerBotCommon.DecodingFrameProvider>();
 			registrar.Register<MessengerBotCommon.IEventBus, MessengerBotCommon.SystemEventBus>();
 			registrar.Register<MessengerBotCommon.ServerStateNotifier, MessengerBotCommon.ServerStateNotifier>();
+			registrar.Register<FaceEventService, FaceEventService>();
         }
         public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, AppServices.hmxTE7Vzd6mMBPOFLPd context)
         {

@@ -13,7 +13,7 @@ namespace SmartAssistantHandlers
         private readonly IPersonApiProvider _personApiProvider;
         private readonly IQueueApiProvider _queueApiProvider;
         private readonly RequestProcessors.IMobilePushService _notificationService;
-        // Held out until its class compiles (GAPS.md): private readonly FaceEventService _faceEventService;
+        private readonly FaceEventService _faceEventService;
         private readonly IBotSession _botSession;
         private readonly ArchiveConnection _archiveConnection;
         private readonly IChannelHost _channelHost;
@@ -30,7 +30,7 @@ namespace SmartAssistantHandlers
             IPersonApiProvider personApiProvider,
             IQueueApiProvider queueApiProvider,
             RequestProcessors.IMobilePushService notificationService,
-            // Held out until its class compiles (GAPS.md): FaceEventService faceEventService,
+            FaceEventService faceEventService,
             Gardalor.Config.IAuthorizator authorizator,
             ArchiveSettings archiveSettings
             , Gardalor.ConfigProviding.IServersConfigReader serversConfigReader
@@ -43,7 +43,7 @@ namespace SmartAssistantHandlers
             _personApiProvider = personApiProvider;
             _queueApiProvider = queueApiProvider;
             _notificationService = notificationService;
-            // Held out until its class compiles (GAPS.md): _faceEventService = faceEventService;
+            _faceEventService = faceEventService;
             _authorizator = authorizator;
             _archiveSettings = archiveSettings;
             _serversConfigReader = serversConfigReader;
@@ -89,10 +89,10 @@ namespace SmartAssistantHandlers
                     return new SubscribeOnPersonNotificationHandler(smartAssistantClient, smartAssistantRequest, _channelHost, _notificationService);
                 case "getsysteminfo":
                     return new GetSystemInfoHandler(smartAssistantClient, smartAssistantRequest, _botSession, _authorizator);
-                // Held out until its class compiles (GAPS.md): case "sendpushnotifications":
+                case "sendpushnotifications":
                     // This is the only handler created without the client, so it has no client to
                     // answer through.
-                    // return new SendPushNotificationsHandler(_faceEventService, smartAssistantRequest);
+                    return new SendPushNotificationsHandler(_faceEventService, smartAssistantRequest);
                 case "getuser":
                     return new GetCurrentUserRequestProcessor(smartAssistantClient, smartAssistantRequest, _authorizator);
                 case "getarchivefragments":
