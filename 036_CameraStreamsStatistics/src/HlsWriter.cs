@@ -34,9 +34,9 @@ namespace CameraStreamsStatistics
         {
             // A null frame is a caller error and fails before the format check.
             if (frame == null) { throw new ArgumentNullException("frame"); }
-            // Only H.264 video and AAC sound pass; any other video or sound format is rejected
-            // with an HlsException rather than skipped.
-            if (((frame.IsVideoFrame() && !frame.IsH264()) || (frame.IsSoundFrame() && frame.EncodingFormat != Gardalor.FrameEncodingFormats.AAC))) //не обрабатываем кадр иного формата
+            // Only H.264 video and A-law sound pass (as HlsFrameProcessor takes them; the muxer encodes the
+            // sound); any other video or sound format is rejected with an HlsException rather than skipped.
+            if (((frame.IsVideoFrame() && !frame.IsH264()) || (frame.IsSoundFrame() && frame.EncodingFormat != Gardalor.FrameEncodingFormats.G711A))) //не обрабатываем кадр иного формата
                 throw new HlsException("Wrong frame type came in HLS Packager.");
             ioBuffer.WriteFrame(frame);
         }

@@ -10,7 +10,9 @@
      size. Each H.264 packet (HlsMuxerWriteDataPacket) goes into the open segment; a key frame starts a
      new segment once the open one holds SEGMENT_SECONDS or more; the parameter sets are put in front of
      every key frame. A finished segment is handed back by the segment callback with its duration in
-     seconds and the first and last packet's time. Sound packets are not muxed (video-only segments).
+     seconds and the first and last packet's time. Sound packets (G.711 A-law, 8 kHz mono) are decoded
+     to PCM and encoded by FFmpeg's AAC encoder into a sound stream of the segments opened once sound
+     has come (a segment's streams are fixed at its start).
    Status values: entry points return nothing; failures leave handles null. */
 #include <stdint.h>
 #include <stdlib.h>
@@ -18,10 +20,13 @@
 #include <stdio.h>
 #include <libavformat/avformat.h>
 #include <libavutil/mem.h>
+#include <libavcodec/avcodec.h>
 
 #define IO_MISC 0
 #define IO_CHUNK 2
 #define STREAM_VIDEO 0
+#define STREAM_SOUND 1
+#define SOUND_RATE 8000     /* G.711 */
 #define SEGMENT_SECONDS 2.0
 #define IO_BUFFER 32768
 
@@ -55,7 +60,7 @@ typedef struct {
     int width;            /* nominal picture size */
     int height;
     int is_live;
-    int target[6];        /* sound parameters (not muxed) */
+    int target[6];        /* sound parameters (unused: G.711 is 8 kHz mono) */
 } StreamConfig;
 
 /* StreamDescriptor as 036 lays it out */
@@ -80,6 +85,10 @@ typedef struct {
     void *io;              /* the managed IO of the open segment (a CustomIo) */
     int64_t first_pts, last_pts, last_dts;
     int index;
+    AVCodecContext *aac;   /* the sound encoder, made at the first sound packet */
+    AVFrame *pcm;          /* the samples waiting for a full AAC frame */
+    int64_t sound_pts;     /* the next sample's time (1/SOUND_RATE) */
+    int sound_stream;      /* the open segment's sound stream, or -1 */
 } Muxer;
 
 static char *copy_string(const char *text)
@@ -222,6 +231,13 @@ static int open_segment(Muxer *m)
         memcpy(stream->codecpar->extradata, m->extradata, m->extradata_size);
         stream->codecpar->extradata_size = m->extradata_size;
     }
+    m->sound_stream = -1;
+    if (m->aac) {
+        AVStream *sound = avformat_new_stream(m->ts, NULL);
+        sound->time_base = m->aac->time_base;
+        avcodec_parameters_from_context(sound->codecpar, m->aac);
+        m->sound_stream = sound->index;
+    }
     if (avformat_write_header(m->ts, NULL) < 0) {
         av_freep(&m->pb->buffer);
         avio_context_free(&m->pb);
@@ -248,6 +264,7 @@ void HlsMuxerCreate(Muxer **muxer, StreamConfig *config)
         memcpy(m->extradata, config->output, config->buffer_size);
         m->extradata_size = config->buffer_size;
     }
+    m->sound_stream = -1;
     m->last_dts = INT64_MIN;
     *muxer = m;
 }
@@ -257,6 +274,8 @@ void HlsMuxerRelease(Muxer **muxer)
     if (!muxer || !*muxer) return;
     close_segment(*muxer, IO_MISC, (*muxer)->last_pts + 1);
     free((*muxer)->extradata);
+    avcodec_free_context(&(*muxer)->aac);
+    av_frame_free(&(*muxer)->pcm);
     free(*muxer);
     *muxer = NULL;
 }
@@ -273,9 +292,80 @@ static int is_key_frame(const uint8_t *data, int size)
     return 0;
 }
 
+/* G.711 A-law to a linear sample (ITU-T G.711). */
+static float alaw_sample(uint8_t a)
+{
+    a ^= 0x55;
+    int t = (a & 0x0f) << 4, segment = (a & 0x70) >> 4;
+    t += segment == 0 ? 8 : 0x108;
+    if (segment > 1) t <<= segment - 1;
+    return (a & 0x80 ? t : -t) / 32768.0f;
+}
+
+static int open_sound_encoder(Muxer *m)
+{
+    const AVCodec *codec = avcodec_find_encoder(AV_CODEC_ID_AAC);
+    if (!codec || !(m->aac = avcodec_alloc_context3(codec))) return -1;
+    m->aac->sample_fmt = AV_SAMPLE_FMT_FLTP;
+    m->aac->sample_rate = SOUND_RATE;
+    m->aac->time_base = (AVRational) {1, SOUND_RATE};
+    m->aac->bit_rate = 32000;
+    m->aac->flags |= AV_CODEC_FLAG_GLOBAL_HEADER;    /* the TS muxer builds the ADTS headers from it */
+    av_channel_layout_default(&m->aac->ch_layout, 1);
+    m->pcm = av_frame_alloc();
+    if (avcodec_open2(m->aac, codec, NULL) < 0 || !m->pcm) {
+        avcodec_free_context(&m->aac);
+        av_frame_free(&m->pcm);
+        return -1;
+    }
+    m->pcm->format = AV_SAMPLE_FMT_FLTP;
+    m->pcm->nb_samples = m->aac->frame_size;
+    av_channel_layout_copy(&m->pcm->ch_layout, &m->aac->ch_layout);
+    if (av_frame_get_buffer(m->pcm, 0) < 0) {
+        avcodec_free_context(&m->aac);
+        av_frame_free(&m->pcm);
+        return -1;
+    }
+    m->pcm->nb_samples = 0;
+    return 0;
+}
+
+/* A sound packet: its samples go to the encoder by full AAC frames, the packets into the open
+   segment's sound stream (none in a segment opened before the sound came). */
+static void write_sound(Muxer *m, const uint8_t *data, int size, int64_t pts)
+{
+    if (!m->aac && open_sound_encoder(m) != 0) return;
+    if (m->pcm->nb_samples == 0)
+        m->sound_pts = av_rescale_q(pts, m->time_base, m->aac->time_base);
+    for (int i = 0; i < size; i++) {
+        ((float *) m->pcm->data[0])[m->pcm->nb_samples++] = alaw_sample(data[i]);
+        if (m->pcm->nb_samples < m->aac->frame_size) continue;
+        /* the encoder gives each packet its frame's time less its priming samples */
+        m->pcm->pts = m->sound_pts + m->aac->initial_padding;
+        m->sound_pts += m->pcm->nb_samples;
+        int sent = av_frame_make_writable(m->pcm) == 0 ? avcodec_send_frame(m->aac, m->pcm) : -1;
+        m->pcm->nb_samples = 0;
+        AVPacket *packet = av_packet_alloc();
+        while (sent == 0 && avcodec_receive_packet(m->aac, packet) == 0) {
+            if (m->ts && m->sound_stream >= 0) {
+                packet->stream_index = m->sound_stream;
+                av_packet_rescale_ts(packet, m->aac->time_base, m->ts->streams[m->sound_stream]->time_base);
+                av_write_frame(m->ts, packet);
+            }
+            av_packet_unref(packet);
+        }
+        av_packet_free(&packet);
+    }
+}
+
 void HlsMuxerWriteDataPacket(Muxer *m, StreamDescriptor *descriptor)
 {
-    if (!m || !descriptor || descriptor->stream_type != STREAM_VIDEO || !descriptor->data || descriptor->size <= 0) return;
+    if (!m || !descriptor || !descriptor->data || descriptor->size <= 0) return;
+    if (descriptor->stream_type == STREAM_SOUND) {
+        write_sound(m, descriptor->data + descriptor->offset, descriptor->size - descriptor->offset, descriptor->last_timestamp);
+        return;
+    }
+    if (descriptor->stream_type != STREAM_VIDEO) return;
     const uint8_t *data = descriptor->data + descriptor->offset;
     int size = descriptor->size - descriptor->offset;
     int key = is_key_frame(data, size);

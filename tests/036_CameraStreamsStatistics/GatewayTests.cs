@@ -639,6 +639,53 @@ namespace Tests.CameraStreamsStatistics
             }
         }
 
+        /// <summary>The hls worker's frame processor and muxer: with the channel's G.711 A-law sound among its H.264 frames,
+        /// the segments opened once sound has come carry it as AAC.</summary>
+        [Fact]
+        public void HlsSegmentsCarryTheChannelsSound()
+        {
+            var h264 = Tests.CameraKit.CameraKitHost.H264("320x240");
+            var assembly = typeof(gw036::CameraStreamsStatistics.GatewayService).Assembly;
+            var flags = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            var parameters = Activator.CreateInstance(assembly.GetType("CameraStreamsStatistics.HlsParameters"), flags, null,
+                new object[] { "sound.m3u8", _camera, null, Gardalor.StreamTypes.Main, false, true, 1.0, DateTime.UtcNow, false }, null);
+            var type = assembly.GetType("CameraStreamsStatistics.HlsFrameProcessor");
+            var segments = new System.Collections.Generic.List<byte[]>();
+            var chunk = System.Linq.Expressions.Expression.Parameter(assembly.GetType("CameraStreamsStatistics.HlsChunk"));
+            var handler = System.Linq.Expressions.Expression.Lambda(typeof(Action<>).MakeGenericType(chunk.Type), System.Linq.Expressions.Expression.Call(
+                System.Linq.Expressions.Expression.Constant(segments), "Add", null, System.Linq.Expressions.Expression.Field(chunk, "Data")), chunk).Compile();
+            using (var processor = (IDisposable)Activator.CreateInstance(type, flags, null, new object[] { parameters, 10.0 }, null))
+            {
+                type.GetEvent("ChunkReady").AddEventHandler(processor, handler);
+                var start = DateTime.UtcNow;
+                Action<Gardalor.Frames.RawFrame, byte[]> enqueue = (frame, bytes) =>
+                {
+                    var frameRef = new Gardalor.RealTimeFrameProviding.FrameRef(Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(frame), _camera);
+                    frameRef.FrameWrapper.UndecodedRefData = gw036::Imaging.EventStreamChunkFactory.Create(bytes);
+                    type.GetMethod("EnqueueFrame").Invoke(processor, new object[] { frameRef });
+                };
+                // 5 s of 10 key frames a second, each followed by 100 ms of sound (800 A-law samples).
+                for (var i = 0; i < 50; i++)
+                {
+                    enqueue(new Gardalor.Frames.Video.RawH264IFrame { SpecInitData = ParameterSets(h264), TimeStamp = start.AddMilliseconds(100 * i) }, h264);
+                    enqueue(new Gardalor.Frames.Sound.RawG711AFrame { TimeStamp = start.AddMilliseconds(100 * i + 50) }, Enumerable.Range(0, 800).Select(n => (byte)(n * 37 + i)).ToArray());
+                }
+            }
+            Assert.Equal(2, segments.Count);
+            var file = Path.Combine(_data, "sound1.ts");
+            File.WriteAllBytes(file, segments[1]);
+            var probe = new ProcessStartInfo("ffprobe", "-v error -count_packets -show_entries stream=codec_name,sample_rate,nb_read_packets -of csv=p=0 " + file) { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var process = Process.Start(probe))
+            {
+                // the video, and its 2 s of sound in AAC frames of 1024 samples
+                var streams = process.StandardOutput.ReadToEnd().Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).Select(line => line.Trim()).Distinct().ToArray();
+                Assert.Equal(2, streams.Length);
+                Assert.StartsWith("h264,", streams[0]);
+                Assert.Equal("aac,8000,16", streams[1]);
+                process.WaitForExit(10000);
+            }
+        }
+
         private class ConfigReader : ICommonConfigReader
         {
             public CommonConfig Config;
