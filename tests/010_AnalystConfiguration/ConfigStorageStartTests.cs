@@ -56,6 +56,15 @@ namespace Tests.AnalystConfiguration
             }
         }
 
+        /// <summary>A console (web) client connected to the server: the report lists it by its connection.</summary>
+        private class WebClient : IRequestProcessorInfo
+        {
+            public string GetRemoteIp() { return "127.0.0.2"; }
+            public Guid GetClientId() { return Guid.Empty; }
+            public dynamic GetMonitorInfo() { return new RemoteConnectionInfo("127.0.0.2", "browser", "admin", Guid.Empty, Guid.Empty) { ClientType = Gardalor.Monitoring.ClientType.Console }; }
+            public void SendEventSafe(Gardalor.RealTimeFrameProviding.CoreEvent commandEvent) { }
+        }
+
         /// <summary>One HTTP request to the processor the server registered under the path's first segment, built from the host's services as its request port builds it (behind the port's licence check).</summary>
         internal static string Http(ServiceHosting.ServiceHost host, string path, AuthInfo caller, string method = "GET", string body = "")
         {
@@ -99,7 +108,7 @@ namespace Tests.AnalystConfiguration
                     .Replace("<Users />", "<Users><User><Name>admin</Name><Group>" + admins + "</Group><PassHash>pw</PassHash></User></Users>")
                     .Replace("<UserGroups />", "<UserGroups><UserGroup>" + admins + "</UserGroup></UserGroups>"));
             AppPaths.DataPath = Path.Combine(ServerPaths.DataDirectory, "Data");   // the storage files, unless an earlier test fixed them
-            var session = Guid.NewGuid();
+            Guid session = Guid.NewGuid(), web = Guid.NewGuid();
             Thread run = null;
             try
             {
@@ -173,13 +182,28 @@ namespace Tests.AnalystConfiguration
                 answer = Http(host, "/command?type=setcell&format=json&id=" + Guid.NewGuid() + "&monitorid=" + monitor + "&position=2&cameraid=" + entrance, op);
                 Assert.Equal("cell 2 shows " + entrance, (string)JToken.Parse(Body(answer)));
                 Assert.StartsWith("HTTP/1.1 404", Http(host, "/command?type=cleargrid&position=0&monitorid=" + Guid.NewGuid(), op));
+
+                // job 10: the server reports its connected clients to its storage every 2 s (ClientsInfoSender), over the request protocol
+                // (SaveClientsInfoToStorageRequest, licence-free): the console client by its
+                // connection; the workstation is no info-channel client, so not a desktop one
+                lock (ProcessorRegistry.Sessions)
+                    ProcessorRegistry.Sessions[web] = new ClientSession(new WebClient());
+                var storageData = services.GetService<IVideowallServerContext>().ConfigDataProvider();
+                Func<ServerRemoteClientsInfo> report = () => storageData.GetRemoteClientsInfo().AllServersRemoteClients.FirstOrDefault(s => s.ServerId == storage.StorageId);
+                for (var i = 0; i < 50 && (report() == null || report().MobileAndWebClients.Count == 0); i++)
+                    Thread.Sleep(200);
+                Assert.Empty(report().DesktopClients);
+                Assert.Equal(new[] { "browser/127.0.0.2/Console" }, report().MobileAndWebClients.Select(c => c.DisplayName + "/" + c.IpAddress + "/" + c.ClientType));
             }
             finally
             {
                 ServiceHostFactory.GetInstance()?.GetRequest().Terminate(0, "test done");
                 run?.Join(30000);
                 lock (ProcessorRegistry.Sessions)
+                {
                     ProcessorRegistry.Sessions.Remove(session);
+                    ProcessorRegistry.Sessions.Remove(web);
+                }
                 ServerPaths.DataDirectory = dataDirectory;
             }
         }
