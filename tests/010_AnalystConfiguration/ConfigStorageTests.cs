@@ -88,5 +88,32 @@ namespace Tests.AnalystConfiguration
             profiles.Post(config, profile(8));
             Assert.Contains("{\"GridIndex\":8,\"ChannelId\":\"" + channel + "\"}", Newtonsoft.Json.JsonConvert.SerializeObject(profiles.Get(config)));
         }
+
+        /// <summary>
+        /// Job 5, GET /configure/servers/{id}: the server's licence beside what the config uses on it, counted as the licence
+        /// counts it (067 LicenseLimiter): enabled channels bound to it with their PTZ and analysts, channels it reserves.
+        /// </summary>
+        [Fact]
+        public void ServerViewShowsItsLicenceBesideWhatTheConfigUsesOnIt()
+        {
+            Guid server = Guid.NewGuid(), other = Guid.NewGuid();
+            var config = new CommonConfig("hash");
+            config.Servers.Add(new SecServer { Id = server, Name = "Main", LicParams = new LicParams { MaxCameras = 8, MaxPTZChannels = 2 } });
+            config.Servers.Add(new SecServer { Id = other, Name = "Other" });
+            var dome = new SecChannel { Id = Guid.NewGuid(), Name = "Dome", IsPTZ = true };
+            dome.AttachedAnalysts.Add(new Guid("3fd6a594-8795-44f9-b1e1-8d53112e518c"));   // the people counter
+            var off = new SecChannel { Id = Guid.NewGuid(), Name = "Off", IsPTZ = true, IsDisabled = true };
+            var backed = new SecChannel { Id = Guid.NewGuid(), Name = "Backed" };
+            foreach (var channel in new[] { dome, off, backed })
+                config.ChannelsConfig.AddChannel(null, channel);
+            config.ChannelsBindings[dome.Id] = new ChannelBindings { ServerId = server };
+            config.ChannelsBindings[off.Id] = new ChannelBindings { ServerId = server };
+            config.ChannelsBindings[backed.Id] = new ChannelBindings { ServerId = other, ReservedServerId = server };
+
+            var view = new ServerMapper().GetServer(config, server);
+            Assert.Equal(new int?[] { 8, 2 }, new[] { view.TotalLicParams.Channels, view.TotalLicParams.PtzChannels });
+            Assert.Equal(new int?[] { 1, 1, 1, 1, 0 }, new[] { view.UsedLicParams.Channels, view.UsedLicParams.PtzChannels, view.UsedLicParams.PeopleCounterChannels,
+                view.UsedLicParams.ReservedChannels, view.UsedLicParams.SoundChannels });
+        }
     }
 }

@@ -1,3 +1,4 @@
+extern alias app067;
 using System;
 using System.Collections.Generic;
 
@@ -8,7 +9,8 @@ namespace Gardalor.Config
     public partial class LicenseCheckHelper
     {
         // <gen>
-        public static dynamic GetUsedLicParams(CommonConfig config, Guid id) { throw new NotImplementedException(); }
+        /// <summary>What the config uses on the server: the licence's counting (067 LicenseLimiter).</summary>
+        public static LicParams GetUsedLicParams(CommonConfig config, Guid id) => app067::App.Licensing.LicenseLimiter.GetUsedLicParams(config, id);
         // </gen>
     }
 }

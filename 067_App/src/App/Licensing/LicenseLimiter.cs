@@ -65,5 +65,25 @@ namespace App.Licensing
 
             return removedDevices;
         }
+
+        /// <summary>
+        /// The counts the config uses on the server, per counted element, as licence parameters
+        /// (010's REST server view shows them beside the server's licence).
+        /// </summary>
+        public static LicParams GetUsedLicParams(CommonConfig config, Guid serverGuid)
+        {
+            var serverUsage = new ServerLicsUsageDistribution(config, serverGuid);
+            return new LicParams
+            {
+                MaxCameras = serverUsage[CountedLicElements.CamerasUnlimited].Count,
+                MaxSoundChannels = serverUsage[CountedLicElements.SoundChannels].Count,
+                MaxPTZChannels = serverUsage[CountedLicElements.PTZChannels].Count,
+                MaxPlateRecognChannels = serverUsage[CountedLicElements.PlateRecognChannels].Count,
+                MaxAutoMarshalChannels = serverUsage[CountedLicElements.AutoMarshalChannels].Count,
+                MaxPeopleCntChannels = serverUsage[CountedLicElements.PeopleCntChannels].Count,
+                MaxReservedChannels = serverUsage[CountedLicElements.ReservedChannels].Count,
+                MaxClusterSM = serverUsage[CountedLicElements.ClusterSM].Count
+            };
+        }
     }
 }
