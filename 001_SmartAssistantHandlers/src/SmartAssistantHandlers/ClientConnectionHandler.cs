@@ -4,6 +4,10 @@ using System.Threading.Tasks;
 using Gardalor.ClientServer.WebSockets;
 using Gardalor.Util.TaskUtility;
 using MessengerBotCommon;
+// 055's WebSocket command framework under the names this file uses
+using CommandBinding = ServerCore.CommandHandlerAttribute;
+using CommandHandlerBase = ServerCore.CommandProcessor;
+using ClientContext = ServerCore.CommandContext;
 
 namespace SmartAssistantHandlers
 {
