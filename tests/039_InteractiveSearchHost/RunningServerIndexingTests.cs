@@ -1,3 +1,4 @@
+extern alias rp055;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,9 +20,9 @@ namespace Tests.InteractiveSearchHost
         private const string Groups = "<UserGroups><UserGroup><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name><CanConfigure>true</CanConfigure></UserGroup></UserGroups>";
 
         /// <summary>
-        /// The server (-instance 80) with 004 and 039 in its Plugins folder: 039's channel on a stand-in camera
-        /// publishes and stores the walking person; 004's search processors are registered (a keyless server
-        /// refuses them: licence error); behind that check the search finds what the server stored.
+        /// The server (-instance 168) with 004 and 039 in its Plugins folder: 039's channel on a stand-in camera
+        /// publishes and stores the walking person; 004's search processors and the channel's find commands are
+        /// registered (a keyless server refuses them: licence error); behind that check the search finds what the server stored.
         /// </summary>
         [Fact]
         public void ServersChannelPublishesItsMovingObjectsForTheSearch()
@@ -37,7 +38,7 @@ namespace Tests.InteractiveSearchHost
                 channel.IsInteractiveSearchEnabled = true;
                 // the plug-ins in Plugins (the PostgreSQL client library lies beside the server)
                 var plugins = Tests.NetworkServer.RunningServer.WithPlugins(new[] { "004_CrossCameraGrouping.dll", "039_InteractiveSearchHost.dll", "024_MotionDetection.dll", "MotionDetector.dll", "libMotionDetector.so" }, channel);
-                using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", Users).Replace("<UserGroups />", Groups), 80, plugins))
+                using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", Users).Replace("<UserGroups />", Groups), 168, plugins))
                 {
                     Assert.True(server.WaitForLog("Analyst " + analyst.ToString().ToLowerInvariant() + " started on channel " + channel.Name + ".", 60), server.Log);
                     // each new moving object of the channel goes to the server's event flow (and to the search store)
@@ -53,6 +54,10 @@ namespace Tests.InteractiveSearchHost
                     };
                     Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new InteractiveSearchRequest { AuthInfo = op, SearchParams = search() }))).Message);
                     Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new Gardalor.Analysis.CrossCameraTracking.CrossCameraTrackingProcessStepRequest { AuthInfo = op, SearchParams = search() }))).Message);
+                    // the channel's find-by-colour command (055's plug-in command request) reaches the same check
+                    var colour = new rp055::ServerCore.ExecutePluginCommandRequest { AuthInfo = op, Command = new rp055::Gardalor.PluginCommand { PluginId = analyst, ChannelIds = new List<Guid> { channel.Id },
+                        ObjectBytes = Gardalor.Util.SerializationHelper.Serialize(new CommonTools.Indexing.FindObjectByColorCommand(Gardalor.Analysis.PossibleClasses.Human, new[] { System.Drawing.Color.Red })) } };
+                    Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(colour))).Message);
 
                     // the search processor, run behind the licence check, finds the server's objects in the database (stored just after they are published)
                     global::CrossCameraGrouping.ArchiveHelper.CurrentArchiveHelper = new CrossCameraGroupingTests.Archive(from, from.AddMinutes(5), channel.Id);
