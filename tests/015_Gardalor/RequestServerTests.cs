@@ -126,15 +126,14 @@ namespace Tests.NetworkServer
                 var serverInfo = server.Http("/serverinfo");
                 Assert.StartsWith("HTTP/1.1 ", serverInfo);
                 Assert.DoesNotContain("Unknown request", serverInfo);
-                // the web API (Kestrel, its own port): no part has a WebSocket controller (055's base is abstract), so the
-                // route the first commit's agent connection calls (/webapi/ws) is mapped to nothing
+                // the web API (Kestrel, its own port): the client connection's route (/webapi/ws, 055's controller) takes the upgrade
                 using (var tcp = new TcpClient("127.0.0.1", server.WebApiPort))
                 {
                     tcp.ReceiveTimeout = 10000;
                     var upgrade = Encoding.ASCII.GetBytes("GET /webapi/ws HTTP/1.1\r\nHost: 127.0.0.1\r\nConnection: Upgrade\r\nUpgrade: websocket\r\n" +
                         "Sec-WebSocket-Version: 13\r\nSec-WebSocket-Key: dGhlIHNhbXBsZSBub25jZQ==\r\n\r\n");
                     tcp.GetStream().Write(upgrade, 0, upgrade.Length);
-                    Assert.StartsWith("HTTP/1.1 404", new StreamReader(tcp.GetStream()).ReadLine());
+                    Assert.StartsWith("HTTP/1.1 101", new StreamReader(tcp.GetStream()).ReadLine());
                 }
             }
         }

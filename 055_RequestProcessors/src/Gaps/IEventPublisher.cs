@@ -20,3 +20,15 @@ namespace ServerCore
         void QHm5RX0OMPB(CoreEvent coreEvent);
     }
 }
+
+namespace ServerCore
+{
+    /// <summary>IEventPublisher over the running server core: the event goes to the host's events.</summary>
+    internal class CoreEventPublisher : IEventPublisher
+    {
+        public void Publish(CoreEvent coreEvent) => AddressEncoder.GetInstance().PublishCoreEvent(coreEvent);
+        public void SendEvent(CoreEvent coreEvent) => Publish(coreEvent);
+        public void AddEvent(CoreEvent coreEvent) => Publish(coreEvent);
+        public void QHm5RX0OMPB(CoreEvent coreEvent) => Publish(coreEvent);
+    }
+}

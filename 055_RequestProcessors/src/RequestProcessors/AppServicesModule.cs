@@ -15,6 +15,7 @@ namespace RequestProcessors
         public override void RegisterSubModules(ModuleRegistrar modules, ServiceContext context)
         {
             modules.AddModule<ServerModule>();
+            modules.AddModule<CoreServicesModule>();
         }
         public override void RegisterServices(ServiceRegistrar services, ServiceContext context)
         {
@@ -35,7 +36,8 @@ namespace RequestProcessors
 
 
             services.AddSingleton<ClientResponder, WebSocketResponseFactory>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IMessageHandler, MessageHandler>();
+            services.AddSingleton<IMessageHandler, MessageHandler>();
+            services.AddSingleton<IRequestProcessorLocator, WebSocketCommandLocator>();   // the command processors of a connection (src/Gaps)
 
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IPlaybackControl, PlaybackController>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IEventDispatcher, EventResponseDesigner>();

@@ -20,8 +20,9 @@ namespace RequestProcessors
         public override void RegisterServices(ServiceRegistrar services, ServiceContext context)
         {
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IConnectionLimiter, ConnectionLimitManager>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ConnectionRegistry, RemoteConnectionTracker>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IRemoteConnectionRegistry, LockedConnectionRegistry>();
+            services.AddSingleton<ConnectionRegistry, RemoteConnectionTracker>();
+            services.AddSingleton<IEventPublisher, CoreEventPublisher>();   // src/Gaps
+            services.AddSingleton<IRemoteConnectionRegistry, LockedConnectionRegistry>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IRemoteClientControl, MultiServerClientConnectionsService>();
         }
     }

@@ -12,7 +12,7 @@ namespace RequestProcessors
     {
         public CommandResponse CreateSuccess(BaseClientCommand command) => CreateEmptySuccessMessage(command);
         public CommandResponse CreateSuccessResponse(BaseClientCommand command) => CreateEmptySuccessMessage(command);
-        public CommandResponse CreateCommandFromRequest(BaseClientCommand command) => CreateAcknowledgement(command);
+        public CommandResponse CreateCommandFromRequest(BaseClientCommand command) => CreateEmptySuccessMessage(command);
         public CommandResponse CreateError(string text, BaseClientCommand command) => CreateErrorMessage(text, command);
         public CommandResponse CreateError(string text, CommandType commandType) => CreateErrorMessage(text, commandType);
         public CommandResponse CreateErrorCommand(string text, CommandType commandType) => CreateErrorMessage(text, commandType);

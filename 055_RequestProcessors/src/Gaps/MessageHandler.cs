@@ -1,0 +1,161 @@
+using System;
+using System.Linq;
+using System.Net.WebSockets;
+using System.Reflection;
+using System.Text;
+using System.Threading.Tasks;
+using Gardalor;
+using Gardalor.ClientServer.WebSockets;
+using Gardalor.Config;
+using Gardalor.Network.WebSockets;
+using Gardalor.Network.WebSockets.Dto;
+using Logging;
+using Newtonsoft.Json;
+using ServerCore;
+
+namespace RequestProcessors
+{
+    /// <summary>Hands a client connection's commands (JSON text messages) to the command processors.</summary>
+    public interface IMessageHandler
+    {
+        Task HandleMessageAsync(ClientWebSocketController connection, string commandJson);
+        Task ReleaseAsync(ClientWebSocketController connection);
+    }
+
+    /// <summary>
+    /// The client protocol at /webapi/ws: Authorize signs the connection in (IAuthorizator over the
+    /// command's credentials); every other command of a signed-in connection goes to the processor of its
+    /// type, one per type and connection (CommandProcessorCache). Answers are MessageSerializer frames.
+    /// </summary>
+    internal class MessageHandler : IMessageHandler
+    {
+        private readonly IAuthorizator _authorizator;
+        private readonly ClientResponder _responder;
+        private readonly IRequestProcessorLocator _locator;
+        private readonly Logger _logger = LoggerFactory.GetLogger("WsCommandProcessors");
+
+        public MessageHandler(IAuthorizator authorizator, ClientResponder responder, IRequestProcessorLocator locator)
+        {
+            _authorizator = authorizator;
+            _responder = responder;
+            _locator = locator;
+        }
+
+        public async Task HandleMessageAsync(ClientWebSocketController connection, string commandJson)
+        {
+            BaseClientCommand command = null;
+            try
+            {
+                command = JsonConvert.DeserializeObject<BaseClientCommand>(commandJson);
+                if (command.CommandType == CommandType.Authorize)
+                {
+                    await AuthorizeAsync(connection, JsonConvert.DeserializeObject<AuthorizeCommand>(commandJson));
+                    return;
+                }
+                if (connection.Commands == null)
+                {
+                    await connection.SendAsync(_responder.CreateNoAccessResponse(command.RequestId, command.CommandType));
+                    return;
+                }
+                var processor = connection.Commands.GetCommandProcessor(command.CommandType, connection);
+                await processor.ProcessCommandAsync(commandJson);
+            }
+            catch (Exception exception)
+            {
+                _logger.Error(exception, "Error processing a command: " + command?.CommandType);
+                if (command != null)
+                    await connection.SendAsync(_responder.CreateErrorResponse(
+                        exception is CommandProcessorNotFoundException ? "unknown command" : "unknown error while process command", command));
+            }
+        }
+
+        private async Task AuthorizeAsync(ClientWebSocketController connection, AuthorizeCommand command)
+        {
+            var parameters = command.AuthorizeCommandParameters;
+            var user = parameters?.AuthInfo == null ? null : _authorizator.TryGetAuthenticatedUser(parameters.AuthInfo);
+            if (user == null)
+            {
+                await connection.SendAsync(_responder.CreateNoAccessResponse(command.RequestId, command.CommandType));
+                return;
+            }
+            if (connection.Commands == null)
+            {
+                connection.AuthInfo = parameters.AuthInfo;
+                connection.WorkspaceId = parameters.ClientId;
+                connection.Commands = new CommandProcessorCache(_locator);
+            }
+            await connection.SendAsync(_responder.CreateSuccess(command));
+        }
+
+        public async Task ReleaseAsync(ClientWebSocketController connection)
+        {
+            var commands = connection.Commands;
+            if (commands == null)
+                return;
+            await commands.InitializeAsync();   // releases the connection's processors
+            commands.Dispose();
+        }
+    }
+
+    /// <summary>The client connection's WebSocket at /webapi/ws (015 maps it; a new one per connection).</summary>
+    [WebSocketRoute("/ws")]
+    public class ClientWebSocketController : WebSocketController, CommandContext
+    {
+        private IMessageHandler _handler;
+
+        internal ICommandHost Commands { get; set; }
+        internal AuthInfo AuthInfo { get; set; }
+        internal Guid WorkspaceId { get; set; }
+
+        protected override Task OnOpenedAsync()
+        {
+            _handler = AppServices.ServiceHostFactory.GetInstance().GetServiceProvider().GetService<IMessageHandler>();
+            return Task.CompletedTask;
+        }
+
+        protected override Task OnMessageReceivedAsync(byte[] message, WebSocketMessageType type)
+        {
+            return type == WebSocketMessageType.Text ? _handler.HandleMessageAsync(this, Encoding.UTF8.GetString(message)) : Task.CompletedTask;
+        }
+
+        protected override Task OnClosedAsync(WebSocketCloseStatus? closeStatus, string closeStatusDescription)
+        {
+            return _handler == null ? Task.CompletedTask : _handler.ReleaseAsync(this);
+        }
+
+        public AuthInfo GetAuthInfo() => AuthInfo;
+        public Guid GetAssignedWorkspaceId() => WorkspaceId;
+        public Task SendAsync(CommandResponse response) => SendBinaryAsync(MessageSerializer.Serialize(response), true);
+        public Task SendResponseAsync(CommandResponse response) => SendAsync(response);
+        public Task SendCommandAsync(CommandResponse response) => SendAsync(response);
+        public Task SendMessage(CommandResponse response) => SendAsync(response);
+        public Task JKX56oWlawg(CommandResponse response) => SendAsync(response);
+        public Task CloseConnectionAsync(WebSocketCloseStatus closeStatus, string message) => CloseAsync(closeStatus, message);
+    }
+
+    /// <summary>
+    /// The command processor of a type: the [CommandHandler] class of this assembly, made with the
+    /// connection and the server's services (029's container keeps singletons only, so no child scope).
+    /// </summary>
+    internal class WebSocketCommandLocator : IRequestProcessorLocator, IDisposable
+    {
+        public IRequestProcessorLocator BeginLifetimeScope() => this;
+
+        public CommandProcessor GetWebSocketCommandProcessor(CommandType commandType, CommandContext context)
+        {
+            var type = typeof(WebSocketCommandLocator).Assembly.GetTypes().FirstOrDefault(t =>
+                typeof(CommandProcessor).IsAssignableFrom(t) && t.GetCustomAttribute<CommandHandlerAttribute>()?.CommandType == commandType);
+            if (type == null)
+                throw new CommandProcessorNotFoundException("No processor for the command " + commandType);
+            var services = AppServices.ServiceHostFactory.GetInstance().GetServiceProvider();
+            var constructor = type.GetConstructors(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).First();
+            var arguments = constructor.GetParameters().Select(p => p.ParameterType == typeof(CommandContext) ? context
+                : p.HasDefaultValue ? p.DefaultValue : services.GetService(p.ParameterType)).ToArray();
+            return (CommandProcessor)constructor.Invoke(arguments);
+        }
+
+        public void Dispose()
+        {
+        }
+    }
+}
