@@ -1111,6 +1111,8 @@ namespace App.Client
           _log.Info("%%% Running Multicast Server.");
           try
           {
+            if (ServerSettings.MulticastPort > 0 && _cameraStreamSettingsProvider is CameraStreamSettingsProvider streamSettings)
+              streamSettings.MulticastPorts[StreamTypes.Main] = ServerSettings.MulticastPort;
             var firewall = _updateConfig.GetFirewall();
             if (_cameraStreamSettingsProvider.GetMulticastPort(StreamTypes.Main) > 0)
               firewall.OpenUdpPort(_cameraStreamSettingsProvider.GetMulticastPort(StreamTypes.Main), "BRIRAREL_MULTICAST_PORT");

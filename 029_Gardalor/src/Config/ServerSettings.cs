@@ -29,6 +29,8 @@ namespace Gardalor.Config
         /// <summary>Whether the server may stream by multicast (unset: not configured), and over which network interface.</summary>
         public bool? MulticastAllowed { get; set; }
         public string MulticastInterfaceMacAddress { get; set; }
+        /// <summary>The UDP port the channels' main streams are multicast to (0: none).</summary>
+        public int MulticastPort { get; set; }
 
         /// <summary>The hardware watchdog board: whether it is used, minutes before it starts watching, its serial port.</summary>
         public bool IsWatchdogEnabled { get; set; }

@@ -28,36 +28,24 @@ namespace aXDAXIdGllOaXcuGlAAu
     void UpdateLicense(LicParams licParams);
   }
 
-  /// <summary>Publishes the enabled channels' multicast streams.</summary>
-  public class MulticastServer : AppServices.IStartable
+  /// <summary>
+  /// The server's multicast server (055 RequestProcessors.MulticastServer): it sends a multicast-enabled channel's stream
+  /// to the channel's group while clients keep it alive (KeepAliveMulticastRequest), and stops it when they leave.
+  /// </summary>
+  public class MulticastServer : global::RequestProcessors.MulticastServer, AppServices.IStartable
   {
-    private readonly IChannelsConfigReader _channelsConfigReader;
-    private readonly HashSet<Tuple<Guid, StreamTypes>> _streams = new HashSet<Tuple<Guid, StreamTypes>>();
-
     public MulticastServer(AppServices.UpdateConfig updateConfig, IChannelsConfigReader channelsConfigReader, string name, string interfaceMacAddress,
       ICameraStreamSettingsProvider streamSettingsProvider)
+      : base(new global::ServerCore.RequestContext(), channelsConfigReader, name, interfaceMacAddress, streamSettingsProvider)
     {
-      _channelsConfigReader = channelsConfigReader;
     }
 
-    public void Start() => Refresh();
-
-    /// <summary>Takes the multicast-enabled channels of the config.</summary>
+    /// <summary>Nothing to take again: each stream reads its channel's multicast settings when it starts.</summary>
     public void Refresh()
     {
-      lock (_streams)
-      {
-        _streams.Clear();
-        foreach (var channel in _channelsConfigReader.SecChannels.Where(c => c.MulticastEnabled && !c.IsDisabled))
-          _streams.Add(Tuple.Create(channel.Id, StreamTypes.Main));
-      }
     }
 
-    public void StopStream(Guid channelId, StreamTypes streamType)
-    {
-      lock (_streams)
-        _streams.Remove(Tuple.Create(channelId, streamType));
-    }
+    public void StopStream(Guid channelId, StreamTypes streamType) => RemoveFlowById(channelId, streamType);
   }
 
   /// <summary>Sends the cloud-pushed channels to the push server.</summary>

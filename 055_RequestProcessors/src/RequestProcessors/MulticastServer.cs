@@ -9,6 +9,7 @@ using Gardalor.Config.CameraStreams;
 using ServerCore;
 
 using Logger = Logging.Logger;
+using NetworkAdapterInfo = Gardalor.NetworkAdapterInfo;
 namespace RequestProcessors
 {
     /// <summary>
@@ -163,7 +164,7 @@ namespace RequestProcessors
                 AddNew( guildes);
                 
                 // Marks the end of a pass; it runs only if the steps above did not throw.
-                m_registrationList.CompleteCycle();
+                m_registrationList.Clear();
             }
             catch (Exception ex)
             {
