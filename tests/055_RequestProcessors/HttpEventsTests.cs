@@ -175,6 +175,50 @@ namespace Tests.HttpEvents
             }
         }
 
+        /// <summary>
+        /// Area 2, motionfragments: the motion periods 014's archive holds for the channels the user may see. Nothing in the
+        /// server records them (no MotionFragment archive), so a seen channel has none; a barred one is refused.
+        /// </summary>
+        [Fact]
+        public void MotionFragmentsAnswersTheMotionPeriodsTheArchiveHolds()
+        {
+            var root = Path.Combine(Path.GetTempPath(), "h055-motion-" + Guid.NewGuid().ToString("N"));
+            var oldFolder = ArchiveCommon.ArchivePaths.DataFolder;
+            var channel = Guid.NewGuid();
+            ArchiveManager archive = null;
+            try
+            {
+                archive = StartArchive(root, new[] { channel });
+                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? archive : null));
+                var user = new User { Name = "op", Group = new UserGroup() };
+                Func<bool, string> ask = granted =>
+                {
+                    var body = new MemoryStream();
+                    var processor = new rp.MotionFragmentsProcessor(Answers.Of<IAuthorizator>(m => granted), new sc.ApiClientFactory(), new sc.ArchiveContextHolder());
+                    processor.Attach(new sc.ServerRequestInfo("GET", new Uri("http://127.0.0.1:8080/motionfragments?responsetype=json&camerasids=" + channel + "&fromtime="
+                            + DateTime.UtcNow.AddHours(-1).ToString("yyyy-MM-ddTHH:mm:ssZ") + "&totime=" + DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ")),
+                        new NameValueCollection(), new MemoryStream(), new IPEndPoint(IPAddress.Loopback, 8080), new IPEndPoint(IPAddress.Loopback, 50000)),
+                        new sc.ResponseWrapper(body), new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), user, user.GetAuthInfo());
+                    processor.Run();
+                    return Encoding.UTF8.GetString(body.ToArray());
+                };
+                var answer = ask(true);
+                Assert.StartsWith("HTTP/1.1 200", answer);
+                Assert.Empty(JArray.Parse(answer.Substring(answer.IndexOf("\r\n\r\n") + 4).TrimStart('\uFEFF')));
+                answer = ask(false);
+                Assert.StartsWith("HTTP/1.1 403", answer);
+                Assert.Contains("Access denied", answer);
+            }
+            finally
+            {
+                sc.AddressEncoder.SetCore(null);
+                archive?.StopWorker(20000);
+                ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
+                ArchiveCommon.ArchivePaths.DataFolder = oldFolder;
+                try { Directory.Delete(root, true); } catch (IOException) { }
+            }
+        }
+
         /// <summary>The response as the client reads it while the processor still writes.</summary>
         private class Body : MemoryStream
         {

@@ -27,7 +27,8 @@ namespace App.Client.PluginLoading
         public List<ServerCore.AnalyticsSession> GetAnalyticsSessions()
         {
             lock (_byChannel)
-                return _byChannel.Select(c => new ServerCore.AnalyticsSession(c.Key, c.Value.OfType<IAnalystInstance>().Select(s => s.Analyst))).ToList();
+                return _byChannel.Select(c => new ServerCore.AnalyticsSession(c.Key, c.Value.OfType<IAnalystInstance>().Select(s => s.Analyst),
+                    (plugin, command) => TrySendCommand(c.Key, plugin, command, out var answer) ? answer : null)).ToList();
         }
 
         /// <summary>Starts the report runner at the first call, and (again) schedules the config's report tasks on the running analysts.</summary>

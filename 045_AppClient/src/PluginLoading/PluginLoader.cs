@@ -110,6 +110,8 @@ namespace App.Client.PluginLoading
                         var descriptor = (BFsp1SJEkBwEHxQCyGl7)Activator.CreateInstance(type, true);
                         var plugin = _registry.Add(descriptor);
                         loaded.Add(plugin);
+                        // and to the request layer's plug-in catalogue (055's plug-in info request)
+                        ServerCore.AnalyticsQueryCatalog.GetInstance().PluginsInfo[plugin.Id] = plugin;
                         _log($"Plug-in registered: {plugin}");
                     }
                     catch (Exception e)

@@ -21,6 +21,8 @@ namespace App.Client.PluginLoading
             services.ory5MHSQobW(events);
             var feeder = new AnalystFeeder(registry, events.Raise);
             services.ory5MHSQobW(feeder);
+            // The channels' analytics sessions (055's obsolete PluginCommandRequest finds a channel's there).
+            services.ory5MHSQobW(new ServerCore.AnalyticsSessionProvider(feeder.GetAnalyticsSessions));
             // The real-time core's analysis: its analysts are the registered ones, and the frames its
             // channel analysers give to the analysis go to the analysts of their channel.
             Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().UseAnalysts(registry);

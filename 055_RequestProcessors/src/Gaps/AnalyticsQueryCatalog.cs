@@ -12,6 +12,10 @@ namespace ServerCore
 
         public static AnalyticsQueryCatalog WUj0NMvqJe() => Instance;
 
+        /// <summary>The server's loaded plug-ins by id (045's loader adds each one it registers).</summary>
+        public System.Collections.Concurrent.ConcurrentDictionary<Guid, Gardalor.PluginHosting.LoadedPlugin> PluginsInfo { get; } =
+            new System.Collections.Concurrent.ConcurrentDictionary<Guid, Gardalor.PluginHosting.LoadedPlugin>();
+
         /// <summary>
         /// A camera service of its own for a channel (to play the camera's device archive). The device-type
         /// registry that makes camera services (040 DeviceTypeRegistry) is not reached from this layer: none is made.

@@ -17,11 +17,15 @@ namespace ServerCore
     {
         private readonly List<object> _analysts;
 
-        public AnalyticsSession(Guid channelId, IEnumerable<object> analysts)
+        public AnalyticsSession(Guid channelId, IEnumerable<object> analysts, Func<Guid, object, object> command = null)
         {
             ChannelId = channelId;
             _analysts = analysts.ToList();
+            Command = command;
         }
+
+        /// <summary>Hands a plug-in command (plug-in id, command) to that analyst on the channel; null when it takes none.</summary>
+        public Func<Guid, object, object> Command { get; }
 
         public static int ShrinkedFramesCount { get; set; }
 

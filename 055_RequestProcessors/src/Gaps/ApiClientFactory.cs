@@ -14,7 +14,8 @@ namespace ServerCore
     /// <summary>The clients of the services beside the server: its gateway's address, its licence parameters.</summary>
     public partial class ApiClientFactory
     {
-        public object ArchiveMedia { get; set; }
+        /// <summary>The running server's archive, as the event searches reach it.</summary>
+        public ArchiveEventFinder ArchiveMedia { get; } = new ArchiveEventFinder(AddressEncoder.GetArchiveService);
         public Guid ArchiveId { get; set; }
 
         public GatewayAddressProvider GetHttpGatewayAddressProvider() => new GatewayAddressProvider();

@@ -13,6 +13,6 @@ namespace ServerCore
 {
     public class ArchiveContextHolder
     {
-        public Dictionary<Guid, ArchiveServerInfo> ArchivesSnapshot { get; set; }
+        public Dictionary<Guid, ArchiveServerInfo> ArchivesSnapshot { get; set; } = new Dictionary<Guid, ArchiveServerInfo>();
     }
 }

@@ -26,6 +26,8 @@ namespace Logging
             return archive().FindSpecialEvents(options, out events);
         }
 
+        public int FindEvents(FindSpecialEventsOptions options, out List<IArchiveEvent> events) => FindSpecialEvents(options, out events);
+
         /// <summary>The events found with the archive's first time (none: an empty result).</summary>
         public FindSpecialEventsResult FindSpecialEvents(SpecialEventsQuery query)
         {

@@ -11,7 +11,25 @@ using System;
 
 namespace ServerCore
 {
+    /// <summary>
+    /// The plug-ins' licence controllers by plug-in type id. No plug-in this server loads has one (the plate
+    /// recognition plug-in, 068, whose licence provider would be it, is not loaded), so none is found.
+    /// </summary>
     public class LicenseControllerRegistry
     {
+        public bool TryGetController(Guid pluginTypeId, out Logging.ILicenseController controller)
+        {
+            controller = null;
+            return false;
+        }
+    }
+}
+
+namespace Logging
+{
+    /// <summary>A plug-in's licence: activates a licence (a trial) of the kind the info names.</summary>
+    public interface ILicenseController
+    {
+        void ActivateLicense(PluginLicenseInfo licenseInfo);
     }
 }

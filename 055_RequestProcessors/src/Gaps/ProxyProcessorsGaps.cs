@@ -37,14 +37,12 @@ namespace ServerCore
         public static ResponseStream IGJ5Hd0HXT8(this RequestConnection connection, MethodResultType resultType, int timeoutSeconds, int flags) =>
             connection.CreateResponseStream(resultType.ToString(), timeoutSeconds, flags);
 
-        /// <summary>
-        /// A channel's analytics session. This server runs its channels' analysts without sessions (045's analyst
-        /// kinds), so no channel has one.
-        /// </summary>
-        public static AnalyticsSession bpW51PNfRlE(this AnalyticsSessionProvider provider, Guid channelId, bool local, bool create, bool wait) => null;
+        /// <summary>A channel's analytics session, from the sessions the server runs (045's analysts' feeder); null when it runs none there.</summary>
+        public static AnalyticsSession bpW51PNfRlE(this AnalyticsSessionProvider provider, Guid channelId, bool local, bool create, bool wait) =>
+            System.Linq.Enumerable.FirstOrDefault(provider.Tv55y1y19NK(), s => s.ChannelId == channelId);
 
-        /// <summary>A plug-in command to the session's analyst; no session exists to take it (see bpW51PNfRlE).</summary>
+        /// <summary>A plug-in command to the session's analyst of that plug-in id.</summary>
         public static object ProcessAnalystCommand(this AnalyticsSession session, Guid clientId, Guid pluginId, object command) =>
-            throw new NotSupportedException("No analytics session takes plug-in commands");
+            (session.Command ?? throw new NotSupportedException("The session takes no plug-in commands"))(pluginId, command);
     }
 }

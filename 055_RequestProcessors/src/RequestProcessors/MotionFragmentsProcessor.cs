@@ -39,7 +39,6 @@ namespace RequestProcessors
         public override void ProcessRequest()
         {
             ActivityLog.Write("MotionFragments");
-            HttpListenerContext.Response.Close();
 
             if (!GetRequestArgs(out MonitoringServerSettings requestArgs))
                 return;
