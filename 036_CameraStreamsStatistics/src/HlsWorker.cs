@@ -280,6 +280,7 @@ namespace CameraStreamsStatistics
                 // queue however the loop ends.
                 var queue = new DependentFrameQueue(40, 5000, false);
                 rtChannel.AttachFrameQueue(channelStreamTarget, queueOwnerId, queue);
+                rtChannel.AttachFrameQueue(parameters.StreamType.ToSoundChannelStreamType(), queueOwnerId, queue);
 
                 while (!isStopping)
                 {

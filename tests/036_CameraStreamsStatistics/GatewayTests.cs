@@ -29,6 +29,7 @@ namespace Tests.CameraStreamsStatistics
         private Process _gateway;
         private readonly System.Collections.Concurrent.ConcurrentQueue<rp055::ServerCore.SpecialEventsRequest> _eventSearches = new System.Collections.Concurrent.ConcurrentQueue<rp055::ServerCore.SpecialEventsRequest>();
         private readonly StringBuilder _output = new StringBuilder();
+        private readonly System.Collections.Concurrent.ConcurrentQueue<Gardalor.ClientServer.SubscribeEventsRequest> _subscriptions = new System.Collections.Concurrent.ConcurrentQueue<Gardalor.ClientServer.SubscribeEventsRequest>();
         private readonly System.Collections.Concurrent.ConcurrentQueue<Gardalor.Archiving.ArchiveFramesReceiverParams> _archiveStarts = new System.Collections.Concurrent.ConcurrentQueue<Gardalor.Archiving.ArchiveFramesReceiverParams>();
 
         /// <summary>What the gateway printed so far (its output is appended from other threads).</summary>
@@ -54,11 +55,11 @@ namespace Tests.CameraStreamsStatistics
             return port;
         }
 
-        private void SaveConfig(bool withNewCamera, int serverPort = 0)
+        private void SaveConfig(bool withNewCamera, int serverPort = 0, bool sound = false)
         {
             var config = new CommonConfig { Id = Guid.NewGuid(), RevId = Guid.NewGuid(), SuperUser = "root", SuperPass = "rootHash" };
             config.Servers.Add(new SecServer { Id = _serverId, Name = "Local", Ip = "127.0.0.1", Port = serverPort > 0 ? serverPort : ((IPEndPoint)_mainServer.LocalEndpoint).Port });
-            var gate = new SecChannel { Id = _camera, Name = "Gate" };
+            var gate = new SecChannel { Id = _camera, Name = "Gate", IsSoundOn = sound };
             gate.StreamsSettings[Gardalor.StreamTypes.Main] = new CameraStreamSettings(Gardalor.StreamTypes.Main) { IsEnabled = true };
             gate.StreamsSettings[Gardalor.StreamTypes.Main].Parameters.StreamFormat = VideoStreamFormats.H264;
             config.ChannelsConfig.AddChannel(null, gate);
@@ -260,7 +261,7 @@ namespace Tests.CameraStreamsStatistics
         [Fact]
         public void TheRunningServerStartsItsGatewayWhichAsksItForItsChannelsFrames()
         {
-            // The built server (-instance 129) with a channel of the stand-in camera and a gateway port in its settings, on the
+            // The built server (-instance 162) with a channel of the stand-in camera and a gateway port in its settings, on the
             // port its config names (the gateway reaches its server there).
             using (var camera = new IpCamera.StandInCamera(Tests.CameraKit.CameraKitHost.H264("320x240"), null, "admin", "secret"))
             {
@@ -280,7 +281,7 @@ namespace Tests.CameraStreamsStatistics
                     using (var file = File.Create(Path.Combine(app, "Config", "ServerSettings.xml")))
                         new System.Xml.Serialization.XmlSerializer(typeof(ServerSettings)).Serialize(file, settings);
                 };
-                using (var server = new Tests.NetworkServer.RunningServer(instance: 129, prepareApp: prepare, port: serverPort))
+                using (var server = new Tests.NetworkServer.RunningServer(instance: 162, prepareApp: prepare, port: serverPort))
                 {
                     Assert.True(server.WaitForLog("Gateway: Network server started, port " + _port, 60), server.Log);
                     Assert.True(server.WaitForLog("Channel " + channel.Name + " (" + channel.Id + ") started.", 60), server.Log);
@@ -293,6 +294,9 @@ namespace Tests.CameraStreamsStatistics
                     Assert.Equal(HttpStatusCode.OK, Send("POST", "/channelstatus?login=operator&password=hash1", body, out answer));
                     Assert.True((bool)JObject.Parse(answer)["Statuses"][0]["IsExist"], answer);
                     Assert.True(server.WaitForLog("Channel " + _camera + ": the server refused its frames: License error", 20), server.Log);
+                    // The channel's events: the server refuses its info channel, signed in as the config's super user (the
+                    // server's typed requests sign in config users only: "Incorrect login or password"; a user: "License error").
+                    Assert.True(server.WaitForLog("Channel " + _camera + ": the server refused its events: ", 20), server.Log);
                 }
             }
         }
@@ -357,6 +361,35 @@ namespace Tests.CameraStreamsStatistics
                                     Gardalor.Network.RequestFraming.WriteObject(stream, h264);
                                 }
                                 Gardalor.Network.RequestFraming.WriteEnd(stream);
+                                return;
+                            }
+                            if (request is Gardalor.ClientServer.SubscribeEventsRequest subscribe)
+                            {
+                                _subscriptions.Enqueue(subscribe);
+                                Gardalor.Network.RequestFraming.WriteEnd(stream);
+                                return;
+                            }
+                            if (request is Gardalor.ClientServer.InfoChannelRequest)
+                            {
+                                // The info channel: a face event of the channel every half second.
+                                for (var i = 0; i < 40; i++)
+                                {
+                                    var face = new Gardalor.RealTimeFrameProviding.FaceDetectedEvent(DateTime.UtcNow, new byte[] { 1 }, Guid.NewGuid(), Guid.Empty, 0.1, 0.2, 0.3, 0.4);
+                                    Gardalor.Network.RequestFraming.WriteObject(stream, Gardalor.RealTimeFrameProviding.CoreEvent.CreateChannelEvent(channelId, face, new Gardalor.RealTimeFrameProviding.SystemInitiator(Gardalor.SystemInitiatorTypes.ArchiveModule), Gardalor.RealTimeFrameProviding.EventCategories.Alarm));
+                                    System.Threading.Thread.Sleep(500);
+                                }
+                                return;
+                            }
+                            if (request is rp055::ServerCore.ProxyRequest sound && !sound.IsVideo)
+                            {
+                                // The channel's sound (asked only when the channel's sound is on): 100 ms of A-law a part.
+                                for (var i = 0; i < 100; i++)
+                                {
+                                    var frame = new Gardalor.Frames.Sound.RawG711AFrame { TimeStamp = DateTime.UtcNow };
+                                    Gardalor.Network.RequestFraming.WriteObject(stream, new Gardalor.RealTimeFrameProviding.FrameRef(Gardalor.RealTimeFrameProviding.RawFrameWrapper.CreateFromRawFrame(frame), channelId));
+                                    Gardalor.Network.RequestFraming.WriteObject(stream, new[] { Enumerable.Range(0, 800).Select(n => (byte)(n * 37 + i)).ToArray() });
+                                    System.Threading.Thread.Sleep(100);
+                                }
                                 return;
                             }
                             if (!(request is rp055::ServerCore.ProxyRequest live) || !live.IsVideo || live.StreamType != Gardalor.StreamTypes.Main)
@@ -603,6 +636,7 @@ namespace Tests.CameraStreamsStatistics
         {
             var h264 = Tests.CameraKit.CameraKitHost.H264("320x240");
             new System.Threading.Thread(() => ServeFrames(h264, new System.Collections.Concurrent.ConcurrentQueue<Guid>(), ParameterSets(h264))) { IsBackground = true }.Start();
+            SaveConfig(withNewCamera: false, sound: true);
             _gateway = StartGateway();
             Assert.True(WaitForPort(), Output);
             string answer;
@@ -635,6 +669,21 @@ namespace Tests.CameraStreamsStatistics
             using (var process = Process.Start(probe))
             {
                 Assert.StartsWith("h264,320,240", process.StandardOutput.ReadToEnd().Trim());
+                process.WaitForExit(10000);
+            }
+            // The channel's sound is on: the segments made once its A-law sound has come carry it as AAC.
+            System.Threading.Thread.Sleep(5000);
+            using (var response = (HttpWebResponse)WebRequest.Create("http://127.0.0.1:" + _port + "/hls/" + answer).GetResponse())
+            using (var reader = new StreamReader(response.GetResponseStream()))
+                segment = reader.ReadToEnd().Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries).Last(line => line.EndsWith(".ts"));
+            using (var response = (HttpWebResponse)WebRequest.Create("http://127.0.0.1:" + _port + "/hls/" + segment).GetResponse())
+            using (var stream = response.GetResponseStream())
+            using (var copy = File.Create(file + ".last.ts"))
+                stream.CopyTo(copy);
+            probe = new ProcessStartInfo("ffprobe", "-v error -show_entries stream=codec_name -of csv=p=0 " + file + ".last.ts") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (var process = Process.Start(probe))
+            {
+                Assert.Contains("aac", process.StandardOutput.ReadToEnd());
                 process.WaitForExit(10000);
             }
         }
@@ -763,6 +812,48 @@ namespace Tests.CameraStreamsStatistics
                 Assert.Contains("Content-Type: multipart/mixed; boundary=myboundary", received.ToString());
                 Assert.Contains("--myboundary\r\nContent-Type: text/plain\r\nContent-Length: 0", received.ToString());
             }
+        }
+
+        /// <summary>The stream's text from a GET until it has the text looked for (or 10 s passed).</summary>
+        private string ReadStreamUntil(string pathAndQuery, string lookedFor)
+        {
+            using (var client = new TcpClient())
+            {
+                client.Connect(IPAddress.Loopback, _port);
+                var stream = client.GetStream();
+                stream.ReadTimeout = 10000;
+                var request = Encoding.ASCII.GetBytes("GET " + pathAndQuery + " HTTP/1.1\r\nHost: 127.0.0.1\r\n\r\n");
+                stream.Write(request, 0, request.Length);
+                var received = new StringBuilder();
+                var buffer = new byte[4096];
+                var started = DateTime.UtcNow;
+                while (!received.ToString().Contains(lookedFor) && DateTime.UtcNow - started < TimeSpan.FromSeconds(10))
+                {
+                    var read = stream.Read(buffer, 0, buffer.Length);
+                    if (read <= 0)
+                        break;
+                    received.Append(Encoding.ASCII.GetString(buffer, 0, read));
+                }
+                return received.ToString();
+            }
+        }
+
+        [Fact]
+        public void ChannelEventsComeFromTheServersInfoChannel()
+        {
+            new System.Threading.Thread(() => ServeFrames(Tests.CameraKit.CameraKitHost.H264("320x240"), new System.Collections.Concurrent.ConcurrentQueue<Guid>())) { IsBackground = true }.Start();
+            _gateway = StartGateway();
+            Assert.True(WaitForPort());
+            // The server's events of the channel, as the gateway's info channel (subscribed to the channel) receives them.
+            var raw = ReadStreamUntil("/cameraevents?channelid=" + _camera + "&login=operator&password=hash1", "Content-Type: event, ");
+            Assert.Contains("--myboundary\r\nContent-Type: event, \r\n", raw);
+            var subscription = _subscriptions.First().ChannelEventSubscriptions.Single();
+            Assert.Equal(_camera, subscription.ChannelId);
+            Assert.Equal(Gardalor.RealTimeFrameProviding.ChannelEventTypes.All, subscription.ChannelEventTypes);
+            // The events stream: the channel's recording state with the first event (nothing reports recording: off).
+            var events = ReadStreamUntil("/events?channelid=" + _camera + "&login=operator&password=hash1", "</ArchiveRecChangedEvent>");
+            Assert.Contains("Content-Type: text/xml", events);
+            Assert.Contains("<ArchiveRecState>Off</ArchiveRecState>", events);
         }
 
         [Fact]

@@ -38,10 +38,27 @@ namespace Gardalor.RealTimeFrameProviding
 
 		private readonly Dictionary<System.Guid, ColorTools.IDataQueue<CoreEvent>> _eventQueues = new Dictionary<System.Guid, ColorTools.IDataQueue<CoreEvent>>();
 
-		/// <summary>Attaches a worker's queue for the channel's events; a queue the worker attached before is replaced.</summary>
+		private ServerEventReceiver _gatewayReceiver;
+
+		/// <summary>
+		/// Attaches a worker's queue for the channel's events; a queue the worker attached before is replaced.
+		/// The events of the channel's event receiver come to the queues from now on, with the channel's state.
+		/// </summary>
 		public void AttachEventQueue(System.Guid workerId, ColorTools.IDataQueue<CoreEvent> queue)
 		{
 			AttachEventQueue(workerId, queue, ChannelEventTypes.All);
+			var receiver = EventReceiver as ServerEventReceiver;
+			lock (_sync)
+			{
+				if (receiver == null || receiver == _gatewayReceiver)
+					return;
+				_gatewayReceiver = receiver;
+			}
+			receiver.EventGenerated += e =>
+			{
+				e.ChannelState = e.ChannelState ?? State;
+				DeliverEvent(e);
+			};
 		}
 
 		public void DetachEventQueue(System.Guid workerId)

@@ -199,17 +199,22 @@ namespace CameraStreamsStatistics
         public AuthInfo AuthInfo { get; }
     }
 
-    /// <summary>The events of one gateway channel: which kinds it takes, and whether it runs.</summary>
-    public class ChannelEventReceiver
+    /// <summary>
+    /// The events of one gateway channel: which kinds it takes, and whether it runs. Started, it opens the
+    /// gateway's info channel to the channel's server (InfoChannelRequest, signed in as the config's super user,
+    /// as the gateway's own info channel), subscribes it to the channel's events of the kinds applied
+    /// (SubscribeEventsRequest) and hands each event of the channel on (EventGenerated: the channel's event
+    /// queues). A refused or lost stream is opened again after 3 s.
+    /// </summary>
+    public class ChannelEventReceiver : Gardalor.RealTimeFrameProviding.ServerEventReceiver
     {
-        public ChannelEventReceiver(Guid channelId, bool active)
+        public ChannelEventReceiver(Guid channelId, bool active) : base(channelId)
         {
-            ChannelId = channelId;
-            Active = active;
+            if (active)
+                Start();
         }
 
-        public Guid ChannelId { get; }
-        public bool Active { get; private set; }
+        public bool Active => IsStarted;
         public ChannelEventTypes EventTypes { get; private set; }
 
         public void ApplyChannelEventTypes(ChannelEventTypes eventTypes)
@@ -217,9 +222,57 @@ namespace CameraStreamsStatistics
             EventTypes = eventTypes;
         }
 
-        public void Start()
+        public new void Start()
         {
-            Active = true;
+            base.Start();
+            new System.Threading.Thread(Receive) { IsBackground = true, Name = "Server events " + ChannelId }.Start();
+        }
+
+        private void Receive()
+        {
+            while (IsStarted)
+            {
+                try
+                {
+                    var config = (ServerRequestReader.ServerForChannelResolver as ConfigServerForChannelResolver)?.ConfigReader.GetCommonConfig();
+                    var authInfo = new AuthInfo { UserName = config?.SuperUser, Password = config?.SuperPass, UserType = UserType.SuperUser };
+                    var infoChannel = new Gardalor.ClientServer.InfoChannelRequest { ChannelId = ChannelId, AuthInfo = authInfo };
+                    using (var reader = new ServerRequestReader(infoChannel))
+                    {
+                        // The server knows the info channel by its request id once it streams it.
+                        System.Threading.ThreadPool.QueueUserWorkItem(_ =>
+                        {
+                            for (var i = 0; i < 10 && !Subscribe(infoChannel.Id, authInfo); i++)
+                                System.Threading.Thread.Sleep(200);
+                        });
+                        object answer;
+                        while (IsStarted && (answer = reader.GetNextObject()) != null)
+                            if (answer is CoreEvent coreEvent && coreEvent.ChannelId == ChannelId)
+                                GenerateEvent(coreEvent);
+                    }
+                }
+                catch (Exception e)
+                {
+                    Log.Warning("Channel " + ChannelId + ": the server refused its events: " + e.Message);
+                }
+                System.Threading.Thread.Sleep(3000);
+            }
+        }
+
+        private bool Subscribe(Guid infoChannelId, AuthInfo authInfo)
+        {
+            var subscription = new Gardalor.ClientServer.SubscribeEventsRequest(infoChannelId, new[] { new ChannelEventSubscription(ChannelId, EventTypes) },
+                SelectedItems<Guid>.CreateNothing()) { ChannelId = ChannelId, AuthInfo = authInfo, TimeoutMs = 5000 };
+            try
+            {
+                using (var reader = new ServerRequestReader(subscription))
+                    reader.GetNextObject();
+                return true;
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
     }
 

@@ -36,6 +36,20 @@ namespace AppServices
         return;
       }
 
+      // The gateway reads the server's config backup as it starts (none: it exits 1), so it starts once there is one.
+      var backup = Path.Combine(a010::AppEnvironment.AppPaths.GetDataPath(), "ConfigStorageBackup", "BackupConfig.CmnConf");
+      if (!File.Exists(backup))
+      {
+        Task.Run(() =>
+        {
+          if (System.Threading.SpinWait.SpinUntil(() => File.Exists(backup), 60000))
+            Start();
+          else
+            Logger.Info("The server kept no config backup in 60 s: the gateway is not started");
+        });
+        return;
+      }
+
       lock (_sync)
       {
         if (_process != null && !_process.HasExited)
