@@ -29,7 +29,7 @@ namespace App.Client.PluginLoading
             return new Session(analyst);
         }
 
-        private class Session : IAnalystSession, IPluginCommandHandler
+        private class Session : IAnalystSession, IPluginCommandHandler, IAnalystInstance
         {
             private readonly RealTimeFrameProviderPlugin _analyst;
 
@@ -39,6 +39,8 @@ namespace App.Client.PluginLoading
             }
 
             public RealTimeFrameProviderPlugin Analyst => _analyst;
+
+            object IAnalystInstance.Analyst => _analyst;
 
             public bool IsAsynchronous => _analyst.IsAsynchronous();
 

@@ -5,6 +5,7 @@ using System.Linq;
 using Gardalor.VideoAnalyticsServer;
 using Gardalor.Analysis;
 using Logging;
+using ServerCore;
 
 namespace RequestProcessors
 {
@@ -83,17 +84,17 @@ namespace RequestProcessors
                 return;
             }
             var command = new ProcessEventFromVideoAnalyticsServerCommand(e.RawEvent);
-            analyst.ProcessCommand(command);
+            ((MelteRo.Providing.IPluginCommandHandler)analyst).HandleCommand(command);
         }
 
         /// <summary>
         /// Gets a running video analytics that matches the event sender.
         /// </summary>
         /// <param name="e">The raw VideoAnalyticsServerEvent event..</param>
-        private AnalyticsRule FindInitiatingRule(VideoAnalyticsServerEvent e)
+        private object FindInitiatingRule(VideoAnalyticsServerEvent e)
         {
             var pluginId = ((ExternalEventInitiator)e.EventInitiator).ExternalPluginId;
-            return sessionProvider.GetChannelSession(e.ChannelId, true, false, false).GetRules().FirstOrDefault(analyst => analyst.GetType().GUID == pluginId);
+            return sessionProvider.bpW51PNfRlE(e.ChannelId, true, false, false).Jcq3K2ZSjrG().FirstOrDefault(analyst => analyst.GetType().GUID == pluginId);
         }
     }
 }

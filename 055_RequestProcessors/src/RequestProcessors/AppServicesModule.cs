@@ -45,7 +45,7 @@ namespace RequestProcessors
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IEventSubscriptionClient, EventSenderCommandProcessor>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<RemoteAnalyticsServiceBase, RemoteAnalyticsService>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ISecChannelResolver, RemoteAnalyticsFactory>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IVideoAnalyticsEventSink, AnalyticsEventRouter>();
+            services.AddSingleton<IVideoAnalyticsEventSink, AnalyticsEventRouter>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ICameraStatisticsProvider, CameraStatisticsClient>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IRemoteSessionFactory, ArchiveAgentFactory>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IArchiveFramesSource, ArchiveEpisodeClient>();
