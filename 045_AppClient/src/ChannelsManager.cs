@@ -101,7 +101,9 @@ namespace App.Client
     public void ApplyChanges()
     {
       // A channel bound to another server is that server's: one this server backs up starts here on a take-over only.
-      var all = (_channelsConfigReader.SecChannels ?? Enumerable.Empty<SecChannel>()).Where(x => x != null && !IsBoundElsewhere(x.Id)).ToList();
+      var serverId = ServerId();
+      var config = CommonConfig();
+      var all = (_channelsConfigReader.SecChannels ?? Enumerable.Empty<SecChannel>()).Where(x => x != null && !IsBoundElsewhere(x.Id, serverId, config)).ToList();
       FillReservedChannels();
       lock (_channelsLock)
       {
@@ -329,10 +331,9 @@ namespace App.Client
     private CommonConfig CommonConfig() => _services != null && _services.IsRegistered(typeof(ICommonConfigController))
       ? _services.GetService<ICommonConfigController>().GetCommonConfig() : null;
 
-    private bool IsBoundElsewhere(Guid channelId)
+    private static bool IsBoundElsewhere(Guid channelId, Guid serverId, CommonConfig config)
     {
-      var serverId = ServerId();
-      var bindings = CommonConfig()?.TryGetBindings(channelId);
+      var bindings = config?.TryGetBindings(channelId);
       return serverId != Guid.Empty && bindings != null && bindings.ServerId != Guid.Empty && bindings.ServerId != serverId;
     }
 
@@ -345,7 +346,7 @@ namespace App.Client
       var config = CommonConfig();
       var serverId = ServerId();
       if (config != null && serverId != Guid.Empty)
-        Reserving()?.FillMyReservedChannels(config.GetServerReservedChannels(serverId).Where(x => IsBoundElsewhere(x.Id)).ToList());
+        Reserving()?.FillMyReservedChannels(config.GetServerReservedChannels(serverId).Where(x => IsBoundElsewhere(x.Id, serverId, config)).ToList());
     }
 
     /// <summary>

@@ -1401,6 +1401,12 @@ namespace App.Client
       _singleServerConfigUpdating = false;
     }
 
+    /// <summary>A config revision the config storage's synchronizer pulled (010): applied as one the server's config service receives.</summary>
+    internal void ReceiveStorageConfig(SingleServerConfig config) => OnSingleServerConfigReceived(config);
+
+    /// <summary>The ports the server runs on (its config's or the command line's).</summary>
+    internal AppServices.ServerInfo2 Ports => _serverPorts;
+
     private void ApplyCommonConfig(CommonConfig config)
     {
       _commonConfigController.SetCommonConfig(config);

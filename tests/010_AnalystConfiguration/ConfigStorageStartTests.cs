@@ -194,6 +194,21 @@ namespace Tests.AnalystConfiguration
                     Thread.Sleep(200);
                 Assert.Empty(report().DesktopClients);
                 Assert.Equal(new[] { "browser/127.0.0.2/Console" }, report().MobileAndWebClients.Select(c => c.DisplayName + "/" + c.IpAddress + "/" + c.ClientType));
+
+                // job 1: the storage's synchronizer hands the server the revision it pulled (the pull is licensed: RunningServerTests), the server applies it
+                var pulled = a010::AnalystConfiguration.CommonConfigExtensions.ToSingleServerConfig(services.GetService<IVideowallServerContext>().ConfigDataProvider().GetCommonConfig(), storage.StorageId);
+                var licence = services.GetService<App.Licensing.ILicenseState>();
+                var keyless = licence.LicenseParameters;
+                licence.LicenseParameters = new LicParams { MaxCameras = 3 };   // behind the server's own licence check too (its 3 cameras)
+                try
+                {
+                    ((ReplicationArchiveProvider)source.GetProvider()).NotifyServerConfigChanged(pulled);
+                }
+                finally
+                {
+                    licence.LicenseParameters = keyless;
+                }
+                Assert.Equal("Front door", services.GetService<Gardalor.Config.ICommonConfigController>().GetCommonConfig().ChannelsConfig.GetChannel(entrance).Name);
             }
             finally
             {

@@ -125,6 +125,29 @@ namespace Tests.AnalystConfiguration
         }
 
         /// <summary>
+        /// Job 1: a change posted to the running server's config storage (a server's licence record, as the licence tool
+        /// saves it: licence-free) reaches the server's storage synchronizer (it follows the server core's state), which
+        /// asks the storage for the changed config: that request is licensed, so without a key it is refused and the
+        /// server keeps its config (the apply behind the check: ConfigStorageStartTests).
+        /// </summary>
+        [Fact]
+        public void StorageChangeReachesTheRunningServersSynchronizerBehindTheLicence()
+        {
+            var root = Gardalor.AuthInfo.CreateFromStrings("root", "");
+            using (var server = new Tests.NetworkServer.RunningServer(null, 156))
+            {
+                WaitFor(server, "Config storage started on port " + server.RequestPort);
+                Func<string> storageRevision = () => Assert.IsType<CommonConfigInfo>(Assert.Single(server.Ask(new GetStorageCommonConfigInfoRequest { AuthInfo = root }))).RevId.ToString();
+                Func<string> serverRevision = () => Assert.IsType<CommonConfigInfo>(Assert.Single(server.Ask(new GetSingleServerCommonConfigInfoRequest()))).RevId.ToString();
+                var before = serverRevision();
+                Assert.Empty(server.Ask(new a010::ConfigStorage.Requests.SaveServerLicenseToStorageRequest(null, root, new Guid("6f0b7c2e-3a1d-4c5e-9b8a-0d2f4e6a8c10"), new Gardalor.Config.LicParams())));
+                Assert.NotEqual(before, storageRevision());
+                WaitFor(server, "Could not receive the configuration from the storage ---> Gardalor.GardalorException: License error");
+                Assert.Equal(before, serverRevision());
+            }
+        }
+
+        /// <summary>
         /// Job 9 (multi-server): a second built server, joined to the first one's config storage over its request
         /// port (ModifyStorageLocation, as the administrator's tool joins a server), no longer answers storage
         /// requests from its own storage: it proxies them to the storage server and returns that server's answer.

@@ -3,12 +3,11 @@ using System.Collections.Generic;
 
 namespace AppEnvironment
 {
-    [Serializable]
-
-    public class ConfigStorageExceptionCode
+    /// <summary>The kind of a storage error, as the synchronizer tells them apart.</summary>
+    public enum ConfigStorageExceptionCode
     {
-        // <gen>
-        public static dynamic ProtocolError { get; set; }
-        // </gen>
+        Other,
+        /// <summary>The storage refused this server's credentials for it (the synchronizer retries with a configuring user's).</summary>
+        ProtocolError
     }
 }

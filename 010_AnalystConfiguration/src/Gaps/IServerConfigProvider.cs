@@ -11,5 +11,11 @@ namespace EventUtilities
 
         /// <summary>A taken-over channel is given back (its server answers again).</summary>
         void AddChannelRemoved(Action<Guid> handler);
+
+        /// <summary>The synchronizer pulled a changed revision of this server's config from the storage.</summary>
+        void AddServerConfigChanged(Action<Gardalor.ConfigProviding.SingleServerConfig> handler);
+
+        /// <summary>The server core's state (the synchronizer skips its passes while the server starts or stops).</summary>
+        void SetCurrentState(Gardalor.ServerStates state);
     }
 }

@@ -147,12 +147,16 @@ namespace App.Client
   {
     public ServerStates State { get; private set; }
 
+    /// <summary>Raised with each new state (the config storage's synchronizer follows it).</summary>
+    public event Action<ServerStates> Changed;
+
     public aXDAXIdGllOaXcuGlAAu.IServerStatePublisher fiO5SrgOqaR() => this;
 
     public void fxSAdxALxEW(ServerStates state)
     {
       State = state;
       Logger.Info("Server state: " + state);
+      Changed?.Invoke(state);
     }
   }
 

@@ -63,8 +63,17 @@ namespace App.Client
       try
       {
         var ports = System.IO.File.ReadAllText(NetworkFrontEndHost.PortsFilePath).Split(' ');
-        var provider = _configStorage.Create(new a010::AppEnvironment.IServerPorts(int.Parse(ports[0]), int.Parse(ports[1])));
+        // the server's own SSL port (the second netports number is the web API's, which the config's server does not name)
+        var provider = _configStorage.Create(new a010::AppEnvironment.IServerPorts(int.Parse(ports[0]), (_handler as ServerApplication)?.Ports.GetSslPort() ?? int.Parse(ports[1])));
         (ServiceHostFactory.GetInstance()?.GetServiceProvider()?.GetService<IChannelsManager>() as ChannelsManager)?.FollowReservation(provider);
+        // The storage's synchronizer follows the server core's state and hands the revisions it pulls to the server's config apply.
+        if (ServiceHostFactory.GetInstance()?.GetServiceProvider()?.GetService<aXDAXIdGllOaXcuGlAAu.ServerConfigProvider>() is ServerStatePublisher state)
+        {
+          state.Changed += provider.SetCurrentState;
+          provider.SetCurrentState(state.State);
+        }
+        if (_handler is ServerApplication server)
+          provider.AddServerConfigChanged(server.ReceiveStorageConfig);
         Logger.Info("Config storage started on port " + ports[0]);
       }
       catch (Exception ex)
