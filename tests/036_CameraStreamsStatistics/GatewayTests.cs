@@ -294,9 +294,9 @@ namespace Tests.CameraStreamsStatistics
                     Assert.Equal(HttpStatusCode.OK, Send("POST", "/channelstatus?login=operator&password=hash1", body, out answer));
                     Assert.True((bool)JObject.Parse(answer)["Statuses"][0]["IsExist"], answer);
                     Assert.True(server.WaitForLog("Channel " + _camera + ": the server refused its frames: License error", 20), server.Log);
-                    // The channel's events: the server refuses its info channel, signed in as the config's super user (the
-                    // server's typed requests sign in config users only: "Incorrect login or password"; a user: "License error").
-                    Assert.True(server.WaitForLog("Channel " + _camera + ": the server refused its events: ", 20), server.Log);
+                    // The channel's events: the server signs the gateway's info channel in as the config's super user, then
+                    // (no licence key) refuses it.
+                    Assert.True(server.WaitForLog("Channel " + _camera + ": the server refused its events: License error", 20), server.Log);
                 }
             }
         }

@@ -316,7 +316,11 @@ namespace Gardalor.Network
 
         private User Authenticate(AuthInfo authInfo)
         {
-            return authInfo == null || _authorizator == null ? null : _authorizator.TryGetAuthenticatedUser(authInfo);
+            if (authInfo == null || _authorizator == null)
+                return null;
+            // The config's super user (the gateway and peer servers sign in so) is a user without a group, as 036's gateway makes it.
+            return _authorizator.TryGetAuthenticatedUser(authInfo)
+                ?? (_authorizator.AuthenticateSuperUser(authInfo) ? new User { Name = authInfo.UserName, PassHash = authInfo.Password } : null);
         }
 
         /// <summary>As the server's licence check: a licence read from a key has its id.</summary>
