@@ -64,5 +64,33 @@ namespace Tests.RequestProcessors
                 Assert.Equal("{\"IsAddedClientConnection\":true}", tryAdd(first));
             }
         }
+
+        /// <summary>
+        /// Media over the client protocol on the running server (-instance 171), its config holding a channel of the
+        /// stand-in camera: StartMediaStream of that channel is taken (no error answer; its frames are still open, GAPS.md), the received
+        /// report answers the connection's load, StopMediaStreams names the stopped stream.
+        /// </summary>
+        [Fact]
+        public void AClientStartsAChannelsMediaStreamAndStopsIt()
+        {
+            using (var camera = new IpCamera.StandInCamera(Tests.CameraKit.CameraKitHost.H264("320x240"), null, "admin", "secret"))
+            {
+                var channel = Tests.CameraKit.CameraKitHost.RtspChannel(camera);
+                using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", Users), 171,
+                    Tests.NetworkServer.RunningServer.WithPlugins(new string[0], channel)))
+                using (var client = new ClientWebSocket())
+                {
+                    client.ConnectAsync(new Uri("ws://127.0.0.1:" + server.WebApiPort + "/webapi/ws"), CancellationToken.None).Wait();
+                    Assert.Equal(ws.MessageCode.Success, Ask(client, Command(0, Guid.NewGuid(), ",\"parameters\":{\"credentials\":{\"UserName\":\"op\",\"Password\":\"pw\"}}")).GetMessageCode());
+
+                    var stream = Guid.NewGuid();
+                    client.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(Command(1, stream, ",\"parameters\":{\"cameraId\":\"" + channel.Id + "\",\"displayParameters\":{\"fps\":5,\"width\":320,\"height\":240},\"videoStreamParameters\":{\"streamFormat\":\"Raw\"}}"))), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+                    var report = Ask(client, Command(4, Guid.NewGuid(), ",\"parameters\":{\"kilobytesReceived\":1}"));
+                    Assert.Equal(ws.CommandType.ReceivedMessagesReport, report.GetCommandType());
+                    var stop = Ask(client, Command(2, Guid.NewGuid(), ",\"parameters\":{\"requestIdsToStop\":[\"" + stream + "\"]}"));
+                    Assert.Contains(stream.ToString(), Encoding.UTF8.GetString(stop.GetPayload()));
+                }
+            }
+        }
     }
 }

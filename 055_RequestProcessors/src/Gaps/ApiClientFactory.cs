@@ -20,6 +20,9 @@ namespace ServerCore
 
         public GatewayAddressProvider GetHttpGatewayAddressProvider() => new GatewayAddressProvider();
 
+        /// <summary>This server's own base URL on a host (its request port).</summary>
+        public ServerAddressResolver GetAddressResolver() => new ServerAddressResolver();
+
         /// <summary>The settings the running server holds.</summary>
         public ServerSettings GetSettings() => AddressEncoder.GetServerSettings();
 
@@ -31,6 +34,11 @@ namespace ServerCore
                 ? services.GetService<ILicenseParametersReader>().LicenseParameters
                 : null;
         }
+    }
+
+    public class ServerAddressResolver
+    {
+        public string GetServerBaseUrl(string host) => AddressEncoder.GetInstance().ToBaseUri(host);
     }
 
     /// <summary>Where the server's gateway (the separate mobile/web video program) listens.</summary>

@@ -135,11 +135,24 @@ namespace RequestProcessors
 
     /// <summary>
     /// The command processor of a type: the [CommandHandler] class of this assembly, made with the
-    /// connection and the server's services (029's container keeps singletons only, so no child scope).
+    /// connection and the server's services; a connection's scope (BeginLifetimeScope) holds its own
+    /// stream session and load monitor, shared by its processors (029's container keeps singletons only).
     /// </summary>
     internal class WebSocketCommandLocator : IRequestProcessorLocator, IDisposable
     {
-        public IRequestProcessorLocator BeginLifetimeScope() => this;
+        private readonly System.Collections.Generic.Dictionary<Type, object> _scoped;
+
+        public WebSocketCommandLocator() { }
+
+        private WebSocketCommandLocator(bool scope)
+        {
+            _scoped = new System.Collections.Generic.Dictionary<Type, object>
+            {
+                { typeof(IDataQuerySession), new DataQueryChannelRegistry() }, { typeof(IPlaybackControl), new ConnectionLoadController() },
+            };
+        }
+
+        public IRequestProcessorLocator BeginLifetimeScope() => new WebSocketCommandLocator(true);
 
         public CommandProcessor GetWebSocketCommandProcessor(CommandType commandType, CommandContext context)
         {
@@ -150,12 +163,14 @@ namespace RequestProcessors
             var services = AppServices.ServiceHostFactory.GetInstance().GetServiceProvider();
             var constructor = type.GetConstructors(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).First();
             var arguments = constructor.GetParameters().Select(p => p.ParameterType == typeof(CommandContext) ? context
+                : _scoped != null && _scoped.TryGetValue(p.ParameterType, out var own) ? own
                 : p.HasDefaultValue ? p.DefaultValue : services.GetService(p.ParameterType)).ToArray();
             return (CommandProcessor)constructor.Invoke(arguments);
         }
 
         public void Dispose()
         {
+            (_scoped?[typeof(IDataQuerySession)] as IDisposable)?.Dispose();
         }
     }
 }

@@ -46,7 +46,7 @@ namespace RequestProcessors
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<RemoteAnalyticsServiceBase, RemoteAnalyticsService>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ISecChannelResolver, RemoteAnalyticsFactory>();
             services.AddSingleton<IVideoAnalyticsEventSink, AnalyticsEventRouter>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ICameraStatisticsProvider, CameraStatisticsClient>();
+            services.AddSingleton<ICameraStatisticsProvider, CameraStatisticsClient>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IRemoteSessionFactory, ArchiveAgentFactory>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IArchiveFramesSource, ArchiveEpisodeClient>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IArchiveFrameOpener, RealTimeFrameSourceFactory>();

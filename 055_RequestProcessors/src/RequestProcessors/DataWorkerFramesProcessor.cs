@@ -144,7 +144,7 @@ namespace RequestProcessors
 
                 // One buffered item is treated as normal, so a value of 1 or less causes no delay.
                 double currentBufferSize = _mOperatorChannelSettings.SgB56vOKRym() - 1d;
-                if (IsNotRawH264 && item.IsJpeg && currentBufferSize > 0)
+                if (IsNotRawH264 && item.IsJpeg() && currentBufferSize > 0)
                 {
                     var delay = 1000d / _mLastFps;
                     // Caps the wait below one second: with _mLastFps 25 and a buffer of 40, the

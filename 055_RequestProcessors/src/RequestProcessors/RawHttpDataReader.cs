@@ -52,6 +52,8 @@ namespace RequestProcessors {
             }
         }
 
+        public double Lrady059S4C() => RxFlowBytesPerSecond;
+
         public RawHttpDataReader(AuthInfo authInfo, DataQueryChannelParams dataQueryChannelParams, DataQueue<MediaFrame> outputFrameQueue, string relayCookie = null) {
             this.authInfo = authInfo;
             this.queryId = dataQueryChannelParams.QueryId;

@@ -124,12 +124,13 @@ namespace RequestProcessors
                 var requestedCameraId = startMediaStreamParams.CameraId;
                 // A user not found by the auth info leads to a null dereference on Group, which is
                 // logged and rethrown the same way.
-                var user = commonConfigController.GetCommonConfig()
-                    .GetAuthorizedUser(ConnectionController.GetAuthInfo());
+                var commonConfig = commonConfigController.GetCommonConfig();
+                var user = commonConfig.GetAuthorizedUser(ConnectionController.GetAuthInfo());
                 // The indexer throws for a camera missing from the config. The catch logs the
                 // error and rethrows, so an unknown camera fails the command and is not treated as
-                // forbidden.
-                var currentBindings = serversConfig.ChannelBindings[requestedCameraId];
+                // forbidden. A channel of the config no binding names is the single server's own.
+                var currentBindings = !serversConfig.ChannelBindings.ContainsKey(requestedCameraId) && commonConfig.ChannelsConfig.HasSecChannel(requestedCameraId)
+                    ? new ChannelBindings() : serversConfig.ChannelBindings[requestedCameraId];
                 return requestIsRealTime
                     ? currentBindings.IsRealTimeForbidden(user.Group)
                     : currentBindings.IsArchiveForbidden(user.Group);
