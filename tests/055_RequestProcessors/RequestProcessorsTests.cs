@@ -124,7 +124,7 @@ namespace Tests.RequestProcessors
             Assert.True(processor.ProcessCommandAsync(JsonConvert.SerializeObject(command)).Wait(5000));
             var answer = Assert.Single(connection.Sent);
             Assert.Equal(command.RequestId, answer.GetRequestId());
-            Assert.Equal(ws.MessageCode.Closed, answer.GetMessageCode());
+            Assert.Equal(ws.MessageCode.Success, answer.GetMessageCode());
 
             for (int i = 0; i < 50 && connection.CloseStatus == null; i++)
                 System.Threading.Thread.Sleep(100);

@@ -33,7 +33,7 @@ namespace ServerCore
         /// <summary>The request's credentials must sign a user in.</summary>
         public Exception CheckAuthorization(ServerRequest request, ClientData clientData)
         {
-            return authorizator.TryGetAuthenticatedUser(request?.AuthInfo) == null
+            return authorizator.TryGetAuthenticatedUser(request?.AuthInfo) == null && !authorizator.AuthenticateSuperUser(request?.AuthInfo)
                 ? new IncorrectLoginOrPasswordException()
                 : null;
         }
@@ -52,10 +52,11 @@ namespace ServerCore
         public Exception ValidateChannelRequest(ServerRequest request, ClientData clientData)
         {
             var user = authorizator.TryGetAuthenticatedUser(request?.AuthInfo);
-            if (user == null)
+            var superUser = authorizator.AuthenticateSuperUser(request?.AuthInfo);
+            if (user == null && !superUser)
                 return new IncorrectLoginOrPasswordException();
             var channelId = ChannelIdOf(request);
-            if (channelId == Guid.Empty || authorizator.AuthenticateSuperUser(request.AuthInfo))
+            if (channelId == Guid.Empty || superUser)
                 return null;
             bool granted = request.GetType().Name.IndexOf("Archive", StringComparison.OrdinalIgnoreCase) >= 0
                 ? authorizator.IsGrantedArchiveForUser(user, channelId)
@@ -67,10 +68,11 @@ namespace ServerCore
         public Exception ValidateChannelCommand(AuthInfo authInfo, object command, ClientData clientData)
         {
             var user = authorizator.TryGetAuthenticatedUser(authInfo);
-            if (user == null)
+            var superUser = authorizator.AuthenticateSuperUser(authInfo);
+            if (user == null && !superUser)
                 return new IncorrectLoginOrPasswordException();
             var channelId = ChannelIdOf(command);
-            if (channelId != Guid.Empty && !authorizator.AuthenticateSuperUser(authInfo) && !authorizator.IsGrantedRtForUser(user, channelId))
+            if (channelId != Guid.Empty && !superUser && !authorizator.IsGrantedRtForUser(user, channelId))
                 return new ServerAccessDeniedException(command?.GetType().Name);
             return null;
         }
@@ -81,7 +83,7 @@ namespace ServerCore
         public bool CanSendSoundFrames(ServerRequest request, ClientData clientData)
         {
             var user = authorizator.TryGetAuthenticatedUser(request?.AuthInfo);
-            return user != null && (authorizator.AuthenticateSuperUser(request.AuthInfo) || (user.Group != null && user.Group.CanTransmitSound));
+            return authorizator.AuthenticateSuperUser(request?.AuthInfo) || (user?.Group != null && user.Group.CanTransmitSound);
         }
 
         public bool tf757OH2yE2(ServerRequest request, ClientData clientData) => CanSendSoundFrames(request, clientData);
