@@ -790,28 +790,11 @@ namespace Tests.CameraStreamsStatistics
             Assert.Equal(HttpStatusCode.NotFound, Send("GET", "/cameraevents?channelid=" + Guid.NewGuid() + "&login=operator&password=hash1", null, out answer));
             Assert.Equal(HttpStatusCode.Forbidden, Send("GET", "/cameraevents?channelid=" + _camera + "&login=operator&password=wrong", null, out answer));
 
-            using (var client = new TcpClient())
-            {
-                client.Connect(IPAddress.Loopback, _port);
-                var stream = client.GetStream();
-                stream.ReadTimeout = 10000;
-                var request = Encoding.ASCII.GetBytes("GET /events?channelid=" + _camera + "&login=operator&password=hash1 HTTP/1.1\r\nHost: 127.0.0.1\r\n\r\n");
-                stream.Write(request, 0, request.Length);
-                // The multipart stream stays open; with no event from the channel a keep-alive part comes every 2.5 s.
-                var received = new StringBuilder();
-                var buffer = new byte[4096];
-                var started = DateTime.UtcNow;
-                while (!received.ToString().Contains("--myboundary\r\nContent-Type: text/plain") && DateTime.UtcNow - started < TimeSpan.FromSeconds(10))
-                {
-                    var read = stream.Read(buffer, 0, buffer.Length);
-                    if (read <= 0)
-                        break;
-                    received.Append(Encoding.ASCII.GetString(buffer, 0, read));
-                }
-                Assert.StartsWith("HTTP/1.1 200", received.ToString());
-                Assert.Contains("Content-Type: multipart/mixed; boundary=myboundary", received.ToString());
-                Assert.Contains("--myboundary\r\nContent-Type: text/plain\r\nContent-Length: 0", received.ToString());
-            }
+            // The multipart stream stays open; with no event from the channel a keep-alive part comes every 2.5 s.
+            var received = ReadStreamUntil("/events?channelid=" + _camera + "&login=operator&password=hash1", "--myboundary\r\nContent-Type: text/plain");
+            Assert.StartsWith("HTTP/1.1 200", received);
+            Assert.Contains("Content-Type: multipart/mixed; boundary=myboundary", received);
+            Assert.Contains("--myboundary\r\nContent-Type: text/plain\r\nContent-Length: 0", received);
         }
 
         /// <summary>The stream's text from a GET until it has the text looked for (or 10 s passed).</summary>
