@@ -176,7 +176,7 @@ namespace Tests.ArchiveRequests
                 Assert.Contains("Dortevik integration is not enabled", Http(ranges(false), "getarchiveranges?cameraid=" + channel, expectedStatus: 400));
 
                 // Wrong credentials: refused before the archive is read.
-                var wrong = new sc.RequestContext2(Answers.Of<IAuthorizator>(m => null), null);
+                var wrong = new sc.RequestContext2(Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? null : (object)false), null);
                 Assert.IsType<sc.IncorrectLoginOrPasswordException>(Assert.Single(Run(new rp.GetFragmentsIntervalRequestProcessor(wrong), new sc.GetFragmentsIntervalRequest
                     { AuthInfo = op, ChannelId = channel, ArchiveType = ArchiveTypes.Video, FromTime = t0, ToTime = t0.AddMinutes(1), MaxObjectsNum = 100 })));
             }
@@ -237,7 +237,7 @@ namespace Tests.ArchiveRequests
                 Assert.True(end.IsVideoData == true && end.IsEndOfData == true);
 
                 // Wrong credentials: refused before the archive is read.
-                Assert.IsType<sc.IncorrectLoginOrPasswordException>(Assert.Single(play(Answers.Of<IAuthorizator>(m => null), frames)));
+                Assert.IsType<sc.IncorrectLoginOrPasswordException>(Assert.Single(play(Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? null : (object)false), frames)));
             }
             finally
             {
