@@ -43,7 +43,7 @@ namespace Gardalor.RealTimeFrameProviding
 			{
 				EngineEventQueue = eventQueue;
 				var receiver = EventReceiver as ServerEventReceiver;
-				if (receiver == null || receiver == _subscribedReceiver)
+				if (receiver == null || receiver == _subscribedReceiver || receiver == _gatewayReceiver)
 					return;
 				if (_subscribedReceiver != null)
 					_subscribedReceiver.EventGenerated -= DeliverEvent;

@@ -50,7 +50,8 @@ namespace Gardalor.RealTimeFrameProviding
 			var receiver = EventReceiver as ServerEventReceiver;
 			lock (_sync)
 			{
-				if (receiver == null || receiver == _gatewayReceiver)
+				// the server's channels have their receiver's events delivered already (the analyser's queue, Engine.cs)
+				if (receiver == null || receiver == _gatewayReceiver || receiver == _subscribedReceiver)
 					return;
 				_gatewayReceiver = receiver;
 			}
