@@ -8,9 +8,9 @@ namespace ServerCore
     {
         public int GatewayPort { get; set; } = 8080;
 
-        public string GetGatewayHost(string address) => address + ":" + GatewayPort;
+        public string GetGatewayHost(string address) => "http://" + address + ":" + GatewayPort;
 
         /// <summary>The gateway's base address on that local address; null when the server has no gateway port.</summary>
-        public string GetGatewayUrl(string address) => GatewayPort > 0 ? "http://" + GetGatewayHost(address) : null;
+        public string GetGatewayUrl(string address) => GatewayPort > 0 ? GetGatewayHost(address) : null;
     }
 }

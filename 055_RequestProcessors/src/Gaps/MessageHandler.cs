@@ -136,11 +136,13 @@ namespace RequestProcessors
     /// <summary>
     /// The command processor of a type: the [CommandHandler] class of this assembly, made with the
     /// connection and the server's services; a connection's scope (BeginLifetimeScope) holds its own
-    /// stream session and load monitor, shared by its processors (029's container keeps singletons only).
+    /// stream session and load monitor, shared by its processors (029's container keeps singletons only), and
+    /// its event subscription (made at its first use: its own event source, whose queue takes the connection's events).
     /// </summary>
     internal class WebSocketCommandLocator : IRequestProcessorLocator, IDisposable
     {
         private readonly System.Collections.Generic.Dictionary<Type, object> _scoped;
+        private IEventSubscriptionClient _events;
 
         public WebSocketCommandLocator() { }
 
@@ -164,13 +166,24 @@ namespace RequestProcessors
             var constructor = type.GetConstructors(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).First();
             var arguments = constructor.GetParameters().Select(p => p.ParameterType == typeof(CommandContext) ? context
                 : _scoped != null && _scoped.TryGetValue(p.ParameterType, out var own) ? own
+                : _scoped != null && p.ParameterType == typeof(IEventSubscriptionClient) ? EventSubscription(services)
                 : p.HasDefaultValue ? p.DefaultValue : services.GetService(p.ParameterType)).ToArray();
             return (CommandProcessor)constructor.Invoke(arguments);
+        }
+
+        private IEventSubscriptionClient EventSubscription(AppServices.ServiceProvider services)
+        {
+            lock (_scoped)
+                return _events ?? (_events = new EventSenderCommandProcessor(services.GetService<ClientResponder>(),
+                    new RealTimeChannelManager(services.GetService<Gardalor.RealTimeFrameProviding.IRtChannelsProvider>(), services.GetService<ApiClientFactory>()),
+                    services.GetService<ICommonConfigController>(), services.GetService<Gardalor.ConfigProviding.ISingleServerConfigReader>(),
+                    services.GetService<IEventDispatcher>()));
         }
 
         public void Dispose()
         {
             (_scoped?[typeof(IDataQuerySession)] as IDisposable)?.Dispose();
+            _events?.Dispose();
         }
     }
 }

@@ -12,5 +12,8 @@ namespace ServerCore
         public static User GetCurrentUser() => currentUser;
 
         internal static void SetCurrentUser(User user) => currentUser = user;
+
+        /// <summary>The protocol this server reaches the config's servers in: plain (no certificate is set up here).</summary>
+        public static Gardalor.Network.NetworkProtocol GetProtocol() => Gardalor.Network.NetworkProtocol.Tcp;
     }
 }

@@ -40,9 +40,9 @@ namespace RequestProcessors
             services.AddSingleton<IRequestProcessorLocator, WebSocketCommandLocator>();   // the command processors of a connection (src/Gaps)
 
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IPlaybackControl, PlaybackController>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IEventDispatcher, EventResponseDesigner>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IAuthorizedEventSource, RealTimeChannelManager>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IEventSubscriptionClient, EventSenderCommandProcessor>();
+            services.AddSingleton<IEventDispatcher, EventResponseDesigner>();
+            // One per connection (WebSocketCommandLocator's scope, src/Gaps/MessageHandler.cs): services.AddSingleton<IAuthorizedEventSource, RealTimeChannelManager>();
+            // One per connection (WebSocketCommandLocator's scope, src/Gaps/MessageHandler.cs): services.AddSingleton<IEventSubscriptionClient, EventSenderCommandProcessor>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<RemoteAnalyticsServiceBase, RemoteAnalyticsService>();
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ISecChannelResolver, RemoteAnalyticsFactory>();
             services.AddSingleton<IVideoAnalyticsEventSink, AnalyticsEventRouter>();

@@ -127,7 +127,7 @@ namespace RequestProcessors
 			// Before ConfigureSubscription runs, the unsubscribe request gets no response at all.
 			if (_started)
 			{
-				await _context.SendAsync((_eventSource.IsAuthorized(c.RequestId) ? _responder.CreateSuccessResponse((Gardalor.ClientServer.WebSockets.BaseClientCommand)c) : _responder.CreateErrorResponse("Events subscriber not found.", c)));
+				await _context.SendAsync((_eventSource.IsAuthorized(c.UnsubscribeEventsParams.RequestId) ? _responder.CreateSuccessResponse((Gardalor.ClientServer.WebSockets.BaseClientCommand)c) : _responder.CreateErrorResponse("Events subscriber not found.", c)));
 			}
 		}
 
