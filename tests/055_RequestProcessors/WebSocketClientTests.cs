@@ -92,5 +92,69 @@ namespace Tests.RequestProcessors
                 }
             }
         }
+
+        /// <summary>
+        /// Events over the client protocol on the running server (-instance 180): SubscribeEvents reads the user's config from the
+        /// config's (first) server, its config storage, whose CommonConfigRequest needs the licence: without a key the storage refuses
+        /// it ("License error") and the subscription is answered with an error.
+        /// </summary>
+        [Fact]
+        public void AClientsEventSubscriptionIsRefusedForTheConfigStoragesLicence()
+        {
+            var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            var port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            // the config's server at the server's address and port (the shipped config names none)
+            using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", Users)
+                .Replace("<ServerNetworkInfo>", "<ServerNetworkInfo><Ip>127.0.0.1</Ip>").Replace("<Port>8080</Port>", "<Port>" + port + "</Port>"), 180, null, port))
+            using (var client = new ClientWebSocket())
+            {
+                client.ConnectAsync(new Uri("ws://127.0.0.1:" + server.WebApiPort + "/webapi/ws"), CancellationToken.None).Wait();
+                Assert.Equal(ws.MessageCode.Success, Ask(client, Command(0, Guid.NewGuid(), ",\"parameters\":{\"credentials\":{\"UserName\":\"op\",\"Password\":\"pw\"}}")).GetMessageCode());
+                var subscribed = Ask(client, Command(5, Guid.NewGuid(), ",\"parameters\":{\"cameraId\":\"" + Guid.NewGuid() + "\",\"eventFormat\":\"Raw\"}"));
+                Assert.Equal(ws.MessageCode.Error, subscribed.GetMessageCode());
+                Assert.Contains("Error processing a command: SubscribeEvents" + Environment.NewLine + "Gardalor.GardalorException: License error", server.Log);
+            }
+        }
+
+        /// <summary>
+        /// Behind that check, in process: a connection's event source (RealTimeChannelManager) subscribes a query to a running
+        /// channel (raw format: the local channel's queue), the channel's event comes out of it and the dispatcher
+        /// (EventResponseDesigner) makes it an Event message of the query; unsubscribed, the channel's events reach it no more.
+        /// </summary>
+        [Fact]
+        public void AChannelsEventsReachASubscriptionAsEventMessagesUntilItIsUnsubscribed()
+        {
+            var channelId = Guid.NewGuid();
+            var running = new Gardalor.RealTimeFrameProviding.RealTimeCameraChannel(false, true);
+            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => null));
+            try
+            {
+                var source = new rp055::RequestProcessors.RealTimeChannelManager(
+                    Answers.Of<Gardalor.RealTimeFrameProviding.IRtChannelsProvider>(m => m == "GetRealTimeCameraChannel" ? running : null), new sc.ApiClientFactory());
+                var query = Guid.NewGuid();
+                Assert.True(source.CanViewArchive(query, channelId, new Gardalor.AuthInfo { UserName = "op", Password = "pw" }, false));
+                var visualisation = Gardalor.RealTimeFrameProviding.CoreEvent.CreateChannelEvent(channelId, new global::CrowdCounter.Common.CrowdCountVisEvent("zones"),
+                    new Gardalor.RealTimeFrameProviding.SystemInitiator(Gardalor.SystemInitiatorTypes.Server));
+                running.DeliverEvent(visualisation);
+                var item = source.GetSessionAsync(new CancellationTokenSource(5000).Token).Result;
+                Assert.Same(visualisation, item.Event);
+                Assert.True(new rp055::RequestProcessors.EventResponseDesigner(new rp055::RequestProcessors.WebSocketResponseFactory())
+                    .TryDispatchEvent(item.ChannelId, ws.CommandType.Event, item.Event, rp055::Gardalor.Network.WebSockets.Dto.EventFormat.Raw, out var message));
+                Assert.Equal(query, message.GetRequestId());
+                Assert.Contains("CrowdCountVisEvent", Encoding.UTF8.GetString(message.GetPayload()));
+
+                Assert.True(source.IsAuthorized(query));
+                running.DeliverEvent(visualisation);
+                Assert.False(source.GetSessionAsync(CancellationToken.None).Wait(1000));
+                source.Dispose();
+            }
+            finally
+            {
+                sc.AddressEncoder.SetCore(null);
+                running.Dispose();
+            }
+        }
     }
 }
