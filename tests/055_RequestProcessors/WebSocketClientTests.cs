@@ -18,10 +18,28 @@ namespace Tests.RequestProcessors
         private static sc.CommandResponse Ask(ClientWebSocket client, string json)
         {
             client.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(json)), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
-            var buffer = new byte[65536];
-            var result = client.ReceiveAsync(new ArraySegment<byte>(buffer), new CancellationTokenSource(20000).Token).Result;
-            Assert.Equal(WebSocketMessageType.Binary, result.MessageType);
-            return rp055::RequestProcessors.MessageSerializer.Deserialize(new ArraySegment<byte>(buffer, 0, result.Count).ToArray());
+            return Receive(client, m => m.GetMessageCode() != ws.MessageCode.VideoFrame);
+        }
+
+        /// <summary>Reads the connection's messages (each one whole) until one the test waits for; the others (frames) are passed.</summary>
+        private static sc.CommandResponse Receive(ClientWebSocket client, Func<sc.CommandResponse, bool> wanted)
+        {
+            var timeout = new CancellationTokenSource(20000).Token;
+            while (true)
+            {
+                var message = new System.IO.MemoryStream();
+                var buffer = new byte[65536];
+                WebSocketReceiveResult result;
+                do
+                {
+                    result = client.ReceiveAsync(new ArraySegment<byte>(buffer), timeout).Result;
+                    message.Write(buffer, 0, result.Count);
+                } while (!result.EndOfMessage);
+                Assert.Equal(WebSocketMessageType.Binary, result.MessageType);
+                var response = rp055::RequestProcessors.MessageSerializer.Deserialize(message.ToArray());
+                if (wanted(response))
+                    return response;
+            }
         }
 
         private static string Command(int type, Guid id, string rest) => "{\"requestId\":\"" + id + "\",\"commandType\":" + type + rest + "}";
@@ -66,9 +84,9 @@ namespace Tests.RequestProcessors
         }
 
         /// <summary>
-        /// Media over the client protocol on the running server (-instance 171), its config holding a channel of the
-        /// stand-in camera: StartMediaStream of that channel is taken (no error answer; its frames are still open, GAPS.md), the received
-        /// report answers the connection's load, StopMediaStreams names the stopped stream.
+        /// Media over the client protocol on the running server (-instance 177), its config holding a channel of the
+        /// stand-in camera and a gateway port: StartMediaStream of that channel reaches the gateway, whose frames request the
+        /// keyless server refuses "License error"; GetStreamsStatistics (the gateway's, licensed) answers an error; the received report answers the connection's load, StopMediaStreams names the stopped stream.
         /// </summary>
         [Fact]
         public void AClientStartsAChannelsMediaStreamAndStopsIt()
@@ -76,8 +94,23 @@ namespace Tests.RequestProcessors
             using (var camera = new IpCamera.StandInCamera(Tests.CameraKit.CameraKitHost.H264("320x240"), null, "admin", "secret"))
             {
                 var channel = Tests.CameraKit.CameraKitHost.RtspChannel(camera);
-                using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", Users), 171,
-                    Tests.NetworkServer.RunningServer.WithPlugins(new string[0], channel)))
+                var withPlugins = Tests.NetworkServer.RunningServer.WithPlugins(new string[0], channel);
+                Func<int> freePort = () => { var l = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0); l.Start(); var p = ((System.Net.IPEndPoint)l.LocalEndpoint).Port; l.Stop(); return p; };
+                int serverPort = freePort(), gatewayPort = freePort();
+                // The gateway (036, started by the server on its settings' port) serves /video and /streamsstatistics;
+                // it reaches the server on the port the config names.
+                Action<string> prepare = app =>
+                {
+                    withPlugins(app);
+                    var written = System.IO.Path.Combine(app, "Config", "SingleServerConfig.xml");
+                    System.IO.File.WriteAllText(written, System.IO.File.ReadAllText(written).Replace("<Users />", Users.Replace("</Name></Group>", "</Name><CanGetTranscodedVideoFromMobileServer>true</CanGetTranscodedVideoFromMobileServer></Group>")).Replace("<Port>8080</Port>", "<Port>" + serverPort + "</Port>"));
+                    var settings = Gardalor.Config.ServerSettings.GetDefaultServerSettings(2);
+                    settings.IsPortOpeningEnable = false;
+                    settings.GatewaySettings.Port = gatewayPort;
+                    using (var file = System.IO.File.Create(System.IO.Path.Combine(app, "Config", "ServerSettings.xml")))
+                        new System.Xml.Serialization.XmlSerializer(typeof(Gardalor.Config.ServerSettings)).Serialize(file, settings);
+                };
+                using (var server = new Tests.NetworkServer.RunningServer(instance: 177, prepareApp: prepare, port: serverPort))
                 using (var client = new ClientWebSocket())
                 {
                     client.ConnectAsync(new Uri("ws://127.0.0.1:" + server.WebApiPort + "/webapi/ws"), CancellationToken.None).Wait();
@@ -85,6 +118,11 @@ namespace Tests.RequestProcessors
 
                     var stream = Guid.NewGuid();
                     client.SendAsync(new ArraySegment<byte>(Encoding.UTF8.GetBytes(Command(1, stream, ",\"parameters\":{\"cameraId\":\"" + channel.Id + "\",\"displayParameters\":{\"fps\":5,\"width\":320,\"height\":240},\"videoStreamParameters\":{\"streamFormat\":\"Raw\"}}"))), WebSocketMessageType.Text, true, CancellationToken.None).Wait();
+                    // The stream's reader asks the server's /video, forwarded to the gateway, which opens the channel and asks
+                    // the server for its frames: without a licence key the server refuses them (with one they come as VideoFrame).
+                    Assert.True(server.WaitForLog("Channel " + channel.Id + ": the server refused its frames: License error", 30), server.Log);
+                    // The statistics are the gateway's /streamsstatistics, licensed there too: refused, the command answers an error.
+                    Assert.Equal(ws.MessageCode.Error, Ask(client, Command(13, Guid.NewGuid(), ",\"parameters\":{\"camerasIds\":[\"" + channel.Id + "\"]}")).GetMessageCode());
                     var report = Ask(client, Command(4, Guid.NewGuid(), ",\"parameters\":{\"kilobytesReceived\":1}"));
                     Assert.Equal(ws.CommandType.ReceivedMessagesReport, report.GetCommandType());
                     var stop = Ask(client, Command(2, Guid.NewGuid(), ",\"parameters\":{\"requestIdsToStop\":[\"" + stream + "\"]}"));

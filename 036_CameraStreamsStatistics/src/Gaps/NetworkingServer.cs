@@ -172,7 +172,10 @@ namespace CameraStreamsStatistics
                 return;
             }
             User user = null;
-            var authInfo = AuthInfo.CreateFromStrings(request.Params["login"], request.Params["password"]);
+            // The server's own clients (055's ArchiveServiceClient) sign in by a Basic Authorization header instead.
+            var authorization = request.Params["login"] == null ? request.GetHeaders()["Authorization"] : null;
+            var authInfo = authorization != null ? HeaderAuthInfoFactory.FromHeader(authorization, null)
+                : AuthInfo.CreateFromStrings(request.Params["login"], request.Params["password"]);
             if (registration.NeedAuth)
             {
                 user = _authorizator.TryGetAuthenticatedUser(authInfo);

@@ -20,7 +20,7 @@ namespace ServerCore
 
         public GatewayAddressProvider GetHttpGatewayAddressProvider() => new GatewayAddressProvider();
 
-        /// <summary>This server's own base URL on a host (its request port).</summary>
+        /// <summary>The base URL on a host of this server's gateway, which keeps its channels' streams statistics.</summary>
         public ServerAddressResolver GetAddressResolver() => new ServerAddressResolver();
 
         /// <summary>The settings the running server holds.</summary>
@@ -38,7 +38,7 @@ namespace ServerCore
 
     public class ServerAddressResolver
     {
-        public string GetServerBaseUrl(string host) => AddressEncoder.GetInstance().ToBaseUri(host);
+        public string GetServerBaseUrl(string host) => new GatewayAddressProvider().GetMobileAddress(host);
     }
 
     /// <summary>Where the server's gateway (the separate mobile/web video program) listens.</summary>

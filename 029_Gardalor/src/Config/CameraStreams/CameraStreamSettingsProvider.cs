@@ -43,6 +43,10 @@ namespace Gardalor.Config.CameraStreams
 
 		public IEnumerable<StreamTypes> GetEnabledStreamTypes(Guid cameraId)
 		{
+			// A channel whose config keeps no stream settings runs its main stream (as the roles above).
+			var config = _channelsConfigReader.FindChannelConfig(cameraId);
+			if (config?.ChDef != null && (config.ChDef.StreamsSettings == null || config.ChDef.StreamsSettings.Count == 0))
+				return new List<StreamTypes> { StreamTypes.Main };
 			return EnabledStreams(cameraId).Select(s => s.Key).ToList();
 		}
 
