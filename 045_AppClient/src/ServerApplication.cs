@@ -994,6 +994,8 @@ namespace App.Client
         }
 
         RegisterArchiveChannels();
+        // The drives hold the archive now (its id saved): AppThread backs the configs up to them too.
+        _configChanged = true;
         if (_archive.Config != null && _archive.Config.IsRebootIfArchiveProblemDetected)
           ThreadWrapper.RunWithParameter(_archive, MonitorArchive, "Archive Monitoring Thread");
       }
