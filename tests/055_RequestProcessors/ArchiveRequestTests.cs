@@ -26,6 +26,7 @@ using Xunit;
 using rp = rp055::RequestProcessors;
 using sc = rp055::ServerCore;
 using gcs = rp055::Gardalor.ClientServer;
+using EpisodeStatus = rp055::Gardalor.ArchiveEpisodes.ArchiveEpisodeDownloadStatus;
 using ArchiveTypes = Gardalor.NewArchive.ArchiveTypes;
 using MediaTypes = Gardalor.NewArchive.MediaTypes;
 
@@ -466,6 +467,54 @@ namespace Tests.ArchiveRequests
                 var failed = Assert.ThrowsAny<Exception>(() => Proxy(config, "drives"));
                 Assert.Contains("Internal error during proxy request", failed.Message);
             }
+        }
+
+        /// <summary>The episode agent's download as the episode source gives it: payloads, the last one with the end of the fragment.</summary>
+        private class EpisodeDownload : rp.IEpisodeDownload
+        {
+            private readonly Queue<object> payloads;
+            private object current;
+            public EpisodeDownload(params object[] payloads) => this.payloads = new Queue<object>(payloads);
+            public object Payload() => current;
+            public EpisodeStatus Status() => payloads.Count == 0 ? EpisodeStatus.EndOfFragment : EpisodeStatus.InProcess;
+            public System.Threading.Tasks.Task<EpisodeStatus> WaitForStatusAsync()
+            {
+                current = payloads.Dequeue();
+                return System.Threading.Tasks.Task.FromResult(Status());
+            }
+        }
+
+        /// <summary>
+        /// Episode frames (053 ArchiveFramesReceiver's EpisodeFramesRequest): the running server (-instance 192) refuses them
+        /// "License error"; behind the check the processor streams the episode download's payloads to its end, and refuses a
+        /// group without archive-episode rights. A frame sent to the analytics server keeps its bytes and camera (FrameWrapperSerializer).
+        /// </summary>
+        [Fact]
+        public void EpisodeFramesStreamTheEpisodeDownloadBehindTheLicence()
+        {
+            var op = new AuthInfo { UserName = "op", Password = "pw" };
+            var request = new sc.EpisodeFramesRequest { AuthInfo = op, EpisodeId = 7, MaxBufferedVideoFrames = 8, ReceiverParams = new ArchiveFramesReceiverParams(Guid.NewGuid(),
+                Guid.NewGuid(), new FrameLink(Guid.NewGuid(), DateTime.UtcNow, null), null, Guid.NewGuid(), true, 1.0, false, false, false, false, Gardalor.NewArchive.SearchTypes.Nearest, false) };
+            using (var server = new Tests.NetworkServer.RunningServer(c => c.Replace("<Users />", "<Users><User><Name>op</Name><PassHash>pw</PassHash></User></Users>"), 192))
+                Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(request))).Message);
+
+            long asked = 0;
+            var source = Answers.OfCalls<rp.IArchiveFramesSource>(call =>
+                System.Threading.Tasks.Task.FromResult<rp.IEpisodeDownload>(new EpisodeDownload("a", "b", "c" + (asked = (long)call.Args[2]))));
+            var group = new UserGroup { CanAccessArchiveEpisodes = true };
+            var user = new User { Name = "op", Group = group };
+            var authorizator = Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? user : (object)false);
+            Assert.Equal(new object[] { "a", "b", "c7" }, Run(new rp.EpisodeFramesRequestProcessor(authorizator, source, new ConfigController()), request));
+            Assert.Equal(7, asked);
+            group.CanAccessArchiveEpisodes = false;
+            Assert.IsType<GardalorException>(Assert.Single(Run(new rp.EpisodeFramesRequestProcessor(authorizator, source, new ConfigController()), request)));
+
+            var frame = RawFrameWrapper.CreateFromRawFrame(new RawH264IFrame { TimeStamp = DateTime.UtcNow, UndecodedRefData = new ArchiveKeys.ChunkBytes(new byte[] { 0, 0, 0, 1, 0x65, 9 }) });
+            var camera = Guid.NewGuid();
+            var back = rp.FrameWrapperSerializer.Deserialize(rp.FrameWrapperSerializer.Serialize(frame, camera));
+            Assert.Equal(camera, back.Item1);
+            Assert.Equal(new byte[] { 0, 0, 0, 1, 0x65, 9 }, back.Item2.UndecodedRefData.GetPixels());
+            Assert.Equal(frame.TimeStamp, back.Item2.TimeStamp);
         }
 
         /// <summary>

@@ -10,6 +10,9 @@ namespace Gardalor.Archiving
         Sound,
         Export,
 
+        /// <summary>A receiver's channel of no particular kind (the readers take it as the main archive).</summary>
+        Default,
+
         /// <summary>
         /// The kind of channel the archive engine keeps: a camera (video) or a sound channel.
         /// </summary>

@@ -20,6 +20,8 @@ namespace ServerCore
     {
         private volatile bool stopped;
 
+        private volatile bool playing;
+
         public ArchiveCamera(ArchiveFramesReceiverFabric fabric, Guid channelId, User user, object receiverParams, bool withEvents)
         {
             ChannelId = channelId;
@@ -31,6 +33,7 @@ namespace ServerCore
             bool keyFramesOnly, bool withEvents, bool loop, SearchTypes searchType)
         {
             var archive = AddressEncoder.GetArchiveService();
+            playing = true;
             new System.Threading.Thread(() => Play(archive, startTimeUtc, speed > 0 ? speed : 1, keyFramesOnly)) { IsBackground = true }.Start();
         }
 
@@ -69,9 +72,12 @@ namespace ServerCore
             {
                 LoggerFactory.LogError(ex, "Archive search of channel " + ChannelId);
             }
+            playing = false;
             if (!stopped)
                 frameCallback?.Invoke(ChannelId, new ArchiveSearchNotification { FoundFrame = last, IsSearchFinished = true, CompletedAt = DateTime.UtcNow });
         }
+
+        public override bool IsIdle() => !playing;
 
         public override void Stop() => stopped = true;
     }

@@ -32,6 +32,20 @@ namespace ServerCore
             bool soundOnly, bool keyFramesOnly, bool loop, SearchTypes searchType) =>
             StartSearch(true, speed, withVideo, withSound, mediaType, startTimeUtc ?? DateTime.MinValue, keyFramesOnly, false, loop, searchType);
 
+        /// <summary>The frame stream's name of SetFrameCallback.</summary>
+        public void SetResultHandler(Action<Guid, ArchiveSearchNotification> callback) => SetFrameCallback(callback);
+
+        /// <summary>True when no search runs.</summary>
+        public virtual bool IsIdle() => true;
+
+        /// <summary>
+        /// SetPlay with the address the frames go to (the callback on this server): video, speed, one output connection, sound,
+        /// media type, the address, the search type, the start, sound only, key frames only, looping.
+        /// </summary>
+        public void StartSearch(bool withVideo, double speed, bool oneOutputConnection, bool withSound, int mediaType, string outputAddress,
+            SearchTypes searchType, DateTime startTimeUtc, bool soundOnly, bool keyFramesOnly, bool loop) =>
+            SetPlay(withVideo, speed, oneOutputConnection, withSound, mediaType, startTimeUtc, soundOnly, keyFramesOnly, loop, searchType);
+
         public virtual void StartSearch(bool forward, double speed, bool withVideo, bool withSound, int queryKind, DateTime startTimeUtc,
             bool keyFramesOnly, bool withEvents, bool loop, SearchTypes searchType) =>
             throw new NotSupportedException("The archive frame search is not available on this server");

@@ -11,7 +11,12 @@ using System;
 
 namespace ServerCore
 {
-    public class wuT5yX3gAX6NPdRUsOQ8
+    /// <summary>The output of a frames receiver: 026's archive job context (its status messages, capacity).</summary>
+    public class wuT5yX3gAX6NPdRUsOQ8 : ArchiveFrameReaders.ArchiveJobContext
     {
+        public wuT5yX3gAX6NPdRUsOQ8(int capacity)
+            : base(capacity)
+        {
+        }
     }
 }

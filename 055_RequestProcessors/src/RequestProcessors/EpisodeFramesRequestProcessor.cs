@@ -15,14 +15,14 @@ namespace RequestProcessors
     {
         private readonly IAuthorizator _authorizator;
         private readonly CancellationTokenSource _source;
-        private readonly ICommonConfigReader _commonConfigReader;
+        private readonly ICommonConfigController _commonConfigReader;
         private readonly DataQueue<object> _queue;
         private readonly IArchiveFramesSource _framesSource;
         private IEpisodeDownload _archiveEpisodeReader;
         private ArchiveEpisodeDownloadStatus _downloadStatus;
 
         public EpisodeFramesRequestProcessor(IAuthorizator authorizator, IArchiveFramesSource framesSource,
-            ICommonConfigReader commonConfigReader)
+            ICommonConfigController commonConfigReader)
         {
             _queue = new DataQueue<object>(400);
             _authorizator = authorizator;
