@@ -132,6 +132,7 @@ namespace App.Client
             services. x065Mp1dD55<Gardalor.Config.IServerReserving, ChannelReservationManager>();
             services. x065Mp1dD55<Gardalor.Config.ICommonConfigController, CommonConfigController>();
             services. x065Mp1dD55<IWatchdogDevice, WatchdogService>();
+            services. x065Mp1dD55<RequestProcessors.IResourceSession, WatchdogResourceSession>();   // 055's watchdog stop/start (server install)
             services. x065Mp1dD55<ExternalServices, ServerFacade>();
             services. x065Mp1dD55<ServerEventBase, CoreEventRelay>();
             services. x065Mp1dD55<WrappedCommandHandler, ServerApplication>();

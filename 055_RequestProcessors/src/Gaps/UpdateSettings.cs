@@ -8,10 +8,14 @@ using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
 using Logging;
 using System;
+using System.Linq;
 
 namespace ServerCore
 {
+    /// <summary>How the server's update is installed: the arguments the updater starts the server with again, the package's file type.</summary>
     public class UpdateSettings
     {
+        public string HGa5pI0T9dn() => string.Join(" ", Environment.GetCommandLineArgs().Skip(1));
+        public string va95pCs7sdP() => "zip";
     }
 }

@@ -15,6 +15,6 @@ namespace ServerCore
     {
         public string Address { get; set; }
         public int Port { get; set; }
-        public object Credentials { get; set; }
+        public AuthInfo Credentials { get; set; } = new AuthInfo();
     }
 }
