@@ -1741,6 +1741,11 @@ namespace ArchiveStorage {
 			DateTime? catalogTime = GetArchiveCollection().GetMinTime(configChannelIds);
 			return ArchiveCommon.TimeHelper.MinTime(dataTime, catalogTime);
 		}
+		public ArchiveStatisticHandler ArchiveStatisticHandler => new ArchiveStatisticHandler(this);
+		public long GetChannelSize(Guid channelId) {
+			var catalog = _catalog;
+			return catalog == null ? 0 : catalog.GetInfo().GetTotalSize(new[] { channelId });
+		}
 		public long GetTotalSizeMb() {
 			long total = Statistics().GetTotalDriveSizeMb();
 			var catalog = _catalog;

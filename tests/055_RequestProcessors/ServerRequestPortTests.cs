@@ -2,12 +2,14 @@ extern alias rp055;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using Xunit;
 using gcs = rp055::Gardalor.ClientServer;
+using rp = rp055::RequestProcessors;
 using raw = rp055::Gardalor.ClientServer.RawProcessors;
 using sc = rp055::ServerCore;
 
@@ -89,6 +91,42 @@ namespace Tests.RequestProcessors
                 // (1) /data needs a licence: refused here (its streaming is tested behind the check, RequestProcessorsTests).
                 Assert.Contains("License error", server.Http("/data?login=op&password=pw&session=" + Guid.NewGuid()));
             }
+        }
+
+        /// <summary>
+        /// (3) the Dortevik camera list (getcameras, behind its licence flag and server setting): asked by a server of the
+        /// config (IsProxyDortevikRequest), this server lists its enabled channels, "working" while frames arrive, else
+        /// "signal_lost"; the running server (-instance 183, no key) refuses it "License error".
+        /// </summary>
+        [Fact]
+        public void TheDortevikCameraListGivesTheStatusOfThisServersChannels()
+        {
+            var serverId = Guid.NewGuid();
+            var channels = new[] { new Gardalor.Config.SecChannel { Id = Guid.NewGuid() }, new Gardalor.Config.SecChannel { Id = Guid.NewGuid() }, new Gardalor.Config.SecChannel { Id = Guid.NewGuid(), IsDisabled = true } };
+            var config = new Gardalor.Config.CommonConfig("");
+            config.Servers.Add(new Gardalor.Config.SecServer { Id = serverId });
+            foreach (var channel in channels)
+                config.ChannelsBindings[channel.Id] = new Gardalor.Config.ChannelBindings { ServerId = serverId };
+            var live = new Gardalor.RealTimeFrameProviding.RealTimeCameraChannel();
+            live.GetStreamsStatistics().GetOrAddStreamStatistics(Gardalor.IpDevices.ChannelStreamTypes.MainVideo).AddFrame(DateTime.UtcNow, 4000);
+            var servers = Answers.Of<Gardalor.ConfigProviding.IServersConfigReader>(m => new Gardalor.Config.ServersConfig(config));
+            typeof(rp.DortevikRequestProcessorBase).GetField("ServersConfiguration", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, new Gardalor.Config.ServersConfig(config));
+            var processor = new rp.CamerasRequestProcessor(Answers.Of<rp.IServerSettingsCache>(m => new Gardalor.Config.ServerSettings { IsDortevikIntegrationEnabled = true }),
+                Answers.Of<Gardalor.Config.ILicenseParametersReader>(m => new Gardalor.Config.LicParams { DortevikIntegration = true }),
+                Answers.Of<Gardalor.ConfigProviding.ISingleServerConfigReader>(m => m == "TryGetServerId" ? (object)serverId : new Gardalor.ConfigProviding.SingleServerConfig { Config = config }), servers,
+                Answers.OfCalls<Gardalor.RealTimeFrameProviding.IRtChannelsProvider>(call => (Guid)call.Args[0] == channels[0].Id ? live : null),
+                Answers.Of<Gardalor.Config.IChannelsConfigReader>(m => new List<Gardalor.Config.SecChannel>(channels)));
+            var body = new MemoryStream();
+            var response = new sc.ResponseWrapper(body);
+            processor.Attach(new sc.ServerRequestInfo("GET", new Uri("http://127.0.0.1:8080/getcameras"), new System.Collections.Specialized.NameValueCollection { { "IsProxyDortevikRequest", "true" } },
+                new MemoryStream(), new IPEndPoint(IPAddress.Loopback, 8080), new IPEndPoint(IPAddress.Loopback, 50000)), response, new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), null, null);
+            processor.Run();
+            var text = Encoding.UTF8.GetString(body.ToArray());
+            var cameras = (Newtonsoft.Json.Linq.JArray)Newtonsoft.Json.Linq.JObject.Parse(text.Substring(text.IndexOf('{')))["cameras"];
+            Assert.Equal(new[] { channels[0].Id + ":0:working", channels[1].Id + ":1:signal_lost" }, cameras.Select(c => c["id"] + ":" + c["channel"] + ":" + c["status"]));
+
+            using (var server = new Tests.NetworkServer.RunningServer(null, 183))
+                Assert.Contains("License error", server.Http("/getcameras"));
         }
 
         private static void WriteSettings(string app, int gatewayPort)

@@ -72,6 +72,7 @@ namespace Gardalor.RealTimeFrameProviding
 				if (!_frameQueues.TryGetValue(streamType, out var queues))
 					_frameQueues[streamType] = queues = new Dictionary<Guid, IDataQueue<FrameRef>>();
 				queues[workerId] = queue;
+				NoteFrameQueueAttached(streamType, workerId, true);
 				if (_autoStartOff.Contains(streamType))
 					return;
 			}
@@ -84,6 +85,7 @@ namespace Gardalor.RealTimeFrameProviding
 			{
 				if (_frameQueues.TryGetValue(streamType, out var queues) && queues.Remove(workerId) && queues.Count == 0)
 					_frameQueues.Remove(streamType);
+				NoteFrameQueueAttached(streamType, workerId, false);
 			}
 		}
 

@@ -130,7 +130,8 @@ namespace ServerCore
         SecStreamVideoError,
         ThirdStreamVideoError,
         FourthStreamVideoError,
-        ErrorOnSound
+        ErrorOnSound,
+        WasOnline
     }
 
 }

@@ -8,6 +8,7 @@ using ServerCore;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using StreamStatistics = Gardalor.RealTimeFrameProviding.Statistics.StreamStatistics;
 
 namespace RequestProcessors
 {
@@ -102,7 +103,8 @@ namespace RequestProcessors
         private static StreamStatus GetStreamStatus(StreamTypes streamType, SecChannel secChannel,
             RealTimeCameraChannel channel, ChannelStatistics stats)
         {
-            bool exist = secChannel.StreamsSettings[streamType].IsEnabled;
+            // A channel whose config keeps no settings of the stream has its main stream only (as 029's CameraStreamSettingsProvider).
+            bool exist = secChannel.StreamsSettings.TryGetValue(streamType, out var settings) ? settings.IsEnabled : streamType == StreamTypes.Main;
             var streamTypeVideo = streamType.ToVideoChannelStreamType();
             var streamTypeAudio = streamType.ToSoundChannelStreamType();
             var videoBitrate = 0.0;

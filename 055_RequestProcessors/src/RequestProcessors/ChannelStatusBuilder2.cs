@@ -26,10 +26,11 @@ namespace RequestProcessors
             foreach (var channel in channels.Where(c => !c.IsDisabled))
             {
                 var connectionStatus = CameraStatisticsCalculator.GetStatistic(channel, null, channelsProvider).ConnectionStatus;
+                // Online (or was) is Working (0); ChannelStatus 1 is SignalLost.
                 var status = (ChannelStatus)(connectionStatus == CameraStatus.WasOnline ||
                                         connectionStatus == CameraStatus.Online
-                                            ? 1
-                                            : 0);
+                                            ? 0
+                                            : 1);
                 var info = new RealTimeChannelWithStatusInfo
                             {
                                 ChannelId = channel.Id, ChannelNumber = number, ChannelStatus = status

@@ -31,9 +31,7 @@ namespace RequestProcessors
 
         private static readonly Type[]
             localOnlyProcessorTypes = {
-#if GARDALOR_STREAMS_STATISTICS // CamerasRequestProcessor is left out until the channels' streams statistics build
                 typeof(CamerasRequestProcessor),
-#endif
                 typeof(DeviceInfoRequestProcessor)
                 , typeof(DownloadArchiveFileProcessor)
             };
@@ -122,9 +120,10 @@ namespace RequestProcessors
 
             Guid cameraId = GetCameraId();
 
+            // A channel no binding names is this server's own (a single server's channels have none).
             if (!ServersConfiguration.ChannelBindings
                 .TryGetValue(cameraId, out ChannelBindings channelBindings))
-                throw new UnsupportedEventException($"The channel '{cameraId}' doesn't exist");
+                return ServerId;
 
             return channelBindings.ServerId;
         }
