@@ -20,6 +20,11 @@ namespace Localization
             get { return LocalizationStore.GetInstance().GetString("Common.ColorTheme"); }
         }
 
+        public static string GetOutputSoundCodecRequestProcessor_ChannelNotOnServerError
+        {
+            get { return LocalizationStore.GetInstance().GetString("Common.GetOutputSoundCodecRequestProcessor.ChannelNotOnServerError"); }
+        }
+
         /// <summary>
         /// The four dialog strings (No, Ok, Title, Yes) are separate keys. A dialog that shows all
         /// of them makes four separate store lookups.

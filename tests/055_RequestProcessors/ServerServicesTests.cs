@@ -128,6 +128,75 @@ namespace Tests.RequestProcessors
         }
     
 
+        private class PtzCamera : List<object>, IChannelCommandProcessor
+        {
+            public RealTimeCameraChannel Channel;
+            public void ExecCommand(object command, bool waitForResult)
+            {
+                Add(command);
+                if (command is rp055::Gardalor.ClientServer.GetAbsolutePositionPtzCommand)
+                    Channel.DeliverEvent(CoreEvent.CreateChannelEvent(Channel.ChannelId, new rp055::Gardalor.ClientServer.CameraAbsolutePositionPtzEvent
+                        { AbsoluteCameraPosition = new Gardalor.IpDevices.PTZ.AbsoluteCameraPosition(90, -10, 3) }, new SystemInitiator(SystemInitiatorTypes.Server)));
+            }
+        }
+
+        /// <summary>
+        /// (5) PTZ `execute` (behind the Dortevik licence flag and setting): an action becomes the camera's command, getposition
+        /// answers the camera's position event as JSON; the speaker codec request answers the channel's device type codec (the
+        /// kit's MJPEG camera: G.711 mu-law). The running server (-instance 186, no key) refuses both for the licence.
+        /// </summary>
+        [Fact]
+        public void PtzExecuteCommandsTheCameraAndTheSpeakerCodecIsTheDeviceTypes()
+        {
+            const string users = "<Users><User><Name>op</Name><Group><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name></Group><PassHash>pw</PassHash></User></Users>";
+            var op = new AuthInfo { UserName = "op", Password = "pw" };
+            using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", users), 186))
+            {
+                Assert.Contains("License error", server.Http("/execute?cameraid=" + Guid.NewGuid() + "&action=focus&z=0"));
+                Assert.Equal("License error", ((Exception)Assert.Single(server.Ask(new sc.GetOutputSoundCodecRequest { ChannelId = Guid.NewGuid(), AuthInfo = op }))).Message);
+            }
+
+            var config = new CommonConfig("");
+            config.Servers.Add(new SecServer { Id = Guid.NewGuid() });
+            var single = Answers.OfCalls<ISingleServerConfigReader>(call => new SingleServerConfig { Config = config });
+            var channel = new RealTimeCameraChannel(new SecChannel { Id = Guid.NewGuid(), Name = "Dome" });
+            var camera = new PtzCamera { Channel = channel };
+            channel.CommandProcessor = camera;
+            channel.StartEventsProcessing();
+            Func<string, int, string> execute = (query, status) => Http(new rp.PtzExecuteProcessor(Answers.OfCalls<IRtChannelsProvider>(call => channel),
+                Answers.OfCalls<rp.IServerSettingsCache>(call => new ServerSettings { IsDortevikIntegrationEnabled = true }),
+                Answers.OfCalls<ILicenseParametersReader>(call => new LicParams { DortevikIntegration = true }), single,
+                Answers.OfCalls<IServersConfigReader>(call => new ServersConfig(config))), "execute?cameraid=" + channel.ChannelId + "&" + query, status);
+            execute("action=degreesmove&x=2.7&y=-2.7&z=1", 200);
+            var move = Assert.IsType<rp055::Gardalor.ClientServer.SetRelativePositionPtzCommand>(Assert.Single(camera));
+            Assert.Equal(new[] { 2, -2, 1 }, new[] { move.Pan, move.Tilt, move.Zoom });
+            var position = JObject.Parse(execute("action=getposition", 200));
+            Assert.Equal(new[] { 90, -10, 3 }, new[] { (int)position["x"], (int)position["y"], (int)position["z"] });
+            Assert.Contains("Unknown PTZ command", execute("action=spin&z=1", 400));
+            Assert.Equal(2, camera.Count);
+
+            Tests.PluginLoading.PluginFolder.Load(null, "056_Mp4Boxes");
+            var speaker = new SecChannel { Id = Guid.NewGuid(), DevTypeId = Mp4Boxes.GenericDeviceTypes.MjpegCamera, Ip = "127.0.0.1:1" };
+            var channels = Answers.Of<IChannelsConfigReader>(m => new global::ServerCore.ChannelFullConfig { ChDef = speaker });
+            foreach (var onServer in new[] { true, false })
+            {
+                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => onServer));
+                try
+                {
+                    var sent = new List<object>();
+                    var error = ((ITypedRequestProcessor)new rp.GetOutputSoundCodecProcessor(channels)).Execute(new sc.GetOutputSoundCodecRequest { ChannelId = speaker.Id }, sent.Add);
+                    if (onServer)
+                        Assert.IsType<Gardalor.IpDevices.OutputSoundCodecs.G711UOutputSoundCodec>(Assert.Single(sent));
+                    else
+                        Assert.Contains("ChannelNotOnServer", error.Message);
+                }
+                finally
+                {
+                    sc.AddressEncoder.SetCore(null);
+                }
+            }
+        }
+
         /// <summary>
         /// (12) mobile push: the device check asks the push service (a loopback stand-in at the debug address) for each OS's
         /// inactive devices and unsubscribes their tokens; with no device subscribed the service is not asked.

@@ -32,8 +32,33 @@ namespace Gardalor.RealTimeFrameProviding
 
 		private void OnStatisticsFrame(ChannelStreamTypes streamType, RawFrame frame)
 		{
-			if (frame != null)
-				_statistics.GetOrAddStreamStatistics(streamType).AddFrame(DateTime.UtcNow, frame.UndecodedRefData?.GetPixels()?.Length ?? 0);
+			if (frame == null)
+				return;
+			var pixels = frame.UndecodedRefData?.GetPixels();
+			var statistics = _statistics.GetOrAddStreamStatistics(streamType);
+			statistics.AddFrame(DateTime.UtcNow, pixels?.Length ?? 0);
+			if (TryReadJpegSize(pixels, out int width, out int height))
+				statistics.SetStreamSize(width, height);
+		}
+
+		/// <summary>A JPEG picture's size from its frame header (SOF0..SOF2); false for other frames.</summary>
+		private static bool TryReadJpegSize(byte[] data, out int width, out int height)
+		{
+			width = height = 0;
+			if (data == null || data.Length < 4 || data[0] != 0xFF || data[1] != 0xD8)
+				return false;
+			for (int i = 2; i + 9 <= data.Length && data[i] == 0xFF;)
+			{
+				byte marker = data[i + 1];
+				if (marker >= 0xC0 && marker <= 0xC2)
+				{
+					height = (data[i + 5] << 8) | data[i + 6];
+					width = (data[i + 7] << 8) | data[i + 8];
+					return width > 0 && height > 0;
+				}
+				i += 2 + ((data[i + 2] << 8) | data[i + 3]);
+			}
+			return false;
 		}
 	}
 }

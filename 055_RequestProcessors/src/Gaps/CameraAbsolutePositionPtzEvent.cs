@@ -14,6 +14,6 @@ namespace Gardalor.ClientServer
     [Serializable]
     public class CameraAbsolutePositionPtzEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
-        public int AbsoluteCameraPosition { get; set; }
+        public Gardalor.IpDevices.PTZ.AbsoluteCameraPosition AbsoluteCameraPosition { get; set; }
     }
 }

@@ -92,23 +92,23 @@ namespace Gardalor.ClientServer
     [Serializable]
     public class ZoomPtzCommand : PtzCommand
     {
-        public ZoomPtzCommand(int relativePosition) { RelativePosition = relativePosition; }
-        public int RelativePosition { get; }
+        public ZoomPtzCommand(int relativePosition) { ZoomValue = relativePosition; }
+        public int ZoomValue { get; }
     }
 
     /// <summary>Centres the camera on a point of the picture of the given stream (size in pixels).</summary>
     [Serializable]
     public class MoveToPtzCommand : PtzCommand
     {
-        public MoveToPtzCommand(Gardalor.IpDevices.ChannelStreamTypes streamType, Point center, Size streamSize)
+        public MoveToPtzCommand(StreamTypes streamType, Point center, Size streamSize)
         {
             StreamType = streamType;
-            Center = center;
-            StreamSize = streamSize;
+            Point = center;
+            Size = streamSize;
         }
 
-        public Gardalor.IpDevices.ChannelStreamTypes StreamType { get; }
-        public Point Center { get; }
-        public Size StreamSize { get; }
+        public StreamTypes StreamType { get; }
+        public Point Point { get; }
+        public Size Size { get; }
     }
 }

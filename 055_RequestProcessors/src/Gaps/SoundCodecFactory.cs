@@ -1,17 +1,2 @@
-using System.Collections.Generic;
-using Gardalor;
-using Gardalor.Config;
-using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using System;
-
-namespace ServerCore
-{
-    public class SoundCodecFactory
-    {
-    }
-}
+// The device type's speaker codec factory (DeviceTypeDescriptor.DDyJ2pUhrmr) is 029's OutputSoundCodecFactory.
+global using SoundCodecFactory = Gardalor.Common.OutputSoundCodecFactory;

@@ -120,9 +120,10 @@ namespace RequestProcessors
 
             Guid cameraId = GetCameraId();
 
+            // A channel no binding names is this server's own (a single server's channels have none).
             if (!ServersConfiguration.ChannelBindings
                 .TryGetValue(cameraId, out ChannelBindings channelBindings))
-                throw new UnsupportedEventException($"The channel '{cameraId}' doesn't exist");
+                return ServerId;
 
             return channelBindings.ServerId;
         }

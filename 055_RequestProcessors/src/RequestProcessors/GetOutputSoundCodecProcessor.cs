@@ -3,6 +3,7 @@ using Gardalor.ClientServer;
 using Gardalor.Config;
 using Gardalor.IpDevices.OutputSoundCodecs;
 using Gardalor.Util;
+using Localization;
 using Logging;
 using ServerCore;
 using BrirarelSdk;

@@ -1,6 +1,7 @@
 using System;
 using Gardalor.IpDevices.Commands;
 using Gardalor.RealTimeFrameProviding;
+using Gardalor.RealTimeFrameProviding.Statistics;
 using ServerCore;
 
 using TimeHelper = ServerCore.TimeHelper;

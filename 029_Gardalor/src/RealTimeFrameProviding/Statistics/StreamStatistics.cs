@@ -28,6 +28,18 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
 
 		public DateTime LastFrameTimeUtc { get; private set; }
 
+		private StreamSizeStatistic _size;
+
+		/// <summary>The stream's picture size; false until a frame that gives it came (RealTimeCameraChannel reads it from JPEG pictures).</summary>
+		public bool TryGetStreamSize(out StreamSizeStatistic size)
+		{
+			size = _size;
+			return size != null;
+		}
+
+		public void SetStreamSize(int width, int height) =>
+			_size = new StreamSizeStatistic { Size = new StreamFrameSize { rXXJBSMeYUs = width, kfBJBLxGB5x = height } };
+
 		/// <summary>Takes a frame of the stream: its size in bytes and when it came (UTC).</summary>
 		public void AddFrame(DateTime timeUtc, int bytes)
 		{

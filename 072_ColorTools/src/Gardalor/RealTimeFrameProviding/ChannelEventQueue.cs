@@ -19,5 +19,13 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
         public ChannelEventQueue(int maxCount) : base(maxCount)
         {
         }
+
+        /// <summary>saveOnlyRaw: whether the queue is meant for the events' raw parts only (055's PTZ position wait reads those).</summary>
+        public ChannelEventQueue(int maxCount, bool saveOnlyRaw) : base(maxCount)
+        {
+            SaveOnlyRaw = saveOnlyRaw;
+        }
+
+        public bool SaveOnlyRaw { get; }
     }
 }
