@@ -105,6 +105,7 @@ namespace Tests.ServerArchive
                     Assert.True(server.WaitForLog("Analyst " + analyst.ToString().ToLowerInvariant() + " started on channel " + channel.Name + ".", 60), server.Log);
                     for (var i = 0; i < 2400 && (folders.Any(f => Directory.GetFiles(f).Length == 0) || !Directory.GetFiles(pcFolder, "Counters_Door_*.csv").Any()); i++)
                         Thread.Sleep(100);
+                    Thread.Sleep(2000);   // the last file found may still be being written
                     // the activity report over the server's archive: the till's report events (saved "event only": the
                     // event's own table) give its active period
                     var file = Directory.GetFiles(folders[0]).SingleOrDefault();

@@ -63,6 +63,9 @@ namespace Tests.ScheduledReports
 
         private ScheduledReportRunner Run(Guid channel, object analyst)
         {
+            // due a second after the runner starts (a first run already past when it starts waits a whole period)
+            foreach (var task in _config.Common.ScheduledReports)
+                task.FirstRunUtc = DateTime.UtcNow.AddSeconds(1);
             var runner = new ScheduledReportRunner(_config, new rp055::ServerCore.EngineContext(), _server);
             runner.ReloadSchedule(new AnalyticsSessionProvider(() => new[] { new AnalyticsSession(channel, new[] { analyst }) }));
             return runner;
@@ -72,6 +75,15 @@ namespace Tests.ScheduledReports
         {
             for (var i = 0; i < 300 && Directory.GetFiles(_folder).Length < count; i++)
                 Thread.Sleep(100);
+            // and written out: the same size a while later
+            long size = -1, last;
+            var deadline = DateTime.UtcNow.AddSeconds(30);
+            do
+            {
+                last = size;
+                Thread.Sleep(300);
+                size = Directory.GetFiles(_folder).Sum(f => new FileInfo(f).Length);
+            } while ((size != last || size == 0) && DateTime.UtcNow < deadline);
             return Directory.GetFiles(_folder);
         }
 
