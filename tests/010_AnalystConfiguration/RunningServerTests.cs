@@ -156,7 +156,12 @@ namespace Tests.AnalystConfiguration
         public void ServerJoinedToAnotherStorageProxiesItsStorageRequestsThere()
         {
             var storageId = new Guid("6f0b7c2e-3a1d-4c5e-9b8a-0d2f4e6a8c10");   // the shipped config's server
-            using (var storage = new Tests.NetworkServer.RunningServer(null, 47))
+            // an administrator of the storage's config attaches the second server's system to it first (a server its
+            // storage's config lacks is detached by its synchronizer)
+            var admin = Gardalor.AuthInfo.CreateFromStrings("admin", "pw");
+            const string admins = "<Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name><CanConfigure>true</CanConfigure>";
+            using (var storage = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", "<Users><User><Name>admin</Name><PassHash>" + admin.Password
+                       + "</PassHash><Group>" + admins + "</Group></User></Users>").Replace("<UserGroups />", "<UserGroups><UserGroup>" + admins + "</UserGroup></UserGroups>"), 47))
             using (var second = new Tests.NetworkServer.RunningServer(config => config.Replace(storageId.ToString(), "7a1c8d3f-4b2e-4d6f-8c9b-1e3f5a7b9d21"), 47))
             {
                 WaitFor(storage, "Config storage started on port " + storage.RequestPort);
@@ -167,12 +172,16 @@ namespace Tests.AnalystConfiguration
                 var storageRevision = revision(storage);
                 Assert.NotEqual(storageRevision, revision(second));   // each keeps its own storage
 
+                var attached = new Gardalor.Config.CommonConfig("");
+                attached.AddServer(new Gardalor.Config.SecServer { Id = new Guid("7a1c8d3f-4b2e-4d6f-8c9b-1e3f5a7b9d21"), Name = "Second" });
+                Assert.Empty(storage.Ask(new a010::Gardalor.ConfigProviding.Requests.ConfigWriter.AttachSystemToStorageRequest { AuthInfo = admin, AttachedConfig = attached }));
                 Assert.Empty(second.Ask(new ModifyStorageLocationRequest { AuthInfo = root, StorageSuperAuthInfo = root, StorageId = storageId,
                     StorageLocation = new Gardalor.ClientServer.ServerLocation("127.0.0.1", storage.RequestPort, 0), InitiatorName = "test" }));
 
                 Assert.Equal("http://127.0.0.1:" + storage.RequestPort, Assert.Single(second.Ask(new GetStorageUrlRequest())));
                 Assert.Equal(storageId, Assert.IsType<a010::Gardalor.Box<Guid>>(Assert.Single(second.Ask(new GetStorageIdRequest()))).Value);
-                Assert.Equal(storageRevision, revision(second));   // the storage server's, through the second
+                var throughSecond = revision(second);
+                Assert.Equal(revision(storage), throughSecond);   // the storage server's (since the attach), through the second
                 // failover (FailoverTests): the availability request a reserve server's monitor sends is licensed, refused here
                 Assert.Equal("License error", Assert.IsAssignableFrom<Exception>(Assert.Single(storage.Ask(new rp055::ServerCore.ServerIsAvailableRequest()))).Message);
             }
