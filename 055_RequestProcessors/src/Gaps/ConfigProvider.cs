@@ -1,10 +1,8 @@
 using System;
-using System.Net.Sockets;
 using Gardalor;
 using Gardalor.Config;
 using Gardalor.ClientServer;
 using Gardalor.ConfigProviding;
-using Gardalor.Network;
 
 namespace ServerCore
 {
@@ -32,21 +30,10 @@ namespace ServerCore
             request.ServerUrls = _serverUrls;
             request.AuthInfo = _authInfo;
             request.ServerUrl = _serverUrls?.LocalUrl;
-            var url = new Uri(_serverUrls.LocalUrl);
-            using (var client = new TcpClient())
-            {
-                if (!client.ConnectAsync(url.Host, url.Port).Wait(5000))
-                    throw new TimeoutException("Connecting to " + _serverUrls.LocalUrl + " timed out");
-                client.ReceiveTimeout = 30000;
-                var stream = client.GetStream();
-                RequestFraming.WriteObject(stream, (object)request);
-                object answer;
-                if (!RequestFraming.TryReadObject(stream, out answer))
-                    throw new InvalidOperationException("No config came from " + _serverUrls.LocalUrl);
-                if (answer is Exception error)
-                    throw error;
-                return (CommonConfig)answer;
-            }
+            var answers = ServerCommandExecutor.ExecuteServerCommand((Gardalor.ClientServer.ServerRequest)request);
+            if (answers.Count == 0)
+                throw new InvalidOperationException("No config came from " + _serverUrls.LocalUrl);
+            return (CommonConfig)answers[0];
         }
     }
 }
