@@ -40,5 +40,49 @@ namespace Tests.RequestProcessors
                 Assert.Equal(ws.MessageCode.Success, alive.GetMessageCode());
             }
         }
+
+        private class ConfigReader : Gardalor.Config.ICommonConfigReader
+        {
+            public Gardalor.Config.CommonConfig Config;
+            public Gardalor.Config.CommonConfig GetCommonConfig() => Config;
+        }
+
+        /// <summary>
+        /// Remote analytics of the main version (CameraAnalyticsProvider, the IChannelSettingsStore registered without cloud mode) on the
+        /// running server (-instance 196) as a channel's video analytics server: the link goes to the server the channel's bindings name,
+        /// signed in with the config's owner; its event subscription reaches that server, whose config storage refuses it for the
+        /// licence ("License error"; with a key the events would come), so the provider keeps trying until cancelled.
+        /// </summary>
+        [Fact]
+        public void TheAnalyticsProviderSubscribesTheChannelsAnalyticsServerOverItsLink()
+        {
+            var free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+            free.Start();
+            var port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", Users)
+                .Replace("<ServerNetworkInfo>", "<ServerNetworkInfo><Ip>127.0.0.1</Ip>").Replace("<Port>8080</Port>", "<Port>" + port + "</Port>"), 196, null, port))
+            {
+                // the analytics server's entry names the running server's web API port (its /webapi/ws)
+                var analytics = new Gardalor.Config.SecServer { Id = Guid.NewGuid(), VideoAnalyticsServer = true };
+                analytics.ServerNetworkInfo.Ip = "127.0.0.1";
+                analytics.ServerNetworkInfo.Port = server.WebApiPort;
+                var channel = new Gardalor.Config.SecChannel { Id = Guid.NewGuid(), Name = "analysed" };
+                var config = new Gardalor.Config.CommonConfig { SuperUser = "op", SuperPass = "pw" };
+                config.Servers.Add(analytics);
+                config.ChannelsBindings[channel.Id] = new Gardalor.Config.ChannelBindings { VideoAnalyticsServerId = analytics.Id };
+                var reader = new ConfigReader { Config = config };
+                rp055::RequestProcessors.IChannelSettingsStore store = new rp055::RequestProcessors.CameraAnalyticsProvider(reader, new sc.CloudServerClient(reader), new sc.AgentSettings());
+
+                using (var link = store.LoadChannelSettingsAsync(channel).Result)
+                {
+                    Assert.Equal("ws://127.0.0.1:" + server.WebApiPort + "/webapi/ws", link.GetServerUrls().LocalUrl);
+                    link.StartAsync().Wait();
+                    Assert.Equal(ws.MessageCode.Success, link.SendCommandAsync(rp055::RequestProcessors.CommandFactory.CreateAuthorizeCommand("op", "pw")).Result.GetMessageCode());
+                    store.SaveChannelSettingsAsync(link, channel, new System.Threading.CancellationTokenSource(5000).Token).Wait();
+                    Assert.Contains("Error processing a command: SubscribeEvents" + Environment.NewLine + "Gardalor.GardalorException: License error", server.Log);
+                }
+            }
+        }
     }
 }
