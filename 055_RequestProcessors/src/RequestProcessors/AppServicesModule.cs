@@ -47,10 +47,10 @@ namespace RequestProcessors
             // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ISecChannelResolver, RemoteAnalyticsFactory>();
             services.AddSingleton<IVideoAnalyticsEventSink, AnalyticsEventRouter>();
             services.AddSingleton<ICameraStatisticsProvider, CameraStatisticsClient>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IRemoteSessionFactory, ArchiveAgentFactory>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IArchiveFramesSource, ArchiveEpisodeClient>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IArchiveFrameOpener, RealTimeFrameSourceFactory>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<BackgroundServiceBase, ArchiveQueueWorker>();
+            services.AddSingleton<IRemoteSessionFactory, ArchiveAgentFactory>();
+            services.AddSingleton<IArchiveFramesSource, ArchiveEpisodeClient>();
+            services.AddSingleton<IArchiveFrameOpener, RealTimeFrameSourceFactory>();
+            services.AddSingleton<BackgroundServiceBase, ArchiveQueueWorker>();
 
             // In cloud mode channel settings come from CloudAnalyticsLauncher and an extra camera
             // registry is added; otherwise only the local provider is registered.
@@ -61,7 +61,7 @@ namespace RequestProcessors
             }
             else
             {
-                services.AddSingleton<IChannelSettingsStore, CameraAnalyticsProvider>();
+                // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IChannelSettingsStore, CameraAnalyticsProvider>();
             }
         }
 
