@@ -61,7 +61,7 @@ namespace RequestProcessors
             }
             else
             {
-                // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IChannelSettingsStore, CameraAnalyticsProvider>();
+                services.AddSingleton<IChannelSettingsStore, CameraAnalyticsProvider>();
             }
         }
 
