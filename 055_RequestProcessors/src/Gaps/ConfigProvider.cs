@@ -35,5 +35,18 @@ namespace ServerCore
                 throw new InvalidOperationException("No config came from " + _serverUrls.LocalUrl);
             return (CommonConfig)answers[0];
         }
+
+        /// <summary>
+        /// Where the server at the URL says its config storage is (010's GetStorageLocationRequest, made by name; it needs no
+        /// licence). withChecks as in 010's twin.
+        /// </summary>
+        public ServerLocation GetStorageLocation(bool withChecks)
+        {
+            dynamic request = Activator.CreateInstance(Type.GetType("Gardalor.ConfigProviding.GetStorageLocationRequest, 010_AnalystConfiguration", true));
+            request.ServerUrls = _serverUrls;
+            request.AuthInfo = _authInfo;
+            request.ServerUrl = _serverUrls?.LocalUrl;
+            return (ServerLocation)ServerCommandExecutor.ExecuteServerCommand((Gardalor.ClientServer.ServerRequest)request)[0];
+        }
     }
 }

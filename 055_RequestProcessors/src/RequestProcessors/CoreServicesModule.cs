@@ -23,7 +23,7 @@ namespace RequestProcessors
             services.AddSingleton<ConnectionRegistry, RemoteConnectionTracker>();
             services.AddSingleton<IEventPublisher, CoreEventPublisher>();   // src/Gaps
             services.AddSingleton<IRemoteConnectionRegistry, LockedConnectionRegistry>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IRemoteClientControl, MultiServerClientConnectionsService>();
+            services.AddSingleton<IRemoteClientControl, MultiServerClientConnectionsService>();
         }
     }
 }
