@@ -26,6 +26,9 @@ namespace ServerCore
         /// <summary>The settings the running server holds.</summary>
         public ServerSettings GetSettings() => AddressEncoder.GetServerSettings();
 
+        /// <summary>The running server's archive.</summary>
+        public ArchiveManager GetArchiveManager() => AddressEncoder.GetArchiveService();
+
         /// <summary>The licence parameters the server read from its key (null without one).</summary>
         public LicParams GetAPIViaProtectionParams()
         {

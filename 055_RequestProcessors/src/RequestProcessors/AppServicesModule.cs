@@ -77,8 +77,8 @@ namespace RequestProcessors
         }
         public override void RegisterDbClientProducts(DbClientProductRegistrar registrar, ServiceContext context)
         {
-            // Held out: its class is left out of the build (GAPS.md): registrar.AddProduct<ChannelRouteResolver>();
-            // Held out: its class is left out of the build (GAPS.md): registrar.AddProduct<ConfigRouteResolver>();
+            registrar.AddProduct<ChannelRouteResolver>();
+            registrar.AddProduct<ConfigRouteResolver>();
         }
     }
 
