@@ -27,6 +27,7 @@ namespace Tests.ArchiveRequests
     /// of its appsettings.json) in front of the long-term archive stand-in (stubs/ArchiveHub). The server's episode source
     /// (ArchiveEpisodeClient over ArchiveAgentFactory's WebSocket session) uploads an episode and downloads it back.
     /// </summary>
+    [Collection("Licensing")]
     public class ArchiveEpisodesAgentLinkTests
     {
         private static string Root([System.Runtime.CompilerServices.CallerFilePath] string file = "") =>
@@ -130,6 +131,65 @@ namespace Tests.ArchiveRequests
                     process.Kill();
                 try { Directory.Delete(agentDirectory, true); } catch (IOException) { }
             }
+        }
+
+        /// <summary>
+        /// The queue worker (started by a config change with the archive service on) asks the archive service's
+        /// queue-status for this server a minute later; its ready episode goes to the episode source (the link above), and
+        /// the result is published as the channel's EpisodeUploadCompletedEvent for its user.
+        /// </summary>
+        [Fact]
+        public void TheQueueWorkerUploadsTheEpisodeWhoseTurnItIs()
+        {
+            var port = FreePort();
+            var serverId = Guid.NewGuid();
+            var camera = Guid.NewGuid();
+            var user = Guid.NewGuid();
+            var asked = new List<string>();
+            var uploaded = new List<rp.EpisodeUploadRequest>();
+            var published = new List<CoreEvent>();
+            using (var service = new HttpListener())
+            {
+                service.Prefixes.Add("http://127.0.0.1:" + port + "/");
+                service.Start();
+                Task.Run(() =>
+                {
+                    while (service.IsListening)
+                    {
+                        var context = service.GetContext();
+                        lock (asked)
+                            asked.Add(context.Request.Url.PathAndQuery + " " + context.Request.Headers["Authorization"]);
+                        var body = System.Text.Encoding.UTF8.GetBytes(asked.Count > 1 ? "{\"Status\":2}" : "{\"Status\":1,\"CurrentReadyToUploadEpisode\":{\"Id\":4711,\"CameraId\":\""
+                            + camera + "\",\"UserId\":\"" + user + "\",\"EndTimeUtc\":\"2026-01-02T03:05:00Z\",\"ActualEndTimeUtc\":\"2026-01-02T03:04:30Z\"}}");
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }
+                });
+                rp055::ServerCore.AddressEncoder.SetCore(Answers.Of<rp055::ServerCore.IServerCore>(m => m == "GetServerId" ? (object)serverId : null));
+                var source = Answers.OfCalls<rp.IArchiveFramesSource>(call =>
+                {
+                    lock (uploaded) uploaded.Add((rp.EpisodeUploadRequest)call.Args[0]);
+                    return Task.FromResult(UploadStatus.Success);
+                });
+                var config = new Config();
+                config.Common.ArchiveServiceSettings.IsArchiveServiceEnabled = true;
+                config.Common.ArchiveServiceSettings.ArchiveServiceUrl = "http://127.0.0.1:" + port;
+                config.Common.ArchiveServiceSettings.Credential = new Logging.BasicAuthorizationCredentials { Login = "agent", Password = "secret" };
+                var events = Answers.OfCalls<rp055::ServerCore.IEventPublisher>(call => { lock (published) published.Add((CoreEvent)call.Args[0]); return null; });
+                using (var worker = new rp.ArchiveQueueWorker(config, source, new rp055::ServerCore.ApiClientFactory(), events))
+                {
+                    config.OnConfigChangedCritical();
+                    for (var i = 0; i < 900 && published.Count == 0; i++)
+                        Thread.Sleep(100);
+                }
+                service.Stop();
+            }
+            Assert.StartsWith("/api/v1/queue-status?serverid=" + serverId + " Basic ", asked.First());
+            var episode = Assert.Single(uploaded);
+            Assert.Equal((4711L, camera, new DateTime(2026, 1, 2, 3, 4, 30)), (episode.GetEpisodeId(), episode.GetCameraId(), episode.GetActualEndTimeUtc().ToUniversalTime()));
+            var done = Assert.Single(published);
+            Assert.Equal(camera, done.ChannelId);
+            Assert.IsType<rp055::ServerCore.EpisodeUploadCompletedEvent>(done.RawEvent);
         }
     }
 }
