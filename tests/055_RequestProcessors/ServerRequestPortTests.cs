@@ -149,7 +149,7 @@ namespace Tests.RequestProcessors
 
         /// <summary>
         /// (3) the REST channel resources: 045's /api hands a path 055's routers take (the modules' db client products) to
-        /// ClientApiRequestProcessor: the channel list, a live channel's status, the config description for a user who may
+        /// ClientApiRequestProcessor: the channel list, a channel's description, a live channel's status, the config description for a user who may
         /// configure, 403 for one who may not, 404 for an unknown channel. The running server (-instance 210, no key)
         /// signs the user in and refuses /api "License error".
         /// </summary>
@@ -158,6 +158,8 @@ namespace Tests.RequestProcessors
         {
             var serverId = Guid.NewGuid();
             var channel = new Gardalor.Config.SecChannel { Id = Guid.NewGuid(), Name = "Gate" };
+            foreach (Gardalor.StreamTypes type in Enum.GetValues(typeof(Gardalor.StreamTypes)))   // as 010's REST makes a channel
+                channel.StreamsSettings[type] = new Gardalor.Config.CameraStreamSettings(type) { IsEnabled = type == Gardalor.StreamTypes.Main };
             var config = new Gardalor.Config.CommonConfig("");
             config.Servers.Add(new Gardalor.Config.SecServer { Id = serverId });
             config.ChannelsConfig.AddChannel(null, channel);
@@ -173,6 +175,7 @@ namespace Tests.RequestProcessors
             try
             {
                 Assert.Contains("\"Name\":\"Gate\"", ask("/api/channels", op));
+                Assert.Contains("\"ConnectionSettings\":{", ask("/api/channels/" + channel.Id, op));
                 Assert.Contains("\"Status\":\"NotWatched\"", ask("/api/channels/" + channel.Id + "/status", op));
                 Assert.Contains("\"CurrentServerId\":\"" + serverId + "\"", ask("/api/config/description", op));
                 Assert.StartsWith("HTTP/1.1 403", ask("/api/channels", new Gardalor.Config.User { Name = "guest", Group = new Gardalor.Config.UserGroup() }));
