@@ -12,7 +12,7 @@ using System;
 
 namespace ServerCore
 {
-    public class CloudServerClient
+    public partial class CloudServerClient
     {
         private readonly ICommonConfigReader configReader;
 

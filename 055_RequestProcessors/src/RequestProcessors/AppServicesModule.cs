@@ -43,8 +43,8 @@ namespace RequestProcessors
             services.AddSingleton<IEventDispatcher, EventResponseDesigner>();
             // One per connection (WebSocketCommandLocator's scope, src/Gaps/MessageHandler.cs): services.AddSingleton<IAuthorizedEventSource, RealTimeChannelManager>();
             // One per connection (WebSocketCommandLocator's scope, src/Gaps/MessageHandler.cs): services.AddSingleton<IEventSubscriptionClient, EventSenderCommandProcessor>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<RemoteAnalyticsServiceBase, RemoteAnalyticsService>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ISecChannelResolver, RemoteAnalyticsFactory>();
+            services.AddSingleton<RemoteAnalyticsServiceBase, RemoteAnalyticsService>();
+            services.AddSingleton<ISecChannelResolver, RemoteAnalyticsFactory>();
             services.AddSingleton<IVideoAnalyticsEventSink, AnalyticsEventRouter>();
             services.AddSingleton<ICameraStatisticsProvider, CameraStatisticsClient>();
             services.AddSingleton<IRemoteSessionFactory, ArchiveAgentFactory>();
