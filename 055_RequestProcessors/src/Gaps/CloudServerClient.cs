@@ -9,6 +9,7 @@ using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
 using Logging;
 using System;
+using System.Linq;
 
 namespace ServerCore
 {
@@ -32,6 +33,20 @@ namespace ServerCore
             if (bindings == null || !bindings.IsUseRemoteVideoAnalyticsServer())
                 throw new GardalorException("The channel " + channel.Id + " is bound to no video analytics server");
             return Task.FromResult(config.GetServer(bindings.VideoAnalyticsServerId).GetServerUrls(NetworkProtocolProvider.GetProtocol()));
+        }
+
+        /// <summary>
+        /// The HTTP URLs of the least loaded video analytics server of the config (the fewest channels bound to it for
+        /// analytics), in the protocol this server uses: the cloud mode's choice (no part has the cloud's own balancer).
+        /// </summary>
+        public Task<ServerUrls> GetLeastLoadedServerUrlsAsync(SecChannel channel, AuthInfo owner)
+        {
+            var config = configReader.GetCommonConfig();
+            var server = config.Servers.Where(s => s.IsVideoAnalyticsServer())
+                .OrderBy(s => config.ChannelsBindings.Values.Count(b => b.VideoAnalyticsServerId == s.Id)).FirstOrDefault();
+            if (server == null)
+                throw new GardalorException("The config has no video analytics server for the channel " + channel.Id);
+            return Task.FromResult(server.GetServerUrls(NetworkProtocolProvider.GetProtocol()));
         }
     }
 }

@@ -24,9 +24,9 @@ namespace RequestProcessors
 
             // One provider type is registered under three interfaces; whether they share a single
             // instance depends on the registrar.
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IServerConfigurator, ServerConfigProvider>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ISingleServerConfigReader, ServerConfigProvider>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IServerSettingsCache, ServerConfigProvider>();
+            services.AddSingleton<IServerConfigurator, ServerConfigProvider>();
+            services.AddSingleton<ISingleServerConfigReader, ServerConfigProvider>();   // the server's own reader (045 ServerCoreModule, registered after) takes its place
+            // Not while its cache stays empty until TryGetServerSettings, which nothing in the server calls: services.AddSingleton<IServerSettingsCache, ServerConfigProvider>();
             services.AddSingleton<IServerSettingsCache, RunningServerSettingsCache>();   // the running server's settings meanwhile
 
             services.AddSingleton<ICommandHost, CommandProcessorCache>();
@@ -56,8 +56,8 @@ namespace RequestProcessors
             // registry is added; otherwise only the local provider is registered.
             if (context.IsCloudMode())
             {
-                // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IChannelSettingsStore, CloudAnalyticsLauncher>();
-                // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IAnalyticsCameraRegistry, ServerConfigSynchronizer>();
+                services.AddSingleton<IChannelSettingsStore, CloudAnalyticsLauncher>();
+                services.AddSingleton<IAnalyticsCameraRegistry, ServerConfigSynchronizer>();
             }
             else
             {
