@@ -13,6 +13,15 @@ namespace Tests.RequestProcessors
     {
         private const string Users = "<Users><User><Name>op</Name><Group><Id>11111111-0000-0000-0000-000000000001</Id><Name>Admins</Name></Group><PassHash>pw</PassHash></User></Users>";
 
+        /// <summary>Starts the link and waits for it to connect (a first try refused while the web API starts is retried by the link).</summary>
+        private static void Start(rp055::RequestProcessors.WebSocketConnection link, Tests.NetworkServer.RunningServer server)
+        {
+            link.StartAsync().Wait();
+            for (var i = 0; i < 400 && !link.GetIsConnected(); i++)
+                System.Threading.Thread.Sleep(100);
+            Assert.True(link.GetIsConnected(), server.Log);
+        }
+
         /// <summary>
         /// The server's own client link (WebSocketConnection) to the running server's web API (-instance 195): it connects to
         /// /webapi/ws from the server's HTTP address, Authorize with the config's user succeeds, and its commands get their answers
@@ -26,8 +35,7 @@ namespace Tests.RequestProcessors
                 new rp055::RequestProcessors.ConnectionSettings(new Gardalor.ClientServer.ServerUrls("http://127.0.0.1:" + server.WebApiPort), Gardalor.AuthInfo.CreateFromStrings("op", "pw")),
                 new sc.AgentSettings()))
             {
-                connection.StartAsync().Wait();
-                Assert.True(connection.GetIsConnected());
+                Start(connection, server);
                 var authorize = new dto.AuthorizeCommand { RequestId = Guid.NewGuid(), CommandType = ws.CommandType.Authorize,
                     AuthorizeCommandParameters = new dto.AuthorizeParameters { AuthInfo = Gardalor.AuthInfo.CreateFromStrings("op", "pw"), ClientId = Guid.NewGuid() } };
                 var signedIn = connection.SendCommandAsync(authorize).Result;
@@ -77,10 +85,10 @@ namespace Tests.RequestProcessors
                 using (var link = store.LoadChannelSettingsAsync(channel).Result)
                 {
                     Assert.Equal("ws://127.0.0.1:" + server.WebApiPort + "/webapi/ws", link.GetServerUrls().LocalUrl);
-                    link.StartAsync().Wait();
+                    Start(link, server);
                     Assert.Equal(ws.MessageCode.Success, link.SendCommandAsync(rp055::RequestProcessors.CommandFactory.CreateAuthorizeCommand("op", "pw")).Result.GetMessageCode());
                     store.SaveChannelSettingsAsync(link, channel, new System.Threading.CancellationTokenSource(5000).Token).Wait();
-                    Assert.Contains("Error processing a command: SubscribeEvents" + Environment.NewLine + "Gardalor.GardalorException: License error", server.Log);
+                    Assert.True(server.WaitForLog("Error processing a command: SubscribeEvents" + Environment.NewLine + "Gardalor.GardalorException: License error", 30), server.Log);
                 }
             }
         }
