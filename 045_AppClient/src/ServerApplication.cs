@@ -2351,6 +2351,7 @@ namespace App.Client
       _rtChannelsController.RtChannelStoped += OnRtChannelStopped;
       _rtChannelsController.RtChannelStarted += OnRtChannelStarted;
       StartRemoteAnalytics(services);
+      services.GetService<global::ServerCore.BackgroundServiceBase>();   // 055's archive queue worker: follows the config's archive service from here on
       
       _cameraFrameAttacher = new CameraFrameAttacher(_rtChannelsController, _channelsConfigReader);
       JoinPluginEvents(services);
