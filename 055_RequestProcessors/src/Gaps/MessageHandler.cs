@@ -118,6 +118,7 @@ namespace RequestProcessors
     public class ClientWebSocketController : WebSocketController, CommandContext
     {
         private IMessageHandler _handler;
+        private RawFrameHandler _frames;
 
         internal ICommandHost Commands { get; set; }
         internal AuthInfo AuthInfo { get; set; }
@@ -126,6 +127,7 @@ namespace RequestProcessors
         protected override Task OnOpenedAsync()
         {
             _handler = AppServices.ServiceHostFactory.GetInstance().GetServiceProvider().GetService<IMessageHandler>();
+            _frames = AppServices.ServiceHostFactory.GetInstance().GetServiceProvider().GetService<RawFrameHandler>();
             var authorization = Context?.Properties?.FirstOrDefault(header => string.Equals(header.Key, "Authorization", StringComparison.OrdinalIgnoreCase)).Value;
             if (authorization != null && authorization.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase))
                 _handler.SignIn(this, authorization);
@@ -134,7 +136,9 @@ namespace RequestProcessors
 
         protected override Task OnMessageReceivedAsync(byte[] message, WebSocketMessageType type)
         {
-            return type == WebSocketMessageType.Text ? _handler.HandleMessageAsync(this, Encoding.UTF8.GetString(message)) : Task.CompletedTask;
+            // binary messages of a signed-in connection are another server's frames (WebSocketConnection, FrameWrapperSerializer)
+            return type == WebSocketMessageType.Text ? _handler.HandleMessageAsync(this, Encoding.UTF8.GetString(message))
+                : Commands != null ? _frames.HandleFrameAsync(message) : Task.CompletedTask;
         }
 
         protected override Task OnClosedAsync(WebSocketCloseStatus? closeStatus, string closeStatusDescription)
