@@ -14,7 +14,6 @@ namespace Gardalor.Config
 		Professional = 4,
 		Ultimate = 5,
 		Server = 6,
-		Max = 7,
-		Start = 8
+		Max = 7
 	}
 }

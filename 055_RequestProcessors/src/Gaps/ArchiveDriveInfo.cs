@@ -11,7 +11,6 @@ using System.Collections.Generic;
 
 namespace ServerCore
 {
-    [Serializable]
     public class ArchiveDriveInfo
     {
         public string Name { get; set; }

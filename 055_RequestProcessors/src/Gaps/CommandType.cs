@@ -37,9 +37,8 @@ namespace Gardalor.ClientServer.WebSockets
         CreateAutomaticVideoAnalyticsServerCamera = 16,
         ArchiveEpisodeUpload = 30,
         ArchiveEpisodeDownload = 31,
-        // The archive-episodes agent answers an upload or a download under the command's own type.
-        PushDTO = ArchiveEpisodeUpload,
-        ArchiveMessageCode = ArchiveEpisodeDownload,
+        PushDTO = 32,
+        ArchiveMessageCode = 33,
     }
 
     /// <summary>
@@ -61,9 +60,8 @@ namespace Gardalor.ClientServer.WebSockets
         Ok = 11,
         Response = 12,
         Result = 13,
-        // The agent's codes: its go-ahead is the empty OK, its upload and download statuses the OK with a JSON body.
-        StartUpload = Success,
-        ArchiveEpisodeDownload = SuccessData,
-        GetArchiveEpisodeFramesResponse = SuccessData,
+        StartUpload = 14,
+        ArchiveEpisodeDownload = 15,
+        GetArchiveEpisodeFramesResponse = 16,
     }
 }

@@ -11,11 +11,10 @@ using System.Collections.Generic;
 
 namespace ServerCore
 {
-    [Serializable]
     public class FileChunk
     {
         public byte[] Chunk { get; set; }
-        public long FileSize { get; set; }
+        public int FileSize { get; set; }
         public long Offset { get; set; }
     }
 }

@@ -14,9 +14,6 @@ namespace Logging
     public class UserAccessInfo
     {
         public string UserName { get; set; }
-        public UserRights Rights { get; set; }
-
-        /// <summary>Whether the user may configure the server.</summary>
-        public bool HasConfigAccess() => Rights != null && Rights.CanConfigure;
+        public object Rights { get; set; }
     }
 }

@@ -89,10 +89,7 @@ namespace RequestProcessors
             }
             return new CameraStatistic(secChannelId, secChannel.Name,
                 dictionary,
-                space, status)
-            {
-                WriteVideoMbps = secChannel.ArchiveEnabled && dictionary.TryGetValue(secChannel.ArchiveStreamType, out var archived) ? archived.BitrateMBPerSec : 0
-            };
+                space, status);
         }
 
         private static bool StreamIsAlive(double bitrate)

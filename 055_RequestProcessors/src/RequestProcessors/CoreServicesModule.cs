@@ -19,11 +19,11 @@ namespace RequestProcessors
         /// </summary>
         public override void RegisterServices(ServiceRegistrar services, ServiceContext context)
         {
-            services.AddSingleton<IConnectionLimiter, ConnectionLimitManager>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IConnectionLimiter, ConnectionLimitManager>();
             services.AddSingleton<ConnectionRegistry, RemoteConnectionTracker>();
             services.AddSingleton<IEventPublisher, CoreEventPublisher>();   // src/Gaps
             services.AddSingleton<IRemoteConnectionRegistry, LockedConnectionRegistry>();
-            services.AddSingleton<IRemoteClientControl, MultiServerClientConnectionsService>();
+            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IRemoteClientControl, MultiServerClientConnectionsService>();
         }
     }
 }
