@@ -104,12 +104,12 @@ namespace ActiveDirectoryAuth
             return "";
         }
 
-        public bool MountNetworkDrive(NetworkDriveSettings netDrive, bool bN)
+        public bool MountNetworkDrive(ServerCore.NetworkDriveSettings netDrive, bool bN)
         {
             throw new NotSupportedException();
         }
 
-        public bool Kcp5HromU7m(NetworkDriveSettings netDrive)
+        public bool Kcp5HromU7m(ServerCore.NetworkDriveSettings netDrive)
         {
             throw new NotSupportedException();
         }

@@ -127,6 +127,8 @@ namespace App.Client
             services. x065Mp1dD55<IEnableable, ServerFlagHolder>();
             services. x065Mp1dD55<ComponentBase, ServerUpdater>();
             services. x065Mp1dD55<IUpdateCommands, ServerUpdater>();
+            services. x065Mp1dD55<ServerCore.ServerUpdateController, ServerUpdater>();   // 055's update requests
+            services. x065Mp1dD55<ServerCore.ServerUpdateInfoReader, ServerUpdater>();
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<irJeC1svt060FjfQqZ7, eEx0XdtZsrklec1pK4T>();
             services. x065Mp1dD55<ManagedServiceBase, ServerStateManager>();
             services. x065Mp1dD55<Gardalor.Config.IServerReserving, ChannelReservationManager>();

@@ -1198,6 +1198,20 @@ namespace App.Client
       }
     }
 
+    /// <summary>055's remote analytics follows the channels' starts from here on (before they start): a channel a video
+    /// analytics server analyses gets its analyser, which sends it there.</summary>
+    private void StartRemoteAnalytics(AppServices.ServiceProvider services)
+    {
+      try
+      {
+        services.GetService<global::ServerCore.RemoteAnalyticsServiceBase>().Start();
+      }
+      catch (Exception ex)
+      {
+        AppServices.Logger.LogException(ex, "Starting the remote analytics failed.");
+      }
+    }
+
     private void OnRtChannelStarted(Guid channelId)
     {
       var channel = _channelsConfigReader.FindChannelConfig(channelId).ChDef;
@@ -2336,6 +2350,8 @@ namespace App.Client
       _rtChannelsController = services.GetService<IRtChannelsController>();
       _rtChannelsController.RtChannelStoped += OnRtChannelStopped;
       _rtChannelsController.RtChannelStarted += OnRtChannelStarted;
+      StartRemoteAnalytics(services);
+      services.GetService<global::ServerCore.BackgroundServiceBase>();   // 055's archive queue worker: follows the config's archive service from here on
       
       _cameraFrameAttacher = new CameraFrameAttacher(_rtChannelsController, _channelsConfigReader);
       JoinPluginEvents(services);

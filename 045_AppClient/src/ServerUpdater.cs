@@ -16,7 +16,7 @@ using Gardalor.ServerUpdate.Exceptions;
 namespace App.Client
 {
   public class ServerUpdater: AppServices.ComponentBase,
-    Abstractions.IServerHost, AppServices.IUpdateCommands
+    Abstractions.IServerHost, AppServices.IUpdateCommands, ServerCore.ServerUpdateController, ServerCore.ServerUpdateInfoReader
   {
     readonly object syncRoot = new object();
     readonly AppServices.InstallationTypeProvider installationTypeProvider;
@@ -92,6 +92,14 @@ namespace App.Client
         updateError = Gardalor.ServerUpdate.ServerUpdateErrors.SuccessfullyCompleted;
       }
     }
+
+    // 055's update requests (push a package into the update folder, run, revert, info) drive these.
+    ServerUpdateStates ServerCore.ServerUpdateController.GetState() => GetUpdateState();
+    void ServerCore.ServerUpdateController.SetState(ServerUpdateStates state) => SetUpdateState(state);
+    string ServerCore.ServerUpdateController.GetPackageDirectoryPath() => GetUpdateFolder();
+    public ServerUpdateInfo GetServerUpdateInfo() => GetUpdateInfo();
+    void ServerCore.ServerUpdateController.RunUpdate() => InstallUpdate();
+    void ServerCore.ServerUpdateController.RunRevert() => RollBackUpdate();
 
     public void InstallUpdate() {
       try {

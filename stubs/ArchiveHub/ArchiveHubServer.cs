@@ -2,7 +2,8 @@
 // archive-episodes agent (002_Gardalor) talks to. It is not the real archive. It serves a SignalR
 // hub at <url>/hub on loopback, MessagePack protocol, Basic authorisation checked against one
 // configured user, and keeps the episodes it is sent in memory:
-//   UploadArchiveEpisode(episodeId, stream of frames) -> upload status (SuccessfullyUploaded)
+//   UploadArchiveEpisode(episodeId, stream of frames) -> upload status (SuccessfullyUploaded);
+//       each frame kept is confirmed through "SendFramesPackageUploadStatus" (a package is one frame here)
 //   DownloadArchiveEpisode(downloadId, episodeId, lastFrameTime, receiverParams, startIndex)
 //       -> stream of the kept frames later than lastFrameTime; an unknown episode is reported
 //          through "SendDownloadStatusAsync"(downloadId, EpisodeNotFound).
@@ -81,6 +82,8 @@ namespace ArchiveHubStandIn
                     if (frame.IsEndOfArchive)
                         break;
                     received.Add(frame);
+                    // Each frame kept is a package confirmed: the agent passes it on to its client as the go-ahead.
+                    await Clients.Caller.SendAsync("SendFramesPackageUploadStatus");
                 }
             }
             catch (Exception)

@@ -23,7 +23,7 @@ namespace Tests.NetworkServer
         private readonly string _app;
         private readonly StringBuilder _output = new StringBuilder();
 
-        public RunningServer(Func<string, string> editConfig = null, int instance = 46, Action<string> prepareApp = null, int port = 0)
+        public RunningServer(Func<string, string> editConfig = null, int instance = 46, Action<string> prepareApp = null, int port = 0, string arguments = null)
         {
             var root = AppDomain.CurrentDomain.BaseDirectory;
             while (root != null && !File.Exists(Path.Combine(root, "Gardalor.sln")))
@@ -57,7 +57,7 @@ namespace Tests.NetworkServer
             free.Start();
             ServerPort = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
-            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(_app, "045_AppClient.exe") + "\" -instance " + instance + " -port " + ServerPort)
+            var info = new ProcessStartInfo("mono", "\"" + Path.Combine(_app, "045_AppClient.exe") + "\" -instance " + instance + " -port " + ServerPort + (arguments == null ? "" : " " + arguments))
             {
                 UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true, RedirectStandardError = true, WorkingDirectory = _app
             };

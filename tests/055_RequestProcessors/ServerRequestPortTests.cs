@@ -129,6 +129,78 @@ namespace Tests.RequestProcessors
                 Assert.Contains("License error", server.Http("/getcameras"));
         }
 
+        /// <summary>
+        /// (3) `cameras`: the camera models of the device types the server's drivers publish, as XML by maker and model;
+        /// the running server (-instance 209, no key) refuses it "License error" (it was an unknown request).
+        /// </summary>
+        [Fact]
+        public void TheCamerasRequestListsTheCameraModelsOfTheServersDrivers()
+        {
+            var type = Guid.NewGuid();
+            sc.AnalyticsQueryCatalog.GetInstance().Models[type] = new Dictionary<Guid, rp055::Gardalor.Config.CameraModelDescriptor>
+                { [type] = new rp055::Gardalor.Config.CameraModelDescriptor { Id = type, Name = "Kit MJPEG", Manufacturer = "Kit" } };
+            var text = Run(new rp.CamerasRequestProcessor2(), "/cameras", null);
+            sc.AnalyticsQueryCatalog.GetInstance().Models.TryRemove(type, out _);
+            Assert.Contains("<Camera Id=\"" + type + "\" Manufacturer=\"Kit\" Model=\"Kit MJPEG\" DeviceTypeId=\"" + type + "\" />", text);
+            Assert.Contains("<Cameras xmlns", text);
+            using (var server = new Tests.NetworkServer.RunningServer(null, 209))
+                Assert.Contains("License error", server.Http("/cameras"));
+        }
+
+        /// <summary>
+        /// (3) the REST channel resources: 045's /api hands a path 055's routers take (the modules' db client products) to
+        /// ClientApiRequestProcessor: the channel list, a channel's description, a live channel's status, the config description for a user who may
+        /// configure, 403 for one who may not, 404 for an unknown channel. The running server (-instance 210, no key)
+        /// signs the user in and refuses /api "License error".
+        /// </summary>
+        [Fact]
+        public void TheRestChannelResourcesAnswerFrom055sRouters()
+        {
+            var serverId = Guid.NewGuid();
+            var channel = new Gardalor.Config.SecChannel { Id = Guid.NewGuid(), Name = "Gate" };
+            foreach (Gardalor.StreamTypes type in Enum.GetValues(typeof(Gardalor.StreamTypes)))   // as 010's REST makes a channel
+                channel.StreamsSettings[type] = new Gardalor.Config.CameraStreamSettings(type) { IsEnabled = type == Gardalor.StreamTypes.Main };
+            var config = new Gardalor.Config.CommonConfig("");
+            config.Servers.Add(new Gardalor.Config.SecServer { Id = serverId });
+            config.ChannelsConfig.AddChannel(null, channel);
+            config.ChannelsBindings[channel.Id] = new Gardalor.Config.ChannelBindings { ServerId = serverId };
+            var live = new Gardalor.RealTimeFrameProviding.RealTimeCameraChannel();
+            var reader = Answers.Of<Gardalor.ConfigProviding.ISingleServerConfigReader>(m => new Gardalor.ConfigProviding.SingleServerConfig { Config = config });
+            var routers = new sc.RestRouterRegistry(new rp055::Logging.IRestMessageUriRouter[] {
+                new rp.ChannelRouteResolver(new sc.ApiClientFactory(), Answers.Of<Gardalor.RealTimeFrameProviding.IRtChannelsProvider>(m => live), reader),
+                new rp.ConfigRouteResolver(reader, Answers.Of<Gardalor.Config.ILicenseParametersReader>(m => new Gardalor.Config.LicParams { SystemEdition = Gardalor.Config.SystemEditions.Professional })) });
+            var op = new Gardalor.Config.User { Name = "op", Group = new Gardalor.Config.UserGroup { CanConfigure = true } };
+            Func<string, Gardalor.Config.User, string> ask = (path, user) => Run(new rp.ClientApiRequestProcessor(routers, reader, null), path, user);
+            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => null));
+            try
+            {
+                Assert.Contains("\"Name\":\"Gate\"", ask("/api/channels", op));
+                Assert.Contains("\"ConnectionSettings\":{", ask("/api/channels/" + channel.Id, op));
+                Assert.Contains("\"Status\":\"NotWatched\"", ask("/api/channels/" + channel.Id + "/status", op));
+                Assert.Contains("\"CurrentServerId\":\"" + serverId + "\"", ask("/api/config/description", op));
+                Assert.StartsWith("HTTP/1.1 403", ask("/api/channels", new Gardalor.Config.User { Name = "guest", Group = new Gardalor.Config.UserGroup() }));
+                Assert.StartsWith("HTTP/1.1 404", ask("/api/channels/" + Guid.NewGuid() + "/status", op));
+            }
+            finally
+            {
+                sc.AddressEncoder.SetCore(null);
+            }
+            using (var server = new Tests.NetworkServer.RunningServer(c => c.Replace("<Users />", Users).Replace("<UserGroups />", Groups), 210))
+            {
+                Assert.StartsWith("HTTP/1.1 403 Forbidden", server.Http("/api/channels?login=op&password=x"));
+                Assert.Contains("License error", server.Http("/api/channels?login=op&password=pw"));
+            }
+        }
+
+        private static string Run(sc.RequestProcessorBase processor, string path, Gardalor.Config.User user)
+        {
+            var body = new MemoryStream();
+            processor.Attach(new sc.ServerRequestInfo("GET", new Uri("http://127.0.0.1:8080" + path), null, new MemoryStream(), new IPEndPoint(IPAddress.Loopback, 8080),
+                new IPEndPoint(IPAddress.Loopback, 50000)), new sc.ResponseWrapper(body), new global::AppEnvironment.ClientData("127.0.0.1", 50000, Guid.NewGuid()), user, user?.GetAuthInfo());
+            processor.Run();
+            return Encoding.UTF8.GetString(body.ToArray());
+        }
+
         private static void WriteSettings(string app, int gatewayPort)
         {
             var settings = Gardalor.Config.ServerSettings.GetDefaultServerSettings(Environment.ProcessorCount);

@@ -2,6 +2,7 @@ extern alias rp055;
 
 using System;
 using System.Collections.Specialized;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -104,6 +105,87 @@ namespace Tests.RequestProcessors
                 Directory.Delete(root, true);
                 if (Directory.Exists(Path.Combine(Path.GetTempPath(), AppServices.UpdaterConstants.mCDeILqfZD)))
                     Directory.Delete(Path.Combine(Path.GetTempPath(), AppServices.UpdaterConstants.mCDeILqfZD), true);
+            }
+        }
+
+        /// <summary>
+        /// Area 8, a pushed update package, run and revert on the running server (-instance 203), through 045's ServerUpdater:
+        /// the package (its Update.xml for this server's type and its updater) goes into the server's UpdateFiles and is offered
+        /// as downloaded; the run starts that updater ("-safeserverupdate"); the revert is refused while no backup is older than
+        /// the newest, then starts the older backup's updater ("-serverrevert"). The updater is a Windows program: here a shell
+        /// script stands in for it (made executable by the test: a pushed file has no exec bit) and notes its arguments.
+        /// </summary>
+        [Fact]
+        public void ThePushedUpdatePackageIsOfferedRunAndRevertedByTheServersUpdater()
+        {
+            var op = new Gardalor.AuthInfo { UserName = "op", Password = "pw" };
+            var updater = AppServices.UpdaterConstants.mCDeILqfZD + ".exe";
+            string app = null;
+            using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", Users).Replace("<UserGroups />", Groups), 203, a => app = a))
+            {
+                Assert.True(server.WaitForLog("Channels started"), server.Log);   // the start saves the settings file after Ready: no request reads it meanwhile
+                var info = (Gardalor.ServerUpdate.ServerUpdateInfo)Assert.Single(server.Ask(new sc.GetServerUpdateInfoRequest { AuthInfo = op, ProductTypeName = "Server" }));
+                Func<string, byte[]> metadata = version => Encoding.UTF8.GetBytes(new Gardalor.ServerUpdate.UpdatePackageMetadata { Version = version, ServerType = info.ServerType }.ToXmlString());
+                var script = Encoding.ASCII.GetBytes("#!/bin/sh\necho \"$@\" >> " + Path.Combine(app, "updater-ran") + "\n");
+                var push = new sc.PushServerUpdatePacketRequest { AuthInfo = op };
+                push.Files.Add(new sc.PushedFile { RelativePath = "Update.xml", Data = metadata("9.9") });
+                push.Files.Add(new sc.PushedFile { RelativePath = updater, Data = script });
+                Assert.DoesNotContain(server.Ask(push), a => a is Exception);
+                info = (Gardalor.ServerUpdate.ServerUpdateInfo)Assert.Single(server.Ask(new sc.GetServerUpdateInfoRequest { AuthInfo = op, ProductTypeName = "Server" }));
+                Assert.Equal(Gardalor.ServerUpdate.ServerUpdateStates.NewUpdateDownloaded, info.ServerUpdateState);
+                Assert.Equal("9.9", info.DownloadedUpdateVersion);
+
+                Process.Start("chmod", "+x \"" + Path.Combine(app, "UpdateFiles", updater) + "\"").WaitForExit();
+                Assert.DoesNotContain(server.Ask(new sc.RunServerUpdateRequest { AuthInfo = op }), a => a is Exception);
+                Assert.Equal("-safeserverupdate", File.ReadAllText(Path.Combine(app, "updater-ran")).Trim());
+
+                Assert.Equal("The server was not ready for the start of rollback.", ((Exception)Assert.Single(server.Ask(new sc.RunServerRevertRequest { AuthInfo = op }))).Message);
+                foreach (var backup in new[] { "11_a_b_c", "12_a_b_c" })
+                {
+                    Directory.CreateDirectory(Path.Combine(app, "UpdateBackups", backup));
+                    File.WriteAllBytes(Path.Combine(app, "UpdateBackups", backup, "Update.xml"), metadata(backup == "11_a_b_c" ? "8.0" : "8.1"));
+                }
+                File.Copy(Path.Combine(app, "UpdateFiles", updater), Path.Combine(app, "UpdateBackups", "11_a_b_c", updater));
+                Process.Start("chmod", "+x \"" + Path.Combine(app, "UpdateBackups", "11_a_b_c", updater) + "\"").WaitForExit();
+                Assert.DoesNotContain(server.Ask(new sc.RunServerRevertRequest { AuthInfo = op }), a => a is Exception);
+                Assert.EndsWith("-serverrevert", File.ReadAllText(Path.Combine(app, "updater-ran")).Trim());
+            }
+        }
+
+        /// <summary>
+        /// Ttf7R5hFvvHNAXf3J1.cs on the running server (-instance 204): a client update package in chunks (DownloadUpdate),
+        /// the machine's drives, the server's logs as a zip (GetLogs), unblock refused behind the licence, server settings
+        /// with too small an archive refused, then valid settings saved (the server restarts with them).
+        /// </summary>
+        [Fact]
+        public void TheServerSendsClientUpdatesDrivesLogsAndTakesItsSettings()
+        {
+            var op = new Gardalor.AuthInfo { UserName = "op", Password = "pw" };
+            var update = new byte[200 * 1024];
+            new Random(1).NextBytes(update);
+            string app = null;
+            using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("<Users />", Users).Replace("<UserGroups />", Groups), 204,
+                a => { app = a; Directory.CreateDirectory(Path.Combine(a, "ClientUpdates")); File.WriteAllBytes(Path.Combine(a, "ClientUpdates", "OS_Release_x64.zip"), update); }))
+            {
+                Assert.True(server.WaitForLog("Channels started"), server.Log);
+                var chunks = server.Ask(new sc.DownloadUpdateRequest { UpdateType = new sc.UpdateType { UpdateTargetType = sc.AutoUpdateType.OS, UpdateLevel = sc.AutoUpdateLevels.Release, Is64Bit = true } }).Cast<sc.FileChunk>().ToList();
+                Assert.Equal(2, chunks.Count);
+                Assert.Equal(update, chunks.SelectMany(c => c.Chunk).ToArray());
+
+                Assert.NotEmpty((System.Collections.Generic.List<sc.ArchiveDriveInfo>)Assert.Single(server.Ask(new sc.DrivesInfoRequest { AuthInfo = op })));
+                var logs = server.Ask(new sc.GetLogsRequest { AuthInfo = op }).OfType<sc.GetLogsRequest.Packet>().SelectMany(p => p.Data ?? new byte[0]).ToArray();
+                Assert.Equal("PK", Encoding.ASCII.GetString(logs, 0, 2));
+
+                Assert.Contains("License error", ((Exception)Assert.Single(server.Ask(new sc.UnblockServerRequest { AuthInfo = op }))).Message);
+
+                var settings = (Gardalor.Config.ServerSettings)Assert.Single(server.Ask(new sc.ServerSettingsRequest { AuthInfo = op }));
+                settings.archiveDrivesList.Add(new Gardalor.Config.ArchiveDriveSettings { DriveName = "/", MaxArchiveSize = 10, MinFreeSpace = 2000 });
+                Assert.IsType<sc.ServerRequestErrorException>(Assert.Single(server.Ask(new sc.ApplyServerSettingsRequest { AuthInfo = op, Login = "op", ServerSettings = settings })));
+                settings.archiveDrivesList.Clear();
+                settings.MulticastAllowed = true;
+                server.Ask(new sc.ApplyServerSettingsRequest { AuthInfo = op, Login = "op", ServerSettings = settings });
+                Assert.True(server.WaitForLog("Installing a new configuration is complete"), server.Log);
+                Assert.Contains("<MulticastAllowed>true</MulticastAllowed>", File.ReadAllText(Path.Combine(app, "Config", "ServerSettings.xml")));
             }
         }
     }

@@ -179,9 +179,9 @@ namespace m7PtxAxH3O98Jrwsbct
 
 		string GetDriveLabel(string x);
 
-		bool MountNetworkDrive(NetworkDriveSettings netDrive, bool bN);
+		bool MountNetworkDrive(ServerCore.NetworkDriveSettings netDrive, bool bN);
 
-		bool Kcp5HromU7m(NetworkDriveSettings netDrive);
+		bool Kcp5HromU7m(ServerCore.NetworkDriveSettings netDrive);
 
 		void GrantFolderAccess(string x);
 	}

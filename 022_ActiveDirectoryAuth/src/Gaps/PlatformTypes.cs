@@ -502,14 +502,6 @@ namespace ActiveDirectoryAuth
 	}
 }
 
-namespace Gardalor.Config
-{
-	/// <summary>A network share to mount as a drive (not mounted on Linux).</summary>
-	public class NetworkDriveSettings
-	{
-	}
-}
-
 namespace ActiveDirectoryAuth
 {
 	/// <summary>A disk as fdisk/parted/blkid report it: device path, identifier, size, interface, partitions.</summary>

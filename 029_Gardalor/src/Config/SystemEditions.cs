@@ -14,6 +14,7 @@ namespace Gardalor.Config
 		Professional = 4,
 		Ultimate = 5,
 		Server = 6,
-		Max = 7
+		Max = 7,
+		Start = 8
 	}
 }

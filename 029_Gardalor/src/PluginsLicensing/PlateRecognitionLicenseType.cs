@@ -10,6 +10,8 @@ namespace Gardalor.PluginsLicensing
     Standard = 3,
     Lite = 4,
     FourTrial = 5,
-    FourLowTrial = 6
+    FourLowTrial = 6,
+    // What the server's licence info (055 PlateRecognitionLicenseInfoProcessor) reports while no key is installed.
+    TrialNoHardware = 7
   }
 }

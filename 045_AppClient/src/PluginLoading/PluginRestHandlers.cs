@@ -32,7 +32,8 @@ namespace App.Client.PluginLoading
     /// <summary>
     /// The /api HTTP processor of the REST handlers the plug-ins register (PluginRegistry.RequestHandlers):
     /// a path one of the server's own /api routes resolves goes to the server's /api processor; else each
-    /// plug-in handler is asked in turn and the first that takes the path answers with its JSON. Sign-in
+    /// plug-in handler is asked in turn and the first that takes the path answers with its JSON, then 055's routers
+    /// (ClientApiRequestProcessor), then the server's /api processor. Sign-in
     /// and licence as the server's /api route. The handlers come in three shapes, each in its plug-in's own
     /// contract: TryMatch(path, out response).Execute() (064), TryGetResource(path, out resource) with
     /// SetRequest(IRequestParameters, RestUser) and one method per verb and resource (017), and the same
@@ -85,6 +86,12 @@ namespace App.Client.PluginLoading
                     Answer(output, 200, result);
                     return;
                 }
+            }
+            var clientApi = IsServerRoute(path) ? null : CreateClientApiProcessor();
+            if (clientApi != null && clientApi.Takes(path))
+            {
+                clientApi.ProcessHttpRequest(method, url, headers, body, localEndPoint, remoteEndPoint, output, authInfo, user);
+                return;
             }
             var server = CreateServerProcessor();
             if (server == null)
@@ -168,6 +175,16 @@ namespace App.Client.PluginLoading
             var constructor = type.GetConstructors(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)
                 .Where(c => !c.IsPrivate).OrderByDescending(c => c.GetParameters().Length).First();
             return constructor.Invoke(constructor.GetParameters().Select(p => services?.GetService(p.ParameterType)).ToArray()) as IHttpRequestProcessor;
+        }
+
+        /// <summary>055's /api resources (channels, config description), from the routers the modules registered.</summary>
+        private static global::RequestProcessors.ClientApiRequestProcessor CreateClientApiProcessor()
+        {
+            var host = ServiceHostFactory.GetInstance();
+            var services = host?.GetServiceProvider();
+            return services == null || !services.IsRegistered(typeof(Gardalor.ConfigProviding.ISingleServerConfigReader)) ? null
+                : new global::RequestProcessors.ClientApiRequestProcessor(global::RequestProcessors.ClientApiRequestProcessor.CreateRegistry(host),
+                    services.GetService<Gardalor.ConfigProviding.ISingleServerConfigReader>(), services.IsRegistered(typeof(IAuthorizator)) ? services.GetService<IAuthorizator>() : null);
         }
 
         private static int StatusOf(Exception error)

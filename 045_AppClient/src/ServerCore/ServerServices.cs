@@ -48,29 +48,23 @@ namespace aXDAXIdGllOaXcuGlAAu
     public void StopStream(Guid channelId, StreamTypes streamType) => RemoveFlowById(channelId, streamType);
   }
 
-  /// <summary>Sends the cloud-pushed channels to the push server.</summary>
-  public class PushAgent
+  /// <summary>
+  /// The server's push agent (055 RequestProcessors.PushChannelManager): a push-to-cloud channel's agent links to the push
+  /// server ("host:port") and streams the channel's frames to it when asked.
+  /// </summary>
+  public class PushAgent : global::RequestProcessors.PushChannelManager
   {
-    private readonly HashSet<Guid> _channels = new HashSet<Guid>();
-
     public PushAgent(IChannelsConfigReader channelsConfigReader, string serverAddress, string login, string password)
+      : base(channelsConfigReader, serverAddress, login, password)
     {
       ServerAddress = serverAddress;
     }
 
     public string ServerAddress { get; }
 
-    public void AddChannel(Guid channelId)
-    {
-      lock (_channels)
-        _channels.Add(channelId);
-    }
+    public void AddChannel(Guid channelId) => StartChannel(channelId);
 
-    public void RemoveChannel(Guid channelId)
-    {
-      lock (_channels)
-        _channels.Remove(channelId);
-    }
+    public void RemoveChannel(Guid channelId) => StopChannel(channelId);
   }
 
   /// <summary>The server's update and network-drive actions, with the flags and factories they need.</summary>

@@ -11,7 +11,17 @@ using System;
 
 namespace ServerCore
 {
-    public class AnalyserBase
+    /// <summary>
+    /// A channel's analysis run elsewhere (RemoteCameraAnalyser: on a video analytics server): started and
+    /// stopped by the remote analytics service, asked plug-in commands of its analysts.
+    /// </summary>
+    public abstract class AnalyserBase
     {
+        public abstract System.Threading.Tasks.Task StartRemoteAnalysisAsync();
+        public abstract System.Threading.Tasks.Task StopRemoteAnalysisAsync();
+        public abstract System.Threading.Tasks.Task<object> SendPluginCommandAsync(PluginCommand pluginCommand);
+
+        /// <summary>The start under the name the remote analytics service calls it by.</summary>
+        public System.Threading.Tasks.Task feQ5yT0URPI() => StartRemoteAnalysisAsync();
     }
 }

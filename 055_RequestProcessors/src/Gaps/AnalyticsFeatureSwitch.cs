@@ -22,8 +22,8 @@ namespace ServerCore
         public static string ProgramDirectory { get; set; } = AppDomain.CurrentDomain.BaseDirectory;
         public static string ProductName { get; set; } = "Gardalor";
 
-        /// <summary>Cloud (remote) analytics mode.</summary>
-        public static bool CloudAnalyticsEnabled { get; set; }
+        /// <summary>Cloud (remote) analytics mode: the server was started with -cloud (the host's ServiceContext.IsCloudMode()).</summary>
+        public static bool CloudAnalyticsEnabled { get; set; } = new ServiceHosting.StartupArguments(Environment.GetCommandLineArgs(), true).HasSwitch("cloud");
         /// <summary>The server works as an active recording server.</summary>
         public static bool Active { get; set; }
         /// <summary>The licence allows analytics plug-ins (set from the licence check only).</summary>

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 
 namespace ServerCore
 {
+    [Serializable]
     public class ArchiveDriveInfo
     {
         public string Name { get; set; }

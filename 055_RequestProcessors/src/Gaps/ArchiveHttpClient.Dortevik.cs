@@ -25,6 +25,8 @@ namespace ServerCore
                 message.Content = new StreamContent(request.GetInputStream());
                 if (!string.IsNullOrEmpty(headers["Content-Type"]))
                     message.Content.Headers.ContentType = MediaTypeHeaderValue.Parse(headers["Content-Type"]);
+                if (!string.IsNullOrEmpty(headers["Content-Encoding"]))
+                    message.Content.Headers.ContentEncoding.Add(headers["Content-Encoding"]);
             }
             HttpResponseMessage answer;
             try

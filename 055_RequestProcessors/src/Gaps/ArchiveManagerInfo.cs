@@ -42,6 +42,7 @@ namespace ServerCore
     public static class LogicDriveListHelper
     {
         public static T Clone<T>(T value) => (T)Gardalor.Util.SerializationHelper.Deserialize(Gardalor.Util.SerializationHelper.Serialize(value));
+        public static T DeepCopy<T>(T value) => Clone(value);
     }
 
     /// <summary>The licences a config uses on a server.</summary>

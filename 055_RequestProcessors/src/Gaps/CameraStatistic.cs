@@ -29,5 +29,8 @@ namespace RequestProcessors
         public double UsedSpacePercent { get; }
         public CameraStatus ConnectionStatus { get; }
         public string Status { get; }
+        public bool AltEnabled => StreamsStatuses.TryGetValue(StreamTypes.Alternative, out var alt) && alt.Exist;
+        /// <summary>The bitrate of the stream the channel records, while its archive is on (Mbps).</summary>
+        public double WriteVideoMbps { get; set; }
     }
 }

@@ -36,6 +36,9 @@ namespace ServerCore
             this.serverUrls = serverUrls;
         }
 
+        /// <summary>A search over the channel's archive (the episode upload's frames): from the device's archive or not, the channel, with its events.</summary>
+        public ArchiveSearcher GetFrameSource(bool fromDevice, Guid channelId, bool withEvents) => new ArchiveCamera(fabric, channelId, user, null, withEvents);
+
         public override IEnumerable<RawFrameWrapper> ReadFrames(Guid channelId, DateTime from, DateTime to)
         {
             var queue = new DataQueue<object>(2048);

@@ -37,8 +37,9 @@ namespace Gardalor.ClientServer.WebSockets
         CreateAutomaticVideoAnalyticsServerCamera = 16,
         ArchiveEpisodeUpload = 30,
         ArchiveEpisodeDownload = 31,
-        PushDTO = 32,
-        ArchiveMessageCode = 33,
+        // The archive-episodes agent answers an upload or a download under the command's own type.
+        PushDTO = ArchiveEpisodeUpload,
+        ArchiveMessageCode = ArchiveEpisodeDownload,
     }
 
     /// <summary>
@@ -60,8 +61,9 @@ namespace Gardalor.ClientServer.WebSockets
         Ok = 11,
         Response = 12,
         Result = 13,
-        StartUpload = 14,
-        ArchiveEpisodeDownload = 15,
-        GetArchiveEpisodeFramesResponse = 16,
+        // The agent's codes: its go-ahead is the empty OK, its upload and download statuses the OK with a JSON body.
+        StartUpload = Success,
+        ArchiveEpisodeDownload = SuccessData,
+        GetArchiveEpisodeFramesResponse = SuccessData,
     }
 }

@@ -1,10 +1,8 @@
 using System;
-using System.Net.Sockets;
 using Gardalor;
 using Gardalor.Config;
 using Gardalor.ClientServer;
 using Gardalor.ConfigProviding;
-using Gardalor.Network;
 
 namespace ServerCore
 {
@@ -32,21 +30,23 @@ namespace ServerCore
             request.ServerUrls = _serverUrls;
             request.AuthInfo = _authInfo;
             request.ServerUrl = _serverUrls?.LocalUrl;
-            var url = new Uri(_serverUrls.LocalUrl);
-            using (var client = new TcpClient())
-            {
-                if (!client.ConnectAsync(url.Host, url.Port).Wait(5000))
-                    throw new TimeoutException("Connecting to " + _serverUrls.LocalUrl + " timed out");
-                client.ReceiveTimeout = 30000;
-                var stream = client.GetStream();
-                RequestFraming.WriteObject(stream, (object)request);
-                object answer;
-                if (!RequestFraming.TryReadObject(stream, out answer))
-                    throw new InvalidOperationException("No config came from " + _serverUrls.LocalUrl);
-                if (answer is Exception error)
-                    throw error;
-                return (CommonConfig)answer;
-            }
+            var answers = ServerCommandExecutor.ExecuteServerCommand((Gardalor.ClientServer.ServerRequest)request);
+            if (answers.Count == 0)
+                throw new InvalidOperationException("No config came from " + _serverUrls.LocalUrl);
+            return (CommonConfig)answers[0];
+        }
+
+        /// <summary>
+        /// Where the server at the URL says its config storage is (010's GetStorageLocationRequest, made by name; it needs no
+        /// licence). withChecks as in 010's twin.
+        /// </summary>
+        public ServerLocation GetStorageLocation(bool withChecks)
+        {
+            dynamic request = Activator.CreateInstance(Type.GetType("Gardalor.ConfigProviding.GetStorageLocationRequest, 010_AnalystConfiguration", true));
+            request.ServerUrls = _serverUrls;
+            request.AuthInfo = _authInfo;
+            request.ServerUrl = _serverUrls?.LocalUrl;
+            return (ServerLocation)ServerCommandExecutor.ExecuteServerCommand((Gardalor.ClientServer.ServerRequest)request)[0];
         }
     }
 }

@@ -1,17 +1,36 @@
-using System.Collections.Generic;
+using System;
 using Gardalor;
 using Gardalor.Config;
 using Gardalor.ClientServer;
-using Gardalor.NewArchive;
-using Gardalor.PluginsLicensing;
-using Gardalor.RealTimeFrameProviding;
-using Gardalor.Archiving;
-using Logging;
-using System;
 
 namespace ServerCore
 {
+    /// <summary>
+    /// Sends config requests to a server's config storage on the request port of its URL: SaveConfig gives it
+    /// the whole config as the storage's SaveConfigRequest (010's request type: 010 builds on this part, so it
+    /// is made by name, as ConfigProvider makes CommonConfigRequest). The storage's refusal is thrown.
+    /// </summary>
     public class ConfigProviderRequestSender
     {
+        private const string SaveConfigRequestType = "Gardalor.ConfigProviding.Requests.ConfigWriter.SaveConfigRequest, 010_AnalystConfiguration";
+
+        private readonly ServerUrls _serverUrls;
+        private readonly AuthInfo _authInfo;
+
+        public ConfigProviderRequestSender(ServerUrls serverUrls, AuthInfo authInfo)
+        {
+            _serverUrls = serverUrls;
+            _authInfo = authInfo;
+        }
+
+        public void SaveConfig(CommonConfig config)
+        {
+            dynamic request = Activator.CreateInstance(Type.GetType(SaveConfigRequestType, true));
+            request.ServerUrls = _serverUrls;
+            request.AuthInfo = _authInfo;
+            request.ServerUrl = _serverUrls?.LocalUrl;
+            request.CommonConfig = config;
+            ServerCommandExecutor.ExecuteServerCommand((Gardalor.ClientServer.ServerRequest)request);
+        }
     }
 }

@@ -11,10 +11,11 @@ using System.Collections.Generic;
 
 namespace ServerCore
 {
+    [Serializable]
     public class FileChunk
     {
         public byte[] Chunk { get; set; }
-        public int FileSize { get; set; }
+        public long FileSize { get; set; }
         public long Offset { get; set; }
     }
 }

@@ -19,6 +19,14 @@ namespace ServerCore
             channel.AttachFrameQueue(streamType, Guid.NewGuid(), queue);
         }
 
-        public List<FrameRef> GetFrames() => queue.DequeueAll();
+        /// <summary>Attaches the queue under the provider's own id, so Unsubscribe detaches it.</summary>
+        public void Subscribe(RealTimeCameraChannel channel, ChannelStreamTypes streamType) => channel.AttachFrameQueue(streamType, id, queue);
+
+        public void Unsubscribe(RealTimeCameraChannel channel) => channel.FullDetachFrameQueue(id);
+
+        /// <summary>Waits up to 100 ms for frames; an empty list when none came (the queue gives null).</summary>
+        public List<FrameRef> GetFrames() => queue.DequeueAll(100) ?? new List<FrameRef>();
+
+        private readonly Guid id = Guid.NewGuid();
     }
 }

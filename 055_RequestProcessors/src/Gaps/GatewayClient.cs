@@ -12,7 +12,7 @@ using System;
 namespace ServerCore
 {
     /// <summary>The server's side of its clients' HTTP links: opens the streamed body of a response.</summary>
-    public class GatewayClient
+    public partial class GatewayClient
     {
         /// <summary>The output as a body written in pieces; a piece that takes longer than timeoutSeconds ends it.</summary>
         public ResponseStream OpenResponseStream(System.IO.Stream output, int timeoutSeconds, int flags) => new ResponseStream(output, timeoutSeconds * 1000);

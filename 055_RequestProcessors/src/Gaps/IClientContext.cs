@@ -13,5 +13,12 @@ namespace ServerCore
 {
     public interface IClientContext
     {
+        ClientContextSettings GetSettings();
+    }
+
+    /// <summary>The start settings ConfigFileCleaner reads: whether the stored config is wiped at start.</summary>
+    public class ClientContextSettings
+    {
+        public bool ShouldHardRemoveConfigOnStart { get; set; }
     }
 }

@@ -31,5 +31,8 @@ namespace Logging
     public interface ILicenseController
     {
         void ActivateLicense(PluginLicenseInfo licenseInfo);
+
+        /// <summary>The installed key's licence; false without one.</summary>
+        bool TryGetLicenseInfo(out PluginLicenseInfo licenseInfo);
     }
 }

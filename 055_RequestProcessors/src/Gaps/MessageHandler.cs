@@ -20,6 +20,7 @@ namespace RequestProcessors
     {
         Task HandleMessageAsync(ClientWebSocketController connection, string commandJson);
         Task ReleaseAsync(ClientWebSocketController connection);
+        void SignIn(ClientWebSocketController connection, string authorization);
     }
 
     /// <summary>
@@ -87,6 +88,21 @@ namespace RequestProcessors
             await connection.SendAsync(_responder.CreateSuccess(command));
         }
 
+        /// <summary>
+        /// A connection whose handshake carries Basic credentials (another server's WebSocketConnection, which sends no
+        /// Authorize command) is signed in with them, as Authorize would; the servers of a system sign in as its config's owner
+        /// (the super user, in no user list). Wrong ones leave it signed out.
+        /// </summary>
+        public void SignIn(ClientWebSocketController connection, string authorization)
+        {
+            var credentials = Encoding.UTF8.GetString(Convert.FromBase64String(authorization.Substring("Basic ".Length).Trim())).Split(new[] { ':' }, 2);
+            var authInfo = AuthInfo.CreateFromStrings(credentials[0], credentials.Length > 1 ? credentials[1] : string.Empty);
+            if (_authorizator.TryGetAuthenticatedUser(authInfo) == null && !_authorizator.AuthenticateSuperUser(authInfo))
+                return;
+            connection.AuthInfo = authInfo;
+            connection.Commands = new CommandProcessorCache(_locator);
+        }
+
         public async Task ReleaseAsync(ClientWebSocketController connection)
         {
             var commands = connection.Commands;
@@ -102,6 +118,7 @@ namespace RequestProcessors
     public class ClientWebSocketController : WebSocketController, CommandContext
     {
         private IMessageHandler _handler;
+        private RawFrameHandler _frames;
 
         internal ICommandHost Commands { get; set; }
         internal AuthInfo AuthInfo { get; set; }
@@ -110,12 +127,18 @@ namespace RequestProcessors
         protected override Task OnOpenedAsync()
         {
             _handler = AppServices.ServiceHostFactory.GetInstance().GetServiceProvider().GetService<IMessageHandler>();
+            _frames = AppServices.ServiceHostFactory.GetInstance().GetServiceProvider().GetService<RawFrameHandler>();
+            var authorization = Context?.Properties?.FirstOrDefault(header => string.Equals(header.Key, "Authorization", StringComparison.OrdinalIgnoreCase)).Value;
+            if (authorization != null && authorization.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase))
+                _handler.SignIn(this, authorization);
             return Task.CompletedTask;
         }
 
         protected override Task OnMessageReceivedAsync(byte[] message, WebSocketMessageType type)
         {
-            return type == WebSocketMessageType.Text ? _handler.HandleMessageAsync(this, Encoding.UTF8.GetString(message)) : Task.CompletedTask;
+            // binary messages of a signed-in connection are another server's frames (WebSocketConnection, FrameWrapperSerializer)
+            return type == WebSocketMessageType.Text ? _handler.HandleMessageAsync(this, Encoding.UTF8.GetString(message))
+                : Commands != null ? _frames.HandleFrameAsync(message) : Task.CompletedTask;
         }
 
         protected override Task OnClosedAsync(WebSocketCloseStatus? closeStatus, string closeStatusDescription)
@@ -167,7 +190,9 @@ namespace RequestProcessors
             var arguments = constructor.GetParameters().Select(p => p.ParameterType == typeof(CommandContext) ? context
                 : _scoped != null && _scoped.TryGetValue(p.ParameterType, out var own) ? own
                 : _scoped != null && p.ParameterType == typeof(IEventSubscriptionClient) ? EventSubscription(services)
-                : p.HasDefaultValue ? p.DefaultValue : services.GetService(p.ParameterType)).ToArray();
+                : p.HasDefaultValue ? p.DefaultValue
+                // a service of one edition only (the cloud's camera registry) is none in the other
+                : p.ParameterType.IsInterface && !services.IsRegistered(p.ParameterType) ? null : services.GetService(p.ParameterType)).ToArray();
             return (CommandProcessor)constructor.Invoke(arguments);
         }
 

@@ -11,9 +11,11 @@ using System.Collections.Generic;
 
 namespace Gardalor.ClientServer
 {
+    /// <summary>The plate recognition licence info answered to the client (travels over the request port).</summary>
+    [Serializable]
     public class PlateRecognitionLicenseInfo
     {
-        public object PlateRecognitionPluginLicenseInfo { get; set; }
+        public PlateRecognitionPluginLicenseInfo PlateRecognitionPluginLicenseInfo { get; set; }
         public bool IsModuleInstalled { get; set; }
         public bool HasModuleLicense { get; set; }
         public bool IsKeyInstalled { get; set; }

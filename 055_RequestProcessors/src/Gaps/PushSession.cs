@@ -10,7 +10,8 @@ namespace ServerCore
 {
     /// <summary>
     /// A push channel's link to a push server (the camera side connects out): messages of
-    /// [kind byte][4-byte big-endian length][payload]; kind 0 is text, 1 JSON, 2 a binary frame.
+    /// [kind byte][4-byte big-endian length][payload]; kind 0 is text, 1 JSON, 2 a binary frame
+    /// (FrameWrapperSerializer's form).
     /// An ack is the text "ok".
     /// </summary>
     public class PushSession : IDisposable
@@ -30,7 +31,9 @@ namespace ServerCore
             stream = client.GetStream();
         }
 
-        public void SendChannelId(Guid channelId) => Write(Text, Encoding.UTF8.GetBytes(channelId.ToString()));
+        private Guid channelId;
+
+        public void SendChannelId(Guid channelId) => Write(Text, Encoding.UTF8.GetBytes((this.channelId = channelId).ToString()));
 
         public void SendCredentials(string login, string password) =>
             Write(Json, Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(new { login, password })));
@@ -39,7 +42,8 @@ namespace ServerCore
 
         public void Send(Guid id) => Write(Text, Encoding.UTF8.GetBytes(id.ToString()));
 
-        public void Send(RawFrameWrapper frame) => Write(Binary, StreamBuffers.BinarySerializer.Serialize(frame));
+        /// <summary>The frame with its bytes (a wrapper alone serializes without them) and the channel's id.</summary>
+        public void Send(RawFrameWrapper frame) => Write(Binary, RequestProcessors.FrameWrapperSerializer.Serialize(frame, channelId));
 
         public void Send(object value) => Write(Json, Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(value)));
 

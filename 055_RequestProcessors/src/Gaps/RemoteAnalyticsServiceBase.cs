@@ -11,7 +11,14 @@ using System;
 
 namespace ServerCore
 {
-    public class RemoteAnalyticsServiceBase
+    /// <summary>
+    /// The analysers of this server's channels whose analytics a video analytics server runs: started with
+    /// the server's external services, each channel's analyser found by its id.
+    /// </summary>
+    public abstract class RemoteAnalyticsServiceBase
     {
+        public abstract void Start();
+        public abstract void Stop();
+        public abstract bool LjB5yatctrY(Guid channelId, out AnalyserBase analyser);
     }
 }

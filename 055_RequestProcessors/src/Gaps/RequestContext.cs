@@ -33,6 +33,7 @@ namespace ServerCore
         public PerformanceCounterHub kmX5pdjxdRJ() => GetPerformanceCounterHub();
         public SystemDeviceInfo GetSystemDeviceInfo() => new SystemDeviceInfo();
         public DriveEnumerator GetDriveEnumerator() => new DriveEnumerator();
+        public DriveEnumerator ea55po26sto() => GetDriveEnumerator();
 
         /// <summary>The context of the running operation: its output writers.</summary>
         public RequestOperationContext ItsOperationContext() => new RequestOperationContext();

@@ -17,5 +17,6 @@ namespace ServerCore
         public ServerUpdateException() { }
         public ServerUpdateException(string message) : base(message) { }
         public ServerUpdateException(string message, Exception inner) : base(message, inner) { }
+        protected ServerUpdateException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
     }
 }

@@ -17,5 +17,6 @@ namespace ServerCore
         public ServerUpdateStateException() { }
         public ServerUpdateStateException(string message) : base(message) { }
         public ServerUpdateStateException(string message, Exception inner) : base(message, inner) { }
+        protected ServerUpdateStateException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
     }
 }

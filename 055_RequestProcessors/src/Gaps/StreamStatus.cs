@@ -25,5 +25,8 @@ namespace ServerCore
         public bool IsSoundHasAnySubscribers { get; }
         public bool IsErrorOnVideo => Exist && IsVideoHasAnySubscribers && !IsVideoStreamAlive;
         public bool IsErrorOnSound => Exist && IsSoundHasAnySubscribers && !IsAudioStreamAlive;
+        public bool IsEnabled => Exist;
+        /// <summary>The video bitrate in megabits per second (BitrateMBPerSec is megabits).</summary>
+        public double VideoMbps => BitrateMBPerSec;
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Diagnostics;
 using AppServices;
 
@@ -16,6 +17,14 @@ namespace ServerCore
     public class PackageArchiver
     {
         public void MPU5px54NSL(string archivePath, string folder) => System.IO.Compression.ZipFile.ExtractToDirectory(archivePath, folder);
+        /// <summary>Packs a folder into a zip file (the server's logs for GetLogs).</summary>
+        public void u9U5p9tEhxj(string folder, string archivePath) => System.IO.Compression.ZipFile.CreateFromDirectory(folder, archivePath);
+    }
+
+    /// <summary>The schema version of a settings type the configurator must send at least: this build keeps none (0).</summary>
+    public static class qstTPUXPEFDLdKSOTlX
+    {
+        public static int kafXlG2eOg(Type type) => 0;
     }
 
     public static class ProcessProviderExtensions

@@ -14,6 +14,9 @@ namespace Logging
     public class UserAccessInfo
     {
         public string UserName { get; set; }
-        public object Rights { get; set; }
+        public UserRights Rights { get; set; }
+
+        /// <summary>Whether the user may configure the server.</summary>
+        public bool HasConfigAccess() => Rights != null && Rights.CanConfigure;
     }
 }

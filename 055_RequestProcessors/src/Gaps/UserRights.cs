@@ -13,9 +13,9 @@ namespace Logging
 {
     public class UserRights
     {
-        public object ForbiddenAnalyticModules { get; set; }
+        public System.Collections.Generic.IEnumerable<System.Guid> ForbiddenAnalyticModules { get; set; }
         public bool CanEditAnalyticPlugins { get; set; }
         public bool CanConfigure { get; set; }
-        public object AllowedChannels { get; set; }
+        public System.Collections.Generic.List<System.Guid> AllowedChannels { get; set; }
     }
 }

@@ -24,9 +24,9 @@ namespace RequestProcessors
 
             // One provider type is registered under three interfaces; whether they share a single
             // instance depends on the registrar.
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IServerConfigurator, ServerConfigProvider>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ISingleServerConfigReader, ServerConfigProvider>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IServerSettingsCache, ServerConfigProvider>();
+            services.AddSingleton<IServerConfigurator, ServerConfigProvider>();
+            services.AddSingleton<ISingleServerConfigReader, ServerConfigProvider>();   // the server's own reader (045 ServerCoreModule, registered after) takes its place
+            // Not while its cache stays empty until TryGetServerSettings, which nothing in the server calls: services.AddSingleton<IServerSettingsCache, ServerConfigProvider>();
             services.AddSingleton<IServerSettingsCache, RunningServerSettingsCache>();   // the running server's settings meanwhile
 
             services.AddSingleton<ICommandHost, CommandProcessorCache>();
@@ -43,25 +43,25 @@ namespace RequestProcessors
             services.AddSingleton<IEventDispatcher, EventResponseDesigner>();
             // One per connection (WebSocketCommandLocator's scope, src/Gaps/MessageHandler.cs): services.AddSingleton<IAuthorizedEventSource, RealTimeChannelManager>();
             // One per connection (WebSocketCommandLocator's scope, src/Gaps/MessageHandler.cs): services.AddSingleton<IEventSubscriptionClient, EventSenderCommandProcessor>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<RemoteAnalyticsServiceBase, RemoteAnalyticsService>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ISecChannelResolver, RemoteAnalyticsFactory>();
+            services.AddSingleton<RemoteAnalyticsServiceBase, RemoteAnalyticsService>();
+            services.AddSingleton<ISecChannelResolver, RemoteAnalyticsFactory>();
             services.AddSingleton<IVideoAnalyticsEventSink, AnalyticsEventRouter>();
             services.AddSingleton<ICameraStatisticsProvider, CameraStatisticsClient>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IRemoteSessionFactory, ArchiveAgentFactory>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IArchiveFramesSource, ArchiveEpisodeClient>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IArchiveFrameOpener, RealTimeFrameSourceFactory>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<BackgroundServiceBase, ArchiveQueueWorker>();
+            services.AddSingleton<IRemoteSessionFactory, ArchiveAgentFactory>();
+            services.AddSingleton<IArchiveFramesSource, ArchiveEpisodeClient>();
+            services.AddSingleton<IArchiveFrameOpener, RealTimeFrameSourceFactory>();
+            services.AddSingleton<BackgroundServiceBase, ArchiveQueueWorker>();
 
             // In cloud mode channel settings come from CloudAnalyticsLauncher and an extra camera
             // registry is added; otherwise only the local provider is registered.
             if (context.IsCloudMode())
             {
-                // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IChannelSettingsStore, CloudAnalyticsLauncher>();
-                // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IAnalyticsCameraRegistry, ServerConfigSynchronizer>();
+                services.AddSingleton<IChannelSettingsStore, CloudAnalyticsLauncher>();
+                services.AddSingleton<IAnalyticsCameraRegistry, ServerConfigSynchronizer>();
             }
             else
             {
-                // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IChannelSettingsStore, CameraAnalyticsProvider>();
+                services.AddSingleton<IChannelSettingsStore, CameraAnalyticsProvider>();
             }
         }
 
@@ -77,8 +77,8 @@ namespace RequestProcessors
         }
         public override void RegisterDbClientProducts(DbClientProductRegistrar registrar, ServiceContext context)
         {
-            // Held out: its class is left out of the build (GAPS.md): registrar.AddProduct<ChannelRouteResolver>();
-            // Held out: its class is left out of the build (GAPS.md): registrar.AddProduct<ConfigRouteResolver>();
+            registrar.AddProduct<ChannelRouteResolver>();
+            registrar.AddProduct<ConfigRouteResolver>();
         }
     }
 

@@ -16,7 +16,7 @@ namespace RequestProcessors
     internal class ArchiveEpisodeClient : IArchiveFramesSource, Logging.IAnalyticsLifecycle
     {
         private readonly IArchiveFrameOpener frameOpener;
-        private readonly ICommonConfigReader configReader;
+        private readonly ICommonConfigController configReader;
 
         private readonly IRemoteSessionFactory sessionFactory;
 
@@ -24,7 +24,7 @@ namespace RequestProcessors
 
         private IArchiveDownloadSession session;
 
-        public ArchiveEpisodeClient(IRemoteSessionFactory factory, IArchiveFrameOpener opener, ICommonConfigReader reader)
+        public ArchiveEpisodeClient(IRemoteSessionFactory factory, IArchiveFrameOpener opener, ICommonConfigController reader)
         {
             sessionFactory = factory;
             frameOpener = opener;

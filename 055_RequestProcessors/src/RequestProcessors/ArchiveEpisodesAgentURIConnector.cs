@@ -42,7 +42,7 @@ namespace RequestProcessors
             var domain = "localhost";
             var port = DebugParams.Instance.DebugServicesParams.ArchiveEpisodesAgentPort;
 
-            return new Uri($"ws://{domain}:{port}/ws");
+            return new Uri($"ws://{domain}:{port}");
         }
     }
 
@@ -65,7 +65,7 @@ namespace RequestProcessors
             var configuration = new ConnectionSettings(serverUrls, authInfo);
             // The socket opens to the local default URI, and the ArchiveServiceUrl header carries
             // the actual archive service address for the agent to use.
-            configuration.GetExtraHeaders()["ArchiveServiceUrl"] = archiveEpisodeAgentUri.ToString();
+            configuration.GetExtraHeaders()["LtaUrl"] = archiveEpisodeAgentUri.ToString();
 
             // This one connection is owned by this object and shared by every upload and download
             // it starts.

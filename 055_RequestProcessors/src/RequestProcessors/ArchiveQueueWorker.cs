@@ -19,7 +19,7 @@ namespace RequestProcessors
     /// </summary>
     class ArchiveQueueWorker : BackgroundServiceBase, Logging.IAnalyticsLifecycle, IDisposable
     {
-        private readonly ICommonConfigReader configReader;
+        private readonly ICommonConfigController configReader;
         private readonly IArchiveFramesSource framesSource;
         private readonly ApiClientFactory apiClientFactory;
         private readonly IEventPublisher eventPublisher;
@@ -30,7 +30,7 @@ namespace RequestProcessors
         private readonly object syncRoot = new object();
         private readonly Logging.Logger logger = LoggerFactory.CreateLogger("ArchiveService");
 
-        public ArchiveQueueWorker(ICommonConfigReader configReader, IArchiveFramesSource framesSource, ApiClientFactory apiClientFactory, IEventPublisher eventPublisher)
+        public ArchiveQueueWorker(ICommonConfigController configReader, IArchiveFramesSource framesSource, ApiClientFactory apiClientFactory, IEventPublisher eventPublisher)
         {
             this.configReader = configReader;
             this.framesSource = framesSource;

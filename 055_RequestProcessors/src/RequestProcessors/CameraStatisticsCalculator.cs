@@ -89,7 +89,10 @@ namespace RequestProcessors
             }
             return new CameraStatistic(secChannelId, secChannel.Name,
                 dictionary,
-                space, status);
+                space, status)
+            {
+                WriteVideoMbps = secChannel.ArchiveEnabled && dictionary.TryGetValue(secChannel.ArchiveStreamType, out var archived) ? archived.BitrateMBPerSec : 0
+            };
         }
 
         private static bool StreamIsAlive(double bitrate)

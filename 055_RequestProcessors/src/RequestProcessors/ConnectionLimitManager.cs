@@ -11,12 +11,12 @@ namespace RequestProcessors
 	using ServerCore;
 	using Logging;
 
-	internal class ConnectionLimitManager : ServerComponentBase, IAnalyticsLifecycle
+	internal class ConnectionLimitManager : ServerComponentBase, IConnectionLimiter, IAnalyticsLifecycle
 	{
 		private readonly ISingleServerConfigReader _serverConfigReader;
 		private readonly IRemoteClientControl _remoteClientControl;
 		private readonly ConnectionRegistry _connectionRegistry;
-		private readonly ICommonConfigReader _commonConfigReader;
+		private readonly ICommonConfigController _commonConfigReader;
 		private readonly SemaphoreSlim _semaphore = new SemaphoreSlim(1, 1);
 		private Dictionary<string, StreamState> _userLimits = new Dictionary<string, StreamState>();
 
@@ -24,7 +24,7 @@ namespace RequestProcessors
 			ISingleServerConfigReader serverConfigReader,
 			IRemoteClientControl remoteClientControl,
 			ConnectionRegistry connectionRegistry,
-			ICommonConfigReader commonConfigReader)
+			ICommonConfigController commonConfigReader)
 		{
 			_serverConfigReader = serverConfigReader;
 			_remoteClientControl = remoteClientControl;

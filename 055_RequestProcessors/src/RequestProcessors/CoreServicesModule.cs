@@ -19,11 +19,11 @@ namespace RequestProcessors
         /// </summary>
         public override void RegisterServices(ServiceRegistrar services, ServiceContext context)
         {
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IConnectionLimiter, ConnectionLimitManager>();
+            services.AddSingleton<IConnectionLimiter, ConnectionLimitManager>();
             services.AddSingleton<ConnectionRegistry, RemoteConnectionTracker>();
             services.AddSingleton<IEventPublisher, CoreEventPublisher>();   // src/Gaps
             services.AddSingleton<IRemoteConnectionRegistry, LockedConnectionRegistry>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IRemoteClientControl, MultiServerClientConnectionsService>();
+            services.AddSingleton<IRemoteClientControl, MultiServerClientConnectionsService>();
         }
     }
 }

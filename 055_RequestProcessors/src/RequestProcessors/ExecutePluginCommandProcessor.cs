@@ -12,10 +12,11 @@ namespace RequestProcessors
 	[ServerCore.CommandHandlerAttribute(CommandType.ExecutePluginCommand)]
 	internal class ExecutePluginCommandProcessor : BaseCommandProcessor<ExecutePluginCommandCommand>
 	{
-		private readonly ServerCore.AnalyticsSessionProvider analyticsServerClient;
+		// The server's plug-in commands (as the typed ExecutePluginCommandRequest's): the channel's analyst of the id, else its function.
+		private readonly ServerCore.PluginCommandExecutor analyticsServerClient;
 		public ExecutePluginCommandProcessor(ServerCore.CommandContext connectionController,
 			ServerCore.ClientResponder commandResponseFactory,
-			ServerCore.AnalyticsSessionProvider analyticsServerClient)
+			ServerCore.PluginCommandExecutor analyticsServerClient)
 			: base(connectionController, commandResponseFactory) => this.analyticsServerClient = analyticsServerClient;
 
         protected override async Task ProcessCommandAsync(ExecutePluginCommandCommand c)
@@ -55,25 +56,8 @@ namespace RequestProcessors
 				return null;
 			}
 
-			return GetSession(command).ProcessAnalystCommand(command.ClientId, command.PluginId, objectFromBytes);
+			return analyticsServerClient.ExecuteCommand(command.ChannelIds.First(), command.PluginId, objectFromBytes);
 
-		}
-
-		private ServerCore.AnalyticsSession GetSession(PluginCommand c)
-		{
-			Guid id = c.ChannelIds.First();
-
-            ServerCore.AnalyticsSession pluginsRunningLocally;
-
-            if (ServerCore.AnalyticsFeatureSwitch.IsEnabled())
-			{
-				pluginsRunningLocally = analyticsServerClient.GetRemoteSession(id);
-			}
-			else
-			{
-				pluginsRunningLocally = analyticsServerClient.GetLocalSession(id);
-			}
-			return pluginsRunningLocally;
 		}
 	}
 }

@@ -45,7 +45,7 @@ namespace RequestProcessors
                 _authorized = TryAuthorize(bytes);
                 if (!_authorized)
                 {
-                    _channel.Close(WebSocketCloseStatus.ProtocolError, "incorrect authorization command.");
+                    _channel.CloseAsync(WebSocketCloseStatus.ProtocolError, "incorrect authorization command.");
                     return;
                 }
             }
@@ -65,8 +65,8 @@ namespace RequestProcessors
         private bool TryAuthorize(byte[] bytes)
         {
             var binaryFrame = new BinaryFrame(bytes);
-            var userName = binaryFrame.BinaryFrameHeader.Usr;
-            var passHash = binaryFrame.BinaryFrameHeader.PwdH;
+            var userName = binaryFrame.BinaryFrameHeader.UserName;
+            var passHash = binaryFrame.BinaryFrameHeader.PasswordHash;
 
             if (string.IsNullOrEmpty(userName) || string.IsNullOrEmpty(passHash))
             {

@@ -29,7 +29,7 @@ namespace RequestProcessors
 
             var targetServer = new ServerUrls(url);
             
-            var mc = new ArchiveHttpClient(AuthInfo);
+            var mc = new ArchiveHttpClient(GetContext());
             var result = TaskLauncher.RunTaskSynchronously(async () => await mc.SendRequestAndSaveResponseToStreamAsync(targetServer, null));
             
             if (!result)

@@ -21,7 +21,7 @@ namespace RequestProcessors
 {
     internal class MultiServerClientConnectionsService : IRemoteClientControl, IAnalyticsLifecycle
     {
-        private readonly ICommonConfigReader commonConfigReader;
+        private readonly ICommonConfigController commonConfigReader;
         private readonly ISingleServerConfigReader singleServerConfigReader;
         private readonly ConnectionRegistry clientConnectionsProvider;
         private readonly AgentSettings agentSettings;
@@ -30,7 +30,7 @@ namespace RequestProcessors
         private WebSocketConnection manipulatorClient;
         private readonly Logger log = LoggerFactory.GetLogger("MultiServerClientConnectionsService");
         private readonly SemaphoreSlim semaphore = new SemaphoreSlim(1, 1);
-        public MultiServerClientConnectionsService(ICommonConfigReader commonConfigReader, ISingleServerConfigReader singleServerConfigReader, ConnectionRegistry clientConnectionsProvider, AgentSettings agentSettings)
+        public MultiServerClientConnectionsService(ICommonConfigController commonConfigReader, ISingleServerConfigReader singleServerConfigReader, ConnectionRegistry clientConnectionsProvider, AgentSettings agentSettings)
         {
             this.commonConfigReader = commonConfigReader;
             this.singleServerConfigReader = singleServerConfigReader;
@@ -160,7 +160,7 @@ namespace RequestProcessors
             var currentClient = new ConnectionSettings(lastManipulatorUrls, lastAuthInfo);
             manipulatorClient = new WebSocketConnection(currentClient, this.agentSettings);
             manipulatorClient.Connected += OnWebSocketConnected;
-            await manipulatorClient.ConnectAsync();
+            await manipulatorClient.StartAsync();
         }
 
         private async void OnWebSocketConnected()

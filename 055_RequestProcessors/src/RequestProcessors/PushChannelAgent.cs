@@ -52,6 +52,10 @@ namespace RequestProcessors
 
             _session = new ServerCore.PushSession();
             SetServerAddress(host, port);
+            // A broken link fails the worker, so the manager starts the channel's agent again.
+            MaxFailedPasses = 1;
+            // A channel's config may keep no settings of a stream (then its format is unknown).
+            Func<StreamTypes, object> format = type => channel.StreamsSettings.TryGetValue(type, out var settings) ? (object)settings.Parameters?.StreamFormat : null;
 
             _channelDefinition = new PushChannelDefinition
             {
@@ -62,10 +66,10 @@ namespace RequestProcessors
                 Password = channel.Password,
                 DevTypeId = channel.DevTypeId,
                 PushDeviceChannel = true,
-                MainStreamFormat = channel.StreamsSettings[StreamTypes.Main].Parameters.StreamFormat,
-                AltStreamFormat = channel.StreamsSettings[StreamTypes.Alternative].Parameters.StreamFormat,
-                SecondAltStreamFormat = channel.StreamsSettings[StreamTypes.SecondAlternative].Parameters.StreamFormat,
-                ThirdAltStreamFormat = channel.StreamsSettings[StreamTypes.ThirdAlternative].Parameters.StreamFormat
+                MainStreamFormat = format(StreamTypes.Main),
+                AltStreamFormat = format(StreamTypes.Alternative),
+                SecondAltStreamFormat = format(StreamTypes.SecondAlternative),
+                ThirdAltStreamFormat = format(StreamTypes.ThirdAlternative)
             }; 
         }
 

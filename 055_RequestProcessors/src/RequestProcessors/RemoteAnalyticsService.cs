@@ -54,7 +54,7 @@ namespace RequestProcessors
         /// </summary>
         bool IsDisabled() => apiClientFactory.VZR5RS0ClCq();
 
-        public void Start()
+        public override void Start()
         {
             // A new token source on every Start, so a restart after Stop gets a token that is not
             // already cancelled.
@@ -72,7 +72,7 @@ namespace RequestProcessors
             TaskLauncher.LaunchTask(RunAsync, "Exception during task execution");
         }
 
-        public void Stop()
+        public override void Stop()
         {
             if(IsDisabled())
             {
@@ -90,7 +90,7 @@ namespace RequestProcessors
             analysers.Clear();
         }
 
-        public bool LjB5yatctrY(Guid channelId, out AnalyserBase analyser) => analysers.TryGetValue(channelId, out analyser);
+        public override bool LjB5yatctrY(Guid channelId, out AnalyserBase analyser) => analysers.TryGetValue(channelId, out analyser);
 
         void OnChannelStarted(Guid channelId)
         {

@@ -48,7 +48,7 @@ namespace RequestProcessors {
       return $"[Camera: {channelConfig.Name} ({channelConfig.Id}), Videoanalytics server: {currentServerUrls}]";
     }
 
-    public async Task StartRemoteAnalysisAsync() {
+    public override async Task StartRemoteAnalysisAsync() {
       try {
         await _startSemaphore.WaitAsync();
         try {
@@ -63,7 +63,7 @@ namespace RequestProcessors {
       }
     }
 
-    public async Task StopRemoteAnalysisAsync() {
+    public override async Task StopRemoteAnalysisAsync() {
       await _startSemaphore.WaitAsync();
       try {
         await StopVideoAnalyticsIfIsRunning();
@@ -71,12 +71,12 @@ namespace RequestProcessors {
       finally {
         _startSemaphore.Release();
 
-        var @event = new VideoAnalyticsServerDisconnectedEvent();
+        var @event = new VideoAnalyticsServerDisconnectedEvent(_channel.ChannelId);
         SendEvent(@event);
       }
     }
 
-    public async Task<object> SendPluginCommandAsync(PluginCommand pluginCommand) {
+    public override async Task<object> SendPluginCommandAsync(PluginCommand pluginCommand) {
       var command =
         CommandFactory.CreatePluginCommand(pluginCommand);
       var responseCommand =
@@ -150,7 +150,7 @@ namespace RequestProcessors {
       _vas26ServerClient.Disconnected += VAS26ServerClientOnDisconnected;
       _vas26ServerClient.MessageReceived += VAS26ServerClientOnEventReceived;
       _vas26ServerClient.ReconnectFailed += VAS26ServerClientOnConnectionLost;
-      await _vas26ServerClient.ConnectAsync();
+      await _vas26ServerClient.StartAsync();
     }
 
     private void VAS26ServerClientOnEventReceived(CommandResponse message) {

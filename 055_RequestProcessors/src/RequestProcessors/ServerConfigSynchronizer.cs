@@ -17,6 +17,7 @@ namespace RequestProcessors
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
+    using TaskUtility = Gardalor.Util.TaskUtility;
 
     /// <summary>
     /// Передает настройки видеоаналитики на сервер,
@@ -50,7 +51,7 @@ namespace RequestProcessors
         /// </summary>
         /// <param name="configProvider">The configuration provider.</param>
         /// <param name="commonConfigReader">The common configuration reader service.</param>
-        public ServerConfigSynchronizer(ISingleServerConfigReader configProvider, ICommonConfigReader commonConfigReader)
+        public ServerConfigSynchronizer(ISingleServerConfigReader configProvider, ICommonConfigController commonConfigReader)   // the change event is the controller's (029)
         {
             _configProvider = configProvider;
             // The handler is attached before the worker starts, so a change event from the first

@@ -234,7 +234,7 @@ namespace RequestProcessors {
 		}
 
 		private void PublishCertificateChanged(SslCertificate newCert) {
-			if(currentSettings.SslCertificate.Info.Name != newCert.Info.Name) {
+			if(currentSettings.SslCertificate?.Info?.Name != newCert?.Info?.Name) { // this server's default settings keep no certificate
 
 				SslCertificateChangedEvent rawEvent = new SslCertificateChangedEvent(Environment.MachineName, newCert.Info.Name);
 				string nam = String.Empty;

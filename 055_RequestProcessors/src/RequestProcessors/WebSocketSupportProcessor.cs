@@ -18,14 +18,14 @@ namespace RequestProcessors
 
         public WebSocketSupportProcessor(RequestContext clientProvider)
         {
-            _timeSettings = clientProvider.GetHttpClient();
+            _timeSettings = clientProvider.GetGatewayClient();
         }
 
         public override void ProcessRequest()
         {
             try
             {
-                var format = ResponseFormatter.Create(RequestParameters, GetUsedInput().GetParameters(), true);
+                var format = ResponseFormatter.Create(RequestParameters, GetUsedInput().GetHeaders(), true);
                 bool webSocketSupported = _timeSettings.IsIsKeepAliveSupported();
                 var response = new WebSocketSupportResponse { IsWebSocketSupported = webSocketSupported };
                 var responseString = format.Serialize(response);

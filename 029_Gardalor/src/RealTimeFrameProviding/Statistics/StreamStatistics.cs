@@ -37,8 +37,12 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
 			return size != null;
 		}
 
-		public void SetStreamSize(int width, int height) =>
-			_size = new StreamSizeStatistic { Size = new StreamFrameSize { rXXJBSMeYUs = width, kfBJBLxGB5x = height } };
+		public void SetStreamSize(int width, int height)
+		{
+			var size = _size?.Size;
+			if (size == null || size.rXXJBSMeYUs != width || size.kfBJBLxGB5x != height)
+				_size = new StreamSizeStatistic { Size = new StreamFrameSize { rXXJBSMeYUs = width, kfBJBLxGB5x = height } };
+		}
 
 		/// <summary>Takes a frame of the stream: its size in bytes and when it came (UTC).</summary>
 		public void AddFrame(DateTime timeUtc, int bytes)
