@@ -830,6 +830,9 @@ namespace Tests.CameraStreamsStatistics
             // The server's events of the channel, as the gateway's info channel (subscribed to the channel) receives them.
             var raw = ReadStreamUntil("/cameraevents?channelid=" + _camera + "&login=operator&password=hash1", "Content-Type: event, ");
             Assert.Contains("--myboundary\r\nContent-Type: event, \r\n", raw);
+            // The info channel sends from its start: the subscription may land after the first event.
+            for (var i = 0; i < 100 && _subscriptions.IsEmpty; i++)
+                System.Threading.Thread.Sleep(100);
             var subscription = _subscriptions.First().ChannelEventSubscriptions.Single();
             Assert.Equal(_camera, subscription.ChannelId);
             Assert.Equal(Gardalor.RealTimeFrameProviding.ChannelEventTypes.All, subscription.ChannelEventTypes);

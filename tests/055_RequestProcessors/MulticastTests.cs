@@ -35,7 +35,6 @@ namespace Tests.Multicast
             {
                 var port = ((IPEndPoint)receiver.Client.LocalEndPoint).Port;
                 receiver.JoinMulticastGroup(group, local);
-                receiver.Client.ReceiveTimeout = 3000;
                 var channel = CameraKitHost.MjpegChannel(camera);
                 channel.MulticastEnabled = true;
                 channel.MulticastGroup = group.ToString();
@@ -81,31 +80,26 @@ namespace Tests.Multicast
         /// <summary>The first whole frame the group's datagrams carry (header: sequence, chunk count, chunk, frame length, chunk length), null on a timeout.</summary>
         private static byte[] ReceiveFrame(UdpClient receiver)
         {
-            try
+            int sequence = 0, received = 0;
+            byte[] frame = null;
+            // Polled: under Mono a receive timeout restarts whenever the collector interrupts the waiting thread.
+            while (receiver.Client.Poll(3000000, SelectMode.SelectRead))
             {
-                int sequence = 0, received = 0;
-                byte[] frame = null;
-                while (true)
+                var packet = receiver.Receive(ref Any);
+                var header = Enumerable.Range(0, 5).Select(i => BitConverter.ToInt32(packet, i * 4)).ToArray();
+                if (header[2] == 0)
                 {
-                    var packet = receiver.Receive(ref Any);
-                    var header = Enumerable.Range(0, 5).Select(i => BitConverter.ToInt32(packet, i * 4)).ToArray();
-                    if (header[2] == 0)
-                    {
-                        sequence = header[0];
-                        received = 0;
-                        frame = new byte[header[3]];
-                    }
-                    if (frame == null || header[0] != sequence)
-                        continue;
-                    Array.Copy(packet, 20, frame, header[2] * 1380, header[4]);
-                    if (++received == header[1])
-                        return frame;
+                    sequence = header[0];
+                    received = 0;
+                    frame = new byte[header[3]];
                 }
+                if (frame == null || header[0] != sequence)
+                    continue;
+                Array.Copy(packet, 20, frame, header[2] * 1380, header[4]);
+                if (++received == header[1])
+                    return frame;
             }
-            catch (SocketException)
-            {
-                return null;
-            }
+            return null;
         }
     }
 }

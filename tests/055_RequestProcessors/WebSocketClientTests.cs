@@ -185,7 +185,9 @@ namespace Tests.RequestProcessors
 
                 Assert.True(source.IsAuthorized(query));
                 running.DeliverEvent(visualisation);
-                Assert.False(source.GetSessionAsync(CancellationToken.None).Wait(1000));
+                var waiting = new CancellationTokenSource();
+                Assert.False(source.GetSessionAsync(waiting.Token).Wait(1000));
+                waiting.Cancel();
                 source.Dispose();
             }
             finally

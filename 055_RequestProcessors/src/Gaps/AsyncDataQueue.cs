@@ -31,11 +31,10 @@ namespace Gardalor
                 if (IsDisposed)
                     return default(T);
                 WaitHandle handle;
+                // The handle comes only with an empty queue (a struct item can't tell that by null).
                 var item = Dequeue(out handle);
-                if (item != null)
-                    return item;
                 if (handle == null)
-                    handle = GetWaitHandle();
+                    return item;
                 await WaitAsync(handle, cancellationToken).ConfigureAwait(false);
             }
         }

@@ -26,11 +26,7 @@ namespace ServerCore
 
         public CommonConfig GetSingleUserConfig(ClientsConfigPriority priority)
         {
-            dynamic request = Activator.CreateInstance(Type.GetType(CommonConfigRequestType, true));
-            request.ServerUrls = _serverUrls;
-            request.AuthInfo = _authInfo;
-            request.ServerUrl = _serverUrls?.LocalUrl;
-            var answers = ServerCommandExecutor.ExecuteServerCommand((Gardalor.ClientServer.ServerRequest)request);
+            var answers = ServerCommandExecutor.ExecuteServerCommand(CreateRequest(CommonConfigRequestType, _serverUrls, _authInfo));
             if (answers.Count == 0)
                 throw new InvalidOperationException("No config came from " + _serverUrls.LocalUrl);
             return (CommonConfig)answers[0];
@@ -42,11 +38,18 @@ namespace ServerCore
         /// </summary>
         public ServerLocation GetStorageLocation(bool withChecks)
         {
-            dynamic request = Activator.CreateInstance(Type.GetType("Gardalor.ConfigProviding.GetStorageLocationRequest, 010_AnalystConfiguration", true));
-            request.ServerUrls = _serverUrls;
-            request.AuthInfo = _authInfo;
-            request.ServerUrl = _serverUrls?.LocalUrl;
-            return (ServerLocation)ServerCommandExecutor.ExecuteServerCommand((Gardalor.ClientServer.ServerRequest)request)[0];
+            return (ServerLocation)ServerCommandExecutor.ExecuteServerCommand(
+                CreateRequest("Gardalor.ConfigProviding.GetStorageLocationRequest, 010_AnalystConfiguration", _serverUrls, _authInfo))[0];
+        }
+
+        /// <summary>010's request of the type named (made by name), to the server at the URL as the user.</summary>
+        internal static Gardalor.ClientServer.ServerRequest CreateRequest(string typeName, ServerUrls serverUrls, AuthInfo authInfo)
+        {
+            dynamic request = Activator.CreateInstance(Type.GetType(typeName, true));
+            request.ServerUrls = serverUrls;
+            request.AuthInfo = authInfo;
+            request.ServerUrl = serverUrls?.LocalUrl;
+            return request;
         }
     }
 }

@@ -1,4 +1,3 @@
-using System;
 using Gardalor;
 using Gardalor.Config;
 using Gardalor.ClientServer;
@@ -25,10 +24,7 @@ namespace ServerCore
 
         public void SaveConfig(CommonConfig config)
         {
-            dynamic request = Activator.CreateInstance(Type.GetType(SaveConfigRequestType, true));
-            request.ServerUrls = _serverUrls;
-            request.AuthInfo = _authInfo;
-            request.ServerUrl = _serverUrls?.LocalUrl;
+            dynamic request = ConfigProvider.CreateRequest(SaveConfigRequestType, _serverUrls, _authInfo);
             request.CommonConfig = config;
             ServerCommandExecutor.ExecuteServerCommand((Gardalor.ClientServer.ServerRequest)request);
         }
