@@ -63,7 +63,8 @@ namespace Tests.ServerArchive
                     ChannelIds = new List<Guid> { channel.Id }, ZoneIds = new List<Guid> { till.Id },
                     Intervals = new List<Gardalor.Action_.TimeInterval>(), ScheduledReportType = ScheduledReportType.Xlsx
                 };
-                var counts = new PeopleCountingScheduledReportSettings(TimeSpan.FromMinutes(15))
+                // Hour periods: the report drops a day's end shorter than a period, so an hour across midnight keeps both its parts.
+                var counts = new PeopleCountingScheduledReportSettings(TimeSpan.FromHours(1))
                 {
                     ChannelIds = new List<Guid> { door.Id }, Intervals = new List<Gardalor.Action_.TimeInterval>(), ScheduledReportType = ScheduledReportType.Csv
                 };

@@ -154,7 +154,7 @@ namespace Tests.ScheduledReports
         {
             var registry = PluginFolder.Load(null, "049_PeopleCountingPlugin", "051_HeatmapTracking");
             var moduleId = new Guid("3FD6A594-8795-44F9-B1E1-8D53112E518C");
-            var channel = Schedule(moduleId, "Door", new PeopleCountingScheduledReportSettings(TimeSpan.FromMinutes(15))
+            var channel = Schedule(moduleId, "Door", new PeopleCountingScheduledReportSettings(TimeSpan.FromHours(1))
             {
                 Intervals = new List<Gardalor.Action_.TimeInterval>(), ScheduledReportType = ScheduledReportType.Csv
             }, new ScheduledReportDelivery { FilePath = _folder });
@@ -175,6 +175,7 @@ namespace Tests.ScheduledReports
                 Assert.Single(Directory.GetFiles(_folder));
                 Assert.Matches(@"^Door report_.* Door\.csv$", Path.GetFileName(file));
                 // The counts of the hour before the run (the module's totals before it: 10 in, 4 out; after: 15, 7).
+            // (Hour periods: the report drops a day's end shorter than a period, so an hour across midnight keeps both its parts.)
                 var lines = File.ReadAllLines(file);
                 Assert.Equal("From;To;In;Out", lines[1]);
                 Assert.Equal(5, lines.Skip(2).Sum(l => int.Parse(l.Split(';')[2])));
