@@ -120,22 +120,7 @@ namespace CameraStreamsStatistics
     /// <summary>Credentials from an HTTP Basic Authorization header ("Basic base64(login:password)").</summary>
     internal static class HeaderAuthInfoFactory
     {
-        public static AuthInfo FromHeader(string authorization, string userType)
-        {
-            var value = authorization.Trim();
-            if (value.StartsWith("Basic ", StringComparison.OrdinalIgnoreCase))
-                value = value.Substring(6).Trim();
-            string decoded;
-            try
-            {
-                decoded = Encoding.UTF8.GetString(Convert.FromBase64String(value));
-            }
-            catch (FormatException)
-            {
-                return AuthInfo.CreateFromStrings(null, null);
-            }
-            var colon = decoded.IndexOf(':');
-            return colon < 0 ? AuthInfo.CreateFromStrings(decoded, null) : AuthInfo.CreateFromStrings(decoded.Substring(0, colon), decoded.Substring(colon + 1));
-        }
+        public static AuthInfo FromHeader(string authorization, string userType) =>
+            ServerCore.Authenticator.ParseBasicAuthorization(authorization, null) ?? AuthInfo.CreateFromStrings(null, null);
     }
 }

@@ -37,14 +37,15 @@ namespace App.Client.PluginLoading
         internal static void PublishDeviceTypes()
         {
             foreach (var deviceType in Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().PluginsMap.Values.ToList())
+            {
                 ServerCore.AnalyticsQueryCatalog.GetInstance().DeviceTypes[deviceType.DevTypeId] =
                     new Logging.DeviceTypeDescriptor(deviceType.DevTypeId, deviceType.OutputSoundCodec);
-            // each driver's device type is one camera model of its maker (055 `cameras`, the REST channel settings)
-            foreach (var deviceType in Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().PluginsMap.Values.ToList())
+                // each driver's device type is one camera model of its maker (055 `cameras`, the REST channel settings)
                 ServerCore.AnalyticsQueryCatalog.GetInstance().Models[deviceType.DevTypeId] = new Dictionary<Guid, Gardalor.Config.CameraModelDescriptor>
                 {
                     [deviceType.DevTypeId] = new Gardalor.Config.CameraModelDescriptor { Id = deviceType.DevTypeId, Name = deviceType.PluginName + " " + deviceType.DevTypeId, Manufacturer = deviceType.PluginName }
                 };
+            }
             // and to the config storage's device catalogue (010), which the REST configuration checks a channel's model against
             foreach (var deviceType in Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().PluginsMap.Values.ToList())
                 a010::AppEnvironment.AnalystRegistry.GetEventRegistry().AddModel(new a010::Gardalor.Config.DeviceModelInfo

@@ -73,10 +73,17 @@ namespace ServerCore
         public string ToBaseUri(string hostName)
         {
             int port = host.ServerPorts?.GetPort() ?? 8080;
-            var portsFile = Path.Combine(AppServices.ServerPaths.GetConfigDirectory(), "netports");
-            if (File.Exists(portsFile))
-                int.TryParse(File.ReadAllText(portsFile).Split(' ')[0], out port);
+            var ports = ReadNetPorts();
+            if (ports.Length > 0)
+                int.TryParse(ports[0], out port);
             return "http://" + hostName + ":" + port;
+        }
+
+        /// <summary>The numbers of Config/netports (request port, web API port) the network server took; none before it wrote them.</summary>
+        internal static string[] ReadNetPorts()
+        {
+            var portsFile = Path.Combine(AppServices.ServerPaths.GetConfigDirectory(), "netports");
+            return File.Exists(portsFile) ? File.ReadAllText(portsFile).Split(' ') : new string[0];
         }
     }
 }

@@ -95,9 +95,8 @@ namespace RequestProcessors
         /// </summary>
         public void SignIn(ClientWebSocketController connection, string authorization)
         {
-            var credentials = Encoding.UTF8.GetString(Convert.FromBase64String(authorization.Substring("Basic ".Length).Trim())).Split(new[] { ':' }, 2);
-            var authInfo = AuthInfo.CreateFromStrings(credentials[0], credentials.Length > 1 ? credentials[1] : string.Empty);
-            if (_authorizator.TryGetAuthenticatedUser(authInfo) == null && !_authorizator.AuthenticateSuperUser(authInfo))
+            var authInfo = Authenticator.ParseBasicAuthorization(authorization, string.Empty);
+            if (authInfo == null || _authorizator.TryGetAuthenticatedUser(authInfo) == null && !_authorizator.AuthenticateSuperUser(authInfo))
                 return;
             connection.AuthInfo = authInfo;
             connection.Commands = new CommandProcessorCache(_locator);

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Threading.Tasks;
 using Gardalor.ClientServer;
 
@@ -34,8 +33,7 @@ namespace ServerCore
         /// </summary>
         public bool IsIsKeepAliveSupported()
         {
-            var portsFile = Path.Combine(AppServices.ServerPaths.GetConfigDirectory(), "netports");
-            var ports = File.Exists(portsFile) ? File.ReadAllText(portsFile).Split(' ') : new string[0];
+            var ports = HostServerCore.ReadNetPorts();
             return ports.Length > 1 && int.TryParse(ports[1], out var port) && port > 0;
         }
     }
