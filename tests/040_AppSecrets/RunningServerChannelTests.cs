@@ -45,15 +45,11 @@ namespace Tests.RealTimeCore
             foreach (var plugin in new[] { "003_AutoZoomPlugins.dll", "035_AutoZoom.dll", "042_MotionBlur.dll", "044_MotionBlurPlugin.dll", "024_MotionDetection.dll", "MotionDetector.dll", "libMotionDetector.so" })
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, plugin), Path.Combine(app, "Plugins", plugin));
 
-            // a 40x40 white square crossing a grey picture, 12 pixels a frame
-            var video = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".h264");
-            using (var ffmpeg = Process.Start(new ProcessStartInfo("ffmpeg", "-hide_banner -loglevel error -y -f lavfi -i \"color=c=gray:s=320x240:r=10[bg];color=c=white:s=40x40:r=10[box];"
-                + "[bg][box]overlay=x='20+mod(n*12,240)':y=100:shortest=1\" -frames:v 20 -c:v libx264 -g 5 -bf 0 -pix_fmt yuv420p -f h264 " + video) { UseShellExecute = false }))
-                Assert.True(ffmpeg.WaitForExit(60000) && ffmpeg.ExitCode == 0);
-            var moving = File.ReadAllBytes(video);
-            File.Delete(video);
-            // ffmpeg's test pattern as MJPEG for the camera's HTTP stream (issues 13 and 20: an MJPEG channel through the kit, decoded in process)
-            var jpegs = CameraKitHost.MakeVideo("-c:v mjpeg", "mjpeg", 20, "320x240");
+            // a 40x40 white square crossing a grey picture, 12 pixels a frame: H.264 for the RTSP stream, MJPEG for the HTTP one
+            // (issues 13 and 20: an MJPEG channel through the kit, decoded in process; issue 55: its motion and zoom too)
+            const string square = "\"color=c=gray:s=320x240:r=10[bg];color=c=white:s=40x40:r=10[box];[bg][box]overlay=x='20+mod(n*12,240)':y=100:shortest=1\"";
+            var moving = CameraKitHost.MakeVideo("-c:v libx264 -g 5 -bf 0 -pix_fmt yuv420p", "h264", 20, source: square);
+            var jpegs = CameraKitHost.MakeVideo("-c:v mjpeg", "mjpeg", 20, source: square);
             using (var camera = new StandInCamera(moving, jpegs, "admin", "secret"))
             {
                 var channel = CameraKitHost.RtspChannel(camera);
@@ -64,6 +60,7 @@ namespace Tests.RealTimeCore
                 channel.AttachedAnalysts.Add(autoZoom);
                 var mjpeg = CameraKitHost.MjpegChannel(camera);
                 mjpeg.IsMotionDetectorEnabled = true;
+                mjpeg.Zones.Add(new MDZoneDef { Name = "whole picture", MinObjWidth = 0.05f, MinObjHeight = 0.05f });
                 mjpeg.UseAnalysts = true;
                 mjpeg.AttachedAnalysts.Add(autoZoom);
                 var dataDirectory = ServerPaths.DataDirectory;
@@ -104,11 +101,12 @@ namespace Tests.RealTimeCore
                     server.BeginErrorReadLine();
                     Func<string, bool> logged = text => { lock (log) return log.ToString().Contains(text); };
                     var end = DateTime.UtcNow.AddSeconds(120);
-                    while (DateTime.UtcNow < end && !server.HasExited && !(logged("first frame archived") && logged("first event AutoZoomEvent") && logged(mjpeg.Id + "): first decoded picture given")))
+                    while (DateTime.UtcNow < end && !server.HasExited && !(logged("first frame archived") && logged("first event AutoZoomEvent") && logged("Plug-in event AutoZoomEvent on channel " + mjpeg.Id)))
                         Thread.Sleep(500);
                     try
                     {
-                        var output = log.ToString();
+                        string output;
+                        lock (log) output = log.ToString();
                         Assert.True(logged("Licence check: no licence found."), output);
                         Assert.True(logged("Driver plug-in registered"), output);
                         Assert.True(logged("Channel " + channel.Name + " (" + channel.Id + ") started."), output);
@@ -121,16 +119,19 @@ namespace Tests.RealTimeCore
                         Assert.True(logged(channel.Id + "): first decoded picture given to the analysis (320x240)."), output);
                         Assert.True(logged(mjpeg.Id + "): first decoded picture given to the analysis (320x240)."), output);
                         var lines = output.Split('\n');
-                        var found = lines.First(l => l.Contains("Motion detection on channel " + channel.Name + " (" + channel.Id + "): first objects "));
-                        var objects = found.Substring(found.IndexOf("first objects ") + 14).Trim().Split(';').Select(o => System.Windows.Rect.Parse(o.Trim())).ToList();
-                        var union = objects.Aggregate(System.Windows.Rect.Union);
-                        Assert.True(Math.Abs(union.Y - 100 / 240.0) < 0.02 && Math.Abs(union.Height - 40 / 240.0) < 0.02, found);   // the square's rows
-                        // the first zoom is for those objects: a square 2.5 times their larger side, centred on them, moved into the picture
-                        var zoom = lines.First(l => l.Contains("Plug-in event AutoZoomEvent on channel " + channel.Id + ": ZoomRect="));
-                        var r = System.Windows.Rect.Parse(zoom.Substring(zoom.IndexOf("ZoomRect=") + 9).Trim());
-                        double side = 2.5 * Math.Max(union.Width, union.Height);
-                        double x = Math.Min(Math.Max(union.X + union.Width / 2 - side / 2, 0), 1 - side), y = Math.Min(Math.Max(union.Y + union.Height / 2 - side / 2, 0), 1 - side);
-                        Assert.True(Math.Abs(r.Width - side) < 1e-6 && Math.Abs(r.Height - side) < 1e-6 && Math.Abs(r.X - x) < 1e-6 && Math.Abs(r.Y - y) < 1e-6, found + "\n" + zoom);
+                        foreach (var watched in new[] { channel, mjpeg })   // over RTSP and over HTTP MJPEG (whose pictures the kit stamps with their time)
+                        {
+                            var found = lines.First(l => l.Contains("Motion detection on channel " + watched.Name + " (" + watched.Id + "): first objects "));
+                            var objects = found.Substring(found.IndexOf("first objects ") + 14).Trim().Split(';').Select(o => System.Windows.Rect.Parse(o.Trim())).ToList();
+                            var union = objects.Aggregate(System.Windows.Rect.Union);
+                            Assert.True(Math.Abs(union.Y - 100 / 240.0) < 0.02 && Math.Abs(union.Height - 40 / 240.0) < 0.02, found);   // the square's rows
+                            // the first zoom is for those objects: a square 2.5 times their larger side, centred on them, moved into the picture
+                            var zoom = lines.First(l => l.Contains("Plug-in event AutoZoomEvent on channel " + watched.Id + ": ZoomRect="));
+                            var r = System.Windows.Rect.Parse(zoom.Substring(zoom.IndexOf("ZoomRect=") + 9).Trim());
+                            double side = 2.5 * Math.Max(union.Width, union.Height);
+                            double x = Math.Min(Math.Max(union.X + union.Width / 2 - side / 2, 0), 1 - side), y = Math.Min(Math.Max(union.Y + union.Height / 2 - side / 2, 0), 1 - side);
+                            Assert.True(Math.Abs(r.Width - side) < 1e-6 && Math.Abs(r.Height - side) < 1e-6 && Math.Abs(r.X - x) < 1e-6 && Math.Abs(r.Y - y) < 1e-6, found + "\n" + zoom);
+                        }
                         // the event went through the server's event entry into the channel (its analyser hands it to the archive)
                         Assert.True(logged(channel.Id + "): first event AutoZoomEvent (Alerts) to the archive."), output);
                         // a client's event stream and subscription: the server has their processors, and refuses both without a key

@@ -87,12 +87,12 @@ namespace Tests.CameraKit
                 Login = camera.Login, Password = camera.Password, ArchiveEnabled = true };
         }
 
-        /// <summary>Pictures made by ffmpeg from its test pattern: H.264 (Annex-B or MP4) or MJPEG.</summary>
-        public static byte[] MakeVideo(string codecArguments, string format, int frames, string size = "160x120")
+        /// <summary>Pictures made by ffmpeg from its test pattern (or the lavfi source given): H.264 (Annex-B or MP4) or MJPEG.</summary>
+        public static byte[] MakeVideo(string codecArguments, string format, int frames, string size = "160x120", string source = null)
         {
             string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + "." + format);
             ProcessStartInfo start = new ProcessStartInfo("ffmpeg",
-                "-hide_banner -loglevel error -y -f lavfi -i testsrc=size=" + size + ":rate=10 -frames:v " + frames + " " + codecArguments + " -f " + format + " " + file)
+                "-hide_banner -loglevel error -y -f lavfi -i " + (source ?? "testsrc=size=" + size + ":rate=10") + " -frames:v " + frames + " " + codecArguments + " -f " + format + " " + file)
             {
                 UseShellExecute = false,
                 RedirectStandardError = true

@@ -46,7 +46,9 @@ namespace Mp4Boxes
                 return;
             }
 
-            PublishPrimaryFrame(new RawMJPEGFrame(FramePool.Allocate(data.GetArray(), data.GetOffset(), data.GetCount())));
+            var frame = new RawMJPEGFrame(FramePool.Allocate(data.GetArray(), data.GetOffset(), data.GetCount()));
+            StreamProviderBase.StampFrameTime(frame);
+            PublishPrimaryFrame(frame);
         }
     }
 
