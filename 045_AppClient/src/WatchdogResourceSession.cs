@@ -22,7 +22,7 @@ namespace App.Client
 
 		public string GetStatusText() => watchdog.FindWatchdogPort();
 
-		/// <summary>A port's client in 055's form is not joined to the host's board client (GAPS.md).</summary>
+		/// <summary>A port's client in 055's form is not joined to the host's board client.</summary>
 		public RequestProcessors.IWatchdogClient OpenResource(string name) =>
 			throw new NotSupportedException("The watchdog port client is not joined to the request processors: " + name);
 

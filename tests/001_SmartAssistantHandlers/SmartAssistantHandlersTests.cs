@@ -72,7 +72,7 @@ namespace Tests.SmartAssistantHandlers
             public bool IsGrantedArchiveForUser(AuthInfo authInfo, Guid channelId) => Config.IsGrantedArchiveForUser(TryGetAuthenticatedUser(authInfo), channelId);
         }
 
-        /// <summary>The server's channel events (the module's own relay is held out, GAPS.md).</summary>
+        /// <summary>The server's channel events (the module's own relay is held out).</summary>
         private class Relay : IChannelEventRelay
         {
             public event Action<CoreEvent> CoreEventRaised;

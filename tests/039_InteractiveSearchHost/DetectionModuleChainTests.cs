@@ -42,7 +42,7 @@ namespace Tests.InteractiveSearchHost
                 // before the module gives results: the frame's moving object, without class
                 feeder.OnFrame(new ChannelAnalysisFrame(channel, time, picture, new[] { new Rect(0.1, 0.3, 0.05, 0.2) }));
                 // the module's person (as its neural detector gives it: colours, appearance features)
-                // (075 gives colours only with its skeleton network, which does not load here: see 075/GAPS.md); red and blue
+                // (075 gives colours only with its skeleton network, which does not load here); red and blue
                 // as a camera sees them (darker and duller than drawn ones), and a green one
                 var person = new BoundingBox(0.5f, 0.4f, 0.05f, 0.2f, "person", 0.9f);
                 var other = new BoundingBox(0.2f, 0.4f, 0.05f, 0.2f, "person", 0.9f);

@@ -52,7 +52,7 @@ namespace SmartAssistantHandlers
             string decryptedPassword = smartAssistantRequest.Password ?? string.Empty;
             // Only Active Directory users get the password decrypted and then re-encrypted into
             // the form that user type expects; other users pass the value as it was received.
-            // Held out (GAPS.md): the password cipher (PasswordTools, ActiveDirectoryUser.GetEncryptedPassword)
+            // Held out: the password cipher (PasswordTools, ActiveDirectoryUser.GetEncryptedPassword)
             // is in no part and UserType has no ActiveDirectory value, so every password passes as received.
             // if (smartAssistantRequest.UserType == Gardalor.UserType.ActiveDirectory)
             // {

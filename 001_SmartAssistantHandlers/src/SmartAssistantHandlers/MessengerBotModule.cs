@@ -33,7 +33,7 @@ namespace SmartAssistantHandlers
 			registrar.Register<MessengerBotCommon.UserServiceBase, BotUserManager>();
 			registrar.Register<ISmartAssistantRouter, SmartAssistantRequestProcessorFactory>();
 			registrar.Register<ISmartAssistantClient, SmartAssistantService>();
-			// Held out until its class compiles (GAPS.md): registrar.Register<IChannelBindingService, ChannelBindingService>();
+			// Held out until its class compiles: registrar.Register<IChannelBindingService, ChannelBindingService>();
 			registrar.Register<IPersonApiProvider, FaceDataProviderSource>();
 			registrar.Register<IQueueApiProvider, QueuedDataProvider>();
 			registrar.Register<IBotSession, ServerConfigCache>();

@@ -1,4 +1,4 @@
-// Written for 004 (GAPS.md): how a search's patterns are read back into indexes, and the end of a
+// Written for 004: how a search's patterns are read back into indexes, and the end of a
 // cross-camera step's channel (the other half of the partial CrossCameraTrackingStepRequestProcessor,
 // which no file had).
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Written for 039 (GAPS.md): what the channel's analysis hands the interactive search per frame
+// Written for 039: what the channel's analysis hands the interactive search per frame
 // (AnalysisTypes), and the analytics engine it asks for detections and appearance features. Only the
 // members 039 calls.
 using System;

@@ -1,4 +1,4 @@
-// Written for 039 (GAPS.md): the channel-analyst hosting contract the interactive search channel is
+// Written for 039: the channel-analyst hosting contract the interactive search channel is
 // written against, on the server's analyst contract (029 RealTimeFrameProviderPlugin, run by 045's
 // AnalystFeeder): the channel's setup is the analyst setting's object, each fed frame becomes an analysed
 // frame, EventRaised goes to the server's event flow. Only the members 039 calls.

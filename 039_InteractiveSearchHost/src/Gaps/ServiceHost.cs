@@ -1,4 +1,4 @@
-// Written for 039 (GAPS.md): the object store and log the channel uses, under the names it calls them.
+// Written for 039: the object store and log the channel uses, under the names it calls them.
 // The store is 004's: ServiceLocator is MoDbStorageManager, RemoteStorage its MoDbPostgreSqlStorage.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Written for 039 (GAPS.md): a segment of a finished track, node to node, in 0..65000 of the frame. The
+// Written for 039: a segment of a finished track, node to node, in 0..65000 of the frame. The
 // same event as 014's Gardalor.Analysis.TrackerNS.TrackElementEvent (same type id); 039 does not reference 014.
 using System;
 using Gardalor.Common;

@@ -19,8 +19,8 @@ namespace RequestProcessors
         }
         public override void RegisterServices(ServiceRegistrar services, ServiceContext context)
         {
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<ChannelProvider, DefaultChannelProvider>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IServerComponent, ServerComponent>();
+            // Held out: its class is left out of the build: services.AddSingleton<ChannelProvider, DefaultChannelProvider>();
+            // Held out: its class is left out of the build: services.AddSingleton<IServerComponent, ServerComponent>();
 
             // One provider type is registered under three interfaces; whether they share a single
             // instance depends on the registrar.
@@ -32,14 +32,14 @@ namespace RequestProcessors
             services.AddSingleton<ICommandHost, CommandProcessorCache>();
             services.AddSingleton<IEnabledState, ServerEnabledState>();
             services.AddSingleton<Gardalor.ClientServer.IGeneralConfigParamsReader, Gardalor.ClientServer.GeneralConfigParams>();
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IDataQuerySession, DataQueryChannelRegistry>();
+            // Held out: its class is left out of the build: services.AddSingleton<IDataQuerySession, DataQueryChannelRegistry>();
 
 
             services.AddSingleton<ClientResponder, WebSocketResponseFactory>();
             services.AddSingleton<IMessageHandler, MessageHandler>();
             services.AddSingleton<IRequestProcessorLocator, WebSocketCommandLocator>();   // the command processors of a connection (src/Gaps)
 
-            // Held out: its class is left out of the build (GAPS.md): services.AddSingleton<IPlaybackControl, PlaybackController>();
+            // Held out: its class is left out of the build: services.AddSingleton<IPlaybackControl, PlaybackController>();
             services.AddSingleton<IEventDispatcher, EventResponseDesigner>();
             // One per connection (WebSocketCommandLocator's scope, src/Gaps/MessageHandler.cs): services.AddSingleton<IAuthorizedEventSource, RealTimeChannelManager>();
             // One per connection (WebSocketCommandLocator's scope, src/Gaps/MessageHandler.cs): services.AddSingleton<IEventSubscriptionClient, EventSenderCommandProcessor>();

@@ -17,7 +17,7 @@ using AppPaths = ServerCore.AppPaths;
 using BinarySerializer = StreamBuffers.BinarySerializer;
 namespace RequestProcessors
 {
-#if GARDALOR_MULTIPLE_COMMANDS // held out: DataStream, streams statistics, channel sound (see GAPS.md); drop the #if when it builds
+#if GARDALOR_MULTIPLE_COMMANDS // held out: DataStream, streams statistics, channel sound; drop the #if when it builds
     [RequestProcessorRegInfoAttribute(NeedAuth = true, NeedConfig = true, NeedLicense = true, NeedSameVersion = false)]
     class MultipleCommandsRequestProcessor : RequestProcessor<MultipleCommandsRequest>
     {

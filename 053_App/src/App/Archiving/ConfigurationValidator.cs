@@ -3,7 +3,7 @@ using Gardalor;
 using Gardalor.CameraAnalytics.Settings;
 using Gardalor.Config;
 using Gardalor.Scenario;
-// Held out (053/GAPS.md): PTZ tour states (below).
+// Held out: PTZ tour states (below).
 #if VALIDATOR_HELD_OUT
 using Gardalor.Tour;
 #endif
@@ -60,7 +60,7 @@ namespace App.Archiving
             }
 
             CheckServerLicenses(config);
-            // Held out (053/GAPS.md): which channels restrict these analysts, and when they are allowed, is known in no part.
+            // Held out: which channels restrict these analysts, and when they are allowed, is known in no part.
 #if VALIDATOR_HELD_OUT
             CheckRestrictedAnalysts(config);
 #endif
@@ -231,7 +231,7 @@ namespace App.Archiving
                         continue;
                     }
 
-                    // Held out (053/GAPS.md): the device-type catalogue (DeviceInfos, capabilities) and the single-stream feature flag are in no part.
+                    // Held out: the device-type catalogue (DeviceInfos, capabilities) and the single-stream feature flag are in no part.
 #if VALIDATOR_HELD_OUT
                     DeviceInfo deviceInfo = AppServices.ApplicationContext.GetInstance().DeviceInfos[channel.DevTypeId];
                     // Two capability bits are tested. A device with either bit set takes part in
@@ -300,7 +300,7 @@ namespace App.Archiving
             }
 
             List<Guid> analyticsServerIds = analyticsServers.Select((SecServer server) => { return server.Id; }).ToList();
-            // Held out (053/GAPS.md): the built-in analytics server (its flag and id) is in no part.
+            // Held out: the built-in analytics server (its flag and id) is in no part.
 #if VALIDATOR_HELD_OUT
             // The built-in analytics server id joins the list, so cameras bound to it are treated
             // like cameras bound to any analytics server.
@@ -548,7 +548,7 @@ namespace App.Archiving
                 }
             }
 
-            // Held out (053/GAPS.md): the servers' platform (029 PlatformInformation has no members) and which OS versions are legacy are known in no part.
+            // Held out: the servers' platform (029 PlatformInformation has no members) and which OS versions are legacy are known in no part.
 #if VALIDATOR_HELD_OUT
             // Servers running a Linux OS version that PlatformHelper marks as legacy may not host
             // analytics or remote analytics. When any such server exists, the per-user connection
@@ -681,7 +681,7 @@ namespace App.Archiving
                                         }
                                     }
 
-                                    // Held out (053/GAPS.md): camera-side analysts: CameraAnalystAttribute and the analyst catalogue's types are in no part.
+                                    // Held out: camera-side analysts: CameraAnalystAttribute and the analyst catalogue's types are in no part.
 #if VALIDATOR_HELD_OUT
                                     CheckCameraAnalystSettings(channel.Id, analystId);
 #endif
@@ -715,7 +715,7 @@ namespace App.Archiving
                             }
                         }
 
-                        // Held out (053/GAPS.md): scenario descriptors (ScenarioActionDescriptors, ScenarioEventDescriptors) and ScenarioCondition.IsConfigured are in no part.
+                        // Held out: scenario descriptors (ScenarioActionDescriptors, ScenarioEventDescriptors) and ScenarioCondition.IsConfigured are in no part.
 #if VALIDATOR_HELD_OUT
                         foreach (KeyValuePair<Guid, List<ScenarioAction>> handler in channel.EventHandlers)
                         {
@@ -740,7 +740,7 @@ namespace App.Archiving
                         }
 #endif
 
-                        // Held out (053/GAPS.md): PTZ tour states: 029's PtzTour keeps preset positions only (no PtzTourState, PresetNum, StayingInterval).
+                        // Held out: PTZ tour states: 029's PtzTour keeps preset positions only (no PtzTourState, PresetNum, StayingInterval).
 #if VALIDATOR_HELD_OUT
                         foreach (PtzTour tour in channel.PTZTours)
                         {
@@ -871,7 +871,7 @@ namespace App.Archiving
             ReportWarning(Gardalor.ClientServer.Config.NotificationInitiatorType.Camera, string.Format(LocalizedMessages.LocalizedStrings.NotificationMessages.AnalystStreamMismatchWarning(), channel.Name), channel.Name);
         }
 
-        // Held out (053/GAPS.md): camera-side analysts (above).
+        // Held out: camera-side analysts (above).
 #if VALIDATOR_HELD_OUT
         /// <summary>
         /// Reports a missing settings blob only for camera-side analysts (types carrying
@@ -1021,7 +1021,7 @@ namespace App.Archiving
             return true;
         }
 
-        // Held out (053/GAPS.md): CameraAnalyticsMapper, CameraDevice and the built-in analyst ids are in no part.
+        // Held out: CameraAnalyticsMapper, CameraDevice and the built-in analyst ids are in no part.
 #if VALIDATOR_HELD_OUT
         private static bool HasExclusiveBuiltInAnalyst(SecChannel channel)
         {
@@ -1045,7 +1045,7 @@ namespace App.Archiving
             }
         }
 
-        // Held out (053/GAPS.md): restricted analysts (above).
+        // Held out: restricted analysts (above).
 #if VALIDATOR_HELD_OUT
         /// <summary>
         /// When restricted analysts are not allowed, the three listed analysts are reported on each
@@ -1095,7 +1095,7 @@ namespace App.Archiving
                 ReportAnalystGroups(channel, ptzNotRecommended, LocalizedMessages.LocalizedStrings.NotificationMessages.NotRecommendedAnalystsOnPtz(), false);
             }
 
-            // Held out (053/GAPS.md): the exclusive built-in analyst (above).
+            // Held out: the exclusive built-in analyst (above).
 #if VALIDATOR_HELD_OUT
             // When the exclusive built-in analyst is enabled and no minimal-table set is covered,
             // one error lists every id from that table. Each set in that table must hold exactly

@@ -269,7 +269,7 @@ namespace App.Archiving
                 ConnectionParameters connectionParameters = channelsConfigReader.ExtractProxyConnectionParameters(channelDef.Id);
                 if (multicastEnabled)
                 {
-#if GARDALOR_MULTICAST // held out: the multicast transport under MulticastSubstreamRouter is in no part (see GAPS.md)
+#if GARDALOR_MULTICAST // held out: the multicast transport under MulticastSubstreamRouter is in no part
                     cameraService = new MulticastSubstreamRouter(channelsConfigReader.ServerForChannelResolver, multiServerReader, settingsProvider, connectionParameters, channelDef.ExtractSubStreamParameters());
                     channel.IsMulticast = true;
 #else

@@ -6,7 +6,7 @@ using DeviceTypes;
 namespace App.Archiving
 {
 	// The receivers and fragment source of the factory (playback: left out of the build with the
-	// playback files, see the csproj and GAPS.md).
+	// playback files, see the csproj).
 	public partial class RemoteArchiveReceiverFactory
 	{
 		/// <summary>
