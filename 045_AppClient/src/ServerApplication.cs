@@ -1083,6 +1083,7 @@ namespace App.Client
       ServerSettings = _singleServerConfigReader.TryGetServerSettings();
       if (ServerSettings == null)
         ServerSettings = CreateDefaultServerSettings();
+      ApplyCommandLineGatewayPort();
       Console.WriteLine("%%% loaded the server configuration.");
       _log.Info("%%% loaded the server configuration.");
     }
@@ -1659,11 +1660,17 @@ namespace App.Client
     /// </summary>
     private void StartGateway()
     {
-      if (_commandLineArgs.GatewayPort > 0)
-        _serverSettings.GatewaySettings.Port = _commandLineArgs.GatewayPort;
+      ApplyCommandLineGatewayPort();
       if (AppServices.AppInfo.IsGatewayUnsupported || _serverSettings.GatewaySettings.ForbidGateway)
         return;
       GetGatewayServer().Start();
+    }
+
+    /// <summary>A positive command-line gateway port overrides the one in the settings, as read at start and as reloaded by the start steps.</summary>
+    private void ApplyCommandLineGatewayPort()
+    {
+      if (_commandLineArgs.GatewayPort > 0)
+        ServerSettings.GatewaySettings.Port = _commandLineArgs.GatewayPort;
     }
 
     private void WritePortFile()

@@ -261,8 +261,8 @@ namespace Tests.CameraStreamsStatistics
         [Fact]
         public void TheRunningServerStartsItsGatewayWhichAsksItForItsChannelsFrames()
         {
-            // The built server (-instance 162) with a channel of the stand-in camera and a gateway port in its settings, on the
-            // port its config names (the gateway reaches its server there).
+            // The built server (-instance 162) with a channel of the stand-in camera and a gateway port on its command line
+            // (-gatewayport, none in its settings), on the port its config names (the gateway reaches its server there).
             using (var camera = new IpCamera.StandInCamera(Tests.CameraKit.CameraKitHost.H264("320x240"), null, "admin", "secret"))
             {
                 var channel = Tests.CameraKit.CameraKitHost.RtspChannel(camera);
@@ -277,11 +277,10 @@ namespace Tests.CameraStreamsStatistics
                         .Replace("<Port>8080</Port>", "<Port>" + serverPort + "</Port>"));
                     var settings = ServerSettings.GetDefaultServerSettings(2);
                     settings.IsPortOpeningEnable = false;
-                    settings.GatewaySettings.Port = _port;
                     using (var file = File.Create(Path.Combine(app, "Config", "ServerSettings.xml")))
                         new System.Xml.Serialization.XmlSerializer(typeof(ServerSettings)).Serialize(file, settings);
                 };
-                using (var server = new Tests.NetworkServer.RunningServer(instance: 162, prepareApp: prepare, port: serverPort))
+                using (var server = new Tests.NetworkServer.RunningServer(instance: 162, prepareApp: prepare, port: serverPort, arguments: "-gatewayport " + _port))
                 {
                     Assert.True(server.WaitForLog("Gateway: Network server started, port " + _port, 60), server.Log);
                     Assert.True(server.WaitForLog("Channel " + channel.Name + " (" + channel.Id + ") started.", 60), server.Log);
