@@ -25,6 +25,7 @@ namespace Tests.NeuralInference
             var networks = Path.Combine(Root, "NeuralNetworks");
             Directory.CreateDirectory(Path.Combine(networks, "Common36"));
             Directory.CreateDirectory(Path.Combine(networks, "FireSmoke36"));
+            Directory.CreateDirectory(Path.Combine(networks, "SafetyGear36"));
             Directory.CreateDirectory(Path.Combine(networks, "Unknown36"));
             File.WriteAllBytes(Path.Combine(networks, "libtensorflow.so"), new byte[0]);
             Environment.SetEnvironmentVariable("PATH", "/nonexistent/NeuralNetworks:" + networks + ":" + Environment.GetEnvironmentVariable("PATH"));

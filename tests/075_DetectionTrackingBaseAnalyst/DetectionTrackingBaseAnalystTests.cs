@@ -4,7 +4,9 @@ using System.IO;
 using App.Client.PluginLoading;
 using Gardalor.PluginHosting;
 using System.Linq;
+using System.Windows;
 using AnalyseTools.Entities;
+using CommonTools.Algorithms.Tracking;
 using CommonTools.DetectionAndTracking;
 using DetectionTrackingBaseAnalyst;
 using DetectionTrackingBaseAnalyst.Utils;
@@ -107,6 +109,9 @@ namespace Tests.DetectionTrackingBaseAnalyst
                 Assert.True(trajectory.Nodes.Count >= 10);
                 Assert.InRange(trajectory.Nodes.Last().ObjRect.X * 320, 40 + 66 - 6, 40 + 66 + 6);
                 Assert.All(results.Skip(1), r => Assert.Equal(trajectory.Id, Assert.Single(r.Trajectories).Id));
+                // Its last node from a detection names frame 9's box by the hash of the box's rectangle (as the
+                // safety-gear analyst finds the box).
+                Assert.Equal(((Rect)box).GetHashCode(), ((DetectionAndTrackingData)Trajectory.GetLastNodeCreatedFromDetection(trajectory).Data).BoundingBoxHash);
             }
         }
 

@@ -22,6 +22,30 @@ namespace Tests.DetectionTrackingBaseAnalyst
         private static readonly Guid Tracker = new Guid("86C4DA90-11F3-4EF6-9420-8EAEB1D565A0");
 
         /// <summary>
+        /// The plug-ins of the detection module and the tracker, with the parts they call.
+        /// </summary>
+        internal static readonly string[] Plugins = { "075_DetectionTrackingBaseAnalyst.dll", "065_NeuralInference.dll", "066_AnalysisBricks.dll", "052_TrackingPlugin.dll", "027_Tracking.dll" };
+
+        /// <summary>
+        /// A stand-in camera channel running the detection module, the tracker (a line for persons, with its stored
+        /// options: the neural detector and tracking) and the other analysts named.
+        /// </summary>
+        internal static SecChannel ModuleChannel(StandInCamera camera, params Guid[] analysts)
+        {
+            var channel = CameraKitHost.RtspChannel(camera);
+            channel.IsMotionDetectorEnabled = true;
+            channel.UseAnalysts = true;
+            channel.Zones.Add(new MDZoneDef { MinObjWidth = 0.05f, MinObjHeight = 0.05f });
+            channel.AttachedAnalysts.AddRange(new[] { Module, Tracker });
+            channel.AttachedAnalysts.AddRange(analysts);
+            var line = new TrackingAlertZone(Guid.NewGuid(), "Middle line", AlertZoneType.LineIntersection,
+                new List<Point> { new Point(0.5, 0), new Point(0.5, 1) }, AlertZoneDirection.Both, 30, DetectionClasses.Person, DetectionSubClasses.Nothing);
+            channel.AnalystsSettings[Tracker] = SerializationHelper.Serialize(new TrackingChannelSettings(new List<TrackingAlertZone> { line },
+                new Rect(0, 0, 0.01, 0.01), new Rect(0, 0, 0.9, 0.9), new GUISDK.ZoneBase((byte[,])null), true));
+            return channel;
+        }
+
+        /// <summary>
         /// The built server (-instance 54) with 075 and 052 in Plugins and a stand-in camera channel (a red marker moving
         /// across a grey scene) running the detection module and the tracker (a line and a zone for persons): the module
         /// is started with the tracker's stored options (the neural detector and tracking) and gets the channel's decoded
@@ -32,17 +56,8 @@ namespace Tests.DetectionTrackingBaseAnalyst
         {
             using (var camera = new StandInCamera(Tests.FaceDetection.RunningServerFaceDetectionTests.MarkedScene(), null, "admin", "secret"))
             {
-                var channel = CameraKitHost.RtspChannel(camera);
-                channel.IsMotionDetectorEnabled = true;
-                channel.UseAnalysts = true;
-                channel.Zones.Add(new MDZoneDef { MinObjWidth = 0.05f, MinObjHeight = 0.05f });
-                channel.AttachedAnalysts.AddRange(new[] { Module, Tracker });
-                var line = new TrackingAlertZone(Guid.NewGuid(), "Middle line", AlertZoneType.LineIntersection,
-                    new List<Point> { new Point(0.5, 0), new Point(0.5, 1) }, AlertZoneDirection.Both, 30, DetectionClasses.Person, DetectionSubClasses.Nothing);
-                channel.AnalystsSettings[Tracker] = SerializationHelper.Serialize(new TrackingChannelSettings(new List<TrackingAlertZone> { line },
-                    new Rect(0, 0, 0.01, 0.01), new Rect(0, 0, 0.9, 0.9), new GUISDK.ZoneBase((byte[,])null), true));
-                var plugins = new[] { "075_DetectionTrackingBaseAnalyst.dll", "065_NeuralInference.dll", "066_AnalysisBricks.dll", "052_TrackingPlugin.dll", "027_Tracking.dll" };
-                using (var server = new RunningServer(instance: 54, prepareApp: RunningServer.WithPlugins(plugins, channel)))
+                var channel = ModuleChannel(camera);
+                using (var server = new RunningServer(instance: 54, prepareApp: RunningServer.WithPlugins(Plugins, channel)))
                 {
                     Assert.True(server.WaitForLog("Analyst DetectionAndTrackingAnalyst gives no result on channel " + channel.Id), server.Log);
                     Assert.Contains("Plug-in registered: DetectionTrackingBaseAnalyst (c543a6bc", server.Log);

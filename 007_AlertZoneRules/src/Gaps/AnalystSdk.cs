@@ -6,7 +6,9 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
+using AnalyseTools.Entities;
 using CommonTools.Algorithms.Tracking;
+using DetectionTrackingBaseAnalyst;
 using G4EFVDJVMq4VsLsUOiIq;
 using Gardalor.Analysis;
 using Gardalor.Analysis.VideoAnalysts;
@@ -473,16 +475,35 @@ namespace AlertZoneRules
         public bool PoseEstimationIsEnabled() => _heads != null;
 
         public double FramesPerSecond() => _fps;
+
+        /// <summary>
+        /// The detection module's result (075) for a frame: its boxes, the head key points of their
+        /// skeletons (COCO joints: the nose, the neck between the shoulders, the ears, the hips), their
+        /// clothes colours and its trajectories.
+        /// </summary>
+        public static HardHatDetectionAnalyticsData From(DetectionAndTrackingBaseData result)
+        {
+            var persons = result.Boxes.ToDictionary(box => box, box => new DetectedObject(box.X, box.Y, box.Width, box.Height, box.Label, box.Score));
+            Keypoint Point(SkeletonNode node) => new Keypoint(node.RelPoint, node.Confidence);
+            Keypoint Neck(SkeletonNode left, SkeletonNode right) => new Keypoint(new PointF((left.RelPoint.X + right.RelPoint.X) / 2, (left.RelPoint.Y + right.RelPoint.Y) / 2), Math.Min(left.Confidence, right.Confidence));
+            var heads = result.Skeletons?.ToDictionary(s => persons[s.Key], s => new HeadInfo(new[]
+                { Point(s.Value.Nodes[0]), Neck(s.Value.Nodes[5], s.Value.Nodes[6]), Point(s.Value.Nodes[4]), Point(s.Value.Nodes[3]), Point(s.Value.Nodes[12]), Point(s.Value.Nodes[11]) }));
+            var colors = result.HumanColors?.ToDictionary(c => persons[c.Key], c => c.Value);
+            return new HardHatDetectionAnalyticsData(result.BaseAnalystStatus, result.Boxes.Select(box => persons[box]).ToList(), heads, colors, result.Trajectories, result.Fps);
+        }
     }
 
     /// <summary>
     /// A video analyst called back every frame interval, on the 029 analyst contract: the host's
     /// initialisation gives it the channel's stored settings, frames come with the detection
-    /// module's data for them (the time they reach it), events go out through the host's handler.
+    /// module's data for them (the output the host gives, or the module's result it publishes for
+    /// the channel; the time they reach it), events go out through the host's handler.
     /// </summary>
     internal abstract class VideoAnalystWithPeriodicCalback : r4E2SfJjrYi8Q65DHhVe
     {
         private GUISDK.ZoneBase _analysisZone;
+        private Guid _channelId;
+        private long _moduleOutputTaken;
 
         public abstract Guid GetModuleGuid();
 
@@ -511,6 +532,7 @@ namespace AlertZoneRules
 
         public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation)
         {
+            _channelId = id;
             var settings = new VideoAnalystSettings();
             settings.ModuleSettings.ServerModuleSettings = initialisation.qT9JVNwE5NN.h2RJVDOJYbT;
             Initialize(id, new ChannelContext(null), settings, new VideoAnalystCallbackSubscriber());
@@ -518,8 +540,19 @@ namespace AlertZoneRules
 
         public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output)
         {
+            var picture = new VideoFrame(frame.yWRJBfJAlO0(), frame.fieJBZUDgb3(), frame.vnVJB0quWTK(), frame.R0yJBAGeUJZ(), DateTime.Now);
             if (output is MediaSampleAnalyticsData data)
-                ProcessFrame(new VideoFrame(frame.yWRJBfJAlO0(), frame.fieJBZUDgb3(), frame.vnVJB0quWTK(), frame.R0yJBAGeUJZ(), DateTime.Now), new FrameContext(), data);
+            {
+                ProcessFrame(picture, new FrameContext(), data);
+                return;
+            }
+            // Else the module's newest result on the channel not yet processed (its analyst runs beside this
+            // one); a frame between two results is skipped. Without a result (the module disabled, or not
+            // running on the channel) the module is missing.
+            var missing = new MediaSampleAnalyticsData(AnalystStatusCodes.NotInstalled);
+            if (!AnalystModuleOutputs.UseNewer<DetectionAndTrackingBaseData>(_channelId, GetModuleGuid(), ref _moduleOutputTaken,
+                    result => ProcessFrame(picture, new FrameContext(), result == null ? missing : HardHatDetectionAnalyticsData.From(result))) && _moduleOutputTaken == 0)
+                ProcessFrame(picture, new FrameContext(), missing);
         }
 
         public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => output;

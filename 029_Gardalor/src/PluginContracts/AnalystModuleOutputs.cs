@@ -68,6 +68,21 @@ namespace G4EFVDJVMq4VsLsUOiIq
         }
 
         /// <summary>
+        /// Gives use the module's newest result on the channel not taken yet (as TryTakeNewer takes it) as a T
+        /// (null when it is none), holding the pair's Gate; false when there is no such result.
+        /// </summary>
+        public static bool UseNewer<T>(Guid channelId, Guid moduleId, ref long lastTaken, Action<T> use) where T : class
+        {
+            lock (Gate(channelId, moduleId))
+            {
+                if (!TryTakeNewer(channelId, moduleId, ref lastTaken, out var result))
+                    return false;
+                use(result as T);
+                return true;
+            }
+        }
+
+        /// <summary>
         /// The module stopped on the channel: its last result is gone.
         /// </summary>
         public static void Remove(Guid channelId, Guid moduleId)

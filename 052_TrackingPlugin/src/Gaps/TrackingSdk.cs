@@ -100,24 +100,14 @@ namespace G4EFVDJVMq4VsLsUOiIq
                 ProcessTrajectories(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, given);
                 return;
             }
-            // The module's trajectories are used while it makes no new result.
-            lock (AnalystModuleOutputs.Gate(_channelId, GetModuleId()))
+            // The detection and tracking module's newest result on the channel not yet processed (its
+            // analyst runs beside this one), as the tracking output: its trajectories are used while it
+            // makes no new result.
+            AnalystModuleOutputs.UseNewer<DetectionTrackingBaseAnalyst.DetectionAndTrackingBaseData>(_channelId, GetModuleId(), ref _moduleOutputTaken, data =>
             {
-                var trajectories = ModuleOutput();
-                if (trajectories != null)
-                    ProcessTrajectories(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, trajectories);
-            }
-        }
-
-        /// <summary>
-        /// The detection and tracking module's newest result on the channel (its analyst runs
-        /// beside this one), as the tracking output; null when there is none not yet processed.
-        /// </summary>
-        private kIlsIoJjc7jRXgBbF4XP ModuleOutput()
-        {
-            if (!AnalystModuleOutputs.TryTakeNewer(_channelId, GetModuleId(), ref _moduleOutputTaken, out var result) || !(result is DetectionTrackingBaseAnalyst.DetectionAndTrackingBaseData data))
-                return null;
-            return new idExp9m5mIvsOYwvewAL.xZciRmm5yu9kG3X2slxg(data.BaseAnalystStatus, data.Fps, data.Trajectories, data.MotionObjectTrajectories);
+                if (data != null)
+                    ProcessTrajectories(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, new idExp9m5mIvsOYwvewAL.xZciRmm5yu9kG3X2slxg(data.BaseAnalystStatus, data.Fps, data.Trajectories, data.MotionObjectTrajectories));
+            });
         }
 
         public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => output;

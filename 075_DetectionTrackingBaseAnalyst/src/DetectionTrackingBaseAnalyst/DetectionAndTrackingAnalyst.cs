@@ -538,8 +538,8 @@ namespace DetectionTrackingBaseAnalyst {
         }
 
         /// <summary>
-        /// Per-box extras are looked up by box reference, and the box hash serves as the tracker
-        /// object id.
+        /// Per-box extras are looked up by box reference, and the hash of the box's rectangle serves
+        /// as the tracker object id (the safety-gear analyst finds a node's box by it).
         /// </summary>
         private List<Trajectory> TrackDetectedObjects(ImageData frame,
             IReadOnlyList<BoundingBox> detectedObjects,
@@ -557,7 +557,7 @@ namespace DetectionTrackingBaseAnalyst {
                 vehicleAttribs.TryGetValue(box, out Tuple<ObjectColor, VehicleCategories> attribs);
                 vehicleEmbeddings.TryGetValue(box, out float[] vehicleIndex);
 
-                trackerDatas.Add(new DetectionAndTrackingData(box.Label, box.GetHashCode(), colorsData, personIndex, attribs?.Item1, attribs?.Item2 ?? VehicleCategories.None, vehicleIndex));
+                trackerDatas.Add(new DetectionAndTrackingData(box.Label, ((Rect)box).GetHashCode(), colorsData, personIndex, attribs?.Item1, attribs?.Item2 ?? VehicleCategories.None, vehicleIndex));
             }
 
             _detectedObjTrajectoryBuilder.UpdateTrajectories(frame, detectedObjects, trackerDatas);
