@@ -64,7 +64,7 @@ namespace Tests.Tampering
                 channel.AttachedAnalysts.Add(hardHat);
                 // 024 with its native detector stand-in: the server's motion detection gives the analyst its motion grid
                 var plugins = new[] { "059_Tampering.dll", "031_ImageTamperingDetection.dll", "037_ShelfFullness.dll", "024_MotionDetection.dll", "MotionDetector.dll", "libMotionDetector.so",
-                    "028_MaskDetection.dll", "046_FaceMaskDetection.dll", "038_HardHatDetection.dll", "007_AlertZoneRules.dll", "065_NeuralInference.dll", "066_AnalysisBricks.dll" };
+                    "028_MaskDetection.dll", "046_FaceMaskDetection.dll", "038_HardHatDetection.dll", "007_AlertZoneRules.dll", "075_DetectionTrackingBaseAnalyst.dll", "065_NeuralInference.dll", "066_AnalysisBricks.dll" };
                 using (var server = new RunningServer(instance: 53, prepareApp: RunningServer.WithPlugins(plugins, channel)))
                 {
                     Assert.True(server.WaitForLog("Analyst " + detector.ToString().ToLowerInvariant() + " started on channel " + channel.Name + ".", 60), server.Log);
