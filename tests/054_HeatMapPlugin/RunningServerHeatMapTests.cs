@@ -52,6 +52,11 @@ namespace Tests.HeatMaps
                         File.Copy(shop.GetFullPathToImage(), Path.Combine(app, "Data", "ConfigStorageBackup", "Plans", plan.ImageId.ToString()));
                         config.Config.Plans.Add(plan);
                         new App.Client.ServerConfigReader().WriteConfig(config);
+                        // an archive drive: the channel records there, the plan's picture is its recorded frame
+                        var serverSettings = Gardalor.Config.ServerSettings.GetDefaultServerSettings(2);
+                        serverSettings.IsPortOpeningEnable = false;
+                        serverSettings.archiveDrivesList.Add(new Gardalor.Config.ArchiveDriveSettings { DriveName = app + "/", Path = "Archive", MaxArchiveSize = 2000, MinFreeSpace = 100 });
+                        new App.Client.ServerConfigReader().Save(serverSettings);
                     }
                     finally
                     {
@@ -80,7 +85,12 @@ namespace Tests.HeatMaps
                         saved = Directory.GetFiles(plans, "PlanWithHeatMap_Shop_*.jpg");
                     Assert.True(saved.Length == 1, server.Log);
                     using (var image = new System.Drawing.Bitmap(saved[0]))
+                    {
                         Assert.Equal(new System.Drawing.Size(200, 150), image.Size);
+                        // the camera's recorded picture in its view on the (white) plan: the scene's dark ground, the lighter box on it
+                        int ground = image.GetPixel(110, 60).R, box = Enumerable.Range(22, 96).Max(x => image.GetPixel(x, 60).R);
+                        Assert.True(ground < 200 && box > ground + 20, ground + " " + box + Environment.NewLine + server.Log);
+                    }
                 }
             }
         }

@@ -22,7 +22,8 @@ namespace Gardalor.Archiving
 
         public DateTime? NewArchiveStartTime { get; set; }
 
-        public int ArchiveWriteBufferInBytes { get; set; } = 1024 * 1024;
+        // 0: the archive's own size (unbuffered on local drives: the recording in progress is readable at once)
+        public int ArchiveWriteBufferInBytes { get; set; }
 
         public int DelayLogTimeoutMs { get; set; } = 1500;
 
