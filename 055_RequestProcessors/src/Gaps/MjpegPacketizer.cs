@@ -7,7 +7,8 @@ namespace RequestProcessors
     /// <summary>
     /// Cuts a baseline JPEG picture into RTP/JPEG packets (payload type 26, RFC 2435): each packet has the JPEG
     /// header (fragment offset, type from the luma sampling, Q, width/8, height/8), a restart header when the
-    /// picture has restart markers, the first the quantization tables when Q is 128 or more, then the scan data.
+    /// picture has restart markers, the first the quantization tables when Q is 128 or more (the luma and the chroma
+    /// table the components select, a table they share sent twice), then the scan data.
     /// </summary>
     internal static class MjpegPacketizer
     {
@@ -17,7 +18,7 @@ namespace RequestProcessors
             var data = jpeg.GetBuffer();
             int start = jpeg.GetOffset(), end = jpeg.GetOffset() + jpeg.GetLength();
             int width = 0, height = 0, type = -1, restartInterval = 0, scan = -1;
-            var tables = new List<byte>();
+            int[] tables = new int[4], selectors = new int[2];
             for (int i = start + 2; i + 4 <= end && scan < 0;)
             {
                 if (data[i] != 0xFF) { i++; continue; }
@@ -25,15 +26,16 @@ namespace RequestProcessors
                 int length = (data[i + 2] << 8) | data[i + 3];
                 switch (marker)
                 {
-                    case 0xDB: // quantization tables (8-bit precision), each its id byte and 64 values
+                    case 0xDB: // quantization tables (8-bit precision), each its id byte and 64 values: where each starts
                         for (int t = i + 4; t + 65 <= i + 2 + length; t += 65)
-                            for (int k = 1; k <= 64; k++) tables.Add(data[t + k]);
+                            tables[data[t] & 3] = t + 1;
                         break;
                     case 0xC0:
                         height = (data[i + 5] << 8) | data[i + 6];
                         width = (data[i + 7] << 8) | data[i + 8];
                         var lumaSampling = data[i + 11];
                         type = lumaSampling == 0x21 ? 0 : lumaSampling == 0x22 ? 1 : -1;
+                        selectors[0] = data[i + 12]; selectors[1] = data[i + 15];
                         break;
                     case 0xDD:
                         restartInterval = (data[i + 4] << 8) | data[i + 5];
@@ -61,8 +63,8 @@ namespace RequestProcessors
                         header.AddRange(new byte[] { (byte)(restartInterval >> 8), (byte)restartInterval, 0xFF, 0xFF });
                     if (sendTables && offset == 0)
                     {
-                        header.AddRange(new byte[] { 0, 0, (byte)(tables.Count >> 8), (byte)tables.Count });
-                        header.AddRange(tables);
+                        header.AddRange(new byte[] { 0, 0, 0, 128 });
+                        foreach (var selector in selectors) header.AddRange(new ArraySegment<byte>(data, tables[selector & 3], 64));
                     }
                     int size = Math.Min(maxPayloadSize - header.Count, end - scan - offset);
                     var payload = new byte[header.Count + size];
