@@ -12,6 +12,13 @@ namespace RequestProcessors
     /// </summary>
     internal static class MjpegPacketizer
     {
+        /// <summary>The code counts of the standard Huffman tables (RFC 2435 appendix A): DC luma, DC chroma, AC luma, AC chroma.</summary>
+        private static readonly byte[] StandardHuffmanCounts =
+        {
+            0, 1, 5, 1, 1, 1, 1, 1, 1, 0, 0, 0, 0, 0, 0, 0, 0, 3, 1, 1, 1, 1, 1, 1, 1, 1, 1, 0, 0, 0, 0, 0,
+            0, 2, 1, 3, 3, 2, 4, 3, 5, 5, 4, 4, 0, 0, 1, 0x7d, 0, 2, 1, 2, 4, 4, 3, 4, 7, 5, 4, 4, 0, 1, 2, 0x77
+        };
+
         public static Gardalor.ReferencedEnumerable<RtpPacket> CreateJPEG(Logging.BufferAllocator allocator, ByteSegment jpeg, ref ushort sequenceNumber,
             uint timestamp, byte q, byte maxTablesQ, int maxPayloadSize)
         {
@@ -19,6 +26,7 @@ namespace RequestProcessors
             int start = jpeg.GetOffset(), end = jpeg.GetOffset() + jpeg.GetLength();
             int width = 0, height = 0, type = -1, restartInterval = 0, scan = -1;
             int[] tables = new int[4], selectors = new int[2];
+            var standardHuffman = true;
             for (int i = start + 2; i + 4 <= end && scan < 0;)
             {
                 if (data[i] != 0xFF) { i++; continue; }
@@ -29,6 +37,14 @@ namespace RequestProcessors
                     case 0xDB: // quantization tables (8-bit precision), each its id byte and 64 values: where each starts
                         for (int t = i + 4; t + 65 <= i + 2 + length; t += 65)
                             tables[data[t] & 3] = t + 1;
+                        break;
+                    case 0xC4: // Huffman tables, each its class/id byte, 16 code counts, the symbols: a reader knows the standard ones only (told by the counts)
+                        for (int t = i + 4, symbols; t + 17 <= i + 2 + length; t += 17 + symbols)
+                            for (int k = symbols = 0; k < 16; k++)
+                            {
+                                symbols += data[t + 1 + k];
+                                standardHuffman &= data[t + 1 + k] == StandardHuffmanCounts[(data[t] >> 3 & 2 | data[t] & 1) * 16 + k];
+                            }
                         break;
                     case 0xC0:
                         height = (data[i + 5] << 8) | data[i + 6];
@@ -46,8 +62,8 @@ namespace RequestProcessors
                 }
                 i += 2 + length;
             }
-            if (scan < 0 || type < 0 || width == 0 || width > 2040 || height > 2040)
-                throw new RtspHuffmanCoeffsException("The picture is no baseline 4:2:0/4:2:2 JPEG RTP/JPEG can carry");
+            if (scan < 0 || type < 0 || !standardHuffman || width == 0 || width > 2040 || height > 2040)
+                throw new RtspHuffmanCoeffsException("The picture is no baseline 4:2:0/4:2:2 JPEG with the standard Huffman tables RTP/JPEG can carry");
             if (end - 2 >= scan && data[end - 2] == 0xFF && data[end - 1] == 0xD9)
                 end -= 2;
             if (restartInterval > 0)

@@ -166,16 +166,16 @@ namespace RequestProcessors
 
 		public void Start()
 		{
-			// Calling Start twice is a no-op; the flag is set only after the thread has been
-			// launched.
+			// Calling Start twice is a no-op; the flag is set before the thread is launched, since
+			// the worker leaves its loop at once when it finds the flag still off.
 			if (running)
 			{
 				return;
 			}
+			running = true;
 			string startTime = parameters.GetStartTime()?.ToString("o") ?? "";
 			string threadName = string.Format("RtspSource: id={0},", parameters.ChannelId) + string.Format("num={0},", parameters.GetChannelNumber()) + "time=" + startTime;
 			workerThread = ThreadWrapper.RunWithParameter(parameters, Run, threadName, ThreadPriority.BelowNormal, ThreadUtils.ThreadMaxStackSize);
-			running = true;
 		}
 
 		public void Stop()
