@@ -43,10 +43,27 @@ namespace Tests.ArchiveStorage
                     var frame = new RawH264IFrame(new ArchiveKeys.ChunkBytes(bytes)) { TimeStamp = T0.AddMilliseconds(10 * i) };
                     Assert.True(task.TryArchiveFrame(RawFrameWrapper.CreateFromRawFrame(frame)), "frame " + i);
                 }
-                Assert.True(archive.StopWorker(60000), "stop");
                 var media = Path.Combine(drive.DriveName, "Archive", ArchiveFileManager.MediaFolder, channel.ToString("N"));
-                var left = Directory.GetFiles(media, "*", SearchOption.AllDirectories).Sum(f => new FileInfo(f).Length);
+                // The oldest files are deleted on threads of their own while recording goes on (a deletion coming after
+                // the stop would take the closed last file too): the sizes are read until they stay the same for a second.
+                long left = -1, last;
+                var waited = Stopwatch.StartNew();
+                do
+                {
+                    last = left;
+                    System.Threading.Thread.Sleep(1000);
+                    try
+                    {
+                        left = Directory.GetFiles(media, "*", SearchOption.AllDirectories).Sum(f => new FileInfo(f).Length);
+                    }
+                    catch (FileNotFoundException)
+                    {
+                        left = -2; // a file deleted while it was read
+                    }
+                }
+                while ((left != last || left > 45L << 20) && waited.ElapsedMilliseconds < 60000);
                 Assert.InRange(left, 1L << 20, 45L << 20);
+                Assert.True(archive.StopWorker(60000), "stop");
 
                 // Read again, the recording starts later and still ends with the last frame.
                 var reloaded = Start(drive, false);

@@ -54,6 +54,9 @@ namespace Tests.PushChannel
                         Write(link, 0, "auth");
                         Assert.Contains("\"login\":\"pusher\"", Read(link, 1));
                         Write(link, 0, "ok");
+                        // The agent links from the config before the channels start; asked to connect to a channel not
+                        // running yet, it fails and links again 5 s later.
+                        Assert.True(server.WaitForLog("Channel " + channel.Name + " (" + channel.Id + ") started.", 60), server.Log);
                         var request = Guid.NewGuid();
                         Write(link, 0, "cnct");
                         Write(link, 1, "{\"Id\":\"" + request + "\"}");
