@@ -101,8 +101,8 @@ namespace G4EFVDJVMq4VsLsUOiIq
                 return;
             }
             // The detection and tracking module's newest result on the channel not yet processed (its
-            // analyst runs beside this one), as the tracking output: its trajectories are used while it
-            // makes no new result.
+            // analyst runs beside this one), as the tracking output; a frame without a new result is
+            // skipped.
             AnalystModuleOutputs.UseNewer<DetectionTrackingBaseAnalyst.DetectionAndTrackingBaseData>(_channelId, GetModuleId(), ref _moduleOutputTaken, data =>
             {
                 if (data != null)
