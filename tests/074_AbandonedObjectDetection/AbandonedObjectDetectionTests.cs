@@ -50,8 +50,9 @@ namespace Tests.AbandonedObjectDetection
             var events = new List<Tuple<Guid, RawEvent, bool>>();
             flow.Raised += (c, e, alarm) => { lock (events) events.Add(Tuple.Create(c, e, alarm)); };
 
-            // A frame every 7 s of its time (given at 250 ms intervals, the fast mode's sampling, so a busy machine drops none); the object is put down at
-            // frame 30 (210 s), stays, and is taken away at frame 45.
+            // A frame every 7 s of its time (given at 250 ms intervals, the fast mode's sampling, so a busy
+            // machine drops none); the object is put down at frame 30 (210 s), stays, and is taken away at
+            // frame 45.
             var t0 = new DateTime(2026, 1, 1, 12, 0, 0);
             using (var feeder = new AnalystFeeder(registry, flow.Raise))
             {
