@@ -159,8 +159,8 @@ namespace Tests.LiveVideo
         }
 
         /// <summary>
-        /// mjpeg (archive mode): the channel's recorded frames from the key frame before the start time on, as multipart
-        /// JPEG parts; the stream ends with the archive.
+        /// mjpeg (archive mode): the channel's recorded frames from the key frame before the start time on (from before the
+        /// recording: from its start), as multipart JPEG parts; the stream ends with the archive.
         /// </summary>
         [Fact]
         public void MjpegPlaysTheChannelsArchive()
@@ -190,12 +190,18 @@ namespace Tests.LiveVideo
                 archive = StartArchive(config, drive, gate);
                 var reader = Answers.Of<IChannelsConfigReader>(m => m == "get_SecChannels" ? (object)new[] { gate } : new global::ServerCore.ChannelFullConfig { ChDef = gate });
                 sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetServerState" ? (object)ServerStates.Active : m == "GetArchiveService" ? archive : null));
-                var output = new MemoryStream();
-                Serve(new rp.MjpegRequestProcessor(new sc.RequestContext(), new sc.FrameDecodingService(), new sc.ArchiveFramesReceiverFabric(), Answers.Of<IAuthorizator>(m => true), reader),
-                    "mjpeg?mode=archive&speed=1.5&channel=Gate&starttime=" + Uri.EscapeDataString(t0.AddMilliseconds(250).ToString("o")), output);
-                var text = Encoding.ASCII.GetString(output.ToArray());
+                Func<DateTime, string> play = start =>
+                {
+                    var output = new MemoryStream();
+                    Serve(new rp.MjpegRequestProcessor(new sc.RequestContext(), new sc.FrameDecodingService(), new sc.ArchiveFramesReceiverFabric(), Answers.Of<IAuthorizator>(m => true), reader),
+                        "mjpeg?mode=archive&speed=1.5&channel=Gate&starttime=" + Uri.EscapeDataString(start.ToString("o")), output);
+                    return Encoding.ASCII.GetString(output.ToArray());
+                };
+                var text = play(t0.AddMilliseconds(250));
                 Assert.InRange(text.Split(new[] { "--myboundary\r\nContent-Type: image/jpeg" }, StringSplitOptions.None).Length - 1, 3, 6);
                 Assert.Contains("Content-Length: " + JpegCamera.Jpeg.Length + "\r\n\r\n" + Encoding.ASCII.GetString(JpegCamera.Jpeg), text);
+                // From before the recording: the recording from its start (the search's end may cut its last picture).
+                Assert.InRange(play(t0.AddSeconds(-8)).Split(new[] { "--myboundary\r\nContent-Type: image/jpeg" }, StringSplitOptions.None).Length - 1, 5, 6);
                 archive.StopWorker(20000);
             }
             finally

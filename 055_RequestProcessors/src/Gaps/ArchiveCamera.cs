@@ -37,14 +37,14 @@ namespace ServerCore
             new System.Threading.Thread(() => Play(archive, startTimeUtc, speed > 0 ? speed : 1, keyFramesOnly)) { IsBackground = true }.Start();
         }
 
-        private void Play(ArchiveManager archive, DateTime startTimeUtc, double speed, bool keyFramesOnly)
+        private void Play(ArchiveManager archive, DateTime startTimeUtc, double speed, bool keyFramesOnly, SearchTypes searchType = SearchTypes.NearestIFrame)
         {
             FrameRef last = null;
             try
             {
                 var key = new ArchiveCommon.ArchiveKey(ArchiveTypes.Video, MediaTypes.Video, ChannelId);
                 using (var source = archive.GetEventReader(key))
-                using (var stream = source.CreateReader(startTimeUtc, SearchTypes.NearestIFrame))
+                using (var stream = source.CreateReader(startTimeUtc, searchType))
                 using (var reader = archive.CreateFrameReader(stream, key))
                 {
                     var clock = System.Diagnostics.Stopwatch.StartNew();
@@ -71,6 +71,12 @@ namespace ServerCore
             catch (Exception ex)
             {
                 LoggerFactory.LogError(ex, "Archive search of channel " + ChannelId);
+            }
+            // The engine's key frame search looks at or before the time: from before the recording, its start.
+            if (last == null && !stopped && searchType == SearchTypes.NearestIFrame)
+            {
+                Play(archive, startTimeUtc, speed, keyFramesOnly, SearchTypes.Greater);
+                return;
             }
             playing = false;
             if (!stopped)
