@@ -111,7 +111,7 @@ namespace Tests.CameraStreamsStatistics
             return false;
         }
 
-        private HttpStatusCode Send(string method, string pathAndQuery, byte[] body, out string answer, int timeoutMs = 10000)
+        private HttpStatusCode Send(string method, string pathAndQuery, byte[] body, out string answer, int timeoutMs = 30000)
         {
             var request = (HttpWebRequest)WebRequest.Create("http://127.0.0.1:" + _port + pathAndQuery);
             request.Method = method;

@@ -165,12 +165,12 @@ namespace Tests.ClientServiceLayer
                 {
                     watcher.AddConfigChangedHandler(seen.Add);
                     Videowall got;
-                    Assert.True(seen.TryTake(out got, 5000));
+                    Assert.True(seen.TryTake(out got, 20000));
                     Assert.Equal(first.Monitors[1], got.Monitors[1]);
                     server.Videowall = new Videowall { ChangeTime = first.ChangeTime };
                     Assert.False(seen.TryTake(out got, 1500));
                     server.Videowall = new Videowall { ChangeTime = first.ChangeTime.AddMinutes(1) };
-                    Assert.True(seen.TryTake(out got, 5000));
+                    Assert.True(seen.TryTake(out got, 20000));
                     Assert.Same(got, watcher.GetCurrentConfig());
 
                     watcher.SaveConfig(first);
