@@ -67,16 +67,16 @@ namespace ServerCore
                             break;
                     }
                 }
+                // The engine's key frame search looks at or before the time: from before the recording, its start.
+                if (last == null && !stopped && searchType == SearchTypes.NearestIFrame)
+                {
+                    Play(archive, startTimeUtc, speed, keyFramesOnly, SearchTypes.Greater);
+                    return;
+                }
             }
             catch (Exception ex)
             {
                 LoggerFactory.LogError(ex, "Archive search of channel " + ChannelId);
-            }
-            // The engine's key frame search looks at or before the time: from before the recording, its start.
-            if (last == null && !stopped && searchType == SearchTypes.NearestIFrame)
-            {
-                Play(archive, startTimeUtc, speed, keyFramesOnly, SearchTypes.Greater);
-                return;
             }
             playing = false;
             if (!stopped)
