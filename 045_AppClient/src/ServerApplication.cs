@@ -397,7 +397,9 @@ namespace App.Client
 
     private void BackupConfigs()
     {
-      _configBackupService.BackupConfigs(ServerId, ServerSettings);
+      // Under the settings lock: the archive's drive preparation changes the drives list and saves the settings file.
+      lock (_settingsLock)
+        _configBackupService.BackupConfigs(ServerId, ServerSettings);
     }
 
     private void RaiseStarted()
