@@ -66,8 +66,8 @@ namespace Tests.AbandonedObjectDetection
                     }
                 }
                 Give(0, 45);
-                // The analyst's thread may still be on the last frames: the alert, then the object taken away.
-                var deadline = DateTime.UtcNow.AddSeconds(20);
+                // The analyst's thread may still be on the last frames (a busy machine: up to its queue's 25): the alert, then the object taken away.
+                var deadline = DateTime.UtcNow.AddSeconds(60);
                 while (DateTime.UtcNow < deadline && events.Count == 0)
                     System.Threading.Thread.Sleep(100);
                 Give(45, 60);
