@@ -15,12 +15,13 @@ namespace Tests.AbandonedObjectDetection
         [Fact]
         public void ServerFromPluginsFolderAlertsOnceForAnObjectLeftPastTheAlarmTime()
         {
-            // A flat grey scene; a gridded box is put down at 20 s and taken away at 34 s (40 s, looped). With alarm time
-            // 5 s the detector keeps a frame every 0.5 s and needs the box in 70 % of its 28 recent ones: the box stays long
-            // enough for an analyst taking up to 0.7 s a frame, and goes before the tracked object is swept (2 alarm times
-            // after it appeared), so it gives one alert. Under load the analyst may miss a round: the wait covers three.
-            var scene = SceneVideo.Make("color=c=0x646464:s=160x120:r=10:d=40[bg];color=c=white:s=20x20:r=10:d=40,drawgrid=w=4:h=4:t=2:c=black[o];"
-                + "[bg][o]overlay=x=70:y=50:enable='between(t,20,34)':shortest=1");
+            // A flat grey scene; a gridded box is put down at 40 s and taken away at 65 s (80 s, looped). With alarm time
+            // 5 s the detector keeps a frame every 0.5 s or more (as fast as the analyst gets through them) and alerts when
+            // the box is in more than 70 % of its 10 newest frames and in none of the 28 before: its history of 38 frames
+            // must be full before the box comes (40 s: up to 1 s a frame), and the box must stay for 9 more frames (25 s: up
+            // to 2.5 s a frame, a busy machine's pace once the history is searched); then it gives one alert.
+            var scene = SceneVideo.Make("color=c=0x646464:s=160x120:r=10:d=80[bg];color=c=white:s=20x20:r=10:d=80,drawgrid=w=4:h=4:t=2:c=black[o];"
+                + "[bg][o]overlay=x=70:y=50:enable='between(t,40,65)':shortest=1");
             var analyst = new Guid("EDF48EE0-55B0-75C0-93A0-98E739AA6124");
             // Alarm time 5 s, fast mode; stored as the config keeps the channel's analyst settings.
             var settings = AbandonedObjectSettings.DefaultSettings();
