@@ -86,16 +86,22 @@ namespace App.Client
     public const string SettingsFileName = "ServerSettings.xml";
     private static readonly XmlSerializer SettingsSerializer = new XmlSerializer(typeof(ServerSettings));
 
+    /// <summary>One reader or writer of the settings file at a time: the file can't be written while this process reads it.</summary>
+    private static readonly object SettingsFileLock = new object();
+
     private static string SettingsPath => Path.Combine(ServerPaths.GetConfigDirectory(), SettingsFileName);
 
     public ServerSettings TryGetServerSettings()
     {
       try
       {
-        if (!File.Exists(SettingsPath))
-          return null;
-        using (var stream = File.OpenRead(SettingsPath))
-          return (ServerSettings)SettingsSerializer.Deserialize(stream);
+        lock (SettingsFileLock)
+        {
+          if (!File.Exists(SettingsPath))
+            return null;
+          using (var stream = File.OpenRead(SettingsPath))
+            return (ServerSettings)SettingsSerializer.Deserialize(stream);
+        }
       }
       catch (Exception ex)
       {
@@ -107,8 +113,9 @@ namespace App.Client
     public void Save(ServerSettings settings)
     {
       Directory.CreateDirectory(Path.GetDirectoryName(SettingsPath));
-      using (var stream = File.Create(SettingsPath))
-        SettingsSerializer.Serialize(stream, settings);
+      lock (SettingsFileLock)
+        using (var stream = File.Create(SettingsPath))
+          SettingsSerializer.Serialize(stream, settings);
     }
 
     public ServerSettings CreateDefaultSettings(SslCertificate certificate)
