@@ -75,9 +75,10 @@ namespace Tests.ColorToolsPart
             var completed = new ManualResetEventSlim();
             engine.AddCompletedHandler(completed.Set);
             engine.Start();
-            Assert.True(completed.Wait(20000), string.Join("\n", log.Lines));
+            var passed = completed.Wait(20000);
             List<string> passLog;
             lock (log.Lines) passLog = log.Lines.ToList();
+            Assert.True(passed, string.Join("\n", passLog));
             engine.Reset();
 
             // the engine's next pass may still be running: read the store under its lock
@@ -93,7 +94,7 @@ namespace Tests.ColorToolsPart
             engine.Start();
             Assert.True(failed.Wait(20000));
             engine.Reset();
-            Assert.Contains(log.Lines, l => l.StartsWith("ERROR [plates]: Error while collect repositories info"));
+            lock (log.Lines) Assert.Contains(log.Lines, l => l.StartsWith("ERROR [plates]: Error while collect repositories info"));
         }
 
         [Fact]
