@@ -479,7 +479,7 @@ namespace Tests.SmartAssistantHandlers
                 reserve.Fragments.AddRange(new[] { Tuple.Create(t0.AddMinutes(20), t0.AddMinutes(30)), Tuple.Create(t0.AddMinutes(40), t0.AddMinutes(50)) });
                 ConnectAssistant(StartHost(server, services), services);
 
-                // Job 4 "getarchivefragments": the camera's server (main archive, then its preview archive asked as main) and its reserve server, each fragment once.
+                // Job 4 "getarchivefragments": the camera's server (main archive, then its preview archive) and its reserve server (reserved archive), each fragment once.
                 services.SendRequest(BotServicesStandIn.AssistantHub, new { RequestId = Guid.NewGuid(), Type = "getarchivefragments", Login = "op", Password = "pw",
                     Parameters = new JObject { ["requestedDateTimeUtc"] = t0.AddMinutes(25), ["cameraId"] = Camera } });
                 var answer = JObject.Parse((string)JObject.Parse((string)services.WaitForCall(BotServicesStandIn.AssistantHub, "PostServerResponseAsync", Wait).Arguments[0])["Response"]);
@@ -487,7 +487,8 @@ namespace Tests.SmartAssistantHandlers
                 Assert.Equal(new[] { 0, 20, 40 }, answer["Payload"].Select(f => (int)(((DateTime)f["fromTimeUtc"]).ToUniversalTime() - t0).TotalMinutes).OrderBy(m => m));
                 var asked = main.Requests.Concat(reserve.Requests).Cast<rp055::ServerCore.GetFragmentsRudeRequest>().ToList();
                 Assert.Equal(new[] { 2, 1 }, new[] { main.Requests.Count, reserve.Requests.Count });
-                Assert.All(asked, r => Assert.True(r.ArchiveType == Gardalor.NewArchive.ArchiveTypes.Main && r.ChannelId == Camera && r.QueryTimeUtc == t0.AddMinutes(25) && r.AuthInfo.UserName == "op"));
+                Assert.Equal(new List<Gardalor.NewArchive.ArchiveTypes> { Gardalor.NewArchive.ArchiveTypes.Main, Gardalor.NewArchive.ArchiveTypes.Reserved, Gardalor.NewArchive.ArchiveTypes.FramesJpegMp4V1 }, asked.Select(r => r.ArchiveType).OrderBy(t => t).ToList());
+                Assert.All(asked, r => Assert.True(r.ChannelId == Camera && r.QueryTimeUtc == t0.AddMinutes(25) && r.AuthInfo.UserName == "op"));
             }
         }
 

@@ -127,15 +127,15 @@ namespace SmartAssistantHandlers
 
             if (_archiveSettings.GetShortServerId() == shortServerId)
             {
-                // Only the local path honours the requested archive type.
+                // The local archive is read directly for the requested archive type.
                 return GetLocalFragmenInfoByType(type, cameraId, requestedUtcDateTime);
             }
 
             var secServer = serversConfig.Servers.FirstOrDefault(server => server.Id == shortServerId);
             var serverUrls = secServer.GetServerUrls(NetworkProtocol.Http);
 
-            // Remote servers are always queried for the Main archive, whatever type was passed in.
-            return GetServerFragmentsInfoUsingTcp(serverUrls, cameraId, ArchiveTypes.Main, requestedUtcDateTime);
+            // Remote servers are queried for the archive type that was passed in.
+            return GetServerFragmentsInfoUsingTcp(serverUrls, cameraId, type, requestedUtcDateTime);
         }
 
         private IEnumerable<ArchiveFragment> GetServerFragmentsInfoUsingTcp(
