@@ -25,9 +25,9 @@ namespace SmartAssistantHandlers
         {
             try
             {
-                // The request time is taken as local and converted back by the base UTC offset
-                // before the archive lookup.
-                DateTime timeToFind = parameters.FrameTime - TimeZoneInfo.Local.BaseUtcOffset;
+                // The request time is taken as local and converted back by the UTC offset in effect
+                // at that time before the archive lookup.
+                DateTime timeToFind = parameters.FrameTime - TimeZoneInfo.Local.GetUtcOffset(parameters.FrameTime);
 
                 MessengerBotCommon.IFrameSource image = null;
 

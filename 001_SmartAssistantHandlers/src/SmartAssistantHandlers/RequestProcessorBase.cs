@@ -92,9 +92,8 @@ namespace SmartAssistantHandlers
         protected abstract Task<CameraFrame> GetFrame(MessengerRequestParameters parameters);
 
         /// <summary>
-        /// Frame time is shifted by the local base UTC offset, the reverse of the shift the archive
-        /// processor applies before its lookup. BaseUtcOffset ignores daylight saving, so during
-        /// DST the shown time differs from wall-clock time by an hour.
+        /// Frame time is shifted by the local UTC offset in effect at that time, the reverse of the
+        /// shift the archive processor applies before its lookup.
         /// </summary>
         private static FrameWithSystemToken SerializeFrame(Guid requestId, CommonConfig commonConfig, CameraFrame aFrame)
         {
@@ -104,7 +103,7 @@ namespace SmartAssistantHandlers
             {
                 SystemToken = systemToken,
                 RequestId = requestId,
-                FrameTime = aFrame.frameTime + TimeZoneInfo.Local.BaseUtcOffset
+                FrameTime = aFrame.frameTime + TimeZoneInfo.Local.GetUtcOffset(aFrame.frameTime)
             };
 
             using (MemoryStream memoryStream = new MemoryStream())
