@@ -323,6 +323,26 @@ namespace Tests.SmartAssistantHandlers
                 int code = services.GetConfirmationCode("company");
                 Assert.Equal(ResultStatus.BadRequest, api.ValidateConfirmationCode("company", code + 1).Result.Status);
                 Assert.Equal(ResultStatus.Success, api.ValidateConfirmationCode("company", code).Result.Status);
+
+                // A 200 body sent chunked (no declared length) is read to its end.
+                var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+                free.Start();
+                var url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+                free.Stop();
+                using (var chunked = new HttpListener { Prefixes = { url } })
+                {
+                    chunked.Start();
+                    chunked.BeginGetContext(r =>
+                    {
+                        var context = chunked.EndGetContext(r);
+                        context.Response.SendChunked = true;
+                        var body = Encoding.UTF8.GetBytes("[{\"Email\":\"bob@example.org\"}]");
+                        context.Response.OutputStream.Write(body, 0, body.Length);
+                        context.Response.Close();
+                    }, null);
+                    provider.GetService<sa001::MessengerBotCommon.BotUrlProvider>().BotUrl = url;
+                    Assert.Equal("bob@example.org", users.GetSystemUsers(account, system).Result.Value.Single().Email);
+                }
             }
         }
 

@@ -6,6 +6,7 @@ using Newtonsoft.Json;
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Text;
 using System.Threading.Tasks;
@@ -345,8 +346,16 @@ namespace SmartAssistantHandlers
         {
             using (var stream = response.GetResponseStream())
             {
-                // The buffer is sized from the Content-Length header, so the body is expected to
-                // declare its length up front.
+                // A body without a declared length is read to the end of the stream. Otherwise
+                // the buffer is sized from the Content-Length header.
+                if (response.ContentLength < 0)
+                {
+                    using (var memory = new MemoryStream())
+                    {
+                        await stream.CopyToAsync(memory);
+                        return MessengerBotCommon.JsonSerializer.Deserialize<T>(Encoding.UTF8.GetString(memory.ToArray()));
+                    }
+                }
                 var buffer = new byte[response.ContentLength];
                 for (int offset = 0; offset != response.ContentLength;)
                 {
