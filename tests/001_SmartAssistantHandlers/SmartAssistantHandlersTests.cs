@@ -210,6 +210,14 @@ namespace Tests.SmartAssistantHandlers
                 server.Config.BotServiceSettings = new BotServiceSettings { SystemToken = newToken, IsBotServiceIntegrationDisabled = true };
                 Assert.True(bot.UpdateConfigAsync(server.Config).Wait(Wait));
                 Assert.False(provider.GetService<IMessengerBotClient>().IsConnected);
+
+                // Turned off and on again with the same token and account: the session opens again.
+                var account = new AccountCredential { UserName = "company", PasswordHash = "hash1" };
+                server.Config.BotServiceSettings = new BotServiceSettings { SystemToken = newToken, CompanyAccount = account, IsBotServiceIntegrationDisabled = true };
+                Assert.True(bot.UpdateConfigAsync(server.Config).Wait(Wait));
+                server.Config.BotServiceSettings = new BotServiceSettings { SystemToken = newToken, CompanyAccount = account };
+                Assert.True(bot.UpdateConfigAsync(server.Config).Wait(Wait));
+                Assert.True(provider.GetService<IMessengerBotClient>().IsConnected);
             }
         }
 

@@ -115,10 +115,14 @@ namespace SmartAssistantHandlers
 				else
 				{
 					// An account change alone forces a reconnect; an unchanged token and account
-					// only refresh the settings.
+					// only refresh the settings, after starting the service again if it was turned off.
 					if (v)
 					{
 						await this.RestartServiceAsync();
+					}
+					else if (this.currentSettings.IsBotServiceIntegrationDisabled)
+					{
+						await this.StartServiceAsync();
 					}
 				}
 				await this.RefreshSettingsAsync();
