@@ -93,7 +93,15 @@ namespace SmartAssistantHandlers
         /// <returns>Описание ошибки.</returns>
         private string ExtractErrorString(string content)
         {
-            var errorDescription = JsonConvert.DeserializeObject<RestErrorDescription>(content);
+            RestErrorDescription errorDescription;
+            try
+            {
+                errorDescription = JsonConvert.DeserializeObject<RestErrorDescription>(content);
+            }
+            catch (JsonException)
+            {
+                errorDescription = null;
+            }
             if (errorDescription is null)
             {
                 // When the body does not deserialize into an error description, for example when
