@@ -66,7 +66,7 @@ namespace SmartAssistantHandlers
             IEnumerable<SecServer> secServers = config.Servers;
             // Groups without configure rights get an empty list, so the reply is OK with no
             // servers instead of an error.
-            if (!connectedUser.Group.CanConfigure)
+            if (connectedUser == null || !connectedUser.Group.CanConfigure)
             {
                 return Enumerable.Empty<SecServer>();
             }
