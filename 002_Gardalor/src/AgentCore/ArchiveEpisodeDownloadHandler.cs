@@ -87,9 +87,10 @@ namespace AgentCore
 			}
 			catch(Exception ex)
 			{
-				// Failures are only logged, so the client still receives an OK reply for a Start
-				// that did not begin.
+				// Failures are logged and rethrown, so the client receives an error reply for a
+				// Start that did not begin.
 				logger.LogError(ex,$"Error while trying to start download ({command})");
+				throw;
 			}
 		}
 		async Task DownloadFramesAsync(ArchiveEpisodeDownloadCommand command,IArchiveEpisodeStream downloader,CancellationToken cancellationToken)
