@@ -193,7 +193,14 @@ namespace AgentCore
         /// </summary>
         private async void OnUploadEnded()
         {
-            await SendAcknowledgeMessage();
+            try
+            {
+                await SendAcknowledgeMessage();
+            }
+            catch (Exception)
+            {
+                // The connection is unusable, so the acknowledgement cannot be delivered.
+            }
         }
     }
 }
