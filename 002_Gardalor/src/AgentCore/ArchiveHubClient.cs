@@ -52,7 +52,7 @@ namespace AgentCore
 
         public void Reconnected(Action handler)
         {
-            ConnectionLost -= handler;
+            _hubConnection.Reconnected += _ => { handler(); return Task.CompletedTask; };
         }
 
         /// <summary>
