@@ -78,6 +78,11 @@ namespace AgentCore
                 { 
                     webSocket.Dispose();
                 }
+                if (!cancellationTokenSource.IsCancellationRequested)
+                {
+                    cancellationTokenSource.Cancel();
+                    await agentConnection.DisposeAsync();
+                }
             }
         }
 
