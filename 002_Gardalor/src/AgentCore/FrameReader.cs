@@ -59,6 +59,12 @@ namespace AgentCore
 
                 return false;
             }
+            catch (TimeoutException)
+            {
+                completed = true;
+
+                return false;
+            }
         }
     }
 }
