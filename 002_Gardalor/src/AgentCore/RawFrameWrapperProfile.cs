@@ -67,6 +67,12 @@ namespace AgentCore
 
         public RawFrameWrapper Convert(RawFrameWrapperDto source, RawFrameWrapper destination, ResolutionContext context)
         {
+            // Only the flag is sent for the end of the archive, so it maps back to StandardRawFrame.
+            if (source.IsEndOfArchive)
+            {
+                return new StandardRawFrame();
+            }
+
             // Rebuilds the segment over the received buffer with the same offset and length, so
             // the frame sees the same bytes it had before sending.
             var dataSegment = new ReusableArraySegment<byte>(source.UndecodedRefDataBytes, source.UndecodedRefDataOffset,

@@ -50,11 +50,16 @@ namespace ArchiveEpisodesAgent.AutoMapperProfiles
         }
 
         /// <summary>
-        /// This direction does not check IsEndOfArchive; every field, including the frame ID bytes,
-        /// is read as frame data.
+        /// The end-of-archive flag maps back to the marker; otherwise every field, including the
+        /// frame ID bytes, is read as frame data.
         /// </summary>
         public RawFrameWrapper Convert(RawFrameWrapperDto rawFrameWrapperDto, RawFrameWrapper destination, ResolutionContext context)
         {
+            if (rawFrameWrapperDto.IsEndOfArchive)
+            {
+                return new EndOfArchiveFrame();
+            }
+
             var undecodedRefData = new ReusableArray<byte>(rawFrameWrapperDto.UndecodedRefDataBytes,
                 rawFrameWrapperDto.UndecodedRefDataOffset, rawFrameWrapperDto.UndecodedRefDataLength);
 
