@@ -85,14 +85,14 @@ namespace AgentCore
 
         public bool CanAppend()
         {
-            return count < array.Length;
+            return offset + count < array.Length;
         }
 
         public void Append(T v)
         {
             if (!CanAppend())
                 throw new Exception("Can't add");
-            array[count] = v;
+            array[offset + count] = v;
             count++;
         }
 
