@@ -14,6 +14,9 @@ using Gardalor;
 using Gardalor.Frames.Video;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.ReusableStorages;
+using Microsoft.AspNetCore.Builder;
+using Microsoft.AspNetCore.Hosting;
+using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
 namespace Tests.EpisodesAgent
@@ -103,6 +106,45 @@ namespace Tests.EpisodesAgent
             Assert.Equal(frames.Length, downloaded.Count);
             for (var i = 0; i < frames.Length; i++)
                 AssertSameFrame(frames[i], downloaded[i]);
+        }
+
+        [Fact]
+        public async Task DownloadEndsWithAnErrorStatusWhenTheArchiveStreamFails()
+        {
+            var listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var hubUrl = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}";
+            listener.Stop();
+            var builder = WebApplication.CreateBuilder();
+            builder.WebHost.UseUrls(hubUrl);
+            builder.Services.AddSignalR().AddMessagePackProtocol();
+            await using var hub = builder.Build();
+            hub.MapHub<FailingArchiveHub>("/hub");
+            await hub.StartAsync();
+
+            using var socket = new ClientWebSocket();
+            socket.Options.SetRequestHeader("LtaUrl", hubUrl);
+            socket.Options.SetRequestHeader("Authorization", "Basic " + Convert.ToBase64String(Encoding.UTF8.GetBytes(AgentFixture.Credentials)));
+            await socket.ConnectAsync(_agent.AgentUrl, CancellationToken.None);
+            var downloadId = Guid.NewGuid();
+            await AgentFixture.SendCommandAsync(socket, new { requestId = Guid.NewGuid(), commandType = 31, EpisodeId = 1, DownloadId = downloadId, MessageCode = 1, BufferedReadPortion = 16 });
+            var end = await ReceiveUntilAsync(socket, e => e.GetMessageCode() == MessageCode.OkWithJsonBody);
+            using var status = JsonDocument.Parse(end.GetPayload());
+            Assert.Equal(downloadId, status.RootElement.GetProperty("DownloadId").GetGuid());
+            Assert.Equal(4, status.RootElement.GetProperty("ArchiveEpisodeDownloadStatus").GetInt32()); // UnknownError
+        }
+
+        /// <summary>An archive whose episode stream fails on the server.</summary>
+        public class FailingArchiveHub : Microsoft.AspNetCore.SignalR.Hub
+        {
+            public async System.Collections.Generic.IAsyncEnumerable<ArchiveHubStandIn.FrameDto> DownloadArchiveEpisode(Guid downloadId, long episodeId,
+                DateTime lastFrameTime, ArchiveHubStandIn.ReceiverParamsDto receiverParams, int startIndex)
+            {
+                await Task.Yield();
+                if (episodeId > 0)
+                    throw new IOException("archive read failed");
+                yield break;
+            }
         }
 
         [Fact]

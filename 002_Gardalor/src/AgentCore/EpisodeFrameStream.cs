@@ -158,8 +158,8 @@ namespace AgentCore
 
         private async System.Threading.Tasks.Task<bool> TryMoveNextFrameAsync()
         {
-            // Errors are logged and retried rather than thrown; the loop ends only on a result or
-            // cancellation.
+            // A hub error on the stream finishes the download. Other errors are logged and retried
+            // rather than thrown; the loop ends only on a result or cancellation.
             while (true)
             {
                 if (_cancellationTokenSource.IsCancellationRequested)
@@ -168,6 +168,11 @@ namespace AgentCore
                 try
                 {
                     return await _framesEnumerator!.MoveNextAsync();
+                }
+                catch (Microsoft.AspNetCore.SignalR.HubException exception)
+                {
+                    _logger.LogError(exception, "Could not receive next frame");
+                    FinishWithError(ArchiveEpisodesAgent.ArchiveEpisodes.ArchiveEpisodeDownloadStatus.UnknownError);
                 }
                 catch (Exception exception)
                 {

@@ -5,6 +5,7 @@ using System.Threading.Tasks;
 using AutoMapper;
 using Gardalor.Archiving;
 using ArchiveEpisodesAgent.Dtos;
+using Microsoft.AspNetCore.SignalR;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.Logging;
 using Gardalor.RealTimeFrameProviding;
@@ -147,7 +148,8 @@ namespace ArchiveEpisodesAgent.ArchiveEpisodes
         }
 
         /// <summary>
-        /// Returns false once the internal token is cancelled. On a receive error it logs and
+        /// Returns false once the internal token is cancelled. A hub error on the stream finishes the
+        /// download. On any other receive error it logs and
         /// blocks until the connection is ready again or the download is cancelled, then retries on
         /// the enumerator that is current at that point.
         /// </summary>
@@ -160,6 +162,11 @@ namespace ArchiveEpisodesAgent.ArchiveEpisodes
                     if (_internalDownloadCts.IsCancellationRequested)
                         return false;
                     return await _downloadedFramesEnumerator!.MoveNextAsync();
+                }
+                catch (HubException ex)
+                {
+                    _logger.LogError(ex, "Could not receive next frame");
+                    FinishDownloadWithStatus(ArchiveEpisodeDownloadStatus.UnknownError);
                 }
                 catch (Exception ex)
                 {
