@@ -36,8 +36,8 @@ namespace ArchiveEpisodesAgent.WebSockets
 
             try
             {
-                // ReceiveAsync with a timeout fails with TimeoutException, which this catch block
-                // does not handle. Only a cancellation reaches the TaskCanceledException branch.
+                // ReceiveAsync with a timeout fails with TimeoutException, which the catch block
+                // below handles the same way as a cancellation.
                 var frame = await _framesBufferBlock.ReceiveAsync(WaitForFrameTimeout);
                 if (frame is StopEnumeratorFrame)
                 {
@@ -50,7 +50,7 @@ namespace ArchiveEpisodesAgent.WebSockets
 
                 return true;
             }
-            catch (TaskCanceledException)
+            catch (Exception ex) when (ex is TaskCanceledException || ex is TimeoutException)
             {
                 _isDone = true;
                 return false;
