@@ -102,6 +102,7 @@ namespace ArchiveEpisodesAgent.WebSockets.CommandProcessors
             catch (Exception e)
             {
                 _logger.LogError(e, $"Error while trying to start download ({command})");
+                throw;
             }
         }
 
