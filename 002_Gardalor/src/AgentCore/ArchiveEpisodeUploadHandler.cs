@@ -20,6 +20,7 @@ namespace AgentCore
         private readonly IFrameBufferRegistry _persistenceHelper;
         private readonly IArchiveSession _processor;
         private CancellationTokenSource _cancellationTokenSource;
+        private int _uploadEndedSubscribed;
 
         public ArchiveEpisodeUploadHandler(
             IWebSocketTransport transport,
@@ -40,6 +41,7 @@ namespace AgentCore
         {
             _cancellationTokenSource?.Cancel();
             _cancellationTokenSource?.Dispose();
+            _cancellationTokenSource = null;
 
             return base.CompleteAsync();
         }
@@ -96,9 +98,10 @@ namespace AgentCore
         {
             try
             {
-                // Each start replaces the handler's token source, so CompleteAsync cancels only
-                // the most recent upload.
-                _cancellationTokenSource = new CancellationTokenSource();
+                // All starts share the handler's token source, so CompleteAsync cancels every
+                // upload.
+                _cancellationTokenSource ??= new CancellationTokenSource();
+                var uploadToken = _cancellationTokenSource.Token;
                 // Throws FrameIdException when the upload ID cannot be used, before any task is
                 // started.
                 var framesEnumerator = _persistenceHelper.GetFrameEnumerator(command.UploadId);
@@ -106,7 +109,7 @@ namespace AgentCore
                 // The upload runs on its own long-running task, so the start command is
                 // acknowledged without waiting for the episode to finish.
                 var task = new Task(async () => await UploadArchiveEpisodeAsync(command, framesEnumerator,
-                        _cancellationTokenSource.Token),
+                        uploadToken),
                     TaskCreationOptions.LongRunning);
                 task.Start();
 
@@ -129,9 +132,12 @@ namespace AgentCore
         {
             try
             {
-                // Registers the callback that sends an acknowledgement when the archive session
-                // closes.
-                _processor.Closed(OnUploadEnded);
+                // Registers, once per handler, the callback that sends an acknowledgement when the
+                // archive session closes.
+                if (Interlocked.Exchange(ref _uploadEndedSubscribed, 1) == 0)
+                {
+                    _processor.Closed(OnUploadEnded);
+                }
 
                 var uploadStatus = await _processor.UploadEpisodeAsync(
                     command.EpisodeId,

@@ -22,6 +22,7 @@ namespace ArchiveEpisodesAgent.WebSockets.CommandProcessors
         private readonly IArchiveServiceConnection _archiveServiceConnection;
         private readonly IFramesEnumeratorsGenerator _framesEnumeratorsGenerator;
         private CancellationTokenSource? _uploadCts;
+        private int _packageHandlerSubscribed;
 
         public ArchiveEpisodeUploadCommandProcessor
         (
@@ -44,6 +45,7 @@ namespace ArchiveEpisodesAgent.WebSockets.CommandProcessors
         {
             _uploadCts?.Cancel();
             _uploadCts?.Dispose();
+            _uploadCts = null;
             return base.ReleaseAsync();
         }
 
@@ -85,16 +87,15 @@ namespace ArchiveEpisodesAgent.WebSockets.CommandProcessors
         {
             try
             {
-                _uploadCts = new CancellationTokenSource();
+                _uploadCts ??= new CancellationTokenSource();
+                var uploadToken = _uploadCts.Token;
                 // Throws FramesEnumeratorAlreadyExistsException when the upload ID is already in
                 // use, which the catch below turns into an error response.
                 var framesEnumerator = _framesEnumeratorsGenerator.CreateFramesEnumerator(command.UploadId);
                 // The upload runs on a long-running task that is never awaited, so the start
                 // command is answered without waiting for the upload.
-                var task = new Task(async () =>
-                {
-                    await StartUploadInternalAsync(command, framesEnumerator, _uploadCts.Token);
-                }, TaskCreationOptions.LongRunning);
+                var task = new Task<Task>(() => StartUploadInternalAsync(command, framesEnumerator, uploadToken),
+                    TaskCreationOptions.LongRunning);
                 task.Start();
 
                 return true;
@@ -119,10 +120,20 @@ namespace ArchiveEpisodesAgent.WebSockets.CommandProcessors
             {
                 // Each package the archive service confirms produces an empty OK response to the
                 // client.
-                _archiveServiceConnection.FramesPackageSuccessfullyUploaded += async () =>
+                if (Interlocked.Exchange(ref _packageHandlerSubscribed, 1) == 0)
                 {
-                    await SendFramesPackageUploadStatusAsync();
-                };
+                    _archiveServiceConnection.FramesPackageSuccessfullyUploaded += async () =>
+                    {
+                        try
+                        {
+                            await SendFramesPackageUploadStatusAsync();
+                        }
+                        catch (Exception)
+                        {
+                            // The connection is unusable, so the acknowledgement cannot be delivered.
+                        }
+                    };
+                }
                 var uploadResult = await _archiveServiceConnection.UploadArchiveEpisodeAsync(command.EpisodeId, framesEnumerator, cancellationToken);
                 // The enumerator is removed before the result is sent, so frames arriving after
                 // the result find no enumerator.
