@@ -69,13 +69,16 @@ namespace CommonTools
             if (genericMatching.Success)
             {
                 var genericTypeName = genericMatching.Groups["gen"].Value + ", " + assemblyName;
-                var genericType = Type.GetType(genericTypeName);
+                var genericType = Type.GetType(genericTypeName) ?? GetFlatTypeMapping(assemblyName, genericMatching.Groups["gen"].Value);
                 var innerTypes = genericMatching.Groups["type"].Captures.Cast<Capture>().Select(
                     c =>
                     {
                         var match = Regex.Match(c.Value, @"^(?<tname>.*)(?<aname>(,[^,]+){4})$");
-                        return GetFlatTypeMapping(match.Groups["aname"].Value.Substring(1).Trim(), match.Groups["tname"].Value.Trim());
+                        var innerAssemblyName = match.Groups["aname"].Value.Substring(1).Trim();
+                        var innerTypeName = match.Groups["tname"].Value.Trim();
+                        return GetFlatTypeMapping(innerAssemblyName, innerTypeName) ?? Type.GetType(innerTypeName + ", " + innerAssemblyName);
                     }).ToArray();
+                if (genericType == null || innerTypes.Any(t => t == null)) return null;
                 return genericType.MakeGenericType(innerTypes);
             }
             return GetFlatTypeMapping(assemblyName, typeName);
