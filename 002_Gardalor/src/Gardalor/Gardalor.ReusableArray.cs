@@ -92,14 +92,14 @@ namespace Gardalor
 
         public bool CanAdd()
         {
-            return RawLength < RawData.Length;
+            return RawOffset + RawLength < RawData.Length;
         }
 
         public void Add(T item)
         {
             if (!CanAdd())
                 throw new Exception("Can't add");
-            RawData[RawLength] = item;
+            RawData[RawOffset + RawLength] = item;
             RawLength++;
         }
 
