@@ -43,9 +43,8 @@ namespace Gardalor.RealTimeFrameProviding
             foreach (var frame in list)
             {
                 var isIndependent = !frame.IsDependentFrame();
-                // When the source stream has B frames, an independent frame starts a new chain.
-                // Without B frames, an independent frame after any frame fails the check.
-                if (isIndependent && frame.IsSourceStreamHasBFrames)
+                // An independent frame starts a new chain.
+                if (isIndependent)
                 {
                     pred = null;
                 }

@@ -481,7 +481,7 @@ namespace AgentCore
             foreach (RawFrameWrapper cur in frames)
             {
                 bool curIsKey = !cur.IsDependentFrame();
-                if (curIsKey && cur.IsSourceStreamHasBFrames)
+                if (curIsKey)
                     prev = null;
                 if (prev == null)
                 {
