@@ -309,9 +309,9 @@ namespace CrossCameraGrouping
 
             while (true)
             {
-                // Finish is checked before each pop, so fragments still queued when the last
-                // camera finishes are not forwarded.
-                if (isSearchByAllCamerasFinished())
+                // Finish is checked before each pop, once every channel queue has been drained.
+                if (isSearchByAllCamerasFinished() &&
+                    queuesForCheckInterCameraBlind.Values.All(q => q.Count == 0))
                 {
                     FinishSearch();
                     return;
