@@ -121,8 +121,8 @@ namespace CrossCameraGrouping
             if (ClusterWithReference(firstIndex, indexes, 3, centroids) > firstIndex.ObjectIndex.SimilarThreshold)
             {
                 byte maxKeepIter = (byte) Math.Min(validPatterns.Count / 6, 10); //отсюда 1/6
-                // Centroids from the first run are not cleared, so this run's ids are added after
-                // them.
+                // Centroids from the first run are cleared, so only this run's ids are kept.
+                centroids.Clear();
                 ClusterWithReference(firstIndex, indexes, 3, centroids, maxKeepIter);
             }
                 
@@ -177,9 +177,8 @@ namespace CrossCameraGrouping
             var distances = new double[indexes.Count, indexes.Count]; //таблица объектов. матрица расстояний
             for (int row = 0; row < indexes.Count; row++)
             {
-                // Reads the threshold before the null check, so a null signature in any row throws
-                // here.
-                var threshold = signatures[row].SimilarThreshold;
+                // A row without a signature uses the first present signature's threshold.
+                var threshold = signatures[row]?.SimilarThreshold ?? signatures.FirstOrDefault(s => s != null)?.SimilarThreshold ?? 0;
                 distances[row, row] = 0; //на диагоналях0
                 for (int col = row + 1; col < indexes.Count; col++) //значения по диагоналям
                 {
@@ -324,8 +323,7 @@ namespace CrossCameraGrouping
             }
 
             // Each drop marks the smallest cluster as -1 and searches again among the rest. The
-            // check > 0 also skips a medoid at point 0, and the cluster lists come from the last
-            // pass.
+            // cluster lists come from the last pass.
             for (byte drop = 0; drop < dropCount; drop++)
             {
                 if (smallestCluster == -1)
@@ -335,7 +333,7 @@ namespace CrossCameraGrouping
                 smallestCluster = -1;
                 for (int c = 0; c < clusterCount; c++)
                 {
-                    if (medoids[c] > 0)
+                    if (medoids[c] >= 0)
                     {
                         if (clusters[c].Count < minClusterSize)
                         {
@@ -472,9 +470,8 @@ namespace CrossCameraGrouping
             var kept = new List<int>();
             for (int c = 0; c < initial.Length; c++)
             {
-                // Drops removed medoids (-1) and also a medoid equal to point 0, so the result can
-                // hold fewer than clusterCount ids.
-                if (initial[c] > 0)
+                // Drops removed medoids (-1).
+                if (initial[c] >= 0)
                 {
                     kept.Add(initial[c]);
                 }
