@@ -35,8 +35,7 @@ namespace CrossCameraGrouping
 
             var timeDelta = (float) (sample.H6muuiY7HY - pathActual.H6muuiY7HY).TotalMilliseconds;
             // k is the share of the elapsed time in elapsed plus observed track time. Example: a
-            // 500 ms gap after a 1500 ms track gives k = 0.25, and every predicted edge is scaled
-            // by it.
+            // 500 ms gap after a 1500 ms track gives k = 0.25.
             var k = timeDelta / (timeDelta + predictedGoneTime);
 
             // Gaps longer than 10 s are never linked.
@@ -51,29 +50,29 @@ namespace CrossCameraGrouping
             var deltaWidth = 0.00125f * timeDelta;
             var deltaHeight = 0.0006f * timeDelta;
 
-            var predicLeftMax = (float) ((predictedRect.Left + deltaWidth) * k);
-            var predicRightMax = (float) ((predictedRect.Right + deltaWidth) * k);
-            var predicTopMax = (float) ((predictedRect.Top + deltaHeight) * k);
-            var predicBottomMax = (float) ((predictedRect.Bottom + deltaHeight) * k);
+            var predicLeftMax = (float) (predictedRect.Left + deltaWidth);
+            var predicRightMax = (float) (predictedRect.Right + deltaWidth);
+            var predicTopMax = (float) (predictedRect.Top + deltaHeight);
+            var predicBottomMax = (float) (predictedRect.Bottom + deltaHeight);
 
-            var predicLeftMin = (float) ((predictedRect.Left - deltaWidth) * k);
-            var predicRightMin = (float) ((predictedRect.Right - deltaWidth) * k);
-            var predicTopMin = (float) ((predictedRect.Top - deltaHeight) * k);
-            var predicBottomMin = (float) ((predictedRect.Bottom - deltaHeight) * k);
+            var predicLeftMin = (float) (predictedRect.Left - deltaWidth);
+            var predicRightMin = (float) (predictedRect.Right - deltaWidth);
+            var predicTopMin = (float) (predictedRect.Top - deltaHeight);
+            var predicBottomMin = (float) (predictedRect.Bottom - deltaHeight);
 
             var maxRect = new RectangleF(predicLeftMin, predicTopMin, predicRightMin - predicLeftMin,
                 predicBottomMin - predicTopMin);
             var minRect = new RectangleF(predicLeftMax, predicTopMax, predicRightMax - predicLeftMax,
                 predicBottomMax - predicTopMax);
-            // The tolerance arguments have no effect, since IsBetween only checks the range, so
-            // the second check on the same bounds gives the same result as this one.
+            // The tolerance widens each bound, so the second check with smaller tolerances is
+            // tighter than this one.
             if (!IsInsideBounds(maxRect, minRect, rpActualRect, 0.25f, 0.14f))
             {
                 return false;
             }
 
-            // Samples without a usable appearance index still count in the divisor and add 0,
-            // which lowers the average distance.
+            // Only samples with a usable appearance index count toward the average distance;
+            // with none, the distance is treated as maximal.
             int sum = 0;
             double dist = 0;
             var realThingIndex = sample.gMhuR8NWum as McIndex;
@@ -87,14 +86,13 @@ namespace CrossCameraGrouping
                         var curDist = GetPatternDistance(patternInPath, realThingIndex);
                         {
                             dist += curDist;
+                            sum++;
                         }
                     }
                 }
-
-                sum++;
             }
 
-            dist /= sum;
+            dist = sum > 0 ? dist / sum : double.MaxValue;
 
             // A logistic curve on the mean distance: 0.15 gives 0.5 and 0.058 gives about 0.99, so
             // only clearly similar appearance skips the size test.
@@ -113,7 +111,7 @@ namespace CrossCameraGrouping
 
         private static bool IsBetween(double min, double max, double tolerance, double value)
         {
-            return value >= min && value <= max;
+            return value >= min - tolerance && value <= max + tolerance;
         }
 
         /// <summary>
