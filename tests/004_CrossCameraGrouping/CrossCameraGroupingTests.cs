@@ -160,6 +160,32 @@ namespace Tests.CrossCameraGrouping
         }
 
         [Fact]
+        public void AndSearchByDrawnPatternsKeepsOnlyObjectsLikeEveryPattern()
+        {
+            PluginFolder.Load(null, "004_CrossCameraGrouping");
+            Start = DateTime.UtcNow;
+            var channel = Guid.NewGuid();
+            ArchiveHelper.CurrentArchiveHelper = new Archive(Start, Start.AddMinutes(5), channel);
+            McIndex Dressed(ObjectColor top, bool drawn) => new McIndex(new PersonIndex(Embedding(0), new List<ObjectColor> { top, drawn ? new ObjectColor(0, 0, 1) : new ObjectColor(0.07f, 0.07f, 0.63f) }, drawn));
+            // Seen in a red and in a green top (as a drawn colour looks on camera), both in blue trousers.
+            var red = Store(channel, 1, Dressed(new ObjectColor(0.63f, 0.07f, 0.07f), false));
+            var green = Store(channel, 2, Dressed(new ObjectColor(0.07f, 0.63f, 0.07f), false));
+
+            IEnumerable<Guid> Find(SearchPatternCondition condition)
+            {
+                var search = Search(channel);
+                search.IndexatorParams.TypeOfObjects = new List<PossibleClasses> { PossibleClasses.Human };
+                search.IndexatorParams.SearchCondition = condition;
+                search.IndexatorParams.ObjectPatterns.Add(new IndexatorPattern { ChannelId = channel, Index = Dressed(new ObjectColor(1, 0, 0), true).Serialize() });
+                search.IndexatorParams.ObjectPatterns.Add(new IndexatorPattern { ChannelId = channel, Index = Dressed(new ObjectColor(0, 1, 0), true).Serialize() });
+                return Run("InteractiveSearchRequestProcessor", new InteractiveSearchRequest { SearchParams = search }).OfType<FramePartLink>().Select(l => l.id);
+            }
+            Assert.Equal(new[] { red, green }, Find(SearchPatternCondition.OROperation));
+            // In AND mode an object must look like both drawn persons: neither does.
+            Assert.Empty(Find(SearchPatternCondition.ANDOperation));
+        }
+
+        [Fact]
         public void RouteTimesGoThroughThePassagesBetweenPlans()
         {
             Guid c1 = Guid.NewGuid(), c2 = Guid.NewGuid(), c3 = Guid.NewGuid(), a1 = Guid.NewGuid(), b1 = Guid.NewGuid();

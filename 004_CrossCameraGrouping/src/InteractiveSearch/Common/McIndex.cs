@@ -153,7 +153,7 @@ namespace InteractiveSearch.Common
 
             var patternIndexes = settings.DeserializedPatternIndexes;
             // Without patterns, only the object class filter decides; an object of an unwanted
-            // class falls through to the comparison branches below with an empty pattern list.
+            // class is rejected with 0.
             if (patternIndexes.Count == 0)
             {
                 var objClasses = settings.TypeOfObjects;
@@ -162,9 +162,13 @@ namespace InteractiveSearch.Common
                 {
                     return settings.GetSimilarCountToAcceptForIndexator();
                 }
+                return 0;
             }
 
-            // AND mode needs just one matching pattern to accept the whole required count; avgDist
+            if (ObjectIndex == null)
+                return 0;
+
+            // AND mode needs every pattern to match to accept the whole required count; avgDist
             // stays at MaxValue.
             if (settings.SearchCondition == Gardalor.Archiving.InteractiveSearch.SearchPatternCondition.ANDOperation)
             {
@@ -172,13 +176,13 @@ namespace InteractiveSearch.Common
                 {
                     return settings.GetSimilarCountToAcceptForIndexator();
                 }
-                var ok = false;
+                var ok = true;
                 foreach (var patternIndex in settings.DeserializedPatternIndexes)
                 {
                     float dist;
-                    if (ObjectIndex.Compare(((McIndex)patternIndex).ObjectIndex, out dist))
+                    if (!ObjectIndex.Compare(((McIndex)patternIndex).ObjectIndex, out dist))
                     {
-                        ok = true;
+                        ok = false;
                         break;
                     }
                 }
