@@ -112,6 +112,21 @@ namespace PlateDatabase
             // block process exit.
             frameThread.Join(10000);
             csvThread.Join(10000);
+
+            // Frames still queued are saved and pending rows are written once more before closing.
+            while (this.frameQueue.Count > 0)
+            {
+                SaveFrame(this.frameQueue.Dequeue());
+            }
+
+            try
+            {
+                FlushResults();
+            }
+            catch (Exception ex)
+            {
+                AppEnvironment.LogHelper.Logger.f9y57Vlv7Ml(ex, "Could not write data from auto storage to disk ");
+            }
         }
 
         public void EnqueueFrame(PlateRecognizedEvent plateEvent)
@@ -344,13 +359,19 @@ namespace PlateDatabase
 
             var flag = false;
             // Hour folders are deleted oldest first until both limits hold. Once the day has no
-            // subfolders left, the day folder itself is removed and the caller re-checks.
+            // subfolders left, the day folder itself is removed and the caller re-checks. If no
+            // hour folder can be deleted, the loop stops and the caller re-checks.
             while (!flag)
             {
-                if (directoryInfo.GetDirectories().Length != 0)
+                int count = directoryInfo.GetDirectories().Length;
+                if (count != 0)
                 {
                     DeleteOldestHourFolder(directoryInfo);
                     if (!IsSizeExceeded(maxSizeMb) && HasFreeSpace())
+                    {
+                        flag = true;
+                    }
+                    else if (directoryInfo.GetDirectories().Length == count)
                     {
                         flag = true;
                     }
@@ -376,15 +397,21 @@ namespace PlateDatabase
             DirectoryInfo directoryInfo = new DirectoryInfo(Path.Combine(rootFolder, channelFolder));
             var flag = false;
             // Whole oldest days are removed until both limits hold. The method returns false only
-            // when no day folder is left and a limit is still broken.
+            // when no day folder is left or none can be removed, and a limit is still broken.
             while (!flag)
             {
-                if (directoryInfo.GetDirectories().Length != 0)
+                int count = directoryInfo.GetDirectories().Length;
+                if (count != 0)
                 {
                     DeleteOldestDayFolder(directoryInfo);
                     if (!IsSizeExceeded(maxSizeMb) && HasFreeSpace())
                     {
                         return true;
+                    }
+
+                    if (directoryInfo.GetDirectories().Length == count)
+                    {
+                        flag = true;
                     }
                 }
                 else

@@ -39,6 +39,8 @@ namespace Tests.PlateDatabase
         private readonly Guid channel = Guid.NewGuid();
         private readonly string dbId = "db" + Guid.NewGuid().ToString("N");
         private readonly List<Tuple<RawEvent, bool>> events = new List<Tuple<RawEvent, bool>>();
+        // Event types the server's event flow fails to take, once each.
+        private readonly HashSet<Type> failOnce = new HashSet<Type>();
 
         public PlateDatabaseTests()
         {
@@ -53,19 +55,27 @@ namespace Tests.PlateDatabase
             try { Directory.Delete(AppEnvironment.LogHelper.AppDirectories.DataDirectory, true); } catch (IOException) { } catch (UnauthorizedAccessException) { }
         }
 
-        private ChannelSettings StartWorker(GeneralSettings general = null)
+        private ChannelSettings StartWorker(GeneralSettings general = null, Action<ChannelSettings> configure = null, IArchiveService archive = null)
         {
             var settings = ChannelSettings.GetDefaultSettings();
             settings.DbId = dbId;
             settings.PluginBarrierControlEnabled = true;
             settings.PluginBarrierAutomaticCloseTimeDely = 1;
             settings.IsBarrierSupportAutoClose = false;
+            configure?.Invoke(settings);
             general = general ?? GeneralSettings.GetDefaultSettings();
             var database = new DatabaseConfig("127.0.0.1", 3050, "SYSDBA", Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD"));
-            var host = new Framework.PluginHost(new ChannelInfoSource(null), new WorkerConfiguration(new IIdentifiedItem[0], database), new PluginSettingsSource(), null);
+            var host = new Framework.PluginHost(new ChannelInfoSource(archive), new WorkerConfiguration(new[] { new Gate(channel) }, database), new PluginSettingsSource(), null);
             functions.Configure(ModuleId, channel, new WorkerStartInfo(host, new WorkerData { ChannelSettings = settings, GeneralSettings = general },
-                (e, alarm) => { lock (events) events.Add(Tuple.Create(e, alarm)); }));
+                (e, alarm) => { lock (events) { if (failOnce.Remove(e.GetType())) throw new IOException("The event flow is busy"); events.Add(Tuple.Create(e, alarm)); } }));
             return settings;
+        }
+
+        private sealed class Gate : IIdentifiedItem
+        {
+            public Gate(Guid id) { Id = id; }
+            public Guid Id { get; }
+            public string Name => "Gate";
         }
 
         private IRestResource Resource(string route)
@@ -194,6 +204,52 @@ namespace Tests.PlateDatabase
         }
 
         [Fact]
+        public void APlateOrBarrierEventTheServerFailsToTakeStopsNoLaterOnes()
+        {
+            StartWorker();
+            var managed = ((GetGroupsCommandResult)functions.SendCommand(ModuleId, channel, new GetGroupsCommand())).Groups.Single(g => g.OpenBarrier);
+            functions.SendCommand(ModuleId, channel, new AddRecordCommand(new CarRecord { LicensePlateNumber = "AB123C", Groups = new List<CarGroup> { managed } }));
+            lock (events)
+            {
+                failOnce.Add(typeof(PlateRecognizedEvent));
+                failOnce.Add(typeof(CmdUpBarrierEvent));
+            }
+            for (var i = 0; i < 2; i++)
+                functions.SendCommand(ModuleId, channel, new ProcessEventFromVideoAnalyticsServerCommand(
+                    new PlateRecognizedEvent("AB123C", "NL", DateTime.UtcNow, 0.1, 0.1, 0.3, 0.2, 90, 1, 0)));
+
+            // The second recognition is identified and opens the barrier.
+            Assert.True(WaitFor(() => events.Select(e => e.Item1).OfType<PlateRecognizedEvent>().FirstOrDefault())?.IsIdentified);
+            Assert.NotNull(WaitFor(() => events.Select(e => e.Item1).OfType<CmdUpBarrierEvent>().FirstOrDefault()));
+        }
+
+        [Fact]
+        public void AutoSaveWritesThePlatesRowsWhenStoppedAndGivesUpWhenNoSpaceCanBeFreed()
+        {
+            var folder = Path.Combine(AppEnvironment.LogHelper.AppDirectories.DataDirectory, "autosave");
+            Action<ChannelSettings> autoSave = s => { s.PluginUseAutoSave = true; s.AutoSaveFullPath = folder; s.AutoSaveMaxFolderSize = 1; };
+            Action<string> recognise = plate => functions.SendCommand(ModuleId, channel, new ProcessEventFromVideoAnalyticsServerCommand(
+                new PlateRecognizedEvent(plate, "NL", DateTime.UtcNow, 0.1, 0.1, 0.3, 0.2, 90, 1, 0)));
+            StartWorker(configure: autoSave, archive: new Archive(channel));
+            recognise("AB123C");
+            Assert.True(SpinWait.SpinUntil(() => Directory.Exists(folder) && Directory.GetFiles(folder, "*AB123C.jpg", SearchOption.AllDirectories).Any(), 10000));
+
+            // Stopped before the next 10 s write of the CSV: the plate's row is written all the same.
+            StartWorker(configure: autoSave, archive: new Archive(channel));
+            Assert.Contains("AB123C", File.ReadAllText(Directory.GetFiles(folder, "PlateInfo.csv", SearchOption.AllDirectories).Single()));
+
+            // Over the size limit with a folder it cannot clean (not a day's): the frames are given up, the worker still stops.
+            Directory.CreateDirectory(Path.Combine(folder, "Gate", "notes"));
+            File.WriteAllBytes(Path.Combine(folder, "Gate", "notes", "big.bin"), new byte[2 << 20]);
+            recognise("XY987Z");
+            recognise("QQ000Q");
+            Assert.NotNull(WaitFor(() => events.Select(e => e.Item1).OfType<PlateRecognizedEvent>().FirstOrDefault(e => e.PlateText == "QQ000Q")));
+            // To make room it removes the earlier frame's day.
+            Assert.True(SpinWait.SpinUntil(() => !Directory.GetFiles(folder, "*.jpg", SearchOption.AllDirectories).Any(), 10000));
+            Assert.True(Task.Run(() => StartWorker()).Wait(60000));
+        }
+
+        [Fact]
         public void CarsWrittenToTheDedicatedDatabaseAreReplicatedToTheLocalOne()
         {
             var password = Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD");
@@ -246,7 +302,12 @@ namespace Tests.PlateDatabase
                 stored.Where(e => (e is PlateRecognizedEvent) == (r.SelectedEventTypeId == PlateExport.PlateExportJob.ExportSourceId))
                     .Where(e => e.EventTime >= (r.StartTime ?? DateTime.MinValue) && e.EventTime <= (r.FinishTime ?? DateTime.MaxValue))
                     .Skip(r.Offset).Take(r.Limit).Select(e => (IArchiveEvent)new Stored(channel, e)).ToArray());
-            public bool TryGetFrame(Guid channelId, DateTime time, out int width, out int height, out int format, out int stride, out byte[] data, out DateTime? frameTime, ArchiveFrameSearchDirection direction = ArchiveFrameSearchDirection.Near) => throw new NotSupportedException();
+            public bool TryGetFrame(Guid channelId, DateTime time, out int width, out int height, out int format, out int stride, out byte[] data, out DateTime? frameTime, ArchiveFrameSearchDirection direction = ArchiveFrameSearchDirection.Near)
+            {
+                // A grey 4x4 frame at the asked time.
+                width = height = 4; format = 0; stride = 12; data = Enumerable.Repeat((byte)128, 48).ToArray(); frameTime = time;
+                return true;
+            }
             public List<ChannelFilter> FindRecords(bool? isActive, bool includeHidden) => throw new NotSupportedException();
             public FindSpecialEventsResult FindSpecialEventsPaged(FindSpecialEventsRequest request) => throw new NotSupportedException();
             public Task<FindUnifiedLogEventsResult> FindUnifiedLogEventsAsync(FindUnifiedLogEventsRequest request) => throw new NotSupportedException();
