@@ -63,6 +63,8 @@ namespace PlateDatabase
 
                 while (_isStart)
                 {
+                    try
+                    {
                     // A pending automatic close is checked before each dequeue, so it fires at
                     // most about 500 ms after the delay has passed. After the event is sent, the
                     // loop goes back to the top to check the stop flag again.
@@ -106,6 +108,11 @@ namespace PlateDatabase
                         // never closed twice.
                         previousCmdUp = false;
                         _generateEventDelegate(cmdDown, false);
+                    }
+                    }
+                    catch (Exception ex) when (!(ex is ThreadAbortException))
+                    {
+                        LogHelper.Logger.Debug(ex, "Barrier EventSender");
                     }
                 }
             }

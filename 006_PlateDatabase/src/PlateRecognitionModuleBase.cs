@@ -371,6 +371,8 @@ namespace PlateDatabase
 
                 while ( !ThreadAbortEvent )
                 {
+                    try
+                    {
 
                     // While settings are invalid the loop does not dequeue or sleep; it raises an
                     // incorrect-settings event on every pass.
@@ -474,6 +476,11 @@ namespace PlateDatabase
                             NotifyEvent(recognizedEvent, entranceForbidden);
                         }
                     }
+                    }
+                    catch ( Exception ex ) when ( !( ex is ThreadAbortException ) )
+                    {
+                        LogHelper.Logger.Error( ex, "Process one event" );
+                    }
                 }
             }
             catch ( ThreadAbortException ex )
@@ -492,12 +499,19 @@ namespace PlateDatabase
             {
                 while ( !threadAbortedEvent )
                 {
+                    try
+                    {
                     // Events are forwarded unchanged, with entry never marked as forbidden on this
                     // role.
                     var singleEvent = eventQueue.Dequeue( 500 );
                     if ( singleEvent is null )
                         continue;
                     NotifyEvent( singleEvent, false );
+                    }
+                    catch ( Exception ex ) when ( !( ex is ThreadAbortException ) )
+                    {
+                        LogHelper.Logger.Error( ex, "EventDistributor" );
+                    }
                 }
             }
             catch ( Exception ex )
