@@ -70,8 +70,6 @@ namespace PlateDatabase
                     _commandProcessor.Stop();
                 }
 
-                _commandProcessor.Stop();
-
                 AppEnvironment.LogHelper.Logger.Error(
                     ex,
                     "CardatabaseServerCacheUpdater.Could not update the cache of card files");
