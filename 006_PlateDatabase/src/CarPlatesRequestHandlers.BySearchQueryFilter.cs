@@ -116,6 +116,8 @@ namespace PlateDatabase
                 numberOfNamesToCompare++;
             }
 
+            if (numberOfNamesToCompare == 0)
+                return false;
             return ratio/numberOfNamesToCompare >= _minRatioToMatch;
         }
     }

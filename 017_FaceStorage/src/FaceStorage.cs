@@ -245,6 +245,8 @@ namespace FaceStorage
             // Integer division truncates the average before the comparison. For example, ratios 90
             // and 85 give 175 / 2 = 87, so a required ratio of 88 fails. Only names given in the
             // filter count toward i.
+            if (i == 0)
+                return false;
             return totalMatch / i >= minRatioToMatch;
         }
     }
