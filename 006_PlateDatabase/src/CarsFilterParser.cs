@@ -443,6 +443,9 @@ namespace PlateDatabase
                 if (isFirstMatch && match.Index != 0)
                     throw new RestParsingException("Error while parsing filter blocks: first filter block is not correct");
 
+                if (!isFirstMatch && match.Index != matches[i - 1].Index + matches[i - 1].Length)
+                    throw new RestParsingException("Error while parsing filter blocks: filter block is not correct");
+
                 // For the last block, this end position is compared with the filter length so that
                 // trailing text is rejected.
                 int matchEndIndex = match.Index + match.Length;

@@ -299,9 +299,8 @@ namespace FaceStorage
                 throw new RestParsingException("Error while parsing filter blocks: no filter blocks were found");
             }
             // Regex.Matches skips text between blocks. These checks make sure the blocks cover the
-            // whole input: the first block starts at 0, the last ends at the string's end, and
-            // every block but the last ends with AND. Text in gaps between blocks is still not
-            // detected.
+            // whole input: the first block starts at 0, each next one where the previous ended, the
+            // last ends at the string's end, and every block but the last ends with AND.
             for (int i = 0; i < matches.Count; i++)
             {
                 System.Text.RegularExpressions.Match match = matches[i];
@@ -319,6 +318,10 @@ namespace FaceStorage
                 if(isFirst && match.Index != 0)
                 {
                     throw new RestParsingException("Error while parsing filter blocks: first filter block is not correct");
+                }
+                if (!isFirst && match.Index != matches[i - 1].Index + matches[i - 1].Length)
+                {
+                    throw new RestParsingException("Error while parsing filter blocks: filter block is not correct");
                 }
 
                 int endOfMatchPos = match.Index + match.Length;
