@@ -471,9 +471,10 @@ namespace PlateDatabase
             Directory.CreateDirectory(directory);
 
             const string fileName = "chmod";
-            // The new directory tree is opened to all users so that the database server process
-            // can create and write the file. The command is given 2 seconds.
-            var arguments = "-R 777 \"" + directory + "\"";
+            // The new directory is opened to all users so that the database server process, which
+            // runs as its own user, can create and write the file; the sticky bit keeps other users
+            // from removing or replacing files they do not own. The command is given 2 seconds.
+            var arguments = "-R 1777 \"" + directory + "\"";
             const int timeout = 2 * 1000;
             if (RunProcess(fileName, arguments, timeout,
                 out var output))
