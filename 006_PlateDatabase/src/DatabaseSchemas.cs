@@ -27,7 +27,7 @@ namespace PlateDatabase
             {"groups", "BLOB"},
             {"timestmp", $"BIGINT DEFAULT {System.DateTime.MinValue.ToBinary()} NOT NULL"},
             {"externalid", "VARCHAR(36) CHARACTER SET UTF8 COLLATE UNICODE_CI_AI"},
-            {"modificationtime", $"TIMESTAMP DEFAULT '{System.DateTime.UtcNow:yyyy-MM-dd hh:mm:ss.fff}' NOT NULL"},
+            {"modificationtime", $"TIMESTAMP DEFAULT '{System.DateTime.UtcNow:yyyy-MM-dd HH:mm:ss.fff}' NOT NULL"},
             {"externalsysid", "VARCHAR(64) CHARACTER SET UTF8 COLLATE UNICODE_CI_AI"},
             {"externalownerid", "VARCHAR(64) CHARACTER SET UTF8 COLLATE UNICODE_CI_AI"}
         };
@@ -45,7 +45,7 @@ namespace PlateDatabase
             {"isbarrier", "INTEGER NOT NULL"},
             {"timestmp", $"BIGINT DEFAULT {System.DateTime.MinValue.ToBinary()} NOT NULL"},
             {"externalid", "VARCHAR(36) CHARACTER SET UTF8 COLLATE UNICODE_CI_AI"},
-            {"modificationtime", $"TIMESTAMP DEFAULT '{System.DateTime.UtcNow:yyyy-MM-dd hh:mm:ss.fff}' NOT NULL"},
+            {"modificationtime", $"TIMESTAMP DEFAULT '{System.DateTime.UtcNow:yyyy-MM-dd HH:mm:ss.fff}' NOT NULL"},
             {"externalsysid", "VARCHAR(64) CHARACTER SET UTF8 COLLATE UNICODE_CI_AI"}
         };
 
