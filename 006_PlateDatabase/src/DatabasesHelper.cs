@@ -93,15 +93,23 @@ namespace PlateDatabase
             if (connection.Key().Equals(region)) return connection.Session();
             connection.Session().Flush();
             connection.Dispose();
-            return CreateSession(cameraId, region, connectionString, connectionsSettings, plateRecognitionServerVerificationRulesConfig);
+            _leases.Remove(connectionHolder);
+            var session = CreateSession(cameraId, region, connectionString, connectionsSettings, plateRecognitionServerVerificationRulesConfig);
+            var replacement = FindLease(cameraId, connectionString);
+            while (connectionHolder.IsLeased())
+            {
+                connectionHolder.Release();
+                replacement.Acquire();
+            }
+            return session;
         }
 
         private ICarSession CreateSession(Guid cameraId, string region, string connectionString, ConnectionSettingsPair connectionsSettings, ICarCommandProcessor plateRecognitionServerVerificationRulesConfig)
         {
             var dbProvidersHolder = new CarRepository(connectionsSettings, plateRecognitionServerVerificationRulesConfig, cameraId);
             var persistentConnection = new SessionHandle(region, dbProvidersHolder);
-            // When a tracker already exists, such as after a region change, the new session is
-            // returned but not stored, and the tracker keeps its old handle.
+            // When a tracker already exists, the new session is returned but not stored, and the
+            // tracker keeps its old handle.
             if (FindLease(cameraId, connectionString) != null)
             {
                 return dbProvidersHolder;
