@@ -184,7 +184,7 @@ namespace PlateDatabase
                 mDownloadPreview: false,
                 mOffset: 0,
                 mLimit: 1,
-                mRawRequest: null,
+                mRawRequest: req,
                 mEventDetails: null,
                 mOffsetIsCaptureTime: true,
                 mVersionGuid: null));
