@@ -20,11 +20,12 @@ namespace PlateDatabase
             ArchiveFrame image = null;
             try
             {
-                var fullBmp = TryGetImage(notifier, rawEvent, channelId);
-
-                var recRect = GetDrawingRectangle(fullBmp, rawEvent);
-                var plateBmp = GetPlateCutBmp(fullBmp, recRect);
-                image = BitmapFrameConverter.TryGetArchiveFrame(plateBmp, default(DateTime));
+                using (var fullBmp = TryGetImage(notifier, rawEvent, channelId))
+                {
+                    var recRect = GetDrawingRectangle(fullBmp, rawEvent);
+                    using (var plateBmp = GetPlateCutBmp(fullBmp, recRect))
+                        image = BitmapFrameConverter.TryGetArchiveFrame(plateBmp, default(DateTime));
+                }
             }
             catch (Exception e)
             {
