@@ -43,7 +43,7 @@ namespace AlertZoneRules
 			double headDist = CalcDist(body.Nose(), body.Neck(), width, height);
 			double neckShoulderDistLeft = 0.5 * CalcDist(body.Nose(), body.RightEar(), width, height);
 			double neckShoulderDistRight = 0.5 * CalcDist(body.Neck(), body.LeftEar(), width, height);
-			double neckHipDistLeft = CalcDist(body.Nose(), body.LeftHip(), width, height);
+			double neckHipDistLeft = CalcDist(body.Neck(), body.LeftHip(), width, height);
 			double neckHipDistRight = CalcDist(body.Neck(), body.RightHip(), width, height);
 			var distances = new List<double>() {headDist, neckShoulderDistLeft, neckShoulderDistRight, neckHipDistLeft, neckHipDistRight};
 			// Half the largest of the body distances, in pixels, sets the head box scale.
