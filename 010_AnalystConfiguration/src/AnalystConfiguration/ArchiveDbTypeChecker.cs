@@ -28,8 +28,10 @@ namespace AnalystConfiguration
 
                 case ArchiveDbDataType.REAL:
                     {
-                        // REAL is matched against long, not double.
-                        return IsNeededType<long>(operationConditionValue);
+                        // REAL is matched against double and float, as well as long.
+                        return IsNeededType<long>(operationConditionValue) ||
+                               IsNeededType<double>(operationConditionValue) ||
+                               IsNeededType<float>(operationConditionValue);
                     }
 
                 case ArchiveDbDataType.FLOAT:
