@@ -41,6 +41,10 @@ namespace AnalystConfiguration
             {
                 throw;
             }
+            catch (ConfigStorageAuthException)
+            {
+                throw;
+            }
             catch(System.Exception ex)
             {
                 throw new ConfigStorageException(
