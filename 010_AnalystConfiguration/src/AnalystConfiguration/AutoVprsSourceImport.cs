@@ -75,9 +75,10 @@ namespace AnalystConfiguration
                     }
 
                     DateTime previousCurrentTime = eventsToSend[0].TimeUtc;
-                    // Restarts the skip count, because the next query begins at the last timestamp
-                    // seen in this page rather than at the old offset.
-                    pageBegin = 0;
+                    // Restarts the skip count unless this page begins at the timestamp the query
+                    // started at, in which case the events already read there still count.
+                    if (previousCurrentTime != currentTime)
+                        pageBegin = 0;
 
                     foreach (AutoVPRSExportResult autoVpRsItem in eventsToSend)
                     {
