@@ -90,6 +90,23 @@ namespace Tests.AnalystConfiguration
         }
 
         /// <summary>
+        /// Job 5: a security object put under its own child, or given its parent as a child, is refused and the tree
+        /// keeps both.
+        /// </summary>
+        [Fact]
+        public void RestKeepsTheObjectTree()
+        {
+            var router = new RequestRouter(new ConfigStorageAdapter(new EventRegistry()));
+            var config = new CommonConfig("hash");
+            Guid hall = Guid.NewGuid(), room = Guid.NewGuid();
+            var secobjects = router.Route("http://127.0.0.1:8080/configure/secobjects");
+            secobjects.Post(config, "[{\"Id\":\"" + hall + "\",\"Name\":\"Hall\"},{\"Id\":\"" + room + "\",\"Name\":\"Room\",\"ParentId\":\"" + hall + "\"}]");
+            Assert.Throws<RestParsingException>(() => secobjects.Put(config, "[{\"Id\":\"" + hall + "\",\"ParentId\":\"" + room + "\"}]"));
+            Assert.Throws<RestParsingException>(() => secobjects.Put(config, "[{\"Id\":\"" + room + "\",\"ChildObjects\":[{\"Id\":\"" + hall + "\"}]}]"));
+            Assert.Equal(new[] { hall, room }, config.ChannelsConfig.RootSecObject.AllObjects().Skip(1).Select(o => o.Id));
+        }
+
+        /// <summary>
         /// Job 5, GET /configure/servers/{id}: the server's licence beside what the config uses on it, counted as the licence
         /// counts it (067 LicenseLimiter): enabled channels bound to it with their PTZ and analysts, channels it reserves.
         /// </summary>

@@ -117,9 +117,20 @@ namespace AnalystConfiguration
             // The object is re-parented only when it is not already a child of the target.
             if (parent.childObjects.All(child => child.Id != secObject.Id))
             {
+                if (ContainsSecObject(secObject, parent.Id))
+                {
+                    throw new Gardalor.Rest.Exceptions.RestParsingException(
+                        "value of ParentId is incorrect, because object cannot be moved under itself");
+                }
+
                 config.ChannelsConfig.GetParentSecObject(secObject.Id).childObjects.Remove(secObject);
                 parent.childObjects.Add(secObject);
             }
+        }
+
+        private static bool ContainsSecObject(SecObject root, Guid id)
+        {
+            return root.Id == id || root.childObjects.Any(child => ContainsSecObject(child, id));
         }
 
         /// <summary>
@@ -168,6 +179,12 @@ namespace AnalystConfiguration
                 {
                     throw new Gardalor.Rest.Exceptions.RestParsingException(
                         "value of ChildObjects is incorrect, because impossible to modify root object");
+                }
+
+                if (ContainsSecObject(secObject, parentObject.Id))
+                {
+                    throw new Gardalor.Rest.Exceptions.RestParsingException(
+                        "value of ChildObjects is incorrect, because object cannot be moved under itself");
                 }
 
                 config.ChannelsConfig.GetParentSecObject(secObject.Id).childObjects.Remove(secObject);
