@@ -233,12 +233,12 @@ namespace AnalystConfiguration
         }
 
         /// <summary>
-        /// Moves the channel under the requested parent. Without ParentSecObjectId, the parent
-        /// stays as it is.
+        /// Moves the channel under the requested parent. Without ParentSecObjectId, or with an
+        /// empty one, the parent stays as it is.
         /// </summary>
         private void ApplyParentSecObjectId(CommonConfig config, SecChannel channel, RestChannelDescription  description)
         {
-            if (!description.ParentSecObjectId.HasValue)
+            if (!description.ParentSecObjectId.HasValue || description.ParentSecObjectId.Value == Guid.Empty)
             {
                 return;
             }
