@@ -472,9 +472,9 @@ namespace AnalystConfiguration {
 
             channelsConfig.RemoveSecChannels(noncurrentChannels); // удаляем запрещенные каналы для данной группы
 
-            // Unlike the other cleanup paths, the root object is not excluded from this list.
+            // As in the other cleanup paths, the root object is excluded from this list.
             List<Guid> emptyObjectsList =
-                channelsConfig.SecObjects.Where(secObj => secObj.ChannelsCount == 0).Select(secObj => secObj.Id).ToList();
+                channelsConfig.SecObjects.Where(secObj => secObj.ChannelsCount == 0 && secObj.Id != channelsConfig.RootSecObject.Id).Select(secObj => secObj.Id).ToList();
 
             channelsConfig.RemoveSecObjects(emptyObjectsList);
             // This rebuilds the network visibility cache after channels and objects have been
