@@ -46,6 +46,8 @@ namespace AnalystConfiguration
 			}
 			catch (Exception e)
 			{
+				if (e is ConfigStorageAuthException || e is ServerUserBlockedException)
+					throw;
 				return new ConfigStorageException(string.Format("{0}: Error processing a query on the server.", this), e);
 			}
 			return null;
