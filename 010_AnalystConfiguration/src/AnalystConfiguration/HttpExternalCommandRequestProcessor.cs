@@ -269,9 +269,10 @@ namespace AnalystConfiguration
 			}
 			catch (Exception x)
 			{
-				// Failures are only logged, so the queue stays empty and _WorkDone reports true,
-				// which means nothing is streamed to the caller.
+				// Failures are logged and then rethrown, so the caller receives the error
+				// instead of an empty stream.
 				ErrorLog.Handle(x, "dsfgjhfjggjh");
+				throw;
 			}
 		}
 
