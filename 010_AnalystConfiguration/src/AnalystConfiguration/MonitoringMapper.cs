@@ -36,6 +36,10 @@ namespace AnalystConfiguration
             RestMonitoringProxySettings restProxySettings;
             MonitoringProxySettings proxySettings;
 
+            if (restMonitoringInfo.ProxySettings != null && restMonitoringInfo.ProxySettings.ProxyServerEnabled != false
+                && commonConfig.GetServer(restMonitoringInfo.ProxySettings.ProxyServerId) == null)
+                throw new RestParsingException($"Server with id {restMonitoringInfo.ProxySettings.ProxyServerId} not found in config");
+
             if (restMonitoringInfo.MonitoringEnabled != null)
                 monitoringInfo.MonitoringIsEnabled = restMonitoringInfo.MonitoringEnabled.Value;
             if (restMonitoringInfo.MonitoringNewServerEnabled != null)
