@@ -68,9 +68,10 @@ namespace AnalystConfiguration
             catch (Exception ex)
             {
                 ErrorLog.Write("dfidfoidflkdflfdl: " + ex.Message);
-                // Failures are logged and end the stream instead of propagating, so the client
-                // receives an empty stream.
+                // Failures are logged, end the stream and are propagated, so the client
+                // is informed of the error.
                 m_workDone = true;
+                throw;
             }
         }
 
