@@ -132,7 +132,6 @@ namespace AnalystConfiguration
             //// and Archive preview (iw) archive locations those cameras, where the user has the right to delete the archive
 
             //// Setting up non-administrator
-            ApplyNewConfigAndRaiseConfigEvents(newConfig);
 
             //// Now the configuration is read and stored in a local variable
             CommonConfig costrFootData = configDataProvider.GetCommonConfig().GetDeepCopy();
