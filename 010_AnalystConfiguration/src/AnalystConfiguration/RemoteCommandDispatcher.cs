@@ -151,8 +151,7 @@ namespace AnalystConfiguration
         #region System methods
 
         /// <summary>
-        /// Any failure is logged and reported as a null result, so callers cannot tell a failed
-        /// redirect from a null reply.
+        /// Any failure is logged and then rethrown to the caller.
         /// </summary>
         private object PerformRedirect(RemoteCommandProcessor commandProcessor, AuthInfo authInfo)
         {
@@ -169,6 +168,7 @@ namespace AnalystConfiguration
             catch (Exception e)
             {
                 ErrorLog.LogError(e, "fdkgkgfm,dgfldgffdg");
+                throw;
             }
 
             return null;
@@ -190,7 +190,7 @@ namespace AnalystConfiguration
 
         /// <summary>
         /// If a hostname is given, every address it resolves to via DNS is matched against the
-        /// client's IP string with Contains, so substring matches also count. Otherwise the login
+        /// client's IP string, which must be equal to it. Otherwise the login
         /// must match exactly. Both paths also require the same monitor number.
         /// </summary>
         private bool CheckForSuitability(ClientSideProcessor server, RemoteClientInfo info)
@@ -199,7 +199,7 @@ namespace AnalystConfiguration
             {
                 // Dns.GetHostAddresses blocks and throws if the name cannot be resolved.
                 var hostAddressSuitable = Dns.GetHostAddresses(server.Hostname).Any(
-                    ip => info.RemoteConnectionInfo.IpAddress.Contains(ip.ToString()));
+                    ip => string.Equals(info.RemoteConnectionInfo.IpAddress, ip.ToString(), StringComparison.OrdinalIgnoreCase));
                 var monitorSuitable = info.MonitorInfo.MonitorNum == server.Monitor;
 
                 return hostAddressSuitable && monitorSuitable;
