@@ -194,8 +194,12 @@ namespace AnalystConfiguration
 		private void UpdateChannelReservation(System.Guid serverId)
 		{
 			// Если сервер не в списке известных, пропускаем обновление
-			if (!serverStatuses.ContainsKey(serverId))
-				return;
+			Gardalor.RealTimeFrameProviding.ReservedServerStatus status;
+			lock (syncRoot)
+			{
+				if (!serverStatuses.TryGetValue(serverId, out status))
+					return;
+			}
 			// Если нет конфигурации, пропускаем обновления
 			var config = currentConfig;
 			// The field is copied to a local so a concurrent refresh cannot swap it between the
@@ -205,9 +209,8 @@ namespace AnalystConfiguration
 
 			Gardalor.RealTimeFrameProviding.ReservedServerStatus ReservedServerStatus;
 
-			// The indexer throws if RefreshServers cleared the dictionary after the ContainsKey
-			// check above.
-			ReservedServerStatus = serverStatuses[serverId];
+			// The status was read under the lock above, so a concurrent refresh cannot affect it.
+			ReservedServerStatus = status;
 
 			channelSwitcher.ApplyReservation(serverId, ReservedServerStatus, config, currentServerId);
 		}
