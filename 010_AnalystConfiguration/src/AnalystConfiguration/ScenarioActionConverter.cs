@@ -227,7 +227,7 @@ namespace AnalystConfiguration
             var permissionEventDescription = AppEnvironment.AnalystRegistry.GetEventRegistry().EventDescriptions[eventId];
             var restConditions = new List<RestScenarioCondition>();
 
-            foreach (var condition in conditions)
+            foreach (var condition in conditions ?? new List<Gardalor.Scenario.ScenarioCondition>())
             {
                 // Indexes by order number, so a condition whose field is absent from the
                 // description throws.
