@@ -128,11 +128,15 @@ namespace AnalystConfiguration
 		public static void DeleteOldConfig()
 		{
 			// The old config is loaded before its file is deleted, because its Id names the .vwc
-			// file. If the old config file is absent this is null, and the Id access throws after
-			// the file deletions.
+			// file. If the old config file is absent this is null, and only the files that do not
+			// need the Id are deleted.
 			CommonConfig currentServerConfig = ServerConfigUpdater.LoadOldConfig();
 			FileSystem.DeleteFile(oldConfigPath);
 			DirectoryHelper.TryDeleteDirectoryWithFiles(ecsdDir);
+			if (currentServerConfig == null)
+			{
+				return;
+			}
 			FileSystem.DeleteFile(Path.Combine(AppPaths.GetExecutablePath(), "VideoWall", "Server",
 				string.Format("{0:D}.{1}", currentServerConfig.Id, "vwc")));
 			StorageLoggers.ServerLogger().Trace(string.Format("Delete the old config.Revid: {0}.", currentServerConfig.RevId));
