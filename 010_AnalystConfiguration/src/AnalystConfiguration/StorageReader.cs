@@ -167,10 +167,13 @@ namespace AnalystConfiguration
                 throw new ConfigStorageCorruptedException("StorageReader: Storage in the damaged state on the repository.");
             }
 
-            // When junior admins are disabled, every caller gets the full config without any user
-            // check.
+            // When junior admins are disabled, every authenticated caller gets the full config.
             if (_serverConfigProvider.GetConfig().IsJuniorAdminDisabled)
             {
+                if (!commonConfig.CheckSuperUser(authInfo) && commonConfig.GetAuthorizedUser(authInfo) == null)
+                {
+                    throw new ServerNotAuthentificatedException("Authorization error.cutconfigforusergroup.");
+                }
                 return commonConfig;
             }
 
@@ -773,6 +776,7 @@ namespace AnalystConfiguration
             {
                 AppEnvironment.ErrorLog.LogToFileAndEventLogIfFirstOccurs(e, "Error when working with configuration");
                 CheckStatusForReadWrite();
+                throw;
             }
             oldConfig.CheckChannelBindingsInConfig();
             // сохраняем конфигурацию.
@@ -803,8 +807,8 @@ namespace AnalystConfiguration
             lock (_activateStorageLocker)
             {
                 var currentStatus = _sqlConnectionFactory.GetStorageStatus();
-                _logMember.Info($"ActivateStorage. currentStatus.IsActive = {currentStatus.IsActive}");
-                if (currentStatus.IsActive)
+                _logMember.Info($"ActivateStorage. currentStatus.IsActive = {currentStatus?.IsActive == true}");
+                if (currentStatus?.IsActive == true)
                 {
                     try
                     {
