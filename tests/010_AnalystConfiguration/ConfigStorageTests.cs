@@ -11,6 +11,7 @@ using a010::AppEnvironment;
 using a010::Gardalor.ClientServer.Rest.Channels.JsonObjects;
 using Gardalor.Config;
 using a010::Gardalor.Config;
+using Newtonsoft.Json.Linq;
 using ArchiveLimits = a010::EventUtilities.ArchiveConstants.RecordingLimits;
 using ConfigStorageAdapter = a010::ConfigUpdates.ConfigStorageAdapter;
 
@@ -91,19 +92,26 @@ namespace Tests.AnalystConfiguration
 
         /// <summary>
         /// Job 5: a security object put under its own child, or given its parent as a child, is refused and the tree
-        /// keeps both.
+        /// keeps both; an operator group reads back with its channel access and workplace options.
         /// </summary>
         [Fact]
-        public void RestKeepsTheObjectTree()
+        public void RestKeepsTheObjectTreeAndShowsAnOperatorGroupItsOptions()
         {
             var router = new RequestRouter(new ConfigStorageAdapter(new EventRegistry()));
             var config = new CommonConfig("hash");
-            Guid hall = Guid.NewGuid(), room = Guid.NewGuid();
+            Guid hall = Guid.NewGuid(), room = Guid.NewGuid(), channel = Guid.NewGuid();
             var secobjects = router.Route("http://127.0.0.1:8080/configure/secobjects");
             secobjects.Post(config, "[{\"Id\":\"" + hall + "\",\"Name\":\"Hall\"},{\"Id\":\"" + room + "\",\"Name\":\"Room\",\"ParentId\":\"" + hall + "\"}]");
             Assert.Throws<RestParsingException>(() => secobjects.Put(config, "[{\"Id\":\"" + hall + "\",\"ParentId\":\"" + room + "\"}]"));
             Assert.Throws<RestParsingException>(() => secobjects.Put(config, "[{\"Id\":\"" + room + "\",\"ChildObjects\":[{\"Id\":\"" + hall + "\"}]}]"));
             Assert.Equal(new[] { hall, room }, config.ChannelsConfig.RootSecObject.AllObjects().Skip(1).Select(o => o.Id));
+
+            config.ChannelsBindings[channel] = new ChannelBindings();
+            var groups = router.Route("http://127.0.0.1:8080/configure/groups");
+            var id = ((RestObjectsCreated)groups.Post(config, "[{\"Name\":\"Operators\",\"ConfiguringType\":\"Operator\"}]")).CreatedObjectsIds.Single();
+            var operators = JObject.FromObject(router.Route("http://127.0.0.1:8080/configure/groups/" + id).Get(config));
+            Assert.Equal(channel, (Guid)operators["ChannelsAccessOptions"]["ChannelsRealtimeAllowed"].Single());
+            Assert.Equal(JTokenType.Object, operators["WorkplaceOptions"].Type);
         }
 
         /// <summary>

@@ -129,7 +129,7 @@ namespace AnalystConfiguration
                     }
                     : null,
 
-                WorkplaceOptions = configureType == ConfiguringType.Operator ? null : new RestGroupWorkplaceOptions
+                WorkplaceOptions = configureType == ConfiguringType.SeniorAdmin ? null : new RestGroupWorkplaceOptions
                 {
                     ShutdownEnabled = group.CanShutdown,
                     ChangeChannelModeEnabledEnabled = group.CanChangeChannelMode,
@@ -168,7 +168,7 @@ namespace AnalystConfiguration
                     PlansForbidden = group.ForbiddenPlans
                 },
 
-                ChannelsAccessOptions = configureType == ConfiguringType.Operator ? null : new RestGroupChannelsAccessOptions
+                ChannelsAccessOptions = configureType == ConfiguringType.SeniorAdmin ? null : new RestGroupChannelsAccessOptions
                 {
                     AllowedOnePermissionForRealtimeAndArchiveEnabled = group.IsOnePermission,
                     ChannelsRealtimeAllowed = new List<Guid>(),
@@ -176,7 +176,7 @@ namespace AnalystConfiguration
                     AccessToNewCameraEnabled = group.CanAccessNewCamera
                 },
 
-                WebAndMobileOptions = configureType == ConfiguringType.Operator ? null : new RestGroupWebAndMobileOptions
+                WebAndMobileOptions = configureType == ConfiguringType.SeniorAdmin ? null : new RestGroupWebAndMobileOptions
                     {
                         TranscodedVideoFromMobileServerEnabled = group.CanGetTranscodedVideoFromMobileServer,
                         VideoViaWebEnabled = group.CanAccessVideoViaWeb,
@@ -187,7 +187,7 @@ namespace AnalystConfiguration
             };
 
             // The id lists start empty and are filled from the channel bindings. When a block is
-            // null for this role, ?. skips the Add, so the loop still runs safely for operators.
+            // null for this role, ?. skips the Add, so the loop still runs safely for every role.
             foreach (KeyValuePair<Guid, ChannelBindings> binding in config.ChannelsBindings)
             {
                 if (!binding.Value.IsRealTimeForbidden(group))
