@@ -291,13 +291,14 @@ namespace CameraView.Brirarel
             {
                 if (_updatePicturesDispatcherTimer == null) _updatePicturesDispatcherTimer = new DispatcherTimer();
                 _updatePicturesDispatcherTimer.Interval = new TimeSpan(0, 0, 0, 0, 2);
-                // Each call adds another handler unless StopTimers ran in between. Repeated
-                // AddCamera calls therefore stack UpdatePictures_Tick subscriptions.
+                // Removing before adding keeps one handler however often this runs.
+                _updatePicturesDispatcherTimer.Tick -= UpdatePictures_Tick;
                 _updatePicturesDispatcherTimer.Tick += UpdatePictures_Tick;
                 if (!_updatePicturesDispatcherTimer.IsEnabled) _updatePicturesDispatcherTimer.Start();
 
                 if (_updateStatTimer == null) _updateStatTimer = new DispatcherTimer();
                 _updateStatTimer.Interval = new TimeSpan(0, 0, 0, 2);
+                _updateStatTimer.Tick -= UpdateStatTimer_Tick;
                 _updateStatTimer.Tick += UpdateStatTimer_Tick;
                 if (!_updateStatTimer.IsEnabled) _updateStatTimer.Start();
             }
@@ -419,9 +420,9 @@ namespace CameraView.Brirarel
             }
             else
             {
-                // cd can be null if the id is not in AvailableChannels. StartCamera and the
-                // Description.Id read below assume it is found.
+                // cd can be null if the id is not in AvailableChannels; the request is then ignored.
                 var cd = _macroscop.ServerConfig.AvailableChannels.FirstOrDefault(c => c.Id == args.ChannelId);
+                if (cd == null) return;
 
                 ChangeChannel(cc, cd);
                 ApplicationState.Grid1Config.GridsChannels[ApplicationState.Grid1Config.GridType][number] =
