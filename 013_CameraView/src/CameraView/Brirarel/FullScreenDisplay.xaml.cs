@@ -83,6 +83,7 @@ namespace CameraView.Brirarel
         public void StartVideo(ChannelContainer camera)
         {
             CommonStart(camera);
+            if (ApplicationState.Macroscop == null) return;
             _camerasManager.AddCamera(ChannelContainer);
             ChannelContainer.EnableFullScreenView();
             ApplicationState.Macroscop.UpdateCamerasWithDelay();
