@@ -256,7 +256,7 @@ namespace CameraView.Controls.ChannelSelection
             // Two releases within 300 ms count as a double click and confirm. TickCount
             // differences stay correct across its wraparound, e.g. int.MinValue + 50 minus
             // int.MaxValue gives 51.
-            if (Environment.TickCount - _lastClickTickCount < 300)
+            if (unchecked((uint)(Environment.TickCount - _lastClickTickCount)) < 300)
             {
                 DialogResult = true;
             }
