@@ -464,7 +464,7 @@ namespace CameraView.Controls.TimeLine
             }
             CurrentTime.Visibility = Visibility.Visible;
 
-            var pos = GetDatePos(currentTime.Value);
+            var pos = GetDatePos(_currentTime.Value);
             // Positions under 1 px count as outside, keeping the marker from sitting on the top
             // edge.
             if (pos < 1)
