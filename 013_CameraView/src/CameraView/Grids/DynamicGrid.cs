@@ -214,7 +214,12 @@ namespace CameraView.Grids
         /// </summary>
         public void RemoveChild(UserControl control)
         {
-            LayoutRoot.Children.Remove(control);
+            var wrapper = LayoutRoot.Children.OfType<DraggableGridItem>()
+                .FirstOrDefault(item => item.GetChildren()[0] as UserControl == control);
+            if (wrapper != null)
+                LayoutRoot.Children.Remove(wrapper);
+            else
+                LayoutRoot.Children.Remove(control);
         }
 
         /// <summary>
