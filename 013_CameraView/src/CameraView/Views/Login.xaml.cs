@@ -211,9 +211,9 @@ namespace CameraView.Views
             var cookies = HtmlPage.Document.Cookies.Split(new[] { ';' });
             foreach (string cookie in cookies)
             {
-                var cArr = cookie.Split(new[] { '=' });
-                if (cArr.Length == 2 && cArr[0] == "RelayState")
-                    return cArr[1];
+                var cArr = cookie.Trim().Split(new[] { '=' });
+                if (cArr.Length >= 2 && cArr[0] == "RelayState")
+                    return cookie.Trim().Substring(cArr[0].Length + 1);
             }
             return null;
         }
@@ -267,6 +267,12 @@ namespace CameraView.Views
                     newKey = key.Substring(1);
                 }
 
+                if (newKey.Length == 0)
+                {
+                    e.Handled = false;
+                    return;
+                }
+
                 var sb = new System.Text.StringBuilder(TbUsername.Text);
                 sb.Remove(cp, len);
                 sb.Insert(cp, newKey);
@@ -293,6 +299,16 @@ namespace CameraView.Views
             {
                 newKey = key.Substring(1);
             }
+
+            if (e.Key == Key.Back && TbPassword.Password.Length > 0)
+            {
+                TbPassword.Password = TbPassword.Password.Substring(0, TbPassword.Password.Length - 1);
+                TbPassword.SelectAll();
+                e.Handled = true;
+                return;
+            }
+
+            if (newKey.Length == 0) return;
 
             TbPassword.Password +=  newKey;
             TbPassword.SelectAll();
