@@ -748,7 +748,12 @@ namespace ArchiveStorage
 				}
 				else if (!workerThread.IsAlive)
 				{
-					workerThread.Resume();
+					workerThread = new Thread (RunLoop)
+					{
+						Name = "DbBackup",
+						IsBackground = true
+					};
+					workerThread.Start();
 				}
 			}
 			catch ( Gardalor.Archiving.DatabaseException ax )
@@ -777,10 +782,13 @@ namespace ArchiveStorage
 			var stopped = true;
 			if (workerThread != null)
 			{
-				// The reference is cleared even when the join times out, so a later Start creates
-				// a new thread while the old one may still be running.
+				// The reference is kept when the join times out, so a later Start reuses the
+				// running thread instead of creating a second one.
 				stopped = workerThread.Join(timeout);
-				workerThread = null;
+				if (stopped)
+				{
+					workerThread = null;
+				}
 			}
 
 			return stopped;
