@@ -31,7 +31,7 @@ namespace ArchiveStorage
 			if (!synchronizers.TryGetValue(key, out var synchronizer))
 			{
 				synchronizer = new WriteSynchronizer();
-				synchronizers.TryAdd(key, synchronizer);
+				synchronizer = synchronizers.GetOrAdd(key, synchronizer);
 			}
 			return synchronizer;
 		}
@@ -144,13 +144,13 @@ namespace ArchiveStorage
                     // ages out through its own tick.
                     if (frameType == FrameTypes.FFmpeg)
                     {
-                        ffmpegFramesPerSecond = (ffmpegFrameCount - lastFfmpegFrameCount) / ((nowTick - writeRateTick) / 1000L);
+                        ffmpegFramesPerSecond = (ffmpegFrameCount - lastFfmpegFrameCount) / ((nowTick - ffmpegRateTick) / 1000L);
                         ffmpegRateTick = nowTick;
                         lastFfmpegFrameCount = ffmpegFrameCount;
                     }
                     else if (frameType == FrameTypes.Sdk)
                     {
-                        sdkFramesPerSecond = (sdkFrameCount - lastSdkFrameCount) / ((nowTick - writeRateTick) / 1000L);
+                        sdkFramesPerSecond = (sdkFrameCount - lastSdkFrameCount) / ((nowTick - sdkRateTick) / 1000L);
                         sdkRateTick = nowTick;
                         lastSdkFrameCount = sdkFrameCount;
                     }
