@@ -781,13 +781,13 @@ namespace ArchiveStorage
                     LogManager.Error(ex, "");
                 }
 
-                // The old file is deleted before the new one is written. If Serialize fails after
-                // that, neither file remains, and the caller will then create a new archive with a
-                // new id.
+                // The new file is written first, and the old one is deleted only once the new file
+                // exists. If Serialize fails, the old file stays for a later attempt.
                 if (archiveLogicDriveConfig != null)
                 {
-                    FileHelper.DeleteFile(archiveDriveConfigOldFile);
                     archiveLogicDriveConfig.Serialize();
+                    if (FileHelper.FileExists(confFile))
+                        FileHelper.DeleteFile(archiveDriveConfigOldFile);
                 }
             }
         }
