@@ -357,7 +357,10 @@ namespace ArchiveStorage
                 {
                     // Restores the append position after writing at offset 0, so later WriteItem
                     // calls do not overwrite the prefix.
-                    WriteStream.Position = this.Header.FilePosition;
+                    if (this.WriteStream != null && this.WriteStream.CanSeek)
+                    {
+                        WriteStream.Position = this.Header.FilePosition;
+                    }
                 }
             }
         }
