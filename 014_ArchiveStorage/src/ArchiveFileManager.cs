@@ -110,12 +110,12 @@ namespace ArchiveStorage
                     av.Header.FilePosition = 1048576L;
                     av.Header.DbId = res.LogicDriveConfig.CurId;
 
-                    if (!av.WritePrefix())
+                    if (succeeded && !av.WritePrefix())
                     {
                         ArchiveCommon.LogManager.GetLogger("ArchiveActions").Info($"Could not create a new archive file {System.IO.Path.Combine(av.GetDirectoryPath(), av.GetFileId().ToString("N"))} - Error when writing the prefix.");
                         succeeded = false;
                     }
-                    else if (!av.SetReadOnly(true))
+                    else if (succeeded && !av.SetReadOnly(true))
                     {
                         ArchiveCommon.LogManager.GetLogger("ArchiveActions").Info($"Could not create a new archive file {System.IO.Path.Combine(av.GetDirectoryPath(), av.GetFileId().ToString("N"))} - Error writing an auxiliary file.");
                         succeeded = false;
