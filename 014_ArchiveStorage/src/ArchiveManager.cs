@@ -1385,8 +1385,9 @@ namespace ArchiveStorage {
 				frames[mainIndex] = item.Frame;
 				links[mainIndex] = new Gardalor.Archiving.FrameLink(item.Header.SourceId, item.Frame.TimeStamp, current.ToByteArray());
 				if(followingCount > 0) {
-					System.Array.Copy(followingFrames, 0, frames, mainIndex + 1, followingCount);
-					System.Array.Copy(followingLinks, 0, links, mainIndex + 1, followingCount);
+					int followingStart = forward ? mainIndex + 1 : dependencyCount;
+					System.Array.Copy(followingFrames, 0, frames, followingStart, followingCount);
+					System.Array.Copy(followingLinks, 0, links, followingStart, followingCount);
 				}
 				return frames.Length;
 			}
