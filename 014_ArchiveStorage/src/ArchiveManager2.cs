@@ -31,6 +31,8 @@ namespace ArchiveStorage
 
         private int sizeCheckTimestamp = 0;
 
+        private int otherSizeCheckTimestamp = 0;
+
         private readonly object syncRoot = new object();
 
         private readonly List<Guid> driveIds = new List<Guid>();
@@ -396,13 +398,14 @@ namespace ArchiveStorage
                 }
 
                 var toSwitch = this.logicDrives.Values
-                    .Where(logicDriveConfig => logicDriveConfig.IsSealed())
+                    .Where(logicDriveConfig => logicDriveConfig.IsSealed()
+                        && (logicDriveConfig.ArchiveType() == dataLocDriveConfig.ArchiveType()))
                     .ToList();
 
                 foreach (var switchToDisk in toSwitch)
                 {
                     driveInfo = this.settings.GetDriveInfo(switchToDisk.LogicDriveConfig.ArchiveBaseDirectory);
-                    if (driveInfo.DriveType != DriveType.Fixed)
+                    if ((driveInfo.DriveType != DriveType.Fixed) || (driveInfo.AvailableFreeSpace <= MinFreeSpaceForDb))
                     {
                         continue;
                     }
@@ -582,7 +585,8 @@ namespace ArchiveStorage
         /// <summary>
         /// Rules in order: an outdated DbVersion always forces a new database; during init, or for
         /// an uninitialized part or one without a start time, never. The size checks run at most
-        /// once per 600000 ms window, and outside that window the answer is false.
+        /// once per 600000 ms window (video and the other type each have their own), and outside
+        /// that window the answer is false.
         /// </summary>
         private bool ShouldCreateNextDb(List<ArchiveLogicDrivePart> parts, DateTime eventTime, ArchiveLogicDrivePart lastPart, bool isInit)
         {
@@ -600,7 +604,10 @@ namespace ArchiveStorage
                     return false;
                 }
 
-                if (ArchiveCommon.TimeHelper.IsIntervalElapsed(ref this.sizeCheckTimestamp, 600000))
+                var isVideo = this.logicDrives[lastPart.LogicDriveId].ArchiveType() == ArchiveTypes.Video;
+                if (isVideo
+                    ? ArchiveCommon.TimeHelper.IsIntervalElapsed(ref this.sizeCheckTimestamp, 600000)
+                    : ArchiveCommon.TimeHelper.IsIntervalElapsed(ref this.otherSizeCheckTimestamp, 600000))
                 {
                     long fileLength = this.GetDbFileLength(lastPart);
 
@@ -1867,16 +1874,8 @@ namespace ArchiveStorage
         // === Service Interface ================
 
         private static int CompareByMinDate(ArchiveFileBase first, ArchiveFileBase second) =>
-            ((first.Header != null) &&
-            first.Header.MinDateTime.HasValue &&
-            (second.Header != null) &&
-            second.Header.MinDateTime.HasValue)
-                ? first.Header.MinDateTime == second.Header.MinDateTime
-                    ? 0
-                    : first.Header.MinDateTime < second.Header.MinDateTime
-                        ? -1
-                        : 1
-                : 1;
+            (first.Header?.MinDateTime ?? DateTime.MaxValue).CompareTo(
+                second.Header?.MinDateTime ?? DateTime.MaxValue);
 
         #endregion Methods
     }
