@@ -170,6 +170,7 @@ namespace ArchiveStorage
                 throw new ArchiveInternalException("No one archive thinning layers for reading");
             }
 
+            _currentTime = at;
             Move(matchedIndex.Server, at, searchType);
         }
 
