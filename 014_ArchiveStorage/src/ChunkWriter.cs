@@ -299,8 +299,13 @@ namespace ArchiveStorage
                 current,
                 context.Settings());
 
-            // Layers are sorted by descending layer, so the highest layer is written first; First
-            // throws if no layer passes the thinning filter.
+            // Layers are sorted by descending layer, so the highest layer is written first; a chunk
+            // that no layer passes the thinning filter for is reported as not written.
+            if (!fileHolders.Any())
+            {
+                return new WriteOutcome(WriteStatus.WriteUnknownException, context.FileId());
+            }
+
             var first = fileHolders.First();
 
             var lastFile = GetLastFile(current, first);

@@ -183,6 +183,24 @@ namespace Tests.ArchiveStorage
             }
         }
 
+        /// <summary>A frame handed in for a channel that was never added (no thinning layer takes it) is dropped; the channel's frames after it are still written.</summary>
+        [Fact]
+        public void AFrameOfAChannelTheArchiveHasNoLayersForDoesNotStopTheRecordingOfTheOthers()
+        {
+            var drive = NewDrive("unknown");
+            SetUp(config, settings, drive);
+            var archive = Start(drive, false);
+            Assert.True(archive.CreateArchiveTask(ArchiveTypes.Video, Guid.NewGuid()).TryArchiveFrame(RawFrameWrapper.CreateFromRawFrame(new RawH264IFrame { TimeStamp = T0 })));
+            var task = archive.CreateArchiveTask(ArchiveTypes.Video, channel);
+            for (var i = 1; i <= 5; i++)
+                Assert.True(task.TryArchiveFrame(RawFrameWrapper.CreateFromRawFrame(new RawH264IFrame { TimeStamp = T0.AddSeconds(i) })));
+            Assert.True(archive.StopWorker(20000));
+
+            var reloaded = Start(drive, false);
+            using (var source = reloaded.GetEventReader(new ArchiveKey(ArchiveTypes.Video, MediaTypes.Video, channel)))
+                Assert.Equal(T0.AddSeconds(5), source.FindFragments(T0.AddMinutes(-1), T0.AddMinutes(1)).Single().ToTimeUtc);
+        }
+
         [Fact]
         public void EventsGoToTheFirebirdDatabasesByTheirSaveModeAndAreFoundAgain()
         {
