@@ -188,8 +188,8 @@ namespace ArchiveStorage
 		public void Start()
 		{
 			// Start throws only while the worker exists and no stop was requested; after
-			// RequestStop it may be called again, and it starts a new thread only when saveThread
-			// was cleared by WaitForStop.
+			// RequestStop it may be called again, and it starts a new thread only when the previous
+			// one has ended.
 			if ((!stopRequested) && (saveThread != null))
 			{
 				throw new DbManagerAlreadyStartedException();
@@ -198,7 +198,7 @@ namespace ArchiveStorage
 
 			try
 			{
-				if (saveThread == null)
+				if ((saveThread == null) || (!saveThread.IsAlive))
 				{
 					saveThread = new System.Threading.Thread(SaveLoop);
 					saveThread.Name = String.Format("Save2Db ({0})"
@@ -240,9 +240,12 @@ namespace ArchiveStorage
 			if (saveThread != null)
 			{
 				b = saveThread.Join(a);
-				// The reference is cleared even when Join timed out, so a thread that is still
-				// running is no longer tracked and Start may create a second one.
-				saveThread = null;
+				// The reference is cleared only when Join succeeded, so a thread that is still
+				// running stays tracked and Start does not create a second one.
+				if (b)
+				{
+					saveThread = null;
+				}
 			}
 
 			return b;
