@@ -69,13 +69,18 @@ namespace ArchiveStorage
 				if (merged.Count > 0 && merged.Last().EndArchiveDateTime.Date == interval.StartArchiveDateTime.Date)
 				{
                     // The joined interval keeps the channel of the later interval.
-                    var joined = new ArchiveDateTimeInterval(merged.Last().StartArchiveDateTime, interval.EndArchiveDateTime, interval.ChannelId);
+                    var joined = new ArchiveDateTimeInterval(merged.Last().StartArchiveDateTime, Later(merged.Last().EndArchiveDateTime, interval.EndArchiveDateTime), interval.ChannelId);
 					merged.RemoveAt(merged.Count - 1);
 					merged.Add(joined);
 				}
 				else { merged.Add(interval); }
 			}
 			return merged;
+		}
+
+		private static T Later<T>(T first, T second)
+		{
+			return Comparer<T>.Default.Compare(first, second) >= 0 ? first : second;
 		}
 
 		#region Capture between open and close
