@@ -231,7 +231,7 @@ namespace ArchiveStorage
             }
 
             HeaderInfo b = (HeaderInfo)a;
-            if (Name.IsEqualTo(b.Name) && Category.IsEqualTo(b.Category) && Length.Equals(b.Length) && FolderId.Equals(b.FolderId) && FileId.Equals(b.FileId))
+            if (Name.IsEqualTo(b.Name) && Category.IsEqualTo(b.Category) && Length.Equals(b.Length) && FolderId.Equals(b.FolderId) && FileId.Equals(b.FileId) && Attributes.Equals(b.Attributes))
             {
                 return true;
             }
