@@ -307,15 +307,16 @@ namespace ArchiveStorage
             })
             {
                 process.Start();
+                var outputTask = process.StandardOutput.ReadToEndAsync();
+                var errorTask = process.StandardError.ReadToEndAsync();
                 WaitForProcess(process, timeOnFix);
 
-                // Output is read only after exit; a tool writing more than the pipe buffer could
-                // block before exiting.
+                // Output is drained while the tool runs, so a full pipe buffer cannot block it.
                 if(process.ExitCode != 0)
                 {
                     throw new DatabaseBackupException(
                         string.Format("Process exited with error. ExitCode:{0}", process.ExitCode),
-                        process.StandardOutput.ReadToEnd(), process.StandardError.ReadToEnd());
+                        outputTask.Result, errorTask.Result);
                 }
             }
         }
@@ -328,10 +329,11 @@ namespace ArchiveStorage
                 return;
             }
 
-            // On timeout the process is left running, and the TimeoutException propagates to the
+            // On timeout the process is killed, and the TimeoutException propagates to the
             // caller.
             if(!process.WaitForExit(timeOnFix))
             {
+                process.Kill();
                 throw new TimeoutException(string.Format("Failed to perform the process for the specified time {0} ms.",
                     timeOnFix));
             }
