@@ -55,9 +55,8 @@ namespace ArchiveStorage
             {
                 _log("FindFaces minTime=null", archiveId, searchParams, null); return result;
             }
-            // This can return null when every channel yields an empty condition. The query would
-            // then contain "AND ()" and fail.
-            var channelsCondition = BuildChannelsCondition(searchParams, command.Parameters, "", false);
+            // The condition covers only this channel: its source id and its own time range.
+            var channelsCondition = BuildChannelCondition(0, channelParams, command.Parameters, "", searchParams, false);
             // Placeholder 7 goes right after SELECT as Firebird's "FIRST n" row limit. It is
             // omitted when limit is 0 or negative. Rows are ordered by timestamp and id so the
             // order stays the same between runs.
