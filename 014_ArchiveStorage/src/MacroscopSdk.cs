@@ -288,7 +288,8 @@ namespace ArchiveStorage
                     // next-position of 1140.
                     valid &= archiveHeader.Position == position
                         && archiveHeader.GetHeaderTotalLength() == ArchiveHeader.GetByteCount()
-                        && archiveHeader.GetNextFilePosition() == position + archiveHeader.GetFlags() + archiveHeader.GetHeaderTotalLength();
+                        && archiveHeader.GetNextFilePosition() == position + archiveHeader.GetFlags() + archiveHeader.GetHeaderTotalLength()
+                        && archiveHeader.GetNextFilePosition() <= length;
                     if (!valid)
                     {
                         // The file is treated as ending where the first bad frame begins, so later
