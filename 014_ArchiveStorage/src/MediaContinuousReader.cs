@@ -299,7 +299,11 @@ namespace ArchiveStorage
 			while (true)
 			{
 				if (free == 0)
+				{
+					previous?.Dispose();
+
 					return true;
+				}
 
 				if (previous == null)
 					return false;
@@ -364,13 +368,15 @@ namespace ArchiveStorage
 					{
 						first.items[--free] = last.items[source--];
 					}
+
+					previous = MediaChunkUtils.ReplaceReader(false, current, searcher);
 				}
 				finally
 				{
 					previousReader?.Dispose();
-				}
 
-				previous = MediaChunkUtils.ReplaceReader(false, previous, searcher);
+					current.Dispose();
+				}
 			}
 		}
 		private void UpdateChunks()
