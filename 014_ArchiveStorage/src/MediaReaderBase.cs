@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Threading;
 using Gardalor.Archiving;
 using Gardalor.NewArchive;
 using ArchiveCommon;
@@ -227,13 +228,22 @@ namespace ArchiveStorage
                 try
                 {
                     // Each stream's Dispose is expected to remove that stream from the list
-                    // through OnReadCompleted, which shrinks the list. The lock is re-entrant on
-                    // the same thread, so this callback can run while Dispose holds it.
+                    // through OnReadCompleted, which shrinks the list. The lock is released while
+                    // each stream is disposed, so the stream's own lock is never taken under it.
                     while (listOfDrainers.Count > 0)
                     {
-                        if (listOfDrainers[listOfDrainers.Count - 1] != null)
+                        ArchiveStream drainer = listOfDrainers[listOfDrainers.Count - 1];
+                        if (drainer != null)
                         {
-                            listOfDrainers[listOfDrainers.Count - 1].Dispose();
+                            Monitor.Exit(syncRoot);
+                            try
+                            {
+                                drainer.Dispose();
+                            }
+                            finally
+                            {
+                                Monitor.Enter(syncRoot);
+                            }
                         }
                     }
 
