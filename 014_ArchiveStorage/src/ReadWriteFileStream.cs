@@ -132,11 +132,11 @@ namespace ArchiveStorage
                         if (_fileStream != null)
                         {
                             _fileStream.Dispose();
-                        }
 
-                        // In recovery mode this also deletes the pre-existing file that was being
-                        // recovered.
-                        File.Delete(filePath);
+                            // The file is removed only when this instance opened it. In recovery
+                            // mode this also deletes the pre-existing file that was being recovered.
+                            File.Delete(filePath);
+                        }
                     }
                     catch (Exception ex2)
                     {
@@ -292,15 +292,14 @@ namespace ArchiveStorage
 
                 var bytes = new byte[count];
                 var read = _fileStream.Read(bytes, 0, count);
+                _position += read;
 
                 // Read may legally return fewer bytes than asked, for example at end of file. This
-                // is treated as an error, and _position is not advanced.
+                // is treated as an error, and _position is advanced only by the bytes read.
                 if (read != count)
                 {
                     throw new IOException($@"The desired number of bytes could not count, you need to count byte = {count}considered byte = {read}");
                 }
-
-                _position += count;
 
                 return bytes;
             }
