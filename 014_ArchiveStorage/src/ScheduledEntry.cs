@@ -91,8 +91,10 @@ namespace ArchiveStorage
 
         private DateTime? cooldownStart;
 
+        private bool isDisposed;
+
         /// <summary>
-        /// Returns null on timeout, or when a lease is already held.
+        /// Returns null on timeout, when a lease is already held, or after the entry is disposed.
         /// </summary>
         public IExpirationToken Open(int timeoutMs, double lifetimeMs)
         {
@@ -108,7 +110,7 @@ namespace ArchiveStorage
             {
                 lock (scheduler.Context())
                 {
-                    if (lease != null)
+                    if (lease != null || isDisposed)
                     {
                         return null;
                     }
@@ -186,6 +188,7 @@ namespace ArchiveStorage
         {
             lock (scheduler.Context())
             {
+                isDisposed = true;
                 releasedEvent.Set();
                 if (lease != null)
                 {
