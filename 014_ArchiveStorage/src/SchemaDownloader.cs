@@ -64,10 +64,12 @@ namespace ArchiveStorage
                 cmd.Parameters.AddWithValue("@dir", "DIRECTION");
                 using var task = dbConnection.BeginTransaction();
                 cmd.Transaction = task;
-                using var rd = cmd.ExecuteReader();
+                bool found;
+                using (var rd = cmd.ExecuteReader())
+                    found = rd.Read();
                 // No row means the DIRECTION column is missing. An existing column leaves the
                 // schema alone and still counts as success.
-                if (rd.Read () == false)
+                if (found == false)
                 {
                     LogManager.Logger("ErrorAutoVPRS").Info($"Began to add a new field to the table: Direction");
                     //add column
