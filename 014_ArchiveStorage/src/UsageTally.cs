@@ -54,9 +54,9 @@ namespace ArchiveStorage
         {
             lock (syncLock)
             {
-                // Only creating the enumerator is locked; iterating it while AddUsage runs on
-                // another thread can throw InvalidOperationException.
-                return usageByStorage.GetEnumerator();
+                // The enumerator walks a copy taken under the lock, so AddUsage running on
+                // another thread does not change it during iteration.
+                return new Dictionary<IArchiveStorage, long>(usageByStorage).GetEnumerator();
             }
         }
 
