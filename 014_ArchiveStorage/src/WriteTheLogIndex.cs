@@ -80,11 +80,11 @@ namespace ArchiveStorage
         {
             try
             {
-                // An existing index file means it was already saved, which blocks archiving. If
+                // An existing index file means it was already saved, so no write is needed. If
                 // the existence check throws, it is only logged and the write is still attempted.
                 if (File.Exists(StoragePathBuilder.GetFolderIndexPath(folder, storage.Drive().StoragePath)))
                 {
-                    return false;
+                    return true;
                 }
             }
             catch (Exception ex)
