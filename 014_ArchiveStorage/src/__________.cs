@@ -307,7 +307,7 @@ namespace ArchiveStorage
 
                         if (WriteStream != null)
                         {
-                            WriteStream.Position = WriteStream.Length - 1;
+                            WriteStream.Position = WriteStream.Length;
                             Header.FilePosition = WriteStream.Position;
                         }
 
@@ -508,6 +508,8 @@ namespace ArchiveStorage
 
                         if (Header == null)
                             return false;
+
+                        return true;
                     }
                 }
                 catch (IOException ioException)
