@@ -101,7 +101,7 @@ namespace FaceStorage
         };
 
         /// <summary>
-        /// Splits the comma-separated group list and strips all spaces, so "A, B" gives "A" and
+        /// Splits the comma-separated group list and trims surrounding spaces, so "A, B" gives "A" and
         /// "B". Throws if Groups is null.
         /// </summary>
         private static List<string> SplitGroups(FaceDetectedNotifyEvent faceEvent)
@@ -112,7 +112,7 @@ namespace FaceStorage
             {
                 foreach (string group in groupsText.Split(','))
                 {
-                    groups.Add(group.Replace(" ", ""));
+                    groups.Add(group.Trim());
                 }
             }
 
