@@ -303,7 +303,7 @@ namespace FaceStorage
 
             // Gives 2 seconds for the permission change; a timeout or start failure makes
             // TryCreateDatabase log and return false through the thrown exception.
-            var execStatus = ExecuteOsCommand("chmod", "-R 777 \"" + directory + "\"", 2000, out var output);
+            var execStatus = ExecuteOsCommand("chmod", "-R u+rwX,g+rwX,o-rwx \"" + directory + "\"", 2000, out var output);
 
             if (!execStatus)
             {
