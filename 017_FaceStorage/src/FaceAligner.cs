@@ -62,9 +62,9 @@ namespace FaceStorage
 
 			var top = Math.Min(landmarks.RightEye.Y, landmarks.LeftEye.Y);
 			var bottom = Math.Max(landmarks.LeftMouthEdge.Y, landmarks.RightMouthEdge.Y);
-			var eyeCenterX = landmarks.LeftEye.X + eyeDistance / 2d;
+			var eyeCenterX = (landmarks.LeftEye.X + landmarks.RightEye.X) / 2d;
 			// Horizontal center averages the mouth midpoint with the eye midpoint.
-			var centerX = (landmarks.LeftMouthEdge.X + mouthWidth / 2d + eyeCenterX) / 2d;
+			var centerX = ((landmarks.LeftMouthEdge.X + landmarks.RightMouthEdge.X) / 2d + eyeCenterX) / 2d;
 
 			var centerY = (bottom + top) / 2d;
 
