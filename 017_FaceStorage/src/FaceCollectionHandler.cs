@@ -143,7 +143,7 @@ namespace FaceStorage
             var facesWhereSegments = new AndFilter<FaceRecord>();
             var externalIdWhere = new FaceRecordExternalIdFilter(newFaceDescription.ExternalId);
             facesWhereSegments.Add(externalIdWhere);
-            var externalSysIdWhere = new FaceRecordExternalSysIdFilter(newFaceDescription.ExternaSyslId);
+            var externalSysIdWhere = new FaceRecordExternalSysIdFilter(newFaceDescription.ExternaSyslId ?? string.Empty);
             facesWhereSegments.Add(externalSysIdWhere);
 
             return faceBase.FindRecords(facesWhereSegments).Any();

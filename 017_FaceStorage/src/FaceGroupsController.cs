@@ -159,7 +159,7 @@ namespace FaceStorage
             {
                 // A group whose stored external id is empty never counts as a duplicate. A match
                 // needs both the external id and the external system id to be equal.
-                return !string.IsNullOrEmpty(gr.ExternalId) && gr.ExternalId == this.group.ExternalId && gr.ExternalSysId == this.group.ExternalSysId;
+                return !string.IsNullOrEmpty(gr.ExternalId) && gr.ExternalId == this.group.ExternalId && (gr.ExternalSysId ?? string.Empty) == (this.group.ExternalSysId ?? string.Empty);
             }
         }
     }

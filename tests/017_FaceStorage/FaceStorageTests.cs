@@ -229,6 +229,13 @@ namespace Tests.FaceStorage
             // Removing the person removes it from the database.
             Call(resolver, "/api/faces/" + personId, r => { r.DeleteFace(); return new object(); });
             Assert.Empty(Call(resolver, "/api/faces", r => r.GetFaces())["faces"]);
+
+            // An external id already stored without an external system id is refused again for a group and for a person.
+            Call(resolver, "/api/faces-groups", r => r.CreateGroup(JsonConvert.SerializeObject(new { name = "Night", external_id = "G1" })));
+            Assert.Throws<RestParsingException>(() => Call(resolver, "/api/faces-groups", r => r.CreateGroup(JsonConvert.SerializeObject(new { name = "Day", external_id = "G1" }))));
+            var brown = JsonConvert.SerializeObject(new { second_name = "Brown", external_id = "E2", face_images = new[] { Photo(Green) } });
+            Call(resolver, "/api/faces", r => r.AddFace(brown));
+            Assert.Throws<RestParsingException>(() => Call(resolver, "/api/faces", r => r.AddFace(brown)));
         }
 
         private T Run<T>(FaceCommand command) where T : FaceCommandResult
