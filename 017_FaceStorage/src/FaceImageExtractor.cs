@@ -18,9 +18,11 @@ namespace FaceStorage
             FaceTemplate frame = null;
             try
             {
-                var source = ReadFrameBitmap(archive, faceEvent, channelId);
-                var faceRect = GetFaceRect(source, faceEvent);
-                frame = FrameImageFactory.FromBitmap(CropAndScale(source, faceRect), default(DateTime));
+                using (var source = ReadFrameBitmap(archive, faceEvent, channelId))
+                {
+                    var faceRect = GetFaceRect(source, faceEvent);
+                    frame = FrameImageFactory.FromBitmap(CropAndScale(source, faceRect), default(DateTime));
+                }
             }
             catch (Exception e)
             {
