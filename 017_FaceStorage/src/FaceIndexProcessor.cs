@@ -81,13 +81,13 @@ namespace FaceStorage
                     {
                         ErrorLogger.LogDebug("The face is recognized.");
                         var faceRecords = _faceData.GetRecords();
-                        // Returning here ends the whole call, so any remaining buffered detections
-                        // in this pass are not sent; the finally block still runs.
+                        // Skipping here moves on to the next buffered detection, so the remaining
+                        // detections in this pass are still sent.
                         if (!faceRecords.ContainsKey(detected.Id))
                         {
                             ErrorLogger.LogDebug("The face was not found in the database." +
                                                  "We complete the processing of the index.");
-                            return;
+                            continue;
                         }
                         var faceRecord = faceRecords[detected.Id];
                         // Keeps only database groups that this person belongs to, compared by id.
