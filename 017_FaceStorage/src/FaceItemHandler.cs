@@ -24,12 +24,12 @@ namespace FaceStorage
                 throw new RestNotFoundException(string.Format("The face with id \"{0}\" doesn't exist in base", _id));
             
             FacePatterns facePatterns;
-            // Keeps only the first pattern. A face stored without any pattern would make this
-            // index fail.
+            // Keeps only the first pattern. A face stored without any pattern gets an empty set.
             if (GetRequestFacade().IsParameterExist("onlymainsample") && GetRequestFacade().GetBoolParameter("onlymainsample"))
             {
                 facePatterns = new FacePatterns();
-                facePatterns.Array.Add(face.GetPatterns().Array[0]);
+                if (face.GetPatterns().Array.Count > 0)
+                    facePatterns.Array.Add(face.GetPatterns().Array[0]);
             }
             else
                 facePatterns = face.GetPatterns();

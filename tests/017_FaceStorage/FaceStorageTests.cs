@@ -134,12 +134,14 @@ namespace Tests.FaceStorage
             return new FaceTemplate(w, h, data, time, 0, stride);
         }
 
-        private static JToken Call(IApiResourceResolver resolver, string path, Func<IRestResource, object> method, string filter = null)
+        private static JToken Call(IApiResourceResolver resolver, string path, Func<IRestResource, object> method, string filter = null, bool onlyMainSample = false)
         {
             Assert.True(resolver.TryGetResource(path, out var resource));
             var query = new Dictionary<string, string> { ["module"] = "light", ["dbid"] = "db1" };
             if (filter != null)
                 query["filter"] = filter;
+            if (onlyMainSample)
+                query["onlymainsample"] = "true";
             resource.SetRequest(new RequestParameters(query), new RestUser("operator", new FacesModuleAccess(new[] { Light }, true)));
             return JToken.FromObject(method(resource));
         }
@@ -236,6 +238,11 @@ namespace Tests.FaceStorage
             var brown = JsonConvert.SerializeObject(new { second_name = "Brown", external_id = "E2", face_images = new[] { Photo(Green) } });
             Call(resolver, "/api/faces", r => r.AddFace(brown));
             Assert.Throws<RestParsingException>(() => Call(resolver, "/api/faces", r => r.AddFace(brown)));
+
+            // A person the server stored without photos is read with only its main sample: none.
+            var grey = new FaceRecord { LastName = "Grey" };
+            module.ExecuteCommand(new AddPersonCommand(grey, new FacePatterns(), new List<byte[]>()));
+            Assert.Empty(Call(resolver, "/api/faces/" + grey.Id, r => r.GetFace(), onlyMainSample: true)["face_images"]);
         }
 
         private T Run<T>(FaceCommand command) where T : FaceCommandResult
