@@ -102,10 +102,9 @@ namespace FaceStorage
                 ? _delayBetweenSameDetectionsConverter.GetPresetForSeconds(restChannelSettings.DelayBetweenSameDetectionsSeconds.Value)
                 : channelSettings.TimeBetweenDetections;
             var frId = restChannelSettings.DbId ?? channelSettings.DbId;
-            // These two are taken from the body as they are, with no fallback to the current
-            // values.
-            var recognizeCoveredFaces = restChannelSettings.RecognizeCoveredFaces;
-            var recognizeRotatedFaces = restChannelSettings.RecognizeRotatedFaces;
+            // These two fall back to the current values when left out of the body.
+            var recognizeCoveredFaces = restChannelSettings.RecognizeCoveredFaces ?? channelSettings.RecognizeCoveredFaces;
+            var recognizeRotatedFaces = restChannelSettings.RecognizeRotatedFaces ?? channelSettings.RecognizeRotatedFaces;
           
             var convertedFaceSettings = new CompleteFaceChannelSettings(minObjectSize,
                 maxObjectSize,

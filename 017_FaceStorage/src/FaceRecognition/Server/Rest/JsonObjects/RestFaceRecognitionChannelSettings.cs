@@ -50,11 +50,11 @@ namespace FaceRecognition.Server.Rest.JsonObjects
         /// <summary>
         /// Возвращает или задает значение, определяющее распознавать ли закрытые лица.
         /// </summary>
-        public bool RecognizeCoveredFaces { get; set; }
+        public bool? RecognizeCoveredFaces { get; set; }
 
         /// <summary>
         /// Возвращает или задает значение, определяющее распознавать ли повернутые лица.
         /// </summary>
-        public bool RecognizeRotatedFaces { get; set; }
+        public bool? RecognizeRotatedFaces { get; set; }
     }
 }
