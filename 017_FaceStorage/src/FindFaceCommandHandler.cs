@@ -58,8 +58,10 @@ if (sortByDesc)
 archiveEvents.Reverse();
 }
 
+Gardalor.RealTimeFrameProviding.IArchiveEvent lastRead = null;
 foreach (var evt in archiveEvents)
 {
+lastRead = evt;
 if (evt.RawEvent is FaceDetectedNotifyEvent fe
 && context.GetPersonStore().TryCompare(index, fe.BinaryIndex, threshold, out var similarity))
 {
@@ -76,19 +78,19 @@ break;
 }
 }
 
-// The window moves past the last event read, not the last match, so events skipped after an early
-// break are not scanned again. The 1 ms step keeps the boundary event out of the next page.
+// The window moves past the last event examined, so events left unread after an early break are
+// scanned on the next page. The 1 ms step keeps the boundary event out of the next page.
 if (archiveEvents.Count <= 0)
 {
 hasMore = false;
 }
 else if (sortByDesc)
 {
-toTime = archiveEvents.Last().RawEvent.EventTime - TimeSpan.FromMilliseconds(1);
+toTime = lastRead.RawEvent.EventTime - TimeSpan.FromMilliseconds(1);
 }
 else
 {
-fromTime = archiveEvents.Last().RawEvent.EventTime + TimeSpan.FromMilliseconds(1);
+fromTime = lastRead.RawEvent.EventTime + TimeSpan.FromMilliseconds(1);
 }
 
 var r = new FindFaceCommandResult(detected, hasMore, fromTime, toTime, false, false, null);

@@ -385,6 +385,13 @@ namespace Tests.FaceStorage
             // Find face: the archived events whose face is like the photo.
             var found = Run<FindFaceCommandResult>(new FindFaceCommand(index, 10, t0.AddMinutes(-1), t0.AddMinutes(1), false, new List<Guid> { _channel }, 90));
             Assert.Equal(new[] { t0 }, found.Faces.Select(f => f.RawEvent.EventTime));
+            // One match a page: the next page, from where the first stopped, finds the later match.
+            module.ProcessFrame(Frame(Blue, t0.AddSeconds(2)), new FrameInfo(), new TaskContext());
+            lock (_events)
+                archive.Events.Add(_events.OfType<FaceDetectedNotifyEvent>().Last());
+            var first = Run<FindFaceCommandResult>(new FindFaceCommand(index, 1, t0.AddMinutes(-1), t0.AddMinutes(1), false, new List<Guid> { _channel }, 90));
+            var next = Run<FindFaceCommandResult>(new FindFaceCommand(index, 1, first.LastIntervalStartUtc, first.LastIntervalEndUtc, false, new List<Guid> { _channel }, 90));
+            Assert.Equal(new[] { t0, t0.AddSeconds(2) }, first.Faces.Concat(next.Faces).Select(f => f.RawEvent.EventTime));
 
             // The scheduled reports of the period: the HTML table and the CSV list the channel's faces.
             var settings = new FaceRecognitionScheduledReportSettings(false, new FaceGroup[0])
