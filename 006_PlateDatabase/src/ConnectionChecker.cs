@@ -9,10 +9,16 @@ namespace PlateDatabase
         private static bool CanConnect(GeneralSettings serverSettings, string authType)
         {
             var connector = new FirebirdConnector(new FirebirdConnectionInfo(authType, serverSettings, null));
-            // Any failure surfaces as an exception from OpenConnection rather than false; the
-            // connection is disposed on return.
-            using var connection = connector.OpenConnection(1, 30);
-            return connection.State.HasFlag(ConnectionState.Open);
+            // A failure to open gives false; the connection is disposed on return.
+            try
+            {
+                using var connection = connector.OpenConnection(1, 30);
+                return connection.State.HasFlag(ConnectionState.Open);
+            }
+            catch (PlateRecognition.CarException)
+            {
+                return false;
+            }
         }
 
         public async Task<bool> CanConnectAsync(GeneralSettings serverSettings, string authType)

@@ -151,12 +151,19 @@ namespace FaceStorage
             var dbConfig = new Diagnostics2.DatabaseLocation(pathBD, settings, (DatabaseConfig)null);
             var fireBirdDbStorage = new FirebirdConnectionFactory(dbConfig);
             // Uses a single attempt, so one failure is enough to fail the check.
-            using (var connection = fireBirdDbStorage.OpenConnection())
+            try
             {
-                if (connection.State.HasFlag(ConnectionState.Open))
+                using (var connection = fireBirdDbStorage.OpenConnection())
                 {
-                    return true;
+                    if (connection.State.HasFlag(ConnectionState.Open))
+                    {
+                        return true;
+                    }
                 }
+            }
+            catch (FaceException)
+            {
+                return false;
             }
 
             return false;
