@@ -33,7 +33,7 @@ namespace FaceStorage
             FaceRecognitionScheduledReportSettings faceSettings = (FaceRecognitionScheduledReportSettings)settings;
             int unrecognizedCount = 0;
             int recognizedCount = 0;
-            List<string> groupNames = faceSettings.Groups.Select(group => group.Name).ToList();
+            List<string> groupNames = faceSettings.Groups.Select(group => group.Name?.Replace(" ", "")).ToList();
             // Iterates backwards so RemoveAt does not shift the indexes still to be visited.
             for (int index = batch.Events.Count - 1; index >= 0; index--)
             {

@@ -366,7 +366,9 @@ namespace Tests.FaceStorage
             finally { File.Delete("FRDEBUG"); }
             var patterns = Patterns(Blue);
             var index = Run<FindFaceDataCommandResult>(new FindFaceDataCommand(patterns.Array[0])).FaceData.Index;
-            var person = new FaceRecord { FirstName = "John", LastName = "Smith" };
+            var shift = new FaceGroup(Guid.NewGuid(), "", "Night shift", 0x00ff00);
+            Run<FaceCommandResult>(new AddGroupsCommand(new List<FaceGroup> { shift }));
+            var person = new FaceRecord { FirstName = "John", LastName = "Smith", Groups = new List<FaceGroup> { shift } };
             Run<FaceCommandResult>(new AddPersonCommand(person, patterns, new List<byte[]> { index }));
 
             // The module's face events of two frames go to the archive; the first face is too warm (37.5 °C and up).
@@ -407,6 +409,13 @@ namespace Tests.FaceStorage
             var csv = Assert.IsType<Gardalor.ScheduledReports.ReportResults.CsvReportResult>(module.GenerateReportAsync(settings, CancellationToken.None).Result);
             Assert.Equal("Entrance", csv.CsvReports.Single().CameraName);
             Assert.Contains("Smith", csv.CsvReports.Single().CsvString);
+
+            // Only the recognised faces of a selected group whose name has a space.
+            settings.ShowOnlyRecognizedFaces = true;
+            settings.Groups.Add(shift);
+            Assert.Contains("Smith", Assert.IsType<Gardalor.ScheduledReports.ReportResults.CsvReportResult>(module.GenerateReportAsync(settings, CancellationToken.None).Result).CsvReports.Single().CsvString);
+            settings.ScheduledReportType = Gardalor.ScheduledReports.ScheduledReportType.Table;
+            Assert.Contains("Smith", Assert.IsType<Gardalor.ScheduledReports.ReportResults.HtmlTableReportResult>(module.GenerateReportAsync(settings, CancellationToken.None).Result).HtmlFormattedStrings.Single());
         }
 
         [Fact]
