@@ -29,10 +29,10 @@ namespace FaceStorage
                 double normCenterX = center.X + center.Width / 2;
                 double normCenterY = center.Y + center.Height / 2;
 
-                // Clamps to the last cell, since a center of 1.0 would round to gridW. For
-                // example, with x 0.98 and gridW 10, Round(9.8) is 10, which becomes 9.
-                int gridCenterX = Math.Min((int) Math.Round(normCenterX * gridW), gridW - 1);
-                int gridCenterY = Math.Min((int) Math.Round(normCenterY * gridH), gridH - 1);
+                // Clamps to the last cell, since a center of 1.0 would map to gridW. For
+                // example, with x 1.0 and gridW 10, Floor(10.0) is 10, which becomes 9.
+                int gridCenterX = Math.Min((int) Math.Floor(normCenterX * gridW), gridW - 1);
+                int gridCenterY = Math.Min((int) Math.Floor(normCenterY * gridH), gridH - 1);
 
                 if (mask[gridCenterY, gridCenterX] != 0)
                     result.Add(center);

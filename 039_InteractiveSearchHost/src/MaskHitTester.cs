@@ -17,8 +17,8 @@ namespace InteractiveSearchHost
             int maskWidth = mask.GetLength(1);
             double imageDetectorW = rect.X + rect.Width / 2;
             double imageDetectorH = rect.Y + rect.Height / 2;
-            int pixDetectorW = (int)Math.Round(imageDetectorW * maskWidth);
-            int pixDetectorH = (int)Math.Round(imageDetectorH * maskHeight);
+            int pixDetectorW = (int)Math.Floor(imageDetectorW * maskWidth);
+            int pixDetectorH = (int)Math.Floor(imageDetectorH * maskHeight);
             // Clamping keeps centres on or outside the frame edge within the array bounds.
             pixDetectorW = Math.Min(Math.Max(pixDetectorW, 0), maskWidth - 1);
             pixDetectorH = Math.Min(Math.Max(pixDetectorH, 0), maskHeight - 1);
