@@ -364,6 +364,7 @@ namespace FaceStorage
 				}
 				catch (FaceException)
 				{
+					FirebirdConnectionFactory.CloseConnection(fbConnection);
 					flag = true;
 					num++;
 					// FaceException is retried 24 times. The 25th consecutive one releases the
