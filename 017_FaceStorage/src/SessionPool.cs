@@ -124,8 +124,8 @@ internal class SessionPool
             DatabaseHandle handle = session.GetOwner();
 
             // A session asked for a different database path has its current storage committed and
-            // disposed, then is replaced by a new one. The old session entry stays in the list and
-            // still points at the disposed handle.
+            // disposed, then is replaced by a new one. The old session entry is removed from the
+            // list.
             if (handle.GetSubtableName().Equals(databasePath))
                 {
 
@@ -137,7 +137,24 @@ internal class SessionPool
 
             handle.Dispose();
 
-            return CreateStorage(id,databasePath,name,options);
+            sessions.Remove(session);
+
+            IFaceStorage replacement = CreateStorage(id,databasePath,name,options);
+
+            // The new session takes over the references the old one held, so their releases
+            // still match.
+            SharedSession renewed = FindSession(id,name);
+
+            while (session.IsInUse())
+                {
+
+                session.Release();
+
+                renewed.Acquire();
+
+                }
+
+            return replacement;
 
             }
 
