@@ -16,7 +16,7 @@ namespace FaceRecognition
         /// </summary>
         public static async Task<bool> IsDatabaseServerAccessible(this GeneralSettings settingsGralEx)
         {
-            var hostname = settingsGralEx.IpAddress.Trim();
+            var hostname = settingsGralEx.IpAddress?.Trim();
 
             var port = settingsGralEx.Port;
 
