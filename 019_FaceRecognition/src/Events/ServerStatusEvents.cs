@@ -107,7 +107,7 @@ namespace FaceRecognition.Events
 	[Guid("E5747DB2-5408-43F0-9444-9564CF48D137")]
 	public class FdbLoadErrorFixedEvent : ServerStatusEvent
 	{
-		public FdbLoadErrorFixedEvent() : base(true)
+		public FdbLoadErrorFixedEvent() : base(false)
 		{
 		}
 	}
@@ -176,7 +176,7 @@ namespace FaceRecognition.Events
     [Guid("77B80A23-8DB6-4D3F-8C53-A0AF67BF2EBF")]
     public class StorageReplicationErrorEvent : ServerStatusEvent
     {
-        public StorageReplicationErrorEvent() : base(false)
+        public StorageReplicationErrorEvent() : base(true)
         {
         }
     }
