@@ -61,7 +61,7 @@ namespace Tests.ArchiveStorage
         }
 
         [Fact]
-        public void TheFaceReportsAgeRangesAreSearchedStrictlyBetweenTheirBounds()
+        public void TheFaceReportsAgeRangesAreSearchedBetweenTheirBounds()
         {
             ArchiveCommon.ConfigHub.GetInstance().RegisterSaveable(new[] { typeof(Face) });
             var drive = NewDrive("p1");
@@ -71,7 +71,7 @@ namespace Tests.ArchiveStorage
                 archive.AddEvent(CoreEvent.CreateChannelEvent(channel, new Face(T0.AddSeconds(age), Guid.NewGuid(), "", false, null, null, null, null, null,
                     new System.Windows.Rect(0.1, 0.1, 0.2, 0.2), null, 0.9, age, FaceRecognition.Common.FaceGender.Female, null, default, 0.8, Guid.NewGuid(), false, false),
                     new SystemInitiator(SystemInitiatorTypes.ArchiveModule), EventCategories.Info));
-            // 019's adult range (18, 30), as the visitor report asks it
+            // 019's adult range (18, 30], as the visitor report asks it
             var adult = FaceRecognitionSupport.FaceReportQueryBuilder.AddDemographicFilters(new RawQueryOptions(), FaceRecognition.SelectedGender.Both,
                 new Dictionary<FaceRecognition.SelectedAgeRangeUpperValue, bool> { [FaceRecognition.SelectedAgeRangeUpperValue.Adult] = true,
                     [FaceRecognition.SelectedAgeRangeUpperValue.Senior] = false }, FaceRecognition.SelectedEmotion.Positive
@@ -84,7 +84,7 @@ namespace Tests.ArchiveStorage
                 return events ?? new List<IArchiveEvent>();
             };
             Assert.True(Wait(() => faces(null).Count == 3, 30000));
-            Assert.Equal(25, ((Face)faces(adult).Single().RawEvent).Age);
+            Assert.Equal(new[] { 25, 30 }, faces(adult).Select(e => ((Face)e.RawEvent).Age).OrderBy(age => age));
         }
     }
 }

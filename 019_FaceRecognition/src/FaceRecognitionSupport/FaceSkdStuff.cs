@@ -181,6 +181,9 @@ namespace FaceRecognitionSupport
                                 archiveDbDataComparisonTypes.Add(ArchiveDbDataComparisonTypes.BetweenExclusive);
                                 objects.Add(
                                     new Tuple<object, object>(18, 30));
+                                archiveDbDataComparisonTypes.Add(ArchiveDbDataComparisonTypes.Equal);
+                                objects.Add(30);
+                                columnIndexes.Add(13);
                                 break;
                             case SelectedAgeRangeUpperValue.MiddleAged:
                                 archiveDbDataComparisonTypes.Add(ArchiveDbDataComparisonTypes.BetweenExclusive);
