@@ -124,16 +124,15 @@ namespace FaceRecognition.Settings
 
         /// <summary>
         /// Combines with a multiplier of 397 inside unchecked, so overflow wraps around instead of
-        /// throwing. Groups contributes its list reference hash, not its contents.
+        /// throwing. Groups contributes a hash of its elements, in order.
         /// </summary>
         public override int GetHashCode()
         {
             unchecked
             {
                 var hashCode = ShowOnlyRecognizedFaces.GetHashCode();
-                hashCode = (hashCode*397) ^ (Groups != null ? Groups.GetHashCode() : 0);
+                hashCode = (hashCode*397) ^ (Groups != null ? Groups.Aggregate(0, (h, g) => (h*397) ^ (g != null ? g.GetHashCode() : 0)) : 0);
                 hashCode = (hashCode*397) ^ (Period != null ? Period.GetHashCode() : 0);
-                hashCode = (hashCode*397) ^ (int) ScheduledReportType;
                 return hashCode;
             }
         }
