@@ -73,10 +73,12 @@ namespace DeviceTreeModels
 			}
 			catch (HttpRequestException httpRequestException)
 			{
-				// The message includes the full relative URL, token included, so it appears
-				// wherever the exception is logged.
+				// The message includes the relative URL without the token parameter, so it can
+				// appear wherever the exception is logged.
+				var tokenIndex = relativePath.LastIndexOf("&token=", StringComparison.Ordinal);
+				var loggedPath = tokenIndex >= 0 ? relativePath.Substring(0, tokenIndex) : relativePath;
 				throw new RequestException(
-					string.Format("DorraTro. RestClient. Error while sending GET request {0}", fullUrl),
+					string.Format("DorraTro. RestClient. Error while sending GET request {0}", loggedPath),
 					httpRequestException);
 			}
 		}
