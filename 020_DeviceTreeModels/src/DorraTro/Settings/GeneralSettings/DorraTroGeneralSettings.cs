@@ -5,7 +5,7 @@ namespace DorraTro.Settings.GeneralSettings
 {
     /// <summary>
     /// OptionalField lets older serialized settings without these fields still deserialize; the
-    /// field initializers supply the defaults.
+    /// OnDeserializing callback supplies the defaults.
     /// </summary>
     [Serializable]
     [EventTypeMarker]
@@ -21,6 +21,17 @@ namespace DorraTro.Settings.GeneralSettings
         private string _password = string.Empty;
         [System.Runtime.Serialization.OptionalField]
         private int _pollingPeriodMs = 1000;
+
+        [System.Runtime.Serialization.OnDeserializing]
+        private void SetDefaults(System.Runtime.Serialization.StreamingContext context)
+        {
+            _serverPath = "127.0.0.1";
+            _httpServerPort = 80;
+            _userName = "admin";
+            _password = string.Empty;
+            _pollingPeriodMs = 1000;
+            _isSecureConnectionEnabled = false;
+        }
 
         [UsedImplicitly]
         public string ServerPath
