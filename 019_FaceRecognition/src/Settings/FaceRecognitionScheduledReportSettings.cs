@@ -153,8 +153,8 @@ namespace FaceRecognition.Settings
         }
 
         /// <summary>
-        /// Compares groups element by element, then period and the recognized-only flag. Intervals,
-        /// ChannelIds and ScheduledReportType do not take part.
+        /// Compares groups and channels element by element, then period and the recognized-only
+        /// flag. Intervals and ScheduledReportType do not take part.
         /// </summary>
         public bool Equals(IScheduledReportSettings other)
         {
@@ -171,9 +171,10 @@ namespace FaceRecognition.Settings
 
             // Throws if either side's Groups is null.
             var groupsEquals = Groups.SequenceEqual(settings.Groups);
+            var channelsEquals = (ChannelIds ?? new List<Guid>()).SequenceEqual(settings.ChannelIds ?? new List<Guid>());
             var periodEquals = Equals(Period, other.Period);
             var showOnlyRecognizedFacesEquals = ShowOnlyRecognizedFaces == settings.ShowOnlyRecognizedFaces;
-            return groupsEquals && periodEquals && showOnlyRecognizedFacesEquals;
+            return groupsEquals && channelsEquals && periodEquals && showOnlyRecognizedFacesEquals;
         }
 
         public bool IsValid()

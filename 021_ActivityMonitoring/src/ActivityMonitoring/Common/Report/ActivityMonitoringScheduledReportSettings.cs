@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Gardalor.Action_;
 using Gardalor.ScheduledReports;
 using Gardalor.ScheduledReports.Common;
@@ -32,9 +33,21 @@ namespace ActivityMonitoring.Common.Report
             if (ReferenceEquals(this, reportOther))
                 return true;
 
-            // Only Period is compared, so settings that differ in channels, zones, intervals or
-            // report type still count as equal.
-            return Equals(Period, other.Period);
+            // Period, report type, channels, zones and intervals must all match.
+            return Equals(Period, reportOther.Period)
+                && Equals(ScheduledReportType, reportOther.ScheduledReportType)
+                && ListsEqual(ChannelIds, reportOther.ChannelIds)
+                && ListsEqual(ZoneIds, reportOther.ZoneIds)
+                && ListsEqual(Intervals, reportOther.Intervals);
+        }
+
+        private static bool ListsEqual<T>(List<T> a, List<T> b)
+        {
+            if (ReferenceEquals(a, b))
+                return true;
+            if (a == null || b == null)
+                return false;
+            return a.SequenceEqual(b);
         }
 
         public bool IsValid()
