@@ -127,7 +127,7 @@ namespace ActivityReporting
                 return new ActivityPeriod
                 {
                     StartTime = p.StartTime.ToLocalTime(),
-                    Stop = p.Stop.ToLocalTime()
+                    Stop = p.Stop == DateTime.MaxValue ? DateTime.MaxValue : p.Stop.ToLocalTime()
                 };
             }).ToList();
 
@@ -137,7 +137,7 @@ namespace ActivityReporting
 
                 // The split assumes at most one midnight is crossed: a span over several days gets
                 // only the first and last day boundaries.
-                if (period.StartTime.Date == period.Stop.Date)
+                if (period.StartTime.Date == period.Stop.Date || period.Stop == DateTime.MaxValue)
                     continue;
 
                 // The two halves replace the original in place. The index then advances past the
