@@ -88,14 +88,22 @@ namespace ActiveDirectoryAuth
 				}
 
 				LdapConnection connection = new LdapConnection();
-				connection.Connect(host.ToLowerInvariant(), port, Native.LdapSchema.LDAP, Native.LdapVersion.LDAP_VERSION3);
-				LdapCredential credential = new LdapCredential
+				try
 				{
-					UserName = userName,
-					Password = password,
-				};
-				connection.Bind(Native.LdapAuthType.Simple, credential);
-				return connection;
+					connection.Connect(host.ToLowerInvariant(), port, Native.LdapSchema.LDAP, Native.LdapVersion.LDAP_VERSION3);
+					LdapCredential credential = new LdapCredential
+					{
+						UserName = userName,
+						Password = password,
+					};
+					connection.Bind(Native.LdapAuthType.Simple, credential);
+					return connection;
+				}
+				catch
+				{
+					connection.Dispose();
+					throw;
+				}
 			}
 			catch (LdapException exception)
 			{
