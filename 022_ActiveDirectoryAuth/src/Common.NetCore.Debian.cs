@@ -164,9 +164,9 @@ namespace ActiveDirectoryAuth
 					// "Macroscop".
 					string chainName = chainPrefix + "Macroscop";
 
-					// This is a plain substring test on the whole listing, so an existing chain
-					// whose name contains this name also counts as a match.
-					if (resultText.Contains(chainName))
+					// Matches the listing's "Chain <name> " header, so only a chain with exactly
+					// this name counts as a match.
+					if (resultText.Contains("Chain " + chainName + " "))
 					{
 						// When the chain already exists, its first rule is overwritten, so the
 						// chain only ever admits the most recently opened port.
