@@ -1,3 +1,5 @@
+using System;
+using System.Runtime.ExceptionServices;
 using System.Threading;
 using JetBrains.Annotations;
 
@@ -49,13 +51,28 @@ namespace ActiveDirectoryAuth
         {
             using (ManualResetEvent mre = new ManualResetEvent(false))
             {
+                Exception error = null;
                 ActionDispatcher.Enqueue2(() =>
                 {
-                    d(state);
-                    mre.Set();
+                    try
+                    {
+                        d(state);
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
+                    finally
+                    {
+                        mre.Set();
+                    }
                 });
 
                 mre.WaitOne();
+                if (error != null)
+                {
+                    ExceptionDispatchInfo.Capture(error).Throw();
+                }
             }
         }
     }

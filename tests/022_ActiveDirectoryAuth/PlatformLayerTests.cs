@@ -237,10 +237,12 @@ namespace Tests.ActiveDirectoryAuth
             var timers = ServerPlatform().GetTimerFactory();
             var ticks = new List<int>();
             var once = 0;
+            SynchronizationContext dispatcher = null;
             var twoTicks = new CountdownEvent(2);
             var timer = timers.CreateTimer(TimeSpan.FromMilliseconds(50), new Scheduling.Schedule(true), (sender, args) =>
             {
                 Assert.IsType<DispatcherSynchronizationContext>(SynchronizationContext.Current);
+                dispatcher = SynchronizationContext.Current;
                 ticks.Add(Thread.CurrentThread.ManagedThreadId);
                 if (twoTicks.CurrentCount > 0)
                     twoTicks.Signal();
@@ -257,6 +259,11 @@ namespace Tests.ActiveDirectoryAuth
             Assert.Single(ticks.Distinct());
             Assert.NotEqual(Thread.CurrentThread.ManagedThreadId, ticks[0]);
             Assert.Equal(1, once);
+
+            // Send waits for the callback on the dispatcher thread; an exception thrown there reaches the sender.
+            var send = System.Threading.Tasks.Task.Run(() => dispatcher.Send(state => throw new InvalidOperationException("tick"), null));
+            Assert.True(((IAsyncResult)send).AsyncWaitHandle.WaitOne(5000));
+            Assert.IsType<InvalidOperationException>(send.Exception.InnerException);
         }
 
         private static string Run(string program, string arguments)
