@@ -91,6 +91,12 @@ namespace ActiveDirectoryAuth
                                 // find the index of "Disk Identifier"
                                 string id = TextParser.ExtractBetween(diskText, 0, "Disk identifier", "", "\n", false, true, out diskInfoIndex);
 
+                                // A disk without a partition table prints no identifier; it is listed without partitions.
+                                if (string.IsNullOrEmpty(id))
+                                {
+                                    drives.Add(new DriveHardware() { Name = diskInfo });
+                                }
+
                                 if (!string.IsNullOrEmpty(id))
                                 {
                                     if (diskInfoIndex >= 0)
@@ -542,21 +548,22 @@ namespace ActiveDirectoryAuth
                     }
 
                     // An empty disk gets a new label and a single partition covering it. The new
-                    // partition is assumed to be named disk plus "1".
+                    // partition is assumed to be named disk plus "1", with a "p" before it when the
+                    // disk name ends in a digit.
                     if (item.Partitions.Count == 0)
                     {
                         // Create a partition table. Choose its type depending on disk size.
                         CreatePartitionTable(item.Size, item.Name);
 
                         // Format the new partition
-                        CreateFilesystem(string.Format("{0}1", item.Name));
+                        CreateFilesystem(string.Format("{0}{1}1", item.Name, char.IsDigit(item.Name[item.Name.Length - 1]) ? "p" : ""));
                     }
                     else
                     {
                         foreach (var partition in item.Partitions)
                         {
                             // Leave swap partitions alone.
-                            if (partition.Filesystem.ToLower() == "swap")
+                            if (partition.Filesystem != null && partition.Filesystem.ToLower() == "swap")
                             {
                                 continue;
                             }
@@ -590,7 +597,7 @@ namespace ActiveDirectoryAuth
                     {
                         foreach (var part in item.Partitions)
                         {
-                            if (part.Filesystem.ToLowerInvariant().Contains("swap"))
+                            if (part.Filesystem != null && part.Filesystem.ToLowerInvariant().Contains("swap"))
                             {
                                 continue;
                             }
@@ -640,9 +647,9 @@ namespace ActiveDirectoryAuth
 
             // MBR is limited to 2 TB, use GPT above that
             bool result;
-            // A size of -1 from a failed parse also falls into this branch and gets an msdos
-            // label. With a decimal "GB" figure, 2048 stays under the MBR limit.
-            if (size <= 2048) // Gb != GiB thusly size is always a bit smaller.
+            // A size of -1 from a failed parse gets a gpt label, as the real size is unknown.
+            // With a decimal "GB" figure, 2048 stays under the MBR limit.
+            if (size >= 0 && size <= 2048) // Gb != GiB thusly size is always a bit smaller.
             {
                 result = ProcessHelper.LaunchProgrammSilently("parted", string.Format("{0} --script -- mklabel msdos", diskName), true, 120000);
             }

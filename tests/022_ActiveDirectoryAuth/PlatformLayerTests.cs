@@ -134,6 +134,49 @@ namespace Tests.ActiveDirectoryAuth
             }
         }
 
+        // Job 3: a blank disk (no partition table; a loop device, named with a "p" before its partition number) is listed,
+        // gets a label and one partition, formatted and mounted.
+        [Fact]
+        public void DiskManagerFormatsABlankLoopImage()
+        {
+            var image = Path.Combine(Path.GetTempPath(), "gardalor-blank-" + Guid.NewGuid().ToString("N") + ".img");
+            File.WriteAllBytes(image, new byte[0]);
+            Run("truncate", "-s 32M " + image);
+            var loop = Run("losetup", "-f --show " + image).Trim();
+            string mountPoint = null;
+            try
+            {
+                ProcessHelper.BeforeStart = startInfo =>
+                {
+                    if (startInfo.FileName == "parted" && startInfo.Arguments == "-l -m")
+                        startInfo.Arguments = "-m " + loop + " print";
+                    else if (!new[] { "fdisk", "blkid", "df" }.Contains(startInfo.FileName) && !startInfo.Arguments.Contains(loop))
+                        startInfo.FileName = "echo";
+                };
+                var manager = new DiskManager();
+                Assert.Empty(manager.GetDrives().Single(d => d.Name == loop).Partitions);
+
+                manager.FormatDrive(loop, CancellationToken.None);
+
+                var partition = manager.GetDrives().Single(d => d.Name == loop).Partitions.Single();
+                mountPoint = partition.Mountpoint;
+                Assert.Equal(loop + "p1", partition.Name);
+                Assert.StartsWith("/mnt/", mountPoint);
+            }
+            finally
+            {
+                ProcessHelper.BeforeStart = null;
+                if (mountPoint != null)
+                {
+                    Run("umount", mountPoint);
+                    Directory.Delete(mountPoint);
+                }
+                Process.Start("partx", "-d " + loop).WaitForExit();
+                Run("losetup", "-d " + loop);
+                File.Delete(image);
+            }
+        }
+
         // Job 4: the nginx front end's config file (a temp file named by NGINX_CONFIG_FILE).
         [Fact]
         public void NginxServiceRewritesPortsAndCertificateEntries()
