@@ -85,9 +85,9 @@ namespace ActiveDirectoryAuth
                         }
 
                         adapter.IpAddresses = ipAddresses.ToArray();
-                        // Built from every unicast address, IPv6 included, so the masks may not
+                        // Built from the same non-loopback IPv4 addresses, so the masks
                         // line up one-to-one with IpAddresses.
-                        adapter.IpSubnets = ipProperties.UnicastAddresses.Select(unicastAddress => unicastAddress.IPv4Mask.ToString()).ToArray();
+                        adapter.IpSubnets = ipProperties.UnicastAddresses.Where(unicastAddress => unicastAddress.Address.AddressFamily == AddressFamily.InterNetwork && !IPAddress.IsLoopback(unicastAddress.Address)).Select(unicastAddress => unicastAddress.IPv4Mask.ToString()).ToArray();
 
                         var dnsServers = ipProperties.DnsAddresses;
                         // When an adapter has no DNS servers, DnsServers keeps whatever default
