@@ -47,14 +47,16 @@ namespace ActiveDirectoryAuth
 
             DateTime prevTime;
             if (!previousTimes.TryGetValue(x.Id, out prevTime))
-                prevTime = DateTime.Now;
+                prevTime = time;
 
             previousTimes[x.Id] = time;
             previousTransfers[x.Id] = tempTransferMbytes;
             var timeSecondsDiff = (time - prevTime).TotalSeconds;
 
-            // On the first call the time difference is zero or nearly zero, so 0/0 can yield NaN.
+            // On the first call the time difference is zero, so the result is 0.
             // After that the result is megabits per second since the last call for this Id.
+            if (timeSecondsDiff <= 0)
+                return 0;
             return (tempTransferMbytes - prevTransferMbytes) / timeSecondsDiff;
         }
     }
