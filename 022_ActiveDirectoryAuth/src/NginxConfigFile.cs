@@ -74,6 +74,14 @@ namespace ActiveDirectoryAuth
             var externalHttpListen = includeIpv6
                 ? $"listen [::]:{file.MajorNumber()}"
                 : $"listen {file.MajorNumber()}";
+            // Without certificates the TLS listen is written commented out (Load still reads its port), and
+            // the TLS block listens on the HTTP port instead, where the HTTP block is the default server.
+            if (!file.IsComplete())
+            {
+                externalHttpsListen = "#" + externalHttpsListen;
+                sslParam = externalHttpListen + ";";
+                externalHttpListen += " default_server";
+            }
 
             var externalPortVariableValue = includeIpv6
                 ? "[$proxy_add_x_forwarded_for]:$remote_port"
