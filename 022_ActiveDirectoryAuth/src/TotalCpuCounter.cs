@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.Diagnostics;
 using m7PtxAxH3O98Jrwsbct;
 
@@ -55,9 +56,18 @@ namespace ActiveDirectoryAuth
                 foreach (var process in processes)
                 {
                     // A process can exit during the loop, and reading TotalProcessorTime can then
-                    // throw. The catch below turns that into a total of 0.
-                    if (!process.HasExited)
-                        miliSeconds += process.TotalProcessorTime.TotalMilliseconds;
+                    // throw. That process is skipped and the rest of the sum is kept.
+                    try
+                    {
+                        if (!process.HasExited)
+                            miliSeconds += process.TotalProcessorTime.TotalMilliseconds;
+                    }
+                    catch (InvalidOperationException)
+                    {
+                    }
+                    catch (Win32Exception)
+                    {
+                    }
                 }
 
                 return miliSeconds;
