@@ -142,7 +142,6 @@ namespace Tests.PeerConnectionManagement
 			var channels = new ChannelPool(2);
 			Assert.Equal(0, channels.Rent());
 			Assert.Equal(1, channels.Rent());
-			Assert.Equal(2, channels.Rent());
 			Assert.Throws<ChannelBusyException>(() => channels.Rent());
 			channels.Return(1);
 			Assert.Equal(1, channels.Rent());

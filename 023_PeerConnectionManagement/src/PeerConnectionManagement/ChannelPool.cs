@@ -13,9 +13,9 @@ namespace PeerConnectionManagement
 
         public ChannelPool(int channelsCount)
         {
-            // Pushes channelsCount+1 values, 0 through channelsCount, so that index 0 is rented
+            // Pushes channelsCount values, 0 through channelsCount-1, so that index 0 is rented
             // first.
-            for (var i = channelsCount; i >= 0; i--)
+            for (var i = channelsCount - 1; i >= 0; i--)
             {
                 _indexesStack.Push(i);
             }
