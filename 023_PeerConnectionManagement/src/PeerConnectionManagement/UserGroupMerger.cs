@@ -61,11 +61,14 @@ namespace PeerConnectionManagement
             target.CanAcceptAlarmWithoutConfirmation &= other.CanAcceptAlarmWithoutConfirmation;
             target.CanAccessGis &= other.CanAccessGis;
             target.FullConfigAccess &= other.FullConfigAccess;
-            target.IsLimitOfClientConnectionsPerUserEnabled &= other.IsLimitOfClientConnectionsPerUserEnabled;
+            // The smaller connection limit of the groups that enable it wins. For example, 5 and 2 give 2.
+            if (!target.IsLimitOfClientConnectionsPerUserEnabled)
+                target.LimitOfClientConnectionsPerUser = other.LimitOfClientConnectionsPerUser;
+            else if (other.IsLimitOfClientConnectionsPerUserEnabled)
+                target.LimitOfClientConnectionsPerUser = Math.Min(target.LimitOfClientConnectionsPerUser, other.LimitOfClientConnectionsPerUser);
+            target.IsLimitOfClientConnectionsPerUserEnabled |= other.IsLimitOfClientConnectionsPerUserEnabled;
             // The lower priority level wins. For example, levels 3 and 1 give 1.
             target.PtzPriority = (ConfigStorage.Rest.Configure.Objects.DeviceManufacturers.PtzPriorityLevel)Math.Min((int)target.PtzPriority, (int)other.PtzPriority);
-            // The smaller connection limit wins. For example, 5 and 2 give 2.
-            target.LimitOfClientConnectionsPerUser = Math.Min(target.LimitOfClientConnectionsPerUser, other.LimitOfClientConnectionsPerUser);
         }
     }
 }
