@@ -99,7 +99,7 @@ namespace CrowdCounterPlugins
             if (((double)Math.Abs(totalCount - histCnt))/(double)totalCount < 0.3)
             {
                 matchCount++;
-                if (matchCount == 4 && mode == CrowdCounterMode.Precise)
+                if (matchCount >= 4 && mode == CrowdCounterMode.Precise)
                 {
                     enabled = true;
                 }
