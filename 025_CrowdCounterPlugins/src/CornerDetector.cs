@@ -131,6 +131,7 @@ namespace CrowdCounterPlugins {
               cornerPnts.Add(pos);
               isMax[pos] = true;
             }
+            pos ++;
           }
         }
       }
@@ -188,7 +189,8 @@ namespace CrowdCounterPlugins {
 
       ComputeDerivatives (image, roi);
 
-      Size sizeDerivative = new Size (roi.Width - 2, roi.Height - 2);
+      Size sizeDerivative = new Size (Math.Min (image.yWRJBfJAlO0() - 2, roi.Right - 1) - Math.Max (1, roi.Left) + 1,
+                                      Math.Min (image.fieJBZUDgb3() - 2, roi.Bottom - 1) - Math.Max (1, roi.Top) + 1);
 
       SmoothBuffer (derivatives [(int)Direction.DirXX], sizeDerivative);
       SmoothBuffer (derivatives [(int)Direction.DirYY], sizeDerivative);
