@@ -308,7 +308,7 @@ namespace ArchiveFrameReaders
 				IArchiveReader reader;
 				if (audioReader.GetStatus() == ArchiveReadFramesStatus.Downloading)
 				{
-					reader = ((!(videoReader.GetResult().CurrentTimeStamp() <= audioReader.GetResult().CurrentTimeStamp())) ? audioReader : videoReader);
+					reader = ((videoReader.GetStatus() != ArchiveReadFramesStatus.Downloading || !(videoReader.GetResult().CurrentTimeStamp() <= audioReader.GetResult().CurrentTimeStamp())) ? audioReader : videoReader);
 				}
 				else
 				{
