@@ -290,13 +290,13 @@ namespace ArchiveFrameReaders
         }
 
         /// <summary>
-        /// Unlike the video path, end of data here is ignored and reading continues; Last() throws
-        /// if no sound link was buffered, which the catch block reports as an empty message.
+        /// Unlike the video path, end of data here is ignored and reading continues; a splitter
+        /// with no buffered sound frames sends nothing.
         /// </summary>
         private bool? TryEnqueueResultNewFrameIntoOutQueueSoundFrames(ServerTransferDataSplitter serverData,
             ArchiveFramesReceiverParams chanParams)
         {
-            if (serverData.IsEndOfData != true)
+            if (serverData.IsEndOfData != true && _soundFrameWrappers.Any())
             {
                 using (var res = new ArchiveStatusMessage(chanParams.SessionId, FrameTypes.Sound,
                           new FrameRef(_soundFrameWrappers.ToArray(), chanParams.ChannelId),
