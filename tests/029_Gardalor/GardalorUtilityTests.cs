@@ -23,6 +23,18 @@ namespace Tests.BaseUtilities
         }
 
         [Fact]
+        public void TimeIntervalExceptCutsEveryPieceAnExcludedIntervalOverlaps()
+        {
+            var day = new DateTime(2026, 1, 1);
+            var left = new Gardalor.Action_.TimeInterval(day, day.AddHours(10)).Except(new[] {
+                new Gardalor.Action_.TimeInterval(day.AddHours(4), day.AddHours(5)),
+                new Gardalor.Action_.TimeInterval(day.AddHours(2), day.AddHours(8)) });
+            Assert.Equal(2, left.Count);
+            Assert.Contains(new Gardalor.Action_.TimeInterval(day, day.AddHours(2).AddTicks(-1)), left);
+            Assert.Contains(new Gardalor.Action_.TimeInterval(day.AddHours(8).AddTicks(1), day.AddHours(10)), left);
+        }
+
+        [Fact]
         public void DynamicXmlParserReadsElementsAndAttributesFromFileAndString()
         {
             const string xml = "<Config><Server Port=\"8080\"><Name>main</Name></Server></Config>";

@@ -161,15 +161,18 @@ namespace Gardalor.Action_
         {
             var currentIntervals = new List<TimeInterval> {this};
             // Filtering against this interval happens before the loop, and each other then splits
-            // only the first current piece it touches.
+            // every current piece it touches.
             var intersectedOthers = others.Where(IsIntersected);
             foreach (var other in intersectedOthers)
             {
-                var intercectedCurrentIntervals = currentIntervals.FirstOrDefault(interval => interval.IsIntersected(other));
-                if (intercectedCurrentIntervals == null)
+                var intercectedCurrentIntervals = currentIntervals.Where(interval => interval.IsIntersected(other)).ToList();
+                if (intercectedCurrentIntervals.Count == 0)
                     continue;
-                currentIntervals.AddRange(intercectedCurrentIntervals.Except(other));
-                currentIntervals.Remove(intercectedCurrentIntervals);
+                foreach (var intercectedCurrentInterval in intercectedCurrentIntervals)
+                {
+                    currentIntervals.AddRange(intercectedCurrentInterval.Except(other));
+                    currentIntervals.Remove(intercectedCurrentInterval);
+                }
             }
             return currentIntervals;
         }
