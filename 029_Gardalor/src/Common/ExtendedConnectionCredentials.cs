@@ -5,9 +5,9 @@ namespace Gardalor.Common
 		private readonly string _accessKey;
 
 		/// <summary>
-		/// When no access key is passed, the literal default in the signature is stored.
+		/// When no access key is passed, no access key is stored.
 		/// </summary>
-		public ExtendedConnectionCredentials(string login, string password, bool? isEnabled, string token, string accessKey = "FF123456") : base(login, password, isEnabled, token)
+		public ExtendedConnectionCredentials(string login, string password, bool? isEnabled, string token, string accessKey = null) : base(login, password, isEnabled, token)
 		{
 			this._accessKey = accessKey;
 		}
