@@ -20,6 +20,10 @@ namespace Tests.BaseUtilities
             File.WriteAllText(file, "abc");
             Assert.Equal("900150983CD24FB0D6963F7D28E17F72", Md5Hasher.HashFile(file));
             File.Delete(file);
+            // the managed fallback gives the same digest bytes as the platform provider
+            var managed = new Md5Hasher();
+            managed.SetText("abc");
+            Assert.Equal("900150983CD24FB0D6963F7D28E17F72", BitConverter.ToString(managed.GetHashBytes()).Replace("-", ""));
         }
 
         [Fact]

@@ -48,18 +48,18 @@ namespace Gardalor.Common
             {
                 var buffer = new byte[16];
 
-                // BitConverter writes the swapped word little-endian, putting each word's least
+                // BitConverter writes each word little-endian, putting each word's least
                 // significant byte first as MD5 requires.
-                var buffer0 = BitConverter.GetBytes(BitOps.SwapBytes(StateA));
+                var buffer0 = BitConverter.GetBytes(StateA);
                 Buffer.BlockCopy(buffer0, 0, buffer, 0, buffer0.Length);
 
-                var buffer1 = BitConverter.GetBytes(BitOps.SwapBytes(StateB));
+                var buffer1 = BitConverter.GetBytes(StateB);
                 Buffer.BlockCopy(buffer1, 0, buffer, buffer0.Length, buffer1.Length);
 
-                var buffer2 = BitConverter.GetBytes(BitOps.SwapBytes(StateC));
+                var buffer2 = BitConverter.GetBytes(StateC);
                 Buffer.BlockCopy(buffer2, 0, buffer, buffer0.Length + buffer1.Length, buffer2.Length);
 
-                var buffer3 = BitConverter.GetBytes(BitOps.SwapBytes(StateD));
+                var buffer3 = BitConverter.GetBytes(StateD);
                 Buffer.BlockCopy(buffer3, 0, buffer, buffer0.Length + buffer1.Length + buffer2.Length, buffer3.Length);
 
                 return buffer;
