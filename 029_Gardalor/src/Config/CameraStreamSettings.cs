@@ -46,13 +46,15 @@ namespace Gardalor.Config
 		public HashSet<CameraStreamRole> StreamRoles => _streamRoles;
 
 		/// <summary>
-		/// Swaps in a fresh copy of the role set before writing. Code that still holds the old
-		/// StreamRoles reference no longer affects this object.
+		/// Rebuilds the contents of the role set before writing. The StreamRoles reference
+		/// stays the same, so code holding it still affects this object.
 		/// </summary>
 		[OnSerializing]
 		private void OnSerializingdMethod(StreamingContext context)
 		{
-			_streamRoles = new HashSet<CameraStreamRole>(_streamRoles);
+			var roles = new HashSet<CameraStreamRole>(_streamRoles);
+			_streamRoles.Clear();
+			_streamRoles.UnionWith(roles);
 		}
 
 	}
