@@ -39,6 +39,17 @@ namespace Tests.BaseUtilities
         }
 
         [Fact]
+        public void AZoneTakesTheSizeOfAMapAssignedToIt()
+        {
+            var zone = new GUISDK.ZoneBase();
+            zone.Map = new byte[10, 20];
+            Assert.Equal(20, zone.MapWidth);
+            Assert.Equal(10, zone.MapHeight);
+            zone.FillMap();
+            Assert.Equal(1, zone.Map[9, 19]);
+        }
+
+        [Fact]
         public void DynamicXmlParserReadsElementsAndAttributesFromFileAndString()
         {
             const string xml = "<Config><Server Port=\"8080\"><Name>main</Name></Server></Config>";

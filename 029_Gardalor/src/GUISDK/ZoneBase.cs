@@ -39,8 +39,7 @@ namespace GUISDK
 
             set
             {
-                // MapWidth and MapHeight are only set when no map existed yet, so assigning a grid
-                // of another size to an existing zone leaves them at the old size.
+                // MapWidth and MapHeight follow the size of the assigned grid.
                 if (map == null)
                 {
                     map = new byte[value.GetLength(0), value.GetLength(1)];
@@ -48,6 +47,8 @@ namespace GUISDK
                     mapHeight = map.GetLength(0);
                 }
                 map = (byte[,]) value.Clone();
+                mapWidth = map.GetLength(1);
+                mapHeight = map.GetLength(0);
             }
         }
 
