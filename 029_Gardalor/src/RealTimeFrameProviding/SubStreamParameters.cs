@@ -147,7 +147,7 @@ namespace Gardalor.RealTimeFrameProviding
         /// Rebuilds the compression range and fills in defaults. A missing resolution becomes
         /// 640x480, and a null Profile switches back to the camera's profile.
         /// </summary>
-        [OnDeserializing]
+        [OnDeserialized]
         private void OnDeserializingMethod(StreamingContext context)
         {
             compressionRange = new CompressionRangeValues();
