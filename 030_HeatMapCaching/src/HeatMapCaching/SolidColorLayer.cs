@@ -26,20 +26,24 @@ namespace HeatMapCaching
         public void SetSize(Size layerSize)
         {
             size = layerSize;
-            // Size and color changes leave the layer clean, so a cached image is not rebuilt.
-            isDirty = false;
+            // Size and color changes mark the layer dirty, so a cached image is rebuilt.
+            isDirty = true;
         }
 
         public void SetColor(Color layerColor)
         {
             color = layerColor;
-            isDirty = false;
+            isDirty = true;
         }
 
         protected override void UpdateImage()
         {
-            // The color is not used here; the bitmap keeps its initial pixels.
+            // The bitmap is filled with the layer color.
             Image = new Bitmap(size.Width, size.Height);
+            using (Graphics graphics = Graphics.FromImage(Image))
+            {
+                graphics.Clear(color);
+            }
             isDirty = false;
         }
     }
