@@ -149,6 +149,7 @@ namespace HeatMapCaching
         private Bitmap CreateBitmap(byte[] data, int width, int height, int stride)
         {
             PixelFormat format = PixelFormat.Format24bppRgb;
+            int sourceRowStride = stride;
             // A stride of at most twice the width is treated as one byte per pixel, and each byte
             // becomes three equal RGB bytes.
             if (stride <= width * 2)
@@ -166,6 +167,7 @@ namespace HeatMapCaching
                 }
 
                 data = expanded;
+                sourceRowStride *= 3;
             }
             else
             {
@@ -189,9 +191,18 @@ namespace HeatMapCaching
 
             var bitmap = new Bitmap(width, height, format);
             var bitmapData = bitmap.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadWrite, format);
-            // Copies data.Length bytes directly, so source rows must already match the bitmap's
-            // stride.
-            Marshal.Copy(data, 0, bitmapData.Scan0, data.Length);
+            // Copies row by row, never more than one row of the locked bitmap per source row.
+            int rowBytes = Math.Min(sourceRowStride, bitmapData.Stride);
+            for (int row = 0; row < height; row++)
+            {
+                int offset = row * sourceRowStride;
+                int count = Math.Min(rowBytes, data.Length - offset);
+                if (count <= 0)
+                {
+                    break;
+                }
+                Marshal.Copy(data, offset, bitmapData.Scan0 + row * bitmapData.Stride, count);
+            }
             bitmap.UnlockBits(bitmapData);
             return bitmap;
         }

@@ -99,6 +99,7 @@ namespace FrameDecoding {
             byte[] pixels = (byte[]) DecodedPayload;
             System.Drawing.Imaging.PixelFormat format = System.Drawing.Imaging.PixelFormat.Format24bppRgb;
             System.Drawing.Imaging.BitmapData bitmapData;
+            int sourceRowStride = GetStride();
             // A stride of at most two bytes per pixel is treated as one gray byte per pixel and
             // copied into all three channels, e.g. 640 gray bytes become 1920 RGB bytes.
             if (GetStride() <= this.GetSourceWidth() * 2) {
@@ -115,6 +116,7 @@ namespace FrameDecoding {
                 }
 
                 pixels = expanded;
+                sourceRowStride *= 3;
             }
 
             // A stride of four or more bytes per pixel switches to 32-bit ARGB.
@@ -124,9 +126,16 @@ namespace FrameDecoding {
             
             Bitmap bitmap = new Bitmap(this.sourceWidth, this.sourceHeight, format);
             bitmapData = bitmap.LockBits(new Rectangle(0, 0, sourceWidth, sourceHeight), System.Drawing.Imaging.ImageLockMode.ReadWrite, format);
-            // Copies the whole buffer in one block, so the row layout of the pixels must match the
-            // stride of the locked bitmap.
-            System.Runtime.InteropServices.Marshal.Copy(pixels, 0, bitmapData.Scan0, pixels.Length);
+            // Copies row by row, never more than one row of the locked bitmap per source row.
+            int rowBytes = System.Math.Min(sourceRowStride, bitmapData.Stride);
+            for (int row = 0; row < sourceHeight; ++row) {
+                int offset = row * sourceRowStride;
+                int count = System.Math.Min(rowBytes, pixels.Length - offset);
+                if (count <= 0) {
+                    break;
+                }
+                System.Runtime.InteropServices.Marshal.Copy(pixels, offset, System.IntPtr.Add(bitmapData.Scan0, row * bitmapData.Stride), count);
+            }
             bitmap.UnlockBits(bitmapData);
             return bitmap;
         }
