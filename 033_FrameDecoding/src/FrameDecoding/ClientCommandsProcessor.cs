@@ -113,7 +113,7 @@ namespace FrameDecoding
                 session.RemoveSubscriber(subscriberId);
                 // providerId is returned to the client only for owned channels; otherwise it stays
                 // Guid.Empty.
-                if (ownedChannelProviders.TryGetValue(channelKey, out providerId))
+                if (ownedChannelProviders.TryGetValue(channelKey, out providerId) && !ownedChannelSubscribers[channelKey].Contains(subscriberId))
                 {
                     ownedChannelSubscribers[channelKey].Add(subscriberId);
                 }
