@@ -122,8 +122,13 @@ namespace FrameDecoding
 		{
 			DecodingSubscriptionManager session = new DecodingSubscriptionManager(frameDecodingService, provider, sharedMemoryFactory, logger);
 			ChannelReaderKey key = new ChannelReaderKey(parameters.GetReaderId(), parameters.GetChannelId());
-			// Overwrites any session already stored under the same key without disposing it.
-			sessions[key] = session;
+			// Replaces any session already stored under the same key and disposes the replaced one.
+			DecodingSubscriptionManager previous = null;
+			sessions.AddOrUpdate(key, session, (k, old) => { previous = old; return session; });
+			if(previous != null && previous != session)
+			{
+				previous.Dispose();
+			}
 			return session;
 		}
 
