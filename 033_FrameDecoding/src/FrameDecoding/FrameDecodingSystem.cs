@@ -491,12 +491,20 @@ namespace FrameDecoding
                                             decodedFrame = new SoundFrameReference(sound);
                                         }
                                     }
+                                    if (decodedFrame == null)
+                                    {
+                                        newFrame.DecrementPendingCount(1);
+                                    }
                                 }
                             }
                             finally
                             {
                                 newFrame.DecrementPendingCount(1);
                             }
+                        }
+                        else
+                        {
+                            newFrame.DecrementPendingCount(1);
                         }
                     }
                 }
