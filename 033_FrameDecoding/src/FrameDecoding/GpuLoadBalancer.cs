@@ -102,7 +102,7 @@ namespace FrameDecoding
             actionGpuToCpu = new BalanceConfig(BalanceType.None, new List<SubscriberKey>());
             // Exceeding any one of these limits triggers a move.
             if (m_gpuBusyCount > m_servMaxDecodingChannelsCount ||
-                m_gpuMps > m_servMaxDecodingDelayMs ||
+                m_gpuMps > m_servMaxDecodingMps ||
                 m_gpuDelayMs > m_gpuInfo.Hue)
             {
                 // Не хватает ресурсов видеокарты. Значит нужно передавать на CPU
