@@ -143,6 +143,13 @@ if(useFallbackDecoder)
 }
 
 
+lock (syncRoot)
+{
+if(!initialized)
+{
+return DecodeStatus.Fail;
+}
+
 nint decoder = decoderHandle,
 header = headerHandle,
 state = stateHandle,
@@ -203,6 +210,7 @@ return DecodeStatus.Fail;
 }
 
 return DecodeStatus.Success;
+}
 
         }
         
