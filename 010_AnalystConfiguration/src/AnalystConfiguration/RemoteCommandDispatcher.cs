@@ -170,8 +170,6 @@ namespace AnalystConfiguration
                 ErrorLog.LogError(e, "fdkgkgfm,dgfldgffdg");
                 throw;
             }
-
-            return null;
         }
 
         #endregion
