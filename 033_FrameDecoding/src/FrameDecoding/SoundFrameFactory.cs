@@ -135,9 +135,9 @@ namespace FrameDecoding
             int totalLength = frames[0].GetSource().GetCount();
             for (int index = 1; index < frames.Count; ++index)
             {
-                // The test compares the first frame's byte count with frames[0].PortionLength, not
-                // with the length of the current frame.
-                if (frames[index].GetSource() == null || frameLength != frames[0].PortionLength)
+                // The test compares the byte count of the current frame with the first frame's
+                // byte count.
+                if (frames[index].GetSource() == null || frames[index].GetSource().GetCount() != frameLength)
                     return (SoundFrame)null;
                 totalLength += frames[index].GetSource().GetCount();
             }
