@@ -180,7 +180,7 @@ namespace FrameDecoding
                                                      ref width, ref height, ref imageWidth, ref imageHeight, ref imageStride);
                 // A successful full decode has to yield an image, so a null buffer here is treated
                 // as an error, not as a failure result.
-                if (decodedImage == null)
+                if (decoded && decodedImage == null)
                 {
                     throw new FrameException("Frame is decoded, but there is no decoded data.");
                 }
