@@ -29,6 +29,8 @@ namespace Tests.FrameDecoding
             var alaw = factory.CreateFrom(new G711AOutputSoundCodec(0)).Encode(Pcm(320, 16000, 2, 0));
             Assert.IsType<RawG711AFrame>(Assert.Single(alaw));
             Assert.Equal(Enumerable.Repeat((byte) 0xD5, 160), alaw[0].UndecodedRefData.GetPixels());
+            // the lowest sample is the loudest negative code, 0x2A
+            Assert.Equal(new byte[] { 0x2A }, factory.CreateFrom(new G711AOutputSoundCodec(0)).Encode(Pcm(1, 8000, 1, short.MinValue))[0].UndecodedRefData.GetPixels());
 
             // G.711 mu-law: silence is 0xFF
             var ulaw = factory.CreateFrom(new G711UOutputSoundCodec(0)).Encode(Pcm(160, 8000, 1, 0));

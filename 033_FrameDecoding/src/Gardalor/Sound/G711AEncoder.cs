@@ -41,10 +41,9 @@ namespace Gardalor.Sound
 		{
 			ushort sign = (ushort)((sample & 0x8000) >> 8);
 			if (sign != 0)
-				sample = (short)-sample;
-			// Magnitude is clipped so the top segment cannot overflow; negating -32768 yields
-			// -32768 again, which is also caught here only if it ends up positive, so the clip
-			// keeps the value in range for positive inputs.
+				sample = sample == short.MinValue ? short.MaxValue : (short)-sample;
+			// Magnitude is clipped so the top segment cannot overflow; -32768 is taken as
+			// 32767 before the clip, so the clip keeps every magnitude in range.
 			if (sample > 0x7F7B)
 				sample = (short)0x7F7B; // clip
 
