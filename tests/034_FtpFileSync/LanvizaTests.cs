@@ -67,6 +67,8 @@ namespace Tests.Lanviza
                 // Named after the poller started: it takes only files newer than its start.
                 var started = DateTime.UtcNow;
                 Put(client, FileName(started.AddSeconds(1)), Json(16, now, "Gate 9", 4));
+                // A file that is no event is skipped; the next one of the same poll still comes.
+                Put(client, FileName(started.AddSeconds(1.5)), "{");
                 Put(client, FileName(started.AddSeconds(2)), Json(17, now, "Door 1", 4));
                 for (var i = 0; i < 200 && (events.Count == 0 || client.FileExists("/DATA/" + old)); i++)
                     Thread.Sleep(100);

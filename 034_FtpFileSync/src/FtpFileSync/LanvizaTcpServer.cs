@@ -80,9 +80,16 @@ namespace FtpFileSync
 		{
 			foreach (var file in files)
 			{
-				var dto = deserializer.Deserialize(file);
-				// Handlers run on the polling thread, so a slow handler delays the next poll.
-				eventReceived?.Invoke(this, dto);
+				try
+				{
+					var dto = deserializer.Deserialize(file);
+					// Handlers run on the polling thread, so a slow handler delays the next poll.
+					eventReceived?.Invoke(this, dto);
+				}
+				catch (Exception e)
+				{
+					LanvizaPlugin.GetLogger().f9y57Vlv7Ml(e, "Lanviza. Error receiving events.");
+				}
 			}
 		}
 	}
