@@ -356,9 +356,10 @@ namespace CameraStreamsStatistics
         {
             try
             {
-                // The user is not checked for null here. A failed login ends in an exception on
-                // user.Group, and the catch returns that exception.
+                // A failed login returns an incorrect login or password error.
                 var user = _authorizator.TryGetAuthenticatedUser(interactiveSearchRequest.AuthInfo);
+                if (user == null)
+                    return new IncorrectLoginOrPasswordException(Language.ErrorMessages.IncorrectLoginOrPassword());
                 // The first channel that is missing or forbidden denies the whole search. An empty
                 // channel list is allowed.
                 foreach (var interactiveSearchParam in interactiveSearchRequest.SearchParams.ChannelParams)
@@ -397,6 +398,8 @@ namespace CameraStreamsStatistics
             try
             {
                 var user = _authorizator.TryGetAuthenticatedUser(interactiveSearchRequest.AuthInfo);
+                if (user == null)
+                    return new IncorrectLoginOrPasswordException(Language.ErrorMessages.IncorrectLoginOrPassword());
                 foreach (var interactiveSearchParam in interactiveSearchRequest.SearchParams.ChannelParams)
                 {
                     var channelId = interactiveSearchParam.Channel;
