@@ -92,9 +92,9 @@ namespace CameraStreamsStatistics
 
         private void DetachFromChannel()
         {
-            // Looks the channel up again instead of using _channel, so detaching also runs when
-            // attaching failed part way.
-            var eReceiver = _channelsProvider.GetOrCreateChannel(GetChannelId(), GetUser());
+            // Uses the channel stored by attaching; it is null when no channel was obtained, so
+            // detaching also runs when attaching failed part way.
+            var eReceiver = _channel;
             eReceiver?.DetachEventQueue(_queueId);
         }
 

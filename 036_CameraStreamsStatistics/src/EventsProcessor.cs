@@ -138,7 +138,8 @@ namespace CameraStreamsStatistics
 
         private void DetachFromChannel()
         {
-            var eReceiver = _channelsProvider.GetOrCreateChannel(GetChannelId(), GetUser());
+            // The channel stored by attaching; null when none was obtained.
+            var eReceiver = _channel;
             eReceiver?.DetachEventQueue(_queueId);
         }
 
