@@ -126,13 +126,14 @@ namespace CameraStreamsStatistics
         {
             var lastPacked = packedSegments.LastOrDefault();
             // Trims only when more than 4 segments are listed; everything up to and including the
-            // last one packed is dropped, e.g. packed index 2 removes 3 and adds 3 to the media
-            // sequence.
+            // last one packed is dropped, but the newest listed segment is always kept, e.g.
+            // packed index 2 removes 3 and adds 3 to the media sequence.
             if (lastPacked != null && segments.Count > 4)
             {
                 var index = segments.IndexOf(lastPacked.Segment);
-                segments.RemoveRange(0, index + 1);
-                mediaSequence = mediaSequence + index + 1L;
+                var count = Math.Min(index + 1, segments.Count - 1);
+                segments.RemoveRange(0, count);
+                mediaSequence = mediaSequence + count;
             }
 
             foreach (var expired in packedSegments.Where(itemSegment => itemSegment.IsExpired()).ToList())
