@@ -87,7 +87,7 @@ namespace CameraStreamsStatistics
             var frameData = new FrameData(((Gardalor.Frames.Video.RawH264IFrame)frame.Frame).SpecInitData, (int)Math.Abs(timeBase), 1, 352, 288);
             var videoParameters = new VideoParameters(1, 1600, 64000, 16, 0, 0);
 
-            var request = new HlsChannelRequest(false, frameData, videoParameters, parameters.PlayListName);
+            var request = new HlsChannelRequest(parameters.IsArchiveMode, frameData, videoParameters, parameters.PlayListName);
 
             packager = new HlsPackager(request, this, timeMapper);
             return true;

@@ -300,7 +300,7 @@ namespace CameraStreamsStatistics
             OutputBuffer = outputBuffer;
             BufferSize = bufferSize;
 
-            IsLive = request.IsArchiveMode;
+            IsLive = !request.IsArchiveMode;
             SourceWidth = frame.Position;
             SourceHeight = frame.Size;
             SourceBitrate = frame.Flags;
