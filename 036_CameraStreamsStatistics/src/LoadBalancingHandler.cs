@@ -206,7 +206,14 @@ namespace CameraStreamsStatistics
 			// Unsubscribes first so repeated notifications do not cancel again; the input stream
 			// is rewound so the body can be read again when the request is redirected.
 			_serverUrlMonitor.RemoveCacheChangedHandler(OnUrlAvailable);
-			_cts.Cancel();
+			try
+			{
+				_cts?.Cancel();
+			}
+			catch (System.ObjectDisposedException)
+			{
+				// The check has already finished; there is nothing left to cancel.
+			}
 			RewindInputStream();
 		}
 	}
