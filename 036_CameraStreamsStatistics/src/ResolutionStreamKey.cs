@@ -26,5 +26,13 @@ namespace CameraStreamsStatistics
 
             return item.Resolution == Resolution && item.StreamType == StreamType;
         }
+
+        public override int GetHashCode()
+        {
+            unchecked
+            {
+                return (Resolution.GetHashCode() * 397) ^ StreamType.GetHashCode();
+            }
+        }
     }
 }
