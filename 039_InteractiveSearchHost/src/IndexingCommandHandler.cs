@@ -92,9 +92,16 @@ namespace InteractiveSearchHost
         /// </summary>
         private List<Gardalor.Archiving.FramePartLink> FindObjectsCrossCamera(CommonTools.Indexing.FindObjectsCrossCameraCommand command)
         {
-            var frame = command.FullFrame;
+            FrameBuffer frame = command.FullFrame;
             var descriptions = IndexFrame(frame, null, false, false, Gardalor.Analysis.PossibleClasses.Human);
-            return frameLinkWriter.CreateFrameLinks(channelId, frame, descriptions);
+            var links = frameLinkWriter.CreateFrameLinks(channelId, frame, descriptions);
+            // The boxes are in units of the 640 square the frame was padded into, so they are
+            // scaled back to the frame.
+            if (frame.GetWidth() <= 640 && frame.GetHeight() <= 640)
+            {
+                links.ForEach(link => link.place.Scale(640.0 / frame.GetWidth(), 640.0 / frame.GetHeight()));
+            }
+            return links;
         }
 
         private IReadOnlyList<Gardalor.Analysis.IMotionObjectDescription> FindObjects(CommonTools.Indexing.FindObjectsCommand command)

@@ -291,6 +291,7 @@ namespace Tests.InteractiveSearchHost
             var links = (List<FramePartLink>)analyst.ProcessCommand(new FindObjectsCrossCameraCommand(new PixelImage(160, 120, MarkedPicture(), new DateTime(2026, 1, 1))));
             var link = Assert.Single(links);
             Assert.Equal(channel, link.srcid);
+            Assert.Equal(new[] { 20, 30, 20, 60 }, new[] { link.place.X * 160, link.place.Y * 120, link.place.Width * 160, link.place.Height * 120 }.Select(v => (int)Math.Round(v)));
             Assert.Equal(PossibleClasses.Human, Timing.MotionObjectIndexer.WUj0NMvqJe().eZwH2ugZyo(link.index).GetObjectClass());
         }
     }
