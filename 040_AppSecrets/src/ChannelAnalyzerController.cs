@@ -616,6 +616,7 @@ namespace App.Secrets
         {
             // Join waits up to 60 000 ms (60 × 1000). Abort is called only when Join returns
             // false, meaning it did not finish in time.
+            analyser.Stop();
             if(!analyser.Join(60 * 1000))
                 analyser.Abort();
         }
