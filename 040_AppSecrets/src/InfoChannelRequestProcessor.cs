@@ -24,6 +24,7 @@ namespace App.Secrets
 
 		public InfoChannelRequestProcessor(IChannelsConfigReader channelsCfg, IMultiServerConfigReader serverCfg, ILicenseParametersReader licParams)
 		{
+			_processorId = Guid.NewGuid();
 			_requestProcessor = new InfoChannelSession(channelsCfg, serverCfg, licParams, this.ClientData, this);
 
 			// Sets the cap on sent objects for this stream to 60.
