@@ -56,7 +56,7 @@ namespace CydaTra
 #endif
 
                     string requestUriString = string.Format("{0}/archivefragments?login={1}&password={2}&channelid={3}&fromtime={4}&totime={5}&usertype={6}",
-                                           uri, username, password, channelId, fromTime.ToString("dd.MM.yyyy H:mm:ss.fff"), toTime.ToString("dd.MM.yyyy H:mm:ss.fff"), userType);
+                                           uri, Uri.EscapeDataString(username ?? string.Empty), Uri.EscapeDataString(password ?? string.Empty), channelId, fromTime.ToString("dd.MM.yyyy H:mm:ss.fff"), toTime.ToString("dd.MM.yyyy H:mm:ss.fff"), Uri.EscapeDataString(userType ?? string.Empty));
                     Uri serverUri = new Uri(requestUriString);
 
                     HttpWebRequest request = (HttpWebRequest)WebRequestFactory.Create(serverUri);

@@ -97,7 +97,7 @@ namespace CydaTra
 		{
 			string uri = string.Format("{0}://{1}:{2}", scheme, serveraddress, port);
 			string requestUriString = string.Format("{3}/configex?login={4}&password={5}&random={0}&whoami={1}&sessionid={2}&networkid={6}&usertype={7}",
-												Guid.NewGuid(), GetWhoAmI(), userSessionId, uri, username, password, networkId, userType);
+												Guid.NewGuid(), GetWhoAmI(), userSessionId, uri, Uri.EscapeDataString(username ?? string.Empty), Uri.EscapeDataString(password ?? string.Empty), networkId, Uri.EscapeDataString(userType ?? string.Empty));
 			return requestUriString;
 		}
 

@@ -61,10 +61,10 @@ namespace CydaTra.PTZ
         public PtzRequester(string serverUri, string login, string password, Guid channelId, string userType)
         {
             _channelId = channelId;
-            _userType = userType;
+            _userType = Uri.EscapeDataString(userType ?? string.Empty);
             _serverUri = serverUri;
-            _login = login;
-            _password = password;
+            _login = Uri.EscapeDataString(login ?? string.Empty);
+            _password = Uri.EscapeDataString(password ?? string.Empty);
             GetCaps();
         }
 

@@ -136,7 +136,7 @@ namespace CameraView.Views
                 {
                     var bytes = System.Text.Encoding.UTF8.GetBytes(TbPassword.Password);
                     var base64 = Convert.ToBase64String(bytes);
-                    currentPwd = HttpUtility.UrlEncode(base64);
+                    currentPwd = base64;
                 }
             }
 
