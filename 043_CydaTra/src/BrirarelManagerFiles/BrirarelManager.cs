@@ -94,6 +94,8 @@ namespace CydaTra.BrirarelManagerFiles
 
         public FrameChannel GetFrameChannel(Guid channelId)
         {
+            lock (FrameChannels)
+            {
             if (FrameChannels.ContainsKey(channelId)) return FrameChannels[channelId];
 
             ChannelDescription chd = ServerConfig.AvailableChannels.FirstOrDefault(c => channelId == c.Id);
@@ -102,6 +104,7 @@ namespace CydaTra.BrirarelManagerFiles
             frMaker.VideoNotSupported += frCh_VideoNotSupported;
             FrameChannels.Add(channelId, frMaker);
             return frMaker;
+            }
         }
 
         private void frCh_VideoNotSupported(object sender, EventArgs e)
@@ -179,7 +182,7 @@ namespace CydaTra.BrirarelManagerFiles
             _frameReceiver.Started += frameReceiver_Started;
             _frameReceiver.InfoReady += frameReceiver_InfoReady;
             _frameReceiver.Source = new Uri(String.Format("{0}/data?login={1}&password={2}&usertype={3}",
-                                                          _serverUri, Username, Password, UserType));
+                                                          _serverUri, Uri.EscapeDataString(Username ?? string.Empty), Uri.EscapeDataString(Password ?? string.Empty), UserType));
             _frameReceiver.Start();
         }
 
