@@ -89,7 +89,7 @@ namespace CydaTra.BrirarelManagerFiles
                     frameReceiver.ServerId = serverId;
                     frameReceiver.Source =
                         new System.Uri(string.Format("{0}/data?login={1}&password={2}&usertype={3}", 
-                        GetServerUrlByServerId(serverId), Username, Password, UserType));
+                        GetServerUrlByServerId(serverId), System.Uri.EscapeDataString(Username ?? string.Empty), System.Uri.EscapeDataString(Password ?? string.Empty), UserType));
 
                     FrameReceivers.Add(serverId, frameReceiver);
                     frameReceiver.Start();
