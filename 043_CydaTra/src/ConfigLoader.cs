@@ -123,9 +123,9 @@ namespace CydaTra
 
 		private static void ConfigReadCallBack(IAsyncResult asyncResult)
 		{
+			ConfigLoader.RequestState rs = (ConfigLoader.RequestState)asyncResult.AsyncState;
 			try
 			{
-				ConfigLoader.RequestState rs = (ConfigLoader.RequestState)asyncResult.AsyncState;
 				Stream responseStream = rs.ResponseStream;
 				int read = responseStream.EndRead(asyncResult);
 				if (read > 0)
@@ -152,6 +152,9 @@ namespace CydaTra
 			{
 				SLogger.LogException(ex);
 				Console.WriteLine(ex);
+				rs.FireConfigLoadedEvent(new ConfigLoadedEventArgs { Result = ConfigLoadedEventArgs.StatusResult.Fail });
+				if (rs.ResponseStream != null)
+					rs.ResponseStream.Close();
 			}
 		}
 
@@ -204,6 +207,7 @@ namespace CydaTra
 			catch (Exception ex)
 			{
 				SLogger.LogException(ex);
+				rs.FireConfigLoadedEvent(new ConfigLoadedEventArgs { Result = ConfigLoadedEventArgs.StatusResult.Fail });
 			}
 		}
 

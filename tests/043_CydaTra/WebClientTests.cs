@@ -67,6 +67,7 @@ namespace Tests.CydaTraClient
                 { "Incorrect login or password", ConfigLoadedEventArgs.StatusResult.IncorrectLogin },
                 { "The limit of simultaneous connections is reached", ConfigLoadedEventArgs.StatusResult.SessionLimitExcess },
                 { ConfigXml(new string[0], "", "", "false"), ConfigLoadedEventArgs.StatusResult.MobileDenied },
+                { "<Configuration><Servers>", ConfigLoadedEventArgs.StatusResult.Fail },
             };
             foreach (var answer in answers)
             {
