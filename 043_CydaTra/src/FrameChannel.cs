@@ -163,7 +163,7 @@ namespace CydaTra
                     }
                 }
 
-                if (_realTimeSubscribers.Count == 0 && _rtFrameBuffer != null && _archiveSubscriber == null)
+                if (_realTimeSubscribers.Count == 0 && _archiveSubscriber == null)
                 {
                     _soundDistributeThread = null;
                     if(_soundThreadState != null)
@@ -504,8 +504,8 @@ namespace CydaTra
             {
                 queriedChannel.sound = "on";
                 queriedChannel.soundformat = "g711u";
-                _realTimeQueryId = Guid.NewGuid();
-                queriedChannel.QueryId = _realTimeQueryId;
+                _archiveQueryId = Guid.NewGuid();
+                queriedChannel.QueryId = _archiveQueryId;
             }
             if (!Description.RequestH264() || !_archiveSubscriber.OneFrameOnly)
                 queriedChannels.Add(queriedChannel);
