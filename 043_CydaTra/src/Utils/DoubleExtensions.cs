@@ -6,7 +6,7 @@ namespace CydaTra.Utils
     {
         public static bool IsEqual(this Double first, Double second)
         {
-            return Math.Abs(first - second) < Math.Abs(first/1000);
+            return first == second || Math.Abs(first - second) < Math.Abs(first/1000);
         }
     }
 }
