@@ -643,8 +643,9 @@ namespace App.Client
                     {
                         // Перемещаем все файлы из каталога Configs в каталог конфигурации
                         MoveDirectory(sourceDir, destinationDir);
-                        // Удаляем каталог
-                        System.IO.Directory.Delete(sourceDirectory, true);
+                        // Удаляем каталог, если в нём не осталось файлов
+                        if (!System.IO.Directory.EnumerateFiles(sourceDirectory, "*", System.IO.SearchOption.AllDirectories).Any())
+                            System.IO.Directory.Delete(sourceDirectory, true);
                     }
                     catch (System.Exception ex)
                     {
