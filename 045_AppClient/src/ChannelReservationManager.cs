@@ -137,7 +137,7 @@ namespace App.Client
         {
             lock (m_unavailabilityLock)
             {
-                if (!m_serversUnavailability.ContainsKey(serverId))
+                if (m_serversUnavailability == null || !m_serversUnavailability.ContainsKey(serverId))
                 {
                     return;
                 }
@@ -222,7 +222,7 @@ namespace App.Client
 
             lock (m_unavailabilityLock)
             {
-                return m_serversUnavailability.Any(pair => pair.Value > maxInaccessibility);
+                return m_serversUnavailability != null && m_serversUnavailability.Any(pair => pair.Value > maxInaccessibility);
             }
         }
 
