@@ -63,6 +63,7 @@ namespace App.Client
     public override void SaveIfDue(int interval) {
       var data = (byte[])null;
 
+      lock (GetSavedState())
       lock (syncRoot) {
         // The state is saved only when it changed and the interval has passed since
         // lastChangeTicks. The interval is passed to the helper as a double.
@@ -129,9 +130,11 @@ namespace App.Client
     public override void EndAccess() {
       // Only access mode 1 marks the state dirty and restarts the save timer, so read-only access
       // never triggers a write.
-      if (currentAccess == (Gardalor.ServerStateAccess)1) {
-        lastChangeTicks = System.Environment.TickCount;
-        isDirty = true;
+      lock (syncRoot) {
+        if (currentAccess == (Gardalor.ServerStateAccess)1) {
+          lastChangeTicks = System.Environment.TickCount;
+          isDirty = true;
+        }
       }
 
       // This must pair with a successful BeginAccess on the same thread. If LoadState replaced
