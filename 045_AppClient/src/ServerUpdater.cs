@@ -204,10 +204,14 @@ namespace App.Client
     private ServerUpdateErrors ReadUpdaterExitCode() {
       var exitCodePath = System.IO.Path.Combine(AppServices.ServerPaths.HMWi2nNcKa(), "UpdaterExitCode");
       if (File.Exists(exitCodePath) != false) {
-        // If the file is not an integer, int.Parse throws, and that exception reaches the
-        // constructor.
-        var exitCode = int.Parse(System.IO.File.ReadAllText(exitCodePath));
+        // If the file is not an integer, it is still deleted and the result counts as
+        // InternalError.
+        var exitCodeText = System.IO.File.ReadAllText(exitCodePath);
         File.Delete(exitCodePath);
+        int exitCode;
+        if (int.TryParse(exitCodeText, out exitCode) == false) {
+          return ServerUpdateErrors.InternalError;
+        }
         return MapExitCode(exitCode);
       }
 

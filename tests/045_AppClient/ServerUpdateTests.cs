@@ -66,6 +66,10 @@ namespace Tests.VideoServer
                 Assert.Throws<FileNotFoundException>(() => updater.InstallUpdate());
                 Assert.Equal(7, (int)updater.GetUpdateInfo().Error);
 
+                // an empty exit code is dropped and counts as an internal error; the next start is clean
+                File.WriteAllText(Path.Combine(root, "UpdaterExitCode"), "");
+                Assert.Equal(ServerUpdateErrors.InternalError, create().GetUpdateInfo().Error);
+
                 WritePackage(Path.Combine(root, "UpdateFiles"), "9.9", MelteRo.ServerEditions.Express);
                 info = create().GetUpdateInfo();
                 Assert.Equal(ServerUpdateStates.NoUpdate, info.ServerUpdateState);
