@@ -45,6 +45,11 @@ namespace App.Client
                     }
                     catch (Exception ex)
                     {
+                        if (!listener.IsListening)
+                        {
+                            break;
+                        }
+
                         LogManager.GetLogger().Error(ex, "Upnp http listener run");
                     }
                 }
