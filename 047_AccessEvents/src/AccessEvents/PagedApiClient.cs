@@ -107,7 +107,7 @@ namespace AccessEvents
             {
                 return JsonConvert
                     .DeserializeObject<ApiResponse<T>>(responseString)
-                    .Data;
+                    ?.Data ?? new List<T>();
             }
             catch (JsonReaderException jsonReaderException)
             {
