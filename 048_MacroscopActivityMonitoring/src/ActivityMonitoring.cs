@@ -149,7 +149,7 @@ namespace MacroscopActivityMonitoring
 
         public override bool IsThreadSafe
         {
-            get { return true; }
+            get { return false; }
         }
 
         private static void ProcessZone(MonitoringZone zone, px1kqvJ4XvW0FDs9Ftef config, DateTime time)
