@@ -15,7 +15,7 @@ namespace PeopleCountingPlugin
 {
     /// <summary>
     /// Process-wide single instance via GetInstance; it holds the last settings and reports between
-    /// runs, so concurrent RunReportAsync calls share and overwrite that state.
+    /// runs, so RunReportAsync calls run one at a time and do not overwrite that state mid-run.
     /// </summary>
     public sealed class ScheduledReportService
     {
@@ -36,6 +36,8 @@ namespace PeopleCountingPlugin
 
         private List<LocationReportData> reports;
 
+        private readonly SemaphoreSlim runLock = new SemaphoreSlim(1, 1);
+
 		public ScheduledReportService()
 		{
             this.peopleCountingReportTableProvider = new ScheduledReportBuilder();
@@ -45,6 +47,9 @@ namespace PeopleCountingPlugin
 
         public async Task<IScheduledReportResult> RunReportAsync(IScheduledReportSettings settings, ReportTimeZone timeZone, Guid reportId, CancellationToken cancellationToken)
         {
+            await this.runLock.WaitAsync(cancellationToken);
+            try
+            {
             // Built on every run even when cached reports are reused, because the time zone and
             // report id belong to this call.
             var requestProvider = new PeopleCountingReportGenerator(timeZone, reportId);
@@ -85,6 +90,11 @@ namespace PeopleCountingPlugin
                 default:
                     // Only the three types listed in ScheduledReportCapability are handled.
                     throw new ArgumentOutOfRangeException(nameof(ScheduledReportType), reportType, "Not supported report form");
+            }
+            }
+            finally
+            {
+                this.runLock.Release();
             }
 		}
     }
