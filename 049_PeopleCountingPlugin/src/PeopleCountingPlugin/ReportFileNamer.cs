@@ -121,8 +121,8 @@ namespace PeopleCountingPlugin
                     PluginLogger.GetLogger()?.VeK570Na9GU(
                         $"lastTimeSavedFile:{lastTimeSavedFile} Found an existing file named {filePath}");
 
-                    // GetFiles already returns full paths, so Combine returns filePath unchanged.
-                    return Path.Combine(_reportsFolderPath, filePath);
+                    // GetFiles already returns paths that include the folder, so filePath is used as is.
+                    return filePath;
                 }
             }
             return this.BuildNewFilePath(lastTimeSavedFile);
