@@ -175,7 +175,9 @@ namespace PeopleCountingPlugin
 
                 var localTimeData = reportData.GetRecords();
 
-                int dataCount = localTimeData.Count;
+                var intervals = new List<PeopleCountInterval>(reportData.GetIntervals());
+
+                int dataCount = localTimeData.Count > 0 ? localTimeData.Count : intervals.Count;
 
                 // Slot width per record across the plot area. For example, 800 px wide with 24
                 // records gives 700 / 24 ≈ 29.17 px. At least one record is needed, because
@@ -193,7 +195,10 @@ namespace PeopleCountingPlugin
 
                 DrawAxis(bitmap.Size, reportData, graphics);
 
-                DrawRecords(bitmap.Size, localTimeData, settings, graphics);
+                if (localTimeData.Count > 0)
+                    DrawRecords(bitmap.Size, localTimeData, settings, graphics);
+                else
+                    DrawIntervals(bitmap.Size, intervals, settings, graphics);
 
             }
             return bitmap;
