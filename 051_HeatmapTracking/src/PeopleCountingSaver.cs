@@ -97,10 +97,15 @@ namespace HeatmapTracking {
                 this.currentFilePath = this.fileRotator.GetCurrentFileName(this.fileStartTime);
             }
             List<CountSnapshot> counts;
+            var startSnapshot = this.lastSnapshot;
             counts = this.ReadCounts(this.channelId, this.lastReportTime, this.intervalEnd, this.reportPeriod);
             if (counts != null && counts.Count > 0) {
                 //saving the statistic
-                this.AppendToFile(counts, this.currentFilePath);
+                if (!this.AppendToFile(counts, this.currentFilePath)) {
+                    // The period stays pending from its start counters, so a later tick writes it again.
+                    this.lastSnapshot = startSnapshot;
+                    return;
+                }
             }
             // Advanced even when nothing was read, so the next period starts at this end rather
             // than retrying the missed one.
@@ -178,7 +183,7 @@ namespace HeatmapTracking {
             }
             return result;
         }
-        private void AppendToFile(List<CountSnapshot> rows, string filePath) {
+        private bool AppendToFile(List<CountSnapshot> rows, string filePath) {
             var builder = new StringBuilder();
             // The header is written only when the file does not exist yet, so appends to an
             // existing file add rows alone.
@@ -191,8 +196,11 @@ namespace HeatmapTracking {
                     writer.Write(builder.ToString());
                     writer.Close();
                 }
+                return true;
             }
-            catch (IOException) {
+            catch (IOException e) {
+                AppLog.GetCurrent()?.HandleError(e, $"Error trying to write counting results to {filePath}");
+                return false;
             }
         }
         private static readonly TimeSpan QueryMargin = TimeSpan.FromSeconds(1);
