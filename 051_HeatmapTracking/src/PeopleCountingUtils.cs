@@ -118,8 +118,11 @@ namespace HeatmapTracking {
                 result = prefix + "00" + Convert.ToString(number) + suffix;
             }
             if ((number > 9999)&(number < 100000)) {
-                // For 100000 and above no branch matches and only the prefix is returned.
                 result = prefix + "0" + Convert.ToString(number) + suffix;
+            }
+            if (number > 99999) {
+                // 100000 and above are written without padding.
+                result = prefix + Convert.ToString(number) + suffix;
             }
             return result;
         }
