@@ -227,8 +227,8 @@ namespace App.Archiving
       SearchTypes searchType = firstTry
         ? frameBuilder.SearchType
         : frameBuilder.IsForward
-          ? SearchTypes.LessAndNotLessEqualCost
-          : SearchTypes.GreaterAndNotGreaterEqualCost;
+          ? SearchTypes.GreaterAndNotGreaterEqualCost
+          : SearchTypes.LessAndNotLessEqualCost;
       
       var newParam = new ArchiveFramesReceiverParams(
         frameBuilder.GroupId, 
