@@ -180,7 +180,9 @@ namespace Tests.ClientServiceLayer
             // The same days again come from the cache; a wider range or a new channel asks the servers.
             source.Answer = new List<ArchiveDateTimeInterval>();
             Assert.Equal(1, Assert.Single(await provider.GetArchiveIntervalsAsync(new List<Guid> { cam }, D(2, 0), D(3, 0))).StartArchiveDateTime.Day);
-            await provider.GetArchiveIntervalsAsync(new List<Guid> { cam }, D(1, 0), D(9, 0));
+            // A new day between two cached ones joins them.
+            source.Answer = new List<ArchiveDateTimeInterval> { new ArchiveDateTimeInterval(D(3, 1), D(3, 2), cam) };
+            Assert.Equal(4, Assert.Single(await provider.GetArchiveIntervalsAsync(new List<Guid> { cam }, D(1, 0), D(9, 0))).EndArchiveDateTime.Day);
             await provider.GetArchiveIntervalsAsync(new List<Guid> { Guid.NewGuid(), cam }, D(2, 0), D(3, 0));
             Assert.Equal(new[] { "2:1-5", "1:1-9", "1:2-3" }, source.Asked);
             Assert.Throws<ArgumentNullException>(() => new RemoteArchiveIntervalsProvider(source, null));

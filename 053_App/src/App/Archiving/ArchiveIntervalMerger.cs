@@ -22,7 +22,7 @@ namespace App.Archiving
         {
             // Union removes only exact duplicates and keeps order, so intervals that only overlap
             // are joined by CollapseOverlaps.
-            return CollapseOverlaps(cachedIntervals.Union(intervals).ToList());
+            return CollapseOverlaps(cachedIntervals.Union(intervals).OrderBy(i => i.StartArchiveDateTime).ToList());
         }
 
         /// <summary>
