@@ -155,6 +155,8 @@ namespace Tests.ClientServiceLayer
                 // Backwards: the latest first.
                 found = search.FindSpecialEvents(Special(SelectedItemsStrict<Guid>.CreateStrictSelective(new[] { chA, chB }), 0, 10, false));
                 Assert.Equal(new[] { 4, 2, 1 }, found.Events.Select(e => (int)(e.RawEvent.EventTime - T0).TotalMinutes).ToArray());
+                // No channel filter: every server, every channel.
+                Assert.Equal(4, search.FindSpecialEvents(Special(null, 0, 10)).Events.Length);
 
                 // The unified log of b and c: only B asked (twice, main and reserve), with its own channels; merged.
                 while (b.Requests.TryDequeue(out _)) { }

@@ -241,7 +241,7 @@ namespace App.Archiving
             FindSpecialEventsResult result = new FindSpecialEventsResult();
             // An unset channel or event-type filter gives an empty, text-filtered result without
             // contacting any server.
-            if (selector.ChannelIds.Nothing || selector.EventDescriptionIds.Nothing)
+            if ((selector.ChannelIds != null && selector.ChannelIds.Nothing) || selector.EventDescriptionIds.Nothing)
             {
                 return _resultMerger.ApplyTextFilters(result, selector);
             }
@@ -390,15 +390,17 @@ namespace App.Archiving
             ServerUrls serverUrl = _multiServerConfigReader.FindServer(serverGuid).GetServerUrls(networkProtocol);
             AuthInfo authInfo = AuthInfo.GetCurrent();
 
+            // Without a channel filter every channel of the config is asked for.
+            SelectedItemsStrict<Guid> channelIds = selector.ChannelIds ?? SelectedItemsStrict<Guid>.CreateStrictSelective(_channelsConfigReader.GetAllConfigs().Select(x => x.ChDef.Id));
             List<FindSpecialEventsOptions> archiveTypes = new List<FindSpecialEventsOptions>();
-            FindSpecialEventsOptions mainArchiveResultSelector = CreateSpecialEventsOptions(selector, ArchiveTypes.Main);
+            FindSpecialEventsOptions mainArchiveResultSelector = CreateSpecialEventsOptions(selector, channelIds, ArchiveTypes.Main);
             archiveTypes.Add(mainArchiveResultSelector);
 
             // The conference archive does not exist on every server, so it is queried only when
             // the cached server info lists it.
             if (IsArchiveTypeAvailable(_archiveInfoService, ArchiveTypes.Reserved, serverGuid))
             {
-                FindSpecialEventsOptions conferResultSelector = CreateSpecialEventsOptions(selector, ArchiveTypes.Reserved);
+                FindSpecialEventsOptions conferResultSelector = CreateSpecialEventsOptions(selector, channelIds, ArchiveTypes.Reserved);
                 archiveTypes.Add(conferResultSelector);
             }
 
@@ -427,12 +429,12 @@ namespace App.Archiving
             return result;
         }
 
-        private static FindSpecialEventsOptions CreateSpecialEventsOptions(SpecialEventsSelector selector, ArchiveTypes archiveType)
+        private static FindSpecialEventsOptions CreateSpecialEventsOptions(SpecialEventsSelector selector, SelectedItemsStrict<Guid> channelIds, ArchiveTypes archiveType)
         {
             // Each server is asked from position 0 up to StartPosition + PassCount, for example 20
             // + 10 = 30 items, because the paging offset can only be applied after the results of
             // all servers are merged.
-            return new FindSpecialEventsOptions(selector.ChannelIds, selector.SourceIds, selector.EventDescriptionIds, selector.LeftPoint, selector.RightPoint, selector.Direction, 0, selector.StartPosition + selector.PassCount, selector.Timeout, archiveType, selector.CompareType, selector.TextFilter, selector.FrameCounterComparing);
+            return new FindSpecialEventsOptions(channelIds, selector.SourceIds, selector.EventDescriptionIds, selector.LeftPoint, selector.RightPoint, selector.Direction, 0, selector.StartPosition + selector.PassCount, selector.Timeout, archiveType, selector.CompareType, selector.TextFilter, selector.FrameCounterComparing);
         }
 
         private static FindUnifiedLogEventsOptions CreateUnifiedLogEventsOptions(LabelsSearchSelector selector, List<Guid> channelIds, ArchiveTypes archiveType)
