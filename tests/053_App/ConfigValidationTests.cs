@@ -93,6 +93,10 @@ namespace Tests.ClientServiceLayer
             config.Plans.Add(new Gardalor.ConfigProviding.Plan { Id = Guid.NewGuid(), cameras = { new PlanCamera { channel_id = bound, CameraFieldOfView = new CameraFieldOfView { IsVisible = true } } } });
             (errors, _) = Validate(config, config.UserGroups[0]);
             Assert.Equal(2, errors.Count);
+
+            // Two users of one name: reported.
+            config.Users.Add(new User { Id = Guid.NewGuid(), Name = "admin", Group = config.UserGroups[0] });
+            Assert.Contains("Several users are named \"admin\".", Validate(config, config.UserGroups[0]).errors.ConvertAll(e => e.GetDescription()));
         }
 
         [Fact]

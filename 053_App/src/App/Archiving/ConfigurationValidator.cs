@@ -101,7 +101,7 @@ namespace App.Archiving
             var reportedUserNames = new List<string>();
             foreach (User user in config.Users)
             {
-                if (string.IsNullOrWhiteSpace(user.Name))
+                if (!string.IsNullOrWhiteSpace(user.Name))
                 {
                     if (Utilities.StringChecks.IsInvalidUserName(user.Name))
                     {
