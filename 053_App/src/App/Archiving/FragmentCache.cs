@@ -138,7 +138,19 @@ namespace App.Archiving {
         {
             // The remote matching call runs outside _sync, so readers are not blocked while it
             // waits on the servers.
-            List<ArchiveSnapshot> responses = this._receiver.MatchRecordings(request, serversInfo);
+            List<ArchiveSnapshot> responses;
+            try
+            {
+                responses = this._receiver.MatchRecordings(request, serversInfo);
+            }
+            catch
+            {
+                lock (this._sync)
+                {
+                    this._synchronizeTask = null;
+                }
+                throw;
+            }
             lock (this._sync)
             {
                 // Bands are cleared first, so a load with no usable fragments turns off background
