@@ -304,7 +304,7 @@ namespace App.Archiving
         /// </summary>
         private void SwitchOffThreadReadingOnTimer()
         {
-            lock (this)
+            lock (_infoChannels4ChangeLocker)
             {
                 if (_switcherOffHelper == null)
                     return;
