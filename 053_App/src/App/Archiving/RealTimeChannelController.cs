@@ -76,9 +76,12 @@ namespace App.Archiving
 
         public IEnumerable<RealTimeCameraChannel> GetAllRealTimeCameraChannels()
         {
-            // Reads the dictionary without taking the lock; the list copy is a snapshot taken at
+            // Reads the dictionary under the lock; the list copy is a snapshot taken at
             // the call.
-            return new System.Collections.ObjectModel.ReadOnlyCollection<RealTimeCameraChannel>(_channels.Values.ToList());
+            lock (_syncRoot)
+            {
+                return new System.Collections.ObjectModel.ReadOnlyCollection<RealTimeCameraChannel>(_channels.Values.ToList());
+            }
         }
 
         public void RemoveAllRtChannels()
@@ -326,8 +329,12 @@ namespace App.Archiving
             var result = new Dictionary<Guid, SecServer>();
             foreach (var channelDef in oldConfig.ChannelsConfig.SecChannels)
             {
-                // Channels are looked up by the ids from the old config; a channel with no binding
-                // in the new config throws from the indexer.
+                // Channels are looked up by the ids from the old config; a channel missing from
+                // the new config is skipped.
+                if (newConfig.ChannelsConfig.GetChannel(channelDef.Id) == null)
+                {
+                    continue;
+                }
                 if (oldConfig.ChannelsBindings[channelDef.Id].ServerId != newConfig.ChannelsBindings[channelDef.Id].ServerId)
                 {
                     result.Add(channelDef.Id, newConfig.GetServer(newConfig.ChannelsBindings[channelDef.Id].ServerId));
@@ -343,9 +350,9 @@ namespace App.Archiving
             {
                 if (oldConfig.GetServerOrNull(server.Id) == null)
                 {
-                    // Servers absent from the old config get an info channel using the fixed
-                    // "root" user name.
-                    InfoChannel.CreateInstanceForServer(server.Id, newConfig, AuthInfo.CreateFromStrings("root", ""));
+                    // Servers absent from the old config get an info channel using the current
+                    // user's credentials.
+                    InfoChannel.CreateInstanceForServer(server.Id, newConfig, AppServices.AppSession.GetCurrentUser().GetAuthInfo());
                 }
             }
         }
