@@ -56,8 +56,9 @@ namespace Tests.ClientServiceLayer
                             }
                             else if (request is rp055::ServerCore.ArchiveFramesRequest frames)
                             {
-                                // Three frames, each with its link and its picture bytes, a batch end, then the archive's end.
+                                // A sound batch end with no sound yet, three frames, each with its link and its picture bytes, a batch end, then the archive's end.
                                 var channel = frames.ReceiverParams.ChannelId;
+                                RequestFraming.WriteObject(stream, new ServerTransferDataSplitter(channel, false, null));
                                 for (var i = 0; i < 3; i++)
                                 {
                                     RequestFraming.WriteObject(stream, RawFrameWrapper.CreateFromRawFrame(new Gardalor.Frames.Video.RawH264IFrame { TimeStamp = t0.AddSeconds(i) }));

@@ -221,6 +221,7 @@ namespace App.Archiving
 				// While the sender is full the receiver sleeps and returns null. The loop then
 				// retries without reading, so back-pressure never trips the stall check.
 				Thread.Sleep(IdleSleepInterval);
+				_lastActivityTick = Environment.TickCount;
 				return null;
 			}
 			// A gap of 15000 ms with no objects counts as a stall. Playback is asked to continue
@@ -339,9 +340,9 @@ namespace App.Archiving
 
 		private void HandleSoundSplitter(ServerTransferDataSplitter splitter, ArchiveFramesReceiverParams receiverParams)
 		{
-			// Unlike video, a sound splitter with no buffered frames would call Last() on an empty
-			// list and throw InvalidOperationException.
-			if (splitter.IsEndOfData != true)
+			// Like video, a sound splitter with no buffered frames sends nothing, since Last() on an
+			// empty list would throw InvalidOperationException.
+			if (splitter.IsEndOfData != true && _soundFrames.Any())
 			{
 				using (var arg = new ArchiveFrame(receiverParams.SessionId, FrameTypes.Sound,
 				                                  new FrameRef(_soundFrames.ToArray(), receiverParams.ChannelId),
