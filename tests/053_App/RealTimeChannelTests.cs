@@ -186,8 +186,9 @@ namespace Tests.ClientServiceLayer
             new Thread(() => Serve(listener, new ConcurrentQueue<rp055::ServerCore.ProxyRequest>(), new ConcurrentQueue<Guid>(), commands)) { IsBackground = true }.Start();
             try
             {
-                Guid proxied = Guid.NewGuid();
-                var controller = new RealTimeChannelController(StartClient(((IPEndPoint)listener.LocalEndpoint).Port, proxied, Guid.NewGuid(), Guid.NewGuid()));
+                Guid proxied = Guid.NewGuid(), direct = Guid.NewGuid();
+                var manager = StartClient(((IPEndPoint)listener.LocalEndpoint).Port, proxied, direct, Guid.NewGuid());
+                var controller = new RealTimeChannelController(manager);
                 var channel = controller.GetRealTimeCameraChannel(proxied);
 
                 // A command waited for goes at once as the server's ChannelCommandRequest, with the user.
@@ -205,6 +206,17 @@ namespace Tests.ClientServiceLayer
                 Assert.True(SpinWait.SpinUntil(() => commands.OfType<rp055::ServerCore.MultipleCommandsRequest>().Sum(r => r.MultipleCommands.Count) == 2, 10000));
                 Assert.All(commands, r => Assert.All(((rp055::ServerCore.MultipleCommandsRequest)r).MultipleCommands,
                     c => Assert.IsType<NoInfoChannelConnection>(c.Event.RawEvent)));
+
+                // Channels of two servers reserved by a third: each server is sent its channels, the reserving one the command once.
+                var config = manager.GetCommonConfig();
+                Guid second = Guid.NewGuid(), reserve = Guid.NewGuid();
+                config.Servers.Add(new SecServer { Id = second, Name = "Second", Ip = "127.0.0.1", Port = config.Servers[0].Port });
+                config.Servers.Add(new SecServer { Id = reserve, Name = "Reserve", Ip = "127.0.0.1", Port = config.Servers[0].Port });
+                config.ChannelsBindings[direct] = new ChannelBindings { ServerId = second, ReservedServerId = reserve };
+                config.ChannelsBindings[proxied].ReservedServerId = reserve;
+                while (commands.TryDequeue(out _)) { }
+                channel.ExecCommand(new SwitchManualRecCommand { ChannelIds = { proxied, direct }, IsOn = true }, true);
+                Assert.Equal(3, commands.Count);
             }
             finally
             {

@@ -81,11 +81,11 @@ namespace App.Archiving {
                         commandsByServer.Add(server.Id, serverCommand);
 
                         // The reserving server only gets an entry for the first channel seen on
-                        // each owning server. Add throws if that reserving server already has an
+                        // each owning server. It is skipped if that reserving server already has an
                         // entry.
                         if ((command as SwitchManualRecCommand) != null) {
                             SecServer reservingServer = this.serverResolver.FindReservingServerByChannel(channelId);
-                            if ((reservingServer != null)) {
+                            if ((reservingServer != null) && !commandsByServer.ContainsKey(reservingServer.Id)) {
                                 commandsByServer.Add(reservingServer.Id, command);
                             }
                         }
