@@ -156,6 +156,9 @@ namespace HeatMapPlugin
 
     private void SendMotionMap( MotionFrame frame, DateTime time )
     {
+      if ( frame == null )
+        return;
+
       short[,] motionObjectMap = frame.MotionObjectMap;
       // Each short takes two bytes; for example a 40x30 map gives 1200 cells and 2400 bytes.
       var motionObjectMapBytes = new byte[ motionObjectMap.Length * 2 ];
