@@ -231,6 +231,9 @@ namespace Tests.HeatMaps
             var start = DateTime.UtcNow.AddHours(-2);
             archive.Add(camera, HeatMapArchive.Dump(0, 9, 200, 100), start.AddMinutes(30));
             saver.GetField("periodStart", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(instance, start);
+            // a channel's settings change mid-period keeps the period
+            using (var again = new AnalystFeeder(registry, (c, e, alarm) => { }))
+                again.Start(new[] { new AnalystChannelSetting(camera, Worker, settings) { Configuration = configuration, Archive = archive } });
             saver.GetMethod("OnTimer", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(instance, new object[] { null });
 
             var file = Path.Combine(folder, "PlanWithHeatMap_Shop_" + start.ToLocalTime().ToString("ddMMyyyy#HH") + ".jpg");

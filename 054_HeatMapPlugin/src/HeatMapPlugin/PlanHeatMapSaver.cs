@@ -67,12 +67,16 @@ namespace HeatMapPlugin
 
       var generalSettings = settings as HeatMapGeneralSettings;
       // The cast result is not null-checked; settings of another type throw here.
-      this.savePath = generalSettings.PathToSavedHMData;
-      this.unloadPeriod = generalSettings.SaveHMDataUnloadPeriod;
+      lock ( this.syncRoot )
+      {
+        this.savePath = generalSettings.PathToSavedHMData;
+        this.unloadPeriod = generalSettings.SaveHMDataUnloadPeriod;
 
-      this.savedChannels = GetSavedChannels();
-      // The first period starts at initialisation time, not at a period boundary.
-      this.periodStart = DateTime.UtcNow;
+        this.savedChannels = GetSavedChannels();
+        // The first period starts at initialisation time, not at a period boundary.
+        if ( this.periodStart == default( DateTime ) )
+          this.periodStart = DateTime.UtcNow;
+      }
 
       try
       {
@@ -130,7 +134,7 @@ namespace HeatMapPlugin
             string file = this.GetFilePath( this.periodStart, this.unloadPeriod, plan.Name );
             // The drawn range is periodStart plus the nominal length, e.g. 09:00:00 plus one hour
             // gives 09:00:00 to 10:00:00.
-            Bitmap bm = this.DrawPlan( this.periodStart, this.periodStart + GetPeriodLength(this.unloadPeriod), plan, savedChannels );
+            Bitmap bm = this.DrawPlan( this.periodStart, GetPeriodEnd(this.periodStart, this.unloadPeriod), plan, savedChannels );
             if ( bm != null )
             {
               bm.Save( file, ImageFormat.Jpeg );
@@ -157,6 +161,13 @@ namespace HeatMapPlugin
       return Path.Combine( this.savePath, fileName );
     }
 
+    static DateTime GetPeriodEnd( DateTime start, PeopleCountingReportPeriodDuration period )
+    {
+      if ( period == PeopleCountingReportPeriodDuration.Month )
+        return start.ToLocalTime().AddMonths( 1 ).ToUniversalTime();
+      return start + GetPeriodLength( period );
+    }
+
     static TimeSpan GetPeriodLength( PeopleCountingReportPeriodDuration period )
     {
       switch ( period )
@@ -170,7 +181,7 @@ namespace HeatMapPlugin
       case PeopleCountingReportPeriodDuration.Week:
         return TimeSpan.FromDays( 7 );
       case PeopleCountingReportPeriodDuration.Month:
-        // A month is approximated as 30 days for the drawn range.
+        // A month is approximated as 30 days.
         return TimeSpan.FromDays( 30 );
       default:
         throw new NotImplementedException( "Unrecognized PeriodDuration" );
