@@ -74,6 +74,7 @@ namespace RequestProcessors
                 catch (System.Exception ex)
                 {
                     AnalyticsLoggers.archiveServerLog.Error(ex, $"[{channelId}] Failed to Subscribe to Events from the Analytics Server, an unknown error.");
+                    await System.Threading.Tasks.Task.Delay(2000, cancellationToken).ContinueWith(t => { });
                 }
             }
         }
