@@ -134,6 +134,7 @@ namespace RequestProcessors
             if (jsonData.ArchiveEpisodeDownloadStatus == ArchiveEpisodeDownloadStatus.EndOfFragment)
             {
                 framesQueue.Enqueue(new EndOfArchiveFrame());
+                DetachHandlers();
                 return;
             }
             
@@ -142,6 +143,7 @@ namespace RequestProcessors
             statusSource.TrySetResult(jsonData.ArchiveEpisodeDownloadStatus);
             if (!cancellationSource.IsCancellationRequested) 
                 cancellationSource.Cancel();
+            DetachHandlers();
         }
 
         async Task SendCommandAsync(ArchiveEpisodeDownloadMessageCode c)
@@ -156,6 +158,10 @@ namespace RequestProcessors
                 logger.Error(ex, 
                     "Error sending a command about the start of the episode load through the archive agent" + 
                     $"(download ID = {downloadId}, episode ID = {episodeId}");
+                statusSource.TrySetResult(ArchiveEpisodeDownloadStatus.UnknownError);
+                if (!cancellationSource.IsCancellationRequested)
+                    cancellationSource.Cancel();
+                DetachHandlers();
             }
         }
 
@@ -166,6 +172,12 @@ namespace RequestProcessors
             connection.FrameReceived -= OnFrameReceived;
 
             framesQueue.Clear();
+        }
+
+        void DetachHandlers()
+        {
+            connection.MessageReceived -= OnMessageReceived;
+            connection.FrameReceived -= OnFrameReceived;
         }
     }
 }
