@@ -67,9 +67,9 @@ namespace RequestProcessors
         {
             try
             {
-                // This flag becomes true only on an end-of-stream notification, not on an ordinary
-                // frame.
-                if (message.EndOfStreamDateTimeUTC.HasValue)
+                // This flag becomes true on an ordinary frame, not on an end-of-stream
+                // notification.
+                if (!message.EndOfStreamDateTimeUTC.HasValue)
                 {
                     hasAnyData = true;
                 }
