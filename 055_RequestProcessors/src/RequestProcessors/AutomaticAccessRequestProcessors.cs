@@ -76,7 +76,7 @@ namespace RequestProcessors
                 }, "FormatDrive");
             }
 
-            isWorking = true;
+            isWorking = formatThread != null;
             lastKeepAliveTick = Environment.TickCount;
             startTick  = Environment.TickCount;
         }
