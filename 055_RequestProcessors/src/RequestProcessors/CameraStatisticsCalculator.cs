@@ -97,7 +97,7 @@ namespace RequestProcessors
 
         private static bool StreamIsAlive(double bitrate)
         {
-            return bitrate < 100;
+            return bitrate >= 100;
         }
 
         /// <summary>
