@@ -57,6 +57,8 @@ namespace RequestProcessors
             catch (Exception e)
             {
                 LoggerFactory.LogError(e, "CheckLogicDriveRequestProcesor WorkFunc");
+                _Data.Enqueue(new CheckLogicDriveRequest.CheckLogicDriveAnswer(_CheckLogicDriveRequest.checkLogicDriveRequestType, Result.error));
+                m_IsChecked = true;
             }
         }
 
