@@ -146,6 +146,15 @@ namespace RequestProcessors
 
 		private async void OnRemoteConnectionsChanged(
 			List<RemoteConnectionInfo> connections)
-			=> await DisconnectConnectionsAsync(connections);
+		{
+			try
+			{
+				await DisconnectConnectionsAsync(connections);
+			}
+			catch
+			{
+				LoggerFactory.LogError("Error notifying about changed client connections");
+			}
+		}
 	}
 }
