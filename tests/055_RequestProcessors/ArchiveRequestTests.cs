@@ -506,6 +506,9 @@ namespace Tests.ArchiveRequests
             var authorizator = Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? user : (object)false);
             Assert.Equal(new object[] { "a", "b", "c7" }, Run(new rp.EpisodeFramesRequestProcessor(authorizator, source, new ConfigController()), request));
             Assert.Equal(7, asked);
+            // A download that fails to start ends the stream.
+            var failing = Answers.OfCalls<rp.IArchiveFramesSource>(call => throw new InvalidOperationException("no archive service"));
+            Assert.True(System.Threading.Tasks.Task.Run(() => Run(new rp.EpisodeFramesRequestProcessor(authorizator, failing, new ConfigController()), request)).Wait(10000));
             group.CanAccessArchiveEpisodes = false;
             Assert.IsType<GardalorException>(Assert.Single(Run(new rp.EpisodeFramesRequestProcessor(authorizator, source, new ConfigController()), request)));
 

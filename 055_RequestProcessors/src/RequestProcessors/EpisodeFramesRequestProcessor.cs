@@ -46,6 +46,8 @@ namespace RequestProcessors
             // stays InProcess until the loop below ends.
             TaskLauncher.LaunchTask(async () =>
                 {
+                    try
+                    {
                     _archiveEpisodeReader = await _framesSource.StartFrameDownloadAsync(request.ReceiverParams,
                         request.MaxBufferedVideoFrames, request.EpisodeId, _source.Token);
 
@@ -69,6 +71,13 @@ namespace RequestProcessors
                     if (_downloadStatus == ArchiveEpisodeDownloadStatus.EndOfFragment)
                     {
                         _queue.Enqueue(_archiveEpisodeReader.Payload());
+                    }
+                    }
+                    catch
+                    {
+                        // Ends the stream so _WorkDone does not wait on a download that has failed.
+                        _downloadStatus = ArchiveEpisodeDownloadStatus.UnknownError;
+                        throw;
                     }
                 }
             , "Exception during task execution");
