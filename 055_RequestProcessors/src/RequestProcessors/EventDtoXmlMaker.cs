@@ -110,7 +110,7 @@ namespace RequestProcessors
 
         /// <summary>
         /// Null values become an empty quoted string whatever their type. Strings are quoted
-        /// without escaping, so quotes or backslashes in the value pass through unchanged.
+        /// with quotes and backslashes in the value escaped.
         /// </summary>
         private static string FormatValue(HttpEventField field)
         {
@@ -143,8 +143,9 @@ namespace RequestProcessors
                         result = (string)value;
                         quote = true;
                         break;
-                    // Collects the names of every enum member equal to the int value. Aliases with
-                    // the same value each add a name, and no match gives an empty array.
+                    // Collects the names of every enum member equal to the int value or, for a
+                    // [Flags] enum, whose bits are all set in it. Aliases with the same value each
+                    // add a name, and no match gives an empty array.
                     case HttpEventDataType.EnumCollection:
                         {
                             var names = new List<string>();
@@ -153,7 +154,7 @@ namespace RequestProcessors
                             {
                                 // Unboxing to int requires an int value and an int-based enum, so
                                 // a List<int> value would throw here.
-                                if ((int)enumValue == (int)value)
+                                if ((int)enumValue == (int)value || (valueType.IsDefined(typeof(FlagsAttribute), false) && (int)enumValue != 0 && ((int)enumValue & (int)value) == (int)enumValue))
                                 {
                                     names.Add(enumValue.ToString());
                                 }
@@ -175,7 +176,7 @@ namespace RequestProcessors
 
             if (quote)
             {
-                result = "\"" + result + "\"";
+                result = "\"" + result.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"";
             }
 
             return result;
