@@ -72,7 +72,7 @@ namespace RequestProcessors
             {
                 if (AnalyticsFeatureSwitch.IsEnabled())
                 {
-                    return true;
+                    return false;
                 }
             }
 
