@@ -43,6 +43,7 @@ namespace RequestProcessors
 			catch (Exception ex)
 			{
 				LoggerFactory.LogError(ex);
+				throw;
 			}
 		}
 
