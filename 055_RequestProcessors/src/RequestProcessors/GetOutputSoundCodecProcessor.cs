@@ -51,6 +51,7 @@ namespace RequestProcessors
                 if (codecsByIp.TryGetValue(ip, out ret))
                 {
                     codecQueue.Enqueue(ret);
+                    workDone = true;
                     return;
                 }
             }
