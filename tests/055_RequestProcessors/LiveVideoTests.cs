@@ -240,6 +240,9 @@ namespace Tests.LiveVideo
                 try
                 {
                     Assert.EndsWith("\r\n\r\nGET /hls/index.m3u8?channelid=7&localrequest=true HTTP/1.1", hls());
+                    // A gateway that does not answer: an error comes back, not an empty reply.
+                    settings.Value.GatewaySettings.Port = 1;
+                    Assert.StartsWith("HTTP/1.1 500", hls());
                     settings.Value.GatewaySettings.ForbidGateway = true;
                     Assert.EndsWith("\r\n\r\nSymeZo is forbidden", hls());
                     settings.Value.GatewaySettings = new global::ServerCore.GatewaySettings();

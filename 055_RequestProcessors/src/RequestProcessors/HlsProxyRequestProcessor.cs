@@ -173,6 +173,11 @@ namespace RequestProcessors
             catch (RequestProcessorException rprex)
             {
                 ELog(rprex, "rpexffsseweas");
+                if (string.IsNullOrEmpty(_errorMsg))
+                {
+                    SetErrorMessage(rprex.Message);
+                    base.ProcessRequest();
+                }
             }
         }
 
@@ -217,6 +222,7 @@ namespace RequestProcessors
             catch (WebException wex)
             {
                 ELog(wex, "webexdksodkaoskdoa");
+                _errorMsg = wex.Message;
             }
             catch (IOException ioex)
             {
