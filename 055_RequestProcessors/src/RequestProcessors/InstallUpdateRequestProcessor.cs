@@ -82,6 +82,7 @@ namespace RequestProcessors
 
                 if (!SaveUpdatePacket(request))
                 {
+                    StartWatchdog();
                     return;
                 }
                 if (!request.IsLastPacket)
@@ -95,6 +96,7 @@ namespace RequestProcessors
                 ExtractArchive();
                 if (!CheckUnpackedUpdate())
                 {
+                    StartWatchdog();
                     return;
                 }
                 RunUpdater();
@@ -184,6 +186,10 @@ namespace RequestProcessors
                 logger.VeK570Na9GU("The update program is running successfully.");
                 updaterStarted = true;
                 sendQueue.Enqueue(new ServerTransferComplete());
+            }
+            else
+            {
+                StartWatchdog();
             }
         }
 
