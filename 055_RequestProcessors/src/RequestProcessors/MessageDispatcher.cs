@@ -59,16 +59,20 @@ namespace RequestProcessors
                 return;
             if (!_serverParams.IsOnline())
                 return;
-            foreach (MobilePushMessage message in messages)
+            // Sets the initiator on this device's messages only while sending, then restores the
+            // previous values on the shared message objects.
+            var deviceMessages = filteredMessages.ToList();
+            var previousInitiators = deviceMessages.Select(x => x.InitiatorName).ToList();
+            foreach (MobilePushMessage message in deviceMessages)
             {
-                // Sets the initiator on the shared message objects, so each device overwrites the
-                // value left by the one before.
                 message.InitiatorName = device.UserName;
             }
             var sender = new MobilePushWebClient();
             string brandName = _versioned.GetVersion();
             // The server id goes as the message id, and the version string goes as the brand name.
             sender.SendNotifications(device, filteredMessages, _serverParams.GetServerId().ToString(), brandName);
+            for (int i = 0; i < deviceMessages.Count; i++)
+                deviceMessages[i].InitiatorName = previousInitiators[i];
         }
 
         private void SendAllToServers(IEnumerable<MobilePushRunnableMessage> allToSend)
