@@ -93,14 +93,17 @@ namespace RequestProcessors
 
         private void ThreadMethod(ThreadArgs arguments)
         {
-            // The worker holds the static lock for its whole loop, including the sends and the 100
-            // ms pauses, so SendMessage callers and Dispose block until it stops.
-            lock (_lock)
+            // The worker holds the static lock only while it checks the flag and takes a batch;
+            // the sends and the 100 ms pauses run outside it.
+            while (arguments.IsNotCanceled)
             {
-                while (arguments.IsNotCanceled && threadRunning)
+                try
                 {
-                    try
+                    IEnumerable<MobilePushRunnableMessage> messages;
+                    lock (_lock)
                     {
+                        if (!threadRunning)
+                            break;
                         // The worker stops once the queue is drained and clears the flag, so the
                         // next SendMessage starts a new worker.
                         if (_outMessages.Count == 0)
@@ -108,19 +111,19 @@ namespace RequestProcessors
                             threadRunning = false;
                             break;
                         }
-                        var messages = GetNextMessages();
-                        _sender.SendPushMessages(messages);
+                        messages = GetNextMessages();
                     }
-                    catch(Exception e)
-                    {
-                        // Errors are logged and the loop goes on, so one failed batch does not
-                        // stop the queue.
-                        LoggerFactory.GetLogger("MobilePush").Error(e, "exception while polling mobile push messages");
-                    }
-                    // A pause of 100 ms between batches keeps the request rate to the push service
-                    // down.
-                    Thread.Sleep(100);
+                    _sender.SendPushMessages(messages);
                 }
+                catch(Exception e)
+                {
+                    // Errors are logged and the loop goes on, so one failed batch does not
+                    // stop the queue.
+                    LoggerFactory.GetLogger("MobilePush").Error(e, "exception while polling mobile push messages");
+                }
+                // A pause of 100 ms between batches keeps the request rate to the push service
+                // down.
+                Thread.Sleep(100);
             }
         }
 
