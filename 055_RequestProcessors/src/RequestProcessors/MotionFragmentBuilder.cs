@@ -43,7 +43,8 @@ namespace RequestProcessors
                 }
                 else if(md.StartMotionTimeUtc <= fragment.EndTimeUtc.AddMilliseconds(mergeToleranceMs))
                 {
-                    mergedByCamera[motionFragment.ChannelId].EndTimeUtc = md.EndMotionTimeUtc;
+                    if (md.EndMotionTimeUtc > fragment.EndTimeUtc)
+                        mergedByCamera[motionFragment.ChannelId].EndTimeUtc = md.EndMotionTimeUtc;
                 }
                 else
                 {
