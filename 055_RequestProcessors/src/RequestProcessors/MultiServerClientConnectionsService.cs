@@ -206,9 +206,11 @@ namespace RequestProcessors
 
                 await ConnectManipulatorClient();
             }
-            catch
+            catch (Exception x)
             {
-                //ignore
+                log.Error(x, "Failed to refresh manipulator connection settings.");
+                lastManipulatorUrls = null;
+                lastAuthInfo = null;
             }
             finally
             {
