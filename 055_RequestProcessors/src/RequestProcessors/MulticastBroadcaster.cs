@@ -122,8 +122,8 @@ namespace RequestProcessors
         {
             _socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
 
-            var multicastOption = new MulticastOption (_multicastEndPoint.Address, IPAddress.Parse(_interfaceAddress));
-            _socket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, multicastOption);
+            var interfaceAddress = IPAddress.Parse(_interfaceAddress);
+            _socket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastInterface, interfaceAddress.GetAddressBytes());
             _socket.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastTimeToLive, 10);
         }        public override void Start()
         {
