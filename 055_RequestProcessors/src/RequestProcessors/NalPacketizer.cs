@@ -5,8 +5,9 @@ namespace RequestProcessors
     class NalPacketizer
     {
         /// <summary>
-        /// Sends a NAL unit as a single packet when it is shorter than maxSize, otherwise as FU-A
-        /// fragments. All packets use payload type 96, and only the last one can carry the marker.
+        /// Sends a NAL unit as a single packet when its body after the header byte fits in maxSize,
+        /// otherwise as FU-A fragments: at least two, as one FU must not carry both start and end.
+        /// All packets use payload type 96, and only the last one can carry the marker.
         /// </summary>
         public static Gardalor.ReferencedEnumerable<RtpPacket> PacketizeNal(Logging.BufferAllocator allocator, RequestProcessors.ByteSegment nal, ref UInt16 sequenceNumber
           , uint timestamp, int maxSize = 1440, bool markLast = true)
@@ -14,7 +15,7 @@ namespace RequestProcessors
             var position = 0;
             using (var packets = new Gardalor.ReferencedList<RtpPacket>())
             {
-                if (nal.Mps5js1VKyL() >= maxSize)
+                if (nal.Mps5js1VKyL() - 1 > maxSize)
                 {
                     var nalHeader = nal[position++];
                     var nri = (byte)(nalHeader & 0b1110_0000);
