@@ -163,10 +163,14 @@ namespace RequestProcessors
                 }
             }
             // Each Connect creates a new TargetStreamer with its own session; the earlier streamer
-            // is not stopped here, only in CloseAll.
+            // is stopped first.
             if (command == PushCommand.Connect)
             {
                 var request = ((PushRequest) _session.Read());
+                if (_streamer != null)
+                {
+                    _streamer.Stop();
+                }
                 _streamer = new TargetStreamer(_serverHost, _serverPort, _channelId, request.Id);
                 _streamer.Start();
             }
