@@ -83,11 +83,18 @@ namespace RequestProcessors
         {
             lock (_syncRoot)
             {
-                // Config is looked up only for logging, yet a channel removed from the
-                // configuration can no longer be stopped through here and stays in the map.
+                // Config is looked up only for logging; a running channel removed from the
+                // configuration is still stopped and dropped from the map.
                 ChannelFullConfig config = _channelsConfigReader.FindChannelConfig(channelId);
                 if (config == null)
                 {
+                    PushChannelAgent orphan;
+                    if (_agents.TryGetValue(channelId, out orphan))
+                    {
+                        orphan.Stop();
+                        _agents.Remove(channelId);
+                        return;
+                    }
                     _logger.Info(string.Format("Attention!Channel {0} Does not exist in the configuration.Unable to stop the transfer of data through the Push channel.", channelId));
                     return;
                 }
