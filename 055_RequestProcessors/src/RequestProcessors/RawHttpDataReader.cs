@@ -183,21 +183,21 @@ namespace RequestProcessors {
                                 }
 
                                 if (reader.ContentType == "text/html" && GetIsArchive()) {
-                                    MediaFrame errorFrame = new MediaFrame() {
-                                        IsArchive = GetIsArchive(),
-                                        ChannelId = GetQueryId(),
-                                        IsComplete = true,
-                                        Timestamp = DateTime.UtcNow
-                                    };
-                                    outputFrameQueue.Enqueue(errorFrame);
+                                    EnqueueStreamError();
                                     return;
                                 }
                             }
                         } catch (System.IO.IOException) {
-
+                            if (GetIsArchive()) {
+                                EnqueueStreamError();
+                                return;
+                            }
                         }
                         catch (System.Net.WebException) {
-
+                            if (GetIsArchive()) {
+                                EnqueueStreamError();
+                                return;
+                            }
                         }
                         catch (System.Threading.ThreadAbortException) {
 
@@ -252,6 +252,16 @@ namespace RequestProcessors {
                     break;
                 } 
             }
+        }
+
+        private void EnqueueStreamError() {
+            MediaFrame errorFrame = new MediaFrame() {
+                IsArchive = GetIsArchive(),
+                ChannelId = GetQueryId(),
+                IsComplete = true,
+                Timestamp = DateTime.UtcNow
+            };
+            outputFrameQueue.Enqueue(errorFrame);
         }
 
         void PublishFrame(DataChunk<byte> chunk, StreamFrameReader reader) {
