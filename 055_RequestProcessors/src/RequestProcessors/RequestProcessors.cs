@@ -420,6 +420,10 @@ namespace RequestProcessors
         else
         {
           FindPairedProcessor(videoProcessors)?.DetachSound();
+          if (soundAttached)
+          {
+            DetachSound();
+          }
           lock (processorsLock)
           {
             soundProcessors.Remove(request.RequesterId);
