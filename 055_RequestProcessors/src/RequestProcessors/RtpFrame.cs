@@ -60,7 +60,7 @@ namespace RequestProcessors
         public RtpFrame CreateCopy()
         {
             if (disposed) throw new System.ObjectDisposedException("Rtsp gfdmfdmlaadl");
-            return new RtpFrame(FrameType, packets.CreateReferencedListCopy());
+            return new RtpFrame(FrameType, packets);
         }
         public bool IsVideo()
         {
