@@ -53,18 +53,23 @@ namespace RequestProcessors
                 // loop.
                 if (isStopped) return;
                 isStopped = true;
-                List<RtspConnection> handlers;
+                List<KeyValuePair<RtspConnection, RtspSession>> handlers;
                 lock (syncObject)
                 {
                     // Handlers are copied and the map cleared under the lock, but they are
                     // disposed outside it. Their dispose callbacks take the same lock, so this
                     // order stops them from running against the shared map mid-iteration.
-                    handlers = listeners.Keys.ToList();
+                    handlers = listeners.ToList();
                     listeners.Clear();
                 }
-                foreach (RtspConnection socketHandler in handlers)
+                foreach (KeyValuePair<RtspConnection, RtspSession> pair in handlers)
                 {
-                    socketHandler.Dispose();
+                    RtspConnection socketHandler = pair.Key;
+                    using (socketHandler)
+                    {
+                        ((IDisposable)pair.Value.GetDataSender()).Dispose();
+                        pair.Value.GetSessionState().Finish();
+                    }
                 }                
             }
             catch (Exception ex)
