@@ -413,8 +413,7 @@ namespace RequestProcessors
               textMessager.SendMessage(responseString);
 
               // Stopping frees the current record source before a later start can replace it. A
-              // start without a preceding stop overwrites the reference without disposing the old
-              // one.
+              // start without a preceding stop disposes the old one before replacing it.
               if (response.haveToDo == ResponseAction.StopFramesSending)
               {
                 streamingWasStarted = false;
@@ -424,6 +423,8 @@ namespace RequestProcessors
               }
               if (response.haveToDo == ResponseAction.StartFramesSending)
               {
+                if (rtspResposeBytes != null && !ReferenceEquals(rtspResposeBytes, response.Bytes))
+                  rtspResposeBytes.Dispose();
                 rtspResposeBytes = response.Bytes;
                 streamingWasStarted = true;
               }
