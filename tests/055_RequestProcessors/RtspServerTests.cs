@@ -46,8 +46,8 @@ namespace Tests.RtspServer
         /// interleaved TCP (OPTIONS, DESCRIBE with the SDP of the channel's SPS/PPS, SETUP, PLAY) and reads each
         /// camera's pictures, the MJPEG ones as RTP/JPEG without an error (issue 55: ffmpeg's JPEGs share one
         /// quantization table, which goes out as the luma and the chroma table); a DESCRIBE without credentials
-        /// gets 401, one for an unknown channel 400. The RTSP server has no licence check: it answers on the
-        /// keyless server.
+        /// gets 401, one for an unknown channel 400, a PLAY before any SETUP 400. The RTSP server has no licence
+        /// check: it answers on the keyless server.
         /// </summary>
         [Fact]
         public void TheRunningServerStreamsAChannelsLiveVideoOverRtsp()
@@ -74,6 +74,8 @@ namespace Tests.RtspServer
                     Assert.True(unsigned.StartsWith("RTSP/1.0 401 Unauthorized\r\nCSeq: 2\r\n"), unsigned + server.Log);
                     var unknown = Rtsp(rtspPort, "DESCRIBE " + url + Guid.NewGuid() + "&login=op&password=pw RTSP/1.0\r\nCSeq: 2\r\n\r\n");
                     Assert.True(unknown.StartsWith("RTSP/1.0 400 Bad Request\r\nCSeq: 2\r\n"), unknown + server.Log);
+                    var unset = Rtsp(rtspPort, "PLAY " + url + channel.Id + "&login=op&password=pw RTSP/1.0\r\nCSeq: 2\r\nSession: 1\r\n\r\n");
+                    Assert.True(unset.StartsWith("RTSP/1.0 400 Bad Request\r\nCSeq: 2\r\n"), unset + server.Log);
 
                     foreach (var read in new[] { Tuple.Create(channel, "h264"), Tuple.Create(mjpeg, "mjpeg") })
                     {

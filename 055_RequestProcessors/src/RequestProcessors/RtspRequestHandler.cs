@@ -174,7 +174,7 @@ namespace RequestProcessors
             var mediaTrack = tracks.FirstOrDefault(track => track.TrackName == cmd.TrackId);
 
             if (mediaTrack == null)
-                throw new RtspException("Can't parse Setup command: Track not found.");
+                throw new RtspBadRequestException("Can't parse Setup command: Track not found.");
             
             // One random RTP session id is created on the first SETUP and shared by every later
             // track, and PLAY must present that same id.
@@ -246,7 +246,7 @@ namespace RequestProcessors
             // PLAY is rejected unless SETUP has already assigned a session id and the client
             // repeats it.
             if (lastRtpSessionId == null || lastRtpSessionId.Value != cmd.SessionId)
-                throw new RtspException("Can't parse Play command: Incorrect Session.");
+                throw new RtspBadRequestException("Can't parse Play command: Incorrect Session.");
 
             //Compensate for the time interval between clicking the command 'Play' and receiving the command on the server
             if (alCommandReceivedTime != null && sOptions.ChannelId == alDataReceiverId)
