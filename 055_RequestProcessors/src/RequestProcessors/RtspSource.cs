@@ -137,7 +137,7 @@ namespace RequestProcessors
                // live rules apply only when both sides are live.
                if( _source.GetIsArchive() || rtspQueryParams.GetIsArchive() )
                {
-                  return IsArchiveMatch(_source, rtspQueryParams, _channel) && _id == id;
+                  return _id == id && IsArchiveMatch(_source, rtspQueryParams, _channel);
                }
 
                return IsLiveMatch(_source, rtspQueryParams, _channel);
