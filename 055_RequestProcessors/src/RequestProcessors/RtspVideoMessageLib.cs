@@ -723,8 +723,8 @@ namespace RequestProcessors
         /// </summary>
         public override string BuildSdp()
         {
-            uint profileId = EndianConverter.ReadUInt32(spsPacket.Buffer, spsPacket.Offset + 5, BitConverter.IsLittleEndian);
-            string profile = profileId.ToString("X2");
+            uint profileId = ((uint)spsPacket.Buffer[spsPacket.Offset + 5] << 16) | ((uint)spsPacket.Buffer[spsPacket.Offset + 6] << 8) | spsPacket.Buffer[spsPacket.Offset + 7];
+            string profile = profileId.ToString("X6");
             string sps = Convert.ToBase64String(spsPacket.Buffer, spsPacket.Offset + 4, spsPacket.Length - 4);
             string pps = Convert.ToBase64String(ppsPacket.Buffer, ppsPacket.Offset + 4, ppsPacket.Length - 4);
             return $"m=video 0 RTP/AVP 96" + "\r\n" +
