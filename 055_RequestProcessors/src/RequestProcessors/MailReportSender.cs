@@ -172,13 +172,14 @@ namespace RequestProcessors
 
         private void AddCsvAttachments(List<CsvReport> csvReports, ICollection<MimeEntity> parts)
         {
+            var source = new List<string>();
             foreach (var csvReport in csvReports)
             {
                 var stream = new MemoryStream(TextEncoding.GetBytes(csvReport.CsvString)) { Position = 0 };
                 // Names already used by earlier attachments are passed in so two cameras with the
                 // same name get distinct file names.
-                var source = parts.Where(mimeEntry => mimeEntry is MimePart).Cast<MimePart>().Select(mimePart => mimePart.FileName);
 	            var uniqueName = UniqueNameFormatter.G1GJEKPZiNf(csvReport.CameraName, source, " ({0})");
+                source.Add(uniqueName);
                 var text = _reportName + " " + uniqueName + ".csv";
 
                 var mimePart = new MimePart("text", "csv") { Content = new MimeContent(stream) };

@@ -104,20 +104,18 @@ namespace RequestProcessors
             {
                 cancellationToken.ThrowIfCancellationRequested();
 
-                // The unique-name check is given the full paths already used, but it is called
-                // with the bare camera name, and the replacement happens after it. Two cameras
-                // whose names differ only in forbidden characters can therefore map to the same
-                // file.
-                string filename = Logging.UniqueNameFormatter.GetUniqueName(x.CameraName, lFilenames, " ({0})");
-
                 // Characters that Windows forbids in file names are replaced in the camera name,
                 // so "Gate 1/2" becomes "Gate 1_2". A run of several such characters turns into a
                 // single underscore.
-                string underscore = new Regex(@"[\/:*?""<>|]+").Replace(filename, "_");
+                string underscore = new Regex(@"[\\/:*?""<>|]+").Replace(x.CameraName, "_");
 
-                string filename_ext = filePath + " " + underscore + ".csv";
+                // The unique-name check is given the paths already used, and is called with the
+                // path built from the replaced camera name, so two cameras never share a file.
+                string filename = Logging.UniqueNameFormatter.GetUniqueName(filePath + " " + underscore, lFilenames, " ({0})");
 
-                lFilenames.Add(filename_ext);
+                string filename_ext = filename + ".csv";
+
+                lFilenames.Add(filename);
 
                 // StreamWriter overwrites an existing file, unlike the CreateNew streams used for
                 // the other report types.
