@@ -223,15 +223,15 @@ namespace RequestProcessors
                 return false;
             }
 
-            // Only a ConfigOnServerChanged event ends this wait, and it has no timeout of its own.
-            // Callers stop waiting after 20 seconds anyway, but the worker loop stays here until
-            // the event fires.
-            while (!_isConfigApplied)
+            // A ConfigOnServerChanged event ends this wait. It is bounded by the same 20 seconds
+            // that callers wait, so the worker loop moves on if the event never fires.
+            DateTime deadline = DateTime.UtcNow.AddMilliseconds(20000);
+            while (!_isConfigApplied && DateTime.UtcNow < deadline)
             {
                 await Task.Delay(300);
             }
 
-            return true;
+            return _isConfigApplied;
         }
 
         /// <summary>
