@@ -47,6 +47,10 @@ namespace RequestProcessors
 								: options.SelectedChannels.Items)
 						select chId);
 				}
+				if ((list == null || list.Count == 0) && !_authorizator.AuthenticateSuperUser(request.AuthInfo))
+				{
+					return;
+				}
 				FindSpecialEventsOptions searchOptions = new FindSpecialEventsOptions(Logging.CollectionExtensions.ToSelectionOrNull(list), options.SelectedEventTypeId,
 					options.SelectedCategories, options.StartTime, options.FinishTime, options.IsSearchFromBegin, options.Offset,
 					options.Limit, options.Comment, options.ArchiveType,
