@@ -91,6 +91,7 @@ namespace RequestProcessors
                 return;
 
             _disposing = true;
+            _tryToRestartOnWebSocketClosedUnexpectedly = false;
 
             if (_socket != null)
                 DisposeSocket();
@@ -255,7 +256,7 @@ namespace RequestProcessors
         private async Task ConnectToUrlAsync(string url)
         {
             // An existing connection is closed before a new socket replaces it.
-            if (GetIsConnected())
+            if (GetIsConnected() || _socket != null)
                 await DisconnectAsync();
 
             _socket = new SocketClient(url, _settings.GetUserName(), _settings.GetPassword(),
@@ -370,6 +371,7 @@ namespace RequestProcessors
 
                     // Leaves the loop only after a successful reconnect. Any exception above is
                     // logged and the loop waits again.
+                    _waitMs = 5000;
                     break;
                 }
                 catch (Exception e)
