@@ -13,12 +13,12 @@ namespace Basic.Parsing.TransportLevel.Pattern
     public class PatternParserDumperArgs
     {
         /// <summary>
-        /// hexBinary makes the list serialize as one hex string, not one element per byte.
+        /// The list serializes as one element per byte.
         /// </summary>
-        [XmlElement("FirstPattern", DataType= "hexBinary")]
+        [XmlElement("FirstPattern")]
         public List<byte> FirstPattern { get; set; } //first pattern to extract frames
 
-        [XmlElement("LastPattern", DataType = "hexBinary")]
+        [XmlElement("LastPattern")]
         public List<byte> LastPattern { get; set; } //last pattern to extract frames
 
         /// <summary>
