@@ -86,11 +86,12 @@ namespace Mp4Boxes
             {
                 locations[i].Length = bitReader.ReadBits(this.sizeLength);
 
-                // With a zero delta width every index stays zero for the first frame and counts up
+                // With a zero field width the index stays zero for the first frame and counts up
                 // by one afterwards.
-                if (this.indexDeltaLength != 0)
+                int indexWidth = i == 0 ? this.indexLength : this.indexDeltaLength;
+                if (indexWidth != 0)
                 {
-                    locations[i].Index = bitReader.ReadBits(this.indexDeltaLength);
+                    locations[i].Index = bitReader.ReadBits(indexWidth);
                 }
 
                 if (i == 0)
@@ -237,12 +238,10 @@ namespace Mp4Boxes
         {
             int objectType = reader.ReadBits(5);
 
-            // Escape value 31 means the real type follows as 6 bits plus 32; the next 5 bits are
-            // read and dropped here.
+            // Escape value 31 means the real type follows as 6 bits plus 32.
             if (objectType == 31)
             {
                 objectType = reader.ReadBits(6);
-                reader.ReadBits(5);
                 objectType += 32;
             }
 
