@@ -296,10 +296,10 @@ namespace Mp4Boxes
                 else if (searchParameters.StartTime < fragments[0].StartTime)
                 {
                     // For a time before the archive, a fragment longer than one minute gives its
-                    // StartTime minus one minute, which lies before the fragment. A shorter
+                    // StartTime plus one minute, which lies inside the fragment. A shorter
                     // fragment gives its EndTime.
                     position = fragments[0].Duration.TotalMinutes > 1.0
-                        ? fragments[0].StartTime.AddMinutes(-1.0)
+                        ? fragments[0].StartTime.AddMinutes(1.0)
                         : fragments[0].EndTime;
                 }
                 else
@@ -341,14 +341,15 @@ namespace Mp4Boxes
                     }
 
                     // When the next fragment is nearer, a fragment longer than one minute gives a
-                    // position one minute after its start. Otherwise the position is left
-                    // unchanged.
+                    // position one minute after its start. Otherwise the position is its
+                    // EndTime.
                     if (archiveFragment.Duration.TotalMinutes > 1.0)
                     {
                         position = archiveFragment.StartTime.AddMinutes(1.0);
                         break;
                     }
 
+                    position = archiveFragment.EndTime;
                     break;
                 }
             }
