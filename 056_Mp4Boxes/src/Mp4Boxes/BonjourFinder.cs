@@ -197,7 +197,7 @@ namespace Mp4Boxes
         /// <summary>
         /// Parses length-prefixed TXT records: one length byte, then that many bytes of
         /// "key=value". Only the first matching key from the list is stored, and a repeated key
-        /// makes Add throw.
+        /// keeps its first value.
         /// </summary>
         private Dictionary<string, string> ParseParameter(string param)
         {
@@ -230,7 +230,7 @@ namespace Mp4Boxes
                     {
                         if (k.IndexOf(key, StringComparison.InvariantCultureIgnoreCase) == -1) continue;
 
-                        Параметры.Add(key, v);
+                        if (!Параметры.ContainsKey(key)) Параметры.Add(key, v);
                         break;
                     }
                 }
