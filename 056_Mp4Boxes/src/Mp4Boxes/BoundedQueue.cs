@@ -363,7 +363,7 @@ namespace Mp4Boxes
         {
             get
             {
-                return isExiting;
+                return !isExiting;
             }
         }
 
