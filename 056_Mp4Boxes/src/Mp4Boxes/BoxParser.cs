@@ -107,7 +107,7 @@ namespace Mp4Boxes
             // the enclosing box or the stream. A 64-bit size has already replaced the value 1
             // here, so a large size below 8 is rejected too. Size 0 can reach this test only after
             // the stretch above.
-            if (size > 0 && size < 8 || size > (ulong)(remaining))
+            if (size < 8 || size > (ulong)(remaining))
             {
                 stream.SetPosition(start);
                 throw new System.Exception("INVALID_FORMAT");
