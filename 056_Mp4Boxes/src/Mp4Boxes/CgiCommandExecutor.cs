@@ -42,17 +42,17 @@ namespace Mp4Boxes
                 throw new NoNullAllowedException("responseStream");
             }
 
-            // UTF-8 applies unless the response's Content-Encoding header names an encoding. A
+            // UTF-8 applies unless the response's character set names an encoding. A
             // name the platform does not know is logged and UTF-8 is kept.
             var encoding = Encoding.UTF8;
             // Здесь используется то, что установим по умолчанию и то, что в заголовке
-            if (!String.IsNullOrEmpty(response.ContentEncoding))
+            if (!String.IsNullOrEmpty(response.CharacterSet))
             {
                 try
                 {
                     // Double quotes are stripped first, so a quoted value such as "utf-8" in
                     // quotes resolves to the bare name.
-                    encoding = Encoding.GetEncoding(Regex.Replace(response.ContentEncoding, "\"", ""));
+                    encoding = Encoding.GetEncoding(Regex.Replace(response.CharacterSet, "\"", ""));
                     // Code page 28591 from the device is read as code page 1251 instead.
                     if (encoding.CodePage == 28591)
                         encoding = Encoding.GetEncoding(1251);
