@@ -238,9 +238,9 @@ namespace Mp4Boxes
 
                 int lossInfo = reader.ReadInt32();
 
-                block.FractionLost = lossInfo & 0xFF;
+                block.FractionLost = (lossInfo >> 24) & 0xFF;
 
-                block.CumulativeLost = lossInfo >> 8;
+                block.CumulativeLost = lossInfo & 0xFFFFFF;
 
                 block.HighestSequence = reader.ReadUInt32();
 
@@ -274,6 +274,7 @@ namespace Mp4Boxes
 
         public ReceiverReportPacket()
         {
+            PacketType = 201;
         }
 
         public ReceiverReportPacket(uint reporterSsrc, ReportBlock[] reportBlocks)
@@ -369,6 +370,14 @@ namespace Mp4Boxes
                         return item;
                     }
                 default:
+                    if (itemType != 0)
+                    {
+                        int length = reader.ReadByte();
+
+                        reader.ReadBytes(length);
+
+                        return ReadItem(reader);
+                    }
                     return null;
             }
         }
