@@ -111,8 +111,11 @@ namespace Mp4Boxes
         public ByteBuffer ReadNextPacket(CancellationToken c)
         {
             // Each call starts with no length or type from the previous packet.
-            contentLength = -1;
-            contentType = String.Empty;
+            if (!headerParsed)
+            {
+                contentLength = -1;
+                contentType = String.Empty;
+            }
 
             while (!c.IsCancellationRequested)
             {
