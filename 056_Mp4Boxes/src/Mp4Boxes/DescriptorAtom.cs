@@ -22,7 +22,7 @@ namespace Mp4Boxes{
 
 		public DescriptorAtom(uint a, BoxStream b): base(a, BoxTypes.AvcCType) {
 			long d = b.GetPosition();
-			SetRawPayload(new byte[(int)a]);
+			SetRawPayload(new byte[(int)a - 8]);
 			b.ReadBytes(GetRawPayload(), GetRawPayload().Length);
 			b.SetPosition(d);
 			SetCategory(b.ReadUInt8());
