@@ -139,7 +139,10 @@ namespace Mp4Boxes
                 while (priorityQueue.Count > priorityQueue.Capacity / 2)
                 {
                     eventWork.Reset();
-                    eventWork.WaitOne();
+                    if (priorityQueue.Count > priorityQueue.Capacity / 2)
+                    {
+                        eventWork.WaitOne();
+                    }
                 }
             }
         }
