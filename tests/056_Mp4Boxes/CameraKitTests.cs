@@ -227,6 +227,7 @@ namespace Tests.CameraKit
                 Assert.Equal(10, frames.Count);
                 Assert.Equal(TimeSpan.FromSeconds(0.9), frames[9].Timestamp);
                 Assert.Equal(new byte[] { 0, 0, 0, 1 }, frames[0].Packet.GetArray().Take(4).ToArray());
+                Assert.Equal(7, frames[0].Packet.GetArray()[4] & 0x1F); // the first sample is a sync sample: the SPS leads it
             }
         }
 

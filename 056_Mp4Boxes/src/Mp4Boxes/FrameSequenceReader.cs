@@ -102,7 +102,7 @@ namespace Mp4Boxes
                                 }
                                 uint sampleSize = sampleSizes[currentSampleIndex];
                                 TimeSpan startTs = startTsList[currentSampleIndex];
-                                bool isKeyframe = IsKeyframe(syncSampleBox, sampleIndex, _stream, currentChunkOffset);
+                                bool isKeyframe = IsKeyframe(syncSampleBox, currentSampleIndex + 1, _stream, currentChunkOffset);
                                 FrameRecord frame = new FrameRecord
                                 {
                                     DataLength = sampleSize,
