@@ -1034,7 +1034,7 @@ namespace Mp4Boxes
 
 		private static string GetMediaPathByIndex(string addressString, string defaultResult, int index)
 		{
-			return GetAddressPart(SkipKeyOptions(addressString, index), AddressPart.MediaPath, defaultResult);
+			return GetAddressPart(StripScheme(SkipKeyOptions(addressString, index)), AddressPart.MediaPath, defaultResult);
 		}
 
 
@@ -1045,7 +1045,7 @@ namespace Mp4Boxes
 
 		private static string GetPortByIndex(string addressString, string defaultResult, int index)
 		{
-			return GetAddressPart(SkipKeyOptions(addressString, index), AddressPart.Port, defaultResult);
+			return GetAddressPart(StripScheme(SkipKeyOptions(addressString, index)), AddressPart.Port, defaultResult);
 		}
 
 		/// <summary>
