@@ -209,7 +209,7 @@ namespace Mp4Boxes
 		{
 			this.FlushFrame();
 			PictureParameterSet parameterSet = PictureParameterSetReader.ParsePictureParameterSet(data, offset, length);
-			this.UpdateParameterSet(parameterSet, parameterSet.GetSpsId(), this.pictureParameterSets);
+			this.UpdateParameterSet(parameterSet, parameterSet.GetPpsId(), this.pictureParameterSets);
 			this.frameBuffer.Append(StartCodeLong);
 			this.frameBuffer.AppendRange(data, offset, length);
 		}
