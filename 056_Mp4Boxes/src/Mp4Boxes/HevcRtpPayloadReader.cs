@@ -65,6 +65,7 @@ namespace Mp4Boxes
 			{
 				//Start of the fragmentation
 				this.waitingForStart = false;
+				this.fragmentBuffer.Reset();
 
 				byte[] header = new byte[2];
 				Buffer.BlockCopy(data, offset, header, 0, 2);

@@ -65,6 +65,7 @@ namespace Mp4Boxes
             if (isStart)
             {
                 _waitingForStart = false;
+                _fragmentBuffer.Reset();
                 buffer[offset + headerLength + 1] = (byte)((buffer[offset] & 0xE0) + (buffer[offset + 1] & 0x1F));
                 if (!isEnd)
                 {
