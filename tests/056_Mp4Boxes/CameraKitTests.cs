@@ -148,6 +148,8 @@ namespace Tests.CameraKit
 
                 Dictionary<string, string> map = HttpRequestUtils.GetKeyValueMap(new NetworkCredential("admin", "secret"), uri);
                 Assert.Equal(new Dictionary<string, string> { { "3", "Gate" }, { "7", "Door" } }, map);
+                bool? cookies = null; // a 200 answer gives its lines, not cookies
+                Assert.Equal(map, HttpRequestUtils.GetKeyValueMapOrCookies(new NetworkCredential("admin", "secret"), uri, ref cookies));
                 // a wrong password: the camera answers 401, the helper reports wrong credentials; a page it lacks gives an empty map
                 Assert.Throws<Gardalor.IpDevices.Exceptions.UnauthorizedException>(() => HttpRequestUtils.GetKeyValueMap(new NetworkCredential("admin", "wrong"), uri));
                 Assert.Empty(HttpRequestUtils.GetKeyValueMap(new NetworkCredential("admin", "secret"), uri.Replace("ptz.cgi", "none.cgi")));

@@ -813,12 +813,12 @@ namespace Mp4Boxes
             // The outcome of this status test decides whether the caller gets cookie strings
             // (isError true) or the body lines (isError false).
             if ((response.StatusCode != HttpStatusCode.OK)
-                || (response.StatusCode != HttpStatusCode.Created)
-                || (response.StatusCode != HttpStatusCode.Accepted)
-                || (response.StatusCode != HttpStatusCode.NonAuthoritativeInformation)
-                || (response.StatusCode != HttpStatusCode.NoContent)
-                || (response.StatusCode != HttpStatusCode.ResetContent)
-                || (response.StatusCode != HttpStatusCode.PartialContent))
+                && (response.StatusCode != HttpStatusCode.Created)
+                && (response.StatusCode != HttpStatusCode.Accepted)
+                && (response.StatusCode != HttpStatusCode.NonAuthoritativeInformation)
+                && (response.StatusCode != HttpStatusCode.NoContent)
+                && (response.StatusCode != HttpStatusCode.ResetContent)
+                && (response.StatusCode != HttpStatusCode.PartialContent))
 
             {
                 // Читаем заголовок и вытаскиваем куки.
@@ -2101,6 +2101,7 @@ namespace Mp4Boxes
                 }
 
                 // Only the headers are read. The response body is never read by this method.
+                response.Close();
                 return answer;
             }
             catch (UnauthorizedException)
@@ -2174,7 +2175,8 @@ namespace Mp4Boxes
                     answer.Add(hkey.ToString(), response.Headers[hkey.ToString()]);
                 }
 
-                // The response body is not read here, and the response is not closed here either.
+                // The response body is not read here; the response is closed once the headers are copied.
+                response.Close();
                 return answer;
             }
             catch (UnauthorizedException)
