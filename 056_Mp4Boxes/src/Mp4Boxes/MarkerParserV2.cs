@@ -47,6 +47,8 @@ namespace Mp4Boxes
 				}
 				while (availableBytes >= maxBorderLength)
 				{
+					buffer.Offset = readPosition;
+					buffer.Length = availableBytes;
 					package = headerParser(buffer);
 					if (ByteSearch.ArrayEquals(package.Prefix, marker))
 					{
@@ -100,6 +102,10 @@ namespace Mp4Boxes
 							while (!flag && bufferCapacity - writePosition >= 102400)
 							{
 								int num2 = stream.Read(rawBuffer, writePosition, 102400);
+								if (num2 == 0)
+								{
+									break;
+								}
 								writePosition += num2;
 								availableBytes = writePosition - readPosition;
 								num = ByteSearch.IndexOfPattern(rawBuffer, marker, readPosition, availableBytes);
