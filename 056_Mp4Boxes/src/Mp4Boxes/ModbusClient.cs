@@ -190,10 +190,10 @@ namespace Mp4Boxes
                 offset += transactionIdBuffer.Length;
 
                 // Protocol id is always zero for Modbus.
-                BufferOps.CopyBytes(header, usRegAddress, offset);
+                BufferOps.CopyBytes(header, usRegAddress, offset - header.Offset);
                 offset += usRegAddress.Length;
 
-                BufferOps.CopyToBuffer(header, lengthBuffer, offset);
+                BufferOps.CopyToBuffer(header, lengthBuffer, offset - header.Offset);
                 offset += lengthBuffer.Length;
 
                 header.BufferBytes[offset] = connectionParameters.SlaveId;
