@@ -34,10 +34,11 @@ namespace Mp4Boxes
         {
             if (obj is ModbusParameters== false) return false;
             var configuration = obj as ModbusParameters;
-            // InputAddress is not part of the comparison, so two settings that differ only in
-            // input address compare equal.
+            // InputAddress is part of the comparison, so two settings that differ only in
+            // input address compare unequal.
             return  configuration.SlaveId == SlaveId &&
                     configuration.InputsCount == InputsCount &&
+                    configuration.InputAddress == InputAddress &&
                     configuration.OutputAddress == OutputAddress &&
                     configuration.OutputsCount == OutputsCount;
         }
