@@ -85,7 +85,7 @@ namespace Mp4Boxes
 
             uint startSample = 0;
 
-            if (sample >= cache.FirstSample)
+            if (sample > cache.FirstSample)
             {
                 start = cache.EntryIndex;
                 startSample = cache.FirstSample;
