@@ -46,8 +46,8 @@ namespace Mp4Boxes
                     var ip = new MulticastOption(multicastAddress, networkAddress);
                     udpClient.Client.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, ip);
                 }
-                // The send goes out through the socket's default multicast interface.
-                // networkAddress only decides how many copies are sent.
+                // The send goes out through the interface given by networkAddress.
+                udpClient.Client.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.MulticastInterface, networkAddress.GetAddressBytes());
                 var endpoint = new IPEndPoint(multicastAddress, GetMulticastPort());
 
                 udpClient.Send(data, data.Length, endpoint);
