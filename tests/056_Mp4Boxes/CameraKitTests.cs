@@ -114,6 +114,13 @@ namespace Tests.CameraKit
                 Assert.Equal(new byte[] { 0xFF, 0xD8 }, picture.Take(2).ToArray());
                 Assert.Equal(new byte[] { 0xFF, 0xD9 }, picture.Skip(picture.Length - 2).ToArray());
             }
+
+            // a quoted boundary splits the pictures too
+            byte[] part = System.Text.Encoding.ASCII.GetBytes("--frame\r\nContent-Type: image/jpeg\r\nContent-Length: 2\r\n\r\nab\r\n");
+            MultipartHttpPayloadParser parser = new MultipartHttpPayloadParser();
+            parser.Parse(new SerializableParserParameters(new MemoryStream(part.Concat(part).ToArray()), new Dictionary<string, string> { { "content-type", "multipart/x-mixed-replace; boundary=\"frame\"" } }));
+            ByteBuffer first = parser.ReadFrame(CancellationToken.None);
+            Assert.Equal("ab", System.Text.Encoding.ASCII.GetString(first.GetArray(), first.GetOffset(), first.GetCount()));
         }
 
         [Fact]

@@ -40,7 +40,7 @@ namespace Mp4Boxes
         };
 
         private readonly byte[] _fakeContent = new byte[100];
-        private readonly Regex _boundaryRegex = new Regex(@"(?<=boundary\s*=\s*).+", RegexOptions.Compiled);
+        private readonly Regex _boundaryRegex = new Regex(@"(?<=boundary\s*=\s*)(?:""(?<b>[^""]*)""|(?<b>[^;\s]+))", RegexOptions.Compiled);
 
         private readonly Dictionary<string, string> _headers = new Dictionary<string, string>();
         private char[] _charBuffer = new char[512];
@@ -92,6 +92,7 @@ namespace Mp4Boxes
         {
             // Reset
             _entitySizeIsKnown = false;
+            _boundary = null;
             base.Parse(parameters);
 
             _parserParameters = parameters as SerializableParserParameters;
@@ -399,7 +400,7 @@ namespace Mp4Boxes
             }
 
             var match = _boundaryRegex.Match(_requestHeaders["content-type"]);
-            var boundary = match.Value;
+            var boundary = match.Groups["b"].Value;
             if (string.IsNullOrEmpty(boundary))
             {
                 LogHelper.LogError("Could not determine the value for the Boundary",
