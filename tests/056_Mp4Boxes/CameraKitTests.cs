@@ -212,6 +212,13 @@ namespace Tests.CameraKit
             Assert.Equal(32, written.Length);
             Assert.Equal(512u, read.DefaultSampleDuration());
             Assert.Equal(0x10000u, read.DefaultSampleFlags());
+            // text boxes read from a file are written back as they were
+            foreach (byte[] box in new[] { new byte[] { 0, 0, 0, 14, (byte)'u', (byte)'r', (byte)'l', (byte)' ', 0, 0, 0, 0, (byte)'a', 0 } })
+            {
+                MemoryStream copy = new MemoryStream();
+                new BoxParser().ReadBox(new BoxStream(box)).Save(new BoxStream(copy));
+                Assert.Equal(box, copy.ToArray());
+            }
 
             Exception tooSmall = Assert.Throws<Exception>(() => new BoxParser().ReadBox(new BoxStream(new byte[] { 0, 0, 0, 4, (byte)'f', (byte)'r', (byte)'e', (byte)'e' })));
             Assert.Equal("INVALID_FORMAT", tooSmall.Message);

@@ -25,7 +25,8 @@ namespace Mp4Boxes
 
             var array = new byte[length];
             stream.ReadBytes(array, length);
-            SetText(Encoding.UTF8.GetString(array, 0, array.Length));
+            var end = System.Array.IndexOf(array, (byte) 0);
+            SetText(Encoding.UTF8.GetString(array, 0, end < 0 ? array.Length : end));
         }
 
         public override void Write(BoxStream stream)
@@ -36,9 +37,10 @@ namespace Mp4Boxes
             }
 
             var bytes = Encoding.UTF8.GetBytes(Text());
-            stream.WriteBytes(bytes, bytes.Length + 1);
+            stream.WriteBytes(bytes, bytes.Length);
+            stream.WriteByte(0);
             var padding = (int) GetSize() - (12 + bytes.Length + 1);
-            while (padding-- != 0)
+            while (padding-- > 0)
             {
                 stream.WriteByte(0);
             }
