@@ -53,10 +53,17 @@ namespace Mp4Boxes
                     }
                     continue;
                 }
+                if (value1 == null || value2 == null || value1 is string)
+                {
+                    if (!object.Equals(value1, value2))
+                    {
+                        return false;
+                    }
+                    continue;
+                }
                 if (!(value1 is ValueType))
                 {
-                    // A null nested reference on either side makes the recursive call throw
-                    // ArgumentNullException, so two equal nulls do not compare as equal.
+                    // Nulls and strings are handled above; other nested references recurse.
                     if (!DeepEquals(value1, value2))
                     {
                         return false;
