@@ -32,10 +32,10 @@ namespace Mp4Boxes
 				private volatile bool _isQueueStopped = true;
 
 				/// <summary>
-				/// Starts signalled so the first SendCommand does not wait for a loop that never
-				/// ran.
+				/// Starts unsignalled; the worker signals it each time it leaves the repeat
+				/// cycle.
 				/// </summary>
-				private readonly AutoResetEvent notingWorkActiveObject = new AutoResetEvent(true);
+				private readonly AutoResetEvent notingWorkActiveObject = new AutoResetEvent(false);
 
 				protected PtzCommandQueueBase() { }
 
