@@ -114,9 +114,18 @@ namespace Mp4Boxes
 
             f_Client = TcpClientFactory.Create(f_ConnectionParameters.IsNarrow, false);
             // Port 80 is used when the connection parameters give none.
-            f_Client.Connect(ConnectionParameterExtensions.GetHost(f_ConnectionParameters),
-                ConnectionParameterExtensions.GetPort(f_ConnectionParameters, 80));
-            f_NetworkStream = f_Client.GetStream();
+            try
+            {
+                f_Client.Connect(ConnectionParameterExtensions.GetHost(f_ConnectionParameters),
+                    ConnectionParameterExtensions.GetPort(f_ConnectionParameters, 80));
+                f_NetworkStream = f_Client.GetStream();
+            }
+            catch
+            {
+                f_Client.CloseSafely();
+                f_Client = null;
+                throw;
+            }
 
             var info = HttpInfoGeneration();
             // The request head is sent as UTF-8. Any body must be written by the caller to the
@@ -129,32 +138,32 @@ namespace Mp4Boxes
         private string HttpInfoGeneration()
         {
             var sb = new StringBuilder();
-            // AppendLine uses the platform newline, which is "\n" on Linux, not the CRLF the HTTP
-            // standard specifies.
-            sb.AppendLine(GetMethod() + " " + f_Query + String.Format(" HTTP/{0}", httpVersion));
+            // Each line ends with CRLF, as the HTTP standard specifies, whatever the platform
+            // newline is.
+            sb.Append(GetMethod() + " " + f_Query + String.Format(" HTTP/{0}", httpVersion) + "\r\n");
 
             if (!String.IsNullOrEmpty(GetContentType()))
             {
-                sb.AppendLine("Content-type: " + GetContentType());
+                sb.Append("Content-type: " + GetContentType() + "\r\n");
             }
 
             if (GetContentLength() != -1)
             {
-                sb.AppendLine("Content-Length: " + GetContentLength());
+                sb.Append("Content-Length: " + GetContentLength() + "\r\n");
             }
 
             if (GetHeaders() != null)
             {
                 foreach (var key in GetHeaders().AllKeys)
                 {
-                    sb.AppendLine(key + ": " + GetHeaders()[key]);
+                    sb.Append(key + ": " + GetHeaders()[key] + "\r\n");
                 }
             }
 
             if (GetAuthenticationType() == WebRequestAuthenticationType.Basic)
             {
-                sb.AppendLine("Authorization: Basic " + AuthHeaderBuilder.GetHeaderValue(
-                    f_ConnectionParameters.Login, f_ConnectionParameters.Password));
+                sb.Append("Authorization: Basic " + AuthHeaderBuilder.GetHeaderValue(
+                    f_ConnectionParameters.Login, f_ConnectionParameters.Password) + "\r\n");
             }
             else if (GetAuthenticationType() == WebRequestAuthenticationType.Digest)
             {
@@ -163,7 +172,7 @@ namespace Mp4Boxes
             }
 
             // The blank line ends the header block.
-            sb.AppendLine();
+            sb.Append("\r\n");
             return sb.ToString();
         }
 
