@@ -320,7 +320,7 @@ namespace Mp4Boxes
 								channel.LastTimestamp = packet.Timestamp;
 							}
 
-							channel.Profile(payload, packet.Marker, (double)(channel.Timestamp * 1000L) / clockRate);
+							channel.Profile(payload, packet.Marker, clockRate != 0 ? (double)(channel.Timestamp * 1000L) / clockRate : 0d);
 							if (logTimestamps)
 							{
 								rtpLogger.RegisterEventNow(DateTime.UtcNow);

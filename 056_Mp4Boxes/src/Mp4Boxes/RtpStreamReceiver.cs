@@ -324,7 +324,7 @@ namespace Mp4Boxes
                         channel.LastTimestamp = packet.Timestamp;
                     }
 
-                    channel.Profile(payload, packet.Marker, (double)(channel.Timestamp * 1000L) / (double)clockRate);
+                    channel.Profile(payload, packet.Marker, (clockRate != 0) ? (double)(channel.Timestamp * 1000L) / (double)clockRate : 0.0);
 
                     if (logTimestamps)
                     {
