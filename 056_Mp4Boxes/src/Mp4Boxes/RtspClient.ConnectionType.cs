@@ -50,10 +50,11 @@ namespace Mp4Boxes
             }
 
             var s = SubStream.AdditionalParams;
+            var rawParams = s;
             if (s != null)
             {
-                // Options are lowercased once here, so all later key and regex matching works on
-                // lowercase text.
+                // Options are lowercased once here, so later key and regex matching works on
+                // lowercase text. The media path is read from the original text to keep its case.
                 s = s.ToLowerInvariant();
                 ApplyAdditionalParameters(s);
             }
@@ -67,7 +68,7 @@ namespace Mp4Boxes
             }
 
             // The quoted mediapath option, if present, takes precedence over the host address.
-            session.SpropParameters = GetMediaPath(s);
+            session.SpropParameters = GetMediaPath(rawParams);
             if (session.SpropParameters == null)
             {
                 throw new ConnectionException("No RTSP MediaPath found for connection");
@@ -255,7 +256,7 @@ namespace Mp4Boxes
 
             // Takes the text between mediapath=" and the next quote. An empty path still counts as
             // success.
-            var m = System.Text.RegularExpressions.Regex.Match(a, @"(?<=mediapath="").*?(?="")");
+            var m = System.Text.RegularExpressions.Regex.Match(a, @"(?<=mediapath="").*?(?="")", System.Text.RegularExpressions.RegexOptions.IgnoreCase | System.Text.RegularExpressions.RegexOptions.CultureInvariant);
             b = m.Value;
             return m.Success;
         }
