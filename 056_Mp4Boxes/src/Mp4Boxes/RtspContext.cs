@@ -227,6 +227,7 @@ namespace Mp4Boxes {
       VideoCodec.f09PNus9f1m = (int)serializerInt.Deserialize(reader);
       VideoCodec.lnHPNp9OSI7 = (int)serializerInt.Deserialize(reader);
       VideoCodec.WwxPNMt4o8I = (int)serializerInt.Deserialize(reader);
+      reader.ReadEndElement();
     }
 
     public void WriteXml(System.Xml.XmlWriter writer) {
@@ -439,7 +440,7 @@ namespace Mp4Boxes {
       uint microseconds;
       // The elapsed media time in seconds since the reference timestamp. At 90000 Hz, a difference
       // of 45000 is 0.5 s.
-      var timeDiff = (double)(timestamp - referenceRtpTimestamp) / clockRate;
+      var timeDiff = (double)(int)(timestamp - referenceRtpTimestamp) / clockRate;
       if (timeDiff >= 0.0) {
         seconds = (uint)(referenceTime.Seconds + timeDiff);
         microseconds = (uint)(referenceTime.Microseconds + (uint)((timeDiff - (uint)timeDiff) * 1000000));
