@@ -210,6 +210,17 @@ namespace Mp4Boxes
 			return false;
 		}
 
+		public override int GetHashCode()
+		{
+			unchecked
+			{
+				int hash = ChannelId.GetHashCode();
+				hash = hash * 397 ^ (Address != null ? Address.GetHashCode() : 0);
+				hash = hash * 397 ^ StreamType.GetHashCode();
+				return hash;
+			}
+		}
+
 		/// <summary>
 		/// Each flag set in keyFields excludes that field from the comparison. With all flags set,
 		/// any StreamKey matches.
