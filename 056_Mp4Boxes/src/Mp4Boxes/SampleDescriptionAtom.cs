@@ -124,7 +124,7 @@ namespace Mp4Boxes
             SetSampleSize(a.ReadUInt16());
             SetCompressionId(a.ReadUInt16());
 
-            SetSampleRate(a.ReadUInt32());
+            sampleRate = a.ReadUInt32();
 
             if (Version() == 1)
             {
@@ -193,11 +193,11 @@ namespace Mp4Boxes
             a.WriteUInt16(Version()); // version
             a.WriteUInt16(Revision());
             a.WriteUInt32(ExtraFlags());
-            a.WriteUInt16(ChannelCount());
+            a.WriteUInt16(channelCount);
             a.WriteUInt16(PacketSize());
             a.WriteUInt16(SampleSize());
             a.WriteUInt16(CompressionId());
-            a.WriteUInt32(SampleRate());
+            a.WriteUInt32(sampleRate);
 
             if (Version() == 1)
             {
