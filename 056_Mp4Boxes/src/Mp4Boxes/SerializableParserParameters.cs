@@ -93,6 +93,8 @@ namespace Mp4Boxes
             XmlSerializer optionsSerializer =
                 new XmlSerializer(typeof (HttpParserSettings));
             SetParserOptions((HttpParserSettings) optionsSerializer.Deserialize(reader));
+
+            reader.ReadEndElement();
         }
 
         /// <summary>
