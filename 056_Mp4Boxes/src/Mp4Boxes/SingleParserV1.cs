@@ -123,14 +123,15 @@ namespace Mp4Boxes
 							ReadMore(102400);
 						}
 						// The package is consumed before the handler runs. The handler gets
-						// PayloadLength bytes starting at the new read position.
+						// PayloadLength bytes starting at PayloadOffset within the package.
+						int packageStart = readPosition + package.PayloadOffset;
 						readPosition += package.TotalLength;
 						availableBytes = writePosition - readPosition;
-						if (package.PayloadLength < 0 || package.PayloadLength > bufferCapacity - readPosition)
+						if (package.PayloadLength < 0 || package.PayloadLength > bufferCapacity - packageStart)
 						{
 							throw new ParsingException("The package payload is out of range.");
 						}
-						buffer.Offset = readPosition;
+						buffer.Offset = packageStart;
 						buffer.Length = package.PayloadLength;
 						packageHandler(buffer, package.StreamType);
 					}
@@ -152,11 +153,15 @@ namespace Mp4Boxes
 							Buffer.BlockCopy(rawBuffer, writePosition - marker.Length, rawBuffer, 0, marker.Length);
 							readPosition = 0;
 							availableBytes = (writePosition = marker.Length);
-							// Reads go on until a marker turns up or less than one chunk of free
-							// room remains.
+							// Reads go on until a marker turns up, the stream ends or less than
+							// one chunk of free room remains.
 							while (!flag && bufferCapacity - writePosition >= 102400)
 							{
 								int num2 = stream.Read(rawBuffer, writePosition, 102400);
+								if (num2 == 0)
+								{
+									break;
+								}
 								writePosition += num2;
 								availableBytes = writePosition - readPosition;
 								num = ByteSearch.IndexOfPattern(rawBuffer, marker, readPosition, availableBytes);
@@ -169,8 +174,8 @@ namespace Mp4Boxes
 							}
 							if (!flag)
 							{
-								// The buffer has filled without any marker, so the stream cannot
-								// be resynchronised.
+								// The buffer has filled or the stream has ended without any marker,
+								// so the stream cannot be resynchronised.
 								throw new ParsingException("The next package is not found.");
 							}
 						}
