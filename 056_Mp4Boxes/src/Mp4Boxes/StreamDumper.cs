@@ -318,7 +318,7 @@ namespace Mp4Boxes
                 var index = 0;
                 while (index < length)
                 {
-                    var num = stream.Read(buffer, 0, buffer.Length);
+                    var num = stream.Read(buffer, 0, Math.Min(buffer.Length, length - index));
                     if (num == 0)
                     {
                         // With stopAtEndOfStream a short stream yields a truncated file instead of
