@@ -64,7 +64,7 @@ namespace Mp4Boxes
 					Codec = "mpeg";
 					return;
 				case EncodingFormats.G7221:
-					Codec = "g7231";
+					Codec = "g7221";
 					return;
 				// Formats without a mapping leave Codec empty.
 				default:
