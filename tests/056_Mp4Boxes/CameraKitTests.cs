@@ -213,7 +213,7 @@ namespace Tests.CameraKit
             Assert.Equal(512u, read.DefaultSampleDuration());
             Assert.Equal(0x10000u, read.DefaultSampleFlags());
             // text boxes read from a file are written back as they were
-            foreach (byte[] box in new[] { new byte[] { 0, 0, 0, 14, (byte)'u', (byte)'r', (byte)'l', (byte)' ', 0, 0, 0, 0, (byte)'a', 0 } })
+            foreach (byte[] box in new[] { new byte[] { 0, 0, 0, 14, (byte)'u', (byte)'r', (byte)'l', (byte)' ', 0, 0, 0, 0, (byte)'a', 0 }, new byte[] { 0, 0, 0, 10, (byte)'8', (byte)'i', (byte)'d', (byte)' ', (byte)'a', 0 } })
             {
                 MemoryStream copy = new MemoryStream();
                 new BoxParser().ReadBox(new BoxStream(box)).Save(new BoxStream(copy));

@@ -21,9 +21,12 @@ namespace Mp4Boxes
             byte[] f = new byte[d];
             b.ReadBytes(f, d); // строка
 
-            f[d - 1] = 0;
+            if (d > 0)
+            {
+                f[d - 1] = 0;
+            }
 
-            SetText(System.Text.Encoding.UTF8.GetString(f, 0, f.Length));
+            SetText(System.Text.Encoding.UTF8.GetString(f, 0, f.Length).TrimEnd('\0'));
         }
 
         public override void WriteContent(BoxStream a)
@@ -32,7 +35,8 @@ namespace Mp4Boxes
             if (GetSize() > 8)
             {
                 byte[] byte_url = System.Text.Encoding.UTF8.GetBytes(Text());
-                a.WriteBytes(byte_url, byte_url.Length + 1);
+                a.WriteBytes(byte_url, byte_url.Length);
+                a.WriteByte(0);
 
                 uint zero = GetSize() - (uint)(8 + byte_url.Length + 1);
                 while (zero-- != 0)
