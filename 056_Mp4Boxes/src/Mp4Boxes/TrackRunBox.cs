@@ -143,7 +143,8 @@ namespace Mp4Boxes
 
         public override uint GetSize()
         {
-            if (base.GetSize() != 16u || Samples() == null || Samples().Count <= 0)
+            var headerSize = 16u + ((Flags() & 1u) != 0u ? 4u : 0u) + ((Flags() & 4u) != 0u ? 4u : 0u);
+            if (base.GetSize() != headerSize || Samples() == null || Samples().Count <= 0)
             {
                 return base.GetSize();
             }
