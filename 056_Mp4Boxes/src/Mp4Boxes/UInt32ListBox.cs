@@ -8,6 +8,7 @@ namespace Mp4Boxes
 
         public UInt32ListBox(uint type) : base(8u, type)
         {
+            SetEntries(new List<uint>());
         }
 
         public UInt32ListBox(uint type, uint size, BoxStream stream) : base(size, type)
