@@ -56,7 +56,7 @@ namespace Mp4Boxes
         /// <summary>
         /// Starts the control point, the Windows-only discoverer and one SSDP locator per local
         /// unicast address. Locators are created only when some wireless or Ethernet adapter has
-        /// both an IPv4 and an IPv6 unicast address.
+        /// an IPv4 unicast address.
         /// </summary>
         public override void StartDiscovery()
         {            
@@ -100,15 +100,14 @@ namespace Mp4Boxes
                 }
             }
 
-            // Either check can end the method, so a host that has IPv4 but no IPv6 on these
-            // adapters starts no SSDP locators at all. The Windows discoverer and the control
-            // point stay running in that case.
+            // A host without IPv4 on these adapters starts no SSDP locators at all. The Windows
+            // discoverer and the control point stay running in that case.
             if (hasIpv4UnicastGateway == false)
             {
                 return;
             }
 
-            if (hasIpv6UnicastGateway == false)
+            if (hasIpv6UnicastGateway == false && hasIpv4UnicastGateway == false)
             {
                 return;
             }
@@ -138,8 +137,8 @@ namespace Mp4Boxes
         /// </summary>
         public override void StopDiscovery()
         {
-            // The locators list is not cleared here. A second StopDiscovery, or a restart, would
-            // walk locators that were already disposed.
+            // The locators list is cleared after disposal, so a second StopDiscovery, or a
+            // restart, never walks locators that were already disposed.
             foreach (var locator in locators)
             {
                 locator.StopListeningForNotifications();
@@ -147,6 +146,7 @@ namespace Mp4Boxes
                 locator.DeviceUnavailable -= DeviceUnavailableHandler;
                 locator.Dispose();
             }
+            locators.Clear();
 
             // Only the handler reference is dropped here. The control point itself gets no stop
             // call.
