@@ -134,7 +134,7 @@ namespace CrowdCounter.Common
             if (Mode == CrowdCounterMode.Nothing)
                 Mode = CrowdCounterMode.Crowd;
 
-            if (HumanRect == Rect.Empty)
+            if (HumanRect == Rect.Empty || HumanRect == default(Rect))
                 HumanRect = new Rect(0.45, 0.45, 0.1, 0.1);
         }
     }
