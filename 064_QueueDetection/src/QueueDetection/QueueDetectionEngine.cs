@@ -312,6 +312,12 @@ namespace QueueDetection
             catch (Exception exception)
             {
                 Log.Instance?.Exception(exception, "Exception in queue counter detection engine");
+
+                // The loop is still enabled, so detection continues on a new pass.
+                if (token.IsCancellationRequested == false)
+                {
+                    _ = Task.Run(() => this.UpdateTask(token));
+                }
             }
         }
 
