@@ -140,7 +140,7 @@ namespace NeuralInference {
                 }
 
                 var best = candidates.OrderBy(candidate => candidate.Distance()).ToList().First().Index();
-                tracker.UpdateWithDetection(frame, (Rect)detections[best], objectData != null ? objectData[best] : null);
+                tracker.UpdateWithDetection(frame, (Rect)detections[best], objectData != null && best < objectData.Count ? objectData[best] : null);
             }
         }
 
@@ -329,8 +329,8 @@ namespace NeuralInference {
         private static double CenterDistance(Rect first, Rect second) {
             var firstX = first.X + first.Width / 2;
             var firstY = first.Y + first.Height / 2;
-            var secondX = second.X + first.Width / 2;
-            var secondY = second.Y + first.Height / 2;
+            var secondX = second.X + second.Width / 2;
+            var secondY = second.Y + second.Height / 2;
             return Math.Sqrt((firstX - secondX) * (firstX - secondX) + (firstY - secondY) * (firstY - secondY));
         }
     }
