@@ -30,7 +30,7 @@ namespace NeuralInference
             }
 
             if (s)
-                ApplyNonMaximumSuppression(@as, br, 0.4000000059604645, bs);
+                ApplyNonMaximumSuppression(@as, br, 0.4000000059604645, bs, bt);
             for (var bw = 0; bw < @as.Count; bw++)
             {
                 var bx = new ClassifiedBox(@as[bw], br[bw], bt[bw]);
@@ -41,7 +41,7 @@ namespace NeuralInference
         }
 
         private static void
-            ApplyNonMaximumSuppression(List<Rect> o, List<PossibleClasses> s, double t, List<double> @as)
+            ApplyNonMaximumSuppression(List<Rect> o, List<PossibleClasses> s, double t, List<double> @as, List<int> bt)
         {
             // Each box's score starts at its weight. For each same-class neighbour, it adds the
             // intersection area divided by the larger area, times the neighbour's weight. Boxes
@@ -52,6 +52,7 @@ namespace NeuralInference
             var array = o.ToArray();
             var array2 = s.ToArray();
             var array3 = @as.ToArray();
+            var array7 = bt.ToArray();
             var array4 = new double[count];
             var array5 = new double[count, count];
             for (var i = 0; i < count; i++)
@@ -79,6 +80,7 @@ namespace NeuralInference
             o.Clear();
             s.Clear();
             @as.Clear();
+            bt.Clear();
             for (var k = count - 1; k >= 0; k--)
             {
                 var num3 = array6[k];
@@ -87,6 +89,7 @@ namespace NeuralInference
                 o.Add(array[num3]);
                 s.Add(array2[num3]);
                 @as.Add(array3[num3]);
+                bt.Add(array7[num3]);
                 for (var j = k - 1; j >= 0; j--)
                 {
                     var num4 = array6[j];
