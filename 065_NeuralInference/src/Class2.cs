@@ -277,7 +277,8 @@ namespace NeuralInference
             // The box is grown about its origin by 1.1 in width and 1.2 in height; the top-left
             // corner stays put. For X 10..30 and Y 5..25 the box becomes 22 by 24 at (10, 5).
             var box = new Rect(region, region3, region2 - region, region4 - region3);
-            box.Scale(1.1, 1.2);
+            box.Width *= 1.1;
+            box.Height *= 1.2;
             return box;
         }
 
