@@ -49,8 +49,7 @@ namespace NeuralInference
             lock (Lock)
             {
                 // A later pool for an already loaded device reuses the existing engine and
-                // contexts and ignores targetModel and batchSize. The threads argument still
-                // bounds the cursor wrap below.
+                // contexts and ignores targetModel, batchSize and threads.
                 if (RefCounts.ContainsKey(deviceIndex))
                 {
                     RefCounts[deviceIndex] = RefCounts[deviceIndex] + 1;
@@ -78,8 +77,10 @@ namespace NeuralInference
 
                 // Pools receive contexts in turn. With threads = 4, successive pools get contexts
                 // 0, 1, 2, 3, 0, and so on, so several pools can hold the same context.
-                module = Modules[deviceIndex][totalInvoked];
-                totalInvoked = totalInvoked == threads - 1 ? 0 : totalInvoked + 1;
+                var contexts = Modules[deviceIndex];
+                var current = totalInvoked % contexts.Count;
+                module = contexts[current];
+                totalInvoked = current == contexts.Count - 1 ? 0 : current + 1;
             }
         }
 
