@@ -50,8 +50,18 @@ namespace NeuralInference
             {
                 // The first 4 bytes are read from the raw stream before the CryptoStream pulls
                 // anything, so they stay unencrypted and hold the plaintext length.
-                encryptedStream.Read(intData, 0, 4);
-                cryptor.Read(byteData, 0, (int)encryptedStream.Length);
+                int offset = 0;
+                int read;
+                while (offset < 4 && (read = encryptedStream.Read(intData, offset, 4 - offset)) > 0)
+                {
+                    offset += read;
+                }
+
+                offset = 0;
+                while ((read = cryptor.Read(byteData, offset, byteData.Length - offset)) > 0)
+                {
+                    offset += read;
+                }
             }
 
             int length = BitConverter.ToInt32(intData, 0);
