@@ -33,7 +33,7 @@ namespace NeuralInference
             if (string.IsNullOrEmpty(path))
             {
                 // With no library the predictor stays null; GetStatus then reports NotFound and
-                // Dispose skips it, but ComputeFilter would fail on the null predictor.
+                // Dispose skips it, and ComputeFilter returns an empty array.
                 isAvailable = false;
 
                 return;
@@ -89,7 +89,7 @@ namespace NeuralInference
         public float[] ComputeFilter(List<ImageFrame> data)
         {
             // Returns one score per input image, in input order.
-            return predictor.ComputeVectors(data);
+            return predictor?.ComputeVectors(data) ?? new float[0];
         }
     }
 

@@ -29,8 +29,8 @@ namespace NeuralInference
             var path = FrameworkLocator.FindLibraryPath(Guid.Parse("F5F3730A-715B-402D-A660-EAAE2832A613"));
             if (string.IsNullOrEmpty(path))
             {
-                // Without the library the invoker stays null; GetStatus reports NotFound, while
-                // ComputeEmbeddings would fail on the null invoker.
+                // Without the library the invoker stays null; GetStatus reports NotFound, and
+                // ComputeEmbeddings returns an empty list.
                 isAvailable = false;
 
                 return;
@@ -80,7 +80,7 @@ namespace NeuralInference
         public List<float[]> ComputeEmbeddings(List<ImageFrame> data)
         {
             // Returns one embedding per input image, in input order.
-            return invoker.InferEmbeddings(data);
+            return invoker?.InferEmbeddings(data) ?? new List<float[]>();
         }
     }
 
