@@ -23,7 +23,7 @@ namespace NeuralInference
             var value = reader.Value;
             // Steps onto the closing tag, leaving the reader on it so the caller's next Read moves
             // past the element.
-            reader.Read();
+            if (reader.NodeType != XmlNodeType.EndElement) reader.Read();
             return value;
         }
 
