@@ -14,7 +14,7 @@ namespace Analysis.Bricks.Interop
 
         public unsafe Offset2D this[int z, int x]
         {
-            get { return this.Native.Offsets[x + z * this.Native.Height]; }
+            get { return this.Native.Offsets[x + z * this.Native.Width]; }
         }
 
         internal ImageGridView(ImageGrid grid) : base(grid)
