@@ -43,7 +43,14 @@ namespace Analysis.Bricks.Interop
 
             // The value after the structure body must still equal the marker that was packed with
             // it; any other value means the data type differs or was overwritten.
-            int checkSum = SmartPointer(data, size);
+            int checkSum;
+            unsafe
+            {
+                fixed (PackedRecord* record = &data)
+                {
+                    checkSum = *(int*)(&record->Flag + size);
+                }
+            }
 
             if (p != checkSum)
             {
