@@ -182,6 +182,7 @@ namespace AutoVprPlugin.Countries
         private static void FilterAvailableCountries(ChannelSettings settings)
         {
             var autoVPRSCountries = settings.AutoVPRSCountries;
+            if (autoVPRSCountries == null) return;
             var availableFeatures = settings.AvailableFeatures;
             // Keeps only countries whose FeatureId is among the licensed feature ids.
             var list = autoVPRSCountries.Where(
