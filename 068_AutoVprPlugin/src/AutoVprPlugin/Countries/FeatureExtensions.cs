@@ -138,7 +138,7 @@ namespace AutoVprPlugin.Countries
                 return string.Empty;
             }
             
-            return feature.AppFeatures.FirstOrDefault()?.Name.Replace(".dll", ".so") ?? string.Empty;
+            return feature.AppFeatures.FirstOrDefault()?.Name?.Replace(".dll", ".so") ?? string.Empty;
         }
 
         private static string ReadAppLibraryNameByDescription(this CalvaraXmlFeature feature, string description)
@@ -149,7 +149,7 @@ namespace AutoVprPlugin.Countries
             }
             
             // This is a case-insensitive substring match on Description, and the first match wins.
-            return feature.AppFeatures.FirstOrDefault(x => x.Description.IndexOf(description, StringComparison.InvariantCultureIgnoreCase) != -1)?.Name.Replace(".dll", ".so") ?? string.Empty;
+            return feature.AppFeatures.FirstOrDefault(x => x.Description != null && x.Description.IndexOf(description, StringComparison.InvariantCultureIgnoreCase) != -1)?.Name?.Replace(".dll", ".so") ?? string.Empty;
         }
     }
 }
