@@ -371,6 +371,8 @@ namespace FireDetection
 			catch(Exception e)
 			{
 				Logger.Instance?.WriteException(e, "Exception in fire detection engine");
+				if(!token.IsCancellationRequested)
+					_ = Task.Run(() => RunDetectionEngineAsync(token));
 			}
 		}
 	}

@@ -54,6 +54,36 @@ namespace Tests.FireDetection
         }
 
         [Fact]
+        public void EngineGoesOnDetectingAfterAResultHandlerThrowsOnce()
+        {
+            var engine = FireDetectionEngine.Instance;
+            var channel = Guid.NewGuid();
+            var results = 0;
+            Action<DetectionResult2> handler = r =>
+            {
+                if (r.ChannelId == channel && System.Threading.Interlocked.Increment(ref results) == 1)
+                    throw new InvalidOperationException("the first result fails");
+            };
+            engine.DetectionCompleted += handler;
+            engine.AddChannel(channel);
+            try
+            {
+                // A new frame every 50 ms, until a second result comes or 5 s pass.
+                for (var i = 0; i < 100 && results < 2; i++)
+                {
+                    engine.SetChannel(new DetectionChannel(channel, new List<FrameContext>(), new List<System.Drawing.Rectangle> { new System.Drawing.Rectangle(0, 0, 320, 320) }, new FrameContext(32, 32, 96, Frame(true), DateTime.UtcNow)));
+                    System.Threading.Thread.Sleep(50);
+                }
+            }
+            finally
+            {
+                engine.RemoveChannel(channel);
+                engine.DetectionCompleted -= handler;
+            }
+            Assert.True(results >= 2, "results: " + results);
+        }
+
+        [Fact]
         public unsafe void PixelPathAlarmsOnFlickeringFlameColouredMotion()
         {
             var detector = new PixelFireDetector(new ColorDetectionPipeline(), FireDebugFlag.None);
