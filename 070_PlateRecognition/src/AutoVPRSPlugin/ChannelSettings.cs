@@ -398,6 +398,7 @@ namespace AutoVPRSPlugin
             PluginBarrierAutomaticCloseTimeDely = channelSettings.PluginBarrierAutomaticCloseTimeDely;
 
             DynamicDurationWithoutAccess = channelSettings.DynamicDurationWithoutAccess;
+            DynamicComparableTimeMax = channelSettings.DynamicComparableTimeMax;
             DynamicOutputTimeout = channelSettings.DynamicOutputTimeout;
             TimeSecNotRecognizeSamePlate = channelSettings.TimeSecNotRecognizeSamePlate;
             DynamicOutputFrameCount = channelSettings.DynamicOutputFrameCount;
@@ -431,6 +432,9 @@ namespace AutoVPRSPlugin
             PlateScaleFactorHeight = channelSettings.PlateScaleFactorHeight;
             PlatePixSizeMax = channelSettings.PlatePixSizeMax;
             PlatePixSizeMin = channelSettings.PlatePixSizeMin;
+
+            PlateExtraAngleAnalise = channelSettings.PlateExtraAngleAnalise;
+            ImageThreshold = channelSettings.ImageThreshold;
 
             if (channelSettings.AutoVPRSCountries != null)
             {
