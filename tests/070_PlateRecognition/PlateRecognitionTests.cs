@@ -35,6 +35,23 @@ namespace Tests.PlateRecognition
             ArchiveEventQuery.BuildQueryBatches(values, batches);
             Assert.Equal(3, batches.Count);
 
+            // The report pages each batch on its own: 1500 events of the first batch (a second apart), three of the
+            // second between them, none of the third.
+            var t = new DateTime(2026, 1, 1, 12, 0, 0, DateTimeKind.Utc);
+            var stored = new[] { Enumerable.Range(0, 1500).Select(i => t.AddSeconds(i)), new[] { 10.5, 1200.5, 1400.5 }.Select(t.AddSeconds), new DateTime[0] };
+            var archive = Tests.HeatMaps.Fake<Gardalor.Common.IArchiveService>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["FindSpecialEvents"] = a =>
+                {
+                    var r = (Gardalor.Common.FindSpecialEventsRequest)a[0];
+                    return new FindSpecialEventsResult(null, stored[batches.FindIndex(b => ReferenceEquals(b, r.QueryOptions))].Where(e => e >= r.StartTime).Take(r.Limit)
+                        .Select(e => Tests.HeatMaps.Fake<Gardalor.RealTimeFrameProviding.IArchiveEvent>.Create(new Dictionary<string, Func<object[], object>> { ["RawEvent"] = b => new AutoVPRSPlugin.PlateRecognizedEvent("AB123C", "NL", e, 0, 0, 0, 0, 0, 1, 0) })).ToArray());
+                }
+            });
+            var events = ArchiveEventQuery.FetchAllArchiveEvents(new Markers.ArchiveQueryClient(archive), Gardalor.SelectedItemsStrict<Guid>.CreateStrictNothing(), Guid.Empty, batches, t, t.AddHours(1));
+            Assert.Equal(1503, events.Select(e => e.RawEvent.EventTime).Distinct().Count());
+            Assert.Equal(1503, events.Count);
+
             var none = new List<string>();
             var single = new List<RawQueryOptions>();
             ArchiveEventQuery.BuildQueryBatches(none, single);

@@ -17,25 +17,32 @@ namespace PlateExport
 		{
 			List<IArchiveEvent> events = new List<IArchiveEvent>();
 			bool found;
+			DateTime[] starts = queryOptions.Select(o => from).ToArray();
 			do
 			{
 				List<IArchiveEvent> batch = new List<IArchiveEvent>(1000 * queryOptions.Count);
+				int index = 0;
 				foreach (RawQueryOptions options in queryOptions)
 				{
-					var findSpecialEventsResult = client.FindSpecialEvents(new ArchiveEventRequest(channels, sourceId, Gardalor.SelectedItems<EventCategories>.CreateAll(), from, to, true, 0, 1000, null, options, true, null));
+					var findSpecialEventsResult = client.FindSpecialEvents(new ArchiveEventRequest(channels, sourceId, Gardalor.SelectedItems<EventCategories>.CreateAll(), starts[index], to, true, 0, 1000, null, options, true, null));
 					if (findSpecialEventsResult?.Events != null)
 					{
+						int before = batch.Count;
 						batch.AddRange(findSpecialEventsResult.Events);
+						// The next page of this filter starts 1 ms after its last event, so that event is
+						// not fetched again. Events sharing its timestamp that did not fit in the page
+						// are skipped.
+						if (batch.Count > before)
+						{
+							starts[index] = batch.Last().RawEvent.EventTime + TimeSpan.FromMilliseconds(1.0);
+						}
 					}
+					index++;
 				}
 				found = batch.Count > 0;
 				if (found)
 				{
 					events.AddRange(batch);
-					// The next page starts 1 ms after the last event appended, so that event is
-					// not fetched again. Events sharing its timestamp that did not fit in the page
-					// are skipped.
-					from = events.Last().RawEvent.EventTime + TimeSpan.FromMilliseconds(1.0);
 				}
 			}
 			while (found);
