@@ -53,23 +53,16 @@ namespace RequestProcessors
                 // loop.
                 if (isStopped) return;
                 isStopped = true;
-                List<KeyValuePair<RtspConnection, RtspSession>> handlers;
+                List<RtspConnection> handlers;
                 lock (syncObject)
                 {
-                    // Handlers are copied and the map cleared under the lock, but they are
-                    // disposed outside it. Their dispose callbacks take the same lock, so this
-                    // order stops them from running against the shared map mid-iteration.
-                    handlers = listeners.ToList();
-                    listeners.Clear();
+                    // Handlers are copied under the lock, but they are disposed outside it.
+                    // HandleDisposing takes the same lock to remove each from the shared map.
+                    handlers = listeners.Keys.ToList();
                 }
-                foreach (KeyValuePair<RtspConnection, RtspSession> pair in handlers)
+                foreach (RtspConnection socketHandler in handlers)
                 {
-                    RtspConnection socketHandler = pair.Key;
-                    using (socketHandler)
-                    {
-                        ((IDisposable)pair.Value.GetDataSender()).Dispose();
-                        pair.Value.GetSessionState().Finish();
-                    }
+                    HandleDisposing(socketHandler);
                 }                
             }
             catch (Exception ex)
@@ -154,7 +147,7 @@ namespace RequestProcessors
         }
 
         /// <summary>
-        /// Can run more than once, or after Dispose has already cleared the map. A missing entry
+        /// Can run more than once, from the connection's finish and from Dispose. A missing entry
         /// leaves clientHandler null, and then only the connection itself is disposed.
         /// </summary>
         private void HandleDisposing(RtspConnection socketHandler)
