@@ -62,7 +62,6 @@ namespace Mp4Boxes
         {            
             controlPoint                                = new IntelUpnp.UpnpControlPoint(HandlerforIntelDevice);
             bool hasIpv4UnicastGateway                  = false;
-            bool hasIpv6UnicastGateway                  = false;
 
             // Using the Windows-specific discoverer on Windows
             if (PlatformExtensions.IsWindows(Environment.OSVersion))
@@ -91,23 +90,12 @@ namespace Mp4Boxes
                     {
                         hasIpv4UnicastGateway = true;
                     }
-
-                    if (adapter.GetIPProperties().UnicastAddresses.Any(
-                        addressInformation => addressInformation.Address.AddressFamily == AddressFamily.InterNetworkV6))
-                    {
-                        hasIpv6UnicastGateway = true;
-                    }                    
                 }
             }
 
             // A host without IPv4 on these adapters starts no SSDP locators at all. The Windows
             // discoverer and the control point stay running in that case.
             if (hasIpv4UnicastGateway == false)
-            {
-                return;
-            }
-
-            if (hasIpv6UnicastGateway == false && hasIpv4UnicastGateway == false)
             {
                 return;
             }
