@@ -149,12 +149,13 @@ namespace RequestProcessors
                     case HttpEventDataType.EnumCollection:
                         {
                             var names = new List<string>();
+                            bool isFlags = valueType.IsDefined(typeof(FlagsAttribute), false);
 
                             foreach (object enumValue in Enum.GetValues(valueType))
                             {
                                 // Unboxing to int requires an int value and an int-based enum, so
                                 // a List<int> value would throw here.
-                                if ((int)enumValue == (int)value || (valueType.IsDefined(typeof(FlagsAttribute), false) && (int)enumValue != 0 && ((int)enumValue & (int)value) == (int)enumValue))
+                                if ((int)enumValue == (int)value || (isFlags && (int)enumValue != 0 && ((int)enumValue & (int)value) == (int)enumValue))
                                 {
                                     names.Add(enumValue.ToString());
                                 }

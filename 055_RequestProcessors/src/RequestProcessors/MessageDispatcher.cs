@@ -70,7 +70,7 @@ namespace RequestProcessors
             var sender = new MobilePushWebClient();
             string brandName = _versioned.GetVersion();
             // The server id goes as the message id, and the version string goes as the brand name.
-            sender.SendNotifications(device, filteredMessages, _serverParams.GetServerId().ToString(), brandName);
+            sender.SendNotifications(device, deviceMessages, _serverParams.GetServerId().ToString(), brandName);
             for (int i = 0; i < deviceMessages.Count; i++)
                 deviceMessages[i].InitiatorName = previousInitiators[i];
         }

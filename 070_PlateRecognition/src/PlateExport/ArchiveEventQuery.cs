@@ -27,14 +27,13 @@ namespace PlateExport
 					var findSpecialEventsResult = client.FindSpecialEvents(new ArchiveEventRequest(channels, sourceId, Gardalor.SelectedItems<EventCategories>.CreateAll(), starts[index], to, true, 0, 1000, null, options, true, null));
 					if (findSpecialEventsResult?.Events != null)
 					{
-						int before = batch.Count;
 						batch.AddRange(findSpecialEventsResult.Events);
 						// The next page of this filter starts 1 ms after its last event, so that event is
 						// not fetched again. Events sharing its timestamp that did not fit in the page
 						// are skipped.
-						if (batch.Count > before)
+						if (findSpecialEventsResult.Events.Length > 0)
 						{
-							starts[index] = batch.Last().RawEvent.EventTime + TimeSpan.FromMilliseconds(1.0);
+							starts[index] = findSpecialEventsResult.Events.Last().RawEvent.EventTime + TimeSpan.FromMilliseconds(1.0);
 						}
 					}
 					index++;

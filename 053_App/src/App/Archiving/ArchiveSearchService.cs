@@ -251,6 +251,8 @@ namespace App.Archiving
                 {
                     return _resultMerger.ApplyTextFilters(result, selector);
                 }
+                // Without a channel filter every channel of the config is asked for.
+                SelectedItemsStrict<Guid> channelIds = selector.ChannelIds ?? SelectedItemsStrict<Guid>.CreateStrictSelective(_channelsConfigReader.GetAllConfigs().Select(x => x.ChDef.Id));
                 // Servers are queried one after another here, unlike the label search; a failure
                 // on one server is logged and the others are still merged.
                 foreach (Guid serverGuid in serverIds)
@@ -261,7 +263,7 @@ namespace App.Archiving
                     }
                     try
                     {
-                        FindSpecialEventsResult serverResult = FindSpecialEventsOnServer(selector, serverGuid);
+                        FindSpecialEventsResult serverResult = FindSpecialEventsOnServer(selector, channelIds, serverGuid);
                         result = _resultMerger.Merge(result, serverResult);
                     }
                     catch (Exception exc)
@@ -382,16 +384,15 @@ namespace App.Archiving
         /// доступен ли на этом сервере confer архив.
         /// </summary>
         /// <param name="selector"></param>
+        /// <param name="channelIds"></param>
         /// <param name="serverGuid"></param>
         /// <returns></returns>
-        private FindSpecialEventsResult FindSpecialEventsOnServer(SpecialEventsSelector selector, Guid serverGuid)
+        private FindSpecialEventsResult FindSpecialEventsOnServer(SpecialEventsSelector selector, SelectedItemsStrict<Guid> channelIds, Guid serverGuid)
         {
             NetworkProtocol networkProtocol = AppSession.GetNetworkProtocol();
             ServerUrls serverUrl = _multiServerConfigReader.FindServer(serverGuid).GetServerUrls(networkProtocol);
             AuthInfo authInfo = AuthInfo.GetCurrent();
 
-            // Without a channel filter every channel of the config is asked for.
-            SelectedItemsStrict<Guid> channelIds = selector.ChannelIds ?? SelectedItemsStrict<Guid>.CreateStrictSelective(_channelsConfigReader.GetAllConfigs().Select(x => x.ChDef.Id));
             List<FindSpecialEventsOptions> archiveTypes = new List<FindSpecialEventsOptions>();
             FindSpecialEventsOptions mainArchiveResultSelector = CreateSpecialEventsOptions(selector, channelIds, ArchiveTypes.Main);
             archiveTypes.Add(mainArchiveResultSelector);
