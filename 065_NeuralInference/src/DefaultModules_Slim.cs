@@ -78,9 +78,8 @@ namespace NeuralInference
                 // Pools receive contexts in turn. With threads = 4, successive pools get contexts
                 // 0, 1, 2, 3, 0, and so on, so several pools can hold the same context.
                 var contexts = Modules[deviceIndex];
-                var current = totalInvoked % contexts.Count;
-                module = contexts[current];
-                totalInvoked = current == contexts.Count - 1 ? 0 : current + 1;
+                module = contexts[totalInvoked % contexts.Count];
+                totalInvoked = (totalInvoked + 1) % contexts.Count;
             }
         }
 
