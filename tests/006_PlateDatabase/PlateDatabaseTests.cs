@@ -384,7 +384,7 @@ namespace Tests.PlateDatabase
             var now = DateTime.UtcNow;
             var hour = new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0, DateTimeKind.Utc).AddHours(-2);
             // Zone counts 1, 2, 1 in one hour (two entries, one exit: the hour's changes are one in and one out), then
-            // one more status the next hour (the generator leaves the period's last status out of the cells).
+            // one more status the next hour.
             var archive = new Archive(channel,
                 new ParkingZoneStatusUpdatedEvent("AB123C", zone.ZoneId, Directions.In, TimeSpan.Zero, false, 1, true, hour.AddMinutes(5)),
                 new ParkingZoneStatusUpdatedEvent("XY987Z", zone.ZoneId, Directions.In, TimeSpan.Zero, false, 2, false, hour.AddMinutes(10)),

@@ -83,5 +83,20 @@ namespace Tests.PlateRecognition
             Assert.Contains(";North;4;AB123C;Staff;", File.ReadAllLines(Path.Combine(dir, "report_detailed.csv"))[1]);
             Directory.Delete(dir, true);
         }
+
+        [Fact]
+        public void OccupancyOfEventsEndingExactlyOnAnHourKeepsTheLastEvents()
+        {
+            var zone = new global::PlateRecognition.Settings.ParkingZoneSettings("North");
+            var t = new DateTime(2026, 12, 13, 10, 30, 0, DateTimeKind.Utc);
+            var events = new[] { 0, 30, 30 }.Select((minutes, i) => Tests.HeatMaps.Fake<Gardalor.RealTimeFrameProviding.IArchiveEvent>.Create(new Dictionary<string, Func<object[], object>>
+            {
+                ["RawEvent"] = a => new global::PlateRecognition.Events.ParkingZoneStatusUpdatedEvent("AB123C", zone.ZoneId, Directions.In, TimeSpan.Zero, false, i + 1, true, t.AddMinutes(minutes))
+            })).ToList();
+
+            var report = new CountingReportGenerator(new Dictionary<Guid, global::PlateRecognition.Settings.ParkingZoneSettings> { [zone.ZoneId] = zone }, new Dictionary<string, CarRecord>())
+                .GetData(events, global::PlateRecognition.Report.Parking.Counting.ChartStep.Hour);
+            Assert.Equal(new[] { 1, 3 }, report.TotalCountPerCells().Select(c => c.TotalAmount()));
+        }
     }
 }

@@ -166,8 +166,8 @@ namespace PlateExport
         }
 
         /// <summary>
-        /// Splits a time-ordered list into consecutive cells keyed 0, 1, 2 and so on. The last
-        /// event is never added to any cell, and a list of one event yields no cells.
+        /// Splits a time-ordered list into consecutive cells keyed 0, 1, 2 and so on. Every
+        /// event, including the last, is added to a cell.
         /// </summary>
         private static void GroupEventsInCells(List<ParkingZoneStatusUpdatedEvent> events, Func<DateTime, DateTime, bool> IsSameCell, 
             Func<DateTime, DateTime> GetCellStartTime, out Dictionary<int, List<ParkingZoneStatusUpdatedEvent>> eventsCellDictionary, out Dictionary<int, DateTime> cellTimeDictionary)
@@ -175,7 +175,7 @@ namespace PlateExport
             eventsCellDictionary = new Dictionary<int, List<ParkingZoneStatusUpdatedEvent>>();
             cellTimeDictionary = new Dictionary<int, DateTime>();
             var currentKey = 0;
-            for (var i = 0; i < events.Count - 1; i++)
+            for (var i = 0; i < events.Count; i++)
             {
                 if (!eventsCellDictionary.ContainsKey(currentKey))
                 {
@@ -187,7 +187,7 @@ namespace PlateExport
                 eventsCellDictionary[currentKey].Add(events[i]);
                 // A new key starts whenever the next event falls outside the current cell, so a
                 // return to an earlier cell later in the list opens a separate key.
-                if (!IsSameCell(events[i].EventTime, events[i + 1].EventTime))
+                if (i + 1 < events.Count && !IsSameCell(events[i].EventTime, events[i + 1].EventTime))
                 {
                     currentKey++;
                 }
@@ -272,11 +272,12 @@ namespace PlateExport
                     var count = countingEvent.CurrentCount;
                     zoneIds.Add(zoneId);
                     // Once an event reaches the current boundary, the cell index jumps to the
-                    // first boundary later than the event. FindIndex returns -1 when none is
-                    // later, which is what happens for an event exactly at the final time.
-                    if (eventTime >= times[currentCellIndex])
+                    // first boundary later than the event. When none is later, as for an event
+                    // exactly at the final time, the last boundary is used.
+                    if (eventTime >= times[currentCellIndex] && currentCellIndex < times.Count - 1)
                     {
-                        currentCellIndex = times.FindIndex(cellTime => cellTime > eventTime);
+                        var nextCellIndex = times.FindIndex(cellTime => cellTime > eventTime);
+                        currentCellIndex = nextCellIndex < 0 ? times.Count - 1 : nextCellIndex;
                         zoneCountCells.Add(currentCellIndex, new Dictionary<Guid, int>());
                     }
 
