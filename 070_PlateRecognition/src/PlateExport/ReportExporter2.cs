@@ -223,11 +223,12 @@ namespace PlateExport
         {
             try
             {
-                // FileMode.Append creates the file if it is missing and writes at the end. The
+                // FileMode.Append creates the file if it is missing and writes at the end;
+                // without append, FileMode.Create overwrites the file. The
                 // rows are built without a header so they continue an existing file. The
                 // StreamWriter writes the UTF-8 preamble only when the stream starts at position
                 // 0.
-                using (var fs = new FileStream(path, FileMode.Append, FileAccess.Write, FileShare.Read))
+                using (var fs = new FileStream(path, append ? FileMode.Append : FileMode.Create, FileAccess.Write, FileShare.Read))
                 using (var sw = new StreamWriter(fs, Encoding.UTF8))
                     sw.Write(BuildCsv(false));
             }
