@@ -98,5 +98,14 @@ namespace Tests.PlateRecognition
                 .GetData(events, global::PlateRecognition.Report.Parking.Counting.ChartStep.Hour);
             Assert.Equal(new[] { 1, 3 }, report.TotalCountPerCells().Select(c => c.TotalAmount()));
         }
+
+        [Fact]
+        public void ParkingVisitsOfMoreThanADayKeepTheirDays()
+        {
+            var zone = new global::PlateRecognition.Settings.ParkingZoneSettings("North") { MaxAllowedTimeMinutes = 1500 };
+            var t = new DateTime(2026, 12, 13, 9, 0, 0, DateTimeKind.Utc);
+            var csv = new ReportExporter3().BuildCsvText(new[] { new ParkedVehicle("AB123C", t, t.AddHours(26), true, true, new List<CarGroup>(), zone, Guid.NewGuid()) });
+            Assert.Contains(";26:00:00;North;;25:00:00;01:00:00", csv);
+        }
     }
 }

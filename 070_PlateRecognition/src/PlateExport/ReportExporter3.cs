@@ -85,13 +85,11 @@ namespace PlateExport
                 row.Add(reportEvent.GetIsPermitted() ? reportEvent.GetEntryTime().ToLocalTime().ToShortTimeString() : BarrierReasons.ExportLabels.MissingValues.Plug_None);
                 row.Add(reportEvent.GetIsExempt() ? reportEvent.GetExitTime().ToLocalTime().ToShortDateString() : BarrierReasons.ExportLabels.MissingValues.Plug_None);
                 row.Add(reportEvent.GetIsExempt() ? reportEvent.GetExitTime().ToLocalTime().ToShortTimeString() : BarrierReasons.ExportLabels.MissingValues.Plug_None);
-                row.Add(reportEvent.GetHasParkingTime() ? reportEvent.GetDuration().ToString("hh\\:mm\\:ss") : BarrierReasons.ExportLabels.MissingValues.Plug_None);
+                row.Add(reportEvent.GetHasParkingTime() ? FormatSpan(reportEvent.GetDuration()) : BarrierReasons.ExportLabels.MissingValues.Plug_None);
                 row.Add(reportEvent.GetZoneSettings().ZoneName);
                 row.Add(zoneGroups);
-                // Allowed time is printed as hh:mm:ss, which drops whole days. For example, 1500
-                // minutes is 1.01:00:00 and prints as 01:00:00.
-                row.Add(TimeSpan.FromMinutes(reportEvent.GetZoneSettings().MaxAllowedTimeMinutes).ToString("hh\\:mm\\:ss"));
-                row.Add(reportEvent.GetHasParkingTime() ? reportEvent.GetOvertime().ToString("hh\\:mm\\:ss") : BarrierReasons.ExportLabels.MissingValues.Plug_None);
+                row.Add(FormatSpan(TimeSpan.FromMinutes(reportEvent.GetZoneSettings().MaxAllowedTimeMinutes)));
+                row.Add(reportEvent.GetHasParkingTime() ? FormatSpan(reportEvent.GetOvertime()) : BarrierReasons.ExportLabels.MissingValues.Plug_None);
 
                 string rowString = string.Join(";", row);
                 sb.AppendLine(rowString);
@@ -120,19 +118,24 @@ namespace PlateExport
             sheet.Cells[row, column++].Value = reportEvent.GetIsPermitted() ? reportEvent.GetEntryTime().ToLocalTime().ToShortTimeString() : BarrierReasons.ExportLabels.MissingValues.Plug_None;
             sheet.Cells[row, column++].Value = reportEvent.GetIsExempt() ? reportEvent.GetExitTime().ToLocalTime().ToShortDateString() : BarrierReasons.ExportLabels.MissingValues.Plug_None;
             sheet.Cells[row, column++].Value = reportEvent.GetIsExempt() ? reportEvent.GetExitTime().ToLocalTime().ToShortTimeString() : BarrierReasons.ExportLabels.MissingValues.Plug_None;
-            sheet.Cells[row, column++].Value = reportEvent.GetHasParkingTime() ? reportEvent.GetDuration().ToString("hh\\:mm\\:ss") : BarrierReasons.ExportLabels.MissingValues.Plug_None;
+            sheet.Cells[row, column++].Value = reportEvent.GetHasParkingTime() ? FormatSpan(reportEvent.GetDuration()) : BarrierReasons.ExportLabels.MissingValues.Plug_None;
             sheet.Cells[row, column++].Value = reportEvent.GetZoneSettings().ZoneName;
             sheet.Cells[row, column++].Value = zoneGroups;
-            sheet.Cells[row, column++].Value = maxTime.ToString("hh\\:mm\\:ss");
+            sheet.Cells[row, column++].Value = FormatSpan(maxTime);
             // The last column is written without incrementing, so the overstay highlight below
             // targets this same cell.
-            sheet.Cells[row, column].Value = reportEvent.GetHasParkingTime() ? reportEvent.GetOvertime().ToString("hh\\:mm\\:ss") : BarrierReasons.ExportLabels.MissingValues.Plug_None;
+            sheet.Cells[row, column].Value = reportEvent.GetHasParkingTime() ? FormatSpan(reportEvent.GetOvertime()) : BarrierReasons.ExportLabels.MissingValues.Plug_None;
             // The cell is coloured only when there is a parking time, which matches the condition
             // for printing an overstay value instead of the placeholder.
             if (reportEvent.GetIsOvertime() && reportEvent.GetHasParkingTime())
             {
                 sheet.Cells[row, column].Style.Font.Color.SetColor(Color.OrangeRed);
             }
+        }
+
+        private static string FormatSpan(TimeSpan span)
+        {
+            return ((int)span.TotalHours).ToString("00") + span.ToString("\\:mm\\:ss");
         }
 
         private static void InsertHeaders(ExcelWorksheet sheet, int column, int row)
