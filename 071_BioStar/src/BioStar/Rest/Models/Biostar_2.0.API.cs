@@ -192,12 +192,11 @@ namespace BioStar.Rest.Models
 
         /// <summary>
         /// Returns the parent group's id as this group's key, so groups sharing a parent get the
-        /// same key. Parent is read without a check, so a group whose JSON has no "parent_id"
-        /// object throws a NullReferenceException here.
+        /// same key. A group whose JSON has no "parent_id" object gets a null key.
         /// </summary>
         public string ResolveGroupKey()
         {
-            return Parent.Id;
+            return Parent?.Id;
         }
     }
 
