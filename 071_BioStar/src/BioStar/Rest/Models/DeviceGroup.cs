@@ -32,10 +32,10 @@ namespace BioStar.Rest.Models
             set { m_DeviceGroupId = value; }
         }
         /// <summary>
-        /// Returns the parent group's Id, so ParentGroupId must be set first; when the reply has no
-        /// "parent_id", the property stays null and this call throws NullReferenceException.
+        /// Returns the parent group's Id; when the reply has no
+        /// "parent_id", the property stays null and this call returns null.
         /// </summary>
-        public string ResolveGroupKey() => ParentGroupId.Id;
+        public string ResolveGroupKey() => ParentGroupId?.Id;
         /// <summary>
         /// Gets or sets the name of device group.
         /// </summary>
