@@ -105,5 +105,19 @@ namespace Tests.BioStar
                 await Assert.ThrowsAnyAsync<Exception>(() => new RestClient(Settings(port).BaseHttpUrl, session.SessionKey).LookupAsync("/api/devices"));
             }
         }
+
+        [Fact]
+        public async Task ASessionWhoseServerWentAwayIsStillDisposed()
+        {
+            PluginFolder.Load(null, "071_BioStar", "032_EventBridge");
+            var port = FreePort();
+            WebSocketSession session;
+            using (var server = new BioStarServer(port, "admin", "secret"))
+                session = await new BiostarWebSocketClient(Settings(port)).EstablishAsync(CancellationToken.None);
+            var disposed = false;
+            session.Disposed += (s, e) => disposed = true;
+            try { session.Dispose(); } catch (Exception) { }
+            Assert.True(disposed);
+        }
     }
 }

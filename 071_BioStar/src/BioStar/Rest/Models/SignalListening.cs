@@ -114,10 +114,16 @@ namespace BioStar.Rest.Models
         {
             // Blocks until the close handshake ends; the listeners are told only after the socket
             // is disposed. A socket aborted by a cancelled receive has no handshake left to do.
-            if (_ws.State == WebSocketState.Open || _ws.State == WebSocketState.CloseReceived)
-                _ws.CloseAsync(WebSocketCloseStatus.NormalClosure, "Normal", CancellationToken.None).Wait();
-            _ws.Dispose();
-            OnDisposed();
+            try
+            {
+                if (_ws.State == WebSocketState.Open || _ws.State == WebSocketState.CloseReceived)
+                    _ws.CloseAsync(WebSocketCloseStatus.NormalClosure, "Normal", CancellationToken.None).Wait();
+            }
+            finally
+            {
+                _ws.Dispose();
+                OnDisposed();
+            }
         }
 
         protected virtual void OnDisposed()
