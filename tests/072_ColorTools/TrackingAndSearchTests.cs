@@ -42,6 +42,9 @@ namespace Tests.ColorToolsPart
             Assert.Equal(new[] { 1, 0 }, AssignmentSolver.MatchPoints(
                 new[] { new Point(0, 0), new Point(10, 10) }, new[] { new Point(9, 9), new Point(1, 1) }));
             Assert.Throws<ArgumentException>(() => AssignmentSolver.MatchPoints(new Point[0], new[] { new Point(1, 1) }));
+            // The only gap is the first one: it splits the objects.
+            Assert.Equal(new[] { new List<int> { 1 }, new List<int> { 2, 3 } }, AssignmentSolver.GroupByTime(
+                new List<int> { 1, 2, 3 }, new List<DateTime> { start, start.AddSeconds(1), start.AddSeconds(1) }, 10));
 
             var map = MotionMapHelpers.CreateMotionMapFromRects(10, 10,
                 new List<Rect> { new Rect(0, 0, 0.5, 0.5), new Rect(0.6, 0.6, 0.2, 0.2) }, 1, 1);

@@ -398,8 +398,8 @@ namespace ColorTools
 
             var maxDeltaTime = TimeSpan.Zero;
             var minDeltaTImeGreater0 = TimeSpan.Zero;
-            // Starts at 1, so the first gap diffTime[0] never takes part in the min/max search.
-            for (int i = 1; i < numberOfObjects - 1; ++i)
+            // Starts at 0, so every gap, the first one included, takes part in the min/max search.
+            for (int i = 0; i < numberOfObjects - 1; ++i)
             {
                 if (diffTime[i] <= TimeSpan.Zero) continue;
                 // Zero in minDeltaTImeGreater0 means "no positive gap seen yet".
@@ -421,7 +421,7 @@ namespace ColorTools
                 }
             }
 
-            // No positive gap after the first one: everything is one group.
+            // No positive gap at all: everything is one group.
             if (maxDeltaTime == TimeSpan.Zero)
             {
                 groups.Add(objects);
