@@ -84,15 +84,15 @@ namespace ColorTools
             double sumA = 0;
             double sumB = 0;
 
-            // Otherwise the eight surrounding grid cells are averaged equally, with indices
-            // clamped to 127 at the top edge.
+            // Otherwise the eight surrounding grid cells are averaged equally, with a channel
+            // already on a grid point held at that level and indices clamped to 127 at the top edge.
             for (int i = baseRed; i <= baseRed + 1; i++)
             {
                 for (int j = baseGreen; j <= baseGreen + 1; j++)
                 {
                     for (int k = baseBlue; k <= baseBlue + 1; k++)
                     {
-                        int c = (Math.Min(i, 127) * planeSize + Math.Min(j, 127) * 128 + Math.Min(k, 127)) * 3;
+                        int c = (Math.Min(scaledRed == baseRed ? baseRed : i, 127) * planeSize + Math.Min(scaledGreen == baseGreen ? baseGreen : j, 127) * 128 + Math.Min(scaledBlue == baseBlue ? baseBlue : k, 127)) * 3;
                         sumL = sumL + table[c];
                         sumA = sumA + table[c + 1];
                         sumB = sumB + table[c + 2];
