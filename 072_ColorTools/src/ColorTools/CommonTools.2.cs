@@ -132,7 +132,8 @@ namespace ColorTools
             if (disposed)
                 return;
             disposed = true;
-            connections.Dispose();
+            connections.FirstConnection().Pause();
+            connections.SecondConnection().Pause();
         }
 
         /// <summary>
@@ -300,8 +301,8 @@ namespace ColorTools
                     replicationSignal.Reset();
                     var stopwatch = System.Diagnostics.Stopwatch.StartNew();
                     logger.LogInfo("=== Start Replication Loop ===");
-                    // A new replicator, and with it new connections, is built for each pass and
-                    // disposed at its end.
+                    // A new replicator is built for each pass and disposed at its end; the shared
+                    // sources are only paused and reconnect on the next pass.
                     using (var replicator = new RepositoryReplicator(storeProvider, firstSource, secondSource,
                                logger))
                     {
@@ -309,7 +310,7 @@ namespace ColorTools
                         {
                             OnFailed();
                             // A failed pass skips the completion handler and the end-of-loop log.
-                            // The using block still disposes the replicator and its connections.
+                            // The using block still disposes the replicator and pauses its connections.
                             continue;
                         }
 
