@@ -78,6 +78,17 @@ namespace Tests.ColorToolsPart
             var warped = PerspectiveWarp.WarpQuad(red, new Point(0, 0), new Point(8, 0), new Point(0, 6), new Point(8, 6));
             Assert.Equal(new Size(8, 6), warped.Size);
             Assert.Equal(Color.Red.ToArgb(), warped.GetPixel(4, 3).ToArgb());
+
+            // Opaque red on the left, transparent black on the right: the edge pixel takes a quarter
+            // of the red and alike a quarter of the alpha.
+            var half = new Bitmap(10, 10);
+            using (var graphics = Graphics.FromImage(half))
+            {
+                graphics.Clear(Color.FromArgb(0, 0, 0, 0));
+                graphics.FillRectangle(Brushes.Red, 0, 0, 4, 10);
+            }
+            var blended = PerspectiveWarp.WarpQuad(half, new Point(0, 0), new Point(8, 0), new Point(0, 6), new Point(8, 6));
+            Assert.Equal(Color.FromArgb(63, 63, 0, 0).ToArgb(), blended.GetPixel(3, 2).ToArgb());
         }
 
         [Fact]

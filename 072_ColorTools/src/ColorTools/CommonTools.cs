@@ -186,7 +186,6 @@ namespace ColorTools
                                     samples[0, sampleRow, 2] = (samples[0, sampleRow, 2] * restX) + (samples[half, sampleRow, 2] * fractionX);
                                     samples[0, sampleRow, 3] = (samples[0, sampleRow, 3] * restX) + (samples[half, sampleRow, 3] * fractionX);
                                 }
-                                samples[0, sampleRow, 3] = (samples[0, sampleRow, 3] * restX) + (samples[half, sampleRow, 3] * fractionX);
                             }
                             if (samples[0, half, 3] != 0 && samples[0, 0, 3] == 0)
                             {
@@ -202,7 +201,6 @@ namespace ColorTools
                                 samples[0, 0, 2] = (samples[0, 0, 2] * restY) + (samples[0, half, 2] * fractionY);
                                 samples[0, 0, 3] = (samples[0, 0, 3] * restY) + (samples[0, half, 3] * fractionY);
                             }
-                            samples[0, 0, 3] = (samples[0, 0, 3] * restY) + (samples[0, half, 3] * fractionY);
                             // A result with zero alpha is not written, so the target pixel keeps
                             // its transparent starting value.
                             if (samples[0, 0, 3] != 0)
@@ -427,7 +425,7 @@ namespace ColorTools
             {
                 if (angle > 0)
                 {
-                    return angle + (Math.PI / 2);
+                    return angle + Math.PI;
                 }
                 return angle - Math.PI;
             }
