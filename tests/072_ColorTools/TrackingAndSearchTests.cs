@@ -52,6 +52,9 @@ namespace Tests.ColorToolsPart
             Assert.Equal(map.Map, restored.Map);
             Assert.Equal(2, restored.GetObjectCount());
             Assert.Equal(map.Objects[1].XBlocks, restored.Objects[1].XBlocks);
+            // Scaled by 1.5 about its center, 0.4 wide at 0.2 becomes 0.6 wide at 0.1: 6 by 6 pixels.
+            Assert.Equal(36, MotionMapHelpers.CreateMotionMapFromRects(10, 10,
+                new List<Rect> { new Rect(0.2, 0.2, 0.4, 0.4) }, 1.5, 1.5).Objects[0].XBlocks.Length);
             Assert.Equal(new[] { new Rect(0, 0, 3, 3), new Rect(5, 5, 1, 1) },
                 MotionMapHelpers.MergeOverlappingRects(new[] { new Rect(0, 0, 2, 2), new Rect(1, 1, 2, 2), new Rect(5, 5, 1, 1) }));
         }

@@ -76,9 +76,9 @@ namespace ColorTools
                 System.Collections.Generic.List<short> xs = new System.Collections.Generic.List<short>();
                 System.Collections.Generic.List<short> ys = new System.Collections.Generic.List<short>();
 
-                // Inflate adds the amount on each side, so scaleX=1.5 on width 0.2 gives width
-                // 0.4, twice the size.
-                rect.Inflate(rect.Width*(scaleX - 1.0), rect.Height*(scaleY - 1.0));
+                // Inflate adds the amount on each side, so half the growth is passed: scaleX=1.5
+                // on width 0.2 gives width 0.3.
+                rect.Inflate(rect.Width*(scaleX - 1.0)/2.0, rect.Height*(scaleY - 1.0)/2.0);
 
                 // The casts truncate: left 0.25 at width 100 becomes pixel 25.
                 var left = (short)(Math.Max(rect.Left, 0)*width);
