@@ -56,9 +56,8 @@ namespace ColorTools
             _width = width;
             _height = height;
             _data = bytes;
-            // The stride field receives the bytes-per-pixel argument, so GetStride returns bytes
-            // per pixel, not row length.
-            _stride = bytesPerPixel;
+            // The stride is the row length in bytes: width times bytes per pixel.
+            _stride = width * bytesPerPixel;
             _id = analysisinstanceId;
             _bounds = analyzedZoneRect;
             _timestamp = timestamp;
