@@ -62,6 +62,9 @@ namespace Tests.ColorToolsPart
             Assert.Throws<ArgumentOutOfRangeException>(() => ImageOperations.Crop(image, new Rectangle(3, 0, 2, 1)));
             ImageOperations.ApplyMask(crop, new[] { true, false, true, true });
             Assert.Equal(new byte[] { 0, 0, 0 }, Slice(crop.Data, 3, 3));
+            var padded = new PixelImage(1, 2, new byte[] { 1, 2, 3, 0, 4, 5, 6, 0 }, DateTime.MinValue, 24, 4);
+            ImageOperations.ApplyMask(padded, new[] { true, false });
+            Assert.Equal(new byte[] { 1, 2, 3, 0, 0, 0, 0, 0 }, padded.Data);
 
             var bgr = ImageOperations.ToBgr24(new PixelImage(2, 1, new byte[] { 1, 2, 3, 4, 5, 6, 7, 8 }, DateTime.MinValue, 32, 8));
             Assert.Equal(new byte[] { 1, 2, 3, 5, 6, 7 }, bgr.Data);

@@ -18,9 +18,11 @@ namespace ColorTools
             if (String.IsNullOrEmpty(fileName)) throw new ArgumentException("Null or empty string", nameof(fileName));
             if (String.IsNullOrWhiteSpace(Path.GetDirectoryName(fileName))) throw new ArgumentException("Can't find directory of the file", nameof(fileName));
 
-            // The bitmap from Image.FromFile is passed on without being disposed here.
-            var bitmap = (Bitmap) Image.FromFile(fileName);
-            return FromBitmap(bitmap);
+            // The bitmap from Image.FromFile is disposed once its pixels have been copied.
+            using (var bitmap = (Bitmap) Image.FromFile(fileName))
+            {
+                return FromBitmap(bitmap);
+            }
         }
 
         public static void SaveImage(PixelImage frame, String fileName)
@@ -154,9 +156,8 @@ namespace ColorTools
             {
                 if (mask[i]) continue;
 
-                // The offset i * count assumes no padding at the end of rows. If Stride is larger
-                // than Width * bytes per pixel, pixels past the first row are shifted.
-                Int32 ofs = i * count;
+                // The offset uses Stride for the row, so padding at the end of rows is skipped.
+                Int32 ofs = (i / image.Width) * image.Stride + (i % image.Width) * count;
                 for (Int32 p = 0; p < count; p++)
                     image.Data[ofs + p] = 0;
             }
@@ -196,8 +197,8 @@ namespace ColorTools
                         image.Data[ofs + 2] = 0;
                     }
 
-                    // Steps 3 bytes per pixel, so this overload treats the image as 24-bit.
-                    ofs += 3;
+                    // Steps by the bytes per pixel of the image.
+                    ofs += image.BitsPerPixel / 8;
                 }
             }
         }
