@@ -58,7 +58,7 @@ namespace ColorTools
 	            return true;
 
             if (IsAssemblyAllowed(type.Assembly))
-                return true;
+                return !type.IsGenericType || type.GenericTypeArguments.All(IsTypeAllowed);
 
 	        // A generic is allowed only if its definition is listed and every type argument passes
 	        // the same check recursively.
