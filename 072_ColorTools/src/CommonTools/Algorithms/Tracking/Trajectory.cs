@@ -50,6 +50,8 @@ namespace CommonTools.Algorithms.Tracking
           }
 
           StuckStatus = tr.StuckStatus;
+          IsFinished = tr.IsFinished;
+          LastUpdateByDetectorTime = tr.LastUpdateByDetectorTime;
         }
 
         /// <summary>
