@@ -38,6 +38,8 @@ namespace Tests.ColorToolsPart
             bounded.Enqueue(new Item());
             bounded.Enqueue(new Item());
             Assert.Equal(1, bounded.EnqueuedCnt);
+            bounded.Dispose();
+            Assert.Null(bounded.DequeueAll());
         }
 
         [Fact]

@@ -388,7 +388,7 @@ namespace CommonTools.DataQueue
 
         /// <summary>
         /// Returns null, not an empty list, when nothing was queued, and sets the wait handle.
-        /// There is no disposed check here, unlike Dequeue.
+        /// After dispose it returns null with no handle, like Dequeue.
         /// </summary>
         public List<T> DequeueAll(out WaitHandle waitHandle)
         {
@@ -397,6 +397,11 @@ namespace CommonTools.DataQueue
 
             lock (SyncObj)
             {
+                if (_isDisposed)
+                {
+                    return data;
+                }
+
                 if (_Count > 0)
                     data = new List<T>();
                 else
