@@ -430,6 +430,7 @@ namespace AbandonedObjectDetection
             }
 
             backBmp.Save($@"c:\temp\1\{finallyIindex:D5}fr.png");
+            backBmp.Dispose();
         }
     }
 }

@@ -39,6 +39,7 @@ namespace AbandonedObjectDetection
             }
 
             bmp.Save(fileName);
+            bmp.Dispose();
         }
 
         /// <summary>
@@ -84,6 +85,7 @@ namespace AbandonedObjectDetection
             }
 
             backBmp.Save($@"c:\temp\1\{i:D5}fr.png");
+            backBmp.Dispose();
         }
     }
 }
