@@ -528,7 +528,7 @@ internal sealed class DetectionTrackingAnalyst2 : AnalystBase, IDetectionTrackin
         for (int i = 0; i < faces.Count; i++)
         {
             var license = isAlignmentEnabled ? recognizedLicenses[i] : null;
-            var colorsOfObject = isObjectColorsEnabled ? colorsOfObjects[i] : null;
+            var colorsOfObject = isObjectColorsEnabled && isAlignmentEnabled ? colorsOfObjects[i] : null;
 
             result.Add(new FrameDetectionContext(facesFrames[i], faces[i], license, colorsOfObject, facesVectors?[i]));
         }
