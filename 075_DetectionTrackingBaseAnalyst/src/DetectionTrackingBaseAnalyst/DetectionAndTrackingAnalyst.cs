@@ -272,16 +272,9 @@ namespace DetectionTrackingBaseAnalyst {
 
         public IReadOnlyList<ObjectColor> GetPersonColors(ImageData image) {
             var images = new List<ImageData> {image};
-            // The same full-body adjustment as the batch path, so single-image colors match batch
-            // colors.
+            // Colors use the skeleton before the full-body adjustment, as the batch path does, so
+            // single-image colors match batch colors.
             Skeleton skeleton = _skeletonExtractor.GetSkeleton(images)[0];
-
-            if (!skeleton.IsFullBody()) {
-                return _kMeanColorExtractor.GetHumanColors(image, skeleton);
-            }
-
-            Rect fullBodyRect = skeleton.GetFullBodyRect();
-            skeleton = Skeleton.AdjustSkeleton(skeleton, fullBodyRect);
             return _kMeanColorExtractor.GetHumanColors(image, skeleton);
         }
 
