@@ -13,8 +13,8 @@ namespace ArchiveEpisodesAgent.ArchiveEpisodes
 {
     internal partial class SignalrArchiveEpisodeDownloader : IArchiveEpisodeDownloadFramesEnumerator
     {
-        public RawFrameWrapper CurrentFrame { get; }
-        public ArchiveEpisodeDownloadStatus CurrentStatus { get; }
+        public RawFrameWrapper CurrentFrame { get; private set; }
+        public ArchiveEpisodeDownloadStatus CurrentStatus { get; private set; }
 
         public void StartDownload(CancellationToken cancellationToken)
         {
