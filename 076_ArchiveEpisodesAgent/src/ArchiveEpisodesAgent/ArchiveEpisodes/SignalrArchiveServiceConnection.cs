@@ -60,14 +60,16 @@ namespace ArchiveEpisodesAgent.ArchiveEpisodes
 
         /// <summary>
         /// Blocks until the connection setup ends. It returns false if the token was cancelled in
-        /// the meantime, and the caller treats that as unusable.
+        /// the meantime or the hub is disconnected, and the caller treats that as unusable.
         /// </summary>
         private async Task<bool> WaitConnection(CancellationToken cancellationToken)
         {
             // The token is not passed to this await, so cancellation is only seen after the
             // completion source is set.
             await _connectionCompletionSource.Task;
-            return !cancellationToken.IsCancellationRequested;
+            return !cancellationToken.IsCancellationRequested
+                && hubConnection != null
+                && hubConnection.State != HubConnectionState.Disconnected;
         }
 
         /// <summary>
