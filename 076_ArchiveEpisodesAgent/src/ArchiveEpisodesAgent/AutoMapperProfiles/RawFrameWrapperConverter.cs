@@ -74,13 +74,24 @@ namespace ArchiveEpisodesAgent.AutoMapperProfiles
                 Id    = frameId,
                 PrevId = frameIdPrevId,
                 Timestamp   = rawFrameWrapperDto.Timestamp,
-                UndecodedRefData = (byte[])rawFrameWrapperDto.UndecodedRefDataBytes?.Clone(),
+                UndecodedRefData = CopySlice(rawFrameWrapperDto.UndecodedRefDataBytes,
+                    rawFrameWrapperDto.UndecodedRefDataOffset,
+                    rawFrameWrapperDto.UndecodedRefDataLength),
                 AdditionalData = (byte[])rawFrameWrapperDto.AdditionalData?.Clone(),
                 EncodingFormat   = rawFrameWrapperDto.EncodingFormat,
                 FrameType        = rawFrameWrapperDto.FrameType,
                 DependenciesCount = rawFrameWrapperDto.DependenciesCount,
                 IsEndOfArchive   = rawFrameWrapperDto.IsEndOfArchive
             };
+        }
+
+        private static byte[] CopySlice(byte[] bytes, int offset, int length)
+        {
+            if (bytes is null)
+                return null;
+            var slice = new byte[length];
+            Array.Copy(bytes, offset, slice, 0, length);
+            return slice;
         }
     }
 
