@@ -106,10 +106,17 @@ namespace ArchiveEpisodesAgent.WebSockets
         }
 
         /// <summary>
-        /// Does nothing unless the socket is Open, so repeated calls are harmless.
+        /// Replies to a received close, otherwise does nothing unless the socket is Open, so
+        /// repeated calls are harmless.
         /// </summary>
         public async Task CloseConnectionAsync(WebSocketCloseStatus status, string errorMessage)
         {
+            if (WebSocket.State == WebSocketState.CloseReceived)
+            {
+                await WebSocket.CloseOutputAsync(status, errorMessage, CancellationToken.None);
+                return;
+            }
+
             if (WebSocket.State != WebSocketState.Open)
                 return;
 
