@@ -42,7 +42,7 @@ namespace ArchiveEpisodesAgent.WebSockets.WebSocketsBase
             // Each autofill flag takes one byte; Deserialize treats any nonzero byte as true.
             var autoofillParamsBytes = new byte[RawFrameWrapper.AutofillParamsCount];
             for (int i = 0; i < RawFrameWrapper.AutofillParamsCount; i++)
-                autoofillParamsBytes[i] = (byte)(rawFrame.AutofillParams[i]);
+                autoofillParamsBytes[i] = (byte)(rawFrame.AutofillParams[i] ? 1 : 0);
 
             var imageBytes = rawFrame.Data;
             var streamTypeBytes = BitConverter.GetBytes((ushort)rawFrame.StreamType);
@@ -55,11 +55,11 @@ namespace ArchiveEpisodesAgent.WebSockets.WebSocketsBase
             // The length is a character count held in a ushort.
             var authMessageLength = (ushort)(rawFrame.AuthMessage?.Length ?? 0);
             var authMessageLengthBytes = BitConverter.GetBytes(authMessageLength);
-            var authMessageBytes = rawFrame.AuthMessage != null ? Encoding.ASCII.GetBytes(rawFrame.AuthMessage) : null;
+            var authMessageBytes = rawFrame.AuthMessage != null ? Encoding.ASCII.GetBytes(rawFrame.AuthMessage.PadRight(authMessageLength * sizeof(char), '\0')) : null;
             // A missing score is sent as 0, which Deserialize reads back as null.
             var authScoreBytes = BitConverter.GetBytes(rawFrame.AuthScore ?? 0);
 
-            var recognitionResultBytes = rawFrame.RecognitionResultJson != null ? Encoding.ASCII.GetBytes(rawFrame.RecognitionResultJson) : null;
+            var recognitionResultBytes = rawFrame.RecognitionResultJson != null ? Encoding.ASCII.GetBytes(rawFrame.RecognitionResultJson.PadRight(rawFrame.RecognitionResultJson.Length * sizeof(char), '\0')) : null;
 
             // Parts of the declared total length; the value is written right after the header.
             var overheadLength = RawFrameWrapper.AutofillParamsCount + timestampBytes.Length + authTiemstampBytes.Length + authVerdictBytes.Length;
@@ -84,7 +84,6 @@ namespace ArchiveEpisodesAgent.WebSockets.WebSocketsBase
             bw.Write(authMessageLengthBytes);
             // When the message is null, zero padding of the declared size takes its place.
             bw.Write(authMessageBytes ?? new byte[authMessageLength * sizeof(char)]);
-            bw.Write(authScoreBytes);
 
             // The recognition JSON is preceded by its character count as a ushort.
             var recognitionResultUshort = (ushort)(rawFrame.RecognitionResultJson?.Length ?? 0);
@@ -92,6 +91,7 @@ namespace ArchiveEpisodesAgent.WebSockets.WebSocketsBase
             bw.Write(recognitionResultIntBytes);
 
             bw.Write(recognitionResultBytes ?? new byte[recognitionResultUshort * sizeof(char)]);
+            bw.Write(authScoreBytes);
 
             // The image is prefixed with its byte count as an int.
             var imageSize = imageBytes.Length;
@@ -165,8 +165,8 @@ namespace ArchiveEpisodesAgent.WebSockets.WebSocketsBase
             var authMessageBytes = new byte[authMessageLength * sizeof(char)];
             Buffer.BlockCopy(frameBytes, readed, authMessageBytes, 0, authMessageLength * sizeof(char));
 
-            // A leading zero byte stands for a missing message.
-            var authMessage = authMessageBytes[0] == 0 ? null : Encoding.ASCII.GetString(authMessageBytes);
+            // A leading zero byte stands for a missing message; trailing NUL padding is removed.
+            var authMessage = authMessageLength == 0 || authMessageBytes[0] == 0 ? null : Encoding.ASCII.GetString(authMessageBytes).TrimEnd('\0');
 
             readed += authMessageLength * sizeof(char);
             var recognitionResultJsonStrBytesLength = BitConverter.ToUInt16(frameBytes, readed);
