@@ -10,7 +10,9 @@ namespace CommonTools {
     internal class SecuritySerializationBinder : SerializationBinder {
         public override Type BindToType(string assemblyName, string typeName) {
             // По умолчанию заблокируем все классы, кроме наших
-            return !typeName.StartsWith("Gardalor") ? null : Type.GetType(typeName);
+            if (!typeName.StartsWith("Gardalor"))
+                throw new SerializationException("Тип запрещён для десериализации: " + typeName);
+            return Type.GetType(typeName);
         }
     }
 }
