@@ -118,6 +118,17 @@ namespace CommonTools {
             }
         }
 
+        public static object TryDeserialize(MemoryStream stream, SerializationBinder sb) {
+            try {
+                var bf = new BinaryFormatter(null, new StreamingContext(StreamingContextStates.All)) {
+                    Binder = sb
+                };
+                return bf.Deserialize(stream);
+            } catch (Exception) {
+                return null;
+            }
+        }
+
         public static T GetDeepCopy<T>(T obj) {
             if (obj == null) return default(T);
             return Deserialize<T>(Serialize(obj));
