@@ -13,12 +13,15 @@ namespace Gardalor.Frames.Sound {
         public RawG711AFrameEx(IReferencedBytes refBytes, int samplesRate) {
             UndecodedRefData = refBytes;
             SamplesPerSecond = samplesRate;
+            Channels = 1;
+            BitsPerSample = 16;
             Bitrate = Channels * SamplesPerSecond * BitsPerSample / 1024;
         }
         public RawG711AFrameEx(IReferencedBytes refBytes, int samplesRate, int channels) {
             UndecodedRefData = refBytes;
             SamplesPerSecond = samplesRate;
             Channels = channels;
+            BitsPerSample = 16;
             Bitrate = Channels * SamplesPerSecond * BitsPerSample / 1024;
         }
         #endregion
