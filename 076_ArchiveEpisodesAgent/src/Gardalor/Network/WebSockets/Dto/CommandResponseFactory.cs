@@ -35,25 +35,25 @@ namespace Gardalor.Network.WebSockets.Dto {
         /// <inheritdoc />
         public CommandResponse CreateForbiddenError()
         {
-            return CreateErrorInner(Guid.Empty, CommandType.Unknown, ErrorMessages.AccessForbidden, ErrorReason.Permission);
+            return CreateErrorInner(Guid.Empty, CommandType.Unknown, ErrorMessages.AccessForbidden, ErrorReason.AccessForbidden);
         }
 
         /// <inheritdoc />
         public CommandResponse CreateHttpDeniedError()
         {
-            return CreateErrorInner(Guid.Empty, CommandType.Unknown, ErrorMessages.AccessForbidden, ErrorReason.Http);
+            return CreateErrorInner(Guid.Empty, CommandType.Unknown, ErrorMessages.AccessForbidden, ErrorReason.HttpDenied);
         }
 
         /// <inheritdoc />
         public CommandResponse CreateForbiddenError(BaseClientCommand clientCommand)
         {
-            return CreateErrorInner(clientCommand.RequestId, clientCommand.CommandType, ErrorMessages.AccessForbidden, ErrorReason.Permission);
+            return CreateErrorInner(clientCommand.RequestId, clientCommand.CommandType, ErrorMessages.AccessForbidden, ErrorReason.AccessForbidden);
         }
 
         /// <inheritdoc />
         public CommandResponse CreateForbiddenError(Guid requestId, CommandType commandType)
         {
-            return CreateErrorInner(requestId, commandType, ErrorMessages.AccessForbidden, ErrorReason.Permission);
+            return CreateErrorInner(requestId, commandType, ErrorMessages.AccessForbidden, ErrorReason.AccessForbidden);
         }
 
         /// <inheritdoc />
@@ -65,13 +65,13 @@ namespace Gardalor.Network.WebSockets.Dto {
         /// <inheritdoc />
         public CommandResponse CreateMediaStreamNotFoundError(Guid cameraRequestStreamId, CommandType commandType)
         {
-            return CreateErrorInner(cameraRequestStreamId, commandType, "Stream was not found", ErrorReason.MediaStreamNotFound);
+            return CreateErrorInner(cameraRequestStreamId, commandType, "Stream was not found", ErrorReason.None);
         }
 
         /// <inheritdoc />
         public CommandResponse CreateConnectionLimitReachedError(Guid requestId)
         {
-            return CreateErrorInner(requestId, CommandType.Unknown, ErrorMessages.ConnectionLimitReached, ErrorReason.ConnectionLimitReached);
+            return CreateErrorInner(requestId, CommandType.Unknown, ErrorMessages.ConnectionLimitReached, ErrorReason.ClientConnectionLimitReachedError);
         }
 
         /// <inheritdoc />
@@ -83,10 +83,10 @@ namespace Gardalor.Network.WebSockets.Dto {
         /// <inheritdoc />
         public CommandResponse CreateAccessForbiddenError(Guid requestId)
         {
-            return CreateErrorInner(requestId, CommandType.Unknown, ErrorMessages.AccessForbidden, ErrorReason.Permission);
+            return CreateErrorInner(requestId, CommandType.Unknown, ErrorMessages.AccessForbidden, ErrorReason.AccessForbidden);
         }
 
-        private CommandResponse CreateErrorInner(Guid requestId, CommandType commandType, string errorMessage, ErrorReason reason = ErrorReason.Other)
+        private CommandResponse CreateErrorInner(Guid requestId, CommandType commandType, string errorMessage, ErrorReason reason = ErrorReason.None)
         {
             return new(requestId, commandType, new ErrorResponse
             {
