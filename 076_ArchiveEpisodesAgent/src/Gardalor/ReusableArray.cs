@@ -61,8 +61,7 @@ namespace Gardalor {
         public void AddConsumers(int cnt) => Interlocked.Add(ref ConsumersCount, cnt);
 
         public void DelConsumers(int cnt) {
-            Interlocked.Add(ref ConsumersCount, -cnt);
-            var context = Interlocked.CompareExchange(ref ConsumersCount, 0, 0);
+            var context = Interlocked.Add(ref ConsumersCount, -cnt);
             if (context == 0) ReleaseData();
         }
 
