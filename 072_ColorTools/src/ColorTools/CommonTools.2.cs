@@ -95,7 +95,7 @@ namespace ColorTools
             return SecondConnection().IsRunning() && FirstConnection().IsRunning();
         }
 
-        private void PauseAll()
+        public void PauseAll()
         {
             SecondConnection().Pause();
             FirstConnection().Pause();
@@ -132,8 +132,7 @@ namespace ColorTools
             if (disposed)
                 return;
             disposed = true;
-            connections.FirstConnection().Pause();
-            connections.SecondConnection().Pause();
+            connections.PauseAll();
         }
 
         /// <summary>
