@@ -101,7 +101,7 @@ namespace Tests.RealTimeCore
                     server.BeginErrorReadLine();
                     Func<string, bool> logged = text => { lock (log) return log.ToString().Contains(text); };
                     var end = DateTime.UtcNow.AddSeconds(120);
-                    while (DateTime.UtcNow < end && !server.HasExited && !(logged("first frame archived") && logged("first event AutoZoomEvent") && logged("Plug-in event AutoZoomEvent on channel " + mjpeg.Id)))
+                    while (DateTime.UtcNow < end && !server.HasExited && !(logged("first frame archived") && logged(channel.Id + "): first event AutoZoomEvent") && logged("Plug-in event AutoZoomEvent on channel " + channel.Id) && logged("Plug-in event AutoZoomEvent on channel " + mjpeg.Id)))
                         Thread.Sleep(500);
                     try
                     {
