@@ -138,12 +138,8 @@ namespace RequestProcessors
                 return;
             }
             
-            // Any other status ends the download at once. Cancelling the internal token also wakes
-            // a consumer blocked in DequeueAsync.
-            statusSource.TrySetResult(jsonData.ArchiveEpisodeDownloadStatus);
-            if (!cancellationSource.IsCancellationRequested) 
-                cancellationSource.Cancel();
-            DetachHandlers();
+            // Any other status ends the download at once.
+            EndDownload(jsonData.ArchiveEpisodeDownloadStatus);
         }
 
         async Task SendCommandAsync(ArchiveEpisodeDownloadMessageCode c)
@@ -158,20 +154,25 @@ namespace RequestProcessors
                 logger.Error(ex, 
                     "Error sending a command about the start of the episode load through the archive agent" + 
                     $"(download ID = {downloadId}, episode ID = {episodeId}");
-                statusSource.TrySetResult(ArchiveEpisodeDownloadStatus.UnknownError);
-                if (!cancellationSource.IsCancellationRequested)
-                    cancellationSource.Cancel();
-                DetachHandlers();
+                EndDownload(ArchiveEpisodeDownloadStatus.UnknownError);
             }
         }
 
         async Task StopAsync()
         {
             await SendCommandAsync(ArchiveEpisodeDownloadMessageCode.Stop);
-            connection.MessageReceived -= OnMessageReceived;
-            connection.FrameReceived -= OnFrameReceived;
+            DetachHandlers();
 
             framesQueue.Clear();
+        }
+
+        // Cancelling the internal token also wakes a consumer blocked in DequeueAsync.
+        void EndDownload(ArchiveEpisodeDownloadStatus status)
+        {
+            statusSource.TrySetResult(status);
+            if (!cancellationSource.IsCancellationRequested) 
+                cancellationSource.Cancel();
+            DetachHandlers();
         }
 
         void DetachHandlers()
