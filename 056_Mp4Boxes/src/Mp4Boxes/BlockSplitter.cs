@@ -43,7 +43,7 @@ namespace Mp4Boxes
         /// <returns>Блок данных.</returns>
         public ByteBuffer Feed(ArchiveReadContext.ByteBuffer data)
         {
-            return FeedRange(data.deH5jI4JgjW(), data.GTu5jC1LPke(), data.Mps5js1VKyL());
+            return FeedRange(data.GetArray(), data.GetOffset(), data.GetCount());
         }
 
         /// <summary>
@@ -98,9 +98,9 @@ namespace Mp4Boxes
 
             // The same result instance is re-pointed on each call, so the previous return value
             // becomes invalid.
-            result.zQml11pDiBl(blockBuffer);
-            result.FXBl1Ltb73F(0);
-            result.a0ol1rTcgLh(totalSize);
+            result.SetBuffer(blockBuffer);
+            result.SetOffset(0);
+            result.SetCount(totalSize);
 
             return result;
         }
@@ -122,7 +122,7 @@ namespace Mp4Boxes
         /// <returns>Массив блоков данных.</returns>
         public ByteBuffer[] FeedAll(ArchiveReadContext.ByteBuffer data)
         {
-            return FeedRangeAll(data.deH5jI4JgjW(), data.GTu5jC1LPke(), data.Mps5js1VKyL());
+            return FeedRangeAll(data.GetArray(), data.GetOffset(), data.GetCount());
         }
 
         /// <summary>

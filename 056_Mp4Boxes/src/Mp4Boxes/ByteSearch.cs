@@ -18,9 +18,9 @@ namespace Mp4Boxes
         public static bool SegmentStartsWith(ByteBuffer segment, byte[] values)
         {
             return MatchesAt(
-                segment.he0l1y8052u(),
-                segment.Dlgl1SoLPTI(),
-                segment.YGfl1c7v8aL(),
+                segment.GetBuffer(),
+                segment.GetOffset(),
+                segment.GetLength(),
                 values);
         }
 
@@ -61,7 +61,7 @@ namespace Mp4Boxes
         /// <param name="values">Значения, которые будут искаться.</param>
         public static bool SegmentEndsWith(ByteBuffer segment, byte[] values)
         {
-            if (segment.YGfl1c7v8aL() < values.Length)
+            if (segment.GetLength() < values.Length)
             {
                 return false;
             }
@@ -70,7 +70,7 @@ namespace Mp4Boxes
             // bytes, for example index 3, 2, 1 for a 3-byte suffix.
             for (var index = values.Length; index > 0; index--)
             {
-                if (segment.o7Yl18P9UM3(segment.YGfl1c7v8aL() - index) != values[values.Length - index])
+                if (segment.GetAt(segment.GetLength() - index) != values[values.Length - index])
                 {
                     return false;
                 }
@@ -171,7 +171,7 @@ namespace Mp4Boxes
         /// <param name="pattern">Целевой массив байт для поиска в источнике.</param>
         public static bool Contains(ArchiveReadContext.ByteBuffer source, byte[] pattern)
         {
-            return IndexOfPattern(source.deH5jI4JgjW(), pattern, source.GTu5jC1LPke(), source.Mps5js1VKyL()) != -1;
+            return IndexOfPattern(source.GetArray(), pattern, source.GetOffset(), source.GetCount()) != -1;
         }
 
         /// <summary>
@@ -223,10 +223,10 @@ namespace Mp4Boxes
         public static int SegmentIndexOf(ByteBuffer segment, byte[] pattern)
         {
             return IndexOfPattern(
-                segment.he0l1y8052u(),
+                segment.GetBuffer(),
                 pattern,
-                segment.Dlgl1SoLPTI(),
-                segment.YGfl1c7v8aL());
+                segment.GetOffset(),
+                segment.GetLength());
         }
 
         /// <summary>

@@ -63,7 +63,7 @@ namespace Mp4Boxes
                 throw new ArgumentNullException(nameof(byteDataChunk));
             }
 
-            AppendRange(byteDataChunk.he0l1y8052u(), byteDataChunk.Dlgl1SoLPTI(), byteDataChunk.YGfl1c7v8aL());
+            AppendRange(byteDataChunk.GetBuffer(), byteDataChunk.GetOffset(), byteDataChunk.GetLength());
         }
 
         /// <summary>
@@ -123,7 +123,7 @@ namespace Mp4Boxes
             Array.Resize(ref buffer, newSize);
             // After a resize the shared segment must be re-pointed, or it would keep referring to
             // the old array.
-            segment.zQml11pDiBl(buffer);
+            segment.SetBuffer(buffer);
 
             return newLength;
         }
@@ -143,8 +143,8 @@ namespace Mp4Boxes
         {
             // Resets length to zero, so the returned segment's data is overwritten by the next
             // append; callers must finish using it first.
-            segment.FXBl1Ltb73F(0);
-            segment.a0ol1rTcgLh(length);
+            segment.SetOffset(0);
+            segment.SetCount(length);
             
             length = 0;
             return segment;

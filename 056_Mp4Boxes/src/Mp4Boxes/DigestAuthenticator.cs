@@ -98,7 +98,7 @@ namespace Mp4Boxes
             // With no qop, the nonce count and cnonce are not used.
             if (string.IsNullOrEmpty(GetQop()))
             {
-                s = AuthHeaderBuilder.nCUPhl8Wy9S(GetCredential().UserName, GetCredential().Password, GetRealm(), GetNonce(), method, GetOpaque(), "");
+                s = AuthHeaderBuilder.BuildDigest(GetCredential().UserName, GetCredential().Password, GetRealm(), GetNonce(), method, GetOpaque(), "");
             }
             else
             {

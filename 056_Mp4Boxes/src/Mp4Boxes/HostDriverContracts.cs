@@ -166,39 +166,21 @@ namespace Mp4Boxes
 
         public byte[] ReadWholeBuffer() => array;
 
-        public byte[] deH5jI4JgjW() => array;
-
-        public byte[] he0l1y8052u() => array;
-
         public int GetOffset() => offset;
 
         public int GetFirstPosition() => offset;
-
-        public int GTu5jC1LPke() => offset;
-
-        public int Dlgl1SoLPTI() => offset;
 
         public int GetCount() => count;
 
         public int GetLength() => count;
 
-        public int Mps5js1VKyL() => count;
-
-        public int YGfl1c7v8aL() => count;
-
         public void SetBuffer(byte[] value) => array = value;
 
-        public void zQml11pDiBl(byte[] value) => array = value;
-
         public void SetOffset(int value) => offset = value;
-
-        public void FXBl1Ltb73F(int value) => offset = value;
 
         public void SetCount(int value) => count = value;
 
         public void SetLength(int value) => count = value;
-
-        public void a0ol1rTcgLh(int value) => count = value;
 
         public void SetStartPointAndReset(int value)
         {
@@ -242,9 +224,9 @@ namespace Mp4Boxes
             set { array[offset + index] = value; }
         }
 
-        public byte o7Yl18P9UM3(int index) => this[index];
+        public byte GetAt(int index) => this[index];
 
-        public void hE35jS7UiGs(int index, byte value) => this[index] = value;
+        public void SetAt(int index, byte value) => this[index] = value;
 
         /// <summary>A window over count bytes of this one from index, sharing the array.</summary>
         public ByteBuffer CreateFromBufferOffset(int index, int length) => new ByteBuffer(array, offset + index, length);

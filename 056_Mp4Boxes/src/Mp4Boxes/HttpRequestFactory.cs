@@ -28,7 +28,7 @@ namespace Mp4Boxes
 
             // The bind delegate is set on the ServicePoint, which is shared by every request to
             // the same host, so the last caller's IPv4/IPv6 choice applies to all of them.
-            BindLocalEndPoint(request, options.d7ePIOS4C1v());
+            BindLocalEndPoint(request, options.GetIsIpv6Enabled());
 
             request.KeepAlive = options.GetKeepAlive();
             request.AllowAutoRedirect = options.GetFollowRedirects();

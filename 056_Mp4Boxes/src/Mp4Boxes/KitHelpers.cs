@@ -85,8 +85,6 @@ namespace Mp4Boxes
             return Parameters(user, realm, nonce, uri, response, opaque);
         }
 
-        public static string nCUPhl8Wy9S(string user, string password, string realm, string nonce, string method, string uri, string opaque) => BuildDigest(user, password, realm, nonce, method, uri, opaque);
-
         /// <summary>Digest parameters with qop: response = MD5(HA1:nonce:nc:cnonce:qop:HA2).</summary>
         public static string BuildDigestWithQop(string user, string password, string realm, string nonce, int nonceCount, string cnonce, string qop, string method, string uri, string opaque)
         {

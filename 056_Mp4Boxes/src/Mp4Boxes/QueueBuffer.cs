@@ -25,13 +25,13 @@ namespace Mp4Boxes
         }
 
         /// <summary>
-        /// Drops the oldest items from the front until Count is at most m2CPcRI9FHW. Returns true
+        /// Drops the oldest items from the front until Count is at most capacity. Returns true
         /// if anything was dropped.
         /// </summary>
         protected override bool TrimToLimit()
         {
             bool result = false;
-            while (queue.Count > m2CPcRI9FHW)
+            while (queue.Count > capacity)
             {
                 queue.Dequeue();
                 result = true;
@@ -65,8 +65,8 @@ namespace Mp4Boxes
 
         public int CountMatching(System.Func<T, bool> action)
         {
-            // The predicate runs while the lock on Rx2PcgSNY5I is held.
-            lock (Rx2PcgSNY5I)
+            // The predicate runs while the lock on dataSyncRoot is held.
+            lock (dataSyncRoot)
             {
                 int num = 0;
                 if (queue != null)

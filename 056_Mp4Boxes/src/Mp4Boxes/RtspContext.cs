@@ -105,43 +105,43 @@ namespace Mp4Boxes {
     }
 
     public ArchiveReadContext.ByteBuffer WriteTo(ArchiveReadContext.BufferPool pool, byte channel, ArchiveReadContext.ByteBuffer payload) {
-      int packetLength = 12 + payload.Mps5js1VKyL();
+      int packetLength = 12 + payload.GetCount();
       int padding = 0;
 
       // Interleaved RTSP framing adds 4 bytes before the RTP packet: '$' (36), the channel, and a
       // 16-bit big-endian length.
       var chunk = pool.WEq57bPHiKh(4 + packetLength);
-      chunk.hE35jS7UiGs(0, 36);
-      chunk.hE35jS7UiGs(1, channel);
+      chunk.SetAt(0, 36);
+      chunk.SetAt(1, channel);
       // The length counts the RTP header plus payload, not the 4 framing bytes, so it must stay
       // within 65535.
-      chunk.hE35jS7UiGs(2, (byte)(packetLength >> 8));
-      chunk.hE35jS7UiGs(3, (byte)packetLength);
+      chunk.SetAt(2, (byte)(packetLength >> 8));
+      chunk.SetAt(3, (byte)packetLength);
 
       // 0x80 is version 2 with no padding, extension or CSRCs. 0xa0 would also set the padding
       // bit.
-      chunk.hE35jS7UiGs(4, padding == 0 ? (byte)0x80 : (byte)0xa0);
-      chunk.hE35jS7UiGs(5, (byte)(PayloadType & 127));
+      chunk.SetAt(4, padding == 0 ? (byte)0x80 : (byte)0xa0);
+      chunk.SetAt(5, (byte)(PayloadType & 127));
       if (Marker) {
         // The marker is the top bit of the second header byte, above the 7-bit payload type.
-        chunk.hE35jS7UiGs(5, (byte)(chunk[5] | 128));
+        chunk.SetAt(5, (byte)(chunk[5] | 128));
       }
 
-      chunk.hE35jS7UiGs(6, (byte)(SequenceNumber >> 8));
-      chunk.hE35jS7UiGs(7, (byte)SequenceNumber);
-      chunk.hE35jS7UiGs(8, (byte)(Timestamp >> 24));
-      chunk.hE35jS7UiGs(9, (byte)(Timestamp >> 16));
-      chunk.hE35jS7UiGs(10, (byte)(Timestamp >> 8));
-      chunk.hE35jS7UiGs(11, (byte)Timestamp);
-      chunk.hE35jS7UiGs(12, (byte)(Ssrc >> 24));
-      chunk.hE35jS7UiGs(13, (byte)(Ssrc >> 16));
-      chunk.hE35jS7UiGs(14, (byte)(Ssrc >> 8));
-      chunk.hE35jS7UiGs(15, (byte)Ssrc);
+      chunk.SetAt(6, (byte)(SequenceNumber >> 8));
+      chunk.SetAt(7, (byte)SequenceNumber);
+      chunk.SetAt(8, (byte)(Timestamp >> 24));
+      chunk.SetAt(9, (byte)(Timestamp >> 16));
+      chunk.SetAt(10, (byte)(Timestamp >> 8));
+      chunk.SetAt(11, (byte)Timestamp);
+      chunk.SetAt(12, (byte)(Ssrc >> 24));
+      chunk.SetAt(13, (byte)(Ssrc >> 16));
+      chunk.SetAt(14, (byte)(Ssrc >> 8));
+      chunk.SetAt(15, (byte)Ssrc);
 
       // The payload goes after the 4 framing bytes and the 12-byte header.
-      Buffer.BlockCopy(payload.deH5jI4JgjW(), payload.GTu5jC1LPke(), chunk.deH5jI4JgjW(), chunk.GTu5jC1LPke() + 12 + 4, payload.Mps5js1VKyL());
+      Buffer.BlockCopy(payload.GetArray(), payload.GetOffset(), chunk.GetArray(), chunk.GetOffset() + 12 + 4, payload.GetCount());
       if (padding > 0) {
-        chunk.hE35jS7UiGs(chunk.Mps5js1VKyL() - 1, (byte)padding);
+        chunk.SetAt(chunk.GetCount() - 1, (byte)padding);
       }
 
       return chunk;
@@ -218,15 +218,15 @@ namespace Mp4Boxes {
 
       // The settings are applied to the new handler before its fields are set and the three ints
       // are read.
-      VideoCodec.R5XAWuugLWF(parser);
+      VideoCodec.SetCodecSettings(parser);
       VideoCodec.gLkP8dF0OuK = false;
       VideoCodec.oWuP8WEsnS7 = true;
       VideoCodec.pdjP8l4N5fe = true;
 
       var serializerInt = new System.Xml.Serialization.XmlSerializer(typeof(int));
-      VideoCodec.f09PNus9f1m = (int)serializerInt.Deserialize(reader);
-      VideoCodec.lnHPNp9OSI7 = (int)serializerInt.Deserialize(reader);
-      VideoCodec.WwxPNMt4o8I = (int)serializerInt.Deserialize(reader);
+      VideoCodec.VideoPayloadType = (int)serializerInt.Deserialize(reader);
+      VideoCodec.AudioPayloadType = (int)serializerInt.Deserialize(reader);
+      VideoCodec.MetadataPayloadType = (int)serializerInt.Deserialize(reader);
       reader.ReadEndElement();
     }
 
@@ -238,12 +238,12 @@ namespace Mp4Boxes {
       serializer.Serialize(writer, channelsXmlSerializable);
 
       var serializerParser = new System.Xml.Serialization.XmlSerializer(typeof(CodecSettings));
-      serializerParser.Serialize(writer, VideoCodec.QBoAo4ZfYHK());
+      serializerParser.Serialize(writer, VideoCodec.GetCodecSettings());
 
       var serializerInt = new System.Xml.Serialization.XmlSerializer(typeof(int));
-      serializerInt.Serialize(writer, VideoCodec.f09PNus9f1m);
-      serializerInt.Serialize(writer, VideoCodec.lnHPNp9OSI7);
-      serializerInt.Serialize(writer, VideoCodec.WwxPNMt4o8I);
+      serializerInt.Serialize(writer, VideoCodec.VideoPayloadType);
+      serializerInt.Serialize(writer, VideoCodec.AudioPayloadType);
+      serializerInt.Serialize(writer, VideoCodec.MetadataPayloadType);
     }
   }
 

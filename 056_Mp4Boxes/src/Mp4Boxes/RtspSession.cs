@@ -288,39 +288,11 @@ namespace Mp4Boxes
             return Settings;
         }
 
-        public void R5XAWuugLWF(CodecSettings value)
-        {
-            SetCodecSettings(value);
-        }
-
-        public CodecSettings QBoAo4ZfYHK()
-        {
-            return GetCodecSettings();
-        }
-
         public bool gLkP8dF0OuK;
 
         public bool oWuP8WEsnS7;
 
         public bool pdjP8l4N5fe;
-
-        public int f09PNus9f1m
-        {
-            get { return VideoPayloadType; }
-            set { VideoPayloadType = value; }
-        }
-
-        public int lnHPNp9OSI7
-        {
-            get { return AudioPayloadType; }
-            set { AudioPayloadType = value; }
-        }
-
-        public int WwxPNMt4o8I
-        {
-            get { return MetadataPayloadType; }
-            set { MetadataPayloadType = value; }
-        }
 
         /// <summary>Checks the video track's rtpmap names a codec this session handles.</summary>
         protected virtual bool ValidateRtpmap(string trackInfo)

@@ -78,12 +78,6 @@ namespace Mp4Boxes
     using System.Xml.Schema;
     using System.Xml.Serialization;
 
-    public partial class CgiRequestOptions
-    {
-        /// <summary>Whether the request binds to a local IPv6 end point.</summary>
-        public bool d7ePIOS4C1v() => GetIsIpv6Enabled();
-    }
-
     public static partial class QueryStringBuilder
     {
         /// <summary>The User-Agent of the kit's HTTP requests.</summary>
