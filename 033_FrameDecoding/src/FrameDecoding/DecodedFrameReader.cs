@@ -81,7 +81,7 @@ namespace FrameDecoding
 				{
 					try
 					{
-						var frame = this.frameCopier.JVhoIys6NZm(frameData);
+						var frame = this.frameCopier.Deserialize(frameData);
 
 						return new DecodedFrameResult(statusViatoKey, frame);
 					}

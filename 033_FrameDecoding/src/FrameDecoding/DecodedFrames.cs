@@ -143,7 +143,7 @@ namespace FrameDecoding
         }
 
         /// <summary>Reads a frame written by Serialize.</summary>
-        public DecodedFrame JVhoIys6NZm(IReferencedFrame frameData)
+        public DecodedFrame Deserialize(IReferencedFrame frameData)
         {
             using (NativeBufferView data = frameData.GetFrameData())
             {

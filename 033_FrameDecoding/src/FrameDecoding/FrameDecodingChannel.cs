@@ -327,8 +327,8 @@ namespace FrameDecoding
 			// Unregistration readers for each disconnected subscriber
 			foreach (var removeReader in removeReaders)
 			{
-				this.rawFramesWriters[removeReader.yMdoL8AS1DL()].CloseReader();
-				this.rawFramesWriters.Remove(removeReader.yMdoL8AS1DL());
+				this.rawFramesWriters[removeReader.GetSubscriber()].CloseReader();
+				this.rawFramesWriters.Remove(removeReader.GetSubscriber());
 			}
 
 			return removeReadersResult;

@@ -30,11 +30,6 @@ namespace FrameDecoding
 
         public DecoderSubscriber Subscriber => subscriber;
 
-        public DecoderSubscriber yMdoL8AS1DL()
-        {
-            return subscriber;
-        }
-
         public ChannelStreamTypes GetDecoderId()
         {
             return streamType;
