@@ -488,7 +488,7 @@ namespace Mp4Boxes
                     throw new System.Exception("INVALID_FORMAT");
                 }
 
-                box = new PlaceholderBox2(size32, stream);
+                box = new NullMediaHeaderBox(size32, stream);
             }
             else if (type == BoxTypes.HmhdType)
             {
@@ -625,7 +625,7 @@ namespace Mp4Boxes
                             throw new System.Exception("INVALID_FORMAT");
                         }
 
-                        box = new FullBoxFour(size32, stream, this);
+                        box = new MovieFragmentBox(size32, stream, this);
                     }
                     else if (type == BoxTypes.TrafType)
                     {
@@ -643,7 +643,7 @@ namespace Mp4Boxes
                             throw new System.Exception("INVALID_FORMAT");
                         }
 
-                        box = new FullBoxTwo(size32, stream, this);
+                        box = new MovieFragmentRandomAccessBox(size32, stream, this);
                     }
                     else if (type == BoxTypes.MdiaType)
                     {
@@ -652,7 +652,7 @@ namespace Mp4Boxes
                             throw new System.Exception("INVALID_FORMAT");
                         }
 
-                        box = new FullBoxOne(size32, stream, this);
+                        box = new MediaBox(size32, stream, this);
                     }
                     else if (type == BoxTypes.OdrmType || type == BoxTypes.OdkmType)
                     {
@@ -726,7 +726,7 @@ namespace Mp4Boxes
                                 throw new System.Exception("INVALID_FORMAT");
                             }
 
-                            box = new FullBoxThree(size32, stream, this);
+                            box = new MediaInformationBox(size32, stream, this);
                         }
                         else if (type == BoxTypes.SdtpType)
                         {

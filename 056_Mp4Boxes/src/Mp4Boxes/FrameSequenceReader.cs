@@ -40,14 +40,14 @@ namespace Mp4Boxes
             foreach (ContainerBox02 track in _parser.GetFileBox().GetMoovBox().GetTrackBoxes())
             {
                 LeafBox04 trackHeaderBox = (LeafBox04)track.GetChildren().SingleOrDefault(child => child is LeafBox04);
-                FullBoxOne mediaBox = (FullBoxOne)track.GetChildren().SingleOrDefault(child => child is FullBoxOne);
+                MediaBox mediaBox = (MediaBox)track.GetChildren().SingleOrDefault(child => child is MediaBox);
                 if (mediaBox == null)
                 {
                     continue;
                 }
 
                 MediaHeaderBox mediaHeaderBox = (MediaHeaderBox)mediaBox.GetChildren().SingleOrDefault(child => child is MediaHeaderBox);
-                FullBoxThree mediaInformationBox = (FullBoxThree)mediaBox.GetChildren().SingleOrDefault(child => child is FullBoxThree);
+                MediaInformationBox mediaInformationBox = (MediaInformationBox)mediaBox.GetChildren().SingleOrDefault(child => child is MediaInformationBox);
                 if (mediaInformationBox == null)
                 {
                     continue;

@@ -4,13 +4,13 @@ namespace Mp4Boxes{
     /// <summary>
     /// Size 12 is a full-box header with no payload, which is why Write emits nothing.
     /// </summary>
-    public class PlaceholderBox2 : FullBox {
+    public class NullMediaHeaderBox : FullBox {
         
-        public PlaceholderBox2():
+        public NullMediaHeaderBox():
                 base(12, BoxTypes.NmhdType) {
         }
         
-        public PlaceholderBox2(uint size, BoxStream stream):
+        public NullMediaHeaderBox(uint size, BoxStream stream):
                 base(size, BoxTypes.NmhdType, 0, stream) {
         }
         

@@ -3,13 +3,13 @@ namespace Mp4Boxes
     /// <summary>
     /// Container of MdiaType with an 8-byte header.
     /// </summary>
-    public class FullBoxOne : ContainerBox15
+    public class MediaBox : ContainerBox15
     {
-        public FullBoxOne() : base(8, BoxTypes.MdiaType)
+        public MediaBox() : base(8, BoxTypes.MdiaType)
         {
         }
 
-        public FullBoxOne(uint size, BoxStream stream, BoxParser parent) :
+        public MediaBox(uint size, BoxStream stream, BoxParser parent) :
             base(size, BoxTypes.MdiaType, 0u, stream, parent)
         {
         }
