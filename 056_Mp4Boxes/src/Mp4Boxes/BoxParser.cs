@@ -161,7 +161,7 @@ namespace Mp4Boxes
                     throw new System.Exception("INVALID_FORMAT");
                 }
 
-                box = new LeafBox03(size32, stream);
+                box = new HandlerBox(size32, stream);
             }
             else if (type == BoxTypes.TkhdType)
             {
@@ -312,7 +312,7 @@ namespace Mp4Boxes
 
                 if (CurrentContainer() == BoxTypes.StsdType)
                 {
-                    box = new ContainerBox05(size32, stream, this);
+                    box = new EncryptedAudioSampleEntry(size32, stream, this);
                 }
             }
             else if (type == BoxTypes.EncvType)
@@ -324,7 +324,7 @@ namespace Mp4Boxes
 
                 if (CurrentContainer() == BoxTypes.StsdType)
                 {
-                    box = new ContainerBox06(size32, stream, this);
+                    box = new EncryptedVideoSampleEntry(size32, stream, this);
                 }
             }
             else if (type == BoxTypes.DrmsType)
@@ -416,7 +416,7 @@ namespace Mp4Boxes
                     throw new System.Exception("INVALID_FORMAT");
                 }
 
-                box = new LeafBox18(size32, stream);
+                box = new UuidBox(size32, stream);
             }
             else if (type == BoxTypes.Id8Type)
             {
@@ -470,7 +470,7 @@ namespace Mp4Boxes
                     throw new System.Exception("INVALID_FORMAT");
                 }
 
-                box = new LeafBox23(size32, stream);
+                box = new VideoMediaHeaderBox(size32, stream);
             }
             else if (type == BoxTypes.SmhdType)
             {
@@ -479,7 +479,7 @@ namespace Mp4Boxes
                     throw new System.Exception("INVALID_FORMAT");
                 }
 
-                box = new LeafBox24(size32, stream);
+                box = new SoundMediaHeaderBox(size32, stream);
             }
             else if (type == BoxTypes.NmhdType)
             {
@@ -508,7 +508,7 @@ namespace Mp4Boxes
                         throw new System.Exception("INVALID_FORMAT");
                     }
 
-                    box = new LeafBox27(size32, stream);
+                    box = new FileTypeBox(size32, stream);
                 }
                 else if (type == BoxTypes.RtpType)
                 {
@@ -544,7 +544,7 @@ namespace Mp4Boxes
                         throw new System.Exception("INVALID_FORMAT");
                     }
 
-                    box = new LeafBox30(size32, stream);
+                    box = new SdpBox(size32, stream);
                 }
                 else if (type != BoxTypes.IkmsType && type != BoxTypes.IsfmType && type != BoxTypes.IsltType && type != BoxTypes.OdheType && type != BoxTypes.OhdrType && type != BoxTypes.OddaType && type != BoxTypes.OdafType && type != BoxTypes.GrpiType && type != BoxTypes.IproType)
                 {
@@ -634,7 +634,7 @@ namespace Mp4Boxes
                             throw new System.Exception("INVALID_FORMAT");
                         }
 
-                        box = new ContainerBox20(size32, stream, this);
+                        box = new TrackFragmentBox(size32, stream, this);
                     }
                     else if (type == BoxTypes.MfraType)
                     {
@@ -717,7 +717,7 @@ namespace Mp4Boxes
                                 throw new System.Exception("INVALID_FORMAT");
                             }
 
-                            box = new ContainerBox23(size32, stream, this);
+                            box = new SampleTableBox(size32, stream, this);
                         }
                         else if (type == BoxTypes.MinfType)
                         {
@@ -735,7 +735,7 @@ namespace Mp4Boxes
                                 throw new System.Exception("INVALID_FORMAT");
                             }
 
-                            box = new LeafBox40(size32, stream);
+                            box = new SampleDependencyTypeBox(size32, stream);
                         }
                         else if (type == BoxTypes.MetaType)
                         {

@@ -53,7 +53,7 @@ namespace Mp4Boxes
                     continue;
                 }
 
-                ContainerBox23 sampleTableBox = (ContainerBox23)mediaInformationBox.GetChildren().SingleOrDefault(child => child is ContainerBox23);
+                SampleTableBox sampleTableBox = (SampleTableBox)mediaInformationBox.GetChildren().SingleOrDefault(child => child is SampleTableBox);
                 if (sampleTableBox != null)
                 {
                     SampleDescriptionBox sampleDescriptionBox = (SampleDescriptionBox)sampleTableBox.GetChildren().SingleOrDefault(child => child is SampleDescriptionBox);

@@ -54,14 +54,14 @@ namespace Mp4Boxes
         }
     }
 
-    public class VisualSampleEntry2 : ContainerBox06
+    public class VisualSampleEntry2 : EncryptedVideoSampleEntry
     {
         public VisualSampleEntry2(uint size, BoxStream input, BoxParser pr) : base(size, BoxTypes.DrmiType, input, pr)
         {
         }
     }
 
-    public class AudioSampleEntry2 : ContainerBox05
+    public class AudioSampleEntry2 : EncryptedAudioSampleEntry
     {
         public AudioSampleEntry2(uint size, BoxStream input, BoxParser pr) : base(size, BoxTypes.DrmsType, input, pr)
         {

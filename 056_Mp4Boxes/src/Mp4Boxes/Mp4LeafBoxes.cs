@@ -138,9 +138,9 @@ namespace Mp4Boxes
     }
 
     /// <summary>hdlr: the handler type of a track (vide, soun, ...).</summary>
-    public class LeafBox03 : DataFullBox
+    public class HandlerBox : DataFullBox
     {
-        public LeafBox03(uint size, BoxStream stream) : base(size, BoxTypes.HdlrType, stream)
+        public HandlerBox(uint size, BoxStream stream) : base(size, BoxTypes.HdlrType, stream)
         {
         }
 
@@ -181,9 +181,9 @@ namespace Mp4Boxes
     }
 
     /// <summary>uuid: a vendor box.</summary>
-    public class LeafBox18 : DataAtom
+    public class UuidBox : DataAtom
     {
-        public LeafBox18(uint size, BoxStream stream) : base(size, BoxTypes.UuidType, stream)
+        public UuidBox(uint size, BoxStream stream) : base(size, BoxTypes.UuidType, stream)
         {
         }
     }
@@ -197,25 +197,25 @@ namespace Mp4Boxes
     }
 
     /// <summary>vmhd: the video media header.</summary>
-    public class LeafBox23 : DataFullBox
+    public class VideoMediaHeaderBox : DataFullBox
     {
-        public LeafBox23(uint size, BoxStream stream) : base(size, BoxTypes.VmhdType, stream)
+        public VideoMediaHeaderBox(uint size, BoxStream stream) : base(size, BoxTypes.VmhdType, stream)
         {
         }
     }
 
     /// <summary>smhd: the sound media header.</summary>
-    public class LeafBox24 : DataFullBox
+    public class SoundMediaHeaderBox : DataFullBox
     {
-        public LeafBox24(uint size, BoxStream stream) : base(size, BoxTypes.SmhdType, stream)
+        public SoundMediaHeaderBox(uint size, BoxStream stream) : base(size, BoxTypes.SmhdType, stream)
         {
         }
     }
 
     /// <summary>ftyp: major brand, minor version and compatible brands.</summary>
-    public class LeafBox27 : DataAtom
+    public class FileTypeBox : DataAtom
     {
-        public LeafBox27(uint size, BoxStream stream) : base(size, BoxTypes.FtypType, stream)
+        public FileTypeBox(uint size, BoxStream stream) : base(size, BoxTypes.FtypType, stream)
         {
         }
 
@@ -223,9 +223,9 @@ namespace Mp4Boxes
     }
 
     /// <summary>sdp: the SDP text of a hint track.</summary>
-    public class LeafBox30 : DataAtom
+    public class SdpBox : DataAtom
     {
-        public LeafBox30(uint size, BoxStream stream) : base(size, BoxTypes.SdpType, stream)
+        public SdpBox(uint size, BoxStream stream) : base(size, BoxTypes.SdpType, stream)
         {
         }
 
@@ -251,25 +251,25 @@ namespace Mp4Boxes
     }
 
     /// <summary>sdtp: sample dependency flags.</summary>
-    public class LeafBox40 : DataFullBox
+    public class SampleDependencyTypeBox : DataFullBox
     {
-        public LeafBox40(uint size, BoxStream stream) : base(size, BoxTypes.SdtpType, stream)
+        public SampleDependencyTypeBox(uint size, BoxStream stream) : base(size, BoxTypes.SdtpType, stream)
         {
         }
     }
 
     /// <summary>traf: a track fragment.</summary>
-    public class ContainerBox20 : ContainerBox15
+    public class TrackFragmentBox : ContainerBox15
     {
-        public ContainerBox20(uint size, BoxStream stream, BoxParser parser) : base(size, BoxTypes.TrafType, 0, stream, parser)
+        public TrackFragmentBox(uint size, BoxStream stream, BoxParser parser) : base(size, BoxTypes.TrafType, 0, stream, parser)
         {
         }
     }
 
     /// <summary>stbl: the sample table.</summary>
-    public class ContainerBox23 : ContainerBox15
+    public class SampleTableBox : ContainerBox15
     {
-        public ContainerBox23(uint size, BoxStream stream, BoxParser parser) : base(size, BoxTypes.StblType, 0, stream, parser)
+        public SampleTableBox(uint size, BoxStream stream, BoxParser parser) : base(size, BoxTypes.StblType, 0, stream, parser)
         {
         }
     }

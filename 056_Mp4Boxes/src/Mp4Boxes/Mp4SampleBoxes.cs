@@ -14,25 +14,25 @@ namespace Mp4Boxes
     }
 
     /// <summary>enca: an encrypted audio sample entry.</summary>
-    public class ContainerBox05 : SampleEntryBase
+    public class EncryptedAudioSampleEntry : SampleEntryBase
     {
-        public ContainerBox05(uint size, BoxStream stream, BoxParser parser) : this(size, BoxTypes.EncaType, stream, parser)
+        public EncryptedAudioSampleEntry(uint size, BoxStream stream, BoxParser parser) : this(size, BoxTypes.EncaType, stream, parser)
         {
         }
 
-        public ContainerBox05(uint size, uint type, BoxStream stream, BoxParser parser) : base(size, type, stream, parser)
+        public EncryptedAudioSampleEntry(uint size, uint type, BoxStream stream, BoxParser parser) : base(size, type, stream, parser)
         {
         }
     }
 
     /// <summary>encv: an encrypted video sample entry.</summary>
-    public class ContainerBox06 : SampleEntryBase
+    public class EncryptedVideoSampleEntry : SampleEntryBase
     {
-        public ContainerBox06(uint size, BoxStream stream, BoxParser parser) : this(size, BoxTypes.EncvType, stream, parser)
+        public EncryptedVideoSampleEntry(uint size, BoxStream stream, BoxParser parser) : this(size, BoxTypes.EncvType, stream, parser)
         {
         }
 
-        public ContainerBox06(uint size, uint type, BoxStream stream, BoxParser parser) : base(size, type, stream, parser)
+        public EncryptedVideoSampleEntry(uint size, uint type, BoxStream stream, BoxParser parser) : base(size, type, stream, parser)
         {
         }
     }
