@@ -190,16 +190,6 @@ namespace Contracts
             Error(exception, message);
         }
 
-        public void xnu57gva1Ij(Exception exception, string message)
-        {
-            Error(exception, message);
-        }
-
-        public void VeK570Na9GU(string message)
-        {
-            Info(message);
-        }
-
         public void LogWarning(Exception exception, string message)
         {
             Warn(exception, message);

@@ -150,10 +150,10 @@ namespace FrameDecoding
 namespace FrameDecoding
 {
     /// <summary>Exception checks of the decoding channels.</summary>
-    static class jiVJ7VV6BSCZ85EAVjU
+    static class ExceptionChecks
     {
         /// <summary>True when the exception or one of its inner exceptions is of the type.</summary>
-        public static bool hlvVcnMSpp(Exception exception, Type type)
+        public static bool ContainsExceptionOfType(Exception exception, Type type)
         {
             for (var e = exception; e != null; e = e.InnerException)
             {

@@ -104,7 +104,7 @@ namespace FrameDecoding
 		/// <param name="p">Подписчик</param>
 		public Contracts.DecodedAsyncDistributor GetSubscriberInfo(DecoderSubscriber p)
 		{
-			var queue = new DecodedAsyncDistributor(p.nJKBTLTpj4.MaxConcurrentUsedDecodedFrame);
+			var queue = new DecodedAsyncDistributor(p.Parameters.MaxConcurrentUsedDecodedFrame);
 			this.AddMediaSubscriber(queue, p);
 
 			return queue;
@@ -116,7 +116,7 @@ namespace FrameDecoding
 		/// <param name="p">Подписчик</param>
 		public FrameChannel GetSubscriberStatus(DecoderSubscriber p)
 		{
-			var queue = new DecodedSyncDistributor(p.nJKBTLTpj4.MaxConcurrentUsedDecodedFrame);
+			var queue = new DecodedSyncDistributor(p.Parameters.MaxConcurrentUsedDecodedFrame);
 			this.AddMediaSubscriber(queue, p);
 			return queue;
 		}
@@ -147,7 +147,7 @@ namespace FrameDecoding
 				if (this.mediaProvidings.TryRemove(settings, out var _))
 					Interlocked.Increment(ref this.mediaProvidingCount);
 
-				this.ChannelStreamChanged?.Invoke(this.streamType, settings.YFjBQcFlPX);
+				this.ChannelStreamChanged?.Invoke(this.streamType, settings.SubscriberId);
 			}
 
 			var tuple = new SubscriberEntry2(settings, (IFrameConsumer)subscriber);
@@ -207,7 +207,7 @@ namespace FrameDecoding
 							}
 							catch (RawFrameWriterException exception)
 							{
-								this.logger.xnu57gva1Ij(exception, "Error writing a raw frame");
+								this.logger.LogError(exception, "Error writing a raw frame");
 								this.ReEstablishingConnection();
 								this.ReEstablishConnectionDelay();
 							}
@@ -225,7 +225,7 @@ namespace FrameDecoding
 			catch (Exception exception)
 			{
 				//  Любые непредвиденные сюда же исключения
-				this.logger.xnu57gva1Ij(exception, "Unforeseen error in the frame decoding stream");
+				this.logger.LogError(exception, "Unforeseen error in the frame decoding stream");
 			}
 			finally
 			{
@@ -249,7 +249,7 @@ namespace FrameDecoding
 			if (this.framesReadingSpeedStopwatch.ElapsedMilliseconds <= this.framesReadingSpeedThreshold)
 				return;
 
-			this.logger.VeK570Na9GU("Error when reading a delayed frame - Dyshshko has not been able to read anything for a long time.We are trying to start reading.");
+			this.logger.LogInfo("Error when reading a delayed frame - Dyshshko has not been able to read anything for a long time.We are trying to start reading.");
 
 			this.ReEstablishingConnection();
 			this.ReEstablishConnectionDelay();
@@ -286,14 +286,14 @@ namespace FrameDecoding
 							}
 						}
 					}
-					catch (DecodedFrameReaderException exception) when (jiVJ7VV6BSCZ85EAVjU.hlvVcnMSpp(exception, typeof(TimeoutException)))
+					catch (DecodedFrameReaderException exception) when (ExceptionChecks.ContainsExceptionOfType(exception, typeof(TimeoutException)))
 					{
 						continue;
 					}
 					catch (DecodedFrameReaderException exception)
 					{
-						this.logger.xnu57gva1Ij(exception,
-							$"Error reading a projected frame, subscriber identifier {providing.Key.YFjBQcFlPX}");
+						this.logger.LogError(exception,
+							$"Error reading a projected frame, subscriber identifier {providing.Key.SubscriberId}");
 
 						this.ReEstablishingConnection();
 						this.ReEstablishConnectionDelay();
@@ -368,7 +368,7 @@ namespace FrameDecoding
 		/// </summary>
 		private void ReEstablishingConnection()
 		{
-			this.logger.VeK570Na9GU($"Reset connection to the decoding server, channel with identifier {this.channelId}");
+			this.logger.LogInfo($"Reset connection to the decoding server, channel with identifier {this.channelId}");
 
 			// Every reader is closed and the manager rebuilt, so the next loop pass sees no
 			// readers and resubscribes everyone from scratch.

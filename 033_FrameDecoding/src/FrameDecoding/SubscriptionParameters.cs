@@ -101,8 +101,6 @@ namespace Contracts
         public DecodingSubscriberParams Settings => parameters;
         public DecodingSubscriberParams DecodingParams => parameters;
         public DecodingSubscriberParams StreamParameters => parameters;
-        public DecodingSubscriberParams nJKBTLTpj4 => parameters;
-        public Guid YFjBQcFlPX => id;
 
         /// <summary>How many raw frames may wait for this subscriber's decoder.</summary>
         public int InputFrameCandidateBufferSize => inputFrameCandidateBufferSize;
