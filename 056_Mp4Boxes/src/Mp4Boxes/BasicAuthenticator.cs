@@ -21,7 +21,7 @@ namespace Mp4Boxes
         /// </summary>
         public string Transform(string method)
         {
-            return "Basic " + AuthHeaderBuilder.bQrPMzXsKVp(credential.UserName, credential.Password);
+            return "Basic " + AuthHeaderBuilder.BuildBasic(credential.UserName, credential.Password);
         }
     }
 }

@@ -77,7 +77,7 @@ namespace Mp4Boxes
             {
                 if (options.GetAuthenticationType() == Basic.Utils.Cgi.WebRequestAuthenticationType.Basic)
                 {
-                    var encodedCredentials = AuthHeaderBuilder.bQrPMzXsKVp(
+                    var encodedCredentials = AuthHeaderBuilder.BuildBasic(
                         options.GetCredential().UserName,
                         options.GetCredential().Password);
 

@@ -76,8 +76,6 @@ namespace Mp4Boxes
 
         public static string GetHeaderValue(string user, string password) => BuildBasic(user, password);
 
-        public static string bQrPMzXsKVp(string user, string password) => BuildBasic(user, password);
-
         /// <summary>Digest parameters without qop (RFC 2617): response = MD5(HA1:nonce:HA2).</summary>
         public static string BuildDigest(string user, string password, string realm, string nonce, string method, string uri, string opaque)
         {
