@@ -45,7 +45,7 @@ namespace Mp4Boxes
 
         protected abstract bool TrimToLimit();
 
-        protected abstract void Enqueue22(T item);
+        protected abstract void Enqueue(T item);
 
         protected abstract int GetCount();
 
@@ -284,7 +284,7 @@ namespace Mp4Boxes
 
                 if (ProducerQueueLimitFilterFunc(a))
                 {
-                    Enqueue22(a);
+                    Enqueue(a);
                     enqueuedCount++;
                     // With notify-only-when-empty set, a count of 1 just after the enqueue means
                     // the queue was empty, so consumers are only woken on that empty-to-non-empty

@@ -39,7 +39,7 @@ namespace Mp4Boxes
             return result;
         }
 
-        protected override void Enqueue22(T item)
+        protected override void Enqueue(T item)
         {
             queue.Enqueue(item);
         }
