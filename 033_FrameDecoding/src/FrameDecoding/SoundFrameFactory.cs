@@ -20,9 +20,9 @@ namespace FrameDecoding
           Guid sourceId,
           DateTime receivedTime)
         {
-            FrameDecoderCore result = (FrameDecoderCore)null;
+            FrameDecoderCore result = null;
             if (wrapper == null)
-                return (FrameDecoderCore)null;
+                return null;
             // Video codecs take precedence and are wrapped as-is, before any audio type check.
             if (wrapper.IsMjpeg() || wrapper.IsVideoCodecWithDependencies())
             {
@@ -34,56 +34,56 @@ namespace FrameDecoding
                 {
                     case RawPCMFrame _:
                         RawPCMFrame frame1 = (RawPCMFrame)wrapper.Frame;
-                        result = (FrameDecoderCore)new PCMFrame(((RawFrame)frame1).UndecodedRefData.ToUndecodedData(), frame1.SamplesPerSecond, frame1.BitsPerSample, frame1.Channels, frame1.BitOrder);
+                        result = new PCMFrame(((RawFrame)frame1).UndecodedRefData.ToUndecodedData(), frame1.SamplesPerSecond, frame1.BitsPerSample, frame1.Channels, frame1.BitOrder);
                         break;
                     case RawIMAFrame _:
                         RawIMAFrame frame2 = (RawIMAFrame)wrapper.Frame;
-                        result = (FrameDecoderCore)new IMAFrame(((RawFrame)frame2).UndecodedRefData.ToUndecodedData(), frame2.SamplesPerSecond, frame2.BitsPerSample, frame2.Channels, frame2.BitOrder);
+                        result = new IMAFrame(((RawFrame)frame2).UndecodedRefData.ToUndecodedData(), frame2.SamplesPerSecond, frame2.BitsPerSample, frame2.Channels, frame2.BitOrder);
                         break;
                     case RawMPEGAudioFrame _:
-                        result = (FrameDecoderCore)new MpegAudioSoundFrame(((RawFrame)(RawMPEGAudioFrame)wrapper.Frame).UndecodedRefData.ToUndecodedData());
+                        result = new MpegAudioSoundFrame(((RawFrame)(RawMPEGAudioFrame)wrapper.Frame).UndecodedRefData.ToUndecodedData());
                         break;
                     case RawMSADPCMFrame _:
                         RawMSADPCMFrame frame3 = (RawMSADPCMFrame)wrapper.Frame;
-                        result = (FrameDecoderCore)new MSADPCMFrame(((RawFrame)frame3).UndecodedRefData.ToUndecodedData(), frame3.SamplesPerSecond, frame3.Channels, frame3.BitsPerSample);
+                        result = new MSADPCMFrame(((RawFrame)frame3).UndecodedRefData.ToUndecodedData(), frame3.SamplesPerSecond, frame3.Channels, frame3.BitsPerSample);
                         break;
                     // Each Ex case must stay above its base case, because a switch on type takes
                     // the first match. Moving a case below it would make a derived frame match the
                     // base case.
                     case RawG711AFrameEx _:
                         RawG711AFrameEx frame4 = (RawG711AFrameEx)wrapper.Frame;
-                        result = (FrameDecoderCore)new G711AFrame(((RawFrame)frame4).UndecodedRefData.ToUndecodedData(), frame4.SamplesPerSecond);
+                        result = new G711AFrame(((RawFrame)frame4).UndecodedRefData.ToUndecodedData(), frame4.SamplesPerSecond);
                         break;
                     case RawG711AFrame _:
                         RawG711AFrame frame5 = (RawG711AFrame)wrapper.Frame;
-                        result = (FrameDecoderCore)new G711AFrame(((RawFrame)frame5).UndecodedRefData.ToUndecodedData(), frame5.SamplesPerSecond);
+                        result = new G711AFrame(((RawFrame)frame5).UndecodedRefData.ToUndecodedData(), frame5.SamplesPerSecond);
                         break;
                     case RawG711UFrameEx _:
                         RawG711UFrameEx frame6 = (RawG711UFrameEx)wrapper.Frame;
-                        result = (FrameDecoderCore)new G711UFrame(((RawFrame)frame6).UndecodedRefData.ToUndecodedData(), frame6.SamplesPerSecond);
+                        result = new G711UFrame(((RawFrame)frame6).UndecodedRefData.ToUndecodedData(), frame6.SamplesPerSecond);
                         break;
                     case RawG711UFrame _:
                         RawG711UFrame frame7 = (RawG711UFrame)wrapper.Frame;
-                        result = (FrameDecoderCore)new G711UFrame(((RawFrame)frame7).UndecodedRefData.ToUndecodedData(), frame7.SamplesPerSecond);
+                        result = new G711UFrame(((RawFrame)frame7).UndecodedRefData.ToUndecodedData(), frame7.SamplesPerSecond);
                         break;
                     case RawG7221Frame _:
                         RawG7221Frame frame8 = (RawG7221Frame)wrapper.Frame;
-                        result = (FrameDecoderCore)new G7221Frame(((RawFrame)frame8).UndecodedRefData.ToUndecodedData(), frame8.SamplesPerSecond, frame8.Bitrate);
+                        result = new G7221Frame(((RawFrame)frame8).UndecodedRefData.ToUndecodedData(), frame8.SamplesPerSecond, frame8.Bitrate);
                         break;
                     case RawG726Frame _:
                         RawG726Frame frame9 = (RawG726Frame)wrapper.Frame;
-                        result = (FrameDecoderCore)new G726Frame(((RawFrame)frame9).UndecodedRefData.ToUndecodedData(), frame9.Bitrate, frame9.BitOrder, frame9.SamplesPerSecond);
+                        result = new G726Frame(((RawFrame)frame9).UndecodedRefData.ToUndecodedData(), frame9.Bitrate, frame9.BitOrder, frame9.SamplesPerSecond);
                         break;
                     case RawG729AFrame _:
-                        result = (FrameDecoderCore)new G729AFrame(((RawFrame)(RawG729AFrame)wrapper.Frame).UndecodedRefData.ToUndecodedData());
+                        result = new G729AFrame(((RawFrame)(RawG729AFrame)wrapper.Frame).UndecodedRefData.ToUndecodedData());
                         break;
                     case RawGSMAMRFrame _:
                         RawGSMAMRFrame frame10 = (RawGSMAMRFrame)wrapper.Frame;
-                        result = (FrameDecoderCore)new GSMAMRFrame(((RawFrame)frame10).UndecodedRefData.ToUndecodedData(), frame10.Bitrate);
+                        result = new GSMAMRFrame(((RawFrame)frame10).UndecodedRefData.ToUndecodedData(), frame10.Bitrate);
                         break;
                     case RawAACFrame _:
                         RawAACFrame frame11 = (RawAACFrame)wrapper.Frame;
-                        result = (FrameDecoderCore)new AACFrame(((RawFrame)frame11).UndecodedRefData.ToUndecodedData(), frame11.Profile, frame11.SamplesPerSecond, frame11.BitsPerSample, frame11.Channels, frame11.Bitrate);
+                        result = new AACFrame(((RawFrame)frame11).UndecodedRefData.ToUndecodedData(), frame11.Profile, frame11.SamplesPerSecond, frame11.BitsPerSample, frame11.Channels, frame11.Bitrate);
                         break;
                     case RawRTPAACFrame _:
                         result = SoundFrameFactory.CreateRtpAacFrame(wrapper.Frame as RawRTPAACFrame);
@@ -105,7 +105,7 @@ namespace FrameDecoding
         private static FrameDecoderCore CreateRtpAacFrame(RawRTPAACFrame rtpFrame)
         {
             if (rtpFrame == null)
-                return (FrameDecoderCore)null;
+                return null;
             AACFormat format = new AACFormat();
             AACSDPFields sdpFields = new AACSDPFields();
             // Format fields come from the AAC config; only the bitrate comes from the raw frame.
@@ -113,10 +113,10 @@ namespace FrameDecoding
             sdpFields.indexDeltaLength = rtpFrame.IndexDeltaLength;
             sdpFields.indexLength = rtpFrame.IndexLength;
             sdpFields.sizeLength = rtpFrame.SizeLength;
-            FrameDecoderCore result = (FrameDecoderCore)null;
+            FrameDecoderCore result = null;
             UndecodedData data;
             if (AACDecoder.ParseRTPFrame(((RawFrame)rtpFrame).UndecodedRefData, out data, sdpFields))
-                result = (FrameDecoderCore)new AACFrame(data, format.profile, format.samplerate, format.bitspersample, format.channels, rtpFrame.Bitrate);
+                result = new AACFrame(data, format.profile, format.samplerate, format.bitspersample, format.channels, rtpFrame.Bitrate);
             return result;
         }
 
@@ -127,8 +127,8 @@ namespace FrameDecoding
         public static SoundFrame MergeFrames(List<SoundFrame> frames)
         {
             if (frames == null || frames.Count < 1 || frames[0].GetSource() == null)
-                return (SoundFrame)null;
-            SoundFrame soundFrame = (SoundFrame)null;
+                return null;
+            SoundFrame soundFrame = null;
             // Every frame is copied at the first frame's byte count. Example: 3 frames of 320
             // bytes give 960 bytes, with frame i at offset 320*i.
             int frameLength = frames[0].GetSource().GetCount();
@@ -138,7 +138,7 @@ namespace FrameDecoding
                 // The test compares the byte count of the current frame with the first frame's
                 // byte count.
                 if (frames[index].GetSource() == null || frames[index].GetSource().GetCount() != frameLength)
-                    return (SoundFrame)null;
+                    return null;
                 totalLength += frames[index].GetSource().GetCount();
             }
             UndecodedData merged = Gardalor.Util.ArrayConverter.ToUndecodedData(new byte[totalLength]);
@@ -146,25 +146,25 @@ namespace FrameDecoding
                 Buffer.BlockCopy((Array)frames[index].GetSource().GetArray(), frames[index].GetSource().GetOffset(), (Array)merged.GetArray(), merged.GetOffset() + frameLength * index, frameLength);
             // A codec type not listed here gives null.
             if (frames[0] is PCMFrame)
-                soundFrame = (SoundFrame)new PCMFrame(merged, frames[0].SamplesPerSecond, frames[0].BitsPerSample, frames[0].Channels, (frames[0] as PCMFrame).BitOrder);
+                soundFrame = new PCMFrame(merged, frames[0].SamplesPerSecond, frames[0].BitsPerSample, frames[0].Channels, (frames[0] as PCMFrame).BitOrder);
             else if (frames[0] is IMAFrame)
-                soundFrame = (SoundFrame)new IMAFrame(merged, frames[0].SamplesPerSecond, frames[0].BitsPerSample, frames[0].Channels, (frames[0] as IMAFrame).BitOrder);
+                soundFrame = new IMAFrame(merged, frames[0].SamplesPerSecond, frames[0].BitsPerSample, frames[0].Channels, (frames[0] as IMAFrame).BitOrder);
             else if (frames[0] is MSADPCMFrame)
-                soundFrame = (SoundFrame)new MSADPCMFrame(merged, frames[0].SamplesPerSecond, frames[0].Channels, frames[0].BitsPerSample);
+                soundFrame = new MSADPCMFrame(merged, frames[0].SamplesPerSecond, frames[0].Channels, frames[0].BitsPerSample);
             else if (frames[0] is G711AFrame)
-                soundFrame = (SoundFrame)new G711AFrame(merged, frames[0].SamplesPerSecond);
+                soundFrame = new G711AFrame(merged, frames[0].SamplesPerSecond);
             else if (frames[0] is G711UFrame)
-                soundFrame = (SoundFrame)new G711UFrame(merged, frames[0].SamplesPerSecond);
+                soundFrame = new G711UFrame(merged, frames[0].SamplesPerSecond);
             else if (frames[0] is G7221Frame)
-                soundFrame = (SoundFrame)new G7221Frame(merged, frames[0].SamplesPerSecond, frames[0].Bitrate);
+                soundFrame = new G7221Frame(merged, frames[0].SamplesPerSecond, frames[0].Bitrate);
             else if (frames[0] is G726Frame)
-                soundFrame = (SoundFrame)new G726Frame(merged, frames[0].Bitrate, (frames[0] as G726Frame).BitOrder);
+                soundFrame = new G726Frame(merged, frames[0].Bitrate, (frames[0] as G726Frame).BitOrder);
             else if (frames[0] is G729AFrame)
-                soundFrame = (SoundFrame)new G729AFrame(merged);
+                soundFrame = new G729AFrame(merged);
             else if (frames[0] is GSMAMRFrame)
-                soundFrame = (SoundFrame)new GSMAMRFrame(merged, frames[0].Bitrate);
+                soundFrame = new GSMAMRFrame(merged, frames[0].Bitrate);
             else if (frames[0] is AACFrame)
-                soundFrame = (SoundFrame)new AACFrame(merged, (frames[0] as AACFrame).Profile, frames[0].SamplesPerSecond, frames[0].BitsPerSample, frames[0].Channels, frames[0].Bitrate);
+                soundFrame = new AACFrame(merged, (frames[0] as AACFrame).Profile, frames[0].SamplesPerSecond, frames[0].BitsPerSample, frames[0].Channels, frames[0].Bitrate);
             return soundFrame;
         }
 
@@ -184,29 +184,29 @@ namespace FrameDecoding
             int count = frame.GetSource().GetCount() / frame.PortionLength;
             for (int index = 0; index < count; ++index)
             {
-                SoundFrame soundFrame = (SoundFrame)null;
+                SoundFrame soundFrame = null;
                 UndecodedData portion = Gardalor.Util.ArrayConverter.ToUndecodedData(new byte[frame.PortionLength]);
                 Buffer.BlockCopy((Array)frame.GetSource().GetArray(), frame.GetSource().GetOffset() + index * frame.PortionLength, (Array)portion.GetArray(), portion.GetOffset(), portion.GetCount());
                 if (frame is PCMFrame)
-                    soundFrame = (SoundFrame)new PCMFrame(portion, frame.SamplesPerSecond, frame.BitsPerSample, frame.Channels, (frame as PCMFrame).BitOrder);
+                    soundFrame = new PCMFrame(portion, frame.SamplesPerSecond, frame.BitsPerSample, frame.Channels, (frame as PCMFrame).BitOrder);
                 else if (frame is IMAFrame)
-                    soundFrame = (SoundFrame)new IMAFrame(portion, frame.SamplesPerSecond, frame.BitsPerSample, frame.Channels, (frame as IMAFrame).BitOrder);
+                    soundFrame = new IMAFrame(portion, frame.SamplesPerSecond, frame.BitsPerSample, frame.Channels, (frame as IMAFrame).BitOrder);
                 else if (frame is MSADPCMFrame)
-                    soundFrame = (SoundFrame)new MSADPCMFrame(portion, frame.SamplesPerSecond, frame.Channels, frame.BitsPerSample);
+                    soundFrame = new MSADPCMFrame(portion, frame.SamplesPerSecond, frame.Channels, frame.BitsPerSample);
                 else if (frame is G711AFrame)
-                    soundFrame = (SoundFrame)new G711AFrame(portion, frame.SamplesPerSecond);
+                    soundFrame = new G711AFrame(portion, frame.SamplesPerSecond);
                 else if (frame is G711UFrame)
-                    soundFrame = (SoundFrame)new G711UFrame(portion, frame.SamplesPerSecond);
+                    soundFrame = new G711UFrame(portion, frame.SamplesPerSecond);
                 else if (frame is G7221Frame)
-                    soundFrame = (SoundFrame)new G7221Frame(portion, frame.SamplesPerSecond, frame.Bitrate);
+                    soundFrame = new G7221Frame(portion, frame.SamplesPerSecond, frame.Bitrate);
                 else if (frame is G726Frame)
-                    soundFrame = (SoundFrame)new G726Frame(portion, frame.Bitrate, (frame as G726Frame).BitOrder);
+                    soundFrame = new G726Frame(portion, frame.Bitrate, (frame as G726Frame).BitOrder);
                 else if (frame is G729AFrame)
-                    soundFrame = (SoundFrame)new G729AFrame(portion);
+                    soundFrame = new G729AFrame(portion);
                 else if (frame is GSMAMRFrame)
-                    soundFrame = (SoundFrame)new GSMAMRFrame(portion, frame.Bitrate);
+                    soundFrame = new GSMAMRFrame(portion, frame.Bitrate);
                 else if (frame is AACFrame)
-                    soundFrame = (SoundFrame)new AACFrame(portion, (frame as AACFrame).Profile, frame.SamplesPerSecond, frame.BitsPerSample, frame.Channels, frame.Bitrate);
+                    soundFrame = new AACFrame(portion, (frame as AACFrame).Profile, frame.SamplesPerSecond, frame.BitsPerSample, frame.Channels, frame.Bitrate);
                 // A null entry is added for a codec type that is not listed.
                 soundFrameList.Add(soundFrame);
             }

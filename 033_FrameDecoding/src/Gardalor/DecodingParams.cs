@@ -63,8 +63,7 @@ namespace Gardalor
 
         public object Clone()
         {
-            DecodingSubscriberParams copy = (DecodingSubscriberParams)MemberwiseClone();
-            return copy;
+            return (DecodingSubscriberParams)MemberwiseClone();
         }
 
         /// <summary>Takes every value of the other parameters (the post-decoding parameters by reference).</summary>
