@@ -233,10 +233,8 @@ namespace ArchiveFrameReaders
             }
 
             // The flag is true only for the first, positioning read.
-            var sth = new FrameSequence(dirtyFrames, links,
+            return new FrameSequence(dirtyFrames, links,
                 _framesReadStatus == ArchiveReadFramesStatus.Initializing);
-
-            return sth;
         }
 
         public void Dispose()

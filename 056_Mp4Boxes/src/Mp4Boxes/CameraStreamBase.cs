@@ -1084,12 +1084,10 @@ namespace Mp4Boxes
                 // Numbers are one-based, as NotifyInputChanged compares against input + 1. A
                 // single bad entry, for example "1,x", fails the whole list, so no input is
                 // inverted and a warning is logged.
-                int[] result = inverseInputsValue
+                return inverseInputsValue
                     .Split(',')
                     .Select(int.Parse)
                     .ToArray();
-
-                return result;
             }
             catch
             {

@@ -39,9 +39,7 @@ namespace Mp4Boxes
             // reuses the same request object, which is created in the constructor.
             var webResponse = (FtpWebResponse) request.GetResponse();
 
-            var responseStream = webResponse.GetResponseStream();
-
-            return responseStream;
+            return webResponse.GetResponseStream();
         }
     }
 }

@@ -48,9 +48,7 @@ namespace Mp4Boxes
         {
             // Reading ContentLength first and then calling this method uses the same request
             // object both times.
-            var responseStream = request.GetResponse().GetResponseStream();
-
-            return responseStream;
+            return request.GetResponse().GetResponseStream();
         }
     }
 }
