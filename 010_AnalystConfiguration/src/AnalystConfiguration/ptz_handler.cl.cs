@@ -83,10 +83,10 @@ namespace AnalystConfiguration
         protected override void AfterConstruct()
         {
             // CORS headers let browser clients on any origin call this handler.
-            kcP35GQZXTo().DXq5SoTfq7E("Access-Control-Allow-Origin", "*");
-            kcP35GQZXTo().DXq5SoTfq7E("Access-Control-Allow-Headers", "*");
+            GetResponse().AddHeader("Access-Control-Allow-Origin", "*");
+            GetResponse().AddHeader("Access-Control-Allow-Headers", "*");
             
-            WOW35Pb2jDa();
+            BeginResponse();
         }
 
         public override void ProcessRequest()
@@ -98,9 +98,9 @@ namespace AnalystConfiguration
             if (TrySendIfActive())
                 return;
 
-            channel = channelFactory.FlW57AA3w33(mPLAJrOlPTt(), P2Wdrmktl5r().GetAuthInfo());
+            channel = channelFactory.GetRealTimeCameraChannel(GetChannelId(), GetCurrentUser().GetAuthInfo());
 
-            responseWriter = ResponseWriter.v13d19QQpgD(TLe35BysijP(), i0C35Q5YgIZ().oqo5Iup08bU(), true);
+            responseWriter = ResponseWriter.ForParameters(GetParameters(), GetRequest().GetContentEncoding(), true);
 
             try
             {
@@ -137,7 +137,7 @@ namespace AnalystConfiguration
                     return;
 
                 channel.ExecCommand(ptzCommand);
-                d6b3ZDbrL6o("OK");
+                SendText("OK");
             }
             finally
             {
@@ -186,19 +186,19 @@ namespace AnalystConfiguration
         /// </summary>
         void ScheduleStop()
         {
-            var channelId = mPLAJrOlPTt();
+            var channelId = GetChannelId();
             lock (pendingStops)
             {
                 if (pendingStops.ContainsKey(channelId))
                 {
-                    pendingStops[channelId].Bf8BErETFf();
+                    pendingStops[channelId].Cancel();
                 }
 
                 // The stop is sent with the user's priority and token, so it is issued with the
                 // same rights as the command it ends.
                 var stopCommand = new StopPtzCommand()
-                    {PtzPriorityLevel = P2Wdrmktl5r().Group.PtzPriority, 
-                        PtzPriorityToken = P2Wdrmktl5r().Id};
+                    {PtzPriorityLevel = GetCurrentUser().Group.PtzPriority, 
+                        PtzPriorityToken = GetCurrentUser().Id};
                 var actionToStop = new TimedAction("StopPtz on channelid="+channelId, 
                     () => channel.ExecCommand(stopCommand));
 
@@ -206,7 +206,7 @@ namespace AnalystConfiguration
 
                 // "stoptimeout" is an optional request parameter. If it is missing or not an
                 // integer, 500 is used, for example stoptimeout=abc gives 500.
-                var timeoutS = TLe35BysijP();
+                var timeoutS = GetParameters();
                 if (!timeoutS.TryGetValue("stoptimeout", out var sTimeout) ||
                     !int.TryParse(sTimeout, out var intTimeout))
                 {
@@ -215,7 +215,7 @@ namespace AnalystConfiguration
 
                 // The timer starts only after the action is stored, still inside the lock, so a
                 // concurrent request cannot replace the action before it is armed.
-                actionToStop.h45BBkYxMk(intTimeout);
+                actionToStop.RunAfter(intTimeout);
             }
         }
 
@@ -226,7 +226,7 @@ namespace AnalystConfiguration
             var capabilities = QueryCapabilities();
             if (capabilities == null)
             {
-                d6b3ZDbrL6o("Timeout error");
+                SendText("Timeout error");
                 return false;
             }
 
@@ -234,7 +234,7 @@ namespace AnalystConfiguration
             
             if (!w)
             {
-                d6b3ZDbrL6o(error);
+                SendText(error);
                 return false;
             }
             
@@ -245,7 +245,7 @@ namespace AnalystConfiguration
             channel.ExecCommand(command);
 
             if (!waitForAnswer)
-                d6b3ZDbrL6o("OK");
+                SendText("OK");
             return true;
         }
 
@@ -272,7 +272,7 @@ namespace AnalystConfiguration
                 var capabilities = capabilitiesEvent.Capabilities;
                 var resolution = GetMainStreamResolution();
 
-                writeBody = RawRequestProcessorBase.Y5AdrxYirRl(
+                writeBody = RawRequestProcessorBase.ToBytes(
                     new CameraCapabilities
                     {
                         PtzCapabilities = capabilities,
@@ -281,27 +281,27 @@ namespace AnalystConfiguration
             }
 
             if (rawEvent is PtzPresetRefreshEvent ptzPresetRefreshEvent)
-                writeBody = RawRequestProcessorBase.Y5AdrxYirRl(ptzPresetRefreshEvent.PresetsNames,
+                writeBody = RawRequestProcessorBase.ToBytes(ptzPresetRefreshEvent.PresetsNames,
                     responseWriter);
 
             if (rawEvent is PtzPriorityLevelStateEvent ptzStateEvent)
-                writeBody = RawRequestProcessorBase.Y5AdrxYirRl(
-                    (int) P2Wdrmktl5r().Group.PtzPriority >=
+                writeBody = RawRequestProcessorBase.ToBytes(
+                    (int) GetCurrentUser().Group.PtzPriority >=
                     (int) ptzStateEvent.PriorityLevel,
                     responseWriter);
 
             if (writeBody == null)
             {
-                d6b3ZDbrL6o("Timeout error");
+                SendText("Timeout error");
                 return;
             }
 
             // The content type is set before the body is written, and the stream is closed right
             // after the write.
-            kcP35GQZXTo()
-                .BEW5S3I6lVM(responseWriter.DJ15IIh2n5c());
-            kcP35GQZXTo().xWe5IDmsli6().Write(writeBody, 0, writeBody.Length);
-            kcP35GQZXTo().xWe5IDmsli6().Close();
+            GetResponse()
+                .SetContentType(responseWriter.GetContentType());
+            GetResponse().GetOutputStream().Write(writeBody, 0, writeBody.Length);
+            GetResponse().GetOutputStream().Close();
         }
 
         PtzCapabilities QueryCapabilities()
@@ -337,9 +337,9 @@ namespace AnalystConfiguration
 
         private PtzCommand ParseCommand()
         {
-            if (!TLe35BysijP().ContainsKey("command"))
+            if (!GetParameters().ContainsKey("command"))
             {
-                d6b3ZDbrL6o("Parameter 'command' is not presented");
+                SendText("Parameter 'command' is not presented");
                 return null;
             }
             
@@ -347,8 +347,8 @@ namespace AnalystConfiguration
 
             // Command names are matched without regard to case, for example "StartMove" works the
             // same as "startmove".
-            commandName = TLe35BysijP()["command"].ToLowerInvariant();
-            ActivityLog.vshhyLH9eC(commandName);
+            commandName = GetParameters()["command"].ToLowerInvariant();
+            ActivityLog.LogPtzCommand(commandName);
 
             switch (commandName)
             {
@@ -408,7 +408,7 @@ namespace AnalystConfiguration
                     break;
 
                 default:
-                    d6b3ZDbrL6o("unsupported or unknown command");
+                    SendText("unsupported or unknown command");
                     break;
             }
 
@@ -417,8 +417,8 @@ namespace AnalystConfiguration
             // between users.
             if (command != null)
             {
-                command.PtzPriorityLevel = P2Wdrmktl5r().Group.PtzPriority;
-                command.PtzPriorityToken = P2Wdrmktl5r().Id;
+                command.PtzPriorityLevel = GetCurrentUser().Group.PtzPriority;
+                command.PtzPriorityToken = GetCurrentUser().Id;
             }
 
 
@@ -523,17 +523,17 @@ namespace AnalystConfiguration
         {
             value = 0;
 
-            if (!TLe35BysijP().ContainsKey(name))
+            if (!GetParameters().ContainsKey(name))
             {
                 if(reportMissing)
-                    d6b3ZDbrL6o(name + " parameter is not presented ");
+                    SendText(name + " parameter is not presented ");
                 
                 return false;
             }
 
-            if (!int.TryParse(TLe35BysijP()[name], out value))
+            if (!int.TryParse(GetParameters()[name], out value))
             {
-                d6b3ZDbrL6o("Error parsing " + name + " parameter");
+                SendText("Error parsing " + name + " parameter");
                 return false;
             }
 
@@ -542,19 +542,19 @@ namespace AnalystConfiguration
 
         bool CheckAccess()
         {
-            if (!P2Wdrmktl5r().Group.CanPTZ)
+            if (!GetCurrentUser().Group.CanPTZ)
             {
-                d6b3ZDbrL6o("User is not allowed to access PTZ");
+                SendText("User is not allowed to access PTZ");
                 return false;
             }
 
-            if (!f1aAJbT0w56())
+            if (!ValidateRequest())
                 return false;
             
-            // This check runs after f1aAJbT0w56, which is expected to have set jBPdrVft2gk.
-            if (!jBPdrVft2gk.IsPTZ)
+            // This check runs after ValidateRequest, which is expected to have set Channel.
+            if (!Channel.IsPTZ)
             {
-                d6b3ZDbrL6o("PTZ is not switched on camera");
+                SendText("PTZ is not switched on camera");
                 return false;
             }
 

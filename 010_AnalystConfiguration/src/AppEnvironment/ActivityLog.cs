@@ -23,7 +23,7 @@ namespace AppEnvironment
             var values = arg1 as System.Collections.IEnumerable;
             Write(arg0 + ": " + (values != null && !(arg1 is string) ? string.Join(", ", System.Linq.Enumerable.Cast<object>(values)) : (string)Convert.ToString(arg1)));
         }
-        public static void vshhyLH9eC(string commandName) { Register("PtzCommand", commandName); }
+        public static void LogPtzCommand(string commandName) { Register("PtzCommand", commandName); }
         // </gen>
     }
 }

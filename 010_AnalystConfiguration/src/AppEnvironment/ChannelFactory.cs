@@ -24,7 +24,6 @@ namespace AppEnvironment
 
         // <gen>
         public RealTimeCameraChannel GetRealTimeCameraChannel(Guid id, AuthInfo authInfo) => _channelsProvider.GetRealTimeCameraChannel(id);
-        public RealTimeCameraChannel FlW57AA3w33(Guid channelId, AuthInfo authInfo) => GetRealTimeCameraChannel(channelId, authInfo);
         // </gen>
     }
 }

@@ -176,13 +176,8 @@ namespace AppEnvironment
             SendTextResponse(status, message, true);
         }
 
-        // The forms the PTZ handler calls.
-        public RawHttpResponse kcP35GQZXTo() => _response;
-        public RawHttpRequest i0C35Q5YgIZ() => _request;
-        public Dictionary<string, string> TLe35BysijP() => _parameters;
-        public User P2Wdrmktl5r() => _user;
-        protected void WOW35Pb2jDa() => BeginResponse();
-        protected void d6b3ZDbrL6o(string text) => SendTextResponse(HttpStatusCode.OK, text, true);
+        // The PTZ handler's answers: the text with status OK.
+        protected void SendText(string text) => SendTextResponse(HttpStatusCode.OK, text, true);
 
         public void SendError(string message)
         {

@@ -40,7 +40,6 @@ namespace AppEnvironment
         public string GetMethod() => HttpMethod;
         public string GetRawUrl() => RawUrl;
         public Encoding GetContentEncoding() => ContentEncoding;
-        public Encoding oqo5Iup08bU() => ContentEncoding;
         public Stream GetBodyStream() => InputStream;
         public string GetRequestUrlPath() => RawUrl;
 
@@ -104,9 +103,6 @@ namespace AppEnvironment
         public void SetContentLength(long length) => ContentLength = length;
         public void SetResponseUrl(string url) => ResponseUrl = url;
         public Stream GetOutputStream() => OutputStream;
-        public void DXq5SoTfq7E(string name, string value) => AddHeader(name, value);
-        public void BEW5S3I6lVM(string contentType) => SetContentType(contentType);
-        public Stream xWe5IDmsli6() => OutputStream;
         public Stream GetStreamForResponseBody() => OutputStream;
 
         /// <summary>The body written so far as text (for a memory body).</summary>

@@ -33,12 +33,9 @@ namespace EventUtilities
             return _channelId;
         }
         protected void SetChannelId(Guid channelId) => _channelId = channelId;
-        public Guid mPLAJrOlPTt() => GetChannelId();
-        protected bool f1aAJbT0w56() => ValidateRequest();
-        protected Gardalor.Config.SecChannel jBPdrVft2gk => Channel;
 
         /// <summary>The object as the writer writes it, in bytes.</summary>
-        public static byte[] Y5AdrxYirRl(object value, ResponseWriter writer)
+        public static byte[] ToBytes(object value, ResponseWriter writer)
         {
             return writer.SerializeToBytes(value);
         }

@@ -32,7 +32,7 @@ namespace EventUtilities
         }
 
         /// <summary>The writer for the request's parameters: format=json asks for JSON.</summary>
-        public static ResponseWriter v13d19QQpgD(Dictionary<string, string> parameters, Encoding encoding, bool indent)
+        public static ResponseWriter ForParameters(Dictionary<string, string> parameters, Encoding encoding, bool indent)
         {
             string format = null;
             if (parameters != null)
@@ -71,6 +71,5 @@ namespace EventUtilities
             return (_json ? "application/json" : "application/xml") + "; charset=" + _encoding.WebName;
         }
 
-        public string DJ15IIh2n5c() => GetContentType();
     }
 }

@@ -22,7 +22,7 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
 
         // <gen>
         /// <summary>Runs the action once after the timeout (ms), unless cancelled before; its failure is logged under its name.</summary>
-        public void h45BBkYxMk(int timeoutMs)
+        public void RunAfter(int timeoutMs)
         {
             _timer?.Dispose();
             _timer = new System.Threading.Timer(_ => Run(), null, timeoutMs, System.Threading.Timeout.Infinite);
@@ -42,7 +42,7 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
 
         private System.Threading.Timer _timer;
         /// <summary>Cancels the pending run.</summary>
-        public void Bf8BErETFf() { _timer?.Dispose(); _timer = null; }
+        public void Cancel() { _timer?.Dispose(); _timer = null; }
         // </gen>
     }
 }
