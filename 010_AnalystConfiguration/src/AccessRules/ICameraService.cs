@@ -6,13 +6,13 @@ namespace AccessRules
     public interface ICameraService
     {
         // <gen>
-        RecordModeController TRE56refPUp();
+        RecordModeController GetRecordModeController();
         // </gen>
     }
 
     /// <summary>Sends the recording-mode commands of a camera.</summary>
     public abstract class RecordModeController
     {
-        public abstract void WCM586nXWQ2(object recordModeCommand, int priority);
+        public abstract void SetRecordMode(object recordModeCommand, int priority);
     }
 }

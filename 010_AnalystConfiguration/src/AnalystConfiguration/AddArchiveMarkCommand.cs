@@ -56,11 +56,11 @@ namespace AnalystConfiguration
 			var categories = configReader.GetCommonConfig().ArchiveMarkCategories;
 			var categoryId = categories.Any(a => string.Equals(a.Name, CategoryName, StringComparison.InvariantCultureIgnoreCase)) 
 				? categories.First(a => string.Equals(a.Name, CategoryName, StringComparison.InvariantCultureIgnoreCase)).Id
-				: ArchiveMarkCategoryDefaults.aRk372eYo1h().Id;
+				: ArchiveMarkCategoryDefaults.DefaultCategory().Id;
 			
 			var @event = new ArchiveMarkEvent(messageTimeStamp, Guid.NewGuid(), Name, Info, user.Name, categoryId, Priority);
 
-			ChannelEventPublisher.s5gEFM0nFP(CoreEvent.CreateChannelEvent(ChannelId, @event, InitiatorProvider.i5ng1xR8Tb(), EventCategories.Any));
+			ChannelEventPublisher.Publish(CoreEvent.CreateChannelEvent(ChannelId, @event, InitiatorProvider.CreateExternalInitiator(), EventCategories.Any));
 			
 			return null;
 		}

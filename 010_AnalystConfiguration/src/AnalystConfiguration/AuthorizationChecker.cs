@@ -58,14 +58,14 @@ namespace AnalystConfiguration
             }
             catch (Exception ex)
             {
-                StorageLoggers.Gifoi4RG2bX(ex, "Auth.It is impossible to authorize: it is impossible to get config.");
+                StorageLoggers.LogError(ex, "Auth.It is impossible to authorize: it is impossible to get config.");
                 return false;
             }
 
             var isSuccess = config.GetAuthorizedUser(authInfo) != null || config.CheckSuperUser(authInfo);
             if (!isSuccess)
             {
-                StorageLoggers.Gifoi4RG2bX(null, $"Authorisation Error.Request =. {request}, user: {authInfo.UserName}.");
+                StorageLoggers.LogError(null, $"Authorisation Error.Request =. {request}, user: {authInfo.UserName}.");
             }
 
             return isSuccess;
@@ -150,7 +150,7 @@ namespace AnalystConfiguration
                 throw new ArgumentNullException(nameof(authInfo));
             }
 
-            var blockingService = new sUtCbTxs9SUmlvLEf73(
+            var blockingService = new UserBlockingService(
                 new Gardalor.Config.CommonConfigHolder(configStorageReader.GetCommonConfig()),
                 new YlpCpC30jGW3GrFD3iyJ(),
                 new MDXUE230CxxvLbFuxdbP());

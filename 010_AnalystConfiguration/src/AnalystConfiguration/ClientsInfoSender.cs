@@ -104,7 +104,7 @@ namespace AnalystConfiguration
                     }
                     catch (Exception ex)
                     {
-                        StorageLoggers.Gifoi4RG2bX(ex, "Error sending client data on EXK");
+                        StorageLoggers.LogError(ex, "Error sending client data on EXK");
                     }
 
                     await Task.Delay(this._sendingClientsInfoIntervalMilliseconds, cancellationToken).ConfigureAwait(false);
@@ -176,12 +176,12 @@ namespace AnalystConfiguration
                 }
                 catch (ConfigStorageException ex)
                 {
-                    StorageLoggers.Gifoi4RG2bX(ex, "Error sending client data on EXK");
+                    StorageLoggers.LogError(ex, "Error sending client data on EXK");
                 }
             }
             catch (Exception ex)
             {
-                StorageLoggers.Gifoi4RG2bX(ex,
+                StorageLoggers.LogError(ex,
                     "ServerClientsInfoService. Error while collect and send info about all clients");
             }
         }
@@ -220,7 +220,7 @@ namespace AnalystConfiguration
                 }
                 catch (Exception ex)
                 {
-                    StorageLoggers.Gifoi4RG2bX(ex, $"error get clients info (ExecuteForCurrentServer) {clientGetMonitorInfoProcessor.Hostname}");
+                    StorageLoggers.LogError(ex, $"error get clients info (ExecuteForCurrentServer) {clientGetMonitorInfoProcessor.Hostname}");
                 }
 
                 if (clientInfoFromMonitor == null)
@@ -256,7 +256,7 @@ namespace AnalystConfiguration
             }
             catch (Exception ex)
             {
-                StorageLoggers.Gifoi4RG2bX(
+                StorageLoggers.LogError(
                     ex,
                     $"error while processing client; ip = {clientInfo.GetAddress()}, " +
                     $"monitorId = {clientInfo.GetServerId()}, userName = {clientInfo.GetEndpoint()}");

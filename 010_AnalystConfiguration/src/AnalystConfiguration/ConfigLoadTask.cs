@@ -11,7 +11,7 @@ namespace AnalystConfiguration
 	    public string Name() => _name;
 	    public ManualResetEvent LoadedSignal() => _loadedSignal;
 	    public DateTime CreatedUtc() => _createdUtc;
-	    public CommonConfig U3boAnwdZA3() => _config;
+	    public CommonConfig Config() => _config;
 	    public Exception error;
 
         private readonly Guid _id = Guid.NewGuid();

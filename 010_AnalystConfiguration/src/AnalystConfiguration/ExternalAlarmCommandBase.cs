@@ -41,7 +41,7 @@ namespace AnalystConfiguration
 				return false;
 
 			DateTime eventDateTime;
-			if (DateTimeParser.X5B3ZN7ZIZd(TimeStamp, out eventDateTime))
+			if (DateTimeParser.TryParseTimeStamp(TimeStamp, out eventDateTime))
 				SetEventTime(eventDateTime);
 			return true;
 		}

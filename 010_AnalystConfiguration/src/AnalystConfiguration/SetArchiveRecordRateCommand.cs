@@ -41,7 +41,7 @@ namespace AnalystConfiguration
 		protected override object Execute(ExecutionContext context)
 		{
 			var limitArchiveRecordRateCommand = new LimitArchiveRecordRateCommand(ChannelId, RecordInitiatorTypes.Unknown, Interval, false);
-			context.fum56sbo0TU(limitArchiveRecordRateCommand);
+			context.ExecuteChannelCommand(limitArchiveRecordRateCommand);
 			return null;
 		}
 	}

@@ -61,7 +61,7 @@ namespace AnalystConfiguration
 			var cameraService = context.GetRealTimeCameraChannel(ChannelId)?.CameraService as AccessRules.ICameraService;
 			if (cameraService == null)
 				throw new ConfigStorage.RequestProcessors.ExecuteException(string.Format("The camera of channel {0} takes no recording-mode commands", ChannelId));
-			cameraService.TRE56refPUp().WCM586nXWQ2(recordModeCommand, 1);
+			cameraService.GetRecordModeController().SetRecordMode(recordModeCommand, 1);
 			return null;
 		}
 

@@ -46,7 +46,6 @@ namespace AnalystConfiguration
 		}
 
 		public static void LogException(Exception exception, string message) => LogError(exception, message);
-		public static void Gifoi4RG2bX(Exception exception, string message) => LogError(exception, message);
 		public static void ExceptionInfo(Exception exception, string message) => LogError(exception, message);
 		public static void Warning(Exception exception, string message) => MainLogger().Warning(string.Format("{0}\r\n{1}", message, exception));
 

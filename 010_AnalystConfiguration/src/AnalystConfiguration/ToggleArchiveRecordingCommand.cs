@@ -74,7 +74,7 @@ namespace AnalystConfiguration
 				newCommand = new EnableRecordingCommand(ChannelId, RecordInitiatorTypes.Unknown,
 				                                        Interval*1000*60);
 
-			context.fum56sbo0TU(newCommand);
+			context.ExecuteChannelCommand(newCommand);
 			
 			return null;
 		}

@@ -106,7 +106,7 @@ namespace AnalystConfiguration
                     return null;
                 }
 
-                if (message.U3boAnwdZA3() == null)
+                if (message.Config() == null)
                 {
                     if (message.error != null)
                     {
@@ -116,7 +116,7 @@ namespace AnalystConfiguration
                     return null;
                 }
 
-                return message.U3boAnwdZA3();
+                return message.Config();
             }
             catch (AggregateException aggregateException)
             {
@@ -161,7 +161,7 @@ namespace AnalystConfiguration
                 return;
             }
 
-            Gardalor.Config.CommonConfig config = global::AppEnvironment.ConfigSerializer.ekt3a4Oif8T(hashBytes);
+            Gardalor.Config.CommonConfig config = global::AppEnvironment.ConfigSerializer.Deserialize(hashBytes);
             this.PrepareSecChannels(config);
             config = config.PrepareForHash();
             this.lastHashFromPrimaryServer = global::ConfigSerializer.BinarySerializer.oVlo3lNsXmc(config);

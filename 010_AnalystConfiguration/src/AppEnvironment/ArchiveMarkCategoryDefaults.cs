@@ -8,7 +8,7 @@ namespace AppEnvironment
     public class ArchiveMarkCategoryDefaults
     {
         // <gen>
-        public static ARk372eYo1h aRk372eYo1h() { throw new NotImplementedException(); }
+        public static Gardalor.ConfigProviding.ArchiveMarkCategory DefaultCategory() { throw new NotImplementedException(); }
         // </gen>
     }
 }

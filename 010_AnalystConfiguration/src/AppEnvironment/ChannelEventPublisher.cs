@@ -10,7 +10,6 @@ namespace AppEnvironment
     public class ChannelEventPublisher
     {
         // <gen>
-        public static void s5gEFM0nFP(CoreEvent createChannelEvent) => Publish(createChannelEvent);
         /// <summary>The live channels running on this server, by id; the server's channel core adds and removes them.</summary>
         private static readonly Dictionary<Guid, RealTimeCameraChannel> LiveChannels = new Dictionary<Guid, RealTimeCameraChannel>();
 

@@ -16,8 +16,6 @@ namespace AppEnvironment
 
         public static CommonConfig Deserialize(byte[] bytes) => global::ConfigSerializer.BinarySerializer.Deserialize<CommonConfig>(bytes);
 
-        /// <summary>The config from its bytes.</summary>
-        public static CommonConfig ekt3a4Oif8T(byte[] bytes) => Deserialize(bytes);
 
         /// <summary>The binary serializer, for callers that reach it through this class.</summary>
         public static class BinarySerializer

@@ -87,7 +87,7 @@ namespace AppEnvironment
         /// Reads a time stamp of a request: ISO 8601 ("2026-12-13T10:00:00Z") or
         /// "yyyy-MM-dd HH:mm:ss"; a time without zone is taken as UTC.
         /// </summary>
-        public static bool X5B3ZN7ZIZd(string timeStamp, out DateTime dateTime)
+        public static bool TryParseTimeStamp(string timeStamp, out DateTime dateTime)
         {
             var styles = System.Globalization.DateTimeStyles.AdjustToUniversal | System.Globalization.DateTimeStyles.AssumeUniversal;
             if (DateTime.TryParseExact(timeStamp, new[] { "yyyy-MM-dd'T'HH:mm:ss.FFFFFFFK", "yyyy-MM-dd HH:mm:ss", "dd.MM.yyyy HH:mm:ss" }, System.Globalization.CultureInfo.InvariantCulture, styles, out dateTime))

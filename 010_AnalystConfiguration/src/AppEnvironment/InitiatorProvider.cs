@@ -10,7 +10,7 @@ namespace AppEnvironment
     {
         // <gen>
         /// <summary>The initiator of an event an outside system asks for through an HTTP command (archive marks).</summary>
-        public static EventInitiator i5ng1xR8Tb() => EventInitiatorFactory.CreateSystemInitiator(Gardalor.SystemInitiatorTypes.External);
+        public static EventInitiator CreateExternalInitiator() => EventInitiatorFactory.CreateSystemInitiator(Gardalor.SystemInitiatorTypes.External);
         // </gen>
     }
 }

@@ -28,7 +28,7 @@ namespace Gardalor.Config.ConfigProviding
         public AuthInfo AuthInfo { get; set; }
 
         /// <summary>Recording-mode commands go to the hosting server, which this server cannot reach here.</summary>
-        public AccessRules.RecordModeController TRE56refPUp()
+        public AccessRules.RecordModeController GetRecordModeController()
         {
             throw new NotSupportedException("The camera is hosted by another server.");
         }

@@ -71,7 +71,7 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
             if (target == typeof(DateTime))
             {
                 DateTime time;
-                return DateTimeParser.X5B3ZN7ZIZd(value, out time) ? time : DateTime.Parse(value, CultureInfo.InvariantCulture);
+                return DateTimeParser.TryParseTimeStamp(value, out time) ? time : DateTime.Parse(value, CultureInfo.InvariantCulture);
             }
             if (target.IsEnum)
                 return Enum.Parse(target, value, true);

@@ -5,13 +5,13 @@ namespace Gardalor.ConfigProviding
 {
     [Serializable]
 
-    public class sUtCbTxs9SUmlvLEf73
+    public class UserBlockingService
     {
-        public sUtCbTxs9SUmlvLEf73()
+        public UserBlockingService()
         {
         }
 
-        public sUtCbTxs9SUmlvLEf73(Gardalor.Config.CommonConfigHolder commonConfigHolder, YlpCpC30jGW3GrFD3iyJ ylpCpC30jGW3GrFD3iyJ, MDXUE230CxxvLbFuxdbP mDXUE230CxxvLbFuxdbP)
+        public UserBlockingService(Gardalor.Config.CommonConfigHolder commonConfigHolder, YlpCpC30jGW3GrFD3iyJ ylpCpC30jGW3GrFD3iyJ, MDXUE230CxxvLbFuxdbP mDXUE230CxxvLbFuxdbP)
         {
             CommonConfigHolder = commonConfigHolder;
             YlpCpC30jGW3GrFD3iyJ = ylpCpC30jGW3GrFD3iyJ;
