@@ -18,13 +18,13 @@ namespace FPuwtrlniVJtOi8EbWOB
     /// <summary>
     /// Interval timing for periodic work.
     /// </summary>
-    public static class v5tKCQoPtbvh1teAb7SJ
+    public static class TickInterval
     {
         /// <summary>
         /// True (and the tick count recorded) when the interval in ms has passed since the recorded tick
         /// count, or nothing was recorded yet.
         /// </summary>
-        public static bool khcoPIMtkGD(ref int lastTicks, int intervalMs)
+        public static bool HasPassed(ref int lastTicks, int intervalMs)
         {
             var now = Environment.TickCount;
             if (lastTicks != 0 && unchecked(now - lastTicks) < intervalMs)

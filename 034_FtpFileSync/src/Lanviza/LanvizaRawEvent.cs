@@ -64,7 +64,7 @@ namespace Lanviza
         {
             StringBuilder descriptionDesc = new StringBuilder();
 
-            descriptionDesc.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.H9FOpfqgQdGYRujQRLfC.eWXqgfIJDaw()}. ");
+            descriptionDesc.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.EventName()}. ");
 
             string typeName;
 
@@ -76,10 +76,10 @@ namespace Lanviza
             }
             else
             {
-                typeName = $"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.KqGPwxqgBu7cM80lawcm.k11qghKwKH8()}. ";
+                typeName = $"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTypeTexts.Unknown()}. ";
             }
 
-            descriptionDesc.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.H9FOpfqgQdGYRujQRLfC.aSR9K2a3ceuTeiQwFGsp.CAua3nVDOPb()}: {typeName}");
+            descriptionDesc.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.EventType()}: {typeName}");
 
             return descriptionDesc.ToString();
         }
@@ -92,22 +92,22 @@ namespace Lanviza
 
             if (!string.IsNullOrEmpty(Name))
             {
-                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.H9FOpfqgQdGYRujQRLfC.aSR9K2a3ceuTeiQwFGsp.e4Ka3NCjZSR()}: {Name}. ");
+                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.DeviceName()}: {Name}. ");
             }
 
             if (!string.IsNullOrEmpty(Message))
             {
-                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.H9FOpfqgQdGYRujQRLfC.aSR9K2a3ceuTeiQwFGsp.J9ia3y7U5ij()}: {Message}. ");
+                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.DeviceMessage()}: {Message}. ");
             }
 
             if (!string.IsNullOrEmpty(ObjectId))
             {
-                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.H9FOpfqgQdGYRujQRLfC.aSR9K2a3ceuTeiQwFGsp.R0ma3rJtiO0()}: {ObjectId}. ");
+                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.DeviceId()}: {ObjectId}. ");
             }
 
             if (!string.IsNullOrEmpty(EventId))
             {
-                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.H9FOpfqgQdGYRujQRLfC.aSR9K2a3ceuTeiQwFGsp.SKea3KiageR()}: {EventId}. ");
+                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.EventId()}: {EventId}. ");
             }
 
             return build.ToString();

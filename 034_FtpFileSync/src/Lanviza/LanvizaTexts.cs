@@ -8,27 +8,27 @@ namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7Qq
     /// <summary>
     /// The Lanviza event texts, from 008.
     /// </summary>
-    internal static class H9FOpfqgQdGYRujQRLfC
+    internal static class LanvizaEventTexts
     {
-        public static string eWXqgfIJDaw() => Texts.LanvizaEvents.EventName();
+        public static string EventName() => Texts.LanvizaEvents.EventName();
 
-        internal static class aSR9K2a3ceuTeiQwFGsp
+        internal static class UnifiedLogTexts
         {
-            public static string CAua3nVDOPb() => Texts.LanvizaEvents.UnifiedLog.EventType();
+            public static string EventType() => Texts.LanvizaEvents.UnifiedLog.EventType();
 
-            public static string e4Ka3NCjZSR() => Texts.LanvizaEvents.UnifiedLog.DeviceName();
+            public static string DeviceName() => Texts.LanvizaEvents.UnifiedLog.DeviceName();
 
-            public static string J9ia3y7U5ij() => Texts.LanvizaEvents.UnifiedLog.DeviceMessage();
+            public static string DeviceMessage() => Texts.LanvizaEvents.UnifiedLog.DeviceMessage();
 
-            public static string R0ma3rJtiO0() => Texts.LanvizaEvents.UnifiedLog.DeviceId();
+            public static string DeviceId() => Texts.LanvizaEvents.UnifiedLog.DeviceId();
 
-            public static string SKea3KiageR() => Texts.LanvizaEvents.UnifiedLog.EventId();
+            public static string EventId() => Texts.LanvizaEvents.UnifiedLog.EventId();
         }
     }
 
-    internal static class KqGPwxqgBu7cM80lawcm
+    internal static class LanvizaEventTypeTexts
     {
-        public static string k11qghKwKH8() => Texts.LanvizaEventTypes.Unknown();
+        public static string Unknown() => Texts.LanvizaEventTypes.Unknown();
     }
 }
 
