@@ -193,7 +193,7 @@ namespace ArchiveStorage
                     }
                     // A short read near the end of the file returns null without logging, the same
                     // as a missing record.
-                    byte[] array = new byte[ArchiveHeaderRecord.qvs32sEmwUu];
+                    byte[] array = new byte[ArchiveHeaderRecord.HeaderSize];
                     if (ReadStream.Position != position)
                     {
                         ReadStream.Position = position;
@@ -436,7 +436,7 @@ namespace ArchiveStorage
                 {
                     return;
                 }
-                if (force || TimeHelper.dUBMPBa0hl(LastWriterAccessTick, 120000.0))
+                if (force || TimeHelper.HasElapsed(LastWriterAccessTick, 120000.0))
                 {
                     CloseWriter();
                 }
@@ -454,7 +454,7 @@ namespace ArchiveStorage
                     {
                         return;
                     }
-                    if (force || TimeHelper.dUBMPBa0hl(LastReaderAccessTick, 60000.0))
+                    if (force || TimeHelper.HasElapsed(LastReaderAccessTick, 60000.0))
                     {
                         CloseReader();
                     }

@@ -308,7 +308,7 @@ namespace ArchiveStorage
 						// The failure is raised on each read while the check fails, so a
 						// subscriber can be called repeatedly; a value of 0 or below disables the
 						// check.
-						if (!ArchiveCommon.TimeHelper.dUBMPBa0hl(IdleTimeout, 300000))
+						if (!ArchiveCommon.TimeHelper.HasElapsed(IdleTimeout, 300000))
 						{
 							RaiseFailure();
 							return true;
@@ -385,18 +385,18 @@ namespace ArchiveStorage
                         ArchiveCommon.EventRecord aa = recordQueue.Dequeue(500);
 						if (aa != null)
 						{
-							if (Buffers.ContainsKey(aa.TMG3pQnp8n3) == false)
+							if (Buffers.ContainsKey(aa.LogicDriveId) == false)
 							{
-								Buffers.Add(aa.TMG3pQnp8n3, new Dictionary<string, RecentFrameQueue>(64));
+								Buffers.Add(aa.LogicDriveId, new Dictionary<string, RecentFrameQueue>(64));
 							}
-							if (Buffers[aa.TMG3pQnp8n3].ContainsKey(aa.tEN3pOXJ31f()) == false)
+							if (Buffers[aa.LogicDriveId].ContainsKey(aa.GetTnName()) == false)
 							{
 								RecentFrameQueue lab = new RecentFrameQueue(4096);
 								lab.Reset();
-								Buffers[aa.TMG3pQnp8n3].Add(aa.tEN3pOXJ31f(), lab);
+								Buffers[aa.LogicDriveId].Add(aa.GetTnName(), lab);
 							}
 
-							Buffers[aa.TMG3pQnp8n3][aa.tEN3pOXJ31f()].AddFrame(aa);
+							Buffers[aa.LogicDriveId][aa.GetTnName()].AddFrame(aa);
 						}
 
 						// Runs after every wait, even with no new record, so interval-based
@@ -459,18 +459,18 @@ namespace ArchiveStorage
 					{
 						try
 						{
-							if (Buffers.ContainsKey(aa.TMG3pQnp8n3) == false)
+							if (Buffers.ContainsKey(aa.LogicDriveId) == false)
 							{
-								Buffers.Add(aa.TMG3pQnp8n3, new Dictionary<string, RecentFrameQueue>(64));
+								Buffers.Add(aa.LogicDriveId, new Dictionary<string, RecentFrameQueue>(64));
 							}
-							if (Buffers[aa.TMG3pQnp8n3].ContainsKey(aa.tEN3pOXJ31f()) == false)
+							if (Buffers[aa.LogicDriveId].ContainsKey(aa.GetTnName()) == false)
 							{
 								RecentFrameQueue lab = new RecentFrameQueue(4096);
 								lab.Reset();
-								Buffers[aa.TMG3pQnp8n3].Add(aa.tEN3pOXJ31f(), lab);
+								Buffers[aa.LogicDriveId].Add(aa.GetTnName(), lab);
 							}
 
-							Buffers[aa.TMG3pQnp8n3][aa.tEN3pOXJ31f()].AddFrame(aa);
+							Buffers[aa.LogicDriveId][aa.GetTnName()].AddFrame(aa);
 						}
 						catch (Exception exp)
 						{
@@ -596,7 +596,7 @@ namespace ArchiveStorage
                             }
 
 							//Раз в минуту пишем статистику сохранения
-							if (ArchiveCommon.TimeHelper.dUBMPBa0hl(lastStatisticsTick, 60000))
+							if (ArchiveCommon.TimeHelper.HasElapsed(lastStatisticsTick, 60000))
 							{
 								try
 								{

@@ -6,6 +6,6 @@ namespace ArchiveStorage
 		/// Read-only path of the database server's instances registry key under the local machine
 		/// hive, resolved once.
 		/// </summary>
-		public static readonly string InstancesKeyPath = ObjectCloner.RegistryKeyReader.j46oJU8347Z("Firebird Project\\Firebird Server\\Instances\\", CommonTools.RegistryKey.RegistryKeyLocation.Hklm);
+		public static readonly string InstancesKeyPath = ObjectCloner.RegistryKeyReader.GetSoftwareKeyPath("Firebird Project\\Firebird Server\\Instances\\", CommonTools.RegistryKey.RegistryKeyLocation.Hklm);
 	}
 }

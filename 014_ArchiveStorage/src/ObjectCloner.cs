@@ -55,7 +55,7 @@ namespace ArchiveStorage
             /// <summary>
             /// The full path of a software key under the given hive.
             /// </summary>
-            public static string j46oJU8347Z(string subKey, CommonTools.RegistryKey.RegistryKeyLocation location)
+            public static string GetSoftwareKeyPath(string subKey, CommonTools.RegistryKey.RegistryKeyLocation location)
             {
                 string hive = location == CommonTools.RegistryKey.RegistryKeyLocation.Hkcu ? "HKEY_CURRENT_USER" : "HKEY_LOCAL_MACHINE";
                 return hive + "\\SOFTWARE\\" + subKey;

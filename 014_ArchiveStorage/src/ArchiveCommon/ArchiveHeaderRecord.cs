@@ -18,7 +18,7 @@ namespace ArchiveCommon
         /// <summary>
         /// Size of the header: marker, source, time, kind, encoding, next, previous, two lengths.
         /// </summary>
-        public const int qvs32sEmwUu = 4 + 16 + 8 + 4 + 4 + ArchivePos.Size + ArchivePos.Size + 4 + 4;
+        public const int HeaderSize = 4 + 16 + 8 + 4 + 4 + ArchivePos.Size + ArchivePos.Size + 4 + 4;
 
         public Guid SourceId;
 
@@ -38,7 +38,7 @@ namespace ArchiveCommon
 
         public byte[] ToBytes()
         {
-            var bytes = new byte[qvs32sEmwUu];
+            var bytes = new byte[HeaderSize];
             int p = 0;
             Put(bytes, ref p, BitConverter.GetBytes(Marker));
             Put(bytes, ref p, SourceId.ToByteArray());
@@ -57,7 +57,7 @@ namespace ArchiveCommon
         /// </summary>
         public bool Hyf32tcSeyn(byte[] bytes, int offset)
         {
-            if (bytes == null || bytes.Length - offset < qvs32sEmwUu || BitConverter.ToInt32(bytes, offset) != Marker)
+            if (bytes == null || bytes.Length - offset < HeaderSize || BitConverter.ToInt32(bytes, offset) != Marker)
                 return false;
             int p = offset + 4;
             var guid = new byte[16];

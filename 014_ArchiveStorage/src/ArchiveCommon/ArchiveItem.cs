@@ -39,7 +39,7 @@ namespace ArchiveCommon
         /// </summary>
         public int JQj322XKCad(Stream stream)
         {
-            var head = new byte[ArchiveHeaderRecord.qvs32sEmwUu];
+            var head = new byte[ArchiveHeaderRecord.HeaderSize];
             if (stream.Read(head, 0, head.Length) != head.Length || !Header.Hyf32tcSeyn(head, 0))
                 return 0;
             byte[] additional = null;

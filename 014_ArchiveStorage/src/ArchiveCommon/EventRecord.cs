@@ -72,9 +72,6 @@ namespace ArchiveCommon
             set { LogicDriveId = value; }
         }
 
-        /// <summary>The database the record is buffered for.</summary>
-        public Guid TMG3pQnp8n3 => LogicDriveId;
-
         public EventSaveMode StorageMode { get; set; }
 
         public Guid DbGuid() => dbGuid;
@@ -92,8 +89,6 @@ namespace ArchiveCommon
             var tableName = "EV_" + new string(chars.ToArray());
             return tableName.Length > 31 ? tableName.Substring(0, 31) : tableName;
         }
-
-        public string tEN3pOXJ31f() => GetTnName();
 
         public int DbElementsCount() => rows.Count;
 

@@ -57,8 +57,6 @@ namespace ArchiveCommon
 
         public static bool IsIntervalElapsed(int tick, double intervalMs) => HasElapsed(tick, intervalMs);
 
-        public static bool dUBMPBa0hl(int tick, double intervalMs) => HasElapsed(tick, intervalMs);
-
         /// <summary>
         /// True, with the tick set to now, when at least intervalMs passed since the tick.
         /// </summary>
