@@ -88,8 +88,6 @@ namespace AnalystConfiguration {
         /// <param name="authInfo"></param>
         /// <param name="serverUrl">адрес для подключения</param>
         /// <param name="serverId">id сервера</param>
-        public static void cCroe1mHvUr(CommonConfig commonConfig, AuthInfo authInfo, string serverUrl, Guid serverId) => ConverttoSingleUserconfig(commonConfig, authInfo, serverUrl, serverId);
-
         public static void ConverttoSingleUserconfig(this CommonConfig commonConfig, AuthInfo authInfo, string serverUrl, Guid serverId) {
             // A superuser login returns before anything is trimmed, so that account still receives
             // the complete configuration.

@@ -145,7 +145,7 @@ namespace AnalystConfiguration
                 config = this.GetConfigCopy();
             }
 
-            CommonConfigExtensions.cCroe1mHvUr(config, authInfo, originHash, serverId);
+            CommonConfigExtensions.ConverttoSingleUserconfig(config, authInfo, originHash, serverId);
 
             return config;
         }
@@ -164,7 +164,7 @@ namespace AnalystConfiguration
             Gardalor.Config.CommonConfig config = global::AppEnvironment.ConfigSerializer.Deserialize(hashBytes);
             this.PrepareSecChannels(config);
             config = config.PrepareForHash();
-            this.lastHashFromPrimaryServer = global::ConfigSerializer.BinarySerializer.oVlo3lNsXmc(config);
+            this.lastHashFromPrimaryServer = global::ConfigSerializer.BinarySerializer.SerializeForHash(config);
         }
 
         /// <inheritdoc/>
@@ -297,7 +297,7 @@ namespace AnalystConfiguration
         {
             this.PrepareSecChannels(config);
             config = config.PrepareForHash();
-            this.lastHashFromPrimaryServer = global::ConfigSerializer.BinarySerializer.oVlo3lNsXmc(config);
+            this.lastHashFromPrimaryServer = global::ConfigSerializer.BinarySerializer.SerializeForHash(config);
         }
     }
 }

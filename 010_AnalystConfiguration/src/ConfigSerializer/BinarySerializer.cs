@@ -41,7 +41,7 @@ namespace ConfigSerializer
         }
 
         /// <summary>The serialized bytes of the config: what its hash is taken over.</summary>
-        public static byte[] oVlo3lNsXmc(Gardalor.Config.CommonConfig config)
+        public static byte[] SerializeForHash(Gardalor.Config.CommonConfig config)
         {
             return Serialize(config);
         }
