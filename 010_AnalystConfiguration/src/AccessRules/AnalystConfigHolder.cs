@@ -7,9 +7,7 @@ namespace AccessRules
 
     public class AnalystConfigHolder
     {
-        // <gen>
         public dynamic PluginSettings { get; set; }
         public dynamic ChannelSettings { get; set; }
-        // </gen>
     }
 }

@@ -6,9 +6,7 @@ namespace AccessRules
 {
     public interface IAnalyst
     {
-        // <gen>
         string GetSettingsJson(AnalystConfigHolder settings, SerializerBase serializer);
         AnalystConfigHolder ParseSettingsJson(String sentData, AnalystConfigHolder settings, SerializerBase serializer);
-        // </gen>
     }
 }

@@ -5,9 +5,7 @@ namespace AccessRules
 {
     public interface ICameraService
     {
-        // <gen>
         RecordModeController GetRecordModeController();
-        // </gen>
     }
 
     /// <summary>Sends the recording-mode commands of a camera.</summary>

@@ -10,9 +10,7 @@ namespace AccessRules
 
     public class Logger
     {
-        // <gen>
         public void LogError(Exception ex, string application, object arg2) { _log.Error(ex, application + " " + Convert.ToString(arg2)); }
-        // </gen>
         private readonly Abstractions.ComponentLogger _log;
 
         public Logger(string name)

@@ -7,7 +7,6 @@ namespace AccessRules
 
     public class ScenarioActionRegistry
     {
-        // <gen>
         public static ScenarioActionRegistry GetInstance() => Instance;
 
         private static readonly ScenarioActionRegistry Instance = new ScenarioActionRegistry();
@@ -15,6 +14,5 @@ namespace AccessRules
         public List<object> Actions { get; } = new List<object>();
 
         public void RegisterAction(object action) => Actions.Add(action);
-        // </gen>
     }
 }

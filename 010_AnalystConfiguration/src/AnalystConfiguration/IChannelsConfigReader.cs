@@ -10,9 +10,7 @@ namespace AnalystConfiguration
     /// </summary>
     public interface IChannelsConfigReader : Gardalor.Config.IChannelsConfigReader
     {
-        // <gen>
         Gardalor.Config.ConfigProviding.IServerForChannelResolver ServerForChannelResolver { get; set; }
         ConnectionParameters ExtractProxyConnectionParameters(dynamic id);
-        // </gen>
     }
 }

@@ -5,8 +5,6 @@ namespace AnalystConfiguration
 {
     public interface ICommonConfigController
     {
-        // <gen>
         event Action<Gardalor.ConfigProviding.CommonConfigChangingEventArgs> CommonConfigChanging;
-        // </gen>
     }
 }

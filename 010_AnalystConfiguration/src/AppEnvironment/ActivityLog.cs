@@ -9,7 +9,6 @@ namespace AppEnvironment
 
     public class ActivityLog
     {
-        // <gen>
         public static void LogRequest(string arg0) { Write("Request: " + arg0); }
         /// <summary>
         /// Moves the videowalls a read config keeps among its servers to its services; 029's config model
@@ -24,6 +23,5 @@ namespace AppEnvironment
             Write(arg0 + ": " + (values != null && !(arg1 is string) ? string.Join(", ", System.Linq.Enumerable.Cast<object>(values)) : (string)Convert.ToString(arg1)));
         }
         public static void LogPtzCommand(string commandName) { Register("PtzCommand", commandName); }
-        // </gen>
     }
 }

@@ -7,8 +7,6 @@ namespace AppEnvironment
 
     public class AnalystRegistration
     {
-        // <gen>
         public Type AnalystType { get; set; }
-        // </gen>
     }
 }

@@ -31,7 +31,6 @@ namespace AppEnvironment
 
     public class EventRegistry
     {
-        // <gen>
         /// <summary>Descriptions of the events the server knows, by event id.</summary>
         public Dictionary<Guid, EventDescription> Events { get; } = new Dictionary<Guid, EventDescription>();
 
@@ -44,7 +43,6 @@ namespace AppEnvironment
         /// <summary>The events live channels raise (those of Events that are not system events).</summary>
         public Dictionary<Guid, EventDescription> RealTimeEvents => Events;
         public AccessRules.ICameraService ConvertExternalChannel(SecChannel channel) { throw new NotImplementedException(); }
-        // </gen>
         public Dictionary<Guid, DeviceModelInfo> DeviceModels { get; } = new Dictionary<Guid, DeviceModelInfo>();
 
         /// <summary>Model ids by manufacturer name.</summary>
@@ -73,11 +71,9 @@ namespace AppEnvironment
 
     public class ServerServices
     {
-        // <gen>
         public ClockShiftStorage GetClockShiftStorage() => ClockShift;
 
         private static readonly ClockShiftStorage ClockShift = new ClockShiftStorage();
-        // </gen>
     }
 
     /// <summary>

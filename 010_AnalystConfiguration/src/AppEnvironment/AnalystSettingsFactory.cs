@@ -8,8 +8,6 @@ namespace AppEnvironment
 
     public class AnalystSettingsFactory
     {
-        // <gen>
         public dynamic GetChannelSettings(Guid pluginId, SecChannel channel) { throw new NotImplementedException(); }
-        // </gen>
     }
 }

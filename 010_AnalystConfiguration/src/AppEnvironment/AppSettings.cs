@@ -22,13 +22,11 @@ namespace AppEnvironment
             _licenseReader = licenseReader;
         }
 
-        // <gen>
         public LicParams GetLicenseInfo() => GetLicParams();
         public Settings GetSettings() => new Settings { IsMonitoringDisabled = GetLicParams().IsMonitoringDisabled };
         public GeneralProjectOptions GetGeneralProjectOptions() => new GeneralProjectOptions { IsMonitoringDisabled = GetLicParams().IsMonitoringDisabled };
         public LicParams GetConfig() { return GetLicParams(); }
         /// <summary>A licence that cannot be read allows nothing: a new LicParams.</summary>
         public LicParams GetLicParams() => _licenseReader.LicenseParameters ?? new LicParams();
-        // </gen>
     }
 }

@@ -7,7 +7,6 @@ namespace AppEnvironment
 
     public class ArchiveAccessPolicy
     {
-        // <gen>
         // The edition switches of the server build. A regular server build has them all off: archive
         // rights are checked, the camera-removal route is absent, an old config is not force-upgraded,
         // old backups are kept, and the server is no demo.
@@ -16,6 +15,5 @@ namespace AppEnvironment
         public static bool IsForcedUpgradeEnabled() { return false; }
         public static bool IsBackupCleanupEnabled() { return false; }
         public static bool IsDemoMode() { return false; }
-        // </gen>
     }
 }

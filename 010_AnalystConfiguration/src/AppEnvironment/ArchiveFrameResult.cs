@@ -7,9 +7,7 @@ namespace AppEnvironment
 
     public class ArchiveFrameResult
     {
-        // <gen>
         public bool? Offline { get; set; }
         public Frame Frame { get; set; }
-        // </gen>
     }
 }

@@ -7,8 +7,6 @@ namespace AppEnvironment
 
     public class ArchiveMarkCategoryDefaults
     {
-        // <gen>
         public static Gardalor.ConfigProviding.ArchiveMarkCategory DefaultCategory() { throw new NotImplementedException(); }
-        // </gen>
     }
 }

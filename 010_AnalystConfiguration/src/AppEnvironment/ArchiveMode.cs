@@ -5,8 +5,6 @@ namespace AppEnvironment
 {
    public enum ArchiveMode
     {
-        // <gen>
         Sync,
-        // </gen>
     }
 }

@@ -7,8 +7,6 @@ namespace AppEnvironment
 
     public class ArchiveSource
     {
-        // <gen>
         public dynamic QueryEvents(EventQuery eventQuery) { throw new NotImplementedException(); }
-        // </gen>
     }
 }

@@ -9,7 +9,6 @@ namespace AppEnvironment
 
     public class CameraStatistics
     {
-        // <gen>
         /// <summary>
         /// One camera as monitoring sees it: connected while a live channel runs for it on this
         /// server, recording while that channel writes the archive.
@@ -27,6 +26,5 @@ namespace AppEnvironment
                 IsRecording = channel?.State != null && channel.State.ArchiveRec
             };
         }
-        // </gen>
     }
 }

@@ -9,7 +9,6 @@ namespace AppEnvironment
 
     public class ChannelEventPublisher
     {
-        // <gen>
         /// <summary>The live channels running on this server, by id; the server's channel core adds and removes them.</summary>
         private static readonly Dictionary<Guid, RealTimeCameraChannel> LiveChannels = new Dictionary<Guid, RealTimeCameraChannel>();
 
@@ -48,6 +47,5 @@ namespace AppEnvironment
             lock (LiveChannels)
                 return new Dictionary<Guid, RealTimeCameraChannel>(LiveChannels);
         }
-        // </gen>
     }
 }

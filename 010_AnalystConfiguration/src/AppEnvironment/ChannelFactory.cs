@@ -22,8 +22,6 @@ namespace AppEnvironment
             ChannelEventPublisher.ChannelsProvider = channelsProvider;
         }
 
-        // <gen>
         public RealTimeCameraChannel GetRealTimeCameraChannel(Guid id, AuthInfo authInfo) => _channelsProvider.GetRealTimeCameraChannel(id);
-        // </gen>
     }
 }

@@ -8,8 +8,6 @@ namespace AppEnvironment
 
     public class ClientConnection
     {
-        // <gen>
         public Exception ValidateRequest(ProxyServerStreamedRequest request, dynamic clientData) { throw new NotImplementedException(); }
-        // </gen>
     }
 }

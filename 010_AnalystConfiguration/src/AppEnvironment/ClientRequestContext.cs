@@ -9,12 +9,10 @@ namespace AppEnvironment
 
     public class ClientRequestContext
     {
-        // <gen>
         public dynamic GetResponseTarget() { throw new NotImplementedException(); }
         /// <summary>The server clock the time sync sets (the same clock shift the settime command sets).</summary>
         public ITimeSource GetTimeService() => new ServerClock();
         public IHostInfoProvider GetHostInfoProvider() => new HostInfo();
-        // </gen>
 
         private class ServerClock : ITimeSource
         {

@@ -8,7 +8,6 @@ namespace AppEnvironment
 
     public class CommonConfigExtension
     {
-        // <gen>
         /// <summary>
         /// Before the config is stored: each channel should be bound to a server of the config. Channels
         /// without a binding, or bound to a server the config lacks, are logged (the config is stored as it is).
@@ -24,6 +23,5 @@ namespace AppEnvironment
                     ErrorLog.GetLogger("Application").WriteDebug(string.Format("Channel {0} is bound to no server of the config.", channel.Id));
             }
         }
-        // </gen>
     }
 }

@@ -8,12 +8,10 @@ namespace AppEnvironment
 
     public class ConfigStores
     {
-        // <gen>
         // The changes this server recorded for the storage config while it was unreachable (port records,
         // server settings). No part records any, so the stores hold none and apply nothing.
         public IPortRecordStore GetPortRecordStore() => new EmptyStore();
         public IServerConfigStore GetServerConfigStore() => new EmptyStore();
-        // </gen>
 
         private class EmptyStore : IPortRecordStore, IServerConfigStore
         {

@@ -7,7 +7,6 @@ namespace AppEnvironment
 
     public class CoreEventPublisher
     {
-        // <gen>
         /// <summary>
         /// Publishes an event to the server's event subscribers: a channel's event as it is made (a user scenario's
         /// activation), a bare event as one the server raises itself (a system event).
@@ -16,6 +15,5 @@ namespace AppEnvironment
         {
             ChannelEventPublisher.Publish(@event as Gardalor.RealTimeFrameProviding.CoreEvent ?? Gardalor.RealTimeFrameProviding.CoreEvent.CreateSystemEvent((Gardalor.RealTimeFrameProviding.RawEvent)@event, EventInitiatorFactory.CreateSystemInitiator(Gardalor.SystemInitiatorTypes.Server)));
         }
-        // </gen>
     }
 }

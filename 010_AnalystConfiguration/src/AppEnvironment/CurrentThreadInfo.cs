@@ -7,8 +7,6 @@ namespace AppEnvironment
 
     public class CurrentThreadInfo
     {
-        // <gen>
         public System.Threading.Thread GetCurrentThread() { return System.Threading.Thread.CurrentThread; }
-        // </gen>
     }
 }

@@ -8,8 +8,6 @@ namespace AppEnvironment
 
     public class DisabledFeaturesInfoFactory
     {
-        // <gen>
         public static object CreateMultiserverInfo(IEnumerable<dynamic> serversDisabledFeatures) { return new { Servers = serversDisabledFeatures.ToList() }; }
-        // </gen>
     }
 }

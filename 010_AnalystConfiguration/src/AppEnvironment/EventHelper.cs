@@ -8,9 +8,7 @@ namespace AppEnvironment
 
     public class EventHelper
     {
-        // <gen>
         public static bool IsEventVisible(dynamic eventType) { throw new NotImplementedException(); }
         public static List<HttpEventAvailabilityMode> GetAvailabilityModes(dynamic saveMode) { throw new NotImplementedException(); }
-        // </gen>
     }
 }

@@ -8,8 +8,6 @@ namespace AppEnvironment
     /// </summary>
     public interface ExecutionContext : ICommand
     {
-        // <gen>
-        // </gen>
         void ExecuteChannelCommand(ChannelCommand channelCommand);
 
         RealTimeCameraChannel GetRealTimeCameraChannel(Guid id);

@@ -7,10 +7,8 @@ namespace AppEnvironment
 
     public class ExternalEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
-        // <gen>
         public string SystemName { get; set; }
         public dynamic Information { get; set; }
         public dynamic EventCode { get; set; }
-        // </gen>
     }
 }

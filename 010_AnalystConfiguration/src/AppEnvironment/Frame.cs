@@ -8,8 +8,6 @@ namespace AppEnvironment
 
     public class Frame
     {
-        // <gen>
         public RawFrameWrapper FrameWrapper { get; set; }
-        // </gen>
     }
 }

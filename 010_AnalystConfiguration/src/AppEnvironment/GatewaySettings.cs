@@ -7,8 +7,6 @@ namespace AppEnvironment
 
     public class GatewaySettings
     {
-        // <gen>
         public bool IsMobilePushEnabled { get; set; }
-        // </gen>
     }
 }

@@ -7,8 +7,6 @@ namespace AppEnvironment
 
     public class GeneralProjectOptions
     {
-        // <gen>
         public bool IsMonitoringDisabled { get; set; }
-        // </gen>
     }
 }

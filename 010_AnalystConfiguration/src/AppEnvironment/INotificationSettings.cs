@@ -5,10 +5,8 @@ namespace AppEnvironment
 {
     public interface INotificationSettings
     {
-        // <gen>
         bool PreferExternalUrl(string localUrl);
         bool IsUrlBlocked(string localUrl);
         void BlockUrl(string localUrl);
-        // </gen>
     }
 }

@@ -5,9 +5,7 @@ namespace AppEnvironment
 {
     public interface IPlatformSettingsProvider
     {
-        // <gen>
         ServerConfigurationInfo GetCurrentServerConfig();
-        // </gen>
     }
 
     /// <summary>This server's own settings as the platform keeps them.</summary>

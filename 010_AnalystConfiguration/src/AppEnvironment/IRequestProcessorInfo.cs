@@ -7,11 +7,9 @@ namespace AppEnvironment
 {
     public interface IRequestProcessorInfo
     {
-        // <gen>
         string GetRemoteIp();
         Guid GetClientId();
         void SendEventSafe(CoreEvent commandEvent);
         dynamic GetMonitorInfo();
-        // </gen>
     }
 }

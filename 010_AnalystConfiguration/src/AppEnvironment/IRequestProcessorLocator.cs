@@ -5,8 +5,6 @@ namespace AppEnvironment
 {
     public interface IRequestProcessorLocator
     {
-        // <gen>
         Gardalor.ClientServer.RemoteClientControl.Processors.RemoteCommandProcessor GetCommandProcessor(string commandName);
-        // </gen>
     }
 }

@@ -5,10 +5,8 @@ namespace AppEnvironment
 {
     public interface ISystemContext
     {
-        // <gen>
         Gardalor.Config.LicParams GetLicenseParameters();
         SystemSettings GetSettings();
-        // </gen>
     }
 
     /// <summary>Server-wide settings the REST layer reads.</summary>

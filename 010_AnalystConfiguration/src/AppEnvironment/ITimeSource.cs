@@ -5,8 +5,6 @@ namespace AppEnvironment
 {
     public interface ITimeSource
     {
-        // <gen>
         void SetUtcTime(dynamic averageDateTimeOfServer);
-        // </gen>
     }
 }

@@ -8,9 +8,7 @@ namespace AppEnvironment
 
     public class InitiatorProvider
     {
-        // <gen>
         /// <summary>The initiator of an event an outside system asks for through an HTTP command (archive marks).</summary>
         public static EventInitiator CreateExternalInitiator() => EventInitiatorFactory.CreateSystemInitiator(Gardalor.SystemInitiatorTypes.External);
-        // </gen>
     }
 }

@@ -7,10 +7,8 @@ namespace AppEnvironment
 
     public class IssueCode
     {
-        // <gen>
         public static dynamic ArchiveIsBroken { get; set; }
         public static dynamic OsHighLoadCpu { get; set; }
         public static dynamic OsHighLoadMem { get; set; }
-        // </gen>
     }
 }

@@ -7,7 +7,6 @@ namespace AppEnvironment
 
     public class IssueStateConverter
     {
-        // <gen>
         public static Gardalor.SelfDiagnostics.Issues.IssueState FromIssue(Gardalor.ClientServer.SelfDiagnostics.SelfDiagnosticsIssue issue)
         {
             return new Gardalor.SelfDiagnostics.Issues.IssueState { IssueId = issue.IssueId, ServerId = issue.ServerId, StateId = issue.StateId, ObjectId = issue.ObjectId, Parameter = issue.Parameter };
@@ -17,6 +16,5 @@ namespace AppEnvironment
         {
             return new Gardalor.ClientServer.SelfDiagnostics.SelfDiagnosticsIssue { IssueId = state.IssueId, ServerId = state.ServerId, StateId = state.StateId, ObjectId = state.ObjectId, Status = state.Status?.ToString(), Parameter = state.Parameter };
         }
-        // </gen>
     }
 }

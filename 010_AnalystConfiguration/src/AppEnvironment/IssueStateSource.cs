@@ -8,12 +8,10 @@ namespace AppEnvironment
 
     public class IssueStateSource : Gardalor.SelfDiagnostics.Issues.IssueReporter
     {
-        // <gen>
         public void RemoveSdIssueState(Guid issueId, Guid serverId, Guid stateId) => States.RemoveAll(s => s.IssueId == issueId && s.ServerId == serverId && s.StateId == stateId);
         public List<Gardalor.SelfDiagnostics.Issues.IssueState> GetSelfDiagnosticsIssues() => States.ToList();
 
         public List<Gardalor.SelfDiagnostics.Issues.IssueState> States { get; } = new List<Gardalor.SelfDiagnostics.Issues.IssueState>();
         public List<Gardalor.SelfDiagnostics.Issues.IssueState> GetLocalServerSdIssuesStates() => States.ToList();
-        // </gen>
     }
 }

@@ -5,8 +5,6 @@ namespace AppEnvironment
 {
    public enum IssueStatus
     {
-        // <gen>
         Resolved,
-        // </gen>
     }
 }

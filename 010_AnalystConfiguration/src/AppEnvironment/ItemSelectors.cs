@@ -7,8 +7,6 @@ namespace AppEnvironment
 
     public class ItemSelectors
     {
-        // <gen>
         public static dynamic Strict(List<Guid> channelsList) { throw new NotImplementedException(); }
-        // </gen>
     }
 }

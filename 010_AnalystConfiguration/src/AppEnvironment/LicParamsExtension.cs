@@ -7,7 +7,6 @@ namespace AppEnvironment
 
     public class LicParamsExtension
     {
-        // <gen>
         /// <summary>The features a server's licence switches off (none known for a server without licence parameters).</summary>
         public static dynamic GetDisabledFeaturesInfo(dynamic licParams)
         {
@@ -19,6 +18,5 @@ namespace AppEnvironment
                 IsMonitoringDisabled = parameters != null && parameters.IsMonitoringDisabled,
             };
         }
-        // </gen>
     }
 }

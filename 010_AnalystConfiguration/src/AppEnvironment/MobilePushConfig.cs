@@ -7,8 +7,6 @@ namespace AppEnvironment
 
     public class MobilePushConfig
     {
-        // <gen>
         public GatewaySettings GatewaySettings { get; set; }
-        // </gen>
     }
 }

@@ -8,10 +8,8 @@ namespace AppEnvironment
 
     public class NetworkProtocolProvider
     {
-        // <gen>
         /// <summary>The protocol this server talks to other servers in: plain HTTP (no certificate is set up here).</summary>
         public static NetworkProtocol GetProtocol() => GetNetworkProtocol();
         public static NetworkProtocol GetNetworkProtocol() => NetworkProtocol.Http;
-        // </gen>
     }
 }

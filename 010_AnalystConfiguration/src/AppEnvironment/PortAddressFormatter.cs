@@ -8,7 +8,6 @@ namespace AppEnvironment
 
     public class PortAddressFormatter
     {
-        // <gen>
         public static dynamic OnlySync { get; set; }
         public static bool IsHistoricalStorage(dynamic newState) { throw new NotImplementedException(); }
         /// <summary>The base URL of a host and port: https for the secure protocols, else http.</summary>
@@ -32,6 +31,5 @@ namespace AppEnvironment
         /// <summary>This server reached on this machine at the given port.</summary>
         public static string GetLocalUrl(dynamic configServerPort) => FormatAddress("127.0.0.1", (int)configServerPort, NetworkProtocol.Http);
         public static int DefaultHttpsPort { get; set; }
-        // </gen>
     }
 }

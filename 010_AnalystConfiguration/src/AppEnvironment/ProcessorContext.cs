@@ -8,8 +8,6 @@ namespace AppEnvironment
 
     public class ProcessorContext
     {
-        // <gen>
         public ArchiveSource GetArchiveSource() { throw new NotImplementedException(); }
-        // </gen>
     }
 }

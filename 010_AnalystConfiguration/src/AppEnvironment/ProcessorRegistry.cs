@@ -8,7 +8,6 @@ namespace AppEnvironment
 
     public class ProcessorRegistry
     {
-        // <gen>
         /// <summary>The info-channel request workers running on this server (clients taking its events), by id.</summary>
         public static IEnumerable<KeyValuePair<Guid, Gardalor.Scenario.Value>> GetActiveChannelRequestWorkers()
         {
@@ -25,7 +24,6 @@ namespace AppEnvironment
 
         /// <summary>The client sessions open on this server, by id.</summary>
         public static readonly Dictionary<Guid, ClientSession> Sessions = new Dictionary<Guid, ClientSession>();
-        // </gen>
     }
 
     /// <summary>One client connected to this server; its event translator is the info channel of the client.</summary>

@@ -7,8 +7,6 @@ namespace AppEnvironment
 
     public class ProxyRequestSender
     {
-        // <gen>
         public static void Send(dynamic getRequest, dynamic responseTarget, dynamic externalUrl, int forwardTimeout, dynamic none) { throw new NotImplementedException(); }
-        // </gen>
     }
 }

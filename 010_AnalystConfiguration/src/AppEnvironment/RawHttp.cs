@@ -15,10 +15,8 @@ namespace AppEnvironment
 
     public class RawHttpRequest
     {
-        // <gen>
         /// <summary>The caller's address, or null when the request came with none.</summary>
         public RemoteEndPoint GetRemoteEndPoint() => RemoteEndPoint == null ? null : new RemoteEndPoint { Address = RemoteEndPoint.Address.ToString() };
-        // </gen>
         public RawHttpRequest(string httpMethod, Uri url, Stream body = null, IPEndPoint remoteEndPoint = null)
         {
             HttpMethod = httpMethod;
@@ -74,10 +72,8 @@ namespace AppEnvironment
 
     public class RawHttpResponse
     {
-        // <gen>
         /// <summary>Sends the body without a Content-Length, ended by closing the connection (a streamed answer).</summary>
         public object EnableContentLengthDisabling(bool disable) { ContentLengthDisabled = disable; return this; }
-        // </gen>
         public RawHttpResponse(Stream output = null)
         {
             OutputStream = output ?? new MemoryStream();

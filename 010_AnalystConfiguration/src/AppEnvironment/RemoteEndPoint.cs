@@ -7,8 +7,6 @@ namespace AppEnvironment
 
     public class RemoteEndPoint
     {
-        // <gen>
         public string Address { get; set; }
-        // </gen>
     }
 }

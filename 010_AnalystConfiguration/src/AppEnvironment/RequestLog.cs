@@ -7,10 +7,8 @@ namespace AppEnvironment
 
     public class RequestLog
     {
-        // <gen>
         /// <summary>Logs for a request processor (its type names the source).</summary>
         public static void Warning(object arg0, string arg1) { AppServices.Logger.GetLogger("Requests").Warn(arg0?.GetType().Name + ": " + arg1); }
         public static void Error(object arg0, string message) { AppServices.Logger.GetLogger("Requests").Error(arg0?.GetType().Name + ": " + message); }
-        // </gen>
     }
 }

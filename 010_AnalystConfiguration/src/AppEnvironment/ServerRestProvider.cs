@@ -8,13 +8,11 @@ namespace AppEnvironment
 
     public class ServerRestProvider
     {
-        // <gen>
         public System.Threading.Tasks.Task<bool> CanProxyRequestAsync(Gardalor.ClientServer.ServerUrls serverUrls, object options)
         {
             // A request can be proxied when the other server answers at its URL.
             return System.Threading.Tasks.Task.FromResult(AppEnvironment.ProxyRequestSession.TryReceiveObject(new rp055::ServerCore.ServerIsAvailableRequest { ServerUrls = serverUrls }) != null);
         }
-        // </gen>
         public ServerRestProvider()
         {
         }

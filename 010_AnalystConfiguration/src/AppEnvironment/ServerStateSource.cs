@@ -15,9 +15,7 @@ namespace AppEnvironment
             _serverCore = serverCore;
         }
 
-        // <gen>
         /// <summary>The running server's state, as its core keeps it.</summary>
         public ServerStates GetState() { return _serverCore.ServerState; }
-        // </gen>
     }
 }

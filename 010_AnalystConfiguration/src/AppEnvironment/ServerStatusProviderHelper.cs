@@ -21,7 +21,6 @@ namespace AppEnvironment
         private static TimeSpan _lastCpu;
         private static DateTime _lastSample;
 
-        // <gen>
         public static ServerInfo GetServerInfo(ISingleServerConfigReader _serverConfigReader, IServerStatusService _serverStatusService, IServerReserving _serverReserving, ClientRequestContext _platformServicesProvider)
         {
             var process = Process.GetCurrentProcess();
@@ -50,7 +49,6 @@ namespace AppEnvironment
                 IsReservedModeActivated = _serverReserving.IsReservedModeActived
             };
         }
-        // </gen>
 
         /// <summary>CPU use of this process in percent of the machine since the previous call (since start on the first).</summary>
         private static double SampleCpu(Process process)

@@ -7,8 +7,6 @@ namespace AppEnvironment
 
     public class StorageDiskHealth
     {
-        // <gen>
         public static int DegradedDisksCount { get; set; }
-        // </gen>
     }
 }

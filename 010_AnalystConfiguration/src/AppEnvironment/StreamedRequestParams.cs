@@ -31,13 +31,11 @@ namespace AppEnvironment
         public NetworkType NetworkType { get; set; }
         public dynamic StreamedRequest { get; set; }
 
-        // <gen>
         public Stream GetStream() { throw new NotImplementedException(); }
         public ConnectionContext GetConnection() { throw new NotImplementedException(); }
         public SecuritySettings GetSecuritySettings() { throw new NotImplementedException(); }
         public SessionContext GetSession() { throw new NotImplementedException(); }
         public ClientData ClientData { get; set; }
         public User User { get; set; }
-        // </gen>
     }
 }

@@ -7,8 +7,6 @@ namespace AppEnvironment
 
     public class TaskRunner
     {
-        // <gen>
         public static void NotifyCompleted(System.Threading.Thread thread) { }
-        // </gen>
     }
 }

@@ -7,8 +7,6 @@ namespace AppEnvironment
 
     public class ThreadContext
     {
-        // <gen>
         public static CurrentThreadInfo CurrentThreadInfo { get; set; }
-        // </gen>
     }
 }

@@ -7,7 +7,6 @@ namespace AppEnvironment
 
     public class TimeoutChecker
     {
-        // <gen>
         /// <summary>True once more than intervalMs lie between the two times (either order when bothWays).</summary>
         public static bool TimeIntervalAgreed(DateTime now, DateTime timestamp, int intervalMs, bool bothWays)
         {
@@ -18,6 +17,5 @@ namespace AppEnvironment
         public static bool IsTimeoutExpired(int startTime, int timeoutMs) => unchecked(Environment.TickCount - startTime) > timeoutMs;
         /// <summary>True when more than the timeout (ms) has passed since the tick count in start.</summary>
         public static bool NjUMWYKPNM(ref int start, int timeoutMs) => unchecked(Environment.TickCount - start) > timeoutMs;
-        // </gen>
     }
 }

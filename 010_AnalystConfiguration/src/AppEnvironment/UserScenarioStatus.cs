@@ -5,9 +5,7 @@ namespace AppEnvironment
 {
    public enum UserScenarioStatus
     {
-        // <gen>
         InvalidCommand,
         Sended,
-        // </gen>
     }
 }

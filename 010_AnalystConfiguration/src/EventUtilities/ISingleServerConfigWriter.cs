@@ -6,10 +6,8 @@ namespace EventUtilities
 {
     public interface ISingleServerConfigWriter
     {
-        // <gen>
         Guid GetServerId();
         void SaveConfig(SingleServerConfig config);
         void UpdateSingleServerConfigStorageServerUrl(SingleServerConfig localSingleServerConfig);
-        // </gen>
     }
 }

@@ -17,8 +17,6 @@ namespace Gardalor
             Value = value;
         }
 
-        // <gen>
         public T Value { get; set; }
-        // </gen>
     }
 }

@@ -5,9 +5,7 @@ namespace Gardalor
 {
    public enum RecordInitiatorTypes
     {
-        // <gen>
         Unknown,
         Scenario,
-        // </gen>
     }
 }

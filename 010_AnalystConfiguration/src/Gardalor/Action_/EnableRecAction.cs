@@ -31,8 +31,6 @@ namespace Gardalor.Action_
 
         public dynamic Scenario { get; set; }
 
-        // <gen>
         public int TimeInterval { get; set; }
-        // </gen>
     }
 }

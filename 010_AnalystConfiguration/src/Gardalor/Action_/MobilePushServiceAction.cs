@@ -20,11 +20,9 @@ namespace Gardalor.Action_
 
         public bool IsChannelIndependent => false;
 
-        // <gen>
         public List<MobilePushUser> UsersList { get; set; } = new List<MobilePushUser>();
         public string TextToSend { get; set; }
         public void AddUserByName(string userName) { UsersList.Add(new MobilePushUser { UserForPush = new Gardalor.Config.User { Name = userName } }); }
-        // </gen>
     }
 
     /// <summary>One user a push message goes to.</summary>

@@ -20,13 +20,11 @@ namespace Gardalor.Action_
 
         public bool IsChannelIndependent => false;
 
-        // <gen>
         public String AdressFrom { get; set; }
         public String AdressTo { get; set; }
         public String MailMessage { get; set; }
         public Boolean AttachFrame { get; set; }
         public Int32 ServerIndex { get; set; }
         public Boolean UseFrameFromArchive { get; set; }
-        // </gen>
     }
 }

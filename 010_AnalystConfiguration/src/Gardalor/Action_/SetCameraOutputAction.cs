@@ -20,9 +20,7 @@ namespace Gardalor.Action_
 
         public bool IsChannelIndependent => false;
 
-        // <gen>
         public Int32 PortID { get; set; }
         public Int32 Value { get; set; }
-        // </gen>
     }
 }

@@ -7,10 +7,8 @@ namespace Gardalor.ActiveDirectory
 
     public class UnionUser : Gardalor.Config.User
     {
-        // <gen>
         public Guid Id { get; set; }
         public string AccountName { get; set; }
         public dynamic Group { get; set; }
-        // </gen>
     }
 }

@@ -5,7 +5,6 @@ namespace Gardalor.Archiving
 {
    public enum ArchiveDbDataType
     {
-        // <gen>
         BOOL,
         INT,
         REAL,
@@ -16,6 +15,5 @@ namespace Gardalor.Archiving
         BLOB,
         CLOB,
         UNKNOWN,
-        // </gen>
     }
 }

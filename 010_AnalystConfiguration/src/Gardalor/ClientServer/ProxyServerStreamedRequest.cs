@@ -20,9 +20,7 @@ namespace Gardalor.ClientServer
         }
         public ServerRequest Request { get; set; }
 
-        // <gen>
         public Guid ChannelId { get; set; }
         public dynamic SubRequest { get; set; }
-        // </gen>
     }
 }

@@ -5,9 +5,7 @@ namespace Gardalor.ClientServer
 {
    public enum ServerAttachmentStatus
     {
-        // <gen>
         Attached,
         NotFound,
-        // </gen>
     }
 }

@@ -21,8 +21,6 @@ namespace Gardalor.ClientServer
         public ServerUrls _serverUrls { get; set; }
         public AuthInfo _authInfo { get; set; }
 
-        // <gen>
         public Guid ServerId { get; set; }
-        // </gen>
     }
 }

@@ -8,9 +8,7 @@ namespace Gardalor.Config
 
     public partial class LicenseCheckHelper
     {
-        // <gen>
         /// <summary>What the config uses on the server: the licence's counting (067 LicenseLimiter).</summary>
         public static LicParams GetUsedLicParams(CommonConfig config, Guid id) => app067::App.Licensing.LicenseLimiter.GetUsedLicParams(config, id);
-        // </gen>
     }
 }

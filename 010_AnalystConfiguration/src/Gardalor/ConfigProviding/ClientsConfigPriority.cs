@@ -5,8 +5,6 @@ namespace Gardalor.ConfigProviding
 {
    public enum ClientsConfigPriority
     {
-        // <gen>
         ClientsHigh,
-        // </gen>
     }
 }

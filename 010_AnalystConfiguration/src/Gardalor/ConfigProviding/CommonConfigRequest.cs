@@ -7,9 +7,7 @@ namespace Gardalor.ConfigProviding
 
     public class CommonConfigRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public string ServerUrl { get; set; }
         public ClientsConfigPriority ClientsConfigPriority { get; set; }
-        // </gen>
     }
 }

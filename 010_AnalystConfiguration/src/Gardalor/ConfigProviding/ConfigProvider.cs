@@ -20,7 +20,6 @@ namespace Gardalor.ConfigProviding
         public dynamic StorageConfigUrls { get; set; }
         public AuthInfo AuthInfo { get; set; }
 
-        // <gen>
         /// <summary>The id of the storage at StorageConfigUrls, as the storage server answers it.</summary>
         public Guid GetStorageId()
         {
@@ -34,6 +33,5 @@ namespace Gardalor.ConfigProviding
             var request = new GetStorageLocationRequest { ServerUrls = StorageConfigUrls, AuthInfo = AuthInfo };
             return (Gardalor.ClientServer.ServerLocation)AppEnvironment.ProxyRequestSession.ReceiveObject(request);
         }
-        // </gen>
     }
 }

@@ -8,9 +8,7 @@ namespace Gardalor.ConfigProviding
 
     public class EmergencyCreateStorageRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public ServerUrls NewServerUrls { get; set; }
         public Guid NewStorageId { get; set; }
-        // </gen>
     }
 }

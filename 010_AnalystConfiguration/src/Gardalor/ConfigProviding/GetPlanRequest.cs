@@ -23,9 +23,7 @@ namespace Gardalor.ConfigProviding
         public AuthInfo _authInfo { get; set; }
         public Guid ServerId { get; set; }
 
-        // <gen>
         public string ServerUrl { get; set; }
         public Guid PlanId { get; set; }
-        // </gen>
     }
 }

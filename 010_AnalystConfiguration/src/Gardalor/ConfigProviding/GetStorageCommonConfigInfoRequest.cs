@@ -16,8 +16,6 @@ namespace Gardalor.ConfigProviding
         {
         }
 
-        // <gen>
         public string ServerUrl { get; set; }
-        // </gen>
     }
 }

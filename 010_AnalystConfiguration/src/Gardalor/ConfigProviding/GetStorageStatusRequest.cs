@@ -21,7 +21,5 @@ namespace Gardalor.ConfigProviding
         public ServerUrls _serverUrls { get; set; }
         public AuthInfo _authInfo { get; set; }
 
-        // <gen>
-        // </gen>
     }
 }

@@ -7,8 +7,6 @@ namespace Gardalor.ConfigProviding
 
     public class GetTimedServersConnectionsInfoRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public string ServerUrl { get; set; }
-        // </gen>
     }
 }

@@ -5,9 +5,7 @@ namespace Gardalor.ConfigProviding
 {
     public interface IHostInfoProvider
     {
-        // <gen>
         Gardalor.ClientServer.PlatformInformation GetPlatformInformation();
         Gardalor.ClientServer.PlatformInformation CreatePlatformInformation();
-        // </gen>
     }
 }

@@ -6,8 +6,6 @@ namespace Gardalor.ConfigProviding
 {
     public interface IPortNotifier
     {
-        // <gen>
         List<RemoteConnectionInfo> Qc956FtxicT();
-        // </gen>
     }
 }

@@ -8,11 +8,9 @@ namespace Gardalor.ConfigProviding
 
     public class ModifyStorageLocationRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public ServerLocation StorageLocation { get; set; }
         public Guid StorageId { get; set; }
         public AuthInfo StorageSuperAuthInfo { get; set; }
         public string InitiatorName { get; set; }
-        // </gen>
     }
 }

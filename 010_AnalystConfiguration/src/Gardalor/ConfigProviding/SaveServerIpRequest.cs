@@ -7,10 +7,8 @@ namespace Gardalor.ConfigProviding
 
     public class SaveServerIpRequest : Gardalor.ClientServer.CommandRequest
     {
-        // <gen>
         public string ServerUrl { get; set; }
         public Guid ChangedServerId { get; set; }
         public string ChangedServerIp { get; set; }
-        // </gen>
     }
 }

@@ -25,10 +25,8 @@ namespace Gardalor.ConfigProviding
         public Guid ServerId { get; set; }
         public AuthInfo _authInfo { get; set; }
 
-        // <gen>
         public string ServerUrl { get; set; }
         public dynamic PlatformInformation { get; set; }
         public Guid ChangedServerId { get; set; }
-        // </gen>
     }
 }

@@ -31,11 +31,9 @@ namespace Gardalor.ConfigProviding
         public dynamic GetHttpsPort { get; set; }
         public AuthInfo _authInfo { get; set; }
 
-        // <gen>
         public string ServerUrl { get; set; }
         public int ChangedServerPort { get; set; }
         public int ChangedSslServerPort { get; set; }
         public Guid ChangedServerId { get; set; }
-        // </gen>
     }
 }

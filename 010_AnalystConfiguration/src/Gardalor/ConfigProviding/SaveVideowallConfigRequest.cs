@@ -8,9 +8,7 @@ namespace Gardalor.ConfigProviding
 
     public class SaveVideowallConfigRequest : Gardalor.ClientServer.CommandRequest
     {
-        // <gen>
         public string ServerUrl { get; set; }
         public VideowallConfig NewVideowallConfig { get; set; }
-        // </gen>
     }
 }

@@ -30,7 +30,6 @@ namespace Gardalor.ConfigProviding
 
         private string FileOf(Guid configId, Guid userId) => Path.Combine(Folder, configId.ToString("N") + "_" + userId.ToString("N"));
 
-        // <gen>
         /// <summary>The stored hash, or null when there is none.</summary>
         public string GetConfigHash(Guid configId, Guid id)
         {
@@ -56,6 +55,5 @@ namespace Gardalor.ConfigProviding
                 if (Directory.Exists(Folder))
                     Directory.Delete(Folder, true);
         }
-        // </gen>
     }
 }

@@ -22,7 +22,6 @@ namespace Gardalor.ConfigProviding
         public YlpCpC30jGW3GrFD3iyJ YlpCpC30jGW3GrFD3iyJ { get; set; }
         public MDXUE230CxxvLbFuxdbP MDXUE230CxxvLbFuxdbP { get; set; }
 
-        // <gen>
         /// <summary>Whether the config held names the user of these credentials as blocked (a name it does not know is no blocked user).</summary>
         public bool IsUserBlocked(Gardalor.AuthInfo authInfo)
         {
@@ -30,6 +29,5 @@ namespace Gardalor.ConfigProviding
             var user = config?.GetUserByName(authInfo.UserName);
             return user != null && user.IsBlocked;
         }
-        // </gen>
     }
 }

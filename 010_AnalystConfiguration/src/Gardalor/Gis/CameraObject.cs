@@ -7,8 +7,6 @@ namespace Gardalor.Gis
 
     public class CameraObject : BaseObject
     {
-        // <gen>
         public Guid ChannelId { get; set; }
-        // </gen>
     }
 }

@@ -7,8 +7,6 @@ namespace Gardalor.Gis
 
     public class IoObject : BaseObject
     {
-        // <gen>
         public Guid ChannelId { get; set; }
-        // </gen>
     }
 }

@@ -7,8 +7,6 @@ namespace Gardalor.MobilePush
 
     public class MobilePushDeviceInfo
     {
-        // <gen>
         public string Token { get; set; }
-        // </gen>
     }
 }

@@ -20,8 +20,6 @@ namespace Gardalor.Monitoring
         public dynamic Id { get; set; }
         public List<MonitoringServerInfo> List { get; set; }
 
-        // <gen>
         public List<dynamic> Servers { get; set; }
-        // </gen>
     }
 }

@@ -7,8 +7,6 @@ namespace Gardalor.RealTimeFrameProviding
 
     public class ChannelCommand
     {
-        // <gen>
         public Guid ChannelId { get; set; }
-        // </gen>
     }
 }

@@ -22,7 +22,6 @@ namespace Gardalor.RealTimeFrameProviding
         public bool Arg0 { get; set; }
         public bool Arg1 { get; set; }
 
-        // <gen>
         public void ExecCommand(ChannelCommand channelCommand, bool waitForResult = false) { throw new NotImplementedException(); }
         public dynamic EventReceiver { get; set; }
         public void DisableAutoStart(dynamic serverMotionDetector) { throw new NotImplementedException(); }
@@ -38,6 +37,5 @@ namespace Gardalor.RealTimeFrameProviding
         public void FullDetachFrameQueue(dynamic queueId) { throw new NotImplementedException(); }
         public Gardalor.RealTimeFrameProviding.Statistics.StreamsStatistics GetStreamsStatistics() { throw new NotImplementedException(); }
         public State State { get; set; }
-        // </gen>
     }
 }

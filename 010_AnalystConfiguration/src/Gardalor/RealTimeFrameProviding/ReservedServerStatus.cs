@@ -5,11 +5,9 @@ namespace Gardalor.RealTimeFrameProviding
 {
    public enum ReservedServerStatus
     {
-        // <gen>
         NoError,
         ServiceIsEnded,
         UnknownError,
         FrameSavingError,
-        // </gen>
     }
 }

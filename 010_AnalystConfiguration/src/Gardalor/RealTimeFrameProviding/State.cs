@@ -7,12 +7,10 @@ namespace Gardalor.RealTimeFrameProviding
 
     public class State
     {
-        // <gen>
         public bool ArchiveRec { get; set; }
         public Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.RealTimeFrameProviding.StreamState> GetStreamStateCopy() => new Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.RealTimeFrameProviding.StreamState>(StreamStates);
 
         public Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.RealTimeFrameProviding.StreamState> StreamStates { get; } = new Dictionary<Gardalor.IpDevices.ChannelStreamTypes, Gardalor.RealTimeFrameProviding.StreamState>();
         public bool IsAnalogCameraConnected { get; set; }
-        // </gen>
     }
 }

@@ -7,8 +7,6 @@ namespace Gardalor.Scenario
 
     public class ScenarioConditionComparison
     {
-        // <gen>
         public static dynamic Equal { get; set; }
-        // </gen>
     }
 }

@@ -7,8 +7,6 @@ namespace Gardalor.Scenario
 
     public class ScenarioConditionComparisonProvider
     {
-        // <gen>
         public bool IsComparisonAvailable(Gardalor.Scenario.ScenarioConditionComparison comparison, dynamic fieldDescription) { throw new NotImplementedException(); }
-        // </gen>
     }
 }

@@ -7,7 +7,6 @@ namespace Gardalor.Scenario
 
     public class Value
     {
-        // <gen>
         private readonly object _requestProcessor;
 
         /// <summary>A running request worker: the request processor serving it.</summary>
@@ -17,6 +16,5 @@ namespace Gardalor.Scenario
         }
 
         public dynamic GetRequestProcessor() { return _requestProcessor; }
-        // </gen>
     }
 }

@@ -7,10 +7,8 @@ namespace Gardalor.ClientServer.RemoteClientControl
 
     public class PerformServerInfo
     {
-        // <gen>
         public dynamic MacroscopCpu { get; set; }
         public dynamic MacroscopRam { get; set; }
         public int ThreadsCount { get; set; }
-        // </gen>
     }
 }

@@ -8,7 +8,6 @@ namespace Gardalor.ClientServer.RemoteClientControl
 
     public class ServerInfo
     {
-        // <gen>
         public DateTime ServerLatestRecordTime { get; set; }
         public string ServerVersion { get; set; }
         public dynamic MacroscopEdition { get; set; }
@@ -26,6 +25,5 @@ namespace Gardalor.ClientServer.RemoteClientControl
         public SubSystemStates SubSystemStates { get; set; }
         public ServerProblems ServerProblem { get; set; }
         public bool IsReservedModeActivated { get; set; }
-        // </gen>
     }
 }

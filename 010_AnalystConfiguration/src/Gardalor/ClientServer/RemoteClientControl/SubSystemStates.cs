@@ -7,10 +7,8 @@ namespace Gardalor.ClientServer.RemoteClientControl
 
     public class SubSystemStates
     {
-        // <gen>
         public bool ClientServerOverload { get; set; }
         public bool AnalyseSystemOverload { get; set; }
         public bool ArchiveOverload { get; set; }
-        // </gen>
     }
 }

@@ -20,8 +20,6 @@ namespace Gardalor.ClientServer.RemoteClientControl
         public ServerUrls _serverUrls { get; set; }
         public AuthInfo _authInfo { get; set; }
 
-        // <gen>
         public string ServerUrl { get; set; }
-        // </gen>
     }
 }

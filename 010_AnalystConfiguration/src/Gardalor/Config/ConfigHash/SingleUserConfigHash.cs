@@ -7,10 +7,8 @@ namespace Gardalor.Config.ConfigHash
 
     public class SingleUserConfigHash
     {
-        // <gen>
         public string HashString { get; set; }
         public Guid ConfigId { get; set; }
         public Guid UserId { get; set; }
-        // </gen>
     }
 }

@@ -10,7 +10,6 @@ namespace Gardalor.Config.XmlSerialization
 
     public class XmlConfigPreparer
     {
-        // <gen>
         /// <summary>
         /// The config as a user sees it: the servers, the channels the user may watch live or in the archive (the
         /// config's super user, no user, sees all) with their rights, and the security-object tree holding them.
@@ -42,7 +41,6 @@ namespace Gardalor.Config.XmlSerialization
                 RootSecObject = ToXml(commonConfig.ChannelsConfig.RootSecObject, visible)
             };
         }
-        // </gen>
 
         private static XmlSecObjectInfo ToXml(SecObject secObject, HashSet<Guid> visible)
         {

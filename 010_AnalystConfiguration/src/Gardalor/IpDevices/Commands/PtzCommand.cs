@@ -7,9 +7,7 @@ namespace Gardalor.IpDevices.Commands
 
     public class PtzCommand : Gardalor.RealTimeFrameProviding.ChannelCommand
     {
-        // <gen>
         public ConfigStorage.Rest.Configure.Objects.DeviceManufacturers.PtzPriorityLevel PtzPriorityLevel { get; set; }
         public dynamic PtzPriorityToken { get; set; }
-        // </gen>
     }
 }

@@ -7,8 +7,6 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
 
     public class StopPtzCommand : Gardalor.IpDevices.Commands.PtzCommand
     {
-        // <gen>
         public dynamic PtzPriorityToken { get; set; }
-        // </gen>
     }
 }

@@ -20,7 +20,6 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
         public string ChannelId { get; set; }
         public Action Arg1 { get; set; }
 
-        // <gen>
         /// <summary>Runs the action once after the timeout (ms), unless cancelled before; its failure is logged under its name.</summary>
         public void RunAfter(int timeoutMs)
         {
@@ -43,6 +42,5 @@ namespace Gardalor.RealTimeFrameProviding.Statistics
         private System.Threading.Timer _timer;
         /// <summary>Cancels the pending run.</summary>
         public void Cancel() { _timer?.Dispose(); _timer = null; }
-        // </gen>
     }
 }

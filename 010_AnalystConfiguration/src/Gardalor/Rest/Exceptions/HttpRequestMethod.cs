@@ -5,7 +5,6 @@ namespace Gardalor.Rest.Exceptions
 {
    public enum HttpRequestMethod
     {
-        // <gen>
         GET,
         POST,
         PUT,
@@ -14,6 +13,5 @@ namespace Gardalor.Rest.Exceptions
         Post,
         Put,
         Delete,
-        // </gen>
     }
 }

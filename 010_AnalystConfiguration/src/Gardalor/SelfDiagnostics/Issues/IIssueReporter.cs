@@ -5,9 +5,7 @@ namespace Gardalor.SelfDiagnostics.Issues
 {
     public interface IIssueReporter
     {
-        // <gen>
         object AddSelfDiagnosticsIssue(IssueState arg0);
         object RegisterSelfDiagnosticsStateIfChanged(IssueState arg0);
-        // </gen>
     }
 }

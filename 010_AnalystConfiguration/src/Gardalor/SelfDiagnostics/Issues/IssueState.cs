@@ -18,13 +18,11 @@ namespace Gardalor.SelfDiagnostics.Issues
 
         public dynamic OsHighLoadMem { get; set; }
 
-        // <gen>
         public string ObjectId { get; set; }
         public Guid IssueId { get; set; }
         public Guid ServerId { get; set; }
         public Guid StateId { get; set; }
         public dynamic Status { get; set; }
         public string Parameter { get; set; }
-        // </gen>
     }
 }

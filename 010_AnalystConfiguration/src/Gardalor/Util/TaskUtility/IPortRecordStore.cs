@@ -6,9 +6,7 @@ namespace Gardalor.Util.TaskUtility
 {
     public interface IPortRecordStore
     {
-        // <gen>
         bool HasChanges(CommonConfig config);
         void ApplyTo(CommonConfig config);
-        // </gen>
     }
 }

@@ -7,13 +7,11 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
     public class ClientSideProcessor : RemoteCommandProcessor
     {
-        // <gen>
         public string Hostname { get; set; }
         public Guid Id { get; set; }
         public dynamic Monitor { get; set; }
         public string ClientLogin { get; set; }
         public Guid MonitorId { get; set; }
         public bool DisableDeliveryNotification { get; set; }
-        // </gen>
     }
 }

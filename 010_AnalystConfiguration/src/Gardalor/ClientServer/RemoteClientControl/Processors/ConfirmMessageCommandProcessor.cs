@@ -7,10 +7,8 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
     public class ConfirmMessageCommandProcessor : ClientSideProcessor
     {
-        // <gen>
         public Guid MonitorId { get; set; }
         public Guid MessageId { get; set; }
         public Guid ReceiverId { get; set; }
-        // </gen>
     }
 }

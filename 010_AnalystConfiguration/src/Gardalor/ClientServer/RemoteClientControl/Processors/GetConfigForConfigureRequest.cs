@@ -7,8 +7,6 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
     public class GetConfigForConfigureRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public string ServerUrl { get; set; }
-        // </gen>
     }
 }

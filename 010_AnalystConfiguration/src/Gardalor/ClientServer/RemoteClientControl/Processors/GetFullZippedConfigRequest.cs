@@ -8,7 +8,6 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
     public class GetFullZippedConfigRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public GetFullZippedConfigRequest()
         {
         }
@@ -16,6 +15,5 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
         public GetFullZippedConfigRequest(ServerUrls serverUrls, AuthInfo authInfo) : base(serverUrls, authInfo)
         {
         }
-        // </gen>
     }
 }

@@ -7,9 +7,7 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
     public class GetMonitorInfoProcessor : ClientSideProcessor
     {
-        // <gen>
         public Guid MonitorId { get; set; }
         public string Hostname { get; set; }
-        // </gen>
     }
 }

@@ -7,9 +7,7 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
     public class GetNonExistedPlansRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public string ServerUrl { get; set; }
         public List<Guid> PlansIds { get; set; }
-        // </gen>
     }
 }

@@ -7,10 +7,8 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
     public class RemoteClientCommandResult
     {
-        // <gen>
         public Exception ExecutionException { get; set; }
         public dynamic ResultObject { get; set; }
         public Guid RemoteClientCommandId { get; set; }
-        // </gen>
     }
 }

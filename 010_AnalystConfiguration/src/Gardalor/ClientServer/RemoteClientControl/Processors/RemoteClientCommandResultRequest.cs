@@ -7,8 +7,6 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
     public class RemoteClientCommandResultRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public RemoteClientCommandResult RemoteClientCommandResult { get; set; }
-        // </gen>
     }
 }

@@ -7,8 +7,6 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
     public class SelfDiagnosticsForceRemoveIssueRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public dynamic SelfDiagnosticsIssue { get; set; }
-        // </gen>
     }
 }

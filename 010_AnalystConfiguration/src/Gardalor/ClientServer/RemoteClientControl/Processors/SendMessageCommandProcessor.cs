@@ -7,9 +7,7 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
     public class SendMessageCommandProcessor : ClientSideProcessor
     {
-        // <gen>
         public Guid MonitorId { get; set; }
         public MessengerMessage Message { get; set; }
-        // </gen>
     }
 }

@@ -7,10 +7,8 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
     public class SendMessageRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public MessengerMessage Message { get; set; }
         public Guid MonitorId { get; set; }
-        // </gen>
     }
 
     /// <summary>A message for operator workstations: its text and who gets it.</summary>

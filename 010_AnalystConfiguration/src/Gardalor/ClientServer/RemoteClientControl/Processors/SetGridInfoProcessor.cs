@@ -18,8 +18,6 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
         public dynamic GridInfo { get; set; }
 
-        // <gen>
         public Guid MonitorId { get; set; }
-        // </gen>
     }
 }

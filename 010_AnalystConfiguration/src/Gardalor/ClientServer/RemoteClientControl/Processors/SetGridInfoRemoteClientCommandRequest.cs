@@ -7,9 +7,7 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
     public class SetGridInfoRemoteClientCommandRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public dynamic GridInfo { get; set; }
         public Guid MonitorId { get; set; }
-        // </gen>
     }
 }

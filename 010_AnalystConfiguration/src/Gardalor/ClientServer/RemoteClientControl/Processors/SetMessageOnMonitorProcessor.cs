@@ -7,9 +7,7 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
     public class SetMessageOnMonitorProcessor : ClientSideProcessor
     {
-        // <gen>
         public Guid MonitorId { get; set; }
         public string Message { get; set; }
-        // </gen>
     }
 }

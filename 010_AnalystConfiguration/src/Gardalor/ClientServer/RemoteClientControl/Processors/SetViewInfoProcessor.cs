@@ -18,8 +18,6 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
         public dynamic ViewInfo { get; set; }
 
-        // <gen>
         public Guid MonitorId { get; set; }
-        // </gen>
     }
 }

@@ -7,9 +7,7 @@ namespace Gardalor.ClientServer.RemoteClientControl.Processors
 
     public class SetViewInfoRemoteClientCommandRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public dynamic ViewInfo { get; set; }
         public Guid MonitorId { get; set; }
-        // </gen>
     }
 }

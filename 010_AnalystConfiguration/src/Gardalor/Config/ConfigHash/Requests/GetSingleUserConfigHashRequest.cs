@@ -8,7 +8,5 @@ namespace Gardalor.Config.ConfigHash.Requests
 
     public class GetSingleUserConfigHashRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
-        // </gen>
     }
 }

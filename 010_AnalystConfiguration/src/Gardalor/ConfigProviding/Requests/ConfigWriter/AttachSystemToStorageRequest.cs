@@ -8,9 +8,7 @@ namespace Gardalor.ConfigProviding.Requests.ConfigWriter
 
     public class AttachSystemToStorageRequest : Gardalor.ClientServer.CommandRequest
     {
-        // <gen>
         public string ServerUrl { get; set; }
         public CommonConfig AttachedConfig { get; set; }
-        // </gen>
     }
 }

@@ -7,9 +7,7 @@ namespace Gardalor.ConfigProviding.Requests.ConfigWriter
 
     public class ChangeUserPasswordRequest : Gardalor.ClientServer.CommandRequest
     {
-        // <gen>
         public AuthInfo OldAuthInfo { get; set; }
         public string NewPassword { get; set; }
-        // </gen>
     }
 }

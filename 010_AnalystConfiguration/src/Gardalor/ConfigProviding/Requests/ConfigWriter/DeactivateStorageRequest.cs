@@ -7,7 +7,5 @@ namespace Gardalor.ConfigProviding.Requests.ConfigWriter
 
     public class DeactivateStorageRequest : Gardalor.ClientServer.CommandRequest
     {
-        // <gen>
-        // </gen>
     }
 }

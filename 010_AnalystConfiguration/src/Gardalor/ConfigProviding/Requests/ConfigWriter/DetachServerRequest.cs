@@ -7,9 +7,7 @@ namespace Gardalor.ConfigProviding.Requests.ConfigWriter
 
     public class DetachServerRequest : Gardalor.ClientServer.CommandRequest
     {
-        // <gen>
         public string ServerUrl { get; set; }
         public Guid ServerId { get; set; }
-        // </gen>
     }
 }

@@ -8,9 +8,7 @@ namespace Gardalor.ConfigProviding.Requests.ConfigWriter
 
     public class SaveConfigRequest : Gardalor.ClientServer.CommandRequest
     {
-        // <gen>
         public CommonConfig CommonConfig { get; set; }
         public string ServerUrl { get; set; }
-        // </gen>
     }
 }

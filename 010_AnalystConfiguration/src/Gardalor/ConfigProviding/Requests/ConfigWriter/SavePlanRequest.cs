@@ -9,7 +9,6 @@ namespace Gardalor.ConfigProviding.Requests.ConfigWriter
 
     public class SavePlanRequest : Gardalor.ClientServer.CommandRequest
     {
-        // <gen>
         public SavePlanRequest()
         {
         }
@@ -21,6 +20,5 @@ namespace Gardalor.ConfigProviding.Requests.ConfigWriter
         }
         public byte[] DataArray { get; set; }
         public Guid PlanId { get; set; }
-        // </gen>
     }
 }

@@ -8,10 +8,8 @@ namespace Gardalor.ConfigProviding.Requests.ConfigWriter
 
     public class SaveServerNetworkInfoRequest : Gardalor.ClientServer.CommandRequest
     {
-        // <gen>
         public string ServerUrl { get; set; }
         public Guid ChangedServerId { get; set; }
         public ServerNetworkInfo ServerNetworkInfo { get; set; }
-        // </gen>
     }
 }

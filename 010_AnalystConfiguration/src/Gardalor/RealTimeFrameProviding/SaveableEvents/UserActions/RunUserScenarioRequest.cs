@@ -7,9 +7,7 @@ namespace Gardalor.RealTimeFrameProviding.SaveableEvents.UserActions
 
     public class RunUserScenarioRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public Guid ChannelId { get; set; }
         public Guid ScenarioId { get; set; }
-        // </gen>
     }
 }

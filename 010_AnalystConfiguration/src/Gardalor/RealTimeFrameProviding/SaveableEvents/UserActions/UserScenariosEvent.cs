@@ -7,9 +7,7 @@ namespace Gardalor.RealTimeFrameProviding.SaveableEvents.UserActions
 
     public class UserScenariosEvent : Gardalor.RealTimeFrameProviding.RawEvent
     {
-        // <gen>
         public dynamic UserScenario { get; set; }
         public dynamic UserInitiator { get; set; }
-        // </gen>
     }
 }

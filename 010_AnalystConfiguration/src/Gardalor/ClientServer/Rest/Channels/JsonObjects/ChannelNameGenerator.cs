@@ -22,7 +22,6 @@ namespace Gardalor.ClientServer.Rest.Channels.JsonObjects
 
         public dynamic ChannelsConfig { get; set; }
 
-        // <gen>
         /// <summary>
         /// The default name template ("Camera") with the lowest number no channel of the config, nor one named
         /// by this generator, carries (Camera 1, Camera 2 ...).
@@ -41,6 +40,5 @@ namespace Gardalor.ClientServer.Rest.Channels.JsonObjects
         }
 
         public void AddChannelToChannelToNameMap(dynamic channel) => _channelToName[(Guid)channel.Id] = (string)channel.Name;
-        // </gen>
     }
 }

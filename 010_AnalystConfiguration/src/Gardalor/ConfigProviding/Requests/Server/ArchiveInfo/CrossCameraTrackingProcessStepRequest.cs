@@ -7,8 +7,6 @@ namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
 
     public class CrossCameraTrackingProcessStepRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public SearchParameters SearchParams { get; set; } = new SearchParameters();
-        // </gen>
     }
 }

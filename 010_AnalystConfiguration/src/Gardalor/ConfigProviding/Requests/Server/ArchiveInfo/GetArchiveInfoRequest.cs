@@ -7,8 +7,6 @@ namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
 
     public class GetArchiveInfoRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public string ServerUrl { get; set; }
-        // </gen>
     }
 }

@@ -7,8 +7,6 @@ namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
 
     public class ProxyDeviceArchiveFramesRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public Guid ChannelId { get; set; }
-        // </gen>
     }
 }

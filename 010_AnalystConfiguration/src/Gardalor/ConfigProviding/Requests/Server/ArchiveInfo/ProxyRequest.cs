@@ -7,10 +7,8 @@ namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
 
     public class ProxyRequest : Gardalor.ClientServer.ServerRequest
     {
-        // <gen>
         public Guid ChannelId { get; set; }
         public bool IsVideo { get; set; }
         public AnalystConfiguration.ChannelStreamTypes StreamType { get; set; }
-        // </gen>
     }
 }

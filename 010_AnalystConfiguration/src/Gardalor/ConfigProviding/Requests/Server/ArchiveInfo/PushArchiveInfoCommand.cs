@@ -8,9 +8,7 @@ namespace Gardalor.ConfigProviding.Requests.Server.ArchiveInfo
 
     public class PushArchiveInfoCommand : Gardalor.ClientServer.CommandRequest
     {
-        // <gen>
         public Guid ServerId { get; set; }
         public ArchiveServerInfo ArchiveServerInfo { get; set; }
-        // </gen>
     }
 }
