@@ -170,7 +170,7 @@ namespace AnalystConfiguration
                 var serverSerializedStr = RemoteClientLookup.IYdut7ZDsC(serverRemoteClientsInfo);
                 try
                 {
-                    this.serverProvidingService.StorageConnector().kwYAT3Epuja().TYoAasuoymt(
+                    this.serverProvidingService.StorageConnector().CreateStorageSession().SetServerLabel(
                         serverSerializedStr,
                         serverGuid);
                 }

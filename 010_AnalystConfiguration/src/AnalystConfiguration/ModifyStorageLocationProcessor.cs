@@ -44,7 +44,7 @@ namespace AnalystConfiguration
 					StorageLoggers.ServerLogger().VeK570Na9GU("ModifyStorageLocation from ModifyStorageLocationRequestProcessor " + args.InitiatorName + " : " + storageInfo.StorageUrl);
 					storageConnector.ConnectStorage(args.AuthInfo, storageInfo);
 					if (!storageConnector.IsStorageEnabled())
-						serverContext.ConfigObserver().JKlATnxl366();
+						serverContext.ConfigObserver().ClearAllServers();
 				}
 				catch (ConfigStorageAuthException)
 				{
