@@ -160,7 +160,7 @@ namespace ArchiveStorage
                     {
                         ReadStream.Position = position;
                     }
-                    if (item.JQj322XKCad(ReadStream) > 0)
+                    if (item.ReadFrom(ReadStream) > 0)
                     {
                         return item;
                     }
@@ -203,7 +203,7 @@ namespace ArchiveStorage
                         ArchiveHeaderRecord headerRecord = new ArchiveHeaderRecord();
                         // An all-zero block is treated as damaged even before parsing, so
                         // zero-filled space never yields a header record.
-                        if (Gardalor.Util.EqualityHelper.IsBytesEmpty(array) || !headerRecord.Hyf32tcSeyn(array, 0))
+                        if (Gardalor.Util.EqualityHelper.IsBytesEmpty(array) || !headerRecord.TryReadFrom(array, 0))
                         {
                             LogManager.tVbRvDa778("Could not read a damaged headline from the disk.");
                             return null;
@@ -249,7 +249,7 @@ namespace ArchiveStorage
                     {
                         WriteStream.Position = Header.FilePosition;
                     }
-                    num = item.sWf32RJiIDL(WriteStream);
+                    num = item.WriteTo(WriteStream);
                 }
                 catch (IOException ex)
                 {

@@ -134,7 +134,7 @@ namespace AnalystConfiguration
         /// <returns>List RemoteConnectionInfo</returns>
         private List<RemoteConnectionInfo> GetListInfoAboutConsoleClients()
         {
-            return this.clientProvidingService.Qc956FtxicT()
+            return this.clientProvidingService.GetClientConnections()
                 .Where(clientInfo =>
                     clientInfo.ClientType == ClientType.Console || clientInfo.ClientType == ClientType.VideowallConsole).ToList();
         }
@@ -167,7 +167,7 @@ namespace AnalystConfiguration
                     serverGuid,
                     remoteClientsInfoList.ToList(),
                     consoleClientsInfoList);
-                var serverSerializedStr = RemoteClientLookup.IYdut7ZDsC(serverRemoteClientsInfo);
+                var serverSerializedStr = RemoteClientLookup.SerializeObject(serverRemoteClientsInfo);
                 try
                 {
                     this.serverProvidingService.StorageConnector().CreateStorageSession().SetServerLabel(

@@ -37,7 +37,7 @@ namespace AnalystConfiguration
 			if (ChannelId == Guid.Empty)
 				return false;
 			var channelData = GetConfigReader().GetCommonConfig()?.ChannelsConfig.GetChannel(ChannelId);
-			if (channelData == null || channelData.IsDisabled || !ChannelEventPublisher.IF3EEo43iI(ChannelId))
+			if (channelData == null || channelData.IsDisabled || !ChannelEventPublisher.IsLocalChannel(ChannelId))
 				return false;
 
 			DateTime eventDateTime;
@@ -59,7 +59,7 @@ namespace AnalystConfiguration
 
 				RawEvent rawEvent = CreateRawEvent();
 				rawEvent.Comment = Reason;
-				CoreEvent coreEvent = CoreEvent.CreateChannelEvent(ChannelId, rawEvent, EventInitiatorFactory.MYCgUZDTBf(SystemInitiatorTypes.External), EventCategories.Any);
+				CoreEvent coreEvent = CoreEvent.CreateChannelEvent(ChannelId, rawEvent, EventInitiatorFactory.CreateSystemInitiator(SystemInitiatorTypes.External), EventCategories.Any);
 				serverEventReceiver.GenerateEvent(coreEvent);
 			}
 

@@ -30,7 +30,7 @@ namespace AnalystConfiguration
 				return false;
 
 			var channelData = GetConfigReader().GetCommonConfig()?.ChannelsConfig.GetChannel(ChannelId);
-			if (channelData == null || channelData.IsDisabled || !ChannelEventPublisher.IF3EEo43iI(ChannelId))
+			if (channelData == null || channelData.IsDisabled || !ChannelEventPublisher.IsLocalChannel(ChannelId))
 				return false;
 			return true;
 		}
@@ -53,7 +53,7 @@ namespace AnalystConfiguration
 			{
 
 				RawEvent rawEvent = CreateRawEvent();
-				CoreEvent coreEvent = CoreEvent.CreateChannelEvent(ChannelId, rawEvent, EventInitiatorFactory.MYCgUZDTBf(SystemInitiatorTypes.External), EventCategories.Any);
+				CoreEvent coreEvent = CoreEvent.CreateChannelEvent(ChannelId, rawEvent, EventInitiatorFactory.CreateSystemInitiator(SystemInitiatorTypes.External), EventCategories.Any);
 				serverEventReceiver.GenerateEvent(coreEvent);
 			}
 

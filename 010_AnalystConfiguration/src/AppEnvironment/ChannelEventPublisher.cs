@@ -27,7 +27,6 @@ namespace AppEnvironment
         }
         /// <summary>True when the channel runs on this server (a live channel of it); else the request goes to its server.</summary>
         public static bool IsLocalChannel(Guid getChannelId) => FindChannel(getChannelId) != null;
-        public static bool IF3EEo43iI(Guid channelId) => IsLocalChannel(channelId);
         /// <summary>This server's id: the first server of its stored settings (029 SingleServerConfigReader), empty while there are none.</summary>
         public static Guid GetServerId()
         {

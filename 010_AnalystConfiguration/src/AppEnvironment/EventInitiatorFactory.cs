@@ -9,8 +9,7 @@ namespace AppEnvironment
 
     public class EventInitiatorFactory
     {
-        /// <summary>The initiator of an event the server raises itself, of the given kind (the form the external-event commands call).</summary>
-        public static EventInitiator MYCgUZDTBf(Gardalor.SystemInitiatorTypes external) => CreateSystemInitiator(external);
+        /// <summary>The initiator of an event the server raises itself, of the given kind.</summary>
         public static EventInitiator CreateSystemInitiator(Gardalor.SystemInitiatorTypes remoteStorageServer) => new SystemInitiator(remoteStorageServer);
     }
 }

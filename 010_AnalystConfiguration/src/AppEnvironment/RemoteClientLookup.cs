@@ -8,9 +8,6 @@ namespace AppEnvironment
     {
         public static string SerializeObject(object value) => JsonConvert.SerializeObject(value);
 
-        /// <summary>The JSON form of a server's clients info, as stored in the storage.</summary>
-        public static string IYdut7ZDsC(object value) => SerializeObject(value);
-
         public static T Deserialize<T>(string json) => JsonConvert.DeserializeObject<T>(json);
 
         public static T BuildObject<T>(string json) => Deserialize<T>(json);

@@ -55,7 +55,7 @@ namespace ArchiveCommon
         /// <summary>
         /// Reads a header from the bytes at offset; false when they hold no header.
         /// </summary>
-        public bool Hyf32tcSeyn(byte[] bytes, int offset)
+        public bool TryReadFrom(byte[] bytes, int offset)
         {
             if (bytes == null || bytes.Length - offset < HeaderSize || BitConverter.ToInt32(bytes, offset) != Marker)
                 return false;

@@ -37,10 +37,10 @@ namespace ArchiveCommon
         /// Reads the record at the stream's position; returns the bytes read, 0 when there is no
         /// record there.
         /// </summary>
-        public int JQj322XKCad(Stream stream)
+        public int ReadFrom(Stream stream)
         {
             var head = new byte[ArchiveHeaderRecord.HeaderSize];
-            if (stream.Read(head, 0, head.Length) != head.Length || !Header.Hyf32tcSeyn(head, 0))
+            if (stream.Read(head, 0, head.Length) != head.Length || !Header.TryReadFrom(head, 0))
                 return 0;
             byte[] additional = null;
             if (Header.AdditionalDataLength > 0)
@@ -63,7 +63,7 @@ namespace ArchiveCommon
         /// <summary>
         /// Writes the record at the stream's position; returns the bytes written.
         /// </summary>
-        public int sWf32RJiIDL(Stream stream)
+        public int WriteTo(Stream stream)
         {
             byte[] additional = Frame.GetAdditionalData();
             byte[] data = Frame.UndecodedRefData?.GetPixels() ?? new byte[0];

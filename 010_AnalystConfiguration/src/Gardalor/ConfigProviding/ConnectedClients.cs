@@ -11,7 +11,7 @@ namespace Gardalor.ConfigProviding
     /// </summary>
     public class ConnectedClients : IPortNotifier
     {
-        public List<RemoteConnectionInfo> Qc956FtxicT() =>
+        public List<RemoteConnectionInfo> GetClientConnections() =>
             ProcessorRegistry.GetAllSessions().Values
                 .Select(session => session.GetEventTranslator() as IRequestProcessorInfo)
                 .Where(client => client != null)

@@ -6,6 +6,6 @@ namespace Gardalor.ConfigProviding
 {
     public interface IPortNotifier
     {
-        List<RemoteConnectionInfo> Qc956FtxicT();
+        List<RemoteConnectionInfo> GetClientConnections();
     }
 }
