@@ -168,13 +168,13 @@ namespace ArchiveStorage
                 }
                 catch (IOException ex)
                 {
-                    LogManager.ExmRWlpQOA(ex, "I / O error when reading archive data from the file.The file will be closed.");
+                    LogManager.LogException(ex, "I / O error when reading archive data from the file.The file will be closed.");
                     CloseReader();
                     return null;
                 }
                 catch (Exception ex2)
                 {
-                    LogManager.ExmRWlpQOA(ex2, "Error reading archive data from an archive file.");
+                    LogManager.LogException(ex2, "Error reading archive data from an archive file.");
                     return null;
                 }
             }
@@ -214,13 +214,13 @@ namespace ArchiveStorage
                 }
                 catch (IOException ex)
                 {
-                    LogManager.ExmRWlpQOA(ex, "I / O error when reading an archive header from the file.The file will be closed.");
+                    LogManager.LogException(ex, "I / O error when reading an archive header from the file.The file will be closed.");
                     CloseReader();
                     return null;
                 }
                 catch (Exception ex2)
                 {
-                    LogManager.ExmRWlpQOA(ex2, "");
+                    LogManager.LogException(ex2, "");
                     return null;
                 }
             }
@@ -253,13 +253,13 @@ namespace ArchiveStorage
                 }
                 catch (IOException ex)
                 {
-                    LogManager.ExmRWlpQOA(ex, "I / O error when recording an archive header from the file.The file will be closed.");
+                    LogManager.LogException(ex, "I / O error when recording an archive header from the file.The file will be closed.");
                     CloseWriter();
                     return null;
                 }
                 catch (Exception ex2)
                 {
-                    LogManager.ExmRWlpQOA(ex2, "Error when writing archive data into an archive file.");
+                    LogManager.LogException(ex2, "Error when writing archive data into an archive file.");
                     num = 0;
                     WriteStream.Position = value;
                 }
@@ -300,13 +300,13 @@ namespace ArchiveStorage
                 }
                 catch (IOException ex)
                 {
-                    LogManager.ExmRWlpQOA(ex, "I / O error when recording raw archive data from the file.The file will be closed.");
+                    LogManager.LogException(ex, "I / O error when recording raw archive data from the file.The file will be closed.");
                     CloseWriter();
                     return false;
                 }
                 catch (Exception ex2)
                 {
-                    LogManager.ExmRWlpQOA(ex2, "Error when writing raw data into an archive file.");
+                    LogManager.LogException(ex2, "Error when writing raw data into an archive file.");
                     WriteStream.Position = this.Header.FilePosition;
                     return false;
                 }
@@ -344,13 +344,13 @@ namespace ArchiveStorage
                 }
                 catch (IOException ex)
                 {
-                    LogManager.ExmRWlpQOA(ex, "I / O error when recording a prefix of an archive file.The file will be closed.");
+                    LogManager.LogException(ex, "I / O error when recording a prefix of an archive file.The file will be closed.");
                     CloseWriter();
                     return false;
                 }
                 catch (Exception ex2)
                 {
-                    LogManager.ExmRWlpQOA(ex2, "Error recording the beginning of the title archive file.");
+                    LogManager.LogException(ex2, "Error recording the beginning of the title archive file.");
                     return false;
                 }
                 finally
@@ -393,13 +393,13 @@ namespace ArchiveStorage
                 }
                 catch (IOException ex)
                 {
-                    LogManager.ExmRWlpQOA(ex, "I / O error when checking the correctness of the file header.The file will be closed.");
+                    LogManager.LogException(ex, "I / O error when checking the correctness of the file header.The file will be closed.");
                     CloseReader();
                     return false;
                 }
                 catch (Exception ex2)
                 {
-                    LogManager.ExmRWlpQOA(ex2, "Error checking for the correctness of the title archive file.");
+                    LogManager.LogException(ex2, "Error checking for the correctness of the title archive file.");
                     return false;
                 }
                 IsVerified = true;
@@ -422,7 +422,7 @@ namespace ArchiveStorage
             }
             catch (Exception ex)
             {
-                LogManager.ExmRWlpQOA(ex, "Error closing an archive file.");
+                LogManager.LogException(ex, "Error closing an archive file.");
             }
         }
 
@@ -462,7 +462,7 @@ namespace ArchiveStorage
                 }
                 catch (Exception ex)
                 {
-                    LogManager.ExmRWlpQOA(ex, "");
+                    LogManager.LogException(ex, "");
                     return;
                 }
 

@@ -406,7 +406,7 @@ namespace ArchiveStorage
 					}
 					catch (Exception exp)
 					{
-						ArchiveCommon.LogManager.ExmRWlpQOA(exp, "Error while saving data in database.");
+						ArchiveCommon.LogManager.LogException(exp, "Error while saving data in database.");
 					}
 				}
 				try
@@ -474,7 +474,7 @@ namespace ArchiveStorage
 						}
 						catch (Exception exp)
 						{
-							ArchiveCommon.LogManager.ExmRWlpQOA(exp, "Error while saving data in database.");
+							ArchiveCommon.LogManager.LogException(exp, "Error while saving data in database.");
 						}
 						aa = recordQueue.Dequeue();
 						ibA++;
@@ -487,13 +487,13 @@ namespace ArchiveStorage
                 }
 				catch (Exception exp)
 				{
-					ArchiveCommon.LogManager.ExmRWlpQOA(exp, "Error when the flow is completed, which is saved by data in the database.");
+					ArchiveCommon.LogManager.LogException(exp, "Error when the flow is completed, which is saved by data in the database.");
 				}
 
 			}
 			catch (Exception exp)
 			{
-				ArchiveCommon.LogManager.ExmRWlpQOA(exp, "");
+				ArchiveCommon.LogManager.LogException(exp, "");
 			}
 
 		}
@@ -624,7 +624,7 @@ namespace ArchiveStorage
 								}
 								catch (Exception exp)
 								{
-									ArchiveCommon.LogManager.ExmRWlpQOA(exp, "dfkdfkgmdudfuidfkk");
+									ArchiveCommon.LogManager.LogException(exp, "dfkdfkgmdudfuidfkk");
 								}
 							}
 						}

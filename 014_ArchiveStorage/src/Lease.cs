@@ -79,7 +79,7 @@ namespace ArchiveStorage
         {
             lock (syncRoot)
             {
-                if (TimeHelper.wgrMvmycGa(DateTime.UtcNow, createdAt, lifetimeMs, true))
+                if (TimeHelper.IsTimeoutExpired(DateTime.UtcNow, createdAt, lifetimeMs, true))
                 {
                     expired = true;
                 }

@@ -172,7 +172,7 @@ namespace ArchiveStorage
 
                 if (cooldownStart.HasValue)
                 {
-                    if (TimeHelper.wgrMvmycGa(DateTime.UtcNow, cooldownStart.Value, 120000, true))
+                    if (TimeHelper.IsTimeoutExpired(DateTime.UtcNow, cooldownStart.Value, 120000, true))
                     {
                         cooldownStart = null;
                     }

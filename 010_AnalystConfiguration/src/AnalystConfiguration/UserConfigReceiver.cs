@@ -262,7 +262,7 @@ namespace AnalystConfiguration
                 }
                 catch (Exception ex)
                 {
-                    ErrorLog.ExmRWlpQOA(ex, $"Error when receiving a single-user configuration for a user: {current?.AuthInfo().UserName}");
+                    ErrorLog.LogException(ex, $"Error when receiving a single-user configuration for a user: {current?.AuthInfo().UserName}");
                 }
                 finally
                 {

@@ -324,7 +324,7 @@ namespace AnalystConfiguration
             // читаем из очереди, пока не вылетет Timeout или не появится тот тип, который ждём 
             var rEvent = eventQueue.Dequeue(5000);
             var tick = Environment.TickCount;
-            while (rEvent != null && !TimeoutChecker.NjUMWYKPNM(ref tick, 15000))
+            while (rEvent != null && !TimeoutChecker.HasTimedOut(ref tick, 15000))
             {
                 if (rEvent.RawEvent.GetType() == expectedType)
                     break;

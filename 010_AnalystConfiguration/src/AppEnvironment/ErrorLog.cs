@@ -45,7 +45,6 @@ namespace AppEnvironment
         public static void WriteException(Exception exception, string message) { Main.Error(exception, message); }
         public static void AddException(Exception exception, string message) { Main.Error(exception, message); }
         public static void Handle(Exception exception, string message) { Main.Error(exception, message); }
-        public static void ExmRWlpQOA(Exception exception, string message) { Main.Error(exception, message); }
 
         public static void LogToFileAndEventLogIfFirstOccurs(Exception exception, string message)
         {

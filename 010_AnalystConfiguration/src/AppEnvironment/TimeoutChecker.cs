@@ -16,6 +16,6 @@ namespace AppEnvironment
         /// <summary>True once more than timeoutMs passed since startTime (an Environment.TickCount).</summary>
         public static bool IsTimeoutExpired(int startTime, int timeoutMs) => unchecked(Environment.TickCount - startTime) > timeoutMs;
         /// <summary>True when more than the timeout (ms) has passed since the tick count in start.</summary>
-        public static bool NjUMWYKPNM(ref int start, int timeoutMs) => unchecked(Environment.TickCount - start) > timeoutMs;
+        public static bool HasTimedOut(ref int start, int timeoutMs) => unchecked(Environment.TickCount - start) > timeoutMs;
     }
 }

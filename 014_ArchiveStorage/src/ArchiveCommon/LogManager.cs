@@ -47,8 +47,6 @@ namespace ArchiveCommon
 
         public static void TryToLog(Exception exception, string message) => errors.TryToLog(exception, message);
 
-        public static void ExmRWlpQOA(Exception exception, string message) => errors.LogException(exception, message);
-
         public static void EventFileWriteAndRaise(Exception exception, string message) => errors.LogException(exception, message);
 
         public static void AddMessage(Exception exception, string message) => errors.LogException(exception, message);

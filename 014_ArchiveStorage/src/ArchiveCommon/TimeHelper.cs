@@ -98,7 +98,5 @@ namespace ArchiveCommon
         public static bool IsTimeEvent(DateTime now, DateTime start, double timeoutMs, bool orClockBack = false) => IsTimeoutExpired(now, start, timeoutMs, orClockBack);
 
         public static bool IsNextDayFinal(DateTime now, DateTime start, double timeoutMs, bool orClockBack = false) => IsTimeoutExpired(now, start, timeoutMs, orClockBack);
-
-        public static bool wgrMvmycGa(DateTime now, DateTime start, double timeoutMs, bool orClockBack = false) => IsTimeoutExpired(now, start, timeoutMs, orClockBack);
     }
 }
