@@ -151,7 +151,7 @@ namespace ArchiveStorage
                 {
                     if (!OpenForReading())
                     {
-                        LogManager.tVbRvDa778("Error when opening an archive file for reading.");
+                        LogManager.LogErrorMessage("Error when opening an archive file for reading.");
                         return null;
                     }
                     // Reads share one stream position, so it is set under ReadLock before every
@@ -188,7 +188,7 @@ namespace ArchiveStorage
                 {
                     if (!OpenForReading())
                     {
-                        LogManager.tVbRvDa778("Error when opening an archive file for reading.");
+                        LogManager.LogErrorMessage("Error when opening an archive file for reading.");
                         return null;
                     }
                     // A short read near the end of the file returns null without logging, the same
@@ -205,7 +205,7 @@ namespace ArchiveStorage
                         // zero-filled space never yields a header record.
                         if (Gardalor.Util.EqualityHelper.IsBytesEmpty(array) || !headerRecord.TryReadFrom(array, 0))
                         {
-                            LogManager.tVbRvDa778("Could not read a damaged headline from the disk.");
+                            LogManager.LogErrorMessage("Could not read a damaged headline from the disk.");
                             return null;
                         }
                         return headerRecord;
@@ -381,7 +381,7 @@ namespace ArchiveStorage
                     }
                     if (!OpenForReading())
                     {
-                        LogManager.tVbRvDa778("Error when opening an archive file for reading.");
+                        LogManager.LogErrorMessage("Error when opening an archive file for reading.");
                         return false;
                     }
                     ReadStream.Position = 0L;

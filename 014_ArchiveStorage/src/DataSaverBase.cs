@@ -528,7 +528,7 @@ namespace ArchiveStorage
 								{
 									SaveResult = true;
 									failureCount = 0;
-									ArchiveCommon.LogManager.tVbRvDa778("SaveAllTablesData.IsErrorInDbSaving_1 " + aa.ToString("N") + " " + db);
+									ArchiveCommon.LogManager.LogErrorMessage("SaveAllTablesData.IsErrorInDbSaving_1 " + aa.ToString("N") + " " + db);
 
 									RaiseFailure();
 								}
@@ -548,13 +548,13 @@ namespace ArchiveStorage
 									{
 										SaveResult = true;
 										failureCount = 0;
-										ArchiveCommon.LogManager.tVbRvDa778("SaveAllTablesData.IsErrorInDbSaving_2 " + aa.ToString("N") + " " + db);
+										ArchiveCommon.LogManager.LogErrorMessage("SaveAllTablesData.IsErrorInDbSaving_2 " + aa.ToString("N") + " " + db);
 
 										RaiseFailure();
 									}
 
 									Buffers[aa][db].Reset();
-									ArchiveCommon.LogManager.tVbRvDa778("SaveALTABLesData.We produce complete queue cleaning "
+									ArchiveCommon.LogManager.LogErrorMessage("SaveALTABLesData.We produce complete queue cleaning "
 										+ aa.ToString("N") + " " + db);
 								}
 								else
@@ -600,7 +600,7 @@ namespace ArchiveStorage
 							{
 								try
 								{
-		                            ArchiveKeys.ActivityLogger perf = ArchiveCommon.LogManager.P5eRGA8CXg("ArchiveDb");
+		                            ArchiveKeys.ActivityLogger perf = ArchiveCommon.LogManager.GetLogger("ArchiveDb");
 		                            String line = String.Empty;
 									lastStatisticsTick = Environment.TickCount;
 									foreach (KeyValuePair<String, SaveStatistics> key in Statistics)
@@ -620,7 +620,7 @@ namespace ArchiveStorage
 										// report durat is the time in ms covered by the figures.
 										key.Value.LastResetTick = lastStatisticsTick;
 									}
-		                            perf.VeK570Na9GU(line);
+		                            perf.LogInfo(line);
 								}
 								catch (Exception exp)
 								{

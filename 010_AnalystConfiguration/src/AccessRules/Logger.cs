@@ -35,7 +35,5 @@ namespace AccessRules
         public void Error(string message) { _log.Error(message); }
         public void LogError(Exception exception, string message) { _log.Error(exception, message); }
         public void Error(Exception exception, string message) { _log.Error(exception, message); }
-        public void JKJ57BlyxgT(string message) { _log.Info(message); }
-        public void VeK570Na9GU(string message) { _log.Info(message); }
     }
 }

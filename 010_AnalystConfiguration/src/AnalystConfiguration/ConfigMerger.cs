@@ -159,7 +159,7 @@ namespace AnalystConfiguration
 					else
 					{
 						string message = string.Format("Fail merge two configs: configuration already has channel; Id: {0}", channelBindingMatchContext.ChannelBinding.Key);
-						StorageLoggers.MainLogger().JKJ57BlyxgT(message);
+						StorageLoggers.MainLogger().Information(message);
 						throw new ConfigStorageException(message);
 					}
 					// Only groups without CanConfigure are restricted. Groups that can configure

@@ -41,7 +41,7 @@ namespace AnalystConfiguration
 				try
 				{
 					var storageInfo = new ConfigStorage.StorageProviding.StorageInfo(args.StorageSuperAuthInfo, args.StorageLocation, args.StorageId);
-					StorageLoggers.ServerLogger().VeK570Na9GU("ModifyStorageLocation from ModifyStorageLocationRequestProcessor " + args.InitiatorName + " : " + storageInfo.StorageUrl);
+					StorageLoggers.ServerLogger().Information("ModifyStorageLocation from ModifyStorageLocationRequestProcessor " + args.InitiatorName + " : " + storageInfo.StorageUrl);
 					storageConnector.ConnectStorage(args.AuthInfo, storageInfo);
 					if (!storageConnector.IsStorageEnabled())
 						serverContext.ConfigObserver().ClearAllServers();

@@ -64,8 +64,6 @@ namespace ArchiveKeys
 
         public void AppendToLog(string message) => Write("INFO", message);
 
-        public void VeK570Na9GU(string message) => Write("INFO", message);
-
         public void LogInfo(string message) => Write("INFO", message);
 
         public void LogMessage(string message) => Write("INFO", message);

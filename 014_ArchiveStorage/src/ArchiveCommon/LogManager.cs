@@ -29,8 +29,6 @@ namespace ArchiveCommon
 
         public static ActivityLogger Logger(string name) => GetLogger(name);
 
-        public static ActivityLogger P5eRGA8CXg(string name) => GetLogger(name);
-
         public static ActivityLogger GetCounter(string name) => GetLogger(name);
 
         public static bool IsMultiQueryMode() => MultiQueryMode;
@@ -51,7 +49,7 @@ namespace ArchiveCommon
 
         public static void AddMessage(Exception exception, string message) => errors.LogException(exception, message);
 
-        public static void tVbRvDa778(string message) => errors.LogErrorMessage(message);
+        public static void LogErrorMessage(string message) => errors.LogErrorMessage(message);
 
         public static void DoSmartLog(string message) => errors.Debug(message);
     }
