@@ -1,4 +1,4 @@
-// Namespaces the part imports that hold nothing of their own yet.
+// Namespaces the part imports that hold nothing of their own.
 namespace Brirarel.Common.Security { }
 namespace CommonTools.Base64 { }
 namespace ConfigSerializer { }

@@ -3,7 +3,7 @@ using Gardalor.Config;
 
 namespace Gardalor.ClientServer.Rest.Channels.JsonObjects
 {
-    /// <summary>Context of the analytics mapping (nothing beyond the channel and its bindings yet).</summary>
+    /// <summary>Context of the analytics mapping (nothing beyond the channel and its bindings).</summary>
     public class AnalyzeMapperContext
     {
     }
