@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Diagnostics;
-using CameraViewTest1;
 using CydaTra;
 using CameraView.LoginPageBehavours;
 using CydaTra.Utils;

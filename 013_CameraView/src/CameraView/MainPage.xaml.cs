@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Navigation;
 using System.Windows.Input;
 using System.Windows.Controls.Primitives;
-using CameraViewTest1;
 using CameraView.Resources;
 using CydaTra.BrirarelManagerFiles;
 

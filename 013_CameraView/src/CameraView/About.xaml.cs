@@ -2,7 +2,7 @@ using System.Windows.Controls;
 using System.Windows.Navigation;
 using CameraView.Resources;
 
-namespace CameraViewTest1
+namespace CameraView
 {
     public partial class About : Page
     {

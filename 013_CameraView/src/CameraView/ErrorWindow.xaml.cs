@@ -1,9 +1,8 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using CameraView;
 
-namespace CameraViewTest1
+namespace CameraView
 {
     public partial class ErrorWindow : ChildWindow
     {
