@@ -1,4 +1,4 @@
-// Gaps of 001: the bot's archive special-event search (SpecialEventsFinder) joined to the client's
+// The bot's archive special-event search (SpecialEventsFinder) joined to the client's
 // archive search layer of 053 (App.Archiving selector and result merger, AppServices connection and
 // archive server store) under the names the bot's code uses.
 extern alias app053;

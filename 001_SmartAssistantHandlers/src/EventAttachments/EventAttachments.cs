@@ -1,4 +1,4 @@
-// Gaps of 001 (written from the callers; the layer exists in no part): the bot components' marker,
+// Written from the callers (the layer exists in no part): the bot components' marker,
 // the component logger and the API-contract marker (the face attachment is 029's).
 using System;
 using System.Drawing;

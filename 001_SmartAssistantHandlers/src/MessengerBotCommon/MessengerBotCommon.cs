@@ -1,4 +1,4 @@
-// Gaps of 001 (written from the callers; this common layer exists in no part): logging entry points,
+// Written from the callers (this common layer exists in no part): logging entry points,
 // the bot service's addresses, results of the bot account REST API, the bot's proxy, JSON, the
 // server-state and system-event notices the module listens to, and the frame sources it reads.
 using System;

@@ -40,7 +40,7 @@ namespace SmartAssistantHandlers
 			registrar.Register<IChannelHost, SmartAssistantNotifier>();
 			registrar.Register<IChannelEventRelay, ChannelEventRelay>();
 			registrar.Register<IFrameDataProvider, FrameImageLoader>();
-			// The module's own gap services (src/Gaps): the server registers none of these.
+			// The module's own services: the server registers none of these.
 			registrar.Register<MessengerBotCommon.IProxyResolver, ProxyResolver>();
 			registrar.Register<MessengerBotCommon.ITimeSource, MessengerBotCommon.SystemTimeSource>();
 			registrar.Register<aXDAXIdGllOaXcuGlAAu.IInventoryProvider, aXDAXIdGllOaXcuGlAAu.InventoryProvider>();

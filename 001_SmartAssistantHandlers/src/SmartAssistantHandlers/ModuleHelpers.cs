@@ -1,4 +1,4 @@
-// Gaps of 001 (written from the callers; no part has them): the module's registration form, the bot
+// Written from the callers (no part has them): the module's registration form, the bot
 // service's status mapping, its proxy, the Basic header, the reconnect delay and error watchdog,
 // camera health for the server info.
 using System;

@@ -1,4 +1,4 @@
-// Gaps of 001 (written from the callers; no part has them): the server info the bot and the
+// Written from the callers (no part has them): the server info the bot and the
 // diagnostic request send, the config reader of the module's own server, the system-info request.
 using System;
 using System.Collections.Generic;

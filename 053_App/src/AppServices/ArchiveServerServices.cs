@@ -4,7 +4,7 @@ using Gardalor.Archiving;
 using Gardalor.ClientServer;
 using Gardalor.Config;
 
-// Gaps of 053's archive server resolver (ArchiveServerResolver), written from its calls: the
+// What 053's archive server resolver (ArchiveServerResolver) needs, written from its calls: the
 // server-for-channel resolver, the client's channel rule on snapshots, the URLs an
 // archive server's info carries; and the two services ServiceModule registers that only their names
 // tell of (nothing in the parts calls a member of them).

@@ -22,7 +22,7 @@ namespace App.Archiving
         /// <summary>The servers a channel is bound to (main, replication, reserve) and servers by id.</summary>
         Gardalor.Config.ConfigProviding.IServerForChannelResolver ServerForChannelResolver { get; }
 
-        /// <summary>The channel's parameters for a connection through its server (RealTimeChannelGaps.cs).</summary>
+        /// <summary>The channel's parameters for a connection through its server (RealTimeChannelTypes.cs).</summary>
         ConnectionParameters ExtractProxyConnectionParameters(Guid channelId);
     }
 

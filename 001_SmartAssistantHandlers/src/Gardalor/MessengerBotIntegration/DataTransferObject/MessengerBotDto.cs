@@ -1,4 +1,4 @@
-// Gaps of 001 (written from the callers; the DTO layer exists in no part): what travels between the
+// Written from the callers (the DTO layer exists in no part): what travels between the
 // server and the cloud bot / smart assistant services over their hubs and REST API.
 using System;
 using System.Collections.Generic;
