@@ -88,17 +88,17 @@ namespace SmartAssistantHandlers
 
                 // Connects to the server on the loopback address with the configured port, so only
                 // the local server's channels are relayed.
-                oAkm3FPZJFOXFVf5ytbQ.ServerChannelConnection.TV9P5wb27kE("127.0.0.1",
+                oAkm3FPZJFOXFVf5ytbQ.ServerChannelConnection.ConfigureServer("127.0.0.1",
                     portSettings.B6j3QNFRYFE(), protocol, config);
                 var authInfo = new AuthInfo
                 {
                     UserName = config.SuperUser, Password = config.SuperPass
                 };
-                oAkm3FPZJFOXFVf5ytbQ.ServerChannelConnection.Vp8PAYnqb2d(config, authInfo);
+                oAkm3FPZJFOXFVf5ytbQ.ServerChannelConnection.CreateInstances(config, authInfo);
 
                 foreach (var channelId in ConfigExtensions.GetAttachedAnalystChannelIds(config))
                 {
-                    var connection = oAkm3FPZJFOXFVf5ytbQ.ServerChannelConnection.oYnPAJZhECH(channelId);
+                    var connection = oAkm3FPZJFOXFVf5ytbQ.ServerChannelConnection.GetInstanceByChannel(channelId);
                     Subscribe(connection, channelId);
                 }
 
@@ -121,10 +121,10 @@ namespace SmartAssistantHandlers
                 // Stop.
                 foreach (var connection in subscriptions.Keys)
                 {
-                    connection.k5JPA0A1vYh(OnNewChannelEvent);
+                    connection.RemoveChannelEventHandler(OnNewChannelEvent);
                     var subscription = subscriptions[connection];
-                    connection.PvUP5cqiu7F(subscription);
-                    connection.b83P5IjOs31(false);
+                    connection.RemoveSubscription(subscription);
+                    connection.ScheduleSwitchOff(false);
                 }
 
                 subscriptions.Clear();
@@ -137,10 +137,10 @@ namespace SmartAssistantHandlers
         /// </summary>
         private void Subscribe(oAkm3FPZJFOXFVf5ytbQ.ServerChannelConnection connection, Guid channelId)
         {
-            connection.bhFPAFYFnIJ(OnNewChannelEvent);
+            connection.AddChannelEventHandler(OnNewChannelEvent);
             var subscription = new ChannelEventSubscription(channelId, ChannelEventTypes.AnyEvents);
             subscriptions.TryAdd(connection, subscription);
-            connection.tHUP5SByRnW(subscription);
+            connection.AddSubscription(subscription);
         }
 
         private void OnNewChannelEvent(object sender, NewChannelEventEventArgs args)

@@ -45,9 +45,9 @@ namespace SmartAssistantHandlers
 
             // With either of these selections empty, no server is queried and only the merger's
             // final pass runs on an empty result.
-            if (query.lkdJhuU1vrq.Nothing || query.X1JJh24LYvj.Nothing)
+            if (query.ChannelIds.Nothing || query.EventDescriptionIds.Nothing)
             {
-                return resultMerger.YK25rXlhxvY(result, query);
+                return resultMerger.ApplyTextFilters(result, query);
             }
 
             // A concurrent bag because each server is queried on its own task and they add results
@@ -73,7 +73,7 @@ namespace SmartAssistantHandlers
                 // Merge runs only after all tasks finish, so the bag is no longer being written.
                 foreach (var serverResult in results)
                 {
-                    result = resultMerger.NpW5rsI2X2y(result, serverResult);
+                    result = resultMerger.Merge(result, serverResult);
                 }
             }
             catch (Exception ex)
@@ -83,7 +83,7 @@ namespace SmartAssistantHandlers
 
             // The final merger pass runs even when the query threw, so a partial result is still
             // returned.
-            return resultMerger.YK25rXlhxvY(result, query);
+            return resultMerger.ApplyTextFilters(result, query);
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace SmartAssistantHandlers
 
         private FindSpecialEventsResult QueryServer(EventAttachments.ArchiveQuery query, SecServer server)
         {
-            var protocol = NetworkProtocolSelector.Wh5fAC4rLF();
+            var protocol = NetworkProtocolSelector.GetNetworkProtocol();
 
             var serverUrls = server.GetServerUrls(protocol);
 
@@ -143,7 +143,7 @@ namespace SmartAssistantHandlers
                             continue;
                         }
 
-                        workResult = resultMerger.NpW5rsI2X2y(workResult, serverResult);
+                        workResult = resultMerger.Merge(workResult, serverResult);
                     }
                 }
                 catch (Exception ex)
@@ -159,9 +159,9 @@ namespace SmartAssistantHandlers
         private static FindSpecialEventsOptions CreateOptions(EventAttachments.ArchiveQuery query,
             ArchiveTypes archiveType)
         {
-            return new FindSpecialEventsOptions(query.lkdJhuU1vrq, query.YAoJhR27EgE, query.X1JJh24LYvj,
-                query.hseJhpritCA, query.p6sJhHmwHpC, query.xL4JhgFu9BA, 0, query.SglJhMFOaCG + query.KbrJhhmux7J,
-                query.UQ1Jh7TU0Xg, archiveType, query.ogBJh45xlBW, query.yWvJhUhZsAn, query.SsDJhjVdw9l);
+            return new FindSpecialEventsOptions(query.ChannelIds, query.SourceIds, query.EventDescriptionIds,
+                query.LeftPoint, query.RightPoint, query.Direction, 0, query.StartPosition + query.PassCount,
+                query.Timeout, archiveType, query.CompareType, query.TextFilter, query.FrameCounterComparing);
         }
 
         /// <summary>
@@ -172,7 +172,7 @@ namespace SmartAssistantHandlers
             EventAttachments.ArchiveQuery query)
         {
             var serverIds = config.ChannelsBindings
-                .Where(x => EventAttachments.SelectionHelper.owPJB1EWeKy<Guid>(query.lkdJhuU1vrq, x.Key))
+                .Where(x => EventAttachments.SelectionHelper.IsSelected<Guid>(query.ChannelIds, x.Key))
                 .Select(x => x.Value.ServerId).Distinct().ToList();
 
             return config.Servers.Where(s => serverIds.Contains(s.Id)).ToList();
@@ -185,7 +185,7 @@ namespace SmartAssistantHandlers
         private static bool SupportsArchiveType(ArchiveConnection connection, ArchiveTypes archiveType, Guid serverId)
         {
             ArchiveServerInfo archiveServerInfo;
-            if (!connection.S1k5cXWk7ZV().TryGetValue(serverId, out archiveServerInfo))
+            if (!connection.GetServerInfoCache().TryGetValue(serverId, out archiveServerInfo))
             {
                 return false;
             }

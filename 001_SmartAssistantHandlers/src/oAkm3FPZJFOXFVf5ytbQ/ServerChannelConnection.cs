@@ -24,33 +24,33 @@ namespace oAkm3FPZJFOXFVf5ytbQ
         }
 
         /// <summary>InfoChannel.ConfigureServer: the server at ip:port is asked who it is, and the config's entry of it gets that address.</summary>
-        public static void TV9P5wb27kE(string ip, int port, NetworkProtocol protocol, CommonConfig config) =>
+        public static void ConfigureServer(string ip, int port, NetworkProtocol protocol, CommonConfig config) =>
             InfoChannel.ConfigureServer(ip, port, protocol, config);
 
         /// <summary>InfoChannel.CreateInstances: one info channel per server of the config, as the user.</summary>
-        public static void Vp8PAYnqb2d(CommonConfig config, AuthInfo authInfo) => InfoChannel.CreateInstances(config, authInfo);
+        public static void CreateInstances(CommonConfig config, AuthInfo authInfo) => InfoChannel.CreateInstances(config, authInfo);
 
         /// <summary>InfoChannel.GetInstanceByChannel: the info channel of the channel's server (null when none).</summary>
-        public static ServerChannelConnection oYnPAJZhECH(Guid channelId)
+        public static ServerChannelConnection GetInstanceByChannel(Guid channelId)
         {
             var channel = InfoChannel.GetInstanceByChannel(channelId);
             return channel == null ? null : new ServerChannelConnection(channel);
         }
 
         /// <summary>Adds a handler of the channel events.</summary>
-        public void bhFPAFYFnIJ(NewChannelEventEventHandler handler) => _channel.ChannelEvent += handler;
+        public void AddChannelEventHandler(NewChannelEventEventHandler handler) => _channel.ChannelEvent += handler;
 
         /// <summary>Removes a handler of the channel events.</summary>
-        public void k5JPA0A1vYh(NewChannelEventEventHandler handler) => _channel.ChannelEvent -= handler;
+        public void RemoveChannelEventHandler(NewChannelEventEventHandler handler) => _channel.ChannelEvent -= handler;
 
         /// <summary>InfoChannel.AddSubscription (starts the channel).</summary>
-        public void tHUP5SByRnW(ChannelEventSubscription subscription) => _channel.AddSubscription(subscription);
+        public void AddSubscription(ChannelEventSubscription subscription) => _channel.AddSubscription(subscription);
 
         /// <summary>InfoChannel.RemoveSubscription.</summary>
-        public void PvUP5cqiu7F(ChannelEventSubscription subscription) => _channel.RemoveSubscription(subscription);
+        public void RemoveSubscription(ChannelEventSubscription subscription) => _channel.RemoveSubscription(subscription);
 
         /// <summary>InfoChannel.ScheduleSwitchOff.</summary>
-        public void b83P5IjOs31(bool forceStop) => _channel.ScheduleSwitchOff(forceStop);
+        public void ScheduleSwitchOff(bool forceStop) => _channel.ScheduleSwitchOff(forceStop);
 
         public override bool Equals(object obj) => obj is ServerChannelConnection other && other._channel == _channel;
 
