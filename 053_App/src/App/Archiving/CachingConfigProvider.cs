@@ -44,7 +44,7 @@ namespace App.Archiving {
             } catch ( Exception ) {
                 // Every failure is turned into ConfigProviderException, and the original exception
                 // is dropped.
-                throw new ConfigProviderException(LocalizedMessages.uaOFw6WYftm2cq8wxcW7.WdVHT4W24w5O8j11A4cb.ETAW2wC80xL());
+                throw new ConfigProviderException(LocalizedMessages.ConfigStrings.ConfigMessages.UserConfigNotLoaded());
             } finally {
                 // Released in finally so a failed load cannot leave other processes blocked.
                 onlyOneConfigAtTimeSemaphore.Release();

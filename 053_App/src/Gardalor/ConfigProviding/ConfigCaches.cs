@@ -51,12 +51,12 @@ namespace LocalizedMessages
 {
     using Localization;
 
-    public static class uaOFw6WYftm2cq8wxcW7
+    public static class ConfigStrings
     {
-        public static class WdVHT4W24w5O8j11A4cb
+        public static class ConfigMessages
         {
             /// <summary>The user's config could not be loaded from the server.</summary>
-            public static string ETAW2wC80xL() =>
+            public static string UserConfigNotLoaded() =>
                 LocalizationStore.GetInstance().GetString("Config.UserConfigNotLoaded");
         }
     }
