@@ -6,11 +6,11 @@ namespace Localization
 		{
 			public static string ArchiveChannelOtherType()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Archive.ArchiveFilesRepository.ArchiveChannelOtherType");
+				return LocalizationStore.GetInstance().GetString("Archive.ArchiveFilesRepository.ArchiveChannelOtherType");
 			}
 			public static string ArchiveChannelReservedType()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Archive.ArchiveFilesRepository.ArchiveChannelReservedType");
+				return LocalizationStore.GetInstance().GetString("Archive.ArchiveFilesRepository.ArchiveChannelReservedType");
 			}
 		}
 	}

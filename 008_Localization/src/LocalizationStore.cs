@@ -30,7 +30,6 @@ namespace Localization
         public static LocalizationStore Instance() => Store;
         public static LocalizationStore GetCurrent() => Store;
         public static LocalizationStore getManager() => Store;
-        public static LocalizationStore eaTonPXYahr() => Store;
         public static LocalizationStore CurrentLanguage => Store;
 
         public string GetString(string key)
@@ -47,7 +46,6 @@ namespace Localization
         public string TryGetTranslation(string key) => GetString(key);
         public string Localize(string key) => GetString(key);
         public string getString(string key) => GetString(key);
-        public string FCHoDKfwqTJ(string key) => GetString(key);
         public string Translate(string phrase) => GetString(phrase);
 
         public IEnumerable<CultureInfo> AvailableLanguages => Directory.Exists(_folder)

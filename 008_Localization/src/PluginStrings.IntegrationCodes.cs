@@ -15,146 +15,146 @@ namespace Localization
                     /// not change any lookup.
                     /// </summary>
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string ManualTest() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.ManualTest");
+                    public static string ManualTest() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.ManualTest");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string NeedMaintenance() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.NeedMaintenance");
+                    public static string NeedMaintenance() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.NeedMaintenance");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string NewModule() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.NewModule");
+                    public static string NewModule() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.NewModule");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string NoCommunicationModule() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.NoCommunicationModule");
+                    public static string NoCommunicationModule() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.NoCommunicationModule");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string NormalTemperature() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.NormalTemperature");
+                    public static string NormalTemperature() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.NormalTemperature");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string NormalWaterLevel() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.NormalWaterLevel");
+                    public static string NormalWaterLevel() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.NormalWaterLevel");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string OrionRelayOff() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.OrionRelayOff");
+                    public static string OrionRelayOff() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.OrionRelayOff");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string OrionRelayOn() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.OrionRelayOn");
+                    public static string OrionRelayOn() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.OrionRelayOn");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string OutputBreak() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.OutputBreak");
+                    public static string OutputBreak() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.OutputBreak");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string OutputOff() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.OutputOff");
+                    public static string OutputOff() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.OutputOff");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string OutputOn() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.OutputOn");
+                    public static string OutputOn() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.OutputOn");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string OutputRestoration() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.OutputRestoration");
+                    public static string OutputRestoration() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.OutputRestoration");
                     /// <summary>
                     /// The method name and the last segment of the key differ in spelling. The
                     /// resource entry must match the key string exactly as written here, not the
                     /// method name.
                     /// </summary>
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string OutputShortCircuit() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.OutputShortCurcuit");
+                    public static string OutputShortCircuit() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.OutputShortCurcuit");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string OutputStateChanged() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.OutputStateChanged");
+                    public static string OutputStateChanged() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.OutputStateChanged");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string PenetrationAlarm() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.PenetrationAlarm");
+                    public static string PenetrationAlarm() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.PenetrationAlarm");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string PowerCrash() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.PowerCrash");
+                    public static string PowerCrash() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.PowerCrash");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string PowerRestoration() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.PowerRestoration");
+                    public static string PowerRestoration() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.PowerRestoration");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string PumpOff() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.PumpOff");
+                    public static string PumpOff() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.PumpOff");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string PumpOn() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.PumpOn");
+                    public static string PumpOn() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.PumpOn");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string ReaderTamperAlert() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.ReaderTamperAlert");
+                    public static string ReaderTamperAlert() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.ReaderTamperAlert");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string ReaderTamperNorm() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.ReaderTamperNorm");
+                    public static string ReaderTamperNorm() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.ReaderTamperNorm");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string RIPChargerFault() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.RIPChargerFault");
+                    public static string RIPChargerFault() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.RIPChargerFault");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string RIPChargerRestoration() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.RIPChargerRestoration");
+                    public static string RIPChargerRestoration() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.RIPChargerRestoration");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string RIPNotOverload() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.RIPNotOverload");
+                    public static string RIPNotOverload() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.RIPNotOverload");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string RIPOff() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.RIPOff");
+                    public static string RIPOff() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.RIPOff");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string RIPOn() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.RIPOn");
+                    public static string RIPOn() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.RIPOn");
                     /// <summary>
                     /// Each accessor maps to exactly one key. Adding a subtype means adding both a
                     /// method here and an entry with the same key in every language's resources.
                     /// </summary>
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string RIPOverload() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.RIPOverload");
+                    public static string RIPOverload() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.RIPOverload");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string RS485Off() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.RS485Off");
+                    public static string RS485Off() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.RS485Off");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string RS485Restored() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.RS485Restored");
+                    public static string RS485Restored() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.RS485Restored");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string SDUFault() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.SDUFault");
+                    public static string SDUFault() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.SDUFault");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string SDUTriggered() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.SDUTriggered");
+                    public static string SDUTriggered() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.SDUTriggered");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string SensorTriggered() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.SensorTriggered");
+                    public static string SensorTriggered() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.SensorTriggered");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string SilentAlarm() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.SilentAlarm");
+                    public static string SilentAlarm() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.SilentAlarm");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string StartAUP() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.StartAUP");
+                    public static string StartAUP() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.StartAUP");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string StartCircuitOperation() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.StartCircuitOperation");
+                    public static string StartCircuitOperation() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.StartCircuitOperation");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string StopAUP() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.StopAUP");
+                    public static string StopAUP() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.StopAUP");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string StopTrainAlarm() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.StopTrainAlarm");
+                    public static string StopTrainAlarm() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.StopTrainAlarm");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string TechTrainDisturbance() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.TechTrainDisturbance");
+                    public static string TechTrainDisturbance() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.TechTrainDisturbance");
                     /// <summary>
                     /// TechTrainDisturbance and TechTrainDisturbance2 are separate keys. Merging
                     /// them or dropping the suffix would make two texts resolve to the same entry.
                     /// </summary>
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string TechTrainDisturbance2() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.TechTrainDisturbance2");
+                    public static string TechTrainDisturbance2() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.TechTrainDisturbance2");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string TechTrainRestoration() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.TechTrainRestoration");
+                    public static string TechTrainRestoration() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.TechTrainRestoration");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string TemperatureIncrease() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.TemperatureIncrease");
+                    public static string TemperatureIncrease() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.TemperatureIncrease");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string ThermometerFault() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.ThermometerFault");
+                    public static string ThermometerFault() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.ThermometerFault");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string ThermometerRestoration() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.ThermometerRestoration");
+                    public static string ThermometerRestoration() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.ThermometerRestoration");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string TimeIntervalProhibition() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.TimeIntervalProhibition");
+                    public static string TimeIntervalProhibition() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.TimeIntervalProhibition");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string TrainArmed() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainArmed");
+                    public static string TrainArmed() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainArmed");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string TrainBreak() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainBreak");
+                    public static string TrainBreak() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainBreak");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string TrainDisarmed() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainDisarmed");
+                    public static string TrainDisarmed() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainDisarmed");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string TrainDisturbance() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainDisturbance");
+                    public static string TrainDisturbance() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainDisturbance");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string TrainOff() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainOff");
+                    public static string TrainOff() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainOff");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string TrainOn() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainOn");
+                    public static string TrainOn() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainOn");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string TrainOnDelay() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainOnDelay");
+                    public static string TrainOnDelay() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainOnDelay");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string TrainParametersError() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainParametersError");
+                    public static string TrainParametersError() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainParametersError");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string TrainRestoration() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainRestoration");
+                    public static string TrainRestoration() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainRestoration");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string TrainShortCircuit() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainShortCircuit");
+                    public static string TrainShortCircuit() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.TrainShortCircuit");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string UnknownDevice() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.UnknownDevice");
+                    public static string UnknownDevice() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.UnknownDevice");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string ValveError() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.ValveError");
+                    public static string ValveError() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.ValveError");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string ValveFault() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.ValveFault");
+                    public static string ValveFault() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.ValveFault");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string ValveReady() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.ValveReady");
+                    public static string ValveReady() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.ValveReady");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string ValveRestoration() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.ValveRestoration");
+                    public static string ValveRestoration() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.ValveRestoration");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string VerificationTimeExpired() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.VerificationTimeExpired");
+                    public static string VerificationTimeExpired() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.VerificationTimeExpired");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string VoiceNotificationOff() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.VoiceNotificationOff");
+                    public static string VoiceNotificationOff() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.VoiceNotificationOff");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string VoiceNotificationOn() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.VoiceNotificationOn");
+                    public static string VoiceNotificationOn() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.VoiceNotificationOn");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string WaterLevelDecrease() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.WaterLevelDecrease");
+                    public static string WaterLevelDecrease() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.WaterLevelDecrease");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string WaterLevelIncrease() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventSubTypeCodes.WaterLevelIncrease");
+                    public static string WaterLevelIncrease() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventSubTypeCodes.WaterLevelIncrease");
                 }
                 /// <summary>
                 /// EventTypeCodes is not partial, unlike EventSubTypeCodes. All of its members must
@@ -170,13 +170,13 @@ namespace Localization
                     /// string.
                     /// </summary>
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string Alarm() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventTypeCodes.Alarm");
+                    public static string Alarm() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventTypeCodes.Alarm");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string Error() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventTypeCodes.Error");
+                    public static string Error() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventTypeCodes.Error");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string Information() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventTypeCodes.Information");
+                    public static string Information() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventTypeCodes.Information");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string Warning() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.EventTypeCodes.Warning");
+                    public static string Warning() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.EventTypeCodes.Warning");
                 }
                 /// <summary>
                 /// FaceSync holds a single text for face synchronisation. Like the other
@@ -185,7 +185,7 @@ namespace Localization
                 public static class FaceSync
                 {
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string SynchronizationAdditionalInfo() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.FaceSync.SynchronizationAdditionalInfo");
+                    public static string SynchronizationAdditionalInfo() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.FaceSync.SynchronizationAdditionalInfo");
                 }
                 /// <summary>
                 /// Settings covers the window itself plus two nested tabs. The nesting of the key
@@ -202,35 +202,35 @@ namespace Localization
                         /// changes.
                         /// </summary>
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string AllEmployeesGroupName() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.AllEmployeesGroupName");
+                        public static string AllEmployeesGroupName() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.AllEmployeesGroupName");
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string AllowAllDevices() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.AllowAllDevices");
+                        public static string AllowAllDevices() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.AllowAllDevices");
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string AllowAllMessages() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.AllowAllMessages");
+                        public static string AllowAllMessages() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.AllowAllMessages");
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string DontFilterEmployees() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.DontFilterEmployees");
+                        public static string DontFilterEmployees() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.DontFilterEmployees");
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string DriverFilterHeader() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.DriverFilterHeader");
+                        public static string DriverFilterHeader() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.DriverFilterHeader");
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string EmployeeFilterHeader() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.EmployeeFilterHeader");
+                        public static string EmployeeFilterHeader() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.EmployeeFilterHeader");
                         /// <summary>
                         /// This key is looked up like any other text and has no special handling in
                         /// this file. Whatever role the returned name plays is decided by its
                         /// callers.
                         /// </summary>
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string EmployeesGroupsFakeGroupName() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.EmployeesGroupsFakeGroupName");
+                        public static string EmployeesGroupsFakeGroupName() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.EmployeesGroupsFakeGroupName");
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string MessageTypeFilterHeader() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.MessageTypeFilterHeader");
+                        public static string MessageTypeFilterHeader() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.MessageTypeFilterHeader");
                         /// <summary>
                         /// ChannelSettingsTab and GeneralSettingsTab each have their own
                         /// connection-related texts under different keys. Changing one does not
                         /// change the other.
                         /// </summary>
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string NoConnection() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.NoConnection");
+                        public static string NoConnection() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.NoConnection");
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string RootEmployeeGroupName() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.RootEmployeeGroupName");
+                        public static string RootEmployeeGroupName() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.ChannelSettingsTab.RootEmployeeGroupName");
                     }
                     public static class GeneralSettingsTab
                     {
@@ -241,29 +241,29 @@ namespace Localization
                         /// outcome to a text.
                         /// </summary>
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string CantConnect() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.CantConnect");
+                        public static string CantConnect() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.CantConnect");
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string ConnectionOk() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.ConnectionOk");
+                        public static string ConnectionOk() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.ConnectionOk");
                         /// <summary>
                         /// This returns only the label text for the field, resolved through the
                         /// same key lookup as every other entry.
                         /// </summary>
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string Password() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.Password");
+                        public static string Password() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.Password");
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string Server() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.Server");
+                        public static string Server() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.Server");
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string Status() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.Status");
+                        public static string Status() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.Status");
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string TestConnection() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.TestConnection");
+                        public static string TestConnection() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.TestConnection");
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string UnknownError() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.UnknownError");
+                        public static string UnknownError() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.UnknownError");
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string UserName() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.UserName");
+                        public static string UserName() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.UserName");
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string WrongCredentials() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.WrongCredentials");
+                        public static string WrongCredentials() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.WrongCredentials");
                         [System.Runtime.CompilerServices.SpecialName]
-                        public static string WrongProtocol() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.WrongProtocol");
+                        public static string WrongProtocol() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.GeneralSettingsTab.WrongProtocol");
                     }
                     /// <summary>
                     /// These window-level keys sit directly under
@@ -271,19 +271,19 @@ namespace Localization
                     /// shared by both tabs.
                     /// </summary>
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string CancelButton() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.CancelButton");
+                    public static string CancelButton() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.CancelButton");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string ChannelSettings() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.ChannelSettings");
+                    public static string ChannelSettings() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.ChannelSettings");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string GeneralSettings() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.GeneralSettings");
+                    public static string GeneralSettings() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.GeneralSettings");
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string OkButton() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.OkButton");
+                    public static string OkButton() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.OkButton");
                     /// <summary>
                     /// WindowTitle is resolved on each call like the rest. A window that sets its
                     /// title once keeps the language that was current at that moment.
                     /// </summary>
                     [System.Runtime.CompilerServices.SpecialName]
-                    public static string WindowTitle() => LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("Plugins.Integration.RusGuard.Settings.WindowTitle");
+                    public static string WindowTitle() => LocalizationStore.GetInstance().GetString("Plugins.Integration.RusGuard.Settings.WindowTitle");
                 }
             }
         }

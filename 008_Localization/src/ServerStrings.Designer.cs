@@ -6,202 +6,202 @@ namespace Localization
 		{
 			public static string ResetConfigWindowTitle()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.ResetConfigWindow.WindowTitle");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.ResetConfigWindow.WindowTitle");
 			}
 		}
 		public static class StatusStrings
 		{
 			public static string StatusAboutServer()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.AboutServer");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.AboutServer");
 			}
 			public static string StatusArchiveCorrupted()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ArchiveCorrupted");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ArchiveCorrupted");
 			}
 			public static string StatusArchiveDeepness()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ArchiveDeepness");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ArchiveDeepness");
 			}
 			public static string StatusArchiveRecordingDriveTypes()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ArchiveRecordingDriveTypes");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ArchiveRecordingDriveTypes");
 			}
 			public static string StatusArchiveSize()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ArchiveSize");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ArchiveSize");
 			}
 			public static string StatusBuyOnline()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.BuyOnline");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.BuyOnline");
 			}
 			public static string StatusBuyOnlineToolTip()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.BuyOnlineToolTip");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.BuyOnlineToolTip");
 			}
 			public static string StatusConfigResetConfirm()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ConfigResetConfirm");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ConfigResetConfirm");
 			}
 			public static string StatusConfigurationName()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ConfigurationName");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ConfigurationName");
 			}
 			public static string StatusConfiguratorRunButtonBalloon()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ConfiguratorRunButtonBalloon");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ConfiguratorRunButtonBalloon");
 			}
 			public static string StatusConfiguratorRunButtonHint()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ConfiguratorRunButtonHint");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ConfiguratorRunButtonHint");
 			}
 			public static string StatusConstantReplicationEnabled()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ConstantReplicationEnabled");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ConstantReplicationEnabled");
 			}
 			public static string StatusCurrentLogicalDisk()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.CurrentLogicalDisk");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.CurrentLogicalDisk");
 			}
 			public static string StatusCurrentState()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.CurrentState");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.CurrentState");
 			}
 			public static string StatusDemoVersionCloseConfirm()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.DemoVersionCloseConfirm");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.DemoVersionCloseConfirm");
 			}
 			public static string StatusDemoVersionInfo()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.DemoVersionInfo");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.DemoVersionInfo");
 			}
 			public static string StatusDemoVersionProgramName()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.DemoVersionProgramName");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.DemoVersionProgramName");
 			}
 			public static string StatusDemoVersionTitle()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.DemoVersionTitle");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.DemoVersionTitle");
 			}
 			public static string StatusDuplicateDrives()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.DuplicateDrives");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.DuplicateDrives");
 			}
 			public static string StatusEnterToBrirarel()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.EnterToBrirarel");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.EnterToBrirarel");
 			}
 			public static string StatusErrorsList()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ErrorsList");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ErrorsList");
 			}
 			public static string StatusExitConfirm()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ExitConfirm");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ExitConfirm");
 			}
 			public static string StatusFaultyServerFound()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.FaultyServerFound");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.FaultyServerFound");
 			}
 			public static string StatusInstallLicence()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.InstallLicence");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.InstallLicence");
 			}
 			public static string StatusInstallLicenceTooltip()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.InstallLicenceTooltip");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.InstallLicenceTooltip");
 			}
 			public static string StatusLastTimeConfigApplied()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.LastTimeConfigApplied");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.LastTimeConfigApplied");
 			}
 			public static string StatusBrirarelConfigurator()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.BrirarelConfigurator");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.BrirarelConfigurator");
 			}
 			public static string StatusMainDrives()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.MainDrives");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.MainDrives");
 			}
 			public static string StatusNvrBrirarelShellSwitch()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.NvrBrirarelShellSwitch");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.NvrBrirarelShellSwitch");
 			}
 			public static string StatusNvrBrirarelShellSwitchBack()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.NvrBrirarelShellSwitchBack");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.NvrBrirarelShellSwitchBack");
 			}
 			public static string StatusNvrShellSwitchRunBackButtonHit()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.NvrShellSwitchRunBackButtonHit");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.NvrShellSwitchRunBackButtonHit");
 			}
 			public static string StatusNvrShellSwitchRunButtonHit()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.NvrShellSwitchRunButtonHit");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.NvrShellSwitchRunButtonHit");
 			}
 			public static string StatusNvrUserHasNoRightsShutdown()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.NvrUserHasNoRightsShutdown");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.NvrUserHasNoRightsShutdown");
 			}
 			public static string StatusNvrUserHasNoRightsShutdownReboot()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.NvrUserHasNoRightsShutdownReboot");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.NvrUserHasNoRightsShutdownReboot");
 			}
 			public static string StatusProcessOfGettingData()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ProcessOfGettingData");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ProcessOfGettingData");
 			}
 			public static string StatusRecordingSpeed()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.RecordingSpeed");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.RecordingSpeed");
 			}
 			public static string StatusReplicationServer()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ReplicationServer");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ReplicationServer");
 			}
 			public static string StatusReservedDrives()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ReservedDrives");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ReservedDrives");
 			}
 			public static string StatusServerPort()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ServerPort");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ServerPort");
 			}
 			public static string StatusServerVersion()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ServerVersion");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ServerVersion");
 			}
 			public static string StatusShowWindowMenuItem()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.ShowWindowMenuItem");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.ShowWindowMenuItem");
 			}
 			public static string StatusStartTime()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.StartTime");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.StartTime");
 			}
 			public static string StatusStopNExitMenuItem()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.StopNExitMenuItem");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.StopNExitMenuItem");
 			}
 			public static string StatusSystemSettings()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.SystemSettings");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.SystemSettings");
 			}
 			public static string StatusUserHasNoRights()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.UserHasNoRights");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.UserHasNoRights");
 			}
 			public static string StatusWhereToPurchase()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.WhereToPurchase");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.WhereToPurchase");
 			}
 			public static string StatusWindowTitle()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.WindowTitle");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.WindowTitle");
 			}
 			public static string StatusWrongUserOrPassword()
 			{
-				return LocalizationStore.eaTonPXYahr().FCHoDKfwqTJ("MelteRoG.StatusWindow.WrongUserOrPassword");
+				return LocalizationStore.GetInstance().GetString("MelteRoG.StatusWindow.WrongUserOrPassword");
 			}
 		}
 	}

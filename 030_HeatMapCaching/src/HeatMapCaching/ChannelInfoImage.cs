@@ -95,7 +95,7 @@ namespace HeatMapCaching
             // ChannelDescriptor.
             var channel = device.FindChannel(criteria.ChannelId);
 
-            var culture = Localization.LocalizationStore.eaTonPXYahr().n79oDz7UQxd();
+            var culture = Localization.LocalizationStore.GetInstance().n79oDz7UQxd();
 
             var m = new System.Text.StringBuilder();
 
