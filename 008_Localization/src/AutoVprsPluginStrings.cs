@@ -17,7 +17,7 @@ namespace Localization
     /// literal changes which entry is read. Several method names differ in spelling from their
     /// keys, and the key literal is the one that must match the store.
     /// </summary>
-    public static class LocalizedStrings2
+    public static class AutoVprsPluginStrings
     {
         #region Имена ресурсов
 

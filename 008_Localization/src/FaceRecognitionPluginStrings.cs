@@ -3,7 +3,7 @@ namespace Localization
     /// <summary>
     /// Локализуемые поля
     /// </summary>	
-    public static class LocalizedStrings3
+    public static class FaceRecognitionPluginStrings
     {
         // properties
         public static string AdditionalInfo => LocalizationStore.GetInstance().GetString("FaceRecognitionPlugin.additionalInfo");
