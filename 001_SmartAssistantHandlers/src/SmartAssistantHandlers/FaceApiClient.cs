@@ -59,8 +59,7 @@ namespace SmartAssistantHandlers
             // here.
             var response = await HttpRequestSender.SendRestApiGetRequest(taskTarget, serverUrls, CancellationToken.None);
 
-            var result = await this.DeserializeResponse<FacesPortion>(response);
-            return result;
+            return await this.DeserializeResponse<FacesPortion>(response);
         }
 
         /// <summary>
@@ -92,8 +91,7 @@ namespace SmartAssistantHandlers
 
             var response = await HttpRequestSender.SendRestApiGetRequest(taskTarget, serverUrls, CancellationToken.None);
 
-            var result = await this.DeserializeResponse<FacesPortion>(response);
-            return result;
+            return await this.DeserializeResponse<FacesPortion>(response);
         }
 
         /// <summary>
@@ -122,8 +120,7 @@ namespace SmartAssistantHandlers
 
             var response = await HttpRequestSender.SendRestApiGetRequest(taskTarget, serverUrls, CancellationToken.None);
 
-            var result = await this.DeserializeResponse<DetailedPersonDescription>(response);
-            return result;
+            return await this.DeserializeResponse<DetailedPersonDescription>(response);
         }
 
         /// <summary>
@@ -198,8 +195,7 @@ namespace SmartAssistantHandlers
 
             var response = await HttpRequestSender.SendRestApiDeleteRequest(taskTarget, serverUrls, CancellationToken.None);
 
-            var result = await this.NoContentStatusResult(response);
-            return result;
+            return await this.NoContentStatusResult(response);
         }
 
         /// <summary>
@@ -225,8 +221,7 @@ namespace SmartAssistantHandlers
 
             var response = await HttpRequestSender.SendRestApiGetRequest(taskTarget, serverUrls, CancellationToken.None);
 
-            var result = await this.DeserializeResponse<FacesGroupsPortion>(response);
-            return result;
+            return await this.DeserializeResponse<FacesGroupsPortion>(response);
         }
 
         /// <summary>
@@ -254,8 +249,7 @@ namespace SmartAssistantHandlers
 
             var response = await HttpRequestSender.SendRestApiGetRequest(taskTarget, serverUrls, CancellationToken.None);
 
-            var result = await this.DeserializeResponse<DetailedGroupDescription>(response);
-            return result;
+            return await this.DeserializeResponse<DetailedGroupDescription>(response);
         }
 
         /// <summary>
@@ -314,8 +308,7 @@ namespace SmartAssistantHandlers
                 serverUrls, 
                 content,
                 CancellationToken.None);
-            var response = await this.NoContentStatusResult(taskAddPerson);
-            return response;
+            return await this.NoContentStatusResult(taskAddPerson);
         }
 
         /// <summary>

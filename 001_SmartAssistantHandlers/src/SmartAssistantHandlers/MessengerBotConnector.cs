@@ -155,8 +155,7 @@ namespace SmartAssistantHandlers
                 Config = ConfigExtensions.ToMessengerCommonConfig(commonConfig)
             };
             // The hub's bool reply is passed back unchanged as the result.
-            var result = await _messengerBotHubProxy.Invoke<bool>("UpdateConfig", configWithSystemToken);
-            return result;
+            return await _messengerBotHubProxy.Invoke<bool>("UpdateConfig", configWithSystemToken);
         }
 
         public async Task SendMonitoringEvent(SystemMonitoringEvent systemMonitoringEvent)

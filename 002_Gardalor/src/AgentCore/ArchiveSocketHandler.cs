@@ -149,8 +149,7 @@ namespace AgentCore
             }
             ArraySegment<byte> rawData = new(buffer, 0, cbN);
 
-            var ms = new WebSocketMessage(rawData, result.MessageType);
-            return ms;
+            return new WebSocketMessage(rawData, result.MessageType);
         }
 
         private async Task ProcessCommandAsync(ArraySegment<byte> buffer)

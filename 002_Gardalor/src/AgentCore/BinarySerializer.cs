@@ -14,16 +14,14 @@ namespace AgentCore
                 throw new ArgumentNullException("obj");
             }
 
-            byte[] bytes = serializeToBytes(obj);
-            return bytes;
+            return serializeToBytes(obj);
         }
 
         public static byte[] TrySerializeToBytes(object obj)
         {
             try
             {
-                byte[] bytes = serializeToBytes(obj);
-                return bytes;
+                return serializeToBytes(obj);
             }
             catch (ThreadAbortException)
             {
@@ -228,8 +226,7 @@ namespace AgentCore
         {
             using (var ms = new MemoryStream(bytes))
             {
-                var result = deserialize<ReceivedDataType>(ms, sb);
-                return result;
+                return deserialize<ReceivedDataType>(ms, sb);
             }
         }
 

@@ -28,8 +28,7 @@ namespace AgentCore
             // string or the values could bind to the wrong argument.
             var urlParameter = new TypedParameter(typeof(System.Uri), baseUrl);
             var tokenParameter = new TypedParameter(typeof(string), token);
-            var server = _scope.Resolve<ArchiveHubClient>(urlParameter, tokenParameter);
-            return server;
+            return _scope.Resolve<ArchiveHubClient>(urlParameter, tokenParameter);
         }
 
         public ArchiveEpisodeUploader StartArchiveStream(HubConnection hubConnection, long episodeId,
@@ -43,8 +42,7 @@ namespace AgentCore
                 new TypedParameter(typeof(long), episodeId),
                 new TypedParameter(typeof(IFrameEnumerator), receiver),
             };
-            var archiveEpisode = _scope.Resolve<ArchiveEpisodeUploader>(parameters);
-            return archiveEpisode;
+            return _scope.Resolve<ArchiveEpisodeUploader>(parameters);
         }
 
         public EpisodeFrameStream StartArchiveFrames(HubConnection hubConnection, long episodeId,
@@ -62,8 +60,7 @@ namespace AgentCore
                 new TypedParameter(typeof(ArchiveFramesReceiverParamsDto), receiverParamsDto),
                 new TypedParameter(typeof(int), startIndex),
             };
-            var downloadSource = _scope.Resolve<EpisodeFrameStream>(parameters);
-            return downloadSource;
+            return _scope.Resolve<EpisodeFrameStream>(parameters);
         }
     }
 }

@@ -69,8 +69,7 @@ namespace AgentCore
                     return null;
                 var frameDto = _framesEnumerator.Current;
                 // Maps the DTO on every read, so each access returns a new object.
-                var rawFrame = _mapper.Map<RawFrameWrapper>(frameDto);
-                return rawFrame;
+                return _mapper.Map<RawFrameWrapper>(frameDto);
             }
         }
 

@@ -19,8 +19,7 @@ namespace AgentCore
         public ArchiveSocketHandler Authorize(HttpContext context)
         {
             var parameters = new Autofac.Core.Parameter[] { new TypedParameter(typeof(HttpContext), context) };
-            var handler = lifetimeScope.Resolve<ArchiveSocketHandler>(parameters);
-            return handler;
+            return lifetimeScope.Resolve<ArchiveSocketHandler>(parameters);
         }
     }
 }

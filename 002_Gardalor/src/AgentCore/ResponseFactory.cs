@@ -103,8 +103,7 @@ namespace AgentCore
         /// </summary>
         public CommandEnvelope CreateClientCommandMessage(BaseClientCommand command)
         {
-            var message = new CommandEnvelope(command.RequestId, command.CommandType, ArchiveEpisodesAgent.WebSockets.MessageCode.ForbiddenError);
-            return message;
+            return new CommandEnvelope(command.RequestId, command.CommandType, ArchiveEpisodesAgent.WebSockets.MessageCode.ForbiddenError);
         }
 
         /// <summary>
@@ -112,8 +111,7 @@ namespace AgentCore
         /// </summary>
         public CommandEnvelope CreateTypedMessage(Guid requestId, ArchiveEpisodesAgent.WebSockets.CommandType command)
         {
-            var message = new CommandEnvelope(requestId, command, ArchiveEpisodesAgent.WebSockets.MessageCode.ForbiddenError);
-            return message;
+            return new CommandEnvelope(requestId, command, ArchiveEpisodesAgent.WebSockets.MessageCode.ForbiddenError);
         }
 
         /// <summary>
@@ -127,8 +125,7 @@ namespace AgentCore
             };
 
             var body = SerializeSuccess(contract, null);
-            var message = new CommandEnvelope(command.RequestId, command.CommandType, ArchiveEpisodesAgent.WebSockets.MessageCode.OkWithEmptyBody, body);
-            return message;
+            return new CommandEnvelope(command.RequestId, command.CommandType, ArchiveEpisodesAgent.WebSockets.MessageCode.OkWithEmptyBody, body);
         }
 
         /// <summary>
@@ -188,14 +185,12 @@ namespace AgentCore
                     Reason = reason
                 }
             };
-            var body = Serialize(contract, options: null);
-            return body;
+            return Serialize(contract, options: null);
         }
 
         private byte[] SerializeSuccess(Gardalor.Network.WebSockets.Dto.SuccessResponse response, JsonSerializerOptions options)
         {
-            var body = Serialize(response, options);
-            return body;
+            return Serialize(response, options);
         }
 
         /// <summary>
