@@ -54,7 +54,7 @@ namespace PlateDatabase
     }
 }
 
-// Gap: the report texts 006 names. Readable names come from 008's language file; the obfuscated accessors of the
+// The report texts 006 names. Readable names come from 008's language file; the obfuscated accessors of the
 // reset period names are answered with the localization keys the period type itself carries (070's ResetPeriodType
 // Description attributes), nothing decoded.
 namespace ReportLocalization

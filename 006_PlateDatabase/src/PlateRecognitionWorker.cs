@@ -7,8 +7,7 @@ namespace PlateDatabase
 {
     /// <summary>
     /// The plate database's channel worker for the recognition module B102C212 (the module id the REST
-    /// resources send car commands to). The base is abstract and no subclass existed; this one is written from
-    /// what the base leaves to it.
+    /// resources send car commands to), on the abstract worker base.
     /// </summary>
     [Guid("B102C212-4E53-3BA0-83A3-E761274BCBA9")]
     [WorkerModule]

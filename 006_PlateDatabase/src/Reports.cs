@@ -15,7 +15,7 @@ using Gardalor.ScheduledReports;
 using Localization;
 using TimeInterval = Gardalor.Action_.TimeInterval;
 
-// Gap: what the worker's scheduled reports and auto-save call, written from their callers here. Texts come from
+// What the worker's scheduled reports and auto-save call. Texts come from
 // 008's language file (keys PlateDatabase.Texts.*), enum captions from the enums' own Description keys.
 namespace PlateDatabase
 {

@@ -20,7 +20,7 @@ using NeuralInference;
 using DeviceType = AnalyseTools.NeuralNetworks.Invokers.DeviceQueue.DeviceType;
 using Point = System.Windows.Point;
 
-// Gaps of 007, written from its callers: the video-analyst contract its detector overrides (on
+// The host side of 007: the video-analyst contract its detector overrides (on
 // the 029 analyst contract), the frame, the analytics data the detection module gives per frame
 // (persons with their head key points and colours, trajectories), the safety-gear models (on
 // 065), the module lookup, the log and the geometry and colour helpers it calls.

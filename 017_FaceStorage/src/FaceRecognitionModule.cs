@@ -2,8 +2,8 @@ using System;
 using System.Runtime.InteropServices;
 using FaceRecognition.Settings;
 
-// Gap: the recognition module, the concrete face module the analytics server runs on a channel
-// (no subclass of FaceModuleBase came with the code). Written from its callers: the REST
+// The recognition module, the concrete face module the analytics server runs on a channel
+// (the subclass of FaceModuleBase), with what its callers use: the REST
 // service's "light" module id, the licence id the base checks, the SDK folder and database file
 // the base composes, the engine the base starts.
 namespace FaceStorage

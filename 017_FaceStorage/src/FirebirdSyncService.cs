@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using ArchiveSearch;
 using Diagnostics2;
 
-// Gap: the face database replication the Firebird face storage starts when the face database is
+// The face database replication the Firebird face storage starts when the face database is
 // on a dedicated server: it copies the main database's tables into the replica on the system
 // database server, table by table in the storage context's order.
 namespace FaceStorage

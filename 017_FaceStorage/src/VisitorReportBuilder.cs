@@ -11,7 +11,7 @@ using FaceIndex = Gardalor.Analysis.PlatformExtensions.FaceEngineIndex;
 namespace FaceStorage
 {
     /// <summary>
-    /// Gap: the visitor report over the archive (the engine's IFaceRecognitionEngine.CreateReportBuilder
+    /// The visitor report over the archive (the engine's IFaceRecognitionEngine.CreateReportBuilder
     /// hands it out). Reads the face events (FaceDetectedNotifyEvent) of the command's channels one time
     /// step at a time, with the report's gender, age and emotion filters in the archive query
     /// (FaceReportQueryBuilder.AddDemographicFilters), and counts per step the visitors and the unique

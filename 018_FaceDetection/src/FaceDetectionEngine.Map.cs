@@ -6,7 +6,7 @@ using GB0cfxmvKM8w2bW6njs2;
 namespace FaceDetection
 {
     /// <summary>
-    /// Gap: the engine's entry its channel calls, over its private search: the frame processor's
+    /// The engine's entry its channel calls, over its private search: the frame processor's
     /// map as cells, searched region by region until one gives faces.
     /// </summary>
     internal sealed partial class FaceDetectionEngine

@@ -1,5 +1,5 @@
-// Written for 004: the multi-server search client the coordinator (InteractiveSearchCoordinator)
-// runs on, with only the members it calls: the credentials, the server of a channel, one search process
+// The multi-server search client the coordinator (InteractiveSearchCoordinator)
+// runs on, with the members it calls: the credentials, the server of a channel, one search process
 // per server (a request of the TCP request protocol, 029 RequestFraming) and the per-camera strategy that
 // hands its answers to the coordinator's queue as the coordinator asks for them.
 using System;

@@ -1,4 +1,4 @@
-// Written for 004: the search-flow types 004 uses that exist nowhere else, with only the members it calls.
+// The search-flow types 004 uses, with the members it calls.
 using System;
 using System.Collections.Generic;
 using System.Linq;

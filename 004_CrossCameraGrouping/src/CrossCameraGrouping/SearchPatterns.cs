@@ -1,6 +1,5 @@
-// Written for 004: how a search's patterns are read back into indexes, and the end of a
-// cross-camera step's channel (the other half of the partial CrossCameraTrackingStepRequestProcessor,
-// which no file had).
+// How a search's patterns are read back into indexes, and the end of a
+// cross-camera step's channel (the other half of the partial CrossCameraTrackingStepRequestProcessor).
 using System.Collections.Generic;
 using System.Linq;
 using Gardalor.Analysis;

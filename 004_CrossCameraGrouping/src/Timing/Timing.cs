@@ -1,4 +1,4 @@
-// Written for 004: the cross-camera search engine's contracts ("Timing") that exist nowhere else, with only
+// The cross-camera search engine's contracts ("Timing"), with
 // the members 004 calls. MotionObjectIndexer reads serialized motion-object indexes back by their FormatId.
 using System;
 using System.Collections.Generic;

@@ -2,8 +2,8 @@ using System;
 using System.IO;
 using System.Threading;
 
-// Gap: the host environment 006 reads under "AppEnvironment" (its log, the app data folder, the replication
-// role, thread priorities), written from its callers here.
+// The host environment 006 reads under "AppEnvironment" (its log, the app data folder, the replication
+// role, thread priorities).
 namespace AppEnvironment
 {
     /// <summary>

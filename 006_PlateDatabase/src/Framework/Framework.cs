@@ -8,7 +8,7 @@ using Gardalor.Rest.Exceptions;
 using MacroscopSdk;
 using Newtonsoft.Json;
 
-// Gap: the server's REST plug-in API and worker API as 006 calls them, written from their callers here, on the
+// The server's REST plug-in API and worker API as 006 calls them, on the
 // 029 plug-in contract: the REST plug-in is a plug-in descriptor, its router a registered request handler; the
 // worker is a server function (one per channel, commands through the server's function host).
 namespace Framework

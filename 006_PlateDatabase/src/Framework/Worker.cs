@@ -6,7 +6,7 @@ using Gardalor.Config;
 using Gardalor.Common;
 using MacroscopSdk;
 
-// Gap: the worker API the plate database's channel worker is written against, on the server's function contract
+// The worker API the plate database's channel worker is written against, on the server's function contract
 // (029 ObjectSegmentatorService): the server's function host creates one per channel, configures it with the
 // channel's start info, starts it and passes it the commands clients send.
 namespace Framework

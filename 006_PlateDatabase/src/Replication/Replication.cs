@@ -6,7 +6,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using ColorTools;
 using PlateDatabase;
 
-// Gap: the replication API 006 is written against, joined to 072's replication engine (ColorTools.ReplicationEngine):
+// The replication API 006 is written against, joined to 072's replication engine (ColorTools.ReplicationEngine):
 // the database's tables are its stores, records its timestamped entities, the two Firebird databases its two sources.
 namespace Replication
 {

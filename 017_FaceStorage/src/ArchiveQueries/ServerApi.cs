@@ -6,7 +6,7 @@ using G4EFVDJVMq4VsLsUOiIq;
 using Gardalor.Common;
 using Newtonsoft.Json;
 
-// Gap: the server's REST plug-in API as 017 calls it (server context with the server's channels,
+// The server's REST plug-in API as 017 calls it (server context with the server's channels,
 // their plug-in settings and the command path to the face modules running on them; request
 // resources with their parameters and user; the JSON reader), on the 029 plug-in host. The server
 // fills the context; plug-ins read it through the host.

@@ -6,7 +6,7 @@ using FaceRecognition;
 using FaceRecognition.Settings;
 using Gardalor.Config;
 
-// Gap: the face module's log, its database locations and the table/serialization helpers the
+// The face module's log, its database locations and the table/serialization helpers the
 // Firebird face database and its replication use.
 namespace Diagnostics2
 {

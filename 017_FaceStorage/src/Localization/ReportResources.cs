@@ -5,7 +5,7 @@ using Gardalor.Action_;
 using Gardalor.Common;
 using Gardalor.ScheduledReports;
 
-// Gap: the face module's texts (read from 008's language files, keys FaceStorage.*) and the
+// The face module's texts (read from 008's language files, keys FaceStorage.*) and the
 // scheduled reports' formatting helpers (file names and headers from the archive's channel names,
 // report colours, the report's time intervals).
 namespace Localization

@@ -14,7 +14,7 @@ using Gardalor.Services;
 using Localization;
 using Size = System.Drawing.Size;
 
-// Gaps of 018, written from its callers: the channel-component contract its face detector
+// The host side of 018: the channel-component contract its face detector
 // overrides (on the 029 analyst contract), the decoded frame with its time and channel, the
 // frame processor's map, the channel host's services (configuration, frame resizer, video quality
 // evaluator), the pooled output buffer, the face events, and the cascade classifier of

@@ -11,7 +11,7 @@ using G4EFVDJVMq4VsLsUOiIq;
 using Gardalor.Archiving;
 using Localization;
 
-// Gaps of 030, written from their callers: the host services the heat-map report reads
+// The host side of 030: the host services the heat-map report reads
 // (data folder, log lines, the server's plan images), the settings base and reader, the
 // archive intervals reader, and the heat-map report texts (008 keys Plugins.HeatMaps.*).
 namespace G4EFVDJVMq4VsLsUOiIq

@@ -1,4 +1,4 @@
-// Written for 004: the detection/tracking options of an interactive-search channel. 072's
+// The detection/tracking options of an interactive-search channel. 072's
 // CommonTools.DetectionAndTracking.DetectionAndTrackingOptions is the neural pipeline's set and has none of these names.
 using System;
 

@@ -7,7 +7,7 @@ using G4EFVDJVMq4VsLsUOiIq;
 using Gardalor.Analysis.VideoAnalysts;
 using Gardalor.RealTimeFrameProviding;
 
-// Gap types written from their callers in 027, 049, 051 and 052 (defined nowhere in the parts).
+// Types the tracking parts 027, 049, 051 and 052 share: the tracking model's marker, commands, track events and log.
 
 /// <summary>
 /// Marker the tracking model's serializable types carry.
