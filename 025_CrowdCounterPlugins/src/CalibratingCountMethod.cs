@@ -126,7 +126,7 @@ namespace CrowdCounterPlugins
             int width = frame.yWRJBfJAlO0();
 
             int borderCal1 = height - 1;
-            int calHeight1 = (int)mapper.vT9oYHiMFbj(height, borderCal1, 0);
+            int calHeight1 = (int)mapper.GetDistance(height, borderCal1, 0);
             if (calHeight1 <= 0)
             {
                 return -1;
@@ -136,7 +136,7 @@ namespace CrowdCounterPlugins
 
             // Поднимемся до середины и сравним
             int border = height / 2;
-            int calHeight = (int)mapper.vT9oYHiMFbj(height, border, 0);
+            int calHeight = (int)mapper.GetDistance(height, border, 0);
             if (calHeight <= 0)
             {
                 return -1;
@@ -197,7 +197,7 @@ namespace CrowdCounterPlugins
 
         private double DistanceWeight(double y, double height, PerspectiveMapper mapper)
         {
-            double yDistance = mapper.vT9oYHiMFbj(height, y, 0);
+            double yDistance = mapper.GetDistance(height, y, 0);
             // Distances of 1 or less get a weight of 1, so the power never amplifies tiny
             // distances.
             if (yDistance <= 1)

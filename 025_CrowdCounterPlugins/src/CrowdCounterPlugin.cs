@@ -5,7 +5,7 @@ using CrowdCounter.Common;
 
 namespace CrowdCounterPlugins
 {
-    [x4EDJKZEnDsk6MU2wyLF.iugv8BZEwNRDwFh7gaAO()]
+    [x4EDJKZEnDsk6MU2wyLF.DoNotObfuscateAttribute()]
     [G4EFVDJVMq4VsLsUOiIq.FoFRbcJuY4LSEgsUkZLF()]
     [G4EFVDJVMq4VsLsUOiIq.udllnqJEwZ6KCTvLhuXh("Plugins.CrowdCounter.CrowdCounterPluginName")]
     [System.Runtime.InteropServices.Guid("65051ABD-6493-4078-A187-628A1E04FCEF")]
@@ -155,7 +155,7 @@ namespace CrowdCounterPlugins
                     // limit does not.
                     if (cnt > settings.DetectionAreas[i].CntMax)
                     {
-                        CrowdCountAlertEvent alert = new CrowdCountAlertEvent(t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.xWRns4vMoJgPLtWYA8Qh.SiOvMWLDWyd())
+                        CrowdCountAlertEvent alert = new CrowdCountAlertEvent(t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.CrowdCounterStrings.AlertMessage())
                         {
                             ZoneName = zone.Name,
                             ZoneCnt = cnt
@@ -193,7 +193,7 @@ namespace CrowdCounterPlugins
             {
                 // Any failure in a frame is logged and swallowed, so one bad frame does not stop
                 // later processing.
-                x4EDJKZEnDsk6MU2wyLF.PluginHostRegistry.va7ZuPY8ZIb()?.f9y57Vlv7Ml(e, "Error trying to process a frame");
+                x4EDJKZEnDsk6MU2wyLF.PluginHostRegistry.GetLog()?.f9y57Vlv7Ml(e, "Error trying to process a frame");
             }
         }
         // called when your plugin is disposed, use this to clean up any unmanaged resources 

@@ -56,7 +56,7 @@ namespace CrowdCounterPlugins
                 {
                     Rect thisZone = zone.Zone;
                     thisZone.Scale(processor.gPjJ4Laroin(), processor.dtPJ4cIDGBW());
-                    thisZone.Intersect(npY8uxoYmiWCKLo2fgD6.xQqoYBWSXwE(head));
+                    thisZone.Intersect(RegionRects.ToRect(head));
                     if (thisZone == Rect.Empty)
                     {
                         continue;
@@ -92,14 +92,14 @@ namespace CrowdCounterPlugins
         private static int CountHead(monXKLJj3rFPgg4MY7tI head, Rect zone, double height, PerspectiveMapper mapper)
         {
             int headSize = head.xhCJjvjyLIY();
-            double head2dSize = mapper.Qy8oYgW1EfE(headSize, head.V2KJjxt5rja(), height);
+            double head2dSize = mapper.GetHeadArea(headSize, head.V2KJjxt5rja(), height);
             if (head2dSize <= 0)
             {
                 return 0;
             }
 
-            Rect headRect = npY8uxoYmiWCKLo2fgD6.xQqoYBWSXwE(head);
-            double headRectArea = RegionSizer.eMcodK6cr1p(headRect);
+            Rect headRect = RegionRects.ToRect(head);
+            double headRectArea = RegionSizer.GetArea(headRect);
             if (headRectArea < double.Epsilon)
             {
                 return 0;
@@ -113,7 +113,7 @@ namespace CrowdCounterPlugins
             {
                 return 0;
             }
-            double intersectRectArea = RegionSizer.eMcodK6cr1p(headRect);
+            double intersectRectArea = RegionSizer.GetArea(headRect);
             // The head's heat-map area is prorated by the part of its box inside the zone. For
             // example, half the box inside gives half the area.
             double heatMapHeadArea = head.VCHJjeNiVtu() * (intersectRectArea / headRectArea);

@@ -17,14 +17,14 @@ namespace CrowdCounterPlugins {
     }
 
     public string Name {
-      get { return t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.xWRns4vMoJgPLtWYA8Qh.M7MvMRseZhL(); }
+      get { return t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.CrowdCounterStrings.PluginName(); }
     }
 
     /// <summary>
     /// The host must be stored before the counter plugin type is registered with it.
     /// </summary>
     public void Initialize(wYpV9WJE9FfpD6VSlJtZ frameworkContext) {
-      x4EDJKZEnDsk6MU2wyLF.PluginHostRegistry.x8hZuY29q2y(frameworkContext);
+      x4EDJKZEnDsk6MU2wyLF.PluginHostRegistry.SetHost(frameworkContext);
       frameworkContext.StN54qb1Yxn(typeof(CrowdCounterPlugin));
     }
   }

@@ -34,7 +34,7 @@ namespace FPuwtrlniVJtOi8EbWOB
         /// <summary>
         /// The distance of row y (pixels) in a frame of the given height; 0 past the horizon.
         /// </summary>
-        public double vT9oYHiMFbj(double frameHeight, double y, double x)
+        public double GetDistance(double frameHeight, double y, double x)
         {
             if (!HasPerspective() || frameHeight <= 0)
                 return 1;
@@ -47,11 +47,11 @@ namespace FPuwtrlniVJtOi8EbWOB
         /// against the given height: the size itself without a perspective, else scaled with the
         /// square of the person's height there against the taller reference; 0 past the horizon.
         /// </summary>
-        public double Qy8oYgW1EfE(double headSize, double y, double height)
+        public double GetHeadArea(double headSize, double y, double height)
         {
             if (!HasPerspective() || height <= 0)
                 return headSize;
-            double distance = vT9oYHiMFbj(height, y, 0);
+            double distance = GetDistance(height, y, 0);
             return distance > 0 ? headSize / (distance * distance) : 0;
         }
     }
@@ -61,7 +61,7 @@ namespace FPuwtrlniVJtOi8EbWOB
         /// <summary>
         /// The area of a rectangle; 0 for an empty one.
         /// </summary>
-        public static double eMcodK6cr1p(System.Windows.Rect rect)
+        public static double GetArea(System.Windows.Rect rect)
         {
             return rect.IsEmpty ? 0 : rect.Width * rect.Height;
         }
@@ -69,18 +69,18 @@ namespace FPuwtrlniVJtOi8EbWOB
         /// <summary>
         /// The number of pixels of a region (at least the interior ones a pass over it reads).
         /// </summary>
-        public static int jllod82XQkN(Rectangle roi)
+        public static int GetPixelCount(Rectangle roi)
         {
             return Math.Max(0, roi.Width) * Math.Max(0, roi.Height);
         }
     }
 
-    public static class npY8uxoYmiWCKLo2fgD6
+    public static class RegionRects
     {
         /// <summary>
         /// A found region's box as a rectangle, in grid cells.
         /// </summary>
-        public static System.Windows.Rect xQqoYBWSXwE(monXKLJj3rFPgg4MY7tI region)
+        public static System.Windows.Rect ToRect(monXKLJj3rFPgg4MY7tI region)
         {
             return new System.Windows.Rect(region.hEkJjaVqDRt(), region.wRZJj9kQIR4(), region.XPWJjQeu46t() - region.hEkJjaVqDRt(), region.V2KJjxt5rja() - region.wRZJj9kQIR4());
         }

@@ -11,7 +11,7 @@ namespace x4EDJKZEnDsk6MU2wyLF
         private static wYpV9WJE9FfpD6VSlJtZ host;
         private static PluginLog log;
 
-        public static void x8hZuY29q2y(wYpV9WJE9FfpD6VSlJtZ value)
+        public static void SetHost(wYpV9WJE9FfpD6VSlJtZ value)
         {
             host = value;
             log = value == null ? null : new PluginLog(value.Wlx54dQPvha().Nlg572n0Abe("CrowdCounter").Name);
@@ -22,7 +22,7 @@ namespace x4EDJKZEnDsk6MU2wyLF
             return host;
         }
 
-        public static PluginLog va7ZuPY8ZIb()
+        public static PluginLog GetLog()
         {
             return log;
         }
@@ -50,7 +50,7 @@ namespace x4EDJKZEnDsk6MU2wyLF
     /// Marks a type whose names the serializers and the host rely on.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum, Inherited = false)]
-    public class iugv8BZEwNRDwFh7gaAO : Attribute
+    public class DoNotObfuscateAttribute : Attribute
     {
     }
 }
@@ -60,10 +60,10 @@ namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT
     /// <summary>
     /// The crowd counter's texts, from 008.
     /// </summary>
-    internal static class xWRns4vMoJgPLtWYA8Qh
+    internal static class CrowdCounterStrings
     {
-        public static string M7MvMRseZhL() => Localization.PluginStrings.CrowdCounter.CrowdCounterPluginName;
+        public static string PluginName() => Localization.PluginStrings.CrowdCounter.CrowdCounterPluginName;
 
-        public static string SiOvMWLDWyd() => Localization.PluginStrings.CrowdCounter.AlertMessage;
+        public static string AlertMessage() => Localization.PluginStrings.CrowdCounter.AlertMessage;
     }
 }

@@ -36,7 +36,7 @@ namespace MaskDetection.Common
         /// </summary>
         public override TextCollection GetDescription(IToStringConverter converter)
         {
-            return new TextCollection(LocalizationStrings.R23vjS7tP8R());
+            return new TextCollection(LocalizationStrings.ViolationTitle());
         }
     }
 }

@@ -7,6 +7,6 @@ namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT
     /// </summary>
     internal static class LocalizationStrings
     {
-        public static string R23vjS7tP8R() => LocalizationStore.Instance().GetString("Plugins.MaskDetection.ViolationTitle");
+        public static string ViolationTitle() => LocalizationStore.Instance().GetString("Plugins.MaskDetection.ViolationTitle");
     }
 }
