@@ -79,7 +79,7 @@ namespace PlateDatabase
         /// <param name="id">channel id</param>
         public AutoSaveWriter(string channelName, string root, int maxSize, ICarStore store, Framework.ChannelInfoSource infoSource, Guid id)
         {
-            channelFolder = Replication.JinKT2oJ6rqZfgJArVsb.VfCoJrmW5FL(channelName);
+            channelFolder = Replication.FolderNames.FromChannelName(channelName);
             maxSizeMb = maxSize;
             carStore = store;
             channelInfoSource = infoSource;
@@ -88,13 +88,13 @@ namespace PlateDatabase
             frameThread = new Thread(FrameLoop)
             {
                 IsBackground = true, Name = "SavePlateFrame",
-                Priority = Framework.qCIw1jJudVNAk6DJhvi3.DF8Juliy4Bl()
+                Priority = Framework.WriterThreadPriority.Get()
             };
             frameThread.Start();
             csvThread = new Thread(CsvLoop)
             {
                 IsBackground = true, Name = "SavePlateScv",
-                Priority = Framework.qCIw1jJudVNAk6DJhvi3.DF8Juliy4Bl()
+                Priority = Framework.WriterThreadPriority.Get()
             };
             csvThread.Start();
         }
@@ -217,7 +217,7 @@ namespace PlateDatabase
                     // Milliseconds keep two events in the same second from sharing a file name.
                     string fileName = plateEvent.EventTime.ToLocalTime().ToString("dd_MM_yyyy HH.mm.ss.fff");
                     string text2 = Path.Combine(hourFolder, fileName + " " + text);
-                    Replication.ckFAOwoPk2XWrsOt2TW5.AdMoPGB4qIX(frameData, text2);
+                    Replication.FrameJpegWriter.Save(frameData, text2);
                     AddResult(plateEvent, csvPath);
                 }
             }

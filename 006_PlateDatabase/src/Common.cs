@@ -24,26 +24,26 @@ namespace PlateDatabase
                 case ResetPeriodType.None:
                     Period = new TimeSpan(0, 0, 0);
                     PeriodName =
-                        ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.zbX6oHqAbH7WTF9rnj9n
-                            .wB0qe3TEjDG();
+                        ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.ResetPeriodNames
+                            .None();
                     return;
                 case ResetPeriodType.Hours12:
                     Period = new TimeSpan(12, 0, 0);
                     PeriodName =
-                        ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.zbX6oHqAbH7WTF9rnj9n
-                            .iyaqAKZv44s();
+                        ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.ResetPeriodNames
+                            .Hours12();
                     return;
                 case ResetPeriodType.Days1:
                     Period = new TimeSpan(1, 0, 0, 0);
                     PeriodName =
-                        ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.zbX6oHqAbH7WTF9rnj9n
-                            .Ae1qAnRIusj();
+                        ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.ResetPeriodNames
+                            .Days1();
                     return;
                 case ResetPeriodType.Days7:
                     Period = new TimeSpan(7, 0, 0, 0);
                     PeriodName =
-                        ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.zbX6oHqAbH7WTF9rnj9n
-                            .cdGqAzkYC4W();
+                        ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.ResetPeriodNames
+                            .Days7();
                     return;
             }
         }

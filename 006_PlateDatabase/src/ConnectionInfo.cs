@@ -108,15 +108,15 @@ namespace ReportLocalization
     {
         internal static class sB1iDaveCSAX29nprCuM
         {
-            internal static class zbX6oHqAbH7WTF9rnj9n
+            internal static class ResetPeriodNames
             {
-                public static string wB0qe3TEjDG() => PeriodName(ResetPeriodType.None);
+                public static string None() => PeriodName(ResetPeriodType.None);
 
-                public static string iyaqAKZv44s() => PeriodName(ResetPeriodType.Hours12);
+                public static string Hours12() => PeriodName(ResetPeriodType.Hours12);
 
-                public static string Ae1qAnRIusj() => PeriodName(ResetPeriodType.Days1);
+                public static string Days1() => PeriodName(ResetPeriodType.Days1);
 
-                public static string cdGqAzkYC4W() => PeriodName(ResetPeriodType.Days7);
+                public static string Days7() => PeriodName(ResetPeriodType.Days7);
 
                 private static string PeriodName(ResetPeriodType period)
                 {

@@ -131,9 +131,9 @@ namespace Replication
     /// <summary>
     /// A folder name made of a channel name: characters a file name cannot hold become '_'.
     /// </summary>
-    internal static class JinKT2oJ6rqZfgJArVsb
+    internal static class FolderNames
     {
-        public static string VfCoJrmW5FL(string name)
+        public static string FromChannelName(string name)
         {
             var invalid = Path.GetInvalidFileNameChars();
             return new string((name ?? string.Empty).Select(c => invalid.Contains(c) ? '_' : c).ToArray());
@@ -143,9 +143,9 @@ namespace Replication
     /// <summary>
     /// Saves an archive frame as a JPEG file.
     /// </summary>
-    internal static class ckFAOwoPk2XWrsOt2TW5
+    internal static class FrameJpegWriter
     {
-        public static void AdMoPGB4qIX(Framework.q8jPRnJBGafIgttPjK4a frame, string path)
+        public static void Save(Framework.q8jPRnJBGafIgttPjK4a frame, string path)
         {
             using (var bitmap = new Bitmap(frame.Width, frame.Height, PixelFormat.Format24bppRgb))
             {
@@ -187,9 +187,9 @@ namespace Framework
     /// <summary>
     /// The priority of the worker's background writers.
     /// </summary>
-    internal static class qCIw1jJudVNAk6DJhvi3
+    internal static class WriterThreadPriority
     {
-        public static ThreadPriority DF8Juliy4Bl() => ThreadPriority.BelowNormal;
+        public static ThreadPriority Get() => ThreadPriority.BelowNormal;
     }
 
     /// <summary>
