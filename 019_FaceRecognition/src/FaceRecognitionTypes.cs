@@ -24,7 +24,7 @@ namespace G4EFVDJVMq4VsLsUOiIq
     /// <summary>
     /// Marks an object the server keeps as a plug-in's settings (general or per channel).
     /// </summary>
-    public interface aQkhh7mFBEvUnwVgZYjP
+    public interface IPluginSettings
     {
     }
 }

@@ -218,7 +218,7 @@ namespace FaceRecognition.Settings
     /// </summary>
     [Serializable]
     [PIvZFiJVCxbvBblq5HLd]
-    public class ChannelSettings : INotifyPropertyChanged, aQkhh7mFBEvUnwVgZYjP, IChannelSettings
+    public class ChannelSettings : INotifyPropertyChanged, IPluginSettings, IChannelSettings
     {
         private double _maxFaceSize;
 
@@ -338,7 +338,7 @@ namespace FaceRecognition.Settings
 
     [Serializable]
     [PIvZFiJVCxbvBblq5HLd]
-    public sealed class CompleteFaceChannelSettings : aQkhh7mFBEvUnwVgZYjP
+    public sealed class CompleteFaceChannelSettings : IPluginSettings
     {
         /// <summary>
         /// Lets you to choose the approximate level of sensitivity of face detector.

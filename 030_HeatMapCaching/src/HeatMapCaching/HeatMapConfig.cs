@@ -417,7 +417,7 @@ namespace HeatMapCaching
         public override object Deserialize(byte[] data)
         {
             var binder = new HeatMapSettingsBinder();
-            return fuRd5oo3PFkLwW5wqGPl.ijIo3ZTZ0hq(data, binder);
+            return BinaryDeserializer.ijIo3ZTZ0hq(data, binder);
         }
     }
 

@@ -110,13 +110,13 @@ namespace HeatMapCaching
     /// </summary>
     public class SettingsSerializer
     {
-        public virtual object Deserialize(byte[] data) => fuRd5oo3PFkLwW5wqGPl.ijIo3ZTZ0hq(data, null);
+        public virtual object Deserialize(byte[] data) => BinaryDeserializer.ijIo3ZTZ0hq(data, null);
     }
 
     /// <summary>
     /// Binary reading of stored settings through the binder that limits the types.
     /// </summary>
-    public static class fuRd5oo3PFkLwW5wqGPl
+    public static class BinaryDeserializer
     {
         public static object ijIo3ZTZ0hq(byte[] data, SerializationBinder binder)
         {
