@@ -21,9 +21,9 @@ namespace FaceDetection
     internal sealed partial class FaceDetectionEngine : IDisposable
     {
 
-        private readonly hNUmnpmqTWTWXE1V4Ler classifier;
-        private readonly ljY83BJuDby7wV3nALQE resizer;
-        private readonly IdyuajJunbp8ntppikjf videoQualityEvaluator;
+        private readonly FaceCascadeClassifier classifier;
+        private readonly FrameResizer resizer;
+        private readonly VideoQualityEvaluator videoQualityEvaluator;
         private readonly FdModes mode;
 
         #region .ctor
@@ -35,25 +35,25 @@ namespace FaceDetection
         /// <param name="videoQualityEvaluator">The evaluator that will be used to determine
         /// if the resized image is good enough.</param>
         /// <param name="resizer">The resizer that will be used to scale the frame.</param>
-        public FaceDetectionEngine(FdModes mode, IdyuajJunbp8ntppikjf videoQualityEvaluator, ljY83BJuDby7wV3nALQE resizer)
+        public FaceDetectionEngine(FdModes mode, VideoQualityEvaluator videoQualityEvaluator, FrameResizer resizer)
         {
             this.mode = mode;
             this.videoQualityEvaluator = videoQualityEvaluator;
             this.resizer = resizer;
-            this.classifier = new hNUmnpmqTWTWXE1V4Ler();
+            this.classifier = new FaceCascadeClassifier();
 
             // When the assembly location has no directory, the cascade file is looked for relative
             // to the working directory.
             var assemblyFolder = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location) ?? ".";
             var cascadePath = Path.Combine(assemblyFolder, "Cascade.xml");
-            var settings = new gjcMeQmkp82gd3qR6McJ(
-                default(Mr5nOamk5EEmyIhnldfO), 20.0f, int.MinValue, Analysis.Bricks.ClassificationPreset.Default, 
+            var settings = new ClassifierSettings(
+                default(ClassifierScore), 20.0f, int.MinValue, Analysis.Bricks.ClassificationPreset.Default, 
                 cascadePath);
 
-            ((EuhBIBmQnIH15U78ybyX<aqUW2LmkVbmtagEmAIal>)this.classifier).okF5hUU9xPp(settings.GpOmkgkLos0());
+            ((InitializableBlock<aqUW2LmkVbmtagEmAIal>)this.classifier).okF5hUU9xPp(settings.GetOptions());
             // The settings are only needed to build the classifier configuration and are released
             // once it has been applied.
-            settings.M0AmkHN2nyJ();
+            settings.Release();
         }
 
         /// <summary>
@@ -79,20 +79,20 @@ namespace FaceDetection
         private unsafe List<Rect> FindFaces(monXKLJj3rFPgg4MY7tI region, short* map, 
             px1kqvJ4XvW0FDs9Ftef frame, q8jPRnJBGafIgttPjK4a coreFrame)
         {
-            // Height of the scan is the smaller of z4nJj5ihxlb() and IZ6Jjm1PmiK(), minus one for
+            // Height of the scan is the smaller of GetHeight() and GetWidth(), minus one for
             // the inclusive bound and two more for the 3-row window.
-            int lastImageRow = region.wRZJj9kQIR4() + Math.Min(region.z4nJj5ihxlb(), region.IZ6Jjm1PmiK()) - 1 - 2;
+            int lastImageRow = region.wRZJj9kQIR4() + Math.Min(region.GetHeight(), region.GetWidth()) - 1 - 2;
             // Two columns are held back because each test reads up to leftCol + 2 or rightCol + 2.
             int lastImageColumn = region.XPWJjQeu46t() - 2;
 
             for (int imageRow = region.wRZJj9kQIR4(); imageRow <= lastImageRow; imageRow++)
             {
-                // The map is read as rows of KCfJjWtf3rQ() cells each; the current row and the two
+                // The map is read as rows of GetMapWidth() cells each; the current row and the two
                 // below it form the 3-row window tested for every column, so lastImageRow stops
                 // two rows early to keep bottomRow inside the processed rows.
-                short* currRow = map + region.KCfJjWtf3rQ() * imageRow;
-                short* belowRow = map + region.KCfJjWtf3rQ() * (imageRow + 1);
-                short* bottomRow = map + region.KCfJjWtf3rQ() * (imageRow + 2);
+                short* currRow = map + region.GetMapWidth() * imageRow;
+                short* belowRow = map + region.GetMapWidth() * (imageRow + 1);
+                short* bottomRow = map + region.GetMapWidth() * (imageRow + 2);
 
                 for (int leftCol = region.hEkJjaVqDRt(); leftCol <= lastImageColumn; leftCol++)
                 {
@@ -120,8 +120,8 @@ namespace FaceDetection
                                 if (this.mode != FdModes.SimpleDetection)
                                 {
                                     // we have supplementary details, so apply it
-                                    int col = region.IZ6Jjm1PmiK();
-                                    int row = Math.Min(region.IZ6Jjm1PmiK(), region.z4nJj5ihxlb());
+                                    int col = region.GetWidth();
+                                    int row = Math.Min(region.GetWidth(), region.GetHeight());
                                     int left = region.hEkJjaVqDRt();
                                     if (left < 0)
                                     {
@@ -235,8 +235,8 @@ namespace FaceDetection
                                 // it does not depend on the resized size.
                                 var rectF1 = new UnAHmrmmjXctOwptY0Vx
                                 {
-                                    vULmmU45rOV = new lOin4SmmADyMwLGKu2mG { Ha9mmemU8Qd = (float)rect.X / frameWidth, fdCmmisCrIF = (float)rect.Y / frameHeight },
-                                    Q21mmC8jPjT = new NwIsmummHWRY00F1sJtO { w0EmmgBTwqh = (float)rect.Width / frameWidth, yj5mmMa50wi = (float)rect.Height / frameHeight }
+                                    vULmmU45rOV = new RelativePoint { Ha9mmemU8Qd = (float)rect.X / frameWidth, fdCmmisCrIF = (float)rect.Y / frameHeight },
+                                    Q21mmC8jPjT = new RelativeSize { w0EmmgBTwqh = (float)rect.Width / frameWidth, yj5mmMa50wi = (float)rect.Height / frameHeight }
                                 };
 
                                 // run Analysis.Bricks detection logic
@@ -285,16 +285,16 @@ namespace FaceDetection
 
             // The output buffer is sized for exactly one resized image of stride times height
             // bytes.
-            using var outputStream = il5p2cZCjB7EDG6Bplqj.fAi1cfZCCch3ShtSMAgR.YABZCspHQg0()
-                .RIA57ImH3Vo(capacity * 3, capacity)
+            using var outputStream = il5p2cZCjB7EDG6Bplqj.OutputBufferPool.GetShared()
+                .Request(capacity * 3, capacity)
                 .WEq57bPHiKh(capacity);
 
-            using var resizedFrame = this.resizer.lHn5tasyFxx(frame.bVgJBiyYhJW(),
+            using var resizedFrame = this.resizer.Resize(frame.bVgJBiyYhJW(),
                 outputSize, stride, frame.EpFJBByuYPU(), outputStream);
 
             // If the resized image is judged too poor, no detection runs and an empty list is
             // returned.
-            if (!this.videoQualityEvaluator.x7s515yv9rg(frame, resizedFrame, ScaleQuality.Standard))
+            if (!this.videoQualityEvaluator.IsSearchable(frame, resizedFrame, ScaleQuality.Standard))
             {
                 // significant visual noise, detection makes no sense
                 return new List<UnAHmrmmjXctOwptY0Vx>();
@@ -304,21 +304,21 @@ namespace FaceDetection
             // lock must outlive the classification call.
             using var lockedFrame = resizedFrame.WRW5j8lw7JR();
 
-            var source = new s2Ge2UmfnnaAXQ9ySuxJ(lockedFrame.H765jDvxfYb(),
+            var source = new SearchImage(lockedFrame.H765jDvxfYb(),
                 outputSize.Width, outputSize.Height, stride, (ulong)frame.bVgJBiyYhJW().Ticks);
 
-            using var detectionRect = new XBRuRVmZlA72fWSgMIak(new[] { sourceRectangle });
+            using var detectionRect = new SearchAreas(new[] { sourceRectangle });
 
-            var subscription = new m7TvfgmG4MEV4xjnuHWV(source, 0, detectionRect);
-            var outputItem = (q6NG1omxcZVBsBhZmH2F)((NoM2ACm9HGujFjjG1I61<aqUW2LmkVbmtagEmAIal, NQutU2mTqYoc8QfwV5oe, JyT8XJm9CPRMlSMgRWZm>)this.classifier).UJk51E7aGGM(subscription);
+            var subscription = new ClassifierRequest(source, 0, detectionRect);
+            var outputItem = (q6NG1omxcZVBsBhZmH2F)((ProcessorBlock<aqUW2LmkVbmtagEmAIal, ClassifierInput, ClassifierOutput>)this.classifier).UJk51E7aGGM(subscription);
 
             var list = new List<UnAHmrmmjXctOwptY0Vx>();
-            for (var i = 0; i < outputItem.nf7mxrfroyW(); i++)
+            for (var i = 0; i < outputItem.GetCount(); i++)
             {
-                list.Add(outputItem.rUKmxyXK2Ju(i).lyJmZQqckn1);
+                list.Add(outputItem.GetItem(i).Box);
             }
 
-            ((NoM2ACm9HGujFjjG1I61<aqUW2LmkVbmtagEmAIal, NQutU2mTqYoc8QfwV5oe, JyT8XJm9CPRMlSMgRWZm>)this.classifier).yWmA5cB2D2k(outputItem);
+            ((ProcessorBlock<aqUW2LmkVbmtagEmAIal, ClassifierInput, ClassifierOutput>)this.classifier).yWmA5cB2D2k(outputItem);
             source.Dispose();
             return list;
         }
@@ -411,7 +411,7 @@ namespace FaceDetection
         /// </summary>
         public Guid Id => new Guid("C485AB38-CD38-4791-B7D0-6B9A9CC50764");
 
-        public string Name => t9kiZkoDsmlwZSpCin08.RruPXbWYmSVrGxZ76cYW.TlleiYW6WUTlrlq25q6J.FTIWcoTZsNo();
+        public string Name => t9kiZkoDsmlwZSpCin08.RruPXbWYmSVrGxZ76cYW.FaceDetectionStrings.PluginName();
 
         public string Manufacturer => "Northwind Systems";
 

@@ -109,17 +109,17 @@ namespace GB0cfxmvKM8w2bW6njs2
     {
         private class Services
         {
-            public readonly IdyuajJunbp8ntppikjf Evaluator = new IdyuajJunbp8ntppikjf();
-            public readonly ljY83BJuDby7wV3nALQE Resizer = new ljY83BJuDby7wV3nALQE();
+            public readonly VideoQualityEvaluator Evaluator = new VideoQualityEvaluator();
+            public readonly FrameResizer Resizer = new FrameResizer();
         }
 
         private static readonly ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services> All = new ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services>();
 
         private static Services Get(kkOAA6J7YFaks5XeAgZu host) => All.GetValue(host, h => new Services());
 
-        public static IdyuajJunbp8ntppikjf CrD57UxqY24(this kkOAA6J7YFaks5XeAgZu host) => Get(host).Evaluator;
+        public static VideoQualityEvaluator CrD57UxqY24(this kkOAA6J7YFaks5XeAgZu host) => Get(host).Evaluator;
 
-        public static ljY83BJuDby7wV3nALQE c2d57t8VWdX(this kkOAA6J7YFaks5XeAgZu host) => Get(host).Resizer;
+        public static FrameResizer c2d57t8VWdX(this kkOAA6J7YFaks5XeAgZu host) => Get(host).Resizer;
     }
 
     /// <summary>
@@ -174,13 +174,13 @@ namespace GB0cfxmvKM8w2bW6njs2
     /// The channel's frame resizer: scales the channel's current frame (the one of the given
     /// time) to a size, into the given buffer (nearest pixel).
     /// </summary>
-    internal sealed class ljY83BJuDby7wV3nALQE
+    internal sealed class FrameResizer
     {
         private q8jPRnJBGafIgttPjK4a _current;
 
         public void SetCurrentFrame(q8jPRnJBGafIgttPjK4a frame) => _current = frame;
 
-        public ResizedFrame lHn5tasyFxx(DateTime time, Size size, int stride, int bitsPerPixel, MemoryStream output)
+        public ResizedFrame Resize(DateTime time, Size size, int stride, int bitsPerPixel, MemoryStream output)
         {
             var frame = _current;
             if (frame == null || frame.bVgJBiyYhJW() != time)
@@ -205,9 +205,9 @@ namespace GB0cfxmvKM8w2bW6njs2
     /// Tells whether a resized frame is good enough to search: its luma must not be noise, that
     /// is, neighbouring pixels differ on average by less than the quality allows.
     /// </summary>
-    internal sealed class IdyuajJunbp8ntppikjf
+    internal sealed class VideoQualityEvaluator
     {
-        public bool x7s515yv9rg(q8jPRnJBGafIgttPjK4a frame, ResizedFrame resized, ScaleQuality quality)
+        public bool IsSearchable(q8jPRnJBGafIgttPjK4a frame, ResizedFrame resized, ScaleQuality quality)
         {
             double sum = 0;
             long count = 0;
@@ -246,23 +246,23 @@ namespace GB0cfxmvKM8w2bW6njs2
         /// <summary>
         /// Width of the region in cells.
         /// </summary>
-        public static int IZ6Jjm1PmiK(this monXKLJj3rFPgg4MY7tI region) => region.XPWJjQeu46t() - region.hEkJjaVqDRt() + 1;
+        public static int GetWidth(this monXKLJj3rFPgg4MY7tI region) => region.XPWJjQeu46t() - region.hEkJjaVqDRt() + 1;
 
         /// <summary>
         /// Height of the region in cells.
         /// </summary>
-        public static int z4nJj5ihxlb(this monXKLJj3rFPgg4MY7tI region) => region.V2KJjxt5rja() - region.wRZJj9kQIR4() + 1;
+        public static int GetHeight(this monXKLJj3rFPgg4MY7tI region) => region.V2KJjxt5rja() - region.wRZJj9kQIR4() + 1;
 
         /// <summary>
         /// Cells in a row of the map the region is on.
         /// </summary>
-        public static int KCfJjWtf3rQ(this monXKLJj3rFPgg4MY7tI region) => (region as MapRegion)?.MapWidth ?? region.XPWJjQeu46t() + 1;
+        public static int GetMapWidth(this monXKLJj3rFPgg4MY7tI region) => (region as MapRegion)?.MapWidth ?? region.XPWJjQeu46t() + 1;
     }
 
     // The cascade classifier (066 CascadeClassifier) under the names the engine calls: initialised
     // with its options, then given the picture and the areas to search, answering the face boxes.
 
-    internal struct Mr5nOamk5EEmyIhnldfO
+    internal struct ClassifierScore
     {
     }
 
@@ -278,12 +278,12 @@ namespace GB0cfxmvKM8w2bW6njs2
     /// The classifier's configuration: scale step, threshold, preset and model file (kept pinned
     /// until released).
     /// </summary>
-    internal sealed class gjcMeQmkp82gd3qR6McJ
+    internal sealed class ClassifierSettings
     {
         private GCHandle _path;
         private readonly aqUW2LmkVbmtagEmAIal _options;
 
-        public unsafe gjcMeQmkp82gd3qR6McJ(Mr5nOamk5EEmyIhnldfO score, float scaleStep, int threshold, ClassificationPreset preset, string modelPath)
+        public unsafe ClassifierSettings(ClassifierScore score, float scaleStep, int threshold, ClassificationPreset preset, string modelPath)
         {
             _path = GCHandle.Alloc(System.Text.Encoding.UTF8.GetBytes(modelPath + "\0"), GCHandleType.Pinned);
             _options = new aqUW2LmkVbmtagEmAIal
@@ -292,21 +292,21 @@ namespace GB0cfxmvKM8w2bW6njs2
             };
         }
 
-        public aqUW2LmkVbmtagEmAIal GpOmkgkLos0() => _options;
+        public aqUW2LmkVbmtagEmAIal GetOptions() => _options;
 
-        public void M0AmkHN2nyJ()
+        public void Release()
         {
             if (_path.IsAllocated)
                 _path.Free();
         }
     }
 
-    internal abstract class EuhBIBmQnIH15U78ybyX<TOptions>
+    internal abstract class InitializableBlock<TOptions>
     {
         public abstract void okF5hUU9xPp(TOptions options);
     }
 
-    internal abstract class NoM2ACm9HGujFjjG1I61<TOptions, TInput, TOutput> : EuhBIBmQnIH15U78ybyX<TOptions>
+    internal abstract class ProcessorBlock<TOptions, TInput, TOutput> : InitializableBlock<TOptions>
     {
         public abstract TOutput UJk51E7aGGM(TInput input);
 
@@ -316,9 +316,9 @@ namespace GB0cfxmvKM8w2bW6njs2
     /// <summary>
     /// The picture to search (pinned pixels) with its time.
     /// </summary>
-    internal sealed class s2Ge2UmfnnaAXQ9ySuxJ : IDisposable
+    internal sealed class SearchImage : IDisposable
     {
-        public s2Ge2UmfnnaAXQ9ySuxJ(IntPtr pixels, int width, int height, int stride, ulong time)
+        public SearchImage(IntPtr pixels, int width, int height, int stride, ulong time)
         {
             Image = new SafeImage(pixels, width, height, stride);
         }
@@ -331,9 +331,9 @@ namespace GB0cfxmvKM8w2bW6njs2
     /// <summary>
     /// The areas to search, relative to the picture.
     /// </summary>
-    internal sealed class XBRuRVmZlA72fWSgMIak : IDisposable
+    internal sealed class SearchAreas : IDisposable
     {
-        public XBRuRVmZlA72fWSgMIak(UnAHmrmmjXctOwptY0Vx[] areas)
+        public SearchAreas(UnAHmrmmjXctOwptY0Vx[] areas)
         {
             Areas = areas.Select(a => new RelRect { Pos = new RelPoint { X = a.vULmmU45rOV.Ha9mmemU8Qd, Y = a.vULmmU45rOV.fdCmmisCrIF }, Size = new RelSize { Width = a.Q21mmC8jPjT.w0EmmgBTwqh, Height = a.Q21mmC8jPjT.yj5mmMa50wi } }).ToArray();
         }
@@ -345,7 +345,7 @@ namespace GB0cfxmvKM8w2bW6njs2
         }
     }
 
-    internal class NQutU2mTqYoc8QfwV5oe
+    internal class ClassifierInput
     {
         public SafeClassificationData Data { get; protected set; }
     }
@@ -353,45 +353,45 @@ namespace GB0cfxmvKM8w2bW6njs2
     /// <summary>
     /// A classifier request: the picture and the areas to search.
     /// </summary>
-    internal sealed class m7TvfgmG4MEV4xjnuHWV : NQutU2mTqYoc8QfwV5oe
+    internal sealed class ClassifierRequest : ClassifierInput
     {
-        public m7TvfgmG4MEV4xjnuHWV(s2Ge2UmfnnaAXQ9ySuxJ source, int index, XBRuRVmZlA72fWSgMIak areas)
+        public ClassifierRequest(SearchImage source, int index, SearchAreas areas)
         {
             Data = new SafeClassificationData(source.Image, areas.Areas);
         }
     }
 
-    internal class JyT8XJm9CPRMlSMgRWZm
+    internal class ClassifierOutput
     {
         public SafeClassificationResult Result { get; protected set; }
     }
 
     internal struct DetectionItem
     {
-        public UnAHmrmmjXctOwptY0Vx lyJmZQqckn1;
+        public UnAHmrmmjXctOwptY0Vx Box;
     }
 
     /// <summary>
     /// The classifier's answer: the boxes found, relative to the searched area.
     /// </summary>
-    internal sealed class q6NG1omxcZVBsBhZmH2F : JyT8XJm9CPRMlSMgRWZm
+    internal sealed class q6NG1omxcZVBsBhZmH2F : ClassifierOutput
     {
         public q6NG1omxcZVBsBhZmH2F(SafeClassificationResult result)
         {
             Result = result;
         }
 
-        public int nf7mxrfroyW() => Result.ResponsesCount;
+        public int GetCount() => Result.ResponsesCount;
 
-        public DetectionItem rUKmxyXK2Ju(int i)
+        public DetectionItem GetItem(int i)
         {
             var rect = Result[i].Rect;
             return new DetectionItem
             {
-                lyJmZQqckn1 = new UnAHmrmmjXctOwptY0Vx
+                Box = new UnAHmrmmjXctOwptY0Vx
                 {
-                    vULmmU45rOV = new lOin4SmmADyMwLGKu2mG { Ha9mmemU8Qd = rect.Pos.X, fdCmmisCrIF = rect.Pos.Y },
-                    Q21mmC8jPjT = new NwIsmummHWRY00F1sJtO { w0EmmgBTwqh = rect.Size.Width, yj5mmMa50wi = rect.Size.Height }
+                    vULmmU45rOV = new RelativePoint { Ha9mmemU8Qd = rect.Pos.X, fdCmmisCrIF = rect.Pos.Y },
+                    Q21mmC8jPjT = new RelativeSize { w0EmmgBTwqh = rect.Size.Width, yj5mmMa50wi = rect.Size.Height }
                 }
             };
         }
@@ -400,15 +400,15 @@ namespace GB0cfxmvKM8w2bW6njs2
     /// <summary>
     /// The face cascade classifier (066 CascadeClassifier, native Bricks.Invokators64).
     /// </summary>
-    internal sealed class hNUmnpmqTWTWXE1V4Ler : NoM2ACm9HGujFjjG1I61<aqUW2LmkVbmtagEmAIal, NQutU2mTqYoc8QfwV5oe, JyT8XJm9CPRMlSMgRWZm>, IDisposable
+    internal sealed class FaceCascadeClassifier : ProcessorBlock<aqUW2LmkVbmtagEmAIal, ClassifierInput, ClassifierOutput>, IDisposable
     {
         private readonly CascadeClassifier _classifier = new CascadeClassifier();
 
         public override void okF5hUU9xPp(aqUW2LmkVbmtagEmAIal options) => _classifier.Initialize(options.Options);
 
-        public override JyT8XJm9CPRMlSMgRWZm UJk51E7aGGM(NQutU2mTqYoc8QfwV5oe input) => new q6NG1omxcZVBsBhZmH2F((SafeClassificationResult)_classifier.Process(input.Data));
+        public override ClassifierOutput UJk51E7aGGM(ClassifierInput input) => new q6NG1omxcZVBsBhZmH2F((SafeClassificationResult)_classifier.Process(input.Data));
 
-        public override void yWmA5cB2D2k(JyT8XJm9CPRMlSMgRWZm output)
+        public override void yWmA5cB2D2k(ClassifierOutput output)
         {
             _classifier.DisposeResult(output.Result);
         }
@@ -419,14 +419,14 @@ namespace GB0cfxmvKM8w2bW6njs2
 
 namespace GB0cfxmvKM8w2bW6njs2
 {
-    internal struct lOin4SmmADyMwLGKu2mG
+    internal struct RelativePoint
     {
         public float Ha9mmemU8Qd;
 
         public float fdCmmisCrIF;
     }
 
-    internal struct NwIsmummHWRY00F1sJtO
+    internal struct RelativeSize
     {
         public float w0EmmgBTwqh;
 
@@ -438,9 +438,9 @@ namespace GB0cfxmvKM8w2bW6njs2
     /// </summary>
     internal struct UnAHmrmmjXctOwptY0Vx
     {
-        public lOin4SmmADyMwLGKu2mG vULmmU45rOV;
+        public RelativePoint vULmmU45rOV;
 
-        public NwIsmummHWRY00F1sJtO Q21mmC8jPjT;
+        public RelativeSize Q21mmC8jPjT;
     }
 }
 
@@ -449,16 +449,16 @@ namespace il5p2cZCjB7EDG6Bplqj
     /// <summary>
     /// The shared pool of output buffers.
     /// </summary>
-    internal sealed class fAi1cfZCCch3ShtSMAgR
+    internal sealed class OutputBufferPool
     {
-        private static readonly fAi1cfZCCch3ShtSMAgR Pool = new fAi1cfZCCch3ShtSMAgR();
+        private static readonly OutputBufferPool Pool = new OutputBufferPool();
 
-        public static fAi1cfZCCch3ShtSMAgR YABZCspHQg0() => Pool;
+        public static OutputBufferPool GetShared() => Pool;
 
         /// <summary>
         /// A buffer request of at most maxSize bytes, starting at size.
         /// </summary>
-        public BufferRequest RIA57ImH3Vo(int maxSize, int size) => new BufferRequest(maxSize, size);
+        public BufferRequest Request(int maxSize, int size) => new BufferRequest(maxSize, size);
 
         internal sealed class BufferRequest
         {
@@ -486,9 +486,9 @@ namespace il5p2cZCjB7EDG6Bplqj
 
 namespace t9kiZkoDsmlwZSpCin08.RruPXbWYmSVrGxZ76cYW
 {
-    internal static class TlleiYW6WUTlrlq25q6J
+    internal static class FaceDetectionStrings
     {
-        public static string FTIWcoTZsNo() => LocalizationStore.Instance().GetString("Plugins.FaceDetection.PluginName");
+        public static string PluginName() => LocalizationStore.Instance().GetString("Plugins.FaceDetection.PluginName");
     }
 }
 
