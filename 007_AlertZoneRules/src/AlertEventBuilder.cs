@@ -17,7 +17,7 @@ namespace AlertZoneRules
         /// <summary>
         /// Collects the events of every rule in creation order; empty when no rule fires.
         /// </summary>
-        public IEnumerable<RawEvent> GenerateEvents(Trajectory2 package, DateTime time)
+        public IEnumerable<RawEvent> GenerateEvents(PersonTrajectory package, DateTime time)
         {
             var hhdResults = new List<RawEvent>();
             foreach (var rawEvents in _extractions)

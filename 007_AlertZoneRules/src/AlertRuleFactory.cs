@@ -58,7 +58,7 @@ namespace AlertZoneRules
             direction = AlertInfo.AlertZone.Direction;
         }
 
-        public override IReadOnlyList<Gardalor.RealTimeFrameProviding.RawEvent> EvaluateEvents(Trajectory2 trajectory, DateTime time)
+        public override IReadOnlyList<Gardalor.RealTimeFrameProviding.RawEvent> EvaluateEvents(PersonTrajectory trajectory, DateTime time)
         {
             var events = new List<Gardalor.RealTimeFrameProviding.RawEvent>();
             var crossing = FindCrossing(trajectory, out var crossingIndex);
@@ -76,7 +76,7 @@ namespace AlertZoneRules
             return events;
         }
 
-        private int FindCrossing(Trajectory2 trajectory, out int crossingIndex)
+        private int FindCrossing(PersonTrajectory trajectory, out int crossingIndex)
         {
             var crossing = 0;
             crossingIndex = 0;
@@ -117,7 +117,7 @@ namespace AlertZoneRules
             }
         }
 
-        public override IReadOnlyList<Gardalor.RealTimeFrameProviding.RawEvent> EvaluateEvents(Trajectory2 trajectory, DateTime time)
+        public override IReadOnlyList<Gardalor.RealTimeFrameProviding.RawEvent> EvaluateEvents(PersonTrajectory trajectory, DateTime time)
         {
             var events = new List<Gardalor.RealTimeFrameProviding.RawEvent>();
             var lastDetection = trajectory.HelpersList.Last();

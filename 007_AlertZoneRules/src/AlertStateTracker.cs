@@ -37,7 +37,7 @@ namespace AlertZoneRules
 		/// Each check latches at count 1 when it starts alarming and clears once the streak is
 		/// gone; Alarm is raised only on the call where a latch is set.
 		/// </summary>
-		public SafetyGearTrajectoryState MoveNext(SafetyGearTrajectoryState currentState, Trajectory2 helpers, bool current)
+		public SafetyGearTrajectoryState MoveNext(SafetyGearTrajectoryState currentState, PersonTrajectory helpers, bool current)
 		{
 			var contourRect = (Rect)helpers.HelpersList.Last().Data;
 			var nextState = currentState ?? SafetyGearTrajectoryState.GetDefaultState(contourRect);
@@ -129,7 +129,7 @@ namespace AlertZoneRules
 		/// one, and other results leave it unchanged. For example Absent, Absent, Unknown, Absent,
 		/// Absent gives 4.
 		/// </summary>
-		private static bool HardHatPresentInLastFrames(Trajectory2 trajectory)
+		private static bool HardHatPresentInLastFrames(PersonTrajectory trajectory)
 		{
 			if (trajectory.HelpersList.Count < 4)
 			{
@@ -153,7 +153,7 @@ namespace AlertZoneRules
 			return succeedSequence >= 4;
 		}
 
-		private static bool SafetyVestPresentInLastFrames(Trajectory2 trajectory)
+		private static bool SafetyVestPresentInLastFrames(PersonTrajectory trajectory)
 		{
 			if (trajectory.HelpersList.Count < 4)
 			{
@@ -181,7 +181,7 @@ namespace AlertZoneRules
 		/// A node counts toward the streak when its colour is not within HSV distance 0.25 of any
 		/// allowed colour; with no allowed colours, every node counts.
 		/// </summary>
-		private bool ClothesColorPresentInLastFrames(Trajectory2 trajectory)
+		private bool ClothesColorPresentInLastFrames(PersonTrajectory trajectory)
 		{
 			if (trajectory.HelpersList.Count < 4)
 			{

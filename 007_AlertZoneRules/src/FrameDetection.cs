@@ -7,7 +7,7 @@ using HardHatDetection.Common;
 namespace AlertZoneRules
 {
 	/// <summary>
-	/// One per-frame observation of a person, kept in a Trajectory2.
+	/// One per-frame observation of a person, kept in a PersonTrajectory.
 	/// </summary>
 	internal class FrameDetection : TrackerObjectData
 	{

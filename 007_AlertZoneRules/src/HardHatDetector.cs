@@ -25,7 +25,7 @@ namespace AlertZoneRules
     {
         private HardHatChannelMonitor _trackingModule;
         private AlertEventBuilder _eventGenerator;
-        private readonly List<Trajectory2> _trackes;
+        private readonly List<PersonTrajectory> _trackes;
         private ChannelSpecificSettings _settings;
         private bool _isDisposed;
         private bool _isModuleNotInstalled;
@@ -35,7 +35,7 @@ namespace AlertZoneRules
         public HardHatDetector()
         {
             _isDisposed = false;
-            _trackes = new List<Trajectory2>();
+            _trackes = new List<PersonTrajectory>();
         }
 
         public override Guid GetModuleGuid()
@@ -242,7 +242,7 @@ namespace AlertZoneRules
                     var boundingBoxHash = data.BoundingBoxHash;
                     if (boxToData.ContainsKey(boundingBoxHash))
                     {
-                        var trajectoryToAdd = new Trajectory2(trajectory.Id, boxToData[boundingBoxHash]);
+                        var trajectoryToAdd = new PersonTrajectory(trajectory.Id, boxToData[boundingBoxHash]);
                         _trackes.Add(trajectoryToAdd);
                         idToTrajectory.Add(trajectoryToAdd.UniqueId, trajectoryToAdd);
                     }

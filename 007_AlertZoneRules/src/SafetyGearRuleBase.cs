@@ -22,13 +22,13 @@ namespace AlertZoneRules
 
 		protected AlertInfo AlertInfo => _alertInfo;
 
-		public abstract IReadOnlyList<RawEvent> EvaluateEvents(Trajectory2 trajectory, System.DateTime timestamp);
+		public abstract IReadOnlyList<RawEvent> EvaluateEvents(PersonTrajectory trajectory, System.DateTime timestamp);
 
 		/// <summary>
 		/// Advances and stores this alert's state on the trajectory, and yields one event per
 		/// violation type that is both enabled and alarming on this call.
 		/// </summary>
-		protected IEnumerable<RawEvent> CreateEvent(Rect rect, Trajectory2 trajectory, System.DateTime dateTime, bool current)
+		protected IEnumerable<RawEvent> CreateEvent(Rect rect, PersonTrajectory trajectory, System.DateTime dateTime, bool current)
 		{
 			HardHatDetection.Common.TrajectoryStates.SafetyGearTrajectoryState alertState;
 

@@ -9,13 +9,13 @@ namespace AlertZoneRules
 	/// Frame history of one tracked person plus per-alert state; nodes are only appended, never
 	/// removed.
 	/// </summary>
-	internal class Trajectory2
+	internal class PersonTrajectory
 	{
 		private readonly List<FrameDetection> _helpersList;
 		private readonly Guid _uniqueId;
 		private readonly Dictionary<HardHatDetection.Common.AlertInfo, HardHatDetection.Common.TrajectoryStates.TrajectoryState> _trajectoryStates;
 
-		public Trajectory2(Guid trajectoryUniqueId, FrameDetection firstTrajectoryData)
+		public PersonTrajectory(Guid trajectoryUniqueId, FrameDetection firstTrajectoryData)
 		{
 			_helpersList = new List<FrameDetection> {firstTrajectoryData};
 			_uniqueId = trajectoryUniqueId;
