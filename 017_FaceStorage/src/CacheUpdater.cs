@@ -62,7 +62,7 @@ namespace FaceStorage
                 }
 
                 _cache.SetAutoCommit(false);
-                ErrorLogger.P1fmiL2vllY("Start updating server cache");
+                ErrorLogger.LogInfo("Start updating server cache");
 
                 var timestampUtc = _cache.LastModified;
                 // MinValue means nothing has been loaded, so a full load is requested; subtracting
@@ -78,7 +78,7 @@ namespace FaceStorage
 
                 _cache.ApplyOperation(result);
                 CheckStorageIsChanged();
-                ErrorLogger.P1fmiL2vllY("Updating server cache success");
+                ErrorLogger.LogInfo("Updating server cache success");
 
                 // The ready event is set once, on the first success, and stays set for WaitReady.
                 if (!_initializationCompletedFlag)
@@ -90,7 +90,7 @@ namespace FaceStorage
             catch (Exception ex)
             {
                 _cache.SetAutoCommit(true);
-                ErrorLogger.jjamiIb0YPI(ex, "FacedatabaseServerCacheUpdater.Could not update the cache of card files");
+                ErrorLogger.LogError(ex, "FacedatabaseServerCacheUpdater.Could not update the cache of card files");
             }
             finally
             {
@@ -140,7 +140,7 @@ namespace FaceStorage
             }
             catch (Exception ex)
             {
-                ErrorLogger.jjamiIb0YPI(ex, "Error on process update storage");
+                ErrorLogger.LogError(ex, "Error on process update storage");
             }
         }
 
@@ -156,7 +156,7 @@ namespace FaceStorage
                 return;
             }
 
-            if (!_database.GetSession().wW1mhOeCMui())
+            if (!_database.GetSession().AreTablesAvailable())
             {
                 _cache.SetTransactionOpen(true);
             }

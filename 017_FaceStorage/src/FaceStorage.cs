@@ -350,7 +350,7 @@ namespace FaceStorage
                 using var patim = System.Drawing.Image.FromStream(ms);
                 // This runs on the decoded image before it is re-encoded, so its changes are
                 // reflected in the stored JPEG.
-                ArchiveSearch.ImageMetadataFixer.Ml5odVlFQ3g(patim);
+                ArchiveSearch.ImageMetadataFixer.ApplyOrientation(patim);
                 var photo = CompressToJpeg(patim);
                 // Only the compressed photo is set. The index is left at its default value.
                 var pattern = new FacePattern(new ImageCompressed24Bit { Data = photo }, default(FaceCompressedIndex));
@@ -426,7 +426,7 @@ namespace FaceStorage
             var destRect = new System.Drawing.Rectangle(0, 0, w, h);
             var bmp = new System.Drawing.Bitmap(w, h);
             // The source image's DPI is carried over to the resized bitmap.
-            ArchiveSearch.ImageResolution.boVodAIAQ0H(bmp, image.HorizontalResolution, image.VerticalResolution);
+            ArchiveSearch.ImageResolution.SetResolution(bmp, image.HorizontalResolution, image.VerticalResolution);
             using (var g = System.Drawing.Graphics.FromImage(bmp))
             {
                 // SourceCopy overwrites destination pixels instead of blending them with the empty

@@ -133,7 +133,7 @@ namespace FaceStorage
                 {
                     FirebirdConnectionFactory.CloseConnection(connection);
                     dbStable = true;
-                    Diagnostics2.ErrorLogger.jjamiIb0YPI(exp, "DB connection was lost during getting binnary data");
+                    Diagnostics2.ErrorLogger.LogError(exp, "DB connection was lost during getting binnary data");
                     Thread.Sleep(reconnectTimeout);
                 }
                 catch (FaceException)

@@ -48,7 +48,7 @@ namespace FaceStorage
                 }
                 catch (System.IO.IOException ioException)
                 {
-                    Diagnostics2.ErrorLogger.jjamiIb0YPI(ioException, "OPEN DATABASE FILE EXCEPTION");
+                    Diagnostics2.ErrorLogger.LogError(ioException, "OPEN DATABASE FILE EXCEPTION");
                     // Only the first failure is kept for the final log message.
                     if (tryCount == 0)
                     {
@@ -57,7 +57,7 @@ namespace FaceStorage
                 }
                 catch (Exception exception)
                 {
-                    Diagnostics2.ErrorLogger.jjamiIb0YPI(exception, "OPEN DATABASE GENERAL EXCEPTION");
+                    Diagnostics2.ErrorLogger.LogError(exception, "OPEN DATABASE GENERAL EXCEPTION");
                     if (tryCount == 0)
                     {
                         lastException = exception;
@@ -74,14 +74,14 @@ namespace FaceStorage
             {
                 if (lastException != null)
                 {
-                    Diagnostics2.ErrorLogger.jjamiIb0YPI(lastException, "The database file is blocked, possibly antivirus.Failed to access the file.");
+                    Diagnostics2.ErrorLogger.LogError(lastException, "The database file is blocked, possibly antivirus.Failed to access the file.");
                 }
             }
             else
             {
                 if (lastException != null)
                 {
-                    Diagnostics2.ErrorLogger.P1fmiL2vllY(lastException.Message + $"The BD file was previously blocked, perhaps antivirus.Managed to access the file after an attempt number {tryCount}");
+                    Diagnostics2.ErrorLogger.LogInfo(lastException.Message + $"The BD file was previously blocked, perhaps antivirus.Managed to access the file after an attempt number {tryCount}");
                 }
             }
 
@@ -100,7 +100,7 @@ namespace FaceStorage
             }
             catch (Exception exp)
             {
-                Diagnostics2.ErrorLogger.P1fmiL2vllY(exp.Message + "Cannot close DB connection");
+                Diagnostics2.ErrorLogger.LogInfo(exp.Message + "Cannot close DB connection");
             }
         }
 
@@ -110,19 +110,19 @@ namespace FaceStorage
         /// <returns>Connection string</returns>
         public string BuildConnectionString()
         {
-            var databaseName = _databaseLocation.TXCmFm9Vjtg;
+            var databaseName = _databaseLocation.DatabaseName;
             // Pooling is off, so each opened connection is a separate server attachment that
             // callers must dispose.
             var connectionString = new FbConnectionStringBuilder
             {
                 ServerType = FbServerType.Default,
-                Port = _databaseLocation.zobmFGviUb5,
-                DataSource = _databaseLocation.xUMmF9lPcJf,
-                UserID = _databaseLocation.XsrmFxIcDyA,
-                Password = _databaseLocation.X34mFfGjbnV,
+                Port = _databaseLocation.ServerPort,
+                DataSource = _databaseLocation.ServerAddress,
+                UserID = _databaseLocation.UserName,
+                Password = _databaseLocation.UserPassword,
                 Charset = "UTF8",
-                ConnectionTimeout = _databaseLocation.r5AmFZ8KI7X,
-                ConnectionLifeTime = _databaseLocation.fxqmF5qB6Pr,
+                ConnectionTimeout = _databaseLocation.ConnectionTimeout,
+                ConnectionLifeTime = _databaseLocation.ConnectionLifetime,
                 Dialect = 3,
                 PacketSize = 16384,
                 Database = databaseName,

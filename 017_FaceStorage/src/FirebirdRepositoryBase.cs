@@ -491,7 +491,7 @@ namespace FaceStorage
             // and update.
             command.CommandText = "DELETE FROM " + TableName() + " WHERE PERSON_ID=@PersonId AND GROUP_ID=@GroupId ";
 
-            dXDmhi64ERf( key, command.Parameters );
+            AddLinkKeyParameters( key, command.Parameters );
         }
 
         protected override ArchiveSearch.Entity ReadRecord( FbDataReader reader )
@@ -515,7 +515,7 @@ namespace FaceStorage
         {
             // The entity's owner key supplies @PersonId and @GroupId, the same way the delete path
             // gets them from its key.
-            dXDmhi64ERf( entity.Owner, parameters );
+            AddLinkKeyParameters( entity.Owner, parameters );
 
             var pTimestamp = new FbParameter( "@Timestmp", FbDbType.BigInt )
             {
@@ -528,7 +528,7 @@ namespace FaceStorage
         /// <summary>
         /// @PersonId and @GroupId from a link row's key.
         /// </summary>
-        private static void dXDmhi64ERf( ArchiveSearch.KeyEntity key, FbParameterCollection parameters )
+        private static void AddLinkKeyParameters( ArchiveSearch.KeyEntity key, FbParameterCollection parameters )
         {
             var link = ( ArchiveSearch.PersonGroupKey )key;
 

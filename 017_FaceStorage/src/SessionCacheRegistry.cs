@@ -116,7 +116,7 @@ namespace FaceStorage
             }
 
             // This flag gives one immediate update; otherwise updates repeat every 20000 ms.
-            if (options.uSimFF3iXGh)
+            if (options.UpdateImmediately)
             {
                 Task.Run(() => updater.UpdateCacheAsync());
             }

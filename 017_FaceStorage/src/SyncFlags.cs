@@ -49,7 +49,7 @@ internal class SyncFlags
         areTablesAvailable = value;
         }
 
-    public bool wW1mhOeCMui()
+    public bool AreTablesAvailable()
         {
         return areTablesAvailable;
         }

@@ -21,8 +21,6 @@ namespace Diagnostics2
 
         public static void LogException(Exception exception, string message) => Logger.Error(exception, message);
 
-        public static void jjamiIb0YPI(Exception exception, string message) => Logger.Error(exception, message);
-
         public static void AddErrorException(Exception exception, string message) => Logger.Error(exception, message);
 
         public static void EE(Exception exception, string message) => Logger.Error(exception, message);
@@ -34,8 +32,6 @@ namespace Diagnostics2
         public static void Error(string message) => Logger.Error(message);
 
         public static void LogMessage(string message) => Logger.Info(message);
-
-        public static void P1fmiL2vllY(string message) => Logger.Info(message);
 
         public static void LogInfo(string message) => Logger.Info(message);
 
@@ -72,25 +68,25 @@ namespace Diagnostics2
 
         public string DatabasePath => FileName;
 
-        public string TXCmFm9Vjtg => FileName;
+        public string DatabaseName => FileName;
 
-        public string xUMmF9lPcJf => Ip;
+        public string ServerAddress => Ip;
 
-        public int zobmFGviUb5 => Port;
+        public int ServerPort => Port;
 
-        public string XsrmFxIcDyA => User;
+        public string UserName => User;
 
-        public string X34mFfGjbnV => Password;
+        public string UserPassword => Password;
 
         /// <summary>
         /// Connection timeout, seconds.
         /// </summary>
-        public int r5AmFZ8KI7X => 15;
+        public int ConnectionTimeout => 15;
 
         /// <summary>
         /// Connection lifetime, seconds (0: no limit).
         /// </summary>
-        public int fxqmF5qB6Pr => 0;
+        public int ConnectionLifetime => 0;
 
         /// <summary>
         /// The database file is opened by this process (no server named).
@@ -134,7 +130,7 @@ namespace Diagnostics2
         /// The cache is filled from the database once right at its creation, not only at the
         /// first update period.
         /// </summary>
-        public bool uSimFF3iXGh => true;
+        public bool UpdateImmediately => true;
 
         public bool IsReplicationEnabled => ReplicaDatabasePath != null && !DatabasePath.IsUseSystemDBConfig;
     }
@@ -309,7 +305,7 @@ namespace ArchiveSearch
     {
         private const int OrientationTag = 0x0112;
 
-        public static void Ml5odVlFQ3g(System.Drawing.Image image)
+        public static void ApplyOrientation(System.Drawing.Image image)
         {
             if (Array.IndexOf(image.PropertyIdList, OrientationTag) < 0)
                 return;
@@ -336,7 +332,7 @@ namespace ArchiveSearch
         /// <summary>
         /// Gives the bitmap the DPI of its source.
         /// </summary>
-        public static void boVodAIAQ0H(System.Drawing.Bitmap bitmap, float horizontalDpi, float verticalDpi)
+        public static void SetResolution(System.Drawing.Bitmap bitmap, float horizontalDpi, float verticalDpi)
         {
             bitmap.SetResolution(horizontalDpi, verticalDpi);
         }
