@@ -28,7 +28,7 @@ namespace CrossCameraGrouping
 				for (int i = 0, count = sourceGroups.Count; i < count; i++)
 				{
 					List<DateTime> times = extractTimes(sourceGroups[i]);
-					List<List<FramePartLink>> timeGroups = GroupingUtilities.GroupingExtensions.dnIolljr829<FramePartLink>(sourceGroups[i], times, Timing.SearchTimeTolerance.OHaJYMrNJLC);
+					List<List<FramePartLink>> timeGroups = GroupingUtilities.GroupingExtensions.SplitByTime<FramePartLink>(sourceGroups[i], times, Timing.SearchTimeTolerance.PassSplitPause);
 					for (int j = 0, groupCount = timeGroups.Count; j < groupCount; j++)
 						groups.Add(timeGroups[j]);
 				}
@@ -41,7 +41,7 @@ namespace CrossCameraGrouping
 					List<List<FramePartLink>> framesByTime = FrameLinkGroups.GroupByTime(trackGroups[i]);
 					List<List<Point>> points = extractPointsFromLinks(framesByTime);
 					List<DateTime> frameTimes = extractTimesFromLinks(framesByTime);
-					List<List<FramePartLink>> pointGroups = GroupingUtilities.GroupingExtensions.rJZolo3jTem<FramePartLink>(framesByTime, points, frameTimes, Timing.SearchTimeTolerance.VCiJY7poEC7);
+					List<List<FramePartLink>> pointGroups = GroupingUtilities.GroupingExtensions.ChainIntoTracks<FramePartLink>(framesByTime, points, frameTimes, Timing.SearchTimeTolerance.MaxTrackGap);
 					for (int j = 0, groupCount = pointGroups.Count; j < groupCount; j++)
 						groups.Add(pointGroups[j]);
 				}
@@ -85,14 +85,14 @@ namespace CrossCameraGrouping
 					FramePartLink last = group[lastIndex];
 					// The first/last/interior logic assumes the group is in time order, so last
 					// minus first is its span.
-					if (last.timestmp - first.timestmp > Timing.SearchTimeTolerance.qHKJYsF5n1i)
+					if (last.timestmp - first.timestmp > Timing.SearchTimeTolerance.RepresentativeSpacing)
 					{
-						if ((first.timestmp - best.timestmp).Duration() >= Timing.SearchTimeTolerance.qHKJYsF5n1i)
+						if ((first.timestmp - best.timestmp).Duration() >= Timing.SearchTimeTolerance.RepresentativeSpacing)
 						{
 							selected.Add(first);
 							selectedCount++;
 						}
-						if ((last.timestmp - best.timestmp).Duration() >= Timing.SearchTimeTolerance.qHKJYsF5n1i)
+						if ((last.timestmp - best.timestmp).Duration() >= Timing.SearchTimeTolerance.RepresentativeSpacing)
 						{
 							selected.Add(last);
 							selectedCount++;
@@ -107,7 +107,7 @@ namespace CrossCameraGrouping
 							DateTime time = group[k].timestmp;
 							// An interior link is skipped when it lies within the tolerance of the
 							// previous pick, of either end or of the best link.
-							if ((time - lastSelectedTime).Duration() < Timing.SearchTimeTolerance.qHKJYsF5n1i || (time - first.timestmp).Duration() < Timing.SearchTimeTolerance.qHKJYsF5n1i || (time - last.timestmp).Duration() < Timing.SearchTimeTolerance.qHKJYsF5n1i || (time - best.timestmp).Duration() < Timing.SearchTimeTolerance.qHKJYsF5n1i)
+							if ((time - lastSelectedTime).Duration() < Timing.SearchTimeTolerance.RepresentativeSpacing || (time - first.timestmp).Duration() < Timing.SearchTimeTolerance.RepresentativeSpacing || (time - last.timestmp).Duration() < Timing.SearchTimeTolerance.RepresentativeSpacing || (time - best.timestmp).Duration() < Timing.SearchTimeTolerance.RepresentativeSpacing)
 								continue;
 							selected.Add(group[k]);
 							selectedCount++;

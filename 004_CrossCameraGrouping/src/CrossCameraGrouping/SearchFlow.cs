@@ -223,7 +223,7 @@ namespace GroupingUtilities
     public static class GroupingExtensions
     {
         /// <summary>Splits time-ordered items wherever two neighbours lie more than tolerance apart.</summary>
-        public static List<List<T>> dnIolljr829<T>(List<T> items, List<DateTime> times, TimeSpan tolerance)
+        public static List<List<T>> SplitByTime<T>(List<T> items, List<DateTime> times, TimeSpan tolerance)
         {
             var groups = new List<List<T>>();
             for (int i = 0; i < items.Count; i++)
@@ -240,7 +240,7 @@ namespace GroupingUtilities
         /// object is nearest (box centres, at most 0.25 of the frame apart) and not older than tolerance;
         /// otherwise it starts a track.
         /// </summary>
-        public static List<List<T>> rJZolo3jTem<T>(List<List<T>> frames, List<List<Point>> points, List<DateTime> frameTimes, TimeSpan tolerance)
+        public static List<List<T>> ChainIntoTracks<T>(List<List<T>> frames, List<List<Point>> points, List<DateTime> frameTimes, TimeSpan tolerance)
         {
             const double maxStep = 0.25;
             var tracks = new List<List<T>>();

@@ -98,16 +98,16 @@ namespace Timing
 
     /// <summary>
     /// Time tolerances of the grouping of found objects: a pause that splits one camera's objects into
-    /// separate passes (OHaJYMrNJLC), the longest gap inside one track (VCiJY7poEC7), and the least
-    /// spacing of a group's representatives (qHKJYsF5n1i).
+    /// separate passes (PassSplitPause), the longest gap inside one track (MaxTrackGap), and the least
+    /// spacing of a group's representatives (RepresentativeSpacing).
     /// </summary>
     public static class SearchTimeTolerance
     {
-        public static readonly TimeSpan OHaJYMrNJLC = TimeSpan.FromSeconds(2);
+        public static readonly TimeSpan PassSplitPause = TimeSpan.FromSeconds(2);
 
-        public static readonly TimeSpan VCiJY7poEC7 = TimeSpan.FromSeconds(1);
+        public static readonly TimeSpan MaxTrackGap = TimeSpan.FromSeconds(1);
 
-        public static readonly TimeSpan qHKJYsF5n1i = TimeSpan.FromSeconds(5);
+        public static readonly TimeSpan RepresentativeSpacing = TimeSpan.FromSeconds(5);
     }
 
     /// <summary>Camera-to-camera travel times from the site plans.</summary>
