@@ -14,9 +14,9 @@ namespace PlateDatabase
     internal partial class FirebirdConnectionInfo
     {
         /// <summary>
-        /// The server port (the connector reads it under this name).
+        /// The server port.
         /// </summary>
-        public int FaWZ8HaGfap => Port;
+        public int ServerPort => Port;
 
         /// <summary>
         /// The database file is on this machine: its server is the local one, so the folder can be made and the

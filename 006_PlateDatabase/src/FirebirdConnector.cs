@@ -87,7 +87,7 @@ namespace PlateDatabase
         public string BuildConnectionString() => new FbConnectionStringBuilder
         {
             ServerType = FbServerType.Default,
-            Port = connectionInfo.FaWZ8HaGfap,
+            Port = connectionInfo.ServerPort,
             DataSource = connectionInfo.Host,
             UserID = connectionInfo.User,
             Password = connectionInfo.Password,

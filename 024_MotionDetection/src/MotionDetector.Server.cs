@@ -306,7 +306,7 @@ namespace MotionDetection
         private unsafe void UpdateFrame()
         {
             rgbBuffer = frame.DJr5soBr3Xq();
-            lumaBuffer = frame.FWJ5sWM97yM() ?? FrameUtils.zYm3zlNBflx(rgbBuffer, frame.JuI5sdUSy71(), frame.Ivs5slvglJp());
+            lumaBuffer = frame.FWJ5sWM97yM() ?? FrameUtils.ToLuma(rgbBuffer, frame.JuI5sdUSy71(), frame.Ivs5slvglJp());
             // A change of frame size, or a timestamp that does not move forward, rebuilds the
             // native detector, reloads the zones and resets the saved motion buffer from the
             // current luma plane. A replayed or rewound stream therefore starts detection again
@@ -319,7 +319,7 @@ namespace MotionDetection
                 width = frame.JuI5sdUSy71();
                 height = frame.Ivs5slvglJp();
                 pixelCount = width * height;
-                stride = ImageMath.YR6odE2s45H(width, 24);
+                stride = ImageMath.GetStride(width, 24);
                 config.hjZJ4JnCVm4 = width;
                 config.bKAJ4dq6Z4j = height;
                 config.bG3J4PLi6vs = stride;

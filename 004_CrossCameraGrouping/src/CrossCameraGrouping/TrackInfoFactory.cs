@@ -18,20 +18,20 @@ namespace CrossCameraGrouping
             var mcIndex = (McIndex) index;
             TrackInfo result = new TrackInfo()
             {
-                iYgueh8ZYo = new Dictionary<int, string>(),
-                fsquAheyPd = false,
-                D47u5R1ek8 = PossibleClasses.All
+                ClassNames = new Dictionary<int, string>(),
+                IsClassKnown = false,
+                ObjectClass = PossibleClasses.All
             };
 
             // Without a signature the class stays All and the flag stays false.
             if (mcIndex.ObjectIndex != null)
             {
-                result.D47u5R1ek8 = mcIndex.ObjectIndex.ObjectClass;
-                result.fsquAheyPd = mcIndex.GetObjectClass() != PossibleClasses.All;
+                result.ObjectClass = mcIndex.ObjectIndex.ObjectClass;
+                result.IsClassKnown = mcIndex.GetObjectClass() != PossibleClasses.All;
             }
 
-            result.iYgueh8ZYo.Add(-1, "");
-            result.Fv9uiZvb2g = new List<Color>();
+            result.ClassNames.Add(-1, "");
+            result.Colors = new List<Color>();
             var signature = ((McIndex) index).ObjectIndex;
             if (signature != null)
             {
@@ -50,12 +50,12 @@ namespace CrossCameraGrouping
 
                 foreach (var color in colors)
                 {
-                    result.Fv9uiZvb2g.Add(Color.FromArgb(255, (byte) (color.R * 255), (byte) (color.G * 255), (byte) (color.B * 255)));
+                    result.Colors.Add(Color.FromArgb(255, (byte) (color.R * 255), (byte) (color.G * 255), (byte) (color.B * 255)));
                 }
             }
 
-            result.BYRuF8uCWS = new List<TrackRegion>();
-            result.L0Wu0SktBn = similarity;
+            result.Regions = new List<TrackRegion>();
+            result.Similarity = similarity;
             return result;
         }
     }

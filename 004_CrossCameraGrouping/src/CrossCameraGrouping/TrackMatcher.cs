@@ -26,14 +26,14 @@ namespace CrossCameraGrouping
             var pathActual = path.Last();
             similarity = 0.0;
 
-            var lastActualRect = pathActual.yIyuEhCLGy;
-            var rpActualRect = sample.yIyuEhCLGy;
+            var lastActualRect = pathActual.Box;
+            var rpActualRect = sample.Box;
 
             RectangleF predictedRect;
             float predictedGoneTime;
-            PredictRect(path, sample.H6muuiY7HY, out predictedRect, out predictedGoneTime);
+            PredictRect(path, sample.Time, out predictedRect, out predictedGoneTime);
 
-            var timeDelta = (float) (sample.H6muuiY7HY - pathActual.H6muuiY7HY).TotalMilliseconds;
+            var timeDelta = (float) (sample.Time - pathActual.Time).TotalMilliseconds;
             // k is the share of the elapsed time in elapsed plus observed track time. Example: a
             // 500 ms gap after a 1500 ms track gives k = 0.25.
             var k = timeDelta / (timeDelta + predictedGoneTime);
@@ -75,10 +75,10 @@ namespace CrossCameraGrouping
             // with none, the distance is treated as maximal.
             int sum = 0;
             double dist = 0;
-            var realThingIndex = sample.gMhuR8NWum as McIndex;
+            var realThingIndex = sample.Index as McIndex;
             foreach (var t in path)
             {
-                var patternInPath = t.gMhuR8NWum as McIndex;
+                var patternInPath = t.Index as McIndex;
                 if (patternInPath != null && realThingIndex != null)
                 {
                     if (patternInPath.ObjectIndex != null && realThingIndex.ObjectIndex != null)
@@ -131,11 +131,11 @@ namespace CrossCameraGrouping
             int offIndex = Math.Max(0, samples.Count - 3);
             // goneTime spans those samples; a single sample gives 0, which makes k equal 1 in the
             // caller.
-            goneTime = (float) (samples.Last().H6muuiY7HY - samples[offIndex].H6muuiY7HY).TotalMilliseconds;
+            goneTime = (float) (samples.Last().Time - samples[offIndex].Time).TotalMilliseconds;
             var avgDt = new DateTime[samples.Count];
             for (int j = samples.Count - 1; j >= offIndex; j--)
             {
-                avgDt[j] = samples[j].H6muuiY7HY;
+                avgDt[j] = samples[j].Time;
             }
 
             for (int j = samples.Count - 1; j >= offIndex; j--)
@@ -151,7 +151,7 @@ namespace CrossCameraGrouping
                     }
                 }
 
-                var rect = samples[j].yIyuEhCLGy;
+                var rect = samples[j].Box;
                 left += k * rect.Left;
                 top += k * rect.Top;
                 right += k * rect.Right;

@@ -143,17 +143,17 @@ namespace Timing
     /// <summary>What a found track shows: class names, whether the class is known, class, colours, regions, similarity.</summary>
     public class TrackInfo
     {
-        public Dictionary<int, string> iYgueh8ZYo;
+        public Dictionary<int, string> ClassNames;
 
-        public bool fsquAheyPd;
+        public bool IsClassKnown;
 
-        public PossibleClasses D47u5R1ek8;
+        public PossibleClasses ObjectClass;
 
-        public List<Color> Fv9uiZvb2g;
+        public List<Color> Colors;
 
-        public List<TrackRegion> BYRuF8uCWS;
+        public List<TrackRegion> Regions;
 
-        public double L0Wu0SktBn;
+        public double Similarity;
     }
 
     public class TrackRegion
@@ -166,11 +166,11 @@ namespace Timing
     /// <summary>One observation of a tracked object: box, time and index.</summary>
     public class TrackSample
     {
-        public RectangleF yIyuEhCLGy;
+        public RectangleF Box;
 
-        public DateTime H6muuiY7HY;
+        public DateTime Time;
 
-        public MotionObjectIndex gMhuR8NWum;
+        public MotionObjectIndex Index;
     }
 
     /// <summary>A site plan: its cameras and its links to other plans, in plan units (ScaleFactor 4 = 1 unit per pixel).</summary>

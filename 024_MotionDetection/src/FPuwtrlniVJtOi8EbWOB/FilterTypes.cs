@@ -6,7 +6,7 @@ namespace FPuwtrlniVJtOi8EbWOB
     public static class FrameUtils
     {
         /// <summary>The luma (BT.601) of a 24-bit B G R picture without row padding.</summary>
-        public static byte[] zYm3zlNBflx(byte[] rgb, int width, int height)
+        public static byte[] ToLuma(byte[] rgb, int width, int height)
         {
             var luma = new byte[width * height];
             for (int i = 0; i < luma.Length; i++)
@@ -18,6 +18,6 @@ namespace FPuwtrlniVJtOi8EbWOB
     public static class ImageMath
     {
         /// <summary>Bytes per row: width times bytes per pixel, rounded up to 4.</summary>
-        public static int YR6odE2s45H(int width, int bitsPerPixel) => (width * bitsPerPixel + 31) / 32 * 4;
+        public static int GetStride(int width, int bitsPerPixel) => (width * bitsPerPixel + 31) / 32 * 4;
     }
 }
