@@ -1,4 +1,4 @@
-// Gaps of 051, written from its callers: the plug-in descriptor and host (029's contract under the
+// What 051 calls from its host: the plug-in descriptor and host (029's contract under the
 // names 051 calls), the report-generating analysis module base on the 029 analyst contract and the
 // pipeline types it passes (frame with its time, the frame processor's regions, settings), the
 // channel host's archive and configuration reader, the tracker the single-people counter runs,

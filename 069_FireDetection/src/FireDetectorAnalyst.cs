@@ -12,8 +12,8 @@ using SmokeFirePlugins;
 namespace FireDetection
 {
     /// <summary>
-    /// Gap: the server side of the smoke and fire detector ("SmokeFireDetector.Server"), which the
-    /// folder's engines need and do not hold; it registers the channel analyst below.
+    /// The server side of the smoke and fire detector ("SmokeFireDetector.Server"), which the
+    /// folder's engines run under; it registers the channel analyst below.
     /// </summary>
     [Guid("3D952E8D-A729-4348-9865-DA2FB92E5801")]
     internal sealed class FireDetectorServerPlugin : BFsp1SJEkBwEHxQCyGl7
@@ -28,7 +28,7 @@ namespace FireDetection
     }
 
     /// <summary>
-    /// Gap: the channel analyst driving 069's detectors, written from their callers and 012's
+    /// The channel analyst driving 069's detectors with 012's
     /// settings. Fire detection by the channel's FireLogicType: the neural engine
     /// (ChannelFireDetector; without its module, the module-not-installed event each frame) or the
     /// colour pipeline (PixelFireDetector over the frame processor's motion cells). Found fire gives

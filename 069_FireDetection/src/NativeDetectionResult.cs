@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 namespace FireDetection
 {
     /// <summary>
-    /// Gap: the native big detector's result (GetResultBigDetector): the fire box in pixels and whether fire is seen.
+    /// The native big detector's result (GetResultBigDetector): the fire box in pixels and whether fire is seen.
     /// </summary>
     [StructLayout(LayoutKind.Sequential, Pack = 8)]
     public struct NativeDetectionResult

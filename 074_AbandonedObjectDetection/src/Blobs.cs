@@ -1,6 +1,6 @@
 namespace AbandonedObjectDetection
 {
-    // Gap: the blob box BlobDetector builds (Position/Extent, relative to the frame) is the one
+    // The blob box BlobDetector builds (Position/Extent, relative to the frame) is the one
     // the detector reads under its other member names (vULmmU45rOV.Ha9mmemU8Qd ...).
     internal struct Position
     {

@@ -1,4 +1,4 @@
-// Gap types 046 calls that exist nowhere else, written from their callers in this part. The
+// Host types 046 calls that no other part holds. The
 // frame, resizer, plug-in contract and mask classifier are 029's and 065's (see the using
 // aliases in the callers); what stands here only joins them.
 using System;

@@ -10,7 +10,7 @@ using Gardalor.Analysis.VideoAnalysts;
 using AnalyseTools.NeuralNetworks;
 using NeuralInference;
 
-// Gaps of 052, written from its callers: the trajectory-analyst contract it overrides (on the
+// What 052 calls from its host: the trajectory-analyst contract it overrides (on the
 // 029 analyst contract), the tracking output it reads, its module host, the label/class map, the
 // neural-network checks and the geometry it calls.
 namespace G4EFVDJVMq4VsLsUOiIq

@@ -12,7 +12,7 @@ using HeatMapCaching;
 using MelteRo.Providing;
 using HeatMaps.Logic;
 
-// Gaps of 054, written from their callers: the event-driven analyst base on the server's analyst
+// What 054 calls from its host: the event-driven analyst base on the server's analyst
 // contract (029 RealTimeFrameProviderPlugin, which 045's AnalystFeeder runs), the motion frame it
 // hands on, the host context, and the heat-map logic the plug-in calls (over 030's report side).
 namespace Uy9I3iZRjfstgyeONgNf

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using G4EFVDJVMq4VsLsUOiIq;
 
-// Gap: the host's REST plug-in API as 064 calls it (server context, configuration, analyst
+// The host's REST plug-in API as 064 calls it (server context, configuration, analyst
 // service, request handlers), on the 029 plug-in host. The server fills the context's
 // channels and the analysts' data; plug-ins read them through it.
 namespace PluginHost

@@ -8,8 +8,8 @@ using Gardalor.RealTimeFrameProviding;
 using QueueCounter.Common;
 using QueueCounter.Common.Events;
 
-// Gap: the queue counter analyst (35FC4843-..., the analyst the REST side reads the zones from and the
-// people detector's model id), which the folder names but does not hold. Written from its callers: it
+// The queue counter analyst (35FC4843-..., the analyst the REST side reads the zones from and the
+// people detector's model id): it
 // takes the channel's ChannelSpecificSettings (005), gives the channel's pictures to the detection engine,
 // counts the found people per zone (QueueZone.AddCount over the zone's smoothing window) and raises 005's
 // events; the REST side gets its zones through the server context's analyst service.

@@ -8,7 +8,7 @@ using AnalyseTools.NeuralNetworks.Invokers.DeviceQueue;
 using NeuralInference;
 using QueueCounter.Common;
 
-// Gaps of 064 the folder calls but does not hold: log, time constants, debug switch, the
+// Helpers of 064's queue detection: log, time constants, debug switch, the
 // zone settings mapping and count statistics, and the people detector on 065's PersonDetector.
 namespace QueueDetection
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Xml.Serialization;
 using G4EFVDJVMq4VsLsUOiIq;
 
-// Host-side names the plate module's code calls under "AppHost", written from their callers in this part.
+// Host-side names the plate module's code calls under "AppHost".
 namespace AppHost
 {
     /// <summary>

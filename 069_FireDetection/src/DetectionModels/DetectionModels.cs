@@ -7,8 +7,8 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using Rect = System.Windows.Rect;
 
-// Gaps of 069: the detection models its fire detectors take (frames, detection frames,
-// channels for the neural engine) and the engine settings. Written from their callers.
+// The detection models 069's fire detectors take (frames, detection frames,
+// channels for the neural engine) and the engine settings.
 namespace DetectionModels
 {
     /// <summary>

@@ -7,7 +7,7 @@ using Gardalor.Common;
 using G4EFVDJVMq4VsLsUOiIq;
 using Newtonsoft.Json;
 
-// Host-side types the plate plug-in's code names under "Markers", written from their callers in this part.
+// Host-side types the plate plug-in's code names under "Markers".
 namespace Markers
 {
     /// <summary>

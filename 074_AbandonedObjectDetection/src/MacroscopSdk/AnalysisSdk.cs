@@ -5,7 +5,7 @@ using G4EFVDJVMq4VsLsUOiIq;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Services;
 
-// Gaps of 074, written from its callers: the real-time analysis plug-in contract it overrides
+// What 074 calls from its host: the real-time analysis plug-in contract it overrides
 // (on the 029 analyst contract), the frame with its time, the host's image service, the plug-in
 // settings, and the image helpers it calls.
 namespace AbandonedObjectDetection

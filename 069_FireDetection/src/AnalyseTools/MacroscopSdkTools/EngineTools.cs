@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using NeuralInference;
 
-// Gaps of 069: the neural module lookup and loading, and the log. The YOLOv5 invoker the engine
+// What 069's engine calls: the neural module lookup and loading, and the log. The YOLOv5 invoker the engine
 // calls (MacroscopSDK.NativeDetector) and the module handle are the stand-in stubs/FireNetwork.
 namespace AnalyseTools.Base
 {
