@@ -65,7 +65,7 @@ namespace Tests.HeatMaps
 
             Assert.Equal(new[] { "HeatMaps.Common", "HeatMaps.Server" }, registry.Plugins.Values.Select(p => p.Name).OrderBy(n => n));
             Assert.Equal(new[] { typeof(HeatMapDbDumpEvent), typeof(HeatMapBackgroundEvent) }, registry.EventTypes);
-            Assert.Equal("HeatMapPlugin2", registry.FindType(registry.AnalystTypes, Worker).Name);
+            Assert.Equal("HeatMapWorker", registry.FindType(registry.AnalystTypes, Worker).Name);
             Assert.Equal("HeatMap", ReportContext.GetLogger().Name);
             Assert.Equal(2, log.Count(l => l.StartsWith("Plug-in registered")));
         }

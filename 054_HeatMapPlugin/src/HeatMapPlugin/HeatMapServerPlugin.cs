@@ -24,7 +24,7 @@ namespace HeatMapPlugin
         public void Initialize(G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ plugin)
         {           
             // The host receives the type and creates the plugin's worker itself.
-            plugin.StN54qb1Yxn(typeof(HeatMapPlugin2));
+            plugin.StN54qb1Yxn(typeof(HeatMapWorker));
         }
     }
 }

@@ -19,7 +19,7 @@ namespace HeatMapPlugin
   [ PluginEntry ]
   [ GuidAttribute( "EDF48EE0-78B0-45C0-93A0-98E739996124" ) ]
   [ Title( "Plugins.HeatMaps.HeatMapPluginName" ) ]
-  internal class HeatMapPlugin2 : EventDrivenPluginCommonBase
+  internal class HeatMapWorker : EventDrivenPluginCommonBase
   {
     private HeatMapAccumulator accumulator;
     private bool needsRefresh;
