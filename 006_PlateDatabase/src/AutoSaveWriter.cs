@@ -235,8 +235,8 @@ namespace PlateDatabase
                 List<string> list = new List<string>();
                 foreach (KeyValuePair<string, List<AutoVPRSExportResult>> item in pendingResults)
                 {
-                    PlateExport.ReportExporter2<AutoVPRSExportResult> writer =
-                        new PlateExport.ReportExporter2<AutoVPRSExportResult>(item.Value, true, false);
+                    PlateExport.TableReportExporter<AutoVPRSExportResult> writer =
+                        new PlateExport.TableReportExporter<AutoVPRSExportResult>(item.Value, true, false);
                     // This is the hour folder taken from the CSV path. If cleanup removed it, the
                     // rows stay pending and are retried on each flush, without recreating the
                     // folder.

@@ -15,13 +15,13 @@ namespace PlateDatabase
     {
         private readonly ICarStore carStore;
         private readonly ArchiveEventQuery archiveEventQuery;
-        private readonly PlateExport.ReportExporter3 reportWriter;
+        private readonly PlateExport.ParkingReportExporter reportWriter;
 
         public ParkingOccupancyReportBuilder(ICarStore carStore, Framework.ChannelInfoSource channelInfoSource)
         {
             this.carStore = carStore;
             archiveEventQuery = new ArchiveEventQuery(channelInfoSource);
-            reportWriter = new PlateExport.ReportExporter3();
+            reportWriter = new PlateExport.ParkingReportExporter();
         }
 
         public List<CsvReport> CreateSummaryCsv(Dictionary<Guid, ParkingZoneSettings> parkingZones, PlateScheduledReportSettings settings)

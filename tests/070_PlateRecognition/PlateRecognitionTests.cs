@@ -104,7 +104,7 @@ namespace Tests.PlateRecognition
         {
             var zone = new global::PlateRecognition.Settings.ParkingZoneSettings("North") { MaxAllowedTimeMinutes = 1500 };
             var t = new DateTime(2026, 12, 13, 9, 0, 0, DateTimeKind.Utc);
-            var csv = new ReportExporter3().BuildCsvText(new[] { new ParkedVehicle("AB123C", t, t.AddHours(26), true, true, new List<CarGroup>(), zone, Guid.NewGuid()) });
+            var csv = new ParkingReportExporter().BuildCsvText(new[] { new ParkedVehicle("AB123C", t, t.AddHours(26), true, true, new List<CarGroup>(), zone, Guid.NewGuid()) });
             Assert.Contains(";26:00:00;North;;25:00:00;01:00:00", csv);
         }
     }

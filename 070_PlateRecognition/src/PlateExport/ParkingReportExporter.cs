@@ -9,7 +9,7 @@ using OfficeOpenXml;
 
 namespace PlateExport
 {
-    public class ReportExporter3
+    public class ParkingReportExporter
     {
         private static readonly List<string> Headers = new List<string>
         {

@@ -10,7 +10,7 @@ using OfficeOpenXml;
 namespace PlateExport
 {
     /// <summary> Предоставляет методы для экспорта данных в таблицы </summary>
-    public class ReportExporter2<T> where T : class
+    public class TableReportExporter<T> where T : class
     {
         /// <summary> Данные для экспорта </summary>
         public List<T> Items;
@@ -92,7 +92,7 @@ namespace PlateExport
         /// <param name="data">Данные для экспорта</param>
         /// <param name="needNotFormattedPlates">Указывает, нужно ли выгружать только основные колонки</param>
         /// <param name="reverseEvents">Указывает, нужно ли выгружать записи в обратном порядке</param>
-        public ReportExporter2(List<T> data, bool needNotFormattedPlates, bool reverseEvents)
+        public TableReportExporter(List<T> data, bool needNotFormattedPlates, bool reverseEvents)
         {
             Items = data;
             _needNotFormattedPlates = needNotFormattedPlates;
