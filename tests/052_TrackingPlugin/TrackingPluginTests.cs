@@ -28,7 +28,7 @@ namespace Tests.TrackingPlugin
             var log = new List<string>();
             var registry = PluginFolder.Load(log, "052_TrackingPlugin");
             Assert.Contains(log, l => l.StartsWith("Plug-in registered: Tracking.Server (72c46aa5-d44c-44d6-9fcf-45ab8f568274"));
-            var tracker = (xthO7wJjLCIU5UmmN9GT)Activator.CreateInstance(registry.AnalystTypes.Single(), true);
+            var tracker = (TrajectoryAnalystBase)Activator.CreateInstance(registry.AnalystTypes.Single(), true);
             Assert.Equal(Guid.Parse("8D265EBF-BE7A-4370-A131-4EDEB60E12C3"), tracker.GetModuleId());
             Assert.Equal(VAPixelFormat.BGRA32, tracker.GetPixelFormat());
             Assert.Equal(2, tracker.GetHealthStatus()); // the tracking network (Common36) runs on the CPU here
@@ -51,7 +51,7 @@ namespace Tests.TrackingPlugin
             for (var i = 0; i < 5; i++)
                 trajectory.AddNode(new TrajectoryNode(new Rect(0.3 + 0.1 * i, 0.45, 0.1, 0.1), t0.AddMilliseconds(200 * i), null, false), false);
             var frame = new q8jPRnJBGafIgttPjK4a(new ImageFrame(4, 4, 12, new byte[48]), t0.AddMilliseconds(800));
-            tracker.ProcessTrajectories(frame, null, new xZciRmm5yu9kG3X2slxg(0, 5, new Trajectory[0], new[] { trajectory }));
+            tracker.ProcessTrajectories(frame, null, new DetectionTrackingOutput(0, 5, new Trajectory[0], new[] { trajectory }));
 
             Assert.Equal(new[] { "TrackResolveEvent", "TrackAlertSaveableEvent!", "TrackAlertSaveableEvent!", "FpsEvent" },
                 events.Select(e => e.Item1.GetType().Name + (e.Item2 ? "!" : "")));
@@ -63,7 +63,7 @@ namespace Tests.TrackingPlugin
 
             // A module whose files are missing: only its status event, no tracking.
             events.Clear();
-            tracker.ProcessTrajectories(frame, null, new xZciRmm5yu9kG3X2slxg(AnalystStatusCodes.NotInstalled, 5, new Trajectory[0], new[] { trajectory }));
+            tracker.ProcessTrajectories(frame, null, new DetectionTrackingOutput(AnalystStatusCodes.NotInstalled, 5, new Trajectory[0], new[] { trajectory }));
             Assert.Equal(new[] { "ModuleNotInstalledEvent" }, events.Select(e => e.Item1.GetType().Name));
         }
 

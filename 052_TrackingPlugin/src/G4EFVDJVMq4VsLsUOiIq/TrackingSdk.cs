@@ -37,27 +37,27 @@ namespace G4EFVDJVMq4VsLsUOiIq
     /// <summary>
     /// The channel's analyst container (the other analysts the channel runs).
     /// </summary>
-    internal class yI1Z8FJjSSXsc56IxyGB
+    internal class AnalystContainer
     {
     }
 
     /// <summary>
     /// The output a trajectory analyst gets for a frame: the detection/tracking module's status and frame rate.
     /// </summary>
-    internal class kIlsIoJjc7jRXgBbF4XP : PYHK4OJhDKwoeOqxU7C8
+    internal class TrackingOutput : PYHK4OJhDKwoeOqxU7C8
     {
         private readonly AnalystStatusCodes _status;
         private readonly double _fps;
 
-        public kIlsIoJjc7jRXgBbF4XP(AnalystStatusCodes status, double fps)
+        public TrackingOutput(AnalystStatusCodes status, double fps)
         {
             _status = status;
             _fps = fps;
         }
 
-        public AnalystStatusCodes cO85KK8LSJo() => _status;
+        public AnalystStatusCodes GetStatus() => _status;
 
-        public double BK55KNswb1v() => _fps;
+        public double GetFps() => _fps;
     }
 
     /// <summary>
@@ -66,7 +66,7 @@ namespace G4EFVDJVMq4VsLsUOiIq
     /// (or the module's newest result on the channel) carries trajectories is processed with its
     /// time (the time it reaches the analyst).
     /// </summary>
-    internal abstract class xthO7wJjLCIU5UmmN9GT : r4E2SfJjrYi8Q65DHhVe
+    internal abstract class TrajectoryAnalystBase : r4E2SfJjrYi8Q65DHhVe
     {
         public abstract Guid GetModuleId();
 
@@ -78,9 +78,9 @@ namespace G4EFVDJVMq4VsLsUOiIq
 
         public abstract TimeSpan GetFrameInterval();
 
-        public abstract void ConfigureChannel(Guid framesSourceId, kkOAA6J7YFaks5XeAgZu config, S1XxOKJV12VVLeRsrxc4 typedConfig, yI1Z8FJjSSXsc56IxyGB container);
+        public abstract void ConfigureChannel(Guid framesSourceId, kkOAA6J7YFaks5XeAgZu config, S1XxOKJV12VVLeRsrxc4 typedConfig, AnalystContainer container);
 
-        public abstract void ProcessTrajectories(q8jPRnJBGafIgttPjK4a channel, FrameProcessor tracker, kIlsIoJjc7jRXgBbF4XP output);
+        public abstract void ProcessTrajectories(q8jPRnJBGafIgttPjK4a channel, FrameProcessor tracker, TrackingOutput output);
 
         public abstract object GetHealthStatus();
 
@@ -90,12 +90,12 @@ namespace G4EFVDJVMq4VsLsUOiIq
         public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation)
         {
             _channelId = id;
-            ConfigureChannel(id, host, initialisation, new yI1Z8FJjSSXsc56IxyGB());
+            ConfigureChannel(id, host, initialisation, new AnalystContainer());
         }
 
         public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output)
         {
-            if (output is kIlsIoJjc7jRXgBbF4XP given)
+            if (output is TrackingOutput given)
             {
                 ProcessTrajectories(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, given);
                 return;
@@ -106,7 +106,7 @@ namespace G4EFVDJVMq4VsLsUOiIq
             AnalystModuleOutputs.UseNewer<DetectionTrackingBaseAnalyst.DetectionAndTrackingBaseData>(_channelId, GetModuleId(), ref _moduleOutputTaken, data =>
             {
                 if (data != null)
-                    ProcessTrajectories(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, new idExp9m5mIvsOYwvewAL.xZciRmm5yu9kG3X2slxg(data.BaseAnalystStatus, data.Fps, data.Trajectories, data.MotionObjectTrajectories));
+                    ProcessTrajectories(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, new idExp9m5mIvsOYwvewAL.DetectionTrackingOutput(data.BaseAnalystStatus, data.Fps, data.Trajectories, data.MotionObjectTrajectories));
             });
         }
 
@@ -120,21 +120,21 @@ namespace idExp9m5mIvsOYwvewAL
     /// The detection and tracking module's output for a frame: the neural-network trajectories
     /// (advanced tracking) and the motion trajectories.
     /// </summary>
-    internal class xZciRmm5yu9kG3X2slxg : G4EFVDJVMq4VsLsUOiIq.kIlsIoJjc7jRXgBbF4XP
+    internal class DetectionTrackingOutput : G4EFVDJVMq4VsLsUOiIq.TrackingOutput
     {
         private readonly IReadOnlyList<Trajectory> _detected;
         private readonly IReadOnlyList<Trajectory> _motion;
 
-        public xZciRmm5yu9kG3X2slxg(AnalystStatusCodes status, double fps, IReadOnlyList<Trajectory> detected, IReadOnlyList<Trajectory> motion)
+        public DetectionTrackingOutput(AnalystStatusCodes status, double fps, IReadOnlyList<Trajectory> detected, IReadOnlyList<Trajectory> motion)
             : base(status, fps)
         {
             _detected = detected;
             _motion = motion;
         }
 
-        public IReadOnlyList<Trajectory> HCam58R75qa() => _detected;
+        public IReadOnlyList<Trajectory> GetDetectedTrajectories() => _detected;
 
-        public IReadOnlyList<Trajectory> r28mAOe7aeJ() => _motion;
+        public IReadOnlyList<Trajectory> GetMotionTrajectories() => _motion;
     }
 }
 
@@ -143,12 +143,12 @@ namespace yI6FRpZqqNm4FL2f6fjB
     /// <summary>
     /// The tracking module's host: kept from the plug-in's Initialize, with its log.
     /// </summary>
-    internal static class VD13ypZqXamufgLcCBMe
+    internal static class TrackingModuleHost
     {
         private static G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ _host;
         private static ModuleLog _log;
 
-        public static void QOZZqILjvbw(G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ host)
+        public static void Initialize(G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ host)
         {
             _host = host;
             _log = new ModuleLog(G4EFVDJVMq4VsLsUOiIq.PluginHostServiceExtensions.Wlx54dQPvha(host).Nlg572n0Abe("Tracking"));
@@ -156,7 +156,7 @@ namespace yI6FRpZqqNm4FL2f6fjB
 
         public static G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ GetHost() => _host;
 
-        public static ModuleLog OnBZqcZ3dBk() => _log;
+        public static ModuleLog GetLog() => _log;
     }
 
     /// <summary>
@@ -178,7 +178,7 @@ namespace yI6FRpZqqNm4FL2f6fjB
     /// Marks an analyst of the tracking module.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class)]
-    internal class ubLKgiZqnKD8as6jacpa : Attribute
+    internal class TrackingAnalystAttribute : Attribute
     {
     }
 }
@@ -188,7 +188,7 @@ namespace AYrsISfN9j123jjSfTl2
     /// <summary>
     /// The detector's labels and the classes they stand for: persons, vehicles by kind, other objects.
     /// </summary>
-    internal static class Jhb7ctf8qvC6DqIUCEZY
+    internal static class DetectionLabels
     {
         private static readonly Dictionary<string, Tuple<PossibleClasses, int>> Labels = new Dictionary<string, Tuple<PossibleClasses, int>>
         {
@@ -204,12 +204,12 @@ namespace AYrsISfN9j123jjSfTl2
         /// <summary>
         /// The labels of the classes (persons; vehicles of the subclasses, all when none is named).
         /// </summary>
-        public static HashSet<string> liyf8kvnSgo(DetectionClasses classes, DetectionSubClasses subClasses)
+        public static HashSet<string> GetLabels(DetectionClasses classes, DetectionSubClasses subClasses)
         {
             var labels = new HashSet<string>();
             foreach (var label in Labels)
             {
-                var mainClass = Heaf8aMMgot(label.Value.Item1);
+                var mainClass = ToDetectionClass(label.Value.Item1);
                 if ((classes & mainClass) == 0)
                     continue;
                 var vehicleKinds = subClasses & DetectionSubClasses.All;
@@ -223,12 +223,12 @@ namespace AYrsISfN9j123jjSfTl2
         /// <summary>
         /// The class and subclass of a label; an unknown label is of no class.
         /// </summary>
-        public static Tuple<PossibleClasses, int> B9of8TYcHCS(string label)
+        public static Tuple<PossibleClasses, int> GetClass(string label)
         {
             return label != null && Labels.TryGetValue(label, out var value) ? value : Tuple.Create(PossibleClasses.NoClass, 0);
         }
 
-        public static DetectionClasses Heaf8aMMgot(PossibleClasses possibleClass)
+        public static DetectionClasses ToDetectionClass(PossibleClasses possibleClass)
         {
             switch (possibleClass)
             {
@@ -240,31 +240,31 @@ namespace AYrsISfN9j123jjSfTl2
         }
     }
 
-    internal static class gqi7UlfNN2hU6SO37qRT
+    internal static class NeuralNetworkModules
     {
         /// <summary>
         /// Whether the neural network's module is installed.
         /// </summary>
-        public static bool WTZfN8uf0VO(Guid networkId) => FrameworkLocator.FindLibraryPath(networkId) != null;
+        public static bool IsInstalled(Guid networkId) => FrameworkLocator.FindLibraryPath(networkId) != null;
     }
 
     /// <summary>
     /// The device a neural network runs on.
     /// </summary>
-    internal class AWbessmPjEVbNwvU3wt7
+    internal class NetworkDeviceSelector
     {
         private readonly Guid _networkId;
         private readonly bool _preferGpu;
 
-        public AWbessmPjEVbNwvU3wt7(Guid networkId, bool preferGpu)
+        public NetworkDeviceSelector(Guid networkId, bool preferGpu)
         {
             _networkId = networkId;
             _preferGpu = preferGpu;
         }
 
-        public DeviceInfo GaDmPUDE2Xh()
+        public DeviceInfo GetDevice()
         {
-            var gpu = _preferGpu && gqi7UlfNN2hU6SO37qRT.WTZfN8uf0VO(_networkId) && FrameworkLocator.GetFramework() == FrameworkType.TensorRT;
+            var gpu = _preferGpu && NeuralNetworkModules.IsInstalled(_networkId) && FrameworkLocator.GetFramework() == FrameworkType.TensorRT;
             return new DeviceInfo(gpu ? DeviceType.GPU : DeviceType.CPU);
         }
 
@@ -277,7 +277,7 @@ namespace AYrsISfN9j123jjSfTl2
                 _type = type;
             }
 
-            public DeviceType YaCmPEChQWc() => _type;
+            public DeviceType GetDeviceType() => _type;
         }
     }
 }

@@ -23,16 +23,16 @@ namespace TrackingPlugin
     public string Manufacturer => "Example Vendor Ltd";
     public void Initialize(G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ api)
     {
-      yI6FRpZqqNm4FL2f6fjB.VD13ypZqXamufgLcCBMe.QOZZqILjvbw(api);
+      yI6FRpZqqNm4FL2f6fjB.TrackingModuleHost.Initialize(api);
       api.StN54qb1Yxn(typeof(TrackerPlugin));
     }
   }
 
   [Guid("86C4DA90-11F3-4EF6-9420-8EAEB1D565A0")]
-  [yI6FRpZqqNm4FL2f6fjB.ubLKgiZqnKD8as6jacpa]
+  [yI6FRpZqqNm4FL2f6fjB.TrackingAnalystAttribute]
   [G4EFVDJVMq4VsLsUOiIq.udllnqJEwZ6KCTvLhuXh("Tracker.Plugins.TrackerPluginName")]
   [G4EFVDJVMq4VsLsUOiIq.FoFRbcJuY4LSEgsUkZLF]
-  internal class TrackerPlugin : G4EFVDJVMq4VsLsUOiIq.xthO7wJjLCIU5UmmN9GT
+  internal class TrackerPlugin : G4EFVDJVMq4VsLsUOiIq.TrajectoryAnalystBase
   {
     private DateTime _prevFps;
     private TrackingChannelSettings _settings;
@@ -77,7 +77,7 @@ namespace TrackingPlugin
       Guid framesSourceId,
       G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu config,
       G4EFVDJVMq4VsLsUOiIq.S1XxOKJV12VVLeRsrxc4 typedConfig,
-      G4EFVDJVMq4VsLsUOiIq.yI1Z8FJjSSXsc56IxyGB container)
+      G4EFVDJVMq4VsLsUOiIq.AnalystContainer container)
     {
       try
       {
@@ -94,33 +94,33 @@ namespace TrackingPlugin
         // any zone accepts its label.
         foreach (TrackingAlertZone alert in _settings.Alerts)
         {
-          HashSet<string> strSet = AYrsISfN9j123jjSfTl2.Jhb7ctf8qvC6DqIUCEZY.liyf8kvnSgo(alert.DetectionClasses, alert.DetectionSubClasses);
+          HashSet<string> strSet = AYrsISfN9j123jjSfTl2.DetectionLabels.GetLabels(alert.DetectionClasses, alert.DetectionSubClasses);
           _allDetectionNames.UnionWith(strSet);
         }
       }
       catch (Exception ex)
       {
-        yI6FRpZqqNm4FL2f6fjB.VD13ypZqXamufgLcCBMe.OnBZqcZ3dBk()?.f9y57Vlv7Ml(ex, "Failed to initialize tracking");
+        yI6FRpZqqNm4FL2f6fjB.TrackingModuleHost.GetLog()?.f9y57Vlv7Ml(ex, "Failed to initialize tracking");
       }
     }
 
     public override void ProcessTrajectories(
       G4EFVDJVMq4VsLsUOiIq.q8jPRnJBGafIgttPjK4a channel,
       G4EFVDJVMq4VsLsUOiIq.FrameProcessor tracker,
-      G4EFVDJVMq4VsLsUOiIq.kIlsIoJjc7jRXgBbF4XP output)
+      G4EFVDJVMq4VsLsUOiIq.TrackingOutput output)
     {
       try
       {
-        if (!CheckAnalystStatus(output.cO85KK8LSJo()))
+        if (!CheckAnalystStatus(output.GetStatus()))
           return;
-        idExp9m5mIvsOYwvewAL.xZciRmm5yu9kG3X2slxg trackingOutput = (idExp9m5mIvsOYwvewAL.xZciRmm5yu9kG3X2slxg) (object) output;
+        idExp9m5mIvsOYwvewAL.DetectionTrackingOutput trackingOutput = (idExp9m5mIvsOYwvewAL.DetectionTrackingOutput) (object) output;
         // The advanced flag selects which trajectory list of the output is used.
-        IReadOnlyList<Trajectory> source = _useAdvancedTracking ? trackingOutput.HCam58R75qa() : trackingOutput.r28mAOe7aeJ();
-        HandleTrajectories(channel.bVgJBiyYhJW(), source, output.BK55KNswb1v());
+        IReadOnlyList<Trajectory> source = _useAdvancedTracking ? trackingOutput.GetDetectedTrajectories() : trackingOutput.GetMotionTrajectories();
+        HandleTrajectories(channel.bVgJBiyYhJW(), source, output.GetFps());
       }
       catch (Exception ex)
       {
-        yI6FRpZqqNm4FL2f6fjB.VD13ypZqXamufgLcCBMe.OnBZqcZ3dBk()?.f9y57Vlv7Ml(ex, "Failed to process tracking");
+        yI6FRpZqqNm4FL2f6fjB.TrackingModuleHost.GetLog()?.f9y57Vlv7Ml(ex, "Failed to process tracking");
       }
     }
 
@@ -185,7 +185,7 @@ namespace TrackingPlugin
     {
       // Status codes: 1 when the network check fails, 2 when it runs off the GPU, 0 when CUDA is
       // in use.
-      if (!AYrsISfN9j123jjSfTl2.gqi7UlfNN2hU6SO37qRT.WTZfN8uf0VO(NeuralNetworkId))
+      if (!AYrsISfN9j123jjSfTl2.NeuralNetworkModules.IsInstalled(NeuralNetworkId))
         return 1;
       return !IsGpuDeviceUsed() ? 2 : 0;
     }
@@ -211,7 +211,7 @@ namespace TrackingPlugin
 
     private static bool IsGpuDeviceUsed()
     {
-      return new AYrsISfN9j123jjSfTl2.AWbessmPjEVbNwvU3wt7(NeuralNetworkId, true).GaDmPUDE2Xh().YaCmPEChQWc() ==
+      return new AYrsISfN9j123jjSfTl2.NetworkDeviceSelector(NeuralNetworkId, true).GetDevice().GetDeviceType() ==
         AnalyseTools.NeuralNetworks.Invokers.DeviceQueue.DeviceType.GPU;
     }
 
