@@ -51,7 +51,7 @@ namespace InteractiveSearchHost
             {
                 // Assumes every description carries an McIndex; any other index type throws an
                 // InvalidCastException here.
-                get { return ((McIndex)(object)Description.Index).ObjectIndex; }
+                get { return ((McIndex)Description.Index).ObjectIndex; }
             }
         }
 

@@ -50,7 +50,7 @@ namespace MacroscopActivityMonitoring
         public override void OnStart(Guid instanceId, FrameContext pluginEnvironment, S1XxOKJV12VVLeRsrxc4 panelConfiguration)
         {
             this.pluginEnvironment = pluginEnvironment;
-            ActivityMonitoringSettings s = new ActivityMonitoringSettings((ActivityMonitoringSettings)(object)panelConfiguration.qT9JVNwE5NN.h2RJVDOJYbT);
+            ActivityMonitoringSettings s = new ActivityMonitoringSettings((ActivityMonitoringSettings)panelConfiguration.qT9JVNwE5NN.h2RJVDOJYbT);
             zones = s.MonitoringZones;
             // Starting both timers one minute in the past makes the first processed frame send
             // display events and report events at once.

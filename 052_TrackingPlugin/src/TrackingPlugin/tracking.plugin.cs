@@ -113,7 +113,7 @@ namespace TrackingPlugin
       {
         if (!CheckAnalystStatus(output.GetStatus()))
           return;
-        idExp9m5mIvsOYwvewAL.DetectionTrackingOutput trackingOutput = (idExp9m5mIvsOYwvewAL.DetectionTrackingOutput) (object) output;
+        idExp9m5mIvsOYwvewAL.DetectionTrackingOutput trackingOutput = (idExp9m5mIvsOYwvewAL.DetectionTrackingOutput) output;
         // The advanced flag selects which trajectory list of the output is used.
         IReadOnlyList<Trajectory> source = _useAdvancedTracking ? trackingOutput.GetDetectedTrajectories() : trackingOutput.GetMotionTrajectories();
         HandleTrajectories(channel.bVgJBiyYhJW(), source, output.GetFps());
