@@ -73,9 +73,9 @@ namespace G4EFVDJVMq4VsLsUOiIq
     /// <summary>
     /// Thrown by an event converter handed an event of a type it does not convert.
     /// </summary>
-    public class PmmDWKJMn8SkKTADOlOP : ArgumentException
+    public class UnsupportedEventTypeException : ArgumentException
     {
-        public PmmDWKJMn8SkKTADOlOP()
+        public UnsupportedEventTypeException()
             : base("The converter does not convert events of this type.")
         {
         }

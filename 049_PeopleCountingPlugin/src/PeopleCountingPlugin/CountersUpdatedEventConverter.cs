@@ -18,7 +18,7 @@ namespace PeopleCountingPlugin
         {
             if (!(evt is CountersUpdatedEvent countersUpdated))
             {
-                throw new PmmDWKJMn8SkKTADOlOP();
+                throw new UnsupportedEventTypeException();
             }
             return new PeopleCountersUpdatedEventDto
             {

@@ -80,10 +80,10 @@ namespace PeopleCountingPlugin
         /// </summary>
         static readonly List<string> Headers = new List<string>
         {
-            ResourceLookup.ND8rhcWOxNjlR3nvLgpT.nQVQeKvCPmiA9nUaP5L7.VqOvCNnI9Gi(),
-            ResourceLookup.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.OkuilAq5RiT27ojM5B3C.QeEq5Hb9Tr9(),
-            ResourceLookup.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.OkuilAq5RiT27ojM5B3C.uc9q5CKLDTO(),
-            ResourceLookup.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.OkuilAq5RiT27ojM5B3C.gQCq5ILHm7d()
+            ResourceLookup.ND8rhcWOxNjlR3nvLgpT.CsvTimeHeader.Time(),
+            ResourceLookup.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.CsvValueHeaders.In(),
+            ResourceLookup.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.CsvValueHeaders.Out(),
+            ResourceLookup.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.CsvValueHeaders.Balance()
         };
 
     }
