@@ -18,7 +18,7 @@ namespace MacroscopActivityMonitoring
     public class ActivityMonitoringPlugin : BFsp1SJEkBwEHxQCyGl7
     {
         public Guid Id => new Guid("FD09EA4E-1C62-4DE4-A731-C4A88F1830EA");
-        public string Name => t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.lDp3ZWvHM948ZFoJrlfC.YlCvHzihHvj();
+        public string Name => t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.ActivityMonitoringTexts.YlCvHzihHvj();
         public string Manufacturer => "Macroscop SDK";
         
         public void Initialize(wYpV9WJE9FfpD6VSlJtZ panelsService)
@@ -27,7 +27,7 @@ namespace MacroscopActivityMonitoring
         }
     }
 
-    [IcDcq1m1PfZdUoLWc6je]
+    [ReportDataAnalystAttribute]
     [Guid("C1E048A3-362B-4902-B588-51EA50A4B497")]
     [udllnqJEwZ6KCTvLhuXh("Plugins.ActivityMonitoring.PluginName")]
     [FoFRbcJuY4LSEgsUkZLF]
@@ -56,7 +56,7 @@ namespace MacroscopActivityMonitoring
             // display events and report events at once.
             lastUiUpdateTime = DateTime.Now.Subtract(TimeSpan.FromMinutes(1));
             lastSaveDataTime = DateTime.Now.Subtract(TimeSpan.FromMinutes(1));
-            repotDataGenerator = ReportService.TGLm1v2XL07();
+            repotDataGenerator = ReportService.GetInstance();
         }
 
         public override void ProcessFrame(q8jPRnJBGafIgttPjK4a frameData, px1kqvJ4XvW0FDs9Ftef frameConfig, PYHK4OJhDKwoeOqxU7C8 metadata)
@@ -192,7 +192,7 @@ namespace MacroscopActivityMonitoring
             // overlaps any masked pixel of the zone.
             foreach (monXKLJj3rFPgg4MY7tI o in config.a2cJ4nlLnYj)
             {
-                Rect rect = o.zMhJjPg8VW6();
+                Rect rect = o.GetCellBox();
                 xmin = (int)Math.Round(rect.Left);
                 ymin = (int)Math.Round(rect.Top);
                 xmax = (int)Math.Round(rect.Right);
@@ -264,7 +264,7 @@ namespace MacroscopActivityMonitoring
 
         public async Task<IScheduledReportResult> GenerateReportAsync(IScheduledReportSettings settings, CancellationToken token)
         {
-            return await repotDataGenerator.X5em1oNA3SG(settings, pluginEnvironment.zu15742UUY0(), pluginEnvironment.zCS57hVWpTg(), token);
+            return await repotDataGenerator.GenerateReportAsync(settings, pluginEnvironment.zu15742UUY0(), pluginEnvironment.zCS57hVWpTg(), token);
         }
     }
 }

@@ -78,7 +78,7 @@ namespace HeatmapTracking
             {
                 // Each rectangle is divided by the frame's two dimensions to give fractions of the
                 // frame. For example, Left 320 in a 640-wide frame becomes 0.5.
-                var rect = q.a2cJ4nlLnYj[i].zMhJjPg8VW6();
+                var rect = q.a2cJ4nlLnYj[i].GetCellBox();
 
                 var left = (float) (rect.Left / q.gPjJ4Laroin());
                 var top = (float) (rect.Top / q.dtPJ4cIDGBW());

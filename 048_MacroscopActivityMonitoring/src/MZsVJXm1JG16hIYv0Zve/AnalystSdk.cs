@@ -57,7 +57,7 @@ namespace MZsVJXm1JG16hIYv0Zve
     /// Marks a video analyst that produces data for scheduled reports.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class)]
-    public class IcDcq1m1PfZdUoLWc6je : Attribute
+    public class ReportDataAnalystAttribute : Attribute
     {
     }
 
@@ -90,7 +90,7 @@ namespace MZsVJXm1JG16hIYv0Zve
         /// <summary>
         /// The region's box in the change map's cells.
         /// </summary>
-        public static Rect zMhJjPg8VW6(this monXKLJj3rFPgg4MY7tI region) =>
+        public static Rect GetCellBox(this monXKLJj3rFPgg4MY7tI region) =>
             new Rect(region.hEkJjaVqDRt(), region.wRZJj9kQIR4(), region.XPWJjQeu46t() - region.hEkJjaVqDRt() + 1, region.V2KJjxt5rja() - region.wRZJj9kQIR4() + 1);
     }
 }
@@ -112,9 +112,9 @@ namespace MacroscopActivityMonitoring
     {
         private static readonly ReportService Instance = new ReportService();
 
-        public static ReportService TGLm1v2XL07() => Instance;
+        public static ReportService GetInstance() => Instance;
 
-        public Task<IScheduledReportResult> X5em1oNA3SG(IScheduledReportSettings settings, object archive, object settingsProvider, CancellationToken token) =>
+        public Task<IScheduledReportResult> GenerateReportAsync(IScheduledReportSettings settings, object archive, object settingsProvider, CancellationToken token) =>
             ScheduledReportProvider.GetInstance().GenerateReportAsync(settings, (Gardalor.Common.IArchiveService)archive,
                 new Archiving2.PluginSettingsProvider((Gardalor.Common.ISystemConfiguration)settingsProvider), token);
     }
@@ -122,7 +122,7 @@ namespace MacroscopActivityMonitoring
 
 namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT
 {
-    internal static class lDp3ZWvHM948ZFoJrlfC
+    internal static class ActivityMonitoringTexts
     {
         public static string YlCvHzihHvj() => LocalizationStore.Instance().GetString("Plugins.ActivityMonitoring.PluginName");
     }
