@@ -31,7 +31,7 @@ namespace HeatmapTracking
             // Only the first alert is used; an empty Alerts list throws here.
             var alert = p.Alerts[0];
 
-            var objects = s.bgNJV8U245m.F0nJVcB68DN;
+            var objects = s.bgNJV8U245m.Areas;
 
             // Min throws on an empty sequence, so the frame context must already hold at least one
             // object.
@@ -90,7 +90,7 @@ namespace HeatmapTracking
                 detections.Add(detection);
             }
 
-            tracker.fG9fKJmiRpY(p, detections, null);
+            tracker.ProcessDetections(p, detections, null);
         }
 
         /// <summary>
@@ -112,7 +112,7 @@ namespace HeatmapTracking
 
             if (sendTracks)
             {
-                foreach (var trajectory in tracker.hU9fKPN8Hec())
+                foreach (var trajectory in tracker.GetRunningTrajectories())
                 {
                     // Trajectories are thinned twice before sending, first by a 0.01 region around
                     // the previous point, to keep events small.
@@ -123,7 +123,7 @@ namespace HeatmapTracking
                 }
             }
 
-            foreach (var trajectory in tracker.K6WfKdgSqJu())
+            foreach (var trajectory in tracker.TakeFinishedTrajectories())
             {
                 if (sendTracks)
                 {

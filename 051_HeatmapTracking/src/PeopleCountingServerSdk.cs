@@ -133,7 +133,7 @@ namespace HeatmapTracking
 
     public class ChannelAnalysisAreas
     {
-        public List<AnalysisArea> F0nJVcB68DN = new List<AnalysisArea>();
+        public List<AnalysisArea> Areas = new List<AnalysisArea>();
     }
 
     /// <summary>
@@ -146,7 +146,7 @@ namespace HeatmapTracking
         public FrameContext(S1XxOKJV12VVLeRsrxc4 initialisation)
         {
             SettingsProvider.ChannelSettings = initialisation?.qT9JVNwE5NN.h2RJVDOJYbT;
-            bgNJV8U245m.F0nJVcB68DN.Add(new AnalysisArea(160, 120));
+            bgNJV8U245m.Areas.Add(new AnalysisArea(160, 120));
         }
 
         public ModuleSpecifications ModuleSpecifications { get; } = new ModuleSpecifications();
@@ -522,7 +522,7 @@ namespace HeatmapTracking
     /// The tracker the single-people counter runs: each frame's detections (boxes in frame
     /// fractions) extend the nearest track whose last box centre is within a box size of
     /// theirs; the others start tracks. A track not extended for MaxMissedFrames frames is finished
-    /// and handed out once by K6WfKdgSqJu. hU9fKPN8Hec gives the running tracks.
+    /// and handed out once by TakeFinishedTrajectories. GetRunningTrajectories gives the running tracks.
     /// </summary>
     public class TrackerEngine
     {
@@ -535,7 +535,7 @@ namespace HeatmapTracking
         {
         }
 
-        public void fG9fKJmiRpY(AnalysisContext frame, List<Detection> detections, object options)
+        public void ProcessDetections(AnalysisContext frame, List<Detection> detections, object options)
         {
             var time = frame.GetFrameTime();
             var free = detections.Select(d => (System.Windows.Rect)d).ToList();
@@ -569,9 +569,9 @@ namespace HeatmapTracking
         private static double Distance(System.Windows.Rect r, System.Windows.Point p) =>
             Math.Sqrt(Math.Pow(r.X + r.Width / 2 - p.X, 2) + Math.Pow(r.Y + r.Height / 2 - p.Y, 2));
 
-        public IEnumerable<Trajectory> hU9fKPN8Hec() => _running.ToList();
+        public IEnumerable<Trajectory> GetRunningTrajectories() => _running.ToList();
 
-        public IEnumerable<Trajectory> K6WfKdgSqJu()
+        public IEnumerable<Trajectory> TakeFinishedTrajectories()
         {
             var finished = _finished.ToList();
             _finished.Clear();

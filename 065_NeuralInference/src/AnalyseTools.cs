@@ -85,7 +85,7 @@ namespace NeuralInference {
         /// of 0.8 gives 100 - 80 = 20.
         /// </summary>
         protected virtual int ComputeMatchCost(Trajectory trajectory, Detection detection) {
-            var similarity = ImageHelpers.Geometry.pphodnp2Qui(trajectory.Nodes.Last().ObjRect, (Rect)detection);
+            var similarity = ImageHelpers.Geometry.IntersectionOverUnion(trajectory.Nodes.Last().ObjRect, (Rect)detection);
             var cost = 100 - (int)(similarity * 100);
             return cost;
         }
@@ -186,7 +186,7 @@ namespace NeuralInference {
                 // Both margins come from the width. For a width of 0.2, each side grows by 0.025
                 // horizontally and by about 0.0167 vertically.
                 rect.Inflate(rect.Width / 4 / 2, rect.Width / 6 / 2);
-                ImageHelpers.Geometry.gELoPTFcpSb(ref rect);
+                ImageHelpers.Geometry.ClipToPicture(ref rect);
                 var expanded = new Detection(
                     (float)rect.X,
                     (float)rect.Y,
@@ -258,9 +258,9 @@ namespace NeuralInference {
 
                     var firstRect = trackers[first].Trajectory().Nodes.Last().ObjRect;
                     var secondRect = trackers[second].Trajectory().Nodes.Last().ObjRect;
-                    var firstArea = ImageHelpers.Geometry.gsKoPYdLeYW(firstRect);
-                    var secondArea = ImageHelpers.Geometry.gsKoPYdLeYW(secondRect);
-                    var overlap = ImageHelpers.Geometry.HWeodwvYPXS(firstRect, secondRect);
+                    var firstArea = ImageHelpers.Geometry.Area(firstRect);
+                    var secondArea = ImageHelpers.Geometry.Area(secondRect);
+                    var overlap = ImageHelpers.Geometry.SmallerBoxCoverage(firstRect, secondRect);
                     if (!(overlap > 0.6)) {
                         continue;
                     }
@@ -309,7 +309,7 @@ namespace NeuralInference {
                 foreach (var tracker in trackers) {
                     // A detection starts no tracker when this measure is below 0.2 against any
                     // existing track.
-                    if (ImageHelpers.Geometry.Lv0odDWP1Ek(tracker.Trajectory().Nodes.Last().ObjRect, rect) < 0.2) {
+                    if (ImageHelpers.Geometry.IouDistance(tracker.Trajectory().Nodes.Last().ObjRect, rect) < 0.2) {
                         isNew = false;
                         break;
                     }

@@ -46,7 +46,7 @@ namespace NeuralInference
             {
                 return null;
             }
-            return cut.m3MoPmpOadI(rectangle);
+            return cut.CropRegion(rectangle);
         }
 
         /// <summary>
@@ -61,7 +61,7 @@ namespace NeuralInference
             float minY = points.Min(point => point.Y);
             float maxY = points.Max(point => point.Y);
 
-            Rect bounds = new Rect(minX, minY, maxX - minX, maxY - minY).vkLodzcluDg(1.2, 1.2);
+            Rect bounds = new Rect(minX, minY, maxX - minX, maxY - minY).ScaleAroundCenter(1.2, 1.2);
             int x = (int)(bounds.X * width);
             int y = (int)(bounds.Y * height);
             int rectWidth = (int)(bounds.Width * width);

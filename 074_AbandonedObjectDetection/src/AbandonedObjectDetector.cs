@@ -177,7 +177,7 @@ namespace AbandonedObjectDetection
                     var G = frame.R0yJBAGeUJZ()[math + 1];
                     var R = frame.R0yJBAGeUJZ()[math + 2];
 
-                    _grayBuffer[j] = (byte)hrvlzhOa9xp(R, G, B, 0);
+                    _grayBuffer[j] = (byte)GetLuma(R, G, B, 0);
                     j++;
                     math += 3;
                 }

@@ -56,13 +56,13 @@ namespace AbandonedObjectDetection
 	{
 		internal AodZone()
 		{
-			Base = new GUISDK.ZoneBase { Name = $"{Strings.ZoneNames.jKDvHHrKItr()} 1" };
+			Base = new GUISDK.ZoneBase { Name = $"{Strings.ZoneNames.DefaultZoneName()} 1" };
 			SetStandartParameters();
 		}
 
 		internal AodZone(ZoneAnalystSettings zoneAnalystSettings)
 		{
-			Base = new GUISDK.ZoneBase { Name = $"{Strings.ZoneNames.jKDvHHrKItr()} 1" };
+			Base = new GUISDK.ZoneBase { Name = $"{Strings.ZoneNames.DefaultZoneName()} 1" };
 			ZoneSettings = zoneAnalystSettings;
 		}
 

@@ -50,8 +50,8 @@ namespace t9kiZkoDsmlwZSpCin08
     {
         internal static class ZoneNames
         {
-            public static string Nryvp1kBxre() => LocalizationStore.Instance().GetString("Plugins.AbandonedObject.Zone");
-            public static string jKDvHHrKItr() => LocalizationStore.Instance().GetString("Plugins.AbandonedObject.DefaultZoneName");
+            public static string ZoneLabel() => LocalizationStore.Instance().GetString("Plugins.AbandonedObject.Zone");
+            public static string DefaultZoneName() => LocalizationStore.Instance().GetString("Plugins.AbandonedObject.DefaultZoneName");
         }
     }
 

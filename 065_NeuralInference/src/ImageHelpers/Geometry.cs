@@ -11,19 +11,19 @@ namespace ImageHelpers
         /// <summary>
         /// Similarity of two boxes: intersection over union, 0 (apart) to 1 (same box).
         /// </summary>
-        public static double pphodnp2Qui(Rect first, Rect second)
+        public static double IntersectionOverUnion(Rect first, Rect second)
         {
             var intersection = Rect.Intersect(first, second);
             if (intersection.IsEmpty)
                 return 0;
-            var union = gsKoPYdLeYW(first) + gsKoPYdLeYW(second) - gsKoPYdLeYW(intersection);
-            return union > 0 ? gsKoPYdLeYW(intersection) / union : 0;
+            var union = Area(first) + Area(second) - Area(intersection);
+            return union > 0 ? Area(intersection) / union : 0;
         }
 
         /// <summary>
         /// Clips the box to the picture (0..1 on both axes).
         /// </summary>
-        public static void gELoPTFcpSb(ref Rect rect)
+        public static void ClipToPicture(ref Rect rect)
         {
             var clipped = Rect.Intersect(rect, new Rect(0, 0, 1, 1));
             rect = clipped.IsEmpty ? new Rect(Math.Min(Math.Max(rect.X, 0), 1), Math.Min(Math.Max(rect.Y, 0), 1), 0, 0) : clipped;
@@ -32,7 +32,7 @@ namespace ImageHelpers
         /// <summary>
         /// Area of the box.
         /// </summary>
-        public static double gsKoPYdLeYW(Rect rect)
+        public static double Area(Rect rect)
         {
             return rect.IsEmpty ? 0 : rect.Width * rect.Height;
         }
@@ -40,21 +40,21 @@ namespace ImageHelpers
         /// <summary>
         /// Share of the smaller box covered by the other one, 0 to 1.
         /// </summary>
-        public static double HWeodwvYPXS(Rect first, Rect second)
+        public static double SmallerBoxCoverage(Rect first, Rect second)
         {
             var intersection = Rect.Intersect(first, second);
             if (intersection.IsEmpty)
                 return 0;
-            var smaller = Math.Min(gsKoPYdLeYW(first), gsKoPYdLeYW(second));
-            return smaller > 0 ? gsKoPYdLeYW(intersection) / smaller : 0;
+            var smaller = Math.Min(Area(first), Area(second));
+            return smaller > 0 ? Area(intersection) / smaller : 0;
         }
 
         /// <summary>
         /// Distance of two boxes: 1 minus their intersection over union, 0 for the same box.
         /// </summary>
-        public static double Lv0odDWP1Ek(Rect first, Rect second)
+        public static double IouDistance(Rect first, Rect second)
         {
-            return 1 - pphodnp2Qui(first, second);
+            return 1 - IntersectionOverUnion(first, second);
         }
     }
 }

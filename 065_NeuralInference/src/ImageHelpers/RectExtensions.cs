@@ -18,7 +18,7 @@ namespace ImageHelpers
         /// <summary>
         /// The box scaled about its centre by the given factors.
         /// </summary>
-        public static Rect vkLodzcluDg(this Rect rect, double scaleX, double scaleY)
+        public static Rect ScaleAroundCenter(this Rect rect, double scaleX, double scaleY)
         {
             var width = rect.Width * scaleX;
             var height = rect.Height * scaleY;
@@ -28,7 +28,7 @@ namespace ImageHelpers
         /// <summary>
         /// Copies the pixels of the region (clipped to the picture) into a new frame.
         /// </summary>
-        public static FrameData m3MoPmpOadI(this FrameData frame, Rectangle region)
+        public static FrameData CropRegion(this FrameData frame, Rectangle region)
         {
             region.Intersect(new Rectangle(0, 0, frame.GetWidth(), frame.GetHeight()));
             int bytesPerPixel = frame.GetBitsPerPixel() / 8;

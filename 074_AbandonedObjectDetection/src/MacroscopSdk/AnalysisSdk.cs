@@ -194,7 +194,7 @@ namespace FPuwtrlniVJtOi8EbWOB
         /// <summary>
         /// The pixel's luma (ITU-R BT.601) plus an offset.
         /// </summary>
-        public static int hrvlzhOa9xp(byte r, byte g, byte b, int offset) => (299 * r + 587 * g + 114 * b + 500) / 1000 + offset;
+        public static int GetLuma(byte r, byte g, byte b, int offset) => (299 * r + 587 * g + 114 * b + 500) / 1000 + offset;
     }
 }
 

@@ -97,7 +97,7 @@ namespace AnalyseTools.Utils
 
         public static ImageData ExtractRoiReadOnly(ImageData image, Rectangle rect)
         {
-            return ImageData.From(image.m3MoPmpOadI(rect));
+            return ImageData.From(image.CropRegion(rect));
         }
     }
 
@@ -106,7 +106,7 @@ namespace AnalyseTools.Utils
         /// <summary>
         /// The rectangle scaled about its centre.
         /// </summary>
-        public static Rect EnlargeRect(Rect rect, double scaleX, double scaleY) => rect.vkLodzcluDg(scaleX, scaleY);
+        public static Rect EnlargeRect(Rect rect, double scaleX, double scaleY) => rect.ScaleAroundCenter(scaleX, scaleY);
     }
 
     public static class MotionObjectExtensions

@@ -154,7 +154,7 @@ namespace AbandonedObject.Common
             if (!converter.TryConvertToVideoAnalystZoneNameWithPredifiendChannelId(ZoneId, out var zoneName))
                 zoneName = Fallbacks.TCfWqvhWD1F();
 
-            return new TextCollection($"{Strings.ZoneNames.Nryvp1kBxre()}: \"{zoneName}\"");
+            return new TextCollection($"{Strings.ZoneNames.ZoneLabel()}: \"{zoneName}\"");
         }
     }
 
