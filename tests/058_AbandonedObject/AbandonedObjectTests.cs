@@ -65,7 +65,7 @@ namespace Tests.AbandonedObject
                 buffer = stream.ToArray();
             }
 
-            var read = (AbandonedObjectSettings)new SettingsSerializer().e335KkFJHjQ(buffer);
+            var read = (AbandonedObjectSettings)new SettingsSerializer().Deserialize(buffer);
             Assert.Equal(TimeSpan.FromSeconds(15), read.AlarmTime);
             Assert.Equal(PerfMode.HighReliability, read.PerfMode);
             Assert.Equal(DetectionSensitivity.Medium, read.Sensitivity);

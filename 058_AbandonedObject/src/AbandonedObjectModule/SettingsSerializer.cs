@@ -12,7 +12,7 @@ namespace AbandonedObjectModule
 {
 	public class SettingsSerializer : SettingsSerializerBase
 	{
-		public override object e335KkFJHjQ(byte[] buffer, SerializationBinder binder = null)
+		public override object Deserialize(byte[] buffer, SerializationBinder binder = null)
 		{
 			var typeBinder = new AssemblyTypeBinder();
 

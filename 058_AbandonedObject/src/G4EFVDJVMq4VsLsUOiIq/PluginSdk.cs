@@ -19,7 +19,7 @@ namespace G4EFVDJVMq4VsLsUOiIq
     /// </summary>
     public abstract class SettingsSerializerBase
     {
-        public virtual object e335KkFJHjQ(byte[] buffer, SerializationBinder binder = null)
+        public virtual object Deserialize(byte[] buffer, SerializationBinder binder = null)
         {
             return FPuwtrlniVJtOi8EbWOB.BinaryDeserializer.ijIo3ZTZ0hq(buffer, binder);
         }
