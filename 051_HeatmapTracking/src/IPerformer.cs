@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Gardalor.Analysis.TrackerNS;
-using AYrsISfN9j123jjSfTl2;
 using CommonTools.Algorithms.Tracking;
 using G4EFVDJVMq4VsLsUOiIq;
 using Tracking.Common.Events;

@@ -9,7 +9,6 @@ namespace HeatmapTracking {
     using Gardalor.Archiving;
     using Gardalor.RealTimeFrameProviding;
     using G4EFVDJVMq4VsLsUOiIq;
-    using xafpXJZxd4BcZ55FhK7g;
     /// <summary>
     /// Turns cumulative in/out counters from archived counting events into per-period deltas,
     /// appending one CSV row per period to a file that is replaced every unload period.

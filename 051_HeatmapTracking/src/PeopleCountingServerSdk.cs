@@ -688,11 +688,3 @@ namespace ImageTools
         }
     }
 }
-
-namespace AYrsISfN9j123jjSfTl2
-{
-}
-
-namespace xafpXJZxd4BcZ55FhK7g
-{
-}
