@@ -322,7 +322,7 @@ namespace Tests.PeopleCountingServer
     /// <summary>
     /// The configuration reader's channel names.
     /// </summary>
-    internal class ChannelNames : UFZgxpJE3eOAgaHCAvYo
+    internal class ChannelNames : IPluginsConfigReader
     {
         private readonly Guid _id;
         private readonly string _name;

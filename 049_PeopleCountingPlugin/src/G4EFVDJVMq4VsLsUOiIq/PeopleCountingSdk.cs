@@ -62,7 +62,7 @@ namespace G4EFVDJVMq4VsLsUOiIq
     /// <summary>
     /// The host's reader of the plug-ins' view of the configuration: a channel by id (null when unknown).
     /// </summary>
-    public interface UFZgxpJE3eOAgaHCAvYo
+    public interface IPluginsConfigReader
     {
         Gardalor.Common.INamedEntity FindChannel(Guid channelId);
     }
