@@ -138,7 +138,7 @@ namespace idExp9m5mIvsOYwvewAL
     }
 }
 
-namespace yI6FRpZqqNm4FL2f6fjB
+namespace Tracking.Server.Host
 {
     /// <summary>
     /// The tracking module's host: kept from the plug-in's Initialize, with its log.

@@ -23,13 +23,13 @@ namespace TrackingPlugin
     public string Manufacturer => "Example Vendor Ltd";
     public void Initialize(G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ api)
     {
-      yI6FRpZqqNm4FL2f6fjB.TrackingModuleHost.Initialize(api);
+      Tracking.Server.Host.TrackingModuleHost.Initialize(api);
       api.StN54qb1Yxn(typeof(TrackerPlugin));
     }
   }
 
   [Guid("86C4DA90-11F3-4EF6-9420-8EAEB1D565A0")]
-  [yI6FRpZqqNm4FL2f6fjB.TrackingAnalystAttribute]
+  [Tracking.Server.Host.TrackingAnalystAttribute]
   [G4EFVDJVMq4VsLsUOiIq.udllnqJEwZ6KCTvLhuXh("Tracker.Plugins.TrackerPluginName")]
   [G4EFVDJVMq4VsLsUOiIq.FoFRbcJuY4LSEgsUkZLF]
   internal class TrackerPlugin : G4EFVDJVMq4VsLsUOiIq.TrajectoryAnalystBase
@@ -100,7 +100,7 @@ namespace TrackingPlugin
       }
       catch (Exception ex)
       {
-        yI6FRpZqqNm4FL2f6fjB.TrackingModuleHost.GetLog()?.f9y57Vlv7Ml(ex, "Failed to initialize tracking");
+        Tracking.Server.Host.TrackingModuleHost.GetLog()?.f9y57Vlv7Ml(ex, "Failed to initialize tracking");
       }
     }
 
@@ -120,7 +120,7 @@ namespace TrackingPlugin
       }
       catch (Exception ex)
       {
-        yI6FRpZqqNm4FL2f6fjB.TrackingModuleHost.GetLog()?.f9y57Vlv7Ml(ex, "Failed to process tracking");
+        Tracking.Server.Host.TrackingModuleHost.GetLog()?.f9y57Vlv7Ml(ex, "Failed to process tracking");
       }
     }
 
