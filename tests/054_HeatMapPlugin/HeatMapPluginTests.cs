@@ -19,7 +19,7 @@ using HeatMaps.Common;
 using HeatMaps.Logic;
 using MelteRo.Providing;
 using Tests.PluginLoading;
-using Uy9I3iZRjfstgyeONgNf;
+using EventDrivenPlugins;
 using Xunit;
 using rp = rp055::RequestProcessors;
 using sc = rp055::ServerCore;

@@ -51,7 +51,7 @@ namespace Tests.ArchiveStorage
 
             // the render's activity over the range, loaded and normalised from the server's archive (054's request over 030's cache;
             // the frame drawn under it is the server archive's TryGetFrame, tested in ServerArchiveServiceGivesThePluginsTheDecodedFrameNearATime)
-            var request2 = HeatMapRequest.Create(new Uy9I3iZRjfstgyeONgNf.LibInterface(service), configuration, new List<Guid> { channel }, now.AddMinutes(-10), now.AddMinutes(10));
+            var request2 = HeatMapRequest.Create(new EventDrivenPlugins.LibInterface(service), configuration, new List<Guid> { channel }, now.AddMinutes(-10), now.AddMinutes(10));
             using (var cache = new HeatMapCaching.HeatMapCache(service, null, configuration))
             {
                 cache.StartRender(request2.Config);
@@ -63,7 +63,7 @@ namespace Tests.ArchiveStorage
             }
             // drawn as 054's plan saver draws a channel (its drawer over 030's layers) on the recorded picture the archive decodes
             // (TryGetFrame): red where the camera saw motion, blue elsewhere
-            using (var drawer = new HeatMapDrawer(new Uy9I3iZRjfstgyeONgNf.LibInterface(service), configuration, null))
+            using (var drawer = new HeatMapDrawer(new EventDrivenPlugins.LibInterface(service), configuration, null))
             {
                 drawer.Load(request2);
                 using (var map = drawer.DrawChannel(channel))

@@ -7,7 +7,7 @@ using Gardalor.Util;
 using Gardalor.Config;
 
 using G4EFVDJVMq4VsLsUOiIq;
-using Uy9I3iZRjfstgyeONgNf;
+using EventDrivenPlugins;
 
 using HeatMaps.Common;
 using HeatMaps.Logic;

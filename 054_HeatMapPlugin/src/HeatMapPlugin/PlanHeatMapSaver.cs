@@ -10,7 +10,7 @@ using Gardalor.Analysis.TrackerNS;
 using Gardalor.Util;
 
 using G4EFVDJVMq4VsLsUOiIq;
-using Uy9I3iZRjfstgyeONgNf;
+using EventDrivenPlugins;
 
 using HeatMaps.Common;
 using HeatMaps.Logic;

@@ -15,7 +15,7 @@ using HeatMaps.Logic;
 // What 054 calls from its host: the event-driven analyst base on the server's analyst
 // contract (029 RealTimeFrameProviderPlugin, which 045's AnalystFeeder runs), the motion frame it
 // hands on, the host context, and the heat-map logic the plug-in calls (over 030's report side).
-namespace Uy9I3iZRjfstgyeONgNf
+namespace EventDrivenPlugins
 {
     /// <summary>
     /// Marks the plug-in's per-channel worker type.
@@ -388,7 +388,7 @@ namespace HeatMaps.Logic
 
         public HeatMapConfig Config { get; }
 
-        public static HeatMapRequest Create(Uy9I3iZRjfstgyeONgNf.LibInterface library, ISystemConfiguration configuration, List<Guid> channels, DateTime from, DateTime to)
+        public static HeatMapRequest Create(EventDrivenPlugins.LibInterface library, ISystemConfiguration configuration, List<Guid> channels, DateTime from, DateTime to)
         {
             return new HeatMapRequest(HeatMapConfig.CreateFromChannel(library.Archive, configuration, channels, from, to));
         }
@@ -401,7 +401,7 @@ namespace HeatMaps.Logic
     {
         private readonly HeatMapCache _cache;
 
-        public HeatMapDrawer(Uy9I3iZRjfstgyeONgNf.LibInterface library, ISystemConfiguration configuration, m7PtxAxH3O98Jrwsbct.ArchiveIntervalReader intervals)
+        public HeatMapDrawer(EventDrivenPlugins.LibInterface library, ISystemConfiguration configuration, m7PtxAxH3O98Jrwsbct.ArchiveIntervalReader intervals)
         {
             _cache = new HeatMapCache(library.Archive, intervals, configuration);
         }
