@@ -9,7 +9,7 @@ using Gardalor.ScheduledReports;
 using Gardalor.Analysis;
 using ActivityMonitoring.Common;
 using G4EFVDJVMq4VsLsUOiIq;
-using MZsVJXm1JG16hIYv0Zve;
+using ReportAnalysts;
 using px1kqvJ4XvW0FDs9Ftef = G4EFVDJVMq4VsLsUOiIq.FrameProcessor;
 
 namespace MacroscopActivityMonitoring

@@ -19,7 +19,7 @@ using Gardalor.RealTimeFrameProviding;
 using Gardalor.ScheduledReports;
 using HeatmapTracking;
 using MacroscopActivityMonitoring;
-using MZsVJXm1JG16hIYv0Zve;
+using ReportAnalysts;
 using MimeKit;
 using OfficeOpenXml;
 using PeopleCounting.Common;

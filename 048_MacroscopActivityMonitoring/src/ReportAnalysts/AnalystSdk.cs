@@ -12,7 +12,7 @@ using Localization;
 // What 048 calls from its host: the report-generating analyst base on the 029 analyst contract, the frame with
 // its time the analyst reads, the plug-in environment, the analyst marker, its name text and
 // the report service and capability (021's under the names 048 calls).
-namespace MZsVJXm1JG16hIYv0Zve
+namespace ReportAnalysts
 {
     /// <summary>
     /// A channel frame as the analyst gets it, with the frame's time.
