@@ -37,12 +37,12 @@ namespace RequestProcessors
 
             services.AddSingleton<ClientResponder, WebSocketResponseFactory>();
             services.AddSingleton<IMessageHandler, MessageHandler>();
-            services.AddSingleton<IRequestProcessorLocator, WebSocketCommandLocator>();   // the command processors of a connection (src/Gaps)
+            services.AddSingleton<IRequestProcessorLocator, WebSocketCommandLocator>();   // the command processors of a connection
 
             // Held out: its class is left out of the build: services.AddSingleton<IPlaybackControl, PlaybackController>();
             services.AddSingleton<IEventDispatcher, EventResponseDesigner>();
-            // One per connection (WebSocketCommandLocator's scope, src/Gaps/MessageHandler.cs): services.AddSingleton<IAuthorizedEventSource, RealTimeChannelManager>();
-            // One per connection (WebSocketCommandLocator's scope, src/Gaps/MessageHandler.cs): services.AddSingleton<IEventSubscriptionClient, EventSenderCommandProcessor>();
+            // One per connection (WebSocketCommandLocator's scope, MessageHandler.cs): services.AddSingleton<IAuthorizedEventSource, RealTimeChannelManager>();
+            // One per connection (WebSocketCommandLocator's scope, MessageHandler.cs): services.AddSingleton<IEventSubscriptionClient, EventSenderCommandProcessor>();
             services.AddSingleton<RemoteAnalyticsServiceBase, RemoteAnalyticsService>();
             services.AddSingleton<ISecChannelResolver, RemoteAnalyticsFactory>();
             services.AddSingleton<IVideoAnalyticsEventSink, AnalyticsEventRouter>();

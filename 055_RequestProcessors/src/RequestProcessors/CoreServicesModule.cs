@@ -21,7 +21,7 @@ namespace RequestProcessors
         {
             services.AddSingleton<IConnectionLimiter, ConnectionLimitManager>();
             services.AddSingleton<ConnectionRegistry, RemoteConnectionTracker>();
-            services.AddSingleton<IEventPublisher, CoreEventPublisher>();   // src/Gaps
+            services.AddSingleton<IEventPublisher, CoreEventPublisher>();
             services.AddSingleton<IRemoteConnectionRegistry, LockedConnectionRegistry>();
             services.AddSingleton<IRemoteClientControl, MultiServerClientConnectionsService>();
         }

@@ -6,7 +6,7 @@ namespace RequestProcessors
     using Gardalor.Events.Dto;
     using Gardalor.RealTimeFrameProviding;
 
-    // Moved from EventDtoFactory.2.cs (still left out): the gateway's (036) archive events processor converts with it.
+    // The gateway's (036) archive events processor converts with it.
     /// <summary>
     /// Converts only event types that have a converter in the catalog, using that type's own
     /// converter.

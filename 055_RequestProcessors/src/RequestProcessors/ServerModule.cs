@@ -23,7 +23,7 @@ namespace RequestProcessors
             registrar.x065Mp1dD55<MobilePushService, MobilePushSender>();
             registrar.x065Mp1dD55<IMobilePushSender, MessageDispatcher>();
             registrar.x065Mp1dD55<ConnectionMonitor, InactiveDeviceCleaner>();
-            registrar.x065Mp1dD55<IServerDirectory, ServerDirectory>();   // the push dispatcher's servers (src/Gaps)
+            registrar.x065Mp1dD55<IServerDirectory, ServerDirectory>();   // the push dispatcher's servers
 
             if (context.c5h5M0sl8Fq())
             {

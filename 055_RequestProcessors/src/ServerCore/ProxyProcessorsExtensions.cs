@@ -23,7 +23,7 @@ namespace ServerCore
     }
 
     /// <summary>The names the proxy and plug-in command processors (RequestProcessors.cs) call.</summary>
-    public static class ProxyProcessorsGaps
+    public static class ProxyProcessorsExtensions
     {
         /// <summary>The device archive of a channel's camera service.</summary>
         public static IDeviceArchive jTL56b5idu7(this object cameraService) =>
