@@ -117,7 +117,6 @@ namespace Gardalor.Util.TaskUtility { }
 namespace Gardalor.Utilities { }
 namespace Gardalor.Utils { }
 namespace Gardalor.VideoAnalyticsServer { }
-namespace I3kFg7PHw1p2F0hMRpsq { }
 namespace Localization { }
 namespace Logging { }
 namespace Macroscop { }

@@ -6,11 +6,10 @@ namespace RequestProcessors
     using Gardalor.Archiving;
     using Gardalor.ClientServer;
     using Gardalor.Config;
-    using I3kFg7PHw1p2F0hMRpsq;
     using ArchiveFramesReceiverFabric = ServerCore.ArchiveFramesReceiverFabric;
-    using ncQTpl3gLFwb8D0Nb0Vm = ServerCore.ncQTpl3gLFwb8D0Nb0Vm;
-    using ntC63O37kRCCb315vN0i = ServerCore.ntC63O37kRCCb315vN0i;
-    using wuT5yX3gAX6NPdRUsOQ8 = ServerCore.wuT5yX3gAX6NPdRUsOQ8;
+    using ServerFramesReceiver = ServerCore.ServerFramesReceiver;
+    using ArchiveUserSession = ServerCore.ArchiveUserSession;
+    using ArchiveFramesJobContext = ServerCore.ArchiveFramesJobContext;
     using ArchiveManager = ArchiveStorage.ArchiveManager;
     using IAnalyticsLifecycle = Logging.IAnalyticsLifecycle;
 
@@ -29,13 +28,13 @@ namespace RequestProcessors
         /// <summary>
         /// The user and server URLs are ignored, and the channel type is always Default.
         /// </summary>
-        public ncQTpl3gLFwb8D0Nb0Vm CreateFramesReceiver(ArchiveFramesReceiverParams receiverParams,
-                                                    wuT5yX3gAX6NPdRUsOQ8 source,
+        public ServerFramesReceiver CreateFramesReceiver(ArchiveFramesReceiverParams receiverParams,
+                                                    ArchiveFramesJobContext source,
                                                     int bufferSize,
                                                     User user = null,
                                                     ServerUrls serverUrls = null)
         {
-            return new fojD3QPgnDNWQuV3gu9g(receiverParams,
+            return new LocalArchiveFramesReceiver(receiverParams,
                                                         source,
                                                         bufferSize,
                                                         new FrameReceiverSource(this.archiveManager),
@@ -45,7 +44,7 @@ namespace RequestProcessors
         /// <summary>
         /// Always throws; this handler only creates receivers.
         /// </summary>
-        public ntC63O37kRCCb315vN0i CreateSession(AuthInfo authInfo)
+        public ArchiveUserSession CreateSession(AuthInfo authInfo)
         {
             throw new NotSupportedException();
         }

@@ -136,7 +136,7 @@ namespace RequestProcessors
                         quote = true;
                         break;
                     case HttpEventDataType.Blob:
-                        result = ServerCore.UdMV9Ognwv9W1uAQxAt.ugkgwao7a7((byte[])value);
+                        result = ServerCore.BinaryTextEncoder.ToBase64((byte[])value);
                         quote = true;
                         break;
                     case HttpEventDataType.String:

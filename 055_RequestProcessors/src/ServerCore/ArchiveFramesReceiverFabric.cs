@@ -15,6 +15,6 @@ namespace ServerCore
     public class ArchiveFramesReceiverFabric
     {
         /// <summary>A session of the user on the archive.</summary>
-        public virtual ntC63O37kRCCb315vN0i CreateReceiver(AuthInfo authInfo) => new ntC63O37kRCCb315vN0i(authInfo);
+        public virtual ArchiveUserSession CreateReceiver(AuthInfo authInfo) => new ArchiveUserSession(authInfo);
     }
 }

@@ -12,9 +12,9 @@ using System;
 namespace ServerCore
 {
     /// <summary>The output of a frames receiver: 026's archive job context (its status messages, capacity).</summary>
-    public class wuT5yX3gAX6NPdRUsOQ8 : ArchiveFrameReaders.ArchiveJobContext
+    public class ArchiveFramesJobContext : ArchiveFrameReaders.ArchiveJobContext
     {
-        public wuT5yX3gAX6NPdRUsOQ8(int capacity)
+        public ArchiveFramesJobContext(int capacity)
             : base(capacity)
         {
         }

@@ -1,20 +1,20 @@
 using System.Collections.Generic;
 using Gardalor;
 using Gardalor.Config;
-using Gardalor.ClientServer;
 using Gardalor.NewArchive;
 using Gardalor.PluginsLicensing;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Archiving;
 using Logging;
+using ServerCore;
 using System;
 
-namespace ServerCore
+namespace Gardalor.ClientServer
 {
-    /// <summary>A frames receiver: 026's archive frames receiver (Start, Stop, Join).</summary>
-    public class ncQTpl3gLFwb8D0Nb0Vm : ArchiveFrameReaders.ArchiveFramesReceiver
+    /// <summary>The archive frames receiver (026's): from the request's link on, the channel's frames into the job's context.</summary>
+    public class LocalArchiveFramesReceiver : ServerFramesReceiver
     {
-        protected ncQTpl3gLFwb8D0Nb0Vm(ArchiveFramesReceiverParams receiverParams, wuT5yX3gAX6NPdRUsOQ8 source, int bufferSize,
+        public LocalArchiveFramesReceiver(ArchiveFramesReceiverParams receiverParams, ArchiveFramesJobContext source, int bufferSize,
             ArchiveFrameReaders.ArchiveSource archiveSource, ArchiveChannelType channelType)
             : base(receiverParams, source, bufferSize, archiveSource, channelType)
         {

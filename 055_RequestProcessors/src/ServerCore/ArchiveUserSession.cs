@@ -12,9 +12,9 @@ using System;
 namespace ServerCore
 {
     /// <summary>A user's session on the server's archive: what it holds of a channel.</summary>
-    public class ntC63O37kRCCb315vN0i
+    public class ArchiveUserSession
     {
-        public ntC63O37kRCCb315vN0i(AuthInfo authInfo)
+        public ArchiveUserSession(AuthInfo authInfo)
         {
             AuthInfo = authInfo;
         }

@@ -3,9 +3,9 @@ using System;
 namespace ServerCore
 {
     /// <summary>Binary values as text in the HTTP answers.</summary>
-    public static class UdMV9Ognwv9W1uAQxAt
+    public static class BinaryTextEncoder
     {
         /// <summary>The bytes as Base64.</summary>
-        public static string ugkgwao7a7(byte[] bytes) => Convert.ToBase64String(bytes);
+        public static string ToBase64(byte[] bytes) => Convert.ToBase64String(bytes);
     }
 }
