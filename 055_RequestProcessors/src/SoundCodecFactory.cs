@@ -1,2 +1,2 @@
-// The device type's speaker codec factory (DeviceTypeDescriptor.DDyJ2pUhrmr) is 029's OutputSoundCodecFactory.
+// The device type's speaker codec factory (DeviceTypeDescriptor.SpeakerCodecFactory) is 029's OutputSoundCodecFactory.
 global using SoundCodecFactory = Gardalor.Common.OutputSoundCodecFactory;

@@ -108,7 +108,6 @@ namespace Tests.RequestProcessors
             public Task SendResponseAsync(sc.CommandResponse response) => SendAsync(response);
             public Task SendCommandAsync(sc.CommandResponse response) => SendAsync(response);
             public Task SendMessage(sc.CommandResponse response) => SendAsync(response);
-            public Task JKX56oWlawg(sc.CommandResponse response) => SendAsync(response);
             public WebSocketCloseStatus? CloseStatus;
             public Task CloseAsync(WebSocketCloseStatus closeStatus, string message) { CloseStatus = closeStatus; return Task.FromResult(0); }
             public Task CloseConnectionAsync(WebSocketCloseStatus closeStatus, string message) => CloseAsync(closeStatus, message);

@@ -17,6 +17,5 @@ namespace Logging
             return name + string.Format(suffixFormat, number);
         }
 
-        public static string G1GJEKPZiNf(string name, IEnumerable<string> usedNames, string suffixFormat) => GetUniqueName(name, usedNames, suffixFormat);
     }
 }

@@ -94,7 +94,7 @@ namespace RequestProcessors
         private object FindInitiatingRule(VideoAnalyticsServerEvent e)
         {
             var pluginId = ((ExternalEventInitiator)e.EventInitiator).ExternalPluginId;
-            return sessionProvider.bpW51PNfRlE(e.ChannelId, true, false, false).Jcq3K2ZSjrG().FirstOrDefault(analyst => analyst.GetType().GUID == pluginId);
+            return sessionProvider.FindSession(e.ChannelId, true, false, false).GetAnalysts().FirstOrDefault(analyst => analyst.GetType().GUID == pluginId);
         }
     }
 }

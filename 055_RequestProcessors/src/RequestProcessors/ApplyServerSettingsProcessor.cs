@@ -80,7 +80,7 @@ namespace RequestProcessors {
 		#region Protected Methods
 
 		protected override Exception _ValidateRequestSafe(ApplyServerSettingsRequest request) {
-			currentSettings = settingsStore.ui75R1dTDFr();
+			currentSettings = settingsStore.GetSettings();
 			newSettings = request.ServerSettings;
 
 			ApplyConfigsLogHost.applyConfigsLog.VeK570Na9GU("Apply server settings: Initialization.");
@@ -113,7 +113,7 @@ namespace RequestProcessors {
 						String.Format(ErrorMessages.CrqyW7WO0bBrPHR0EVTo.NebWOUC9VP7(), ads.DriveName, 1000));
 				}
 
-				DriveInfo di = requestContext.ea55po26sto().V6e5HXNcbNj(ads.DriveName);
+				DriveInfo di = requestContext.ea55po26sto().GetDriveInfo(ads.DriveName);
 				if(di != null) {
 					if(!di.IsReady) {
 						ApplyConfigsLogHost.applyConfigsLog.VeK570Na9GU("Application of Server Settings: It was not possible to apply the settings, " +
@@ -154,7 +154,7 @@ namespace RequestProcessors {
 				return new ServerRequestErrorException(ErrorMessages.CrqyW7WO0bBrPHR0EVTo.yvpWOyu2Nhn());
 			}
 
-			if(request.ServerSettingsSchemaVersion < ServerCore.qstTPUXPEFDLdKSOTlX.kafXlG2eOg(typeof(ServerSettings))) {
+			if(request.ServerSettingsSchemaVersion < ServerCore.SettingsSchemaVersions.GetSchemaVersion(typeof(ServerSettings))) {
 				ApplyConfigsLogHost.applyConfigsLog.VeK570Na9GU("Application of server settings:" +
 					"Missing the versions of the scheme, an attempt to apply a configuration with an outdated scheme. You need to check the version of the configurator.");
 				return new ServerRequestErrorException(ErrorMessages.CrqyW7WO0bBrPHR0EVTo.crKWvlncUl2());
@@ -177,19 +177,19 @@ namespace RequestProcessors {
 		}
 
 		protected override void ProcessRequestInternal(ApplyServerSettingsRequest request) {
-			if(serverState.UUr5RkVaEU7() == ServerStates.WatchDog) {
+			if(serverState.GetState() == ServerStates.WatchDog) {
 				ApplyConfigsLogHost.applyConfigsLog.VeK570Na9GU("Unlock server before applying server settings");
-				AddressEncoder.jQtEfnfVN7();
+				AddressEncoder.UnblockServer();
 			}
 
-			ActionLog.won29jUCV3(this, "New server settings are applied.");
+			ActionLog.Write(this, "New server settings are applied.");
 
 			ApplyConfigsLogHost.applyConfigsLog.VeK570Na9GU("Application of server settings: launched.");
 
 			CoreEvent e = CoreEvent.CreateSystemEvent(new ServerConfigApplyEvent(ClientData.KYi3fsycUEY),
 				EventInitiatorFactory.MYCgUZDTBf(SystemInitiatorTypes.Server)); //Создаем системное событие о применении конфигурации сервера
 
-			eventPublisher.QHm5RX0OMPB(e);
+			eventPublisher.PublishEvent(e);
 
 			//Сервер должен обработать сам свое значение, а не принимать с клиента
 			SslCertificate currentCertificate = PrepareCertificate(newSettings.SslCertificate);
@@ -245,7 +245,7 @@ namespace RequestProcessors {
 				UserInitiator initiator = new UserInitiator(User.Id, ClientData.KYi3fsycUEY, "", 0, nam);
 
 				CoreEvent certChangedEvent = CoreEvent.CreateSystemEvent(rawEvent, initiator);
-				eventPublisher.QHm5RX0OMPB(certChangedEvent);
+				eventPublisher.PublishEvent(certChangedEvent);
 			}
 		}
 		#endregion
@@ -278,11 +278,11 @@ namespace RequestProcessors {
 		protected override void ProcessRequestInternal(UnblockServerRequest request) {
 			ApplyConfigsLogHost.applyConfigsLog.VeK570Na9GU("Unlock server: running.");
 
-			AddressEncoder.jQtEfnfVN7();
+			AddressEncoder.UnblockServer();
 
 			ApplyConfigsLogHost.applyConfigsLog.VeK570Na9GU("Unlock Server: Restart the program.");
 
-			eventLogger.avL5MZlojCx(12,
+			eventLogger.LogEvent(12,
 				"unblock server");
 		}
 
@@ -361,7 +361,7 @@ namespace RequestProcessors {
 		}
 
 		protected override Exception _ValidateRequestSafe(DownloadUpdateRequest request) {
-			filePath = ClientUpdateInfo.F5gZtih8Tg(request.UpdateType);
+			filePath = ClientUpdateInfo.GetUpdateFilePath(request.UpdateType);
 			if(String.IsNullOrEmpty(filePath))
 				return new ServerRequestErrorException(ErrorMessages.ErrorMessages.EiZozuempRT());
 
@@ -405,7 +405,7 @@ namespace RequestProcessors {
 
 		protected override void _PrepareDataForSending(DrivesInfoRequest request) {
 			List<ArchiveDriveInfo> list = new List<ArchiveDriveInfo>();
-			foreach(DriveInfo d in driveEnumerator.Wkl5HSvXSqY()) {
+			foreach(DriveInfo d in driveEnumerator.GetAvailableDrives()) {
 				if(DriveReadiness.utW3C2Jp5qs(d, 60000)) //если диска нет, то ничего не вернётся
 				{
 					ArchiveDriveInfo adi = new ArchiveDriveInfo {
@@ -433,7 +433,7 @@ namespace RequestProcessors {
 		}
 
 		protected override Exception _ValidateRequestSafe(DrivesInfoRequest request) {
-			return accessValidator.WPD57oDBW4a(request, ClientData);
+			return accessValidator.CheckAuthorization(request, ClientData);
 		}
 	}
 
@@ -513,7 +513,7 @@ namespace RequestProcessors {
 					if(cancellationToken.IsCancellationRequested)
 						return;
 	
-					requestContext.LgI5pTmwagC().u9U5p9tEhxj(AppPaths.PiyiCEk0ko(), logsTemporaryFile);
+					requestContext.CreatePackageArchiver().PackFolder(AppPaths.GetLogDirectory(), logsTemporaryFile);
 
 					lock(syncRoot) {
 						status = GetLogsRequest.Status.Done;

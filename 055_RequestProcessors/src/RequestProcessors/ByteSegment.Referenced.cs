@@ -10,7 +10,7 @@ namespace RequestProcessors
     /// </summary>
     public partial class ByteSegment : IReferencedData
     {
-        public IReferencedData CreateReferencedCopy() => koV5jLMsyRp();
+        public IReferencedData CreateReferencedCopy() => CopySegment();
 
         public void Dispose()
         {
@@ -36,10 +36,10 @@ namespace RequestProcessors
         public int Mps5js1VKyL() => GetLength();
 
         /// <summary>Another reference to the same bytes.</summary>
-        public ByteSegment koV5jLMsyRp() => new ByteSegment(GetBuffer(), GetOffset(), GetLength());
+        public ByteSegment CopySegment() => new ByteSegment(GetBuffer(), GetOffset(), GetLength());
 
         /// <summary>A part of this segment (same bytes).</summary>
-        public ByteSegment p215j6rJKGU(int offset, int length) => new ByteSegment(GetBuffer(), GetOffset() + offset, length);
+        public ByteSegment Slice(int offset, int length) => new ByteSegment(GetBuffer(), GetOffset() + offset, length);
 
         /// <summary>A copy of a part of this segment in its own array.</summary>
         public ByteSegment DropData(int offset, int length)

@@ -17,7 +17,7 @@ namespace RequestProcessors
                 for (int i = 0; i < payload.Mps5js1VKyL();)
                 {
                     int size = Math.Min(maxSize, payload.Mps5js1VKyL() - i);
-                    using (var chunk = payload.p215j6rJKGU(i, size))
+                    using (var chunk = payload.Slice(i, size))
                     using (var packet = new RtpPacket(0, true, sequenceNumber, timestamp, 0, chunk))
                         packets.Add(packet);
                     // The sequence number wraps from 65535 to 0 and is passed back to the caller

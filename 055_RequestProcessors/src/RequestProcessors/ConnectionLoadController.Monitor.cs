@@ -9,8 +9,8 @@ namespace RequestProcessors
     {
         public void IncreaseFrameInProcessor(int countOfMsg) => AddMsg(countOfMsg);
         public ConnectionOverloadStatus GetOverloadStatus() => ConnectionStatus;
-        public ConnectionOverloadStatus hEP56anoB6Z() => ConnectionStatus;
+        public ConnectionOverloadStatus GetConnectionStatus() => ConnectionStatus;
         public double Speed => Ratio;
-        public double SgB56vOKRym() => Ratio;
+        public double GetLoadRatio() => Ratio;
     }
 }

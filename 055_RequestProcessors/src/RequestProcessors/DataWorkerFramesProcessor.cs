@@ -125,7 +125,7 @@ namespace RequestProcessors
             {
                 // Only raw H.264 is held back under overload; MJPEG is instead slowed by the delay
                 // after each JPEG.
-                if (_mOperatorChannelSettings.hEP56anoB6Z() == ConnectionOverloadStatus.Overloaded && !IsNotRawH264)
+                if (_mOperatorChannelSettings.GetConnectionStatus() == ConnectionOverloadStatus.Overloaded && !IsNotRawH264)
                 {
                     await Task.Delay(100, token);
                     continue;
@@ -143,7 +143,7 @@ namespace RequestProcessors
                 _mWriter.Enqueue(item);
 
                 // One buffered item is treated as normal, so a value of 1 or less causes no delay.
-                double currentBufferSize = _mOperatorChannelSettings.SgB56vOKRym() - 1d;
+                double currentBufferSize = _mOperatorChannelSettings.GetLoadRatio() - 1d;
                 if (IsNotRawH264 && item.IsJpeg() && currentBufferSize > 0)
                 {
                     var delay = 1000d / _mLastFps;
@@ -159,7 +159,7 @@ namespace RequestProcessors
         {
             while (!token.IsCancellationRequested)
             {
-                double fps = _mDataWorkerFramesProvider.Lrady059S4C();
+                double fps = _mDataWorkerFramesProvider.GetRxFlowBytesPerSecond();
                 // A zero reading is skipped, so the previous value stays in place.
                 if (fps != 0)
                 {

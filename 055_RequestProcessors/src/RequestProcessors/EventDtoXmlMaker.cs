@@ -19,7 +19,7 @@ namespace RequestProcessors
             var writer = new EventJsonWriter(channelsConfigReader);
 
             // The indexer throws if the event type's GUID is not in the catalog.
-            EventDescription description = ServerCore.AnalyticsQueryCatalog.WUj0NMvqJe().njNH8c9GmV[coreEvent.RawEvent.GetType().GUID];
+            EventDescription description = ServerCore.AnalyticsQueryCatalog.WUj0NMvqJe().EventDescriptions[coreEvent.RawEvent.GetType().GUID];
 
             var context = new EventContext(coreEvent.RawEvent, coreEvent.ChannelId, coreEvent.EventCategory, eventInitiator, description);
 

@@ -54,7 +54,7 @@ namespace RequestProcessors
 
                 EventDtoBase eventDto = designer.ConvertEvent(e);
                 var successParams = new EventResponseParams { EventName = eventDto.EventName, Event = eventDto };
-                webSocketClientResponse = _mSuccessful.E6m5LNJFNES(clientId, commandType, successParams, settings);
+                webSocketClientResponse = _mSuccessful.CreateSuccessResponse(clientId, commandType, successParams, settings);
                 return true;
             }
             catch (Exception ex)

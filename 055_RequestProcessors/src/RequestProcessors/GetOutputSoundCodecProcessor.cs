@@ -56,7 +56,7 @@ namespace RequestProcessors
                 }
             }
 
-            SoundCodecFactory factory = AnalyticsQueryCatalog.WUj0NMvqJe().GchHIPXelM[chDef.DevTypeId].DDyJ2pUhrmr;
+            SoundCodecFactory factory = AnalyticsQueryCatalog.WUj0NMvqJe().GchHIPXelM[chDef.DevTypeId].SpeakerCodecFactory;
             lock (factory)
             {
                 bool found;

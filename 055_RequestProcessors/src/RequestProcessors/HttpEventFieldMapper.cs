@@ -58,13 +58,13 @@ namespace RequestProcessors
                 channelName = channelsConfigReader.FindChannelConfig(context.ChannelId).ChDef.Name;
             }
 
-            string originalEventTime = context.GetRawEvent().EventTime.ToString(ServerCore.DateFormats.eXPAL2np4t);
+            string originalEventTime = context.GetRawEvent().EventTime.ToString(ServerCore.DateFormats.EventTimeFormat);
             // ToBinary keeps the DateTimeKind along with the ticks, so the value round-trips
             // through DateTime.FromBinary.
             long binaryEventTime = context.GetRawEvent().EventTime.ToBinary();
             // SpecifyKind only relabels the kind as Local; the ticks are unchanged, so no
             // time-zone conversion happens.
-            string zonedEventTime = DateTime.SpecifyKind(context.GetRawEvent().EventTime, DateTimeKind.Local).ToString(ServerCore.DateFormats.sKXA1JgeYg);
+            string zonedEventTime = DateTime.SpecifyKind(context.GetRawEvent().EventTime, DateTimeKind.Local).ToString(ServerCore.DateFormats.ZonedEventTimeFormat);
 
             return new List<HttpEventField>(){ new HttpEventField("EventId", HttpEventDataType.Guid, eventId, null), new HttpEventField("Timestamp", HttpEventDataType.Primitive, originalEventTime, null), new HttpEventField("BinaryTimestamp", HttpEventDataType.Primitive, binaryEventTime, null), new HttpEventField("ZonedTimestamp", HttpEventDataType.Primitive, zonedEventTime, null), new HttpEventField("EventDescription", HttpEventDataType.String, context.EventDescription.GUIName, null), new HttpEventField("IsAlarmEvent", HttpEventDataType.Primitive, context.GetEventCategory() == EventCategories.Alarm, null), new HttpEventField("ChannelId", HttpEventDataType.Guid, context.ChannelId, null), new HttpEventField("ChannelName", HttpEventDataType.String, channelName, null), new HttpEventField("Comment", HttpEventDataType.String, context.GetRawEvent().Comment, null) };
         }

@@ -15,7 +15,7 @@ namespace RequestProcessors
 
 		uint GetFlagBits(MediaTrack track);
 
-		ushort NruAJlysHy0(MediaTrack track);
+		ushort GetInitialSequenceNumber(MediaTrack track);
 
 		ReferencedEnumerable<ByteSegment> EnumerateRecords(int count);
 	}

@@ -61,7 +61,7 @@ namespace RequestProcessors
         public InstallUpdateRequestProcessor(RequestContext context, EventLogger events, IAuthorizator auth, IResourceSession session)
         {
             logger = LoggerFactory.d0TR5lCTKu();
-            updateSettings = context.UlK521WOfso();
+            updateSettings = context.CreateUpdateSettings();
             MaxSentObjects = 5;
             sendQueue = new DataQueue<object>(32, needFullDecode: false);
             queueReader = sendQueue;
@@ -158,7 +158,7 @@ namespace RequestProcessors
 
         void ExtractArchive()
         {
-            requestContext.LgI5pTmwagC().MPU5px54NSL(archivePath, updateFolder);
+            requestContext.CreatePackageArchiver().ExtractPackage(archivePath, updateFolder);
             logger.VeK570Na9GU("Removed the contents of the archive");
         }
 
@@ -197,7 +197,7 @@ namespace RequestProcessors
         {
             try
             {
-                requestContext.A4i5plhEEdr().qQ75HvoIHVJ(startInfo);
+                requestContext.GetProcessProvider().StartProcess(startInfo);
                 return true;
             }
             catch (Exception ex)
@@ -209,7 +209,7 @@ namespace RequestProcessors
 
         string GetUpdaterArguments()
         {
-            return "-sourcefolder \"" + Path.Combine(updateFolder, "New") + "\" -backupfolder \"" + Path.Combine(updateFolder, "Backup") + "\" -destinationfolder \"" + AnalyticsFeatureSwitch.OxsA2qekox() + "\" -pname \"" + Path.Combine(AnalyticsFeatureSwitch.OxsA2qekox(), UpdaterConstants.sqreHj0Bjk) + "\" " + (string.IsNullOrEmpty(updateSettings.HGa5pI0T9dn()) ? string.Empty : ("-pargs \"" + updateSettings.HGa5pI0T9dn() + "\"")) + " -pwait \"" + AnalyticsFeatureSwitch.B0IAHwBoMu() + "\"";
+            return "-sourcefolder \"" + Path.Combine(updateFolder, "New") + "\" -backupfolder \"" + Path.Combine(updateFolder, "Backup") + "\" -destinationfolder \"" + AnalyticsFeatureSwitch.OxsA2qekox() + "\" -pname \"" + Path.Combine(AnalyticsFeatureSwitch.OxsA2qekox(), UpdaterConstants.sqreHj0Bjk) + "\" " + (string.IsNullOrEmpty(updateSettings.GetCommandLineArguments()) ? string.Empty : ("-pargs \"" + updateSettings.GetCommandLineArguments() + "\"")) + " -pwait \"" + AnalyticsFeatureSwitch.GetProgramExecutablePath() + "\"";
         }
 
         private bool SaveUpdatePacket(InstallUpdateRequest request)
@@ -279,7 +279,7 @@ namespace RequestProcessors
                 {
                     try
                     {
-                        Process[] processes = requestContext.A4i5plhEEdr().IMp5UNlRRMC(new ProcessNameFilter(processName));
+                        Process[] processes = requestContext.GetProcessProvider().GetProcessesByName(new ProcessNameFilter(processName));
                         int kilProcId;
                         using (Process currentProcess = Process.GetCurrentProcess())
                         {
@@ -318,7 +318,7 @@ namespace RequestProcessors
 
                 Task.Run(delegate
                 {
-                    eventLogger.avL5MZlojCx(0, "");
+                    eventLogger.LogEvent(0, "");
                 });
             }
         }
@@ -339,7 +339,7 @@ namespace RequestProcessors
 
         string GetArchivePath()
         {
-            return Path.Combine(updateFolder, UpdaterConstants.mCDeILqfZD + "." + updateSettings.va95pCs7sdP());
+            return Path.Combine(updateFolder, UpdaterConstants.mCDeILqfZD + "." + updateSettings.GetPackageExtension());
         }
     }
 }

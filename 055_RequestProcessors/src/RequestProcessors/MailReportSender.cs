@@ -43,8 +43,8 @@ namespace RequestProcessors
 	        var analyticName = analyticNameExists ? analyticNames[analyticId] : string.Empty;
 
 	        var reportBodyBuilder = new ReportBodyBuilder();
-	        var mimeMessage = MailMessageFactory.AY13PqoFfMd(reportBodyBuilder.BuildMessageParts(reportResult, analyticName), settings.MailInfo);
-            await _engineContext.T9m5tjE7S2L(settings.SmtpServer.ServerAdress).FJp5tCJbVg8(mimeMessage, settings.SmtpServer, cancellationToken);
+	        var mimeMessage = MailMessageFactory.CreateMessage(reportBodyBuilder.BuildMessageParts(reportResult, analyticName), settings.MailInfo);
+            await _engineContext.CreateMailClient(settings.SmtpServer.ServerAdress).SendMailAsync(mimeMessage, settings.SmtpServer, cancellationToken);
         }
     }
 
@@ -58,7 +58,7 @@ namespace RequestProcessors
         {
             // The report name is fixed once per message, so all attachments of one e-mail share
             // the same time stamp even if building takes long.
-            _reportName = analyticName + "_" + DateTime.Now.ToString(DateFormats.KvkANLT3sQ);
+            _reportName = analyticName + "_" + DateTime.Now.ToString(DateFormats.ReportPeriodFileNameTemplate);
             var type = reportResult.ReportType;
             var list = new List<MimeEntity>();
             // The summary is sent as HTML, so line breaks become <br>; other characters are not
@@ -119,7 +119,7 @@ namespace RequestProcessors
                 var stream = new MemoryStream();
                 // Each chart is rendered to PNG in memory and rewound so the linked resource reads
                 // it from the start.
-                ChartImageRenderer.w50odjmAEOE(chartForReportResult.Jo4oJAiGVVv().Width, chartForReportResult.Jo4oJAiGVVv().Height, chartForReportResult.iiroJfWy4HU()).Save(stream, ImageFormat.Png);
+                ChartImageRenderer.CreateImage(chartForReportResult.GetSize().Width, chartForReportResult.GetSize().Height, chartForReportResult.GetBytes()).Save(stream, ImageFormat.Png);
                 stream.Position = 0;
                 var bodyBuilder = new BodyBuilder();
                 // Chart numbering starts at 1 per message; the content id must match the cid:
@@ -129,7 +129,7 @@ namespace RequestProcessors
 
                 MimeEntity mimeEntity = bodyBuilder.LinkedResources.Add(path, stream, contentType);
                 mimeEntity.ContentId = path;
-                bodyBuilder.HtmlBody = chartForReportResult.J1toJZuLfjM() + "\n<p><img src=\"cid:" + mimeEntity.ContentId + "\">";
+                bodyBuilder.HtmlBody = chartForReportResult.GetName() + "\n<p><img src=\"cid:" + mimeEntity.ContentId + "\">";
                 parts.Add(bodyBuilder.ToMessageBody());
             }
         }
@@ -178,7 +178,7 @@ namespace RequestProcessors
                 var stream = new MemoryStream(TextEncoding.GetBytes(csvReport.CsvString)) { Position = 0 };
                 // Names already used by earlier attachments are passed in so two cameras with the
                 // same name get distinct file names.
-	            var uniqueName = UniqueNameFormatter.G1GJEKPZiNf(csvReport.CameraName, source, " ({0})");
+	            var uniqueName = UniqueNameFormatter.GetUniqueName(csvReport.CameraName, source, " ({0})");
                 source.Add(uniqueName);
                 var text = _reportName + " " + uniqueName + ".csv";
 

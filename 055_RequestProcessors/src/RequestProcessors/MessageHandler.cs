@@ -151,7 +151,6 @@ namespace RequestProcessors
         public Task SendResponseAsync(CommandResponse response) => SendAsync(response);
         public Task SendCommandAsync(CommandResponse response) => SendAsync(response);
         public Task SendMessage(CommandResponse response) => SendAsync(response);
-        public Task JKX56oWlawg(CommandResponse response) => SendAsync(response);
         public Task CloseConnectionAsync(WebSocketCloseStatus closeStatus, string message) => CloseAsync(closeStatus, message);
     }
 

@@ -54,7 +54,7 @@ namespace RequestProcessors
                             if (nal.Mps5js1VKyL() < position + maxSize) length = nal.Mps5js1VKyL() - position;
                             Buffer.BlockCopy(nal.deH5jI4JgjW(), nal.GTu5jC1LPke() + position, buffer.deH5jI4JgjW(), buffer.GTu5jC1LPke() + offset, length);
                             offset += length;
-                            using (var packetData = buffer.p215j6rJKGU(0, offset))
+                            using (var packetData = buffer.Slice(0, offset))
                             using (var packet = new RtpPacket(96, marker, sequenceNumber, timestamp, 0, packetData))
                                 packets.Add(packet);
                             sequenceNumber = (ushort)(sequenceNumber + 1);

@@ -52,7 +52,7 @@ namespace RequestProcessors {
             }
         }
 
-        public double Lrady059S4C() => RxFlowBytesPerSecond;
+        public double GetRxFlowBytesPerSecond() => RxFlowBytesPerSecond;
 
         public RawHttpDataReader(AuthInfo authInfo, DataQueryChannelParams dataQueryChannelParams, DataQueue<MediaFrame> outputFrameQueue, string relayCookie = null) {
             this.authInfo = authInfo;

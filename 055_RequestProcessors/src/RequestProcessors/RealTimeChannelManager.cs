@@ -26,7 +26,7 @@ namespace RequestProcessors
         {
             _mChannelsProvider = provider;
             _mChannelsProvider.RtChannelAdded += OnRtChannelAdded;
-            _mConnectionParams = worker.RJo5RNFjSd8();
+            _mConnectionParams = worker.GetGatewayLocator();
         }
 
         public void Dispose()

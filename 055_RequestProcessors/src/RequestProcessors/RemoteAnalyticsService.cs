@@ -52,7 +52,7 @@ namespace RequestProcessors
         /// When this returns true, channel events are ignored and Stop does nothing, so analysers
         /// started earlier are not stopped.
         /// </summary>
-        bool IsDisabled() => apiClientFactory.VZR5RS0ClCq();
+        bool IsDisabled() => apiClientFactory.IsAnalyticsServer();
 
         public override void Start()
         {
@@ -90,7 +90,7 @@ namespace RequestProcessors
             analysers.Clear();
         }
 
-        public override bool LjB5yatctrY(Guid channelId, out AnalyserBase analyser) => analysers.TryGetValue(channelId, out analyser);
+        public override bool TryGetAnalyser(Guid channelId, out AnalyserBase analyser) => analysers.TryGetValue(channelId, out analyser);
 
         void OnChannelStarted(Guid channelId)
         {
@@ -106,7 +106,7 @@ namespace RequestProcessors
 
             // Queued starts run one at a time; otherwise each start runs as its own task and
             // starts may overlap.
-            if (AnalyticsFeatureSwitch.pLxAM8VWae())
+            if (AnalyticsFeatureSwitch.IsQueuedAnalyticsStart())
             {
                 EnqueueStart(channelId);
             }
@@ -171,10 +171,10 @@ namespace RequestProcessors
                     return;
                 }
 
-                var session = sessionProvider.bpW51PNfRlE(channelId, true, false, false);
+                var session = sessionProvider.FindSession(channelId, true, false, false);
                 // Starts only when the session has rules or motion detection is on; a channel with
                 // neither gets no analyser.
-                if (session == null || !session.Jcq3K2ZSjrG().Any() && !secChannel.IsMotionDetectorEnabled)
+                if (session == null || !session.GetAnalysts().Any() && !secChannel.IsMotionDetectorEnabled)
                 {
                     return;
                 }
@@ -195,7 +195,7 @@ namespace RequestProcessors
                 // Stored before starting, so a removal that arrives during the start can still
                 // find and stop it.
                 analysers[channelId] = analyser;
-                await analyser.feQ5yT0URPI();
+                await analyser.StartRemoteAnalysisAsync();
             }
             catch (Exception ex)
             {

@@ -36,7 +36,7 @@ namespace RequestProcessors
 
     void WritePiece(ResponseStream stream, byte[] data, int offset, int count)
     {
-      var header = NetworkAddressHelper.VHO3GtSXJDi(count);
+      var header = NetworkAddressHelper.GetLengthHeader(count);
       var buffer = new byte[header.Length + count];
       Buffer.BlockCopy(header, 0, buffer, 0, header.Length);
       Buffer.BlockCopy(data, offset, buffer, header.Length, count);
@@ -68,7 +68,7 @@ namespace RequestProcessors
       {
         try
         {
-          var result = sessionProvider.bpW51PNfRlE(channelId, true, false, false)?.ProcessAnalystCommand(command.ClientId, command.PluginId, pluginCommand);
+          var result = sessionProvider.FindSession(channelId, true, false, false)?.ProcessAnalystCommand(command.ClientId, command.PluginId, pluginCommand);
           results.Add(channelId, result);
         }
         catch (Exception ex)
@@ -81,7 +81,7 @@ namespace RequestProcessors
       var resultBytes = SerializationHelper.Serialize(results);
       var wrapperBytes = SerializationHelper.Serialize(new LargePayloadWrapper((resultBytes.Length + PieceSizeInBytes - 1) / PieceSizeInBytes));
 
-      using (var stream = requestContext.iyF5pYJOeV8().IGJ5Hd0HXT8(MethodResultType.OutputStream, 5, 0))
+      using (var stream = requestContext.GetConnection().CreateResponseStream(MethodResultType.OutputStream, 5, 0))
       {
         WritePiece(stream, wrapperBytes, 0, wrapperBytes.Length);
 
@@ -129,11 +129,11 @@ namespace RequestProcessors
       {
         ChannelId = chDef.Id,
         ChDef = chDef,
-        CameraService = AnalyticsQueryCatalog.WUj0NMvqJe().y8tHBA32gh(chDef),
+        CameraService = AnalyticsQueryCatalog.WUj0NMvqJe().CreateCameraService(chDef),
         EventReceiver = new ServerEventReceiver(chDef.Id)
       };
       cameraChannel.StartEventsProcessing();
-      cameraChannel.CameraService.jTL56b5idu7().Lo15cmDmcaH(request.StartTime, request.DvrSearchMode, request.Forward, request.Speed);
+      cameraChannel.CameraService.GetDeviceArchive().PlayFrom(request.StartTime, request.DvrSearchMode, request.Forward, request.Speed);
       cameraChannel.AttachFrameQueue(ChannelStreamTypes.MainSound, queueId, frameQueue);
       cameraChannel.AttachEventQueue(queueId, eventQueue);
       cameraChannel.StartReceivingFrames(ChannelStreamTypes.MainSound);
@@ -166,7 +166,7 @@ namespace RequestProcessors
         cameraChannel.DetachEventQueue(queueId);
         cameraChannel.DetachFrameQueue(ChannelStreamTypes.MainSound, queueId);
         cameraChannel.StopReceivingFrames(ChannelStreamTypes.MainSound);
-        cameraChannel.CameraService.v1956z1LViZ();
+        cameraChannel.CameraService.ReleaseCameraService();
         cameraChannel.StopEventsProcessing();
         cameraChannel = null;
       }
@@ -181,7 +181,7 @@ namespace RequestProcessors
 
     protected override Exception _ValidateRequestSafe(ProxyDeviceArchiveFramesRequest request)
     {
-      return requestValidator.kSR57JRKsgj(request, ClientData);
+      return requestValidator.ValidateChannelRequest(request, ClientData);
     }
   }
 
@@ -218,7 +218,7 @@ namespace RequestProcessors
 
       if (cameraChannel != null)
       {
-        cancellationSource = cameraChannel.CameraService.jTL56b5idu7().hKF5cfZIbbQ(request.StartTime, request.EndTime, OnFragmentsReceived);
+        cancellationSource = cameraChannel.CameraService.GetDeviceArchive().RequestFragments(request.StartTime, request.EndTime, OnFragmentsReceived);
       }
     }
 
@@ -237,7 +237,7 @@ namespace RequestProcessors
 
     protected override Exception _ValidateRequestSafe(ProxyDeviceArchiveFragmentsRequest request)
     {
-      var result = requestValidator.RPj57dKWvbF(request, ClientData);
+      var result = requestValidator.ValidateChannelRequest(request, ClientData);
       if (result is IncorrectLoginOrPasswordException)
       {
         CheckAntiFloodWhenIncorrectLoginOrPassword();
@@ -446,7 +446,7 @@ namespace RequestProcessors
     protected override Exception _ValidateRequestSafe(ProxyRequest request)
     {
       AdjustMaxSentObjects();
-      return requestValidator.AoJ5hzuLSHB(request, ClientData);
+      return requestValidator.ValidateChannelRequest(request, ClientData);
     }
 
     private void AdjustMaxSentObjects()

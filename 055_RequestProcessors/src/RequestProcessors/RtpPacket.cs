@@ -16,7 +16,7 @@ namespace RequestProcessors
             SequenceNumber = sequenceNumber;
             Timestamp = timestamp;
             Ssrc = ssrc;
-            Payload = payload.koV5jLMsyRp();
+            Payload = payload.CopySegment();
         }
         #endregion
 

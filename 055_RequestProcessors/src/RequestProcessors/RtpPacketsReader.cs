@@ -109,7 +109,7 @@ namespace RequestProcessors
         {
             return frameSource.GetFrameCount(track);
         }
-        ushort IRecordSource.NruAJlysHy0(MediaTrack track)
+        ushort IRecordSource.GetInitialSequenceNumber(MediaTrack track)
         {
             return frameSource.GetSequenceNumber(track);
         }

@@ -276,7 +276,7 @@ namespace RequestProcessors
             foreach (var mediaTrack in configuredMediaTracks)
             {
                 var initialRtpClock = configuredStreamInfos.GetFlagBits(mediaTrack);
-                var initialSequenceNumber = configuredStreamInfos.NruAJlysHy0(mediaTrack);
+                var initialSequenceNumber = configuredStreamInfos.GetInitialSequenceNumber(mediaTrack);
                 var tI = new PlayInfo.PlayTrackInfo(mediaTrack, initialRtpClock, initialSequenceNumber);
                 trackInformation.Add(tI);
             }

@@ -22,38 +22,38 @@ namespace RequestProcessors
                 {
                     ConfigurationProtocolVersion = 13,
                     ServerVersion = "3.6.84",
-                    BrirarelEdition = AddressEncoder.JJQE2Vf1CK().BrirarelEdition,
+                    BrirarelEdition = AddressEncoder.GetEditionInfo().BrirarelEdition,
                     ServerPort = configReader.GetPortSettings().B6j3QNFRYFE(),
                     SslServerPort = configReader.GetPortSettings().hnx3QKjFJ7B(),
-                    ServerInitTime = AddressEncoder.HuOEcRtJ48(),
-                    ServerProblem = AddressEncoder.DLLELgIY5N()
+                    ServerInitTime = AddressEncoder.GetWorkingTime(),
+                    ServerProblem = AddressEncoder.GetServerProblem()
                 };
             }
-            cachedInfo.IsReplicationServer = AddressEncoder.f8nE8Q0a00();
+            cachedInfo.IsReplicationServer = AddressEncoder.IsReplicationMode();
             cachedInfo.IsReservedModeActivated = serverReserving.IsReservedModeActived;
             cachedInfo.UnavailableConfigSynchronization = enabledState.IsReady();
-            cachedInfo.SubSystemStates = AddressEncoder.fafEIpOYs3();
-            cachedInfo.IncorrectConfigProblem = AddressEncoder.xp5EsAcXXi();
-            cachedInfo.HardDrivesSMART = AddressEncoder.TvBE1U7Go0();
+            cachedInfo.SubSystemStates = AddressEncoder.GetSubSystemStates();
+            cachedInfo.IncorrectConfigProblem = AddressEncoder.GetIncorrectConfigProblem();
+            cachedInfo.HardDrivesSMART = AddressEncoder.GetSmartState();
             ArchiveManager archiveManager = AddressEncoder.GetArchiveService();
             CommonConfig config = configReader.TryGetSingleServerConfig().Config;
             ApplyingDateTime lastApplyingConfigDateTime = enabledState.GetLastApplyingConfigDateTime();
-            PerformanceServerInfo performanceServerInfo = PerformanceInfoFactory.g83XK0n4pw(context.kmX5pdjxdRJ().VW65HRoQI3L());
+            PerformanceServerInfo performanceServerInfo = PerformanceInfoFactory.GetPerformanceServerInfo(context.GetPerformanceCounterHub().GetPerfomanceCounterProvider());
             performanceServerInfo.WorstAverageTimePoCreateFrameInMilliseconds = lastApplyingConfigDateTime.WorstAverageTimePoCreateFrameInMilliseconds;
             performanceServerInfo.WorstAverageTimePoCreateFrameTime = lastApplyingConfigDateTime.WorstAverageTimePoCreateFrameTime;
             cachedInfo.PerformServerInfo = performanceServerInfo;
-            cachedInfo.ServerState = AddressEncoder.BW0EhQw0it();
+            cachedInfo.ServerState = AddressEncoder.GetServerState();
             cachedInfo.ConfigTimeStamp = config.TimeStamp;
             if (archiveManager != null)
             {
-                cachedInfo.ArchiveWriteBytesPerSecond = archiveManager.CSr5rnCK7sk();
-                cachedInfo.IsErrorInDbSaving = archiveManager.aIG5bl63T1G();
-                cachedInfo.IsErrorInFramesSaving = archiveManager.iZk5bdADdDL();
-                cachedInfo.IsErrorInAllDrivesCorrupted = archiveManager.pG75bWWF7Bk();
+                cachedInfo.ArchiveWriteBytesPerSecond = archiveManager.GetArchiveWriteBytesPerSecond();
+                cachedInfo.IsErrorInDbSaving = archiveManager.GetIsErrorInDbSaving();
+                cachedInfo.IsErrorInFramesSaving = archiveManager.GetIsErrorInFramesSaving();
+                cachedInfo.IsErrorInAllDrivesCorrupted = archiveManager.GetIsErrorInAllDrivesCorrupted();
                 if (TimeHelper.HasElapsed(ref lastArchiveStatsTime, archiveStatsIntervalMs))
                 {
                     cachedInfo.ServerLatestRecordTime = archiveManager.oA95r8fLJIi() ?? DateTime.MinValue;
-                    cachedInfo.TotalArchiveSizeInMb = archiveManager.aGr5rKQwuej();
+                    cachedInfo.TotalArchiveSizeInMb = archiveManager.GetTotalArchiveSizeInMb();
                 }
             }
             return cachedInfo;

@@ -71,9 +71,9 @@ namespace RequestProcessors
         private List<IScheduledReportGenerator> CollectReportGenerators(ServerCore.AnalyticsSessionProvider sessionProvider)
         {
             List<IScheduledReportGenerator> generators = new List<IScheduledReportGenerator>();
-            foreach (ServerCore.AnalyticsSession session in sessionProvider.Tv55y1y19NK())
+            foreach (ServerCore.AnalyticsSession session in sessionProvider.GetSessions())
             {
-                foreach (object analyst in session.Jcq3K2ZSjrG().Where(rule => rule is IScheduledReportGenerator))
+                foreach (object analyst in session.GetAnalysts().Where(rule => rule is IScheduledReportGenerator))
                 {
                     if (!generators.Any(generator => generator.GetType() == analyst.GetType()))
                     {
@@ -633,7 +633,7 @@ namespace RequestProcessors
 								unitOffset += 4;
 								unitLength -= 4;
 							}
-                            using (RequestProcessors.ByteSegment unit = segment.p215j6rJKGU(unitOffset, unitLength))
+                            using (RequestProcessors.ByteSegment unit = segment.Slice(unitOffset, unitLength))
 							{
 								units.Add(unit);
 							}
@@ -651,7 +651,7 @@ namespace RequestProcessors
 						lastOffset += 4;
 						lastLength -= 4;
 					}
-                    using (RequestProcessors.ByteSegment lastUnit = segment.p215j6rJKGU(lastOffset, lastLength))
+                    using (RequestProcessors.ByteSegment lastUnit = segment.Slice(lastOffset, lastLength))
 					{
 						units.Add(lastUnit);
 					}

@@ -31,7 +31,7 @@ namespace RequestProcessors
             // Echoing the command's RequestId and CommandType lets the client match this reply to
             // its request. The code always reports Success.
             var response = new CommandResponse(command.RequestId, command.CommandType, MessageCode.Success, payload);
-            await this.ConnectionController.JKX56oWlawg(response);
+            await this.ConnectionController.SendResponseAsync(response);
         }
     }
 }

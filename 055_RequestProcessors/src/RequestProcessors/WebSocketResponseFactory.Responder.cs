@@ -19,7 +19,7 @@ namespace RequestProcessors
         public CommandResponse CreateErrorResponse(string text, BaseClientCommand command) => CreateErrorMessage(text, command);
         public CommandResponse CreateErrorResponse(Guid commandId, CommandType commandType, string text) => CreateErrorMessage(commandId, commandType, text);
 
-        public CommandResponse E6m5LNJFNES(Guid requestId, CommandType commandType, SuccessParams successParams, Newtonsoft.Json.JsonSerializerSettings settings) =>
+        public CommandResponse CreateSuccessResponse(Guid requestId, CommandType commandType, SuccessParams successParams, Newtonsoft.Json.JsonSerializerSettings settings) =>
             CreateSuccessMessage(requestId, commandType, successParams, settings);
 
         public CommandResponse CreateNoAccessResponse(Guid commandId, CommandType commandType) =>

@@ -67,31 +67,24 @@ namespace ServerCore
         public static ArchiveManager GetArchiveService() => GetInstance().GetArchiveService();
         public static Guid GetServerId() => GetInstance().GetServerId();
         public static ServerStates GetServerState() => GetInstance().GetServerState();
-        public static ServerStates BW0EhQw0it() => GetServerState();
         public static ServerSettings GetServerSettings() => GetInstance().GetServerSettings();
         public static object GetMulticastServer() => GetInstance().GetMulticastServer();
         public static void PublishCoreEvent(CoreEvent coreEvent) => GetInstance().PublishCoreEvent(coreEvent);
         public static DateTime GetCurrentTime() => core?.GetCurrentTime() ?? DateTime.UtcNow;
         public static DateTime GetWorkingTime() => GetInstance().GetWorkingTime();
-        public static DateTime HuOEcRtJ48() => GetWorkingTime();
         public static string GetStateDescription() => GetInstance().GetStateDescription();
         public static string GetServerProblem() => GetInstance().GetServerProblem();
-        public static string DLLELgIY5N() => GetServerProblem();
         public static string GetIncorrectConfigProblem() => GetInstance().GetIncorrectConfigProblem();
-        public static string xp5EsAcXXi() => GetIncorrectConfigProblem();
         public static string GetArchiveProblemsDescription() => GetInstance().GetArchiveProblemsDescription();
         public static SubSystemStates GetSubSystemStates() => GetInstance().GetSubSystemStates();
-        public static SubSystemStates fafEIpOYs3() => GetSubSystemStates();
         public static List<string> GetSmartState() => GetInstance().GetSmartState();
-        public static List<string> TvBE1U7Go0() => GetSmartState();
         public static ServerSettings GetLastConfigCopy() => GetInstance().GetLastConfigCopy();
         public static bool IsReplicationMode() => GetInstance().IsReplicationMode();
-        public static bool f8nE8Q0a00() => IsReplicationMode();
         public static bool IsEnableManualReplication() => GetInstance().IsEnableManualReplication();
         public static void SetManualReplication(bool enabled) => GetInstance().SetManualReplication(enabled);
         public static Gardalor.ClientServer.ReplicationInfo CreateReplicationInfo() => GetInstance().CreateReplicationInfo();
         public static bool CheckIfApplyingConfig() => GetInstance().CheckIfApplyingConfig();
-        public static void jQtEfnfVN7() => GetInstance().UnblockServer();
-        public static ServerInfoEx JJQE2Vf1CK() => GetInstance().GetEditionInfo();
+        public static void UnblockServer() => GetInstance().UnblockServer();
+        public static ServerInfoEx GetEditionInfo() => GetInstance().GetEditionInfo();
     }
 }

@@ -22,6 +22,5 @@ namespace ServerCore
         public abstract System.Threading.Tasks.Task<object> SendPluginCommandAsync(PluginCommand pluginCommand);
 
         /// <summary>The start under the name the remote analytics service calls it by.</summary>
-        public System.Threading.Tasks.Task feQ5yT0URPI() => StartRemoteAnalysisAsync();
     }
 }

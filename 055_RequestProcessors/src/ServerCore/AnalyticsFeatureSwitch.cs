@@ -37,7 +37,7 @@ namespace ServerCore
         public static string GetBaseDirectory() => ProgramDirectory;
         public static string GetRootDirectory() => ProgramDirectory;
         public static string OxsA2qekox() => ProgramDirectory;
-        public static string B0IAHwBoMu() => Path.Combine(ProgramDirectory, ProductName + ".exe");
+        public static string GetProgramExecutablePath() => Path.Combine(ProgramDirectory, ProductName + ".exe");
         public static string GetProductName() => ProductName;
 
         public static bool IsEnabled() => CloudAnalyticsEnabled;
@@ -46,7 +46,7 @@ namespace ServerCore
         public static bool IsAuthorizationDisabled() => AuthorizationDisabled;
         public static bool IsTemporalArchive() => TemporalArchive;
         public static bool HasVscCloudPlugin() => VscCloudPlugin;
-        public static bool pLxAM8VWae() => QueuedAnalyticsStart;
+        public static bool IsQueuedAnalyticsStart() => QueuedAnalyticsStart;
     }
 
     /// <summary>Protocol constants and the length header of a piece sent in parts.</summary>
@@ -67,6 +67,6 @@ namespace ServerCore
             string.IsNullOrEmpty(hostName) || hostName == ipAddress ? ipAddress : hostName + " (" + ipAddress + ")";
 
         /// <summary>The 4-byte little-endian length that precedes a piece of a large result.</summary>
-        public static byte[] VHO3GtSXJDi(int count) => BitConverter.GetBytes(count);
+        public static byte[] GetLengthHeader(int count) => BitConverter.GetBytes(count);
     }
 }

@@ -27,12 +27,12 @@ namespace Logging
             Id = id;
             DefaultOutputSoundCodec = defaultOutputSoundCodec;
             OutputSoundCodecFactory = outputSoundCodecFactory;
-            DDyJ2pUhrmr = parameters => DefaultOutputSoundCodec is Gardalor.IpDevices.OutputSoundCodecs.DynamicOutputSoundCodec && OutputSoundCodecFactory != null
+            SpeakerCodecFactory = parameters => DefaultOutputSoundCodec is Gardalor.IpDevices.OutputSoundCodecs.DynamicOutputSoundCodec && OutputSoundCodecFactory != null
                 ? OutputSoundCodecFactory(parameters) : DefaultOutputSoundCodec;
         }
 
         /// <summary>The speaker's codec for a channel's connection: the default, or the factory's when it depends on the camera.</summary>
-        public Gardalor.Common.OutputSoundCodecFactory DDyJ2pUhrmr { get; }
+        public Gardalor.Common.OutputSoundCodecFactory SpeakerCodecFactory { get; }
 
         public Guid Id { get; }
 

@@ -10,6 +10,6 @@ namespace ServerCore
         /// Nothing fills it in this build: the server's plug-in registry (029 PluginRegistry, 045) keeps its
         /// plug-ins' converters to itself, and the gateway (036) loads no plug-ins, so no event type is converted.
         /// </summary>
-        public Dictionary<Type, Gardalor.Common.IEventConverter> i13H4611ew { get; } = new Dictionary<Type, Gardalor.Common.IEventConverter>();
+        public Dictionary<Type, Gardalor.Common.IEventConverter> EventConverters { get; } = new Dictionary<Type, Gardalor.Common.IEventConverter>();
     }
 }

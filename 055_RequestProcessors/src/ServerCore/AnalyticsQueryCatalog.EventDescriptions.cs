@@ -33,7 +33,6 @@ namespace ServerCore
             }
         }
 
-        public Dictionary<Guid, EventDescription> njNH8c9GmV => EventDescriptions;
 
         public Dictionary<Guid, EventDescription> DescriptionMap => EventDescriptions;
 

@@ -20,7 +20,7 @@ namespace ServerCore
         /// A camera service of its own for a channel (to play the camera's device archive). The device-type
         /// registry that makes camera services (040 DeviceTypeRegistry) is not reached from this layer: none is made.
         /// </summary>
-        public object y8tHBA32gh(SecChannel chDef) =>
+        public object CreateCameraService(SecChannel chDef) =>
             throw new NotSupportedException("No camera service can be made for channel " + chDef.Name + " here: the device archive is not served");
     }
 }

@@ -32,6 +32,6 @@ namespace ServerCore
         public Guid ChannelId { get; }
 
         /// <summary>The channel's analyst objects.</summary>
-        public IEnumerable<object> Jcq3K2ZSjrG() => _analysts;
+        public IEnumerable<object> GetAnalysts() => _analysts;
     }
 }

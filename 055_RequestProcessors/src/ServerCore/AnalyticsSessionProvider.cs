@@ -26,6 +26,6 @@ namespace ServerCore
             _sessions = sessions;
         }
 
-        public IEnumerable<AnalyticsSession> Tv55y1y19NK() => _sessions();
+        public IEnumerable<AnalyticsSession> GetSessions() => _sessions();
     }
 }

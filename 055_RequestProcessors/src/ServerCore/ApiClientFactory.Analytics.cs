@@ -15,6 +15,5 @@ namespace ServerCore
         }
 
         /// <summary>A video analytics server sends no channel of its own to another one (the remote analytics service's off switch).</summary>
-        public bool VZR5RS0ClCq() => IsAnalyticsServer();
     }
 }

@@ -6,6 +6,5 @@ namespace ServerCore
         public GatewayLocator GetGatewayLocator() => new GatewayLocator { GatewayPort = GetSettings()?.GatewaySettings?.Port ?? 0 };
 
         /// <summary>The same gateway locator (the name the event subscriptions call it by).</summary>
-        public GatewayLocator RJo5RNFjSd8() => GetGatewayLocator();
     }
 }

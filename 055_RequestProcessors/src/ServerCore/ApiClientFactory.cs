@@ -25,7 +25,6 @@ namespace ServerCore
 
         /// <summary>The settings the running server holds.</summary>
         public ServerSettings GetSettings() => AddressEncoder.GetServerSettings();
-        public ServerSettings ui75R1dTDFr() => GetSettings();
 
         /// <summary>Saves and applies new server settings (the host's server restarts with them).</summary>
         public void hNB5RyBOfR2(ServerSettings settings) => AppServices.ConfigLockHelper.SetSettings(settings);

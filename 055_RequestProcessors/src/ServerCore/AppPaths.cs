@@ -13,6 +13,6 @@ namespace ServerCore
         public static string GetServerIdPath() => Path.Combine(GetConfigDirectory(), "ServerId");
         public static string GetLicenceFilePath() => Path.Combine(AppServices.ServerPaths.DataDirectory, "Licence.lic");
         /// <summary>The server's log folder.</summary>
-        public static string PiyiCEk0ko() => AppServices.ServerPaths.GetLogDirectory();
+        public static string GetLogDirectory() => AppServices.ServerPaths.GetLogDirectory();
     }
 }

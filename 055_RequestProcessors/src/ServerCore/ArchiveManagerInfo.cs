@@ -23,12 +23,7 @@ namespace ServerCore
         public static bool IsCacheEnabled(this ArchiveManager archive) => false;
         public static DateTime GetCacheIntervalStart(this ArchiveManager archive) => DateTime.MaxValue;
 
-        public static double CSr5rnCK7sk(this ArchiveManager archive) => archive.GetArchiveWriteBytesPerSecond();
-        public static bool aIG5bl63T1G(this ArchiveManager archive) => archive.GetIsErrorInDbSaving();
-        public static bool iZk5bdADdDL(this ArchiveManager archive) => archive.GetIsErrorInFramesSaving();
-        public static bool pG75bWWF7Bk(this ArchiveManager archive) => archive.GetIsErrorInAllDrivesCorrupted();
         public static DateTime? oA95r8fLJIi(this ArchiveManager archive) => archive.GetServerLatestRecordTime();
-        public static long aGr5rKQwuej(this ArchiveManager archive) => archive.GetTotalArchiveSizeInMb();
     }
 
     /// <summary>Whether this build is a special (customer) version: one whose version file says so.</summary>

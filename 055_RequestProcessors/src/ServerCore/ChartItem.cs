@@ -16,11 +16,11 @@ namespace ServerCore
 
         public static explicit operator ChartItem(ImageData image) => new ChartItem(image);
 
-        public Size Jo4oJAiGVVv() => _image.GetSize();
+        public Size GetSize() => _image.GetSize();
 
-        public byte[] iiroJfWy4HU() => _image.GetBytes();
+        public byte[] GetBytes() => _image.GetBytes();
 
-        public string J1toJZuLfjM() => _image.GetName();
+        public string GetName() => _image.GetName();
     }
 }
 
@@ -46,6 +46,5 @@ namespace RequestProcessors
                 return new Bitmap(image, width, height);
         }
 
-        public static Bitmap w50odjmAEOE(int width, int height, byte[] data) => CreateImage(width, height, data);
     }
 }

@@ -67,12 +67,12 @@ namespace ServerCore
 
         public static bool IsUpdateDescriptionAvailable() => File.Exists(Path.Combine(UpdateDirectory, DescriptionFileName));
 
-        public static bool IsUpdateAvailable(UpdateType updateType) => F5gZtih8Tg(updateType) != null;
+        public static bool IsUpdateAvailable(UpdateType updateType) => GetUpdateFilePath(updateType) != null;
 
         public static bool HasUpdate(UpdateType updateType) => IsUpdateAvailable(updateType);
 
         /// <summary>The package file for the update kind, or null when there is none.</summary>
-        public static string F5gZtih8Tg(UpdateType updateType)
+        public static string GetUpdateFilePath(UpdateType updateType)
         {
             if (updateType == null)
                 return null;

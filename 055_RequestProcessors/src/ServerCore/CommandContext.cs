@@ -26,7 +26,6 @@ namespace ServerCore
         Task SendResponseAsync(CommandResponse response);
         Task SendCommandAsync(CommandResponse response);
         Task SendMessage(CommandResponse response);
-        Task JKX56oWlawg(CommandResponse response);
         Task CloseAsync(WebSocketCloseStatus closeStatus, string message);
         Task CloseConnectionAsync(WebSocketCloseStatus closeStatus, string message);
     }
@@ -47,7 +46,7 @@ namespace ServerCore
         CommandResponse CreateNoAccessResponse(Guid commandId, CommandType commandType);
         CommandResponse CreateRealTimeForbiddenRequest(Guid commandId, CommandType commandType);
         CommandResponse CreateArchiveForbiddenRequest(Guid commandId, CommandType commandType);
-        CommandResponse E6m5LNJFNES(Guid requestId, CommandType commandType, SuccessParams successParams, Newtonsoft.Json.JsonSerializerSettings settings);
+        CommandResponse CreateSuccessResponse(Guid requestId, CommandType commandType, SuccessParams successParams, Newtonsoft.Json.JsonSerializerSettings settings);
     }
 
     /// <summary>

@@ -29,7 +29,6 @@ namespace ServerCore
                 .ToList();
         }
 
-        public IEnumerable<DriveInfo> Wkl5HSvXSqY() => GetAvailableDrives();
 
         /// <summary>The drive that holds the path.</summary>
         public DriveInfo GetDriveInfo(string path)
@@ -52,7 +51,6 @@ namespace ServerCore
             return GetDriveInfo(path);
         }
 
-        public DriveInfo V6e5HXNcbNj(string driveName) => GetDriveInfo(driveName);
 
         public void Kcp5HromU7m(NetworkDriveSettings drive)
         {

@@ -10,7 +10,7 @@ namespace ServerCore
     /// <summary>The server's engine as the report senders reach it: the mail client for an SMTP server.</summary>
     public class EngineContext
     {
-        public SmtpMailClient T9m5tjE7S2L(string serverAddress) => new SmtpMailClient(serverAddress);
+        public SmtpMailClient CreateMailClient(string serverAddress) => new SmtpMailClient(serverAddress);
     }
 
     /// <summary>Sends a mail through an SMTP server (MailKit), signing in when the settings give a login.</summary>
@@ -23,7 +23,7 @@ namespace ServerCore
             _serverAddress = serverAddress;
         }
 
-        public async Task FJp5tCJbVg8(MimeMessage message, SmtpServerSettings server, CancellationToken cancellationToken)
+        public async Task SendMailAsync(MimeMessage message, SmtpServerSettings server, CancellationToken cancellationToken)
         {
             using (var client = new SmtpClient())
             {
@@ -40,7 +40,7 @@ namespace ServerCore
     /// <summary>Makes the mail of a report: its parts in one mixed body, from, to and subject of the mail info.</summary>
     public static class MailMessageFactory
     {
-        public static MimeMessage AY13PqoFfMd(System.Collections.Generic.List<MimeEntity> parts, MailInfo mailInfo)
+        public static MimeMessage CreateMessage(System.Collections.Generic.List<MimeEntity> parts, MailInfo mailInfo)
         {
             var message = new MimeMessage();
             message.From.Add(MailboxAddress.Parse(mailInfo.From));
@@ -60,12 +60,10 @@ namespace ServerCore
     {
         public const string ReportPeriodFileNameTemplate = "yyyy-MM-dd_HH-mm-ss";
 
-        public const string KvkANLT3sQ = ReportPeriodFileNameTemplate;
-
         /// <summary>An event's time in the HTTP answers (as the server's other HTTP texts write times).</summary>
-        public const string eXPAL2np4t = "dd.MM.yyyy HH:mm:ss";
+        public const string EventTimeFormat = "dd.MM.yyyy HH:mm:ss";
 
         /// <summary>An event's time with its zone offset.</summary>
-        public const string sKXA1JgeYg = "dd.MM.yyyy HH:mm:ss zzz";
+        public const string ZonedEventTimeFormat = "dd.MM.yyyy HH:mm:ss zzz";
     }
 }

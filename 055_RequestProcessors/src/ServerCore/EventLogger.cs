@@ -23,7 +23,6 @@ namespace ServerCore
             }
         }
 
-        public void avL5MZlojCx(int code, string text) => LogEvent(code, text);
     }
 
     /// <summary>

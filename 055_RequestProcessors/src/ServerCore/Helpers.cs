@@ -27,7 +27,6 @@ namespace ServerCore
         public static void LogInfo(object source, string message) => Log.Info(Prefix(source) + message);
         public static void LogMessage(object source, string message) => Log.Info(Prefix(source) + message);
         public static void Write(object source, string message) => Log.Info(Prefix(source) + message);
-        public static void won29jUCV3(object source, string message) => Write(source, message);
     }
 
     /// <summary>Counts the requests served per kind (for the server's activity statistics).</summary>

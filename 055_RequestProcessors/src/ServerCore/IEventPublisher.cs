@@ -17,7 +17,7 @@ namespace ServerCore
         void Publish(CoreEvent coreEvent);
         void SendEvent(CoreEvent coreEvent);
         void AddEvent(CoreEvent coreEvent);
-        void QHm5RX0OMPB(CoreEvent coreEvent);
+        void PublishEvent(CoreEvent coreEvent);
     }
 }
 
@@ -29,6 +29,6 @@ namespace ServerCore
         public void Publish(CoreEvent coreEvent) => AddressEncoder.GetInstance().PublishCoreEvent(coreEvent);
         public void SendEvent(CoreEvent coreEvent) => Publish(coreEvent);
         public void AddEvent(CoreEvent coreEvent) => Publish(coreEvent);
-        public void QHm5RX0OMPB(CoreEvent coreEvent) => Publish(coreEvent);
+        public void PublishEvent(CoreEvent coreEvent) => Publish(coreEvent);
     }
 }

@@ -17,29 +17,28 @@ namespace ServerCore
     /// </summary>
     public interface IDeviceArchive
     {
-        void Lo15cmDmcaH(DateTime startTime, object dvrSearchMode, bool forward, double speed);
+        void PlayFrom(DateTime startTime, object dvrSearchMode, bool forward, double speed);
 
-        CancellationTokenSource hKF5cfZIbbQ(DateTime startTime, DateTime endTime, Action<DateTime, DateTime, List<ArchiveFragment>> onFragments);
+        CancellationTokenSource RequestFragments(DateTime startTime, DateTime endTime, Action<DateTime, DateTime, List<ArchiveFragment>> onFragments);
     }
 
     /// <summary>The names the proxy and plug-in command processors (RequestProcessors.cs) call.</summary>
     public static class ProxyProcessorsExtensions
     {
         /// <summary>The device archive of a channel's camera service.</summary>
-        public static IDeviceArchive jTL56b5idu7(this object cameraService) =>
+        public static IDeviceArchive GetDeviceArchive(this object cameraService) =>
             cameraService as IDeviceArchive ?? throw new NotSupportedException("The channel's camera keeps no device archive");
 
         /// <summary>Releases a camera service made for one request.</summary>
-        public static void v1956z1LViZ(this object cameraService) => (cameraService as IDisposable)?.Dispose();
+        public static void ReleaseCameraService(this object cameraService) => (cameraService as IDisposable)?.Dispose();
 
-        public static RequestConnection iyF5pYJOeV8(this RequestContext context) => context.GetConnection();
 
-        public static ResponseStream IGJ5Hd0HXT8(this RequestConnection connection, MethodResultType resultType, int timeoutSeconds, int flags) =>
+        public static ResponseStream CreateResponseStream(this RequestConnection connection, MethodResultType resultType, int timeoutSeconds, int flags) =>
             connection.CreateResponseStream(resultType.ToString(), timeoutSeconds, flags);
 
         /// <summary>A channel's analytics session, from the sessions the server runs (045's analysts' feeder); null when it runs none there.</summary>
-        public static AnalyticsSession bpW51PNfRlE(this AnalyticsSessionProvider provider, Guid channelId, bool local, bool create, bool wait) =>
-            System.Linq.Enumerable.FirstOrDefault(provider.Tv55y1y19NK(), s => s.ChannelId == channelId);
+        public static AnalyticsSession FindSession(this AnalyticsSessionProvider provider, Guid channelId, bool local, bool create, bool wait) =>
+            System.Linq.Enumerable.FirstOrDefault(provider.GetSessions(), s => s.ChannelId == channelId);
 
         /// <summary>A plug-in command to the session's analyst of that plug-in id.</summary>
         public static object ProcessAnalystCommand(this AnalyticsSession session, Guid clientId, Guid pluginId, object command) =>

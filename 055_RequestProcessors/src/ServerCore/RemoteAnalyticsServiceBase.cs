@@ -19,6 +19,6 @@ namespace ServerCore
     {
         public abstract void Start();
         public abstract void Stop();
-        public abstract bool LjB5yatctrY(Guid channelId, out AnalyserBase analyser);
+        public abstract bool TryGetAnalyser(Guid channelId, out AnalyserBase analyser);
     }
 }

@@ -30,7 +30,6 @@ namespace ServerCore
             new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { UseProxy = false, AllowAutoRedirect = false }) { Timeout = System.Threading.Timeout.InfiniteTimeSpan };
 
         public PerformanceCounterHub GetPerformanceCounterHub() => new PerformanceCounterHub();
-        public PerformanceCounterHub kmX5pdjxdRJ() => GetPerformanceCounterHub();
         public SystemDeviceInfo GetSystemDeviceInfo() => new SystemDeviceInfo();
         public DriveEnumerator GetDriveEnumerator() => new DriveEnumerator();
         public DriveEnumerator ea55po26sto() => GetDriveEnumerator();
@@ -105,7 +104,6 @@ namespace ServerCore
     public class PerformanceCounterHub
     {
         public PerformanceSnapshot GetPerfomanceCounterProvider() => new PerformanceSnapshot();
-        public PerformanceSnapshot VW65HRoQI3L() => GetPerfomanceCounterProvider();
     }
 
     /// <summary>The machine's devices (Linux /proc).</summary>
@@ -119,6 +117,5 @@ namespace ServerCore
     {
         public static PerformanceServerInfo GetPerformanceServerInfo(PerformanceSnapshot snapshot) =>
             new PerformanceServerInfo { CpuLoadPercent = snapshot.GetCpuLoadPercent() };
-        public static PerformanceServerInfo g83XK0n4pw(PerformanceSnapshot snapshot) => GetPerformanceServerInfo(snapshot);
     }
 }

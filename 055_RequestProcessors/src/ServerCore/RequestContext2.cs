@@ -40,10 +40,6 @@ namespace ServerCore
 
         public Exception ValidateRequst(ServerRequest request, ClientData clientData) => CheckAuthorization(request, clientData);
         public Exception ValidatePluginRequest(ServerRequest request, ClientData clientData) => CheckAuthorization(request, clientData);
-        public Exception WPD57oDBW4a(ServerRequest request, ClientData clientData) => CheckAuthorization(request, clientData);
-        public Exception kSR57JRKsgj(ServerRequest request, ClientData clientData) => ValidateChannelRequest(request, clientData);
-        public Exception RPj57dKWvbF(ServerRequest request, ClientData clientData) => ValidateChannelRequest(request, clientData);
-        public Exception AoJ5hzuLSHB(ServerRequest request, ClientData clientData) => ValidateChannelRequest(request, clientData);
 
         /// <summary>
         /// A request for one channel (its ChannelId): the user must see the channel live, or its

@@ -16,6 +16,5 @@ namespace ServerCore
     {
         public virtual ServerStates GetState() => AddressEncoder.GetServerState();
 
-        public ServerStates UUr5RkVaEU7() => GetState();
     }
 }

@@ -15,7 +15,7 @@ namespace ServerCore
     /// <summary>How the server's update is installed: the arguments the updater starts the server with again, the package's file type.</summary>
     public class UpdateSettings
     {
-        public string HGa5pI0T9dn() => string.Join(" ", Environment.GetCommandLineArgs().Skip(1));
-        public string va95pCs7sdP() => "zip";
+        public string GetCommandLineArguments() => string.Join(" ", Environment.GetCommandLineArgs().Skip(1));
+        public string GetPackageExtension() => "zip";
     }
 }

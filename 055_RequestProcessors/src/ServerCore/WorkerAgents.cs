@@ -147,9 +147,9 @@ namespace ServerCore
     public interface ConnectionLoadMonitor
     {
         Gardalor.ClientServer.WebSockets.ConnectionOverloadStatus GetOverloadStatus();
-        Gardalor.ClientServer.WebSockets.ConnectionOverloadStatus hEP56anoB6Z();
+        Gardalor.ClientServer.WebSockets.ConnectionOverloadStatus GetConnectionStatus();
         /// <summary>Load ratio: queued messages to acknowledged ones (1 is normal, at most 10).</summary>
         double Speed { get; }
-        double SgB56vOKRym();
+        double GetLoadRatio();
     }
 }
