@@ -57,8 +57,7 @@ namespace RequestProcessors
             try
             {
                 var content = await CredentialHelper.GetStringAsync(client, urls, System.Threading.CancellationToken.None);
-                var result = JsonConvert.DeserializeObject<CamerasList>(content) ?? EmptyCamerasList;
-                return result;
+                return JsonConvert.DeserializeObject<CamerasList>(content) ?? EmptyCamerasList;
             }
             catch (Exception e)
             {

@@ -48,7 +48,7 @@ namespace RequestProcessors {
 			var byteResponse = Encoding.UTF8.GetBytes(response);
 			HttpContext_.ContentType(format.GetContentType());
 			// The body is fully built first, so an exact Content-Length can be sent.
-			HttpContext_.ContentLength((long)byteResponse.Length);
+			HttpContext_.ContentLength(byteResponse.Length);
 			var result = HttpContext_.WriteStream();
 			result.Write(byteResponse, 0, byteResponse.Length);
 		}
@@ -171,7 +171,7 @@ namespace RequestProcessors {
 			}
 
 			var byteResponse = stream.ToArray();
-			HttpContext_.ContentLength((long)byteResponse.Length);
+			HttpContext_.ContentLength(byteResponse.Length);
 			var result = HttpContext_.WriteStream();
 			result.Write(byteResponse, 0, byteResponse.Length);
 		}

@@ -247,7 +247,7 @@ namespace RequestProcessors
                 }
                 using (Stream stream2 = File.Open(archivePath, FileMode.Open, FileAccess.ReadWrite))
                 {
-                    if (stream2.Length != (long)request.BytesOffset)
+                    if (stream2.Length != request.BytesOffset)
                     {
                         logger.VeK570Na9GU($"Failed to post a file with an update to disk.The current file has incorrect size (expected ={request.BytesOffset} Byte, current ={stream2.Length} Byte).");
                         return false;

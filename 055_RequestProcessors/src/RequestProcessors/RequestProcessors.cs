@@ -453,7 +453,7 @@ namespace RequestProcessors
     {
       if (NetworkType == NetworkType.Internet)
       {
-        MaxSentObjects = (byte)10;
+        MaxSentObjects = 10;
       }
     }
 

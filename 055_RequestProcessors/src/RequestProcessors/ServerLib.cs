@@ -267,7 +267,7 @@ namespace RequestProcessors
                 // already computed because value/2 < value. Example: 6 = low bit 0 plus count(3),
                 // and count(3) = 1 + count(1) = 2, so count(6) = 2. The same count is also stored
                 // at the bit-reversed index.
-                BitCountTable[(int)reversed] = BitCountTable[value] = (byte)((value & 1) + BitCountTable[value / 2]);
+                BitCountTable[reversed] = BitCountTable[value] = (byte)((value & 1) + BitCountTable[value / 2]);
             }
         }
         public static uint ReadUInt32(IEnumerable<byte> data, int offset, bool reverse)
@@ -371,7 +371,7 @@ namespace RequestProcessors
         }
         public static byte LookupReverseBits(ref byte value)
         {
-            return BitReverseTable[(int)value];
+            return BitReverseTable[value];
         }
         public static byte ReverseBitsFromTable(byte value)
         {
@@ -405,7 +405,7 @@ namespace RequestProcessors
             // Fewer bytes than requested are not an error; the value is built from what remains.
             // An empty range throws in First().
             byte[] array = bytes as byte[] ?? bytes.ToArray();
-            ulong result = (ulong)array.First();
+            ulong result = array.First();
             ulong multiplier = 256UL;
             foreach (byte value in array.Skip(1))
             {
