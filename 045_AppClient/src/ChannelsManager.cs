@@ -219,7 +219,7 @@ namespace App.Client
 
     /// <summary>The server's archive the plug-ins search: one for the analysts and the functions.</summary>
     private PluginLoading.ServerArchiveService PluginArchive() => _pluginArchive ?? (_pluginArchive =
-      new PluginLoading.ServerArchiveService(ServerCore.AddressEncoder.GetArchiveService, _services.GetService<ICommonConfigController>()));
+      new PluginLoading.ServerArchiveService(ServerCore.ServerCoreAccessor.GetArchiveService, _services.GetService<ICommonConfigController>()));
 
     /// <summary>Schedules the config's analytic reports on the running analysts (055's report runner, started by the feeder).</summary>
     private void ReloadScheduledReports()

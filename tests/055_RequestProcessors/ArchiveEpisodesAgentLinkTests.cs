@@ -165,7 +165,7 @@ namespace Tests.ArchiveRequests
                         context.Response.Close();
                     }
                 });
-                rp055::ServerCore.AddressEncoder.SetCore(Answers.Of<rp055::ServerCore.IServerCore>(m => m == "GetServerId" ? (object)serverId : null));
+                rp055::ServerCore.ServerCoreAccessor.SetCore(Answers.Of<rp055::ServerCore.IServerCore>(m => m == "GetServerId" ? (object)serverId : null));
                 var source = Answers.OfCalls<rp.IArchiveFramesSource>(call =>
                 {
                     lock (uploaded) uploaded.Add((rp.EpisodeUploadRequest)call.Args[0]);

@@ -135,7 +135,7 @@ namespace Tests.ArchiveRequests
             try
             {
                 reloaded = Record(root, channel, t0);
-                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? reloaded : null));
+                sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? reloaded : null));
                 var user = new User { Name = "op" };
                 var validator = new sc.RequestContext2(Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? user : (object)false), null);
                 var op = new AuthInfo { UserName = "op", Password = "pw" };
@@ -183,7 +183,7 @@ namespace Tests.ArchiveRequests
             }
             finally
             {
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
                 reloaded?.StopWorker(20000);
                 ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
                 ArchiveCommon.ArchivePaths.DataFolder = oldFolder;
@@ -210,7 +210,7 @@ namespace Tests.ArchiveRequests
             {
                 var pictures = Pictures();
                 reloaded = Record(root, channel, t0, pictures);
-                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? reloaded : null));
+                sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? reloaded : null));
                 var user = new User { Name = "op", Group = new UserGroup() };
                 Func<IAuthorizator, sc.ArchiveFramesRequest, List<object>> play = (authorizator, request) =>
                     Run(new rp.ArchiveFramesRequestProcessor(new sc.RequestContext2(authorizator, null), new ConfigController(), authorizator), request);
@@ -242,7 +242,7 @@ namespace Tests.ArchiveRequests
             }
             finally
             {
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
                 reloaded?.StopWorker(20000);
                 ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
                 ArchiveCommon.ArchivePaths.DataFolder = oldFolder;
@@ -298,7 +298,7 @@ namespace Tests.ArchiveRequests
             try
             {
                 reloaded = Record(root, channel, t0, Pictures());
-                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? reloaded : null));
+                sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? reloaded : null));
                 var serverId = Guid.NewGuid();
                 var common = new CommonConfig("");
                 common.Servers.Add(new SecServer { Id = serverId });
@@ -333,7 +333,7 @@ namespace Tests.ArchiveRequests
             }
             finally
             {
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
                 reloaded?.StopWorker(20000);
                 ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
                 ArchiveCommon.ArchivePaths.DataFolder = oldFolder;
@@ -347,7 +347,7 @@ namespace Tests.ArchiveRequests
             var root = Path.Combine(Path.GetTempPath(), "h055-drive-" + Guid.NewGuid().ToString("N"));
             var settings = new ServerSettings();
             settings.archiveDrivesList.Add(new ArchiveDriveSettings { DriveName = root + "/used/", Path = "Archive" });
-            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetLastConfigCopy" ? settings : null));
+            sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetLastConfigCopy" ? settings : null));
             Func<gcs.CheckLogicDriveRequest.CheckLogicDriveRequestType, string, gcs.CheckLogicDriveRequest.CheckLogicDriveAnswer> check = (type, drive) =>
                 Assert.IsType<gcs.CheckLogicDriveRequest.CheckLogicDriveAnswer>(Assert.Single(Run(new rp.CheckLogicDriveRequestProcessor(new sc.RequestContext(),
                     Answers.Of<IAuthorizator>(m => m == "CanConfigure")), new gcs.CheckLogicDriveRequest
@@ -367,7 +367,7 @@ namespace Tests.ArchiveRequests
             }
             finally
             {
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
                 try { Directory.Delete(root, true); } catch (IOException) { }
             }
         }

@@ -48,7 +48,7 @@ namespace Tests.GatewayProxy
             var mayWatch = true;
             var authorizator = Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? user : m == "IsGrantedRtForUser" ? (object)mayWatch : false);
             var validator = new sc.RequestContext2(authorizator, null);
-            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => channel));
+            sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => channel));
             var request = new sc.ProxyRequest { ChannelId = gate.Id, AuthInfo = new AuthInfo { UserName = "op", Password = "pw" }, IsVideo = true, StreamType = StreamTypes.Main, RequesterId = Guid.NewGuid() };
             try
             {
@@ -94,7 +94,7 @@ namespace Tests.GatewayProxy
             }
             finally
             {
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
                 channel.Dispose();
             }
         }

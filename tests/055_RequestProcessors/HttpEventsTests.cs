@@ -130,7 +130,7 @@ namespace Tests.HttpEvents
                 archive.AddEvent(CoreEvent.CreateChannelEvent(till, alert, initiator, EventCategories.Alarm));
                 archive.AddEvent(CoreEvent.CreateChannelEvent(door, new AbandonedObjectAlertEvent(Guid.NewGuid(), Guid.NewGuid(),
                     new System.Windows.Rect(0, 0, 1, 1), t0) { EventTime = t0.AddSeconds(4) }, initiator, EventCategories.Alarm));
-                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? archive : null));
+                sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? archive : null));
 
                 // The config: two channels; the user's group may not see Door's archive.
                 var user = new User { Name = "op", Group = new UserGroup() };
@@ -167,7 +167,7 @@ namespace Tests.HttpEvents
             }
             finally
             {
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
                 archive?.StopWorker(20000);
                 ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
                 ArchiveCommon.ArchivePaths.DataFolder = oldFolder;
@@ -189,7 +189,7 @@ namespace Tests.HttpEvents
             try
             {
                 archive = StartArchive(root, new[] { channel });
-                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? archive : null));
+                sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetArchiveService" ? archive : null));
                 var user = new User { Name = "op", Group = new UserGroup() };
                 Func<bool, string> ask = granted =>
                 {
@@ -211,7 +211,7 @@ namespace Tests.HttpEvents
             }
             finally
             {
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
                 archive?.StopWorker(20000);
                 ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
                 ArchiveCommon.ArchivePaths.DataFolder = oldFolder;
@@ -241,7 +241,7 @@ namespace Tests.HttpEvents
             }
             config.Common.ChannelsBindings[door].ForbidRealTimeForGroup(user.Group);
             var running = new RealTimeCameraChannel(false, true);
-            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetRealTimeCamera" ? running : null));
+            sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetRealTimeCamera" ? running : null));
             Func<string, Body, rp.EventStreamProcessor> open = (query, body) =>
             {
                 var processor = new rp.EventStreamProcessor(new sc.ChannelProvider(), new App.Client.ChannelsConfigReader(config));
@@ -283,7 +283,7 @@ namespace Tests.HttpEvents
             }
             finally
             {
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
                 running.Dispose();
             }
         }

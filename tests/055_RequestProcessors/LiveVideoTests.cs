@@ -84,7 +84,7 @@ namespace Tests.LiveVideo
             var reader = Answers.Of<IChannelsConfigReader>(m => m == "get_SecChannels" ? (object)new[] { gate } : new global::ServerCore.ChannelFullConfig { ChDef = gate });
             Func<sc.RequestProcessorBase> mjpeg = () => new rp.MjpegRequestProcessor(new sc.RequestContext(), new sc.FrameDecodingService(),
                 new sc.ArchiveFramesReceiverFabric(), Answers.Of<IAuthorizator>(m => may), reader);
-            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetServerState" ? (object)state : channel));
+            sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetServerState" ? (object)state : channel));
             var output = new ClientStream();
             var streaming = new Thread(() => Serve(mjpeg(), "mjpeg?channel=Gate", output));
             try
@@ -113,7 +113,7 @@ namespace Tests.LiveVideo
             {
                 output.Gone = true;
                 streaming.Join(10000);
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
                 channel.Dispose();
             }
         }
@@ -189,7 +189,7 @@ namespace Tests.LiveVideo
                 Assert.True(archive.StopWorker(20000));
                 archive = StartArchive(config, drive, gate);
                 var reader = Answers.Of<IChannelsConfigReader>(m => m == "get_SecChannels" ? (object)new[] { gate } : new global::ServerCore.ChannelFullConfig { ChDef = gate });
-                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetServerState" ? (object)ServerStates.Active : m == "GetArchiveService" ? archive : null));
+                sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetServerState" ? (object)ServerStates.Active : m == "GetArchiveService" ? archive : null));
                 Func<DateTime, string> play = start =>
                 {
                     var output = new MemoryStream();
@@ -206,7 +206,7 @@ namespace Tests.LiveVideo
             }
             finally
             {
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
                 global::ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
                 global::ArchiveCommon.ArchivePaths.DataFolder = oldFolder;
                 try { Directory.Delete(root, true); } catch (IOException) { }
@@ -230,7 +230,7 @@ namespace Tests.LiveVideo
             {
                 var settings = new Settings { Value = ServerSettings.GetDefaultServerSettings(1) };
                 settings.Value.GatewaySettings.Port = gateway.Port;
-                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => settings.Value));
+                sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => settings.Value));
                 Func<string> hls = () =>
                 {
                     var body = new MemoryStream();
@@ -250,7 +250,7 @@ namespace Tests.LiveVideo
                 }
                 finally
                 {
-                    sc.AddressEncoder.SetCore(null);
+                    sc.ServerCoreAccessor.SetCore(null);
                 }
             }
         }
@@ -269,7 +269,7 @@ namespace Tests.LiveVideo
             var server = Guid.NewGuid();
             var bindings = new ChannelBindings { ServerId = server };
             var reader = Answers.Of<IChannelsConfigReader>(m => m == "get_SecChannels" ? (object)new[] { gate, off } : new global::ServerCore.ChannelFullConfig { ChDef = gate, Bindings = bindings });
-            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetServerId" ? (object)server : channel));
+            sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetServerId" ? (object)server : channel));
             try
             {
                 channel.GetStreamsStatistics();
@@ -295,7 +295,7 @@ namespace Tests.LiveVideo
             }
             finally
             {
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
                 channel.Dispose();
             }
         }

@@ -55,7 +55,7 @@ namespace Tests.RequestAreas
                 var authorizator = Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? user : (object)false);
                 Func<sc.RequestProcessorBase> sendsound = () => new rp.SendSoundRequestProcessor(new sc.RequestContext2(authorizator, null), authorizator,
                     new sc.FrameDecodingService(), channels);
-                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetRealTimeCamera" ? channel : null));
+                sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetRealTimeCamera" ? channel : null));
                 try
                 {
                     // 100 ms of silence, then 100 ms of a loud square wave: 8 kHz 16-bit mono PCM as base64 text.
@@ -90,7 +90,7 @@ namespace Tests.RequestAreas
                 }
                 finally
                 {
-                    sc.AddressEncoder.SetCore(null);
+                    sc.ServerCoreAccessor.SetCore(null);
                     channel.Dispose();
                 }
             }
@@ -181,7 +181,7 @@ namespace Tests.RequestAreas
             var devices = new List<rp055::Gardalor.MobilePushDeviceInfo> { new rp.MobilePushAndroidDeviceInfo { Token = "t1", UserName = "op", DeviceId = "d1" } };
             var push = Answers.Of<rp.IMobilePushService>(m => m == "Devices" ? devices : (object)true);
             var state = Gardalor.ServerStates.Active;
-            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetServerId" ? thisServer : m == "GetServerState" ? (object)state : null));
+            sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => m == "GetServerId" ? thisServer : m == "GetServerState" ? (object)state : null));
             var old = Gardalor.DebugParams.Instance.DebugMobilePushParams.WebServiceAddress;
             Gardalor.DebugParams.Instance.DebugMobilePushParams.WebServiceAddress = address;
             var dispatcher = new rp.MessageDispatcher(push, new rp.ServerDirectory(Answers.Of<ICommonConfigReader>(m => common)), Answers.Of<rp.IVersioned>(m => "Brightview"));
@@ -222,7 +222,7 @@ namespace Tests.RequestAreas
             {
                 sender.Dispose();
                 Gardalor.DebugParams.Instance.DebugMobilePushParams.WebServiceAddress = old;
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
                 service.Stop();
                 other.Stop();
             }

@@ -240,7 +240,7 @@ namespace Tests.RequestProcessors
         {
             using (var gateway = new GatewayStandIn())
             {
-                sc.AddressEncoder.SetCore((sc.IServerCore)new Core(new Dictionary<string, object> { { "ToBaseUri", "http://127.0.0.1:" + gateway.Port } }).GetTransparentProxy());
+                sc.ServerCoreAccessor.SetCore((sc.IServerCore)new Core(new Dictionary<string, object> { { "ToBaseUri", "http://127.0.0.1:" + gateway.Port } }).GetTransparentProxy());
                 var output = new ClientStream();
                 var session = Guid.NewGuid();
                 var streaming = new System.Threading.Thread(() => Serve(new rp.ArchiveStreamProcessor(new sc.RequestContext(), new NoSettings()), "data?session=" + session, null, output));
@@ -267,7 +267,7 @@ namespace Tests.RequestProcessors
                 {
                     output.Gone = true;
                     streaming.Join(10000);
-                    sc.AddressEncoder.SetCore(null);
+                    sc.ServerCoreAccessor.SetCore(null);
                 }
             }
         }
@@ -306,7 +306,7 @@ namespace Tests.RequestProcessors
                 { "CheckIfApplyingConfig", true }, { "GetArchiveService", archive } };
             try
             {
-                sc.AddressEncoder.SetCore((sc.IServerCore)new Core(answers).GetTransparentProxy());
+                sc.ServerCoreAccessor.SetCore((sc.IServerCore)new Core(answers).GetTransparentProxy());
                 archive.SetErrorInAllDrivesCorrupted(true);
                 var info = (sc.ServerIsAvailableInfo)Assert.Single(Run(new rp.ServerIsAvailableRequestProcessor(), new sc.ServerIsAvailableRequest()));
                 Assert.Equal(answers["GetServerId"], info.ServerId);
@@ -322,7 +322,7 @@ namespace Tests.RequestProcessors
             }
             finally
             {
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
                 if (Directory.Exists(global::ArchiveCommon.ArchivePaths.DataFolder))
                     Directory.Delete(global::ArchiveCommon.ArchivePaths.DataFolder, true);
                 global::ArchiveCommon.ArchivePaths.DataFolder = oldFolder;

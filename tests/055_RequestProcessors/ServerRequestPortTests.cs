@@ -171,7 +171,7 @@ namespace Tests.RequestProcessors
                 new rp.ConfigRouteResolver(reader, Answers.Of<Gardalor.Config.ILicenseParametersReader>(m => new Gardalor.Config.LicParams { SystemEdition = Gardalor.Config.SystemEditions.Professional })) });
             var op = new Gardalor.Config.User { Name = "op", Group = new Gardalor.Config.UserGroup { CanConfigure = true } };
             Func<string, Gardalor.Config.User, string> ask = (path, user) => Run(new rp.ClientApiRequestProcessor(routers, reader, null), path, user);
-            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => null));
+            sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => null));
             try
             {
                 Assert.Contains("\"Name\":\"Gate\"", ask("/api/channels", op));
@@ -183,7 +183,7 @@ namespace Tests.RequestProcessors
             }
             finally
             {
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
             }
             using (var server = new Tests.NetworkServer.RunningServer(c => c.Replace("<Users />", Users).Replace("<UserGroups />", Groups), 210))
             {

@@ -67,7 +67,7 @@ namespace Tests.RequestProcessors
         {
             var commands = new Commands();
             var channels = new Dictionary<Guid, RealTimeCameraChannel> { { Guid.NewGuid(), new RealTimeCameraChannel { CommandProcessor = commands } }, { Guid.NewGuid(), new RealTimeCameraChannel { CommandProcessor = commands } } };
-            sc.AddressEncoder.SetCore(Answers.OfCalls<sc.IServerCore>(call => channels[(Guid)call.Args[0]]));
+            sc.ServerCoreAccessor.SetCore(Answers.OfCalls<sc.IServerCore>(call => channels[(Guid)call.Args[0]]));
             try
             {
                 var command = new sc.ChannelCommand { ChannelIds = new List<Guid>(channels.Keys) };
@@ -85,7 +85,7 @@ namespace Tests.RequestProcessors
             }
             finally
             {
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
             }
         }
     
@@ -180,7 +180,7 @@ namespace Tests.RequestProcessors
             var channels = Answers.Of<IChannelsConfigReader>(m => new global::ServerCore.ChannelFullConfig { ChDef = speaker });
             foreach (var onServer in new[] { true, false })
             {
-                sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => onServer));
+                sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => onServer));
                 try
                 {
                     var sent = new List<object>();
@@ -192,7 +192,7 @@ namespace Tests.RequestProcessors
                 }
                 finally
                 {
-                    sc.AddressEncoder.SetCore(null);
+                    sc.ServerCoreAccessor.SetCore(null);
                 }
             }
         }

@@ -166,7 +166,7 @@ namespace Tests.RequestProcessors
         {
             var channelId = Guid.NewGuid();
             var running = new Gardalor.RealTimeFrameProviding.RealTimeCameraChannel(false, true);
-            sc.AddressEncoder.SetCore(Answers.Of<sc.IServerCore>(m => null));
+            sc.ServerCoreAccessor.SetCore(Answers.Of<sc.IServerCore>(m => null));
             try
             {
                 var source = new rp055::RequestProcessors.RealTimeChannelManager(
@@ -192,7 +192,7 @@ namespace Tests.RequestProcessors
             }
             finally
             {
-                sc.AddressEncoder.SetCore(null);
+                sc.ServerCoreAccessor.SetCore(null);
                 running.Dispose();
             }
         }

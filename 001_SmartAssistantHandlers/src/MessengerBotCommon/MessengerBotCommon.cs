@@ -343,7 +343,7 @@ namespace MessengerBotCommon
         /// <summary>The query on the server's archive (055's view of the running server); null when the archive has no such key.</summary>
         public ArchiveQueryRunner enqueueArchiveQuery(GetRecordFragmentsRequest query)
         {
-            var reader = ServerCore.AddressEncoder.GetArchiveService().GetEventReader(query.Key);
+            var reader = ServerCore.ServerCoreAccessor.GetArchiveService().GetEventReader(query.Key);
             return reader == null ? null : new ArchiveQueryRunner(reader);
         }
 

@@ -19,7 +19,7 @@ namespace App.Client.PluginLoading
         public bool GetArchiveInfo(bool withChannels, ArchiveChannelType channelType, out ArchiveServerInfo info)
         {
             info = null;
-            return ServerCore.AddressEncoder.GetArchiveService().TryGetServerInfo(true, channelType, out info) && info != null;
+            return ServerCore.ServerCoreAccessor.GetArchiveService().TryGetServerInfo(true, channelType, out info) && info != null;
         }
 
         public int SearchSecondaryData(List<Guid> channels, InteractiveSearchParams searchParams, ArchiveTypes archiveType, ref List<FramePartLink> frameParts) =>

@@ -178,7 +178,7 @@ namespace App.Client
     public Guid ServerId { get; private set; }
 
     /// <summary>The archive the replicated frames go into (the server's).</summary>
-    public Func<ArchiveStorage.ArchiveManager> Archive { get; set; } = AddressEncoder.GetArchiveService;
+    public Func<ArchiveStorage.ArchiveManager> Archive { get; set; } = ServerCoreAccessor.GetArchiveService;
 
     public void Start(Guid serverId, Func<CommonConfig> getCommonConfig, IArchiveInfoRequestCreator archiveInfoRequestCreator)
     {

@@ -179,7 +179,7 @@ namespace RequestProcessors {
 		protected override void ProcessRequestInternal(ApplyServerSettingsRequest request) {
 			if(serverState.GetState() == ServerStates.WatchDog) {
 				ApplyConfigsLogHost.applyConfigsLog.VeK570Na9GU("Unlock server before applying server settings");
-				AddressEncoder.UnblockServer();
+				ServerCoreAccessor.UnblockServer();
 			}
 
 			ActionLog.Write(this, "New server settings are applied.");
@@ -278,7 +278,7 @@ namespace RequestProcessors {
 		protected override void ProcessRequestInternal(UnblockServerRequest request) {
 			ApplyConfigsLogHost.applyConfigsLog.VeK570Na9GU("Unlock server: running.");
 
-			AddressEncoder.UnblockServer();
+			ServerCoreAccessor.UnblockServer();
 
 			ApplyConfigsLogHost.applyConfigsLog.VeK570Na9GU("Unlock Server: Restart the program.");
 

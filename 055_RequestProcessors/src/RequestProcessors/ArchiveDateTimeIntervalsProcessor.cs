@@ -25,7 +25,7 @@ namespace RequestProcessors
         /// </summary>
         protected override void _Initialize(Gardalor.ClientServer.ArchiveDateTimeIntervalsRequest c)
         {
-            var archReader = AddressEncoder.GetArchiveService();
+            var archReader = ServerCoreAccessor.GetArchiveService();
             
             // Without an archive service nothing is queued, so the queue stays empty, _WorkDone
             // reports true and the client gets no intervals.

@@ -17,7 +17,7 @@ namespace RequestProcessors
         {
             try
             {
-                ArchiveManager archiveManager = AddressEncoder.GetArchiveService();
+                ArchiveManager archiveManager = ServerCoreAccessor.GetArchiveService();
                 DateTime lastArchiveTimeUtc = archiveManager.GetServerLatestRecordTime() ?? toTimeUtc;
 
                 // The end of the real-time search is capped at the last archived time; the
@@ -74,7 +74,7 @@ namespace RequestProcessors
         public static IEnumerable<VideoFragment> EnumerateArchiveFragments(Guid channleId, DateTime fromTimeUtc, DateTime toTimeUtc)
         {
 
-            using (var dbAccessor = AddressEncoder.GetArchiveService().GetEventReader(new ArchiveCommon.ArchiveKey(ArchiveTypes.Video, MediaTypes.Frames, channleId)))
+            using (var dbAccessor = ServerCoreAccessor.GetArchiveService().GetEventReader(new ArchiveCommon.ArchiveKey(ArchiveTypes.Video, MediaTypes.Frames, channleId)))
             {
                 // The intervals are mapped with a lazy Select, so the mapping of each fragment
                 // runs only when the caller enumerates the result.

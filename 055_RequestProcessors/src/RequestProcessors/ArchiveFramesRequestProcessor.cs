@@ -53,7 +53,7 @@ namespace RequestProcessors
                     receiverParams.DisableOldArchive);
             }
             // The reader writes frames straight into _queue, which holds up to 2048 items.
-            _archiveReader = new FrameReceiver(new FrameReceiverSource(AddressEncoder.GetArchiveService()), 
+            _archiveReader = new FrameReceiver(new FrameReceiverSource(ServerCoreAccessor.GetArchiveService()), 
                 receiverParams, _queue, request.MaxBufferedVideoFrames, request.ArchiveType);
             _archiveReader.StartSendingArchiveFrames();
         }

@@ -32,7 +32,7 @@ namespace RequestProcessors
 			try
 			{
 				ArchiveServerInfo item;
-				if (AddressEncoder.GetArchiveService().TryGetServerInfo(true, request.ArchiveChannelType, out item) && item != null)
+				if (ServerCoreAccessor.GetArchiveService().TryGetServerInfo(true, request.ArchiveChannelType, out item) && item != null)
 				{
 					FillServerName(item);
 				}
@@ -51,7 +51,7 @@ namespace RequestProcessors
 		{
 			try
 			{
-				info.ServerName = _multiServerConfigReader.GetServerName(AddressEncoder.GetServerId());
+				info.ServerName = _multiServerConfigReader.GetServerName(ServerCoreAccessor.GetServerId());
 			}
 			catch (Exception ex)
 			{

@@ -309,7 +309,7 @@ namespace RequestProcessors
         protected override void ProcessRequestInternal(ShowInAlarmMonitorRequest request)
         {
             var eventInfo = new Gardalor.RealTimeFrameProviding.ShowInAlarmMonitorEvent(request.ChId, request.Msg);
-            AddressEncoder.PublishCoreEvent(Gardalor.RealTimeFrameProviding.CoreEvent.CreateSystemEvent(eventInfo, EventInitiatorFactory.Create(Gardalor.SystemInitiatorTypes.PseudoDevice), 0));
+            ServerCoreAccessor.PublishCoreEvent(Gardalor.RealTimeFrameProviding.CoreEvent.CreateSystemEvent(eventInfo, EventInitiatorFactory.Create(Gardalor.SystemInitiatorTypes.PseudoDevice), 0));
         }
     }
 

@@ -36,7 +36,7 @@ namespace RequestProcessors
 				List<CameraStreamsInfo> list = new List<CameraStreamsInfo>();
 				foreach (SecChannel secChannel in _channelsConfigReader.SecChannels.Where(sc => !sc.IsDisabled))
 				{
-					RealTimeCameraChannel realTimeCameraChannel = AddressEncoder.GetRealTimeCamera(secChannel.Id);
+					RealTimeCameraChannel realTimeCameraChannel = ServerCoreAccessor.GetRealTimeCamera(secChannel.Id);
 					if (realTimeCameraChannel != null)
 					{
 						Gardalor.RealTimeFrameProviding.Statistics.ChannelStatistics streamsStatistics = realTimeCameraChannel.GetStreamsStatistics();

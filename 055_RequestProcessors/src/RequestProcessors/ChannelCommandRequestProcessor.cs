@@ -36,7 +36,7 @@ namespace RequestProcessors
             // channel. An empty list does nothing.
             for (int f = 0; f < d.ChannelIds.Count; f++)
             {
-                AddressEncoder.GetRealTimeCamera(d.ChannelIds[f]).ExecCommand(d, true);
+                ServerCoreAccessor.GetRealTimeCamera(d.ChannelIds[f]).ExecCommand(d, true);
             }
         }
     }

@@ -97,7 +97,7 @@ namespace RequestProcessors
                 return new GardalorException(String.Format("Channel:{0} None in configuration", d));
 
             Guid r = f.Bindings.ServerId;
-            Guid p = AddressEncoder.GetServerId();
+            Guid p = ServerCoreAccessor.GetServerId();
 
             // A channel that exists in the configuration but is bound to another server is
             // rejected.

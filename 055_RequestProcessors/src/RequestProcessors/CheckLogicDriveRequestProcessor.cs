@@ -64,7 +64,7 @@ namespace RequestProcessors
 
         private void _CheckLogicDrive()
         {
-            var config = AddressEncoder.GetLastConfigCopy();
+            var config = ServerCoreAccessor.GetLastConfigCopy();
             if (config != null)
             {
                 var log = LoggerFactory.CreateChannel("ArchiveActions");

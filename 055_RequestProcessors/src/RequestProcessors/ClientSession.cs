@@ -46,7 +46,7 @@ namespace RequestProcessors
                 var msReceived = (int)(DateTime.UtcNow - soundFrame.TimeStamp).TotalMilliseconds;
                 delay.SetIdleIntervalMs(msReceived);
             }
-            var sender = AddressEncoder.GetRealTimeCamera(cameraId);
+            var sender = ServerCoreAccessor.GetRealTimeCamera(cameraId);
             foreach (var packet in packets)
             {
                 // Each packet is stamped at its own send time, not at the time the source frame

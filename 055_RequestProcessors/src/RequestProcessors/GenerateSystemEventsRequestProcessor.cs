@@ -15,7 +15,7 @@ namespace RequestProcessors
 		{
 			foreach (Gardalor.RealTimeFrameProviding.CoreEvent coreEvent in request.CoreEvents)
 			{
-				AddressEncoder.PublishCoreEvent(coreEvent);
+				ServerCoreAccessor.PublishCoreEvent(coreEvent);
 			}
 		}
 	}

@@ -69,7 +69,7 @@ namespace RequestProcessors
         private List<VideoFragment> FindFragments(GetFragmentsRudeRequest request)
         {
             Guid id = request.ChannelId;
-            ArchiveManager archiveManager = AddressEncoder.GetArchiveService();
+            ArchiveManager archiveManager = ServerCoreAccessor.GetArchiveService();
             List<VideoFragment> list = new List<VideoFragment>();
             List<RecordFragment> list2 = new List<RecordFragment>();
 

@@ -103,7 +103,7 @@ namespace RequestProcessors
         }
         protected override Exception _ValidateRequestSafe(GetOutputSoundCodecRequest request)
         {
-            if (!AddressEncoder.IF3EEo43iI(request.ChannelId))
+            if (!ServerCoreAccessor.HasRealTimeCamera(request.ChannelId))
             {
                 return new GardalorException(CommonStrings.GetOutputSoundCodecRequestProcessor_ChannelNotOnServerError);
             }

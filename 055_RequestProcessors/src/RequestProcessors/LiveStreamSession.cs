@@ -37,7 +37,7 @@ namespace RequestProcessors
             }
 
             this.framesProviderParams = framesProviderParams;
-            realTimeCameraChannel = AddressEncoder.GetRealTimeCamera(framesProviderParams.Id);
+            realTimeCameraChannel = ServerCoreAccessor.GetRealTimeCamera(framesProviderParams.Id);
             // Video and sound share one queue, so the reader receives both frame kinds
             // interleaved.
             realTimeCameraChannel.AttachFrameQueue(framesProviderParams.StreamType.ToVideoChannelStreamType(), secChannelId, queue);

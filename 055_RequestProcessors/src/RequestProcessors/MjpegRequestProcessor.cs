@@ -178,7 +178,7 @@ namespace RequestProcessors
             // the sound stream too, so both kinds of frame arrive interleaved in one queue.
             if (!archiveMode)
             {
-                RealTimeCameraChannel channel = AddressEncoder.GetRealTimeCamera(channelId);
+                RealTimeCameraChannel channel = ServerCoreAccessor.GetRealTimeCamera(channelId);
                 channel.AttachFrameQueue(ChannelStreamTypes.MainVideo, queueId, frameQueue);
 
                 if (soundEnabled)
@@ -244,7 +244,7 @@ namespace RequestProcessors
         /// </summary>
         protected void ReleaseResources()
         {
-            RealTimeCameraChannel channel = AddressEncoder.GetRealTimeCamera(channelId);
+            RealTimeCameraChannel channel = ServerCoreAccessor.GetRealTimeCamera(channelId);
 
             if (channel != null)
             {
@@ -395,10 +395,10 @@ namespace RequestProcessors
             {
                 withSound = String.Compare(this.GetQueryParameters()["sound"], "on", StringComparison.InvariantCultureIgnoreCase) == 0;
             }
-            if (AddressEncoder.GetServerState() != ServerStates.Active)
+            if (ServerCoreAccessor.GetServerState() != ServerStates.Active)
             {
 
-                this.WriteError("Server state is not active. State is: " + GetLocalizedDescription(AddressEncoder.GetServerState()));
+                this.WriteError("Server state is not active. State is: " + GetLocalizedDescription(ServerCoreAccessor.GetServerState()));
 
                 return;
             }

@@ -26,10 +26,10 @@ namespace RequestProcessors
 
         protected override void ProcessRequestInternal(ExitMulticastRequest c)
         {
-            if (AddressEncoder.GetMulticastServer() == null)
+            if (ServerCoreAccessor.GetMulticastServer() == null)
                 return;
 
-            var multicastServer = AddressEncoder.GetMulticastServer() as MulticastServer;
+            var multicastServer = ServerCoreAccessor.GetMulticastServer() as MulticastServer;
             if (multicastServer == null)
                 return;
 
@@ -52,10 +52,10 @@ namespace RequestProcessors
 
         protected override void ProcessRequestInternal(KeepAliveMulticastRequest c)
         {
-            if (AddressEncoder.GetMulticastServer() == null)
+            if (ServerCoreAccessor.GetMulticastServer() == null)
                 return;
 
-            var multicastServer = AddressEncoder.GetMulticastServer() as MulticastServer;
+            var multicastServer = ServerCoreAccessor.GetMulticastServer() as MulticastServer;
             if (multicastServer == null)
                 return;
 
@@ -129,7 +129,7 @@ namespace RequestProcessors
         {
             try
             {
-                var channelRuntime = AddressEncoder.GetRealTimeCamera(ChannelId);
+                var channelRuntime = ServerCoreAccessor.GetRealTimeCamera(ChannelId);
                 _frameProvider = new FrameProvider();
                 var vsType = _streamType.ToVideoChannelStreamType();
 

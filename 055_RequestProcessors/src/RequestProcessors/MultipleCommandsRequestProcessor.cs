@@ -47,7 +47,7 @@ namespace RequestProcessors
                 command.ClientId = (ClientData.ClientAddress + ClientData.ClientPort).GetHashCode();
 
                 for (int i = 0; i < command.ChannelIds.Count; i++)
-                    AddressEncoder.GetRealTimeCamera(command.ChannelIds[i]).ExecCommand(command, true);
+                    ServerCoreAccessor.GetRealTimeCamera(command.ChannelIds[i]).ExecCommand(command, true);
             }
         }
     }
@@ -297,7 +297,7 @@ namespace RequestProcessors
 
             try
             {
-                AddressEncoder.GetRealTimeCamera(c.ChannelId).SendSound(c.Frame);
+                ServerCoreAccessor.GetRealTimeCamera(c.ChannelId).SendSound(c.Frame);
                 using (var sw = new DataStream(OutputStream, md5Parameters, datamap))
                     sw.Write(new ServerResponseOk());
             }

@@ -309,7 +309,7 @@ namespace RequestProcessors {
 
         private string GetBaseUrl() {
             string loopbackIpAddress = System.Net.IPAddress.Loopback.ToString();
-            return AddressEncoder.GetInstance().ToBaseUri(loopbackIpAddress);
+            return ServerCoreAccessor.GetInstance().ToBaseUri(loopbackIpAddress);
         }
 
         public void Start() {

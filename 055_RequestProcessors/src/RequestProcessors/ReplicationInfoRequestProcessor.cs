@@ -35,9 +35,9 @@ namespace RequestProcessors
 		{
 			if (request.EnableManualReplication != null)
 			{
-				AddressEncoder.SetManualReplication(request.EnableManualReplication.Value);
+				ServerCoreAccessor.SetManualReplication(request.EnableManualReplication.Value);
 			}
-			Gardalor.ClientServer.ReplicationInfo item = AddressEncoder.CreateReplicationInfo();
+			Gardalor.ClientServer.ReplicationInfo item = ServerCoreAccessor.CreateReplicationInfo();
 			_queue.Enqueue(item);
 			_workDone = true;
 		}

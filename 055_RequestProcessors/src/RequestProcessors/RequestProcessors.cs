@@ -214,7 +214,7 @@ namespace RequestProcessors
 
     protected override void _Initialize(ProxyDeviceArchiveFragmentsRequest request)
     {
-      cameraChannel = AddressEncoder.GetRealTimeCamera(request.ChannelId);
+      cameraChannel = ServerCoreAccessor.GetRealTimeCamera(request.ChannelId);
 
       if (cameraChannel != null)
       {
@@ -296,7 +296,7 @@ namespace RequestProcessors
 
         soundAttached = true;
 
-        var camera = AddressEncoder.GetRealTimeCamera(request.ChannelId);
+        var camera = ServerCoreAccessor.GetRealTimeCamera(request.ChannelId);
         if (requestValidator.tf757OH2yE2(request, ClientData) && soundAttachCount <= 0)
         {
           var streamType = request.StreamType.ToSoundChannelStreamType();
@@ -312,7 +312,7 @@ namespace RequestProcessors
       lock (syncRoot)
       {
         soundAttached = false;
-        var camera = AddressEncoder.GetRealTimeCamera(request.ChannelId);
+        var camera = ServerCoreAccessor.GetRealTimeCamera(request.ChannelId);
         if (camera != null && --soundAttachCount <= 0)
         {
           var streamType = request.StreamType.ToSoundChannelStreamType();
@@ -359,7 +359,7 @@ namespace RequestProcessors
       if (request.IsVideo)
       {
         var streamType = request.StreamType.ToVideoChannelStreamType();
-        var camera = AddressEncoder.GetRealTimeCamera(request.ChannelId);
+        var camera = ServerCoreAccessor.GetRealTimeCamera(request.ChannelId);
         camera.AttachFrameQueue(streamType, queueId, frameQueue);
         var soundProcessor = FindPairedProcessor(soundProcessors);
 
@@ -403,7 +403,7 @@ namespace RequestProcessors
 
     protected override void _Release()
     {
-      var camera = AddressEncoder.GetRealTimeCamera(request.ChannelId);
+      var camera = ServerCoreAccessor.GetRealTimeCamera(request.ChannelId);
       commonConfigReader.ConfigOnServerChanged -= OnConfigOnServerChanged;
 
       if (camera != null)

@@ -9,6 +9,6 @@ namespace RequestProcessors
     /// </summary>
     public class RunningServerSettingsCache : IServerSettingsCache
     {
-        public ServerSettings GetCachedServerSettings() => AddressEncoder.GetServerSettings();
+        public ServerSettings GetCachedServerSettings() => ServerCoreAccessor.GetServerSettings();
     }
 }

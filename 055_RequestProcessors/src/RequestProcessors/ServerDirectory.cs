@@ -30,12 +30,12 @@ namespace RequestProcessors
 
         public int GetChannelIndex(Guid guid) => Config.Servers.FindIndex(s => s.Id == guid);
 
-        public Guid GetServerId() => AddressEncoder.GetServerId();
+        public Guid GetServerId() => ServerCoreAccessor.GetServerId();
 
         public bool HasServerName(string parResourceID) =>
             Config.Users.Any(u => u.Name == parResourceID || (u as Gardalor.ActiveDirectory.ActiveDirectoryUser)?.FullUserName == parResourceID);
 
-        public bool IsOnline() => AddressEncoder.GetServerState() == Gardalor.ServerStates.Active;
+        public bool IsOnline() => ServerCoreAccessor.GetServerState() == Gardalor.ServerStates.Active;
 
         public string GetHostName() => GetServerId().ToString();
 

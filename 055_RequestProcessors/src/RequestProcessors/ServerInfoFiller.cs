@@ -59,38 +59,38 @@ namespace RequestProcessors
         /// </summary>
         public void FillServerInfo(ServerInfoEx result)
         {
-            result.ServerId = AddressEncoder.GetServerId();
+            result.ServerId = ServerCoreAccessor.GetServerId();
             // Ports, replication flags and edition are only read when server settings exist;
             // otherwise those fields keep their defaults.
-            if (AddressEncoder.GetServerSettings() != null)
+            if (ServerCoreAccessor.GetServerSettings() != null)
             {
                 PortPair serverPortSettings = singleServerConfigReader.GetPortSettings();
                 result.ServerPort = serverPortSettings.GetServerPort();
                 result.SslServerPort = serverPortSettings.GetSslServerPort();
 
-                result.IsReplicationServer = AddressEncoder.IsReplicationMode();
-                result.IsEnableManualReplication = AddressEncoder.IsEnableManualReplication();
-                result.MacroscopEdition = AddressEncoder.GetServerSettings().MacroscopEdition;
-                result.IsClientAutoUpdateEnabled = AddressEncoder.GetServerSettings().IsClientAutoUpdateEnabled;
+                result.IsReplicationServer = ServerCoreAccessor.IsReplicationMode();
+                result.IsEnableManualReplication = ServerCoreAccessor.IsEnableManualReplication();
+                result.MacroscopEdition = ServerCoreAccessor.GetServerSettings().MacroscopEdition;
+                result.IsClientAutoUpdateEnabled = ServerCoreAccessor.GetServerSettings().IsClientAutoUpdateEnabled;
             }
 
             result.UnavailableConfigSynchronization = serverStatusService.IsReady();
 
-            result.ServerInitTime = AddressEncoder.GetWorkingTime();
-            result.ServerState = AddressEncoder.GetServerState();
+            result.ServerInitTime = ServerCoreAccessor.GetWorkingTime();
+            result.ServerState = ServerCoreAccessor.GetServerState();
 
-            result.ServerArchiveProblemsDescription = AddressEncoder.GetArchiveProblemsDescription();
-            result.ServerStateDescription = AddressEncoder.GetStateDescription();
-            result.IncorrectConfigProblem = AddressEncoder.GetIncorrectConfigProblem();
-            result.ServerProblem = AddressEncoder.GetServerProblem();
-            result.SubSystemStates = AddressEncoder.GetSubSystemStates();
+            result.ServerArchiveProblemsDescription = ServerCoreAccessor.GetArchiveProblemsDescription();
+            result.ServerStateDescription = ServerCoreAccessor.GetStateDescription();
+            result.IncorrectConfigProblem = ServerCoreAccessor.GetIncorrectConfigProblem();
+            result.ServerProblem = ServerCoreAccessor.GetServerProblem();
+            result.SubSystemStates = ServerCoreAccessor.GetSubSystemStates();
             result.LicenseParameters = moduleLicenseController.GetAPIViaProtectionParams();
             result.LicenseInformation = licenseParametersReader.LicenseInformation;
             // A server without a key has no LicenseInformation: its info still goes out (the request
             // needs no licence), without a licence id.
             result.LicenseId = licenseParametersReader.LicenseInformation?.LicenseId;
 
-            result.HardDrivesSMART = AddressEncoder.GetSmartState();
+            result.HardDrivesSMART = ServerCoreAccessor.GetSmartState();
 
             result.ConfigurationProtocolVersion = 13;
             result.ServerVersion = "3.6.84";
@@ -144,7 +144,7 @@ namespace RequestProcessors
             // archive fields.
             try
             {
-                result.UsedLicenses = LicenseCheckHelper.GetUsedLicParams(commonConfig, AddressEncoder.GetServerId());
+                result.UsedLicenses = LicenseCheckHelper.GetUsedLicParams(commonConfig, ServerCoreAccessor.GetServerId());
 
                 result.ConfigId = commonConfig.Id;
                 result.ConfigName = commonConfig.Name;
@@ -153,16 +153,16 @@ namespace RequestProcessors
                 result.IsReservedModeActivated = serverReserving.IsReservedModeActived;
                 result.IsDatabaseUnavailable = false;
 
-                if (commonConfig.HasServer(AddressEncoder.GetServerId()))
+                if (commonConfig.HasServer(ServerCoreAccessor.GetServerId()))
                 {
                     // HasServer alone is not taken as proof that GetServer returns an object, so
                     // the result is checked before Name is read.
-                    if (commonConfig.GetServer(AddressEncoder.GetServerId()) != null)
-                        result.ServerName = commonConfig.GetServer(AddressEncoder.GetServerId())
+                    if (commonConfig.GetServer(ServerCoreAccessor.GetServerId()) != null)
+                        result.ServerName = commonConfig.GetServer(ServerCoreAccessor.GetServerId())
                             .Name;
                 }
 
-                ArchiveManager archiveInfo = AddressEncoder.GetArchiveService();
+                ArchiveManager archiveInfo = ServerCoreAccessor.GetArchiveService();
                 if (archiveInfo != null)
                 {
                     // A missing latest record time is reported as DateTime.MinValue.
@@ -184,7 +184,7 @@ namespace RequestProcessors
 
             try
             {
-                ServerSettings srvSettings = AddressEncoder.GetServerSettings();
+                ServerSettings srvSettings = ServerCoreAccessor.GetServerSettings();
                 if (srvSettings != null)
                 {
                     List<ArchiveDriveSettings> cachedLogicDrives = srvSettings.archiveDrivesList;

@@ -22,27 +22,27 @@ namespace RequestProcessors
                 {
                     ConfigurationProtocolVersion = 13,
                     ServerVersion = "3.6.84",
-                    BrirarelEdition = AddressEncoder.GetEditionInfo().BrirarelEdition,
+                    BrirarelEdition = ServerCoreAccessor.GetEditionInfo().BrirarelEdition,
                     ServerPort = configReader.GetPortSettings().B6j3QNFRYFE(),
                     SslServerPort = configReader.GetPortSettings().hnx3QKjFJ7B(),
-                    ServerInitTime = AddressEncoder.GetWorkingTime(),
-                    ServerProblem = AddressEncoder.GetServerProblem()
+                    ServerInitTime = ServerCoreAccessor.GetWorkingTime(),
+                    ServerProblem = ServerCoreAccessor.GetServerProblem()
                 };
             }
-            cachedInfo.IsReplicationServer = AddressEncoder.IsReplicationMode();
+            cachedInfo.IsReplicationServer = ServerCoreAccessor.IsReplicationMode();
             cachedInfo.IsReservedModeActivated = serverReserving.IsReservedModeActived;
             cachedInfo.UnavailableConfigSynchronization = enabledState.IsReady();
-            cachedInfo.SubSystemStates = AddressEncoder.GetSubSystemStates();
-            cachedInfo.IncorrectConfigProblem = AddressEncoder.GetIncorrectConfigProblem();
-            cachedInfo.HardDrivesSMART = AddressEncoder.GetSmartState();
-            ArchiveManager archiveManager = AddressEncoder.GetArchiveService();
+            cachedInfo.SubSystemStates = ServerCoreAccessor.GetSubSystemStates();
+            cachedInfo.IncorrectConfigProblem = ServerCoreAccessor.GetIncorrectConfigProblem();
+            cachedInfo.HardDrivesSMART = ServerCoreAccessor.GetSmartState();
+            ArchiveManager archiveManager = ServerCoreAccessor.GetArchiveService();
             CommonConfig config = configReader.TryGetSingleServerConfig().Config;
             ApplyingDateTime lastApplyingConfigDateTime = enabledState.GetLastApplyingConfigDateTime();
             PerformanceServerInfo performanceServerInfo = PerformanceInfoFactory.GetPerformanceServerInfo(context.GetPerformanceCounterHub().GetPerfomanceCounterProvider());
             performanceServerInfo.WorstAverageTimePoCreateFrameInMilliseconds = lastApplyingConfigDateTime.WorstAverageTimePoCreateFrameInMilliseconds;
             performanceServerInfo.WorstAverageTimePoCreateFrameTime = lastApplyingConfigDateTime.WorstAverageTimePoCreateFrameTime;
             cachedInfo.PerformServerInfo = performanceServerInfo;
-            cachedInfo.ServerState = AddressEncoder.GetServerState();
+            cachedInfo.ServerState = ServerCoreAccessor.GetServerState();
             cachedInfo.ConfigTimeStamp = config.TimeStamp;
             if (archiveManager != null)
             {

@@ -44,13 +44,13 @@ namespace RequestProcessors
         protected override void _PrepareDataForSending(ServerIsAvailableRequest request)
         {
             ServerIsAvailableInfo info = new ServerIsAvailableInfo {
-                ServerId = AddressEncoder.GetServerId(),
-                IsActive = (AddressEncoder.GetServerState() == ServerStates.Active),
-                IsApplyingSingleServerConfig = AddressEncoder.CheckIfApplyingConfig()
+                ServerId = ServerCoreAccessor.GetServerId(),
+                IsActive = (ServerCoreAccessor.GetServerState() == ServerStates.Active),
+                IsApplyingSingleServerConfig = ServerCoreAccessor.CheckIfApplyingConfig()
             };
 
 
-            ArchiveManager archiveInfo = AddressEncoder.GetArchiveService();
+            ArchiveManager archiveInfo = ServerCoreAccessor.GetArchiveService();
             if (archiveInfo != null)
             { 
                 // A null frame-saving flag falls back to the all-drives-corrupted flag, and when

@@ -34,7 +34,7 @@ namespace RequestProcessors
 		{
 			try
 			{
-				ArchiveManager archiveManager = AddressEncoder.GetArchiveService();
+				ArchiveManager archiveManager = ServerCoreAccessor.GetArchiveService();
 				FindSpecialEventsOptions options = request.Options;
 				List<Guid> list = null;
 				if (options.SelectedChannels != null)

@@ -33,7 +33,7 @@ namespace RequestProcessors
             string systemStatus = GetEnumDescription(_sysStatusProvider.GetState());
 
             // Reported in the server's local time zone.
-            var currentDateTime = AddressEncoder.GetCurrentTime().ToLocalTime();
+            var currentDateTime = ServerCoreAccessor.GetCurrentTime().ToLocalTime();
             string response = ErrorMessages.Localizer.CurrentCulture.StatusServer() + " " + serverName + Environment.NewLine +
                               ErrorMessages.Localizer.CurrentCulture.StatusAgeliSystemStatus() + " " + systemStatus + Environment.NewLine +
                               string.Format("{0} {1}{2}", ErrorMessages.Localizer.CurrentCulture.DateTimeServerTime(), currentDateTime,

@@ -35,7 +35,7 @@ namespace RequestProcessors
             _requestId = requestId;
             _session = new ServerCore.PushSession();
             
-            _camera = ServerCore.AddressEncoder.GetRealTimeCamera(channelId);
+            _camera = ServerCore.ServerCoreAccessor.GetRealTimeCamera(channelId);
             _frameProvider = new ServerCore.FrameProvider();
         }
 

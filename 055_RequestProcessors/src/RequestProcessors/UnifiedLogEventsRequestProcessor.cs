@@ -36,7 +36,7 @@ namespace RequestProcessors
 		{
 			try
 			{
-				ArchiveManager archiveManager = AddressEncoder.GetArchiveService();
+				ArchiveManager archiveManager = ServerCoreAccessor.GetArchiveService();
 				List<Guid> list = new List<Guid>();
 				foreach (SecChannel secChannel in _channelsConfigReader.SecChannels)
 				{

@@ -11,7 +11,7 @@ namespace ServerCore
             if (services == null || !services.IsRegistered(typeof(ICommonConfigController)))
                 return false;
             var config = services.GetService<ICommonConfigController>().GetCommonConfig();
-            return config?.GetServerOrNull(AddressEncoder.GetServerId())?.IsVideoAnalyticsServer() == true;
+            return config?.GetServerOrNull(ServerCoreAccessor.GetServerId())?.IsVideoAnalyticsServer() == true;
         }
 
         /// <summary>A video analytics server sends no channel of its own to another one (the remote analytics service's off switch).</summary>

@@ -15,7 +15,7 @@ namespace ServerCore
     public partial class ApiClientFactory
     {
         /// <summary>The running server's archive, as the event searches reach it.</summary>
-        public ArchiveEventFinder ArchiveMedia { get; } = new ArchiveEventFinder(AddressEncoder.GetArchiveService);
+        public ArchiveEventFinder ArchiveMedia { get; } = new ArchiveEventFinder(ServerCoreAccessor.GetArchiveService);
         public Guid ArchiveId { get; set; }
 
         public GatewayAddressProvider GetHttpGatewayAddressProvider() => new GatewayAddressProvider();
@@ -24,13 +24,13 @@ namespace ServerCore
         public ServerAddressResolver GetAddressResolver() => new ServerAddressResolver();
 
         /// <summary>The settings the running server holds.</summary>
-        public ServerSettings GetSettings() => AddressEncoder.GetServerSettings();
+        public ServerSettings GetSettings() => ServerCoreAccessor.GetServerSettings();
 
         /// <summary>Saves and applies new server settings (the host's server restarts with them).</summary>
         public void hNB5RyBOfR2(ServerSettings settings) => AppServices.ConfigLockHelper.SetSettings(settings);
 
         /// <summary>The running server's archive.</summary>
-        public ArchiveManager GetArchiveManager() => AddressEncoder.GetArchiveService();
+        public ArchiveManager GetArchiveManager() => ServerCoreAccessor.GetArchiveService();
 
         /// <summary>The licence parameters the server read from its key (null without one).</summary>
         public LicParams GetAPIViaProtectionParams()
@@ -53,7 +53,7 @@ namespace ServerCore
         /// <summary>The gateway's address on the host the client reached (its port from the server settings), null when it has none.</summary>
         public string GetMobileAddress(string host)
         {
-            var settings = AddressEncoder.GetServerSettings()?.GatewaySettings;
+            var settings = ServerCoreAccessor.GetServerSettings()?.GatewaySettings;
             return settings == null || settings.Port <= 0 ? null : "http://" + host + ":" + settings.Port;
         }
     }

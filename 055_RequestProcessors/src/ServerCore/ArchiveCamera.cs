@@ -32,7 +32,7 @@ namespace ServerCore
         public override void StartSearch(bool forward, double speed, bool withVideo, bool withSound, int queryKind, DateTime startTimeUtc,
             bool keyFramesOnly, bool withEvents, bool loop, SearchTypes searchType)
         {
-            var archive = AddressEncoder.GetArchiveService();
+            var archive = ServerCoreAccessor.GetArchiveService();
             playing = true;
             new System.Threading.Thread(() => Play(archive, startTimeUtc, speed > 0 ? speed : 1, keyFramesOnly)) { IsBackground = true }.Start();
         }

@@ -9,10 +9,10 @@ namespace ServerCore
     /// <summary>The archive and server id the episode link reads through the factory.</summary>
     public partial class ApiClientFactory
     {
-        public System.Guid GetServerId() => AddressEncoder.GetServerId();
+        public System.Guid GetServerId() => ServerCoreAccessor.GetServerId();
 
         /// <summary>The running server's archive, which the episode upload's frame reader reads.</summary>
-        public ArchiveManager CreateApiClient() => AddressEncoder.GetArchiveService();
+        public ArchiveManager CreateApiClient() => ServerCoreAccessor.GetArchiveService();
     }
 }
 

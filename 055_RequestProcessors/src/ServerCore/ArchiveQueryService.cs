@@ -14,7 +14,7 @@ namespace ServerCore
     /// <summary>Gives the request processors the event search of the server's archive.</summary>
     public class ArchiveQueryService
     {
-        public ArchiveEventFinder GetArchive() => new ArchiveEventFinder(AddressEncoder.GetArchiveService);
+        public ArchiveEventFinder GetArchive() => new ArchiveEventFinder(ServerCoreAccessor.GetArchiveService);
 
         public ArchiveEventFinder GetServerPurpose() => GetArchive();
     }

@@ -44,7 +44,7 @@ namespace ServerCore
             var queue = new DataQueue<object>(2048);
             var receiverParams = new ArchiveFramesReceiverParams(Guid.Empty, channelId, new FrameLink(channelId, from, null), null, Guid.NewGuid(), true, 1.0,
                 false, false, false, false, SearchTypes.Nearest, true);
-            using (var reader = new FrameReceiver(new FrameReceiverSource(AddressEncoder.GetArchiveService()), receiverParams, queue, 32, ArchiveTypes.Main))
+            using (var reader = new FrameReceiver(new FrameReceiverSource(ServerCoreAccessor.GetArchiveService()), receiverParams, queue, 32, ArchiveTypes.Main))
             {
                 reader.StartSendingArchiveFrames();
                 var started = false;

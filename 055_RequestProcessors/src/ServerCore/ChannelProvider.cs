@@ -16,6 +16,6 @@ namespace ServerCore
     {
         /// <summary>The channel's real-time object on this server, or null when it runs no such channel.</summary>
         public RealTimeCameraChannel GetRealTimeCameraChannel(Guid channelId, AppEnvironment.ClientData requester) =>
-            AddressEncoder.GetRealTimeCamera(channelId);
+            ServerCoreAccessor.GetRealTimeCamera(channelId);
     }
 }

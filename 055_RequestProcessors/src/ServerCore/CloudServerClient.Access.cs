@@ -14,7 +14,7 @@ namespace ServerCore
         {
             var config = configReader.GetCommonConfig();
             return Task.FromResult(authInfo != null && config != null
-                && config.GetServerVideoAnalyticsChannels(AddressEncoder.GetServerId()).Any(channel => channel.Id == camera.CameraId));
+                && config.GetServerVideoAnalyticsChannels(ServerCoreAccessor.GetServerId()).Any(channel => channel.Id == camera.CameraId));
         }
     }
 }

@@ -26,7 +26,7 @@ namespace ServerCore
     /// <summary>IEventPublisher over the running server core: the event goes to the host's events.</summary>
     internal class CoreEventPublisher : IEventPublisher
     {
-        public void Publish(CoreEvent coreEvent) => AddressEncoder.GetInstance().PublishCoreEvent(coreEvent);
+        public void Publish(CoreEvent coreEvent) => ServerCoreAccessor.GetInstance().PublishCoreEvent(coreEvent);
         public void SendEvent(CoreEvent coreEvent) => Publish(coreEvent);
         public void AddEvent(CoreEvent coreEvent) => Publish(coreEvent);
         public void PublishEvent(CoreEvent coreEvent) => Publish(coreEvent);

@@ -14,7 +14,7 @@ namespace ServerCore
     /// <summary>The server's current state (from the running core).</summary>
     public class ServerStateProvider
     {
-        public virtual ServerStates GetState() => AddressEncoder.GetServerState();
+        public virtual ServerStates GetState() => ServerCoreAccessor.GetServerState();
 
     }
 }

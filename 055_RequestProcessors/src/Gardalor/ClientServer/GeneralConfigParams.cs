@@ -21,6 +21,6 @@ namespace Gardalor.ClientServer
         public Guid Id => Config?.Id ?? Guid.Empty;
         public Guid RevId => Config?.RevId ?? Guid.Empty;
         public DateTime TimeStamp => Config?.TimeStamp ?? DateTime.MinValue;
-        public string Name => Config?.GetServer(AddressEncoder.GetServerId())?.Name;
+        public string Name => Config?.GetServer(ServerCoreAccessor.GetServerId())?.Name;
     }
 }

@@ -14,7 +14,7 @@ namespace ServerCore
 {
     /// <summary>
     /// What the request layer needs of the running server core (cameras, archive, state, settings).
-    /// The host implements it and hands it to AddressEncoder.SetCore at start.
+    /// The host implements it and hands it to ServerCoreAccessor.SetCore at start.
     /// </summary>
     public interface IServerCore
     {
@@ -50,10 +50,9 @@ namespace ServerCore
     }
 
     /// <summary>
-    /// Static access to the running server core for the request processors; the obfuscated names
-    /// are the same calls under the names some callers use.
+    /// Static access to the running server core for the request processors.
     /// </summary>
-    public static class AddressEncoder
+    public static class ServerCoreAccessor
     {
         private static IServerCore core;
 
@@ -63,7 +62,7 @@ namespace ServerCore
         public static IServerCore GetInstance() => core ?? (core = HostServerCore.TryCreate()) ?? throw new InvalidOperationException("The server core has not started.");
 
         public static RealTimeCameraChannel GetRealTimeCamera(Guid channelId) => GetInstance().GetRealTimeCamera(channelId);
-        public static bool IF3EEo43iI(Guid channelId) => GetInstance().HasRealTimeCamera(channelId);
+        public static bool HasRealTimeCamera(Guid channelId) => GetInstance().HasRealTimeCamera(channelId);
         public static ArchiveManager GetArchiveService() => GetInstance().GetArchiveService();
         public static Guid GetServerId() => GetInstance().GetServerId();
         public static ServerStates GetServerState() => GetInstance().GetServerState();
