@@ -10,7 +10,7 @@ namespace RequestProcessors
     /// </summary>
     public partial class ByteSegment : IReferencedData
     {
-        public IReferencedData CreateReferencedCopy() => CopySegment();
+        public IReferencedData CreateReferencedCopy() => ShareSegment();
 
         public void Dispose()
         {
@@ -22,7 +22,6 @@ namespace RequestProcessors
             set => SetAt(index, value);
         }
 
-        public void hE35jS7UiGs(int index, byte value) => SetAt(index, value);
 
         public byte[] Array => GetBuffer();
         public byte[] Buffer => GetBuffer();
@@ -31,12 +30,9 @@ namespace RequestProcessors
         public int Length => GetLength();
         public byte[] GetArray() => GetBuffer();
         public int GetArrayOffset() => GetOffset();
-        public byte[] deH5jI4JgjW() => GetBuffer();
-        public int GTu5jC1LPke() => GetOffset();
-        public int Mps5js1VKyL() => GetLength();
 
         /// <summary>Another reference to the same bytes.</summary>
-        public ByteSegment CopySegment() => new ByteSegment(GetBuffer(), GetOffset(), GetLength());
+        public ByteSegment ShareSegment() => new ByteSegment(GetBuffer(), GetOffset(), GetLength());
 
         /// <summary>A part of this segment (same bytes).</summary>
         public ByteSegment Slice(int offset, int length) => new ByteSegment(GetBuffer(), GetOffset() + offset, length);

@@ -14,9 +14,9 @@ namespace RequestProcessors
         {
             using (var packets = new Gardalor.ReferencedList<RtpPacket>())
             {
-                for (int i = 0; i < payload.Mps5js1VKyL();)
+                for (int i = 0; i < payload.GetLength();)
                 {
-                    int size = Math.Min(maxSize, payload.Mps5js1VKyL() - i);
+                    int size = Math.Min(maxSize, payload.GetLength() - i);
                     using (var chunk = payload.Slice(i, size))
                     using (var packet = new RtpPacket(0, true, sequenceNumber, timestamp, 0, chunk))
                         packets.Add(packet);

@@ -15,7 +15,7 @@ namespace RequestProcessors
             var position = 0;
             using (var packets = new Gardalor.ReferencedList<RtpPacket>())
             {
-                if (nal.Mps5js1VKyL() - 1 > maxSize)
+                if (nal.GetLength() - 1 > maxSize)
                 {
                     var nalHeader = nal[position++];
                     var nri = (byte)(nalHeader & 0b1110_0000);
@@ -24,7 +24,7 @@ namespace RequestProcessors
                     // (FU-A).
                     var fuIndicator = (byte)(nri | 28);
                     var marker = false;
-                    while (position < nal.Mps5js1VKyL())
+                    while (position < nal.GetLength())
                     {
                         // The buffer has 2 extra bytes for the FU indicator and FU header on top
                         // of up to maxSize bytes of NAL data.
@@ -36,23 +36,23 @@ namespace RequestProcessors
                             // the FU bytes.
                             if (position == 1)
                             {
-                                buffer.hE35jS7UiGs(offset++, fuIndicator);
-                                buffer.hE35jS7UiGs(offset++, (byte)(0b1000_0000 | nalType));
+                                buffer.SetAt(offset++, fuIndicator);
+                                buffer.SetAt(offset++, (byte)(0b1000_0000 | nalType));
                             }
-                            else if (position + maxSize >= nal.Mps5js1VKyL())
+                            else if (position + maxSize >= nal.GetLength())
                             {
-                                buffer.hE35jS7UiGs(offset++, fuIndicator);
-                                buffer.hE35jS7UiGs(offset++, (byte)(0b0100_0000 | nalType));
+                                buffer.SetAt(offset++, fuIndicator);
+                                buffer.SetAt(offset++, (byte)(0b0100_0000 | nalType));
                                 marker = markLast;
                             }
                             else
                             {
-                                buffer.hE35jS7UiGs(offset++, fuIndicator);
-                                buffer.hE35jS7UiGs(offset++, nalType);
+                                buffer.SetAt(offset++, fuIndicator);
+                                buffer.SetAt(offset++, nalType);
                             }
                             var length = maxSize;
-                            if (nal.Mps5js1VKyL() < position + maxSize) length = nal.Mps5js1VKyL() - position;
-                            Buffer.BlockCopy(nal.deH5jI4JgjW(), nal.GTu5jC1LPke() + position, buffer.deH5jI4JgjW(), buffer.GTu5jC1LPke() + offset, length);
+                            if (nal.GetLength() < position + maxSize) length = nal.GetLength() - position;
+                            Buffer.BlockCopy(nal.GetBuffer(), nal.GetOffset() + position, buffer.GetBuffer(), buffer.GetOffset() + offset, length);
                             offset += length;
                             using (var packetData = buffer.Slice(0, offset))
                             using (var packet = new RtpPacket(96, marker, sequenceNumber, timestamp, 0, packetData))

@@ -16,7 +16,7 @@ namespace RequestProcessors
             SequenceNumber = sequenceNumber;
             Timestamp = timestamp;
             Ssrc = ssrc;
-            Payload = payload.CopySegment();
+            Payload = payload.ShareSegment();
         }
         #endregion
 
@@ -56,34 +56,34 @@ namespace RequestProcessors
         {
             // The header length is fixed at 12 bytes, because no CSRC list or extension is
             // written.
-            var length = 12 + Payload.Mps5js1VKyL();
+            var length = 12 + Payload.GetLength();
             int padding = 0;
             // The extra 4 bytes are the RTSP interleaved prefix: '$' (36), the channel number, and
             // a 16-bit big-endian length.
             var buffer = allocator.WEq57bPHiKh(4 + length);
-            buffer.hE35jS7UiGs(0, (byte)36);
-            buffer.hE35jS7UiGs(1, channel);
-            buffer.hE35jS7UiGs(2, (byte)(length >> 8));
-            buffer.hE35jS7UiGs(3, (byte)length);
+            buffer.SetAt(0, (byte)36);
+            buffer.SetAt(1, channel);
+            buffer.SetAt(2, (byte)(length >> 8));
+            buffer.SetAt(3, (byte)length);
             // 128 sets RTP version 2; 160 also sets the padding bit.
-            buffer.hE35jS7UiGs(4, padding == 0 ? (byte)128 : (byte)160);
+            buffer.SetAt(4, padding == 0 ? (byte)128 : (byte)160);
             // The payload type takes the low 7 bits, and bit 7 of the same byte holds the marker.
-            buffer.hE35jS7UiGs(5, (byte)(PayloadType & 127));
-            if (Marker) buffer.hE35jS7UiGs(5, (byte)(buffer[5] | 128));
-            buffer.hE35jS7UiGs(6, (byte)(SequenceNumber >> 8));
-            buffer.hE35jS7UiGs(7, (byte)SequenceNumber);
+            buffer.SetAt(5, (byte)(PayloadType & 127));
+            if (Marker) buffer.SetAt(5, (byte)(buffer[5] | 128));
+            buffer.SetAt(6, (byte)(SequenceNumber >> 8));
+            buffer.SetAt(7, (byte)SequenceNumber);
             // Timestamp and SSRC are written big-endian. For example, 0x01020304 is written as
             // bytes 01 02 03 04.
-            buffer.hE35jS7UiGs(8, (byte)(Timestamp >> 24));
-            buffer.hE35jS7UiGs(9, (byte)(Timestamp >> 16));
-            buffer.hE35jS7UiGs(10, (byte)(Timestamp >> 8));
-            buffer.hE35jS7UiGs(11, (byte)Timestamp);
-            buffer.hE35jS7UiGs(12, (byte)(Ssrc >> 24));
-            buffer.hE35jS7UiGs(13, (byte)(Ssrc >> 16));
-            buffer.hE35jS7UiGs(14, (byte)(Ssrc >> 8));
-            buffer.hE35jS7UiGs(15, (byte)Ssrc);
-            Buffer.BlockCopy(Payload.deH5jI4JgjW(), Payload.GTu5jC1LPke(), buffer.deH5jI4JgjW(), buffer.GTu5jC1LPke() + 12 + 4, Payload.Mps5js1VKyL());
-            if (padding > 0) buffer.hE35jS7UiGs(buffer.Mps5js1VKyL() - 1, (byte)padding);
+            buffer.SetAt(8, (byte)(Timestamp >> 24));
+            buffer.SetAt(9, (byte)(Timestamp >> 16));
+            buffer.SetAt(10, (byte)(Timestamp >> 8));
+            buffer.SetAt(11, (byte)Timestamp);
+            buffer.SetAt(12, (byte)(Ssrc >> 24));
+            buffer.SetAt(13, (byte)(Ssrc >> 16));
+            buffer.SetAt(14, (byte)(Ssrc >> 8));
+            buffer.SetAt(15, (byte)Ssrc);
+            Buffer.BlockCopy(Payload.GetBuffer(), Payload.GetOffset(), buffer.GetBuffer(), buffer.GetOffset() + 12 + 4, Payload.GetLength());
+            if (padding > 0) buffer.SetAt(buffer.GetLength() - 1, (byte)padding);
             return buffer;
         }
         #endregion

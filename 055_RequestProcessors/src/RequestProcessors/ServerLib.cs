@@ -614,10 +614,10 @@ namespace RequestProcessors
 			using (ReferencedList<RequestProcessors.ByteSegment> units = new ReferencedList<RequestProcessors.ByteSegment>())
 			{
 				int start = -1;
-				byte[] buffer = segment.deH5jI4JgjW();
-				int offset = segment.GTu5jC1LPke();
+				byte[] buffer = segment.GetBuffer();
+				int offset = segment.GetOffset();
 				// Stops 3 bytes short of the end so that reading i+3 stays inside the segment.
-				int end = offset + segment.Mps5js1VKyL() - 3;
+				int end = offset + segment.GetLength() - 3;
 				for (int i = offset; i < end; i++)
 				{
 					if (buffer[i] == 0 && buffer[i + 1] == 0 && buffer[i + 2] == 0 && buffer[i + 3] == 1)
@@ -644,7 +644,7 @@ namespace RequestProcessors
 				if (start != -1)
 				{
 					// The last unit extends to the end of the segment.
-					int lastLength = offset + segment.Mps5js1VKyL() - start;
+					int lastLength = offset + segment.GetLength() - start;
 					int lastOffset = start - offset;
 					if (stripStartCode)
 					{
