@@ -21,7 +21,6 @@ namespace Logging
 
         public ByteSegment Allocate(int size) => new ByteSegment(size);
         public ByteSegment AllocArraySlice(int size) => new ByteSegment(size);
-        public ByteSegment WEq57bPHiKh(int size) => new ByteSegment(size);
         public ByteSegment Wrap(byte[] data) => new ByteSegment(data);
         public ByteSegment Take(byte[] data) => new ByteSegment(data);
     }

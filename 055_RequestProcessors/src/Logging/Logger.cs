@@ -36,7 +36,6 @@ namespace Logging
         public void Trace(string message) { if (AppServices.Logger.IsDebugEnabled()) target.Info("TRACE " + message); }
         public void Debug(string message) { if (AppServices.Logger.IsDebugEnabled()) target.Info("DEBUG " + message); }
         public void LogDebug(string message) => Debug(message);
-        public void Ycx57EqdO0J(string message) => Debug(message);
 
         public void Info(string message) => target.Info(message);
         public void Verbose(string message) => Debug(message);
@@ -61,6 +60,5 @@ namespace Logging
         public void Exception(Exception exception, string message) => Error(exception, message);
         public void WriteErrorLine(Exception exception, string message) => Error(exception, message);
         public void f9y57Vlv7Ml(Exception exception, string message) => Error(exception, message);
-        public void Ntt57u78P7q(Exception exception, string message) => Error(exception, message);
     }
 }

@@ -406,7 +406,7 @@ namespace RequestProcessors {
 		protected override void _PrepareDataForSending(DrivesInfoRequest request) {
 			List<ArchiveDriveInfo> list = new List<ArchiveDriveInfo>();
 			foreach(DriveInfo d in driveEnumerator.GetAvailableDrives()) {
-				if(DriveReadiness.utW3C2Jp5qs(d, 60000)) //если диска нет, то ничего не вернётся
+				if(DriveReadiness.IsReady(d, 60000)) //если диска нет, то ничего не вернётся
 				{
 					ArchiveDriveInfo adi = new ArchiveDriveInfo {
 						Name = d.Name,

@@ -19,7 +19,7 @@ namespace RequestProcessors
             var writer = new EventJsonWriter(channelsConfigReader);
 
             // The indexer throws if the event type's GUID is not in the catalog.
-            EventDescription description = ServerCore.AnalyticsQueryCatalog.WUj0NMvqJe().EventDescriptions[coreEvent.RawEvent.GetType().GUID];
+            EventDescription description = ServerCore.AnalyticsQueryCatalog.Instance.EventDescriptions[coreEvent.RawEvent.GetType().GUID];
 
             var context = new EventContext(coreEvent.RawEvent, coreEvent.ChannelId, coreEvent.EventCategory, eventInitiator, description);
 
@@ -160,7 +160,7 @@ namespace RequestProcessors
                                     names.Add(enumValue.ToString());
                                 }
                             }
-                            result = ServerCore.JsonHelper.IYdut7ZDsC(names.ToArray());
+                            result = ServerCore.JsonHelper.Serialize(names.ToArray());
                             break;
                         }
                     case HttpEventDataType.Unknow:
@@ -170,7 +170,7 @@ namespace RequestProcessors
                     // Primitive, Guid and DateTime values go through the JSON helper, which does
                     // its own quoting as needed.
                     default:
-                        result = ServerCore.JsonHelper.IYdut7ZDsC(value);
+                        result = ServerCore.JsonHelper.Serialize(value);
                         break;
                 }
             }

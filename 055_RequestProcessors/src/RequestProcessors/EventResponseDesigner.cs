@@ -59,7 +59,7 @@ namespace RequestProcessors
             }
             catch (Exception ex)
             {
-                AnalyticsLoggers.analyticsServerLog.Ntt57u78P7q(ex, "Error designing an answer (21C0AB3B-93BE-4287-B737-66EA0D80B5CF)");
+                AnalyticsLoggers.analyticsServerLog.Error(ex, "Error designing an answer (21C0AB3B-93BE-4287-B737-66EA0D80B5CF)");
             }
 
             return false;

@@ -69,7 +69,7 @@ namespace RequestProcessors
     /// </summary>
     internal class ArchiveServerDtoConverter : IEventConverter
     {
-        private static readonly Logging.Logger Log = ServerCore.LoggerFactory.P5eRGA8CXg("ArchiveServerEventDtoConverter");
+        private static readonly Logging.Logger Log = ServerCore.LoggerFactory.GetLogger("ArchiveServerEventDtoConverter");
         /// <summary>
         /// The assembly scan runs once, on first access, and covers only assemblies already loaded
         /// at that point.

@@ -118,7 +118,7 @@ namespace RequestProcessors
             }
             catch (Exception ex)
             {
-                LoggerFactory.P5eRGA8CXg("Watchdog").f9y57Vlv7Ml(ex, "Error occurred while stop watchdog before update server in " + ToString());
+                LoggerFactory.GetLogger("Watchdog").f9y57Vlv7Ml(ex, "Error occurred while stop watchdog before update server in " + ToString());
             }
         }
 
@@ -132,7 +132,7 @@ namespace RequestProcessors
                 }
                 catch (Exception ex)
                 {
-                    LoggerFactory.P5eRGA8CXg("Watchdog").f9y57Vlv7Ml(ex, "Error occurred while start watchdog after update server in " + ToString());
+                    LoggerFactory.GetLogger("Watchdog").f9y57Vlv7Ml(ex, "Error occurred while start watchdog after update server in " + ToString());
                 }
             });
         }
@@ -171,7 +171,7 @@ namespace RequestProcessors
         {
             string fileName = GetUpdaterPath();
             string arguments = GetUpdaterArguments();
-            ProcessStartInfo startInfo = new ProcessStartInfo(Path.Combine(AnalyticsFeatureSwitch.OxsA2qekox(), fileName))
+            ProcessStartInfo startInfo = new ProcessStartInfo(Path.Combine(AnalyticsFeatureSwitch.GetBaseDirectory(), fileName))
             {
                 Arguments = arguments,
                 FileName = fileName,
@@ -209,7 +209,7 @@ namespace RequestProcessors
 
         string GetUpdaterArguments()
         {
-            return "-sourcefolder \"" + Path.Combine(updateFolder, "New") + "\" -backupfolder \"" + Path.Combine(updateFolder, "Backup") + "\" -destinationfolder \"" + AnalyticsFeatureSwitch.OxsA2qekox() + "\" -pname \"" + Path.Combine(AnalyticsFeatureSwitch.OxsA2qekox(), UpdaterConstants.sqreHj0Bjk) + "\" " + (string.IsNullOrEmpty(updateSettings.GetCommandLineArguments()) ? string.Empty : ("-pargs \"" + updateSettings.GetCommandLineArguments() + "\"")) + " -pwait \"" + AnalyticsFeatureSwitch.GetProgramExecutablePath() + "\"";
+            return "-sourcefolder \"" + Path.Combine(updateFolder, "New") + "\" -backupfolder \"" + Path.Combine(updateFolder, "Backup") + "\" -destinationfolder \"" + AnalyticsFeatureSwitch.GetBaseDirectory() + "\" -pname \"" + Path.Combine(AnalyticsFeatureSwitch.GetBaseDirectory(), UpdaterConstants.sqreHj0Bjk) + "\" " + (string.IsNullOrEmpty(updateSettings.GetCommandLineArguments()) ? string.Empty : ("-pargs \"" + updateSettings.GetCommandLineArguments() + "\"")) + " -pwait \"" + AnalyticsFeatureSwitch.GetProgramExecutablePath() + "\"";
         }
 
         private bool SaveUpdatePacket(InstallUpdateRequest request)
@@ -228,7 +228,7 @@ namespace RequestProcessors
                     return false;
                 }
                 Directory.CreateDirectory(updateFolder);
-                if (!DirectoryHelper.TryCopyDirectory(AnalyticsFeatureSwitch.OxsA2qekox(), Path.Combine(updateFolder, "Backup")))
+                if (!DirectoryHelper.TryCopyDirectory(AnalyticsFeatureSwitch.GetBaseDirectory(), Path.Combine(updateFolder, "Backup")))
                 {
                     logger.VeK570Na9GU("Error when filling the folder with backup (" + Path.Combine(updateFolder, "Backup") + "), still continue the update");
                 }

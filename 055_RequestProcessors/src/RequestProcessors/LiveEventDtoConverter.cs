@@ -31,7 +31,7 @@ namespace RequestProcessors
                 throw new UnsupportedEventException("No DTO converter for the event type " + eventType.FullName);
             }
 
-            return ServerCore.AnalyticsQueryCatalog.WUj0NMvqJe().EventConverters[eventType].Convert(rawEvent);
+            return ServerCore.AnalyticsQueryCatalog.Instance.EventConverters[eventType].Convert(rawEvent);
         }
 
         /// <summary>
@@ -41,7 +41,7 @@ namespace RequestProcessors
         {
             var types = new List<Type>();
 
-            var tmpTypes = ServerCore.AnalyticsQueryCatalog.WUj0NMvqJe().EventConverters.Keys;
+            var tmpTypes = ServerCore.AnalyticsQueryCatalog.Instance.EventConverters.Keys;
 
             foreach (var type in tmpTypes)
             {

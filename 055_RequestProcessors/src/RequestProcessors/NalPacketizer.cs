@@ -28,7 +28,7 @@ namespace RequestProcessors
                     {
                         // The buffer has 2 extra bytes for the FU indicator and FU header on top
                         // of up to maxSize bytes of NAL data.
-                        using (var buffer = allocator.WEq57bPHiKh(maxSize + 2))
+                        using (var buffer = allocator.Allocate(maxSize + 2))
                         {
                             var offset = 0;
                             // The first fragment sets the start bit (0x80) in the FU header; the

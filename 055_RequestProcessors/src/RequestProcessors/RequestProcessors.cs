@@ -129,7 +129,7 @@ namespace RequestProcessors
       {
         ChannelId = chDef.Id,
         ChDef = chDef,
-        CameraService = AnalyticsQueryCatalog.WUj0NMvqJe().CreateCameraService(chDef),
+        CameraService = AnalyticsQueryCatalog.Instance.CreateCameraService(chDef),
         EventReceiver = new ServerEventReceiver(chDef.Id)
       };
       cameraChannel.StartEventsProcessing();

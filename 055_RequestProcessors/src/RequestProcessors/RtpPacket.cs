@@ -60,7 +60,7 @@ namespace RequestProcessors
             int padding = 0;
             // The extra 4 bytes are the RTSP interleaved prefix: '$' (36), the channel number, and
             // a 16-bit big-endian length.
-            var buffer = allocator.WEq57bPHiKh(4 + length);
+            var buffer = allocator.Allocate(4 + length);
             buffer.SetAt(0, (byte)36);
             buffer.SetAt(1, channel);
             buffer.SetAt(2, (byte)(length >> 8));

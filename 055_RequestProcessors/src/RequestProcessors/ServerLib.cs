@@ -671,11 +671,11 @@ namespace RequestProcessors
         /// <summary>
         /// Loggers are created on first use, and the creation is thread-safe.
         /// </summary>
-        private static readonly Lazy<Logging.Logger> debugLogger = new Lazy<Logging.Logger>(() => ServerCore.LoggerFactory.P5eRGA8CXg("DebugRtsp"), true);
-        private static readonly Lazy<Logging.Logger> errorLogger = new Lazy<Logging.Logger>(() => ServerCore.LoggerFactory.P5eRGA8CXg("ErrorRtsp"), true);
+        private static readonly Lazy<Logging.Logger> debugLogger = new Lazy<Logging.Logger>(() => ServerCore.LoggerFactory.GetLogger("DebugRtsp"), true);
+        private static readonly Lazy<Logging.Logger> errorLogger = new Lazy<Logging.Logger>(() => ServerCore.LoggerFactory.GetLogger("ErrorRtsp"), true);
         public static void LogDebugMessage(string message)
         {
-            debugLogger.Value.Ycx57EqdO0J(message);
+            debugLogger.Value.Debug(message);
         }
         public static void LogDebugTrace(string message)
         {
@@ -687,7 +687,7 @@ namespace RequestProcessors
         }
         public static void LogDebugError(Exception exception, string message)
         {
-            errorLogger.Value.Ycx57EqdO0J(string.Format("DebugException: {0}\r\n{1}", message, exception));
+            errorLogger.Value.Debug(string.Format("DebugException: {0}\r\n{1}", message, exception));
         }
 	}
 }

@@ -36,7 +36,6 @@ namespace ServerCore
 
         public static string GetBaseDirectory() => ProgramDirectory;
         public static string GetRootDirectory() => ProgramDirectory;
-        public static string OxsA2qekox() => ProgramDirectory;
         public static string GetProgramExecutablePath() => Path.Combine(ProgramDirectory, ProductName + ".exe");
         public static string GetProductName() => ProductName;
 

@@ -103,7 +103,6 @@ namespace ServerCore
         public static string Serialize(object value) => JsonConvert.SerializeObject(value);
         public static string Serialize(object value, bool indented) => JsonConvert.SerializeObject(value, indented ? Formatting.Indented : Formatting.None);
         public static string ToJson(object value) => Serialize(value);
-        public static string IYdut7ZDsC(object value) => Serialize(value);
         public static T Deserialize<T>(string json) => JsonConvert.DeserializeObject<T>(json);
         public static T FromJsonTo<T>(string json) => Deserialize<T>(json);
     }
@@ -118,7 +117,6 @@ namespace ServerCore
         }
 
         public static bool NoTimeOut(DriveInfo drive, int timeoutMs) => IsReady(drive, timeoutMs);
-        public static bool utW3C2Jp5qs(DriveInfo drive, int timeoutMs) => IsReady(drive, timeoutMs);
     }
 
     public enum CameraStatus

@@ -30,7 +30,6 @@ namespace ServerCore
         public static Logger CreateAndRegisterInstance(string name) => GetLogger(name);
         public static Logger CreateLoggerForCurrentClass(string name) => GetLogger(name);
         public static Logger GetCurrentLogger(string name) => GetLogger(name);
-        public static Logger P5eRGA8CXg(string name) => GetLogger(name);
         public static Logger d0TR5lCTKu() => GetLogger(MainLogName);
 
         public static void RegisterLogger(string name, string pattern) { patterns[name] = pattern; GetLogger(name); }
