@@ -223,7 +223,7 @@ namespace RequestProcessors {
 
 			if(cert?.Data != null) // Если сертификат загрузили, то достаточно использовать его описательную часть (при повторной загрузке, приходит описательная часть, с данными null)
 			{
-				return certificateService.lC05j4YfrTu(cert);
+				return certificateService.GetStoredCertificate(cert);
 			}
 			else if(cert != null && cert.Type == CertificateType.None) {
 				CertificateInfo info = cert.DefaultInfo;

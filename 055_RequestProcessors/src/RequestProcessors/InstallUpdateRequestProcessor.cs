@@ -60,7 +60,7 @@ namespace RequestProcessors
 
         public InstallUpdateRequestProcessor(RequestContext context, EventLogger events, IAuthorizator auth, IResourceSession session)
         {
-            logger = LoggerFactory.d0TR5lCTKu();
+            logger = LoggerFactory.GetMainLogger();
             updateSettings = context.CreateUpdateSettings();
             MaxSentObjects = 5;
             sendQueue = new DataQueue<object>(32, needFullDecode: false);

@@ -37,7 +37,7 @@ namespace RequestProcessors
 	        var analyticNameExists = analyticNames.ContainsKey(analyticId);
 	        if (!analyticNameExists)
 	        {
-		        LoggerFactory.tVbRvDa778($"4531F2A1-2217-4B64-AF03-E1D0711B88AF, Getting name of analytic with id {analyticId} was failed");
+		        LoggerFactory.LogError($"4531F2A1-2217-4B64-AF03-E1D0711B88AF, Getting name of analytic with id {analyticId} was failed");
 	        }
 
 	        var analyticName = analyticNameExists ? analyticNames[analyticId] : string.Empty;

@@ -123,7 +123,7 @@ namespace RequestProcessors
             {
                 // Logged once per overload, then the flag is reset so the next overload is
                 // reported again.
-                tVbRvDa778("Cloud start queue for remote analytics is overloaded. (0E5671A6-2805-4D7C-9339-3068B4896A9E)");
+                LogError("Cloud start queue for remote analytics is overloaded. (0E5671A6-2805-4D7C-9339-3068B4896A9E)");
                 AnalyticsLoggers.archiveServerLog.JKJ57BlyxgT("Cloud start queue for remote analytics is overloaded. (0E5671A6-2805-4D7C-9339-3068B4896A9E)");
                 startQueue.ClearOverloadFlag();
             }

@@ -14,6 +14,6 @@ namespace ServerCore
     public class CertificateService
     {
         /// <summary>An uploaded certificate as the settings keep it (with its data: the host's SSL reads it from there).</summary>
-        public SslCertificate lC05j4YfrTu(SslCertificate certificate) => certificate;
+        public SslCertificate GetStoredCertificate(SslCertificate certificate) => certificate;
     }
 }

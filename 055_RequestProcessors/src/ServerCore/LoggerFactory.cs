@@ -30,7 +30,7 @@ namespace ServerCore
         public static Logger CreateAndRegisterInstance(string name) => GetLogger(name);
         public static Logger CreateLoggerForCurrentClass(string name) => GetLogger(name);
         public static Logger GetCurrentLogger(string name) => GetLogger(name);
-        public static Logger d0TR5lCTKu() => GetLogger(MainLogName);
+        public static Logger GetMainLogger() => GetLogger(MainLogName);
 
         public static void RegisterLogger(string name, string pattern) { patterns[name] = pattern; GetLogger(name); }
         public static void ConfigureLog(string name, string pattern) => RegisterLogger(name, pattern);
@@ -44,7 +44,6 @@ namespace ServerCore
         public static void LogError(string message) => GetLogger(MainLogName).Error(message);
         public static void LogErr(string message) => LogError(message);
         public static void Error(string message) => LogError(message);
-        public static void tVbRvDa778(string message) => LogError(message);
 
         /// <summary>Logs an error and never throws (for use in handlers of failures).</summary>
         public static void SafeLogError(string message)
