@@ -16,6 +16,5 @@ namespace Logging
                 number++;
             return name + string.Format(suffixFormat, number);
         }
-
     }
 }

@@ -113,7 +113,7 @@ namespace RequestProcessors {
 						String.Format(ErrorMessages.CrqyW7WO0bBrPHR0EVTo.NebWOUC9VP7(), ads.DriveName, 1000));
 				}
 
-				DriveInfo di = requestContext.ea55po26sto().GetDriveInfo(ads.DriveName);
+				DriveInfo di = requestContext.GetDriveEnumerator().GetDriveInfo(ads.DriveName);
 				if(di != null) {
 					if(!di.IsReady) {
 						ApplyConfigsLogHost.applyConfigsLog.VeK570Na9GU("Application of Server Settings: It was not possible to apply the settings, " +
@@ -201,7 +201,7 @@ namespace RequestProcessors {
 
 			RemoveDeletedNetworkDrives(currentSettings.networkDrives, newSettings.networkDrives);
 
-			settingsStore.hNB5RyBOfR2(newSettings);
+			settingsStore.SaveSettings(newSettings);
 
 		}
 		#endregion
@@ -213,7 +213,7 @@ namespace RequestProcessors {
 			HashSet<string> newDrivesId = new HashSet<string>(newConfig.Select(drive => drive.DriveLetter));
 			IEnumerable<NetworkDriveSettings> driveIdToRemove = oldConfig.Where(drive => !newDrivesId.Contains(drive.DriveLetter));
 
-			DriveEnumerator ndm = requestContext.ea55po26sto();
+			DriveEnumerator ndm = requestContext.GetDriveEnumerator();
 			foreach(NetworkDriveSettings nds in driveIdToRemove) {
 				ndm.Kcp5HromU7m(nds);
 			}
@@ -394,7 +394,7 @@ namespace RequestProcessors {
 		public DrivesInfoProcessor(RequestContext requestContext, RequestContext2 accessValidator) {
 			drivesQueue = new DataQueue<List<ArchiveDriveInfo>>(1);
 
-			driveEnumerator = requestContext.ea55po26sto();
+			driveEnumerator = requestContext.GetDriveEnumerator();
 			this.accessValidator = accessValidator;
 			MaxSentObjects = 1;
 			queueReader = drivesQueue;

@@ -22,7 +22,6 @@ namespace RequestProcessors
             set => SetAt(index, value);
         }
 
-
         public byte[] Array => GetBuffer();
         public byte[] Buffer => GetBuffer();
         public int Offset => GetOffset();

@@ -33,7 +33,7 @@ namespace RequestProcessors
 	        // A missing analytic name is logged but does not stop sending; the report name then
 	        // starts with "_" followed by the time.
 	        var analyticId = settings.AnalystId;
-	        var analyticNames = AnalyticNameCatalog.NIr3zZ343V2(AnalyticsQueryCatalog.Instance);
+	        var analyticNames = AnalyticNameCatalog.GetAnalyticNames(AnalyticsQueryCatalog.Instance);
 	        var analyticNameExists = analyticNames.ContainsKey(analyticId);
 	        if (!analyticNameExists)
 	        {

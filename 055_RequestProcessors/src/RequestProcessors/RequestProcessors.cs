@@ -40,7 +40,7 @@ namespace RequestProcessors
       var buffer = new byte[header.Length + count];
       Buffer.BlockCopy(header, 0, buffer, 0, header.Length);
       Buffer.BlockCopy(data, offset, buffer, header.Length, count);
-      stream.dmf5HlIhDE2(buffer, 0, buffer.Length, false);
+      stream.Write(buffer, 0, buffer.Length, false);
     }
 
     public override string ToString()
@@ -297,7 +297,7 @@ namespace RequestProcessors
         soundAttached = true;
 
         var camera = ServerCoreAccessor.GetRealTimeCamera(request.ChannelId);
-        if (requestValidator.tf757OH2yE2(request, ClientData) && soundAttachCount <= 0)
+        if (requestValidator.CanSendSoundFrames(request, ClientData) && soundAttachCount <= 0)
         {
           var streamType = request.StreamType.ToSoundChannelStreamType();
           camera.AttachFrameQueue(streamType, queueId, queue);

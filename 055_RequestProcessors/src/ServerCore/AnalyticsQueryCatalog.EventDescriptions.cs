@@ -33,7 +33,6 @@ namespace ServerCore
             }
         }
 
-
         public Dictionary<Guid, EventDescription> DescriptionMap => EventDescriptions;
 
         private static string GetEventName(Type eventType)

@@ -21,7 +21,5 @@ namespace ServerCore
     public static class AnalyticNameCatalog
     {
         public static Dictionary<Guid, string> GetAnalyticNames(AnalyticsQueryCatalog catalog) => catalog.ReportAnalytics.ToDictionary(a => a.Key, a => a.Value);
-
-        public static Dictionary<Guid, string> NIr3zZ343V2(AnalyticsQueryCatalog catalog) => GetAnalyticNames(catalog);
     }
 }

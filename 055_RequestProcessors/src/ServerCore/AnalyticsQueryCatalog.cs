@@ -10,7 +10,6 @@ namespace ServerCore
     {
         public static readonly AnalyticsQueryCatalog Instance = new AnalyticsQueryCatalog();
 
-
         /// <summary>The server's loaded plug-ins by id (045's loader adds each one it registers).</summary>
         public System.Collections.Concurrent.ConcurrentDictionary<Guid, Gardalor.PluginHosting.LoadedPlugin> PluginsInfo { get; } =
             new System.Collections.Concurrent.ConcurrentDictionary<Guid, Gardalor.PluginHosting.LoadedPlugin>();

@@ -27,7 +27,7 @@ namespace ServerCore
         public ServerSettings GetSettings() => ServerCoreAccessor.GetServerSettings();
 
         /// <summary>Saves and applies new server settings (the host's server restarts with them).</summary>
-        public void hNB5RyBOfR2(ServerSettings settings) => AppServices.ConfigLockHelper.SetSettings(settings);
+        public void SaveSettings(ServerSettings settings) => AppServices.ConfigLockHelper.SetSettings(settings);
 
         /// <summary>The running server's archive.</summary>
         public ArchiveManager GetArchiveManager() => ServerCoreAccessor.GetArchiveService();

@@ -45,6 +45,5 @@ namespace RequestProcessors
             using (var image = Image.FromStream(stream))
                 return new Bitmap(image, width, height);
         }
-
     }
 }

@@ -29,7 +29,6 @@ namespace ServerCore
                 .ToList();
         }
 
-
         /// <summary>The drive that holds the path.</summary>
         public DriveInfo GetDriveInfo(string path)
         {
@@ -50,7 +49,6 @@ namespace ServerCore
             Directory.CreateDirectory(path);
             return GetDriveInfo(path);
         }
-
 
         public void Kcp5HromU7m(NetworkDriveSettings drive)
         {

@@ -22,7 +22,6 @@ namespace ServerCore
                 callback?.Invoke();
             }
         }
-
     }
 
     /// <summary>

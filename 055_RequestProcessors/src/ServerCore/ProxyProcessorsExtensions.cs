@@ -32,7 +32,6 @@ namespace ServerCore
         /// <summary>Releases a camera service made for one request.</summary>
         public static void ReleaseCameraService(this object cameraService) => (cameraService as IDisposable)?.Dispose();
 
-
         public static ResponseStream CreateResponseStream(this RequestConnection connection, MethodResultType resultType, int timeoutSeconds, int flags) =>
             connection.CreateResponseStream(resultType.ToString(), timeoutSeconds, flags);
 

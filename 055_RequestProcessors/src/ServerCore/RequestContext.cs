@@ -32,7 +32,6 @@ namespace ServerCore
         public PerformanceCounterHub GetPerformanceCounterHub() => new PerformanceCounterHub();
         public SystemDeviceInfo GetSystemDeviceInfo() => new SystemDeviceInfo();
         public DriveEnumerator GetDriveEnumerator() => new DriveEnumerator();
-        public DriveEnumerator ea55po26sto() => GetDriveEnumerator();
 
         /// <summary>The context of the running operation: its output writers.</summary>
         public RequestOperationContext ItsOperationContext() => new RequestOperationContext();

@@ -82,8 +82,6 @@ namespace ServerCore
             return authorizator.AuthenticateSuperUser(request?.AuthInfo) || (user?.Group != null && user.Group.CanTransmitSound);
         }
 
-        public bool tf757OH2yE2(ServerRequest request, ClientData clientData) => CanSendSoundFrames(request, clientData);
-
         /// <summary>The group may view the channel (live).</summary>
         public bool HasConcreteUserObjectPermission(UserGroup group, Guid channelId, ClientConnectionRequest connection)
         {

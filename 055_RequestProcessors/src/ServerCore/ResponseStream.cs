@@ -57,8 +57,6 @@ namespace ServerCore
             }
         }
 
-        public bool dmf5HlIhDE2(byte[] data, int offset, int count, bool flush) => Write(data, offset, count, flush);
-
         public void Dispose()
         {
             if (!broken)

@@ -15,6 +15,5 @@ namespace ServerCore
     public class ServerStateProvider
     {
         public virtual ServerStates GetState() => ServerCoreAccessor.GetServerState();
-
     }
 }
