@@ -56,7 +56,7 @@ namespace RequestProcessors
                 }
             }
 
-            SoundCodecFactory factory = AnalyticsQueryCatalog.Instance.GchHIPXelM[chDef.DevTypeId].SpeakerCodecFactory;
+            SoundCodecFactory factory = AnalyticsQueryCatalog.Instance.DeviceTypes[chDef.DevTypeId].SpeakerCodecFactory;
             lock (factory)
             {
                 bool found;

@@ -7,8 +7,6 @@ namespace ServerCore
     public partial class AnalyticsQueryCatalog
     {
         public ConcurrentDictionary<Guid, Logging.DeviceTypeDescriptor> DeviceTypes { get; } = new ConcurrentDictionary<Guid, Logging.DeviceTypeDescriptor>();
-
-        public ConcurrentDictionary<Guid, Logging.DeviceTypeDescriptor> GchHIPXelM => DeviceTypes;
     }
 }
 
