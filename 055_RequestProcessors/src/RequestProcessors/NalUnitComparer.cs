@@ -24,9 +24,9 @@ namespace RequestProcessors
         }
 
         /// <summary>Bytes that carry base64 text, decoded (as a frame buffer).</summary>
-        public static IPixelBuffer DecodeBase64(byte[] base64Text) => XcwXeIUsJF(Convert.FromBase64String(Encoding.ASCII.GetString(base64Text)));
+        public static IPixelBuffer DecodeBase64(byte[] base64Text) => WrapBytes(Convert.FromBase64String(Encoding.ASCII.GetString(base64Text)));
 
-        public static IPixelBuffer XcwXeIUsJF(byte[] data) => new ByteBuffer(data, 0, data.Length);
+        public static IPixelBuffer WrapBytes(byte[] data) => new ByteBuffer(data, 0, data.Length);
 
         /// <summary>Undecoded frame bytes as a pixel buffer (width and height unknown: 0).</summary>
         private sealed class ByteBuffer : IPixelBuffer

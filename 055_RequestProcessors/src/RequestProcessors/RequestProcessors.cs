@@ -395,7 +395,7 @@ namespace RequestProcessors
 
       if (!frameQueue.HasData && !soundAttached && TimeHelper.NjUMWYKPNM(ref lastEmptyFrameTick, 2000))
       {
-        frameQueue.Enqueue(new FrameRef(RawFrameWrapper.CreateFromRawFrame(new RawMJPEGFrame { UndecodedRefData = NalUnitComparer.XcwXeIUsJF(new byte[0]) }), this.request.ChannelId));
+        frameQueue.Enqueue(new FrameRef(RawFrameWrapper.CreateFromRawFrame(new RawMJPEGFrame { UndecodedRefData = NalUnitComparer.WrapBytes(new byte[0]) }), this.request.ChannelId));
       }
     }
 

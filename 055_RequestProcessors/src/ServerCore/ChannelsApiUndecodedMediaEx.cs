@@ -18,7 +18,7 @@ namespace ServerCore
 
         public ChannelsApiUndecodedMediaEx(RequestProcessors.DataChunk<byte> chunk)
         {
-            bytes = RequestProcessors.NalUnitComparer.XcwXeIUsJF(chunk.CollectData());
+            bytes = RequestProcessors.NalUnitComparer.WrapBytes(chunk.CollectData());
         }
 
         public int GetWidth() => bytes.GetWidth();

@@ -20,7 +20,7 @@ namespace ServerCore
         public Gardalor.Common.IPixelBuffer TranscodeSound(FrameRef frame, FrameEncodingFormats outputFormat)
         {
             var data = outputFormat == FrameEncodingFormats.G711U ? encoder.Encode(frame) : null;
-            return data == null ? null : RequestProcessors.NalUnitComparer.XcwXeIUsJF(System.Linq.Enumerable.ToArray(data));
+            return data == null ? null : RequestProcessors.NalUnitComparer.WrapBytes(System.Linq.Enumerable.ToArray(data));
         }
 
         public void Dispose()
