@@ -1,4 +1,4 @@
-// Gaps of 021's scheduled report: the archive's event search and the system configuration under the
+// For 021's scheduled report: the archive's event search and the system configuration under the
 // names the report calls (as 051 names them), the work intervals of a day, the report file name.
 global using ArchiveQueryService = Gardalor.Common.IArchiveService;
 global using ArchiveQuery = Gardalor.Common.FindSpecialEventsRequest;

@@ -1,4 +1,4 @@
-// Gap types of 023 (defined nowhere else): the contracts its services are bound to, written from
+// Types of 023 (defined nowhere else): the contracts its services are bound to, written from
 // the members the implementations of this part define and their callers use.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Gap types of 023 (defined nowhere else): what the client's cloud sign-in and config merge
+// Types of 023 (defined nowhere else): what the client's cloud sign-in and config merge
 // (CloudConnectionService, CloudConfigMerger) are bound to, written from their calls. The client
 // host gives the user context and the server config client (ServerClientFactory).
 using System;

@@ -1,4 +1,4 @@
-// Gap types of 023 (defined nowhere else): the worker marker, the module logger and the byte
+// Types of 023 (defined nowhere else): the worker marker, the module logger and the byte
 // serializer its peer messages go through, written from the members this part calls.
 using System;
 using System.IO;

@@ -1,4 +1,4 @@
-// Gap types of 023 (defined nowhere else): the HTTP and JSON helpers of the cloud request client,
+// Types of 023 (defined nowhere else): the HTTP and JSON helpers of the cloud request client,
 // kept under the names its calls use.
 using System;
 using System.Net;

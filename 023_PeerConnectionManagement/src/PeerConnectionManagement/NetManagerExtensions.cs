@@ -1,4 +1,4 @@
-// Gap members of 023: the socket and the packet layer of a LiteNetLib NetManager as this part
+// Extension members of 023: the socket and the packet layer of a LiteNetLib NetManager as this part
 // reads and sets them (LiteNetLib 2.x keeps both in fields of its base class).
 using System.Net.Sockets;
 using System.Reflection;

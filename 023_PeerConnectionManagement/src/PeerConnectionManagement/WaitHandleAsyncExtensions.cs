@@ -1,4 +1,4 @@
-// Gap member of 023: an awaitable WaitOne (055 keeps the same one as ServerCore.WaitHandleExtensions).
+// An awaitable WaitOne (055 keeps the same one as ServerCore.WaitHandleExtensions).
 using System.Threading;
 using System.Threading.Tasks;
 

@@ -1,4 +1,4 @@
-// Gap types of 023 (defined nowhere else): the cloud data classes and the peer contracts,
+// Types of 023 (defined nowhere else): the cloud data classes and the peer contracts,
 // written from the members this part reads and calls.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Gap types of 023 (defined nowhere else): the request side of a peer link on the server. A
+// Types of 023 (defined nowhere else): the request side of a peer link on the server. A
 // client's InitializeRequestPeerMessage starts a worker that hands the request to the server's
 // message handler and sends the answer back on the request's channel. Written from the calls of
 // PeerConnectionManager.

@@ -1,4 +1,4 @@
-// Gap types of 023 (defined nowhere else): the WebSocket client the signal-server session runs on,
+// Types of 023 (defined nowhere else): the WebSocket client the signal-server session runs on,
 // written from the members this part calls, over System.Net.WebSockets.ClientWebSocket.
 using System;
 using System.Collections.Generic;

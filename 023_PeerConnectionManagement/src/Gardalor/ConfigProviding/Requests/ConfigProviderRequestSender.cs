@@ -1,4 +1,4 @@
-// Gap of 023 (the config provider's request client is written nowhere): the config requests the
+// The config provider's request client (written nowhere else): the config requests the
 // cloud sync sends to the main server. The server process answers them from its own config when the
 // main server is this server; a config provider service for other servers exists in no part.
 using System;
