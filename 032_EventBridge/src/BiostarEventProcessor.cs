@@ -3,9 +3,9 @@ using Gardalor.RealTimeFrameProviding;
 using Gardalor.Action_;
 using FPuwtrlniVJtOi8EbWOB;
 using G4EFVDJVMq4VsLsUOiIq;
-using q79Qc35TYxDWjap76FV4 = BioStar.Rest.Models.EventReceiver;
-using TFLufS5TbP0ybfeI6fbX = BioStar.Rest.Models.Event;
-using OCvUKUJVKdOIOq1UGVwb = Gardalor.Common.ContextPair;
+using EventReceiver = BioStar.Rest.Models.EventReceiver;
+using Event = BioStar.Rest.Models.Event;
+using ContextPair = Gardalor.Common.ContextPair;
 using Torvinix.Biostar2;
 using Torvinix.Biostar2.Settings;
 using Torvinix.Biostar2.Settings.ChannelSettings;
@@ -18,7 +18,7 @@ namespace EventBridge
     [FoFRbcJuY4LSEgsUkZLF]
     internal class BiostarEventProcessor : EventProcessor
     {
-        private q79Qc35TYxDWjap76FV4 _eventHandler;
+        private EventReceiver _eventHandler;
         private BiostarChannelSettings _consumerSettings;
         private bool _initialized;
 
@@ -30,11 +30,11 @@ namespace EventBridge
         /// As async void, exceptions must be caught inside this method, because the caller cannot
         /// observe them.
         /// </summary>
-        public override async void Initialize(OCvUKUJVKdOIOq1UGVwb a)
+        public override async void Initialize(ContextPair a)
         {
             if (!(a.First != null && a.Second != null))
             {
-                f14NlP5abNcvNrxaO0KO.smb5ayypjQA().JKJ57BlyxgT("An error occured while initialize Biostar plugin. Empty configuration..");
+                PluginLog.GetLog().JKJ57BlyxgT("An error occured while initialize Biostar plugin. Empty configuration..");
                 return;
             }
 
@@ -52,25 +52,25 @@ namespace EventBridge
                 _eventReceiver = new RawEventForwarder(GenerateEvent, _consumerSettings.EventReceivingSettings);
                 // This awaits a shared connection for these general settings. Cancelling the token
                 // from Dispose ends the wait with OperationCanceledException.
-                _eventHandler = await diNTjao37e074qFM69Dr<q79Qc35TYxDWjap76FV4, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.Rhvo34lelNT(generalSettings, _initializeTaskCancellationToken.Token);
+                _eventHandler = await diNTjao37e074qFM69Dr<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.Rhvo34lelNT(generalSettings, _initializeTaskCancellationToken.Token);
 
                 // The handler is subscribed only after the forwarder exists, so events never reach
                 // a null forwarder.
                 _eventHandler.Received += OnEventReceived;
                 
-                f14NlP5abNcvNrxaO0KO.smb5ayypjQA().VeK570Na9GU($"Torvinix.Biostar event processor initialized. Current number of active consumers = {diNTjao37e074qFM69Dr<q79Qc35TYxDWjap76FV4, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
+                PluginLog.GetLog().VeK570Na9GU($"Torvinix.Biostar event processor initialized. Current number of active consumers = {diNTjao37e074qFM69Dr<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
             }
             catch (OperationCanceledException operationCanceledException)
             {
-                f14NlP5abNcvNrxaO0KO.smb5ayypjQA().Ntt57u78P7q(operationCanceledException, "Biostar plugin was stopped while trying to initialize");
+                PluginLog.GetLog().Ntt57u78P7q(operationCanceledException, "Biostar plugin was stopped while trying to initialize");
             }
             catch (Exception exception)
             {
-                f14NlP5abNcvNrxaO0KO.smb5ayypjQA().f9y57Vlv7Ml(exception, "An error occured while initializing Biostar plugin");
+                PluginLog.GetLog().f9y57Vlv7Ml(exception, "An error occured while initializing Biostar plugin");
             }
         }
 
-        public override OCvUKUJVKdOIOq1UGVwb SetSettings(OCvUKUJVKdOIOq1UGVwb a)
+        public override ContextPair SetSettings(ContextPair a)
         {
             throw new NotImplementedException("SetSettings moved to IEventProcessorConfigurator");
         }
@@ -87,17 +87,17 @@ namespace EventBridge
             // Cancelling first stops an initialization that is still pending.
             _initializeTaskCancellationToken?.Cancel();
 
-            diNTjao37e074qFM69Dr<q79Qc35TYxDWjap76FV4, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.fkPo3jQ5NH0();
+            diNTjao37e074qFM69Dr<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.fkPo3jQ5NH0();
             // This is null when initialization was cancelled or failed, and then there is no
             // subscription to remove.
             if (_eventHandler != null)
             {
                 _eventHandler.Received -= OnEventReceived;
-                f14NlP5abNcvNrxaO0KO.smb5ayypjQA().Ycx57EqdO0J($"Torvinix.Biostar stopped event processor. Current number of active consumers = {diNTjao37e074qFM69Dr<q79Qc35TYxDWjap76FV4, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
+                PluginLog.GetLog().Ycx57EqdO0J($"Torvinix.Biostar stopped event processor. Current number of active consumers = {diNTjao37e074qFM69Dr<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
             }
         }
 
-        private void OnEventReceived(object a, TFLufS5TbP0ybfeI6fbX b)
+        private void OnEventReceived(object a, Event b)
         {
             _eventReceiver.ForwardEvent(b);
         }

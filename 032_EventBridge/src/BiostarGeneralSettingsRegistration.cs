@@ -1,5 +1,5 @@
 using Torvinix.Biostar2.Settings;
-using q79Qc35TYxDWjap76FV4 = BioStar.Rest.Models.EventReceiver;
+using EventReceiver = BioStar.Rest.Models.EventReceiver;
 
 namespace EventBridge
 {
@@ -7,7 +7,7 @@ namespace EventBridge
     /// Binds the shared registry to this loader, and the processor uses it to obtain and count
     /// consumers.
     /// </summary>
-    internal class BiostarGeneralSettingsRegistration : FPuwtrlniVJtOi8EbWOB.diNTjao37e074qFM69Dr<q79Qc35TYxDWjap76FV4, BiostarGeneralSettings, BiostarGeneralSettingsLoader>
+    internal class BiostarGeneralSettingsRegistration : FPuwtrlniVJtOi8EbWOB.diNTjao37e074qFM69Dr<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>
     {
     }
 }

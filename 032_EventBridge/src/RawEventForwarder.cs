@@ -2,11 +2,11 @@ using System;
 using System.Linq;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Action_;
-using TFLufS5TbP0ybfeI6fbX = BioStar.Rest.Models.Event;
-using vVaLbY5QTIZv2SeLtWeE = BioStar.Rest.Models.EventType;
-using G5b56y5Qvsgq9tChPkau = BioStar.Rest.Models.Door;
-using BjmJkD5QoxNIcijOD6NW = BioStar.Rest.Models.Device;
-using QuEG4k5QH189W3vv8sMq = BioStar.Rest.Models.User;
+using Event = BioStar.Rest.Models.Event;
+using EventType = BioStar.Rest.Models.EventType;
+using Door = BioStar.Rest.Models.Door;
+using Device = BioStar.Rest.Models.Device;
+using User = BioStar.Rest.Models.User;
 using Torvinix.Biostar2;
 using Torvinix.Biostar2.Settings.ChannelSettings;
 
@@ -30,7 +30,7 @@ namespace EventBridge
         /// <summary>
         /// Events rejected by the filter return without any raw event being raised.
         /// </summary>
-        public void ForwardEvent(TFLufS5TbP0ybfeI6fbX a)
+        public void ForwardEvent(Event a)
         {
             if (!ShouldForward(a))
             {
@@ -38,12 +38,12 @@ namespace EventBridge
             }
 
             var empty = string.Empty;
-            vVaLbY5QTIZv2SeLtWeE eventTypeId = a.EventTypeId;
+            EventType eventTypeId = a.EventTypeId;
             // Only the first door is copied into the raw event, even when the filter matched on a
             // later door in the list.
-            G5b56y5Qvsgq9tChPkau obj = a.DoorIdList?.FirstOrDefault();
-            BjmJkD5QoxNIcijOD6NW deviceId = a.DeviceId;
-            QuEG4k5QH189W3vv8sMq userIdentifier = a.UserIdentifier;
+            Door obj = a.DoorIdList?.FirstOrDefault();
+            Device deviceId = a.DeviceId;
+            User userIdentifier = a.UserIdentifier;
 
             // int.Parse throws on a non-numeric event type code, and nothing here catches it.
             // Missing device, door, user or group fields become empty strings rather than null.
@@ -70,7 +70,7 @@ namespace EventBridge
             _eventAction(biostarRawEvent, false);
         }
 
-        private bool ShouldForward(TFLufS5TbP0ybfeI6fbX a)
+        private bool ShouldForward(Event a)
         {
             // An event with neither doors nor a device can never match a filter, so it is dropped
             // even when filtering is off.

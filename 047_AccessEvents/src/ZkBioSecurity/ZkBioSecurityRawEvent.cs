@@ -4,7 +4,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Text;
 using ZkBioSecurity.Common.Events;
-using Jt75gKJMjlaDmZf2Rrr2 = Gardalor.Common.TextCollection;
+using TextCollection = Gardalor.Common.TextCollection;
 using LocalizedStrings = t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.EoUUOhqF8uGywp2bSArW;
 
 namespace ZkBioSecurity;
@@ -95,7 +95,7 @@ public class ZkBioSecurityRawEvent : RawEvent
     [EventFieldLocalizedName("Plugins.Integration.ZkBioSecurity.Events.EventType")]
     public int EventType;
 
-    public override Jt75gKJMjlaDmZf2Rrr2 GetDescription(IToStringConverter converter)
+    public override TextCollection GetDescription(IToStringConverter converter)
 	{
 		string value = GetEventDescription();
 		string value2 = GetEventDetailsString();
@@ -105,7 +105,7 @@ public class ZkBioSecurityRawEvent : RawEvent
 		{
 			stringBuilder.AppendLine(value2);
 		}
-		return new Jt75gKJMjlaDmZf2Rrr2(stringBuilder.ToString());
+		return new TextCollection(stringBuilder.ToString());
 	}
 
     private string GetEventDescription()

@@ -5,10 +5,10 @@ namespace EventBridge
     /// <summary>
     /// The event processor's log: the BioStar plug-in's named log.
     /// </summary>
-    internal static class f14NlP5abNcvNrxaO0KO
+    internal static class PluginLog
     {
         private static readonly G66krxJEfKt2cnMCrSS6 Log = new G66krxJEfKt2cnMCrSS6("Torvinix.Biostar2");
 
-        public static G66krxJEfKt2cnMCrSS6 smb5ayypjQA() => Log;
+        public static G66krxJEfKt2cnMCrSS6 GetLog() => Log;
     }
 }
