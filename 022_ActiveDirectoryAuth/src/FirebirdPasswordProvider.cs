@@ -19,7 +19,7 @@ namespace ActiveDirectoryAuth
         /// </summary>
         private readonly Regex passwordRegex = new Regex(@"ISC_PASSWORD=""(?<password>.*)""");
 
-        public bool YE25HyEof4D(out string x)
+        public bool TryGetPassword(out string x)
         {
             // On every false return, the out value is an empty string.
             x = string.Empty;

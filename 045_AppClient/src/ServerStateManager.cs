@@ -37,7 +37,7 @@ namespace App.Client
     public override void SetServerState(Gardalor.ServerStates state) {
       lock (syncRoot) {
         serverState = state;
-        serverConfigProvider.fiO5SrgOqaR().fxSAdxALxEW(serverState);
+        serverConfigProvider.GetStatePublisher().PublishState(serverState);
       }
     }
     

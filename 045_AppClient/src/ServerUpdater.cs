@@ -220,7 +220,7 @@ namespace App.Client
 
     public Gardalor.ServerUpdate.ServerUpdateInfo GetUpdateInfo() {
       try {
-        var serverInfo = serverInfoGetter.dZZ5SDOG17G();
+        var serverInfo = serverInfoGetter.GetServerStatusInfo();
         lock (syncRoot) {
           downloadedVersion = GetDownloadedVersion();
           revertVersion = GetRevertVersion();
@@ -300,7 +300,7 @@ namespace App.Client
           return ServerEditions.Free;
         }
 
-        var serverInfo = serverInfoGetter.dZZ5SDOG17G();
+        var serverInfo = serverInfoGetter.GetServerStatusInfo();
         var productEdition = serverInfo.LicenseParameters.ProductEdition;
         if (productEdition == ProductEditions.FegUsbExtended || productEdition == ProductEditions.InterSystemUsrStandart) {
           return ServerEditions.Express;

@@ -50,7 +50,7 @@ namespace App.Client
       if (IsShutdownStarted() == true) {
         status = BeepPlayer.ServerStatus.ShutdownStarted;
       }
-      else if (AppServices.ServerErrorChecker.zgN3ehPAM0e(serverInfoGetter.dZZ5SDOG17G()) == true) {
+      else if (AppServices.ServerErrorChecker.IsErrorState(serverInfoGetter.GetServerStatusInfo()) == true) {
         status = BeepPlayer.ServerStatus.Error;
       }
       else {

@@ -80,8 +80,8 @@ namespace Tests.AnalystConfiguration
 
         public class Publisher : ServerConfigProvider, IServerStatePublisher
         {
-            public IServerStatePublisher fiO5SrgOqaR() => this;
-            public void fxSAdxALxEW(ServerStates state) { }
+            public IServerStatePublisher GetStatePublisher() => this;
+            public void PublishState(ServerStates state) { }
         }
 
         public class LiveChannels : IRtChannelsController

@@ -261,7 +261,7 @@ namespace Tests.ActiveDirectoryAuth
                 Assert.Equal("s3cret", password);
 
                 Environment.SetEnvironmentVariable("DB_CONFIG", file + ".missing");
-                Assert.False(new FirebirdPasswordProvider().YE25HyEof4D(out password));
+                Assert.False(new FirebirdPasswordProvider().TryGetPassword(out password));
                 Assert.Equal(string.Empty, password);
                 Assert.Equal(Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD") != null, provider.TryGetPassword(out password));
             }

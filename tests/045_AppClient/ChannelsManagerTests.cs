@@ -36,8 +36,8 @@ namespace Tests.VideoServer
 
         public class Publisher : ServerConfigProvider, IServerStatePublisher
         {
-            public IServerStatePublisher fiO5SrgOqaR() => this;
-            public void fxSAdxALxEW(ServerStates state) { }
+            public IServerStatePublisher GetStatePublisher() => this;
+            public void PublishState(ServerStates state) { }
         }
 
         // The licence and channel services as the server's module joins them.

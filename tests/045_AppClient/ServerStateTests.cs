@@ -24,8 +24,8 @@ namespace Tests.VideoServer
         private class Publisher : ServerConfigProvider, IServerStatePublisher
         {
             public ServerStates Published;
-            public IServerStatePublisher fiO5SrgOqaR() => this;
-            public void fxSAdxALxEW(ServerStates state) => Published = state;
+            public IServerStatePublisher GetStatePublisher() => this;
+            public void PublishState(ServerStates state) => Published = state;
         }
 
         [Fact]

@@ -214,7 +214,7 @@ namespace m7PtxAxH3O98Jrwsbct
 
 	public interface PasswordProviderBase
 	{
-		bool YE25HyEof4D(out string x);
+		bool TryGetPassword(out string x);
 	}
 
 	public interface IPostContext

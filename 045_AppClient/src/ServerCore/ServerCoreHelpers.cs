@@ -26,7 +26,7 @@ namespace AppServices
   public static class ServerErrorChecker
   {
     /// <summary>True when the server's state is an error state (licence, archive, config).</summary>
-    public static bool zgN3ehPAM0e(aXDAXIdGllOaXcuGlAAu.ServerStatusInfo info) =>
+    public static bool IsErrorState(aXDAXIdGllOaXcuGlAAu.ServerStatusInfo info) =>
       info.State == ServerStates.LicenseError || info.State == ServerStates.ArchiveError || info.State == ServerStates.IncorrectConfig;
   }
 }

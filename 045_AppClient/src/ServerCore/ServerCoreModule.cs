@@ -157,9 +157,9 @@ namespace App.Client
     /// <summary>Raised with each new state (the config storage's synchronizer follows it).</summary>
     public event Action<ServerStates> Changed;
 
-    public aXDAXIdGllOaXcuGlAAu.IServerStatePublisher fiO5SrgOqaR() => this;
+    public aXDAXIdGllOaXcuGlAAu.IServerStatePublisher GetStatePublisher() => this;
 
-    public void fxSAdxALxEW(ServerStates state)
+    public void PublishState(ServerStates state)
     {
       State = state;
       Logger.Info("Server state: " + state);
@@ -403,7 +403,7 @@ namespace App.Client
 
     public bool TryGetPassword(out string password)
     {
-      if (_platform is m7PtxAxH3O98Jrwsbct.PasswordProviderBase dbConfig && dbConfig.YE25HyEof4D(out password))
+      if (_platform is m7PtxAxH3O98Jrwsbct.PasswordProviderBase dbConfig && dbConfig.TryGetPassword(out password))
         return true;
       password = Environment.GetEnvironmentVariable("GARDALOR_FIREBIRD_PASSWORD");
       return !string.IsNullOrEmpty(password);

@@ -99,7 +99,7 @@ namespace aXDAXIdGllOaXcuGlAAu
     }
 
     /// <summary>The server's info now: id, name and version, licence and state (Ok until the server runs).</summary>
-    public ServerStatusInfo dZZ5SDOG17G()
+    public ServerStatusInfo GetServerStatusInfo()
     {
       var serverId = _services.SingleServerConfigReader.TryGetServerId();
       var server = _services.SingleServerConfigReader.TryGetSingleServerConfig()?.Config?.GetServerOrNull(serverId);

@@ -1,16 +1,16 @@
 namespace aXDAXIdGllOaXcuGlAAu
 {
     /// <summary>
-    /// Gives the server-state publisher (fiO5SrgOqaR) that the state keeper tells each new server
-    /// state (fxSAdxALxEW), so the server's info reports it.
+    /// Gives the server-state publisher (GetStatePublisher) that the state keeper tells each new server
+    /// state (PublishState), so the server's info reports it.
     /// </summary>
     public interface ServerConfigProvider
     {
-        IServerStatePublisher fiO5SrgOqaR();
+        IServerStatePublisher GetStatePublisher();
     }
 
     public interface IServerStatePublisher
     {
-        void fxSAdxALxEW(Gardalor.ServerStates state);
+        void PublishState(Gardalor.ServerStates state);
     }
 }
