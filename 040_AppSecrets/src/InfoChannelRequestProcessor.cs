@@ -37,13 +37,13 @@ namespace App.Secrets
 		public Guid GetChannelId() { return _processorId; }
 		public bool IsReady() { return _requestProcessor.IsExternalClient; }
 
-		string HostHelpers.IChannelProcessor.lDu5SLnMl3w() { return _requestProcessor.CurrentRequest.AuthInfo.UserName; }
+		string HostHelpers.IChannelProcessor.GetUserName() { return _requestProcessor.CurrentRequest.AuthInfo.UserName; }
 
 		public void SubscribeEvents(SubscribeEventsRequest request) { _requestProcessor.UpdateSubscriptions(request); }
 
-		AppEnvironment.ClientData HostHelpers.IChannelProcessor.o855SXPwh6c()
+		AppEnvironment.ClientData HostHelpers.IChannelProcessor.GetClientData()
 		{ return this.ClientData; }
-		void HostHelpers.IChannelProcessor.wuZ5SIjHFHM(CoreEvent e)
+		void HostHelpers.IChannelProcessor.EnqueueEvent(CoreEvent e)
 		{ _requestProcessor.EventQueue.Enqueue(e); }
 
 		#endregion

@@ -149,7 +149,7 @@ namespace App.Secrets
             EventQueue = new Gardalor.InfoChannelEventQueue(500);
             initCompleted = new ManualResetEvent(false);
             // Fast reservation shortens keep-alives from every 5 s to every 1 s.
-            if (x.FindServer(ReplicaMode.yiQEHQmf3o())?.UseFastReservation ?? false)
+            if (x.FindServer(ReplicaMode.GetServerId())?.UseFastReservation ?? false)
                 statusIntervalMs = 1000;
         }
 
@@ -282,7 +282,7 @@ namespace App.Secrets
 
             // All system events are delivered here; OnSystemEvent filters them against the
             // client's current selection.
-            ReplicaMode.RiWula4A0S().SubscribeEvents(systemEventsSubscriberId, new Gardalor.RealTimeFrameProviding.SystemEventsSubscriber(Gardalor.SelectedItems<Guid>.CreateAll(), OnSystemEvent));
+            ReplicaMode.GetSystemEventsChannel().SubscribeEvents(systemEventsSubscriberId, new Gardalor.RealTimeFrameProviding.SystemEventsSubscriber(Gardalor.SelectedItems<Guid>.CreateAll(), OnSystemEvent));
             // This releases UpdateSubscriptions, which waits up to 10 s on this event before
             // attaching anything.
             initCompleted.Set();
@@ -356,7 +356,7 @@ namespace App.Secrets
                 // Once the list is cleared and stopped is set, later UpdateSubscriptions calls
                 // return at once.
                 subscriptions = new List<Gardalor.RealTimeFrameProviding.ChannelEventSubscription>();
-                ReplicaMode.RiWula4A0S().UnsubscribeEvents(systemEventsSubscriberId);
+                ReplicaMode.GetSystemEventsChannel().UnsubscribeEvents(systemEventsSubscriberId);
                 stopped = true;
             }
         }

@@ -18,7 +18,7 @@ namespace App.Secrets
 		{
 			// Looks up the live info channel by the id the client sent, so subscriptions only
 			// reach a channel that is currently streaming.
-			var worker = HostHelpers.WorkerRegistry.w7x3mVXK3DR(request.InfoChannelId);
+			var worker = HostHelpers.WorkerRegistry.GetWorker(request.InfoChannelId);
 			if (worker != null)
 			{
 				// The cast throws if the registered worker is not an InfoChannelRequestProcessor.

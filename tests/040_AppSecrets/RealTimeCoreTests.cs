@@ -251,7 +251,7 @@ namespace Tests.RealTimeCore
                 Assert.True(stream.Join(10000));
             }
             Assert.IsType<ObjectDisposedException>(ended);
-            Assert.Null(WorkerRegistry.w7x3mVXK3DR(request.Id));
+            Assert.Null(WorkerRegistry.GetWorker(request.Id));
         }
     }
 }

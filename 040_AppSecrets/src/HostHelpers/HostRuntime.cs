@@ -183,7 +183,7 @@ namespace HostHelpers
 		}
 
 		/// <summary>The running worker of the id, or null.</summary>
-		public static ServerWorker w7x3mVXK3DR(Guid id)
+		public static ServerWorker GetWorker(Guid id)
 		{
 			lock (Workers)
 				return Workers.TryGetValue(id, out var worker) ? worker : null;
@@ -198,13 +198,13 @@ namespace HostHelpers
 		bool IsReady();
 
 		/// <summary>The user name of the client.</summary>
-		string lDu5SLnMl3w();
+		string GetUserName();
 
 		/// <summary>The client's connection data.</summary>
-		AppEnvironment.ClientData o855SXPwh6c();
+		AppEnvironment.ClientData GetClientData();
 
 		/// <summary>Queues an event to the client.</summary>
-		void wuZ5SIjHFHM(CoreEvent e);
+		void EnqueueEvent(CoreEvent e);
 	}
 
 	/// <summary>
@@ -232,10 +232,10 @@ namespace HostHelpers
 		public static bool IsReplicaService() => false;
 
 		/// <summary>This server's id.</summary>
-		public static Guid yiQEHQmf3o() => _serverId;
+		public static Guid GetServerId() => _serverId;
 
 		/// <summary>The server's system events channel.</summary>
-		public static IRealTimeSystemEventsChannel RiWula4A0S()
+		public static IRealTimeSystemEventsChannel GetSystemEventsChannel()
 		{
 			var channel = _systemEvents?.Invoke();
 			if (channel == null)
