@@ -20,7 +20,7 @@ namespace ActiveDirectoryAuth
 
 		protected ActiveDirectoryUserLookup(AuthInfo authInfo)
 		{
-			string password = m7PtxAxH3O98Jrwsbct.t1BOUcmMRSAwoxRJcON.MU6mhy6biT(authInfo);
+			string password = m7PtxAxH3O98Jrwsbct.t1BOUcmMRSAwoxRJcON.GetPassword(authInfo);
 			ActiveDirectoryUser user = new ActiveDirectoryUser(authInfo.UserName, password);
 			userInfo = new UserDirectoryInfo(user, string.Empty);
 			using (LdapConnection connection = OpenConnection(user.Domain, user.Name, password))

@@ -12,7 +12,7 @@ namespace ActiveDirectoryAuth
         /// data must hold at least stride * height bytes of 24-bit RGB rows. For example, 640x480
         /// with stride 1920 needs 921600 bytes.
         /// </summary>
-        public Bitmap LOG5HOpljnO(int width, int height, byte[] data, int stride)
+        public Bitmap CreateBitmap(int width, int height, byte[] data, int stride)
         {
             Bitmap bitmap;
             var scan0 = IntPtr.Zero;

@@ -74,7 +74,7 @@ namespace ActiveDirectoryAuth
         {
             // Hands the tick to the context; the handler runs wherever and whenever that context
             // executes posted work.
-            _execContext.W1T5UwSmKNQ(RaiseEvent, null);
+            _execContext.Post(RaiseEvent, null);
         }
 
         public bool Enabled
@@ -331,7 +331,7 @@ namespace ActiveDirectoryAuth
 		{
 			// The time is converted to UTC first, so the Unix timestamp does not depend on the
 			// local time zone.
-			var unixTimestamp = m7PtxAxH3O98Jrwsbct.TimeConverter.m3oMQ2lXQ9(time.ToUniversalTime());
+			var unixTimestamp = m7PtxAxH3O98Jrwsbct.TimeConverter.ToUnixTimestamp(time.ToUniversalTime());
 			var processName = "date";
 			// Example: timestamp 1000 gives arguments "+%s -s @1000".
 			var arguments = "+%s -s @" + unixTimestamp.ToString();

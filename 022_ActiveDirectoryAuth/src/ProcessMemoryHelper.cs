@@ -23,7 +23,7 @@ namespace ActiveDirectoryAuth
             }
             catch (Exception ex)
             {
-                privateMemoryReporter.MK6gBDIB0a(
+                privateMemoryReporter.ReportError(
                     "Private memory read error",
                     ex,
                     "Error trying to read the value of the private memory.",

@@ -13,7 +13,7 @@ namespace ActiveDirectoryAuth
             return string.Empty;
         }
 
-        Version IVersionProvider.jnR5CTZj26b()
+        Version IVersionProvider.GetVersion()
         {
             return new Version(1, 0);
         }

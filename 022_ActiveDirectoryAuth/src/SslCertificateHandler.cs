@@ -21,7 +21,7 @@ namespace ActiveDirectoryAuth
 
         public void OnCertificate(int id, X509Certificate2 certificate)
         {
-            CloudConfig config = _configProvider.zu65MAM7qVs();
+            CloudConfig config = _configProvider.GetCloudConfig();
             // Both paths are required; if either is missing the entry is not processed and only a
             // log line records it.
             if (string.IsNullOrEmpty(config.SslCertPath)||

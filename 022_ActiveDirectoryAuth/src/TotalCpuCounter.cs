@@ -74,7 +74,7 @@ namespace ActiveDirectoryAuth
             }
             catch (Exception ex)
             {
-                errorReporter.MK6gBDIB0a(
+                errorReporter.ReportError(
                     "total cpu read error",
                     ex,
                     "Error trying to calculate the processor boot.",

@@ -52,7 +52,7 @@ namespace ActiveDirectoryAuth
                     var pendingWrite = (PendingWrite) result.AsyncState;
                     // Frame segments carry a buffer that is released here once the write is done;
                     // plain byte-array writes have none.
-                    pendingWrite.GetBuffer()?.IU5AaJDjxlh(1);
+                    pendingWrite.GetBuffer()?.Release(1);
                     _pending.Remove(pendingWrite);
                 }
 
@@ -100,7 +100,7 @@ namespace ActiveDirectoryAuth
         public override bool Send(IBufferSegment<byte> segment)
         {
             var pendingWrite = new PendingWrite(Guid.NewGuid(), (WriteFrame) segment);
-            return WriteInternal(segment.ostlnrOrL9d(), segment.xOvlnSZCl8u(), segment.PdGln63VBde(), false, pendingWrite);
+            return WriteInternal(segment.GetData(), segment.GetOffset(), segment.GetCount(), false, pendingWrite);
         }
 
         /// <summary>

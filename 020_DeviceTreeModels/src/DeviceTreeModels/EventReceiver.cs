@@ -120,7 +120,7 @@ namespace DeviceTreeModels
                 {"beginDatetime", begin ?? ""},
                 {"endDatetime", end ?? ""}
             };
-            var events = await feed.yka5BlsNUNi<EventMessage>(path, parameters, cancellationToken);
+            var events = await feed.GetListAsync<EventMessage>(path, parameters, cancellationToken);
             // Sorted by the event's timestamp so handlers see events in time order, whatever order
             // the server returns.
             return events.OrderBy(eventDto => eventDto.CJ4AiwnQvH7()).

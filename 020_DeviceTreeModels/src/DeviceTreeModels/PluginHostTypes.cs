@@ -111,7 +111,7 @@ namespace mcgOPH50WxQ2bJrSSJ6y
             _client = client;
         }
 
-        public async Task<List<T>> yka5BlsNUNi<T>(string path, Dictionary<string, string> parameters, CancellationToken cancellationToken)
+        public async Task<List<T>> GetListAsync<T>(string path, Dictionary<string, string> parameters, CancellationToken cancellationToken)
         {
             var query = new List<string>();
             foreach (var parameter in parameters)

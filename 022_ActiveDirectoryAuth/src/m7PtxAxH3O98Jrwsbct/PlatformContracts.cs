@@ -127,7 +127,7 @@ namespace m7PtxAxH3O98Jrwsbct
 	{
 		string Jpu5HQB7tw3();
 
-		Version jnR5CTZj26b();
+		Version GetVersion();
 	}
 
 	public interface IPerformanceProvider
@@ -219,7 +219,7 @@ namespace m7PtxAxH3O98Jrwsbct
 
 	public interface IPostContext
 	{
-		void W1T5UwSmKNQ(SendOrPostCallback callback, object state);
+		void Post(SendOrPostCallback callback, object state);
 	}
 
 	public interface IDispatcherHostFactory
@@ -255,7 +255,7 @@ namespace m7PtxAxH3O98Jrwsbct
 
 	public interface IBitmapFactory
 	{
-		Bitmap LOG5HOpljnO(int width, int height, byte[] data, int stride);
+		Bitmap CreateBitmap(int width, int height, byte[] data, int stride);
 	}
 
 	public interface IBufferManagerFactory
@@ -314,7 +314,7 @@ namespace m7PtxAxH3O98Jrwsbct
 
 	public interface ICloudConfigProvider
 	{
-		CloudConfig zu65MAM7qVs();
+		CloudConfig GetCloudConfig();
 	}
 }
 

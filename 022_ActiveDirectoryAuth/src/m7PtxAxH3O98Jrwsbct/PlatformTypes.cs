@@ -121,11 +121,11 @@ namespace FPuwtrlniVJtOi8EbWOB
 	/// <summary>A slice of an array: the array, the offset and the count.</summary>
 	public interface IBufferSegment<T>
 	{
-		T[] ostlnrOrL9d();
+		T[] GetData();
 
-		int xOvlnSZCl8u();
+		int GetOffset();
 
-		int PdGln63VBde();
+		int GetCount();
 	}
 
 	/// <summary>A frame's bytes queued for writing; the writer releases it when the write completes.</summary>
@@ -143,16 +143,16 @@ namespace FPuwtrlniVJtOi8EbWOB
 			this.count = count;
 		}
 
-		public byte[] ostlnrOrL9d() => data;
+		public byte[] GetData() => data;
 
-		public int xOvlnSZCl8u() => offset;
+		public int GetOffset() => offset;
 
-		public int PdGln63VBde() => count;
+		public int GetCount() => count;
 
 		public int References => references;
 
 		/// <summary>Releases the given number of references.</summary>
-		public void IU5AaJDjxlh(int count) => Interlocked.Add(ref references, -count);
+		public void Release(int count) => Interlocked.Add(ref references, -count);
 	}
 
 	public static class RangeHelper<T> where T : IComparable<T>
@@ -194,7 +194,7 @@ namespace m7PtxAxH3O98Jrwsbct
 			this.intervalMs = intervalMs;
 		}
 
-		public void MK6gBDIB0a(string key, Exception exception, string message, bool unused)
+		public void ReportError(string key, Exception exception, string message, bool unused)
 		{
 			if (Due(key))
 				logger.f9y57Vlv7Ml(exception, message);
@@ -230,13 +230,13 @@ namespace m7PtxAxH3O98Jrwsbct
 	internal static class TimeConverter
 	{
 		/// <summary>Seconds since 1970-01-01 UTC.</summary>
-		public static long m3oMQ2lXQ9(DateTime utc) => (long)(utc - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
+		public static long ToUnixTimestamp(DateTime utc) => (long)(utc - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds;
 	}
 
 	/// <summary>Gives the user's password from the credentials (kept as given).</summary>
 	internal static class t1BOUcmMRSAwoxRJcON
 	{
-		public static string MU6mhy6biT(Gardalor.AuthInfo authInfo) => authInfo.Password;
+		public static string GetPassword(Gardalor.AuthInfo authInfo) => authInfo.Password;
 	}
 
 	internal static class ServerConstants
@@ -292,7 +292,7 @@ namespace m7PtxAxH3O98Jrwsbct
 
 		protected abstract void Stop();
 
-		public void W1T5UwSmKNQ(SendOrPostCallback callback, object state) => Context.Post(callback, state);
+		public void Post(SendOrPostCallback callback, object state) => Context.Post(callback, state);
 
 		public void Dispose()
 		{

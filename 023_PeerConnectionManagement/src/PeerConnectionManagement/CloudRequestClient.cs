@@ -77,7 +77,7 @@ namespace PeerConnectionManagement
             // kept for every status.
             if (response.StatusCode == HttpStatusCode.OK)
             {
-                data = JsonHelper.NO3uCR35FN<T>(text);
+                data = JsonHelper.Deserialize<T>(text);
             }
 
             return new CloudResponse<T>(response.StatusCode, data, text);
@@ -92,7 +92,7 @@ namespace PeerConnectionManagement
             // The Authorization header is added even for EmptyCredentials. In that case it is
             // built from whatever email and password those credentials hold.
             var authorization = BasicAuthHelper.BOimw596NT(credentials.UserEmail, credentials.Password);
-            headers.vlb3kS0bBRB().Add(HttpRequestHeader.Authorization, authorization);
+            headers.GetHeaders().Add(HttpRequestHeader.Authorization, authorization);
             return headers;
         }
 
@@ -116,16 +116,16 @@ namespace PeerConnectionManagement
             switch (method)
             {
                 case HttpRequestMethod.Get:
-                    response = await headers.usG3kFcVuSv(route, token);
+                    response = await headers.GetAsync(route, token);
                     break;
                 case HttpRequestMethod.Put:
-                    response = await headers.BhH3kVJfAnQ(route, content, token);
+                    response = await headers.PutAsync(route, content, token);
                     break;
                 case HttpRequestMethod.Post:
-                    response = await headers.vBk3kEsFhT2(route, content, token);
+                    response = await headers.PostAsync(route, content, token);
                     break;
                 case HttpRequestMethod.Options:
-                    response = await headers.hyH3kpMedjj(route, token);
+                    response = await headers.OptionsAsync(route, token);
                     break;
             }
 

@@ -1,5 +1,5 @@
 // Types of 023 (defined nowhere else): the HTTP and JSON helpers of the cloud request client,
-// kept under the names its calls use.
+// written for its calls.
 using System;
 using System.Net;
 using System.Net.Http;
@@ -18,31 +18,31 @@ namespace PeerConnectionManagement
 		private readonly WebHeaderCollection _headers = new WebHeaderCollection();
 
 		/// <summary>The headers.</summary>
-		public WebHeaderCollection vlb3kS0bBRB()
+		public WebHeaderCollection GetHeaders()
 		{
 			return _headers;
 		}
 
 		/// <summary>GET.</summary>
-		public Task<HttpResponseMessage> usG3kFcVuSv(string route, CancellationToken token)
+		public Task<HttpResponseMessage> GetAsync(string route, CancellationToken token)
 		{
 			return Send(new HttpRequestMessage(HttpMethod.Get, route), token);
 		}
 
 		/// <summary>PUT.</summary>
-		public Task<HttpResponseMessage> BhH3kVJfAnQ(string route, HttpContent content, CancellationToken token)
+		public Task<HttpResponseMessage> PutAsync(string route, HttpContent content, CancellationToken token)
 		{
 			return Send(new HttpRequestMessage(HttpMethod.Put, route) { Content = content }, token);
 		}
 
 		/// <summary>POST.</summary>
-		public Task<HttpResponseMessage> vBk3kEsFhT2(string route, HttpContent content, CancellationToken token)
+		public Task<HttpResponseMessage> PostAsync(string route, HttpContent content, CancellationToken token)
 		{
 			return Send(new HttpRequestMessage(HttpMethod.Post, route) { Content = content }, token);
 		}
 
 		/// <summary>OPTIONS.</summary>
-		public Task<HttpResponseMessage> hyH3kpMedjj(string route, CancellationToken token)
+		public Task<HttpResponseMessage> OptionsAsync(string route, CancellationToken token)
 		{
 			return Send(new HttpRequestMessage(HttpMethod.Options, route), token);
 		}
@@ -67,7 +67,7 @@ namespace PeerConnectionManagement
 	internal static class JsonHelper
 	{
 		/// <summary>Reads JSON.</summary>
-		public static T NO3uCR35FN<T>(string text)
+		public static T Deserialize<T>(string text)
 		{
 			return Newtonsoft.Json.JsonConvert.DeserializeObject<T>(text);
 		}
