@@ -13,7 +13,7 @@ namespace ActivityReporting
 		/// </summary>
 		public Guid Id => new Guid("b054aba2-7301-4fed-880b-edbb64a5c882");
 
-		public string Name => SdkResources.Texts.PluginTexts.YlCvHzihHvj();
+		public string Name => SdkResources.Texts.PluginTexts.PluginName();
 
 		public string Manufacturer => "Macroscop SDK";
 

@@ -49,7 +49,7 @@ namespace ActivityReporting
 			OccupancyRequest request = new OccupancyRequest(startTimeUtc, endTimeUtc, zones);
 			// The file name is built before rendering, so it is already set if the report
 			// succeeds.
-			string fileName = SdkServices.ReportFileNamer.Tx9oJOjmqiC(settings, SdkResources.Texts.PluginTexts.YlCvHzihHvj());
+			string fileName = SdkServices.ReportFileNamer.GetFileName(settings, SdkResources.Texts.PluginTexts.PluginName());
 			List<RawChannelInfo> rawChannels = archive.pNJ5KqWDa5a(null);
 			byte[] excelBytes = await RenderExcelAsync(request, archive, settings, rawChannels, cancellationToken);
 			// Rendering can end normally even after cancellation has been requested, so the token

@@ -85,7 +85,7 @@ namespace SdkServices
     internal static class ReportFileNamer
     {
         /// <summary>The report's file: the plug-in's name and the report period, local time.</summary>
-        public static string Tx9oJOjmqiC(IScheduledReportSettings settings, string name) =>
+        public static string GetFileName(IScheduledReportSettings settings, string name) =>
             $"{name} {settings.Period.StartTimeUtc.ToLocalTime():yyyy-MM-dd HH-mm} - {settings.Period.EndTimeUtc.ToLocalTime():yyyy-MM-dd HH-mm}.xlsx";
     }
 }

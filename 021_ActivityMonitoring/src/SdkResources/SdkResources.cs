@@ -9,9 +9,9 @@ namespace SdkResources
     {
         internal static class PluginTexts
         {
-            public static string YlCvHzihHvj() => LocalizationStore.Instance().GetString("Plugins.ActivityMonitoring.PluginName");
-            public static string EAKvHhoGutL() => LocalizationStore.Instance().GetString("Plugins.ActivityMonitoring.ActiveZoneName");
-            public static string iykvHSU2OIX() => LocalizationStore.Instance().GetString("Plugins.ActivityMonitoring.InactiveZoneName");
+            public static string PluginName() => LocalizationStore.Instance().GetString("Plugins.ActivityMonitoring.PluginName");
+            public static string ActiveZoneName() => LocalizationStore.Instance().GetString("Plugins.ActivityMonitoring.ActiveZoneName");
+            public static string InactiveZoneName() => LocalizationStore.Instance().GetString("Plugins.ActivityMonitoring.InactiveZoneName");
             public static string ActiveActivityLocalized() => Text("ActiveSheet");
             public static string InactiveActivityLocalized() => Text("InactiveSheet");
             public static string ChannelNameLocalized() => Text("Channel");
@@ -43,6 +43,6 @@ namespace SdkResources
 
     internal static class FallbackTexts
     {
-        public static string TCfWqvhWD1F() => LocalizationStore.Instance().GetString("Plugins.ActivityMonitoring.UnknownZone");
+        public static string UnknownZoneName() => LocalizationStore.Instance().GetString("Plugins.ActivityMonitoring.UnknownZone");
     }
 }

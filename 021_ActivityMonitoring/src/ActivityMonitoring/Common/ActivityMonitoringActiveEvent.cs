@@ -33,10 +33,10 @@ namespace ActivityMonitoring.Common
 			// passed.
 			if (!converter.TryConvertToVideoAnalystZoneNameWithPredifiendChannelId(ZoneId, out value))
 			{
-				value = SdkResources.FallbackTexts.TCfWqvhWD1F();
+				value = SdkResources.FallbackTexts.UnknownZoneName();
 			}
 			// The output looks like: Label: "Zone name".
-			return new TextCollection(string.Format("{0}: \"{1}\"", SdkResources.Texts.PluginTexts.EAKvHhoGutL(), value));
+			return new TextCollection(string.Format("{0}: \"{1}\"", SdkResources.Texts.PluginTexts.ActiveZoneName(), value));
 		}
 	}
 }

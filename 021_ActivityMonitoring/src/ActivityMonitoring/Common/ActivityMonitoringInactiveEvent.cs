@@ -32,10 +32,10 @@ namespace ActivityMonitoring.Common
 			// When the zone name cannot be resolved, the fallback text is used instead.
 			if (!converter.TryConvertToVideoAnalystZoneNameWithPredifiendChannelId(ZoneId, out value))
 			{
-				value = SdkResources.FallbackTexts.TCfWqvhWD1F();
+				value = SdkResources.FallbackTexts.UnknownZoneName();
 			}
 			// The output looks like: InactiveLabel: "Zone name".
-			return new TextCollection(string.Format("{0}: \"{1}\"", SdkResources.Texts.PluginTexts.iykvHSU2OIX(), value));
+			return new TextCollection(string.Format("{0}: \"{1}\"", SdkResources.Texts.PluginTexts.InactiveZoneName(), value));
 		}
 	}
 }
