@@ -147,35 +147,35 @@ namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ
     /// <summary>
     /// The ZKBioSecurity event texts, from 008.
     /// </summary>
-    internal static class EoUUOhqF8uGywp2bSArW
+    internal static class ZkBioSecurityTexts
     {
         private static string Text(string key) => LocalizationStore.GetInstance().GetString("Plugins.Integration.ZkBioSecurity." + key);
 
-        internal static class BaIQkZaYee6hNQN0glYv
+        internal static class Events
         {
-            public static string B5laYiBvqaf() => Text("Events.EventTitle");
+            public static string GetEventTitle() => Text("Events.EventTitle");
 
-            internal static class SPMfUNaddPlH57BPeZAX
+            internal static class UnifiedLog
             {
-                public static string tT5adTUNqa5() => Text("Events.UnifiedLog.EventType");
+                public static string GetEventType() => Text("Events.UnifiedLog.EventType");
 
-                public static string zL5adPoToO3() => Text("Events.UnifiedLog.Area");
+                public static string GetArea() => Text("Events.UnifiedLog.Area");
 
-                public static string CuNadq1UARt() => Text("Events.UnifiedLog.EventPoint");
+                public static string GetEventPoint() => Text("Events.UnifiedLog.EventPoint");
 
-                public static string XEbadGPTqXn() => Text("Events.UnifiedLog.UserName");
+                public static string GetUserName() => Text("Events.UnifiedLog.UserName");
 
-                public static string qiBadoiR2yR() => Text("Events.UnifiedLog.Device");
+                public static string GetDevice() => Text("Events.UnifiedLog.Device");
 
-                public static string BRoadOHxS6d() => Text("Events.UnifiedLog.Door");
+                public static string GetDoor() => Text("Events.UnifiedLog.Door");
 
-                public static string fshadkY9a1A() => Text("Events.UnifiedLog.Reader");
+                public static string GetReader() => Text("Events.UnifiedLog.Reader");
             }
         }
 
-        internal static class oqUduVaY0D4Yh6nffw7h
+        internal static class EventTypes
         {
-            public static string ROLaYVvUOix() => Text("EventTypes.Unknown");
+            public static string GetUnknownEventType() => Text("EventTypes.Unknown");
         }
     }
 }

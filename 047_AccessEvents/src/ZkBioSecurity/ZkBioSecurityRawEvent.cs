@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using ZkBioSecurity.Common.Events;
 using TextCollection = Gardalor.Common.TextCollection;
-using LocalizedStrings = t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.EoUUOhqF8uGywp2bSArW;
+using LocalizedStrings = t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.ZkBioSecurityTexts;
 
 namespace ZkBioSecurity;
 
@@ -111,7 +111,7 @@ public class ZkBioSecurityRawEvent : RawEvent
     private string GetEventDescription()
     {
         StringBuilder stringBuilder = new StringBuilder();
-        stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.B5laYiBvqaf() + ". ");
+        stringBuilder.Append(LocalizedStrings.Events.GetEventTitle() + ". ");
         string value;
         if (Enum.IsDefined(typeof(ZkBioSecurityEventType), EventNumber))
         {
@@ -119,9 +119,9 @@ public class ZkBioSecurityRawEvent : RawEvent
         }
         else
         {
-            value = $"{EventNumber} {LocalizedStrings.oqUduVaY0D4Yh6nffw7h.ROLaYVvUOix()}";
+            value = $"{EventNumber} {LocalizedStrings.EventTypes.GetUnknownEventType()}";
         }
-        stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.SPMfUNaddPlH57BPeZAX.tT5adTUNqa5() + ": " + value);
+        stringBuilder.Append(LocalizedStrings.Events.UnifiedLog.GetEventType() + ": " + value);
         return stringBuilder.ToString();
     }
 
@@ -130,29 +130,29 @@ public class ZkBioSecurityRawEvent : RawEvent
         StringBuilder stringBuilder = new StringBuilder();
         if (!string.IsNullOrEmpty(AreaName))
         {
-            stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.SPMfUNaddPlH57BPeZAX.zL5adPoToO3() + ": " + AreaName + ". ");
+            stringBuilder.Append(LocalizedStrings.Events.UnifiedLog.GetArea() + ": " + AreaName + ". ");
         }
         if (!string.IsNullOrEmpty(EventPointName))
         {
-            stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.SPMfUNaddPlH57BPeZAX.CuNadq1UARt() + ": " + EventPointName + ". ");
+            stringBuilder.Append(LocalizedStrings.Events.UnifiedLog.GetEventPoint() + ": " + EventPointName + ". ");
         }
         if (!string.IsNullOrEmpty(Name) || !string.IsNullOrEmpty(LastName))
         {
             string text = string.Join(" ", Name, LastName).Trim();
-            stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.SPMfUNaddPlH57BPeZAX.XEbadGPTqXn() + ": " + text + ". ");
+            stringBuilder.Append(LocalizedStrings.Events.UnifiedLog.GetUserName() + ": " + text + ". ");
         }
         stringBuilder.Append("\n");
         if (!string.IsNullOrEmpty(DeviceName))
         {
-            stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.SPMfUNaddPlH57BPeZAX.qiBadoiR2yR() + ": " + DeviceName + ". ");
+            stringBuilder.Append(LocalizedStrings.Events.UnifiedLog.GetDevice() + ": " + DeviceName + ". ");
         }
         if (!string.IsNullOrEmpty(DoorName))
         {
-            stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.SPMfUNaddPlH57BPeZAX.BRoadOHxS6d() + ": " + DoorName + ". ");
+            stringBuilder.Append(LocalizedStrings.Events.UnifiedLog.GetDoor() + ": " + DoorName + ". ");
         }
         if (!string.IsNullOrEmpty(ReaderName))
         {
-            stringBuilder.Append(LocalizedStrings.BaIQkZaYee6hNQN0glYv.SPMfUNaddPlH57BPeZAX.fshadkY9a1A() + ": " + ReaderName + ". ");
+            stringBuilder.Append(LocalizedStrings.Events.UnifiedLog.GetReader() + ": " + ReaderName + ". ");
         }
         return stringBuilder.ToString();
     }
