@@ -14,13 +14,13 @@ namespace ActiveDirectoryAuth
 	using System.Text.RegularExpressions;
 	using Common.NetCore.Debian.ActiveDirectory;
 
-	internal abstract class ActiveDirectoryUserLookup : m7PtxAxH3O98Jrwsbct.UeVJyeJ3nIvt15qebG7j
+	internal abstract class ActiveDirectoryUserLookup : m7PtxAxH3O98Jrwsbct.IDirectoryUserLookup
 	{
 		private readonly UserDirectoryInfo userInfo;
 
 		protected ActiveDirectoryUserLookup(AuthInfo authInfo)
 		{
-			string password = m7PtxAxH3O98Jrwsbct.t1BOUcmMRSAwoxRJcON.GetPassword(authInfo);
+			string password = m7PtxAxH3O98Jrwsbct.Credentials.GetPassword(authInfo);
 			ActiveDirectoryUser user = new ActiveDirectoryUser(authInfo.UserName, password);
 			userInfo = new UserDirectoryInfo(user, string.Empty);
 			using (LdapConnection connection = OpenConnection(user.Domain, user.Name, password))

@@ -40,7 +40,7 @@ namespace ActiveDirectoryAuth
             lastProcessorTime = currentTotalProcessorTime;
             lastSampleTime = currentDateTime;
         
-            var totalCpuLoad = RangeHelper<double>.voCoYxosUe0(ae, 0, 100);
+            var totalCpuLoad = RangeHelper<double>.Clamp(ae, 0, 100);
 
             // This value comes from GetPrivateMemoryKb, whose result is VmData divided by 1024.
             var workingSet = process.GetPrivateMemoryKb();

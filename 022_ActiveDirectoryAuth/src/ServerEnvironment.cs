@@ -17,7 +17,7 @@ namespace ActiveDirectoryAuth
         public int FileSizeLimit => 100 * 1024; 
         public string PathSeparator() => "/";          
         public string ServiceName => "mcupdl";          
-        public string InstanceName => ServerConstants.DKDepxfYQ2;          
+        public string InstanceName => ServerConstants.InstanceName;          
         public string NvrModeArgument => "-nvrmode";       
         public string LicenseServiceName => "hasplms";        
         public string FfmpegPath => System.IO.Path.Combine(AppPaths.OxsA2qekox(), "ffmpeg", "bin", "ffmpeg");        

@@ -75,7 +75,7 @@ namespace ActiveDirectoryAuth
                 catch (Exception ex)
                 {
                     _failed = true;
-                    LogHelper.YKl2xahDsT(this, ex, "WriteComplete Error transmitting frames.Perhaps the connection occurred.");
+                    LogHelper.LogException(this, ex, "WriteComplete Error transmitting frames.Perhaps the connection occurred.");
                 }
 
                 // AsyncState is always the PendingWrite passed to BeginWrite, so each started
@@ -89,7 +89,7 @@ namespace ActiveDirectoryAuth
             }
             catch (Exception ex)
             {
-                LogHelper.YKl2xahDsT(this, ex, "WriteComplete Error transmitting frames.Perhaps the connection occurred.");
+                LogHelper.LogException(this, ex, "WriteComplete Error transmitting frames.Perhaps the connection occurred.");
             }
         }
 
@@ -129,7 +129,7 @@ namespace ActiveDirectoryAuth
 
                     // Accounting of the byte count happens before the write is issued, so it also
                     // counts writes that later fail.
-                    cnyrqt6j5J(count);
+                    CountBytesSent(count);
                     if (copy)
                     {
                         var buffet = new byte[count];
@@ -169,7 +169,7 @@ namespace ActiveDirectoryAuth
                     _inFlight--;
                 }
 
-                LogHelper.YKl2xahDsT(this, ex, "Write Error transmitting frames.Perhaps the connection occurred.");
+                LogHelper.LogException(this, ex, "Write Error transmitting frames.Perhaps the connection occurred.");
             }
 
             // Returns false once any write has failed, or when no slot freed within the timeout;

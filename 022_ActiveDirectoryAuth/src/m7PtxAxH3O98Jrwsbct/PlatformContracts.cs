@@ -39,7 +39,7 @@ namespace G4EFVDJVMq4VsLsUOiIq
 namespace m7PtxAxH3O98Jrwsbct
 {
 	/// <summary>Directory (Active Directory) login of one user.</summary>
-	public interface UeVJyeJ3nIvt15qebG7j
+	public interface IDirectoryUserLookup
 	{
 		System.DirectoryServices.DirectoryEntry GetDirectoryEntry();
 

@@ -158,7 +158,7 @@ namespace FPuwtrlniVJtOi8EbWOB
 	public static class RangeHelper<T> where T : IComparable<T>
 	{
 		/// <summary>The value held within [min, max].</summary>
-		public static T voCoYxosUe0(T value, T min, T max)
+		public static T Clamp(T value, T min, T max)
 		{
 			if (value.CompareTo(min) < 0)
 				return min;
@@ -221,7 +221,7 @@ namespace m7PtxAxH3O98Jrwsbct
 
 	internal static class LogHelper
 	{
-		public static void YKl2xahDsT(IErrorLogger source, Exception exception, string message)
+		public static void LogException(IErrorLogger source, Exception exception, string message)
 		{
 			source.LoggerInstance.f9y57Vlv7Ml(exception, source.GetFormattedLogStr(message));
 		}
@@ -234,7 +234,7 @@ namespace m7PtxAxH3O98Jrwsbct
 	}
 
 	/// <summary>Gives the user's password from the credentials (kept as given).</summary>
-	internal static class t1BOUcmMRSAwoxRJcON
+	internal static class Credentials
 	{
 		public static string GetPassword(Gardalor.AuthInfo authInfo) => authInfo.Password;
 	}
@@ -242,7 +242,7 @@ namespace m7PtxAxH3O98Jrwsbct
 	internal static class ServerConstants
 	{
 		/// <summary>The server's instance name.</summary>
-		public const string DKDepxfYQ2 = "Gardalor";
+		public const string InstanceName = "Gardalor";
 
 		/// <summary>The prefix of the single-instance mutex.</summary>
 		public const string jMMegVDX5I = "Gardalor.Server";
@@ -312,7 +312,7 @@ namespace m7PtxAxH3O98Jrwsbct
 
 		public abstract void Dispose();
 
-		protected void cnyrqt6j5J(int count) => BytesSent += count;
+		protected void CountBytesSent(int count) => BytesSent += count;
 	}
 
 	public class ProcessSample
