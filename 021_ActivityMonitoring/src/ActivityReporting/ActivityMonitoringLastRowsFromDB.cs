@@ -90,7 +90,7 @@ namespace ActivityReporting
                     Segments.Add(new ActivityPeriod
                     {
                         StartTime = last.Time,
-                        bCRm1ZeRPPI = last.Time,
+                        EndTime = last.Time,
                     });
                     return;
                 }
@@ -108,7 +108,7 @@ namespace ActivityReporting
                     Segments.Add(new ActivityPeriod()
                     {
                         StartTime = last.Time,
-                        bCRm1ZeRPPI = last.Time,
+                        EndTime = last.Time,
                         IsMarked = false
                     });
                     return;
@@ -118,14 +118,14 @@ namespace ActivityReporting
                 // An unmarked period is still open, so an active sample just extends its end.
                 if (current.IsMarked == false)
                 {
-                    current.bCRm1ZeRPPI = last.Time;
+                    current.EndTime = last.Time;
                     return;
                 }
 
                 Segments.Add(new ActivityPeriod
                 {
                     StartTime = last.Time,
-                    bCRm1ZeRPPI = last.Time,
+                    EndTime = last.Time,
                     IsMarked = false,
                 });
 
@@ -140,12 +140,12 @@ namespace ActivityReporting
                     var current = Segments.Last();
                     if (current.IsMarked == false)
                     {
-                        var gap = last.Time - current.bCRm1ZeRPPI;
+                        var gap = last.Time - current.EndTime;
                         // The end is moved to the idle sample only if it came within 120 s, so a
                         // long silence is not counted as activity.
                         if (gap.TotalSeconds < 120)
                         {
-                            current.bCRm1ZeRPPI = last.Time;
+                            current.EndTime = last.Time;
                         }
                     }
 

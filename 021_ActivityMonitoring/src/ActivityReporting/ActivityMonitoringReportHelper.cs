@@ -114,12 +114,12 @@ namespace ActivityReporting
                         }
 
                         var last = timeline.Segments.Last();
-                        gap = end - last.bCRm1ZeRPPI;
+                        gap = end - last.EndTime;
                         if (gap.TotalSeconds > 0)
                         {
                             // last end + gap equals end, so this pair draws the idle tail at the
                             // report end.
-                            timeline.Points.Add(new KeyValuePair<DateTime, int>(last.bCRm1ZeRPPI + gap, index * 2));
+                            timeline.Points.Add(new KeyValuePair<DateTime, int>(last.EndTime + gap, index * 2));
                             timeline.Points.Add(new KeyValuePair<DateTime, int>(end, index * 2));
                         }
                     }
@@ -145,12 +145,12 @@ namespace ActivityReporting
                         {
                             timeline.Points.Add(new KeyValuePair<DateTime, int>(time, 1 + index * 2));
                         };
-                        time = segment.bCRm1ZeRPPI + new TimeSpan(0, 0, 0, 1);
+                        time = segment.EndTime + new TimeSpan(0, 0, 0, 1);
                         if (time <= end)
                         {
                             timeline.Points.Add(new KeyValuePair<DateTime, int>(time, 1 + index * 2));
                         };
-                        time = segment.bCRm1ZeRPPI + new TimeSpan(0, 0, 0, 1, 1);
+                        time = segment.EndTime + new TimeSpan(0, 0, 0, 1, 1);
                         if (time <= end)
                         {
                             timeline.Points.Add(new KeyValuePair<DateTime, int>(time, index * 2));

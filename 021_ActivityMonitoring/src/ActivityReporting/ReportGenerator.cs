@@ -18,7 +18,7 @@ namespace ActivityReporting
         public bool IsMarked;
 
         /// <summary>The end of the period, as the timelines set and read it.</summary>
-        public DateTime bCRm1ZeRPPI { get => Stop; set => Stop = value; }
+        public DateTime EndTime { get => Stop; set => Stop = value; }
 
         public ActivityPeriod()
         {
