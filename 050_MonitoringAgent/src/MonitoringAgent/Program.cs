@@ -1,6 +1,5 @@
 using Gardalor.ConfigProviding;
 using System;
-using AZYRfJa48GymIsdIMfQ;
 using m7PtxAxH3O98Jrwsbct;
 using AppServices;
 using ServiceHosting;

@@ -1,4 +1,4 @@
-namespace AZYRfJa48GymIsdIMfQ
+namespace MonitoringAgent
 {
 	/// <summary>
 	/// Names the product's service processes run and log under.
