@@ -48,11 +48,11 @@ namespace App.Secrets
 			// without prior state.
 			ChannelAnalyserState caState = null;
 			// Takes the first entry whose id matches; later duplicates are ignored.
-			foreach (System.Tuple<Guid, ChannelAnalyserState> caState1 in _analyzerMode.bmj5RTDAQH6().ChannelsStates)
+			foreach (System.Tuple<Guid, ChannelAnalyserState> caState1 in _analyzerMode.GetSavedState().ChannelsStates)
 				if (caState1.Item1 == cfg.Id) { caState = caState1.Item2; break; }
 			// The flag is true only for ChannelInServerType.VideoAnalytics.
-			HostHelpers.ChannelAnalyser newChannel = HostHelpers.ChannelAnalyser.uWl3K954PIm(cfg, caState, _archiveWriter, _archiveSynchronizer, serverEventReceiver, packageType == ChannelInServerType.VideoAnalytics, _replicationArchive, _dbDataProvider, _serverConfig, _channelsConfig, false);
-			newChannel.mOX3KDS24Ww.wAX3DH2l5Vc = isReader;
+			HostHelpers.ChannelAnalyser newChannel = HostHelpers.ChannelAnalyser.Create(cfg, caState, _archiveWriter, _archiveSynchronizer, serverEventReceiver, packageType == ChannelInServerType.VideoAnalytics, _replicationArchive, _dbDataProvider, _serverConfig, _channelsConfig, false);
+			newChannel.AnalyserSettings.IsEnabled = isReader;
 			return newChannel;
 		}
 	}

@@ -50,7 +50,7 @@ namespace HostHelpers
 		}
 
 		/// <summary>The saved state of the server.</summary>
-		public ServerStateSaveable bmj5RTDAQH6() => _states.GetSavedState();
+		public ServerStateSaveable GetSavedState() => _states.GetSavedState();
 
 		public ServerStateSaveable GetCurrentState() => _states.GetSavedState();
 
@@ -127,7 +127,7 @@ namespace HostHelpers
 		public volatile bool Enabled;
 
 		/// <summary>The enabled flag as the analysers' factory sets it at creation.</summary>
-		public bool wAX3DH2l5Vc
+		public bool IsEnabled
 		{
 			get => Enabled;
 			set => Enabled = value;
@@ -156,7 +156,7 @@ namespace HostHelpers
 		private volatile bool _stopping;
 		private volatile bool _replicating;
 
-		public readonly AnalyserSettings mOX3KDS24Ww = new AnalyserSettings();
+		public readonly AnalyserSettings AnalyserSettings = new AnalyserSettings();
 
 		public readonly ChannelProfile m_channelDebugLogger = new ChannelProfile();
 
@@ -191,7 +191,7 @@ namespace HostHelpers
 		}
 
 		/// <summary>Makes the analyser of a channel (the saved state of the channel, or null).</summary>
-		public static ChannelAnalyser uWl3K954PIm(SecChannel cfg, ChannelAnalyserState state, IArchiveWriter archiveWriter, IArchiveSynchronizer archiveSynchronizer,
+		public static ChannelAnalyser Create(SecChannel cfg, ChannelAnalyserState state, IArchiveWriter archiveWriter, IArchiveSynchronizer archiveSynchronizer,
 			ServerEventReceiver eventReceiver, bool isServerGu, IReplicationArchiveProvider replicationArchive, G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu analysisHub,
 			IMultiServerConfigReader serverConfig, IChannelsConfigReader channelsConfig, bool simulation)
 		{
@@ -202,7 +202,7 @@ namespace HostHelpers
 
 		public ChannelAnalyserState State { get; }
 
-		public AnalyserSettings Settings => mOX3KDS24Ww;
+		public AnalyserSettings Settings => AnalyserSettings;
 
 		public int DisplayChannelNumber { get; }
 
@@ -357,7 +357,7 @@ namespace HostHelpers
 			try
 			{
 				m_channelDebugLogger.CountReceived();
-				if ((_channel.ArchiveEnabled || IsRecordingManually) && mOX3KDS24Ww.Enabled && _archiveWriter != null)
+				if ((_channel.ArchiveEnabled || IsRecordingManually) && AnalyserSettings.Enabled && _archiveWriter != null)
 				{
 					if (_archiveWriter.WriteFrame(ChannelId, frame) && m_channelDebugLogger.CountArchived() == 1)
 						AppServices.Logger.Info("Channel analyser " + _channel.Name + " (" + ChannelId + "): first frame archived.");

@@ -158,6 +158,6 @@ namespace t9kiZkoDsmlwZSpCin08
 	internal static class CrqyW7WO0bBrPHR0EVTo
 	{
 		/// <summary>No info channel of the id runs on the server.</summary>
-		public static string SocWOzAaeet() => Localization.LocalizationStore.GetInstance().GetString("Server.InfoChannel.NotFound");
+		public static string InfoChannelNotFound() => Localization.LocalizationStore.GetInstance().GetString("Server.InfoChannel.NotFound");
 	}
 }
