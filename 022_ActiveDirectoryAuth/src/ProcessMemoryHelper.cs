@@ -15,7 +15,7 @@ namespace ActiveDirectoryAuth
         {
             try
             {
-                var statusFile = File.ReadAllLines(string.Format("/proc/{0}/status", (object)x.Id));
+                var statusFile = File.ReadAllLines(string.Format("/proc/{0}/status", x.Id));
                 var vmData = ParseVmData(statusFile);
                 // https://www.kernel.org/doc/Documentation/filesystems/proc.txt
                 // Since the units are in KB, we'll convert them to MB.

@@ -478,8 +478,8 @@ namespace App.Client
              !EqualityHelper.AreObjectsTheSame(_reservationManager.GetReservedChannels() , commonConfig.GetServerReservedChannels(_serverId))) ||
             (!EqualityHelper.AreObjectsTheSame(_replicationChannels , commonConfig.GetReplicationChannels(_serverId)) ||
              !EqualityHelper.AreObjectsTheSame(_videoAnalyticsChannels , commonConfig.GetServerVideoAnalyticsChannels(_serverId))) ||
-            (!EqualityHelper.AreObjectsTheSame((object) analyticScheduledTasksProvider2.GetTasks() ,
-               (object) analyticScheduledTasksProvider1.GetTasks()) || !EqualityHelper.AreObjectsTheSame((object) dictionaryList2 , (object) dictionaryList1)))
+            (!EqualityHelper.AreObjectsTheSame(analyticScheduledTasksProvider2.GetTasks() ,
+               analyticScheduledTasksProvider1.GetTasks()) || !EqualityHelper.AreObjectsTheSame(dictionaryList2 , dictionaryList1)))
         {
           _channelsChanged = true;
         }

@@ -147,7 +147,7 @@ namespace PeerConnectionManagement
             };
             FeatureFlags.PeerToPeer.FullInfoUp(
                 $"Send response for client with server info {createResult.GetRemoteEndPoint()} {createResult.GetLocalEndPoint()}");
-            var serializedResponse = Newtonsoft.Json.JsonConvert.SerializeObject((object) response);
+            var serializedResponse = Newtonsoft.Json.JsonConvert.SerializeObject(response);
             await signalServerClient.SendData(serializedResponse);
         }
 

@@ -125,7 +125,7 @@ namespace App.Client.PluginLoading
             var contract = setRequest.GetParameters().Select(p => p.ParameterType).ToArray();
             var types = contract[0].Assembly;
             // The server holds no per-module rights of a user: the request comes with none and no edit right.
-            var rights = (object)Activator.CreateInstance(types.GetTypes().First(t => t.Name == (contract[1].Name == "RestUser" ? "FacesModuleAccess" : "UserInfo")),
+            var rights = Activator.CreateInstance(types.GetTypes().First(t => t.Name == (contract[1].Name == "RestUser" ? "FacesModuleAccess" : "UserInfo")),
                 new List<Guid>(), false);
             var query = contract[0].IsInterface
                 ? Activator.CreateInstance(types.GetTypes().First(t => !t.IsInterface && contract[0].IsAssignableFrom(t)), parameters)
