@@ -35,8 +35,7 @@ namespace CameraStreamsStatistics
 
         public IEnumerable<RealTimeCameraChannel> GetAllRealTimeCameraChannels()
         {
-            var result = new ReadOnlyCollection<RealTimeCameraChannel>(_rtChannelDictionary.GetAllChannels());
-            return result;
+            return new ReadOnlyCollection<RealTimeCameraChannel>(_rtChannelDictionary.GetAllChannels());
         }
 
         readonly Gardalor.Config.ICommonConfigReader _providerOfCommonConfig;

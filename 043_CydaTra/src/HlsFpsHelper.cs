@@ -27,8 +27,7 @@ namespace CydaTra
 
         public double GetAvgFramesIntervalMs()
         {
-            double avgFramesIntervalMs = MilisecondsInSecond/GetNormalizedAvgFps();
-            return avgFramesIntervalMs;
+            return MilisecondsInSecond/GetNormalizedAvgFps();
         }
 
         private double GetNormalizedAvgFps()

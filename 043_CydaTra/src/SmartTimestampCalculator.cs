@@ -34,8 +34,7 @@ namespace CydaTra
                 diff += _lapDiff;
             }
             _prevDiff = diff;
-            long timestamp = (long) (diff.TotalMilliseconds*TimeSpan.TicksPerMillisecond);
-            return timestamp;
+            return (long) (diff.TotalMilliseconds*TimeSpan.TicksPerMillisecond);
         }
     }
 }

@@ -324,8 +324,7 @@ namespace App.Client
         return string.Empty;
       }
 
-      var version = ReadPackageVersion(revertFolder, true);
-      return version;
+      return ReadPackageVersion(revertFolder, true);
     }
 
     private String GetRevertFolder() {

@@ -30,8 +30,7 @@ namespace PeerConnectionManagement
             // Paths start with "/", so the base URL is expected to have no trailing slash.
             // Otherwise the URL gets a doubled separator.
             var url = this.cc.CloudUrl + "/api/v1/system";
-            var r = await this.client.SendRequest< SystemInformation>(credentials, url, HttpRequestMethod.Post, cancellationToken);
-            return r;
+            return await this.client.SendRequest< SystemInformation>(credentials, url, HttpRequestMethod.Post, cancellationToken);
         }
 
 
@@ -42,15 +41,13 @@ namespace PeerConnectionManagement
         public async Task<CloudResponse<SystemInformation>> GetSystemInformationAsync(CloudAccountCredentials credentials)
         {
             var url = this.cc.CloudUrl + "/api/v1/system";
-            var r = await this.client.SendRequest< SystemInformation>(credentials, url, HttpRequestMethod.Get, CancellationToken.None);
-            return r;
+            return await this.client.SendRequest< SystemInformation>(credentials, url, HttpRequestMethod.Get, CancellationToken.None);
         }
 
         public async Task<CloudResponse> DeleteSystemAsync(CloudAccountCredentials credentials, int systemId, CancellationToken cancellationToken)
         {
             var url = $"{this.cc.CloudUrl}/api/v1/system/{systemId}";
-            var r = await this.client.SendRequest(credentials, url, HttpRequestMethod.Delete,cancellationToken);
-            return r;
+            return await this.client.SendRequest(credentials, url, HttpRequestMethod.Delete,cancellationToken);
         }
 
         public async Task<CloudResponse<SignalServerInformation>> GetSystemServerSignalInformationAsync(CloudAccountCredentials credentials, int systemId, Guid serverId)
@@ -58,8 +55,7 @@ namespace PeerConnectionManagement
             // A Guid in string interpolation uses its default "D" format: 32 lowercase hex digits
             // in hyphenated groups.
             var url = $"{this.cc.CloudUrl}/api/v1/system/{systemId}/server/{serverId}/signalserver";
-            var r = await this.client.SendRequest<SignalServerInformation>(credentials, url, HttpRequestMethod.Post, CancellationToken.None);
-            return r;
+            return await this.client.SendRequest<SignalServerInformation>(credentials, url, HttpRequestMethod.Post, CancellationToken.None);
         }
  
 
@@ -70,8 +66,7 @@ namespace PeerConnectionManagement
         public async Task<CloudResponse<SignalServerInformation>> GetServerSignalInformationAsync(CloudAccountCredentials credentials, Guid serverId)
         {
             var url = $"{this.cc.CloudUrl}/api/v1/system/server/{serverId}/signalserver";
-            var r = await this.client.SendRequest<SignalServerInformation>(credentials, url, HttpRequestMethod.Get, CancellationToken.None);
-            return r;
+            return await this.client.SendRequest<SignalServerInformation>(credentials, url, HttpRequestMethod.Get, CancellationToken.None);
         }
 
 
@@ -82,15 +77,13 @@ namespace PeerConnectionManagement
         public async Task<CloudResponse> UpdateSystemServersAsync(CloudAccountCredentials credentials, SystemInformation systemInformation)
         {
             var url = this.cc.CloudUrl + "/api/v1/system/servers";
-            var r = await this.client.SendRequest(credentials, url, HttpRequestMethod.Put,CancellationToken.None, systemInformation);
-            return r;
+            return await this.client.SendRequest(credentials, url, HttpRequestMethod.Put,CancellationToken.None, systemInformation);
         }
 
         public async Task<CloudResponse<CloudUserConnectionInformation>> GetConnectionInformationAsync(CloudAccountCredentials credentials)
         {
             var url = this.cc.CloudUrl + "/api/v1/connection";
-            var r = await this.client.SendRequest<CloudUserConnectionInformation>(credentials, url, HttpRequestMethod.Get, CancellationToken.None);
-            return r;
+            return await this.client.SendRequest<CloudUserConnectionInformation>(credentials, url, HttpRequestMethod.Get, CancellationToken.None);
         }
     }   
 }

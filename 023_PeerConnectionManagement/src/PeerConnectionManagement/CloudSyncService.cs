@@ -95,8 +95,7 @@ namespace PeerConnectionManagement
 			if (!id.Equals(guid))
 				return null;
 
-			CommonConfig commonConfig = await TaskLauncher.RunLongRunningTaskAsync(new Func<CommonConfig>(sender.GetFullConfig));
-			return commonConfig;
+			return await TaskLauncher.RunLongRunningTaskAsync(new Func<CommonConfig>(sender.GetFullConfig));
 		}
 
 		private async Task<bool> SendSystemInfoAsync(

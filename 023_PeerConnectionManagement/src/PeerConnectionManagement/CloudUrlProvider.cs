@@ -56,8 +56,7 @@ namespace PeerConnectionManagement
             }
             try
             {
-                string result = File.ReadAllText(path);
-                    return result;
+                return File.ReadAllText(path);
             }
             catch (Exception ex)
             {

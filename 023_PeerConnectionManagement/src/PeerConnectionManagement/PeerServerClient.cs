@@ -26,8 +26,7 @@ namespace PeerConnectionManagement
             var requestUrl = string.Format("{0}/api/v1/server/{1}/externalAddress", url, serverGuid);
             // POST with the client's info as body; it cannot be cancelled, and the response is
             // returned as is, with no status check.
-            var result = await api.SendRequest<PeerServerConnectionInfoForClient>(credential, requestUrl, HttpRequestMethod.Post, CancellationToken.None, clientInfo);
-            return result;
+            return await api.SendRequest<PeerServerConnectionInfoForClient>(credential, requestUrl, HttpRequestMethod.Post, CancellationToken.None, clientInfo);
         }
     }
 }

@@ -201,8 +201,7 @@ namespace CydaTra.BrirarelManagerFiles
         protected virtual string GetServerUrlByChannel(Guid channelId)
         {
             var chd = ServerConfig.AvailableChannels.FirstOrDefault(c => c.Id == channelId);
-            var url = chd == null ? _serverUri : GetServerUrlByServerId(chd.AttachedToServer);
-            return url;
+            return chd == null ? _serverUri : GetServerUrlByServerId(chd.AttachedToServer);
         }
 
         protected virtual string GetServerUrlByServerId(Guid serverId)

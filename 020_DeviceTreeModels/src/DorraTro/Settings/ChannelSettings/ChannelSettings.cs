@@ -35,8 +35,7 @@ namespace DorraTro.Settings.ChannelSettings
 
         public static DorraTroEventReceivingSettings CreateEmpty()
         {
-            DorraTroEventReceivingSettings settings = new DorraTroEventReceivingSettings();
-            return settings;
+            return new DorraTroEventReceivingSettings();
         }
     }
 }
