@@ -30,9 +30,9 @@ namespace EventBridge
         /// As async void, exceptions must be caught inside this method, because the caller cannot
         /// observe them.
         /// </summary>
-        public override async void Initialize(ContextPair a)
+        public override async void Initialize(ContextPair settings)
         {
-            if (!(a.First != null && a.Second != null))
+            if (!(settings.First != null && settings.Second != null))
             {
                 PluginLog.GetLog().JKJ57BlyxgT("An error occured while initialize Biostar plugin. Empty configuration..");
                 return;
@@ -46,8 +46,8 @@ namespace EventBridge
             {
                 _initializeTaskCancellationToken = new CancellationTokenSource();
 
-                var generalSettings = (BiostarGeneralSettings)a.First;
-                _consumerSettings = (BiostarChannelSettings)a.Second;
+                var generalSettings = (BiostarGeneralSettings)settings.First;
+                _consumerSettings = (BiostarChannelSettings)settings.Second;
 
                 _eventReceiver = new RawEventForwarder(GenerateEvent, _consumerSettings.EventReceivingSettings);
                 // This awaits a shared connection for these general settings. Cancelling the token
@@ -70,7 +70,7 @@ namespace EventBridge
             }
         }
 
-        public override ContextPair SetSettings(ContextPair a)
+        public override ContextPair SetSettings(ContextPair settings)
         {
             throw new NotImplementedException("SetSettings moved to IEventProcessorConfigurator");
         }
@@ -97,9 +97,9 @@ namespace EventBridge
             }
         }
 
-        private void OnEventReceived(object a, Event b)
+        private void OnEventReceived(object sender, Event receivedEvent)
         {
-            _eventReceiver.ForwardEvent(b);
+            _eventReceiver.ForwardEvent(receivedEvent);
         }
     }
 }

@@ -12,9 +12,9 @@ namespace EventBridge
     /// </summary>
     internal class BiostarGeneralSettingsLoader : FPuwtrlniVJtOi8EbWOB.XgDhKJo3hcv8Q4F4YIBM<EventReceiver, BiostarGeneralSettings>
     {
-        public Task<EventReceiver> LoadAsync(BiostarGeneralSettings a, CancellationToken b)
+        public Task<EventReceiver> LoadAsync(BiostarGeneralSettings settings, CancellationToken cancellationToken)
         {
-            return Task.FromResult(new EventReceiver(new BiostarWebSocketClient(a)));
+            return Task.FromResult(new EventReceiver(new BiostarWebSocketClient(settings)));
         }
     }
 }

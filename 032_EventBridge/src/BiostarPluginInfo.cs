@@ -25,9 +25,9 @@ namespace EventBridge
         public string Name => _name;
         public string Manufacturer => _manufacturer;
 
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ a)
+        public void Initialize(wYpV9WJE9FfpD6VSlJtZ registry)
         {
-            a.c5954m0prJ4(typeof(BiostarEventProcessor));
+            registry.c5954m0prJ4(typeof(BiostarEventProcessor));
         }
     }
 }

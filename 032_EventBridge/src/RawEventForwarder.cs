@@ -30,51 +30,51 @@ namespace EventBridge
         /// <summary>
         /// Events rejected by the filter return without any raw event being raised.
         /// </summary>
-        public void ForwardEvent(Event a)
+        public void ForwardEvent(Event biostarEvent)
         {
-            if (!ShouldForward(a))
+            if (!ShouldForward(biostarEvent))
             {
                 return;
             }
 
             var empty = string.Empty;
-            EventType eventTypeId = a.EventTypeId;
+            EventType eventType = biostarEvent.EventTypeId;
             // Only the first door is copied into the raw event, even when the filter matched on a
             // later door in the list.
-            Door obj = a.DoorIdList?.FirstOrDefault();
-            Device deviceId = a.DeviceId;
-            User userIdentifier = a.UserIdentifier;
+            Door door = biostarEvent.DoorIdList?.FirstOrDefault();
+            Device device = biostarEvent.DeviceId;
+            User userIdentifier = biostarEvent.UserIdentifier;
 
             // int.Parse throws on a non-numeric event type code, and nothing here catches it.
             // Missing device, door, user or group fields become empty strings rather than null.
             var biostarRawEvent = new BiostarRawEvent
             {
-                EventTypeCode = int.Parse(eventTypeId.Code),
-                EventTypeNumberCode = int.Parse(eventTypeId.Code),
-                EventTypeDescription = eventTypeId.Description,
-                Index = a.Index,
+                EventTypeCode = int.Parse(eventType.Code),
+                EventTypeNumberCode = int.Parse(eventType.Code),
+                EventTypeDescription = eventType.Description,
+                Index = biostarEvent.Index,
 
-                DeviceId = deviceId?.Id ?? empty,
-                DeviceName = deviceId?.Name ?? empty,
+                DeviceId = device?.Id ?? empty,
+                DeviceName = device?.Name ?? empty,
 
-                DoorId = obj?.Id ?? empty,
-                DoorName = obj?.Name ?? empty,
+                DoorId = door?.Id ?? empty,
+                DoorName = door?.Name ?? empty,
 
                 UserId = userIdentifier?.UserId ?? empty,
                 UserName = userIdentifier?.Name ?? empty,
 
-                UserGroupId = a.UserGroupIdentifier?.GroupId ?? empty,
-                UserGroupName = a.UserGroupIdentifier?.GroupName ?? empty
+                UserGroupId = biostarEvent.UserGroupIdentifier?.GroupId ?? empty,
+                UserGroupName = biostarEvent.UserGroupIdentifier?.GroupName ?? empty
             };
 
             _eventAction(biostarRawEvent, false);
         }
 
-        private bool ShouldForward(Event a)
+        private bool ShouldForward(Event biostarEvent)
         {
             // An event with neither doors nor a device can never match a filter, so it is dropped
             // even when filtering is off.
-            if (a.DoorIdList == null && a.DeviceId == null)
+            if (biostarEvent.DoorIdList == null && biostarEvent.DeviceId == null)
             {
                 return false;
             }
@@ -89,7 +89,7 @@ namespace EventBridge
             // enough to forward.
             foreach (BiostarMonitoringObject deviceMonitoring in _consumerSettings.DeviceMonitoringList)
             {
-                if (deviceMonitoring.Id == a.DeviceId?.Id)
+                if (deviceMonitoring.Id == biostarEvent.DeviceId?.Id)
                 {
                     return true;
                 }
@@ -99,7 +99,7 @@ namespace EventBridge
             {
                 // The comparison against true turns a null door list into "no match" instead of an
                 // exception.
-                if (a.DoorIdList?.Any(eventDoor => eventDoor.Id == doorMonitoring.Id) == true)
+                if (biostarEvent.DoorIdList?.Any(eventDoor => eventDoor.Id == doorMonitoring.Id) == true)
                 {
                     return true;
                 }
