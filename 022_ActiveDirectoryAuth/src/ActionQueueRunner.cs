@@ -56,9 +56,9 @@ namespace ActiveDirectoryAuth
             }
         }
 
-        public void Enqueue2(Action a)
+        public void Enqueue2(Action action)
         {
-            _actions.Enqueue(a);
+            _actions.Enqueue(action);
             // The check only logs; the action has already been queued.
             if (_actions.Count > 256)
             {

@@ -34,12 +34,12 @@ namespace ActiveDirectoryAuth
 
         private readonly Regex findmntLineRegex = new Regex("TARGET=\"(?<TARGET>.*?)\".*SOURCE=\"(?<SOURCE>/dev/.*?)\".*FSTYPE=\"(?<FSTYPE>.*?)\"",  RegexOptions.IgnoreCase | RegexOptions.Compiled | RegexOptions.CultureInvariant);
 
-        public DriveInfo GetDriveForPath(string x)
+        public DriveInfo GetDriveForPath(string path)
         {
             if (Environment.OSVersion.Platform == PlatformID.Win32NT)
-                return new DriveInfo(x);
+                return new DriveInfo(path);
 
-            if (x == null)
+            if (path == null)
                 throw new ArgumentNullException("path");
 
             // Ordering by descending name length makes the deepest mount point that prefixes the
@@ -51,11 +51,11 @@ namespace ActiveDirectoryAuth
                 if (excludedMountPoints.Contains(drive.Name))
                     continue;
 
-                if (x.StartsWith(drive.Name, StringComparison.InvariantCulture))
+                if (path.StartsWith(drive.Name, StringComparison.InvariantCulture))
                     return drive;
             }
 
-            throw new DriveNotFoundException("The disk not found on the specified path: " + x);
+            throw new DriveNotFoundException("The disk not found on the specified path: " + path);
         }
 
         public DriveInfo GetLargestDrive()
@@ -99,7 +99,7 @@ namespace ActiveDirectoryAuth
         {
         }
 
-        public string GetDriveLabel(string x)
+        public string GetDriveLabel(string path)
         {
             return "";
         }
@@ -114,13 +114,13 @@ namespace ActiveDirectoryAuth
             throw new NotSupportedException();
         }
 
-        public void GrantFolderAccess(string x)
+        public void GrantFolderAccess(string path)
         {
-            Directory.CreateDirectory(x);
+            Directory.CreateDirectory(path);
             string o;
             // Backslashes and quotes are escaped so the path stays one quoted argument. The
             // timeout is two minutes.
-            var f = ProcessHelper.LaunchProgrammSilentlyAndReadOutput("chmod", "-R 777 \"" + x.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"", 2 * 60 * 1000, out o);
+            var f = ProcessHelper.LaunchProgrammSilentlyAndReadOutput("chmod", "-R 777 \"" + path.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"", 2 * 60 * 1000, out o);
             if (!f)
                 AppLog.tVbRvDa778(string.Format("GrantFolderAccessForFirebird: res={0}, output={1}", f, o));
         }
@@ -134,10 +134,10 @@ namespace ActiveDirectoryAuth
             return output.Split(new[] {Environment.NewLine}, StringSplitOptions.RemoveEmptyEntries);
         }
 
-        private List<string> ParseLogicalDrives(IEnumerable<string> x)
+        private List<string> ParseLogicalDrives(IEnumerable<string> findmntLines)
         {
             var result = new List<string>();
-            foreach (var line in x)
+            foreach (var line in findmntLines)
             {
                 var match = findmntLineRegex.Match(line);
 

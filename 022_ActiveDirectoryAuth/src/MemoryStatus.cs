@@ -16,9 +16,9 @@ namespace ActiveDirectoryAuth
             return totalBytes;
         }
 
-        public void SetTotalBytes(long x)
+        public void SetTotalBytes(long bytes)
         {
-            totalBytes = x;
+            totalBytes = bytes;
         }
 
         public long GetFreeBytes()
@@ -26,9 +26,9 @@ namespace ActiveDirectoryAuth
             return freeBytes;
         }
 
-        public void SetFreeBytes(long x)
+        public void SetFreeBytes(long bytes)
         {
-            freeBytes = x;
+            freeBytes = bytes;
         }
     }
 }

@@ -7,12 +7,12 @@ namespace ActiveDirectoryAuth
 {
     internal class NetworkBandwidthProvider : INetworkMetrics
     {
-        public double GetLinkSpeedMbps(NetworkInterface x)
+        public double GetLinkSpeedMbps(NetworkInterface networkInterface)
         {
             double speedMbits;
             try
             {
-                speedMbits = x.Speed;
+                speedMbits = networkInterface.Speed;
             }
             catch
             {
@@ -28,10 +28,10 @@ namespace ActiveDirectoryAuth
         private readonly Dictionary<string, double> previousTransfers = new Dictionary<string, double>();
         private readonly Dictionary<string, DateTime> previousTimes = new Dictionary<string, DateTime>();
 
-        public double GetBandwidthMbps(NetworkInterface x)
+        public double GetBandwidthMbps(NetworkInterface networkInterface)
         {
             // Mono on Linux implements the interface counters (all protocols) as GetIPv4Statistics only.
-            var networkInterfaceStatistics = x.GetIPv4Statistics();
+            var networkInterfaceStatistics = networkInterface.GetIPv4Statistics();
             var currentDateRecieveSum = networkInterfaceStatistics.BytesReceived;
             var currentDateSendSum = networkInterfaceStatistics.BytesSent;
             // The byte total is divided by 131072 (1024*1024/8), which gives megabits. For
@@ -42,15 +42,15 @@ namespace ActiveDirectoryAuth
             double prevTransferMbytes;
             // On the first sample for an interface, the previous values equal the current ones, so
             // the difference is zero.
-            if (!previousTransfers.TryGetValue(x.Id, out prevTransferMbytes))
+            if (!previousTransfers.TryGetValue(networkInterface.Id, out prevTransferMbytes))
                 prevTransferMbytes = tempTransferMbytes;
 
             DateTime prevTime;
-            if (!previousTimes.TryGetValue(x.Id, out prevTime))
+            if (!previousTimes.TryGetValue(networkInterface.Id, out prevTime))
                 prevTime = time;
 
-            previousTimes[x.Id] = time;
-            previousTransfers[x.Id] = tempTransferMbytes;
+            previousTimes[networkInterface.Id] = time;
+            previousTransfers[networkInterface.Id] = tempTransferMbytes;
             var timeSecondsDiff = (time - prevTime).TotalSeconds;
 
             // On the first call the time difference is zero, so the result is 0.

@@ -58,7 +58,7 @@ namespace ActiveDirectoryAuth
             cancellation?.Dispose();
         }
 
-        private void CollectCounters(ThreadArgs x)
+        private void CollectCounters(ThreadArgs args)
         {
             var errorCount = 0;
             while (!cancellation.IsCancellationRequested)

@@ -35,12 +35,12 @@ namespace ActiveDirectoryAuth
             return 0;
         }
 
-        private static long ParseVmData(string[] x)
+        private static long ParseVmData(string[] statusLines)
         {
             long vmData = 0;
             var valueIndex = 1;
             var fieldName = "VmData";
-            foreach (var line in x)
+            foreach (var line in statusLines)
             {
                 if (line.Contains(fieldName))
                 {

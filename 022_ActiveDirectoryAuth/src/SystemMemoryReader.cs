@@ -63,21 +63,21 @@ namespace ActiveDirectoryAuth
             return result;
         }
 
-        private static long KilobytesToBytes(string x)
+        private static long KilobytesToBytes(string kilobytes)
         {
-            return Convert.ToInt64(x, CultureInfo.InvariantCulture) * 1024;
+            return Convert.ToInt64(kilobytes, CultureInfo.InvariantCulture) * 1024;
         }
 
-        private bool TryParseValue(string x, Regex z, out long aa)
+        private bool TryParseValue(string text, Regex regex, out long bytes)
         {
-            aa = 0;
+            bytes = 0;
 
-            var match = z.Match(x);
+            var match = regex.Match(text);
             if (match.Groups[1].Success)
             {
                 // A digit run too long for Int64 throws OverflowException, which the caller wraps
                 // as MemoryStatusReadException.
-                aa = KilobytesToBytes(match.Groups[1].Value);
+                bytes = KilobytesToBytes(match.Groups[1].Value);
                 return true;
             }
             return false;

@@ -216,9 +216,9 @@ namespace ActiveDirectoryAuth
 
         public Logger LoggerInstance => Log;
 
-        public string GetFormattedLogStr(string x)
+        public string GetFormattedLogStr(string message)
         {
-            return x;
+            return message;
         }
 
 

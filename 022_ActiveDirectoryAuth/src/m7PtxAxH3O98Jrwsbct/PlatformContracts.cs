@@ -148,11 +148,11 @@ namespace m7PtxAxH3O98Jrwsbct
 	{
 		long GetTotalBytes();
 
-		void SetTotalBytes(long x);
+		void SetTotalBytes(long bytes);
 
 		long GetFreeBytes();
 
-		void SetFreeBytes(long x);
+		void SetFreeBytes(long bytes);
 	}
 
 	public interface IMemoryReader
@@ -169,7 +169,7 @@ namespace m7PtxAxH3O98Jrwsbct
 
 	public interface IDriveLocator
 	{
-		DriveInfo GetDriveForPath(string x);
+		DriveInfo GetDriveForPath(string path);
 
 		DriveInfo GetLargestDrive();
 
@@ -177,13 +177,13 @@ namespace m7PtxAxH3O98Jrwsbct
 
 		void Refresh();
 
-		string GetDriveLabel(string x);
+		string GetDriveLabel(string path);
 
 		bool MountNetworkDrive(ServerCore.NetworkDriveSettings netDrive, bool bN);
 
 		bool Kcp5HromU7m(ServerCore.NetworkDriveSettings netDrive);
 
-		void GrantFolderAccess(string x);
+		void GrantFolderAccess(string path);
 	}
 
 	public interface INginxPortsUpdater
@@ -231,7 +231,7 @@ namespace m7PtxAxH3O98Jrwsbct
 	{
 		G4EFVDJVMq4VsLsUOiIq.Logger LoggerInstance { get; }
 
-		string GetFormattedLogStr(string x);
+		string GetFormattedLogStr(string message);
 	}
 
 	public interface IStreamReader : IDisposable
