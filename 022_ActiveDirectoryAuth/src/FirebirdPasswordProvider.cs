@@ -19,10 +19,10 @@ namespace ActiveDirectoryAuth
         /// </summary>
         private readonly Regex passwordRegex = new Regex(@"ISC_PASSWORD=""(?<password>.*)""");
 
-        public bool TryGetPassword(out string x)
+        public bool TryGetPassword(out string password)
         {
             // On every false return, the out value is an empty string.
-            x = string.Empty;
+            password = string.Empty;
             try
             {
                 var dbConfigFile = Environment.GetEnvironmentVariable("DB_CONFIG");
@@ -46,7 +46,7 @@ namespace ActiveDirectoryAuth
                     logger.JKJ57BlyxgT($@"Can not parse file: {dbConfigFile}, set old password");
                     return false;
                 }
-                x = match.Groups["password"].Value;
+                password = match.Groups["password"].Value;
                 logger.VeK570Na9GU(@"Firebird password read successfully");
                 return true;
             }

@@ -383,17 +383,17 @@ namespace CameraStreamsStatistics
             }
         }
 
-        private void SendContent(RequestTypes i, byte[] t, DateTime? x = null)
+        private void SendContent(RequestTypes requestType, byte[] content, DateTime? expiresOn = null)
         {
             // Any origin may read the response, and no-cache keeps clients from reusing stale
             // playlists.
             GetResponse().GetHeaders()["Access-Control-Allow-Origin"] = "*";
             GetResponse().SetHeaderValue("Cache-Control", "no-cache");
-            GetResponse().SetContentType(_contentInfos[i].MimeType);
-            GetResponse().SetContentEncoding(_contentInfos[i].Encoding);            
-            GetResponse().SetContentLength(t.LongLength);
-            GetResponse().GetOutputStream().Write(t, 0, t.Length);            
-            _logger.DebugWrite("Sended byetes {0}, HTTP Method:{1}",  t.Length, GetRequest().GetHttpMethod());           
+            GetResponse().SetContentType(_contentInfos[requestType].MimeType);
+            GetResponse().SetContentEncoding(_contentInfos[requestType].Encoding);            
+            GetResponse().SetContentLength(content.LongLength);
+            GetResponse().GetOutputStream().Write(content, 0, content.Length);            
+            _logger.DebugWrite("Sended byetes {0}, HTTP Method:{1}",  content.Length, GetRequest().GetHttpMethod());           
         }
       
         /// <summary>

@@ -214,7 +214,7 @@ namespace m7PtxAxH3O98Jrwsbct
 
 	public interface PasswordProviderBase
 	{
-		bool TryGetPassword(out string x);
+		bool TryGetPassword(out string password);
 	}
 
 	public interface IPostContext
