@@ -12,7 +12,7 @@ using Gardalor.Rbac;
 using Gardalor.RealTimeFrameProviding;
 using System.Runtime.InteropServices;
 using Gardalor.ActionLogging;
-using AccessEvent = mcgOPH50WxQ2bJrSSJ6y.EventMessage;
+using AccessEvent = DorraTro.Client.EventMessage;
 using Consumer = DeviceTreeModels.EventReceiver;
 using FrameProviding;
 using FPuwtrlniVJtOi8EbWOB;

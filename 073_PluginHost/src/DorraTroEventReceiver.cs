@@ -1,7 +1,7 @@
 using Gardalor.Action_;
 using ExternalSystems.Common;
 using ExternalSystems.Common.Events;
-using AccessEvent = mcgOPH50WxQ2bJrSSJ6y.EventMessage;
+using AccessEvent = DorraTro.Client.EventMessage;
 using Consumer = DeviceTreeModels.EventReceiver;
 using FrameProviding;
 using DorraTro.Settings.ChannelSettings;

@@ -1,8 +1,8 @@
 using ExternalSystems.Common.Events;
-using AccessEvent = mcgOPH50WxQ2bJrSSJ6y.EventMessage;
+using AccessEvent = DorraTro.Client.EventMessage;
 using Consumer = DeviceTreeModels.EventReceiver;
 using FPuwtrlniVJtOi8EbWOB;
-using mcgOPH50WxQ2bJrSSJ6y;
+using DorraTro.Client;
 using DorraTro.Settings.GeneralSettings;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,5 +1,5 @@
 using ExternalSystems.Common.Events;
-using AccessEvent = mcgOPH50WxQ2bJrSSJ6y.EventMessage;
+using AccessEvent = DorraTro.Client.EventMessage;
 using Consumer = DeviceTreeModels.EventReceiver;
 using FPuwtrlniVJtOi8EbWOB;
 using DorraTro.Settings.GeneralSettings;

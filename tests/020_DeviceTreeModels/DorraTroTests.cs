@@ -12,7 +12,7 @@ using DorraTro.Settings.GeneralSettings;
 using ExternalSystems.Common;
 using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;
-using mcgOPH50WxQ2bJrSSJ6y;
+using DorraTro.Client;
 using Newtonsoft.Json;
 using StandIns.DorraTro;
 using Tests.PluginLoading;

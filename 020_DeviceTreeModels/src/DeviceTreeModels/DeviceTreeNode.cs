@@ -1,4 +1,4 @@
-using mcgOPH50WxQ2bJrSSJ6y;
+using DorraTro.Client;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using mcgOPH50WxQ2bJrSSJ6y;
+using DorraTro.Client;
 using FrameProviding;
 
 

@@ -12,7 +12,7 @@ using G4EFVDJVMq4VsLsUOiIq;
 using Localization;
 using Newtonsoft.Json;
 
-namespace mcgOPH50WxQ2bJrSSJ6y
+namespace DorraTro.Client
 {
     /// <summary>
     /// Opens sessions on the DorraTro server of the general settings: logs in and gives the REST client of the

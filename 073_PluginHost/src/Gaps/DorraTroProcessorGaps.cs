@@ -3,7 +3,7 @@ using System.Globalization;
 using DorraTro;
 using Gardalor.RealTimeFrameProviding;
 using G4EFVDJVMq4VsLsUOiIq;
-using AccessEvent = mcgOPH50WxQ2bJrSSJ6y.EventMessage;
+using AccessEvent = DorraTro.Client.EventMessage;
 
 namespace PluginHost
 {
