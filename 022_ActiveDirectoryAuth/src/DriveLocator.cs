@@ -117,12 +117,12 @@ namespace ActiveDirectoryAuth
         public void GrantFolderAccess(string path)
         {
             Directory.CreateDirectory(path);
-            string o;
+            string output;
             // Backslashes and quotes are escaped so the path stays one quoted argument. The
             // timeout is two minutes.
-            var f = ProcessHelper.LaunchProgrammSilentlyAndReadOutput("chmod", "-R 777 \"" + path.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"", 2 * 60 * 1000, out o);
-            if (!f)
-                AppLog.tVbRvDa778(string.Format("GrantFolderAccessForFirebird: res={0}, output={1}", f, o));
+            var launched = ProcessHelper.LaunchProgrammSilentlyAndReadOutput("chmod", "-R 777 \"" + path.Replace("\\", "\\\\").Replace("\"", "\\\"") + "\"", 2 * 60 * 1000, out output);
+            if (!launched)
+                AppLog.tVbRvDa778(string.Format("GrantFolderAccessForFirebird: res={0}, output={1}", launched, output));
         }
 
         private static string[] RunFindmnt()

@@ -35,12 +35,12 @@ namespace ActiveDirectoryAuth
 
             // CPU time is divided by wall time and then by the core count. For example, 800 ms
             // over 1000 ms on 4 cores gives 20 percent.
-            var ae = ((currentTotalProcessorTime - lastProcessorTime).TotalMilliseconds / (currentDateTime - lastSampleTime).TotalMilliseconds * 100) / Environment.ProcessorCount;
+            var cpuLoad = ((currentTotalProcessorTime - lastProcessorTime).TotalMilliseconds / (currentDateTime - lastSampleTime).TotalMilliseconds * 100) / Environment.ProcessorCount;
 
             lastProcessorTime = currentTotalProcessorTime;
             lastSampleTime = currentDateTime;
         
-            var totalCpuLoad = RangeHelper<double>.Clamp(ae, 0, 100);
+            var totalCpuLoad = RangeHelper<double>.Clamp(cpuLoad, 0, 100);
 
             // This value comes from GetPrivateMemoryKb, whose result is VmData divided by 1024.
             var workingSet = process.GetPrivateMemoryKb();

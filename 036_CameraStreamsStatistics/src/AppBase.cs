@@ -279,12 +279,12 @@ namespace CameraStreamsStatistics
 
         public Exception ValidateChannelCommand(AuthInfo authInfo, ServerCore.ChannelCommand channelCommand, OperationToken cancellationScheduler)
         {
-            var u = _authorizator.TryGetAuthenticatedUser(authInfo);
-            if (u == null)
+            var user = _authorizator.TryGetAuthenticatedUser(authInfo);
+            if (user == null)
                 return new IncorrectLoginOrPasswordException(Language.ErrorMessages.IncorrectLoginOrPassword());
             // ReSharper disable once MergeConditionalExpression
-            if (channelCommand is Gardalor.RealTimeFrameProviding.SwitchManualRecCommand && !u.Group.CanManageRec ||
-                channelCommand is RequestProcessors.PtzCommand && !u.Group.CanPTZ)
+            if (channelCommand is Gardalor.RealTimeFrameProviding.SwitchManualRecCommand && !user.Group.CanManageRec ||
+                channelCommand is RequestProcessors.PtzCommand && !user.Group.CanPTZ)
             {
                 return new ServerRequestErrorException(Language.ErrorMessages.AccessDenied());
             }
@@ -298,12 +298,12 @@ namespace CameraStreamsStatistics
 
         public Exception ValidateChannelAccess(AuthInfo authInfo, Guid channelId, OperationToken cancellationScheduler)
         {
-            var u = _authorizator.TryGetAuthenticatedUser(authInfo);
-            if (u == null)
+            var user = _authorizator.TryGetAuthenticatedUser(authInfo);
+            if (user == null)
                 return new IncorrectLoginOrPasswordException(Language.ErrorMessages.IncorrectLoginOrPassword());
             var config = _channelsConfigReader.FindChannelConfig(channelId);
             // A channel that is not in the config is denied in the same way as a forbidden one.
-            if (config == null || config.Bindings.IsRealTimeForbidden(u.Group))
+            if (config == null || config.Bindings.IsRealTimeForbidden(user.Group))
                 return new GardalorException(Language.ErrorMessages.AccessDenied());
 
             return null;
@@ -336,11 +336,11 @@ namespace CameraStreamsStatistics
                 if (_authorizator.AuthenticateSuperUser(authInfo))
                     return null;
 
-                var u = _authorizator.TryGetAuthenticatedUser(authInfo);
-                if (u == null)
+                var user = _authorizator.TryGetAuthenticatedUser(authInfo);
+                if (user == null)
                     return new IncorrectLoginOrPasswordException(Language.ErrorMessages.IncorrectLoginOrPassword());
                 var config = _channelsConfigReader.FindChannelConfig(channelId);
-                if (config == null || config.Bindings.IsArchiveForbidden(u.Group))
+                if (config == null || config.Bindings.IsArchiveForbidden(user.Group))
                     return new GardalorException(Language.ErrorMessages.AccessDenied());
 
                 return null;
@@ -381,10 +381,10 @@ namespace CameraStreamsStatistics
 
         public Exception ValidateConfigurationAccess(ServerCore.ServerRequest serverRequest, OperationToken token)
         {
-            var u = _authorizator.TryGetAuthenticatedUser(serverRequest.AuthInfo);
+            var user = _authorizator.TryGetAuthenticatedUser(serverRequest.AuthInfo);
             // Group users with CanConfigure pass without the super-user check. Everyone else needs
             // super-user credentials.
-            if (u != null && u.Group != null && u.Group.CanConfigure)
+            if (user != null && user.Group != null && user.Group.CanConfigure)
                 return null;
             
             return _authorizator.AuthenticateSuperUser(serverRequest.AuthInfo)
@@ -448,15 +448,15 @@ namespace CameraStreamsStatistics
         {
             var group = user.Group;
             var gwChannelConfig = _channelsConfigReader.FindChannelConfig(channelId);
-            var b = gwChannelConfig.Bindings.IsRealTimeForbidden(group);
-            return !b;
+            var forbidden = gwChannelConfig.Bindings.IsRealTimeForbidden(group);
+            return !forbidden;
         }
 
         public bool CanAccessArchive(UserGroup group, Guid channelId, OperationToken token)
         {
             var gwChannelConfig =  _channelsConfigReader.FindChannelConfig(channelId);
-            var g = gwChannelConfig.Bindings.IsArchiveForbidden(group);
-            return !g;
+            var forbidden = gwChannelConfig.Bindings.IsArchiveForbidden(group);
+            return !forbidden;
         }
     }
 
