@@ -560,9 +560,8 @@ namespace App.Secrets
 			// analyst needs video frames.
 			if (needRecieveVideoFrames2)
 			{
-				VideoFrameRequest analyticChannelInfoFactory = new VideoFrameRequest(communicationChannelWrapper.DisplayChannelNumber, VideoRequiredTypes.NoNeedCloneStreams, communicationChannelWrapper.DetectorData.AvailableAnalysisPiplelinesCount);
-				analyticChannelInfoFactory.AnalyticChannelsWorkInfo.AdditionalDecodingInfo = channelDef.GetAdditionalDecodingInfo();
-				VideoFrameRequest analyticChannelInfo = analyticChannelInfoFactory;
+				VideoFrameRequest analyticChannelInfo = new VideoFrameRequest(communicationChannelWrapper.DisplayChannelNumber, VideoRequiredTypes.NoNeedCloneStreams, communicationChannelWrapper.DetectorData.AvailableAnalysisPiplelinesCount);
+				analyticChannelInfo.AnalyticChannelsWorkInfo.AdditionalDecodingInfo = channelDef.GetAdditionalDecodingInfo();
 				ChannelAnalyser.AttachAnalyticChannel(analyticChannelInfo, communicationChannelWrapper.DetectorData);
 				IRawFramesProvider analyticDecodingProvider = realTimeCameraChannel;
 				// A reserve channel feeds analytics through a wrapper rather than handing the
@@ -575,9 +574,8 @@ namespace App.Secrets
 			}
 			if (channelDef.IsSoundOn && DeviceTypeRegistry.GetWrapper().SoundStreamsWorkInfo[channelDef.DevTypeId].ContainsKey(channelDef.MainStreamSettings.StreamFormat))
 			{
-				VideoFrameRequest analyticChannelInfoFactory2 = new VideoFrameRequest(communicationChannelWrapper.UncompressedSoundFramesList.DisplayChannelNumber, VideoRequiredTypes.NoNecessaryNoSound, 1);
-				analyticChannelInfoFactory2.AnalyticChannelsWorkInfo.AdditionalDecodingInfo = channelDef.GetAdditionalDecodingInfo();
-				VideoFrameRequest analyticChannelInfo2 = analyticChannelInfoFactory2;
+				VideoFrameRequest soundChannelInfo = new VideoFrameRequest(communicationChannelWrapper.UncompressedSoundFramesList.DisplayChannelNumber, VideoRequiredTypes.NoNecessaryNoSound, 1);
+				soundChannelInfo.AnalyticChannelsWorkInfo.AdditionalDecodingInfo = channelDef.GetAdditionalDecodingInfo();
 				// The loop walks every stream type. Types the device's sound format does not
 				// support are disabled. Sound is attached only to the first supported stream, and
 				// only when archive, server-side motion detection or sound detection needs it,
@@ -597,7 +595,7 @@ namespace App.Secrets
 					else if (channelDef.ArchiveEnabled || needRecieveVideoFrames || channelDef.SoundDetectorEnable)
 					{
 						realTimeCameraChannel.AttachFrameQueue(convertedStreamType, communicationChannelWrapper.FramesQueue, communicationChannelWrapper.GetFreeSoundFramesQueue());
-						SoundProcessor rawFramesForAnalyster = m_frameDecodingService.GetRawFramesForAnalyster(realTimeCameraChannel, convertedStreamType, analyticChannelInfo2);
+						SoundProcessor rawFramesForAnalyster = m_frameDecodingService.GetRawFramesForAnalyster(realTimeCameraChannel, convertedStreamType, soundChannelInfo);
 						communicationChannelWrapper.UncompressedSoundFramesList.AttachAnalysisStreamPipeline(rawFramesForAnalyster);
 						break;
 					}

@@ -464,12 +464,12 @@ namespace App.Client
       }
       else
       {
-        var analyticScheduledTasksProvider1 = new AnalyticScheduledTasksProvider(commonConfig);
-        var analyticScheduledTasksProvider2 = new AnalyticScheduledTasksProvider(_previousCommonConfig);
-        var dictionaryList1 = commonConfig.ChannelsBindings
+        var currentTasksProvider = new AnalyticScheduledTasksProvider(commonConfig);
+        var previousTasksProvider = new AnalyticScheduledTasksProvider(_previousCommonConfig);
+        var currentAnalyticsBindings = commonConfig.ChannelsBindings
           .Where(binding => binding.Value.VideoAnalyticsServerId != Guid.Empty)
           .ToList();
-        var dictionaryList2 = _previousCommonConfig.ChannelsBindings
+        var previousAnalyticsBindings = _previousCommonConfig.ChannelsBindings
           .Where(binding => binding.Value.VideoAnalyticsServerId != Guid.Empty)
           .ToList();
 
@@ -478,8 +478,8 @@ namespace App.Client
              !EqualityHelper.AreObjectsTheSame(_reservationManager.GetReservedChannels() , commonConfig.GetServerReservedChannels(_serverId))) ||
             (!EqualityHelper.AreObjectsTheSame(_replicationChannels , commonConfig.GetReplicationChannels(_serverId)) ||
              !EqualityHelper.AreObjectsTheSame(_videoAnalyticsChannels , commonConfig.GetServerVideoAnalyticsChannels(_serverId))) ||
-            (!EqualityHelper.AreObjectsTheSame(analyticScheduledTasksProvider2.GetTasks() ,
-               analyticScheduledTasksProvider1.GetTasks()) || !EqualityHelper.AreObjectsTheSame(dictionaryList2 , dictionaryList1)))
+            (!EqualityHelper.AreObjectsTheSame(previousTasksProvider.GetTasks() ,
+               currentTasksProvider.GetTasks()) || !EqualityHelper.AreObjectsTheSame(previousAnalyticsBindings , currentAnalyticsBindings)))
         {
           _channelsChanged = true;
         }

@@ -272,10 +272,10 @@ namespace PeerConnectionManagement
             {
                 throw new ConfigProviderException(Localization.ErrorMessages.ConfigErrors.NoConfigReceived());
             }
-            CommonConfig commonConfig2 = this.signalServerSelector.SelectConfig(array, authInfo.UserName);
+            CommonConfig selectedConfig = this.signalServerSelector.SelectConfig(array, authInfo.UserName);
             // Plans from every received config are registered under the id of the selected config.
             // The merged plans are registered after them.
-            this.RegisterPlans(concurrentBag, commonConfig2, authInfo);
+            this.RegisterPlans(concurrentBag, selectedConfig, authInfo);
             CloudConfigReceivingWarnings cloudConfigReceivingWarnings = CloudConfigReceivingWarnings.OK;
             string text = string.Empty;
             if (wrongUrls.Any<string>())
@@ -289,7 +289,7 @@ namespace PeerConnectionManagement
                 }
                 cloudConfigReceivingWarnings = CloudConfigReceivingWarnings.ServerAddressError;
             }
-            return new CloudMergeUtilities.ConnectionResult(commonConfig2, cloudConfigReceivingWarnings, text);
+            return new CloudMergeUtilities.ConnectionResult(selectedConfig, cloudConfigReceivingWarnings, text);
         }
 
         private void RegisterPlans(IEnumerable<Tuple> receivedConfigs, CommonConfig selectedConfig, Gardalor.AuthInfo authInfo)
