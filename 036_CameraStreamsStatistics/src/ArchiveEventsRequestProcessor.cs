@@ -125,10 +125,9 @@ namespace CameraStreamsStatistics
         {
             // Restricts the search to the single camera from the request.
             var camerasSelected = SelectedItemsStrict<Guid>.CreateStrictSelective(new[] { GetChannelId() });
-            var cameraEventIds = cameraEventId;
             return new ArchiveEventQuery(
                 camerasSelected,
-                cameraEventIds,
+                cameraEventId,
                 SelectedItems<EventCategories>.CreateAll(),
                 _starttime,
                 _endTime,

@@ -117,11 +117,10 @@ namespace CameraStreamsStatistics
                 throw new GardalorException("Unable to start the application, becauseCould not get the system configuration.");
             }
 
-            GatewayService service = this;
             NetworkingServer serverOptions = new NetworkingServer(Settings.Port, "Mobile Gateway", _authorizator, _sdkServerController, _sdkConnectionController);
             serverOptions.SetRequestActionProcessor(new SdkRequestActionProcessor(_requestProcessorLocator));
             serverOptions.SetCoreClientConfiguration(SdkCoreClientModuleConfiguration.GetDefault());
-            service._networkingServer = serverOptions;
+            _networkingServer = serverOptions;
             _networkingServer.SetAccessForInsecureClients(!CurrentConfig.OnlySecureConnectionsAllowedForInternalClients);
 
             // The server id is set only here, so the loopback rewrite in CurrentConfig did not

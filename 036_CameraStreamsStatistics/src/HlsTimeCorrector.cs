@@ -85,26 +85,23 @@ namespace CameraStreamsStatistics
 
         internal void GetTimeRange(long startPts, long endPts, out DateTime startTime, out DateTime endTime)
         {
-            var end = endPts;
-            var start = startPts;
-
             // Lookup needs an exact pts match, so both segment bounds must be pts values that Map
             // returned.
-            var endEntry = timeMap.Find(time => time.ScaledTicks == end);
+            var endEntry = timeMap.Find(time => time.ScaledTicks == endPts);
             if (endEntry == null)
             {
-                throw new HlsException($"invalid timestamp {end} ");
+                throw new HlsException($"invalid timestamp {endPts} ");
             }
 
-            var startEntry = timeMap.Find(time => time.ScaledTicks == start);
+            var startEntry = timeMap.Find(time => time.ScaledTicks == startPts);
             if (startEntry == null)
             {
-                throw new HlsException($"invalid timestamp {start} ");
+                throw new HlsException($"invalid timestamp {startPts} ");
             }
 
             // Entries before the segment start are dropped; the start entry itself stays, since it
             // can end the previous segment.
-            RemoveBefore(start);
+            RemoveBefore(startPts);
 
             startTime = startEntry.OriginalTime;
             endTime = endEntry.OriginalTime;
