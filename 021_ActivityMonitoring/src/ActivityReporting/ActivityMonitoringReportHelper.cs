@@ -22,19 +22,19 @@ namespace ActivityReporting
     {
         public static ActivityDataSet BuildOccupancy(OccupancyRequest request, ArchiveQueryService service, Action onProgress = null)
         {
-            var v_start_date = request.StartTime;
-            var v_end_date = request.EndTime;
+            var startTime = request.StartTime;
+            var endTime = request.EndTime;
             var zones = request.Zones;
             var channelIds = request.ZoneIds;
 
-            var dataSet = new ActivityDataSet(zones, v_start_date, v_end_date);
+            var dataSet = new ActivityDataSet(zones, startTime, endTime);
 
             // Each camera is paged separately, 1000 events per query, resuming from the time of
             // the last event read.
             foreach (var channelId in channelIds)
             {
                 var cameras = new List<Guid> { channelId };
-                var from = v_start_date;
+                var from = startTime;
 
                 while (true)
                 {
@@ -42,7 +42,7 @@ namespace ActivityReporting
                                 GuidListFilter.TmrJBNycErW(cameras),
                                                typeof(ActivityMonitoringReportEvent).GUID,
                                                SelectedItems<EventCategories>.CreateAll(),
-                                               from, v_end_date, true, 0, 1000,
+                                               from, endTime, true, 0, 1000,
                                                null, null,
                                                true);
 

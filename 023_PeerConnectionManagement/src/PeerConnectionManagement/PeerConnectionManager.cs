@@ -117,8 +117,7 @@ namespace PeerConnectionManagement
         {
             foreach(var peerKey in this.peerServers.Keys)
             {
-                var peer = peerKey;
-                ClosePeer(peer, closeStatusP);
+                ClosePeer(peerKey, closeStatusP);
             }
         }
         #endregion
