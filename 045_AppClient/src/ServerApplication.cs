@@ -2606,8 +2606,8 @@ namespace App.Client
       var realTimeCameraChannel = _rtChannelsController.GetRealTimeCameraChannel(coreEvent.ChannelId);
       if (realTimeCameraChannel == null)
         return;
-      if (realTimeCameraChannel.EventReceiver is ServerEventReceiver serverEventReceiver2)
-        serverEventReceiver2.GenerateEvent(coreEvent);
+      if (realTimeCameraChannel.EventReceiver is ServerEventReceiver serverEventReceiver)
+        serverEventReceiver.GenerateEvent(coreEvent);
     }
 
     public void StartSmartMonitor()
