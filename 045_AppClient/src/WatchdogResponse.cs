@@ -108,19 +108,19 @@ namespace App.Client
         /// Copies an array from the end of another array.
         ///
         /// Example:
-        /// Given: f = [255, 254, 253, 252], n = 3
+        /// Given: source = [255, 254, 253, 252], count = 3
         /// Result: [254, 253, 252]
         /// </summary>
-        /// <param name="f">Bytes to copy from</param>
-        /// <param name="n">Amount of bytes to copy</param>
-        private byte[] IncludeLastBytes(byte[] f, int n)
+        /// <param name="source">Bytes to copy from</param>
+        /// <param name="count">Amount of bytes to copy</param>
+        private byte[] IncludeLastBytes(byte[] source, int count)
         {
-            // n must not exceed f.Length, or the index goes negative and throws.
-            var result = new byte[n];
+            // count must not exceed source.Length, or the index goes negative and throws.
+            var result = new byte[count];
             for (var i = 0; i < result.Length; i++)
             {
-                var index = (f.Length - n) + i;
-                result[i] = f[index];
+                var index = (source.Length - count) + i;
+                result[i] = source[index];
             }
 
             return result;
@@ -130,16 +130,16 @@ namespace App.Client
         /// Copies an array from beginning of another array.
         ///
         /// Example:
-        /// Given: f = [255, 254, 253, 252], n = 3
+        /// Given: source = [255, 254, 253, 252], count = 3
         /// Result: [255, 254, 253]
         /// </summary>
-        /// <param name="f">Bytes to copy from</param>
-        /// <param name="n">Amount of bytes to copy</param>
-        private byte[] ExcludeLastBytes(byte[] f, int n)
+        /// <param name="source">Bytes to copy from</param>
+        /// <param name="count">Amount of bytes to copy</param>
+        private byte[] ExcludeLastBytes(byte[] source, int count)
         {
-            // Array.Copy throws if n exceeds f.Length.
-            var result = new byte[n];
-            Array.Copy(f, result, n);
+            // Array.Copy throws if count exceeds source.Length.
+            var result = new byte[count];
+            Array.Copy(source, result, count);
             return result;
         }
 
