@@ -171,7 +171,7 @@ namespace PeerConnectionManagement
 
             var messageCodec = new KeyedMessageCodec(_bufferPool, encryptionInfo.EncryptionSalt);
 
-            var p2Manager = new LitePeerConnection(
+            var peerConnection = new LitePeerConnection(
                 udpClient, listener, requestProvider, messageCodec,
                 natClient.FallbackEndPoint, natClient.ProxyEndPoint);
 
@@ -179,11 +179,11 @@ namespace PeerConnectionManagement
             var serverExternalEndPoint = serverConnectionInfo.ServerExternalAddress.GetEndPoint();
             var serverInternalEndPoint = serverConnectionInfo.ServerInternalAddress.GetEndPoint();
 
-            p2Manager.SubscribePeerClosed(OnPeerDisconnected);
-            p2Manager.SubscribePeerConnected(OnPeerPeectionChanged);
-            p2Manager.ConnectToPeer(serverInternalEndPoint, serverExternalEndPoint);
+            peerConnection.SubscribePeerClosed(OnPeerDisconnected);
+            peerConnection.SubscribePeerConnected(OnPeerPeectionChanged);
+            peerConnection.ConnectToPeer(serverInternalEndPoint, serverExternalEndPoint);
 
-            return p2Manager;
+            return peerConnection;
         }
 
         private SecServer FindMatchingSecServer(string srvUrl)
