@@ -56,7 +56,7 @@ namespace ActiveDirectoryAuth
             }
         }
 
-        public void Enqueue2(Action action)
+        public void Enqueue(Action action)
         {
             _actions.Enqueue(action);
             // The check only logs; the action has already been queued.

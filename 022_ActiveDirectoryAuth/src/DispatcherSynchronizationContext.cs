@@ -40,7 +40,7 @@ namespace ActiveDirectoryAuth
         public override void Post(SendOrPostCallback d, object state)
         {
             // Returns at once; d runs later on the runner thread.
-            ActionDispatcher.Enqueue2(() => d(state));
+            ActionDispatcher.Enqueue(() => d(state));
         }
 
         /// <summary>
@@ -52,7 +52,7 @@ namespace ActiveDirectoryAuth
             using (ManualResetEvent mre = new ManualResetEvent(false))
             {
                 Exception error = null;
-                ActionDispatcher.Enqueue2(() =>
+                ActionDispatcher.Enqueue(() =>
                 {
                     try
                     {
