@@ -31,7 +31,7 @@ namespace Tests.SmartAssistantHandlers
                 using (var server = new Tests.NetworkServer.RunningServer(config => config.Replace("</Config>", bot + "</Config>").Replace("<Users />", users), 44,
                     app => { File.WriteAllText(Path.Combine(app, "BotUrl"), services.BaseUrl); File.WriteAllText(Path.Combine(app, "DebugParams.xml"), assistant); }))
                 {
-                    // Job 1: the config the server applies at start opens the session with its id, the system token and the account.
+                    // The config the server applies at start opens the session with its id, the system token and the account.
                     var client = services.WaitForClient(BotServicesStandIn.BotHub, Wait);
                     Assert.True(client != null, server.Log);
                     Assert.Equal(ShippedServerId.ToString(), client.Query["ServerId"]);
@@ -41,7 +41,7 @@ namespace Tests.SmartAssistantHandlers
                     Assert.True(update != null, server.Log);
                     Assert.Equal(ShippedServerId, (Guid)update.Arguments[0]["Config"]["Servers"][0]["Id"]);
 
-                    // Job 2: a request of the bot goes through the server and is answered with its state.
+                    // A request of the bot goes through the server and is answered with its state.
                     var requestId = Guid.NewGuid();
                     Assert.Equal(1, services.SendRequest(BotServicesStandIn.BotHub, new { RequestId = requestId, Type = "GetServerInfo", Parameters = new { } }));
                     var answer = services.WaitForCall(BotServicesStandIn.BotHub, "PostServerInfo", Wait);
@@ -51,12 +51,12 @@ namespace Tests.SmartAssistantHandlers
                     Assert.Equal(Gardalor.ServerStates.LicenseError, (Gardalor.ServerStates)(int)answer.Arguments[0]["ServerInfo"]["ServerState"]);
                     Assert.Equal(0, (int)answer.Arguments[0]["ChannelsInfo"]["TotalChannelsCount"]);
 
-                    // Job 8: the diagnostic request on the server's request port is answered from its config.
+                    // The diagnostic request on the server's request port is answered from its config.
                     var diagnostic = server.Ask(new sa001::MessengerBotIntegration.SmartAssistant.RequestProcessors.ServerDiagnosticInfoRequest(
                         new Gardalor.ClientServer.ServerUrls("http://127.0.0.1:" + server.RequestPort)));
                     Assert.Equal(ShippedServerId, Assert.IsType<sa001::Gardalor.MessengerBotIntegration.DataTransferObject.ServerInfoResponse>(diagnostic.Single()).ServerId);
 
-                    // Job 3: a signed-in "connecttosmartassistant" opens the assistant link (its address from the server's
+                    // A signed-in "connecttosmartassistant" opens the assistant link (its address from the server's
                     // settings file), which names the server and sends its configs.
                     Assert.Contains("200 OK", server.Http("/connecttosmartassistant?login=operator&password=secret&usertype=internal"));
                     var link = services.WaitForClient(BotServicesStandIn.AssistantHub, Wait);
@@ -64,7 +64,7 @@ namespace Tests.SmartAssistantHandlers
                     Assert.Equal(ShippedServerId.ToString(), link.Query["ServerId"]);
                     Assert.True(services.WaitForCall(BotServicesStandIn.AssistantHub, "UpdateConfigsAsync", Wait) != null, server.Log);
 
-                    // Job 4: the assistant's request is answered for the server's user it names.
+                    // The assistant's request is answered for the server's user it names.
                     services.SendRequest(BotServicesStandIn.AssistantHub, new { RequestId = Guid.NewGuid(), Type = "GetUser", Parameters = new Newtonsoft.Json.Linq.JObject(), Login = "operator", Password = "secret" });
                     var user = services.WaitForCall(BotServicesStandIn.AssistantHub, "PostServerResponseAsync", Wait);
                     Assert.True(user != null, server.Log);
@@ -104,7 +104,7 @@ namespace Tests.SmartAssistantHandlers
                     }
                 }))
                 {
-                    // Job 6: as the session opens the bot gets the channel's status; then each change of it.
+                    // As the session opens the bot gets the channel's status; then each change of it.
                     var monitoring = services.WaitForCall(BotServicesStandIn.BotHub, "PostSystemEvent", Wait);
                     Assert.True(monitoring != null, server.Log);
                     Assert.Equal(channel.Id, (Guid)monitoring.Arguments[0]["EventSourceId"]);
@@ -118,7 +118,7 @@ namespace Tests.SmartAssistantHandlers
                         connected = (int?)services.WaitForCall(BotServicesStandIn.BotHub, "PostServerInfo", Wait)?.Arguments[0]["ChannelsInfo"]["BrokenChannelsCount"] == 0;
                     }
                     Assert.True(connected, server.Log);
-                    // Job 2: a frame of the running channel is read from the server's "mobile?oneframeonly" API at the port the
+                    // A frame of the running channel is read from the server's "mobile?oneframeonly" API at the port the
                     // config names for this server (the test server listens on another, its -port): the bot gets the empty frame reply.
                     var frameRequest = Guid.NewGuid();
                     services.SendRequest(BotServicesStandIn.BotHub, new { RequestId = frameRequest, Type = "GetRealTimeFrame", Parameters = new { ChannelId = channel.Id } });

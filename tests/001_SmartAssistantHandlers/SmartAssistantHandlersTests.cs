@@ -166,7 +166,7 @@ namespace Tests.SmartAssistantHandlers
                 var provider = StartHost(server, services).GetServiceProvider();
                 var bot = provider.GetService<IBotService>();
 
-                // Job 1: the config turns the bot on; the session carries the server id, system token and account.
+                // The config turns the bot on; the session carries the server id, system token and account.
                 Assert.True(bot.UpdateConfigAsync(server.Config).Wait(Wait));
                 var client = services.WaitForClient(BotServicesStandIn.BotHub, Wait);
                 Assert.NotNull(client);
@@ -178,7 +178,7 @@ namespace Tests.SmartAssistantHandlers
                 Assert.Equal(ServerId, (Guid)update.Arguments[0]["Config"]["Servers"][0]["Id"]);
                 Assert.Equal(new[] { "Gate", "Off" }, update.Arguments[0]["Config"]["Channels"].Select(c => (string)c["Name"]).OrderBy(n => n));
 
-                // Job 2: a server-info request of the bot is answered from the server's channels (the camera's stream is stopped).
+                // A server-info request of the bot is answered from the server's channels (the camera's stream is stopped).
                 var requestId = Guid.NewGuid();
                 Assert.Equal(1, services.SendRequest(BotServicesStandIn.BotHub, new { RequestId = requestId, Type = "GetServerInfo", Parameters = new { ChannelId = Camera } }));
                 var info = services.WaitForCall(BotServicesStandIn.BotHub, "PostServerInfo", Wait);
@@ -187,7 +187,7 @@ namespace Tests.SmartAssistantHandlers
                 Assert.Equal(1, (int)info.Arguments[0]["ChannelsInfo"]["TotalChannelsCount"]);
                 Assert.Equal("Gate", (string)info.Arguments[0]["ChannelsInfo"]["BrokenChannelsName"][0]);
 
-                // Job 6: as the session opens the bus finds the channel's status (its stream stopped: disconnected) and the bot gets it;
+                // As the session opens the bus finds the channel's status (its stream stopped: disconnected) and the bot gets it;
                 // a published channel status change goes to the bot, other system events do not.
                 Assert.Equal(Camera, (Guid)services.WaitForCall(BotServicesStandIn.BotHub, "PostSystemEvent", Wait).Arguments[0]["EventSourceId"]);
                 var bus = (sa001::MessengerBotCommon.SystemEventBus)provider.GetService<sa001::MessengerBotCommon.IEventBus>();
@@ -232,7 +232,7 @@ namespace Tests.SmartAssistantHandlers
                 var host = StartHost(server, services);
                 var provider = host.GetServiceProvider();
 
-                // Job 8: the server's request processors; the diagnostic info answers from the server's config and channels.
+                // The server's request processors; the diagnostic info answers from the server's config and channels.
                 var processors = host.GetRequestProcessors().GetRequestProcessorTypes();
                 Assert.Contains(typeof(ConnectToSmartAssistantProcessor), processors);
                 Assert.Contains(typeof(ServerDiagnosticInfoProcessor), processors);
@@ -251,7 +251,7 @@ namespace Tests.SmartAssistantHandlers
                 processor.ProcessRequest();
                 Assert.Equal(HttpStatusCode.OK, response.StatusCode);
 
-                // Job 3: the link names the server and its config storage, then sends the configs and capabilities.
+                // The link names the server and its config storage, then sends the configs and capabilities.
                 var client = services.WaitForClient(BotServicesStandIn.AssistantHub, Wait);
                 Assert.NotNull(client);
                 Assert.Equal(ServerId.ToString(), client.Query["ServerId"]);
@@ -263,7 +263,7 @@ namespace Tests.SmartAssistantHandlers
                 Assert.Equal(ServerId, (Guid)capabilities.Arguments[0]);
                 Assert.Contains("getarchivefragments", capabilities.Arguments[1].Select(t => (string)t));
 
-                // Job 4: a request of the assistant is answered for the user it names; wrong credentials get no user.
+                // A request of the assistant is answered for the user it names; wrong credentials get no user.
                 var requestId = Guid.NewGuid();
                 services.SendRequest(BotServicesStandIn.AssistantHub, new { RequestId = requestId, Type = "GetUser", Parameters = new JObject(), Login = "op", Password = "pw" });
                 var answer = JObject.Parse((string)services.WaitForCall(BotServicesStandIn.AssistantHub, "PostServerResponseAsync", Wait).Arguments[0]);
@@ -276,7 +276,7 @@ namespace Tests.SmartAssistantHandlers
                 var refused = JObject.Parse((string)JObject.Parse((string)services.WaitForCall(BotServicesStandIn.AssistantHub, "PostServerResponseAsync", Wait).Arguments[0])["Response"]);
                 Assert.Equal(401, (int)refused["Code"]);
 
-                // Job 5: a subscriber with archive access to the camera is told when the person is seen there.
+                // A subscriber with archive access to the camera is told when the person is seen there.
                 var person = Guid.NewGuid();
                 var subscriber = Guid.NewGuid();
                 services.SendRequest(BotServicesStandIn.AssistantHub, new { RequestId = Guid.NewGuid(), Type = "notifywhen/facecome", Login = "op", Password = "pw",
@@ -311,7 +311,7 @@ namespace Tests.SmartAssistantHandlers
                 var account = server.Config.BotServiceSettings.CompanyAccount;
                 var system = server.Config.BotServiceSettings.SystemToken;
 
-                // Job 7: account, system and users over the REST API.
+                // Account, system and users over the REST API.
                 Assert.Equal(ResultStatus.Unauthorized, api.CreateSystem(account, system).Result.Status);
                 Assert.Equal(ResultStatus.Success, api.CreateAccount(account).Result.Status);
                 Assert.Equal(ResultStatus.Conflict, api.CreateAccount(account).Result.Status);
@@ -470,7 +470,7 @@ namespace Tests.SmartAssistantHandlers
                     CoreEvent.CreateChannelEvent(Camera, FaceSeen(Guid.NewGuid(), t0.AddMinutes(2)), null), CoreEvent.CreateChannelEvent(Camera, FaceSeen(person, t0.AddMinutes(1)), null) });
                 ConnectAssistant(host, services);
 
-                // Job 4 "showwhen/faceseen": the face events (019's type) of the person on the face cameras, oldest first, the last with its photo.
+                // "showwhen/faceseen": the face events (019's type) of the person on the face cameras, oldest first, the last with its photo.
                 services.SendRequest(BotServicesStandIn.AssistantHub, new { RequestId = Guid.NewGuid(), Type = "showwhen/faceseen", Login = "op", Password = "pw",
                     Parameters = new JObject { ["PersonId"] = person, ["StartTimeUtc"] = t0, ["FinishTimeUtc"] = t0.AddHours(1), ["MaxEntryCount"] = 5, ["SearchLastAppearance"] = false } });
                 var answer = JObject.Parse((string)JObject.Parse((string)services.WaitForCall(BotServicesStandIn.AssistantHub, "PostServerResponseAsync", Wait).Arguments[0])["Response"]);
@@ -507,7 +507,7 @@ namespace Tests.SmartAssistantHandlers
                 reserve.Fragments.AddRange(new[] { Tuple.Create(t0.AddMinutes(20), t0.AddMinutes(30)), Tuple.Create(t0.AddMinutes(40), t0.AddMinutes(50)) });
                 ConnectAssistant(StartHost(server, services), services);
 
-                // Job 4 "getarchivefragments": the camera's server (main archive, then its preview archive) and its reserve server (reserved archive), each fragment once.
+                // "getarchivefragments": the camera's server (main archive, then its preview archive) and its reserve server (reserved archive), each fragment once.
                 services.SendRequest(BotServicesStandIn.AssistantHub, new { RequestId = Guid.NewGuid(), Type = "getarchivefragments", Login = "op", Password = "pw",
                     Parameters = new JObject { ["requestedDateTimeUtc"] = t0.AddMinutes(25), ["cameraId"] = Camera } });
                 var answer = JObject.Parse((string)JObject.Parse((string)services.WaitForCall(BotServicesStandIn.AssistantHub, "PostServerResponseAsync", Wait).Arguments[0])["Response"]);
@@ -532,7 +532,7 @@ namespace Tests.SmartAssistantHandlers
                 Assert.True(StartHost(server, services).GetServiceProvider().GetService<IBotService>().UpdateConfigAsync(server.Config).Wait(Wait));
                 Assert.NotNull(services.WaitForCall(BotServicesStandIn.BotHub, "UpdateConfig", Wait));
 
-                // Job 2 "getrealtimeframe"/"getarchiveframe": the frame of the server's "mobile?oneframeonly" API (current, or archive at the time) goes to the bot.
+                // "getrealtimeframe"/"getarchiveframe": the frame of the server's "mobile?oneframeonly" API (current, or archive at the time) goes to the bot.
                 foreach (var type in new[] { "GetRealTimeFrame", "GetArchiveFrame" })
                 {
                     var requestId = Guid.NewGuid();

@@ -26,12 +26,12 @@ namespace Tests.AnalystConfiguration
     public class ChannelCommandTests
     {
         /// <summary>
-        /// Job 7, the named commands acting on a channel, on the server's own module tree (045 RootModule) with a
+        /// The named commands acting on a channel, on the server's own module tree (045 RootModule) with a
         /// channel of the stand-in camera, behind the request port's licence check (the running server refuses them
         /// without a key, RunningServerTests): they reach the server's channel object (040's real-time controller's
         /// 029 channel): its stream states, external events and alarms into its event queues; commands for its device
         /// go to the channel's command processor (040's): manual recording to its analyser's archive writing, PTZ to the camera
-        /// (its queries answered into the channel's event queue). Job 4's user-scenario activation on the same channel.
+        /// (its queries answered into the channel's event queue). The user-scenario activation on the same channel.
         /// </summary>
         [Fact]
         public void NamedChannelCommandsActOnTheServersChannel()
@@ -105,7 +105,7 @@ namespace Tests.AnalystConfiguration
                     Assert.StartsWith("HTTP/1.1 200", command("externalalarmstart&reason=smoke"));
                     Assert.Equal("smoke", Assert.IsType<ExternalAlarmStartEvent>(events.Dequeue(5000)?.RawEvent).Comment);
                     Assert.StartsWith("HTTP/1.1 400", Http(host, "/command?type=externalalarmstart&channelid=" + Guid.NewGuid(), op));   // no such channel
-                    // job 4: a user scenario of the channel is activated by its caller (address and user in the published event)
+                    // A user scenario of the channel is activated by its caller (address and user in the published event)
                     var published = new List<CoreEvent>();
                     Action<CoreEvent> listen = e => { lock (published) published.Add(e); };
                     ChannelEventPublisher.Published += listen;

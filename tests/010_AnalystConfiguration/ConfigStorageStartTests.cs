@@ -83,12 +83,12 @@ namespace Tests.AnalystConfiguration
         internal static string Body(string response) => response.Substring(response.IndexOf("\r\n\r\n", StringComparison.Ordinal) + 4);
 
         /// <summary>
-        /// Job 1 on the server's own module tree (045 RootModule, 010's module in it): a server with its shipped
+        /// On the server's own module tree (045 RootModule, 010's module in it): a server with its shipped
         /// config (two cameras added) and no config storage starts one on itself (storage id =
         /// its server id, its URL this machine on the server port). Then, behind the request port's licence check
         /// (the running server refuses these without a key), the processors the server registered answer from that
-        /// storage: /api/cameras (job 6), the named commands (job 7), and a grid command routed to the operator
-        /// workstation showing the monitor, which answers through the server's command-result processor (job 8).
+        /// storage: /api/cameras, the named commands, and a grid command routed to the operator
+        /// workstation showing the monitor, which answers through the server's command-result processor.
         /// </summary>
         [Fact]
         public void ServerStartsItsOwnConfigStorageAndItsProcessorsAnswerFromIt()
@@ -129,7 +129,7 @@ namespace Tests.AnalystConfiguration
                 Assert.StartsWith("http://127.0.0.1:8", storage.StorageLocation.HttpUrl);
 
                 var op = AuthInfo.CreateFromStrings("root", "");   // the shipped config's super user
-                // job 6: a camera's people counter settings: off without the analyst; with it attached and no stored
+                // A camera's people counter settings: off without the analyst; with it attached and no stored
                 // settings, on with the analyst's own default line (vertical, across the middle); an unknown camera 404,
                 // an unknown caller 403
                 var answer = Http(host, "/api/cameras/" + entrance, op);
@@ -141,21 +141,21 @@ namespace Tests.AnalystConfiguration
                 Assert.StartsWith("HTTP/1.1 404", Http(host, "/api/cameras/" + Guid.NewGuid(), op));
                 Assert.StartsWith("HTTP/1.1 403", Http(host, "/api/cameras/" + entrance, AuthInfo.CreateFromStrings("guest", "x")));
 
-                // job 7: the server's clock by name; an unknown name is refused
+                // The server's clock by name; an unknown name is refused
                 var time = DateTime.Parse(JToken.Parse(Body(Http(host, "/command?type=GetTime&format=json", op))).ToString(), System.Globalization.CultureInfo.GetCultureInfo("ru-RU"));
                 Assert.InRange(time, DateTime.UtcNow.AddMinutes(-1), DateTime.UtcNow.AddMinutes(1));
                 Assert.StartsWith("HTTP/1.1 400", Http(host, "/command?type=nosuchcommand", op));
-                // job 4: the plate events export checks its arguments, then the server's state (no licence here: not active)
+                // The plate events export checks its arguments, then the server's state (no licence here: not active)
                 Assert.Contains("channelid option required", Http(host, "/autovprs_export?starttime=2030-01-01", op));
                 Assert.Contains("Server state is not active", Http(host, "/autovprs_export?channelid=" + entrance + "&starttime=2030-01-01&finishtime=2030-01-02", op));
 
-                // job 5: the REST configuration lists the channels to an administrator of the config (the licence holder gives
+                // The REST configuration lists the channels to an administrator of the config (the licence holder gives
                 // an empty licence without a key: edition Unknown, REST configuration on)
                 answer = Http(host, "/configure/channels", AuthInfo.CreateFromStrings("admin", "pw"));
                 Assert.StartsWith("HTTP/1.1 200", answer);
                 Assert.Equal(new[] { "Counter", "Entrance" }, JArray.Parse(Body(answer)).Select(c => (string)c["Name"]).OrderBy(n => n));
 
-                // job 3: the administrator's tool takes the config for configuring and saves it back with a channel renamed
+                // The administrator's tool takes the config for configuring and saves it back with a channel renamed
                 var admin = AuthInfo.CreateFromStrings("admin", "pw");
                 Func<Type, ITypedRequestProcessor> processor = type => (ITypedRequestProcessor)services.GetService(type);
                 CommonConfig config = null;
@@ -164,7 +164,7 @@ namespace Tests.AnalystConfiguration
                 Assert.Null(processor(typeof(SaveConfigProcessor)).Execute(new SaveConfigRequest { AuthInfo = admin, CommonConfig = config }, a => { }));
                 Assert.Equal(new[] { "Counter", "Front door" }, JArray.Parse(Body(Http(host, "/configure/channels", admin))).Select(c => (string)c["Name"]).OrderBy(n => n));
 
-                // job 5: a channel of a model the server's camera drivers serve (the kit's generic RTSP camera, as the plug-in
+                // A channel of a model the server's camera drivers serve (the kit's generic RTSP camera, as the plug-in
                 // loader registers its drivers), created over REST: named "Camera N" (the first number free), bound to this server
                 Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().AddDrivers(typeof(Mp4Boxes.GenericDeviceTypes).Assembly, null);
                 App.Client.PluginLoading.PluginLoader.PublishDeviceTypes();
@@ -176,14 +176,14 @@ namespace Tests.AnalystConfiguration
                 Assert.Equal("Camera 1", (string)created["Name"]);
                 Assert.Equal(storage.StorageId, (Guid)created["ServerBindingsSettings"]["OwnerServerId"]);
 
-                // job 8: setcell goes to the workstation showing the monitor and its reply comes back; no workstation shows another monitor
+                // Setcell goes to the workstation showing the monitor and its reply comes back; no workstation shows another monitor
                 lock (ProcessorRegistry.Sessions)
                     ProcessorRegistry.Sessions[session] = new ClientSession(new Workstation(monitor, services));
                 answer = Http(host, "/command?type=setcell&format=json&id=" + Guid.NewGuid() + "&monitorid=" + monitor + "&position=2&cameraid=" + entrance, op);
                 Assert.Equal("cell 2 shows " + entrance, (string)JToken.Parse(Body(answer)));
                 Assert.StartsWith("HTTP/1.1 404", Http(host, "/command?type=cleargrid&position=0&monitorid=" + Guid.NewGuid(), op));
 
-                // job 10: the server reports its connected clients to its storage every 2 s (ClientsInfoSender), over the request protocol
+                // The server reports its connected clients to its storage every 2 s (ClientsInfoSender), over the request protocol
                 // (SaveClientsInfoToStorageRequest, licence-free): the console client by its
                 // connection; the workstation is no info-channel client, so not a desktop one
                 lock (ProcessorRegistry.Sessions)
@@ -195,7 +195,7 @@ namespace Tests.AnalystConfiguration
                 Assert.Empty(report().DesktopClients);
                 Assert.Equal(new[] { "browser/127.0.0.2/Console" }, report().MobileAndWebClients.Select(c => c.DisplayName + "/" + c.IpAddress + "/" + c.ClientType));
 
-                // job 1: the storage's synchronizer hands the server the revision it pulled (the pull is licensed: RunningServerTests), the server applies it
+                // The storage's synchronizer hands the server the revision it pulled (the pull is licensed: RunningServerTests), the server applies it
                 var pulled = a010::AnalystConfiguration.CommonConfigExtensions.ToSingleServerConfig(services.GetService<IVideowallServerContext>().ConfigDataProvider().GetCommonConfig(), storage.StorageId);
                 var licence = services.GetService<App.Licensing.ILicenseState>();
                 var keyless = licence.LicenseParameters;

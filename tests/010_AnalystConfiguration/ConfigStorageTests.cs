@@ -91,7 +91,7 @@ namespace Tests.AnalystConfiguration
         }
 
         /// <summary>
-        /// Job 5: a security object put under its own child, or given its parent as a child, is refused and the tree
+        /// A security object put under its own child, or given its parent as a child, is refused and the tree
         /// keeps both; an operator group reads back with its channel access and workplace options.
         /// </summary>
         [Fact]
@@ -115,7 +115,7 @@ namespace Tests.AnalystConfiguration
         }
 
         /// <summary>
-        /// Job 5, GET /configure/servers/{id}: the server's licence beside what the config uses on it, counted as the licence
+        /// GET /configure/servers/{id}: the server's licence beside what the config uses on it, counted as the licence
         /// counts it (067 LicenseLimiter): enabled channels bound to it with their PTZ and analysts, channels it reserves.
         /// </summary>
         [Fact]

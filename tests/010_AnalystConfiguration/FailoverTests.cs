@@ -115,7 +115,7 @@ namespace Tests.AnalystConfiguration
         }
 
         /// <summary>
-        /// Job 9, failover, on the reserve server's side with the two servers' configs: its monitor asks the main server
+        /// Failover, on the reserve server's side with the two servers' configs: its monitor asks the main server
         /// (fast reservation) over the request protocol each second whether it is up. The reserve server's channels keeper
         /// (045) starts its own channel only; while nothing answers at the main server's address, the channel the reserve
         /// server backs up is taken over (once, with one ReservingStartedEvent) and started there, within the licence's

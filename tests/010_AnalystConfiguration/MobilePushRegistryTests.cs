@@ -10,7 +10,7 @@ namespace Tests.AnalystConfiguration
     public class MobilePushRegistryTests
     {
         /// <summary>
-        /// Job 11: the server's mobile push registry (registered by 010's module for 055's push service) keeps a subscribed
+        /// The server's mobile push registry (registered by 010's module for 055's push service) keeps a subscribed
         /// device in its file (055's device kinds, XML), so a registry made later (a restarted server) still knows it; tokens
         /// are matched without regard to case; unsubscribing an unknown device is no error. The file is machine-wide:
         /// a new device, unsubscribed at the end.

@@ -36,12 +36,12 @@ namespace Tests.AnalystConfiguration
 
         /// <summary>
         /// The built server (045 exe, its shipped config with one signed-in user) under Mono: at its start it
-        /// keeps the config storage on itself (job 1), so the storage protocol requests on its request port answer
-        /// this server's id, its own request-port URL and an active storage (job 3), and its clock is synchronized
-        /// with the storage's time (job 11); the raw HTTP endpoints on
-        /// the same port answer multiserverfeaturesinfo from the stored config and serverinfo from the running server (job 4), while the licensed
-        /// endpoints (configure, api, command) and a workstation's command result refuse without a licence (jobs 5-8); its heartbeat reports the system to the
-        /// monitoring server (stand-in) its config names (job 10).
+        /// keeps the config storage on itself, so the storage protocol requests on its request port answer
+        /// this server's id, its own request-port URL and an active storage, and its clock is synchronized
+        /// with the storage's time; the raw HTTP endpoints on
+        /// the same port answer multiserverfeaturesinfo from the stored config and serverinfo from the running server, while the licensed
+        /// endpoints (configure, api, command) and a workstation's command result refuse without a licence; its heartbeat reports the system to the
+        /// monitoring server (stand-in) its config names.
         /// </summary>
         [Fact]
         public void RunningServerKeepsItsConfigStorageAndAnswersItsEndpoints()
@@ -67,7 +67,7 @@ namespace Tests.AnalystConfiguration
                 Assert.Equal(new Guid("6f0b7c2e-3a1d-4c5e-9b8a-0d2f4e6a8c10"), storageId);   // the shipped config's server
                 Assert.Equal("http://127.0.0.1:" + server.RequestPort, Assert.Single(server.Ask(new GetStorageUrlRequest())));
                 Assert.True(Assert.IsType<StorageStatus>(Assert.Single(server.Ask(new GetStorageStatusRequest()))).IsActive);
-                // job 11: the server's clock is synchronized with its storage's time label (asked over its request port)
+                // The server's clock is synchronized with its storage's time label (asked over its request port)
                 for (var i = 0; i < 150 && !server.Log.Contains("Server and ECC time is synchronized."); i++)
                     System.Threading.Thread.Sleep(200);
                 Assert.Contains("Server and ECC time is synchronized.", server.Log);
@@ -92,11 +92,11 @@ namespace Tests.AnalystConfiguration
                 Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/command?type=recording&mode=start&interval=1&channelid=" + Guid.NewGuid() + "&login=op&password=pw", out body));
                 Assert.Equal("License error", body);
                 Assert.Equal(HttpStatusCode.Forbidden, Get(server.RequestPort, "/api/cameras/" + Guid.NewGuid() + "?login=op&password=pw", out body));
-                // a workstation's command result (job 8) is refused the same way
+                // a workstation's command result is refused the same way
                 var refusal = Assert.Single(server.Ask(new a010::Gardalor.ClientServer.RemoteClientControl.Processors.RemoteClientCommandResultRequest { AuthInfo = Gardalor.AuthInfo.CreateFromStrings("op", "pw") }));
                 Assert.Equal("License error", Assert.IsAssignableFrom<Exception>(refusal).Message);
 
-                // job 10: the storage server's heartbeat reports its system to the monitoring server its config names
+                // The storage server's heartbeat reports its system to the monitoring server its config names
                 for (var i = 0; i < 150 && receiver.GetReceived().Count == 0; i++)
                     System.Threading.Thread.Sleep(200);
                 var report = JObject.Parse(receiver.GetReceived()[0].Value);
@@ -105,7 +105,7 @@ namespace Tests.AnalystConfiguration
                 Assert.NotEqual(Guid.Empty, (Guid)report["Data"]["Id"]);
                 Assert.NotEqual(new Guid("8d0d3b74-7679-4e20-a1fa-59e2856559b1"), (Guid)report["Data"]["Id"]);
 
-                // job 3: the administrator's tool deactivates the storage (inactive, emptied), then activates it again
+                // The administrator's tool deactivates the storage (inactive, emptied), then activates it again
                 // (rebuilt from its file backup: it answers a config again)
                 var root = Gardalor.AuthInfo.CreateFromStrings("root", "");
                 Func<bool> active = () => Assert.IsType<StorageStatus>(Assert.Single(server.Ask(new GetStorageStatusRequest()))).IsActive;
@@ -125,7 +125,7 @@ namespace Tests.AnalystConfiguration
         }
 
         /// <summary>
-        /// Job 1: a change posted to the running server's config storage (a server's licence record, as the licence tool
+        /// A change posted to the running server's config storage (a server's licence record, as the licence tool
         /// saves it: licence-free) reaches the server's storage synchronizer (it follows the server core's state), which
         /// asks the storage for the changed config: that request is licensed, so without a key it is refused and the
         /// server keeps its config (the apply behind the check: ConfigStorageStartTests).
@@ -148,7 +148,7 @@ namespace Tests.AnalystConfiguration
         }
 
         /// <summary>
-        /// Job 9 (multi-server): a second built server, joined to the first one's config storage over its request
+        /// (multi-server): a second built server, joined to the first one's config storage over its request
         /// port (ModifyStorageLocation, as the administrator's tool joins a server), no longer answers storage
         /// requests from its own storage: it proxies them to the storage server and returns that server's answer.
         /// </summary>

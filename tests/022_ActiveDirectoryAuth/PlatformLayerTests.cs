@@ -47,7 +47,7 @@ namespace Tests.ActiveDirectoryAuth
             };
         }
 
-        // Job 1: directory login against the test directory (slapd on 127.0.0.1:3389, started by .ci/run).
+        // Directory login against the test directory (slapd on 127.0.0.1:3389, started by .ci/run).
         [Fact]
         public void DirectoryLoginFindsTheUserAndTheGroupByItsSid()
         {
@@ -69,7 +69,7 @@ namespace Tests.ActiveDirectoryAuth
             Assert.Throws<WrongCredentialsActiveDirectoryException>(() => new AuthenticatedSession(new AuthInfo { UserName = alice, Password = "wrong" }));
         }
 
-        // Job 2: metrics sampled from /proc.
+        // Metrics sampled from /proc.
         [Fact]
         public void PerformanceProviderSamplesProcessAndMemory()
         {
@@ -85,7 +85,7 @@ namespace Tests.ActiveDirectoryAuth
             ((IDisposable)provider).Dispose();
         }
 
-        // Job 3: disks from fdisk/parted/blkid/df output, formatted and mounted on a loop-device image only:
+        // Disks from fdisk/parted/blkid/df output, formatted and mounted on a loop-device image only:
         // parted's listing is asked of the image alone, and any other command naming no image runs as echo.
         [Fact]
         public void DiskManagerListsFormatsAndMountsTheLoopImage()
@@ -134,7 +134,7 @@ namespace Tests.ActiveDirectoryAuth
             }
         }
 
-        // Job 3: a blank disk (no partition table; a loop device, named with a "p" before its partition number) is listed,
+        // A blank disk (no partition table; a loop device, named with a "p" before its partition number) is listed,
         // gets a label and one partition, formatted and mounted.
         [Fact]
         public void DiskManagerFormatsABlankLoopImage()
@@ -177,7 +177,7 @@ namespace Tests.ActiveDirectoryAuth
             }
         }
 
-        // Job 4: the nginx front end's config file (a temp file named by NGINX_CONFIG_FILE).
+        // The nginx front end's config file (a temp file named by NGINX_CONFIG_FILE).
         [Fact]
         public void NginxServiceRewritesPortsAndCertificateEntries()
         {
@@ -208,7 +208,7 @@ namespace Tests.ActiveDirectoryAuth
             }
         }
 
-        // Job 5: OS control, checked by the command lines it builds (run as echo); the server's firewall and power manager hand on to it.
+        // OS control, checked by the command lines it builds (run as echo); the server's firewall and power manager hand on to it.
         [Fact]
         public void OsControlBuildsTheCommandLines()
         {
@@ -232,7 +232,7 @@ namespace Tests.ActiveDirectoryAuth
                 Assert.Throws<global::Gardalor.PlatformDependent.SystemDeviceInfo.Exceptions.CpuInfoException>(() => new CpuInfoProvider().GetCpuFrequency());
         }
 
-        // Job 6: the console daemon starts; an unknown service's status is an error.
+        // The console daemon starts; an unknown service's status is an error.
         [Fact]
         public void ConsoleDaemonRaisesStarted()
         {
@@ -247,7 +247,7 @@ namespace Tests.ActiveDirectoryAuth
             Assert.Throws<DaemonNotFoundException>(() => services.GetServiceStatus("gardalor-no-such-service"));
         }
 
-        // Job 7: the server's archive database password comes from the file DB_CONFIG names; without it, from the session's setting.
+        // The server's archive database password comes from the file DB_CONFIG names; without it, from the session's setting.
         [Fact]
         public void FirebirdPasswordComesFromDbConfig()
         {
@@ -272,7 +272,7 @@ namespace Tests.ActiveDirectoryAuth
             }
         }
 
-        // Job 8: the server's timers are this layer's: their ticks run on the dispatcher host's single thread, from Start,
+        // The server's timers are this layer's: their ticks run on the dispatcher host's single thread, from Start,
         // and a timer whose schedule does not repeat ticks once.
         [Fact]
         public void TimerTicksRunOnTheDispatcherThread()

@@ -27,7 +27,7 @@ namespace Tests.PeerConnectionManagement
 		private static readonly CloudAccountCredentials ClientAccount = new CloudAccountCredentials { UserEmail = "client@example.org", Password = "client-pass" };
 
 		/// <summary>
-		/// Done test of issue 11: the server signs in and holds a signal session, the client signs
+		/// The server signs in and holds a signal session, the client signs
 		/// in, gets a peer link to the server through STUN and the signal server, and a request sent
 		/// over it comes back answered by the server.
 		/// </summary>
@@ -79,7 +79,7 @@ namespace Tests.PeerConnectionManagement
 		}
 
 		/// <summary>
-		/// Job 2: settings with peer-to-peer on start the signal session for this server; turned
+		/// Settings with peer-to-peer on start the signal session for this server; turned
 		/// off, the session is stopped (the cloud sees it go) and the peers are closed.
 		/// </summary>
 		[Fact]
@@ -106,7 +106,7 @@ namespace Tests.PeerConnectionManagement
 			}
 		}
 
-		/// <summary>Job 6: a wrong password is refused by the cloud (401), an unknown route is not mistaken for success.</summary>
+		/// <summary>A wrong password is refused by the cloud (401), an unknown route is not mistaken for success.</summary>
 		[Fact]
 		public async Task CloudRequestsCarryTheAccountAndReportTheStatus()
 		{
@@ -125,7 +125,7 @@ namespace Tests.PeerConnectionManagement
 		}
 
 		/// <summary>
-		/// Job 4 rules: a frame is the key prefix and the payload; a frame with another prefix or
+		/// Rules: a frame is the key prefix and the payload; a frame with another prefix or
 		/// shorter than it is refused; the channel pool hands out 0..count and then reports busy.
 		/// </summary>
 		[Fact]
@@ -147,7 +147,7 @@ namespace Tests.PeerConnectionManagement
 			Assert.Equal(1, channels.Rent());
 		}
 
-		/// <summary>Job 5 error path: a server that holds no signal session gives the client a cloud error, no peer.</summary>
+		/// <summary>A server that holds no signal session gives the client a cloud error, no peer.</summary>
 		[Fact]
 		public void ClientPeerToAServerWithoutSessionFails()
 		{
@@ -163,7 +163,7 @@ namespace Tests.PeerConnectionManagement
 			}
 		}
 
-		/// <summary>Job 8: the cloud URL comes from the CloudUrl file, an override wins until Reset, no file gives the default.</summary>
+		/// <summary>The cloud URL comes from the CloudUrl file, an override wins until Reset, no file gives the default.</summary>
 		[Fact]
 		public void CloudUrlComesFromItsFileWithTheDefault()
 		{
@@ -191,7 +191,7 @@ namespace Tests.PeerConnectionManagement
 		}
 
 		/// <summary>
-		/// Job 1: the cloud account signs in (a wrong password is refused), the cloud names the
+		/// The cloud account signs in (a wrong password is refused), the cloud names the
 		/// user's systems, their configs are merged into one (servers and channels of both, the
 		/// cloud's server login as user, configuring turned off) and a system that gives no config
 		/// is named in the warning.
@@ -230,7 +230,7 @@ namespace Tests.PeerConnectionManagement
 		}
 
 		/// <summary>
-		/// Job 7: the server's cloud sync checks that its config is the main server's and sends the
+		/// The server's cloud sync checks that its config is the main server's and sends the
 		/// system information; refused (unknown account) it sends again 10 s later, until accepted.
 		/// </summary>
 		[Fact]
@@ -258,7 +258,7 @@ namespace Tests.PeerConnectionManagement
 
 		/// <summary>
 		/// The running server with its cloud URL file pointing at the cloud stand-in and peer-to-peer
-		/// on in its config: it sends its system information (job 7) and holds a signal session; a
+		/// on in its config: it sends its system information and holds a signal session; a
 		/// client signed in to the cloud gets a peer link to it through the signal server and STUN, and
 		/// the server's request processing answers requests sent over it: the server info (no licence
 		/// needed) and, for a request that needs a licence, the refusal "License error".

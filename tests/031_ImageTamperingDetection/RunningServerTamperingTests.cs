@@ -57,7 +57,7 @@ namespace Tests.Tampering
                 channel.IsMotionDetectorEnabled = true;
                 channel.UseAnalysts = true;
                 channel.AttachedAnalysts.Add(detector);
-                // Issues 31 and 22 on the same channel: the face-mask detector (046) and the safety-gear analyst (007).
+                // On the same channel: the face-mask detector (046) and the safety-gear analyst (007).
                 var maskDetector = new Guid("2C3CA5DE-0BDA-41E5-AF97-8E226BA4E444");
                 var hardHat = new Guid("AC4507D5-3F91-43B2-BD43-7832E7A984AD");
                 channel.AttachedAnalysts.Add(maskDetector);

@@ -10,7 +10,7 @@ using Xunit;
 
 namespace Tests.ArchiveStorage
 {
-    // Issue 37, the object store's cleanup: 039's channel started by 045's feeder with the server's archive (045
+    // The object store's cleanup: 039's channel started by 045's feeder with the server's archive (045
     // ServerArchiveService over a 014 recording) makes 004's store with that archive as its frame searcher, and the
     // store's cleanup runs on its period: the object tables ending before the archive's earliest frame are dropped.
     public partial class ArchiveStorageTests

@@ -18,7 +18,7 @@ namespace Tests.RealTimeCore
     /// <summary>
     /// The whole channel path on the built server (README start command, -instance 51): a config with a
     /// channel of the stand-in camera (a white square moving over grey), the driver kit and the plug-ins
-    /// of issue 17 (003, 035, 042, 044) and 024's motion detection in Plugins, an archive drive in the settings.
+    /// of 003, 035, 042 and 044 and 024's motion detection in Plugins, an archive drive in the settings.
     /// </summary>
     [Collection("Licensing")]
     public class RunningServerChannelTests
@@ -46,7 +46,7 @@ namespace Tests.RealTimeCore
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, plugin), Path.Combine(app, "Plugins", plugin));
 
             // a 40x40 white square crossing a grey picture, 12 pixels a frame: H.264 for the RTSP stream, MJPEG for the HTTP one
-            // (issues 13 and 20: an MJPEG channel through the kit, decoded in process; issue 55: its motion and zoom too)
+            // (an MJPEG channel through the kit, decoded in process, with its motion and zoom)
             const string square = "\"color=c=gray:s=320x240:r=10[bg];color=c=white:s=40x40:r=10[box];[bg][box]overlay=x='20+mod(n*12,240)':y=100:shortest=1\"";
             var moving = CameraKitHost.MakeVideo("-c:v libx264 -g 5 -bf 0 -pix_fmt yuv420p", "h264", 20, source: square);
             var jpegs = CameraKitHost.MakeVideo("-c:v mjpeg", "mjpeg", 20, source: square);
@@ -113,7 +113,7 @@ namespace Tests.RealTimeCore
                         Assert.True(logged("Analyst " + autoZoom.ToString().ToLowerInvariant() + " started on channel " + channel.Name + "."), output);
                         Assert.True(logged(channel.Id + "): first frame archived."), output);
                         Assert.True(logged(channel.Id + "): first frame given to the analysis."), output);
-                        // issue 17: each plug-in registered; the analyst gets the decoded pictures with the moving square as object
+                        // Each plug-in registered; the analyst gets the decoded pictures with the moving square as object
                         foreach (var id in new[] { "7ea8aaaf-58ee-444b-ba89-f44fe458de1a", "a82d87c3-7cf2-421d-aa70-4a6583d1e0c6", "d1df4d7d-05d4-4895-8327-c095b9acf7fb", "7bdcc5b6-b4ea-4878-a011-f3d4faadb4ab", "45f357f5-e3a3-4b23-a891-6d78bc327ed1" })
                             Assert.True(logged("Plug-in registered: ") && output.Split('\n').Any(l => l.Contains("Plug-in registered: ") && l.Contains("(" + id + ",")), id + "\n" + output);
                         Assert.True(logged(channel.Id + "): first decoded picture given to the analysis (320x240)."), output);

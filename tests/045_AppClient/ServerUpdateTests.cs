@@ -27,7 +27,7 @@ namespace Tests.VideoServer
         }
 
         /// <summary>
-        /// Job 5: the update info from the update folder (a package for this kind of server is
+        /// The update info from the update folder (a package for this kind of server is
         /// offered, one for another edition is not), the version to roll back to from the backup one
         /// below the newest, the updater's exit code left from its last run, and an install without
         /// the updater program failing with its error.

@@ -16,7 +16,7 @@ using Xunit;
 namespace Tests.ClientServiceLayer
 {
     /// <summary>
-    /// Job 2, the client's config validation (ConfigurationValidator): it reports what it finds as error and
+    /// The client's config validation (ConfigurationValidator): it reports what it finds as error and
     /// warning events, the servers' licences first.
     /// </summary>
     [Collection("053 client session")]

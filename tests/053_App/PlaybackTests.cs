@@ -22,7 +22,7 @@ using Xunit;
 namespace Tests.ClientServiceLayer
 {
     /// <summary>
-    /// Job 6, playback: the module's receiver factory (053 RemoteArchiveReceiverFactory) plays a channel's
+    /// Playback: the module's receiver factory (053 RemoteArchiveReceiverFactory) plays a channel's
     /// archive from a loopback server answering as 055's fragments and archive-frames processors.
     /// </summary>
     [Collection("053 client session")]

@@ -28,7 +28,7 @@ using EventReceiver = app053::Gardalor.RealTimeFrameProviding.EventReceiver;
 namespace Tests.ClientServiceLayer
 {
     /// <summary>
-    /// Job 3: the client's real-time channels (053 RealTimeChannelController) under the started service
+    /// The client's real-time channels (053 RealTimeChannelController) under the started service
     /// layer (ServiceModuleStartTests' host), against a loopback server answering the live proxy request
     /// as the server's request port does, and against the running server on this machine (-instance 124).
     /// </summary>
@@ -308,7 +308,7 @@ namespace Tests.ClientServiceLayer
                 controller.StopRtChannel(proxied);
                 Assert.False(controller.IsRealTimeCameraChannelExist(proxied));
 
-                // Job 6, playback through the module's receiver factory: the server's archives refuse their fragments
+                // Playback through the module's receiver factory: the server's archives refuse their fragments
                 // for want of a licence, so no archive is chosen; the playback ends with no frames.
                 var factory = (RemoteArchiveReceiverFactory)Services.GetService<IArchiveFramesReceiverFactory>();
                 var sender = new FrameSender(4);

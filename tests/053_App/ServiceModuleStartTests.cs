@@ -104,7 +104,7 @@ namespace Tests.ClientServiceLayer
                 Assert.Same(manager, services.GetService<ICommonConfigReader>());
                 manager.SetCommonConfig(config);
 
-                // Job 1, the config client of the module (ConfigServiceFactory): the user's config is refused
+                // The config client of the module (ConfigServiceFactory): the user's config is refused
                 // for want of a licence, reported as not loaded; the manager keeps its config, no change raised.
                 var configClient = services.GetService<IConfigServiceFactory>().GetSingleUserConfigProvider(urls, auth);
                 Assert.IsType<ConfigProviderException>(Record.Exception(() => configClient.GetSingleUserConfig()));
@@ -114,7 +114,7 @@ namespace Tests.ClientServiceLayer
                 Assert.Same(config, manager.GetCommonConfig());
                 Assert.Equal(0, changed);
 
-                // Job 5, the archive search the module builds (its channel processor factory): the channel's
+                // The archive search the module builds (its channel processor factory): the channel's
                 // server refuses the special events for want of a licence; the search logs it, no events.
                 var search = services.GetService<IChannelProcessorFactory>().Create();
                 Gardalor.Archiving.FindSpecialEventsResult found = null;
@@ -124,7 +124,7 @@ namespace Tests.ClientServiceLayer
                 Assert.Contains("Getting Special Events from a Specific Server", log);
                 Assert.Contains("License error", log);
 
-                // Job 6, the intervals through the module's archive server resolver: the channel's server is
+                // The intervals through the module's archive server resolver: the channel's server is
                 // asked (its archive and, in the first two minutes, the compressed one) and refuses.
                 List<Gardalor.Archiving.ArchiveDateTimeInterval> intervals = null;
                 log = LogOf(() => intervals = services.GetService<IArchiveIntervalsProvider>().GetArchiveIntervalsAsync(new List<Guid> { channelId },

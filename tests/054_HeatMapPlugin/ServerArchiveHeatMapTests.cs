@@ -14,7 +14,7 @@ using Xunit;
 
 namespace Tests.ArchiveStorage
 {
-    // Issue 32, jobs 4 and 7 on the server's classes: the heat-map worker started by 045's feeder with the server's archive
+    // On the server's classes: the heat-map worker started by 045's feeder with the server's archive
     // (045 ServerArchiveService over a 014 archive) stores its activity there; the render over the range loads it back and
     // draws it over the camera's recorded picture.
     public partial class ArchiveStorageTests

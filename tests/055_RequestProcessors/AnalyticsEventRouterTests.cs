@@ -22,7 +22,7 @@ using sc = rp055::ServerCore;
 namespace Tests.RequestAreas
 {
     /// <summary>
-    /// Issue 37 job 3 / issue 6 area 12: an indexer's event from the video analytics server reaches, through the
+    /// An indexer's event from the video analytics server reaches, through the
     /// server's sink (055 AnalyticsEventRouter over the feeder's analytics sessions), the analyst that raised it on
     /// the archive server: 039's storing channel, which publishes the indexer's objects.
     /// </summary>

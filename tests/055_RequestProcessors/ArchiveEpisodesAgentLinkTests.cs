@@ -23,7 +23,7 @@ using UploadStatus = rp055::Gardalor.ArchiveEpisodes.ArchiveEpisodeUploadStatus;
 namespace Tests.ArchiveRequests
 {
     /// <summary>
-    /// Issue 6 area 2, the server's link to the archive-episodes agent: 002's agent (net10.0, its own process, on a port
+    /// The server's link to the archive-episodes agent: 002's agent (net10.0, its own process, on a port
     /// of its appsettings.json) in front of the long-term archive stand-in (stubs/ArchiveHub). The server's episode source
     /// (ArchiveEpisodeClient over ArchiveAgentFactory's WebSocket session) uploads an episode and downloads it back.
     /// </summary>

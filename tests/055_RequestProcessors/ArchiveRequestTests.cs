@@ -33,7 +33,7 @@ using MediaTypes = Gardalor.NewArchive.MediaTypes;
 namespace Tests.ArchiveRequests
 {
     /// <summary>
-    /// Issue 6 area 2 in process, behind the licence check the keyless running server answers with: fragments of a
+    /// Behind the licence check the keyless running server answers with: fragments of a
     /// channel recorded by 014's engine, and the archive-service proxies (episodes, drives, storage status, ping, graphql).
     /// </summary>
     [Collection("Licensing")]

@@ -14,7 +14,7 @@ using rp = rp055::RequestProcessors;
 
 namespace Tests.RequestProcessors
 {
-    /// <summary>Area 12, cloud mode: the analytics camera a cloud server opens goes into the analytics server's config.</summary>
+    /// <summary>Cloud mode: the analytics camera a cloud server opens goes into the analytics server's config.</summary>
     [Collection("Licensing")]
     public class CloudModeTests
     {

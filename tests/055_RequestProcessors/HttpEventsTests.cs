@@ -25,7 +25,7 @@ using sc = rp055::ServerCore;
 namespace Tests.HttpEvents
 {
     /// <summary>
-    /// Issue 6 areas 6 and 3 in process, behind the licence check the keyless running server answers with: the HTTP
+    /// Behind the licence check the keyless running server answers with: the HTTP
     /// "specialarchiveevents" request over events 014's engine stored in its event database, and the live "event" stream.
     /// </summary>
     [Collection("Licensing")]
@@ -176,7 +176,7 @@ namespace Tests.HttpEvents
         }
 
         /// <summary>
-        /// Area 2, motionfragments: the motion periods 014's archive holds for the channels the user may see. Nothing in the
+        /// Motionfragments: the motion periods 014's archive holds for the channels the user may see. Nothing in the
         /// server records them (no MotionFragment archive), so a seen channel has none; a barred one is refused.
         /// </summary>
         [Fact]
@@ -308,7 +308,7 @@ namespace Tests.HttpEvents
                 }
                 Assert.DoesNotContain("License error", server.Http("/nosuchrequest?login=op&password=pw"));
 
-                // Area 7: what the server's platform lacks needs no licence (022's Linux platform information).
+                // What the server's platform lacks needs no licence (022's Linux platform information).
                 var features = Assert.IsType<sc.ServerLicensingDisabledFeatures>(Assert.Single(server.Ask(
                     new sc.ServerLicensingDisabledFeaturesRequest { AuthInfo = new AuthInfo { UserName = "op", Password = "pw" } })));
                 Assert.Equal("CasperSdk, JpegSdk, PowerOn, Bin2ImgSdk, Deinterlace", features.PlatformModules.DisabledFeatures.ToString());

@@ -22,7 +22,7 @@ using ws = rp055::Gardalor.ClientServer.WebSockets;
 
 namespace Tests.RequestProcessors
 {
-    /// <summary>055's monitoring proxy (area 4), plate recognition licence info (7), websocketsupport (1), the WebSocket plug-in command (9) and the client connection limits.</summary>
+    /// <summary>055's monitoring proxy, plate recognition licence info, websocketsupport, the WebSocket plug-in command and the client connection limits.</summary>
     [Collection("Licensing")]
     public class MonitoringAndLicenceInfoTests
     {

@@ -18,7 +18,7 @@ namespace Tests.Multicast
         private const string Users = "<Users><User><Name>operator</Name><Group><Id>11111111-0000-0000-0000-000000000001</Id><Name>Operators</Name></Group><PassHash>secret</PassHash></User></Users>";
 
         /// <summary>
-        /// Area 12 on the running server (-instance 150): the settings allow multicast on a port, the stand-in camera's
+        /// On the running server (-instance 150): the settings allow multicast on a port, the stand-in camera's
         /// MJPEG channel has multicast on to a 239.x group. A client's keep-alive request (over the request port) makes
         /// the server send the channel's frames to the group from its network interface (eth0 here: lo has no multicast);
         /// a receiver joined there puts a frame's datagrams together (20-byte headers) and finds the camera's JPEG;

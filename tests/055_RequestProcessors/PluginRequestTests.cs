@@ -22,7 +22,7 @@ using sc = rp055::ServerCore;
 namespace Tests.RequestAreas
 {
     /// <summary>
-    /// Issue 6 area 7 (plug-in infos and commands, the plate-recognition trial) and area 2 (motionfragments): refused
+    /// Plug-in infos and commands (the plate-recognition trial) and motionfragments: refused
     /// for the licence by the keyless running server, then in process behind the check.
     /// </summary>
     [Collection("Licensing")]

@@ -15,7 +15,7 @@ namespace Tests.PushChannel
     public class PushChannelTests
     {
         /// <summary>
-        /// Area 12 on the running server (-instance 212): the settings turn the push agent on towards a loopback push
+        /// On the running server (-instance 212): the settings turn the push agent on towards a loopback push
         /// server (this test), the stand-in camera's MJPEG channel is pushed to the cloud. The server's agent for the
         /// channel links to it (channel id, ack, awaiting command), sends its credentials when asked ("auth"); asked to
         /// connect ("cnct" with a request id) it opens a second link for that request (awaiting streams) and streams the

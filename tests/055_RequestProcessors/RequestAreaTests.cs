@@ -24,8 +24,8 @@ using sc = rp055::ServerCore;
 namespace Tests.RequestAreas
 {
     /// <summary>
-    /// Issue 6 in process, behind the licence check the keyless running server answers with: sendsound (area 1/5)
-    /// and mobile push (area 12).
+    /// Behind the licence check the keyless running server answers with: sendsound
+    /// and mobile push.
     /// </summary>
     [Collection("Licensing")]
     public class RequestAreaTests

@@ -39,12 +39,12 @@ namespace Tests.RtspServer
         }
 
         /// <summary>
-        /// Area 11 on the running server (-instance 117): the server settings enable its RTSP server, MJPEG
+        /// On the running server (-instance 117): the server settings enable its RTSP server, MJPEG
         /// included, on a port, the config has two channels of the stand-in camera: H.264 over RTSP and ffmpeg's
         /// MJPEG over HTTP (4:2:0, ffmpeg's own Huffman tables: RTP/JPEG carries none, so the server sends such
         /// pictures recompressed with the standard ones). ffprobe plays rtsp://server/rtsp?channelid=.. over
         /// interleaved TCP (OPTIONS, DESCRIBE with the SDP of the channel's SPS/PPS, SETUP, PLAY) and reads each
-        /// camera's pictures, the MJPEG ones as RTP/JPEG without an error (issue 55: ffmpeg's JPEGs share one
+        /// camera's pictures, the MJPEG ones as RTP/JPEG without an error (ffmpeg's JPEGs share one
         /// quantization table, which goes out as the luma and the chroma table); a DESCRIBE without credentials
         /// gets 401, one for an unknown channel 400, a PLAY before any SETUP 400. The RTSP server has no licence
         /// check: it answers on the keyless server.

@@ -20,7 +20,7 @@ using sc = rp055::ServerCore;
 
 namespace Tests.RequestProcessors
 {
-    /// <summary>055's server services (issue 6 areas 4, 5, 10, 12) run in process, behind their licence checks.</summary>
+    /// <summary>055's server services run in process, behind their licence checks.</summary>
     [Collection("Licensing")]
     public class ServerServicesTests
     {

@@ -27,7 +27,7 @@ namespace Tests.RequestProcessors
         }
 
         /// <summary>
-        /// Area 8, install and update_server. The running server (-instance 189) answers the install of an update
+        /// Install and update_server. The running server (-instance 189) answers the install of an update
         /// package (no licence needed) with its edition check (this Linux server has no updater), and refuses
         /// update_server behind the licence. In process, past those checks: a plain test package sent in two chunks
         /// is saved, the program folder backed up, the package unpacked (its "updater" is a text file: it does not
@@ -109,7 +109,7 @@ namespace Tests.RequestProcessors
         }
 
         /// <summary>
-        /// Area 8, a pushed update package, run and revert on the running server (-instance 203), through 045's ServerUpdater:
+        /// A pushed update package, run and revert on the running server (-instance 203), through 045's ServerUpdater:
         /// the package (its Update.xml for this server's type and its updater) goes into the server's UpdateFiles and is offered
         /// as downloaded; the run starts that updater ("-safeserverupdate"); the revert is refused while no backup is older than
         /// the newest, then starts the older backup's updater ("-serverrevert"). The updater is a Windows program: here a shell
