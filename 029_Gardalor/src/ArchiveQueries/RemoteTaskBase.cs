@@ -6,7 +6,7 @@ using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Action_;
 
-// The analytics task host's contract (moved from 017's gaps, where the face module called it; the
+// The analytics task host's contract (017's face module calls it; the
 // server's analyst kind for tasks names it): the task base class (identity, the
 // role of the server it runs on, the events it raises), what the host hands it at start (the
 // server's database and archive, the channels' settings) and the frames it feeds it.

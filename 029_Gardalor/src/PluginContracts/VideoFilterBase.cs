@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace FPuwtrlniVJtOi8EbWOB
 {
-    // The video filters' contract (moved from 024's gaps): the server runs the filters plug-ins register
+    // The video filters' contract: the server runs the filters plug-ins register
     // (PluginRegistry.VideoFilterTypes) on the channels' decoded pictures.
 
     /// <summary>
