@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 using Gardalor.RealTimeFrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace AutoZoomPlugins
 {

@@ -1,6 +1,6 @@
 using System;
 using Framework;
-using IPluginContext = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
+using IPluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 
 namespace PlateDatabase
 {

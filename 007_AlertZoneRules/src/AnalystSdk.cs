@@ -9,7 +9,7 @@ using System.Windows;
 using AnalyseTools.Entities;
 using CommonTools.Algorithms.Tracking;
 using DetectionTrackingBaseAnalyst;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Analysis;
 using Gardalor.Analysis.VideoAnalysts;
 using Gardalor.Common;

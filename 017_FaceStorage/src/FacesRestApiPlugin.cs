@@ -2,7 +2,7 @@ using System;
 using FaceRecognition.Common;
 using FaceRecognition.Events;
 using ArchiveQueries;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Action_ = Gardalor.Action_;
 
 namespace FaceStorage

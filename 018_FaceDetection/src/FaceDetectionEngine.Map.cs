@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Windows;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using GB0cfxmvKM8w2bW6njs2;
 
 namespace FaceDetection

@@ -1,5 +1,5 @@
 using GB0cfxmvKM8w2bW6njs2;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

@@ -8,7 +8,7 @@ public class MustHavePointerAttribute : Attribute
 {
 }
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// Marks the plug-in's events, settings and exceptions for the server (saved and sent to clients).
@@ -19,7 +19,7 @@ namespace G4EFVDJVMq4VsLsUOiIq
     }
 }
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// Marks an object the server keeps as a plug-in's settings (general or per channel).
@@ -144,7 +144,7 @@ namespace Log
     }
 }
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     internal static class PluginLogFactoryNaming
     {

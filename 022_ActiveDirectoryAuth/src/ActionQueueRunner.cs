@@ -1,5 +1,5 @@
 using CommonTools.DataQueue;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using m7PtxAxH3O98Jrwsbct;
 using System;
 using System.Security.Permissions;

@@ -1,4 +1,4 @@
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using m7PtxAxH3O98Jrwsbct;
 using System;
 using System.IO;

@@ -325,7 +325,7 @@ namespace ActiveDirectoryAuth
 	}
 	internal class SystemClockSetter: m7PtxAxH3O98Jrwsbct.ISystemClock
 	{
-		private readonly G4EFVDJVMq4VsLsUOiIq.Logger _logger = m7PtxAxH3O98Jrwsbct.AppLog.P5eRGA8CXg("SystemClock");
+		private readonly PluginContracts.Logger _logger = m7PtxAxH3O98Jrwsbct.AppLog.P5eRGA8CXg("SystemClock");
 		
 		public void SetSystemTime(DateTime time)
 		{

@@ -21,7 +21,7 @@ namespace ActiveDirectoryAuth
         /// formatted or auto-mounted.
         /// </summary>
         private static readonly System.Collections.Generic.List<string> BootFlags = new System.Collections.Generic.List<string>() { "boot", "esp", "bios_grub", "legacy_boot", "msftres", "irst", "root", "swap", "raid" };
-        private static readonly G4EFVDJVMq4VsLsUOiIq.Logger Log = m7PtxAxH3O98Jrwsbct.AppLog.P5eRGA8CXg("DriveInfo");
+        private static readonly PluginContracts.Logger Log = m7PtxAxH3O98Jrwsbct.AppLog.P5eRGA8CXg("DriveInfo");
 
         #region Public methods
 

@@ -2,7 +2,7 @@ namespace ActiveDirectoryAuth
 {
     using m7PtxAxH3O98Jrwsbct;
 
-    public interface IEntryProcessor : WMsx1MrsZCsESXugK9P, G4EFVDJVMq4VsLsUOiIq.IDbPasswordProvider, iwEoHSrt9dbrgkW8sqd
+    public interface IEntryProcessor : WMsx1MrsZCsESXugK9P, PluginContracts.IDbPasswordProvider, iwEoHSrt9dbrgkW8sqd
     {
         void ProcessEntry(int index, NameValuePair entry);
 

@@ -1,5 +1,5 @@
 using System.Security.Cryptography.X509Certificates;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using m7PtxAxH3O98Jrwsbct;
 
 namespace ActiveDirectoryAuth

@@ -4,7 +4,7 @@ using System.IO;
 using System.Threading;
 using Gardalor.Util;
 using FPuwtrlniVJtOi8EbWOB;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using m7PtxAxH3O98Jrwsbct;
 
 namespace ActiveDirectoryAuth

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using System.Collections.Generic;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using m7PtxAxH3O98Jrwsbct;
 using FPuwtrlniVJtOi8EbWOB;
 

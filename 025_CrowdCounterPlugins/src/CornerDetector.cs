@@ -52,7 +52,7 @@ namespace CrowdCounterPlugins {
     }
 
     private readonly double[]  cornerMap;
-    private readonly G4EFVDJVMq4VsLsUOiIq.ImageFrame image;
+    private readonly PluginContracts.ImageFrame image;
     private readonly double[][] derivatives = new double[3][];
     private int bufferSize = -1;
 
@@ -60,7 +60,7 @@ namespace CrowdCounterPlugins {
     /// The corner map covers the whole frame and is never cleared, so values written for one ROI
     /// stay in place for later calls.
     /// </summary>
-    public CornerDetector(G4EFVDJVMq4VsLsUOiIq.ImageFrame img) {
+    public CornerDetector(PluginContracts.ImageFrame img) {
       image = img;
       cornerMap = new Double[img.yWRJBfJAlO0() * img.fieJBZUDgb3()];
       EnsureBuffers (0);
@@ -234,7 +234,7 @@ namespace CrowdCounterPlugins {
           }
     }
 
-    private unsafe void ComputeDerivatives (G4EFVDJVMq4VsLsUOiIq.ImageFrame src, Rectangle roi)
+    private unsafe void ComputeDerivatives (PluginContracts.ImageFrame src, Rectangle roi)
     {
       // Each derivative buffer needs one slot per interior pixel of the ROI.
       Int32 newBufferSize = FPuwtrlniVJtOi8EbWOB.RegionSizer.GetPixelCount (roi);

@@ -1,7 +1,7 @@
 using CrowdCounter.Common;
 using System.Collections.Generic;
 using Gardalor.RealTimeFrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using System.Drawing;
 
 namespace CrowdCounterPlugins

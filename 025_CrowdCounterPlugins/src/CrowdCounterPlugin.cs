@@ -6,10 +6,10 @@ using CrowdCounter.Common;
 namespace CrowdCounterPlugins
 {
     [x4EDJKZEnDsk6MU2wyLF.DoNotObfuscateAttribute()]
-    [G4EFVDJVMq4VsLsUOiIq.FoFRbcJuY4LSEgsUkZLF()]
-    [G4EFVDJVMq4VsLsUOiIq.udllnqJEwZ6KCTvLhuXh("Plugins.CrowdCounter.CrowdCounterPluginName")]
+    [PluginContracts.FoFRbcJuY4LSEgsUkZLF()]
+    [PluginContracts.udllnqJEwZ6KCTvLhuXh("Plugins.CrowdCounter.CrowdCounterPluginName")]
     [System.Runtime.InteropServices.Guid("65051ABD-6493-4078-A187-628A1E04FCEF")]
-    public class CrowdCounterPlugin : G4EFVDJVMq4VsLsUOiIq.r4E2SfJjrYi8Q65DHhVe
+    public class CrowdCounterPlugin : PluginContracts.r4E2SfJjrYi8Q65DHhVe
     {
         private FPuwtrlniVJtOi8EbWOB.PerspectiveMapper perspectiveMapper;
         private List<DetectZoneDef> detectionZones;
@@ -26,7 +26,7 @@ namespace CrowdCounterPlugins
         private DateTime lastVisualisationTime;
 
         // sets up properties on initial load
-        public override void Initialise(Guid id, G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu host, G4EFVDJVMq4VsLsUOiIq.S1XxOKJV12VVLeRsrxc4 initialisation)
+        public override void Initialise(Guid id, PluginContracts.kkOAA6J7YFaks5XeAgZu host, PluginContracts.S1XxOKJV12VVLeRsrxc4 initialisation)
         {
             // e.g. sets up either our saved properties or some defaults
             CrowdCounterSettings settings = initialisation.qT9JVNwE5NN.h2RJVDOJYbT as CrowdCounterSettings ?? CrowdCounterSettings.DefaultSettings();
@@ -60,7 +60,7 @@ namespace CrowdCounterPlugins
         }
 
         // called frequently, for each time we've been given a frame
-        public override void ProcessFrame(G4EFVDJVMq4VsLsUOiIq.ImageFrame frame, G4EFVDJVMq4VsLsUOiIq.FrameProcessor processor, G4EFVDJVMq4VsLsUOiIq.PYHK4OJhDKwoeOqxU7C8 output)
+        public override void ProcessFrame(PluginContracts.ImageFrame frame, PluginContracts.FrameProcessor processor, PluginContracts.PYHK4OJhDKwoeOqxU7C8 output)
         {
             // Nothing can be counted without a processor, and an early return leaves
             // lastProcessTime untouched so the next frame is tried.
@@ -81,7 +81,7 @@ namespace CrowdCounterPlugins
             CountPeople(frame, processor, output);
         }
 
-        private void CountPeople(G4EFVDJVMq4VsLsUOiIq.ImageFrame frame, G4EFVDJVMq4VsLsUOiIq.FrameProcessor processor, G4EFVDJVMq4VsLsUOiIq.PYHK4OJhDKwoeOqxU7C8 output)
+        private void CountPeople(PluginContracts.ImageFrame frame, PluginContracts.FrameProcessor processor, PluginContracts.PYHK4OJhDKwoeOqxU7C8 output)
         {
             try
             {
@@ -202,7 +202,7 @@ namespace CrowdCounterPlugins
         {
         }
 
-        public override G4EFVDJVMq4VsLsUOiIq.OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, G4EFVDJVMq4VsLsUOiIq.z6xQPBJ7JgJrRZUyMq3J request, G4EFVDJVMq4VsLsUOiIq.OCvUKUJVKdOIOq1UGVwb output)
+        public override PluginContracts.OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, PluginContracts.z6xQPBJ7JgJrRZUyMq3J request, PluginContracts.OCvUKUJVKdOIOq1UGVwb output)
         {
             return output;
         }

@@ -49,8 +49,8 @@ namespace CrowdCounterPlugins {
   }
 
   public class FrameContext {
-    public G4EFVDJVMq4VsLsUOiIq.ImageFrame Frame;
-    public G4EFVDJVMq4VsLsUOiIq.FrameProcessor Processor;
+    public PluginContracts.ImageFrame Frame;
+    public PluginContracts.FrameProcessor Processor;
   }
 
   internal static class SettingsMapper {

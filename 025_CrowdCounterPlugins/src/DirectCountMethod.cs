@@ -1,4 +1,4 @@
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using System.Collections.Generic;
 using CrowdCounter.Common;
 using FPuwtrlniVJtOi8EbWOB;

@@ -1,5 +1,5 @@
 using System.Runtime.InteropServices;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace CrowdCounterPlugins {
   /// <summary>

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using Capture;
 using Diagnostics;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Loc = Localization.PluginStrings.TamperingStrings;
 
 namespace ImageTampering.Detection

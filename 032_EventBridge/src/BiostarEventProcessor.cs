@@ -2,7 +2,7 @@ using System;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Action_;
 using FPuwtrlniVJtOi8EbWOB;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using EventReceiver = BioStar.Rest.Models.EventReceiver;
 using Event = BioStar.Rest.Models.Event;
 using ContextPair = Gardalor.Common.ContextPair;

@@ -14,7 +14,7 @@ using Gardalor.RealTimeFrameProviding;
 using AnalysisTypes;
 using CommonTools.Algorithms.Tracking;
 using CommonTools.DetectionAndTracking;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using idExp9m5mIvsOYwvewAL;
 using InteractiveSearch.Common;
 using InteractiveSearch.Common.Events;

@@ -9,7 +9,7 @@ using Gardalor.RealTimeFrameProviding;
 namespace App.Secrets
 {
     // Keeps the analyzers of the main, backup and replication channels.
-    internal class ChannelAnalyzerController : HostHelpers.ChannelAnalysersController, HostHelpers.IAnalyzerRegistry, G4EFVDJVMq4VsLsUOiIq.IAnalysisService
+    internal class ChannelAnalyzerController : HostHelpers.ChannelAnalysersController, HostHelpers.IAnalyzerRegistry, PluginContracts.IAnalysisService
     {
         /// <summary>
         /// Read by CreateAnalyzer, so analyzers created later start with the flag last set by
@@ -53,7 +53,7 @@ namespace App.Secrets
         // @param [IN] analysisHost - Host of the analysis.
         public ChannelAnalyzerController(Gardalor.Config.ICommonConfigReader commonConfigReader,
             HostHelpers.IArchiveEventsReaderFactory archiveEventsReaderFactory, HostHelpers.AnalyzerMode analyzerMode,
-            G4EFVDJVMq4VsLsUOiIq.AnalysisHost analysisHost)
+            PluginContracts.AnalysisHost analysisHost)
         {
             // Null checks run before anything is created, so a bad argument leaves no half-built
             // reader or hub behind.

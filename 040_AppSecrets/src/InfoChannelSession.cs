@@ -6,7 +6,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using HostHelpers;
 
 // ReSharper disable AccessToModifiedClosure

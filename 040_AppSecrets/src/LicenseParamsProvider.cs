@@ -6,7 +6,7 @@ using System.Collections.Generic;
 namespace App.Secrets
 {
     internal class LicenseParamsProvider : ktgixxJi60BKeNuMwdgC.ILicenseProvider,
-                G4EFVDJVMq4VsLsUOiIq.IAnalysisService
+                PluginContracts.IAnalysisService
     {
         private readonly ktgixxJi60BKeNuMwdgC.LicenseStore licenseStore;
         private readonly Lazy<LicParams> licenseParams;

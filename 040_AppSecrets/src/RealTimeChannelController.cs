@@ -19,7 +19,7 @@ using Gardalor.IpDevices;
 using ServerCore;
 using HostHelpers;
 using FrameDecoding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using IRawFramesProvider = AppServices.IRawFramesProvider;
 
 namespace App.Secrets

@@ -23,7 +23,7 @@ namespace App.Client
             services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IDiskInventory, DiskManager>();
             services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IDriveLocator, DriveLocator>();
             services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.INginxConfigManager, NginxService>();
-            services.x065Mp1dD55<G4EFVDJVMq4VsLsUOiIq.IDbPasswordProvider, FirebirdPasswordProvider>();
+            services.x065Mp1dD55<PluginContracts.IDbPasswordProvider, FirebirdPasswordProvider>();
             services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IDispatcherHostFactory, DispatcherHostFactory>();
             services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IPlatformInformationProvider, PlatformInformationProvider>();
             services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IVersionProvider, ProductVersionProvider>();

@@ -1,6 +1,6 @@
-using IPluginInfo = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
-using IPluginHost = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
-using G4EFVDJVMq4VsLsUOiIq;
+using IPluginInfo = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using IPluginHost = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using PluginContracts;
 using Frame = Gardalor.Common.FrameData;
 using System;
 using System.Collections.Generic;

@@ -8,9 +8,9 @@ using System.Windows;
 using Gardalor.ScheduledReports;
 using Gardalor.Analysis;
 using ActivityMonitoring.Common;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using ReportAnalysts;
-using px1kqvJ4XvW0FDs9Ftef = G4EFVDJVMq4VsLsUOiIq.FrameProcessor;
+using px1kqvJ4XvW0FDs9Ftef = PluginContracts.FrameProcessor;
 
 namespace MacroscopActivityMonitoring
 {

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System;
 using System.Drawing;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace HeatmapTracking
 {

@@ -1,5 +1,5 @@
 using System;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using m7PtxAxH3O98Jrwsbct;
 
 namespace HeatmapTracking

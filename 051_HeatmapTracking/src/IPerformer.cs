@@ -4,7 +4,7 @@ using System.Linq;
 using System.Windows;
 using Gardalor.Analysis.TrackerNS;
 using CommonTools.Algorithms.Tracking;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Tracking.Common.Events;
 
 namespace HeatmapTracking

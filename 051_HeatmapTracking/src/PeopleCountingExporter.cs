@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using Gardalor.Analysis.TrackerNS;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace HeatmapTracking
 {

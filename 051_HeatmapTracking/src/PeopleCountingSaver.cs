@@ -8,7 +8,7 @@ namespace HeatmapTracking {
     using Gardalor.Analysis.TrackerNS;
     using Gardalor.Archiving;
     using Gardalor.RealTimeFrameProviding;
-    using G4EFVDJVMq4VsLsUOiIq;
+    using PluginContracts;
     /// <summary>
     /// Turns cumulative in/out counters from archived counting events into per-period deltas,
     /// appending one CSV row per period to a file that is replaced every unload period.

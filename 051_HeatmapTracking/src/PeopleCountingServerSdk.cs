@@ -4,19 +4,19 @@
 // channel host's archive and configuration reader, the tracker the single-people counter runs,
 // the CSV saving helpers (over 049's file namer and CSV header), the scheduled report (049's
 // service and capability), logs, the gray frame resizer and a few small names.
-global using PluginInfoBase = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
-global using PluginHost = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
-global using AddLocalizationKeyAttribute = G4EFVDJVMq4VsLsUOiIq.udllnqJEwZ6KCTvLhuXh;
-global using ConfigGardalorModuleAttribute = G4EFVDJVMq4VsLsUOiIq.FoFRbcJuY4LSEgsUkZLF;
-global using FrameSource = G4EFVDJVMq4VsLsUOiIq.FrameProcessor;
+global using PluginInfoBase = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+global using PluginHost = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+global using AddLocalizationKeyAttribute = PluginContracts.udllnqJEwZ6KCTvLhuXh;
+global using ConfigGardalorModuleAttribute = PluginContracts.FoFRbcJuY4LSEgsUkZLF;
+global using FrameSource = PluginContracts.FrameProcessor;
 global using ArchiveSearcher = Gardalor.Common.IArchiveService;
 global using ArchiveQuery = Gardalor.Common.FindSpecialEventsRequest;
-global using ArchiveSession = G4EFVDJVMq4VsLsUOiIq.IPluginsConfigReader;
+global using ArchiveSession = PluginContracts.IPluginsConfigReader;
 global using ChannelHandle = Gardalor.Common.INamedEntity;
 global using Detection = NeuralInference.Detection;
 global using DateTimeFlowStatistics = CydaTra.Stat.DateTimeFlowStatistics;
 global using GB0cfxmvKM8w2bW6njs2;
-global using G4EFVDJVMq4VsLsUOiIq;
+global using PluginContracts;
 global using ShortSize = Analysis.Bricks.Interop.ShortSize;
 using System;
 using System.Collections.Generic;
@@ -580,7 +580,7 @@ namespace HeatmapTracking
     }
 }
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     internal static class FrameProcessorRegions
     {

@@ -4,7 +4,7 @@ namespace HeatmapTracking {
     using System.IO;
     using Gardalor;
     using FPuwtrlniVJtOi8EbWOB;
-    using G4EFVDJVMq4VsLsUOiIq;
+    using PluginContracts;
     using m7PtxAxH3O98Jrwsbct;
     public static class PeopleCountingUtils {
         public static AnalysisContext ResizeFrame(AnalysisContext frame, int targetWidth, int targetHeight) {

@@ -4,7 +4,7 @@ using Lanviza;
 using FPuwtrlniVJtOi8EbWOB;
 using FtpFileSync;
 using Gardalor.Common;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Lanviza.Settings.ChannelSpecificSettings;
 using Lanviza.Settings.GeneralSettings;
 using Lanviza.Lanviza.Jsons;

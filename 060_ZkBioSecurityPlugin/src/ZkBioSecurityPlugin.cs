@@ -9,7 +9,7 @@ using ZkBioSecurityConnector = AccessEvents.EventReceiver;
 using ZkBioSecurityApiClient = AccessEvents.ConnectionManager;
 using ZkBioSecurityRealTimeEventArgs = AccessEvents.AccessEvent;
 using System;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using System.Runtime.InteropServices;
 using System.Threading;
 using System.Threading.Tasks;

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
 using DetectionModels;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using SmokeFireDetector.Server.Utils;
 using SmokeFireDetectorLogic;
 using SmokeFirePlugins;

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using DorraTro;
 using Gardalor.RealTimeFrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using AccessEvent = DorraTro.Client.EventMessage;
 
 namespace PluginHost

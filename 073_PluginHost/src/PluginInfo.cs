@@ -4,9 +4,9 @@ using Gardalor.Localization;
 using Gardalor.Logging;
 using System;
 using System.Runtime.InteropServices;
-using G4EFVDJVMq4VsLsUOiIq;
-using AbstractPlugin = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
-using IGardalorPluginInitializer = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
+using PluginContracts;
+using AbstractPlugin = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using IGardalorPluginInitializer = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 
 namespace PluginHost
 {

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using FPuwtrlniVJtOi8EbWOB;
 using static AbandonedObjectDetection.DetectorParameterFactory;
 using static FPuwtrlniVJtOi8EbWOB.GrayConverter;

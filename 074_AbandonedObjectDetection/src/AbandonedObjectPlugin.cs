@@ -1,6 +1,6 @@
 using MacroscopSdk;
 using System;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using System.Runtime.InteropServices;
 using System.Windows;
 using AbandonedObject.Common;

@@ -7,7 +7,7 @@ using AnalyseTools.Entities;
 using App.Client.PluginLoading;
 using CommonTools.Algorithms.Tracking;
 using DetectionTrackingBaseAnalyst;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Analysis;
 using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using App.Client.PluginLoading;
 using FaceDetector.Common;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
 using Tests.PluginLoading;

@@ -137,8 +137,8 @@ namespace Tests.Tampering
             void Serve(byte[] picture, int frames)
             {
                 for (int i = 0; i < frames; i++, feederTime = feederTime.AddMilliseconds(200), Thread.Sleep(5))
-                    feeder.OnFrame(new ChannelAnalysisFrame(channel, feederTime, new G4EFVDJVMq4VsLsUOiIq.ImageFrame(W, H, W * 3, picture), null)
-                        { Processor = new G4EFVDJVMq4VsLsUOiIq.FrameProcessor(16, 12, new byte[12, 16], new List<G4EFVDJVMq4VsLsUOiIq.monXKLJj3rFPgg4MY7tI>()) });
+                    feeder.OnFrame(new ChannelAnalysisFrame(channel, feederTime, new PluginContracts.ImageFrame(W, H, W * 3, picture), null)
+                        { Processor = new PluginContracts.FrameProcessor(16, 12, new byte[12, 16], new List<PluginContracts.monXKLJj3rFPgg4MY7tI>()) });
             }
             Serve(Scene(), 20);
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using AnalyseTools.Entities;
 using App.Client.PluginLoading;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Analysis;
 using Gardalor.Analysis.VideoAnalysts;
 using Gardalor.Archiving;

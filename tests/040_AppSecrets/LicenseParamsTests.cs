@@ -13,7 +13,7 @@ namespace Tests.AppSecrets
         public void WithNoDongleTheLicenceParametersAreUnknownAndAllowNothingOnce()
         {
             // the Guardant environment is started as the licensing module starts it
-            var environment = new GuardantEnvironment(new G4EFVDJVMq4VsLsUOiIq.Pn4Q1LVwr5ZwpjdXt6d());
+            var environment = new GuardantEnvironment(new PluginContracts.Pn4Q1LVwr5ZwpjdXt6d());
             Assert.True(environment.IsValid());
 
             var provider = new LicenseParamsProvider(new LicenseStore(), new LicenseQuery());

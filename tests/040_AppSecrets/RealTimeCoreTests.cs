@@ -66,7 +66,7 @@ namespace Tests.RealTimeCore
         }
 
         /// <summary>The analysis host the channel analysers give their analysed frames to.</summary>
-        public static readonly G4EFVDJVMq4VsLsUOiIq.AnalysisHost Analysis = new G4EFVDJVMq4VsLsUOiIq.AnalysisHost();
+        public static readonly PluginContracts.AnalysisHost Analysis = new PluginContracts.AnalysisHost();
 
         class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("RealTimeCoreTest") { } }
 
@@ -110,7 +110,7 @@ namespace Tests.RealTimeCore
                 Config.Current.ChannelsConfig.AddChannel(null, channel);
                 var services = Start();
                 var wanted = false;
-                var pictures = new List<G4EFVDJVMq4VsLsUOiIq.ImageFrame>();
+                var pictures = new List<PluginContracts.ImageFrame>();
                 Analysis.PicturesWanted = c => c.Id == channel.Id && wanted;
                 Analysis.FrameReady += (c, time, picture) => { lock (pictures) pictures.Add(picture); };
                 var controller = services.GetService<IRtChannelsController>();

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows;
 using App.Client.PluginLoading;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using MelteRo.Providing;
 using Xunit;
 using Gardalor.PluginHosting;

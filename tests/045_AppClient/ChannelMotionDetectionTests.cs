@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using App.Client.PluginLoading;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Config;
 using Tests.FaceDetector;
 using Xunit;

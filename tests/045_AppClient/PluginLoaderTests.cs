@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using App.Client.PluginLoading;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Xunit;
 using Gardalor.PluginHosting;
 

@@ -32,7 +32,7 @@ namespace Tests.FaceMaskDetection
                 feeder.Start(new[] { new App.Client.PluginLoading.AnalystChannelSetting(channel, detectorType.GUID, MaskDetectionSettings.GetDefaultSettings()) });
                 var time = new DateTime(2026, 1, 1, 12, 0, 0);
                 for (int i = 0; i < 10; i++, System.Threading.Thread.Sleep(10))
-                    feeder.OnFrame(new App.Client.PluginLoading.ChannelAnalysisFrame(channel, time.AddMilliseconds(100 * i), new G4EFVDJVMq4VsLsUOiIq.ImageFrame(8, 8, 24, new byte[192]), null));
+                    feeder.OnFrame(new App.Client.PluginLoading.ChannelAnalysisFrame(channel, time.AddMilliseconds(100 * i), new PluginContracts.ImageFrame(8, 8, 24, new byte[192]), null));
                 System.Threading.Thread.Sleep(200);
             }
             Assert.Equal(5, events.Count);

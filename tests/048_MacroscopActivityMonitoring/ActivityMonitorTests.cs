@@ -6,7 +6,7 @@ using System.Threading;
 using ActivityMonitoring.Common;
 using ActivityMonitoring.Common.Report;
 using App.Client.PluginLoading;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Archiving;
 using Gardalor.Common;
 using Gardalor.Config;

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Analysis;
 using Gardalor.Analysis.TrackerNS;
 using Gardalor.RealTimeFrameProviding;
@@ -44,10 +44,10 @@ namespace Tests.PeopleCountingServer
             module.HcFJjN9jIkZ = (e, alarm) => _raised.Add(Tuple.Create(e, alarm));
             var host = new kkOAA6J7YFaks5XeAgZu();
             // the archive and the system configuration (the channel's name) as the server gives them (029's channel host)
-            G4EFVDJVMq4VsLsUOiIq.ChannelHostConfiguration.SetArchive(host, archive);
+            PluginContracts.ChannelHostConfiguration.SetArchive(host, archive);
             var config = new Tests.FaceDetection.FaceDetectionTests.Config();
             config.Common.ChannelsConfig.RootSecObject.channels.Add(new Gardalor.Config.SecChannel { Id = _channel, Name = "Door" });
-            G4EFVDJVMq4VsLsUOiIq.ChannelHostConfiguration.SetConfiguration(host, new App.Client.PluginLoading.ServerSystemConfiguration(config));
+            PluginContracts.ChannelHostConfiguration.SetConfiguration(host, new App.Client.PluginLoading.ServerSystemConfiguration(config));
             var init = new S1XxOKJV12VVLeRsrxc4();
             init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
             module.Initialise(_channel, host, init);

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using CommonTools.Algorithms.Tracking;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Analysis;
 using Gardalor.Analysis.VideoAnalysts;
 using Gardalor.RealTimeFrameProviding;

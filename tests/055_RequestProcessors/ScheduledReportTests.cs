@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 using ActivityMonitoring.Common;
 using ActivityMonitoring.Common.Report;
 using App.Client.PluginLoading;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Archiving;
 using Gardalor.Common;
 using Gardalor.Config;

@@ -11,7 +11,7 @@ using System.Windows;
 using App.Client.PluginLoading;
 using CrowdCounter.Common;
 using CrowdCounterPlugin;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
 using Tests.FaceDetector;

@@ -96,13 +96,13 @@ namespace Tests.QueueDetection
             ZonePolygon Half(string name, double left) => new ZonePolygon(name, new[] { new Point(left, 0), new Point(left + 0.5, 0), new Point(left + 0.5, 1), new Point(left, 1) });
             var lane = new QueueDetectionZone(Guid.NewGuid(), Half("Lane", 0), SmoothingMode.None, Sensitivity.Medium, 1, true);
             var exit = new QueueDetectionZone(Guid.NewGuid(), Half("Exit", 0.5), SmoothingMode.None, Sensitivity.Medium, 0, false);
-            var init = new G4EFVDJVMq4VsLsUOiIq.S1XxOKJV12VVLeRsrxc4();
+            var init = new PluginContracts.S1XxOKJV12VVLeRsrxc4();
             init.qT9JVNwE5NN.h2RJVDOJYbT = new ChannelSpecificSettings(new List<QueueDetectionZone> { lane, exit });
             var channel = Guid.NewGuid();
-            analyst.Initialise(channel, new G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu(), init);
+            analyst.Initialise(channel, new PluginContracts.kkOAA6J7YFaks5XeAgZu(), init);
             // no people detector model is installed here: the host is told, the engine is not started
             Assert.IsType<global::QueueCounter.Common.Events.ModuleNotInstalledEvent>(events.Single().Item1);
-            analyst.ProcessFrame(new G4EFVDJVMq4VsLsUOiIq.ImageFrame(160, 120, 480, new byte[480 * 120]), null, null);
+            analyst.ProcessFrame(new PluginContracts.ImageFrame(160, 120, 480, new byte[480 * 120]), null, null);
 
             // detection passes (boxes in pixels of the 160x120 picture): 2 people in the lane and 1 in the exit,
             // then the lane empties, then 2 again, one of them on the border (half in each zone: share 0.5, Medium, counts in both)

@@ -101,7 +101,7 @@ namespace Tests.Licensing
         [Fact]
         public void NoDongleIsListedAndEveryHaspKeyOperationIsRefused()
         {
-            var environment = new GuardantEnvironment(new G4EFVDJVMq4VsLsUOiIq.Pn4Q1LVwr5ZwpjdXt6d());
+            var environment = new GuardantEnvironment(new PluginContracts.Pn4Q1LVwr5ZwpjdXt6d());
             Assert.Empty(new LicenseKeyCollector(environment).CollectKeys(true));
 
             var keys = new HaspKeyManager();

@@ -179,8 +179,8 @@ namespace Tests.FireDetection
                         lock (events)
                             if (done(events))
                                 break;
-                        feeder.OnFrame(new ChannelAnalysisFrame(channel, DateTime.UtcNow, new G4EFVDJVMq4VsLsUOiIq.ImageFrame(32, 32, 96, picture(i)), null)
-                            { Processor = new G4EFVDJVMq4VsLsUOiIq.FrameProcessor(4, 4, motion, new List<G4EFVDJVMq4VsLsUOiIq.monXKLJj3rFPgg4MY7tI>()) });
+                        feeder.OnFrame(new ChannelAnalysisFrame(channel, DateTime.UtcNow, new PluginContracts.ImageFrame(32, 32, 96, picture(i)), null)
+                            { Processor = new PluginContracts.FrameProcessor(4, 4, motion, new List<PluginContracts.monXKLJj3rFPgg4MY7tI>()) });
                         System.Threading.Thread.Sleep(20);
                     }
                 }

@@ -6,7 +6,7 @@ using System.Linq;
 using AbandonedObject.Common;
 using App.Client.PluginLoading;
 using AbandonedObjectDetection;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.RealTimeFrameProviding;
 using MacroscopSdk;
 using Tests.PluginLoading;

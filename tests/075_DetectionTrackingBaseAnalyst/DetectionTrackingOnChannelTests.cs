@@ -8,7 +8,7 @@ using App.Client.PluginLoading;
 using CommonTools.Algorithms.Tracking;
 using CommonTools.DetectionAndTracking;
 using DetectionTrackingBaseAnalyst;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Analysis.VideoAnalysts;
 using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;

@@ -1,6 +1,6 @@
 // The host names this part calls in other forms: the plug-in host and its log/settings (029 plug-in contract),
 // the module registration (029 AppServices). Each maps onto the 029 member named.
-global using G4EFVDJVMq4VsLsUOiIq;
+global using PluginContracts;
 using System;
 
 namespace CrossCameraGrouping

@@ -10,8 +10,8 @@ using AppServices;
 using ArchiveAccess;
 using Timing;
 using CommonTools.DataQueue;
-using ILogger = G4EFVDJVMq4VsLsUOiIq.G66krxJEfKt2cnMCrSS6;
-using IConfiguration = G4EFVDJVMq4VsLsUOiIq.pLJ1LxJEG8k5pgjwL7cC;
+using ILogger = PluginContracts.G66krxJEfKt2cnMCrSS6;
+using IConfiguration = PluginContracts.pLJ1LxJEG8k5pgjwL7cC;
 
 namespace CrossCameraGrouping
 {
@@ -39,7 +39,7 @@ namespace CrossCameraGrouping
         /// Replaces any earlier logger and configuration. A later call changes what all users of
         /// this class see.
         /// </summary>
-        public static void Initialize(G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ context)
+        public static void Initialize(PluginContracts.wYpV9WJE9FfpD6VSlJtZ context)
         {
             _logger = context.GetLoggerFactory().CreateLogger("InteractiveSearch");
             _configuration = context.GetConfiguration();

@@ -10,13 +10,13 @@ using Npgsql;
 namespace CrossCameraGrouping
 {
     [Guid("85E16CBC-E673-40D1-9D99-CA48784BBC74")]
-    internal sealed class PluginDescriptor : G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7
+    internal sealed class PluginDescriptor : PluginContracts.BFsp1SJEkBwEHxQCyGl7
     {
         public Guid Id => new Guid("85E16CBC-E673-40D1-9D99-CA48784BBC74");
         public string Name => "InteractiveSearch.Common";
         public string Manufacturer => "Northwind Video Ltd";
 
-        public void Initialize(G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ context)
+        public void Initialize(PluginContracts.wYpV9WJE9FfpD6VSlJtZ context)
         {
             InteractiveSearchLogging.Initialize(context);
             context.HYv54fBohts(typeof(MotionObjectEvent));

@@ -3,7 +3,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using Gardalor.RealTimeFrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT;
 
 namespace QueueCounter.Common

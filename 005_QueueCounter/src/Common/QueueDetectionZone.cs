@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using GUISDK;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using t9kiZkoDsmlwZSpCin08;
 
 namespace QueueCounter.Common

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace QueueCounter.Common
 {

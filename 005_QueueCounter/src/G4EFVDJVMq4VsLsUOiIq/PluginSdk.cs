@@ -1,6 +1,6 @@
 using System;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// Marks a type whose names the serializers and clients rely on.

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using QueueCounter.Common;
 using QueueCounter.Common.Events;
 using t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Config;
 using Gardalor.Rest.Exceptions;
 using MacroscopSdk;

@@ -1,10 +1,10 @@
 using System;
 using System.Runtime.InteropServices;
-using G4EFVDJVMq4VsLsUOiIq;
-using IntegrationPluginBase = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
-using IPluginContext = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
-using IExternalSystem = G4EFVDJVMq4VsLsUOiIq.G66krxJEfKt2cnMCrSS6;
-using IObjectStore = G4EFVDJVMq4VsLsUOiIq.GOGZqwJEWhWetsNeh4u4;
+using PluginContracts;
+using IntegrationPluginBase = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using IPluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using IExternalSystem = PluginContracts.G66krxJEfKt2cnMCrSS6;
+using IObjectStore = PluginContracts.GOGZqwJEWhWetsNeh4u4;
 
 namespace FrameProviding
 {

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace SmokeFireDetectorLogic
 {

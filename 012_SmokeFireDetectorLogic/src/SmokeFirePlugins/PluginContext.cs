@@ -1,4 +1,4 @@
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace SmokeFirePlugins
 {

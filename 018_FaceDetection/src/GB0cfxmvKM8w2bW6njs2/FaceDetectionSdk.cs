@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows;
 using Analysis.Bricks;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Services;
@@ -19,7 +19,7 @@ using Size = System.Drawing.Size;
 // frame processor's map, the channel host's services (configuration, frame resizer, video quality
 // evaluator), the pooled output buffer, the face events, and the cascade classifier of
 // Analysis.Bricks (066's CascadeClassifier) under the names the engine calls.
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// A decoded channel frame: 24-bit BGR pixels, its time and its channel.

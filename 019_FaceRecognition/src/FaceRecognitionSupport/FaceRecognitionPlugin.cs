@@ -11,7 +11,7 @@ using FaceRecognition;
 using FaceRecognition.Events;
 using FaceRecognition.Settings;
 using FaceRecognitionSupport;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Newtonsoft.Json;
 
 namespace FaceRecognitionSupport

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
-using G4EFVDJVMq4VsLsUOiIq;
-using IPlugin = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
+using PluginContracts;
+using IPlugin = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
 
 namespace DeviceTreeModels
 {

@@ -8,7 +8,7 @@ using AppServices;
 using DeviceTreeModels;
 using DorraTro.Settings.GeneralSettings;
 using FrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Localization;
 using Newtonsoft.Json;
 

@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 namespace ActivityReporting
 {
 	[Guid("b054aba2-7301-4fed-880b-edbb64a5c882")]
-	public class ActivityMonitoringPlugin : G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7
+	public class ActivityMonitoringPlugin : PluginContracts.BFsp1SJEkBwEHxQCyGl7
 	{
 		/// <summary>
 		/// Id repeats the Guid attribute on the class, so the two values must be changed together.
@@ -20,7 +20,7 @@ namespace ActivityReporting
 		/// <summary>
 		/// Registers each of the four event types, so any new event class needs its own line here.
 		/// </summary>
-		public void Initialize(G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ registrar)
+		public void Initialize(PluginContracts.wYpV9WJE9FfpD6VSlJtZ registrar)
 		{
 			registrar.HYv54fBohts(typeof(ActivityMonitoringActiveEvent));
 			registrar.HYv54fBohts(typeof(ActivityMonitoringInactiveEvent));

@@ -2,7 +2,7 @@
 // names the report calls (as 051 names them), the work intervals of a day, the report file name.
 global using ArchiveQueryService = Gardalor.Common.IArchiveService;
 global using ArchiveQuery = Gardalor.Common.FindSpecialEventsRequest;
-global using PluginSettingsBundle = G4EFVDJVMq4VsLsUOiIq.AnalystStoredSettings;
+global using PluginSettingsBundle = PluginContracts.AnalystStoredSettings;
 global using INamedEntity = Gardalor.Common.INamedEntity;
 using System;
 using System.Collections.Generic;

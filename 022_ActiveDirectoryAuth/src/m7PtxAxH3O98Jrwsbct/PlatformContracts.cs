@@ -28,7 +28,7 @@ namespace MbC6LMPmWhuqQH9iHviO
 	}
 }
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
 	/// <summary>Marks the services the host hands its secrets to (carries no members).</summary>
 	public interface IDbPasswordProvider
@@ -229,7 +229,7 @@ namespace m7PtxAxH3O98Jrwsbct
 
 	public interface IErrorLogger
 	{
-		G4EFVDJVMq4VsLsUOiIq.Logger LoggerInstance { get; }
+		PluginContracts.Logger LoggerInstance { get; }
 
 		string GetFormattedLogStr(string message);
 	}

@@ -91,7 +91,7 @@ namespace Gardalor.PlatformDependent.IpDevicePack.Exceptions
 	}
 }
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
 	/// <summary>A named logger of the platform layer, over the host's component logger.</summary>
 	public class Logger
@@ -174,7 +174,7 @@ namespace m7PtxAxH3O98Jrwsbct
 	{
 		private static readonly Abstractions.ComponentLogger Main = new Abstractions.ComponentLogger("Platform");
 
-		public static G4EFVDJVMq4VsLsUOiIq.Logger P5eRGA8CXg(string name) => new G4EFVDJVMq4VsLsUOiIq.Logger(name);
+		public static PluginContracts.Logger P5eRGA8CXg(string name) => new PluginContracts.Logger(name);
 
 		public static void ExmRWlpQOA(Exception exception, string message) => Main.Error(exception, message);
 
@@ -184,13 +184,13 @@ namespace m7PtxAxH3O98Jrwsbct
 	/// <summary>Logs the errors of one source, each key at most once per interval.</summary>
 	internal class ErrorReporter
 	{
-		private readonly G4EFVDJVMq4VsLsUOiIq.Logger logger;
+		private readonly PluginContracts.Logger logger;
 		private readonly int intervalMs;
 		private readonly Dictionary<string, DateTime> lastWritten = new Dictionary<string, DateTime>();
 
 		public ErrorReporter(string name, int intervalMs, bool unused)
 		{
-			logger = new G4EFVDJVMq4VsLsUOiIq.Logger(name);
+			logger = new PluginContracts.Logger(name);
 			this.intervalMs = intervalMs;
 		}
 

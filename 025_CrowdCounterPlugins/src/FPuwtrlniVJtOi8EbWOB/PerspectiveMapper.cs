@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Analysis;
 
 namespace FPuwtrlniVJtOi8EbWOB

@@ -6,14 +6,14 @@ using System.Runtime.InteropServices;
 using Gardalor.Analysis.TrackerNS;
 using Gardalor.Analysis.VideoAnalysts;
 using Alrelin.IntDet;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Tracking.Common;
 using Tracking.Common.Events;
 using Tracking.Common.Events.StatusEvents;
-using IPluginModule = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
-using IPluginContext = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
-using IPluginHost = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
-using IServiceRegistry = G4EFVDJVMq4VsLsUOiIq.PluginServiceRegistry;
+using IPluginModule = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using IPluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using IPluginHost = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using IServiceRegistry = PluginContracts.PluginServiceRegistry;
 
 namespace Tracking.Runtime
 {

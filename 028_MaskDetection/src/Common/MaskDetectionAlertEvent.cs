@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT;
 using Rect = System.Windows.Rect;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using GUISDK;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Rect = System.Windows.Rect;
 using ZoneBase = GUISDK.ZoneBase;
 

@@ -1,5 +1,5 @@
 using System;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Rect = System.Windows.Rect;
 
 namespace MaskDetection.Common

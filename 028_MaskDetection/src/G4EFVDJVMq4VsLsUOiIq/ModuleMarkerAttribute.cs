@@ -1,6 +1,6 @@
 using System;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// Marks the mask module's types that travel serialized between server and clients.

@@ -1,6 +1,6 @@
 using System;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
 	/// <summary>
 	/// Marks a class as a data object sent between programs (serialised by its public properties).

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// The results of a channel's module analysts (analysts other analysts of the channel depend on,

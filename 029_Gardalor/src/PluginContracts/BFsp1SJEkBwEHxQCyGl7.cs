@@ -1,6 +1,6 @@
 using System;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// Plug-in descriptor. The server looks for classes implementing this in the assemblies of its

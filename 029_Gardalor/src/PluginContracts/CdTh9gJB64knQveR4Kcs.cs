@@ -1,6 +1,6 @@
 using System;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// The host's environment as a plug-in sees it (taken with host.CRy54xYyBKR()): the folder the server runs from.

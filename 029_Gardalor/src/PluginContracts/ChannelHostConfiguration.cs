@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 using Gardalor.Common;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// What a channel host gives the analysts it runs from the server: the system configuration (the

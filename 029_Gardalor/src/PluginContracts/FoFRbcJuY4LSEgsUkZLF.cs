@@ -1,6 +1,6 @@
 using System;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// Marks an analyst type the server may create per channel.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// The frame processor's results for a frame, on its grid of cells (columns x rows): the mask

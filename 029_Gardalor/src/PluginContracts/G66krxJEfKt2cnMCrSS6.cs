@@ -1,4 +1,4 @@
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// A plug-in's named log, handed out by the host's log factory (host.Wlx54dQPvha().Nlg572n0Abe(name)).

@@ -1,4 +1,4 @@
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// A channel's picture as analysts get it: 24-bit pixels, 3 bytes each, rows stride bytes apart.

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// The host's log factory (host.Wlx54dQPvha()): one named log per name.

@@ -1,7 +1,7 @@
 using System;
 using AppServices;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// The lines plug-ins write to their named log (host.Wlx54dQPvha().Nlg572n0Abe(name)); they go to the

@@ -1,6 +1,6 @@
 using Gardalor.Analysis;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// What an analyst is initialised with: the channel's stored analyst settings and the

@@ -1,4 +1,4 @@
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// The channel host an analyst runs in.

@@ -1,4 +1,4 @@
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// A region the frame processor found, in grid cells: its box (left, top, right, bottom),

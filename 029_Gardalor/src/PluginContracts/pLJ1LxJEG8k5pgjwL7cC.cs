@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// The host's settings store for plug-ins (host.TwY54JEUoNd()): values by key.

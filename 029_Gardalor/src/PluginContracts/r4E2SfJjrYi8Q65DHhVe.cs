@@ -1,7 +1,7 @@
 using System;
 using Gardalor.RealTimeFrameProviding;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// How an analyst raises an event: the event, and whether it is an alarm.

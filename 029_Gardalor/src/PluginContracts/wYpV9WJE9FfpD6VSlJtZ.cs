@@ -2,7 +2,7 @@ using System;
 using Gardalor.Common;
 using Localization;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// The server's side of a plug-in's Initialize call: what a plug-in registers here is kept by

@@ -4,7 +4,7 @@ using System.Linq;
 using Gardalor;
 using Gardalor.ActiveDirectory.Exceptions;
 using Gardalor.RealTimeFrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using HeatMaps.Common;
 using t9kiZkoDsmlwZSpCin08;
 

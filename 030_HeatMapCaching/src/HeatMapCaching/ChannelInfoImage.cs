@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using CommonTools;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using HeatMapCaching;
 using FPuwtrlniVJtOi8EbWOB;
 using t9kiZkoDsmlwZSpCin08;

@@ -5,7 +5,7 @@ using System.Linq;
 using Gardalor.Config;
 using Gardalor.ConfigProviding;
 using FPuwtrlniVJtOi8EbWOB;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace HeatMapCaching
 {

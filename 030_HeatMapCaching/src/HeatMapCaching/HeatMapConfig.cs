@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 using HeatMapCaching;
 using HeatMaps.Common;
 using CommonTools;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Archiving;
 using FPuwtrlniVJtOi8EbWOB;
 

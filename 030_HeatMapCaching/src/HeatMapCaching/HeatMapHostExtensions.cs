@@ -7,14 +7,14 @@ using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading.Tasks;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Archiving;
 using Localization;
 
 // The host side of 030: the host services the heat-map report reads
 // (data folder, log lines, the server's plan images), the settings base and reader, the
 // archive intervals reader, and the heat-map report texts (008 keys Plugins.HeatMaps.*).
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// Marks a type of the plug-in that travels serialized between server and clients.

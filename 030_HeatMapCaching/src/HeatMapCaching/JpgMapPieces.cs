@@ -3,7 +3,7 @@ using System.Drawing.Imaging;
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using m7PtxAxH3O98Jrwsbct;
 using t9kiZkoDsmlwZSpCin08;
 

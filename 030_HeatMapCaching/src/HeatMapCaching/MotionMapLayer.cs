@@ -1,6 +1,6 @@
 using System.Drawing;
 using CommonTools;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace HeatMapCaching
 {

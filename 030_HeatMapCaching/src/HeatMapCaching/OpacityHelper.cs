@@ -1,6 +1,6 @@
 using Localization;
 using CommonTools;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using FPuwtrlniVJtOi8EbWOB;
 using HeatMapCaching;
 

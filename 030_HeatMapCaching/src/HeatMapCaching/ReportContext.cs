@@ -1,5 +1,5 @@
 using CommonTools;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace HeatMapCaching
 {

@@ -1,7 +1,7 @@
 using System;
 using Abstractions;
 using AppServices;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace Diagnostics
 {

@@ -1,6 +1,6 @@
 using FluentFTP;
 using System;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;

@@ -1,5 +1,5 @@
 using System;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using System.Net;
 using System.Net.Security;
 using System.Threading;

@@ -1,12 +1,12 @@
 using System;
 using System.Runtime.InteropServices;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Lanviza;
 using Gardalor.RealTimeFrameProviding;
-using Logger = G4EFVDJVMq4VsLsUOiIq.G66krxJEfKt2cnMCrSS6;
-using PluginBase = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
-using PluginContext = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
-using PluginHost = G4EFVDJVMq4VsLsUOiIq.GOGZqwJEWhWetsNeh4u4;
+using Logger = PluginContracts.G66krxJEfKt2cnMCrSS6;
+using PluginBase = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using PluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using PluginHost = PluginContracts.GOGZqwJEWhWetsNeh4u4;
 
 namespace FtpFileSync
 {

@@ -1,8 +1,8 @@
 using System;
 using System.ComponentModel;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// Marks settings the server shows for editing.

@@ -3,7 +3,7 @@ using Localization;
 using Gardalor.RealTimeFrameProviding;
 using System.Runtime.InteropServices;
 using AutoZoom;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace AutoZoomIntegration
 {

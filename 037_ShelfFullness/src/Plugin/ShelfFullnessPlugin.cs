@@ -2,9 +2,9 @@ using System;
 using System.Runtime.InteropServices;
 using Localization;
 using ShelfFullness.Sdk;
-using G4EFVDJVMq4VsLsUOiIq;
-using PluginBase = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
-using IPluginContext = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
+using PluginContracts;
+using PluginBase = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using IPluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 using ShelfFullness.Common.Events;
 
 namespace ShelfFullness.Plugin

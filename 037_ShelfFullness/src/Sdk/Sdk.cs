@@ -1,7 +1,7 @@
 using System;
 using AppServices;
 using Abstractions;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace ShelfFullness.Sdk
 {

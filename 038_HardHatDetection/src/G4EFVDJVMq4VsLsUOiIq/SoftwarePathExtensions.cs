@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// Software folders (installed modules such as the "SafetyGear" networks) under the folder the server runs from.

@@ -250,10 +250,10 @@ namespace idExp9m5mIvsOYwvewAL
         private IEnumerable<SecChannel> _serverChannels;
         private long _moduleOutputTaken;
         private bool _moduleGivesResults;
-        private G4EFVDJVMq4VsLsUOiIq.ImageFrame _picture;
+        private PluginContracts.ImageFrame _picture;
 
         /// <summary>The decoded picture of the frame the server gives next.</summary>
-        public void UsePicture(G4EFVDJVMq4VsLsUOiIq.ImageFrame picture) => _picture = picture;
+        public void UsePicture(PluginContracts.ImageFrame picture) => _picture = picture;
 
         /// <summary>The server's channels (their config), which a channel started with its stored settings reads.</summary>
         public void UseSystemConfiguration(Gardalor.Common.ISystemConfiguration configuration) =>
@@ -324,9 +324,9 @@ namespace idExp9m5mIvsOYwvewAL
                 ?? new FrameBuffer(0, 0, new byte[0], time, 24, 0);
             var moduleId = GetTypeId();
             // the module works on its result's trajectories while it makes the next one
-            lock (G4EFVDJVMq4VsLsUOiIq.AnalystModuleOutputs.Gate(_channelId, moduleId))
+            lock (PluginContracts.AnalystModuleOutputs.Gate(_channelId, moduleId))
             {
-                if (G4EFVDJVMq4VsLsUOiIq.AnalystModuleOutputs.TryTakeNewer(_channelId, moduleId, ref _moduleOutputTaken, out var output))
+                if (PluginContracts.AnalystModuleOutputs.TryTakeNewer(_channelId, moduleId, ref _moduleOutputTaken, out var output))
                 {
                     var module = output == null ? null : DetectionModuleFrames.ToAnalysisFrame(output);
                     _moduleGivesResults = module != null;

@@ -82,11 +82,11 @@ namespace HostHelpers
 	/// What the channel analysers share: the common config, the archive's events reader and the
 	/// analysis host that takes the frames each analyser decoded for analysis.
 	/// </summary>
-	public class ArchiveAnalysisHub : G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu
+	public class ArchiveAnalysisHub : PluginContracts.kkOAA6J7YFaks5XeAgZu
 	{
-		private readonly G4EFVDJVMq4VsLsUOiIq.AnalysisHost _host;
+		private readonly PluginContracts.AnalysisHost _host;
 
-		public ArchiveAnalysisHub(ICommonConfigReader commonConfigReader, object eventsReader, ClockAdapter clock, AnalysisEventAdapter eventAdapter, G4EFVDJVMq4VsLsUOiIq.AnalysisHost host)
+		public ArchiveAnalysisHub(ICommonConfigReader commonConfigReader, object eventsReader, ClockAdapter clock, AnalysisEventAdapter eventAdapter, PluginContracts.AnalysisHost host)
 		{
 			_host = host;
 		}
@@ -94,7 +94,7 @@ namespace HostHelpers
 		/// <summary>Whether the analysis takes the channel's frames decoded (the server says which channels it analyses).</summary>
 		public bool WantsPictures(SecChannel channel) => _host != null && _host.WantsPictures(channel);
 
-		public void OnAnalysisFrame(SecChannel channel, FrameRef frame, G4EFVDJVMq4VsLsUOiIq.ImageFrame picture) => _host?.OnFrame(channel, frame, picture);
+		public void OnAnalysisFrame(SecChannel channel, FrameRef frame, PluginContracts.ImageFrame picture) => _host?.OnFrame(channel, frame, picture);
 	}
 
 	/// <summary>The channel analysers of the server (main, backup, replication), by channel.</summary>
@@ -148,7 +148,7 @@ namespace HostHelpers
 		private readonly SecChannel _channel;
 		private readonly IArchiveWriter _archiveWriter;
 		private readonly ServerEventReceiver _eventReceiver;
-		private readonly G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu _analysisHub;
+		private readonly PluginContracts.kkOAA6J7YFaks5XeAgZu _analysisHub;
 		private readonly FrameQueues _pipeline = new FrameQueues(PoolSize);
 		private readonly List<AnalysisStreamPipeline> _analysisPipelines = new List<AnalysisStreamPipeline>();
 		private readonly object _sync = new object();
@@ -163,7 +163,7 @@ namespace HostHelpers
 		private static int _displayNumbers;
 
 		private ChannelAnalyser(SecChannel channel, ChannelAnalyserState state, IArchiveWriter archiveWriter, ServerEventReceiver eventReceiver,
-			G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu analysisHub)
+			PluginContracts.kkOAA6J7YFaks5XeAgZu analysisHub)
 		{
 			_channel = channel;
 			State = state;
@@ -192,7 +192,7 @@ namespace HostHelpers
 
 		/// <summary>Makes the analyser of a channel (the saved state of the channel, or null).</summary>
 		public static ChannelAnalyser Create(SecChannel cfg, ChannelAnalyserState state, IArchiveWriter archiveWriter, IArchiveSynchronizer archiveSynchronizer,
-			ServerEventReceiver eventReceiver, bool isServerGu, IReplicationArchiveProvider replicationArchive, G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu analysisHub,
+			ServerEventReceiver eventReceiver, bool isServerGu, IReplicationArchiveProvider replicationArchive, PluginContracts.kkOAA6J7YFaks5XeAgZu analysisHub,
 			IMultiServerConfigReader serverConfig, IChannelsConfigReader channelsConfig, bool simulation)
 		{
 			return new ChannelAnalyser(cfg, state, archiveWriter, eventReceiver, analysisHub);
@@ -313,7 +313,7 @@ namespace HostHelpers
 		internal bool WantsPictures() => (_analysisHub as ArchiveAnalysisHub)?.WantsPictures(_channel) ?? false;
 
 		/// <summary>Analysed frames (with their decoded picture, or null) go to the analysis host shared by the analysers.</summary>
-		internal void OnAnalysisFrame(FrameRef frame, G4EFVDJVMq4VsLsUOiIq.ImageFrame picture)
+		internal void OnAnalysisFrame(FrameRef frame, PluginContracts.ImageFrame picture)
 		{
 			if (m_channelDebugLogger.CountAnalysed() == 1)
 				AppServices.Logger.Info("Channel analyser " + _channel.Name + " (" + ChannelId + "): first frame given to the analysis.");
@@ -566,7 +566,7 @@ namespace HostHelpers
 		/// The frame's picture (24-bit BGR, original size), or null: a format of no decoder here, a
 		/// dependent frame before the first key frame, or a frame the decoder refused.
 		/// </summary>
-		private G4EFVDJVMq4VsLsUOiIq.ImageFrame Decode(FrameRef frame)
+		private PluginContracts.ImageFrame Decode(FrameRef frame)
 		{
 			var wrapper = frame.FrameWrapper;
 			if (wrapper?.UndecodedRefData == null)
@@ -615,7 +615,7 @@ namespace HostHelpers
 		private delegate Gardalor.Decoders.Decoders.Video.Common.DecodeStatus DecodeCall(FrameDecoding.VideoDecodingParams parameters, ref FrameDecoding.VideoConversionRequest request);
 
 		/// <summary>The picture a decoder's call gives (24-bit BGR, original size), or null when refused or failed.</summary>
-		private G4EFVDJVMq4VsLsUOiIq.ImageFrame Picture(DecodeCall decode, FrameRef frame)
+		private PluginContracts.ImageFrame Picture(DecodeCall decode, FrameRef frame)
 		{
 			var request = new FrameDecoding.VideoConversionRequest();
 			try
@@ -630,13 +630,13 @@ namespace HostHelpers
 				Forget();
 				return null;
 			}
-			return new G4EFVDJVMq4VsLsUOiIq.ImageFrame(request.Target.Width, request.Target.Height, request.Target.Width * 3, request.SourceBuffer);
+			return new PluginContracts.ImageFrame(request.Target.Width, request.Target.Height, request.Target.Width * 3, request.SourceBuffer);
 		}
 
 		private FrameDecoding.FfmpegLockedDecoder _jpegDecoder;
 
 		/// <summary>An MJPEG frame's picture (24-bit BGR, original size) by 033's FFmpeg MJPEG decoder, or null when refused.</summary>
-		private G4EFVDJVMq4VsLsUOiIq.ImageFrame DecodeJpeg(byte[] data, FrameRef frame)
+		private PluginContracts.ImageFrame DecodeJpeg(byte[] data, FrameRef frame)
 		{
 			if (_jpegDecoder == null)
 				_jpegDecoder = (FrameDecoding.FfmpegLockedDecoder)Decoders.CreateDecoder(FrameDecoderTypes.FFmpegMjpegDecoder,
@@ -646,7 +646,7 @@ namespace HostHelpers
 		}
 
 		/// <summary>Drops the decoders (the channel's pictures are not taken now); the next decoding starts at a key frame.</summary>
-		private G4EFVDJVMq4VsLsUOiIq.ImageFrame Forget()
+		private PluginContracts.ImageFrame Forget()
 		{
 			if (_decoder != null)
 			{
@@ -894,7 +894,7 @@ namespace HostHelpers
 	}
 }
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
 	/// <summary>
 	/// The host of the channels' analysis: the frames the analysers decoded for analysis go to the

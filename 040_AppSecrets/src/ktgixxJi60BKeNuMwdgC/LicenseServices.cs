@@ -92,7 +92,7 @@ namespace ktgixxJi60BKeNuMwdgC
     }
 }
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// Marker of the services of the real-time analysis core.

@@ -7,7 +7,7 @@ using AnalyseTools.Entities;
 using AppServices;
 using IDetectionOptionsProvider = ColorTools.IDetectionOptionsProvider;
 using DetectionTrackingBaseAnalyst;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Common;
 using Gardalor.PluginHosting;
 using Gardalor.Services;

@@ -63,7 +63,7 @@ namespace App.Client.PluginLoading
             /// <summary>
             /// The picture's mean over each analysis pixel's area (24-bit BGR, rows width * 3 bytes).
             /// </summary>
-            private static byte[] Scale(G4EFVDJVMq4VsLsUOiIq.ImageFrame image, int width, int height)
+            private static byte[] Scale(PluginContracts.ImageFrame image, int width, int height)
             {
                 int sw = image.yWRJBfJAlO0(), sh = image.fieJBZUDgb3(), stride = image.vnVJB0quWTK();
                 var src = image.R0yJBAGeUJZ();
@@ -88,7 +88,7 @@ namespace App.Client.PluginLoading
             /// <summary>
             /// The frame processor's grid (1 where there was motion) at analysis size.
             /// </summary>
-            private static byte[,] MotionCells(G4EFVDJVMq4VsLsUOiIq.FrameProcessor processor, int width, int height)
+            private static byte[,] MotionCells(PluginContracts.FrameProcessor processor, int width, int height)
             {
                 var cells = new byte[height, width];
                 int columns = processor.gPjJ4Laroin(), rows = processor.dtPJ4cIDGBW();

@@ -5,7 +5,7 @@ using System.Configuration;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.PluginHosting;
 
 namespace App.Client.PluginLoading

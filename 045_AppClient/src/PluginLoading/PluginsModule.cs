@@ -26,7 +26,7 @@ namespace App.Client.PluginLoading
             // The real-time core's analysis: its analysts are the registered ones, and the frames its
             // channel analysers give to the analysis go to the analysts of their channel.
             Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().UseAnalysts(registry);
-            var analysis = new G4EFVDJVMq4VsLsUOiIq.AnalysisHost();
+            var analysis = new PluginContracts.AnalysisHost();
             // Only the channels with analysts get their frames decoded (033's decoders, in the channel's analysis pipeline);
             // the motion detection of a channel with it on gives each picture its objects and frame processor's results.
             var motion = new ChannelMotionDetection(registry);

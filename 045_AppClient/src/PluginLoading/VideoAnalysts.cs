@@ -1,5 +1,5 @@
 using System;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.PluginHosting;
 
 namespace App.Client.PluginLoading

@@ -397,9 +397,9 @@ namespace App.Client
   /// <summary>The archive database's password: from the file DB_CONFIG names (the platform layer's provider, 022), else the GARDALOR_FIREBIRD_PASSWORD environment variable when set.</summary>
   public class DatabasePasswordProvider : IDatabasePasswordProvider
   {
-    private readonly G4EFVDJVMq4VsLsUOiIq.IDbPasswordProvider _platform;
+    private readonly PluginContracts.IDbPasswordProvider _platform;
 
-    public DatabasePasswordProvider(G4EFVDJVMq4VsLsUOiIq.IDbPasswordProvider platform) => _platform = platform;
+    public DatabasePasswordProvider(PluginContracts.IDbPasswordProvider platform) => _platform = platform;
 
     public bool TryGetPassword(out string password)
     {

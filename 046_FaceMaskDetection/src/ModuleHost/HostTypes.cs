@@ -36,7 +36,7 @@ namespace HostServices
     {
         private static Logger _instance;
 
-        public static void Init(G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ host)
+        public static void Init(PluginContracts.wYpV9WJE9FfpD6VSlJtZ host)
         {
             _instance = new Logger();
         }

@@ -1,5 +1,5 @@
 using System;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using System.Threading;
 using System.Threading.Tasks;
 using ZkBioSecurity.Settings.GeneralSettings;

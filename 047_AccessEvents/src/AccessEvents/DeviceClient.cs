@@ -115,7 +115,7 @@ namespace AccessEvents
     }
 }
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// Marks the plug-in's events and settings for the server (saved and edited).

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// Marks the plug-in's events and DTOs for the server (saved and sent to clients).
@@ -57,7 +57,7 @@ namespace PeopleCounting.Common
     }
 }
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// The host's reader of the plug-ins' view of the configuration: a channel by id (null when unknown).
@@ -68,7 +68,7 @@ namespace G4EFVDJVMq4VsLsUOiIq
     }
 }
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// Thrown by an event converter handed an event of a type it does not convert.

@@ -60,7 +60,7 @@ namespace PeopleCountingPlugin
         /// The channel name is looked up once here and cached, so a later rename is not picked up
         /// by this instance.
         /// </summary>
-        public CounterCsvWriter(Guid channelId, PeopleCountingVariant variant, G4EFVDJVMq4VsLsUOiIq.IPluginsConfigReader pluginsConfigReader)
+        public CounterCsvWriter(Guid channelId, PeopleCountingVariant variant, PluginContracts.IPluginsConfigReader pluginsConfigReader)
         {
             if (pluginsConfigReader == null) throw new ArgumentNullException("pluginsConfigReader");
             _pluginsConfigReader = pluginsConfigReader;
@@ -72,6 +72,6 @@ namespace PeopleCountingPlugin
 
         readonly CsvColumnSelector _columnSelector;
 
-        readonly G4EFVDJVMq4VsLsUOiIq.IPluginsConfigReader _pluginsConfigReader;
+        readonly PluginContracts.IPluginsConfigReader _pluginsConfigReader;
     }
 }

@@ -2,7 +2,7 @@ using System;
 using Gardalor.Analysis.TrackerNS;
 using Gardalor.Events.Dto;
 using Gardalor.RealTimeFrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using PeopleCounting.Common;
 using Tracking.Common.Events;
 

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using Gardalor.Analysis.TrackerNS;
 using Gardalor.RealTimeFrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using PeopleCounting.Common;
 using Tracking.Common.Events;
 

@@ -3,7 +3,7 @@ using System.Linq;
 using m7PtxAxH3O98Jrwsbct;
 using Gardalor.Config;
 using Gardalor.ConfigProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 // ReSharper disable once CheckNamespace
 namespace MonitoringAgent {

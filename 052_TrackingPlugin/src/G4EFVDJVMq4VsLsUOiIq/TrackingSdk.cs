@@ -13,7 +13,7 @@ using NeuralInference;
 // What 052 calls from its host: the trajectory-analyst contract it overrides (on the
 // 029 analyst contract), the tracking output it reads, its module host, the label/class map, the
 // neural-network checks and the geometry it calls.
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// A channel frame with its time.
@@ -120,7 +120,7 @@ namespace idExp9m5mIvsOYwvewAL
     /// The detection and tracking module's output for a frame: the neural-network trajectories
     /// (advanced tracking) and the motion trajectories.
     /// </summary>
-    internal class DetectionTrackingOutput : G4EFVDJVMq4VsLsUOiIq.TrackingOutput
+    internal class DetectionTrackingOutput : PluginContracts.TrackingOutput
     {
         private readonly IReadOnlyList<Trajectory> _detected;
         private readonly IReadOnlyList<Trajectory> _motion;
@@ -145,16 +145,16 @@ namespace Tracking.Server.Host
     /// </summary>
     internal static class TrackingModuleHost
     {
-        private static G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ _host;
+        private static PluginContracts.wYpV9WJE9FfpD6VSlJtZ _host;
         private static ModuleLog _log;
 
-        public static void Initialize(G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ host)
+        public static void Initialize(PluginContracts.wYpV9WJE9FfpD6VSlJtZ host)
         {
             _host = host;
-            _log = new ModuleLog(G4EFVDJVMq4VsLsUOiIq.PluginHostServiceExtensions.Wlx54dQPvha(host).Nlg572n0Abe("Tracking"));
+            _log = new ModuleLog(PluginContracts.PluginHostServiceExtensions.Wlx54dQPvha(host).Nlg572n0Abe("Tracking"));
         }
 
-        public static G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ GetHost() => _host;
+        public static PluginContracts.wYpV9WJE9FfpD6VSlJtZ GetHost() => _host;
 
         public static ModuleLog GetLog() => _log;
     }
@@ -164,14 +164,14 @@ namespace Tracking.Server.Host
     /// </summary>
     internal class ModuleLog
     {
-        private readonly G4EFVDJVMq4VsLsUOiIq.G66krxJEfKt2cnMCrSS6 _log;
+        private readonly PluginContracts.G66krxJEfKt2cnMCrSS6 _log;
 
-        public ModuleLog(G4EFVDJVMq4VsLsUOiIq.G66krxJEfKt2cnMCrSS6 log)
+        public ModuleLog(PluginContracts.G66krxJEfKt2cnMCrSS6 log)
         {
             _log = log;
         }
 
-        public void f9y57Vlv7Ml(Exception exception, string message) => G4EFVDJVMq4VsLsUOiIq.PluginLogMethods.f9y57Vlv7Ml(_log, exception, message);
+        public void f9y57Vlv7Ml(Exception exception, string message) => PluginContracts.PluginLogMethods.f9y57Vlv7Ml(_log, exception, message);
     }
 
     /// <summary>

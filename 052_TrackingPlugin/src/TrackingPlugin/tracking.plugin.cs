@@ -16,12 +16,12 @@ using Tracking.Common.Events.StatusEvents;
 namespace TrackingPlugin
 {
   [Guid("72C46AA5-D44C-44D6-9FCF-45AB8F568274")]
-  internal class TrackingServerPlugin : G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7
+  internal class TrackingServerPlugin : PluginContracts.BFsp1SJEkBwEHxQCyGl7
   {
     public Guid Id => new Guid("72C46AA5-D44C-44D6-9FCF-45AB8F568274");
     public string Name => "Tracking.Server";
     public string Manufacturer => "Example Vendor Ltd";
-    public void Initialize(G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ api)
+    public void Initialize(PluginContracts.wYpV9WJE9FfpD6VSlJtZ api)
     {
       Tracking.Server.Host.TrackingModuleHost.Initialize(api);
       api.StN54qb1Yxn(typeof(TrackerPlugin));
@@ -30,9 +30,9 @@ namespace TrackingPlugin
 
   [Guid("86C4DA90-11F3-4EF6-9420-8EAEB1D565A0")]
   [Tracking.Server.Host.TrackingAnalystAttribute]
-  [G4EFVDJVMq4VsLsUOiIq.udllnqJEwZ6KCTvLhuXh("Tracker.Plugins.TrackerPluginName")]
-  [G4EFVDJVMq4VsLsUOiIq.FoFRbcJuY4LSEgsUkZLF]
-  internal class TrackerPlugin : G4EFVDJVMq4VsLsUOiIq.TrajectoryAnalystBase
+  [PluginContracts.udllnqJEwZ6KCTvLhuXh("Tracker.Plugins.TrackerPluginName")]
+  [PluginContracts.FoFRbcJuY4LSEgsUkZLF]
+  internal class TrackerPlugin : PluginContracts.TrajectoryAnalystBase
   {
     private DateTime _prevFps;
     private TrackingChannelSettings _settings;
@@ -40,7 +40,7 @@ namespace TrackingPlugin
     private HashSet<string> _allDetectionNames;
     private bool _useAdvancedTracking;
 
-    private G4EFVDJVMq4VsLsUOiIq.r4E2SfJjrYi8Q65DHhVe EventSource => (G4EFVDJVMq4VsLsUOiIq.r4E2SfJjrYi8Q65DHhVe) this;
+    private PluginContracts.r4E2SfJjrYi8Q65DHhVe EventSource => (PluginContracts.r4E2SfJjrYi8Q65DHhVe) this;
 
     [SpecialName]
     public override Guid GetModuleId()
@@ -75,9 +75,9 @@ namespace TrackingPlugin
 
     public override void ConfigureChannel(
       Guid framesSourceId,
-      G4EFVDJVMq4VsLsUOiIq.kkOAA6J7YFaks5XeAgZu config,
-      G4EFVDJVMq4VsLsUOiIq.S1XxOKJV12VVLeRsrxc4 typedConfig,
-      G4EFVDJVMq4VsLsUOiIq.AnalystContainer container)
+      PluginContracts.kkOAA6J7YFaks5XeAgZu config,
+      PluginContracts.S1XxOKJV12VVLeRsrxc4 typedConfig,
+      PluginContracts.AnalystContainer container)
     {
       try
       {
@@ -105,9 +105,9 @@ namespace TrackingPlugin
     }
 
     public override void ProcessTrajectories(
-      G4EFVDJVMq4VsLsUOiIq.q8jPRnJBGafIgttPjK4a channel,
-      G4EFVDJVMq4VsLsUOiIq.FrameProcessor tracker,
-      G4EFVDJVMq4VsLsUOiIq.TrackingOutput output)
+      PluginContracts.q8jPRnJBGafIgttPjK4a channel,
+      PluginContracts.FrameProcessor tracker,
+      PluginContracts.TrackingOutput output)
     {
       try
       {

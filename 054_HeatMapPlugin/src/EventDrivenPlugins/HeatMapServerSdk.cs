@@ -4,7 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Common;
 using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;

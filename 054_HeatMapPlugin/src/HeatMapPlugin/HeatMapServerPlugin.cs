@@ -12,7 +12,7 @@ namespace HeatMapPlugin
     /// Main class of the heat map server plugin.
     /// </summary>
     [Guid("2FEC4CBE-9308-467B-A95D-1261926ED316")]
-    class HeatMapServerPlugin : G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7
+    class HeatMapServerPlugin : PluginContracts.BFsp1SJEkBwEHxQCyGl7
     {
         /// <summary>
         /// Must match the Guid attribute on the class, since both identify the plugin.
@@ -21,7 +21,7 @@ namespace HeatMapPlugin
         public string Name { get { return "HeatMaps.Server"; } }
         public string Manufacturer { get { return "Contoso Video Systems"; } }
 
-        public void Initialize(G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ plugin)
+        public void Initialize(PluginContracts.wYpV9WJE9FfpD6VSlJtZ plugin)
         {           
             // The host receives the type and creates the plugin's worker itself.
             plugin.StN54qb1Yxn(typeof(HeatMapWorker));

@@ -6,7 +6,7 @@ using Gardalor.RealTimeFrameProviding;
 using Gardalor.Util;
 using Gardalor.Config;
 
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using EventDrivenPlugins;
 
 using HeatMaps.Common;

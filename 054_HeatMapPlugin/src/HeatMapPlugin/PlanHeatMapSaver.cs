@@ -9,7 +9,7 @@ using System.Threading;
 using Gardalor.Analysis.TrackerNS;
 using Gardalor.Util;
 
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using EventDrivenPlugins;
 
 using HeatMaps.Common;

@@ -6,7 +6,7 @@ using Gardalor.IpDevices;
 using Gardalor.RealTimeFrameProviding;
 using Basic.Exceptions;
 using Basic.Utils.Network;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

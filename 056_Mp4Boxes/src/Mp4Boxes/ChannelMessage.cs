@@ -1,5 +1,5 @@
 using Gardalor.IpDevices;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace Mp4Boxes
 {

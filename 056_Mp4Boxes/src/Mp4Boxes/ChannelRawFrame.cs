@@ -1,6 +1,6 @@
 using Gardalor.Frames;
 using Gardalor.IpDevices;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace Mp4Boxes
 {

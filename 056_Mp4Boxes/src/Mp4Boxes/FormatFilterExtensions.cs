@@ -4,7 +4,7 @@ using System.Runtime.CompilerServices;
 using Gardalor.Config;
 using Gardalor.Frames;
 using Gardalor.IpDevices.Registration;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace Mp4Boxes
 {

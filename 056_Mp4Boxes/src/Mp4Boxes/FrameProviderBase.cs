@@ -5,7 +5,7 @@ using Gardalor.Frames.Sound;
 using Gardalor.Frames.Video;
 using Gardalor.IpDevices;
 using Gardalor.RealTimeFrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace Mp4Boxes
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.Serialization;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using t9kiZkoDsmlwZSpCin08;
 
 namespace AbandonedObjectDetection

@@ -6,7 +6,7 @@ using System.Runtime.Serialization;
 using AbandonedObject.Common;
 using AbandonedObjectDetection;
 using FPuwtrlniVJtOi8EbWOB;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace AbandonedObjectModule
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
 using PluginFramework;
-using G4EFVDJVMq4VsLsUOiIq;
-using IPlugin = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
-using IPluginContext = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
+using PluginContracts;
+using IPlugin = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using IPluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 using Platform;
 
 namespace FaceDetectorPlugins

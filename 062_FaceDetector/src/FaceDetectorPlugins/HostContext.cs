@@ -1,6 +1,6 @@
 using PluginFramework;
-using IPluginContext = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
-using IHostServices = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
+using IPluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using IHostServices = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 
 namespace FaceDetectorPlugins
 {

@@ -3,7 +3,7 @@ namespace CrowdCounterPlugin
     using System;
     using System.Runtime.InteropServices;
     using CrowdCounter.Common;
-    using G4EFVDJVMq4VsLsUOiIq;
+    using PluginContracts;
     using static CrowdCounterPlugin.CrowdCounterStrings;
 
     [Guid("7abf184f-6ec2-44b5-9b16-f227169381b3")]

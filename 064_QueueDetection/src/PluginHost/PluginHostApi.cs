@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 // The host's REST plug-in API as 064 calls it (server context, configuration, analyst
 // service, request handlers), on the 029 plug-in host. The server fills the context's

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.RealTimeFrameProviding;
 using QueueCounter.Common;
 using QueueCounter.Common.Events;

@@ -2,7 +2,7 @@ using System;
 using AppServices;
 using Abstractions;
 
-namespace G4EFVDJVMq4VsLsUOiIq
+namespace PluginContracts
 {
     /// <summary>
     /// Marker of the licensing services (interfaces and classes the licensing module binds).

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using Gardalor;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace ServerCore
 {

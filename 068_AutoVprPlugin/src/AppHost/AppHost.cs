@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Serialization;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 // Host-side names the plate module's code calls under "AppHost".
 namespace AppHost

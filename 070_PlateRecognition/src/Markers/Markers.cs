@@ -4,7 +4,7 @@ using System.IO;
 using System.Threading.Tasks;
 using Gardalor.Archiving;
 using Gardalor.Common;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Newtonsoft.Json;
 
 // Host-side types the plate plug-in's code names under "Markers".

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using AutoVPRSPlugin;
 using Markers;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using PlateRecognition.Events;
 
 namespace PlateExport

@@ -1,6 +1,6 @@
 using System;
 using AppServices;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace PluginSdk
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using System.Drawing.Imaging;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Services;
 

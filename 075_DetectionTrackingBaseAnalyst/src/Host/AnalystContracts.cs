@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using AnalyseTools.Entities;
 using AppServices;
 using CommonTools.DetectionAndTracking;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Analysis;
 using MotionMap = Gardalor.Common.FrameMetadata;
 

@@ -5,7 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
 using AYrsISfN9j123jjSfTl2;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using CommonTools.Algorithms.Tracking;
 namespace idExp9m5mIvsOYwvewAL
 {

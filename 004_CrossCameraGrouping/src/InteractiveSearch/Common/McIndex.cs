@@ -4,7 +4,7 @@ using System.IO;
 using Gardalor.Analysis;
 using Gardalor.Archiving.InteractiveSearch;
 using CrossCameraGrouping;
-using PluginHost = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
+using PluginHost = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 using IndexatorSearchParams = Gardalor.Archiving.InteractiveSearch.InteractiveSearchIndexatorParams;
 using InteractiveSearch.Common.Indexes;
 
@@ -18,7 +18,7 @@ namespace InteractiveSearch.Common
     [Serializable]
     [ArchiveAccess.Configurable]
     public class McIndex : MotionObjectIndex, 
-        G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7
+        PluginContracts.BFsp1SJEkBwEHxQCyGl7
     {
         public IMotionObjectSignature ObjectIndex { get; set; }
         public override Guid FormatId { get { return new Guid("AAEFB04F-D85A-4A5F-9F28-78CE494BEDCF"); } }

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using Gardalor.RealTimeFrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace QueueCounter.Common.Events
 {

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using FrameProviding;
 
 namespace ExternalSystems.Common

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows;
 using CommonTools.Algorithms.Tracking;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Analysis.VideoAnalysts;
 using Gardalor.RealTimeFrameProviding;
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Common;
 using Localization;
 

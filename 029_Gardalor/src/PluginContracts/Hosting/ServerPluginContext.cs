@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.CompilerServices;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;
 

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
 

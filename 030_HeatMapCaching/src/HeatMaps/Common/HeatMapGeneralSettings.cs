@@ -1,6 +1,6 @@
 using System;
 using Gardalor.Analysis.TrackerNS;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using System.IO;
 using HeatMapCaching;
 

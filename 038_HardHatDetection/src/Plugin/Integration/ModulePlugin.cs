@@ -1,6 +1,6 @@
 using System;
 using Gardalor.RealTimeFrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using HardHatDetection.Common.Events;
 using System.Runtime.InteropServices;
 

@@ -1,5 +1,5 @@
 using Gardalor.RealTimeFrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Localization;
 
 namespace Plugin.Integration

@@ -1,6 +1,6 @@
 using System;
 using Gardalor.RealTimeFrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Gardalor.Events.Dto;
 
 namespace PeopleCounting.Common

@@ -2,7 +2,7 @@ using System;
 using Jt75gKJMjlaDmZf2Rrr2 = Gardalor.Common.TextCollection;
 using System.Runtime.InteropServices;
 using Gardalor.RealTimeFrameProviding;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace PeopleCounting.Common
 {

@@ -1,6 +1,6 @@
 using System;
 using Gardalor.Monitoring;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace SylaFen.Json
 {

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Windows;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace AbandonedObject.Common
 {

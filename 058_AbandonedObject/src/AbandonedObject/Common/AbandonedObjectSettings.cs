@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows;
 using AbandonedObject.Common;
 using AbandonedObjectDetection;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace AbandonedObject.Common
 {

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Common;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using t9kiZkoDsmlwZSpCin08;
 
 namespace AbandonedObject.Common

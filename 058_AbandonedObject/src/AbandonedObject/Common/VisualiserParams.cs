@@ -1,5 +1,5 @@
 using System;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace AbandonedObject.Common
 {

@@ -1,10 +1,10 @@
 using Guardant;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using LicenseHost;
 
 namespace App.Licensing
 {
-    public class GuardantEnvironment : ILicenseValidator, G4EFVDJVMq4VsLsUOiIq.ILicenseSource
+    public class GuardantEnvironment : ILicenseValidator, PluginContracts.ILicenseSource
     {
         /// <summary>Флаг, инициализации окружения</summary>
         private bool _isInitialized;

@@ -23,7 +23,7 @@ namespace App.Licensing {
         /// </summary>
         private readonly string _validateString;
 
-        private readonly G4EFVDJVMq4VsLsUOiIq.Logger _log = LicenseHost.ServiceHub.GetLogger("LicenseInstall");
+        private readonly PluginContracts.Logger _log = LicenseHost.ServiceHub.GetLogger("LicenseInstall");
 
         #endregion
         #region Конструкторы

@@ -2,7 +2,7 @@ using Gardalor.Config;
 
 namespace App.Licensing;
 
-public interface ILicenseState : G4EFVDJVMq4VsLsUOiIq.ILicenseSource
+public interface ILicenseState : PluginContracts.ILicenseSource
 {
     /// <summary>
     /// Both properties are settable, so this holds the current licence parameters and information.

@@ -1,6 +1,6 @@
 namespace App.Licensing;
 
-public interface ILicenseValidator : G4EFVDJVMq4VsLsUOiIq.ILicenseSource
+public interface ILicenseValidator : PluginContracts.ILicenseSource
 {
     /// <summary>
     /// Reports whether the current licence passes validation.

@@ -7,7 +7,7 @@ namespace App.Licensing
     /// instances, so a fresh holder never returns null until a setter assigns one.
     /// </summary>
     internal class LicenseParametersHolder : ILicenseState, 
-        G4EFVDJVMq4VsLsUOiIq.ILicenseSource, 
+        PluginContracts.ILicenseSource, 
         ILicenseParametersReader
     {
         #region Поля

@@ -5,7 +5,7 @@ namespace App.Licensing;
 /// <summary>
 /// Gives access to the licence file information.
 /// </summary>
-public interface ILicenseSource : G4EFVDJVMq4VsLsUOiIq.ILicenseSource
+public interface ILicenseSource : PluginContracts.ILicenseSource
 {
     LicenceFileInfo GetLicense();
 }
@@ -13,12 +13,12 @@ public interface ILicenseSource : G4EFVDJVMq4VsLsUOiIq.ILicenseSource
 /// <summary>
 /// Reports the edition held by the hardware key.
 /// </summary>
-public interface IEditionProvider : G4EFVDJVMq4VsLsUOiIq.ILicenseSource
+public interface IEditionProvider : PluginContracts.ILicenseSource
 {
     ProductEditions ProductEdition { get; }
 }
 
-public interface ILicenseParametersProvider : G4EFVDJVMq4VsLsUOiIq.ILicenseSource
+public interface ILicenseParametersProvider : PluginContracts.ILicenseSource
 {
     LicParams GetLicenseParameters();
 }

@@ -4,7 +4,7 @@ using LicenseHost;
 
 namespace App.Licensing;
 
-internal class ProductEditionProvider : iKdT03LlwlZupJWu9ow, G4EFVDJVMq4VsLsUOiIq.ILicenseSource
+internal class ProductEditionProvider : iKdT03LlwlZupJWu9ow, PluginContracts.ILicenseSource
 {
     private readonly Lazy<ProductEditions> productEdition;
 

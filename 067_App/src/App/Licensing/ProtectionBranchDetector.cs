@@ -1,5 +1,5 @@
 using Gardalor;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using App.Licensing;
 using LicenseHost;
 using ServerCore.Protection;

@@ -3,9 +3,9 @@ using System.Runtime.InteropServices;
 using Gardalor.Config;
 using Logging;
 using AppHost;
-using G4EFVDJVMq4VsLsUOiIq;
-using IServerPluginModule = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
-using IMasterPlugin = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
+using PluginContracts;
+using IServerPluginModule = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using IMasterPlugin = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 
 namespace AutoVprPlugin.Countries
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ExternalSystems.Common.Events;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using Newtonsoft.Json;
 
 namespace ExternalSystems.Common.Events

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using Gardalor.RealTimeFrameProviding;
 using ExternalSystems.Common;
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 
 namespace ExternalSystems.Common.Events
 {

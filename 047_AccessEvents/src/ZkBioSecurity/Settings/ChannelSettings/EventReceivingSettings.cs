@@ -1,4 +1,4 @@
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using System;
 using System.Collections.Generic;
 

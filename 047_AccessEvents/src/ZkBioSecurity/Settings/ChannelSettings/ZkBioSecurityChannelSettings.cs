@@ -1,4 +1,4 @@
-using G4EFVDJVMq4VsLsUOiIq;
+using PluginContracts;
 using System;
 
 namespace ZkBioSecurity.Settings.ChannelSettings;

@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
 using PluginSdk;
-using G4EFVDJVMq4VsLsUOiIq;
-using PluginBase = G4EFVDJVMq4VsLsUOiIq.BFsp1SJEkBwEHxQCyGl7;
-using PluginHostContainer = G4EFVDJVMq4VsLsUOiIq.wYpV9WJE9FfpD6VSlJtZ;
+using PluginContracts;
+using PluginBase = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using PluginHostContainer = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 
 namespace BioStar.Rest.Models
 {
