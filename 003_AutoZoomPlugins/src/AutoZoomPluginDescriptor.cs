@@ -8,7 +8,7 @@ namespace AutoZoomPlugins
     /// This attribute value matches the Id property below, so the two must be changed together.
     /// </summary>
     [Guid("7EA8AAAF-58EE-444B-BA89-F44FE458DE1A")]
-    internal class AutoZoomPluginDescriptor : BFsp1SJEkBwEHxQCyGl7
+    internal class AutoZoomPluginDescriptor : IPluginDescriptor
     {
         public System.Guid Id => new System.Guid("7EA8AAAF-58EE-444B-BA89-F44FE458DE1A");
         public string Name => Localization.PluginStrings.AutoZoomStrings.AutoZoomPluginName();

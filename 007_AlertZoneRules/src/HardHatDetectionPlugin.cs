@@ -5,7 +5,7 @@ using PluginContracts;
 namespace AlertZoneRules
 {
     [Guid("CC375333-EA7B-4A88-BE2D-DF0BF76152DF")]
-    internal sealed class HardHatDetectionPlugin : BFsp1SJEkBwEHxQCyGl7
+    internal sealed class HardHatDetectionPlugin : IPluginDescriptor
     {
         /// <summary>
         /// Must stay equal to the class Guid attribute.

@@ -7,7 +7,7 @@ using Action_ = Gardalor.Action_;
 
 namespace FaceStorage
 {
-    internal class FacesRestApiPlugin : BFsp1SJEkBwEHxQCyGl7
+    internal class FacesRestApiPlugin : IPluginDescriptor
     {
         /// <summary>
         /// The plugin host identifies the plugin by this fixed id, so changing it makes it a

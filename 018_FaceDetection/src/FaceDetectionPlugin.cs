@@ -404,7 +404,7 @@ namespace FaceDetection
     }
 
     [Guid("C485AB38-CD38-4791-B7D0-6B9A9CC50764")]
-    internal sealed class FaceDetectionPlugin : BFsp1SJEkBwEHxQCyGl7
+    internal sealed class FaceDetectionPlugin : IPluginDescriptor
     {
         /// <summary>
         /// Matches the Guid attribute on this class.

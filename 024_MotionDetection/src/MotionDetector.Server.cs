@@ -553,7 +553,7 @@ namespace MotionDetection
         }
     }
     [Guid("45F357F5-E3A3-4B23-A891-6D78BC327ED1")]
-    internal sealed class MotionDetectorPlugin : BFsp1SJEkBwEHxQCyGl7
+    internal sealed class MotionDetectorPlugin : IPluginDescriptor
     {
         /// <summary>
         /// This must match the Guid attribute above, so the host sees one identity.

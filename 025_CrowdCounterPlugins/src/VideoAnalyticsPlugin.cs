@@ -7,7 +7,7 @@ namespace CrowdCounterPlugins {
   /// </summary>
   [Guid("0D4F85D2-1859-490C-9644-66BAFCCB814C")]
   ///<summary>Представление плагина для регистрации в системе.</summary>
-  internal class VideoAnalyticsPlugin : BFsp1SJEkBwEHxQCyGl7 {
+  internal class VideoAnalyticsPlugin : IPluginDescriptor {
     public System.Guid Id {
       get { return new System.Guid("0D4F85D2-1859-490C-9644-66BAFCCB814C"); }
     }

@@ -8,7 +8,7 @@ using Loc = Localization.PluginStrings.TamperingStrings;
 namespace ImageTampering.Detection
 {
     [Guid("9F59DE23-32AB-4E39-A540-1B14D22CEA59")]
-    internal class TamperingPlugin : BFsp1SJEkBwEHxQCyGl7
+    internal class TamperingPlugin : IPluginDescriptor
     {
         /// <summary>
         /// The identifier must equal the class Guid attribute above so the registry and the

@@ -11,7 +11,7 @@ namespace EventBridge
     /// </summary>
     [udllnqJEwZ6KCTvLhuXh("Plugins.Integration.Biostar2.PluginName")]
     [Guid("1787241A-1F7E-4714-8D16-B7DE5628D4F0")]
-    internal class BiostarPluginInfo : BFsp1SJEkBwEHxQCyGl7
+    internal class BiostarPluginInfo : IPluginDescriptor
     {
         /// <summary>
         /// This id is separate from the Guid attribute on the class. Changing either can change how

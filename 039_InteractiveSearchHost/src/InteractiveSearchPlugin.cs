@@ -7,7 +7,7 @@ namespace InteractiveSearchHost
     /// This Guid attribute must match Id, so both literals have to change together.
     /// </summary>
     [System.Runtime.InteropServices.Guid("3A0A66CA-CB18-4F06-8D6F-EA8732B64531")]
-    internal class InteractiveSearchPlugin : BFsp1SJEkBwEHxQCyGl7
+    internal class InteractiveSearchPlugin : IPluginDescriptor
     {
         /// <summary>
         /// GUID

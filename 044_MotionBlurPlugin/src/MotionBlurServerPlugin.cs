@@ -6,7 +6,7 @@ using Plugins.Server.Common;
 namespace MotionBlurPlugin
 {
     [Guid("7BDCC5B6-B4EA-4878-A011-F3D4FAADB4AB")]
-    sealed class MotionBlurServerPlugin : BFsp1SJEkBwEHxQCyGl7
+    sealed class MotionBlurServerPlugin : IPluginDescriptor
     {
         /// <summary>
         /// Must equal the Guid attribute on the class.

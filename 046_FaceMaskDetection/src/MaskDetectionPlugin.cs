@@ -1,4 +1,4 @@
-using IPluginInfo = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using IPluginInfo = PluginContracts.IPluginDescriptor;
 using IPluginHost = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 using PluginContracts;
 using Frame = Gardalor.Common.FrameData;

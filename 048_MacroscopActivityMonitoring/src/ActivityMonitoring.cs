@@ -15,7 +15,7 @@ using px1kqvJ4XvW0FDs9Ftef = PluginContracts.FrameProcessor;
 namespace MacroscopActivityMonitoring
 {
     [Guid("FD09EA4E-1C62-4DE4-A731-C4A88F1830EA")]
-    public class ActivityMonitoringPlugin : BFsp1SJEkBwEHxQCyGl7
+    public class ActivityMonitoringPlugin : IPluginDescriptor
     {
         public Guid Id => new Guid("FD09EA4E-1C62-4DE4-A731-C4A88F1830EA");
         public string Name => t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.ActivityMonitoringTexts.YlCvHzihHvj();

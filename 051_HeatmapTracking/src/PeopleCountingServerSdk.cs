@@ -4,7 +4,7 @@
 // channel host's archive and configuration reader, the tracker the single-people counter runs,
 // the CSV saving helpers (over 049's file namer and CSV header), the scheduled report (049's
 // service and capability), logs, the gray frame resizer and a few small names.
-global using PluginInfoBase = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+global using PluginInfoBase = PluginContracts.IPluginDescriptor;
 global using PluginHost = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 global using AddLocalizationKeyAttribute = PluginContracts.udllnqJEwZ6KCTvLhuXh;
 global using ConfigGardalorModuleAttribute = PluginContracts.FoFRbcJuY4LSEgsUkZLF;

@@ -17,7 +17,7 @@ namespace EventForwarding
 	[udllnqJEwZ6KCTvLhuXh("Plugins.Integration.Lanviza.PluginName")]
 	[Guid("611D1426-E27A-41C4-A555-CD9427598F08")]
 	internal class LanvizaPlugin
-		: BFsp1SJEkBwEHxQCyGl7
+		: IPluginDescriptor
 	{
 		#region Simple properties
 

@@ -119,7 +119,7 @@ namespace ZkBioSecurityPlugin
 
     [Guid("114B786D-7C4C-48A0-B09D-12EB4573B4C5")]
     [udllnqJEwZ6KCTvLhuXh("Plugins.Integration.ZkBioSecurity.PluginName")]
-    internal class ZkBioSecurityPluginInfo : BFsp1SJEkBwEHxQCyGl7
+    internal class ZkBioSecurityPluginInfo : IPluginDescriptor
     {
         private readonly Guid id = new Guid("2378D6DE-203A-473C-A523-E5370E223A56");
         private readonly string name = "Plugins.Integration.ZkBioSecurity.PluginName";

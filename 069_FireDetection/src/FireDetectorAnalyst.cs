@@ -16,7 +16,7 @@ namespace FireDetection
     /// folder's engines run under; it registers the channel analyst below.
     /// </summary>
     [Guid("3D952E8D-A729-4348-9865-DA2FB92E5801")]
-    internal sealed class FireDetectorServerPlugin : BFsp1SJEkBwEHxQCyGl7
+    internal sealed class FireDetectorServerPlugin : IPluginDescriptor
     {
         public Guid Id => new Guid("3D952E8D-A729-4348-9865-DA2FB92E5801");
 

@@ -5,7 +5,7 @@ using Gardalor.Logging;
 using System;
 using System.Runtime.InteropServices;
 using PluginContracts;
-using AbstractPlugin = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using AbstractPlugin = PluginContracts.IPluginDescriptor;
 using IGardalorPluginInitializer = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 
 namespace PluginHost

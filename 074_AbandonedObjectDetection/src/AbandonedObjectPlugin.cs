@@ -11,7 +11,7 @@ namespace AbandonedObjectDetection
     /// This Guid must match the one returned by Id.
     /// </summary>
     [Guid("FE9E559D-B9A8-496E-AA15-86715C864B11")]
-    public class AbandonedObjectPlugin : BFsp1SJEkBwEHxQCyGl7
+    public class AbandonedObjectPlugin : IPluginDescriptor
     {
         public Guid Id
         {

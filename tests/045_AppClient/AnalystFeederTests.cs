@@ -33,7 +33,7 @@ namespace Tests.PluginLoading
             public override void Dispose() { }
         }
 
-        private class Descriptor : BFsp1SJEkBwEHxQCyGl7
+        private class Descriptor : IPluginDescriptor
         {
             public Guid Id => Guid.NewGuid();
             public string Name => "queued";

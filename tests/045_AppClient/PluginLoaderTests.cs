@@ -35,7 +35,7 @@ namespace Tests.PluginLoading
             Assert.Contains(log, l => l.Contains("does not exist"));
         }
 
-        private class Failing : BFsp1SJEkBwEHxQCyGl7
+        private class Failing : IPluginDescriptor
         {
             public Guid Id => new Guid("5A1D3C1E-0000-4000-8000-000000000001");
             public string Name => "failing";

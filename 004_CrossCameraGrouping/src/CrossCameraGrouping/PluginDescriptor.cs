@@ -10,7 +10,7 @@ using Npgsql;
 namespace CrossCameraGrouping
 {
     [Guid("85E16CBC-E673-40D1-9D99-CA48784BBC74")]
-    internal sealed class PluginDescriptor : PluginContracts.BFsp1SJEkBwEHxQCyGl7
+    internal sealed class PluginDescriptor : PluginContracts.IPluginDescriptor
     {
         public Guid Id => new Guid("85E16CBC-E673-40D1-9D99-CA48784BBC74");
         public string Name => "InteractiveSearch.Common";

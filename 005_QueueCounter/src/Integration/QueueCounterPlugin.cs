@@ -8,7 +8,7 @@ using t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT;
 namespace QueueCounter.Integration
 {
     [Guid("b2cf10dc-70e2-49a8-a88e-4dada259e575")]
-    internal sealed class QueueCounterPlugin : BFsp1SJEkBwEHxQCyGl7
+    internal sealed class QueueCounterPlugin : IPluginDescriptor
     {
         public Guid Id => new Guid("b2cf10dc-70e2-49a8-a88e-4dada259e575");
 

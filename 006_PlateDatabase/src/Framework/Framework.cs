@@ -16,7 +16,7 @@ namespace Framework
     /// <summary>
     /// A REST plug-in: a plug-in descriptor the server loads from its plug-ins folder.
     /// </summary>
-    public interface IPlugin : BFsp1SJEkBwEHxQCyGl7
+    public interface IPlugin : IPluginDescriptor
     {
     }
 

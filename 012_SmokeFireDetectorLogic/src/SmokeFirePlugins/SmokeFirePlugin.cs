@@ -4,7 +4,7 @@ using PluginContracts;
 namespace SmokeFirePlugins
 {
     [System.Runtime.InteropServices.Guid("F41B3543-2738-4D8B-9FCE-E2399A7E9220")]
-    class SmokeFirePlugin : BFsp1SJEkBwEHxQCyGl7
+    class SmokeFirePlugin : IPluginDescriptor
     {
         /// <summary>
         /// Must match the Guid attribute and the EventSource on the events.

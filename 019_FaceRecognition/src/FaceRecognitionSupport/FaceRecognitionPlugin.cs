@@ -51,7 +51,7 @@ namespace FaceRecognitionSupport
     }
 
     [Guid("504C9D9B-259E-498C-B4D4-D3B55BCC76DD")]
-    internal class FaceRecognitionPlugin : BFsp1SJEkBwEHxQCyGl7
+    internal class FaceRecognitionPlugin : IPluginDescriptor
     {
         public Guid Id { get; } = new Guid("504C9D9B-259E-498C-B4D4-D3B55BCC76DD");
         public string Name { get; } = "FaceRecognition.Common";

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using PluginContracts;
-using IPlugin = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using IPlugin = PluginContracts.IPluginDescriptor;
 
 namespace DeviceTreeModels
 {

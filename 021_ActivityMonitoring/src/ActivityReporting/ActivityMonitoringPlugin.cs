@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 namespace ActivityReporting
 {
 	[Guid("b054aba2-7301-4fed-880b-edbb64a5c882")]
-	public class ActivityMonitoringPlugin : PluginContracts.BFsp1SJEkBwEHxQCyGl7
+	public class ActivityMonitoringPlugin : PluginContracts.IPluginDescriptor
 	{
 		/// <summary>
 		/// Id repeats the Guid attribute on the class, so the two values must be changed together.

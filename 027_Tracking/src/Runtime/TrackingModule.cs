@@ -10,7 +10,7 @@ using PluginContracts;
 using Tracking.Common;
 using Tracking.Common.Events;
 using Tracking.Common.Events.StatusEvents;
-using IPluginModule = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using IPluginModule = PluginContracts.IPluginDescriptor;
 using IPluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 using IPluginHost = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 using IServiceRegistry = PluginContracts.PluginServiceRegistry;

@@ -5,7 +5,7 @@ using PluginContracts;
 namespace MaskDetection.Plugin
 {
     [Guid("6BD43794-EB8D-4531-BDA2-1660793BD025")]
-    internal sealed class MaskDetectionPlugin : BFsp1SJEkBwEHxQCyGl7
+    internal sealed class MaskDetectionPlugin : IPluginDescriptor
     {
         /// <summary>
         /// Must match the Guid attribute on the class.

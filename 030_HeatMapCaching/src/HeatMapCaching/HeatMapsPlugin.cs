@@ -9,7 +9,7 @@ namespace HeatMapCaching
     /// This attribute GUID must stay equal to the one returned by Id.
     /// </summary>
     [Guid("1C8EF689-8B68-4E60-ADD7-F95F8F55E84D")]
-	class HeatMapsPlugin : BFsp1SJEkBwEHxQCyGl7
+	class HeatMapsPlugin : IPluginDescriptor
 	{
 		public Guid Id
 		{

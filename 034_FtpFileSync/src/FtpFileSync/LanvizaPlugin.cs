@@ -4,7 +4,7 @@ using PluginContracts;
 using Lanviza;
 using Gardalor.RealTimeFrameProviding;
 using Logger = PluginContracts.G66krxJEfKt2cnMCrSS6;
-using PluginBase = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using PluginBase = PluginContracts.IPluginDescriptor;
 using PluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 using PluginHost = PluginContracts.GOGZqwJEWhWetsNeh4u4;
 

@@ -11,7 +11,7 @@ namespace AutoZoomIntegration
     /// The Guid attribute and Id return the same value.
     /// </summary>
     [Guid("a82d87c3-7cf2-421d-aa70-4a6583d1e0c6")]
-    internal class AutoZoomPlugin : BFsp1SJEkBwEHxQCyGl7
+    internal class AutoZoomPlugin : IPluginDescriptor
     {
         #region Implementation of IModuleFactory
 

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using Localization;
 using ShelfFullness.Sdk;
 using PluginContracts;
-using PluginBase = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using PluginBase = PluginContracts.IPluginDescriptor;
 using IPluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 using ShelfFullness.Common.Events;
 

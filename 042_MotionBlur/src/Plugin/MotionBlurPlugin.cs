@@ -8,7 +8,7 @@ namespace MotionBlur.Plugin
     /// This value must match the one returned by Id, so that both identify the same plugin.
     /// </summary>
     [Guid("D1DF4D7D-05D4-4895-8327-C095B9ACF7FB")]
-    internal sealed class MotionBlurPlugin : BFsp1SJEkBwEHxQCyGl7
+    internal sealed class MotionBlurPlugin : IPluginDescriptor
     {
         #region Public Properties Imp1
 

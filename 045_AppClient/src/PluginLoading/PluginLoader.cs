@@ -114,7 +114,7 @@ namespace App.Client.PluginLoading
                 {
                     try
                     {
-                        var descriptor = (BFsp1SJEkBwEHxQCyGl7)Activator.CreateInstance(type, true);
+                        var descriptor = (IPluginDescriptor)Activator.CreateInstance(type, true);
                         var plugin = _registry.Add(descriptor);
                         loaded.Add(plugin);
                         // and to the request layer's plug-in catalogue (055's plug-in info request)
@@ -134,7 +134,7 @@ namespace App.Client.PluginLoading
 
         private static bool IsDescriptor(Type type)
         {
-            return type.IsClass && !type.IsAbstract && typeof(BFsp1SJEkBwEHxQCyGl7).IsAssignableFrom(type);
+            return type.IsClass && !type.IsAbstract && typeof(IPluginDescriptor).IsAssignableFrom(type);
         }
 
         private static IEnumerable<Type> GetLoadableTypes(Assembly assembly)

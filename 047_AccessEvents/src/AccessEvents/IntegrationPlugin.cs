@@ -7,7 +7,7 @@ namespace AccessEvents;
 
 [Guid("B80EDA59-7BA3-4E7B-A3EE-BCBED87404F6")]
 [udllnqJEwZ6KCTvLhuXh("Plugins.Integration.ZkBioSecurity.PluginName")]
-public class IntegrationPlugin : BFsp1SJEkBwEHxQCyGl7
+public class IntegrationPlugin : IPluginDescriptor
 {
     private static G66krxJEfKt2cnMCrSS6 _host;
 

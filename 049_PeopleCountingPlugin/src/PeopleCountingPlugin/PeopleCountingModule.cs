@@ -9,7 +9,7 @@ using Tracking.Common.Events;
 namespace PeopleCountingPlugin
 {
     [Guid("BD4BA924-5CDA-4214-AEE2-DE73C303A69C")]
-    public class PeopleCountingModule : BFsp1SJEkBwEHxQCyGl7
+    public class PeopleCountingModule : IPluginDescriptor
     {
         public Guid Id
         {

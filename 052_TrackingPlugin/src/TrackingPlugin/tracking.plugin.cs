@@ -16,7 +16,7 @@ using Tracking.Common.Events.StatusEvents;
 namespace TrackingPlugin
 {
   [Guid("72C46AA5-D44C-44D6-9FCF-45AB8F568274")]
-  internal class TrackingServerPlugin : PluginContracts.BFsp1SJEkBwEHxQCyGl7
+  internal class TrackingServerPlugin : PluginContracts.IPluginDescriptor
   {
     public Guid Id => new Guid("72C46AA5-D44C-44D6-9FCF-45AB8F568274");
     public string Name => "Tracking.Server";

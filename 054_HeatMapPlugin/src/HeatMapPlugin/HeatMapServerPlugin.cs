@@ -12,7 +12,7 @@ namespace HeatMapPlugin
     /// Main class of the heat map server plugin.
     /// </summary>
     [Guid("2FEC4CBE-9308-467B-A95D-1261926ED316")]
-    class HeatMapServerPlugin : PluginContracts.BFsp1SJEkBwEHxQCyGl7
+    class HeatMapServerPlugin : PluginContracts.IPluginDescriptor
     {
         /// <summary>
         /// Must match the Guid attribute on the class, since both identify the plugin.

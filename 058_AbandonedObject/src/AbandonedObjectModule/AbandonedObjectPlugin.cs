@@ -5,7 +5,7 @@ using PluginContracts;
 namespace AbandonedObjectModule
 {
 	[Guid("AF3C58E2-68B4-4B7C-8C5A-F01B89B6DBC1")]
-	public class AbandonedObjectPlugin : BFsp1SJEkBwEHxQCyGl7
+	public class AbandonedObjectPlugin : IPluginDescriptor
 	{
 		public Guid Id => new Guid("AF3C58E2-68B4-4B7C-8C5A-F01B89B6DBC1");
 

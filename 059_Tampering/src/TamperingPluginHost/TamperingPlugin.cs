@@ -7,7 +7,7 @@ using Tampering.Common;
 namespace TamperingPluginHost
 {
     [Guid("2da2778d-cb72-4117-a486-40286100893a")]
-    internal class TamperingPlugin : BFsp1SJEkBwEHxQCyGl7
+    internal class TamperingPlugin : IPluginDescriptor
     {
         public Guid Id => new Guid("2da2778d-cb72-4117-a486-40286100893a");
 

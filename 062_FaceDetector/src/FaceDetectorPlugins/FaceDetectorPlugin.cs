@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using PluginFramework;
 using PluginContracts;
-using IPlugin = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using IPlugin = PluginContracts.IPluginDescriptor;
 using IPluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 using Platform;
 

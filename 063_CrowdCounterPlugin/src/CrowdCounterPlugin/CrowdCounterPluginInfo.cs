@@ -7,7 +7,7 @@ namespace CrowdCounterPlugin
     using static CrowdCounterPlugin.CrowdCounterStrings;
 
     [Guid("7abf184f-6ec2-44b5-9b16-f227169381b3")]
-    internal class CrowdCounterPluginInfo : BFsp1SJEkBwEHxQCyGl7
+    internal class CrowdCounterPluginInfo : IPluginDescriptor
     {
         public Guid Id { get { return new Guid("7abf184f-6ec2-44b5-9b16-f227169381b3"); } }
         public string Name { get { return PluginName(); } }

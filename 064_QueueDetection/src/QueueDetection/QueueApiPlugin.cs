@@ -7,7 +7,7 @@ namespace QueueDetection
 /// <summary>
 /// Plugin entry point; the host calls Initialize once to register the queues REST handler.
 /// </summary>
-internal class QueueApiPlugin : BFsp1SJEkBwEHxQCyGl7
+internal class QueueApiPlugin : IPluginDescriptor
 {
 	public Guid Id
 	{

@@ -8,7 +8,7 @@ using PlateRecognition.Events;
 namespace PlateExport
 {
     [Guid("AC0F04F7-218C-420A-A777-F45BAD8506A8")]
-    internal class CommonPluginDescriptor : BFsp1SJEkBwEHxQCyGl7
+    internal class CommonPluginDescriptor : IPluginDescriptor
     {
         public Guid Id
         {

@@ -9,7 +9,7 @@ namespace DetectionTrackingBaseAnalyst
     /// The attribute GUID must match Id.
     /// </summary>
     [Guid("C543A6BC-CCA8-449A-8652-3C9D32DB7459")]
-    sealed class PluginDefinition : BFsp1SJEkBwEHxQCyGl7
+    sealed class PluginDefinition : IPluginDescriptor
     {
         public Guid Id => new Guid("C543A6BC-CCA8-449A-8652-3C9D32DB7459");
         public string Name => "DetectionTrackingBaseAnalyst";

@@ -18,7 +18,7 @@ namespace InteractiveSearch.Common
     [Serializable]
     [ArchiveAccess.Configurable]
     public class McIndex : MotionObjectIndex, 
-        PluginContracts.BFsp1SJEkBwEHxQCyGl7
+        PluginContracts.IPluginDescriptor
     {
         public IMotionObjectSignature ObjectIndex { get; set; }
         public override Guid FormatId { get { return new Guid("AAEFB04F-D85A-4A5F-9F28-78CE494BEDCF"); } }

@@ -41,7 +41,7 @@ namespace Gardalor.PluginHosting
         /// Calls the descriptor's Initialize with this host; what it registers is kept under it.
         /// A plug-in whose Id is already loaded is not initialised again.
         /// </summary>
-        public LoadedPlugin Add(BFsp1SJEkBwEHxQCyGl7 descriptor)
+        public LoadedPlugin Add(IPluginDescriptor descriptor)
         {
             if (_plugins.ContainsKey(descriptor.Id))
                 throw new InvalidOperationException($"Plug-in {descriptor.Id} is already loaded");

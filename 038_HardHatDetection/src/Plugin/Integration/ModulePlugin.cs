@@ -8,7 +8,7 @@ namespace Plugin.Integration
 {
     // Do not change GUID
     [Guid("C06A8906-7E9B-446B-B0DC-2D9FF537919C")]
-    internal sealed class ModulePlugin : BFsp1SJEkBwEHxQCyGl7
+    internal sealed class ModulePlugin : IPluginDescriptor
     {
         /// <summary>
         /// Must match the Guid attribute above; the host identifies the plugin by this id.

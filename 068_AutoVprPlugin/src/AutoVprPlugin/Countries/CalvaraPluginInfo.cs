@@ -4,7 +4,7 @@ using Gardalor.Config;
 using Logging;
 using AppHost;
 using PluginContracts;
-using IServerPluginModule = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using IServerPluginModule = PluginContracts.IPluginDescriptor;
 using IMasterPlugin = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 
 namespace AutoVprPlugin.Countries

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using PluginSdk;
 using PluginContracts;
-using PluginBase = PluginContracts.BFsp1SJEkBwEHxQCyGl7;
+using PluginBase = PluginContracts.IPluginDescriptor;
 using PluginHostContainer = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
 
 namespace BioStar.Rest.Models

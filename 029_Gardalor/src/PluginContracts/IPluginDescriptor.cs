@@ -7,7 +7,7 @@ namespace PluginContracts
     /// plug-ins folder, creates each one (its constructor may be non-public) and calls Initialize
     /// once with its host, where the plug-in registers what it brings.
     /// </summary>
-    public interface BFsp1SJEkBwEHxQCyGl7
+    public interface IPluginDescriptor
     {
         Guid Id { get; }
 
