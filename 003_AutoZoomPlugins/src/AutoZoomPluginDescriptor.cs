@@ -17,7 +17,7 @@ namespace AutoZoomPlugins
         /// <summary>
         /// The host is told which plugin type to create for each session.
         /// </summary>
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
+        public void Initialize(IPluginRegistrar host)
         {
             host.RegisterPlugin(typeof(AutoZoomPlugin));
         }

@@ -1,6 +1,6 @@
 using System;
 using Framework;
-using IPluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using IPluginContext = PluginContracts.IPluginRegistrar;
 
 namespace PlateDatabase
 {

@@ -14,7 +14,7 @@ namespace AlertZoneRules
         public string Name => "HardHatDetection.Server";
         public string Manufacturer => "Example Vendor Ltd";
 
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
+        public void Initialize(IPluginRegistrar host)
         {
             // The logger is initialized before registration so the analyst can log from its first
             // call.

@@ -21,7 +21,7 @@ namespace FaceStorage
         /// Wires the faces service to the server context and configuration store and registers it
         /// with the host.
         /// </summary>
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
+        public void Initialize(IPluginRegistrar context)
         {
             ServerContext connect = context.GetServerContext();
             ConfigurationStore networkSettings = context.GetConfigurationStore();

@@ -561,7 +561,7 @@ namespace MotionDetection
         public Guid Id => new Guid("45F357F5-E3A3-4B23-A891-6D78BC327ED1");
         public string Name => "MotionDetector.Server";
         public string Manufacturer => "Example Imaging Ltd";
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
+        public void Initialize(IPluginRegistrar host)
         {
             host.Efr54W4fb9I(typeof(MotionDetectionFilter));
         }

@@ -23,7 +23,7 @@ namespace CrowdCounterPlugins {
     /// <summary>
     /// The host must be stored before the counter plugin type is registered with it.
     /// </summary>
-    public void Initialize(wYpV9WJE9FfpD6VSlJtZ frameworkContext) {
+    public void Initialize(IPluginRegistrar frameworkContext) {
       x4EDJKZEnDsk6MU2wyLF.PluginHostRegistry.SetHost(frameworkContext);
       frameworkContext.StN54qb1Yxn(typeof(CrowdCounterPlugin));
     }

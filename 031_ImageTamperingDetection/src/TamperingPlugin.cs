@@ -20,7 +20,7 @@ namespace ImageTampering.Detection
 
         public string Manufacturer => "Northwind Vision, Inc.";
 
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ registry)
+        public void Initialize(IPluginRegistrar registry)
         {
             // Logging is set up before registration so instances created afterwards can log.
             PluginLog.Initialize(registry);

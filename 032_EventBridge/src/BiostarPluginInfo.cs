@@ -25,7 +25,7 @@ namespace EventBridge
         public string Name => _name;
         public string Manufacturer => _manufacturer;
 
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ registry)
+        public void Initialize(IPluginRegistrar registry)
         {
             registry.c5954m0prJ4(typeof(BiostarEventProcessor));
         }

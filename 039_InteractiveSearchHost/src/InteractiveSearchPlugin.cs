@@ -28,7 +28,7 @@ namespace InteractiveSearchHost
         /// Инициализация
         /// </summary>
         /// <param name="data">Данные по инициализации</param>
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ data)
+        public void Initialize(IPluginRegistrar data)
         {
             // Registers the channel type; the host creates and runs it.
             data.StN54qb1Yxn(typeof(InteractiveSearchChannel));

@@ -15,7 +15,7 @@ namespace MotionBlurPlugin
         public string Name => "MotionBlur.Server";
         public string Manufacturer => "Example Video Systems, LLC";
 
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ environment)
+        public void Initialize(IPluginRegistrar environment)
         {
             // Generic services are registered before the mask handler, which is the only function
             // this plugin adds.

@@ -1,5 +1,5 @@
 using IPluginInfo = PluginContracts.IPluginDescriptor;
-using IPluginHost = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using IPluginHost = PluginContracts.IPluginRegistrar;
 using PluginContracts;
 using Frame = Gardalor.Common.FrameData;
 using System;

@@ -21,7 +21,7 @@ namespace MacroscopActivityMonitoring
         public string Name => t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.ActivityMonitoringTexts.YlCvHzihHvj();
         public string Manufacturer => "Macroscop SDK";
         
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ panelsService)
+        public void Initialize(IPluginRegistrar panelsService)
         {
             panelsService.StN54qb1Yxn(typeof(ActivityMonitor));
         }

@@ -5,7 +5,7 @@
 // the CSV saving helpers (over 049's file namer and CSV header), the scheduled report (049's
 // service and capability), logs, the gray frame resizer and a few small names.
 global using PluginInfoBase = PluginContracts.IPluginDescriptor;
-global using PluginHost = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+global using PluginHost = PluginContracts.IPluginRegistrar;
 global using AddLocalizationKeyAttribute = PluginContracts.udllnqJEwZ6KCTvLhuXh;
 global using ConfigGardalorModuleAttribute = PluginContracts.FoFRbcJuY4LSEgsUkZLF;
 global using FrameSource = PluginContracts.FrameProcessor;

@@ -40,7 +40,7 @@ namespace EventForwarding
 
 		#region Methods
 
-		public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
+		public void Initialize(IPluginRegistrar host)
 		{
 			host.c5954m0prJ4(typeof(LanvizaEventProcessor));
 		}

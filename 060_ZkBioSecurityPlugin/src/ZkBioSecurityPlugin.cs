@@ -131,7 +131,7 @@ namespace ZkBioSecurityPlugin
 
         public string Manufacturer => manufacturer;
 
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ provider)
+        public void Initialize(IPluginRegistrar provider)
         {
             provider.Register(typeof(ZkBioSecurityEventProcessor));
         }

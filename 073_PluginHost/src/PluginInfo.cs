@@ -6,7 +6,7 @@ using System;
 using System.Runtime.InteropServices;
 using PluginContracts;
 using AbstractPlugin = PluginContracts.IPluginDescriptor;
-using IGardalorPluginInitializer = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using IGardalorPluginInitializer = PluginContracts.IPluginRegistrar;
 
 namespace PluginHost
 {

@@ -39,7 +39,7 @@ namespace AbandonedObjectDetection
             }
         }
 
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ plugin)
+        public void Initialize(IPluginRegistrar plugin)
         {
             // Registers the analysis plugin type; the server creates and initializes its
             // instances.

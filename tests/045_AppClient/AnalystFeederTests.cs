@@ -38,7 +38,7 @@ namespace Tests.PluginLoading
             public Guid Id => Guid.NewGuid();
             public string Name => "queued";
             public string Manufacturer => "";
-            public void Initialize(wYpV9WJE9FfpD6VSlJtZ host) => host.RegisterAnalyst(typeof(QueuedAnalyst));
+            public void Initialize(IPluginRegistrar host) => host.RegisterAnalyst(typeof(QueuedAnalyst));
         }
 
         [Fact]

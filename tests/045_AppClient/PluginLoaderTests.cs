@@ -40,7 +40,7 @@ namespace Tests.PluginLoading
             public Guid Id => new Guid("5A1D3C1E-0000-4000-8000-000000000001");
             public string Name => "failing";
             public string Manufacturer => "";
-            public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
+            public void Initialize(IPluginRegistrar host)
             {
                 host.RegisterEventType(typeof(string));
                 throw new InvalidOperationException("broken");

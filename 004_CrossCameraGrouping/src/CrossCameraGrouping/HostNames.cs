@@ -7,14 +7,14 @@ namespace CrossCameraGrouping
 {
     internal static class InteractiveSearchHostNames
     {
-        public static PluginLogFactory GetLoggerFactory(this wYpV9WJE9FfpD6VSlJtZ host) => host.Wlx54dQPvha();
+        public static PluginLogFactory GetLoggerFactory(this IPluginRegistrar host) => host.Wlx54dQPvha();
 
         public static G66krxJEfKt2cnMCrSS6 CreateLogger(this PluginLogFactory factory, string name) => factory.Nlg572n0Abe(name);
 
-        public static pLJ1LxJEG8k5pgjwL7cC GetConfiguration(this wYpV9WJE9FfpD6VSlJtZ host) => host.TwY54JEUoNd();
+        public static pLJ1LxJEG8k5pgjwL7cC GetConfiguration(this IPluginRegistrar host) => host.TwY54JEUoNd();
 
         // Registers an index type: serialized indexes of its FormatId are read back as this type.
-        public static void NN754v69WZE(this wYpV9WJE9FfpD6VSlJtZ host, Type indexType) => Timing.MotionObjectIndexer.WUj0NMvqJe().Register(indexType);
+        public static void NN754v69WZE(this IPluginRegistrar host, Type indexType) => Timing.MotionObjectIndexer.WUj0NMvqJe().Register(indexType);
 
         public static void Exception(this G66krxJEfKt2cnMCrSS6 log, Exception exception, string message) => log.f9y57Vlv7Ml(exception, message);
 

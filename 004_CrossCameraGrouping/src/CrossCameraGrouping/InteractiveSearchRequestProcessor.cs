@@ -39,7 +39,7 @@ namespace CrossCameraGrouping
         /// Replaces any earlier logger and configuration. A later call changes what all users of
         /// this class see.
         /// </summary>
-        public static void Initialize(PluginContracts.wYpV9WJE9FfpD6VSlJtZ context)
+        public static void Initialize(PluginContracts.IPluginRegistrar context)
         {
             _logger = context.GetLoggerFactory().CreateLogger("InteractiveSearch");
             _configuration = context.GetConfiguration();

@@ -16,7 +16,7 @@ namespace CrossCameraGrouping
         public string Name => "InteractiveSearch.Common";
         public string Manufacturer => "Northwind Video Ltd";
 
-        public void Initialize(PluginContracts.wYpV9WJE9FfpD6VSlJtZ context)
+        public void Initialize(PluginContracts.IPluginRegistrar context)
         {
             InteractiveSearchLogging.Initialize(context);
             context.HYv54fBohts(typeof(MotionObjectEvent));

@@ -13,7 +13,7 @@ namespace QueueCounter.Integration
         /// Fills the static accessors from the host. Until this runs they are null, and a second
         /// call replaces them.
         /// </summary>
-        public static void ConfigureServices(wYpV9WJE9FfpD6VSlJtZ host)
+        public static void ConfigureServices(IPluginRegistrar host)
         {
             FrameProcessor = host.GetFrameProcessor();
             Storage = host.GetStorageProvider().GetStorage("QueueCounter");

@@ -26,7 +26,7 @@ namespace QueueCounter.Integration
         /// Services must be configured before anything that reads PluginServices runs. Every event
         /// type the plugin raises has to be registered here, or the host will not know it.
         /// </summary>
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
+        public void Initialize(IPluginRegistrar host)
         {
             PluginServices.ConfigureServices(host);
             host.RegisterEventType(typeof(QueueCountEvent));

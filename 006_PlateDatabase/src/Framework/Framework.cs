@@ -25,11 +25,11 @@ namespace Framework
     /// </summary>
     public static class PluginContextCalls
     {
-        public static IPluginHostProvider GetHostProvider(this wYpV9WJE9FfpD6VSlJtZ host) => PluginHostProviders.For(host);
+        public static IPluginHostProvider GetHostProvider(this IPluginRegistrar host) => PluginHostProviders.For(host);
 
-        public static IJsonSerializer GetJsonSerializer(this wYpV9WJE9FfpD6VSlJtZ host) => new JsonSerializer();
+        public static IJsonSerializer GetJsonSerializer(this IPluginRegistrar host) => new JsonSerializer();
 
-        public static void Register<T>(this wYpV9WJE9FfpD6VSlJtZ host, T handler) => host.RegisterRequestHandler(handler);
+        public static void Register<T>(this IPluginRegistrar host, T handler) => host.RegisterRequestHandler(handler);
     }
 
     /// <summary>
@@ -45,9 +45,9 @@ namespace Framework
 
     public class PluginHostProvider : IPluginHostProvider
     {
-        private readonly wYpV9WJE9FfpD6VSlJtZ host;
+        private readonly IPluginRegistrar host;
 
-        public PluginHostProvider(wYpV9WJE9FfpD6VSlJtZ host = null)
+        public PluginHostProvider(IPluginRegistrar host = null)
         {
             this.host = host;
         }
@@ -71,10 +71,10 @@ namespace Framework
 
     public static class PluginHostProviders
     {
-        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, PluginHostProvider> All =
-            new System.Runtime.CompilerServices.ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, PluginHostProvider>();
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<IPluginRegistrar, PluginHostProvider> All =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<IPluginRegistrar, PluginHostProvider>();
 
-        public static PluginHostProvider For(wYpV9WJE9FfpD6VSlJtZ host) => All.GetValue(host, h => new PluginHostProvider(h));
+        public static PluginHostProvider For(IPluginRegistrar host) => All.GetValue(host, h => new PluginHostProvider(h));
     }
 
     /// <summary>

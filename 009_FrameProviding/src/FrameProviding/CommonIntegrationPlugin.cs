@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using PluginContracts;
 using IntegrationPluginBase = PluginContracts.IPluginDescriptor;
-using IPluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using IPluginContext = PluginContracts.IPluginRegistrar;
 using IExternalSystem = PluginContracts.G66krxJEfKt2cnMCrSS6;
 using IObjectStore = PluginContracts.GOGZqwJEWhWetsNeh4u4;
 

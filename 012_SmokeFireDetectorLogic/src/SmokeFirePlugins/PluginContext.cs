@@ -23,7 +23,7 @@ namespace SmokeFirePlugins
             return _pluginSettings;
         }
 
-        public static void InitializeContext(wYpV9WJE9FfpD6VSlJtZ context)
+        public static void InitializeContext(IPluginRegistrar context)
         {
             HostEnvironment = context.CRy54xYyBKR();
             // Storage is taken under the SmokeFireDetector name.

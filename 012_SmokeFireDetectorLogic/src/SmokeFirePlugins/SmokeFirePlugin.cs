@@ -15,7 +15,7 @@ namespace SmokeFirePlugins
 
         public string Manufacturer => "Example Vision Systems";
 
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
+        public void Initialize(IPluginRegistrar context)
         {
             // The context is set up before the events are registered.
             PluginContext.InitializeContext(context);

@@ -25,7 +25,7 @@ namespace ArchiveQueries
     /// </summary>
     public static class ConfigurationStoreExtensions
     {
-        public static ConfigurationStore GetConfigurationStore(this wYpV9WJE9FfpD6VSlJtZ host) => new ConfigurationStore();
+        public static ConfigurationStore GetConfigurationStore(this IPluginRegistrar host) => new ConfigurationStore();
     }
 
     /// <summary>
@@ -33,9 +33,9 @@ namespace ArchiveQueries
     /// </summary>
     public static class ServerContextExtensions
     {
-        private static readonly ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, ServerContext> All = new ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, ServerContext>();
+        private static readonly ConditionalWeakTable<IPluginRegistrar, ServerContext> All = new ConditionalWeakTable<IPluginRegistrar, ServerContext>();
 
-        public static ServerContext GetServerContext(this wYpV9WJE9FfpD6VSlJtZ host) => All.GetValue(host, h => new ServerContext(h));
+        public static ServerContext GetServerContext(this IPluginRegistrar host) => All.GetValue(host, h => new ServerContext(h));
     }
 
     /// <summary>
@@ -45,9 +45,9 @@ namespace ArchiveQueries
     /// </summary>
     public class ServerContext
     {
-        private readonly wYpV9WJE9FfpD6VSlJtZ _host;
+        private readonly IPluginRegistrar _host;
 
-        public ServerContext(wYpV9WJE9FfpD6VSlJtZ host = null)
+        public ServerContext(IPluginRegistrar host = null)
         {
             _host = host;
         }

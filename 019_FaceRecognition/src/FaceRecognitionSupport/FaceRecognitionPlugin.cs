@@ -57,7 +57,7 @@ namespace FaceRecognitionSupport
         public string Name { get; } = "FaceRecognition.Common";
         public string Manufacturer { get; } = "Example Vendor";
         
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
+        public void Initialize(IPluginRegistrar context)
         {
             var loggers = context.Wlx54dQPvha();
             loggers.X7l57RWvYAF("FaceRecognition");
@@ -92,7 +92,7 @@ namespace FaceRecognitionSupport
             _host = host;
         }
 
-        public static void RegisterHost(wYpV9WJE9FfpD6VSlJtZ context)
+        public static void RegisterHost(IPluginRegistrar context)
         {
             SetHost(context.TwY54JEUoNd());
         }

@@ -57,7 +57,7 @@ namespace DeviceTreeModels
         /// <summary>
         /// The logger is set first so it is available during the registration steps that follow.
         /// </summary>
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
+        public void Initialize(IPluginRegistrar host)
         {
             var context = new PluginContext(host);
             SetLogger(context.LoggerFactory.Create("DorraTro"));

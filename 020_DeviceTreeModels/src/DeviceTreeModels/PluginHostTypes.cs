@@ -205,9 +205,9 @@ namespace DeviceTreeModels
     /// </summary>
     public class PluginContext
     {
-        private readonly wYpV9WJE9FfpD6VSlJtZ _host;
+        private readonly IPluginRegistrar _host;
 
-        public PluginContext(wYpV9WJE9FfpD6VSlJtZ host)
+        public PluginContext(IPluginRegistrar host)
         {
             _host = host;
             LoggerFactory = new PluginLoggerFactory(host.Wlx54dQPvha());
@@ -238,7 +238,7 @@ namespace DeviceTreeModels
     /// </summary>
     public class HostServices
     {
-        public HostServices(wYpV9WJE9FfpD6VSlJtZ host)
+        public HostServices(IPluginRegistrar host)
         {
             SettingsReader = host.nou57wafeK5();
         }

@@ -20,7 +20,7 @@ namespace ActivityReporting
 		/// <summary>
 		/// Registers each of the four event types, so any new event class needs its own line here.
 		/// </summary>
-		public void Initialize(PluginContracts.wYpV9WJE9FfpD6VSlJtZ registrar)
+		public void Initialize(PluginContracts.IPluginRegistrar registrar)
 		{
 			registrar.HYv54fBohts(typeof(ActivityMonitoringActiveEvent));
 			registrar.HYv54fBohts(typeof(ActivityMonitoringInactiveEvent));

@@ -8,16 +8,16 @@ namespace x4EDJKZEnDsk6MU2wyLF
     /// </summary>
     public static class PluginHostRegistry
     {
-        private static wYpV9WJE9FfpD6VSlJtZ host;
+        private static IPluginRegistrar host;
         private static PluginLog log;
 
-        public static void SetHost(wYpV9WJE9FfpD6VSlJtZ value)
+        public static void SetHost(IPluginRegistrar value)
         {
             host = value;
             log = value == null ? null : new PluginLog(value.Wlx54dQPvha().Nlg572n0Abe("CrowdCounter").Name);
         }
 
-        public static wYpV9WJE9FfpD6VSlJtZ GetHost()
+        public static IPluginRegistrar GetHost()
         {
             return host;
         }

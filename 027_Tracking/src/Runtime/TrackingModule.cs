@@ -11,8 +11,8 @@ using Tracking.Common;
 using Tracking.Common.Events;
 using Tracking.Common.Events.StatusEvents;
 using IPluginModule = PluginContracts.IPluginDescriptor;
-using IPluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
-using IPluginHost = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using IPluginContext = PluginContracts.IPluginRegistrar;
+using IPluginHost = PluginContracts.IPluginRegistrar;
 using IServiceRegistry = PluginContracts.PluginServiceRegistry;
 
 namespace Tracking.Runtime

@@ -11,7 +11,7 @@ namespace MaskDetection.Plugin
         public static G66krxJEfKt2cnMCrSS6 EventTree { get; private set; }
         public static pLJ1LxJEG8k5pgjwL7cC Configuration { get; private set; }
 
-        public static void ApplyPluginContext(wYpV9WJE9FfpD6VSlJtZ context)
+        public static void ApplyPluginContext(IPluginRegistrar context)
         {
             Host = context.CRy54xYyBKR();
             // Child node named "MaskDetection" in the event tree the host provides.

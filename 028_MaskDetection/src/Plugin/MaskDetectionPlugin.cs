@@ -14,7 +14,7 @@ namespace MaskDetection.Plugin
         public string Name => "MaskDetection.Common";
         public string Manufacturer => "Northwind Vision, LLC";
 
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
+        public void Initialize(IPluginRegistrar context)
         {
             // The bootstrap statics are filled before any event type is registered.
             MaskDetectionBootstrap.ApplyPluginContext(context);

@@ -21,6 +21,6 @@ namespace PluginContracts
 
     public static class SettingsReaderExtensions
     {
-        public static GOGZqwJEWhWetsNeh4u4 nou57wafeK5(this wYpV9WJE9FfpD6VSlJtZ host) => new GOGZqwJEWhWetsNeh4u4();
+        public static GOGZqwJEWhWetsNeh4u4 nou57wafeK5(this IPluginRegistrar host) => new GOGZqwJEWhWetsNeh4u4();
     }
 }

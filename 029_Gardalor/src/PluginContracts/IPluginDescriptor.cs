@@ -15,6 +15,6 @@ namespace PluginContracts
 
         string Manufacturer { get; }
 
-        void Initialize(wYpV9WJE9FfpD6VSlJtZ host);
+        void Initialize(IPluginRegistrar host);
     }
 }

@@ -15,12 +15,12 @@ namespace PluginContracts
             public readonly pLJ1LxJEG8k5pgjwL7cC Settings = new pLJ1LxJEG8k5pgjwL7cC();
         }
 
-        private static readonly ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, Services> All = new ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, Services>();
+        private static readonly ConditionalWeakTable<IPluginRegistrar, Services> All = new ConditionalWeakTable<IPluginRegistrar, Services>();
 
-        public static CdTh9gJB64knQveR4Kcs CRy54xYyBKR(this wYpV9WJE9FfpD6VSlJtZ host) => All.GetValue(host, h => new Services()).Environment;
+        public static CdTh9gJB64knQveR4Kcs CRy54xYyBKR(this IPluginRegistrar host) => All.GetValue(host, h => new Services()).Environment;
 
-        public static PluginLogFactory Wlx54dQPvha(this wYpV9WJE9FfpD6VSlJtZ host) => All.GetValue(host, h => new Services()).Logs;
+        public static PluginLogFactory Wlx54dQPvha(this IPluginRegistrar host) => All.GetValue(host, h => new Services()).Logs;
 
-        public static pLJ1LxJEG8k5pgjwL7cC TwY54JEUoNd(this wYpV9WJE9FfpD6VSlJtZ host) => All.GetValue(host, h => new Services()).Settings;
+        public static pLJ1LxJEG8k5pgjwL7cC TwY54JEUoNd(this IPluginRegistrar host) => All.GetValue(host, h => new Services()).Settings;
     }
 }

@@ -10,7 +10,7 @@ namespace PluginContracts
     /// </summary>
     public interface IFrameProcessor
     {
-        wYpV9WJE9FfpD6VSlJtZ Host { get; }
+        IPluginRegistrar Host { get; }
     }
 
     /// <summary>
@@ -39,26 +39,26 @@ namespace PluginContracts
     /// </summary>
     public static class PluginHostServices
     {
-        private static readonly ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, Services> All = new ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, Services>();
+        private static readonly ConditionalWeakTable<IPluginRegistrar, Services> All = new ConditionalWeakTable<IPluginRegistrar, Services>();
 
-        public static IFrameProcessor GetFrameProcessor(this wYpV9WJE9FfpD6VSlJtZ host) => Get(host);
+        public static IFrameProcessor GetFrameProcessor(this IPluginRegistrar host) => Get(host);
 
-        public static IStorageProvider GetStorageProvider(this wYpV9WJE9FfpD6VSlJtZ host) => Get(host);
+        public static IStorageProvider GetStorageProvider(this IPluginRegistrar host) => Get(host);
 
-        public static IEventRegistry GetEventRegistry(this wYpV9WJE9FfpD6VSlJtZ host) => Get(host);
+        public static IEventRegistry GetEventRegistry(this IPluginRegistrar host) => Get(host);
 
-        private static Services Get(wYpV9WJE9FfpD6VSlJtZ host) => All.GetValue(host, h => new Services(h));
+        private static Services Get(IPluginRegistrar host) => All.GetValue(host, h => new Services(h));
 
         private sealed class Services : IFrameProcessor, IStorageProvider, IEventRegistry
         {
             private readonly Dictionary<string, IPluginStorage> _storages = new Dictionary<string, IPluginStorage>(StringComparer.OrdinalIgnoreCase);
 
-            public Services(wYpV9WJE9FfpD6VSlJtZ host)
+            public Services(IPluginRegistrar host)
             {
                 Host = host;
             }
 
-            public wYpV9WJE9FfpD6VSlJtZ Host { get; }
+            public IPluginRegistrar Host { get; }
 
             public IPluginStorage GetStorage(string name)
             {

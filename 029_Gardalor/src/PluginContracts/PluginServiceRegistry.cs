@@ -14,7 +14,7 @@ namespace PluginContracts
         /// <summary>
         /// The host the services came from.
         /// </summary>
-        wYpV9WJE9FfpD6VSlJtZ Host { get; }
+        IPluginRegistrar Host { get; }
     }
 
     /// <summary>
@@ -23,9 +23,9 @@ namespace PluginContracts
     public class PluginServiceRegistry
     {
         private readonly Dictionary<string, IHostServices> _services = new Dictionary<string, IHostServices>(StringComparer.OrdinalIgnoreCase);
-        private readonly wYpV9WJE9FfpD6VSlJtZ _host;
+        private readonly IPluginRegistrar _host;
 
-        public PluginServiceRegistry(wYpV9WJE9FfpD6VSlJtZ host)
+        public PluginServiceRegistry(IPluginRegistrar host)
         {
             _host = host;
         }
@@ -42,7 +42,7 @@ namespace PluginContracts
 
         private class HostServices : IHostServices
         {
-            public HostServices(string name, wYpV9WJE9FfpD6VSlJtZ host)
+            public HostServices(string name, IPluginRegistrar host)
             {
                 Name = name;
                 Host = host;
@@ -50,18 +50,18 @@ namespace PluginContracts
 
             public string Name { get; }
 
-            public wYpV9WJE9FfpD6VSlJtZ Host { get; }
+            public IPluginRegistrar Host { get; }
         }
     }
 
     public static class PluginServiceRegistryExtensions
     {
-        private static readonly ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, PluginServiceRegistry> Registries = new ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, PluginServiceRegistry>();
+        private static readonly ConditionalWeakTable<IPluginRegistrar, PluginServiceRegistry> Registries = new ConditionalWeakTable<IPluginRegistrar, PluginServiceRegistry>();
 
         /// <summary>
         /// The service registry of a host (one per host).
         /// </summary>
-        public static PluginServiceRegistry GetServiceRegistry(this wYpV9WJE9FfpD6VSlJtZ host)
+        public static PluginServiceRegistry GetServiceRegistry(this IPluginRegistrar host)
         {
             return Registries.GetValue(host, h => new PluginServiceRegistry(h));
         }

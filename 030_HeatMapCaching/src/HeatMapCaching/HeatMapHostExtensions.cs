@@ -54,12 +54,12 @@ namespace HeatMapCaching
         /// </summary>
         public static CultureInfo n79oDz7UQxd(this LocalizationStore store) => CultureInfo.CurrentUICulture;
 
-        private static readonly ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, ProtectedServices> Services = new ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, ProtectedServices>();
+        private static readonly ConditionalWeakTable<IPluginRegistrar, ProtectedServices> Services = new ConditionalWeakTable<IPluginRegistrar, ProtectedServices>();
 
         /// <summary>
         /// The host's services behind its sign-in: one set per host.
         /// </summary>
-        public static ProtectedServices Protected(this wYpV9WJE9FfpD6VSlJtZ host) => Services.GetValue(host, h => new ProtectedServices(h.CRy54xYyBKR().BaseDirectory));
+        public static ProtectedServices Protected(this IPluginRegistrar host) => Services.GetValue(host, h => new ProtectedServices(h.CRy54xYyBKR().BaseDirectory));
     }
 
     public class ProtectedServices

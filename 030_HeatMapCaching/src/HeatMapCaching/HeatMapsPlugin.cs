@@ -38,7 +38,7 @@ namespace HeatMapCaching
 		/// <summary>
 		/// Initializes the report context before registering the two heat-map event types.
 		/// </summary>
-		public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
+		public void Initialize(IPluginRegistrar context)
 		{
 			ReportContext.Initialize(context);
 

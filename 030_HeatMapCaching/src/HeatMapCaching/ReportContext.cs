@@ -12,7 +12,7 @@ namespace HeatMapCaching
 
         public static CdTh9gJB64knQveR4Kcs DataPaths;
 
-        private static wYpV9WJE9FfpD6VSlJtZ hostContext;
+        private static IPluginRegistrar hostContext;
 
         public static G66krxJEfKt2cnMCrSS6 GetLogger()
         {
@@ -24,17 +24,17 @@ namespace HeatMapCaching
             logger = value;
         }
 
-        public static wYpV9WJE9FfpD6VSlJtZ GetHostContext()
+        public static IPluginRegistrar GetHostContext()
         {
             return hostContext;
         }
 
-        public static void SetHostContext(wYpV9WJE9FfpD6VSlJtZ value)
+        public static void SetHostContext(IPluginRegistrar value)
         {
             hostContext = value;
         }
 
-        public static void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
+        public static void Initialize(IPluginRegistrar context)
         {
             SetHostContext(context);
             DataPaths = context.CRy54xYyBKR();

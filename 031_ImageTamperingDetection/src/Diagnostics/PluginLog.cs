@@ -12,7 +12,7 @@ namespace Diagnostics
     {
         private static PluginLogger _logger;
 
-        public static void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
+        public static void Initialize(IPluginRegistrar host)
         {
             _logger = new PluginLogger(Logger.GetLogger("Tampering"));
         }

@@ -5,7 +5,7 @@ using Lanviza;
 using Gardalor.RealTimeFrameProviding;
 using Logger = PluginContracts.G66krxJEfKt2cnMCrSS6;
 using PluginBase = PluginContracts.IPluginDescriptor;
-using PluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using PluginContext = PluginContracts.IPluginRegistrar;
 using PluginHost = PluginContracts.GOGZqwJEWhWetsNeh4u4;
 
 namespace FtpFileSync

@@ -21,7 +21,7 @@ namespace AutoZoomIntegration
 
         public string Manufacturer => "Macroscop";
 
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ rootEventFactory)
+        public void Initialize(IPluginRegistrar rootEventFactory)
         {
             // Registers AutoZoomEvent with the server so it can be created and distributed.
             rootEventFactory.InitEventFactory(typeof(AutoZoomEvent));

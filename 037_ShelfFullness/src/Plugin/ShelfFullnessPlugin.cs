@@ -4,7 +4,7 @@ using Localization;
 using ShelfFullness.Sdk;
 using PluginContracts;
 using PluginBase = PluginContracts.IPluginDescriptor;
-using IPluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using IPluginContext = PluginContracts.IPluginRegistrar;
 using ShelfFullness.Common.Events;
 
 namespace ShelfFullness.Plugin

@@ -32,7 +32,7 @@ namespace ShelfFullness.Sdk
         /// <summary>
         /// Plug-in loggers write to the server's log under their own name.
         /// </summary>
-        public static ILoggerFactory GetLoggerFactory(this wYpV9WJE9FfpD6VSlJtZ host)
+        public static ILoggerFactory GetLoggerFactory(this IPluginRegistrar host)
         {
             return new ServerLoggerFactory();
         }

@@ -26,7 +26,7 @@ namespace MotionBlur.Plugin
 
         #region Event Handlers  Imp1
 
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ environment) { PluginHost.Register(environment); }
+        public void Initialize(IPluginRegistrar environment) { PluginHost.Register(environment); }
 
         #endregion
     }

@@ -17,6 +17,6 @@ namespace MotionBlur.Plugin
         /// <summary>
         /// Each call replaces any context created earlier.
         /// </summary>
-        public static void Register(wYpV9WJE9FfpD6VSlJtZ environment) { _context = environment.GetLocalizationService().CreateContext("MotionBlur"); }
+        public static void Register(IPluginRegistrar environment) { _context = environment.GetLocalizationService().CreateContext("MotionBlur"); }
     }
 }

@@ -8,11 +8,11 @@ namespace Plugins.Server.Common
     /// </summary>
     public static class GenericServiceRegistration
     {
-        public static wYpV9WJE9FfpD6VSlJtZ Environment { get; private set; }
+        public static IPluginRegistrar Environment { get; private set; }
 
         public static ILocalizationService Localization { get; private set; }
 
-        public static void RegisterGenericServices(wYpV9WJE9FfpD6VSlJtZ environment)
+        public static void RegisterGenericServices(IPluginRegistrar environment)
         {
             Environment = environment;
             Localization = environment.GetLocalizationService();

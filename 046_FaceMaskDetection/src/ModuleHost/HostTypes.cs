@@ -36,7 +36,7 @@ namespace HostServices
     {
         private static Logger _instance;
 
-        public static void Init(PluginContracts.wYpV9WJE9FfpD6VSlJtZ host)
+        public static void Init(PluginContracts.IPluginRegistrar host)
         {
             _instance = new Logger();
         }

@@ -45,7 +45,7 @@ public class IntegrationPlugin : IPluginDescriptor
         _serializer = serializer;
     }
 
-    public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
+    public void Initialize(IPluginRegistrar context)
     {
         SetHost(context.Wlx54dQPvha().Nlg572n0Abe("ZKBioSecurity"));
         context.HYv54fBohts(typeof(ZkBioSecurityRawEvent));

@@ -40,7 +40,7 @@ namespace PeopleCountingPlugin
         /// The logger is set up first so that later steps can log. The converter is registered
         /// after the event types, and it is tied to CountersUpdatedEvent only.
         /// </summary>
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
+        public void Initialize(IPluginRegistrar context)
         {
             PluginLogger.SetupLogging(context);
             context.HYv54fBohts(typeof(PcSelectionResultEvent));

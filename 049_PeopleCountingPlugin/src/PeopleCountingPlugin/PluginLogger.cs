@@ -8,7 +8,7 @@ namespace PeopleCountingPlugin
         /// Must run before GetLogger is used. Until then GetLogger returns null, which is why
         /// callers use ?. on it.
         /// </summary>
-        public static void SetupLogging(wYpV9WJE9FfpD6VSlJtZ context)
+        public static void SetupLogging(IPluginRegistrar context)
         {
             _logger = context.Wlx54dQPvha().Nlg572n0Abe("PeopleCounting");
         }

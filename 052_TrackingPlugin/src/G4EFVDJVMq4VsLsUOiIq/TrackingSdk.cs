@@ -145,16 +145,16 @@ namespace Tracking.Server.Host
     /// </summary>
     internal static class TrackingModuleHost
     {
-        private static PluginContracts.wYpV9WJE9FfpD6VSlJtZ _host;
+        private static PluginContracts.IPluginRegistrar _host;
         private static ModuleLog _log;
 
-        public static void Initialize(PluginContracts.wYpV9WJE9FfpD6VSlJtZ host)
+        public static void Initialize(PluginContracts.IPluginRegistrar host)
         {
             _host = host;
             _log = new ModuleLog(PluginContracts.PluginHostServiceExtensions.Wlx54dQPvha(host).Nlg572n0Abe("Tracking"));
         }
 
-        public static PluginContracts.wYpV9WJE9FfpD6VSlJtZ GetHost() => _host;
+        public static PluginContracts.IPluginRegistrar GetHost() => _host;
 
         public static ModuleLog GetLog() => _log;
     }

@@ -21,7 +21,7 @@ namespace TrackingPlugin
     public Guid Id => new Guid("72C46AA5-D44C-44D6-9FCF-45AB8F568274");
     public string Name => "Tracking.Server";
     public string Manufacturer => "Example Vendor Ltd";
-    public void Initialize(PluginContracts.wYpV9WJE9FfpD6VSlJtZ api)
+    public void Initialize(PluginContracts.IPluginRegistrar api)
     {
       Tracking.Server.Host.TrackingModuleHost.Initialize(api);
       api.StN54qb1Yxn(typeof(TrackerPlugin));

@@ -21,7 +21,7 @@ namespace HeatMapPlugin
         public string Name { get { return "HeatMaps.Server"; } }
         public string Manufacturer { get { return "Contoso Video Systems"; } }
 
-        public void Initialize(PluginContracts.wYpV9WJE9FfpD6VSlJtZ plugin)
+        public void Initialize(PluginContracts.IPluginRegistrar plugin)
         {           
             // The host receives the type and creates the plugin's worker itself.
             plugin.StN54qb1Yxn(typeof(HeatMapWorker));

@@ -13,7 +13,7 @@ namespace AbandonedObjectModule
 
 		public string Manufacturer => "Brirarel";
 
-		public void Initialize(wYpV9WJE9FfpD6VSlJtZ SDKVersion)
+		public void Initialize(IPluginRegistrar SDKVersion)
 		{
 			SDKVersion.HYv54fBohts(typeof (AbandonedObject.Common.AbandonedObjectWarningEvent));
 			SDKVersion.HYv54fBohts(typeof (AbandonedObject.Common.AbandonedObjectAlertEvent));

@@ -15,7 +15,7 @@ namespace TamperingPluginHost
 
         public string Manufacturer => "Example Vision Ltd";
 
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
+        public void Initialize(IPluginRegistrar context)
         {
             TamperingServices.InitializeServices(context);
             context.RegisterEventType(typeof(TamperingAlertEvent));

@@ -16,7 +16,7 @@ namespace TamperingPluginHost
             _hostServices = value;
         }
 
-        public static void InitializeServices(wYpV9WJE9FfpD6VSlJtZ context)
+        public static void InitializeServices(IPluginRegistrar context)
         {
             SetHostServices(context.GetServiceRegistry().GetServices("Tampering"));
         }

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using PluginFramework;
 using PluginContracts;
 using IPlugin = PluginContracts.IPluginDescriptor;
-using IPluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using IPluginContext = PluginContracts.IPluginRegistrar;
 using Platform;
 
 namespace FaceDetectorPlugins

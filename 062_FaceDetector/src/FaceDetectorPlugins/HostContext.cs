@@ -1,6 +1,6 @@
 using PluginFramework;
-using IPluginContext = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
-using IHostServices = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using IPluginContext = PluginContracts.IPluginRegistrar;
+using IHostServices = PluginContracts.IPluginRegistrar;
 
 namespace FaceDetectorPlugins
 {

@@ -16,7 +16,7 @@ namespace PluginFramework
         /// <summary>
         /// The host a plug-in's Initialize receives is also its service locator.
         /// </summary>
-        public static wYpV9WJE9FfpD6VSlJtZ GetHostServices(this wYpV9WJE9FfpD6VSlJtZ context)
+        public static IPluginRegistrar GetHostServices(this IPluginRegistrar context)
         {
             return context;
         }

@@ -41,7 +41,7 @@ namespace CrowdCounterPlugin
 
         private static ILogWriter logger;
 
-        public static void Configure(wYpV9WJE9FfpD6VSlJtZ registrar)
+        public static void Configure(IPluginRegistrar registrar)
         {
             SetHost(registrar.GetHost());
             SetSettings(registrar.GetSettingsProvider().GetStore("CrowdCounter"));

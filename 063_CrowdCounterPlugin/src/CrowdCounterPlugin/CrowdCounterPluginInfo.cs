@@ -13,7 +13,7 @@ namespace CrowdCounterPlugin
         public string Name { get { return PluginName(); } }
         public string Manufacturer { get { return "Northwind Vision"; } }
 
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ registrar)
+        public void Initialize(IPluginRegistrar registrar)
         {
             CrowdCounterBootstrap.Configure(registrar);
             registrar.RegisterEvent(typeof(CrowdCountEvent));

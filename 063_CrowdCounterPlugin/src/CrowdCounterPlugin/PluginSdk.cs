@@ -41,13 +41,13 @@ namespace CrowdCounterPlugin
     /// </summary>
     public static class CrowdCounterHostServices
     {
-        private static readonly ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, Services> All = new ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, Services>();
+        private static readonly ConditionalWeakTable<IPluginRegistrar, Services> All = new ConditionalWeakTable<IPluginRegistrar, Services>();
 
-        public static IPluginHost GetHost(this wYpV9WJE9FfpD6VSlJtZ host) => host as IPluginHost;
+        public static IPluginHost GetHost(this IPluginRegistrar host) => host as IPluginHost;
 
-        public static ISettingsProvider GetSettingsProvider(this wYpV9WJE9FfpD6VSlJtZ host) => All.GetValue(host, h => new Services());
+        public static ISettingsProvider GetSettingsProvider(this IPluginRegistrar host) => All.GetValue(host, h => new Services());
 
-        public static ILogWriter GetLogWriter(this wYpV9WJE9FfpD6VSlJtZ host) => new LogWriter(host.Wlx54dQPvha().Nlg572n0Abe("CrowdCounter").Name);
+        public static ILogWriter GetLogWriter(this IPluginRegistrar host) => new LogWriter(host.Wlx54dQPvha().Nlg572n0Abe("CrowdCounter").Name);
 
         /// <summary>
         /// The plug-in's named log, written to the process trace.

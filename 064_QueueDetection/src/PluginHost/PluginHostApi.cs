@@ -14,9 +14,9 @@ namespace PluginHost
     /// </summary>
     public static class ServerContextExtensions
     {
-        private static readonly ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, ServerContext> All = new ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, ServerContext>();
+        private static readonly ConditionalWeakTable<IPluginRegistrar, ServerContext> All = new ConditionalWeakTable<IPluginRegistrar, ServerContext>();
 
-        public static ServerContext GetServerContext(this wYpV9WJE9FfpD6VSlJtZ host) => All.GetValue(host, h => new ServerContext());
+        public static ServerContext GetServerContext(this IPluginRegistrar host) => All.GetValue(host, h => new ServerContext());
     }
 
     public class ServerContext

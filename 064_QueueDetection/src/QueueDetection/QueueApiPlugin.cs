@@ -24,7 +24,7 @@ internal class QueueApiPlugin : IPluginDescriptor
 	/// <summary>
 	/// The handler is built with the server context, so it must come from this call.
 	/// </summary>
-	public void Initialize(wYpV9WJE9FfpD6VSlJtZ placebo)
+	public void Initialize(IPluginRegistrar placebo)
 	{
 		QueueRouteHandler endpointProvider = new QueueRouteHandler(placebo.GetServerContext());
 		placebo.RegisterRequestHandler(endpointProvider);

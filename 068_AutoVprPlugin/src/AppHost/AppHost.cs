@@ -35,14 +35,14 @@ namespace AppHost
     /// </summary>
     internal static class MasterPluginCalls
     {
-        public static LogManager GetLogManager(this wYpV9WJE9FfpD6VSlJtZ host) => new LogManager(host.Wlx54dQPvha());
+        public static LogManager GetLogManager(this IPluginRegistrar host) => new LogManager(host.Wlx54dQPvha());
 
         /// <summary>
         /// The roots of the machine's drives, where hardware-key drivers and SDKs are looked for.
         /// </summary>
-        public static string[] GetHardwareRoots(this wYpV9WJE9FfpD6VSlJtZ host) => Directory.GetLogicalDrives();
+        public static string[] GetHardwareRoots(this IPluginRegistrar host) => Directory.GetLogicalDrives();
 
-        public static void RegisterLicenseProvider(this wYpV9WJE9FfpD6VSlJtZ host, Guid pluginId, Logging.IPluginLicenseProvider provider)
+        public static void RegisterLicenseProvider(this IPluginRegistrar host, Guid pluginId, Logging.IPluginLicenseProvider provider)
         {
             LicenseProviders.Register(pluginId, provider);
         }

@@ -85,11 +85,11 @@ namespace Markers
     /// </summary>
     public static class PluginHostCalls
     {
-        public static LogManager GetLogManager(this wYpV9WJE9FfpD6VSlJtZ host) => new LogManager(host.Wlx54dQPvha());
+        public static LogManager GetLogManager(this IPluginRegistrar host) => new LogManager(host.Wlx54dQPvha());
 
-        public static IPathProvider GetPathProvider(this wYpV9WJE9FfpD6VSlJtZ host) => new PathProvider(host.CRy54xYyBKR().BaseDirectory);
+        public static IPathProvider GetPathProvider(this IPluginRegistrar host) => new PathProvider(host.CRy54xYyBKR().BaseDirectory);
 
-        public static wYpV9WJE9FfpD6VSlJtZ GetHandle(this wYpV9WJE9FfpD6VSlJtZ host) => host;
+        public static IPluginRegistrar GetHandle(this IPluginRegistrar host) => host;
     }
 
     /// <summary>
@@ -97,7 +97,7 @@ namespace Markers
     /// </summary>
     public static class GlobalHandles
     {
-        public static wYpV9WJE9FfpD6VSlJtZ Handle;
+        public static IPluginRegistrar Handle;
     }
 
     /// <summary>

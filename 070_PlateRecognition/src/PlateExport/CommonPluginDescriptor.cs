@@ -30,7 +30,7 @@ namespace PlateExport
         /// Loggers, paths and the handle must be set before the plugin's event types are used. All
         /// event types must be registered here to be raised.
         /// </summary>
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ context)
+        public void Initialize(IPluginRegistrar context)
         {
             SdkServices.Logger = context.GetLogManager().GetLogger("AutoVPRS");
             SdkServices.FallbackLogger = context.GetLogManager().GetLogger("PlateDbReplication");

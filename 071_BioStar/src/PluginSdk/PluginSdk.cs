@@ -68,7 +68,7 @@ namespace PluginSdk
 
     public static class PluginHostContainerExtensions
     {
-        public static LoggerFactory GetLoggerFactory(this wYpV9WJE9FfpD6VSlJtZ host) => new LoggerFactory(host.Wlx54dQPvha());
+        public static LoggerFactory GetLoggerFactory(this IPluginRegistrar host) => new LoggerFactory(host.Wlx54dQPvha());
     }
 
     /// <summary>

@@ -14,7 +14,7 @@ namespace DetectionTrackingBaseAnalyst
 
         public static readonly string Iv22 = "IV22_PLACEHOLDER";
 
-        public static void Initialize(wYpV9WJE9FfpD6VSlJtZ pluginHost)
+        public static void Initialize(IPluginRegistrar pluginHost)
         {
             Logger = pluginHost.GetLogManager().GetLogger("DetectionTrackingBase");
             // The performance logger is created with a message-only layout before it is fetched,

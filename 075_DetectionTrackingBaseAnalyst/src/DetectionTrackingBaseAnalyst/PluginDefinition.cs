@@ -15,7 +15,7 @@ namespace DetectionTrackingBaseAnalyst
         public string Name => "DetectionTrackingBaseAnalyst";
 
         public string Manufacturer => "Contoso Vision Inc.";
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ host)
+        public void Initialize(IPluginRegistrar host)
         {
             DetectionTrackingBaseAnalystCommon.Initialize(host);
 

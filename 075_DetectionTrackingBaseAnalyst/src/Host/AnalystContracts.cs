@@ -64,9 +64,9 @@ namespace DetectionTrackingBaseAnalyst
     /// </summary>
     public static class PluginHostServices
     {
-        public static ILogManager GetLogManager(this wYpV9WJE9FfpD6VSlJtZ host) => new LogManager();
+        public static ILogManager GetLogManager(this IPluginRegistrar host) => new LogManager();
 
-        public static IPluginAppInfo GetAppInfo(this wYpV9WJE9FfpD6VSlJtZ host) => new AppInfo(host.GetType().Assembly.GetName().Version.ToString());
+        public static IPluginAppInfo GetAppInfo(this IPluginRegistrar host) => new AppInfo(host.GetType().Assembly.GetName().Version.ToString());
 
         private sealed class LogManager : ILogManager
         {

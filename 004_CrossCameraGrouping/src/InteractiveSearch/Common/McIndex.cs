@@ -4,7 +4,7 @@ using System.IO;
 using Gardalor.Analysis;
 using Gardalor.Archiving.InteractiveSearch;
 using CrossCameraGrouping;
-using PluginHost = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using PluginHost = PluginContracts.IPluginRegistrar;
 using IndexatorSearchParams = Gardalor.Archiving.InteractiveSearch.InteractiveSearchIndexatorParams;
 using InteractiveSearch.Common.Indexes;
 

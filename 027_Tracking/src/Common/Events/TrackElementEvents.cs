@@ -143,10 +143,10 @@ namespace Tracking.Runtime
     /// </summary>
     public static class PluginContextExtensions
     {
-        public static wYpV9WJE9FfpD6VSlJtZ GetHost(this wYpV9WJE9FfpD6VSlJtZ context) => context;
+        public static IPluginRegistrar GetHost(this IPluginRegistrar context) => context;
 
-        public static PluginLogManager GetLogManager(this wYpV9WJE9FfpD6VSlJtZ context) => new PluginLogManager(context.Wlx54dQPvha());
+        public static PluginLogManager GetLogManager(this IPluginRegistrar context) => new PluginLogManager(context.Wlx54dQPvha());
 
-        public static PluginServiceRegistry GetServices(this wYpV9WJE9FfpD6VSlJtZ context) => context.GetServiceRegistry();
+        public static PluginServiceRegistry GetServices(this IPluginRegistrar context) => context.GetServiceRegistry();
     }
 }

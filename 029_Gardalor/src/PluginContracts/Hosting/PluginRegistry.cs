@@ -12,7 +12,7 @@ namespace Gardalor.PluginHosting
     /// The host the server hands to each plug-in's Initialize. It keeps what the plug-ins register,
     /// by plug-in, for the event flow, the request layer and the clients.
     /// </summary>
-    public class PluginRegistry : wYpV9WJE9FfpD6VSlJtZ
+    public class PluginRegistry : IPluginRegistrar
     {
         private readonly Dictionary<Guid, LoadedPlugin> _plugins = new Dictionary<Guid, LoadedPlugin>();
         private readonly ILocalizationService _localization;

@@ -13,7 +13,7 @@ namespace Gardalor.PluginHosting
     /// </summary>
     public class ServerPluginContext
     {
-        private static readonly ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, ServerPluginContext> All = new ConditionalWeakTable<wYpV9WJE9FfpD6VSlJtZ, ServerPluginContext>();
+        private static readonly ConditionalWeakTable<IPluginRegistrar, ServerPluginContext> All = new ConditionalWeakTable<IPluginRegistrar, ServerPluginContext>();
         private readonly Action<Guid, RawEvent, bool> _raiseEvent;
         private readonly Func<Guid, Guid, object, object> _sendCommand;
 
@@ -35,13 +35,13 @@ namespace Gardalor.PluginHosting
         /// <summary>The answer of the plug-in module (analyst or function) of that id on the channel.</summary>
         public object SendCommand(Guid channelId, Guid pluginId, object command) => _sendCommand?.Invoke(channelId, pluginId, command);
 
-        public static void Set(wYpV9WJE9FfpD6VSlJtZ host, ServerPluginContext context)
+        public static void Set(IPluginRegistrar host, ServerPluginContext context)
         {
             All.Remove(host);
             All.Add(host, context);
         }
 
         /// <summary>The server's context for the host; null until the server has set it.</summary>
-        public static ServerPluginContext Find(wYpV9WJE9FfpD6VSlJtZ host) => host != null && All.TryGetValue(host, out var context) ? context : null;
+        public static ServerPluginContext Find(IPluginRegistrar host) => host != null && All.TryGetValue(host, out var context) ? context : null;
     }
 }

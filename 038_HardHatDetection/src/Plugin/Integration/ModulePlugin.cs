@@ -20,7 +20,7 @@ namespace Plugin.Integration
         /// <summary>
         /// Registrar runs first so its static accessors are filled before any event type is used.
         /// </summary>
-        public void Initialize(wYpV9WJE9FfpD6VSlJtZ application)
+        public void Initialize(IPluginRegistrar application)
         {
             SafetyGearRegistrar.Register(application);
 

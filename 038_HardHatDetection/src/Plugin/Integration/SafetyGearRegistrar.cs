@@ -28,7 +28,7 @@ namespace Plugin.Integration
             return _localizationManager;
         }
 
-        public static void Register(wYpV9WJE9FfpD6VSlJtZ application)
+        public static void Register(IPluginRegistrar application)
         {
             _resourceProvider = application.CRy54xYyBKR();
             // Paths are resolved from the software entry named "SafetyGear".

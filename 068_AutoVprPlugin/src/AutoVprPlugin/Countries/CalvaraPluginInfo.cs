@@ -5,7 +5,7 @@ using Logging;
 using AppHost;
 using PluginContracts;
 using IServerPluginModule = PluginContracts.IPluginDescriptor;
-using IMasterPlugin = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using IMasterPlugin = PluginContracts.IPluginRegistrar;
 
 namespace AutoVprPlugin.Countries
 {

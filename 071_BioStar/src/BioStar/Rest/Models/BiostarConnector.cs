@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using PluginSdk;
 using PluginContracts;
 using PluginBase = PluginContracts.IPluginDescriptor;
-using PluginHostContainer = PluginContracts.wYpV9WJE9FfpD6VSlJtZ;
+using PluginHostContainer = PluginContracts.IPluginRegistrar;
 
 namespace BioStar.Rest.Models
 {

@@ -8,7 +8,7 @@ namespace PluginContracts
     /// The server's side of a plug-in's Initialize call: what a plug-in registers here is kept by
     /// the server and used by its event flow, its request layer and its clients.
     /// </summary>
-    public interface wYpV9WJE9FfpD6VSlJtZ
+    public interface IPluginRegistrar
     {
         /// <summary>
         /// Registers an event type (a RawEvent subclass) the plug-in raises.
