@@ -246,9 +246,9 @@ namespace AlertZoneRules
     internal class AppLogger
     {
         private static AppLogger _current;
-        private readonly G66krxJEfKt2cnMCrSS6 _log;
+        private readonly PluginNamedLog _log;
 
-        private AppLogger(G66krxJEfKt2cnMCrSS6 log)
+        private AppLogger(PluginNamedLog log)
         {
             _log = log;
         }

@@ -7,8 +7,8 @@ namespace EventBridge
     /// </summary>
     internal static class PluginLog
     {
-        private static readonly G66krxJEfKt2cnMCrSS6 Log = new G66krxJEfKt2cnMCrSS6("Torvinix.Biostar2");
+        private static readonly PluginNamedLog Log = new PluginNamedLog("Torvinix.Biostar2");
 
-        public static G66krxJEfKt2cnMCrSS6 GetLog() => Log;
+        public static PluginNamedLog GetLog() => Log;
     }
 }

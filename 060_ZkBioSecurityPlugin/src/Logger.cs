@@ -8,10 +8,10 @@ namespace ZkBioSecurityPlugin
     /// </summary>
     internal class Logger
     {
-        private static readonly Logger Instance = new Logger(new G66krxJEfKt2cnMCrSS6("ZKBioSecurity"));
-        private readonly G66krxJEfKt2cnMCrSS6 _log;
+        private static readonly Logger Instance = new Logger(new PluginNamedLog("ZKBioSecurity"));
+        private readonly PluginNamedLog _log;
 
-        private Logger(G66krxJEfKt2cnMCrSS6 log)
+        private Logger(PluginNamedLog log)
         {
             _log = log;
         }

@@ -26,9 +26,9 @@ namespace PluginHost
     /// </summary>
     internal class HostLogger : ILogger
     {
-        private readonly G66krxJEfKt2cnMCrSS6 _log;
+        private readonly PluginNamedLog _log;
 
-        public HostLogger(G66krxJEfKt2cnMCrSS6 log)
+        public HostLogger(PluginNamedLog log)
         {
             _log = log;
         }

@@ -9,26 +9,26 @@ namespace CrossCameraGrouping
     {
         public static PluginLogFactory GetLoggerFactory(this IPluginRegistrar host) => host.Wlx54dQPvha();
 
-        public static G66krxJEfKt2cnMCrSS6 CreateLogger(this PluginLogFactory factory, string name) => factory.Nlg572n0Abe(name);
+        public static PluginNamedLog CreateLogger(this PluginLogFactory factory, string name) => factory.Nlg572n0Abe(name);
 
         public static pLJ1LxJEG8k5pgjwL7cC GetConfiguration(this IPluginRegistrar host) => host.TwY54JEUoNd();
 
         // Registers an index type: serialized indexes of its FormatId are read back as this type.
         public static void NN754v69WZE(this IPluginRegistrar host, Type indexType) => Timing.MotionObjectIndexer.WUj0NMvqJe().Register(indexType);
 
-        public static void Exception(this G66krxJEfKt2cnMCrSS6 log, Exception exception, string message) => log.f9y57Vlv7Ml(exception, message);
+        public static void Exception(this PluginNamedLog log, Exception exception, string message) => log.f9y57Vlv7Ml(exception, message);
 
-        public static void Debug(this G66krxJEfKt2cnMCrSS6 log, Exception exception, string message) => log.Ycx57EqdO0J(message + " " + exception);
+        public static void Debug(this PluginNamedLog log, Exception exception, string message) => log.Ycx57EqdO0J(message + " " + exception);
 
-        public static void Error(this G66krxJEfKt2cnMCrSS6 log, Exception exception, string message) => log.f9y57Vlv7Ml(exception, message);
+        public static void Error(this PluginNamedLog log, Exception exception, string message) => log.f9y57Vlv7Ml(exception, message);
 
-        public static void Error(this G66krxJEfKt2cnMCrSS6 log, string message) => log.JKJ57BlyxgT(message);
+        public static void Error(this PluginNamedLog log, string message) => log.JKJ57BlyxgT(message);
 
-        public static void LogError(this G66krxJEfKt2cnMCrSS6 log, string message) => log.JKJ57BlyxgT(message);
+        public static void LogError(this PluginNamedLog log, string message) => log.JKJ57BlyxgT(message);
 
-        public static void Warning(this G66krxJEfKt2cnMCrSS6 log, string message) => AppServices.Logger.GetLogger(log.Name).Warn(message);
+        public static void Warning(this PluginNamedLog log, string message) => AppServices.Logger.GetLogger(log.Name).Warn(message);
 
-        public static void LogWarning(this G66krxJEfKt2cnMCrSS6 log, string message) => log.Warning(message);
+        public static void LogWarning(this PluginNamedLog log, string message) => log.Warning(message);
 
         // The archive's frame search under the name 004 calls it.
         public static bool VGk5KTpTGH4(this Gardalor.Common.IArchiveService archive, Guid channelId, DateTime time, out int width, out int height, out int format,

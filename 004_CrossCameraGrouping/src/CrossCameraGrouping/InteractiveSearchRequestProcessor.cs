@@ -10,7 +10,7 @@ using AppServices;
 using ArchiveAccess;
 using Timing;
 using CommonTools.DataQueue;
-using ILogger = PluginContracts.G66krxJEfKt2cnMCrSS6;
+using ILogger = PluginContracts.PluginNamedLog;
 using IConfiguration = PluginContracts.pLJ1LxJEG8k5pgjwL7cC;
 
 namespace CrossCameraGrouping

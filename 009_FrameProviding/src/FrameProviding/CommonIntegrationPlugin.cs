@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using PluginContracts;
 using IntegrationPluginBase = PluginContracts.IPluginDescriptor;
 using IPluginContext = PluginContracts.IPluginRegistrar;
-using IExternalSystem = PluginContracts.G66krxJEfKt2cnMCrSS6;
+using IExternalSystem = PluginContracts.PluginNamedLog;
 using IObjectStore = PluginContracts.GOGZqwJEWhWetsNeh4u4;
 
 namespace FrameProviding

@@ -9,11 +9,11 @@ namespace SmokeFirePlugins
     {
         public static CdTh9gJB64knQveR4Kcs HostEnvironment;
 
-        private static G66krxJEfKt2cnMCrSS6 _pluginStorage;
+        private static PluginNamedLog _pluginStorage;
 
         private static pLJ1LxJEG8k5pgjwL7cC _pluginSettings;
 
-        public static G66krxJEfKt2cnMCrSS6 GetPluginStorage()
+        public static PluginNamedLog GetPluginStorage()
         {
             return _pluginStorage;
         }

@@ -75,15 +75,15 @@ namespace FaceRecognitionSupport
     public static class LogBridge
     {
 
-        public static G66krxJEfKt2cnMCrSS6 Logger;
-        private static G66krxJEfKt2cnMCrSS6 _replicationLogger;
+        public static PluginNamedLog Logger;
+        private static PluginNamedLog _replicationLogger;
 
-        public static G66krxJEfKt2cnMCrSS6 GetLogger()
+        public static PluginNamedLog GetLogger()
         {
             return _replicationLogger;
         }
 
-        internal static void SetLogger(G66krxJEfKt2cnMCrSS6 logger)
+        internal static void SetLogger(PluginNamedLog logger)
         {
             _replicationLogger = logger;
         }

@@ -178,9 +178,9 @@ namespace DeviceTreeModels
     /// </summary>
     internal class HostPluginLogger : IPluginLogger
     {
-        private readonly G66krxJEfKt2cnMCrSS6 _log;
+        private readonly PluginNamedLog _log;
 
-        public HostPluginLogger(G66krxJEfKt2cnMCrSS6 log)
+        public HostPluginLogger(PluginNamedLog log)
         {
             _log = log;
         }

@@ -8,7 +8,7 @@ namespace MaskDetection.Plugin
     public static class MaskDetectionBootstrap
     {
         public static CdTh9gJB64knQveR4Kcs Host { get; private set; }
-        public static G66krxJEfKt2cnMCrSS6 EventTree { get; private set; }
+        public static PluginNamedLog EventTree { get; private set; }
         public static pLJ1LxJEG8k5pgjwL7cC Configuration { get; private set; }
 
         public static void ApplyPluginContext(IPluginRegistrar context)

@@ -8,14 +8,14 @@ namespace PluginContracts
     /// </summary>
     public class PluginLogFactory
     {
-        private readonly Dictionary<string, G66krxJEfKt2cnMCrSS6> _logs = new Dictionary<string, G66krxJEfKt2cnMCrSS6>(StringComparer.OrdinalIgnoreCase);
+        private readonly Dictionary<string, PluginNamedLog> _logs = new Dictionary<string, PluginNamedLog>(StringComparer.OrdinalIgnoreCase);
 
-        public G66krxJEfKt2cnMCrSS6 Nlg572n0Abe(string name)
+        public PluginNamedLog Nlg572n0Abe(string name)
         {
             lock (_logs)
             {
                 if (!_logs.TryGetValue(name, out var log))
-                    _logs[name] = log = new G66krxJEfKt2cnMCrSS6(name);
+                    _logs[name] = log = new PluginNamedLog(name);
                 return log;
             }
         }

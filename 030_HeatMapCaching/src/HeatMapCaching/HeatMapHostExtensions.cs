@@ -45,9 +45,9 @@ namespace HeatMapCaching
         /// </summary>
         public static string sLV5grjvQ1l(this CdTh9gJB64knQveR4Kcs environment) => environment.BaseDirectory;
 
-        public static void GardalorError(this G66krxJEfKt2cnMCrSS6 log, Exception exception, string message) => log.f9y57Vlv7Ml(exception, message);
+        public static void GardalorError(this PluginNamedLog log, Exception exception, string message) => log.f9y57Vlv7Ml(exception, message);
 
-        public static void GardalorError(this G66krxJEfKt2cnMCrSS6 log, string message) => log.JKJ57BlyxgT(message);
+        public static void GardalorError(this PluginNamedLog log, string message) => log.JKJ57BlyxgT(message);
 
         /// <summary>
         /// The language of the texts (the culture of the current user interface).

@@ -8,18 +8,18 @@ namespace HeatMapCaching
     /// </summary>
     public static class ReportContext
     {
-        private static G66krxJEfKt2cnMCrSS6 logger;
+        private static PluginNamedLog logger;
 
         public static CdTh9gJB64knQveR4Kcs DataPaths;
 
         private static IPluginRegistrar hostContext;
 
-        public static G66krxJEfKt2cnMCrSS6 GetLogger()
+        public static PluginNamedLog GetLogger()
         {
             return logger;
         }
 
-        public static void SetLogger(G66krxJEfKt2cnMCrSS6 value)
+        public static void SetLogger(PluginNamedLog value)
         {
             logger = value;
         }

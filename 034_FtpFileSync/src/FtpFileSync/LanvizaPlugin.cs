@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using PluginContracts;
 using Lanviza;
 using Gardalor.RealTimeFrameProviding;
-using Logger = PluginContracts.G66krxJEfKt2cnMCrSS6;
+using Logger = PluginContracts.PluginNamedLog;
 using PluginBase = PluginContracts.IPluginDescriptor;
 using PluginContext = PluginContracts.IPluginRegistrar;
 using PluginHost = PluginContracts.GOGZqwJEWhWetsNeh4u4;

@@ -9,7 +9,7 @@ namespace AccessEvents;
 [udllnqJEwZ6KCTvLhuXh("Plugins.Integration.ZkBioSecurity.PluginName")]
 public class IntegrationPlugin : IPluginDescriptor
 {
-    private static G66krxJEfKt2cnMCrSS6 _host;
+    private static PluginNamedLog _host;
 
     private static GOGZqwJEWhWetsNeh4u4 _serializer;
 
@@ -19,12 +19,12 @@ public class IntegrationPlugin : IPluginDescriptor
 
     private readonly string _manufacturer = string.Empty;
 
-    public static G66krxJEfKt2cnMCrSS6 GetHost()
+    public static PluginNamedLog GetHost()
     {
         return _host;
     }
 
-    public static void SetHost(G66krxJEfKt2cnMCrSS6 host)
+    public static void SetHost(PluginNamedLog host)
     {
         _host = host;
     }

@@ -13,11 +13,11 @@ namespace PeopleCountingPlugin
             _logger = context.Wlx54dQPvha().Nlg572n0Abe("PeopleCounting");
         }
 
-        public static G66krxJEfKt2cnMCrSS6 GetLogger()
+        public static PluginNamedLog GetLogger()
         {
             return _logger;
         }
 
-        private static G66krxJEfKt2cnMCrSS6 _logger;
+        private static PluginNamedLog _logger;
     }
 }

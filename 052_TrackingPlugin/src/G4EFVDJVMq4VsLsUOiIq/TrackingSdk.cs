@@ -164,9 +164,9 @@ namespace Tracking.Server.Host
     /// </summary>
     internal class ModuleLog
     {
-        private readonly PluginContracts.G66krxJEfKt2cnMCrSS6 _log;
+        private readonly PluginContracts.PluginNamedLog _log;
 
-        public ModuleLog(PluginContracts.G66krxJEfKt2cnMCrSS6 log)
+        public ModuleLog(PluginContracts.PluginNamedLog log)
         {
             _log = log;
         }

@@ -33,9 +33,9 @@ namespace Markers
 
     public class LogSink : ILogSink
     {
-        private readonly G66krxJEfKt2cnMCrSS6 _log;
+        private readonly PluginNamedLog _log;
 
-        public LogSink(G66krxJEfKt2cnMCrSS6 log)
+        public LogSink(PluginNamedLog log)
         {
             _log = log;
         }

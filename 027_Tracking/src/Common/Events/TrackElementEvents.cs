@@ -113,9 +113,9 @@ namespace Tracking.Runtime
     /// </summary>
     public class HostLogBackend : ILogBackend
     {
-        private readonly G66krxJEfKt2cnMCrSS6 _log;
+        private readonly PluginNamedLog _log;
 
-        public HostLogBackend(G66krxJEfKt2cnMCrSS6 log)
+        public HostLogBackend(PluginNamedLog log)
         {
             _log = log;
         }

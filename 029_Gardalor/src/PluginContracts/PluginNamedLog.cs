@@ -3,9 +3,9 @@ namespace PluginContracts
     /// <summary>
     /// A plug-in's named log, handed out by the host's log factory (host.Wlx54dQPvha().Nlg572n0Abe(name)).
     /// </summary>
-    public class G66krxJEfKt2cnMCrSS6
+    public class PluginNamedLog
     {
-        public G66krxJEfKt2cnMCrSS6(string name)
+        public PluginNamedLog(string name)
         {
             Name = name;
         }
