@@ -427,7 +427,7 @@ namespace AlertZoneRules
     /// <summary>
     /// The detection module's data for a frame: its status.
     /// </summary>
-    internal class MediaSampleAnalyticsData : PYHK4OJhDKwoeOqxU7C8
+    internal class MediaSampleAnalyticsData : AnalystOutput
     {
         private readonly AnalystStatusCodes _status;
 
@@ -530,7 +530,7 @@ namespace AlertZoneRules
 
         protected void SetAnalysisZone(GUISDK.ZoneBase zone) => _analysisZone = zone;
 
-        public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation)
+        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation)
         {
             _channelId = id;
             var settings = new VideoAnalystSettings();
@@ -538,7 +538,7 @@ namespace AlertZoneRules
             Initialize(id, new ChannelContext(null), settings, new VideoAnalystCallbackSubscriber());
         }
 
-        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output)
+        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, AnalystOutput output)
         {
             var picture = new VideoFrame(frame.yWRJBfJAlO0(), frame.fieJBZUDgb3(), frame.vnVJB0quWTK(), frame.R0yJBAGeUJZ(), DateTime.Now);
             if (output is MediaSampleAnalyticsData data)
@@ -555,7 +555,7 @@ namespace AlertZoneRules
                 ProcessFrame(picture, new FrameContext(), missing);
         }
 
-        public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => output;
+        public override AnalystOutputConfiguration ConfigureOutput(Guid id, AnalystOutputRequest request, AnalystOutputConfiguration output) => output;
     }
 }
 

@@ -343,7 +343,7 @@ namespace FaceDetection
         /// <param name="channelId">Id of the channel</param>
         /// <param name="hardware">Provider's interface to access all required services</param>
         /// <param name="channelSettings">Channel-specific settings object to store in the component</param>
-        public override void Configure(Guid channelId, kkOAA6J7YFaks5XeAgZu hardware, S1XxOKJV12VVLeRsrxc4 channelSettings)
+        public override void Configure(Guid channelId, AnalystHost hardware, S1XxOKJV12VVLeRsrxc4 channelSettings)
         {
             var settings = channelSettings.qT9JVNwE5NN.h2RJVDOJYbT as FaceDetectorSettings;
 
@@ -369,7 +369,7 @@ namespace FaceDetection
         /// should just update its internal state without actual processing.
         /// </param>
         /// <param name="result"></param>
-        public override void ProcessFrame(q8jPRnJBGafIgttPjK4a coreFrame, px1kqvJ4XvW0FDs9Ftef frame, PYHK4OJhDKwoeOqxU7C8 result)
+        public override void ProcessFrame(q8jPRnJBGafIgttPjK4a coreFrame, px1kqvJ4XvW0FDs9Ftef frame, AnalystOutput result)
         {
             // A missing frame, or one without data, means only internal state is updated, so
             // nothing is detected or published.
@@ -400,7 +400,7 @@ namespace FaceDetection
         /// </summary>
         public override void Dispose() => engine.Dispose();
 
-        public override OCvUKUJVKdOIOq1UGVwb ResolveSettings(Guid channelId, z6xQPBJ7JgJrRZUyMq3J context, OCvUKUJVKdOIOq1UGVwb settings) => settings;
+        public override AnalystOutputConfiguration ResolveSettings(Guid channelId, AnalystOutputRequest context, AnalystOutputConfiguration settings) => settings;
     }
 
     [Guid("C485AB38-CD38-4791-B7D0-6B9A9CC50764")]

@@ -26,7 +26,7 @@ namespace CrowdCounterPlugins
         private DateTime lastVisualisationTime;
 
         // sets up properties on initial load
-        public override void Initialise(Guid id, PluginContracts.kkOAA6J7YFaks5XeAgZu host, PluginContracts.S1XxOKJV12VVLeRsrxc4 initialisation)
+        public override void Initialise(Guid id, PluginContracts.AnalystHost host, PluginContracts.S1XxOKJV12VVLeRsrxc4 initialisation)
         {
             // e.g. sets up either our saved properties or some defaults
             CrowdCounterSettings settings = initialisation.qT9JVNwE5NN.h2RJVDOJYbT as CrowdCounterSettings ?? CrowdCounterSettings.DefaultSettings();
@@ -60,7 +60,7 @@ namespace CrowdCounterPlugins
         }
 
         // called frequently, for each time we've been given a frame
-        public override void ProcessFrame(PluginContracts.ImageFrame frame, PluginContracts.FrameProcessor processor, PluginContracts.PYHK4OJhDKwoeOqxU7C8 output)
+        public override void ProcessFrame(PluginContracts.ImageFrame frame, PluginContracts.FrameProcessor processor, PluginContracts.AnalystOutput output)
         {
             // Nothing can be counted without a processor, and an early return leaves
             // lastProcessTime untouched so the next frame is tried.
@@ -81,7 +81,7 @@ namespace CrowdCounterPlugins
             CountPeople(frame, processor, output);
         }
 
-        private void CountPeople(PluginContracts.ImageFrame frame, PluginContracts.FrameProcessor processor, PluginContracts.PYHK4OJhDKwoeOqxU7C8 output)
+        private void CountPeople(PluginContracts.ImageFrame frame, PluginContracts.FrameProcessor processor, PluginContracts.AnalystOutput output)
         {
             try
             {
@@ -202,7 +202,7 @@ namespace CrowdCounterPlugins
         {
         }
 
-        public override PluginContracts.OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, PluginContracts.z6xQPBJ7JgJrRZUyMq3J request, PluginContracts.OCvUKUJVKdOIOq1UGVwb output)
+        public override PluginContracts.AnalystOutputConfiguration ConfigureOutput(Guid id, PluginContracts.AnalystOutputRequest request, PluginContracts.AnalystOutputConfiguration output)
         {
             return output;
         }

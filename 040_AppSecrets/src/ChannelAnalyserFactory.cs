@@ -16,7 +16,7 @@ namespace App.Secrets
 		private readonly HostHelpers.IArchiveWriter _archiveWriter;
 		private readonly HostHelpers.IArchiveSynchronizer _archiveSynchronizer;
 		private readonly IReplicationArchiveProvider _replicationArchive;
-		private readonly PluginContracts.kkOAA6J7YFaks5XeAgZu _dbDataProvider;
+		private readonly PluginContracts.AnalystHost _dbDataProvider;
 
 		public ChannelAnalyserFactory(IChannelsConfigReader channelsCfg,
 			HostHelpers.AnalyzerMode caServer,
@@ -24,7 +24,7 @@ namespace App.Secrets
 			HostHelpers.IArchiveWriter ltpSettings,
 			HostHelpers.IArchiveSynchronizer rtTimeSettings,
 			IReplicationArchiveProvider analysisDb,
-			PluginContracts.kkOAA6J7YFaks5XeAgZu dbDataProvider)
+			PluginContracts.AnalystHost dbDataProvider)
 		{
 			this._channelsConfig = channelsCfg;
 			this._analyzerMode = caServer;

@@ -59,7 +59,7 @@ namespace MacroscopActivityMonitoring
             repotDataGenerator = ReportService.GetInstance();
         }
 
-        public override void ProcessFrame(q8jPRnJBGafIgttPjK4a frameData, px1kqvJ4XvW0FDs9Ftef frameConfig, PYHK4OJhDKwoeOqxU7C8 metadata)
+        public override void ProcessFrame(q8jPRnJBGafIgttPjK4a frameData, px1kqvJ4XvW0FDs9Ftef frameConfig, AnalystOutput metadata)
         {
             // Zones are rebuilt against the new frame size whenever width or height changes, so
             // pixelMap always matches the frame dimensions used for indexing below.
@@ -142,7 +142,7 @@ namespace MacroscopActivityMonitoring
         {
         }
 
-        public override OCvUKUJVKdOIOq1UGVwb PostProcess(Guid instanceId, z6xQPBJ7JgJrRZUyMq3J info, OCvUKUJVKdOIOq1UGVwb originalBitmaps)
+        public override AnalystOutputConfiguration PostProcess(Guid instanceId, AnalystOutputRequest info, AnalystOutputConfiguration originalBitmaps)
         {
             return originalBitmaps;
         }

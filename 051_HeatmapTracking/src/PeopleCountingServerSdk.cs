@@ -81,7 +81,7 @@ namespace HeatmapTracking
     /// <summary>
     /// The output a module may draw into for a frame.
     /// </summary>
-    public class FrameOutput : PYHK4OJhDKwoeOqxU7C8
+    public class FrameOutput : AnalystOutput
     {
     }
 
@@ -162,9 +162,9 @@ namespace HeatmapTracking
     /// </summary>
     public class ReportContext
     {
-        private readonly kkOAA6J7YFaks5XeAgZu _host;
+        private readonly AnalystHost _host;
 
-        public ReportContext(kkOAA6J7YFaks5XeAgZu host)
+        public ReportContext(AnalystHost host)
         {
             _host = host;
         }
@@ -176,7 +176,7 @@ namespace HeatmapTracking
         /// <summary>
         /// The channel host itself (given to the tracker).
         /// </summary>
-        public kkOAA6J7YFaks5XeAgZu CrD57UxqY24() => _host;
+        public AnalystHost CrD57UxqY24() => _host;
     }
 
     public static class ChannelHostArchive
@@ -187,9 +187,9 @@ namespace HeatmapTracking
             public ArchiveSession Configuration;
         }
 
-        private static readonly ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services> All = new ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services>();
+        private static readonly ConditionalWeakTable<AnalystHost, Services> All = new ConditionalWeakTable<AnalystHost, Services>();
 
-        public static void SetArchive(this kkOAA6J7YFaks5XeAgZu host, ArchiveSearcher archive, ArchiveSession configuration)
+        public static void SetArchive(this AnalystHost host, ArchiveSearcher archive, ArchiveSession configuration)
         {
             var services = All.GetValue(host, h => new Services());
             services.Archive = archive;
@@ -197,10 +197,10 @@ namespace HeatmapTracking
         }
 
         /// <summary>The archive set here, else the one the server gives the channel host (029 ChannelHostConfiguration.SetArchive).</summary>
-        public static ArchiveSearcher GetArchive(this kkOAA6J7YFaks5XeAgZu host) => host == null ? null : All.GetValue(host, h => new Services()).Archive ?? host.zu15742UUY0();
+        public static ArchiveSearcher GetArchive(this AnalystHost host) => host == null ? null : All.GetValue(host, h => new Services()).Archive ?? host.zu15742UUY0();
 
         /// <summary>The reader set here, else the channels of the system configuration the server gives the channel host.</summary>
-        public static ArchiveSession GetConfigurationReader(this kkOAA6J7YFaks5XeAgZu host) => host == null ? null
+        public static ArchiveSession GetConfigurationReader(this AnalystHost host) => host == null ? null
             : All.GetValue(host, h => new Services()).Configuration ?? (host.zCS57hVWpTg() is Gardalor.Common.ISystemConfiguration system ? new SystemChannels(system) : null);
 
         /// <summary>The channels of the server's system configuration (029 ISystemConfiguration.FindChannel) as the module reads them.</summary>
@@ -294,17 +294,17 @@ namespace HeatmapTracking
 
         public abstract SettingsResult ApplySettings(Guid channelGuid, SettingsRequest request, SettingsResult settings);
 
-        public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation)
+        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation)
         {
             var frameContext = new FrameContext(initialisation);
             _role = frameContext.ModuleSpecifications.Role;
             Configure(id, new ReportContext(host), frameContext);
         }
 
-        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output) =>
+        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, AnalystOutput output) =>
             ProcessFrame(frame as AnalysisContext ?? new AnalysisContext(frame, DateTime.UtcNow), processor, output as FrameOutput ?? new FrameOutput());
 
-        public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => output;
+        public override AnalystOutputConfiguration ConfigureOutput(Guid id, AnalystOutputRequest request, AnalystOutputConfiguration output) => output;
     }
 
     /// <summary>
@@ -531,7 +531,7 @@ namespace HeatmapTracking
         private readonly List<Trajectory> _running = new List<Trajectory>();
         private readonly List<Trajectory> _finished = new List<Trajectory>();
 
-        public TrackerEngine(bool useMosse, kkOAA6J7YFaks5XeAgZu host, int minX, int minY)
+        public TrackerEngine(bool useMosse, AnalystHost host, int minX, int minY)
         {
         }
 

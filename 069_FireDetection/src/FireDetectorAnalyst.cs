@@ -44,7 +44,7 @@ namespace FireDetection
         private bool _moduleMissing;
         private bool _debug;
 
-        public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation)
+        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation)
         {
             _settings = initialisation.qT9JVNwE5NN.h2RJVDOJYbT as SmokeFireDetectorSettings ?? SmokeFireDetectorSettings.GetDefaultSettings();
             _debug = DebugModeProvider.ReadDebugSettings().Item1;
@@ -68,7 +68,7 @@ namespace FireDetection
             }
         }
 
-        public override unsafe void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output)
+        public override unsafe void ProcessFrame(ImageFrame frame, FrameProcessor processor, AnalystOutput output)
         {
             if (_moduleMissing)
             {
@@ -116,7 +116,7 @@ namespace FireDetection
             return cells;
         }
 
-        public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => output;
+        public override AnalystOutputConfiguration ConfigureOutput(Guid id, AnalystOutputRequest request, AnalystOutputConfiguration output) => output;
 
         public override void Dispose()
         {

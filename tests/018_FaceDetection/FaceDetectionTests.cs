@@ -48,7 +48,7 @@ namespace Tests.FaceDetection
             var channelId = Guid.NewGuid();
             var init = new S1XxOKJV12VVLeRsrxc4();
             init.qT9JVNwE5NN.h2RJVDOJYbT = new FaceDetectorSettings(FdModes.Basic);
-            channel.Initialise(channelId, new kkOAA6J7YFaks5XeAgZu(), init);
+            channel.Initialise(channelId, new AnalystHost(), init);
             var events = new List<Tuple<RawEvent, bool>>();
             channel.HcFJjN9jIkZ = (e, alarm) => events.Add(Tuple.Create(e, alarm));
 

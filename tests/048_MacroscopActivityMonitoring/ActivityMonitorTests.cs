@@ -55,7 +55,7 @@ namespace Tests.ActivityMonitorAnalyst
             settings.MonitoringZones = new List<MonitoringZone> { Zone("Till", 0, 9), Zone("Shelf", 10, 19) };
             var init = new S1XxOKJV12VVLeRsrxc4();
             init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
-            analyst.Initialise(Guid.NewGuid(), new kkOAA6J7YFaks5XeAgZu(), init);
+            analyst.Initialise(Guid.NewGuid(), new AnalystHost(), init);
             var events = new List<Tuple<RawEvent, bool>>();
             analyst.HcFJjN9jIkZ = (e, alarm) => events.Add(Tuple.Create(e, alarm));
 
@@ -103,7 +103,7 @@ namespace Tests.ActivityMonitorAnalyst
                 },
                 ["GetChannelInfos"] = a => new List<RawChannelInfo> { new RawChannelInfo(channel.Id, channel.Name, "") },
             });
-            var host = new kkOAA6J7YFaks5XeAgZu();
+            var host = new AnalystHost();
             host.SetConfiguration(new ServerSystemConfiguration(config));
             host.SetArchive(archive);
             var analyst = (ReportGeneratorBase)Activator.CreateInstance(type);

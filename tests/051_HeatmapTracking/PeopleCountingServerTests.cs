@@ -42,7 +42,7 @@ namespace Tests.PeopleCountingServer
             var registry = PluginFolder.Load(null, "049_PeopleCountingPlugin", "051_HeatmapTracking");
             var module = (r4E2SfJjrYi8Q65DHhVe)Activator.CreateInstance(registry.FindType(registry.AnalystTypes, ModuleId), true);
             module.HcFJjN9jIkZ = (e, alarm) => _raised.Add(Tuple.Create(e, alarm));
-            var host = new kkOAA6J7YFaks5XeAgZu();
+            var host = new AnalystHost();
             // the archive and the system configuration (the channel's name) as the server gives them (029's channel host)
             PluginContracts.ChannelHostConfiguration.SetArchive(host, archive);
             var config = new Tests.FaceDetection.FaceDetectionTests.Config();

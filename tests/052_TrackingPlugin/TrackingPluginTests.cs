@@ -41,7 +41,7 @@ namespace Tests.TrackingPlugin
             var settings = new TrackingChannelSettings(new List<TrackingAlertZone> { line, zone }, new Rect(0, 0, 0.01, 0.01), new Rect(0, 0, 0.9, 0.9), new GUISDK.ZoneBase((byte[,])null), false);
             var init = new S1XxOKJV12VVLeRsrxc4();
             init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
-            tracker.Initialise(Guid.NewGuid(), new kkOAA6J7YFaks5XeAgZu(), init);
+            tracker.Initialise(Guid.NewGuid(), new AnalystHost(), init);
             var events = new List<Tuple<RawEvent, bool>>();
             tracker.HcFJjN9jIkZ = (e, alarm) => events.Add(Tuple.Create(e, alarm));
 

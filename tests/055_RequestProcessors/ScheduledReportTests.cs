@@ -116,7 +116,7 @@ namespace Tests.ScheduledReports
                 },
                 ["GetChannelInfos"] = a => new List<RawChannelInfo> { new RawChannelInfo(channel.Id, channel.Name, "") },
             });
-            var host = new kkOAA6J7YFaks5XeAgZu();
+            var host = new AnalystHost();
             host.SetConfiguration(new ServerSystemConfiguration(_config));
             host.SetArchive(archive);
             var analyst = (ReportGeneratorBase)Activator.CreateInstance(type);
@@ -162,7 +162,7 @@ namespace Tests.ScheduledReports
             Schedule(Guid.NewGuid(), "Gate", new PeopleCountingScheduledReportSettings(), new ScheduledReportDelivery { FilePath = _folder });
             var archive = new CountingArchive(channel.Id, "Door", Tuple.Create(DateTime.UtcNow.AddMinutes(-70), 10L, 4L), Tuple.Create(DateTime.UtcNow.AddMinutes(-5), 15L, 7L));
             var module = (r4E2SfJjrYi8Q65DHhVe)Activator.CreateInstance(registry.FindType(registry.AnalystTypes, moduleId), true);
-            var host = new kkOAA6J7YFaks5XeAgZu();
+            var host = new AnalystHost();
             host.SetArchive(archive, new ChannelNames(channel.Id, "Door"));
             var init = new S1XxOKJV12VVLeRsrxc4();
             init.qT9JVNwE5NN.h2RJVDOJYbT = Gardalor.Analysis.TrackerNS.ChannelSettings.GetDefaultSettings();

@@ -99,7 +99,7 @@ namespace Tests.QueueDetection
             var init = new PluginContracts.S1XxOKJV12VVLeRsrxc4();
             init.qT9JVNwE5NN.h2RJVDOJYbT = new ChannelSpecificSettings(new List<QueueDetectionZone> { lane, exit });
             var channel = Guid.NewGuid();
-            analyst.Initialise(channel, new PluginContracts.kkOAA6J7YFaks5XeAgZu(), init);
+            analyst.Initialise(channel, new PluginContracts.AnalystHost(), init);
             // no people detector model is installed here: the host is told, the engine is not started
             Assert.IsType<global::QueueCounter.Common.Events.ModuleNotInstalledEvent>(events.Single().Item1);
             analyst.ProcessFrame(new PluginContracts.ImageFrame(160, 120, 480, new byte[480 * 120]), null, null);

@@ -69,24 +69,24 @@ namespace PluginContracts
     internal abstract class ChannelComponentBase : r4E2SfJjrYi8Q65DHhVe
     {
         private Guid _channelId;
-        private kkOAA6J7YFaks5XeAgZu _host;
+        private AnalystHost _host;
 
         public abstract TimeSpan PollInterval();
 
-        public abstract void Configure(Guid channelId, kkOAA6J7YFaks5XeAgZu hardware, S1XxOKJV12VVLeRsrxc4 channelSettings);
+        public abstract void Configure(Guid channelId, AnalystHost hardware, S1XxOKJV12VVLeRsrxc4 channelSettings);
 
-        public abstract void ProcessFrame(q8jPRnJBGafIgttPjK4a coreFrame, px1kqvJ4XvW0FDs9Ftef frame, PYHK4OJhDKwoeOqxU7C8 result);
+        public abstract void ProcessFrame(q8jPRnJBGafIgttPjK4a coreFrame, px1kqvJ4XvW0FDs9Ftef frame, AnalystOutput result);
 
-        public abstract OCvUKUJVKdOIOq1UGVwb ResolveSettings(Guid channelId, z6xQPBJ7JgJrRZUyMq3J context, OCvUKUJVKdOIOq1UGVwb settings);
+        public abstract AnalystOutputConfiguration ResolveSettings(Guid channelId, AnalystOutputRequest context, AnalystOutputConfiguration settings);
 
-        public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation)
+        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation)
         {
             _channelId = id;
             _host = host;
             Configure(id, host, initialisation);
         }
 
-        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output)
+        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, AnalystOutput output)
         {
             var core = new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now, _channelId);
             GB0cfxmvKM8w2bW6njs2.ChannelHostServices.c2d57t8VWdX(_host).SetCurrentFrame(core);
@@ -95,7 +95,7 @@ namespace PluginContracts
             ProcessFrame(core, map, output);
         }
 
-        public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => ResolveSettings(id, request, output);
+        public override AnalystOutputConfiguration ConfigureOutput(Guid id, AnalystOutputRequest request, AnalystOutputConfiguration output) => ResolveSettings(id, request, output);
     }
 }
 
@@ -113,13 +113,13 @@ namespace GB0cfxmvKM8w2bW6njs2
             public readonly FrameResizer Resizer = new FrameResizer();
         }
 
-        private static readonly ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services> All = new ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services>();
+        private static readonly ConditionalWeakTable<AnalystHost, Services> All = new ConditionalWeakTable<AnalystHost, Services>();
 
-        private static Services Get(kkOAA6J7YFaks5XeAgZu host) => All.GetValue(host, h => new Services());
+        private static Services Get(AnalystHost host) => All.GetValue(host, h => new Services());
 
-        public static VideoQualityEvaluator CrD57UxqY24(this kkOAA6J7YFaks5XeAgZu host) => Get(host).Evaluator;
+        public static VideoQualityEvaluator CrD57UxqY24(this AnalystHost host) => Get(host).Evaluator;
 
-        public static FrameResizer c2d57t8VWdX(this kkOAA6J7YFaks5XeAgZu host) => Get(host).Resizer;
+        public static FrameResizer c2d57t8VWdX(this AnalystHost host) => Get(host).Resizer;
     }
 
     /// <summary>

@@ -16,14 +16,14 @@ namespace PluginContracts
             public IArchiveService Archive;
         }
 
-        private static readonly ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services> All = new ConditionalWeakTable<kkOAA6J7YFaks5XeAgZu, Services>();
+        private static readonly ConditionalWeakTable<AnalystHost, Services> All = new ConditionalWeakTable<AnalystHost, Services>();
 
-        public static void SetConfiguration(this kkOAA6J7YFaks5XeAgZu host, ISystemConfiguration configuration) => All.GetOrCreateValue(host).Configuration = configuration;
+        public static void SetConfiguration(this AnalystHost host, ISystemConfiguration configuration) => All.GetOrCreateValue(host).Configuration = configuration;
 
-        public static void SetArchive(this kkOAA6J7YFaks5XeAgZu host, IArchiveService archive) => All.GetOrCreateValue(host).Archive = archive;
+        public static void SetArchive(this AnalystHost host, IArchiveService archive) => All.GetOrCreateValue(host).Archive = archive;
 
-        public static ISystemConfiguration zCS57hVWpTg(this kkOAA6J7YFaks5XeAgZu host) => All.TryGetValue(host, out var services) ? services.Configuration : null;
+        public static ISystemConfiguration zCS57hVWpTg(this AnalystHost host) => All.TryGetValue(host, out var services) ? services.Configuration : null;
 
-        public static IArchiveService zu15742UUY0(this kkOAA6J7YFaks5XeAgZu host) => All.TryGetValue(host, out var services) ? services.Archive : null;
+        public static IArchiveService zu15742UUY0(this AnalystHost host) => All.TryGetValue(host, out var services) ? services.Archive : null;
     }
 }

@@ -20,11 +20,11 @@ namespace PluginContracts
         /// </summary>
         public AnalystEventHandler HcFJjN9jIkZ;
 
-        public abstract void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation);
+        public abstract void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation);
 
-        public abstract void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output);
+        public abstract void ProcessFrame(ImageFrame frame, FrameProcessor processor, AnalystOutput output);
 
-        public abstract OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output);
+        public abstract AnalystOutputConfiguration ConfigureOutput(Guid id, AnalystOutputRequest request, AnalystOutputConfiguration output);
 
         public abstract void Dispose();
     }

@@ -82,7 +82,7 @@ namespace HostHelpers
 	/// What the channel analysers share: the common config, the archive's events reader and the
 	/// analysis host that takes the frames each analyser decoded for analysis.
 	/// </summary>
-	public class ArchiveAnalysisHub : PluginContracts.kkOAA6J7YFaks5XeAgZu
+	public class ArchiveAnalysisHub : PluginContracts.AnalystHost
 	{
 		private readonly PluginContracts.AnalysisHost _host;
 
@@ -148,7 +148,7 @@ namespace HostHelpers
 		private readonly SecChannel _channel;
 		private readonly IArchiveWriter _archiveWriter;
 		private readonly ServerEventReceiver _eventReceiver;
-		private readonly PluginContracts.kkOAA6J7YFaks5XeAgZu _analysisHub;
+		private readonly PluginContracts.AnalystHost _analysisHub;
 		private readonly FrameQueues _pipeline = new FrameQueues(PoolSize);
 		private readonly List<AnalysisStreamPipeline> _analysisPipelines = new List<AnalysisStreamPipeline>();
 		private readonly object _sync = new object();
@@ -163,7 +163,7 @@ namespace HostHelpers
 		private static int _displayNumbers;
 
 		private ChannelAnalyser(SecChannel channel, ChannelAnalyserState state, IArchiveWriter archiveWriter, ServerEventReceiver eventReceiver,
-			PluginContracts.kkOAA6J7YFaks5XeAgZu analysisHub)
+			PluginContracts.AnalystHost analysisHub)
 		{
 			_channel = channel;
 			State = state;
@@ -192,7 +192,7 @@ namespace HostHelpers
 
 		/// <summary>Makes the analyser of a channel (the saved state of the channel, or null).</summary>
 		public static ChannelAnalyser Create(SecChannel cfg, ChannelAnalyserState state, IArchiveWriter archiveWriter, IArchiveSynchronizer archiveSynchronizer,
-			ServerEventReceiver eventReceiver, bool isServerGu, IReplicationArchiveProvider replicationArchive, PluginContracts.kkOAA6J7YFaks5XeAgZu analysisHub,
+			ServerEventReceiver eventReceiver, bool isServerGu, IReplicationArchiveProvider replicationArchive, PluginContracts.AnalystHost analysisHub,
 			IMultiServerConfigReader serverConfig, IChannelsConfigReader channelsConfig, bool simulation)
 		{
 			return new ChannelAnalyser(cfg, state, archiveWriter, eventReceiver, analysisHub);

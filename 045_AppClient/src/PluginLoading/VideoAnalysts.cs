@@ -12,7 +12,7 @@ namespace App.Client.PluginLoading
     /// </summary>
     public class VideoAnalysts : IAnalystKind
     {
-        private readonly kkOAA6J7YFaks5XeAgZu _host = new kkOAA6J7YFaks5XeAgZu();
+        private readonly AnalystHost _host = new AnalystHost();
 
         public bool Takes(Type analystType) => typeof(r4E2SfJjrYi8Q65DHhVe).IsAssignableFrom(analystType);
 
@@ -49,7 +49,7 @@ namespace App.Client.PluginLoading
             public void OnFrame(ChannelAnalysisFrame frame)
             {
                 if (frame.Image != null)
-                    _analyst.ProcessFrame(frame.Image, frame.Processor, new PYHK4OJhDKwoeOqxU7C8());
+                    _analyst.ProcessFrame(frame.Image, frame.Processor, new AnalystOutput());
             }
 
             public void Dispose() => _analyst.Dispose();

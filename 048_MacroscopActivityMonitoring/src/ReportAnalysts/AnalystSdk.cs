@@ -39,14 +39,14 @@ namespace ReportAnalysts
     /// </summary>
     public class FrameContext
     {
-        private readonly kkOAA6J7YFaks5XeAgZu _host;
+        private readonly AnalystHost _host;
 
-        public FrameContext(kkOAA6J7YFaks5XeAgZu host)
+        public FrameContext(AnalystHost host)
         {
             _host = host;
         }
 
-        public kkOAA6J7YFaks5XeAgZu Host => _host;
+        public AnalystHost Host => _host;
 
         public object zu15742UUY0() => _host.zu15742UUY0();
 
@@ -70,19 +70,19 @@ namespace ReportAnalysts
     {
         public abstract void OnStart(Guid instanceId, FrameContext pluginEnvironment, S1XxOKJV12VVLeRsrxc4 panelConfiguration);
 
-        public abstract void ProcessFrame(q8jPRnJBGafIgttPjK4a frameData, FrameProcessor frameConfig, PYHK4OJhDKwoeOqxU7C8 metadata);
+        public abstract void ProcessFrame(q8jPRnJBGafIgttPjK4a frameData, FrameProcessor frameConfig, AnalystOutput metadata);
 
-        public abstract OCvUKUJVKdOIOq1UGVwb PostProcess(Guid instanceId, z6xQPBJ7JgJrRZUyMq3J info, OCvUKUJVKdOIOq1UGVwb originalBitmaps);
+        public abstract AnalystOutputConfiguration PostProcess(Guid instanceId, AnalystOutputRequest info, AnalystOutputConfiguration originalBitmaps);
 
         public abstract bool IsThreadSafe { get; }
 
         public abstract List<VideoAnalystZone> CreateAnalystZones(object setup);
 
-        public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation) => OnStart(id, new FrameContext(host), initialisation);
+        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation) => OnStart(id, new FrameContext(host), initialisation);
 
-        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output) => ProcessFrame(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, output);
+        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, AnalystOutput output) => ProcessFrame(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, output);
 
-        public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => PostProcess(id, request, output);
+        public override AnalystOutputConfiguration ConfigureOutput(Guid id, AnalystOutputRequest request, AnalystOutputConfiguration output) => PostProcess(id, request, output);
     }
 
     public static class FoundRegionExtensions

@@ -44,7 +44,7 @@ namespace PluginContracts
     /// <summary>
     /// The output a trajectory analyst gets for a frame: the detection/tracking module's status and frame rate.
     /// </summary>
-    internal class TrackingOutput : PYHK4OJhDKwoeOqxU7C8
+    internal class TrackingOutput : AnalystOutput
     {
         private readonly AnalystStatusCodes _status;
         private readonly double _fps;
@@ -78,7 +78,7 @@ namespace PluginContracts
 
         public abstract TimeSpan GetFrameInterval();
 
-        public abstract void ConfigureChannel(Guid framesSourceId, kkOAA6J7YFaks5XeAgZu config, S1XxOKJV12VVLeRsrxc4 typedConfig, AnalystContainer container);
+        public abstract void ConfigureChannel(Guid framesSourceId, AnalystHost config, S1XxOKJV12VVLeRsrxc4 typedConfig, AnalystContainer container);
 
         public abstract void ProcessTrajectories(q8jPRnJBGafIgttPjK4a channel, FrameProcessor tracker, TrackingOutput output);
 
@@ -87,13 +87,13 @@ namespace PluginContracts
         private Guid _channelId;
         private long _moduleOutputTaken;
 
-        public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation)
+        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation)
         {
             _channelId = id;
             ConfigureChannel(id, host, initialisation, new AnalystContainer());
         }
 
-        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output)
+        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, AnalystOutput output)
         {
             if (output is TrackingOutput given)
             {
@@ -110,7 +110,7 @@ namespace PluginContracts
             });
         }
 
-        public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => output;
+        public override AnalystOutputConfiguration ConfigureOutput(Guid id, AnalystOutputRequest request, AnalystOutputConfiguration output) => output;
     }
 }
 

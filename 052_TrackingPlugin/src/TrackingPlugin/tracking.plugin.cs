@@ -75,7 +75,7 @@ namespace TrackingPlugin
 
     public override void ConfigureChannel(
       Guid framesSourceId,
-      PluginContracts.kkOAA6J7YFaks5XeAgZu config,
+      PluginContracts.AnalystHost config,
       PluginContracts.S1XxOKJV12VVLeRsrxc4 typedConfig,
       PluginContracts.AnalystContainer container)
     {

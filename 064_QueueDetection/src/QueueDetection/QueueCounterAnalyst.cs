@@ -34,7 +34,7 @@ namespace QueueDetection
         private int width;
         private int height;
 
-        public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation)
+        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation)
         {
             channelId = id;
             var settings = initialisation?.qT9JVNwE5NN.h2RJVDOJYbT as ChannelSpecificSettings ?? ChannelSpecificSettings.GetDefaultSettings();
@@ -72,7 +72,7 @@ namespace QueueDetection
             engine.AddZone(id);
         }
 
-        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output)
+        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, AnalystOutput output)
         {
             if (frame == null)
                 return;
@@ -129,7 +129,7 @@ namespace QueueDetection
             HcFJjN9jIkZ?.Invoke(rawEvent, alarm);
         }
 
-        public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => output;
+        public override AnalystOutputConfiguration ConfigureOutput(Guid id, AnalystOutputRequest request, AnalystOutputConfiguration output) => output;
 
         public override void Dispose()
         {

@@ -158,7 +158,7 @@ namespace MacroscopSdk
 
         protected void RaiseEvent(RawEvent rawEvent, bool isAlarm) => HcFJjN9jIkZ?.Invoke(rawEvent, isAlarm);
 
-        public override void Initialise(Guid id, kkOAA6J7YFaks5XeAgZu host, S1XxOKJV12VVLeRsrxc4 initialisation) =>
+        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation) =>
             Initialize(id, new PluginServices(), new PluginSettings { Model = new PluginModel { Parameters = initialisation.qT9JVNwE5NN.h2RJVDOJYbT } });
 
         private DateTime _lastFrameTime = DateTime.MinValue;
@@ -166,7 +166,7 @@ namespace MacroscopSdk
         /// <summary>
         /// The host gives the plug-in one frame per ProcessingInterval; the frames between are skipped.
         /// </summary>
-        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, PYHK4OJhDKwoeOqxU7C8 output)
+        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, AnalystOutput output)
         {
             var info = frame as ImageInfo ?? new ImageInfo(frame.yWRJBfJAlO0(), frame.fieJBZUDgb3(), frame.vnVJB0quWTK(), frame.R0yJBAGeUJZ(), DateTime.Now);
             if (info.FrameTime - _lastFrameTime < ProcessingInterval)
@@ -175,7 +175,7 @@ namespace MacroscopSdk
             ProcessFrame(info, new FrameContext(), new FrameOptions());
         }
 
-        public override OCvUKUJVKdOIOq1UGVwb ConfigureOutput(Guid id, z6xQPBJ7JgJrRZUyMq3J request, OCvUKUJVKdOIOq1UGVwb output) => output;
+        public override AnalystOutputConfiguration ConfigureOutput(Guid id, AnalystOutputRequest request, AnalystOutputConfiguration output) => output;
     }
 }
 
