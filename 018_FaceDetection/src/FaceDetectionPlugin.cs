@@ -327,7 +327,7 @@ namespace FaceDetection
     }
 
     [Guid("57EA4B56-559B-4AB7-B8A7-80EB116BF56D")]
-    [udllnqJEwZ6KCTvLhuXh("Configurator.ChannelTab.FaceDetector")]
+    [AnalystNameKeyAttribute("Configurator.ChannelTab.FaceDetector")]
     internal sealed class FaceDetectionChannel : ChannelComponentBase
     {
         private FaceDetectionEngine engine;

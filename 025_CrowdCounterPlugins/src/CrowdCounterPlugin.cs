@@ -6,8 +6,8 @@ using CrowdCounter.Common;
 namespace CrowdCounterPlugins
 {
     [x4EDJKZEnDsk6MU2wyLF.DoNotObfuscateAttribute()]
-    [PluginContracts.FoFRbcJuY4LSEgsUkZLF()]
-    [PluginContracts.udllnqJEwZ6KCTvLhuXh("Plugins.CrowdCounter.CrowdCounterPluginName")]
+    [PluginContracts.ChannelAnalystAttribute()]
+    [PluginContracts.AnalystNameKeyAttribute("Plugins.CrowdCounter.CrowdCounterPluginName")]
     [System.Runtime.InteropServices.Guid("65051ABD-6493-4078-A187-628A1E04FCEF")]
     public class CrowdCounterPlugin : PluginContracts.r4E2SfJjrYi8Q65DHhVe
     {

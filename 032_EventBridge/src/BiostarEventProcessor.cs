@@ -13,9 +13,9 @@ using System.Threading;
 
 namespace EventBridge
 {
-    [udllnqJEwZ6KCTvLhuXh("Plugins.Integration.Biostar2.PluginName")]
+    [AnalystNameKeyAttribute("Plugins.Integration.Biostar2.PluginName")]
     [System.Runtime.InteropServices.Guid("0538DFDB-F056-48B0-8F73-884E9165CB13")]
-    [FoFRbcJuY4LSEgsUkZLF]
+    [ChannelAnalystAttribute]
     internal class BiostarEventProcessor : EventProcessor
     {
         private EventReceiver _eventHandler;

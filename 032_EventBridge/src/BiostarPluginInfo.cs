@@ -9,7 +9,7 @@ namespace EventBridge
     /// The host uses this class to learn the plugin's identity and to register which event
     /// processor it provides.
     /// </summary>
-    [udllnqJEwZ6KCTvLhuXh("Plugins.Integration.Biostar2.PluginName")]
+    [AnalystNameKeyAttribute("Plugins.Integration.Biostar2.PluginName")]
     [Guid("1787241A-1F7E-4714-8D16-B7DE5628D4F0")]
     internal class BiostarPluginInfo : IPluginDescriptor
     {

@@ -29,8 +29,8 @@ namespace MacroscopActivityMonitoring
 
     [ReportDataAnalystAttribute]
     [Guid("C1E048A3-362B-4902-B588-51EA50A4B497")]
-    [udllnqJEwZ6KCTvLhuXh("Plugins.ActivityMonitoring.PluginName")]
-    [FoFRbcJuY4LSEgsUkZLF]
+    [AnalystNameKeyAttribute("Plugins.ActivityMonitoring.PluginName")]
+    [ChannelAnalystAttribute]
     public class ActivityMonitor : ReportGeneratorBase, IScheduledReportGenerator
     {
         private FrameContext pluginEnvironment;

@@ -6,8 +6,8 @@
 // service and capability), logs, the gray frame resizer and a few small names.
 global using PluginInfoBase = PluginContracts.IPluginDescriptor;
 global using PluginHost = PluginContracts.IPluginRegistrar;
-global using AddLocalizationKeyAttribute = PluginContracts.udllnqJEwZ6KCTvLhuXh;
-global using ConfigGardalorModuleAttribute = PluginContracts.FoFRbcJuY4LSEgsUkZLF;
+global using AddLocalizationKeyAttribute = PluginContracts.AnalystNameKeyAttribute;
+global using ConfigGardalorModuleAttribute = PluginContracts.ChannelAnalystAttribute;
 global using FrameSource = PluginContracts.FrameProcessor;
 global using ArchiveSearcher = Gardalor.Common.IArchiveService;
 global using ArchiveQuery = Gardalor.Common.FindSpecialEventsRequest;

@@ -14,7 +14,7 @@ using System.Threading;
 
 namespace EventForwarding
 {
-	[udllnqJEwZ6KCTvLhuXh("Plugins.Integration.Lanviza.PluginName")]
+	[AnalystNameKeyAttribute("Plugins.Integration.Lanviza.PluginName")]
 	[Guid("611D1426-E27A-41C4-A555-CD9427598F08")]
 	internal class LanvizaPlugin
 		: IPluginDescriptor
@@ -58,9 +58,9 @@ namespace EventForwarding
 		#endregion
 	}
 
-	[udllnqJEwZ6KCTvLhuXh("Plugins.Integration.Lanviza.PluginName")]
+	[AnalystNameKeyAttribute("Plugins.Integration.Lanviza.PluginName")]
 	[Guid("3C2C4E88-48C3-4B5C-A9F5-2FF8954AD928")]
-	[FoFRbcJuY4LSEgsUkZLF]
+	[ChannelAnalystAttribute]
 	internal class LanvizaEventProcessor
 		: EventProcessor
 	{

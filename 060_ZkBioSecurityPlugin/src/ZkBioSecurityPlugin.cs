@@ -118,7 +118,7 @@ namespace ZkBioSecurityPlugin
     }
 
     [Guid("114B786D-7C4C-48A0-B09D-12EB4573B4C5")]
-    [udllnqJEwZ6KCTvLhuXh("Plugins.Integration.ZkBioSecurity.PluginName")]
+    [AnalystNameKeyAttribute("Plugins.Integration.ZkBioSecurity.PluginName")]
     internal class ZkBioSecurityPluginInfo : IPluginDescriptor
     {
         private readonly Guid id = new Guid("2378D6DE-203A-473C-A523-E5370E223A56");
@@ -138,8 +138,8 @@ namespace ZkBioSecurityPlugin
     }
 
     [Guid("D80274FC-04E0-41BC-B3D4-051130F8707D")]
-    [FoFRbcJuY4LSEgsUkZLF]
-    [udllnqJEwZ6KCTvLhuXh("Plugins.Integration.ZkBioSecurity.PluginName")]
+    [ChannelAnalystAttribute]
+    [AnalystNameKeyAttribute("Plugins.Integration.ZkBioSecurity.PluginName")]
     internal class ZkBioSecurityEventProcessor : EventProcessor
     {
 

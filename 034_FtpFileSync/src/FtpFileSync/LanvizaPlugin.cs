@@ -10,7 +10,7 @@ using PluginHost = PluginContracts.GOGZqwJEWhWetsNeh4u4;
 
 namespace FtpFileSync
 {
-    [udllnqJEwZ6KCTvLhuXh("Plugins.Integration.Lanviza.PluginName")]
+    [AnalystNameKeyAttribute("Plugins.Integration.Lanviza.PluginName")]
     [Guid("FEC0DB65-D652-4045-980C-E8FC6E4E49E6")]
     public class LanvizaPlugin : PluginBase
     {

@@ -6,7 +6,7 @@ using ZkBioSecurity;
 namespace AccessEvents;
 
 [Guid("B80EDA59-7BA3-4E7B-A3EE-BCBED87404F6")]
-[udllnqJEwZ6KCTvLhuXh("Plugins.Integration.ZkBioSecurity.PluginName")]
+[AnalystNameKeyAttribute("Plugins.Integration.ZkBioSecurity.PluginName")]
 public class IntegrationPlugin : IPluginDescriptor
 {
     private static PluginNamedLog _host;

@@ -30,8 +30,8 @@ namespace TrackingPlugin
 
   [Guid("86C4DA90-11F3-4EF6-9420-8EAEB1D565A0")]
   [Tracking.Server.Host.TrackingAnalystAttribute]
-  [PluginContracts.udllnqJEwZ6KCTvLhuXh("Tracker.Plugins.TrackerPluginName")]
-  [PluginContracts.FoFRbcJuY4LSEgsUkZLF]
+  [PluginContracts.AnalystNameKeyAttribute("Tracker.Plugins.TrackerPluginName")]
+  [PluginContracts.ChannelAnalystAttribute]
   internal class TrackerPlugin : PluginContracts.TrajectoryAnalystBase
   {
     private DateTime _prevFps;

@@ -6,7 +6,7 @@ namespace PluginContracts
     /// Marks an analyst type the server may create per channel.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
-    public class FoFRbcJuY4LSEgsUkZLF : Attribute
+    public class ChannelAnalystAttribute : Attribute
     {
     }
 
@@ -14,9 +14,9 @@ namespace PluginContracts
     /// The localisation key of an analyst's name.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class, Inherited = false)]
-    public class udllnqJEwZ6KCTvLhuXh : Attribute
+    public class AnalystNameKeyAttribute : Attribute
     {
-        public udllnqJEwZ6KCTvLhuXh(string nameKey)
+        public AnalystNameKeyAttribute(string nameKey)
         {
             NameKey = nameKey;
         }
