@@ -499,7 +499,7 @@ namespace AlertZoneRules
     /// module's data for them (the output the host gives, or the module's result it publishes for
     /// the channel; the time they reach it), events go out through the host's handler.
     /// </summary>
-    internal abstract class VideoAnalystWithPeriodicCalback : r4E2SfJjrYi8Q65DHhVe
+    internal abstract class VideoAnalystWithPeriodicCalback : VideoAnalyst
     {
         private GUISDK.ZoneBase _analysisZone;
         private Guid _channelId;
@@ -530,7 +530,7 @@ namespace AlertZoneRules
 
         protected void SetAnalysisZone(GUISDK.ZoneBase zone) => _analysisZone = zone;
 
-        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation)
+        public override void Initialise(Guid id, AnalystHost host, AnalystInitialisation initialisation)
         {
             _channelId = id;
             var settings = new VideoAnalystSettings();

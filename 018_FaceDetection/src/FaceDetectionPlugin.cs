@@ -343,7 +343,7 @@ namespace FaceDetection
         /// <param name="channelId">Id of the channel</param>
         /// <param name="hardware">Provider's interface to access all required services</param>
         /// <param name="channelSettings">Channel-specific settings object to store in the component</param>
-        public override void Configure(Guid channelId, AnalystHost hardware, S1XxOKJV12VVLeRsrxc4 channelSettings)
+        public override void Configure(Guid channelId, AnalystHost hardware, AnalystInitialisation channelSettings)
         {
             var settings = channelSettings.qT9JVNwE5NN.h2RJVDOJYbT as FaceDetectorSettings;
 

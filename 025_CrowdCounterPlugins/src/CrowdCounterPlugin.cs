@@ -9,7 +9,7 @@ namespace CrowdCounterPlugins
     [PluginContracts.ChannelAnalystAttribute()]
     [PluginContracts.AnalystNameKeyAttribute("Plugins.CrowdCounter.CrowdCounterPluginName")]
     [System.Runtime.InteropServices.Guid("65051ABD-6493-4078-A187-628A1E04FCEF")]
-    public class CrowdCounterPlugin : PluginContracts.r4E2SfJjrYi8Q65DHhVe
+    public class CrowdCounterPlugin : PluginContracts.VideoAnalyst
     {
         private FPuwtrlniVJtOi8EbWOB.PerspectiveMapper perspectiveMapper;
         private List<DetectZoneDef> detectionZones;
@@ -26,7 +26,7 @@ namespace CrowdCounterPlugins
         private DateTime lastVisualisationTime;
 
         // sets up properties on initial load
-        public override void Initialise(Guid id, PluginContracts.AnalystHost host, PluginContracts.S1XxOKJV12VVLeRsrxc4 initialisation)
+        public override void Initialise(Guid id, PluginContracts.AnalystHost host, PluginContracts.AnalystInitialisation initialisation)
         {
             // e.g. sets up either our saved properties or some defaults
             CrowdCounterSettings settings = initialisation.qT9JVNwE5NN.h2RJVDOJYbT as CrowdCounterSettings ?? CrowdCounterSettings.DefaultSettings();

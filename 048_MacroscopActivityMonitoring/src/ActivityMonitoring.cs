@@ -47,7 +47,7 @@ namespace MacroscopActivityMonitoring
         private EventState saveDataState;
 
         public IScheduledReportCapability Capability => new ReportCapability();
-        public override void OnStart(Guid instanceId, FrameContext pluginEnvironment, S1XxOKJV12VVLeRsrxc4 panelConfiguration)
+        public override void OnStart(Guid instanceId, FrameContext pluginEnvironment, AnalystInitialisation panelConfiguration)
         {
             this.pluginEnvironment = pluginEnvironment;
             ActivityMonitoringSettings s = new ActivityMonitoringSettings((ActivityMonitoringSettings)panelConfiguration.qT9JVNwE5NN.h2RJVDOJYbT);

@@ -143,7 +143,7 @@ namespace HeatmapTracking
     /// </summary>
     public class FrameContext
     {
-        public FrameContext(S1XxOKJV12VVLeRsrxc4 initialisation)
+        public FrameContext(AnalystInitialisation initialisation)
         {
             SettingsProvider.ChannelSettings = initialisation?.qT9JVNwE5NN.h2RJVDOJYbT;
             bgNJV8U245m.Areas.Add(new AnalysisArea(160, 120));
@@ -262,7 +262,7 @@ namespace HeatmapTracking
     /// reaches the module when the host gives none) and the frame processor's regions, its events
     /// go out through the host's handler.
     /// </summary>
-    public abstract class ReportPluginBase : r4E2SfJjrYi8Q65DHhVe
+    public abstract class ReportPluginBase : VideoAnalyst
     {
         protected Gardalor.Action_.GenerateEventDelegate eventHandler;
         private ServerRole _role;
@@ -294,7 +294,7 @@ namespace HeatmapTracking
 
         public abstract SettingsResult ApplySettings(Guid channelGuid, SettingsRequest request, SettingsResult settings);
 
-        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation)
+        public override void Initialise(Guid id, AnalystHost host, AnalystInitialisation initialisation)
         {
             var frameContext = new FrameContext(initialisation);
             _role = frameContext.ModuleSpecifications.Role;

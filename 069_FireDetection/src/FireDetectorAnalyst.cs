@@ -36,7 +36,7 @@ namespace FireDetection
     /// colour pipeline dumps its maps and the neural one raises its debug event.
     /// </summary>
     [Guid("E4E5F64B-1EEE-4E66-9A68-2FE6F287D9D7")]
-    internal sealed class FireDetectorAnalyst : r4E2SfJjrYi8Q65DHhVe
+    internal sealed class FireDetectorAnalyst : VideoAnalyst
     {
         private SmokeFireDetectorSettings _settings;
         private ChannelFireDetector _neural;
@@ -44,7 +44,7 @@ namespace FireDetection
         private bool _moduleMissing;
         private bool _debug;
 
-        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation)
+        public override void Initialise(Guid id, AnalystHost host, AnalystInitialisation initialisation)
         {
             _settings = initialisation.qT9JVNwE5NN.h2RJVDOJYbT as SmokeFireDetectorSettings ?? SmokeFireDetectorSettings.GetDefaultSettings();
             _debug = DebugModeProvider.ReadDebugSettings().Item1;

@@ -44,9 +44,9 @@ namespace Tests.FaceDetection
             var log = new List<string>();
             var registry = PluginFolder.Load(log, "018_FaceDetection");
             Assert.Contains(log, l => l.StartsWith("Plug-in registered: Face detection (c485ab38-cd38-4791-b7d0-6b9a9cc50764, Northwind Systems)"));
-            var channel = (r4E2SfJjrYi8Q65DHhVe)Activator.CreateInstance(registry.AnalystTypes.Single());
+            var channel = (VideoAnalyst)Activator.CreateInstance(registry.AnalystTypes.Single());
             var channelId = Guid.NewGuid();
-            var init = new S1XxOKJV12VVLeRsrxc4();
+            var init = new AnalystInitialisation();
             init.qT9JVNwE5NN.h2RJVDOJYbT = new FaceDetectorSettings(FdModes.Basic);
             channel.Initialise(channelId, new AnalystHost(), init);
             var events = new List<Tuple<RawEvent, bool>>();

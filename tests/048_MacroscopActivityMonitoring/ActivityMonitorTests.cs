@@ -53,7 +53,7 @@ namespace Tests.ActivityMonitorAnalyst
 
             var settings = ActivityMonitoringSettings.DefaultSettings();
             settings.MonitoringZones = new List<MonitoringZone> { Zone("Till", 0, 9), Zone("Shelf", 10, 19) };
-            var init = new S1XxOKJV12VVLeRsrxc4();
+            var init = new AnalystInitialisation();
             init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
             analyst.Initialise(Guid.NewGuid(), new AnalystHost(), init);
             var events = new List<Tuple<RawEvent, bool>>();
@@ -107,7 +107,7 @@ namespace Tests.ActivityMonitorAnalyst
             host.SetConfiguration(new ServerSystemConfiguration(config));
             host.SetArchive(archive);
             var analyst = (ReportGeneratorBase)Activator.CreateInstance(type);
-            var init = new S1XxOKJV12VVLeRsrxc4();
+            var init = new AnalystInitialisation();
             init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
             analyst.Initialise(channel.Id, host, init);
             // Stored over the last minutes (a report event a minute): the till active 10 to 8 minutes ago, inactive 7 minutes ago.

@@ -37,10 +37,10 @@ namespace Tests.PeopleCountingServer
         /// server's loader, the registered analyst created and initialised for the channel with its
         /// stored settings, the channel host giving it an archive and the system configuration.
         /// </summary>
-        private r4E2SfJjrYi8Q65DHhVe Start(ChannelSettings settings, Gardalor.Common.IArchiveService archive = null)
+        private VideoAnalyst Start(ChannelSettings settings, Gardalor.Common.IArchiveService archive = null)
         {
             var registry = PluginFolder.Load(null, "049_PeopleCountingPlugin", "051_HeatmapTracking");
-            var module = (r4E2SfJjrYi8Q65DHhVe)Activator.CreateInstance(registry.FindType(registry.AnalystTypes, ModuleId), true);
+            var module = (VideoAnalyst)Activator.CreateInstance(registry.FindType(registry.AnalystTypes, ModuleId), true);
             module.HcFJjN9jIkZ = (e, alarm) => _raised.Add(Tuple.Create(e, alarm));
             var host = new AnalystHost();
             // the archive and the system configuration (the channel's name) as the server gives them (029's channel host)
@@ -48,7 +48,7 @@ namespace Tests.PeopleCountingServer
             var config = new Tests.FaceDetection.FaceDetectionTests.Config();
             config.Common.ChannelsConfig.RootSecObject.channels.Add(new Gardalor.Config.SecChannel { Id = _channel, Name = "Door" });
             PluginContracts.ChannelHostConfiguration.SetConfiguration(host, new App.Client.PluginLoading.ServerSystemConfiguration(config));
-            var init = new S1XxOKJV12VVLeRsrxc4();
+            var init = new AnalystInitialisation();
             init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
             module.Initialise(_channel, host, init);
             return module;
@@ -57,7 +57,7 @@ namespace Tests.PeopleCountingServer
         /// <summary>
         /// One frame 100 ms after the last, with the marked people (boxes on a 10x10 grid).
         /// </summary>
-        private void Frame(r4E2SfJjrYi8Q65DHhVe module, params monXKLJj3rFPgg4MY7tI[] people)
+        private void Frame(VideoAnalyst module, params monXKLJj3rFPgg4MY7tI[] people)
         {
             _time = _time.AddMilliseconds(100);
             var picture = new AnalysisContext(40, 40, 120, new byte[120 * 40], _time);
@@ -68,7 +68,7 @@ namespace Tests.PeopleCountingServer
         /// A person 3 cells wide walks across the counting line (the default vertical line in the
         /// middle), then leaves the picture; the tracker ends the track 5 frames later.
         /// </summary>
-        private void Cross(r4E2SfJjrYi8Q65DHhVe module, bool leftToRight)
+        private void Cross(VideoAnalyst module, bool leftToRight)
         {
             for (var step = 0; step < 8; step++)
             {

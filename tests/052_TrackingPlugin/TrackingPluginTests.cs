@@ -39,7 +39,7 @@ namespace Tests.TrackingPlugin
             var zone = new TrackingAlertZone(Guid.NewGuid(), "Right side", AlertZoneType.MovingInZone,
                 new List<Point> { new Point(0.6, 0), new Point(1, 0), new Point(1, 1), new Point(0.6, 1) }, AlertZoneDirection.Both, 30, DetectionClasses.Nothing, DetectionSubClasses.Nothing);
             var settings = new TrackingChannelSettings(new List<TrackingAlertZone> { line, zone }, new Rect(0, 0, 0.01, 0.01), new Rect(0, 0, 0.9, 0.9), new GUISDK.ZoneBase((byte[,])null), false);
-            var init = new S1XxOKJV12VVLeRsrxc4();
+            var init = new AnalystInitialisation();
             init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
             tracker.Initialise(Guid.NewGuid(), new AnalystHost(), init);
             var events = new List<Tuple<RawEvent, bool>>();

@@ -120,7 +120,7 @@ namespace Tests.ScheduledReports
             host.SetConfiguration(new ServerSystemConfiguration(_config));
             host.SetArchive(archive);
             var analyst = (ReportGeneratorBase)Activator.CreateInstance(type);
-            var init = new S1XxOKJV12VVLeRsrxc4();
+            var init = new AnalystInitialisation();
             init.qT9JVNwE5NN.h2RJVDOJYbT = zones;
             analyst.Initialise(channel.Id, host, init);
 
@@ -161,10 +161,10 @@ namespace Tests.ScheduledReports
             // A task of an analytic that runs on no channel of the server sends nothing.
             Schedule(Guid.NewGuid(), "Gate", new PeopleCountingScheduledReportSettings(), new ScheduledReportDelivery { FilePath = _folder });
             var archive = new CountingArchive(channel.Id, "Door", Tuple.Create(DateTime.UtcNow.AddMinutes(-70), 10L, 4L), Tuple.Create(DateTime.UtcNow.AddMinutes(-5), 15L, 7L));
-            var module = (r4E2SfJjrYi8Q65DHhVe)Activator.CreateInstance(registry.FindType(registry.AnalystTypes, moduleId), true);
+            var module = (VideoAnalyst)Activator.CreateInstance(registry.FindType(registry.AnalystTypes, moduleId), true);
             var host = new AnalystHost();
             host.SetArchive(archive, new ChannelNames(channel.Id, "Door"));
-            var init = new S1XxOKJV12VVLeRsrxc4();
+            var init = new AnalystInitialisation();
             init.qT9JVNwE5NN.h2RJVDOJYbT = Gardalor.Analysis.TrackerNS.ChannelSettings.GetDefaultSettings();
             module.Initialise(channel.Id, host, init);
 

@@ -96,7 +96,7 @@ namespace Tests.QueueDetection
             ZonePolygon Half(string name, double left) => new ZonePolygon(name, new[] { new Point(left, 0), new Point(left + 0.5, 0), new Point(left + 0.5, 1), new Point(left, 1) });
             var lane = new QueueDetectionZone(Guid.NewGuid(), Half("Lane", 0), SmoothingMode.None, Sensitivity.Medium, 1, true);
             var exit = new QueueDetectionZone(Guid.NewGuid(), Half("Exit", 0.5), SmoothingMode.None, Sensitivity.Medium, 0, false);
-            var init = new PluginContracts.S1XxOKJV12VVLeRsrxc4();
+            var init = new PluginContracts.AnalystInitialisation();
             init.qT9JVNwE5NN.h2RJVDOJYbT = new ChannelSpecificSettings(new List<QueueDetectionZone> { lane, exit });
             var channel = Guid.NewGuid();
             analyst.Initialise(channel, new PluginContracts.AnalystHost(), init);

@@ -66,20 +66,20 @@ namespace PluginContracts
     /// settings, fed the frame with the frame processor's map (the time it reaches it), its
     /// output settings resolved.
     /// </summary>
-    internal abstract class ChannelComponentBase : r4E2SfJjrYi8Q65DHhVe
+    internal abstract class ChannelComponentBase : VideoAnalyst
     {
         private Guid _channelId;
         private AnalystHost _host;
 
         public abstract TimeSpan PollInterval();
 
-        public abstract void Configure(Guid channelId, AnalystHost hardware, S1XxOKJV12VVLeRsrxc4 channelSettings);
+        public abstract void Configure(Guid channelId, AnalystHost hardware, AnalystInitialisation channelSettings);
 
         public abstract void ProcessFrame(q8jPRnJBGafIgttPjK4a coreFrame, px1kqvJ4XvW0FDs9Ftef frame, AnalystOutput result);
 
         public abstract AnalystOutputConfiguration ResolveSettings(Guid channelId, AnalystOutputRequest context, AnalystOutputConfiguration settings);
 
-        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation)
+        public override void Initialise(Guid id, AnalystHost host, AnalystInitialisation initialisation)
         {
             _channelId = id;
             _host = host;

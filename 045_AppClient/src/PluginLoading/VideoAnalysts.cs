@@ -5,7 +5,7 @@ using Gardalor.PluginHosting;
 namespace App.Client.PluginLoading
 {
     /// <summary>
-    /// The video analysts (r4E2SfJjrYi8Q65DHhVe): one per channel, initialised with the channel's
+    /// The video analysts (VideoAnalyst): one per channel, initialised with the channel's
     /// stored settings (the object, or the bytes the config keeps for it) and perspective, on a host
     /// that gives the server's system configuration and archive, then
     /// given each decoded picture with the frame processor's results.
@@ -14,14 +14,14 @@ namespace App.Client.PluginLoading
     {
         private readonly AnalystHost _host = new AnalystHost();
 
-        public bool Takes(Type analystType) => typeof(r4E2SfJjrYi8Q65DHhVe).IsAssignableFrom(analystType);
+        public bool Takes(Type analystType) => typeof(VideoAnalyst).IsAssignableFrom(analystType);
 
         public IAnalystSession Start(Type analystType, AnalystChannelSetting setting, PluginEventSink sink, PluginRegistry registry)
         {
-            var analyst = (r4E2SfJjrYi8Q65DHhVe)Activator.CreateInstance(analystType, true);
+            var analyst = (VideoAnalyst)Activator.CreateInstance(analystType, true);
             var channelId = setting.ChannelId;
             analyst.HcFJjN9jIkZ = (rawEvent, alarm) => sink(channelId, rawEvent, alarm);
-            var initialisation = new S1XxOKJV12VVLeRsrxc4();
+            var initialisation = new AnalystInitialisation();
             initialisation.qT9JVNwE5NN.h2RJVDOJYbT = setting.ReadSettings();
 #pragma warning disable CS0618
             initialisation.bgNJV8U245m.EXfJVrFIFTu = setting.Channel?.PerspectiveSettings as Gardalor.Analysis.BasePerspectiveInitialiseSettings;
@@ -35,9 +35,9 @@ namespace App.Client.PluginLoading
 
         private class Session : IAnalystSession, IAnalystInstance
         {
-            private readonly r4E2SfJjrYi8Q65DHhVe _analyst;
+            private readonly VideoAnalyst _analyst;
 
-            public Session(r4E2SfJjrYi8Q65DHhVe analyst)
+            public Session(VideoAnalyst analyst)
             {
                 _analyst = analyst;
             }

@@ -66,9 +66,9 @@ namespace ReportAnalysts
     /// initialisation starts it, frames come with their time (the time they reach it when the host
     /// gives none), output configuration is its post-processing.
     /// </summary>
-    public abstract class ReportGeneratorBase : r4E2SfJjrYi8Q65DHhVe
+    public abstract class ReportGeneratorBase : VideoAnalyst
     {
-        public abstract void OnStart(Guid instanceId, FrameContext pluginEnvironment, S1XxOKJV12VVLeRsrxc4 panelConfiguration);
+        public abstract void OnStart(Guid instanceId, FrameContext pluginEnvironment, AnalystInitialisation panelConfiguration);
 
         public abstract void ProcessFrame(q8jPRnJBGafIgttPjK4a frameData, FrameProcessor frameConfig, AnalystOutput metadata);
 
@@ -78,7 +78,7 @@ namespace ReportAnalysts
 
         public abstract List<VideoAnalystZone> CreateAnalystZones(object setup);
 
-        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation) => OnStart(id, new FrameContext(host), initialisation);
+        public override void Initialise(Guid id, AnalystHost host, AnalystInitialisation initialisation) => OnStart(id, new FrameContext(host), initialisation);
 
         public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, AnalystOutput output) => ProcessFrame(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, output);
 

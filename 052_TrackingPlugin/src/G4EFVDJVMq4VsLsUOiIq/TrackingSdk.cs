@@ -66,7 +66,7 @@ namespace PluginContracts
     /// (or the module's newest result on the channel) carries trajectories is processed with its
     /// time (the time it reaches the analyst).
     /// </summary>
-    internal abstract class TrajectoryAnalystBase : r4E2SfJjrYi8Q65DHhVe
+    internal abstract class TrajectoryAnalystBase : VideoAnalyst
     {
         public abstract Guid GetModuleId();
 
@@ -78,7 +78,7 @@ namespace PluginContracts
 
         public abstract TimeSpan GetFrameInterval();
 
-        public abstract void ConfigureChannel(Guid framesSourceId, AnalystHost config, S1XxOKJV12VVLeRsrxc4 typedConfig, AnalystContainer container);
+        public abstract void ConfigureChannel(Guid framesSourceId, AnalystHost config, AnalystInitialisation typedConfig, AnalystContainer container);
 
         public abstract void ProcessTrajectories(q8jPRnJBGafIgttPjK4a channel, FrameProcessor tracker, TrackingOutput output);
 
@@ -87,7 +87,7 @@ namespace PluginContracts
         private Guid _channelId;
         private long _moduleOutputTaken;
 
-        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation)
+        public override void Initialise(Guid id, AnalystHost host, AnalystInitialisation initialisation)
         {
             _channelId = id;
             ConfigureChannel(id, host, initialisation, new AnalystContainer());

@@ -40,7 +40,7 @@ namespace TrackingPlugin
     private HashSet<string> _allDetectionNames;
     private bool _useAdvancedTracking;
 
-    private PluginContracts.r4E2SfJjrYi8Q65DHhVe EventSource => (PluginContracts.r4E2SfJjrYi8Q65DHhVe) this;
+    private PluginContracts.VideoAnalyst EventSource => (PluginContracts.VideoAnalyst) this;
 
     [SpecialName]
     public override Guid GetModuleId()
@@ -76,7 +76,7 @@ namespace TrackingPlugin
     public override void ConfigureChannel(
       Guid framesSourceId,
       PluginContracts.AnalystHost config,
-      PluginContracts.S1XxOKJV12VVLeRsrxc4 typedConfig,
+      PluginContracts.AnalystInitialisation typedConfig,
       PluginContracts.AnalystContainer container)
     {
       try

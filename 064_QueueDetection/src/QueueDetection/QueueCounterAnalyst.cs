@@ -16,7 +16,7 @@ using QueueCounter.Common.Events;
 namespace QueueDetection
 {
     [Guid("35FC4843-AE5F-4954-8C38-B899224ED576")]
-    internal sealed class QueueCounterAnalyst : r4E2SfJjrYi8Q65DHhVe
+    internal sealed class QueueCounterAnalyst : VideoAnalyst
     {
         public static readonly Guid AnalystId = new Guid("35FC4843-AE5F-4954-8C38-B899224ED576");
 
@@ -34,7 +34,7 @@ namespace QueueDetection
         private int width;
         private int height;
 
-        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation)
+        public override void Initialise(Guid id, AnalystHost host, AnalystInitialisation initialisation)
         {
             channelId = id;
             var settings = initialisation?.qT9JVNwE5NN.h2RJVDOJYbT as ChannelSpecificSettings ?? ChannelSpecificSettings.GetDefaultSettings();

@@ -146,7 +146,7 @@ namespace MacroscopSdk
     /// (the time they reach it when the host gives none), one per ProcessingInterval, events go out
     /// through the host's handler.
     /// </summary>
-    public abstract class RealTimeFramesAnalysisPlugin : r4E2SfJjrYi8Q65DHhVe
+    public abstract class RealTimeFramesAnalysisPlugin : VideoAnalyst
     {
         public abstract TimeSpan ProcessingInterval { get; }
 
@@ -158,7 +158,7 @@ namespace MacroscopSdk
 
         protected void RaiseEvent(RawEvent rawEvent, bool isAlarm) => HcFJjN9jIkZ?.Invoke(rawEvent, isAlarm);
 
-        public override void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation) =>
+        public override void Initialise(Guid id, AnalystHost host, AnalystInitialisation initialisation) =>
             Initialize(id, new PluginServices(), new PluginSettings { Model = new PluginModel { Parameters = initialisation.qT9JVNwE5NN.h2RJVDOJYbT } });
 
         private DateTime _lastFrameTime = DateTime.MinValue;

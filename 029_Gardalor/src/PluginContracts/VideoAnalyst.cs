@@ -13,14 +13,14 @@ namespace PluginContracts
     /// initialises it with the channel's settings, feeds it the channel's frames with the frame
     /// processor's results, and takes the events it raises through HcFJjN9jIkZ.
     /// </summary>
-    public abstract class r4E2SfJjrYi8Q65DHhVe : IDisposable
+    public abstract class VideoAnalyst : IDisposable
     {
         /// <summary>
         /// Set by the host before the first frame; the analyst raises its events through it.
         /// </summary>
         public AnalystEventHandler HcFJjN9jIkZ;
 
-        public abstract void Initialise(Guid id, AnalystHost host, S1XxOKJV12VVLeRsrxc4 initialisation);
+        public abstract void Initialise(Guid id, AnalystHost host, AnalystInitialisation initialisation);
 
         public abstract void ProcessFrame(ImageFrame frame, FrameProcessor processor, AnalystOutput output);
 

@@ -6,7 +6,7 @@ namespace PluginContracts
     /// What an analyst is initialised with: the channel's stored analyst settings and the
     /// channel's perspective.
     /// </summary>
-    public class S1XxOKJV12VVLeRsrxc4
+    public class AnalystInitialisation
     {
         public AnalystStoredSettings qT9JVNwE5NN = new AnalystStoredSettings();
 
