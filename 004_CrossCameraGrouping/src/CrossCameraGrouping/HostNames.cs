@@ -11,7 +11,7 @@ namespace CrossCameraGrouping
 
         public static PluginNamedLog CreateLogger(this PluginLogFactory factory, string name) => factory.Nlg572n0Abe(name);
 
-        public static pLJ1LxJEG8k5pgjwL7cC GetConfiguration(this IPluginRegistrar host) => host.TwY54JEUoNd();
+        public static PluginSettingsStore GetConfiguration(this IPluginRegistrar host) => host.TwY54JEUoNd();
 
         // Registers an index type: serialized indexes of its FormatId are read back as this type.
         public static void NN754v69WZE(this IPluginRegistrar host, Type indexType) => Timing.MotionObjectIndexer.WUj0NMvqJe().Register(indexType);

@@ -11,7 +11,7 @@ using ArchiveAccess;
 using Timing;
 using CommonTools.DataQueue;
 using ILogger = PluginContracts.PluginNamedLog;
-using IConfiguration = PluginContracts.pLJ1LxJEG8k5pgjwL7cC;
+using IConfiguration = PluginContracts.PluginSettingsStore;
 
 namespace CrossCameraGrouping
 {

@@ -4,7 +4,7 @@ using PluginContracts;
 using IntegrationPluginBase = PluginContracts.IPluginDescriptor;
 using IPluginContext = PluginContracts.IPluginRegistrar;
 using IExternalSystem = PluginContracts.PluginNamedLog;
-using IObjectStore = PluginContracts.GOGZqwJEWhWetsNeh4u4;
+using IObjectStore = PluginContracts.TextSettingsReader;
 
 namespace FrameProviding
 {

@@ -7,18 +7,18 @@ namespace SmokeFirePlugins
     /// </summary>
     public static class PluginContext
     {
-        public static CdTh9gJB64knQveR4Kcs HostEnvironment;
+        public static PluginHostEnvironment HostEnvironment;
 
         private static PluginNamedLog _pluginStorage;
 
-        private static pLJ1LxJEG8k5pgjwL7cC _pluginSettings;
+        private static PluginSettingsStore _pluginSettings;
 
         public static PluginNamedLog GetPluginStorage()
         {
             return _pluginStorage;
         }
 
-        public static pLJ1LxJEG8k5pgjwL7cC GetPluginSettings()
+        public static PluginSettingsStore GetPluginSettings()
         {
             return _pluginSettings;
         }

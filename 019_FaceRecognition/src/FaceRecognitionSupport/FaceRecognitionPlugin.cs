@@ -80,14 +80,14 @@ namespace FaceRecognitionSupport
     }
 
     public static class PluginHostHolder {
-        private static pLJ1LxJEG8k5pgjwL7cC _host;
+        private static PluginSettingsStore _host;
 
-        public static pLJ1LxJEG8k5pgjwL7cC GetHost()
+        public static PluginSettingsStore GetHost()
         {
             return _host;
         }
 
-        private static void SetHost(pLJ1LxJEG8k5pgjwL7cC host)
+        private static void SetHost(PluginSettingsStore host)
         {
             _host = host;
         }

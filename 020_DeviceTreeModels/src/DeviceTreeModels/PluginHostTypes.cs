@@ -243,7 +243,7 @@ namespace DeviceTreeModels
             SettingsReader = host.nou57wafeK5();
         }
 
-        public GOGZqwJEWhWetsNeh4u4 SettingsReader { get; }
+        public TextSettingsReader SettingsReader { get; }
     }
 
     /// <summary>

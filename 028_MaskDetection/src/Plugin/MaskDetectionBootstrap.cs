@@ -7,9 +7,9 @@ namespace MaskDetection.Plugin
     /// </summary>
     public static class MaskDetectionBootstrap
     {
-        public static CdTh9gJB64knQveR4Kcs Host { get; private set; }
+        public static PluginHostEnvironment Host { get; private set; }
         public static PluginNamedLog EventTree { get; private set; }
-        public static pLJ1LxJEG8k5pgjwL7cC Configuration { get; private set; }
+        public static PluginSettingsStore Configuration { get; private set; }
 
         public static void ApplyPluginContext(IPluginRegistrar context)
         {

@@ -43,7 +43,7 @@ namespace HeatMapCaching
         /// <summary>
         /// The server's data folder (its own folder).
         /// </summary>
-        public static string sLV5grjvQ1l(this CdTh9gJB64knQveR4Kcs environment) => environment.BaseDirectory;
+        public static string sLV5grjvQ1l(this PluginHostEnvironment environment) => environment.BaseDirectory;
 
         public static void GardalorError(this PluginNamedLog log, Exception exception, string message) => log.f9y57Vlv7Ml(exception, message);
 

@@ -10,7 +10,7 @@ namespace HeatMapCaching
     {
         private static PluginNamedLog logger;
 
-        public static CdTh9gJB64knQveR4Kcs DataPaths;
+        public static PluginHostEnvironment DataPaths;
 
         private static IPluginRegistrar hostContext;
 

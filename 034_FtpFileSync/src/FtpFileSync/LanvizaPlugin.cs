@@ -6,7 +6,7 @@ using Gardalor.RealTimeFrameProviding;
 using Logger = PluginContracts.PluginNamedLog;
 using PluginBase = PluginContracts.IPluginDescriptor;
 using PluginContext = PluginContracts.IPluginRegistrar;
-using PluginHost = PluginContracts.GOGZqwJEWhWetsNeh4u4;
+using PluginHost = PluginContracts.TextSettingsReader;
 
 namespace FtpFileSync
 {

@@ -7,7 +7,7 @@ namespace PluginContracts
     /// </summary>
     internal static class SoftwarePathExtensions
     {
-        public static string GetSoftwarePath(this CdTh9gJB64knQveR4Kcs environment, string name)
+        public static string GetSoftwarePath(this PluginHostEnvironment environment, string name)
         {
             return Path.Combine(environment.BaseDirectory, name);
         }

@@ -11,7 +11,7 @@ public class IntegrationPlugin : IPluginDescriptor
 {
     private static PluginNamedLog _host;
 
-    private static GOGZqwJEWhWetsNeh4u4 _serializer;
+    private static TextSettingsReader _serializer;
 
     private readonly Guid _id = new Guid("552955FE-49D4-426E-AE0A-F56355CE58C3");
 
@@ -35,12 +35,12 @@ public class IntegrationPlugin : IPluginDescriptor
 
     public string Manufacturer => _manufacturer;
 
-    public static GOGZqwJEWhWetsNeh4u4 GetSerializer()
+    public static TextSettingsReader GetSerializer()
     {
         return _serializer;
     }
 
-    private static void SetSerializer(GOGZqwJEWhWetsNeh4u4 serializer)
+    private static void SetSerializer(TextSettingsReader serializer)
     {
         _serializer = serializer;
     }

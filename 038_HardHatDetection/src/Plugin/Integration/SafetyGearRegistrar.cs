@@ -9,11 +9,11 @@ namespace Plugin.Integration
     /// </summary>
     public static class SafetyGearRegistrar
     {
-        private static CdTh9gJB64knQveR4Kcs _resourceProvider;
+        private static PluginHostEnvironment _resourceProvider;
         private static string _softwarePaths;
         private static ILocalizationService _localizationManager;
 
-        public static CdTh9gJB64knQveR4Kcs GetHost()
+        public static PluginHostEnvironment GetHost()
         {
             return _resourceProvider;
         }

@@ -6,7 +6,7 @@ namespace PluginContracts
     /// <summary>
     /// The host's settings store for plug-ins (host.TwY54JEUoNd()): values by key.
     /// </summary>
-    public class pLJ1LxJEG8k5pgjwL7cC
+    public class PluginSettingsStore
     {
         public Dictionary<string, string> Values { get; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
     }

@@ -5,9 +5,9 @@ namespace PluginContracts
     /// <summary>
     /// The host's environment as a plug-in sees it (taken with host.CRy54xYyBKR()): the folder the server runs from.
     /// </summary>
-    public class CdTh9gJB64knQveR4Kcs
+    public class PluginHostEnvironment
     {
-        public CdTh9gJB64knQveR4Kcs(string baseDirectory)
+        public PluginHostEnvironment(string baseDirectory)
         {
             BaseDirectory = baseDirectory;
         }

@@ -7,7 +7,7 @@ namespace PluginContracts
     /// The host's reader of settings stored as text (host.nou57wafeK5()): integration plug-ins get their
     /// general and channel settings from it when the server hands them text instead of objects.
     /// </summary>
-    public class GOGZqwJEWhWetsNeh4u4
+    public class TextSettingsReader
     {
         /// <summary>
         /// Settings stored as XML text.
@@ -21,6 +21,6 @@ namespace PluginContracts
 
     public static class SettingsReaderExtensions
     {
-        public static GOGZqwJEWhWetsNeh4u4 nou57wafeK5(this IPluginRegistrar host) => new GOGZqwJEWhWetsNeh4u4();
+        public static TextSettingsReader nou57wafeK5(this IPluginRegistrar host) => new TextSettingsReader();
     }
 }
