@@ -76,7 +76,7 @@ namespace FaceDetection
         /// <param name="frame">Frame data.</param>
         /// <param name="coreFrame">Frame to process.</param>
         /// <returns>Rectangles that specify faces, or empty list if no faces were found.</returns>
-        private unsafe List<Rect> FindFaces(monXKLJj3rFPgg4MY7tI region, short* map, 
+        private unsafe List<Rect> FindFaces(ProcessorRegion region, short* map, 
             px1kqvJ4XvW0FDs9Ftef frame, q8jPRnJBGafIgttPjK4a coreFrame)
         {
             // Height of the scan is the smaller of GetHeight() and GetWidth(), minus one for

@@ -50,7 +50,7 @@ namespace CrowdCounterPlugins
         private static double MaxZoneHeadHeight(FrameProcessor processor, List<DetectZoneDef> zones)
         {
             double res = 1;
-            foreach (monXKLJj3rFPgg4MY7tI head in processor.a2cJ4nlLnYj)
+            foreach (ProcessorRegion head in processor.a2cJ4nlLnYj)
             {
                 foreach (DetectZoneDef zone in zones)
                 {
@@ -82,14 +82,14 @@ namespace CrowdCounterPlugins
             Rect zone = zoneRect;
             zone.Scale(processor.gPjJ4Laroin(), processor.dtPJ4cIDGBW());
 
-            foreach (monXKLJj3rFPgg4MY7tI head in processor.a2cJ4nlLnYj)
+            foreach (ProcessorRegion head in processor.a2cJ4nlLnYj)
             {
                 res += CountHead(head, zone, height, mapper);
             }
             return res;
         }
 
-        private static int CountHead(monXKLJj3rFPgg4MY7tI head, Rect zone, double height, PerspectiveMapper mapper)
+        private static int CountHead(ProcessorRegion head, Rect zone, double height, PerspectiveMapper mapper)
         {
             int headSize = head.xhCJjvjyLIY();
             double head2dSize = mapper.GetHeadArea(headSize, head.V2KJjxt5rja(), height);

@@ -190,7 +190,7 @@ namespace MacroscopActivityMonitoring
 
             // Each rectangle from this collection, in pixel coordinates, counts as motion if it
             // overlaps any masked pixel of the zone.
-            foreach (monXKLJj3rFPgg4MY7tI o in config.a2cJ4nlLnYj)
+            foreach (ProcessorRegion o in config.a2cJ4nlLnYj)
             {
                 Rect rect = o.GetCellBox();
                 xmin = (int)Math.Round(rect.Left);

@@ -592,7 +592,7 @@ namespace PluginContracts
         /// <summary>
         /// The region's box in grid cells.
         /// </summary>
-        public static System.Windows.Rect GetCellBox(this monXKLJj3rFPgg4MY7tI region) =>
+        public static System.Windows.Rect GetCellBox(this ProcessorRegion region) =>
             new System.Windows.Rect(region.hEkJjaVqDRt(), region.wRZJj9kQIR4(), region.XPWJjQeu46t() - region.hEkJjaVqDRt() + 1, region.V2KJjxt5rja() - region.wRZJj9kQIR4() + 1);
     }
 }

@@ -35,7 +35,7 @@ namespace Tests.FaceDetection
             for (var y = 3; y <= 10; y++)
                 for (var x = 6; x <= 13; x++)
                     mask[y, x] = 1;
-            return new FrameProcessor(20, 15, mask, new List<monXKLJj3rFPgg4MY7tI> { new monXKLJj3rFPgg4MY7tI(6, 3, 13, 10, 8, 64) });
+            return new FrameProcessor(20, 15, mask, new List<ProcessorRegion> { new ProcessorRegion(6, 3, 13, 10, 8, 64) });
         }
 
         [Fact]
@@ -87,7 +87,7 @@ namespace Tests.FaceDetection
             config.Common.ChannelsConfig.RootSecObject.channels.Add(channel);
             // The map region around the face, but no cell of it with motion: the simple detection searches
             // only where motion is, the default (basic) mode the whole region.
-            var still = new FrameProcessor(20, 15, new byte[15, 20], new List<monXKLJj3rFPgg4MY7tI> { new monXKLJj3rFPgg4MY7tI(6, 3, 13, 10, 8, 64) });
+            var still = new FrameProcessor(20, 15, new byte[15, 20], new List<ProcessorRegion> { new ProcessorRegion(6, 3, 13, 10, 8, 64) });
             int Faces(bool legacy)
             {
                 channel.IsLegacyFaceDetectorEnabled = legacy;

@@ -138,7 +138,7 @@ namespace Tests.Tampering
             {
                 for (int i = 0; i < frames; i++, feederTime = feederTime.AddMilliseconds(200), Thread.Sleep(5))
                     feeder.OnFrame(new ChannelAnalysisFrame(channel, feederTime, new PluginContracts.ImageFrame(W, H, W * 3, picture), null)
-                        { Processor = new PluginContracts.FrameProcessor(16, 12, new byte[12, 16], new List<PluginContracts.monXKLJj3rFPgg4MY7tI>()) });
+                        { Processor = new PluginContracts.FrameProcessor(16, 12, new byte[12, 16], new List<PluginContracts.ProcessorRegion>()) });
             }
             Serve(Scene(), 20);
 

@@ -42,7 +42,7 @@ namespace Tests.ActivityMonitorAnalyst
             for (var y = 0; y < 10 && from >= 0; y++)
                 for (var x = from; x <= to; x++)
                     mask[y, x] = 1;
-            return new FrameProcessor(20, 10, mask, new List<monXKLJj3rFPgg4MY7tI>());
+            return new FrameProcessor(20, 10, mask, new List<ProcessorRegion>());
         }
 
         [Fact]

@@ -57,7 +57,7 @@ namespace Tests.PeopleCountingServer
         /// <summary>
         /// One frame 100 ms after the last, with the marked people (boxes on a 10x10 grid).
         /// </summary>
-        private void Frame(VideoAnalyst module, params monXKLJj3rFPgg4MY7tI[] people)
+        private void Frame(VideoAnalyst module, params ProcessorRegion[] people)
         {
             _time = _time.AddMilliseconds(100);
             var picture = new AnalysisContext(40, 40, 120, new byte[120 * 40], _time);
@@ -73,7 +73,7 @@ namespace Tests.PeopleCountingServer
             for (var step = 0; step < 8; step++)
             {
                 var left = leftToRight ? step : 7 - step;
-                Frame(module, new monXKLJj3rFPgg4MY7tI(left, 3, left + 2, 5, 9, 9));
+                Frame(module, new ProcessorRegion(left, 3, left + 2, 5, 9, 9));
             }
             for (var i = 0; i < TrackerEngine.MaxMissedFrames; i++)
                 Frame(module);
@@ -127,7 +127,7 @@ namespace Tests.PeopleCountingServer
                         for (var x = Math.Max(x0, 0); x < Math.Min(x0 + 40, 160); x++)
                             data[y * 480 + 3 * x] = data[y * 480 + 3 * x + 1] = data[y * 480 + 3 * x + 2] = (byte)(150 + ((x - x0) * 7 + y * 13) % 100);
                     _time = _time.AddMilliseconds(66);
-                    module.ProcessFrame(new AnalysisContext(160, 120, 480, data, _time), new FrameProcessor(10, 10, new byte[10, 10], new List<monXKLJj3rFPgg4MY7tI>()), null);
+                    module.ProcessFrame(new AnalysisContext(160, 120, 480, data, _time), new FrameProcessor(10, 10, new byte[10, 10], new List<ProcessorRegion>()), null);
                 }
                 Assert.Equal(1, LastCounters().InCount);
                 Assert.Equal(leftToRight ? 0 : 1, LastCounters().OutCount);

@@ -60,7 +60,7 @@ namespace Tests.CrowdCounter
             for (int y = 0; y < 10; y++)
                 for (int x = 0; x < 10; x++)
                     mask[y, x] = 1;
-            var heads = new List<monXKLJj3rFPgg4MY7tI> { new monXKLJj3rFPgg4MY7tI(1, 1, 3, 3, 4, 4), new monXKLJj3rFPgg4MY7tI(1, 5, 3, 7, 4, 4), new monXKLJj3rFPgg4MY7tI(6, 5, 8, 7, 4, 4) };
+            var heads = new List<ProcessorRegion> { new ProcessorRegion(1, 1, 3, 3, 4, 4), new ProcessorRegion(1, 5, 3, 7, 4, 4), new ProcessorRegion(6, 5, 8, 7, 4, 4) };
             var pixels = Enumerable.Repeat((byte)200, 120 * 40).ToArray();
             foreach (var head in heads)
                 for (int y = 0; y < 40; y++)

@@ -180,7 +180,7 @@ namespace Tests.FireDetection
                             if (done(events))
                                 break;
                         feeder.OnFrame(new ChannelAnalysisFrame(channel, DateTime.UtcNow, new PluginContracts.ImageFrame(32, 32, 96, picture(i)), null)
-                            { Processor = new PluginContracts.FrameProcessor(4, 4, motion, new List<PluginContracts.monXKLJj3rFPgg4MY7tI>()) });
+                            { Processor = new PluginContracts.FrameProcessor(4, 4, motion, new List<PluginContracts.ProcessorRegion>()) });
                         System.Threading.Thread.Sleep(20);
                     }
                 }

@@ -55,7 +55,7 @@ namespace PluginContracts
     /// </summary>
     internal class px1kqvJ4XvW0FDs9Ftef : FrameProcessor
     {
-        public px1kqvJ4XvW0FDs9Ftef(int columns, int rows, byte[,] mask, List<monXKLJj3rFPgg4MY7tI> regions)
+        public px1kqvJ4XvW0FDs9Ftef(int columns, int rows, byte[,] mask, List<ProcessorRegion> regions)
             : base(columns, rows, mask, regions)
         {
         }
@@ -230,9 +230,9 @@ namespace GB0cfxmvKM8w2bW6njs2
     /// <summary>
     /// A frame region in grid cells, knowing the width (in cells) of the map it is on.
     /// </summary>
-    internal sealed class MapRegion : monXKLJj3rFPgg4MY7tI
+    internal sealed class MapRegion : ProcessorRegion
     {
-        public MapRegion(monXKLJj3rFPgg4MY7tI region, int mapWidth)
+        public MapRegion(ProcessorRegion region, int mapWidth)
             : base(region.hEkJjaVqDRt(), region.wRZJj9kQIR4(), region.XPWJjQeu46t(), region.V2KJjxt5rja(), region.xhCJjvjyLIY(), region.VCHJjeNiVtu())
         {
             MapWidth = mapWidth;
@@ -246,17 +246,17 @@ namespace GB0cfxmvKM8w2bW6njs2
         /// <summary>
         /// Width of the region in cells.
         /// </summary>
-        public static int GetWidth(this monXKLJj3rFPgg4MY7tI region) => region.XPWJjQeu46t() - region.hEkJjaVqDRt() + 1;
+        public static int GetWidth(this ProcessorRegion region) => region.XPWJjQeu46t() - region.hEkJjaVqDRt() + 1;
 
         /// <summary>
         /// Height of the region in cells.
         /// </summary>
-        public static int GetHeight(this monXKLJj3rFPgg4MY7tI region) => region.V2KJjxt5rja() - region.wRZJj9kQIR4() + 1;
+        public static int GetHeight(this ProcessorRegion region) => region.V2KJjxt5rja() - region.wRZJj9kQIR4() + 1;
 
         /// <summary>
         /// Cells in a row of the map the region is on.
         /// </summary>
-        public static int GetMapWidth(this monXKLJj3rFPgg4MY7tI region) => (region as MapRegion)?.MapWidth ?? region.XPWJjQeu46t() + 1;
+        public static int GetMapWidth(this ProcessorRegion region) => (region as MapRegion)?.MapWidth ?? region.XPWJjQeu46t() + 1;
     }
 
     // The cascade classifier (066 CascadeClassifier) under the names the engine calls: initialised

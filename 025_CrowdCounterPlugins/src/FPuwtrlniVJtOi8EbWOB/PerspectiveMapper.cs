@@ -80,7 +80,7 @@ namespace FPuwtrlniVJtOi8EbWOB
         /// <summary>
         /// A found region's box as a rectangle, in grid cells.
         /// </summary>
-        public static System.Windows.Rect ToRect(monXKLJj3rFPgg4MY7tI region)
+        public static System.Windows.Rect ToRect(ProcessorRegion region)
         {
             return new System.Windows.Rect(region.hEkJjaVqDRt(), region.wRZJj9kQIR4(), region.XPWJjQeu46t() - region.hEkJjaVqDRt(), region.V2KJjxt5rja() - region.wRZJj9kQIR4());
         }

@@ -12,7 +12,7 @@ namespace PluginContracts
         private readonly int _columns;
         private readonly int _rows;
 
-        public FrameProcessor(int columns, int rows, byte[,] mask, List<monXKLJj3rFPgg4MY7tI> regions)
+        public FrameProcessor(int columns, int rows, byte[,] mask, List<ProcessorRegion> regions)
         {
             _columns = columns;
             _rows = rows;
@@ -22,7 +22,7 @@ namespace PluginContracts
 
         public readonly byte[,] HUeJ4D5h4lQ;
 
-        public readonly List<monXKLJj3rFPgg4MY7tI> a2cJ4nlLnYj;
+        public readonly List<ProcessorRegion> a2cJ4nlLnYj;
 
         public int gPjJ4Laroin() => _columns;
 

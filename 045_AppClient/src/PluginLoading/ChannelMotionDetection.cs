@@ -119,7 +119,7 @@ namespace App.Client.PluginLoading
         {
             int columns = (width + CellSize - 1) / CellSize, rows = (height + CellSize - 1) / CellSize;
             var mask = new byte[rows, columns];
-            var regions = new List<monXKLJj3rFPgg4MY7tI>();
+            var regions = new List<ProcessorRegion>();
             if (result != null)
             {
                 for (int y = 0; y < result.Labels.GetLength(0); y++)
@@ -129,7 +129,7 @@ namespace App.Client.PluginLoading
                 foreach (var r in result.a2cJ4nlLnYj)
                 {
                     int left = r.hEkJjaVqDRt() / CellSize, top = r.wRZJj9kQIR4() / CellSize, right = r.XPWJjQeu46t() / CellSize, bottom = r.V2KJjxt5rja() / CellSize;
-                    regions.Add(new monXKLJj3rFPgg4MY7tI(left, top, right, bottom, (right - left + 1) * (bottom - top + 1), r.VCHJjeNiVtu()));
+                    regions.Add(new ProcessorRegion(left, top, right, bottom, (right - left + 1) * (bottom - top + 1), r.VCHJjeNiVtu()));
                 }
             }
             return new FrameProcessor(columns, rows, mask, regions);

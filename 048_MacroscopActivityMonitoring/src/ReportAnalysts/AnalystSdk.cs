@@ -90,7 +90,7 @@ namespace ReportAnalysts
         /// <summary>
         /// The region's box in the change map's cells.
         /// </summary>
-        public static Rect GetCellBox(this monXKLJj3rFPgg4MY7tI region) =>
+        public static Rect GetCellBox(this ProcessorRegion region) =>
             new Rect(region.hEkJjaVqDRt(), region.wRZJj9kQIR4(), region.XPWJjQeu46t() - region.hEkJjaVqDRt() + 1, region.V2KJjxt5rja() - region.wRZJj9kQIR4() + 1);
     }
 }

@@ -289,8 +289,8 @@ namespace HeatMaps.Logic
     /// </summary>
     public class MotionFrame : FrameProcessor
     {
-        public MotionFrame(short[,] motionObjectMap, List<monXKLJj3rFPgg4MY7tI> regions)
-            : base(motionObjectMap.GetLength(1), motionObjectMap.GetLength(0), ToMask(motionObjectMap), regions ?? new List<monXKLJj3rFPgg4MY7tI>())
+        public MotionFrame(short[,] motionObjectMap, List<ProcessorRegion> regions)
+            : base(motionObjectMap.GetLength(1), motionObjectMap.GetLength(0), ToMask(motionObjectMap), regions ?? new List<ProcessorRegion>())
         {
             MotionObjectMap = motionObjectMap;
         }

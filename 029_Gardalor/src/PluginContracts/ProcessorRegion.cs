@@ -4,11 +4,11 @@ namespace PluginContracts
     /// A region the frame processor found, in grid cells: its box (left, top, right, bottom),
     /// its size and its area (the cells it covers).
     /// </summary>
-    public class monXKLJj3rFPgg4MY7tI
+    public class ProcessorRegion
     {
         private readonly int _left, _top, _right, _bottom, _size, _area;
 
-        public monXKLJj3rFPgg4MY7tI(int left, int top, int right, int bottom, int size, int area)
+        public ProcessorRegion(int left, int top, int right, int bottom, int size, int area)
         {
             _left = left;
             _top = top;
