@@ -28,7 +28,7 @@ namespace FaceStorage
             var server = new FaceResourceResolver(new FacesModuleService(connect), networkSettings);
             context.RegisterService(server);
             // The recognition module the server runs on channels (nothing registered it).
-            context.StN54qb1Yxn(typeof(FaceRecognitionModule));
+            context.RegisterAnalystType(typeof(FaceRecognitionModule));
         }
     }
 }

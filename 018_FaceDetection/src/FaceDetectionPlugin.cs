@@ -419,6 +419,6 @@ namespace FaceDetection
         /// Invokes at plugin loading.
         /// </summary>
         /// <param name="host">Provides interface to register required Components.</param>
-        public void Initialize(IPluginRegistrar host) => host.StN54qb1Yxn(typeof(FaceDetectionChannel));
+        public void Initialize(IPluginRegistrar host) => host.RegisterAnalystType(typeof(FaceDetectionChannel));
     }
 }

@@ -563,7 +563,7 @@ namespace MotionDetection
         public string Manufacturer => "Example Imaging Ltd";
         public void Initialize(IPluginRegistrar host)
         {
-            host.Efr54W4fb9I(typeof(MotionDetectionFilter));
+            host.RegisterVideoFilterType(typeof(MotionDetectionFilter));
         }
 
     }

@@ -25,7 +25,7 @@ namespace CrowdCounterPlugins {
     /// </summary>
     public void Initialize(IPluginRegistrar frameworkContext) {
       x4EDJKZEnDsk6MU2wyLF.PluginHostRegistry.SetHost(frameworkContext);
-      frameworkContext.StN54qb1Yxn(typeof(CrowdCounterPlugin));
+      frameworkContext.RegisterAnalystType(typeof(CrowdCounterPlugin));
     }
   }
 }

@@ -27,7 +27,7 @@ namespace EventBridge
 
         public void Initialize(IPluginRegistrar registry)
         {
-            registry.c5954m0prJ4(typeof(BiostarEventProcessor));
+            registry.RegisterEventProcessorType(typeof(BiostarEventProcessor));
         }
     }
 }

@@ -31,7 +31,7 @@ namespace InteractiveSearchHost
         public void Initialize(IPluginRegistrar data)
         {
             // Registers the channel type; the host creates and runs it.
-            data.StN54qb1Yxn(typeof(InteractiveSearchChannel));
+            data.RegisterAnalystType(typeof(InteractiveSearchChannel));
         }
     }
 }

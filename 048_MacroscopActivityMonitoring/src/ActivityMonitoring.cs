@@ -23,7 +23,7 @@ namespace MacroscopActivityMonitoring
         
         public void Initialize(IPluginRegistrar panelsService)
         {
-            panelsService.StN54qb1Yxn(typeof(ActivityMonitor));
+            panelsService.RegisterAnalystType(typeof(ActivityMonitor));
         }
     }
 

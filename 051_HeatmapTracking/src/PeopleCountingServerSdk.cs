@@ -328,7 +328,7 @@ namespace HeatmapTracking
             public void RegisterOn(PluginHost host)
             {
                 foreach (var type in _eventTypes)
-                    host.HYv54fBohts(type);
+                    host.RegisterEventType(type);
             }
         }
     }

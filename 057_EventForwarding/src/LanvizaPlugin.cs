@@ -42,7 +42,7 @@ namespace EventForwarding
 
 		public void Initialize(IPluginRegistrar host)
 		{
-			host.c5954m0prJ4(typeof(LanvizaEventProcessor));
+			host.RegisterEventProcessorType(typeof(LanvizaEventProcessor));
 		}
 
 		#endregion

@@ -24,7 +24,7 @@ namespace FireDetection
 
         public string Manufacturer => "Example Vision Systems";
 
-        public void Initialize(IPluginRegistrar host) => host.StN54qb1Yxn(typeof(FireDetectorAnalyst));
+        public void Initialize(IPluginRegistrar host) => host.RegisterAnalystType(typeof(FireDetectorAnalyst));
     }
 
     /// <summary>

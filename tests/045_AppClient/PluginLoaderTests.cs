@@ -55,7 +55,7 @@ namespace Tests.PluginLoading
             Assert.Throws<InvalidOperationException>(() => registry.Add(new Failing()));
             Assert.DoesNotContain(new Guid("5A1D3C1E-0000-4000-8000-000000000001"), registry.Plugins.Keys);
             Assert.DoesNotContain(typeof(string), registry.EventTypes);
-            Assert.Throws<InvalidOperationException>(() => registry.HYv54fBohts(typeof(string)));
+            Assert.Throws<InvalidOperationException>(() => registry.RegisterEventType(typeof(string)));
             Assert.Equal(4, registry.Plugins.Count);
         }
     }

@@ -19,7 +19,7 @@ namespace CrossCameraGrouping
         public void Initialize(PluginContracts.IPluginRegistrar context)
         {
             InteractiveSearchLogging.Initialize(context);
-            context.HYv54fBohts(typeof(MotionObjectEvent));
+            context.RegisterEventType(typeof(MotionObjectEvent));
         }
     }
 

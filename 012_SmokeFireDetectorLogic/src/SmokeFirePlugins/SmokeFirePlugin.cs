@@ -21,11 +21,11 @@ namespace SmokeFirePlugins
             PluginContext.InitializeContext(context);
 
             // The event types the detector raises.
-            context.HYv54fBohts(typeof(SmokeFireDetectorLogic.SmokeAlarmEvent));
-            context.HYv54fBohts(typeof(SmokeFireDetectorLogic.SmokeFireVisualisationEvent));
-            context.HYv54fBohts(typeof(SmokeFireDetectorLogic.FireAlarmEvent));
-            context.HYv54fBohts(typeof(SmokeFireDetectorLogic.FireDebugEvent));
-            context.HYv54fBohts(typeof(SmokeFireDetectorLogic.ModuleNotInstalledEvent));
+            context.RegisterEventType(typeof(SmokeFireDetectorLogic.SmokeAlarmEvent));
+            context.RegisterEventType(typeof(SmokeFireDetectorLogic.SmokeFireVisualisationEvent));
+            context.RegisterEventType(typeof(SmokeFireDetectorLogic.FireAlarmEvent));
+            context.RegisterEventType(typeof(SmokeFireDetectorLogic.FireDebugEvent));
+            context.RegisterEventType(typeof(SmokeFireDetectorLogic.ModuleNotInstalledEvent));
         }
     }
 }

@@ -66,16 +66,16 @@ namespace FaceRecognitionSupport
             LogBridge.SetLogger(loggers.Nlg572n0Abe("FaceDbReplication"));
             
             PluginHostHolder.RegisterHost(context);
-            context.HYv54fBohts(typeof(FaceDetectedNotifyEvent));
-            context.HYv54fBohts(typeof(NnEngineNotInitializedEvent));
-            context.HYv54fBohts(typeof(FdbLoadErrorEvent));
-            context.HYv54fBohts(typeof(FdbLoadErrorFixedEvent));
-            context.HYv54fBohts(typeof(CacheLoadedEvent));
-            context.HYv54fBohts(typeof(FaceHighTemperatureAlarm));
+            context.RegisterEventType(typeof(FaceDetectedNotifyEvent));
+            context.RegisterEventType(typeof(NnEngineNotInitializedEvent));
+            context.RegisterEventType(typeof(FdbLoadErrorEvent));
+            context.RegisterEventType(typeof(FdbLoadErrorFixedEvent));
+            context.RegisterEventType(typeof(CacheLoadedEvent));
+            context.RegisterEventType(typeof(FaceHighTemperatureAlarm));
             
             var faceDetectedHandler = new FaceRecognition.Common.Internal.FaceDetectedNotifyEventDtoConverter();
-            context.rQv54QUi2j6(typeof(FaceDetectedNotifyEvent), faceDetectedHandler);
-            context.HYv54fBohts(typeof(FaceRectsUpdatedEvent));
+            context.RegisterEventConverter(typeof(FaceDetectedNotifyEvent), faceDetectedHandler);
+            context.RegisterEventType(typeof(FaceRectsUpdatedEvent));
         }
     }
 

@@ -218,7 +218,7 @@ namespace DeviceTreeModels
 
         public HostServices HostServices { get; }
 
-        public void RegisterEvent(Type eventType) => _host.HYv54fBohts(eventType);
+        public void RegisterEvent(Type eventType) => _host.RegisterEventType(eventType);
     }
 
     public class PluginLoggerFactory

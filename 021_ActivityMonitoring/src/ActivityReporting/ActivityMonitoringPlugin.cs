@@ -22,10 +22,10 @@ namespace ActivityReporting
 		/// </summary>
 		public void Initialize(PluginContracts.IPluginRegistrar registrar)
 		{
-			registrar.HYv54fBohts(typeof(ActivityMonitoringActiveEvent));
-			registrar.HYv54fBohts(typeof(ActivityMonitoringInactiveEvent));
-			registrar.HYv54fBohts(typeof(ActivityMonitoringVisualisatorEvent));
-			registrar.HYv54fBohts(typeof(ActivityMonitoringReportEvent));
+			registrar.RegisterEventType(typeof(ActivityMonitoringActiveEvent));
+			registrar.RegisterEventType(typeof(ActivityMonitoringInactiveEvent));
+			registrar.RegisterEventType(typeof(ActivityMonitoringVisualisatorEvent));
+			registrar.RegisterEventType(typeof(ActivityMonitoringReportEvent));
 		}
 	}
 }

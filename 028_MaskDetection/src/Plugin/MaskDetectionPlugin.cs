@@ -21,13 +21,13 @@ namespace MaskDetection.Plugin
 
             // Each event class must be passed here. A new event type left off this list is not
             // known to the host.
-            context.HYv54fBohts(typeof(MaskDetection.Common.MaskDetectionVisualizationEvent));
-            context.HYv54fBohts(typeof(MaskDetection.Common.MaskDetectionAlertEvent));
+            context.RegisterEventType(typeof(MaskDetection.Common.MaskDetectionVisualizationEvent));
+            context.RegisterEventType(typeof(MaskDetection.Common.MaskDetectionAlertEvent));
 
-            context.HYv54fBohts(typeof(MaskDetection.Common.ModuleNotInstalled));
-            context.HYv54fBohts(typeof(MaskDetection.Common.Events.NnEngineNotInitializedEvent));
-            context.HYv54fBohts(typeof(MaskDetection.Common.MaskDetectionDebugTrajEvent));
-            context.HYv54fBohts(typeof(MaskDetection.Common.Events.FpsEvent));
+            context.RegisterEventType(typeof(MaskDetection.Common.ModuleNotInstalled));
+            context.RegisterEventType(typeof(MaskDetection.Common.Events.NnEngineNotInitializedEvent));
+            context.RegisterEventType(typeof(MaskDetection.Common.MaskDetectionDebugTrajEvent));
+            context.RegisterEventType(typeof(MaskDetection.Common.Events.FpsEvent));
         }
     }
 }

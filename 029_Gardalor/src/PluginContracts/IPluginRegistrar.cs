@@ -13,29 +13,29 @@ namespace PluginContracts
         /// <summary>
         /// Registers an event type (a RawEvent subclass) the plug-in raises.
         /// </summary>
-        void HYv54fBohts(Type eventType);
+        void RegisterEventType(Type eventType);
 
         /// <summary>
         /// Registers an analyst type; the server creates one per channel whose settings name it
         /// and feeds it that channel's frames.
         /// </summary>
-        void StN54qb1Yxn(Type analystType);
+        void RegisterAnalystType(Type analystType);
 
         /// <summary>
         /// Registers the converter that turns events of a type into the DTOs clients and the
         /// HTTP API receive.
         /// </summary>
-        void rQv54QUi2j6(Type eventType, IEventConverter converter);
+        void RegisterEventConverter(Type eventType, IEventConverter converter);
 
         /// <summary>
         /// Registers a video filter type (a detector the server runs on a channel's frames).
         /// </summary>
-        void Efr54W4fb9I(Type videoFilterType);
+        void RegisterVideoFilterType(Type videoFilterType);
 
         /// <summary>
         /// Registers an event processor type.
         /// </summary>
-        void c5954m0prJ4(Type eventProcessorType);
+        void RegisterEventProcessorType(Type eventProcessorType);
 
         /// <summary>
         /// Registers a server function type; the server creates one per object and passes it commands.

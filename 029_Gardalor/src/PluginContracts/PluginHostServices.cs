@@ -70,7 +70,7 @@ namespace PluginContracts
                 }
             }
 
-            public void RegisterEventType(Type eventType) => Host.HYv54fBohts(eventType);
+            public void RegisterEventType(Type eventType) => Host.RegisterEventType(eventType);
         }
 
         private sealed class Storage : IPluginStorage

@@ -9,7 +9,7 @@ namespace PluginContracts
     public delegate void AnalystEventHandler(RawEvent rawEvent, bool isAlarm = false);
 
     /// <summary>
-    /// A video analyst (registered with host.StN54qb1Yxn): the server creates one per channel,
+    /// A video analyst (registered with host.RegisterAnalystType): the server creates one per channel,
     /// initialises it with the channel's settings, feeds it the channel's frames with the frame
     /// processor's results, and takes the events it raises through HcFJjN9jIkZ.
     /// </summary>

@@ -42,8 +42,8 @@ namespace HeatMapCaching
 		{
 			ReportContext.Initialize(context);
 
-            context.HYv54fBohts(typeof(HeatMaps.Common.HeatMapDbDumpEvent));
-            context.HYv54fBohts(typeof(HeatMaps.Common.HeatMapBackgroundEvent));
+            context.RegisterEventType(typeof(HeatMaps.Common.HeatMapDbDumpEvent));
+            context.RegisterEventType(typeof(HeatMaps.Common.HeatMapBackgroundEvent));
 		}
 	}
 }

@@ -52,7 +52,7 @@ namespace FtpFileSync
         public void Initialize(PluginContext context)
         {
             _logger = context.Wlx54dQPvha().Nlg572n0Abe("Lanviza");
-            context.HYv54fBohts(typeof(LanvizaRawEvent));
+            context.RegisterEventType(typeof(LanvizaRawEvent));
             // Stored last, after the logger and the event type are set, so GetHost returns null
             // until Initialize has run this far.
             SetHost(context.nou57wafeK5());

@@ -48,7 +48,7 @@ public class IntegrationPlugin : IPluginDescriptor
     public void Initialize(IPluginRegistrar context)
     {
         SetHost(context.Wlx54dQPvha().Nlg572n0Abe("ZKBioSecurity"));
-        context.HYv54fBohts(typeof(ZkBioSecurityRawEvent));
+        context.RegisterEventType(typeof(ZkBioSecurityRawEvent));
         SetSerializer(context.nou57wafeK5());
     }
 }

@@ -43,15 +43,15 @@ namespace PeopleCountingPlugin
         public void Initialize(IPluginRegistrar context)
         {
             PluginLogger.SetupLogging(context);
-            context.HYv54fBohts(typeof(PcSelectionResultEvent));
-            context.HYv54fBohts(typeof(PeopleCountingEvent));
-            context.HYv54fBohts(typeof(CountersUpdatedEvent));
-            context.HYv54fBohts(typeof(PeopleCountingCriticalFpsEvent));
-            context.HYv54fBohts(typeof(PeopleCountingZoneAlertEvent));
-            context.HYv54fBohts(typeof(PeopleCountingZoneAlertPassedEvent));
-            context.HYv54fBohts(typeof(ZoneCountUpdatedEvent));
+            context.RegisterEventType(typeof(PcSelectionResultEvent));
+            context.RegisterEventType(typeof(PeopleCountingEvent));
+            context.RegisterEventType(typeof(CountersUpdatedEvent));
+            context.RegisterEventType(typeof(PeopleCountingCriticalFpsEvent));
+            context.RegisterEventType(typeof(PeopleCountingZoneAlertEvent));
+            context.RegisterEventType(typeof(PeopleCountingZoneAlertPassedEvent));
+            context.RegisterEventType(typeof(ZoneCountUpdatedEvent));
             CountersUpdatedEventConverter mapper = new CountersUpdatedEventConverter();
-            context.rQv54QUi2j6(typeof(CountersUpdatedEvent), mapper);
+            context.RegisterEventConverter(typeof(CountersUpdatedEvent), mapper);
         }
     }
 }

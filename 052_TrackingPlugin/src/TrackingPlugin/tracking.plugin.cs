@@ -24,7 +24,7 @@ namespace TrackingPlugin
     public void Initialize(PluginContracts.IPluginRegistrar api)
     {
       Tracking.Server.Host.TrackingModuleHost.Initialize(api);
-      api.StN54qb1Yxn(typeof(TrackerPlugin));
+      api.RegisterAnalystType(typeof(TrackerPlugin));
     }
   }
 

@@ -24,7 +24,7 @@ namespace HeatMapPlugin
         public void Initialize(PluginContracts.IPluginRegistrar plugin)
         {           
             // The host receives the type and creates the plugin's worker itself.
-            plugin.StN54qb1Yxn(typeof(HeatMapWorker));
+            plugin.RegisterAnalystType(typeof(HeatMapWorker));
         }
     }
 }

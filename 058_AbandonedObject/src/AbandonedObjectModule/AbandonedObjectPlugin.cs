@@ -15,9 +15,9 @@ namespace AbandonedObjectModule
 
 		public void Initialize(IPluginRegistrar SDKVersion)
 		{
-			SDKVersion.HYv54fBohts(typeof (AbandonedObject.Common.AbandonedObjectWarningEvent));
-			SDKVersion.HYv54fBohts(typeof (AbandonedObject.Common.AbandonedObjectAlertEvent));
-			SDKVersion.HYv54fBohts(typeof (AbandonedObject.Common.AbandonedObjectDeleteEvent));
+			SDKVersion.RegisterEventType(typeof (AbandonedObject.Common.AbandonedObjectWarningEvent));
+			SDKVersion.RegisterEventType(typeof (AbandonedObject.Common.AbandonedObjectAlertEvent));
+			SDKVersion.RegisterEventType(typeof (AbandonedObject.Common.AbandonedObjectDeleteEvent));
 		}
 	}
 }

@@ -29,7 +29,7 @@ internal class QueueApiPlugin : IPluginDescriptor
 		QueueRouteHandler endpointProvider = new QueueRouteHandler(placebo.GetServerContext());
 		placebo.RegisterRequestHandler(endpointProvider);
 		QueueCounterAnalyst.Context = placebo.GetServerContext();
-		placebo.StN54qb1Yxn(typeof(QueueCounterAnalyst));
+		placebo.RegisterAnalystType(typeof(QueueCounterAnalyst));
 	}
 }
 }

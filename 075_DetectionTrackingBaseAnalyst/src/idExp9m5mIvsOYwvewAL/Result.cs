@@ -266,7 +266,7 @@ namespace idExp9m5mIvsOYwvewAL
 			LoggingSetup.Configure(host);
 			// Initialize both sets up logging and registers a different analyst type with the
 			// host.
-			host.StN54qb1Yxn(typeof(DetectionTrackingAnalyst2));
+			host.RegisterAnalystType(typeof(DetectionTrackingAnalyst2));
 		}
 	}
 

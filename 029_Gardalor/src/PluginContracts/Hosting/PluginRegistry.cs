@@ -67,12 +67,12 @@ namespace Gardalor.PluginHosting
             return types.FirstOrDefault(t => t.IsDefined(typeof(GuidAttribute), false) && t.GUID == id);
         }
 
-        public void HYv54fBohts(Type eventType)
+        public void RegisterEventType(Type eventType)
         {
             Current.EventTypes.Add(eventType);
         }
 
-        public void StN54qb1Yxn(Type analystType)
+        public void RegisterAnalystType(Type analystType)
         {
             Current.AnalystTypes.Add(analystType);
         }
@@ -85,17 +85,17 @@ namespace Gardalor.PluginHosting
             return _plugins.Values.Select(p => p.EventConverters.TryGetValue(eventType, out var c) ? c : null).FirstOrDefault(c => c != null);
         }
 
-        public void rQv54QUi2j6(Type eventType, IEventConverter converter)
+        public void RegisterEventConverter(Type eventType, IEventConverter converter)
         {
             Current.EventConverters[eventType] = converter;
         }
 
-        public void Efr54W4fb9I(Type videoFilterType)
+        public void RegisterVideoFilterType(Type videoFilterType)
         {
             Current.VideoFilterTypes.Add(videoFilterType);
         }
 
-        public void c5954m0prJ4(Type eventProcessorType)
+        public void RegisterEventProcessorType(Type eventProcessorType)
         {
             Current.EventProcessorTypes.Add(eventProcessorType);
         }
