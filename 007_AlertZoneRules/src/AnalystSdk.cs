@@ -253,7 +253,7 @@ namespace AlertZoneRules
             _log = log;
         }
 
-        public static void Initialize(IPluginRegistrar host) => _current = new AppLogger(host.Wlx54dQPvha().Nlg572n0Abe("HardHatDetection"));
+        public static void Initialize(IPluginRegistrar host) => _current = new AppLogger(host.GetLogFactory().GetLog("HardHatDetection"));
 
         public static AppLogger GetCurrent() => _current;
 

@@ -151,7 +151,7 @@ namespace PluginContracts
         /// <summary>
         /// Opens the plug-in's named log (the server writes it under that name).
         /// </summary>
-        public static PluginNamedLog X7l57RWvYAF(this PluginLogFactory factory, string name) => factory.Nlg572n0Abe(name);
+        public static PluginNamedLog X7l57RWvYAF(this PluginLogFactory factory, string name) => factory.GetLog(name);
     }
 }
 

@@ -44,7 +44,7 @@ namespace PluginHost
 
     internal static class HostLogs
     {
-        public static ILogger GetLogger(this PluginLogFactory logs, string name) => new HostLogger(logs.Nlg572n0Abe(name));
+        public static ILogger GetLogger(this PluginLogFactory logs, string name) => new HostLogger(logs.GetLog(name));
     }
 
     /// <summary>

@@ -46,7 +46,7 @@ namespace PluginHost
         {
             // Must run before any processor is created, because ChannelEventPlugin logs through
             // this static logger.
-            Logger = arg.Wlx54dQPvha().GetLogger("DorraTro");
+            Logger = arg.GetLogFactory().GetLogger("DorraTro");
             arg.RegisterType(typeof(ChannelEventPlugin));
         }
 

@@ -7,11 +7,11 @@ namespace CrossCameraGrouping
 {
     internal static class InteractiveSearchHostNames
     {
-        public static PluginLogFactory GetLoggerFactory(this IPluginRegistrar host) => host.Wlx54dQPvha();
+        public static PluginLogFactory GetLoggerFactory(this IPluginRegistrar host) => host.GetLogFactory();
 
-        public static PluginNamedLog CreateLogger(this PluginLogFactory factory, string name) => factory.Nlg572n0Abe(name);
+        public static PluginNamedLog CreateLogger(this PluginLogFactory factory, string name) => factory.GetLog(name);
 
-        public static PluginSettingsStore GetConfiguration(this IPluginRegistrar host) => host.TwY54JEUoNd();
+        public static PluginSettingsStore GetConfiguration(this IPluginRegistrar host) => host.GetSettingsStore();
 
         // Registers an index type: serialized indexes of its FormatId are read back as this type.
         public static void NN754v69WZE(this IPluginRegistrar host, Type indexType) => Timing.MotionObjectIndexer.WUj0NMvqJe().Register(indexType);

@@ -45,8 +45,8 @@ namespace FrameProviding
         public void Initialize(IPluginContext context)
         {
             // The external system is looked up under the same name that the Name property reports.
-            SetExternalSystem(context.Wlx54dQPvha().Nlg572n0Abe("ExternalSystems.Common"));
-            SetObjectStore(context.nou57wafeK5());
+            SetExternalSystem(context.GetLogFactory().GetLog("ExternalSystems.Common"));
+            SetObjectStore(context.GetTextSettingsReader());
         }
     }
 }

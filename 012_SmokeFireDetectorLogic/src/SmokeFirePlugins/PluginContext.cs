@@ -25,10 +25,10 @@ namespace SmokeFirePlugins
 
         public static void InitializeContext(IPluginRegistrar context)
         {
-            HostEnvironment = context.CRy54xYyBKR();
+            HostEnvironment = context.GetEnvironment();
             // Storage is taken under the SmokeFireDetector name.
-            _pluginStorage = context.Wlx54dQPvha().Nlg572n0Abe("SmokeFireDetector");
-            _pluginSettings = context.TwY54JEUoNd();
+            _pluginStorage = context.GetLogFactory().GetLog("SmokeFireDetector");
+            _pluginSettings = context.GetSettingsStore();
         }
     }
 }

@@ -59,11 +59,11 @@ namespace FaceRecognitionSupport
         
         public void Initialize(IPluginRegistrar context)
         {
-            var loggers = context.Wlx54dQPvha();
+            var loggers = context.GetLogFactory();
             loggers.X7l57RWvYAF("FaceRecognition");
-            LogBridge.Logger = loggers.Nlg572n0Abe("FaceRecognition");
+            LogBridge.Logger = loggers.GetLog("FaceRecognition");
             loggers.X7l57RWvYAF("FaceDbReplication");
-            LogBridge.SetLogger(loggers.Nlg572n0Abe("FaceDbReplication"));
+            LogBridge.SetLogger(loggers.GetLog("FaceDbReplication"));
             
             PluginHostHolder.RegisterHost(context);
             context.RegisterEventType(typeof(FaceDetectedNotifyEvent));
@@ -94,7 +94,7 @@ namespace FaceRecognitionSupport
 
         public static void RegisterHost(IPluginRegistrar context)
         {
-            SetHost(context.TwY54JEUoNd());
+            SetHost(context.GetSettingsStore());
         }
     }
 

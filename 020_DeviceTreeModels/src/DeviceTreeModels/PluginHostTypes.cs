@@ -210,7 +210,7 @@ namespace DeviceTreeModels
         public PluginContext(IPluginRegistrar host)
         {
             _host = host;
-            LoggerFactory = new PluginLoggerFactory(host.Wlx54dQPvha());
+            LoggerFactory = new PluginLoggerFactory(host.GetLogFactory());
             HostServices = new HostServices(host);
         }
 
@@ -230,7 +230,7 @@ namespace DeviceTreeModels
             _logs = logs;
         }
 
-        public IPluginLogger Create(string name) => new HostPluginLogger(_logs.Nlg572n0Abe(name));
+        public IPluginLogger Create(string name) => new HostPluginLogger(_logs.GetLog(name));
     }
 
     /// <summary>
@@ -240,7 +240,7 @@ namespace DeviceTreeModels
     {
         public HostServices(IPluginRegistrar host)
         {
-            SettingsReader = host.nou57wafeK5();
+            SettingsReader = host.GetTextSettingsReader();
         }
 
         public TextSettingsReader SettingsReader { get; }

@@ -14,7 +14,7 @@ namespace x4EDJKZEnDsk6MU2wyLF
         public static void SetHost(IPluginRegistrar value)
         {
             host = value;
-            log = value == null ? null : new PluginLog(value.Wlx54dQPvha().Nlg572n0Abe("CrowdCounter").Name);
+            log = value == null ? null : new PluginLog(value.GetLogFactory().GetLog("CrowdCounter").Name);
         }
 
         public static IPluginRegistrar GetHost()

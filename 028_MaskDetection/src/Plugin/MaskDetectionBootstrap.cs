@@ -13,10 +13,10 @@ namespace MaskDetection.Plugin
 
         public static void ApplyPluginContext(IPluginRegistrar context)
         {
-            Host = context.CRy54xYyBKR();
+            Host = context.GetEnvironment();
             // Child node named "MaskDetection" in the event tree the host provides.
-            EventTree = context.Wlx54dQPvha().Nlg572n0Abe("MaskDetection");
-            Configuration = context.TwY54JEUoNd();
+            EventTree = context.GetLogFactory().GetLog("MaskDetection");
+            Configuration = context.GetSettingsStore();
         }
     }
 }

@@ -3,7 +3,7 @@ using System;
 namespace PluginContracts
 {
     /// <summary>
-    /// The host's environment as a plug-in sees it (taken with host.CRy54xYyBKR()): the folder the server runs from.
+    /// The host's environment as a plug-in sees it (taken with host.GetEnvironment()): the folder the server runs from.
     /// </summary>
     public class PluginHostEnvironment
     {

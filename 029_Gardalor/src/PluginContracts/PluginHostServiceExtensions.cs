@@ -17,10 +17,10 @@ namespace PluginContracts
 
         private static readonly ConditionalWeakTable<IPluginRegistrar, Services> All = new ConditionalWeakTable<IPluginRegistrar, Services>();
 
-        public static PluginHostEnvironment CRy54xYyBKR(this IPluginRegistrar host) => All.GetValue(host, h => new Services()).Environment;
+        public static PluginHostEnvironment GetEnvironment(this IPluginRegistrar host) => All.GetValue(host, h => new Services()).Environment;
 
-        public static PluginLogFactory Wlx54dQPvha(this IPluginRegistrar host) => All.GetValue(host, h => new Services()).Logs;
+        public static PluginLogFactory GetLogFactory(this IPluginRegistrar host) => All.GetValue(host, h => new Services()).Logs;
 
-        public static PluginSettingsStore TwY54JEUoNd(this IPluginRegistrar host) => All.GetValue(host, h => new Services()).Settings;
+        public static PluginSettingsStore GetSettingsStore(this IPluginRegistrar host) => All.GetValue(host, h => new Services()).Settings;
     }
 }

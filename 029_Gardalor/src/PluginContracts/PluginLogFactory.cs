@@ -4,13 +4,13 @@ using System.Collections.Generic;
 namespace PluginContracts
 {
     /// <summary>
-    /// The host's log factory (host.Wlx54dQPvha()): one named log per name.
+    /// The host's log factory (host.GetLogFactory()): one named log per name.
     /// </summary>
     public class PluginLogFactory
     {
         private readonly Dictionary<string, PluginNamedLog> _logs = new Dictionary<string, PluginNamedLog>(StringComparer.OrdinalIgnoreCase);
 
-        public PluginNamedLog Nlg572n0Abe(string name)
+        public PluginNamedLog GetLog(string name)
         {
             lock (_logs)
             {

@@ -4,7 +4,7 @@ using AppServices;
 namespace PluginContracts
 {
     /// <summary>
-    /// The lines plug-ins write to their named log (host.Wlx54dQPvha().Nlg572n0Abe(name)); they go to the
+    /// The lines plug-ins write to their named log (host.GetLogFactory().GetLog(name)); they go to the
     /// server's log under that name.
     /// </summary>
     public static class PluginLogMethods

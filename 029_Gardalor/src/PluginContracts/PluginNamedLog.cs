@@ -1,7 +1,7 @@
 namespace PluginContracts
 {
     /// <summary>
-    /// A plug-in's named log, handed out by the host's log factory (host.Wlx54dQPvha().Nlg572n0Abe(name)).
+    /// A plug-in's named log, handed out by the host's log factory (host.GetLogFactory().GetLog(name)).
     /// </summary>
     public class PluginNamedLog
     {

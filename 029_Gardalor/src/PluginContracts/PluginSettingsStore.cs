@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace PluginContracts
 {
     /// <summary>
-    /// The host's settings store for plug-ins (host.TwY54JEUoNd()): values by key.
+    /// The host's settings store for plug-ins (host.GetSettingsStore()): values by key.
     /// </summary>
     public class PluginSettingsStore
     {

@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 namespace PluginContracts
 {
     /// <summary>
-    /// The host's reader of settings stored as text (host.nou57wafeK5()): integration plug-ins get their
+    /// The host's reader of settings stored as text (host.GetTextSettingsReader()): integration plug-ins get their
     /// general and channel settings from it when the server hands them text instead of objects.
     /// </summary>
     public class TextSettingsReader
@@ -21,6 +21,6 @@ namespace PluginContracts
 
     public static class SettingsReaderExtensions
     {
-        public static TextSettingsReader nou57wafeK5(this IPluginRegistrar host) => new TextSettingsReader();
+        public static TextSettingsReader GetTextSettingsReader(this IPluginRegistrar host) => new TextSettingsReader();
     }
 }

@@ -59,7 +59,7 @@ namespace HeatMapCaching
         /// <summary>
         /// The host's services behind its sign-in: one set per host.
         /// </summary>
-        public static ProtectedServices Protected(this IPluginRegistrar host) => Services.GetValue(host, h => new ProtectedServices(h.CRy54xYyBKR().BaseDirectory));
+        public static ProtectedServices Protected(this IPluginRegistrar host) => Services.GetValue(host, h => new ProtectedServices(h.GetEnvironment().BaseDirectory));
     }
 
     public class ProtectedServices

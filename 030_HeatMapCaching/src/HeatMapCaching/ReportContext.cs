@@ -37,10 +37,10 @@ namespace HeatMapCaching
         public static void Initialize(IPluginRegistrar context)
         {
             SetHostContext(context);
-            DataPaths = context.CRy54xYyBKR();
+            DataPaths = context.GetEnvironment();
             // Logger is named "HeatMap"; GetLogger returns null until this runs, which callers
             // guard with ?.
-            SetLogger(context.Wlx54dQPvha().Nlg572n0Abe("HeatMap"));
+            SetLogger(context.GetLogFactory().GetLog("HeatMap"));
         }
     }
 }

@@ -51,11 +51,11 @@ namespace FtpFileSync
         /// </summary>
         public void Initialize(PluginContext context)
         {
-            _logger = context.Wlx54dQPvha().Nlg572n0Abe("Lanviza");
+            _logger = context.GetLogFactory().GetLog("Lanviza");
             context.RegisterEventType(typeof(LanvizaRawEvent));
             // Stored last, after the logger and the event type are set, so GetHost returns null
             // until Initialize has run this far.
-            SetHost(context.nou57wafeK5());
+            SetHost(context.GetTextSettingsReader());
         }
     }
 }

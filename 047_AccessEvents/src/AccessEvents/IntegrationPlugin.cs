@@ -47,8 +47,8 @@ public class IntegrationPlugin : IPluginDescriptor
 
     public void Initialize(IPluginRegistrar context)
     {
-        SetHost(context.Wlx54dQPvha().Nlg572n0Abe("ZKBioSecurity"));
+        SetHost(context.GetLogFactory().GetLog("ZKBioSecurity"));
         context.RegisterEventType(typeof(ZkBioSecurityRawEvent));
-        SetSerializer(context.nou57wafeK5());
+        SetSerializer(context.GetTextSettingsReader());
     }
 }

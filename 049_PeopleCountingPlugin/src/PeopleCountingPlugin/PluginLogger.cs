@@ -10,7 +10,7 @@ namespace PeopleCountingPlugin
         /// </summary>
         public static void SetupLogging(IPluginRegistrar context)
         {
-            _logger = context.Wlx54dQPvha().Nlg572n0Abe("PeopleCounting");
+            _logger = context.GetLogFactory().GetLog("PeopleCounting");
         }
 
         public static PluginNamedLog GetLogger()

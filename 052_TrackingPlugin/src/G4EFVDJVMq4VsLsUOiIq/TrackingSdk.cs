@@ -151,7 +151,7 @@ namespace Tracking.Server.Host
         public static void Initialize(PluginContracts.IPluginRegistrar host)
         {
             _host = host;
-            _log = new ModuleLog(PluginContracts.PluginHostServiceExtensions.Wlx54dQPvha(host).Nlg572n0Abe("Tracking"));
+            _log = new ModuleLog(PluginContracts.PluginHostServiceExtensions.GetLogFactory(host).GetLog("Tracking"));
         }
 
         public static PluginContracts.IPluginRegistrar GetHost() => _host;

@@ -47,7 +47,7 @@ namespace CrowdCounterPlugin
 
         public static ISettingsProvider GetSettingsProvider(this IPluginRegistrar host) => All.GetValue(host, h => new Services());
 
-        public static ILogWriter GetLogWriter(this IPluginRegistrar host) => new LogWriter(host.Wlx54dQPvha().Nlg572n0Abe("CrowdCounter").Name);
+        public static ILogWriter GetLogWriter(this IPluginRegistrar host) => new LogWriter(host.GetLogFactory().GetLog("CrowdCounter").Name);
 
         /// <summary>
         /// The plug-in's named log, written to the process trace.

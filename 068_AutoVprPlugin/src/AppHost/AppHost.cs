@@ -35,7 +35,7 @@ namespace AppHost
     /// </summary>
     internal static class MasterPluginCalls
     {
-        public static LogManager GetLogManager(this IPluginRegistrar host) => new LogManager(host.Wlx54dQPvha());
+        public static LogManager GetLogManager(this IPluginRegistrar host) => new LogManager(host.GetLogFactory());
 
         /// <summary>
         /// The roots of the machine's drives, where hardware-key drivers and SDKs are looked for.
@@ -57,7 +57,7 @@ namespace AppHost
             this.logs = logs;
         }
 
-        public Logging.Logger GetLogger(string name) => new Logging.Logger(logs.Nlg572n0Abe(name).Name);
+        public Logging.Logger GetLogger(string name) => new Logging.Logger(logs.GetLog(name).Name);
     }
 
     /// <summary>

@@ -57,7 +57,7 @@ namespace Markers
             _logs = logs;
         }
 
-        public ILogSink GetLogger(string name) => new LogSink(_logs.Nlg572n0Abe(name));
+        public ILogSink GetLogger(string name) => new LogSink(_logs.GetLog(name));
     }
 
     /// <summary>
@@ -85,9 +85,9 @@ namespace Markers
     /// </summary>
     public static class PluginHostCalls
     {
-        public static LogManager GetLogManager(this IPluginRegistrar host) => new LogManager(host.Wlx54dQPvha());
+        public static LogManager GetLogManager(this IPluginRegistrar host) => new LogManager(host.GetLogFactory());
 
-        public static IPathProvider GetPathProvider(this IPluginRegistrar host) => new PathProvider(host.CRy54xYyBKR().BaseDirectory);
+        public static IPathProvider GetPathProvider(this IPluginRegistrar host) => new PathProvider(host.GetEnvironment().BaseDirectory);
 
         public static IPluginRegistrar GetHandle(this IPluginRegistrar host) => host;
     }

@@ -36,7 +36,7 @@ namespace PluginSdk
             _logs = logs;
         }
 
-        public ILogger CreateLogger(string name) => new HostLogger(_logs.Nlg572n0Abe(name));
+        public ILogger CreateLogger(string name) => new HostLogger(_logs.GetLog(name));
     }
 
     /// <summary>
@@ -68,7 +68,7 @@ namespace PluginSdk
 
     public static class PluginHostContainerExtensions
     {
-        public static LoggerFactory GetLoggerFactory(this IPluginRegistrar host) => new LoggerFactory(host.Wlx54dQPvha());
+        public static LoggerFactory GetLoggerFactory(this IPluginRegistrar host) => new LoggerFactory(host.GetLogFactory());
     }
 
     /// <summary>

@@ -139,10 +139,10 @@ namespace idExp9m5mIvsOYwvewAL
 		{
 			// The performance logger gets a message-plus-newline layout before it is fetched, so
 			// the layout call must stay ahead of the lookup.
-			SetLogger(host.Wlx54dQPvha().Nlg572n0Abe("DetectionTrackingBase"));
-			host.Wlx54dQPvha().X7l57RWvYAF("DetectionTrackingPerformance", "%m%n");
-			SetPerformanceLogger(host.Wlx54dQPvha().Nlg572n0Abe("DetectionTrackingPerformance"));
-			SetLogRepository(host.CRy54xYyBKR());
+			SetLogger(host.GetLogFactory().GetLog("DetectionTrackingBase"));
+			host.GetLogFactory().X7l57RWvYAF("DetectionTrackingPerformance", "%m%n");
+			SetPerformanceLogger(host.GetLogFactory().GetLog("DetectionTrackingPerformance"));
+			SetLogRepository(host.GetEnvironment());
 		}
 	}
 

@@ -109,7 +109,7 @@ namespace Tracking.Runtime
     }
 
     /// <summary>
-    /// The host's named log (host.Wlx54dQPvha()) as the tracking code's log: lines go to Trace under its name.
+    /// The host's named log (host.GetLogFactory()) as the tracking code's log: lines go to Trace under its name.
     /// </summary>
     public class HostLogBackend : ILogBackend
     {
@@ -135,7 +135,7 @@ namespace Tracking.Runtime
             _factory = factory;
         }
 
-        public ILogBackend GetLogger(string name) => new HostLogBackend(_factory.Nlg572n0Abe(name));
+        public ILogBackend GetLogger(string name) => new HostLogBackend(_factory.GetLog(name));
     }
 
     /// <summary>
@@ -145,7 +145,7 @@ namespace Tracking.Runtime
     {
         public static IPluginRegistrar GetHost(this IPluginRegistrar context) => context;
 
-        public static PluginLogManager GetLogManager(this IPluginRegistrar context) => new PluginLogManager(context.Wlx54dQPvha());
+        public static PluginLogManager GetLogManager(this IPluginRegistrar context) => new PluginLogManager(context.GetLogFactory());
 
         public static PluginServiceRegistry GetServices(this IPluginRegistrar context) => context.GetServiceRegistry();
     }

@@ -30,9 +30,9 @@ namespace Plugin.Integration
 
         public static void Register(IPluginRegistrar application)
         {
-            _resourceProvider = application.CRy54xYyBKR();
+            _resourceProvider = application.GetEnvironment();
             // Paths are resolved from the software entry named "SafetyGear".
-            _softwarePaths = application.CRy54xYyBKR().GetSoftwarePath("SafetyGear");
+            _softwarePaths = application.GetEnvironment().GetSoftwarePath("SafetyGear");
             _localizationManager = application.GetLocalizationService();
         }
     }
