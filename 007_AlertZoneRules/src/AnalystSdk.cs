@@ -519,7 +519,7 @@ namespace AlertZoneRules
 
         public abstract object GetModuleStatus();
 
-        protected AnalystEventHandler RawEventCallback => HcFJjN9jIkZ;
+        protected AnalystEventHandler RawEventCallback => RaiseAnalystEvent;
 
         /// <summary>
         /// The server's role; a plain video server here.
@@ -534,7 +534,7 @@ namespace AlertZoneRules
         {
             _channelId = id;
             var settings = new VideoAnalystSettings();
-            settings.ModuleSettings.ServerModuleSettings = initialisation.qT9JVNwE5NN.h2RJVDOJYbT;
+            settings.ModuleSettings.ServerModuleSettings = initialisation.StoredSettings.Settings;
             Initialize(id, new ChannelContext(null), settings, new VideoAnalystCallbackSubscriber());
         }
 

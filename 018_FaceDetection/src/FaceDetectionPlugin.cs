@@ -345,7 +345,7 @@ namespace FaceDetection
         /// <param name="channelSettings">Channel-specific settings object to store in the component</param>
         public override void Configure(Guid channelId, AnalystHost hardware, AnalystInitialisation channelSettings)
         {
-            var settings = channelSettings.qT9JVNwE5NN.h2RJVDOJYbT as FaceDetectorSettings;
+            var settings = channelSettings.StoredSettings.Settings as FaceDetectorSettings;
 
             // When the channel carries no face detector settings, the legacy settings are used if
             // the channel model enables them, and the defaults otherwise.
@@ -384,13 +384,13 @@ namespace FaceDetection
                 // One summary event with all faces is raised first, then one event per face, each
                 // with a new Guid.
                 var foundFaces = new FacesDetectedResultsEvent(coreFrame.kokJBuaj3hK(), coreFrame.bVgJBiyYhJW(), faces);
-                this.HcFJjN9jIkZ.Invoke(foundFaces, false);
+                this.RaiseAnalystEvent.Invoke(foundFaces, false);
                 foreach (var face in faces)
                 {
                     var faceDetected = new FaceDetectedEvent(coreFrame.bVgJBiyYhJW(), null,
                         Guid.NewGuid(), Guid.Empty, face.Left,
                         face.Top, face.Right, face.Bottom);
-                    this.HcFJjN9jIkZ.Invoke(faceDetected, false);
+                    this.RaiseAnalystEvent.Invoke(faceDetected, false);
                 }
             }
         }

@@ -29,9 +29,9 @@ namespace CrowdCounterPlugins
         public override void Initialise(Guid id, PluginContracts.AnalystHost host, PluginContracts.AnalystInitialisation initialisation)
         {
             // e.g. sets up either our saved properties or some defaults
-            CrowdCounterSettings settings = initialisation.qT9JVNwE5NN.h2RJVDOJYbT as CrowdCounterSettings ?? CrowdCounterSettings.DefaultSettings();
+            CrowdCounterSettings settings = initialisation.StoredSettings.Settings as CrowdCounterSettings ?? CrowdCounterSettings.DefaultSettings();
             CrowdCounterSettings trSettings = settings;
-            Gardalor.Analysis.BasePerspectiveInitialiseSettings initialiseSettings = initialisation.bgNJV8U245m.EXfJVrFIFTu;
+            Gardalor.Analysis.BasePerspectiveInitialiseSettings initialiseSettings = initialisation.Perspective.Settings;
             trSettings.PerspectiveSettings = (initialiseSettings != null ? Gardalor.Common.PerspectiveSettingsExtensions.ToPerspectiveSettings(initialiseSettings) : null);
 
             perspectiveMapper = new FPuwtrlniVJtOi8EbWOB.PerspectiveMapper(settings.PerspectiveSettings);
@@ -137,7 +137,7 @@ namespace CrowdCounterPlugins
                 }
 
                 CrowdCountEvent evt = new CrowdCountEvent(cntsString);
-                HcFJjN9jIkZ.Invoke(evt);
+                RaiseAnalystEvent.Invoke(evt);
                 for (int i = 0; i < cnts.Length; i++)
                 {
                     // Each zone has its own 10-second gate. The timestamp is refreshed whenever
@@ -160,7 +160,7 @@ namespace CrowdCounterPlugins
                             ZoneName = zone.Name,
                             ZoneCnt = cnt
                         };
-                        HcFJjN9jIkZ.Invoke(alert, true);
+                        RaiseAnalystEvent.Invoke(alert, true);
                     }
                 }
 
@@ -182,7 +182,7 @@ namespace CrowdCounterPlugins
                         };
                         evt3.Data.Add(zoneData);
                     }
-                    HcFJjN9jIkZ.Invoke(evt3);
+                    RaiseAnalystEvent.Invoke(evt3);
                 }
 
                 // Counts completed frames and drives the calibration interval check. A frame that

@@ -50,7 +50,7 @@ namespace MacroscopActivityMonitoring
         public override void OnStart(Guid instanceId, FrameContext pluginEnvironment, AnalystInitialisation panelConfiguration)
         {
             this.pluginEnvironment = pluginEnvironment;
-            ActivityMonitoringSettings s = new ActivityMonitoringSettings((ActivityMonitoringSettings)panelConfiguration.qT9JVNwE5NN.h2RJVDOJYbT);
+            ActivityMonitoringSettings s = new ActivityMonitoringSettings((ActivityMonitoringSettings)panelConfiguration.StoredSettings.Settings);
             zones = s.MonitoringZones;
             // Starting both timers one minute in the past makes the first processed frame send
             // display events and report events at once.
@@ -105,13 +105,13 @@ namespace MacroscopActivityMonitoring
                 if (eventState == EventState.Generate)
                 {
                     var e = new ActivityMonitoringVisualisatorEvent(zone.ZoneRect, zone.Id, (int)zone.ActivityState);
-                    HcFJjN9jIkZ.Invoke(e, false);
+                    RaiseAnalystEvent.Invoke(e, false);
                 }
 
                 if (saveDataState == EventState.GenerateAndSave)
                 {
                     var e = new ActivityMonitoringReportEvent(zone.Id, zone.ActivityState);
-                    HcFJjN9jIkZ.Invoke(e, false);
+                    RaiseAnalystEvent.Invoke(e, false);
                 }
 
                 // Active and inactive events are sent only on entering that state; StandBy sends
@@ -122,7 +122,7 @@ namespace MacroscopActivityMonitoring
                         if (lastState != Activity.Active)
                         {
                             var e = new ActivityMonitoringActiveEvent(zone.ZoneRect, zone.Id);
-                            HcFJjN9jIkZ.Invoke(e, false);
+                            RaiseAnalystEvent.Invoke(e, false);
                         }
 
                         break;
@@ -130,7 +130,7 @@ namespace MacroscopActivityMonitoring
                         if (lastState != Activity.Inactive)
                         {
                             var e = new ActivityMonitoringInactiveEvent(zone.ZoneRect, zone.Id);
-                            HcFJjN9jIkZ.Invoke(e, true);
+                            RaiseAnalystEvent.Invoke(e, true);
                         }
 
                         break;

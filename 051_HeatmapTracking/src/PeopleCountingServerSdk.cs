@@ -145,15 +145,15 @@ namespace HeatmapTracking
     {
         public FrameContext(AnalystInitialisation initialisation)
         {
-            SettingsProvider.ChannelSettings = initialisation?.qT9JVNwE5NN.h2RJVDOJYbT;
-            bgNJV8U245m.Areas.Add(new AnalysisArea(160, 120));
+            SettingsProvider.ChannelSettings = initialisation?.StoredSettings.Settings;
+            Perspective.Areas.Add(new AnalysisArea(160, 120));
         }
 
         public ModuleSpecifications ModuleSpecifications { get; } = new ModuleSpecifications();
 
         public SettingsProvider SettingsProvider { get; } = new SettingsProvider();
 
-        public readonly ChannelAnalysisAreas bgNJV8U245m = new ChannelAnalysisAreas();
+        public readonly ChannelAnalysisAreas Perspective = new ChannelAnalysisAreas();
     }
 
     /// <summary>
@@ -270,7 +270,7 @@ namespace HeatmapTracking
 
         protected ReportPluginBase()
         {
-            eventHandler = (e, alarm) => HcFJjN9jIkZ?.Invoke(e, alarm);
+            eventHandler = (e, alarm) => RaiseAnalystEvent?.Invoke(e, alarm);
         }
 
         protected void InitBaseModule(int processId)

@@ -46,7 +46,7 @@ namespace FireDetection
 
         public override void Initialise(Guid id, AnalystHost host, AnalystInitialisation initialisation)
         {
-            _settings = initialisation.qT9JVNwE5NN.h2RJVDOJYbT as SmokeFireDetectorSettings ?? SmokeFireDetectorSettings.GetDefaultSettings();
+            _settings = initialisation.StoredSettings.Settings as SmokeFireDetectorSettings ?? SmokeFireDetectorSettings.GetDefaultSettings();
             _debug = DebugModeProvider.ReadDebugSettings().Item1;
             if (!_settings.DetectFire)
                 return;
@@ -72,7 +72,7 @@ namespace FireDetection
         {
             if (_moduleMissing)
             {
-                HcFJjN9jIkZ?.Invoke(new SmokeFireDetectorLogic.ModuleNotInstalledEvent(), false);
+                RaiseAnalystEvent?.Invoke(new SmokeFireDetectorLogic.ModuleNotInstalledEvent(), false);
                 return;
             }
             var time = DateTime.UtcNow;
@@ -93,18 +93,18 @@ namespace FireDetection
                 result = _pixels.Detect(new DetectionRequest(new DetectionFrame(cells.GetLength(1), cells.GetLength(0), cells, regions), image, context));
             }
             var fire = result.Bounds.IsEmpty || result.Bounds.Width * result.Bounds.Height <= 0 ? new List<Rect>() : new List<Rect> { result.Bounds };
-            HcFJjN9jIkZ?.Invoke(new SmokeFireVisualisationEvent(fire, new List<Rect>()) { EventTime = time }, false);
+            RaiseAnalystEvent?.Invoke(new SmokeFireVisualisationEvent(fire, new List<Rect>()) { EventTime = time }, false);
             if (result.IsFireConfirmed)
-                HcFJjN9jIkZ?.Invoke(new FireAlarmEvent(result.Bounds) { EventTime = time }, true);
+                RaiseAnalystEvent?.Invoke(new FireAlarmEvent(result.Bounds) { EventTime = time }, true);
         }
 
         private void OnZonesDetected(IReadOnlyList<DetectionResult> zones, DateTime time)
         {
-            HcFJjN9jIkZ?.Invoke(new SmokeFireVisualisationEvent(zones.Select(z => z.Bounds).ToList(), new List<Rect>()) { EventTime = time }, false);
+            RaiseAnalystEvent?.Invoke(new SmokeFireVisualisationEvent(zones.Select(z => z.Bounds).ToList(), new List<Rect>()) { EventTime = time }, false);
             foreach (var zone in zones.Where(z => z.IsFireConfirmed && z.IsAlert))
-                HcFJjN9jIkZ?.Invoke(new FireAlarmEvent(zone.Bounds) { EventTime = time }, true);
+                RaiseAnalystEvent?.Invoke(new FireAlarmEvent(zone.Bounds) { EventTime = time }, true);
             if (_debug)
-                HcFJjN9jIkZ?.Invoke(_neural.CreateDebugEvent(time), false);
+                RaiseAnalystEvent?.Invoke(_neural.CreateDebugEvent(time), false);
         }
 
         private static byte[,] Full(int rows, int columns)

@@ -47,10 +47,10 @@ namespace Tests.FaceDetection
             var channel = (VideoAnalyst)Activator.CreateInstance(registry.AnalystTypes.Single());
             var channelId = Guid.NewGuid();
             var init = new AnalystInitialisation();
-            init.qT9JVNwE5NN.h2RJVDOJYbT = new FaceDetectorSettings(FdModes.Basic);
+            init.StoredSettings.Settings = new FaceDetectorSettings(FdModes.Basic);
             channel.Initialise(channelId, new AnalystHost(), init);
             var events = new List<Tuple<RawEvent, bool>>();
-            channel.HcFJjN9jIkZ = (e, alarm) => events.Add(Tuple.Create(e, alarm));
+            channel.RaiseAnalystEvent = (e, alarm) => events.Add(Tuple.Create(e, alarm));
 
             // No map, or no face in the region: nothing.
             channel.ProcessFrame(Picture(true), null, null);

@@ -54,10 +54,10 @@ namespace Tests.ActivityMonitorAnalyst
             var settings = ActivityMonitoringSettings.DefaultSettings();
             settings.MonitoringZones = new List<MonitoringZone> { Zone("Till", 0, 9), Zone("Shelf", 10, 19) };
             var init = new AnalystInitialisation();
-            init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
+            init.StoredSettings.Settings = settings;
             analyst.Initialise(Guid.NewGuid(), new AnalystHost(), init);
             var events = new List<Tuple<RawEvent, bool>>();
-            analyst.HcFJjN9jIkZ = (e, alarm) => events.Add(Tuple.Create(e, alarm));
+            analyst.RaiseAnalystEvent = (e, alarm) => events.Add(Tuple.Create(e, alarm));
 
             var t0 = new DateTime(2026, 1, 1, 12, 0, 0);
             List<string> Frame(double seconds, FrameProcessor motion)
@@ -108,7 +108,7 @@ namespace Tests.ActivityMonitorAnalyst
             host.SetArchive(archive);
             var analyst = (ReportGeneratorBase)Activator.CreateInstance(type);
             var init = new AnalystInitialisation();
-            init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
+            init.StoredSettings.Settings = settings;
             analyst.Initialise(channel.Id, host, init);
             // Stored over the last minutes (a report event a minute): the till active 10 to 8 minutes ago, inactive 7 minutes ago.
             var now = DateTime.UtcNow;

@@ -41,7 +41,7 @@ namespace Tests.PeopleCountingServer
         {
             var registry = PluginFolder.Load(null, "049_PeopleCountingPlugin", "051_HeatmapTracking");
             var module = (VideoAnalyst)Activator.CreateInstance(registry.FindType(registry.AnalystTypes, ModuleId), true);
-            module.HcFJjN9jIkZ = (e, alarm) => _raised.Add(Tuple.Create(e, alarm));
+            module.RaiseAnalystEvent = (e, alarm) => _raised.Add(Tuple.Create(e, alarm));
             var host = new AnalystHost();
             // the archive and the system configuration (the channel's name) as the server gives them (029's channel host)
             PluginContracts.ChannelHostConfiguration.SetArchive(host, archive);
@@ -49,7 +49,7 @@ namespace Tests.PeopleCountingServer
             config.Common.ChannelsConfig.RootSecObject.channels.Add(new Gardalor.Config.SecChannel { Id = _channel, Name = "Door" });
             PluginContracts.ChannelHostConfiguration.SetConfiguration(host, new App.Client.PluginLoading.ServerSystemConfiguration(config));
             var init = new AnalystInitialisation();
-            init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
+            init.StoredSettings.Settings = settings;
             module.Initialise(_channel, host, init);
             return module;
         }

@@ -40,10 +40,10 @@ namespace Tests.TrackingPlugin
                 new List<Point> { new Point(0.6, 0), new Point(1, 0), new Point(1, 1), new Point(0.6, 1) }, AlertZoneDirection.Both, 30, DetectionClasses.Nothing, DetectionSubClasses.Nothing);
             var settings = new TrackingChannelSettings(new List<TrackingAlertZone> { line, zone }, new Rect(0, 0, 0.01, 0.01), new Rect(0, 0, 0.9, 0.9), new GUISDK.ZoneBase((byte[,])null), false);
             var init = new AnalystInitialisation();
-            init.qT9JVNwE5NN.h2RJVDOJYbT = settings;
+            init.StoredSettings.Settings = settings;
             tracker.Initialise(Guid.NewGuid(), new AnalystHost(), init);
             var events = new List<Tuple<RawEvent, bool>>();
-            tracker.HcFJjN9jIkZ = (e, alarm) => events.Add(Tuple.Create(e, alarm));
+            tracker.RaiseAnalystEvent = (e, alarm) => events.Add(Tuple.Create(e, alarm));
 
             // An object moving left to right across the line into the zone, at 5 fps.
             var t0 = new DateTime(2026, 1, 1, 12, 0, 0);

@@ -121,7 +121,7 @@ namespace Tests.ScheduledReports
             host.SetArchive(archive);
             var analyst = (ReportGeneratorBase)Activator.CreateInstance(type);
             var init = new AnalystInitialisation();
-            init.qT9JVNwE5NN.h2RJVDOJYbT = zones;
+            init.StoredSettings.Settings = zones;
             analyst.Initialise(channel.Id, host, init);
 
             using (smtp)
@@ -165,7 +165,7 @@ namespace Tests.ScheduledReports
             var host = new AnalystHost();
             host.SetArchive(archive, new ChannelNames(channel.Id, "Door"));
             var init = new AnalystInitialisation();
-            init.qT9JVNwE5NN.h2RJVDOJYbT = Gardalor.Analysis.TrackerNS.ChannelSettings.GetDefaultSettings();
+            init.StoredSettings.Settings = Gardalor.Analysis.TrackerNS.ChannelSettings.GetDefaultSettings();
             module.Initialise(channel.Id, host, init);
 
             using (Run(channel.Id, module))

@@ -91,13 +91,13 @@ namespace Tests.QueueDetection
             var registry = PluginFolder.Load(null, "005_QueueCounter", "064_QueueDetection");
             var analyst = (QueueCounterAnalyst)Activator.CreateInstance(registry.FindType(registry.AnalystTypes, QueueAnalyst), true);
             var events = new List<Tuple<Gardalor.RealTimeFrameProviding.RawEvent, bool>>();
-            analyst.HcFJjN9jIkZ = (e, alarm) => events.Add(Tuple.Create(e, alarm));
+            analyst.RaiseAnalystEvent = (e, alarm) => events.Add(Tuple.Create(e, alarm));
             // the lane (left half, at most 1 person, alerts) and the exit (right half)
             ZonePolygon Half(string name, double left) => new ZonePolygon(name, new[] { new Point(left, 0), new Point(left + 0.5, 0), new Point(left + 0.5, 1), new Point(left, 1) });
             var lane = new QueueDetectionZone(Guid.NewGuid(), Half("Lane", 0), SmoothingMode.None, Sensitivity.Medium, 1, true);
             var exit = new QueueDetectionZone(Guid.NewGuid(), Half("Exit", 0.5), SmoothingMode.None, Sensitivity.Medium, 0, false);
             var init = new PluginContracts.AnalystInitialisation();
-            init.qT9JVNwE5NN.h2RJVDOJYbT = new ChannelSpecificSettings(new List<QueueDetectionZone> { lane, exit });
+            init.StoredSettings.Settings = new ChannelSpecificSettings(new List<QueueDetectionZone> { lane, exit });
             var channel = Guid.NewGuid();
             analyst.Initialise(channel, new PluginContracts.AnalystHost(), init);
             // no people detector model is installed here: the host is told, the engine is not started

@@ -39,7 +39,7 @@ namespace ActivityReporting
 			foreach (Guid channelId in settings.ChannelIds)
 			{
 				PluginSettingsBundle pluginSettings = settingsProvider.GetFullPluginSettingsForChannel(pluginId, channelId);
-				IEnumerable<ZoneCard> channelZones = from zone in GetMonitoringZones(pluginSettings.h2RJVDOJYbT)
+				IEnumerable<ZoneCard> channelZones = from zone in GetMonitoringZones(pluginSettings.Settings)
 					where settings.ZoneIds.Contains(zone.Id)
 					select new ZoneCard(zone.Name, channelId, zone.Id);
 				zones.AddRange(channelZones);

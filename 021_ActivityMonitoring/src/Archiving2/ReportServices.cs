@@ -48,7 +48,7 @@ namespace Archiving2
         }
 
         public PluginSettingsBundle GetFullPluginSettingsForChannel(Guid pluginId, Guid channelId) =>
-            new PluginSettingsBundle { h2RJVDOJYbT = _configuration.GetFullPluginSettingsForChannel(pluginId, channelId).Second };
+            new PluginSettingsBundle { Settings = _configuration.GetFullPluginSettingsForChannel(pluginId, channelId).Second };
     }
 }
 

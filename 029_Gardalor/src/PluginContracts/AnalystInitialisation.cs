@@ -8,9 +8,9 @@ namespace PluginContracts
     /// </summary>
     public class AnalystInitialisation
     {
-        public AnalystStoredSettings qT9JVNwE5NN = new AnalystStoredSettings();
+        public AnalystStoredSettings StoredSettings = new AnalystStoredSettings();
 
-        public AnalystPerspective bgNJV8U245m = new AnalystPerspective();
+        public AnalystPerspective Perspective = new AnalystPerspective();
     }
 
     /// <summary>
@@ -18,7 +18,7 @@ namespace PluginContracts
     /// </summary>
     public class AnalystStoredSettings
     {
-        public object h2RJVDOJYbT;
+        public object Settings;
     }
 
     /// <summary>
@@ -27,7 +27,7 @@ namespace PluginContracts
     public class AnalystPerspective
     {
 #pragma warning disable CS0618
-        public BasePerspectiveInitialiseSettings EXfJVrFIFTu;
+        public BasePerspectiveInitialiseSettings Settings;
 #pragma warning restore CS0618
     }
 }

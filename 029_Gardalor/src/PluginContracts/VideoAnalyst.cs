@@ -11,14 +11,14 @@ namespace PluginContracts
     /// <summary>
     /// A video analyst (registered with host.RegisterAnalystType): the server creates one per channel,
     /// initialises it with the channel's settings, feeds it the channel's frames with the frame
-    /// processor's results, and takes the events it raises through HcFJjN9jIkZ.
+    /// processor's results, and takes the events it raises through RaiseAnalystEvent.
     /// </summary>
     public abstract class VideoAnalyst : IDisposable
     {
         /// <summary>
         /// Set by the host before the first frame; the analyst raises its events through it.
         /// </summary>
-        public AnalystEventHandler HcFJjN9jIkZ;
+        public AnalystEventHandler RaiseAnalystEvent;
 
         public abstract void Initialise(Guid id, AnalystHost host, AnalystInitialisation initialisation);
 

@@ -20,11 +20,11 @@ namespace App.Client.PluginLoading
         {
             var analyst = (VideoAnalyst)Activator.CreateInstance(analystType, true);
             var channelId = setting.ChannelId;
-            analyst.HcFJjN9jIkZ = (rawEvent, alarm) => sink(channelId, rawEvent, alarm);
+            analyst.RaiseAnalystEvent = (rawEvent, alarm) => sink(channelId, rawEvent, alarm);
             var initialisation = new AnalystInitialisation();
-            initialisation.qT9JVNwE5NN.h2RJVDOJYbT = setting.ReadSettings();
+            initialisation.StoredSettings.Settings = setting.ReadSettings();
 #pragma warning disable CS0618
-            initialisation.bgNJV8U245m.EXfJVrFIFTu = setting.Channel?.PerspectiveSettings as Gardalor.Analysis.BasePerspectiveInitialiseSettings;
+            initialisation.Perspective.Settings = setting.Channel?.PerspectiveSettings as Gardalor.Analysis.BasePerspectiveInitialiseSettings;
 #pragma warning restore CS0618
             _host.SetConfiguration(setting.Configuration);
             if (setting.Archive != null)

@@ -81,7 +81,7 @@ namespace TrackingPlugin
     {
       try
       {
-        TrackingChannelSettings trackingChannelSettings = typedConfig.qT9JVNwE5NN.h2RJVDOJYbT as TrackingChannelSettings;
+        TrackingChannelSettings trackingChannelSettings = typedConfig.StoredSettings.Settings as TrackingChannelSettings;
         _settings = trackingChannelSettings ?? TrackingChannelSettings.GetDefaultSettings();
         _useAdvancedTracking = _settings.UseAdvancedTracking;
         _alertFactory = new AlertZoneDispatcher(_settings, _useAdvancedTracking);
@@ -157,13 +157,13 @@ namespace TrackingPlugin
             if (forNewTrajectory.Nodes.Count < 2)
               continue;
             TrackResolveEvent e = new TrackResolveEvent(forNewTrajectory);
-            EventSource.HcFJjN9jIkZ?.Invoke(e, false);
+            EventSource.RaiseAnalystEvent?.Invoke(e, false);
           }
           // Alert handlers need at least two nodes to compare positions.
           if (trajectory.Nodes.Count >= 2)
           {
             foreach (RawEvent e in _alertFactory.GetEvents(trajectory))
-              EventSource.HcFJjN9jIkZ?.Invoke(e, true);
+              EventSource.RaiseAnalystEvent?.Invoke(e, true);
           }
         }
       }
@@ -174,7 +174,7 @@ namespace TrackingPlugin
       // Below 10 frames per second the FPS event is flagged as an alert.
       bool isAlert = fps < 10.0;
       FpsEvent e1 = new FpsEvent(fps, isAlert);
-      EventSource.HcFJjN9jIkZ?.Invoke(e1, false);
+      EventSource.RaiseAnalystEvent?.Invoke(e1, false);
     }
 
     public override void Dispose()
@@ -196,16 +196,16 @@ namespace TrackingPlugin
       // raises an event and processing goes on.
       if (state.HasFlag(AnalystStatusCodes.NotInstalled))
       {
-        EventSource.HcFJjN9jIkZ.Invoke(new ModuleNotInstalledEvent(), false);
+        EventSource.RaiseAnalystEvent.Invoke(new ModuleNotInstalledEvent(), false);
         return false;
       }
       if (state.HasFlag(AnalystStatusCodes.InitializeFailed))
       {
-        EventSource.HcFJjN9jIkZ.Invoke(new NnEngineNotInitializedEvent(), false);
+        EventSource.RaiseAnalystEvent.Invoke(new NnEngineNotInitializedEvent(), false);
         return false;
       }
       if (_settings.UseAdvancedTracking && state.HasFlag(AnalystStatusCodes.GpuNotFound))
-        EventSource.HcFJjN9jIkZ.Invoke(new GpuNotWorkingEvent(), false);
+        EventSource.RaiseAnalystEvent.Invoke(new GpuNotWorkingEvent(), false);
       return true;
     }
 

@@ -37,7 +37,7 @@ namespace QueueDetection
         public override void Initialise(Guid id, AnalystHost host, AnalystInitialisation initialisation)
         {
             channelId = id;
-            var settings = initialisation?.qT9JVNwE5NN.h2RJVDOJYbT as ChannelSpecificSettings ?? ChannelSpecificSettings.GetDefaultSettings();
+            var settings = initialisation?.StoredSettings.Settings as ChannelSpecificSettings ?? ChannelSpecificSettings.GetDefaultSettings();
             foreach (var zone in settings.DetectionZones)
             {
                 settingsOf[zone.Id] = zone;
@@ -126,7 +126,7 @@ namespace QueueDetection
         {
             if (rawEvent.EventTime == default(DateTime))
                 rawEvent.EventTime = DateTime.UtcNow;
-            HcFJjN9jIkZ?.Invoke(rawEvent, alarm);
+            RaiseAnalystEvent?.Invoke(rawEvent, alarm);
         }
 
         public override AnalystOutputConfiguration ConfigureOutput(Guid id, AnalystOutputRequest request, AnalystOutputConfiguration output) => output;

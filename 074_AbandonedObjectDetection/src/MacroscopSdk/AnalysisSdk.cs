@@ -156,10 +156,10 @@ namespace MacroscopSdk
 
         public abstract PluginResponse ProcessResponse(Guid pluginModelGuid, GeneralEvent generalEvent, PluginResponse response);
 
-        protected void RaiseEvent(RawEvent rawEvent, bool isAlarm) => HcFJjN9jIkZ?.Invoke(rawEvent, isAlarm);
+        protected void RaiseEvent(RawEvent rawEvent, bool isAlarm) => RaiseAnalystEvent?.Invoke(rawEvent, isAlarm);
 
         public override void Initialise(Guid id, AnalystHost host, AnalystInitialisation initialisation) =>
-            Initialize(id, new PluginServices(), new PluginSettings { Model = new PluginModel { Parameters = initialisation.qT9JVNwE5NN.h2RJVDOJYbT } });
+            Initialize(id, new PluginServices(), new PluginSettings { Model = new PluginModel { Parameters = initialisation.StoredSettings.Settings } });
 
         private DateTime _lastFrameTime = DateTime.MinValue;
 
