@@ -81,11 +81,11 @@ namespace FaceDetection
         {
             // Height of the scan is the smaller of GetHeight() and GetWidth(), minus one for
             // the inclusive bound and two more for the 3-row window.
-            int lastImageRow = region.wRZJj9kQIR4() + Math.Min(region.GetHeight(), region.GetWidth()) - 1 - 2;
+            int lastImageRow = region.GetTop() + Math.Min(region.GetHeight(), region.GetWidth()) - 1 - 2;
             // Two columns are held back because each test reads up to leftCol + 2 or rightCol + 2.
-            int lastImageColumn = region.XPWJjQeu46t() - 2;
+            int lastImageColumn = region.GetRight() - 2;
 
-            for (int imageRow = region.wRZJj9kQIR4(); imageRow <= lastImageRow; imageRow++)
+            for (int imageRow = region.GetTop(); imageRow <= lastImageRow; imageRow++)
             {
                 // The map is read as rows of GetMapWidth() cells each; the current row and the two
                 // below it form the 3-row window tested for every column, so lastImageRow stops
@@ -94,7 +94,7 @@ namespace FaceDetection
                 short* belowRow = map + region.GetMapWidth() * (imageRow + 1);
                 short* bottomRow = map + region.GetMapWidth() * (imageRow + 2);
 
-                for (int leftCol = region.hEkJjaVqDRt(); leftCol <= lastImageColumn; leftCol++)
+                for (int leftCol = region.GetLeft(); leftCol <= lastImageColumn; leftCol++)
                 {
                     // check whether we can actually process colors
                     if ((this.mode != FdModes.SimpleDetection)
@@ -122,12 +122,12 @@ namespace FaceDetection
                                     // we have supplementary details, so apply it
                                     int col = region.GetWidth();
                                     int row = Math.Min(region.GetWidth(), region.GetHeight());
-                                    int left = region.hEkJjaVqDRt();
+                                    int left = region.GetLeft();
                                     if (left < 0)
                                     {
                                         left = 0;
                                     }
-                                    int top = region.wRZJj9kQIR4();
+                                    int top = region.GetTop();
                                     if (top < 0)
                                     {
                                         top = 0;

@@ -44,15 +44,15 @@ namespace MotionDetection
                         // apart, so a gap of exactly one unit still joins them. For example ranges
                         // 10..20 and 21..30 merge, while 10..20 and 22..30 do not.
                         if (
-                            element2.XPWJjQeu46t() + 1 >= element1.hEkJjaVqDRt() &&
-                            element2.hEkJjaVqDRt() - 1 <= element1.XPWJjQeu46t() &&
-                            element2.V2KJjxt5rja() + 1 >= element1.wRZJj9kQIR4() &&
-                            element2.wRZJj9kQIR4() - 1 <= element1.V2KJjxt5rja())
+                            element2.GetRight() + 1 >= element1.GetLeft() &&
+                            element2.GetLeft() - 1 <= element1.GetRight() &&
+                            element2.GetBottom() + 1 >= element1.GetTop() &&
+                            element2.GetTop() - 1 <= element1.GetBottom())
                         {
                             // The outer area's pixels are folded into the earlier one, which then
                             // grows. The removal below shifts the list, so the scan stops and the
                             // whole pass restarts until a full pass makes no change.
-                            element2.VqTJjJQD68n(element1.VceJj2pa4OX, element1.wssJjpvf3vE);
+                            element2.AddPixels(element1.PixelsX, element1.PixelsY);
                             elements.Remove(element1);
                             repeat = true;
                             break;
@@ -69,9 +69,9 @@ namespace MotionDetection
                 for (var i = 0; i < elements.Count; i++)
                 {
                     var element = elements[i];
-                    int count = element.VCHJjeNiVtu();
-                    var x = element.VceJj2pa4OX;
-                    var y = element.wssJjpvf3vE;
+                    int count = element.GetArea();
+                    var x = element.PixelsX;
+                    var y = element.PixelsY;
                     for (int j = 0; j < count; j++)
                     {
                         // Each pixel of a surviving area is stamped with its list position plus

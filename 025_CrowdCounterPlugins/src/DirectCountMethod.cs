@@ -91,8 +91,8 @@ namespace CrowdCounterPlugins
 
         private static int CountHead(ProcessorRegion head, Rect zone, double height, PerspectiveMapper mapper)
         {
-            int headSize = head.xhCJjvjyLIY();
-            double head2dSize = mapper.GetHeadArea(headSize, head.V2KJjxt5rja(), height);
+            int headSize = head.GetSize();
+            double head2dSize = mapper.GetHeadArea(headSize, head.GetBottom(), height);
             if (head2dSize <= 0)
             {
                 return 0;
@@ -116,11 +116,11 @@ namespace CrowdCounterPlugins
             double intersectRectArea = RegionSizer.GetArea(headRect);
             // The head's heat-map area is prorated by the part of its box inside the zone. For
             // example, half the box inside gives half the area.
-            double heatMapHeadArea = head.VCHJjeNiVtu() * (intersectRectArea / headRectArea);
+            double heatMapHeadArea = head.GetArea() * (intersectRectArea / headRectArea);
             double peopleCnt = heatMapHeadArea / head2dSize;
 
-            double headRectWidthInPixels = head.XPWJjQeu46t() - head.hEkJjaVqDRt();
-            double headRectHeightInPixels = head.V2KJjxt5rja() - head.wRZJj9kQIR4();
+            double headRectWidthInPixels = head.GetRight() - head.GetLeft();
+            double headRectHeightInPixels = head.GetBottom() - head.GetTop();
             double headRatio = headRectWidthInPixels * headRectHeightInPixels;
             double heatMapHeadRatio = heatMapHeadArea / headRatio;
             var multiplier = HeadRatioMultiplier(heatMapHeadRatio);

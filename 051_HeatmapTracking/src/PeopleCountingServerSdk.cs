@@ -593,7 +593,7 @@ namespace PluginContracts
         /// The region's box in grid cells.
         /// </summary>
         public static System.Windows.Rect GetCellBox(this ProcessorRegion region) =>
-            new System.Windows.Rect(region.hEkJjaVqDRt(), region.wRZJj9kQIR4(), region.XPWJjQeu46t() - region.hEkJjaVqDRt() + 1, region.V2KJjxt5rja() - region.wRZJj9kQIR4() + 1);
+            new System.Windows.Rect(region.GetLeft(), region.GetTop(), region.GetRight() - region.GetLeft() + 1, region.GetBottom() - region.GetTop() + 1);
     }
 }
 

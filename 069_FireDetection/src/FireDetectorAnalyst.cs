@@ -85,7 +85,7 @@ namespace FireDetection
             if (_pixels == null)
                 return;
             var cells = processor?.HUeJ4D5h4lQ ?? Full(frame.fieJBZUDgb3(), frame.yWRJBfJAlO0());
-            var regions = processor?.a2cJ4nlLnYj?.Select(r => new Detection(new Rect(r.hEkJjaVqDRt(), r.wRZJj9kQIR4(), r.XPWJjQeu46t() - r.hEkJjaVqDRt() + 1, r.V2KJjxt5rja() - r.wRZJj9kQIR4() + 1))).ToList() ?? new List<Detection>();
+            var regions = processor?.a2cJ4nlLnYj?.Select(r => new Detection(new Rect(r.GetLeft(), r.GetTop(), r.GetRight() - r.GetLeft() + 1, r.GetBottom() - r.GetTop() + 1))).ToList() ?? new List<Detection>();
             DetectionResult result;
             fixed (byte* pixels = frame.R0yJBAGeUJZ())
             {

@@ -49,7 +49,7 @@ namespace Tests.PluginLoading
             Assert.Equal(new byte[] { 0, 1, 0, 1, 0, 0, 0, 0 }, Enumerable.Range(0, 8).Select(c => cells[2, c]));
             Assert.Equal(2, cells.Cast<byte>().Count(b => b != 0));
             var region = moved.Processor.a2cJ4nlLnYj.Single();
-            Assert.Equal(new[] { 1, 2, 3, 2, 3, 128 }, new[] { region.hEkJjaVqDRt(), region.wRZJj9kQIR4(), region.XPWJjQeu46t(), region.V2KJjxt5rja(), region.xhCJjvjyLIY(), region.VCHJjeNiVtu() });
+            Assert.Equal(new[] { 1, 2, 3, 2, 3, 128 }, new[] { region.GetLeft(), region.GetTop(), region.GetRight(), region.GetBottom(), region.GetSize(), region.GetArea() });
 
             // no motion detection here: with the camera's own, with it off, or without a registered filter
             channel.IsCamMDEnabled = true;

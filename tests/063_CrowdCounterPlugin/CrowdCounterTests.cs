@@ -65,7 +65,7 @@ namespace Tests.CrowdCounter
             foreach (var head in heads)
                 for (int y = 0; y < 40; y++)
                     for (int x = 0; x < 40; x++)
-                        if (Math.Pow(x - 4 * (head.hEkJjaVqDRt() + head.XPWJjQeu46t()) / 2.0, 2) + Math.Pow(y - 4 * (head.wRZJj9kQIR4() + head.V2KJjxt5rja()) / 2.0, 2) < 16)
+                        if (Math.Pow(x - 4 * (head.GetLeft() + head.GetRight()) / 2.0, 2) + Math.Pow(y - 4 * (head.GetTop() + head.GetBottom()) / 2.0, 2) < 16)
                             pixels[y * 120 + 3 * x] = pixels[y * 120 + 3 * x + 1] = pixels[y * 120 + 3 * x + 2] = 30;
             var frame = new ImageFrame(40, 40, 120, pixels);
             var processor = new FrameProcessor(10, 10, mask, heads);

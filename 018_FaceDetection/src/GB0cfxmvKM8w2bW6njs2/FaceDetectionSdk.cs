@@ -233,7 +233,7 @@ namespace GB0cfxmvKM8w2bW6njs2
     internal sealed class MapRegion : ProcessorRegion
     {
         public MapRegion(ProcessorRegion region, int mapWidth)
-            : base(region.hEkJjaVqDRt(), region.wRZJj9kQIR4(), region.XPWJjQeu46t(), region.V2KJjxt5rja(), region.xhCJjvjyLIY(), region.VCHJjeNiVtu())
+            : base(region.GetLeft(), region.GetTop(), region.GetRight(), region.GetBottom(), region.GetSize(), region.GetArea())
         {
             MapWidth = mapWidth;
         }
@@ -246,17 +246,17 @@ namespace GB0cfxmvKM8w2bW6njs2
         /// <summary>
         /// Width of the region in cells.
         /// </summary>
-        public static int GetWidth(this ProcessorRegion region) => region.XPWJjQeu46t() - region.hEkJjaVqDRt() + 1;
+        public static int GetWidth(this ProcessorRegion region) => region.GetRight() - region.GetLeft() + 1;
 
         /// <summary>
         /// Height of the region in cells.
         /// </summary>
-        public static int GetHeight(this ProcessorRegion region) => region.V2KJjxt5rja() - region.wRZJj9kQIR4() + 1;
+        public static int GetHeight(this ProcessorRegion region) => region.GetBottom() - region.GetTop() + 1;
 
         /// <summary>
         /// Cells in a row of the map the region is on.
         /// </summary>
-        public static int GetMapWidth(this ProcessorRegion region) => (region as MapRegion)?.MapWidth ?? region.XPWJjQeu46t() + 1;
+        public static int GetMapWidth(this ProcessorRegion region) => (region as MapRegion)?.MapWidth ?? region.GetRight() + 1;
     }
 
     // The cascade classifier (066 CascadeClassifier) under the names the engine calls: initialised

@@ -82,7 +82,7 @@ namespace FPuwtrlniVJtOi8EbWOB
         /// </summary>
         public static System.Windows.Rect ToRect(ProcessorRegion region)
         {
-            return new System.Windows.Rect(region.hEkJjaVqDRt(), region.wRZJj9kQIR4(), region.XPWJjQeu46t() - region.hEkJjaVqDRt(), region.V2KJjxt5rja() - region.wRZJj9kQIR4());
+            return new System.Windows.Rect(region.GetLeft(), region.GetTop(), region.GetRight() - region.GetLeft(), region.GetBottom() - region.GetTop());
         }
     }
 }

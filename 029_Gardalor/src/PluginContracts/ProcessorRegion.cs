@@ -18,16 +18,16 @@ namespace PluginContracts
             _area = area;
         }
 
-        public int hEkJjaVqDRt() => _left;
+        public int GetLeft() => _left;
 
-        public int wRZJj9kQIR4() => _top;
+        public int GetTop() => _top;
 
-        public int XPWJjQeu46t() => _right;
+        public int GetRight() => _right;
 
-        public int V2KJjxt5rja() => _bottom;
+        public int GetBottom() => _bottom;
 
-        public int xhCJjvjyLIY() => _size;
+        public int GetSize() => _size;
 
-        public int VCHJjeNiVtu() => _area;
+        public int GetArea() => _area;
     }
 }

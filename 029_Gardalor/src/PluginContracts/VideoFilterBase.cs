@@ -123,40 +123,40 @@ namespace FPuwtrlniVJtOi8EbWOB
     /// </summary>
     public class RegionSegment
     {
-        public int[] VceJj2pa4OX;
-        public int[] wssJjpvf3vE;
+        public int[] PixelsX;
+        public int[] PixelsY;
         private int _left, _top, _right, _bottom;
 
         public RegionSegment(int[] x, int[] y)
         {
-            VceJj2pa4OX = new int[0];
-            wssJjpvf3vE = new int[0];
+            PixelsX = new int[0];
+            PixelsY = new int[0];
             _left = _top = int.MaxValue;
             _right = _bottom = int.MinValue;
-            VqTJjJQD68n(x, y);
+            AddPixels(x, y);
         }
 
-        public int hEkJjaVqDRt() => _left;
+        public int GetLeft() => _left;
 
-        public int wRZJj9kQIR4() => _top;
+        public int GetTop() => _top;
 
-        public int XPWJjQeu46t() => _right;
+        public int GetRight() => _right;
 
-        public int V2KJjxt5rja() => _bottom;
+        public int GetBottom() => _bottom;
 
-        public int VCHJjeNiVtu() => VceJj2pa4OX.Length;
+        public int GetArea() => PixelsX.Length;
 
         /// <summary>Takes in another region's pixels and grows the box over them.</summary>
-        public void VqTJjJQD68n(int[] x, int[] y)
+        public void AddPixels(int[] x, int[] y)
         {
-            var xs = new int[VceJj2pa4OX.Length + x.Length];
+            var xs = new int[PixelsX.Length + x.Length];
             var ys = new int[xs.Length];
-            VceJj2pa4OX.CopyTo(xs, 0);
-            x.CopyTo(xs, VceJj2pa4OX.Length);
-            wssJjpvf3vE.CopyTo(ys, 0);
-            y.CopyTo(ys, wssJjpvf3vE.Length);
-            VceJj2pa4OX = xs;
-            wssJjpvf3vE = ys;
+            PixelsX.CopyTo(xs, 0);
+            x.CopyTo(xs, PixelsX.Length);
+            PixelsY.CopyTo(ys, 0);
+            y.CopyTo(ys, PixelsY.Length);
+            PixelsX = xs;
+            PixelsY = ys;
             for (int i = 0; i < x.Length; i++)
             {
                 _left = Math.Min(_left, x[i]);

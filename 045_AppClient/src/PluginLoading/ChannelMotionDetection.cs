@@ -71,8 +71,8 @@ namespace App.Client.PluginLoading
                 return new ChannelAnalysisFrame(channel.Id, time, picture, null);
             }
             var regions = result?.a2cJ4nlLnYj ?? new List<RegionSegment>();
-            var objects = regions.Select(r => new Rect((double)r.hEkJjaVqDRt() / width, (double)r.wRZJj9kQIR4() / height,
-                (double)(r.XPWJjQeu46t() - r.hEkJjaVqDRt() + 1) / width, (double)(r.V2KJjxt5rja() - r.wRZJj9kQIR4() + 1) / height)).ToList();
+            var objects = regions.Select(r => new Rect((double)r.GetLeft() / width, (double)r.GetTop() / height,
+                (double)(r.GetRight() - r.GetLeft() + 1) / width, (double)(r.GetBottom() - r.GetTop() + 1) / height)).ToList();
             if (objects.Count > 0)
                 lock (_reported)
                     if (_reported.Add(channel.Id))
@@ -128,8 +128,8 @@ namespace App.Client.PluginLoading
                             mask[y / CellSize, x / CellSize] = 1;
                 foreach (var r in result.a2cJ4nlLnYj)
                 {
-                    int left = r.hEkJjaVqDRt() / CellSize, top = r.wRZJj9kQIR4() / CellSize, right = r.XPWJjQeu46t() / CellSize, bottom = r.V2KJjxt5rja() / CellSize;
-                    regions.Add(new ProcessorRegion(left, top, right, bottom, (right - left + 1) * (bottom - top + 1), r.VCHJjeNiVtu()));
+                    int left = r.GetLeft() / CellSize, top = r.GetTop() / CellSize, right = r.GetRight() / CellSize, bottom = r.GetBottom() / CellSize;
+                    regions.Add(new ProcessorRegion(left, top, right, bottom, (right - left + 1) * (bottom - top + 1), r.GetArea()));
                 }
             }
             return new FrameProcessor(columns, rows, mask, regions);

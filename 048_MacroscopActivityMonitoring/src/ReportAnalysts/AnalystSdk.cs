@@ -91,7 +91,7 @@ namespace ReportAnalysts
         /// The region's box in the change map's cells.
         /// </summary>
         public static Rect GetCellBox(this ProcessorRegion region) =>
-            new Rect(region.hEkJjaVqDRt(), region.wRZJj9kQIR4(), region.XPWJjQeu46t() - region.hEkJjaVqDRt() + 1, region.V2KJjxt5rja() - region.wRZJj9kQIR4() + 1);
+            new Rect(region.GetLeft(), region.GetTop(), region.GetRight() - region.GetLeft() + 1, region.GetBottom() - region.GetTop() + 1);
     }
 }
 
