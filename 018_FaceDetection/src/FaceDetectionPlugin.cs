@@ -351,7 +351,7 @@ namespace FaceDetection
             // the channel model enables them, and the defaults otherwise.
             if (settings is null)
             {
-                var model = hardware.zCS57hVWpTg()?.FindChannel(channelId);
+                var model = hardware.GetSystemConfiguration()?.FindChannel(channelId);
                 settings = model is { IsLegacyFaceDetectorEnabled: true } ?
                     new FaceDetectorSettings(model) :
                     FaceDetectorSettings.GetDefaultSettings();

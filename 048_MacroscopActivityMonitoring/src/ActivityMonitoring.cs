@@ -264,7 +264,7 @@ namespace MacroscopActivityMonitoring
 
         public async Task<IScheduledReportResult> GenerateReportAsync(IScheduledReportSettings settings, CancellationToken token)
         {
-            return await repotDataGenerator.GenerateReportAsync(settings, pluginEnvironment.zu15742UUY0(), pluginEnvironment.zCS57hVWpTg(), token);
+            return await repotDataGenerator.GenerateReportAsync(settings, pluginEnvironment.GetArchiveService(), pluginEnvironment.GetSystemConfiguration(), token);
         }
     }
 }

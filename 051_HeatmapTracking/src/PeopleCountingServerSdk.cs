@@ -197,11 +197,11 @@ namespace HeatmapTracking
         }
 
         /// <summary>The archive set here, else the one the server gives the channel host (029 ChannelHostConfiguration.SetArchive).</summary>
-        public static ArchiveSearcher GetArchive(this AnalystHost host) => host == null ? null : All.GetValue(host, h => new Services()).Archive ?? host.zu15742UUY0();
+        public static ArchiveSearcher GetArchive(this AnalystHost host) => host == null ? null : All.GetValue(host, h => new Services()).Archive ?? host.GetArchiveService();
 
         /// <summary>The reader set here, else the channels of the system configuration the server gives the channel host.</summary>
         public static ArchiveSession GetConfigurationReader(this AnalystHost host) => host == null ? null
-            : All.GetValue(host, h => new Services()).Configuration ?? (host.zCS57hVWpTg() is Gardalor.Common.ISystemConfiguration system ? new SystemChannels(system) : null);
+            : All.GetValue(host, h => new Services()).Configuration ?? (host.GetSystemConfiguration() is Gardalor.Common.ISystemConfiguration system ? new SystemChannels(system) : null);
 
         /// <summary>The channels of the server's system configuration (029 ISystemConfiguration.FindChannel) as the module reads them.</summary>
         private sealed class SystemChannels : ArchiveSession

@@ -22,8 +22,8 @@ namespace PluginContracts
 
         public static void SetArchive(this AnalystHost host, IArchiveService archive) => All.GetOrCreateValue(host).Archive = archive;
 
-        public static ISystemConfiguration zCS57hVWpTg(this AnalystHost host) => All.TryGetValue(host, out var services) ? services.Configuration : null;
+        public static ISystemConfiguration GetSystemConfiguration(this AnalystHost host) => All.TryGetValue(host, out var services) ? services.Configuration : null;
 
-        public static IArchiveService zu15742UUY0(this AnalystHost host) => All.TryGetValue(host, out var services) ? services.Archive : null;
+        public static IArchiveService GetArchiveService(this AnalystHost host) => All.TryGetValue(host, out var services) ? services.Archive : null;
     }
 }

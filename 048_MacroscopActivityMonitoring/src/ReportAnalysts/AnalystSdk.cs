@@ -48,9 +48,9 @@ namespace ReportAnalysts
 
         public AnalystHost Host => _host;
 
-        public object zu15742UUY0() => _host.zu15742UUY0();
+        public object GetArchiveService() => _host.GetArchiveService();
 
-        public object zCS57hVWpTg() => _host.zCS57hVWpTg();
+        public object GetSystemConfiguration() => _host.GetSystemConfiguration();
     }
 
     /// <summary>
