@@ -69,7 +69,7 @@ namespace FaceStorage
             this.CheckAccessForEditDb();
             try
             {
-                state.group = this.formatConverter.mbU57i2i5eA<DetailedGroupDescription>(jsonGroup);
+                state.group = this.formatConverter.Deserialize<DetailedGroupDescription>(jsonGroup);
             }
             catch (Exception)
             {

@@ -20,7 +20,7 @@ namespace FrameProviding
             }
             // Needs the plugin to be initialized first, otherwise the object store is null here.
             return CommonIntegrationPlugin.GetObjectStore()
-                .mbU57i2i5eA<TSettings>(settingsString);
+                .Deserialize<TSettings>(settingsString);
         }
     }
 }

@@ -136,7 +136,7 @@ namespace ArchiveQueries
             return result;
         }
 
-        public T mbU57i2i5eA<T>(string body) => Parse<T>(body);
+        public T Deserialize<T>(string body) => Parse<T>(body);
     }
 
     public interface ICatalogSource

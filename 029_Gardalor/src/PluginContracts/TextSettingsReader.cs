@@ -12,7 +12,7 @@ namespace PluginContracts
         /// <summary>
         /// Settings stored as XML text.
         /// </summary>
-        public T mbU57i2i5eA<T>(string text)
+        public T Deserialize<T>(string text)
         {
             using (var reader = new StringReader(text))
                 return (T)new XmlSerializer(typeof(T)).Deserialize(reader);

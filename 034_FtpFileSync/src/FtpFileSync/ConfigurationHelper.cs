@@ -25,7 +25,7 @@ namespace FtpFileSync
             }
 
             // This needs LanvizaPlugin.Initialize to have run first, or GetHost returns null.
-            return LanvizaPlugin.GetHost().mbU57i2i5eA<T>(settingsString);
+            return LanvizaPlugin.GetHost().Deserialize<T>(settingsString);
         }
     }
 }

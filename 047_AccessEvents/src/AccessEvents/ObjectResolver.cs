@@ -17,6 +17,6 @@ public class ObjectResolver
             return new T();
         }
 
-        return IntegrationPlugin.GetSerializer().mbU57i2i5eA<T>(text);
+        return IntegrationPlugin.GetSerializer().Deserialize<T>(text);
     }
 }
