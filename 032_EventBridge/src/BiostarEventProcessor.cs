@@ -52,13 +52,13 @@ namespace EventBridge
                 _eventReceiver = new RawEventForwarder(GenerateEvent, _consumerSettings.EventReceivingSettings);
                 // This awaits a shared connection for these general settings. Cancelling the token
                 // from Dispose ends the wait with OperationCanceledException.
-                _eventHandler = await diNTjao37e074qFM69Dr<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.Rhvo34lelNT(generalSettings, _initializeTaskCancellationToken.Token);
+                _eventHandler = await SharedConsumerRegistry<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.Instance.AcquireAsync(generalSettings, _initializeTaskCancellationToken.Token);
 
                 // The handler is subscribed only after the forwarder exists, so events never reach
                 // a null forwarder.
                 _eventHandler.Received += OnEventReceived;
                 
-                PluginLog.GetLog().VeK570Na9GU($"Torvinix.Biostar event processor initialized. Current number of active consumers = {diNTjao37e074qFM69Dr<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
+                PluginLog.GetLog().VeK570Na9GU($"Torvinix.Biostar event processor initialized. Current number of active consumers = {SharedConsumerRegistry<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.Instance.ConsumerCount()}");
             }
             catch (OperationCanceledException operationCanceledException)
             {
@@ -87,13 +87,13 @@ namespace EventBridge
             // Cancelling first stops an initialization that is still pending.
             _initializeTaskCancellationToken?.Cancel();
 
-            diNTjao37e074qFM69Dr<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.fkPo3jQ5NH0();
+            SharedConsumerRegistry<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.Instance.Release();
             // This is null when initialization was cancelled or failed, and then there is no
             // subscription to remove.
             if (_eventHandler != null)
             {
                 _eventHandler.Received -= OnEventReceived;
-                PluginLog.GetLog().Ycx57EqdO0J($"Torvinix.Biostar stopped event processor. Current number of active consumers = {diNTjao37e074qFM69Dr<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
+                PluginLog.GetLog().Ycx57EqdO0J($"Torvinix.Biostar stopped event processor. Current number of active consumers = {SharedConsumerRegistry<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.Instance.ConsumerCount()}");
             }
         }
 

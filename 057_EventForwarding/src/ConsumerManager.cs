@@ -11,13 +11,13 @@ namespace EventForwarding
     /// EventSource.
     /// </summary>
     internal class ConsumerManager
-        : diNTjao37e074qFM69Dr<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>
+        : SharedConsumerRegistry<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>
     {
 
     }
 
     internal class EventSourceFactory
-        : XgDhKJo3hcv8Q4F4YIBM<EventReceiver, LanvizaGeneralSettings>
+        : ISharedSourceLoader<EventReceiver, LanvizaGeneralSettings>
     {
         /// <summary>
         /// Completes synchronously; the cancellation token is not observed here.

@@ -95,10 +95,10 @@ namespace EventForwarding
 
 				// May return a poller already shared with other channels that have the same
 				// general settings.
-				_connector = await diNTjao37e074qFM69Dr<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.Rhvo34lelNT(generalSettings, _cancellationTokenSource.Token);
+				_connector = await SharedConsumerRegistry<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>.Instance.AcquireAsync(generalSettings, _cancellationTokenSource.Token);
 				_connector.AddEventReceived(OnEvent);
 
-				FtpFileSync.LanvizaPlugin.GetLogger().VeK570Na9GU($"Lanviza event processor initialized. Current number of active consumers = {diNTjao37e074qFM69Dr<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
+				FtpFileSync.LanvizaPlugin.GetLogger().VeK570Na9GU($"Lanviza event processor initialized. Current number of active consumers = {SharedConsumerRegistry<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>.Instance.ConsumerCount()}");
 			}
 			catch (OperationCanceledException e)
 			{
@@ -123,13 +123,13 @@ namespace EventForwarding
 
 			// Cancels an initialization that may still be awaiting the shared poller.
 			_cancellationTokenSource?.Cancel();
-			diNTjao37e074qFM69Dr<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.fkPo3jQ5NH0();
+			SharedConsumerRegistry<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>.Instance.Release();
 
 			// Null when initialization failed or was cancelled before the poller was obtained.
 			if (_connector != null)
 				_connector.RemoveEventReceived(OnEvent);
 
-			FtpFileSync.LanvizaPlugin.GetLogger().Ycx57EqdO0J($"Lanviza stopped event processor. Current number of active consumers = {diNTjao37e074qFM69Dr<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
+			FtpFileSync.LanvizaPlugin.GetLogger().Ycx57EqdO0J($"Lanviza stopped event processor. Current number of active consumers = {SharedConsumerRegistry<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>.Instance.ConsumerCount()}");
 		}
 
 		#endregion

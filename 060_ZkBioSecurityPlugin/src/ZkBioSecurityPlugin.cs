@@ -170,11 +170,11 @@ namespace ZkBioSecurityPlugin
                 eventForwarder = new EventForwarder(GenerateEvent, channelSettings.EventReceivingSettings);
                 // Processors with equal general settings may share one connector; the manager
                 // hands out the shared instance and counts this processor as a consumer.
-                connector = await diNTjao37e074qFM69Dr<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.nxqo3Lu4Huu.Rhvo34lelNT(generalSettings, cancellationTokenSource.Token);
+                connector = await SharedConsumerRegistry<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.Instance.AcquireAsync(generalSettings, cancellationTokenSource.Token);
                 // Subscribe only after eventForwarder is set, since OnRealTimeEvent uses it
                 // unguarded.
                 connector.EventReceived += OnRealTimeEvent;
-                Logger.GetLogger().Info($"ZkBioSecurity event processor initialized. Current number of active consumers = {diNTjao37e074qFM69Dr<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
+                Logger.GetLogger().Info($"ZkBioSecurity event processor initialized. Current number of active consumers = {SharedConsumerRegistry<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.Instance.ConsumerCount()}");
             }
             catch (OperationCanceledException ex)
             {
@@ -203,14 +203,14 @@ namespace ZkBioSecurityPlugin
             cancellationTokenSource?.Cancel();
             // Release is called once per initialized processor, pairing with the AcquireAsync in
             // Initialize so the shared connector's consumer count stays balanced.
-            diNTjao37e074qFM69Dr<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.nxqo3Lu4Huu.fkPo3jQ5NH0();
+            SharedConsumerRegistry<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.Instance.Release();
             if (connector != null)
             {
                 // Only unsubscribe when acquisition finished; connector stays null if Initialize
                 // was cancelled or failed.
                 connector.EventReceived -= OnRealTimeEvent;
             }
-            Logger.GetLogger().Debug($"ZkBioSecurity stopped event processor. Current number of active consumers = {diNTjao37e074qFM69Dr<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
+            Logger.GetLogger().Debug($"ZkBioSecurity stopped event processor. Current number of active consumers = {SharedConsumerRegistry<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.Instance.ConsumerCount()}");
         }
 
         private void OnRealTimeEvent(object sender, ZkBioSecurityRealTimeEventArgs eventArgs)
@@ -220,7 +220,7 @@ namespace ZkBioSecurityPlugin
 
     }
 
-    class ZkBioSecurityConnectorFactory : XgDhKJo3hcv8Q4F4YIBM<ZkBioSecurityConnector, GeneralSettings>
+    class ZkBioSecurityConnectorFactory : ISharedSourceLoader<ZkBioSecurityConnector, GeneralSettings>
     {
         public Task<ZkBioSecurityConnector> LoadAsync(GeneralSettings settings, CancellationToken cancellationToken)
         {
@@ -230,7 +230,7 @@ namespace ZkBioSecurityPlugin
         }
     }
 
-    class ZkBioSecurityConnectorManager : diNTjao37e074qFM69Dr<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>
+    class ZkBioSecurityConnectorManager : SharedConsumerRegistry<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>
     {
     }
 }

@@ -63,7 +63,7 @@ namespace PluginHost
                 m_egsEventReceiver = new EventReceiver(channelSettings.EventReceivingSettings, GenerateEvent);
                 // The client comes from a shared wrapper instance, so several processors may use
                 // one consumer. Each Dispose unregisters once.
-                m_DorraTroProcessorClient = await diNTjao37e074qFM69Dr<Consumer, DorraTroGeneralSettings, PollingProvider>.nxqo3Lu4Huu.Rhvo34lelNT(generalSettings, m_cancellationToke.Token);
+                m_DorraTroProcessorClient = await SharedConsumerRegistry<Consumer, DorraTroGeneralSettings, PollingProvider>.Instance.AcquireAsync(generalSettings, m_cancellationToke.Token);
                 // Subscribed only after the receiver is created, so no event reaches a null
                 // receiver.
                 m_DorraTroProcessorClient.AddReceivedHandler(Processor_Changed);
@@ -98,12 +98,12 @@ namespace PluginHost
             // Cancel first, so a pending GetClientAsync stops before the client is unregistered.
             m_cancellationToke?.Cancel();
 
-            diNTjao37e074qFM69Dr<Consumer, DorraTroGeneralSettings, PollingProvider>.nxqo3Lu4Huu.fkPo3jQ5NH0();
+            SharedConsumerRegistry<Consumer, DorraTroGeneralSettings, PollingProvider>.Instance.Release();
             // Null when initialization failed or was cancelled before the client arrived.
             if (m_DorraTroProcessorClient != null)
                 m_DorraTroProcessorClient.RemoveReceivedHandler(Processor_Changed);
 
-            PluginInfo.Logger.Debug($"DorraTro stopped event processor. Current number of active consumers = {diNTjao37e074qFM69Dr<Consumer, DorraTroGeneralSettings, PollingProvider>.nxqo3Lu4Huu.Ik8o3U5wxIO()}");
+            PluginInfo.Logger.Debug($"DorraTro stopped event processor. Current number of active consumers = {SharedConsumerRegistry<Consumer, DorraTroGeneralSettings, PollingProvider>.Instance.ConsumerCount()}");
         }
     }
 }

@@ -13,7 +13,7 @@ namespace PluginHost
     /// Builds the consumer that polls the access system every PollingPeriodMs. Creation is
     /// synchronous, so the token is never checked.
     /// </summary>
-    class PollingProvider : XgDhKJo3hcv8Q4F4YIBM<Consumer, DorraTroGeneralSettings>
+    class PollingProvider : ISharedSourceLoader<Consumer, DorraTroGeneralSettings>
     {
         public Task<Consumer> LoadAsync(DorraTroGeneralSettings generalSettings, CancellationToken cancellationToken)
         {

@@ -9,7 +9,7 @@ namespace PluginHost
     /// <summary>
     /// Binds the generic wrapper to this plugin's consumer, settings and provider types.
     /// </summary>
-    class PollingRunner : diNTjao37e074qFM69Dr<Consumer, DorraTroGeneralSettings, PollingProvider>
+    class PollingRunner : SharedConsumerRegistry<Consumer, DorraTroGeneralSettings, PollingProvider>
     {
     }
 }

@@ -7,29 +7,29 @@ namespace FPuwtrlniVJtOi8EbWOB
     /// <summary>
     /// Makes the connection (event source) an integration plug-in's channels share, from its general settings.
     /// </summary>
-    public interface XgDhKJo3hcv8Q4F4YIBM<TSource, TSettings>
+    public interface ISharedSourceLoader<TSource, TSettings>
     {
         Task<TSource> LoadAsync(TSettings settings, CancellationToken cancellationToken);
     }
 
     /// <summary>
     /// The one connection the event processors of an integration plug-in share, counted by its users:
-    /// nxqo3Lu4Huu.Rhvo34lelNT(settings, ct) gives the current one (made by the loader on first use, or anew
-    /// when the general settings changed), fkPo3jQ5NH0() releases one use and disposes the connection with
-    /// the last, Ik8o3U5wxIO() is the number of users.
+    /// Instance.AcquireAsync(settings, ct) gives the current one (made by the loader on first use, or anew
+    /// when the general settings changed), Release() releases one use and disposes the connection with
+    /// the last, ConsumerCount() is the number of users.
     /// </summary>
-    public class diNTjao37e074qFM69Dr<TSource, TSettings, TLoader>
+    public class SharedConsumerRegistry<TSource, TSettings, TLoader>
         where TSource : class
-        where TLoader : XgDhKJo3hcv8Q4F4YIBM<TSource, TSettings>, new()
+        where TLoader : ISharedSourceLoader<TSource, TSettings>, new()
     {
-        public static readonly diNTjao37e074qFM69Dr<TSource, TSettings, TLoader> nxqo3Lu4Huu = new diNTjao37e074qFM69Dr<TSource, TSettings, TLoader>();
+        public static readonly SharedConsumerRegistry<TSource, TSettings, TLoader> Instance = new SharedConsumerRegistry<TSource, TSettings, TLoader>();
 
         private readonly SemaphoreSlim _sync = new SemaphoreSlim(1, 1);
         private TSource _source;
         private TSettings _settings;
         private int _users;
 
-        public async Task<TSource> Rhvo34lelNT(TSettings settings, CancellationToken cancellationToken)
+        public async Task<TSource> AcquireAsync(TSettings settings, CancellationToken cancellationToken)
         {
             await _sync.WaitAsync(cancellationToken).ConfigureAwait(false);
             try
@@ -53,7 +53,7 @@ namespace FPuwtrlniVJtOi8EbWOB
             }
         }
 
-        public void fkPo3jQ5NH0()
+        public void Release()
         {
             _sync.Wait();
             try
@@ -72,7 +72,7 @@ namespace FPuwtrlniVJtOi8EbWOB
             }
         }
 
-        public int Ik8o3U5wxIO() => _users;
+        public int ConsumerCount() => _users;
 
         // The settings classes compare by their own Equals(TSettings).
         private static bool SameSettings(TSettings current, TSettings requested)
