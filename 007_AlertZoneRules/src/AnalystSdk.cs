@@ -559,7 +559,7 @@ namespace AlertZoneRules
     }
 }
 
-namespace FPuwtrlniVJtOi8EbWOB
+namespace PluginTools
 {
     internal static class HVdREXoPN4gqrgxkH7ov
     {

@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using m7PtxAxH3O98Jrwsbct;
 
 namespace ActiveDirectoryAuth

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using Gardalor.Util;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using PluginContracts;
 using m7PtxAxH3O98Jrwsbct;
 

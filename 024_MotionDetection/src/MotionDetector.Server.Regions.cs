@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using m7PtxAxH3O98Jrwsbct;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 
 namespace MotionDetection
 {

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Collections.Generic;
 using PluginContracts;
 using m7PtxAxH3O98Jrwsbct;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 
 namespace MotionDetection
 {

@@ -1,7 +1,7 @@
 using PluginContracts;
 using System.Collections.Generic;
 using CrowdCounter.Common;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using System.Windows;
 using System.Drawing;
 using System;

@@ -237,7 +237,7 @@ namespace CrowdCounterPlugins {
     private unsafe void ComputeDerivatives (PluginContracts.ImageFrame src, Rectangle roi)
     {
       // Each derivative buffer needs one slot per interior pixel of the ROI.
-      Int32 newBufferSize = FPuwtrlniVJtOi8EbWOB.RegionSizer.GetPixelCount (roi);
+      Int32 newBufferSize = PluginTools.RegionSizer.GetPixelCount (roi);
       EnsureBuffers (newBufferSize);
 
       int w = src.yWRJBfJAlO0();

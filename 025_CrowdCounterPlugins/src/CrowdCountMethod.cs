@@ -15,7 +15,7 @@ namespace CrowdCounterPlugins
         protected bool enabled;
 
         public abstract int[] CountZones(ImageFrame frame, FrameProcessor processor, List<DetectZoneDef> zones,
-            FPuwtrlniVJtOi8EbWOB.PerspectiveMapper mapper, CrowdCounterMode mode, CrowdCounterSettings settings);
+            PluginTools.PerspectiveMapper mapper, CrowdCounterMode mode, CrowdCounterSettings settings);
 
         public bool IsEnabled()
         {
@@ -24,9 +24,9 @@ namespace CrowdCounterPlugins
 
         public abstract int GetInterval();
 
-        public abstract void Calibrate(ImageFrame frame, FrameProcessor processor, List<DetectZoneDef> zones, FPuwtrlniVJtOi8EbWOB.PerspectiveMapper mapper, int totalCount, CrowdCounterMode mode);
+        public abstract void Calibrate(ImageFrame frame, FrameProcessor processor, List<DetectZoneDef> zones, PluginTools.PerspectiveMapper mapper, int totalCount, CrowdCounterMode mode);
 
-        public abstract void Prepare(ImageFrame frame, FrameProcessor processor, List<DetectZoneDef> zones, FPuwtrlniVJtOi8EbWOB.PerspectiveMapper mapper);
+        public abstract void Prepare(ImageFrame frame, FrameProcessor processor, List<DetectZoneDef> zones, PluginTools.PerspectiveMapper mapper);
 
         /// <summary>
         /// Zones are stored as fractions of the frame. For example, X 0.25 on a 640-pixel-wide

@@ -11,7 +11,7 @@ namespace CrowdCounterPlugins
     [System.Runtime.InteropServices.Guid("65051ABD-6493-4078-A187-628A1E04FCEF")]
     public class CrowdCounterPlugin : PluginContracts.VideoAnalyst
     {
-        private FPuwtrlniVJtOi8EbWOB.PerspectiveMapper perspectiveMapper;
+        private PluginTools.PerspectiveMapper perspectiveMapper;
         private List<DetectZoneDef> detectionZones;
         private CrowdCounterMode mode;
         private CrowdCounterSettings settings;
@@ -34,7 +34,7 @@ namespace CrowdCounterPlugins
             Gardalor.Analysis.BasePerspectiveInitialiseSettings initialiseSettings = initialisation.Perspective.Settings;
             trSettings.PerspectiveSettings = (initialiseSettings != null ? Gardalor.Common.PerspectiveSettingsExtensions.ToPerspectiveSettings(initialiseSettings) : null);
 
-            perspectiveMapper = new FPuwtrlniVJtOi8EbWOB.PerspectiveMapper(settings.PerspectiveSettings);
+            perspectiveMapper = new PluginTools.PerspectiveMapper(settings.PerspectiveSettings);
             // Zones are copied from the settings list, but the alert and visualisation code index
             // settings.DetectionAreas by the same position, so both lists must keep the same order
             // and length.

@@ -1,7 +1,7 @@
 using System;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Action_;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using PluginContracts;
 using EventReceiver = BioStar.Rest.Models.EventReceiver;
 using Event = BioStar.Rest.Models.Event;

@@ -10,7 +10,7 @@ namespace EventBridge
     /// Builds the connection object straight from the general settings. It neither waits nor reads
     /// the cancellation token.
     /// </summary>
-    internal class BiostarGeneralSettingsLoader : FPuwtrlniVJtOi8EbWOB.ISharedSourceLoader<EventReceiver, BiostarGeneralSettings>
+    internal class BiostarGeneralSettingsLoader : PluginTools.ISharedSourceLoader<EventReceiver, BiostarGeneralSettings>
     {
         public Task<EventReceiver> LoadAsync(BiostarGeneralSettings settings, CancellationToken cancellationToken)
         {

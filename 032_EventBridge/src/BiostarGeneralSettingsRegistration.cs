@@ -7,7 +7,7 @@ namespace EventBridge
     /// Binds the shared registry to this loader, and the processor uses it to obtain and count
     /// consumers.
     /// </summary>
-    internal class BiostarGeneralSettingsRegistration : FPuwtrlniVJtOi8EbWOB.SharedConsumerRegistry<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>
+    internal class BiostarGeneralSettingsRegistration : PluginTools.SharedConsumerRegistry<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>
     {
     }
 }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Gardalor.Analysis;
 using CommonTools.Algorithms.Tracking;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using InteractiveSearch.Common;
 using InteractiveSearchHost.ServiceHost;
 

@@ -608,7 +608,7 @@ namespace m7PtxAxH3O98Jrwsbct
     }
 }
 
-namespace FPuwtrlniVJtOi8EbWOB
+namespace PluginTools
 {
     internal static class LineCrossingDetector
     {

@@ -3,7 +3,7 @@ namespace HeatmapTracking {
     using System.Drawing;
     using System.IO;
     using Gardalor;
-    using FPuwtrlniVJtOi8EbWOB;
+    using PluginTools;
     using PluginContracts;
     using m7PtxAxH3O98Jrwsbct;
     public static class PeopleCountingUtils {

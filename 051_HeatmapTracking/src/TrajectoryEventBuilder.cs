@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using Gardalor.Analysis.TrackerNS;
 using Gardalor.RealTimeFrameProviding;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using Tracking.Common.Events;
 using Tracking.Server;
 

@@ -1,5 +1,5 @@
 using Lanviza.Settings.GeneralSettings;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using FtpFileSync;
 using System.Threading;
 using System.Threading.Tasks;

@@ -1,7 +1,7 @@
 using Gardalor.Action_;
 using Gardalor.RealTimeFrameProviding;
 using Lanviza;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using FtpFileSync;
 using Gardalor.Common;
 using PluginContracts;

@@ -3,7 +3,7 @@ using Gardalor.Action_;
 using Gardalor.RealTimeFrameProviding;
 using ZkBioSecurity.Common;
 using AccessEvents;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using Gardalor.Common;
 using ZkBioSecurityConnector = AccessEvents.EventReceiver;
 using ZkBioSecurityApiClient = AccessEvents.ConnectionManager;

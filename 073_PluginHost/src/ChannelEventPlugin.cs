@@ -15,7 +15,7 @@ using Gardalor.ActionLogging;
 using AccessEvent = DorraTro.Client.EventMessage;
 using Consumer = DeviceTreeModels.EventReceiver;
 using FrameProviding;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using DorraTro.Settings.GeneralSettings;
 using ExternalSystems.Common.Events;
 using ExternalSystems.Common;

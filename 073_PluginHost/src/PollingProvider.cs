@@ -1,7 +1,7 @@
 using ExternalSystems.Common.Events;
 using AccessEvent = DorraTro.Client.EventMessage;
 using Consumer = DeviceTreeModels.EventReceiver;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using DorraTro.Client;
 using DorraTro.Settings.GeneralSettings;
 using System.Threading;

@@ -5,9 +5,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using PluginContracts;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using static AbandonedObjectDetection.DetectorParameterFactory;
-using static FPuwtrlniVJtOi8EbWOB.GrayConverter;
+using static PluginTools.GrayConverter;
 using static AbandonedObjectDetection.FeatureClassifier;
 using UnAHmrmmjXctOwptY0Vx = AbandonedObjectDetection.BoundingBox;
 

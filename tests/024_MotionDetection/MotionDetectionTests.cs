@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using Tests.FaceDetector;
 using Xunit;
 

@@ -236,7 +236,7 @@ namespace m7PtxAxH3O98Jrwsbct
 
 	public interface IStreamReader : IDisposable
 	{
-		bool Send(FPuwtrlniVJtOi8EbWOB.IBufferSegment<byte> segment);
+		bool Send(PluginTools.IBufferSegment<byte> segment);
 
 		bool Send(byte[] buffer, int offset, int count, bool copy = false);
 	}

@@ -116,7 +116,7 @@ namespace PluginContracts
 	}
 }
 
-namespace FPuwtrlniVJtOi8EbWOB
+namespace PluginTools
 {
 	/// <summary>A slice of an array: the array, the offset and the count.</summary>
 	public interface IBufferSegment<T>
@@ -306,7 +306,7 @@ namespace m7PtxAxH3O98Jrwsbct
 	{
 		public long BytesSent { get; private set; }
 
-		public abstract bool Send(FPuwtrlniVJtOi8EbWOB.IBufferSegment<byte> segment);
+		public abstract bool Send(PluginTools.IBufferSegment<byte> segment);
 
 		public abstract bool Send(byte[] buffer, int offset, int count, bool copy = false);
 

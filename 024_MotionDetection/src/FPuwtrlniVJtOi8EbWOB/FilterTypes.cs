@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace FPuwtrlniVJtOi8EbWOB
+namespace PluginTools
 {
     public static class FrameUtils
     {

@@ -3,7 +3,7 @@ using System.Drawing;
 using PluginContracts;
 using Gardalor.Analysis;
 
-namespace FPuwtrlniVJtOi8EbWOB
+namespace PluginTools
 {
     /// <summary>
     /// Maps image rows to distances with the channel's perspective: a person's height in the

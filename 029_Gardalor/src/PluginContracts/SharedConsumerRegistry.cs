@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace FPuwtrlniVJtOi8EbWOB
+namespace PluginTools
 {
     /// <summary>
     /// Makes the connection (event source) an integration plug-in's channels share, from its general settings.

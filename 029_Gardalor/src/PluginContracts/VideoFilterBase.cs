@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace FPuwtrlniVJtOi8EbWOB
+namespace PluginTools
 {
     // The video filters' contract: the server runs the filters plug-ins register
     // (PluginRegistry.VideoFilterTypes) on the channels' decoded pictures.

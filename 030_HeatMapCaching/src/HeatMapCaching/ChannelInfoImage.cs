@@ -3,7 +3,7 @@ using System.Drawing;
 using CommonTools;
 using PluginContracts;
 using HeatMapCaching;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using t9kiZkoDsmlwZSpCin08;
 
 namespace HeatMapCaching

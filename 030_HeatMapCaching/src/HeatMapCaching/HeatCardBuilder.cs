@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Linq;
 using Gardalor.Config;
 using Gardalor.ConfigProviding;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using PluginContracts;
 
 namespace HeatMapCaching

@@ -8,7 +8,7 @@ using HeatMaps.Common;
 using CommonTools;
 using PluginContracts;
 using Gardalor.Archiving;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 
 namespace HeatMapCaching
 {

@@ -1,7 +1,7 @@
 using Localization;
 using CommonTools;
 using PluginContracts;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using HeatMapCaching;
 
 namespace HeatMapCaching

@@ -31,7 +31,7 @@ namespace FtpFileSync
                 cancellationToken.ThrowIfCancellationRequested();
                 // Returns early unless the interval has elapsed since the recorded tick count,
                 // which is updated by reference.
-                if (!FPuwtrlniVJtOi8EbWOB.TickInterval.HasPassed(ref lastDeletionTicks, deletionInterval))
+                if (!PluginTools.TickInterval.HasPassed(ref lastDeletionTicks, deletionInterval))
                     return;
                 var listing = await client.GetListingAsync("/DATA", cancellationToken);
                 // Files named earlier than ten minutes ago are deleted, e.g. at 12:30 UTC anything

@@ -13,7 +13,7 @@ namespace PluginContracts
     }
 }
 
-namespace FPuwtrlniVJtOi8EbWOB
+namespace PluginTools
 {
     /// <summary>
     /// Interval timing for periodic work.

@@ -214,7 +214,7 @@ namespace AnalysisTypes
     }
 }
 
-namespace FPuwtrlniVJtOi8EbWOB
+namespace PluginTools
 {
     internal static class OverlapCalculator
     {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using PluginContracts;
 using Gardalor.Config;
 using Gardalor.PluginHosting;

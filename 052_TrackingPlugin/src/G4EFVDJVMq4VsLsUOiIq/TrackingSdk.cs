@@ -282,7 +282,7 @@ namespace AYrsISfN9j123jjSfTl2
     }
 }
 
-namespace FPuwtrlniVJtOi8EbWOB
+namespace PluginTools
 {
     internal static class HVdREXoPN4gqrgxkH7ov
     {

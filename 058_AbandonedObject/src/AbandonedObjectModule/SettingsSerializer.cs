@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using AbandonedObject.Common;
 using AbandonedObjectDetection;
-using FPuwtrlniVJtOi8EbWOB;
+using PluginTools;
 using PluginContracts;
 
 namespace AbandonedObjectModule

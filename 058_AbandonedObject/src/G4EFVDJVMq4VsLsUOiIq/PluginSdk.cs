@@ -21,12 +21,12 @@ namespace PluginContracts
     {
         public virtual object Deserialize(byte[] buffer, SerializationBinder binder = null)
         {
-            return FPuwtrlniVJtOi8EbWOB.BinaryDeserializer.ijIo3ZTZ0hq(buffer, binder);
+            return PluginTools.BinaryDeserializer.ijIo3ZTZ0hq(buffer, binder);
         }
     }
 }
 
-namespace FPuwtrlniVJtOi8EbWOB
+namespace PluginTools
 {
     /// <summary>
     /// Binary reading of stored plug-in settings through the binder that limits the types.

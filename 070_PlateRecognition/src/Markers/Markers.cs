@@ -194,7 +194,7 @@ namespace Markers
     }
 }
 
-namespace FPuwtrlniVJtOi8EbWOB
+namespace PluginTools
 {
     public static class ArchiveEventQuery
     {

@@ -164,7 +164,7 @@ namespace PlateExport
             Markers.ArchiveEventRequest request = new Markers.ArchiveEventRequest(channels, ExportSourceId,
                 SelectedItems<EventCategories>.CreateAll(), from, to, true, offset, limit, null, options, true, null);
 
-            FindSpecialEventsResult result = await FPuwtrlniVJtOi8EbWOB.ArchiveEventQuery.FindSpecialEventsAsync(session, request);
+            FindSpecialEventsResult result = await PluginTools.ArchiveEventQuery.FindSpecialEventsAsync(session, request);
 
             if (result.Events != null && result.Events.Length != 0)
             {

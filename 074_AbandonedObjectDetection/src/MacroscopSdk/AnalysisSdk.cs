@@ -187,7 +187,7 @@ namespace AbandonedObjectDetection
     }
 }
 
-namespace FPuwtrlniVJtOi8EbWOB
+namespace PluginTools
 {
     internal static class GrayConverter
     {

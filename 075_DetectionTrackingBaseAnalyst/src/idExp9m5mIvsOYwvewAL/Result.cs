@@ -204,7 +204,7 @@ namespace idExp9m5mIvsOYwvewAL
 			// The options object is built before the tracker and passed in through the call after
 			// construction.
 			TrackerOptions options = new TrackerOptions(
-			        new FPuwtrlniVJtOi8EbWOB.TrackerSettings() {
+			        new PluginTools.TrackerSettings() {
 					BycodxCx9NC = 0.8f,
 					On4odGqSVZ8 = 0.02f,
 					JJQod9m24y1 = 0.8f,
@@ -348,7 +348,7 @@ namespace idExp9m5mIvsOYwvewAL
 		public static void SaveAnnotatedImage(VideoFrame frame, DetectionFrame detectionFrame, string directory)
 		{
 			using (Bitmap bitmap =
-				FPuwtrlniVJtOi8EbWOB.BitmapConverter.Ilvod46Eshu(frame))
+				PluginTools.BitmapConverter.Ilvod46Eshu(frame))
 			{
 				using (Graphics g = Graphics.FromImage(bitmap))
 				{
@@ -405,7 +405,7 @@ namespace idExp9m5mIvsOYwvewAL
 							// The model channels are scaled by 255 before the HSV conversion, so
 							// they are taken to be in 0..1. The output is divided by 255 again to
 							// return to that range.
-							FPuwtrlniVJtOi8EbWOB.ColorConverter.CU7lzHmRdXs(
+							PluginTools.ColorConverter.CU7lzHmRdXs(
 								result.Mo1mfrUyCYs(i).BbKm5Y35UYg() * 255,
 								result.Mo1mfrUyCYs(i).zwNm5Jydd0q() * 255,
 								result.Mo1mfrUyCYs(i).zpPm5PoaL3g() * 255,
@@ -416,7 +416,7 @@ namespace idExp9m5mIvsOYwvewAL
 							saturation = Math.Min(saturation * 1.2, 1.0);
 							value = Math.Min(value * 1.2, 1.0);
 
-							FPuwtrlniVJtOi8EbWOB.ColorConverter.Nq8lz289ZHa(
+							PluginTools.ColorConverter.Nq8lz289ZHa(
 								hue, saturation, value, out byte red, out byte green,
 								out byte blue);
 
