@@ -95,7 +95,7 @@ namespace PluginHost
             if (!m_suppressDisposing)
                 return;
 
-            // Cancel first, so a pending GetClientAsync stops before the client is unregistered.
+            // Cancel first, so a pending AcquireAsync stops before the client is unregistered.
             m_cancellationToke?.Cancel();
 
             SharedConsumerRegistry<Consumer, DorraTroGeneralSettings, PollingProvider>.Instance.Release();
