@@ -34,7 +34,7 @@ namespace PluginHost
     class ChannelEventPlugin : EventProcessor
     {
         private EventReceiver m_egsEventReceiver;
-        private CancellationTokenSource m_cancellationToke;
+        private CancellationTokenSource m_cancellationTokenSource;
         private Consumer m_DorraTroProcessorClient;
         private bool m_suppressDisposing;
 
@@ -55,7 +55,7 @@ namespace PluginHost
             {
                 // Its token lets Dispose cancel an initialization that is still waiting for the
                 // client.
-                m_cancellationToke = new CancellationTokenSource();
+                m_cancellationTokenSource = new CancellationTokenSource();
 
                 var generalSettings = ObjectResolver.ResolveObject<DorraTroGeneralSettings>(configurator.First);
                 var channelSettings = ObjectResolver.ResolveObject<DorraTroChannelSettings>(configurator.Second);
@@ -63,7 +63,7 @@ namespace PluginHost
                 m_egsEventReceiver = new EventReceiver(channelSettings.EventReceivingSettings, GenerateEvent);
                 // The client comes from a shared wrapper instance, so several processors may use
                 // one consumer. Each Dispose unregisters once.
-                m_DorraTroProcessorClient = await SharedConsumerRegistry<Consumer, DorraTroGeneralSettings, PollingProvider>.Instance.AcquireAsync(generalSettings, m_cancellationToke.Token);
+                m_DorraTroProcessorClient = await SharedConsumerRegistry<Consumer, DorraTroGeneralSettings, PollingProvider>.Instance.AcquireAsync(generalSettings, m_cancellationTokenSource.Token);
                 // Subscribed only after the receiver is created, so no event reaches a null
                 // receiver.
                 m_DorraTroProcessorClient.AddReceivedHandler(Processor_Changed);
@@ -96,7 +96,7 @@ namespace PluginHost
                 return;
 
             // Cancel first, so a pending AcquireAsync stops before the client is unregistered.
-            m_cancellationToke?.Cancel();
+            m_cancellationTokenSource?.Cancel();
 
             SharedConsumerRegistry<Consumer, DorraTroGeneralSettings, PollingProvider>.Instance.Release();
             // Null when initialization failed or was cancelled before the client arrived.
