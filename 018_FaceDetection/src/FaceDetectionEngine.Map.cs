@@ -13,14 +13,14 @@ namespace FaceDetection
     {
         public unsafe List<Rect> DetectFaces(q8jPRnJBGafIgttPjK4a coreFrame, px1kqvJ4XvW0FDs9Ftef frame)
         {
-            int columns = frame.gPjJ4Laroin(), rows = frame.dtPJ4cIDGBW();
+            int columns = frame.ColumnCount(), rows = frame.RowCount();
             var map = new short[columns * rows];
             for (var y = 0; y < rows; y++)
                 for (var x = 0; x < columns; x++)
-                    map[y * columns + x] = frame.HUeJ4D5h4lQ[y, x];
+                    map[y * columns + x] = frame.Mask[y, x];
             fixed (short* cells = map)
             {
-                foreach (var region in frame.a2cJ4nlLnYj)
+                foreach (var region in frame.Regions)
                 {
                     var faces = FindFaces(new MapRegion(region, columns), cells, frame, coreFrame);
                     if (faces.Count > 0)

@@ -132,20 +132,20 @@ namespace FaceDetection
                                     {
                                         top = 0;
                                     }
-                                    if (((left + col) >= frame.gPjJ4Laroin()))
+                                    if (((left + col) >= frame.ColumnCount()))
                                     {
                                         // Pulls the rectangle back inside the frame when it would
                                         // reach the right edge; it is clamped to zero again below
                                         // in case the region is wider than the frame.
-                                        left = frame.gPjJ4Laroin() - col - 1;
+                                        left = frame.ColumnCount() - col - 1;
                                     }
                                     if (left < 0)
                                     {
                                         left = 0;
                                     }
-                                    if (((top + row) >= frame.dtPJ4cIDGBW()))
+                                    if (((top + row) >= frame.RowCount()))
                                     {
-                                        top = frame.dtPJ4cIDGBW() - row - 1;
+                                        top = frame.RowCount() - row - 1;
                                     }
                                     if (top < 0)
                                     {
@@ -170,17 +170,17 @@ namespace FaceDetection
                                 {
                                     // need to apply simple recipe
                                     int right = (rightCol - leftCol) + 3 + 8;
-                                    if (right >= frame.gPjJ4Laroin())
+                                    if (right >= frame.ColumnCount())
                                     {
-                                        right = frame.gPjJ4Laroin();
+                                        right = frame.ColumnCount();
                                     }
                                     // The simple recipe always produces a square in cells, with
                                     // the height taken from the width and then capped by the frame
                                     // height.
                                     int bottom = right;
-                                    if (bottom >= frame.dtPJ4cIDGBW())
+                                    if (bottom >= frame.RowCount())
                                     {
-                                        bottom = frame.dtPJ4cIDGBW();
+                                        bottom = frame.RowCount();
                                     }
                                     // Starts four cells above and to the left of the hit to leave
                                     // a margin round it, clamped at zero.
@@ -195,17 +195,17 @@ namespace FaceDetection
                                         top = 0;
                                     }
 
-                                    if ((left + right) >= frame.gPjJ4Laroin())
+                                    if ((left + right) >= frame.ColumnCount())
                                     {
-                                        left = frame.gPjJ4Laroin() - right - 1;
+                                        left = frame.ColumnCount() - right - 1;
                                     }
                                     if (left < 0)
                                     {
                                         left = 0;
                                     }
-                                    if ((top + bottom) >= frame.dtPJ4cIDGBW())
+                                    if ((top + bottom) >= frame.RowCount())
                                     {
-                                        top = frame.dtPJ4cIDGBW() - bottom - 1;
+                                        top = frame.RowCount() - bottom - 1;
                                     }
                                     if (top < 0)
                                     {
@@ -373,7 +373,7 @@ namespace FaceDetection
         {
             // A missing frame, or one without data, means only internal state is updated, so
             // nothing is detected or published.
-            if (frame?.HUeJ4D5h4lQ is null)
+            if (frame?.Mask is null)
             {
                 return;
             }

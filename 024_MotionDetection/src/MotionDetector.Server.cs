@@ -17,8 +17,8 @@ namespace MotionDetection
             var elements = new List<RegionSegment>();
             foreach (DetectionResult result in results)
             {
-                int elementCount = result.sPHJ4IUbRaJ();
-                List<RegionSegment> refElements = result.a2cJ4nlLnYj;
+                int elementCount = result.RegionCount();
+                List<RegionSegment> refElements = result.Regions;
                 for (int j = 0; j < elementCount; j++)
                 {
                     elements.Add(refElements[j]);

@@ -174,10 +174,10 @@ namespace CrowdCounterPlugins
 
             List<int> misIndexes = detector.DetectCorners(zoneRect);
             double headCnt = 0;
-            var mask = processor.HUeJ4D5h4lQ;
+            var mask = processor.Mask;
             // Corner positions are flat pixel indices (y*width+x), mapped onto the processor grid
             // to look up the mask. Corners in mask cells that are 0 are ignored.
-            int stepInPixels = width / processor.gPjJ4Laroin();
+            int stepInPixels = width / processor.ColumnCount();
             foreach (int position in misIndexes)
             {
                 int y = position / width;

@@ -50,12 +50,12 @@ namespace CrowdCounterPlugins
         private static double MaxZoneHeadHeight(FrameProcessor processor, List<DetectZoneDef> zones)
         {
             double res = 1;
-            foreach (ProcessorRegion head in processor.a2cJ4nlLnYj)
+            foreach (ProcessorRegion head in processor.Regions)
             {
                 foreach (DetectZoneDef zone in zones)
                 {
                     Rect thisZone = zone.Zone;
-                    thisZone.Scale(processor.gPjJ4Laroin(), processor.dtPJ4cIDGBW());
+                    thisZone.Scale(processor.ColumnCount(), processor.RowCount());
                     thisZone.Intersect(RegionRects.ToRect(head));
                     if (thisZone == Rect.Empty)
                     {
@@ -80,9 +80,9 @@ namespace CrowdCounterPlugins
         {
             int res = 0;
             Rect zone = zoneRect;
-            zone.Scale(processor.gPjJ4Laroin(), processor.dtPJ4cIDGBW());
+            zone.Scale(processor.ColumnCount(), processor.RowCount());
 
-            foreach (ProcessorRegion head in processor.a2cJ4nlLnYj)
+            foreach (ProcessorRegion head in processor.Regions)
             {
                 res += CountHead(head, zone, height, mapper);
             }

@@ -63,12 +63,12 @@ namespace MacroscopActivityMonitoring
         {
             // Zones are rebuilt against the new frame size whenever width or height changes, so
             // pixelMap always matches the frame dimensions used for indexing below.
-            if (frameConfig != null && (w != frameConfig.gPjJ4Laroin() || h != frameConfig.dtPJ4cIDGBW()))
+            if (frameConfig != null && (w != frameConfig.ColumnCount() || h != frameConfig.RowCount()))
             {
-                w = frameConfig.gPjJ4Laroin();
-                h = frameConfig.dtPJ4cIDGBW();
+                w = frameConfig.ColumnCount();
+                h = frameConfig.RowCount();
                 foreach (var z in zones)
-                    z.InitZone(frameConfig.gPjJ4Laroin(), frameConfig.dtPJ4cIDGBW());
+                    z.InitZone(frameConfig.ColumnCount(), frameConfig.RowCount());
             }
 
             // Until a frame with a non-zero width has been seen, zones have not been initialised
@@ -168,10 +168,10 @@ namespace MacroscopActivityMonitoring
             bool result2 = false;
             // Zone coordinates are fractions of the frame; for example, X 0.25 on a 640-pixel-wide
             // frame gives column 160.
-            int xmin = (int)Math.Round(zone.ZoneRect.X * config.gPjJ4Laroin());
-            int ymin = (int)Math.Round(zone.ZoneRect.Y * config.dtPJ4cIDGBW());
-            int xmax = (int)Math.Round((zone.ZoneRect.X + zone.ZoneRect.Width) * config.gPjJ4Laroin());
-            int ymax = (int)Math.Round((zone.ZoneRect.Y + zone.ZoneRect.Height) * config.dtPJ4cIDGBW());
+            int xmin = (int)Math.Round(zone.ZoneRect.X * config.ColumnCount());
+            int ymin = (int)Math.Round(zone.ZoneRect.Y * config.RowCount());
+            int xmax = (int)Math.Round((zone.ZoneRect.X + zone.ZoneRect.Width) * config.ColumnCount());
+            int ymax = (int)Math.Round((zone.ZoneRect.Y + zone.ZoneRect.Height) * config.RowCount());
             
             for (int x = xmin; x < xmax; x++)
             {
@@ -180,7 +180,7 @@ namespace MacroscopActivityMonitoring
                     // Motion counts only where a pixel lies both inside the zone mask and in the
                     // frame's change map; the break leaves just the inner loop, so scanning
                     // continues.
-                    if (zone.pixelMap[y, x] > 0 && config.HUeJ4D5h4lQ[y, x] > 0)
+                    if (zone.pixelMap[y, x] > 0 && config.Mask[y, x] > 0)
                     {
                         result = true;
                         break;
@@ -190,7 +190,7 @@ namespace MacroscopActivityMonitoring
 
             // Each rectangle from this collection, in pixel coordinates, counts as motion if it
             // overlaps any masked pixel of the zone.
-            foreach (ProcessorRegion o in config.a2cJ4nlLnYj)
+            foreach (ProcessorRegion o in config.Regions)
             {
                 Rect rect = o.GetCellBox();
                 xmin = (int)Math.Round(rect.Left);

@@ -72,17 +72,17 @@ namespace HeatmapTracking
             var detections = new List<Detection>();
 
             for (var i = 0;
-                i < q.sPHJ4IUbRaJ();
+                i < q.RegionCount();
                 i++)
             {
                 // Each rectangle is divided by the frame's two dimensions to give fractions of the
                 // frame. For example, Left 320 in a 640-wide frame becomes 0.5.
-                var rect = q.a2cJ4nlLnYj[i].GetCellBox();
+                var rect = q.Regions[i].GetCellBox();
 
-                var left = (float) (rect.Left / q.gPjJ4Laroin());
-                var top = (float) (rect.Top / q.dtPJ4cIDGBW());
-                var width = (float) (rect.Width / q.gPjJ4Laroin());
-                var height = (float) (rect.Height / q.dtPJ4cIDGBW());
+                var left = (float) (rect.Left / q.ColumnCount());
+                var top = (float) (rect.Top / q.RowCount());
+                var width = (float) (rect.Width / q.ColumnCount());
+                var height = (float) (rect.Height / q.RowCount());
 
                 // Detections carry an empty class label and full confidence.
                 var detection = new Detection(left, top, width, height, "", 1f);

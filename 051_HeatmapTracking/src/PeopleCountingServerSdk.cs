@@ -587,7 +587,7 @@ namespace PluginContracts
         /// <summary>
         /// The number of regions found.
         /// </summary>
-        public static int sPHJ4IUbRaJ(this FrameProcessor processor) => processor.a2cJ4nlLnYj.Count;
+        public static int RegionCount(this FrameProcessor processor) => processor.Regions.Count;
 
         /// <summary>
         /// The region's box in grid cells.

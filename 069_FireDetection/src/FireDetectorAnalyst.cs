@@ -84,8 +84,8 @@ namespace FireDetection
             }
             if (_pixels == null)
                 return;
-            var cells = processor?.HUeJ4D5h4lQ ?? Full(frame.fieJBZUDgb3(), frame.yWRJBfJAlO0());
-            var regions = processor?.a2cJ4nlLnYj?.Select(r => new Detection(new Rect(r.GetLeft(), r.GetTop(), r.GetRight() - r.GetLeft() + 1, r.GetBottom() - r.GetTop() + 1))).ToList() ?? new List<Detection>();
+            var cells = processor?.Mask ?? Full(frame.fieJBZUDgb3(), frame.yWRJBfJAlO0());
+            var regions = processor?.Regions?.Select(r => new Detection(new Rect(r.GetLeft(), r.GetTop(), r.GetRight() - r.GetLeft() + 1, r.GetBottom() - r.GetTop() + 1))).ToList() ?? new List<Detection>();
             DetectionResult result;
             fixed (byte* pixels = frame.R0yJBAGeUJZ())
             {

@@ -53,7 +53,7 @@ namespace Tests.MotionDetection
             Assert.Null(filter.vOr51FsO3B4(Frame(0)));
 
             var left = filter.vOr51FsO3B4(Frame(1, 2, 5, 1, 4));
-            var region = left.a2cJ4nlLnYj.Single();
+            var region = left.Regions.Single();
             Assert.Equal(new[] { 2, 1, 4, 3 }, new[] { region.GetLeft(), region.GetTop(), region.GetRight(), region.GetBottom() });
             Assert.Equal(9, region.GetArea());
             Assert.Equal(1, left.Labels[2, 3]);
@@ -61,8 +61,8 @@ namespace Tests.MotionDetection
 
             // The block moves across the middle: each half reports a region, and the two touch.
             var across = filter.vOr51FsO3B4(Frame(2, 6, 10, 4, 6));
-            Assert.Equal(1, across.sPHJ4IUbRaJ());
-            Assert.Equal(new[] { 2, 1, 9, 5 }, new[] { across.a2cJ4nlLnYj[0].GetLeft(), across.a2cJ4nlLnYj[0].GetTop(), across.a2cJ4nlLnYj[0].GetRight(), across.a2cJ4nlLnYj[0].GetBottom() });
+            Assert.Equal(1, across.RegionCount());
+            Assert.Equal(new[] { 2, 1, 9, 5 }, new[] { across.Regions[0].GetLeft(), across.Regions[0].GetTop(), across.Regions[0].GetRight(), across.Regions[0].GetBottom() });
             Assert.Equal(1, across.Labels[5, 9]);
 
             // A rewound stream restarts from the current picture: nothing moves against itself.
@@ -94,7 +94,7 @@ namespace Tests.MotionDetection
 
             Assert.Null(filter.vOr51FsO3B4(Frame(1, 10, 14, 0, 8)));
             Assert.Null(filter.vOr51FsO3B4(Frame(2, 7, 8, 0, 1)));
-            Assert.Equal(3, filter.vOr51FsO3B4(Frame(3, 5, 7, 2, 3)).a2cJ4nlLnYj.Single().GetArea());
+            Assert.Equal(3, filter.vOr51FsO3B4(Frame(3, 5, 7, 2, 3)).Regions.Single().GetArea());
         }
     }
 }

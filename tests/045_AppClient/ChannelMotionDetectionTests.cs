@@ -38,17 +38,17 @@ namespace Tests.PluginLoading
 
             var still = motion.Analyse(channel, T0, Picture(8));
             Assert.Empty(still.Objects);
-            Assert.Equal(new[] { 8, 6 }, new[] { still.Processor.gPjJ4Laroin(), still.Processor.dtPJ4cIDGBW() });
-            Assert.DoesNotContain(still.Processor.HUeJ4D5h4lQ.Cast<byte>(), b => b != 0);
+            Assert.Equal(new[] { 8, 6 }, new[] { still.Processor.ColumnCount(), still.Processor.RowCount() });
+            Assert.DoesNotContain(still.Processor.Mask.Cast<byte>(), b => b != 0);
 
             // the block jumps from columns 8-15 to 24-31: the pixels it left and those it reached move
             var moved = motion.Analyse(channel, T0.AddSeconds(1), Picture(24));
             Assert.Equal(channel.Id, moved.ChannelId);
             Assert.Equal(new Rect(8 / 64.0, 16 / 48.0, 24 / 64.0, 8 / 48.0), moved.Objects.Single());
-            var cells = moved.Processor.HUeJ4D5h4lQ;
+            var cells = moved.Processor.Mask;
             Assert.Equal(new byte[] { 0, 1, 0, 1, 0, 0, 0, 0 }, Enumerable.Range(0, 8).Select(c => cells[2, c]));
             Assert.Equal(2, cells.Cast<byte>().Count(b => b != 0));
-            var region = moved.Processor.a2cJ4nlLnYj.Single();
+            var region = moved.Processor.Regions.Single();
             Assert.Equal(new[] { 1, 2, 3, 2, 3, 128 }, new[] { region.GetLeft(), region.GetTop(), region.GetRight(), region.GetBottom(), region.GetSize(), region.GetArea() });
 
             // no motion detection here: with the camera's own, with it off, or without a registered filter

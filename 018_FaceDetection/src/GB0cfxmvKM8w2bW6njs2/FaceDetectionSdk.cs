@@ -91,7 +91,7 @@ namespace PluginContracts
             var core = new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now, _channelId);
             GB0cfxmvKM8w2bW6njs2.ChannelHostServices.c2d57t8VWdX(_host).SetCurrentFrame(core);
             var map = processor == null ? null : processor as px1kqvJ4XvW0FDs9Ftef ??
-                new px1kqvJ4XvW0FDs9Ftef(processor.gPjJ4Laroin(), processor.dtPJ4cIDGBW(), processor.HUeJ4D5h4lQ, processor.a2cJ4nlLnYj);
+                new px1kqvJ4XvW0FDs9Ftef(processor.ColumnCount(), processor.RowCount(), processor.Mask, processor.Regions);
             ProcessFrame(core, map, output);
         }
 

@@ -16,16 +16,16 @@ namespace PluginContracts
         {
             _columns = columns;
             _rows = rows;
-            HUeJ4D5h4lQ = mask;
-            a2cJ4nlLnYj = regions;
+            Mask = mask;
+            Regions = regions;
         }
 
-        public readonly byte[,] HUeJ4D5h4lQ;
+        public readonly byte[,] Mask;
 
-        public readonly List<ProcessorRegion> a2cJ4nlLnYj;
+        public readonly List<ProcessorRegion> Regions;
 
-        public int gPjJ4Laroin() => _columns;
+        public int ColumnCount() => _columns;
 
-        public int dtPJ4cIDGBW() => _rows;
+        public int RowCount() => _rows;
     }
 }

@@ -173,15 +173,15 @@ namespace PluginTools
     public class DetectionResult
     {
         public readonly short[,] Labels;
-        public readonly List<RegionSegment> a2cJ4nlLnYj;
+        public readonly List<RegionSegment> Regions;
 
         public DetectionResult(short[,] labels, List<RegionSegment> regions)
         {
             Labels = labels;
-            a2cJ4nlLnYj = regions;
+            Regions = regions;
         }
 
-        public int sPHJ4IUbRaJ() => a2cJ4nlLnYj.Count;
+        public int RegionCount() => Regions.Count;
     }
 
     /// <summary>

@@ -70,7 +70,7 @@ namespace App.Client.PluginLoading
                 AppServices.Logger.GetLogger("Plugins").Error(error, $"Motion detection on channel {channel.Name} ({channel.Id}) stopped");
                 return new ChannelAnalysisFrame(channel.Id, time, picture, null);
             }
-            var regions = result?.a2cJ4nlLnYj ?? new List<RegionSegment>();
+            var regions = result?.Regions ?? new List<RegionSegment>();
             var objects = regions.Select(r => new Rect((double)r.GetLeft() / width, (double)r.GetTop() / height,
                 (double)(r.GetRight() - r.GetLeft() + 1) / width, (double)(r.GetBottom() - r.GetTop() + 1) / height)).ToList();
             if (objects.Count > 0)
@@ -126,7 +126,7 @@ namespace App.Client.PluginLoading
                     for (int x = 0; x < result.Labels.GetLength(1); x++)
                         if (result.Labels[y, x] != 0)
                             mask[y / CellSize, x / CellSize] = 1;
-                foreach (var r in result.a2cJ4nlLnYj)
+                foreach (var r in result.Regions)
                 {
                     int left = r.GetLeft() / CellSize, top = r.GetTop() / CellSize, right = r.GetRight() / CellSize, bottom = r.GetBottom() / CellSize;
                     regions.Add(new ProcessorRegion(left, top, right, bottom, (right - left + 1) * (bottom - top + 1), r.GetArea()));

@@ -115,7 +115,7 @@ namespace App.Client.PluginLoading
             {
                 if (frame.Objects.Count == 0)
                     return null;
-                int columns = frame.Processor?.gPjJ4Laroin() ?? 32, rows = frame.Processor?.dtPJ4cIDGBW() ?? 24;
+                int columns = frame.Processor?.ColumnCount() ?? 32, rows = frame.Processor?.RowCount() ?? 24;
                 var map = new short[rows, columns];
                 var objects = new List<MotionObject>();
                 foreach (var box in frame.Objects)

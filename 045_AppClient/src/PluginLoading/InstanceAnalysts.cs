@@ -91,10 +91,10 @@ namespace App.Client.PluginLoading
             private static byte[,] MotionCells(PluginContracts.FrameProcessor processor, int width, int height)
             {
                 var cells = new byte[height, width];
-                int columns = processor.gPjJ4Laroin(), rows = processor.dtPJ4cIDGBW();
+                int columns = processor.ColumnCount(), rows = processor.RowCount();
                 for (int y = 0; y < height; y++)
                 for (int x = 0; x < width; x++)
-                    cells[y, x] = processor.HUeJ4D5h4lQ[y * rows / height, x * columns / width];
+                    cells[y, x] = processor.Mask[y * rows / height, x * columns / width];
                 return cells;
             }
 

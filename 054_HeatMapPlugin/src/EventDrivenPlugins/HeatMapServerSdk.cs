@@ -297,9 +297,9 @@ namespace HeatMaps.Logic
 
         public short[,] MotionObjectMap { get; }
 
-        public int GetWidth() => gPjJ4Laroin();
+        public int GetWidth() => ColumnCount();
 
-        public int GetHeight() => dtPJ4cIDGBW();
+        public int GetHeight() => RowCount();
 
         private static byte[,] ToMask(short[,] map)
         {

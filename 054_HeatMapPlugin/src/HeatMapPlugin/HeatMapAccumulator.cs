@@ -79,8 +79,8 @@ namespace HeatMapPlugin
 
         private void Initialize(MotionFrame d)
         {
-            var w = d.gPjJ4Laroin();
-            var h = d.dtPJ4cIDGBW();
+            var w = d.ColumnCount();
+            var h = d.RowCount();
             motionDensity = new MotionActivity<double> { Width = w, Height = h, Field = new double[w * h] };
             motionActivity = new MotionActivity<int>() { Width = w, Height = h, Field = new int[w * h] };
             isFirst = true;
@@ -136,7 +136,7 @@ namespace HeatMapPlugin
 
         private void CalcDev(MotionFrame heatmapSource)
         {
-            if (heatmapSource.dtPJ4cIDGBW() != motionDensity.Height || heatmapSource.gPjJ4Laroin() != motionDensity.Width)
+            if (heatmapSource.RowCount() != motionDensity.Height || heatmapSource.ColumnCount() != motionDensity.Width)
             {
                 return;
             }
@@ -151,7 +151,7 @@ namespace HeatMapPlugin
                     int s;
                     // Any nonzero mask value counts as full motion, so each cell tends toward 0 or
                     // 1.
-                    if (heatmapSource.HUeJ4D5h4lQ[i, j] == 0)
+                    if (heatmapSource.Mask[i, j] == 0)
                     {
                         s = 0;
                     }
@@ -203,7 +203,7 @@ namespace HeatMapPlugin
 
         private void AggregateActivity(MotionFrame heatmapSource)
         {
-            if (heatmapSource.dtPJ4cIDGBW() != motionActivity.Height || heatmapSource.gPjJ4Laroin() != motionActivity.Width)
+            if (heatmapSource.RowCount() != motionActivity.Height || heatmapSource.ColumnCount() != motionActivity.Width)
             {
                 return;
             }
@@ -211,7 +211,7 @@ namespace HeatMapPlugin
             {
                 for (int j = 0; j < motionActivity.Width; j++)
                 {
-                    if (heatmapSource.HUeJ4D5h4lQ[i, j] != 0)
+                    if (heatmapSource.Mask[i, j] != 0)
                     {
                         motionActivity.Field[motionActivity.Width * i + j]++;
                     }
@@ -360,11 +360,11 @@ namespace HeatMapPlugin
             }
             
             var e = 0;
-            for (int i = 0; i < heatmapSource.dtPJ4cIDGBW(); i++)
+            for (int i = 0; i < heatmapSource.RowCount(); i++)
             {
-                for (int j = 0; j < heatmapSource.gPjJ4Laroin(); j++)
+                for (int j = 0; j < heatmapSource.ColumnCount(); j++)
                 {
-                    if (heatmapSource.HUeJ4D5h4lQ[i, j] != 0)
+                    if (heatmapSource.Mask[i, j] != 0)
                     {
                         e++;
                     }
@@ -372,7 +372,7 @@ namespace HeatMapPlugin
             }
             // A frame with zero width or height gives 0/0, which is NaN and fails both threshold
             // tests.
-            return (double)e / (heatmapSource.dtPJ4cIDGBW() * heatmapSource.gPjJ4Laroin());
+            return (double)e / (heatmapSource.RowCount() * heatmapSource.ColumnCount());
         }
     }
 
