@@ -186,7 +186,7 @@ namespace MotionDetection
             p0jJ7KPkIhP = true;
             QH5J7DwQUQI = false;
             KepJ7ze0k46 = false;
-            TCRJ7wZc1Mq = 5.0d;
+            Sensitivity = 5.0d;
             hPTJ7n1Olu1 = false;
             lastTimestamp = DateTime.MinValue;
         }
@@ -199,9 +199,9 @@ namespace MotionDetection
             detector.Dispose();
         }
 
-        public override DetectionResult vOr51FsO3B4(VideoFrame a)
+        public override DetectionResult DetectRegions(VideoFrame a)
         {
-            if (pkbJ7IXhcij() == 0)
+            if (ZoneCount() == 0)
             {
                 return null;
             }
@@ -219,7 +219,7 @@ namespace MotionDetection
             // report nothing add no result, so results can hold fewer entries than zones.
             for (int i = 0; i < frameInfo.iRbJ4BHpJlH; i++)
             {
-                iGWJ78y1Lo2[i].A2WJ7TXAYth(frame.JuI5sdUSy71(), frame.Ivs5slvglJp());
+                Zones[i].A2WJ7TXAYth(frame.JuI5sdUSy71(), frame.Ivs5slvglJp());
                 if (detector.TryGetNextRegion(ref regionCursor))
                 {
                     var result = ReadRegionResult();
@@ -228,7 +228,7 @@ namespace MotionDetection
             }
             // The check is repeated after the loop, so a call returns null when the count has
             // become zero during processing.
-            if (pkbJ7IXhcij() == 0 || results.Count == 0)
+            if (ZoneCount() == 0 || results.Count == 0)
             {
                 return null;
             }
@@ -263,10 +263,10 @@ namespace MotionDetection
             return CreateResult(width, height, colors, flags);
         }
 
-        protected override unsafe void Af25KCjaPd7()
+        protected override unsafe void LoadZones()
         {
             detector.ClearRegions();
-            foreach (ImagePlane parameters in iGWJ78y1Lo2)
+            foreach (ImagePlane parameters in Zones)
             {
                 var parametersStorage = new NativeFrame();
                 var mask = parameters.sGnJ7Q44cfg();
@@ -315,7 +315,7 @@ namespace MotionDetection
                 ((TimestampedFrame)frame).xQL5tnG9rKi() <= lastTimestamp)
             {
                 detector.Recreate();
-                Af25KCjaPd7();
+                LoadZones();
                 width = frame.JuI5sdUSy71();
                 height = frame.Ivs5slvglJp();
                 pixelCount = width * height;
@@ -323,7 +323,7 @@ namespace MotionDetection
                 config.hjZJ4JnCVm4 = width;
                 config.bKAJ4dq6Z4j = height;
                 config.bG3J4PLi6vs = stride;
-                config.l8sJ4TaXPhZ = TCRJ7wZc1Mq;
+                config.l8sJ4TaXPhZ = Sensitivity;
                 config.o7RJ4QOtojv = KepJ7ze0k46 ? 1 : 0;
                 config.pQMJ4k0Yj14 = bVdJ4YxVXI5 ? 1 : 0;
                 config.knWJ493gc1N = 0;

@@ -20,8 +20,8 @@ namespace Tests.MotionDetection
         {
             var registry = FaceDetectorTests.LoadPlugins("024_MotionDetection", "libMotionDetector.so");
             var filter = (VideoFilterBase)Activator.CreateInstance(registry.VideoFilterTypes.Single());
-            filter.iGWJ78y1Lo2.Add(new ImagePlane(new byte[,] { { 1, 0 }, { 1, 0 } }, 2));
-            filter.iGWJ78y1Lo2.Add(new ImagePlane(new byte[,] { { 0, 1 }, { 0, 1 } }, 2));
+            filter.Zones.Add(new ImagePlane(new byte[,] { { 1, 0 }, { 1, 0 } }, 2));
+            filter.Zones.Add(new ImagePlane(new byte[,] { { 0, 1 }, { 0, 1 } }, 2));
             return filter;
         }
 
@@ -50,9 +50,9 @@ namespace Tests.MotionDetection
         public void FindsMotionInAZoneMergesTouchingRegionsAndStartsAgainWhenTimeGoesBack()
         {
             var filter = LoadFilter();
-            Assert.Null(filter.vOr51FsO3B4(Frame(0)));
+            Assert.Null(filter.DetectRegions(Frame(0)));
 
-            var left = filter.vOr51FsO3B4(Frame(1, 2, 5, 1, 4));
+            var left = filter.DetectRegions(Frame(1, 2, 5, 1, 4));
             var region = left.Regions.Single();
             Assert.Equal(new[] { 2, 1, 4, 3 }, new[] { region.GetLeft(), region.GetTop(), region.GetRight(), region.GetBottom() });
             Assert.Equal(9, region.GetArea());
@@ -60,21 +60,21 @@ namespace Tests.MotionDetection
             Assert.Equal(0, left.Labels[2, 6]);
 
             // The block moves across the middle: each half reports a region, and the two touch.
-            var across = filter.vOr51FsO3B4(Frame(2, 6, 10, 4, 6));
+            var across = filter.DetectRegions(Frame(2, 6, 10, 4, 6));
             Assert.Equal(1, across.RegionCount());
             Assert.Equal(new[] { 2, 1, 9, 5 }, new[] { across.Regions[0].GetLeft(), across.Regions[0].GetTop(), across.Regions[0].GetRight(), across.Regions[0].GetBottom() });
             Assert.Equal(1, across.Labels[5, 9]);
 
             // A rewound stream restarts from the current picture: nothing moves against itself.
-            Assert.Null(filter.vOr51FsO3B4(Frame(1, 2, 5, 1, 4)));
+            Assert.Null(filter.DetectRegions(Frame(1, 2, 5, 1, 4)));
         }
 
         [Fact]
         public void MotionMapMarksTheMovingPixels()
         {
             var filter = LoadFilter();
-            filter.vOr51FsO3B4(Frame(0));
-            filter.vOr51FsO3B4(Frame(1, 12, 14, 6, 8));
+            filter.DetectRegions(Frame(0));
+            filter.DetectRegions(Frame(1, 12, 14, 6, 8));
 
             var map = filter.tAU510bquV0();
 
@@ -89,12 +89,12 @@ namespace Tests.MotionDetection
         public void ZonesLimitWhereMotionCounts()
         {
             var filter = LoadFilter();
-            filter.iGWJ78y1Lo2.RemoveAt(1);
-            filter.vOr51FsO3B4(Frame(0));
+            filter.Zones.RemoveAt(1);
+            filter.DetectRegions(Frame(0));
 
-            Assert.Null(filter.vOr51FsO3B4(Frame(1, 10, 14, 0, 8)));
-            Assert.Null(filter.vOr51FsO3B4(Frame(2, 7, 8, 0, 1)));
-            Assert.Equal(3, filter.vOr51FsO3B4(Frame(3, 5, 7, 2, 3)).Regions.Single().GetArea());
+            Assert.Null(filter.DetectRegions(Frame(1, 10, 14, 0, 8)));
+            Assert.Null(filter.DetectRegions(Frame(2, 7, 8, 0, 1)));
+            Assert.Equal(3, filter.DetectRegions(Frame(3, 5, 7, 2, 3)).Regions.Single().GetArea());
         }
     }
 }

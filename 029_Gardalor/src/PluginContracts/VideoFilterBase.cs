@@ -16,18 +16,18 @@ namespace PluginTools
         public bool QH5J7DwQUQI;
         public bool KepJ7ze0k46;
         /// <summary>Sensitivity, 1 (least) to 10.</summary>
-        public double TCRJ7wZc1Mq;
+        public double Sensitivity;
         public bool hPTJ7n1Olu1;
         public bool bVdJ4YxVXI5;
         public bool V5U3zdb4a6c;
 
-        /// <summary>The zones; they are loaded into the detector by Af25KCjaPd7.</summary>
-        public readonly List<ImagePlane> iGWJ78y1Lo2 = new List<ImagePlane>();
+        /// <summary>The zones; they are loaded into the detector by LoadZones.</summary>
+        public readonly List<ImagePlane> Zones = new List<ImagePlane>();
 
-        public int pkbJ7IXhcij() => iGWJ78y1Lo2.Count;
+        public int ZoneCount() => Zones.Count;
 
         /// <summary>The motion regions of a frame, or null.</summary>
-        public abstract DetectionResult vOr51FsO3B4(VideoFrame frame);
+        public abstract DetectionResult DetectRegions(VideoFrame frame);
 
         public abstract void tAU510bquV0(byte[] colors, int[] results);
 
@@ -35,7 +35,7 @@ namespace PluginTools
         public abstract MotionResult tAU510bquV0();
 
         /// <summary>Loads the zones and their masks into the detector.</summary>
-        protected abstract void Af25KCjaPd7();
+        protected abstract void LoadZones();
     }
 
     /// <summary>

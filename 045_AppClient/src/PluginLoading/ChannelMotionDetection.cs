@@ -59,7 +59,7 @@ namespace App.Client.PluginLoading
                 if (filter == null)
                     return new ChannelAnalysisFrame(channel.Id, time, picture, null);
                 lock (filter)
-                    result = filter.vOr51FsO3B4(new TimestampedFrame(width, height, Packed(picture, width, height), null, time, false));
+                    result = filter.DetectRegions(new TimestampedFrame(width, height, Packed(picture, width, height), null, time, false));
             }
             catch (Exception e)
             {
@@ -85,7 +85,7 @@ namespace App.Client.PluginLoading
             var filter = (VideoFilterBase)Activator.CreateInstance(FilterType());
             var zones = channel.Zones != null && channel.Zones.Count > 0 ? channel.Zones : new List<MDZoneDef> { new MDZoneDef { MinObjWidth = channel.MinObjWidth, MinObjHeight = channel.MinObjHeight } };
             foreach (var zone in zones)
-                filter.iGWJ78y1Lo2.Add(new ImagePlane(Mask(zone), Math.Max(1, (int)Math.Round(zone.MinObjWidth * width * zone.MinObjHeight * height))));
+                filter.Zones.Add(new ImagePlane(Mask(zone), Math.Max(1, (int)Math.Round(zone.MinObjWidth * width * zone.MinObjHeight * height))));
             return filter;
         }
 
