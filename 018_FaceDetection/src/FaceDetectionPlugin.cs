@@ -411,7 +411,7 @@ namespace FaceDetection
         /// </summary>
         public Guid Id => new Guid("C485AB38-CD38-4791-B7D0-6B9A9CC50764");
 
-        public string Name => t9kiZkoDsmlwZSpCin08.RruPXbWYmSVrGxZ76cYW.FaceDetectionStrings.PluginName();
+        public string Name => LocalizedTexts.RruPXbWYmSVrGxZ76cYW.FaceDetectionStrings.PluginName();
 
         public string Manufacturer => "Northwind Systems";
 

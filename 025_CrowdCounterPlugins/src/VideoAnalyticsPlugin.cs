@@ -17,7 +17,7 @@ namespace CrowdCounterPlugins {
     }
 
     public string Name {
-      get { return t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.CrowdCounterStrings.PluginName(); }
+      get { return LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.CrowdCounterStrings.PluginName(); }
     }
 
     /// <summary>

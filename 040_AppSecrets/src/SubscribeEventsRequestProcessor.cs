@@ -2,7 +2,7 @@ using System;
 
 using Gardalor.ClientServer;
 
-using t9kiZkoDsmlwZSpCin08;
+using LocalizedTexts;
 
 
 namespace App.Secrets

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using GUISDK;
 using PluginContracts;
-using t9kiZkoDsmlwZSpCin08;
+using LocalizedTexts;
 
 namespace QueueCounter.Common
 {

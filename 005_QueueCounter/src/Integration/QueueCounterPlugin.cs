@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using PluginContracts;
 using QueueCounter.Common;
 using QueueCounter.Common.Events;
-using t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT;
+using LocalizedTexts.ND8rhcWOxNjlR3nvLgpT;
 
 namespace QueueCounter.Integration
 {

@@ -484,7 +484,7 @@ namespace il5p2cZCjB7EDG6Bplqj
     }
 }
 
-namespace t9kiZkoDsmlwZSpCin08.RruPXbWYmSVrGxZ76cYW
+namespace LocalizedTexts.RruPXbWYmSVrGxZ76cYW
 {
     internal static class FaceDetectionStrings
     {

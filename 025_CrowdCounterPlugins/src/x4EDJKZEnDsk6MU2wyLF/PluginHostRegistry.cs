@@ -55,7 +55,7 @@ namespace x4EDJKZEnDsk6MU2wyLF
     }
 }
 
-namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT
+namespace LocalizedTexts.ND8rhcWOxNjlR3nvLgpT
 {
     /// <summary>
     /// The crowd counter's texts, from 008.

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;
 using PluginContracts;
-using t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT;
+using LocalizedTexts.ND8rhcWOxNjlR3nvLgpT;
 using Rect = System.Windows.Rect;
 
 namespace MaskDetection.Common

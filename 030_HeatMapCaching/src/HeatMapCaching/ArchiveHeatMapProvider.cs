@@ -6,7 +6,7 @@ using Gardalor.ActiveDirectory.Exceptions;
 using Gardalor.RealTimeFrameProviding;
 using PluginContracts;
 using HeatMaps.Common;
-using t9kiZkoDsmlwZSpCin08;
+using LocalizedTexts;
 
 namespace HeatMapCaching
 {

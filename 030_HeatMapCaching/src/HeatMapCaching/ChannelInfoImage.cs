@@ -4,7 +4,7 @@ using CommonTools;
 using PluginContracts;
 using HeatMapCaching;
 using PluginTools;
-using t9kiZkoDsmlwZSpCin08;
+using LocalizedTexts;
 
 namespace HeatMapCaching
 {

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Linq;
 using HeatMaps.Common;
-using t9kiZkoDsmlwZSpCin08;
+using LocalizedTexts;
 
 namespace HeatMapCaching
 {

@@ -162,7 +162,7 @@ namespace m7PtxAxH3O98Jrwsbct
     }
 }
 
-namespace t9kiZkoDsmlwZSpCin08
+namespace LocalizedTexts
 {
     /// <summary>
     /// The heat-map report texts (008 keys Plugins.HeatMaps.*).

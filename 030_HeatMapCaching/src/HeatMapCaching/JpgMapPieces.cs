@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using PluginContracts;
 using m7PtxAxH3O98Jrwsbct;
-using t9kiZkoDsmlwZSpCin08;
+using LocalizedTexts;
 
 namespace HeatMapCaching
 {

@@ -64,7 +64,7 @@ namespace Lanviza
         {
             StringBuilder descriptionDesc = new StringBuilder();
 
-            descriptionDesc.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.EventName()}. ");
+            descriptionDesc.Append($"{LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.EventName()}. ");
 
             string typeName;
 
@@ -72,14 +72,14 @@ namespace Lanviza
             // give a value with no name.
             if (Enum.IsDefined(typeof(LanvizaRawEventType), EventTypeCode))
             {
-                typeName = t9kiZkoDsmlwZSpCin08.nsxHhmoDX75k35j8W7qA.pfyoDSCAVZQ((LanvizaRawEventType) EventTypeCode);
+                typeName = LocalizedTexts.nsxHhmoDX75k35j8W7qA.pfyoDSCAVZQ((LanvizaRawEventType) EventTypeCode);
             }
             else
             {
-                typeName = $"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTypeTexts.Unknown()}. ";
+                typeName = $"{LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTypeTexts.Unknown()}. ";
             }
 
-            descriptionDesc.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.EventType()}: {typeName}");
+            descriptionDesc.Append($"{LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.EventType()}: {typeName}");
 
             return descriptionDesc.ToString();
         }
@@ -92,22 +92,22 @@ namespace Lanviza
 
             if (!string.IsNullOrEmpty(Name))
             {
-                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.DeviceName()}: {Name}. ");
+                build.Append($"{LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.DeviceName()}: {Name}. ");
             }
 
             if (!string.IsNullOrEmpty(Message))
             {
-                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.DeviceMessage()}: {Message}. ");
+                build.Append($"{LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.DeviceMessage()}: {Message}. ");
             }
 
             if (!string.IsNullOrEmpty(ObjectId))
             {
-                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.DeviceId()}: {ObjectId}. ");
+                build.Append($"{LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.DeviceId()}: {ObjectId}. ");
             }
 
             if (!string.IsNullOrEmpty(EventId))
             {
-                build.Append($"{t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.EventId()}: {EventId}. ");
+                build.Append($"{LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.EventId()}: {EventId}. ");
             }
 
             return build.ToString();

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using Localization;
 using Texts = Localization.PluginStrings.IntegrationKeys.Lanviza;
 
-namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli
+namespace LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli
 {
     /// <summary>
     /// The Lanviza event texts, from 008.
@@ -32,7 +32,7 @@ namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7Qq
     }
 }
 
-namespace t9kiZkoDsmlwZSpCin08
+namespace LocalizedTexts
 {
     /// <summary>
     /// An enum value's text: its Description key, from 008.

@@ -126,7 +126,7 @@ namespace PluginContracts
     }
 }
 
-namespace t9kiZkoDsmlwZSpCin08
+namespace LocalizedTexts
 {
     /// <summary>
     /// An enum value's text: its Description key, from 008.
@@ -142,7 +142,7 @@ namespace t9kiZkoDsmlwZSpCin08
     }
 }
 
-namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ
+namespace LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ
 {
     /// <summary>
     /// The ZKBioSecurity event texts, from 008.

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using ZkBioSecurity.Common.Events;
 using TextCollection = Gardalor.Common.TextCollection;
-using LocalizedStrings = t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.ZkBioSecurityTexts;
+using LocalizedStrings = LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.ZkBioSecurityTexts;
 
 namespace ZkBioSecurity;
 
@@ -115,7 +115,7 @@ public class ZkBioSecurityRawEvent : RawEvent
         string value;
         if (Enum.IsDefined(typeof(ZkBioSecurityEventType), EventNumber))
         {
-            value = t9kiZkoDsmlwZSpCin08.nsxHhmoDX75k35j8W7qA.pfyoDSCAVZQ((Enum)(ZkBioSecurityEventType)EventNumber);
+            value = LocalizedTexts.nsxHhmoDX75k35j8W7qA.pfyoDSCAVZQ((Enum)(ZkBioSecurityEventType)EventNumber);
         }
         else
         {

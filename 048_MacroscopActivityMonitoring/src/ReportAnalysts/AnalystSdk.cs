@@ -120,7 +120,7 @@ namespace MacroscopActivityMonitoring
     }
 }
 
-namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT
+namespace LocalizedTexts.ND8rhcWOxNjlR3nvLgpT
 {
     internal static class ActivityMonitoringTexts
     {

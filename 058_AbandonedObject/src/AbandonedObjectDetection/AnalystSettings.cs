@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Runtime.Serialization;
 using PluginContracts;
-using t9kiZkoDsmlwZSpCin08;
+using LocalizedTexts;
 
 namespace AbandonedObjectDetection
 {

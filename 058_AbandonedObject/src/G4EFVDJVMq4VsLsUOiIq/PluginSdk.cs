@@ -41,7 +41,7 @@ namespace PluginTools
     }
 }
 
-namespace t9kiZkoDsmlwZSpCin08
+namespace LocalizedTexts
 {
     /// <summary>
     /// The abandoned-object texts, from 008's keys.

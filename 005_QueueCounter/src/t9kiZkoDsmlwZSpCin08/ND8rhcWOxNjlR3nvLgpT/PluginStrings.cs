@@ -1,6 +1,6 @@
 using Localization;
 
-namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT
+namespace LocalizedTexts.ND8rhcWOxNjlR3nvLgpT
 {
     /// <summary>
     /// The queue counter's texts, from 008.
@@ -13,7 +13,7 @@ namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT
     }
 }
 
-namespace t9kiZkoDsmlwZSpCin08
+namespace LocalizedTexts
 {
     internal static class ZoneNameResources
     {

@@ -152,7 +152,7 @@ namespace Gardalor.ClientServer
 	}
 }
 
-namespace t9kiZkoDsmlwZSpCin08
+namespace LocalizedTexts
 {
 	/// <summary>The texts of the info channel's answers (008 language file).</summary>
 	internal static class CrqyW7WO0bBrPHR0EVTo

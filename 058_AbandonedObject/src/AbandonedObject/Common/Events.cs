@@ -4,7 +4,7 @@ using System.Windows;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.Common;
 using PluginContracts;
-using t9kiZkoDsmlwZSpCin08;
+using LocalizedTexts;
 
 namespace AbandonedObject.Common
 {
