@@ -206,7 +206,7 @@ namespace MotionDetection
                 return null;
             }
             frame = a;
-            var size = new Size(frame.JuI5sdUSy71(), frame.Ivs5slvglJp());
+            var size = new Size(frame.GetWidth(), frame.GetHeight());
             UpdateFrame();
             detector.ReadDetections(ref frameInfo);
             // The two state flags are read back from the native frame info and become the inputs
@@ -219,7 +219,7 @@ namespace MotionDetection
             // report nothing add no result, so results can hold fewer entries than zones.
             for (int i = 0; i < frameInfo.iRbJ4BHpJlH; i++)
             {
-                Zones[i].A2WJ7TXAYth(frame.JuI5sdUSy71(), frame.Ivs5slvglJp());
+                Zones[i].SetFrameSize(frame.GetWidth(), frame.GetHeight());
                 if (detector.TryGetNextRegion(ref regionCursor))
                 {
                     var result = ReadRegionResult();
@@ -247,7 +247,7 @@ namespace MotionDetection
 
         public override unsafe MotionResult tAU510bquV0()
         {
-            int width = frame.JuI5sdUSy71(), height = frame.Ivs5slvglJp();
+            int width = frame.GetWidth(), height = frame.GetHeight();
             int size = width * height;
             // The colour buffer holds three bytes per pixel, matching the 24-bit image with a row
             // length of width times three, so rows carry no padding.
@@ -269,17 +269,17 @@ namespace MotionDetection
             foreach (ImagePlane parameters in Zones)
             {
                 var parametersStorage = new NativeFrame();
-                var mask = parameters.sGnJ7Q44cfg();
+                var mask = parameters.GetMask();
                 // The mask pointer is valid only inside this block, so AddRegion has to take what
                 // it needs during the call.
                 fixed (byte* pMatrix = &mask[0, 0])
                 {
                     parametersStorage.q7MJ4590QnA = pMatrix;
-                    parametersStorage.bcAJ4e9dUnx = parameters.jEVJ7fGMQYJ();
-                    parametersStorage.RaLJ4Aep11n = parameters.wxnJ7GsQRws();
-                    parametersStorage.Yw8J40Tk4r8 = parameters.vbwJ7eGwduP();
-                    parametersStorage.zofJ4FeeaFj = parameters.svdJ7ZK5Adh();
-                    parametersStorage.LgjJ4ie8Pip = parameters.wBNJ70fVujm();
+                    parametersStorage.bcAJ4e9dUnx = parameters.GetMaskColumns();
+                    parametersStorage.RaLJ4Aep11n = parameters.GetMaskRows();
+                    parametersStorage.Yw8J40Tk4r8 = parameters.GetFrameWidth();
+                    parametersStorage.zofJ4FeeaFj = parameters.GetFrameHeight();
+                    parametersStorage.LgjJ4ie8Pip = parameters.GetMinPixels();
                     
                     detector.AddRegion(ref parametersStorage);
                 }
@@ -305,19 +305,19 @@ namespace MotionDetection
 
         private unsafe void UpdateFrame()
         {
-            rgbBuffer = frame.DJr5soBr3Xq();
-            lumaBuffer = frame.FWJ5sWM97yM() ?? FrameUtils.ToLuma(rgbBuffer, frame.JuI5sdUSy71(), frame.Ivs5slvglJp());
+            rgbBuffer = frame.GetRgb();
+            lumaBuffer = frame.GetLuma() ?? FrameUtils.ToLuma(rgbBuffer, frame.GetWidth(), frame.GetHeight());
             // A change of frame size, or a timestamp that does not move forward, rebuilds the
             // native detector, reloads the zones and resets the saved motion buffer from the
             // current luma plane. A replayed or rewound stream therefore starts detection again
             // from a clean state.
-            if (frame.JuI5sdUSy71() != width || frame.Ivs5slvglJp() != height ||
-                ((TimestampedFrame)frame).xQL5tnG9rKi() <= lastTimestamp)
+            if (frame.GetWidth() != width || frame.GetHeight() != height ||
+                ((TimestampedFrame)frame).GetTime() <= lastTimestamp)
             {
                 detector.Recreate();
                 LoadZones();
-                width = frame.JuI5sdUSy71();
-                height = frame.Ivs5slvglJp();
+                width = frame.GetWidth();
+                height = frame.GetHeight();
                 pixelCount = width * height;
                 stride = ImageMath.GetStride(width, 24);
                 config.hjZJ4JnCVm4 = width;
@@ -339,7 +339,7 @@ namespace MotionDetection
             }
             // The timestamp is saved only after the reset check, so the check compares against the
             // previous frame.
-            lastTimestamp = ((TimestampedFrame)frame).xQL5tnG9rKi();
+            lastTimestamp = ((TimestampedFrame)frame).GetTime();
             config.xUQJ4ouau2j = lastTimestamp.ToFileTime();
             config.gICJ4aAATmI = hPTJ7n1Olu1 ? 1 : 0;
             config.o7RJ4QOtojv = KepJ7ze0k46 ? 1 : 0;

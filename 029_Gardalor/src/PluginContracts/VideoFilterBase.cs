@@ -54,23 +54,23 @@ namespace PluginTools
             _minPixels = minPixels;
         }
 
-        public void A2WJ7TXAYth(int frameWidth, int frameHeight)
+        public void SetFrameSize(int frameWidth, int frameHeight)
         {
             _frameWidth = frameWidth;
             _frameHeight = frameHeight;
         }
 
-        public byte[,] sGnJ7Q44cfg() => _mask;
+        public byte[,] GetMask() => _mask;
 
-        public int jEVJ7fGMQYJ() => _mask.GetLength(1);
+        public int GetMaskColumns() => _mask.GetLength(1);
 
-        public int wxnJ7GsQRws() => _mask.GetLength(0);
+        public int GetMaskRows() => _mask.GetLength(0);
 
-        public int vbwJ7eGwduP() => _frameWidth;
+        public int GetFrameWidth() => _frameWidth;
 
-        public int svdJ7ZK5Adh() => _frameHeight;
+        public int GetFrameHeight() => _frameHeight;
 
-        public int wBNJ70fVujm() => _minPixels;
+        public int GetMinPixels() => _minPixels;
     }
 
     /// <summary>
@@ -92,13 +92,13 @@ namespace PluginTools
             _luma = luma;
         }
 
-        public int JuI5sdUSy71() => _width;
+        public int GetWidth() => _width;
 
-        public int Ivs5slvglJp() => _height;
+        public int GetHeight() => _height;
 
-        public byte[] DJr5soBr3Xq() => _rgb;
+        public byte[] GetRgb() => _rgb;
 
-        public byte[] FWJ5sWM97yM() => _luma;
+        public byte[] GetLuma() => _luma;
     }
 
     public class TimestampedFrame : VideoFrame
@@ -113,7 +113,7 @@ namespace PluginTools
             _flag = flag;
         }
 
-        public DateTime xQL5tnG9rKi() => _time;
+        public DateTime GetTime() => _time;
 
         public bool Ang5tzCah8g() => _flag;
     }
