@@ -6,16 +6,16 @@ using Gardalor;
 
 namespace DecodingSubscribers
 {
-    internal class DecodingModule : L4nNO4Boe8MBstod2C5
+    internal class DecodingModule : HostModule
     {
         /// <summary>
         /// This module adds no sub-modules.
         /// </summary>
-        public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ registry, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterSubModules(SubModuleRegistry registry, ModuleRegistrationContext context)
         {
         }
 
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registry, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterServices(ModuleServiceRegistry registry, ModuleRegistrationContext context)
         {
             // DecoderSubscriber takes an ICodecWrapperDecoderFabric, and this registration is what
             // the container resolves for it.

@@ -15,9 +15,9 @@ using Log = Imaging.Log;
 namespace CameraStreamsStatistics
 {
     /// <summary>The gateway's view of the config: its channels, and who may sign in (users and the super user).</summary>
-    internal class MobileServerConfigurationModule : L4nNO4Boe8MBstod2C5
+    internal class MobileServerConfigurationModule : HostModule
     {
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registrator, hmxTE7Vzd6mMBPOFLPd configurationProvider)
+        public override void RegisterServices(ModuleServiceRegistry registrator, ModuleRegistrationContext configurationProvider)
         {
             registrator.x065Mp1dD55<IChannelsConfigReader, GatewayChannelsConfigReader>();
             registrator.x065Mp1dD55<IAuthorizator, ConfigAuthorizator>();
@@ -25,9 +25,9 @@ namespace CameraStreamsStatistics
     }
 
     /// <summary>The connection to the main server: which server holds a channel, and how requests go to it.</summary>
-    internal class MacroscopSubModule : L4nNO4Boe8MBstod2C5
+    internal class MacroscopSubModule : HostModule
     {
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registrator, hmxTE7Vzd6mMBPOFLPd configurationProvider)
+        public override void RegisterServices(ModuleServiceRegistry registrator, ModuleRegistrationContext configurationProvider)
         {
             registrator.x065Mp1dD55<IServerForChannelResolver, ConfigServerForChannelResolver>();
             registrator.x065Mp1dD55<RequestSender, RequestSender>();
@@ -35,9 +35,9 @@ namespace CameraStreamsStatistics
     }
 
     /// <summary>The gateway server's own parts: request lookup, server and connection control, config updates, system load.</summary>
-    internal class ServerMainModule : L4nNO4Boe8MBstod2C5
+    internal class ServerMainModule : HostModule
     {
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registrator, hmxTE7Vzd6mMBPOFLPd configurationProvider)
+        public override void RegisterServices(ModuleServiceRegistry registrator, ModuleRegistrationContext configurationProvider)
         {
             registrator.x065Mp1dD55<IRequestProcessorLocator, RequestProcessorLocator>();
             registrator.x065Mp1dD55<SdkServerController, SdkServerController>();
@@ -51,27 +51,27 @@ namespace CameraStreamsStatistics
     }
 
     /// <summary>The local stream server (streams to this machine's clients); it adds no services of its own here.</summary>
-    internal class LocalStreamServer : L4nNO4Boe8MBstod2C5
+    internal class LocalStreamServer : HostModule
     {
     }
 
     /// <summary>The gateway's stored settings (this server's settings file).</summary>
-    internal class GatewayConfigService : L4nNO4Boe8MBstod2C5
+    internal class GatewayConfigService : HostModule
     {
     }
 
     /// <summary>Registration of processors other modules bring; the gateway's own are registered by MacroscopModule.</summary>
-    internal class RequestProcessorRegistrationModule : L4nNO4Boe8MBstod2C5
+    internal class RequestProcessorRegistrationModule : HostModule
     {
     }
 
     /// <summary>The user interface (tray) of the gateway; none in a console run.</summary>
-    internal class UserInterfaceModule : L4nNO4Boe8MBstod2C5
+    internal class UserInterfaceModule : HostModule
     {
     }
 
     /// <summary>The local backup of the common config the gateway loads (CommonConfigLoader).</summary>
-    internal class ConfigBackupKeeper : L4nNO4Boe8MBstod2C5
+    internal class ConfigBackupKeeper : HostModule
     {
     }
 

@@ -25,13 +25,13 @@ namespace CameraStreamsStatistics
         }
     }
 
-    internal class MacroscopModule : L4nNO4Boe8MBstod2C5
+    internal class MacroscopModule : HostModule
     {
         /// <summary>
         /// Sub-modules are registered in this listed order; keep it in mind when adding one that
         /// relies on another being present.
         /// </summary>
-        public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ registrator, hmxTE7Vzd6mMBPOFLPd configurationProvider)
+        public override void RegisterSubModules(SubModuleRegistry registrator, ModuleRegistrationContext configurationProvider)
         {
             registrator.XgS5MVwNXHo<MobileServerConfigurationModule>();
             registrator.XgS5MVwNXHo<MacroscopSubModule>();
@@ -48,7 +48,7 @@ namespace CameraStreamsStatistics
         /// <summary>
         /// Services the request processors take through their constructors are registered here.
         /// </summary>
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registrator, hmxTE7Vzd6mMBPOFLPd configurationProvider)
+        public override void RegisterServices(ModuleServiceRegistry registrator, ModuleRegistrationContext configurationProvider)
         {
             registrator.x065Mp1dD55<RequestContext, RequestAuthorizer>();
             
@@ -71,7 +71,7 @@ namespace CameraStreamsStatistics
             registrator.x065Mp1dD55<ServerUrlMonitor, CameraOnlineController>(); 
         }
 
-        public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd configurationProvider)
+        public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, ModuleRegistrationContext configurationProvider)
         {
             // Every request processor in the assembly is registered by reflection, so a new
             // processor only needs its registration attribute.

@@ -4,13 +4,13 @@ using Gardalor.RealTimeFrameProviding;
 
 namespace App.Secrets
 {
-	public class RealTimeFrameModule : AppServices.L4nNO4Boe8MBstod2C5
+	public class RealTimeFrameModule : AppServices.HostModule
 	{
-		public override void RegisterSubModules(AppServices.w2ZBIiBYEDikaJUGLvQ registrator, AppServices.hmxTE7Vzd6mMBPOFLPd checkAccessFunc)
+		public override void RegisterSubModules(AppServices.SubModuleRegistry registrator, AppServices.ModuleRegistrationContext checkAccessFunc)
 		{ }
 
 
-		public override void RegisterServices(AppServices.cOnbdTBlwhmpOD3QC0k container, AppServices.hmxTE7Vzd6mMBPOFLPd checkAccessFunc)
+		public override void RegisterServices(AppServices.ModuleServiceRegistry container, AppServices.ModuleRegistrationContext checkAccessFunc)
 		{
 			// RealTimeChannelController is registered for both the provider and the controller
 			// interfaces.
@@ -25,7 +25,7 @@ namespace App.Secrets
 		}
 
 
-		public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, AppServices.hmxTE7Vzd6mMBPOFLPd checkAccessFunc)
+		public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, AppServices.ModuleRegistrationContext checkAccessFunc)
 		{
 			// The subscribe processor finds info channels through the worker registry, so both
 			// processors are registered together.

@@ -63,9 +63,9 @@ namespace DecodingServerHost
         }
     }
 
-    class DecodingServerModule : L4nNO4Boe8MBstod2C5
+    class DecodingServerModule : HostModule
     {
-        public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ registry, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterSubModules(SubModuleRegistry registry, ModuleRegistrationContext context)
         {
             registry.XgS5MVwNXHo<FrameDecoding.DecodingModule2>();
             // The worker resolves the decoding server factory (DecodingModule2), which needs the
@@ -77,7 +77,7 @@ namespace DecodingServerHost
             // Held out: a placeholder name, in no part, and nothing the worker resolves needs it (README): registry.XgS5MVwNXHo<IModuleFour>();
         }
 
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registry, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterServices(ModuleServiceRegistry registry, ModuleRegistrationContext context)
         {
             // Held out: in no part, and nothing resolves them (README): registry.ory5MHSQobW<IServiceContract>(new DefaultServiceContract());
 

@@ -10,9 +10,9 @@ namespace DecodingServerHost
     /// The decoding server's channel config: it has none of its own. Each client's subscription
     /// carries the decoding settings of its channel, so every channel decodes by them.
     /// </summary>
-    class DecodingServerConfigModule : L4nNO4Boe8MBstod2C5
+    class DecodingServerConfigModule : HostModule
     {
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
         {
             services.x065Mp1dD55<IChannelsConfigReader, NoChannelsConfigReader>();
         }

@@ -60,24 +60,24 @@ namespace App.Client
     using oAkm3FPZJFOXFVf5ytbQ;
 
     // ----- Providers --------------------
-    public class RootModule : L4nNO4Boe8MBstod2C5
+    public class RootModule : HostModule
     {
-        public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
         {
             // ServerModule is the only submodule; all server modules are registered from it.
             modules. XgS5MVwNXHo<ServerModule>();
         }
 
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
         {
             services. ory5MHSQobW<AppServices.InstallationTypeProvider>(
                 new InstallationTypeProvider(MelteRo.InstallationTypes.Application));
         }
     }
 
-    public class ServerModule : L4nNO4Boe8MBstod2C5
+    public class ServerModule : HostModule
     {
-        public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
         {
             modules. XgS5MVwNXHo<uG1WVC26tHWLmX2cSCg>();
             modules. XgS5MVwNXHo<iLbEgb2jcXJMaFn92eK>();
@@ -121,7 +121,7 @@ namespace App.Client
             modules. XgS5MVwNXHo<CrossCameraGrouping.InteractiveSearchModuleRegistration>();
         }
 
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
         {
             // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<wL0fhdVSD29m1demo7U, n7eRbJVUSkhwe8Ln70a>();
             services. x065Mp1dD55<IEnableable, ServerFlagHolder>();
@@ -151,7 +151,7 @@ namespace App.Client
             CrossCameraGrouping.ArchiveHelper.CurrentArchiveHelper = new App.Client.PluginLoading.InteractiveSearchArchive();
         }
 
-        public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, ModuleRegistrationContext context)
         {
             // Held out: the processor is in no part (README): registrator.RegisterRequestProcessor<thOknLdhx8sIdclovncm>();
         }

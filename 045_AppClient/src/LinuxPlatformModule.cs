@@ -9,9 +9,9 @@ namespace App.Client
     /// password, the dispatcher thread and the platform's features and version; the server's UpdateConfig
     /// hands its firewall, power manager and timers on to them.
     /// </summary>
-    internal class LinuxPlatformModule : L4nNO4Boe8MBstod2C5
+    internal class LinuxPlatformModule : HostModule
     {
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
         {
             services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.ITimerFactory, ActiveDirectoryAuth.TimerFactory>();
             services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IPortOpener, IptablesPortOpener>();

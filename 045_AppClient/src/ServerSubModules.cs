@@ -5,45 +5,45 @@ namespace App.Client
 {
     using AppServices;
 
-    internal class uG1WVC26tHWLmX2cSCg : L4nNO4Boe8MBstod2C5 { }
+    internal class uG1WVC26tHWLmX2cSCg : HostModule { }
 
-    internal class iLbEgb2jcXJMaFn92eK : L4nNO4Boe8MBstod2C5 { }
+    internal class iLbEgb2jcXJMaFn92eK : HostModule { }
 
-    internal class NhprtY2cdnHbllxvtmC : L4nNO4Boe8MBstod2C5 { }
+    internal class NhprtY2cdnHbllxvtmC : HostModule { }
 
-    internal class pT7juP24v0bwEIl7ll7 : L4nNO4Boe8MBstod2C5 { }
+    internal class pT7juP24v0bwEIl7ll7 : HostModule { }
 
-    internal class dpRF1D2bdaexTwXGRro : L4nNO4Boe8MBstod2C5 { }
+    internal class dpRF1D2bdaexTwXGRro : HostModule { }
 
-    internal class z9ikhc2g5gZfU42AFLw : L4nNO4Boe8MBstod2C5 { }
+    internal class z9ikhc2g5gZfU42AFLw : HostModule { }
 
-    internal class FaNtcV2Ic0v07ZeiYow : L4nNO4Boe8MBstod2C5 { }
+    internal class FaNtcV2Ic0v07ZeiYow : HostModule { }
 
-    internal class F18aJbdKIYGkm6u0auxU : L4nNO4Boe8MBstod2C5 { }
+    internal class F18aJbdKIYGkm6u0auxU : HostModule { }
 
-    internal class KrqlRL2rW5LyjLQNuwK : L4nNO4Boe8MBstod2C5 { }
+    internal class KrqlRL2rW5LyjLQNuwK : HostModule { }
 
-    internal class Vhs8PW2LAaqjUB1hE4E : L4nNO4Boe8MBstod2C5 { }
+    internal class Vhs8PW2LAaqjUB1hE4E : HostModule { }
 
-    internal class BFHKdT2Cfv4fKJmYRpl : L4nNO4Boe8MBstod2C5 { }
+    internal class BFHKdT2Cfv4fKJmYRpl : HostModule { }
 
-    internal class i84qjD2y0q1A1ArdYbf : L4nNO4Boe8MBstod2C5 { }
+    internal class i84qjD2y0q1A1ArdYbf : HostModule { }
 
-    internal class zXHb8c1435ghDE49YK7 : L4nNO4Boe8MBstod2C5 { }
+    internal class zXHb8c1435ghDE49YK7 : HostModule { }
 
-    internal class UwX52s2t3ychfoKWABf : L4nNO4Boe8MBstod2C5 { }
+    internal class UwX52s2t3ychfoKWABf : HostModule { }
 
-    internal class H6bhrN1n68oUeGYEEJv : L4nNO4Boe8MBstod2C5 { }
+    internal class H6bhrN1n68oUeGYEEJv : HostModule { }
 
-    internal class jdV0JwdKXF8L7qAGX61G : L4nNO4Boe8MBstod2C5 { }
+    internal class jdV0JwdKXF8L7qAGX61G : HostModule { }
 }
 
 namespace oAkm3FPZJFOXFVf5ytbQ
 {
-    internal class GEcvYUP5HFkgpLsCOEZC : AppServices.L4nNO4Boe8MBstod2C5 { }
+    internal class GEcvYUP5HFkgpLsCOEZC : AppServices.HostModule { }
 }
 
 namespace Gardalor
 {
-    internal class ConfigStorageModule : AppServices.L4nNO4Boe8MBstod2C5 { }
+    internal class ConfigStorageModule : AppServices.HostModule { }
 }

@@ -1,7 +1,7 @@
 // The module base and registrars of the host framework (029 AppServices) under the names 055's modules use.
-global using ServerModuleBase = AppServices.L4nNO4Boe8MBstod2C5;
-global using ModuleRegistrar = AppServices.w2ZBIiBYEDikaJUGLvQ;
-global using ServiceRegistrar = AppServices.cOnbdTBlwhmpOD3QC0k;
-global using ServiceContext = AppServices.hmxTE7Vzd6mMBPOFLPd;
+global using ServerModuleBase = AppServices.HostModule;
+global using ModuleRegistrar = AppServices.SubModuleRegistry;
+global using ServiceRegistrar = AppServices.ModuleServiceRegistry;
+global using ServiceContext = AppServices.ModuleRegistrationContext;
 global using ClientProcRegistrar = AppServices.ClientProcRegistrar;
 global using DbClientProductRegistrar = AppServices.DbClientProductRegistrar;

@@ -94,13 +94,13 @@ namespace Tests.SmartAssistantHandlers
             public void SendPushMessages(IEnumerable<rp055::Gardalor.MobilePush.MobilePushRunnableMessage> messages) { foreach (var m in messages) Sent.Add(m); }
         }
 
-        private class Root : L4nNO4Boe8MBstod2C5
+        private class Root : HostModule
         {
             public static ServerSide Server;
             public static Relay Events;
             public static Dispatcher Pushes;
-            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context) { modules.AddModule<MessengerBotModule>(); }
-            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context) { modules.AddModule<MessengerBotModule>(); }
+            public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
                 services.ory5MHSQobW<ISingleServerConfigReader>(Server);
                 services.ory5MHSQobW<ICommonConfigReader>(Server);

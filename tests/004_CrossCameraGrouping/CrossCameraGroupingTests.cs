@@ -38,12 +38,12 @@ namespace Tests.CrossCameraGrouping
             public void Release() { }
         }
 
-        private class Root : L4nNO4Boe8MBstod2C5
+        private class Root : HostModule
         {
-            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
             {
                 var type = typeof(McIndex).Assembly.GetType("CrossCameraGrouping.InteractiveSearchModuleRegistration");
-                modules.CKY5MBajhrk((L4nNO4Boe8MBstod2C5)Activator.CreateInstance(type, true));
+                modules.CKY5MBajhrk((HostModule)Activator.CreateInstance(type, true));
             }
         }
 

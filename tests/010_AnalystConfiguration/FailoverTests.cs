@@ -52,11 +52,11 @@ namespace Tests.AnalystConfiguration
 
         // The reserve server's services as its module joins them (045's channels keeper, reservation counter, licence),
         // with the live channels recorded.
-        public class Module : L4nNO4Boe8MBstod2C5
+        public class Module : HostModule
         {
             public static CommonConfig Config;
-            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context) => modules.XgS5MVwNXHo<LicensingModule>();
-            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context) => modules.XgS5MVwNXHo<LicensingModule>();
+            public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
                 services.ory5MHSQobW<ICommonConfigController>(new ServerConfig());
                 services.x065Mp1dD55<ICommonConfigReader, ServerConfig>();

@@ -27,17 +27,17 @@ namespace Tests.DecodingSubscribers
             public bool UseHardwareAcceleration => true;
         }
 
-        public class RootModule : L4nNO4Boe8MBstod2C5
+        public class RootModule : HostModule
         {
             public static Context Context;
 
-            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
             {
                 // the decoding server program's modules (041), which load 011's module among them
                 modules.XgS5MVwNXHo<global::DecodingServerHost.DecodingServerModule>();
             }
 
-            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
                 services.ory5MHSQobW<IDecodingContext>(Context);
                 services.x065Mp1dD55<IDecodingSettings, Settings>();

@@ -14,40 +14,40 @@ namespace Tests.HostFramework
         public class Consumer { public readonly IClock Clock; public Consumer(IClock clock) { Clock = clock; } }
         public class Processor { }
 
-        public class SubModule : L4nNO4Boe8MBstod2C5
+        public class SubModule : HostModule
         {
-            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
                 services.x065Mp1dD55<IClock, Clock>();
                 services.x065Mp1dD55<IStore, Clock>();
             }
         }
 
-        public class RootModule : L4nNO4Boe8MBstod2C5
+        public class RootModule : HostModule
         {
-            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
             {
                 modules.XgS5MVwNXHo<SubModule>();
                 modules.XgS5MVwNXHo<SubModule>();
             }
 
-            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
                 services.ory5MHSQobW<string>("root");
             }
 
-            public override void RegisterRequestProcessors(global::Gardalor.IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterRequestProcessors(global::Gardalor.IRequestProcessorRegistrator registrator, ModuleRegistrationContext context)
             {
                 registrator.RegisterRequestProcessor<Processor>();
             }
 
-            public override void RegisterClientProcs(ClientProcRegistrar registrar, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterClientProcs(ClientProcRegistrar registrar, ModuleRegistrationContext context)
             {
                 registrar.RegisterAllFromAssembly(typeof(RootModule).Assembly);
                 registrar.RegisterAllFromAssembly(typeof(RootModule).Assembly);
             }
 
-            public override void RegisterDbClientProducts(DbClientProductRegistrar registrar, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterDbClientProducts(DbClientProductRegistrar registrar, ModuleRegistrationContext context)
             {
                 if (context.IsCloudMode())
                     registrar.AddProduct<Processor>();

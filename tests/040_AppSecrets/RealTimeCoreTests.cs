@@ -43,15 +43,15 @@ namespace Tests.RealTimeCore
             public void UpdateServerUnavailableStatus(Guid serverId, bool isAvailable) { }
         }
 
-        public class Module : L4nNO4Boe8MBstod2C5
+        public class Module : HostModule
         {
-            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
             {
                 modules.XgS5MVwNXHo<LicensingModule>();
                 modules.XgS5MVwNXHo<RealTimeFrameModule>();
             }
 
-            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
                 services.x065Mp1dD55<ICommonConfigController, Config>();
                 services.x065Mp1dD55<ICommonConfigReader, Config>();

@@ -23,14 +23,14 @@ namespace Tests.DecodingServerHost
     public class DecodingServerProcessTests
     {
         /// <summary>A client program: the decoding module (033) and a channel config with no channels.</summary>
-        public class ClientModule : L4nNO4Boe8MBstod2C5
+        public class ClientModule : HostModule
         {
-            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
             {
                 modules.XgS5MVwNXHo<DecodingModule2>();
             }
 
-            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
                 services.x065Mp1dD55<Gardalor.Config.IChannelsConfigReader, FrameObjectsTests.NoChannels>();
             }

@@ -41,14 +41,14 @@ namespace Tests.VideoServer
         }
 
         // The licence and channel services as the server's module joins them.
-        public class Module : L4nNO4Boe8MBstod2C5
+        public class Module : HostModule
         {
-            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
             {
                 modules.XgS5MVwNXHo<LicensingModule>();
             }
 
-            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
                 services.x065Mp1dD55<IChannelsConfigReader, Channels>();
                 services.x065Mp1dD55<ServerConfigProvider, Publisher>();

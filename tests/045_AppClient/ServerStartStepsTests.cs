@@ -40,11 +40,11 @@ namespace Tests.VideoServer
         }
 
         // The server's module tree (RootModule) with the test's platform services bound over it.
-        class TestRoot : L4nNO4Boe8MBstod2C5
+        class TestRoot : HostModule
         {
             public static Platform Platform;
-            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context) => modules.XgS5MVwNXHo<RootModule>();
-            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context) => services.ory5MHSQobW<UpdateConfig>(Platform);
+            public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context) => modules.XgS5MVwNXHo<RootModule>();
+            public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context) => services.ory5MHSQobW<UpdateConfig>(Platform);
         }
 
         /// <summary>

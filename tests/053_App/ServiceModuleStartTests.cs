@@ -48,11 +48,11 @@ namespace Tests.ClientServiceLayer
             public bool IsServerSynchronized(string serverUrl) => false;
         }
 
-        internal sealed class ClientHost : L4nNO4Boe8MBstod2C5
+        internal sealed class ClientHost : HostModule
         {
-            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context) => modules.AddModule<ServiceModule>();
+            public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context) => modules.AddModule<ServiceModule>();
 
-            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
                 services.x065Mp1dD55<ICommonConfigReader, CommonConfigManager>();
                 services.x065Mp1dD55<ICommonConfigController, CommonConfigManager>();

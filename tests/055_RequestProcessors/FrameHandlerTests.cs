@@ -17,10 +17,10 @@ namespace Tests.RequestProcessors
     [Collection("Licensing")]
     public class FrameHandlerTests
     {
-        class Module : global::AppServices.L4nNO4Boe8MBstod2C5
+        class Module : global::AppServices.HostModule
         {
-            public override void RegisterSubModules(global::AppServices.w2ZBIiBYEDikaJUGLvQ modules, global::AppServices.hmxTE7Vzd6mMBPOFLPd context) => modules.AddModule<rp.AppServicesModule>();
-            public override void RegisterServices(global::AppServices.cOnbdTBlwhmpOD3QC0k services, global::AppServices.hmxTE7Vzd6mMBPOFLPd context) =>
+            public override void RegisterSubModules(global::AppServices.SubModuleRegistry modules, global::AppServices.ModuleRegistrationContext context) => modules.AddModule<rp.AppServicesModule>();
+            public override void RegisterServices(global::AppServices.ModuleServiceRegistry services, global::AppServices.ModuleRegistrationContext context) =>
                 services.ory5MHSQobW(Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? new User { Name = "op" } : (object)false));
         }
 

@@ -26,14 +26,14 @@ namespace Tests.Licensing
             public LicParams GetLicenseParameters() => new LicParams { ProductEdition = ProductEditions.HardwareKey };
         }
 
-        public class ServerModule : L4nNO4Boe8MBstod2C5
+        public class ServerModule : HostModule
         {
-            public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
             {
                 modules.XgS5MVwNXHo<LicensingModule>();
             }
 
-            public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+            public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
                 services.x065Mp1dD55<ILicenseParametersProvider, ParametersFromLicence>();
             }

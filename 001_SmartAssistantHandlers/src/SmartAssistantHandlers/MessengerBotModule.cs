@@ -6,16 +6,16 @@ namespace SmartAssistantHandlers
     /// Connects the module to the host: services through RegisterServices and request handlers
     /// found by scanning this assembly.
     /// </summary>
-    public class MessengerBotModule : AppServices.L4nNO4Boe8MBstod2C5
+    public class MessengerBotModule : AppServices.HostModule
     {
         /// <summary>
         /// This module has no sub-modules.
         /// </summary>
-        public override void RegisterSubModules(AppServices.w2ZBIiBYEDikaJUGLvQ subRegistrar, AppServices.hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterSubModules(AppServices.SubModuleRegistry subRegistrar, AppServices.ModuleRegistrationContext context)
         {
         }
 
-        public override void RegisterServices(AppServices.cOnbdTBlwhmpOD3QC0k registrar, AppServices.hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterServices(AppServices.ModuleServiceRegistry registrar, AppServices.ModuleRegistrationContext context)
         {
 			registrar.Register<IStatusMapper, StatusMapper>();
 			registrar.Register<IHttpRequestSender, BotRequestSender>();
@@ -52,7 +52,7 @@ namespace SmartAssistantHandlers
 			registrar.Register<MessengerBotCommon.ServerStateNotifier, MessengerBotCommon.ServerStateNotifier>();
 			registrar.Register<FaceEventService, FaceEventService>();
         }
-        public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, AppServices.hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, AppServices.ModuleRegistrationContext context)
         {
             // Every request processor in this assembly is picked up by the scan, so new processors
             // need no line here and removing a class is enough to unregister it.

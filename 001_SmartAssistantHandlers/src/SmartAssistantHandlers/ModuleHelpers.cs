@@ -16,7 +16,7 @@ namespace SmartAssistantHandlers
     /// <summary>The module's registration form on the host's service registry.</summary>
     internal static class ServiceRegistrarExtensions
     {
-        public static void Register<TService, TImplementation>(this AppServices.cOnbdTBlwhmpOD3QC0k registrar) where TImplementation : TService
+        public static void Register<TService, TImplementation>(this AppServices.ModuleServiceRegistry registrar) where TImplementation : TService
         {
             registrar.x065Mp1dD55<TService, TImplementation>();
         }

@@ -9,13 +9,13 @@ namespace AppEnvironment
 
     public class AppModuleManager
     {
-        private readonly w2ZBIiBYEDikaJUGLvQ _modules;
+        private readonly SubModuleRegistry _modules;
 
-        public AppModuleManager(w2ZBIiBYEDikaJUGLvQ modules)
+        public AppModuleManager(SubModuleRegistry modules)
         {
             _modules = modules;
         }
 
-        public void AddModule<T>() where T : L4nNO4Boe8MBstod2C5, new() => _modules.AddModule<T>();
+        public void AddModule<T>() where T : HostModule, new() => _modules.AddModule<T>();
     }
 }

@@ -15,7 +15,7 @@ namespace AppEnvironment
     /// </summary>
     [Serializable]
 
-    public class ApplicationModule : L4nNO4Boe8MBstod2C5
+    public class ApplicationModule : HostModule
     {
         public virtual void RegisterSubModules(AppModuleManager moduleManager, IUIEnvironment environment)
         {
@@ -33,12 +33,12 @@ namespace AppEnvironment
         {
         }
 
-        public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
         {
             RegisterSubModules(new AppModuleManager(modules), new UIEnvironment(context));
         }
 
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
         {
             var environment = new UIEnvironment(context);
             services.x065Mp1dD55<IRequestProcessorLocator, CommandProcessorLocator>();
@@ -47,7 +47,7 @@ namespace AppEnvironment
             RegisterEventHandlers(new UIContext(), environment);
         }
 
-        public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, ModuleRegistrationContext context)
         {
             RegisterRequestProcessors(registrator, new UIEnvironment(context));
         }
@@ -56,20 +56,20 @@ namespace AppEnvironment
     /// <summary>The host's start context as the module hooks take it.</summary>
     public class UIEnvironment : IUIEnvironment
     {
-        public UIEnvironment(hmxTE7Vzd6mMBPOFLPd context)
+        public UIEnvironment(ModuleRegistrationContext context)
         {
             Context = context;
         }
 
-        public hmxTE7Vzd6mMBPOFLPd Context { get; }
+        public ModuleRegistrationContext Context { get; }
     }
 
     /// <summary>The host's service registry in the form the module hooks call.</summary>
     public class ApplicationServices : IApplicationServices
     {
-        private readonly cOnbdTBlwhmpOD3QC0k _services;
+        private readonly ModuleServiceRegistry _services;
 
-        public ApplicationServices(cOnbdTBlwhmpOD3QC0k services)
+        public ApplicationServices(ModuleServiceRegistry services)
         {
             _services = services;
         }

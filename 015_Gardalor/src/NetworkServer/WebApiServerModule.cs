@@ -1,8 +1,8 @@
 using Gardalor.Network;
-using ServiceModule = AppServices.L4nNO4Boe8MBstod2C5;
-using SubModuleRegistry = AppServices.w2ZBIiBYEDikaJUGLvQ;
-using ModuleContext = AppServices.hmxTE7Vzd6mMBPOFLPd;
-using IServiceRegistrar = AppServices.cOnbdTBlwhmpOD3QC0k;
+using ServiceModule = AppServices.HostModule;
+using SubModuleRegistry = AppServices.SubModuleRegistry;
+using ModuleContext = AppServices.ModuleRegistrationContext;
+using IServiceRegistrar = AppServices.ModuleServiceRegistry;
 
 namespace Gardalor.NetworkServer
 {

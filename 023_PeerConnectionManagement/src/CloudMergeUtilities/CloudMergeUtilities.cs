@@ -15,7 +15,7 @@ namespace CloudMergeUtilities
 	/// <summary>Registration form of this part's module on the host's service list.</summary>
 	internal static class ServiceRegistryExtensions
 	{
-		public static void Register<TService, TImplementation>(this AppServices.cOnbdTBlwhmpOD3QC0k registry) where TImplementation : TService
+		public static void Register<TService, TImplementation>(this AppServices.ModuleServiceRegistry registry) where TImplementation : TService
 		{
 			registry.x065Mp1dD55<TService, TImplementation>();
 		}

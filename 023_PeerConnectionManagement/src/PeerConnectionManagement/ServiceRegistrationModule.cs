@@ -5,9 +5,9 @@ namespace PeerConnectionManagement
     /// Binds each service contract of the cloud connectivity module to its implementation in the
     /// application's service container.
     /// </summary>
-    public class ServiceRegistrationModule : AppServices.L4nNO4Boe8MBstod2C5
+    public class ServiceRegistrationModule : AppServices.HostModule
     {
-        public override void RegisterServices(AppServices.cOnbdTBlwhmpOD3QC0k registry, AppServices.hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterServices(AppServices.ModuleServiceRegistry registry, AppServices.ModuleRegistrationContext context)
         {
             registry.Register<CloudMergeUtilities.ApiEndpointProvider, CloudUrlProvider>();
             registry.Register<CloudMergeUtilities.CloudAuthClient, CloudSystemClient>();
@@ -42,7 +42,7 @@ namespace PeerConnectionManagement
         /// <summary>
         /// This module registers no sub-modules.
         /// </summary>
-        public override void RegisterSubModules(AppServices.w2ZBIiBYEDikaJUGLvQ registry, AppServices.hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterSubModules(AppServices.SubModuleRegistry registry, AppServices.ModuleRegistrationContext context)
         {
         }
     }

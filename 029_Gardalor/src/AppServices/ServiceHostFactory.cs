@@ -18,11 +18,11 @@ namespace AppServices
 		/// sub-modules bound.
 		/// </summary>
 		public static ServiceHost Start<TModule>(ServiceHost host, StartupArguments arguments)
-			where TModule : L4nNO4Boe8MBstod2C5, new()
+			where TModule : HostModule, new()
 		{
 			if (host == null)
 				throw new ArgumentNullException(nameof(host));
-			var context = new hmxTE7Vzd6mMBPOFLPd(arguments);
+			var context = new ModuleRegistrationContext(arguments);
 			var provider = new ServiceProvider();
 			var requestProcessors = new RequestProcessorRegistry();
 			var clientProcs = new ClientProcRegistrar();
@@ -51,23 +51,23 @@ namespace AppServices
 			return provider != null ? provider.GetService<UpdateConfig>() : new UpdateConfig();
 		}
 
-		internal static void LoadModules(L4nNO4Boe8MBstod2C5 root, ServiceProvider provider,
-			RequestProcessorRegistry requestProcessors, hmxTE7Vzd6mMBPOFLPd context,
+		internal static void LoadModules(HostModule root, ServiceProvider provider,
+			RequestProcessorRegistry requestProcessors, ModuleRegistrationContext context,
 			ClientProcRegistrar clientProcs = null, DbClientProductRegistrar dbClientProducts = null)
 		{
-			var modules = new w2ZBIiBYEDikaJUGLvQ();
-			var services = new cOnbdTBlwhmpOD3QC0k(provider);
+			var modules = new SubModuleRegistry();
+			var services = new ModuleServiceRegistry(provider);
 			modules.MarkRegistered(root.GetType());
 			Load(root, modules, services, requestProcessors, context,
 				clientProcs ?? new ClientProcRegistrar(), dbClientProducts ?? new DbClientProductRegistrar());
 		}
 
-		private static void Load(L4nNO4Boe8MBstod2C5 module, w2ZBIiBYEDikaJUGLvQ modules, cOnbdTBlwhmpOD3QC0k services,
-			RequestProcessorRegistry requestProcessors, hmxTE7Vzd6mMBPOFLPd context,
+		private static void Load(HostModule module, SubModuleRegistry modules, ModuleServiceRegistry services,
+			RequestProcessorRegistry requestProcessors, ModuleRegistrationContext context,
 			ClientProcRegistrar clientProcs, DbClientProductRegistrar dbClientProducts)
 		{
 			module.RegisterSubModules(modules, context);
-			List<L4nNO4Boe8MBstod2C5> subModules = modules.TakeAdded();
+			List<HostModule> subModules = modules.TakeAdded();
 			foreach (var subModule in subModules)
 				Load(subModule, modules, services, requestProcessors, context, clientProcs, dbClientProducts);
 			module.RegisterServices(services, context);

@@ -5,9 +5,9 @@ namespace Gardalor.Config
 	/// <summary>
 	/// Registers the program's holder of the common config as its reader.
 	/// </summary>
-	public class CommonConfigModule<T> : L4nNO4Boe8MBstod2C5 where T : ICommonConfigReader
+	public class CommonConfigModule<T> : HostModule where T : ICommonConfigReader
 	{
-		public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+		public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
 		{
 			services.x065Mp1dD55<ICommonConfigReader, T>();
 		}

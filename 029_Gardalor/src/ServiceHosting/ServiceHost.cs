@@ -18,7 +18,7 @@ namespace ServiceHosting
 		private readonly CommandRequest _request = new CommandRequest();
 		private ServiceProvider _provider;
 		private RequestProcessorRegistry _requestProcessors;
-		private hmxTE7Vzd6mMBPOFLPd _context;
+		private ModuleRegistrationContext _context;
 		private ClientProcRegistrar _clientProcs = new ClientProcRegistrar();
 		private DbClientProductRegistrar _dbClientProducts = new DbClientProductRegistrar();
 
@@ -103,7 +103,7 @@ namespace ServiceHosting
 			_dbClientProducts = dbClientProducts;
 		}
 
-		internal void Attach(ServiceProvider provider, RequestProcessorRegistry requestProcessors, hmxTE7Vzd6mMBPOFLPd context)
+		internal void Attach(ServiceProvider provider, RequestProcessorRegistry requestProcessors, ModuleRegistrationContext context)
 		{
 			_provider = provider;
 			_requestProcessors = requestProcessors;

@@ -8,9 +8,9 @@ namespace FrameDecoding
     /// decoding here), the stream sizes cameras report, how pictures are rendered, and the platform
     /// services that start the decoding-server program. The channel config comes from the program.
     /// </summary>
-    public class DecodingSubModule : L4nNO4Boe8MBstod2C5
+    public class DecodingSubModule : HostModule
     {
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
         {
             services.x065Mp1dD55<IDecoderFactory, FFmpegDecoderFactory>();
             services.x065Mp1dD55<CameraStreamsInfoService, CameraStreamsInfoList>();

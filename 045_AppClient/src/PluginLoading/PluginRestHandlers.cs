@@ -21,9 +21,9 @@ namespace App.Client.PluginLoading
     /// Registers the plug-ins' /api processor ahead of the config storage's (010), which it hands
     /// every path of the server's own routes to.
     /// </summary>
-    public class PluginRestModule : L4nNO4Boe8MBstod2C5
+    public class PluginRestModule : HostModule
     {
-        public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, ModuleRegistrationContext context)
         {
             registrator.RegisterRequestProcessor<PluginRestHandlers>();
         }

@@ -8,9 +8,9 @@ namespace App.Client.PluginLoading
     /// offers the registry, the analysts' feeder, the server functions and the plug-in event flow
     /// as services.
     /// </summary>
-    public class PluginsModule : L4nNO4Boe8MBstod2C5
+    public class PluginsModule : HostModule
     {
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
         {
             var log = Logger.GetLogger("Plugins");
             var registry = new PluginRegistry(new PluginLocalization());

@@ -21,13 +21,13 @@ namespace App.Client
   /// registers: config readers and settings storage, the real-time channels, the archive's
   /// neighbours, diagnostics, ports, certificates and the start hooks.
   /// </summary>
-  public class ServerCoreModule : L4nNO4Boe8MBstod2C5
+  public class ServerCoreModule : HostModule
   {
-    public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ modules, hmxTE7Vzd6mMBPOFLPd context)
+    public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
     {
     }
 
-    public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+    public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
     {
       var configReader = new ServerConfigReader();
       services.ory5MHSQobW<ISingleServerConfigReader>(configReader);

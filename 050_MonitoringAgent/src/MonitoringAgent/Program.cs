@@ -22,14 +22,14 @@ namespace MonitoringAgent {
     /// Only services and sub-modules are registered here; this agent serves no requests, so the
     /// request processor hook stays empty.
     /// </summary>
-    class MonitoringModule : L4nNO4Boe8MBstod2C5 {
-        public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ registrator, hmxTE7Vzd6mMBPOFLPd context) {
+    class MonitoringModule : HostModule {
+        public override void RegisterSubModules(SubModuleRegistry registrator, ModuleRegistrationContext context) {
             registrator.XgS5MVwNXHo<CoreModule>();
             registrator.XgS5MVwNXHo<SystemInfoModule>();
             registrator.XgS5MVwNXHo<ReportsModule>();
         }
 
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registrator, hmxTE7Vzd6mMBPOFLPd context) {
+        public override void RegisterServices(ModuleServiceRegistry registrator, ModuleRegistrationContext context) {
             // A single reader instance is registered so that every consumer of
             // ISingleServerConfigReader, including the cached reader, shares it.
             SingleServerConfigReader singleServerConfigReader = new SingleServerConfigReader();
@@ -42,7 +42,7 @@ namespace MonitoringAgent {
             registrator.x065Mp1dD55<Gardalor.Config.ICommonConfigReader, CachedConfigReader>();
             registrator.x065Mp1dD55<IReportRegistry, ReportRegistry>();
         }
-        public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd context) {
+        public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, ModuleRegistrationContext context) {
         }
     }
     class Program {

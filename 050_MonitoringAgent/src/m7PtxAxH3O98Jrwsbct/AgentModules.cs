@@ -5,9 +5,9 @@ namespace m7PtxAxH3O98Jrwsbct
 	/// <summary>
 	/// Base services of an agent: the monitoring options read from the agent's settings.
 	/// </summary>
-	public class CoreModule : L4nNO4Boe8MBstod2C5
+	public class CoreModule : HostModule
 	{
-		public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+		public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
 		{
 			services.x065Mp1dD55<IMonitoringOptions, MonitoringOptions>();
 		}
@@ -16,9 +16,9 @@ namespace m7PtxAxH3O98Jrwsbct
 	/// <summary>
 	/// This machine's resource figures (CPU, memory, network adapters).
 	/// </summary>
-	public class SystemInfoModule : L4nNO4Boe8MBstod2C5
+	public class SystemInfoModule : HostModule
 	{
-		public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+		public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
 		{
 			services.x065Mp1dD55<ISystemInfoSource, SystemInfoSource>();
 		}
@@ -27,9 +27,9 @@ namespace m7PtxAxH3O98Jrwsbct
 	/// <summary>
 	/// The registry of addresses found unreachable while reporting.
 	/// </summary>
-	public class ReportsModule : L4nNO4Boe8MBstod2C5
+	public class ReportsModule : HostModule
 	{
-		public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+		public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
 		{
 			services.x065Mp1dD55<IReportRegistry, ReportRegistry>();
 		}

@@ -10,7 +10,7 @@ namespace LicenseHost
     /// as a sub-module: it names the branch and lists the component types the branch brings
     /// (its check stages, its expiry notifiers).
     /// </summary>
-    public class ProtectionProvider : L4nNO4Boe8MBstod2C5
+    public class ProtectionProvider : HostModule
     {
         private readonly List<Type> _types;
 
@@ -25,7 +25,7 @@ namespace LicenseHost
         /// <summary>
         /// The provider binds itself, so the server can ask the chosen branch for its components.
         /// </summary>
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k services, hmxTE7Vzd6mMBPOFLPd context)
+        public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
         {
             services.ory5MHSQobW(this);
         }

@@ -4,12 +4,12 @@ namespace App.Archiving {
     /// <summary>
     /// Registers the archive, config and server info services of this module.
     /// </summary>
-    public class ServiceModule : AppServices.L4nNO4Boe8MBstod2C5 {
+    public class ServiceModule : AppServices.HostModule {
         
-        public override void RegisterSubModules(AppServices.w2ZBIiBYEDikaJUGLvQ registry, AppServices.hmxTE7Vzd6mMBPOFLPd status) {
+        public override void RegisterSubModules(AppServices.SubModuleRegistry registry, AppServices.ModuleRegistrationContext status) {
         }
         
-        public override void RegisterServices(AppServices.cOnbdTBlwhmpOD3QC0k registry, AppServices.hmxTE7Vzd6mMBPOFLPd status) {
+        public override void RegisterServices(AppServices.ModuleServiceRegistry registry, AppServices.ModuleRegistrationContext status) {
             registry.Register<AppServices.IRemoteArchiveIntervalsReceiver, ArchiveIntervalLoader>();
             registry.Register<AppServices.IServersFeaturesProvider, ServerInfoReceiver>();
             registry.Register<AppServices.IArchiveFramesReceiverFactory, RemoteArchiveReceiverFactory>();

@@ -4,7 +4,7 @@ namespace App.Archiving
     public static class ServiceRegistration
     {
         /// <summary>Binds TService to TImplementation, created on first resolve.</summary>
-        public static void Register<TService, TImplementation>(this AppServices.cOnbdTBlwhmpOD3QC0k registry) where TImplementation : TService
+        public static void Register<TService, TImplementation>(this AppServices.ModuleServiceRegistry registry) where TImplementation : TService
         {
             registry.x065Mp1dD55<TService, TImplementation>();
         }

@@ -7,7 +7,7 @@ using ServerCore.Protection;
 
 namespace App.Licensing
 {
-    public class LicensingModule : L4nNO4Boe8MBstod2C5
+    public class LicensingModule : HostModule
     {
         /// <summary>
         /// Detection runs synchronously and can block for the HASP login retries.
@@ -18,14 +18,14 @@ namespace App.Licensing
             return autoProtectionChooser.BuildProtectionStatus();
         }
 
-        public override void RegisterSubModules(w2ZBIiBYEDikaJUGLvQ subRegistrator, hmxTE7Vzd6mMBPOFLPd container)
+        public override void RegisterSubModules(SubModuleRegistry subRegistrator, ModuleRegistrationContext container)
         {
             // The protection provider is built during sub-module registration, so detection and
             // any login wait happen at that point.
-            subRegistrator.CKY5MBajhrk<L4nNO4Boe8MBstod2C5>(CreateProtectionProvider());
+            subRegistrator.CKY5MBajhrk<HostModule>(CreateProtectionProvider());
         }
 
-        public override void RegisterServices(cOnbdTBlwhmpOD3QC0k registrator, hmxTE7Vzd6mMBPOFLPd container)
+        public override void RegisterServices(ModuleServiceRegistry registrator, ModuleRegistrationContext container)
         {
             registrator.x065Mp1dD55<ILicenseSource, LicenceFileSource>();
             // GuardantEnvironment is the ILicenseValidator that HaspKeySource consults before
@@ -41,7 +41,7 @@ namespace App.Licensing
             registrator.ory5MHSQobW<ILicenseParametersReader>(paramReader);
         }
 
-        public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, hmxTE7Vzd6mMBPOFLPd container)
+        public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, ModuleRegistrationContext container)
         {
             registrator.RegisterRequestProcessor<GWtAcOJFyV0DE5JSkS9x>();
             registrator.RegisterRequestProcessor<uBvgQuJ0YLcF6FUvcsct>();

@@ -7,21 +7,21 @@ namespace AppServices
 	/// Sub-module registry: collects the modules a module pulls in. A module type is taken once,
 	/// however many modules name it, so shared sub-modules register their services only once.
 	/// </summary>
-	public class w2ZBIiBYEDikaJUGLvQ
+	public class SubModuleRegistry
 	{
-		private readonly List<L4nNO4Boe8MBstod2C5> _modules = new List<L4nNO4Boe8MBstod2C5>();
+		private readonly List<HostModule> _modules = new List<HostModule>();
 		private readonly HashSet<Type> _types = new HashSet<Type>();
 
 		/// <summary>
 		/// Adds a sub-module created with its default constructor.
 		/// </summary>
-		public void XgS5MVwNXHo<T>() where T : L4nNO4Boe8MBstod2C5, new()
+		public void XgS5MVwNXHo<T>() where T : HostModule, new()
 		{
 			if (_types.Add(typeof(T)))
 				_modules.Add(new T());
 		}
 
-		public void AddModule<T>() where T : L4nNO4Boe8MBstod2C5, new()
+		public void AddModule<T>() where T : HostModule, new()
 		{
 			XgS5MVwNXHo<T>();
 		}
@@ -29,7 +29,7 @@ namespace AppServices
 		/// <summary>
 		/// Adds a sub-module instance built by the caller.
 		/// </summary>
-		public void CKY5MBajhrk<T>(T module) where T : L4nNO4Boe8MBstod2C5
+		public void CKY5MBajhrk<T>(T module) where T : HostModule
 		{
 			if (module == null)
 				throw new ArgumentNullException(nameof(module));
@@ -50,9 +50,9 @@ namespace AppServices
 		/// <summary>
 		/// Takes the modules added since the last call.
 		/// </summary>
-		internal List<L4nNO4Boe8MBstod2C5> TakeAdded()
+		internal List<HostModule> TakeAdded()
 		{
-			var added = new List<L4nNO4Boe8MBstod2C5>(_modules);
+			var added = new List<HostModule>(_modules);
 			_modules.Clear();
 			return added;
 		}

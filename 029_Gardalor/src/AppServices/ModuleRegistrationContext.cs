@@ -5,11 +5,11 @@ namespace AppServices
 	/// <summary>
 	/// Registration context handed to every module hook: the arguments the host was started with.
 	/// </summary>
-	public class hmxTE7Vzd6mMBPOFLPd
+	public class ModuleRegistrationContext
 	{
 		private readonly StartupArguments _arguments;
 
-		public hmxTE7Vzd6mMBPOFLPd(StartupArguments arguments)
+		public ModuleRegistrationContext(StartupArguments arguments)
 		{
 			_arguments = arguments ?? new StartupArguments(new string[0], false);
 		}

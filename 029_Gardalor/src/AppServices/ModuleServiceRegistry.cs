@@ -6,11 +6,11 @@ namespace AppServices
 	/// Service registry of a module: binds a service type to an implementation type or to a ready
 	/// instance. A later binding of the same service type replaces the earlier one.
 	/// </summary>
-	public class cOnbdTBlwhmpOD3QC0k
+	public class ModuleServiceRegistry
 	{
 		private readonly ServiceProvider _provider;
 
-		internal cOnbdTBlwhmpOD3QC0k(ServiceProvider provider)
+		internal ModuleServiceRegistry(ServiceProvider provider)
 		{
 			_provider = provider;
 		}
