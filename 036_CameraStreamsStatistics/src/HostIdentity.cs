@@ -5,11 +5,11 @@ namespace CameraStreamsStatistics
 	/// <summary>
 	/// The gateway's service description for the host: its service name.
 	/// </summary>
-	internal class HostIdentity : DavBqKr8qoD8Dlr7j6x
+	internal class HostIdentity : ServiceProcessDescription
 	{
 		public HostIdentity(string name) : base(name)
 		{
-			cPIrwSZimQ(name);
+			SetDisplayName(name);
 		}
 	}
 }

@@ -5,7 +5,7 @@ using AppServices;
 
 namespace App.Client
 {
-    internal sealed class ServerService : DavBqKr8qoD8Dlr7j6x
+    internal sealed class ServerService : ServiceProcessDescription
     {
         public ServerService(string serviceName) : base(string.Empty)
         {
@@ -14,19 +14,19 @@ namespace App.Client
             string instanceName = ReadInstanceName();
             if (!string.IsNullOrEmpty(instanceName))
             {
-                n6DrDHt47o(instanceName);
-                cPIrwSZimQ(instanceName);
-                ufLb35mt45(instanceName);
+                SetName(instanceName);
+                SetDisplayName(instanceName);
+                SetDescription(instanceName);
             }
             else
             {
-                n6DrDHt47o(serviceName);
-                cPIrwSZimQ("Galsavel");
-                ufLb35mt45("Galsavel");
+                SetName(serviceName);
+                SetDisplayName("Galsavel");
+                SetDescription("Galsavel");
             }
 
             O44bWCHJ52(true);
-            McubPPwDa1(ServiceStartMode.Automatic);
+            SetStartMode(ServiceStartMode.Automatic);
         }
 
         private static string ReadInstanceName()

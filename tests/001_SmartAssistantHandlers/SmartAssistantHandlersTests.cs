@@ -28,7 +28,7 @@ namespace Tests.SmartAssistantHandlers
     {
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(20);
 
-        private class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("BotTest") { } }
+        private class Service : ServiceProcessDescription { public Service() : base("BotTest") { } }
 
         private class Handler : CommandHandler
         {

@@ -29,7 +29,7 @@ namespace Tests.CrossCameraGrouping
     [Collection("InteractiveSearch")]
     public class CrossCameraGroupingTests
     {
-        private class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("InteractiveSearchTest") { } }
+        private class Service : ServiceProcessDescription { public Service() : base("InteractiveSearchTest") { } }
 
         private class Handler : CommandHandler
         {

@@ -98,7 +98,7 @@ namespace Tests.AnalystConfiguration
             public void RemoveRtChannel(Guid channelId) { }
         }
 
-        class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("FailoverTest") { } }
+        class Service : ServiceProcessDescription { public Service() : base("FailoverTest") { } }
 
         class Handler : CommandHandler
         {

@@ -44,7 +44,7 @@ namespace Tests.DecodingSubscribers
             }
         }
 
-        class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("DecodingTest") { } }
+        class Service : ServiceProcessDescription { public Service() : base("DecodingTest") { } }
 
         class Handler : CommandHandler
         {

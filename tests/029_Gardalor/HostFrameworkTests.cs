@@ -54,7 +54,7 @@ namespace Tests.HostFramework
             }
         }
 
-        class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("Test") { } }
+        class Service : ServiceProcessDescription { public Service() : base("Test") { } }
 
         class Handler : CommandHandler
         {

@@ -68,7 +68,7 @@ namespace Tests.RealTimeCore
         /// <summary>The analysis host the channel analysers give their analysed frames to.</summary>
         public static readonly PluginContracts.AnalysisHost Analysis = new PluginContracts.AnalysisHost();
 
-        class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("RealTimeCoreTest") { } }
+        class Service : ServiceProcessDescription { public Service() : base("RealTimeCoreTest") { } }
 
         class Handler : CommandHandler
         {

@@ -36,7 +36,7 @@ namespace Tests.DecodingServerHost
             }
         }
 
-        class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("DecodingClientTest") { } }
+        class Service : ServiceProcessDescription { public Service() : base("DecodingClientTest") { } }
 
         class Handler : CommandHandler
         {

@@ -59,7 +59,7 @@ namespace Tests.VideoServer
             }
         }
 
-        class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("ChannelsTest") { } }
+        class Service : ServiceProcessDescription { public Service() : base("ChannelsTest") { } }
 
         class Handler : CommandHandler
         {

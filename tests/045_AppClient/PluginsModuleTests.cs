@@ -9,7 +9,7 @@ namespace Tests.PluginLoading
 {
     public class PluginsModuleTests
     {
-        private class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("Test") { } }
+        private class Service : ServiceProcessDescription { public Service() : base("Test") { } }
 
         private class Handler : CommandHandler
         {

@@ -33,7 +33,7 @@ namespace Tests.ClientServiceLayer
     [Collection("053 client session")]
     public class ServiceModuleStartTests
     {
-        internal sealed class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("ClientServiceLayer") { } }
+        internal sealed class Service : ServiceProcessDescription { public Service() : base("ClientServiceLayer") { } }
 
         internal sealed class Handler : CommandHandler
         {

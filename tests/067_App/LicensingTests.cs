@@ -39,7 +39,7 @@ namespace Tests.Licensing
             }
         }
 
-        class Service : DavBqKr8qoD8Dlr7j6x { public Service() : base("LicensingTest") { } }
+        class Service : ServiceProcessDescription { public Service() : base("LicensingTest") { } }
 
         class Handler : CommandHandler
         {

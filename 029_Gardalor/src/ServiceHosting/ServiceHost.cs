@@ -14,7 +14,7 @@ namespace ServiceHosting
 	public class ServiceHost
 	{
 		private readonly CommandHandler _handler;
-		private readonly DavBqKr8qoD8Dlr7j6x _service;
+		private readonly ServiceProcessDescription _service;
 		private readonly CommandRequest _request = new CommandRequest();
 		private ServiceProvider _provider;
 		private RequestProcessorRegistry _requestProcessors;
@@ -25,7 +25,7 @@ namespace ServiceHosting
 		private event EventHandler InterruptRequested;
 		private event EventHandler WorkingChanged;
 
-		public ServiceHost(CommandHandler handler, DavBqKr8qoD8Dlr7j6x service)
+		public ServiceHost(CommandHandler handler, ServiceProcessDescription service)
 		{
 			_handler = handler ?? throw new ArgumentNullException(nameof(handler));
 			_service = service ?? throw new ArgumentNullException(nameof(service));
@@ -47,7 +47,7 @@ namespace ServiceHosting
 			WorkingChanged += handler;
 		}
 
-		public DavBqKr8qoD8Dlr7j6x GetService()
+		public ServiceProcessDescription GetService()
 		{
 			return _service;
 		}

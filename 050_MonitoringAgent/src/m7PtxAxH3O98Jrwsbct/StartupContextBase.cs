@@ -6,10 +6,10 @@ using AppServices;
 namespace m7PtxAxH3O98Jrwsbct
 {
 	/// <summary>
-	/// Start-up description of an agent process: the host's service description (DavBqKr8qoD8Dlr7j6x)
+	/// Start-up description of an agent process: the host's service description (ServiceProcessDescription)
 	/// plus the agent's logging, settings and storage, each set up under the application name.
 	/// </summary>
-	public abstract class StartupContextBase : DavBqKr8qoD8Dlr7j6x
+	public abstract class StartupContextBase : ServiceProcessDescription
 	{
 		protected StartupContextBase(string name) : base(name)
 		{

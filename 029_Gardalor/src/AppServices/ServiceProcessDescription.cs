@@ -6,7 +6,7 @@ namespace AppServices
 	/// Description of a service process: its service name, display name, description and start
 	/// mode, as a service installer needs them. Subclasses set them in their constructor.
 	/// </summary>
-	public abstract class DavBqKr8qoD8Dlr7j6x
+	public abstract class ServiceProcessDescription
 	{
 		private string _name;
 		private string _displayName;
@@ -14,7 +14,7 @@ namespace AppServices
 		private bool _O44bWCHJ52;
 		private ServiceStartMode _startMode = ServiceStartMode.Manual;
 
-		protected DavBqKr8qoD8Dlr7j6x(string name)
+		protected ServiceProcessDescription(string name)
 		{
 			_name = name ?? string.Empty;
 		}
@@ -40,19 +40,19 @@ namespace AppServices
 		}
 
 		/// <summary>Sets the service name.</summary>
-		protected void n6DrDHt47o(string name)
+		protected void SetName(string name)
 		{
 			_name = name ?? string.Empty;
 		}
 
 		/// <summary>Sets the display name.</summary>
-		protected void cPIrwSZimQ(string displayName)
+		protected void SetDisplayName(string displayName)
 		{
 			_displayName = displayName;
 		}
 
 		/// <summary>Sets the description.</summary>
-		protected void ufLb35mt45(string description)
+		protected void SetDescription(string description)
 		{
 			_description = description;
 		}
@@ -64,7 +64,7 @@ namespace AppServices
 		}
 
 		/// <summary>Sets the start mode.</summary>
-		protected void McubPPwDa1(ServiceStartMode startMode)
+		protected void SetStartMode(ServiceStartMode startMode)
 		{
 			_startMode = startMode;
 		}
