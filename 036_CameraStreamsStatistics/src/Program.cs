@@ -55,7 +55,7 @@ namespace CameraStreamsStatistics
             // One SingleServerConfigReader instance is built here and handed out to every consumer
             // of ISingleServerConfigReader.
             var singleServerConfigReader = new GatewaySingleServerConfigReader();
-            registrator.ory5MHSQobW<ISingleServerConfigReader>(singleServerConfigReader);
+            registrator.AddInstance<ISingleServerConfigReader>(singleServerConfigReader);
             
             // RtChannelsProvider is registered under both its interface and its concrete type, so
             // either can be requested.

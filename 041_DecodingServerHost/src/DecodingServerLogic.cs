@@ -79,7 +79,7 @@ namespace DecodingServerHost
 
         public override void RegisterServices(ModuleServiceRegistry registry, ModuleRegistrationContext context)
         {
-            // Held out: in no part, and nothing resolves them (README): registry.ory5MHSQobW<IServiceContract>(new DefaultServiceContract());
+            // Held out: in no part, and nothing resolves them (README): registry.AddInstance<IServiceContract>(new DefaultServiceContract());
 
             // registry.x065Mp1dD55<IConfigurationService, ConfigurationService>();
         }

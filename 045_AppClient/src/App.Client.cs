@@ -70,7 +70,7 @@ namespace App.Client
 
         public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
         {
-            services. ory5MHSQobW<AppServices.InstallationTypeProvider>(
+            services. AddInstance<AppServices.InstallationTypeProvider>(
                 new InstallationTypeProvider(MelteRo.InstallationTypes.Application));
         }
     }

@@ -102,18 +102,18 @@ namespace Tests.SmartAssistantHandlers
             public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context) { modules.AddModule<MessengerBotModule>(); }
             public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
-                services.ory5MHSQobW<ISingleServerConfigReader>(Server);
-                services.ory5MHSQobW<ICommonConfigReader>(Server);
-                services.ory5MHSQobW<ICommonConfigController>(Server);
-                services.ory5MHSQobW<IServerReserving>(Server);
-                services.ory5MHSQobW<ILicenseParametersReader>(Server);
-                services.ory5MHSQobW<IDeviceRegistry>(Server);
-                services.ory5MHSQobW<Gardalor.RealTimeFrameProviding.IRtChannelsProvider>(Server);
-                services.ory5MHSQobW<rp055::RequestProcessors.IMobilePushService>(Server);
-                services.ory5MHSQobW<Gardalor.Config.IAuthorizator>(Server);
-                services.ory5MHSQobW<IChannelEventRelay>(Events);
-                services.ory5MHSQobW<IServersConfigReader>(Server);
-                services.ory5MHSQobW<rp055::ServerCore.MobilePushService>(new rp055::RequestProcessors.MobilePushSender(Pushes, new rp055::RequestProcessors.InactiveDeviceCleaner(Server), Server));
+                services.AddInstance<ISingleServerConfigReader>(Server);
+                services.AddInstance<ICommonConfigReader>(Server);
+                services.AddInstance<ICommonConfigController>(Server);
+                services.AddInstance<IServerReserving>(Server);
+                services.AddInstance<ILicenseParametersReader>(Server);
+                services.AddInstance<IDeviceRegistry>(Server);
+                services.AddInstance<Gardalor.RealTimeFrameProviding.IRtChannelsProvider>(Server);
+                services.AddInstance<rp055::RequestProcessors.IMobilePushService>(Server);
+                services.AddInstance<Gardalor.Config.IAuthorizator>(Server);
+                services.AddInstance<IChannelEventRelay>(Events);
+                services.AddInstance<IServersConfigReader>(Server);
+                services.AddInstance<rp055::ServerCore.MobilePushService>(new rp055::RequestProcessors.MobilePushSender(Pushes, new rp055::RequestProcessors.InactiveDeviceCleaner(Server), Server));
             }
         }
 

@@ -43,7 +43,7 @@ namespace Tests.CrossCameraGrouping
             public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
             {
                 var type = typeof(McIndex).Assembly.GetType("CrossCameraGrouping.InteractiveSearchModuleRegistration");
-                modules.CKY5MBajhrk((HostModule)Activator.CreateInstance(type, true));
+                modules.AddModuleInstance((HostModule)Activator.CreateInstance(type, true));
             }
         }
 

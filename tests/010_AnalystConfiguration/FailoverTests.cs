@@ -58,14 +58,14 @@ namespace Tests.AnalystConfiguration
             public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context) => modules.XgS5MVwNXHo<LicensingModule>();
             public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
-                services.ory5MHSQobW<ICommonConfigController>(new ServerConfig());
+                services.AddInstance<ICommonConfigController>(new ServerConfig());
                 services.x065Mp1dD55<ICommonConfigReader, ServerConfig>();
                 services.x065Mp1dD55<ISingleServerConfigReader, ServerConfig>();
                 services.x065Mp1dD55<IChannelsConfigReader, App.Client.ChannelsConfigReader>();
                 services.x065Mp1dD55<ServerConfigProvider, Publisher>();
                 services.x065Mp1dD55<ManagedServiceBase, ServerStateManager>();
                 services.x065Mp1dD55<IServerReserving, ChannelReservationManager>();
-                services.ory5MHSQobW<IRtChannelsController>(new LiveChannels());
+                services.AddInstance<IRtChannelsController>(new LiveChannels());
                 services.x065Mp1dD55<IChannelsManager, ChannelsManager>();
             }
         }

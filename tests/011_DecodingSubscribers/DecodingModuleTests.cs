@@ -39,7 +39,7 @@ namespace Tests.DecodingSubscribers
 
             public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
-                services.ory5MHSQobW<IDecodingContext>(Context);
+                services.AddInstance<IDecodingContext>(Context);
                 services.x065Mp1dD55<IDecodingSettings, Settings>();
             }
         }

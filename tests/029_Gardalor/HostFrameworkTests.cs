@@ -33,7 +33,7 @@ namespace Tests.HostFramework
 
             public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
-                services.ory5MHSQobW<string>("root");
+                services.AddInstance<string>("root");
             }
 
             public override void RegisterRequestProcessors(global::Gardalor.IRequestProcessorRegistrator registrator, ModuleRegistrationContext context)

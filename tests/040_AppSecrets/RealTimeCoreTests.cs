@@ -61,7 +61,7 @@ namespace Tests.RealTimeCore
                 services.x065Mp1dD55<ServerConfigProvider, Tests.VideoServer.ChannelsManagerTests.Publisher>();
                 services.x065Mp1dD55<ManagedServiceBase, App.Client.ServerStateManager>();
                 services.x065Mp1dD55<IArchiveEventsReaderFactory, App.Client.ArchiveEventsReaderFactory>();
-                services.ory5MHSQobW(Analysis);
+                services.AddInstance(Analysis);
             }
         }
 

@@ -44,7 +44,7 @@ namespace Tests.VideoServer
         {
             public static Platform Platform;
             public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context) => modules.XgS5MVwNXHo<RootModule>();
-            public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context) => services.ory5MHSQobW<UpdateConfig>(Platform);
+            public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context) => services.AddInstance<UpdateConfig>(Platform);
         }
 
         /// <summary>

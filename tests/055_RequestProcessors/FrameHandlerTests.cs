@@ -21,7 +21,7 @@ namespace Tests.RequestProcessors
         {
             public override void RegisterSubModules(global::AppServices.SubModuleRegistry modules, global::AppServices.ModuleRegistrationContext context) => modules.AddModule<rp.AppServicesModule>();
             public override void RegisterServices(global::AppServices.ModuleServiceRegistry services, global::AppServices.ModuleRegistrationContext context) =>
-                services.ory5MHSQobW(Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? new User { Name = "op" } : (object)false));
+                services.AddInstance(Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? new User { Name = "op" } : (object)false));
         }
 
         class Handler : global::AppServices.CommandHandler

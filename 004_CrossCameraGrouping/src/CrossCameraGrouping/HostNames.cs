@@ -35,6 +35,6 @@ namespace CrossCameraGrouping
             out int stride, out byte[] data, out DateTime? frameTime, Gardalor.Archiving.ArchiveFrameSearchDirection direction) =>
             archive.TryGetFrame(channelId, time, out width, out height, out format, out stride, out data, out frameTime, direction);
 
-        public static void RegisterService<TService>(this AppServices.ModuleServiceRegistry services, TService instance) => services.ory5MHSQobW(instance);
+        public static void RegisterService<TService>(this AppServices.ModuleServiceRegistry services, TService instance) => services.AddInstance(instance);
     }
 }

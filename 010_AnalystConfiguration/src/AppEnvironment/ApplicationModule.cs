@@ -76,7 +76,7 @@ namespace AppEnvironment
 
         public void Register<TService, TImplementation>() where TImplementation : TService => _services.x065Mp1dD55<TService, TImplementation>();
 
-        public void Add<TService>(TService instance) => _services.ory5MHSQobW(instance);
+        public void Add<TService>(TService instance) => _services.AddInstance(instance);
     }
 
     /// <summary>Takes the /api route matchers a module names; EntryPointRequestContext builds them.</summary>

@@ -18,7 +18,7 @@ namespace AppServices
 		/// <summary>
 		/// Binds TService to one instance.
 		/// </summary>
-		public void ory5MHSQobW<TService>(TService instance)
+		public void AddInstance<TService>(TService instance)
 		{
 			if (instance == null)
 				throw new ArgumentNullException(nameof(instance));

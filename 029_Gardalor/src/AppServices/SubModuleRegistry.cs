@@ -29,7 +29,7 @@ namespace AppServices
 		/// <summary>
 		/// Adds a sub-module instance built by the caller.
 		/// </summary>
-		public void CKY5MBajhrk<T>(T module) where T : HostModule
+		public void AddModuleInstance<T>(T module) where T : HostModule
 		{
 			if (module == null)
 				throw new ArgumentNullException(nameof(module));

@@ -10,7 +10,7 @@ namespace FrameDecoding
         /// </summary>
         public override void RegisterSubModules(SubModuleRegistry registry, ModuleRegistrationContext context)
 		{
-			registry.CKY5MBajhrk<DecodingSubModule>(SubModuleProvider.GetInstance());
+			registry.AddModuleInstance<DecodingSubModule>(SubModuleProvider.GetInstance());
 		}
 
 		public override void RegisterServices(ModuleServiceRegistry registry, ModuleRegistrationContext context)

@@ -17,12 +17,12 @@ namespace App.Client.PluginLoading
             new PluginLoader(registry, log.Info).LoadFolder(PluginLoader.GetPluginsFolder());
             var events = new PluginEventFlow();
 
-            services.ory5MHSQobW(registry);
-            services.ory5MHSQobW(events);
+            services.AddInstance(registry);
+            services.AddInstance(events);
             var feeder = new AnalystFeeder(registry, events.Raise);
-            services.ory5MHSQobW(feeder);
+            services.AddInstance(feeder);
             // The channels' analytics sessions (055's obsolete PluginCommandRequest finds a channel's there).
-            services.ory5MHSQobW(new ServerCore.AnalyticsSessionProvider(feeder.GetAnalyticsSessions));
+            services.AddInstance(new ServerCore.AnalyticsSessionProvider(feeder.GetAnalyticsSessions));
             // The real-time core's analysis: its analysts are the registered ones, and the frames its
             // channel analysers give to the analysis go to the analysts of their channel.
             Gardalor.IpDevices.DeviceTypeRegistry.GetWrapper().UseAnalysts(registry);
@@ -32,13 +32,13 @@ namespace App.Client.PluginLoading
             var motion = new ChannelMotionDetection(registry);
             analysis.PicturesWanted = channel => feeder.HasAnalysts(channel.Id);
             analysis.FrameReady += (channel, time, picture) => feeder.OnFrame(motion.Analyse(channel, time, picture));
-            services.ory5MHSQobW(motion);
-            services.ory5MHSQobW(analysis);
+            services.AddInstance(motion);
+            services.AddInstance(analysis);
             var functions = new ServerFunctionHost(registry);
-            services.ory5MHSQobW(functions);
+            services.AddInstance(functions);
             // The request layer's plug-in commands (055's ExecutePluginCommandRequest) go to the analyst of that id on the
             // channel (e.g. 054's heat-map worker), else to the function for the channel.
-            services.ory5MHSQobW(new ServerCore.PluginCommandExecutor((channel, plugin, command) =>
+            services.AddInstance(new ServerCore.PluginCommandExecutor((channel, plugin, command) =>
                 feeder.TrySendCommand(channel, plugin, command, out var answer) ? answer : functions.SendCommand(plugin, channel, command)));
         }
     }

@@ -30,9 +30,9 @@ namespace App.Client
     public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
     {
       var configReader = new ServerConfigReader();
-      services.ory5MHSQobW<ISingleServerConfigReader>(configReader);
-      services.ory5MHSQobW<aXDAXIdGllOaXcuGlAAu.IServerSettingsStorage>(configReader);
-      services.ory5MHSQobW<IServerConfigWriter>(configReader);
+      services.AddInstance<ISingleServerConfigReader>(configReader);
+      services.AddInstance<aXDAXIdGllOaXcuGlAAu.IServerSettingsStorage>(configReader);
+      services.AddInstance<IServerConfigWriter>(configReader);
       services.x065Mp1dD55<IChannelsConfigReader, ChannelsConfigReader>();
       services.x065Mp1dD55<Gardalor.Network.IConnectionFactory, NetworkFrontEndHost>();
       services.x065Mp1dD55<Gardalor.Network.IPortRegistry, NetworkFrontEndHost>();

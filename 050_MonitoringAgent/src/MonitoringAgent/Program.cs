@@ -34,7 +34,7 @@ namespace MonitoringAgent {
             // ISingleServerConfigReader, including the cached reader, shares it.
             SingleServerConfigReader singleServerConfigReader = new SingleServerConfigReader();
 
-            registrator.ory5MHSQobW<ISingleServerConfigReader>(singleServerConfigReader);
+            registrator.AddInstance<ISingleServerConfigReader>(singleServerConfigReader);
 
             registrator.x065Mp1dD55<IMonitoringOptions, MonitoringOptions>();
             // Consumers asking for ICommonConfigReader get the caching wrapper instead of reading

@@ -27,7 +27,7 @@ namespace LicenseHost
         /// </summary>
         public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
         {
-            services.ory5MHSQobW(this);
+            services.AddInstance(this);
         }
 
         /// <summary>

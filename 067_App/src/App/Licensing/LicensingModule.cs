@@ -22,7 +22,7 @@ namespace App.Licensing
         {
             // The protection provider is built during sub-module registration, so detection and
             // any login wait happen at that point.
-            subRegistrator.CKY5MBajhrk<HostModule>(CreateProtectionProvider());
+            subRegistrator.AddModuleInstance<HostModule>(CreateProtectionProvider());
         }
 
         public override void RegisterServices(ModuleServiceRegistry registrator, ModuleRegistrationContext container)
@@ -37,8 +37,8 @@ namespace App.Licensing
 
             //Подмена поставщика лицензий
             var paramReader = new LicenseParametersHolder();
-            registrator.ory5MHSQobW<ILicenseState>(paramReader);
-            registrator.ory5MHSQobW<ILicenseParametersReader>(paramReader);
+            registrator.AddInstance<ILicenseState>(paramReader);
+            registrator.AddInstance<ILicenseParametersReader>(paramReader);
         }
 
         public override void RegisterRequestProcessors(IRequestProcessorRegistrator registrator, ModuleRegistrationContext container)
