@@ -92,7 +92,7 @@ namespace AlertZoneRules
             for (int first = Math.Max(1, trajectory.HelpersList.Count - 20), index = trajectory.HelpersList.Count - 1; index >= first; index--)
             {
                 var current = trajectory.HelpersList[index].Center;
-                crossing = PluginTools.HVdREXoPN4gqrgxkH7ov.sdroP8k5768(trajectory.HelpersList[index - 1].Center, current, lineStart, lineEnd);
+                crossing = PluginTools.PolygonMath.CrossingDirection(trajectory.HelpersList[index - 1].Center, current, lineStart, lineEnd);
                 if (crossing != 0)
                 {
                     // Holds the earlier point of the crossing pair. It stays 0 when nothing
@@ -121,7 +121,7 @@ namespace AlertZoneRules
         {
             var events = new List<Gardalor.RealTimeFrameProviding.RawEvent>();
             var lastDetection = trajectory.HelpersList.Last();
-            var inside = PluginTools.HVdREXoPN4gqrgxkH7ov.yJfoPKRyXep(lastDetection.Center, AlertInfo.AlertZone.Points);
+            var inside = PluginTools.PolygonMath.IsInsidePolygon(lastDetection.Center, AlertInfo.AlertZone.Points);
             // Once the person is outside, the trajectory's entry for this zone is dropped so the
             // next entry starts fresh, and no events are returned.
             if (!inside)

@@ -284,12 +284,12 @@ namespace AYrsISfN9j123jjSfTl2
 
 namespace PluginTools
 {
-    internal static class HVdREXoPN4gqrgxkH7ov
+    internal static class PolygonMath
     {
         /// <summary>
         /// Whether the point lies inside the polygon (even-odd rule).
         /// </summary>
-        public static bool yJfoPKRyXep(Point point, IReadOnlyList<Point> polygon)
+        public static bool IsInsidePolygon(Point point, IReadOnlyList<Point> polygon)
         {
             var inside = false;
             for (int i = 0, j = polygon.Count - 1; i < polygon.Count; j = i++)
@@ -306,7 +306,7 @@ namespace PluginTools
         /// otherwise 1 when it crosses from the line's left to its right (as seen from start to
         /// end, y down), -1 the other way.
         /// </summary>
-        public static int sdroP8k5768(Point a, Point b, Point start, Point end)
+        public static int CrossingDirection(Point a, Point b, Point start, Point end)
         {
             double Side(Point p) => (end.X - start.X) * (p.Y - start.Y) - (end.Y - start.Y) * (p.X - start.X);
             double Cross(Point p, Point q, Point r) => (q.X - p.X) * (r.Y - p.Y) - (q.Y - p.Y) * (r.X - p.X);

@@ -82,7 +82,7 @@ namespace TrackingPlugin
       for (int nIdx = trajectory.Nodes.Count - 1; nIdx >= 2; nIdx -= 2)
       {
         Point objPoint = trajectory.Nodes[nIdx].ObjPoint;
-        num = PluginTools.HVdREXoPN4gqrgxkH7ov.sdroP8k5768(trajectory.Nodes[nIdx - 2].ObjPoint, objPoint, this._startP, this._endP);
+        num = PluginTools.PolygonMath.CrossingDirection(trajectory.Nodes[nIdx - 2].ObjPoint, objPoint, this._startP, this._endP);
         if (num != 0)
         {
           nodeIdx = nIdx;

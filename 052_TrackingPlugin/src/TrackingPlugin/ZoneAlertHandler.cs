@@ -39,7 +39,7 @@ namespace TrackingPlugin
     protected bool IsNodeInside(TrajectoryNode node)
     {
       // Uses the object point of the node, against the configured polygon points.
-      return PluginTools.HVdREXoPN4gqrgxkH7ov.yJfoPKRyXep(node.ObjPoint, (IReadOnlyList<System.Windows.Point>) this.Settings().Points);
+      return PluginTools.PolygonMath.IsInsidePolygon(node.ObjPoint, (IReadOnlyList<System.Windows.Point>) this.Settings().Points);
     }
   }
 }
