@@ -210,7 +210,7 @@ namespace PlateDatabase
                     channelInfoSource.VGk5KTpTGH4(channelId, plateEvent.EventTime, out var width, out var height, out var pixelFormat, out var stride,
                         out var imageData, out DateTime? frameTime, default(ArchiveFrameSearchDirection));
                     // When the archive returns no frame time, the event time is used instead.
-                    var frameData = new Framework.q8jPRnJBGafIgttPjK4a(width, height, imageData, frameTime ?? plateEvent.EventTime, stride, pixelFormat);
+                    var frameData = new Framework.TimedFrame(width, height, imageData, frameTime ?? plateEvent.EventTime, stride, pixelFormat);
                     // A '*' in the plate is replaced with '-' so the text can be used in a file
                     // name.
                     string text = plateEvent.PlateText.Replace("*", "-") + ".jpg";

@@ -145,7 +145,7 @@ namespace Replication
     /// </summary>
     internal static class FrameJpegWriter
     {
-        public static void Save(Framework.q8jPRnJBGafIgttPjK4a frame, string path)
+        public static void Save(Framework.TimedFrame frame, string path)
         {
             using (var bitmap = new Bitmap(frame.Width, frame.Height, PixelFormat.Format24bppRgb))
             {
@@ -164,9 +164,9 @@ namespace Framework
     /// <summary>
     /// A frame read from the archive: size, pixels (24-bit rows, stride bytes apart), time and pixel format.
     /// </summary>
-    internal class q8jPRnJBGafIgttPjK4a
+    internal class TimedFrame
     {
-        public q8jPRnJBGafIgttPjK4a(int width, int height, byte[] data, DateTime time, int stride, int pixelFormat)
+        public TimedFrame(int width, int height, byte[] data, DateTime time, int stride, int pixelFormat)
         {
             Width = width;
             Height = height;

@@ -77,7 +77,7 @@ namespace FaceDetection
         /// <param name="coreFrame">Frame to process.</param>
         /// <returns>Rectangles that specify faces, or empty list if no faces were found.</returns>
         private unsafe List<Rect> FindFaces(ProcessorRegion region, short* map, 
-            px1kqvJ4XvW0FDs9Ftef frame, q8jPRnJBGafIgttPjK4a coreFrame)
+            px1kqvJ4XvW0FDs9Ftef frame, TimedFrame coreFrame)
         {
             // Height of the scan is the smaller of GetHeight() and GetWidth(), minus one for
             // the inclusive bound and two more for the 3-row window.
@@ -276,7 +276,7 @@ namespace FaceDetection
         /// Runs Analysis.Bricks detection logic.
         /// </summary>
         /// <returns>Returned collection is empty if no faces were detected.</returns>
-        private List<UnAHmrmmjXctOwptY0Vx> RunDetection(q8jPRnJBGafIgttPjK4a frame, Size outputSize, UnAHmrmmjXctOwptY0Vx sourceRectangle)
+        private List<UnAHmrmmjXctOwptY0Vx> RunDetection(TimedFrame frame, Size outputSize, UnAHmrmmjXctOwptY0Vx sourceRectangle)
         {
             // Bytes per row of the resized image, from its width and bits per pixel; for example
             // 640 pixels at 24 bits gives 1920 bytes.
@@ -369,7 +369,7 @@ namespace FaceDetection
         /// should just update its internal state without actual processing.
         /// </param>
         /// <param name="result"></param>
-        public override void ProcessFrame(q8jPRnJBGafIgttPjK4a coreFrame, px1kqvJ4XvW0FDs9Ftef frame, AnalystOutput result)
+        public override void ProcessFrame(TimedFrame coreFrame, px1kqvJ4XvW0FDs9Ftef frame, AnalystOutput result)
         {
             // A missing frame, or one without data, means only internal state is updated, so
             // nothing is detected or published.

@@ -59,7 +59,7 @@ namespace MacroscopActivityMonitoring
             repotDataGenerator = ReportService.GetInstance();
         }
 
-        public override void ProcessFrame(q8jPRnJBGafIgttPjK4a frameData, px1kqvJ4XvW0FDs9Ftef frameConfig, AnalystOutput metadata)
+        public override void ProcessFrame(TimedFrame frameData, px1kqvJ4XvW0FDs9Ftef frameConfig, AnalystOutput metadata)
         {
             // Zones are rebuilt against the new frame size whenever width or height changes, so
             // pixelMap always matches the frame dimensions used for indexing below.

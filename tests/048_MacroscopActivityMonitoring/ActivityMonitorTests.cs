@@ -63,7 +63,7 @@ namespace Tests.ActivityMonitorAnalyst
             List<string> Frame(double seconds, FrameProcessor motion)
             {
                 events.Clear();
-                analyst.ProcessFrame(new ReportAnalysts.q8jPRnJBGafIgttPjK4a(new ImageFrame(20, 10, 60, new byte[600]), t0.AddSeconds(seconds)), motion, null);
+                analyst.ProcessFrame(new ReportAnalysts.TimedFrame(new ImageFrame(20, 10, 60, new byte[600]), t0.AddSeconds(seconds)), motion, null);
                 return events.Select(e => e.Item1.GetType().Name.Replace("ActivityMonitoring", "") + (e.Item2 ? "!" : "")).ToList();
             }
 

@@ -50,7 +50,7 @@ namespace Tests.TrackingPlugin
             var trajectory = new Trajectory();
             for (var i = 0; i < 5; i++)
                 trajectory.AddNode(new TrajectoryNode(new Rect(0.3 + 0.1 * i, 0.45, 0.1, 0.1), t0.AddMilliseconds(200 * i), null, false), false);
-            var frame = new q8jPRnJBGafIgttPjK4a(new ImageFrame(4, 4, 12, new byte[48]), t0.AddMilliseconds(800));
+            var frame = new TimedFrame(new ImageFrame(4, 4, 12, new byte[48]), t0.AddMilliseconds(800));
             tracker.ProcessTrajectories(frame, null, new DetectionTrackingOutput(0, 5, new Trajectory[0], new[] { trajectory }));
 
             Assert.Equal(new[] { "TrackResolveEvent", "TrackAlertSaveableEvent!", "TrackAlertSaveableEvent!", "FpsEvent" },

@@ -24,13 +24,13 @@ namespace PluginContracts
     /// <summary>
     /// A decoded channel frame: 24-bit BGR pixels, its time and its channel.
     /// </summary>
-    internal class q8jPRnJBGafIgttPjK4a
+    internal class TimedFrame
     {
         private readonly ImageFrame _frame;
         private readonly DateTime _time;
         private readonly Guid _channelId;
 
-        public q8jPRnJBGafIgttPjK4a(ImageFrame frame, DateTime time, Guid channelId)
+        public TimedFrame(ImageFrame frame, DateTime time, Guid channelId)
         {
             _frame = frame;
             _time = time;
@@ -75,7 +75,7 @@ namespace PluginContracts
 
         public abstract void Configure(Guid channelId, AnalystHost hardware, AnalystInitialisation channelSettings);
 
-        public abstract void ProcessFrame(q8jPRnJBGafIgttPjK4a coreFrame, px1kqvJ4XvW0FDs9Ftef frame, AnalystOutput result);
+        public abstract void ProcessFrame(TimedFrame coreFrame, px1kqvJ4XvW0FDs9Ftef frame, AnalystOutput result);
 
         public abstract AnalystOutputConfiguration ResolveSettings(Guid channelId, AnalystOutputRequest context, AnalystOutputConfiguration settings);
 
@@ -88,7 +88,7 @@ namespace PluginContracts
 
         public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, AnalystOutput output)
         {
-            var core = new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now, _channelId);
+            var core = new TimedFrame(frame, DateTime.Now, _channelId);
             GB0cfxmvKM8w2bW6njs2.ChannelHostServices.c2d57t8VWdX(_host).SetCurrentFrame(core);
             var map = processor == null ? null : processor as px1kqvJ4XvW0FDs9Ftef ??
                 new px1kqvJ4XvW0FDs9Ftef(processor.ColumnCount(), processor.RowCount(), processor.Mask, processor.Regions);
@@ -176,9 +176,9 @@ namespace GB0cfxmvKM8w2bW6njs2
     /// </summary>
     internal sealed class FrameResizer
     {
-        private q8jPRnJBGafIgttPjK4a _current;
+        private TimedFrame _current;
 
-        public void SetCurrentFrame(q8jPRnJBGafIgttPjK4a frame) => _current = frame;
+        public void SetCurrentFrame(TimedFrame frame) => _current = frame;
 
         public ResizedFrame Resize(DateTime time, Size size, int stride, int bitsPerPixel, MemoryStream output)
         {
@@ -207,7 +207,7 @@ namespace GB0cfxmvKM8w2bW6njs2
     /// </summary>
     internal sealed class VideoQualityEvaluator
     {
-        public bool IsSearchable(q8jPRnJBGafIgttPjK4a frame, ResizedFrame resized, ScaleQuality quality)
+        public bool IsSearchable(TimedFrame frame, ResizedFrame resized, ScaleQuality quality)
         {
             double sum = 0;
             long count = 0;

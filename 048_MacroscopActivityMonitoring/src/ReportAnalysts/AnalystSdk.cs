@@ -17,12 +17,12 @@ namespace ReportAnalysts
     /// <summary>
     /// A channel frame as the analyst gets it, with the frame's time.
     /// </summary>
-    public class q8jPRnJBGafIgttPjK4a
+    public class TimedFrame
     {
         private readonly ImageFrame _frame;
         private readonly DateTime _time;
 
-        public q8jPRnJBGafIgttPjK4a(ImageFrame frame, DateTime time)
+        public TimedFrame(ImageFrame frame, DateTime time)
         {
             _frame = frame;
             _time = time;
@@ -70,7 +70,7 @@ namespace ReportAnalysts
     {
         public abstract void OnStart(Guid instanceId, FrameContext pluginEnvironment, AnalystInitialisation panelConfiguration);
 
-        public abstract void ProcessFrame(q8jPRnJBGafIgttPjK4a frameData, FrameProcessor frameConfig, AnalystOutput metadata);
+        public abstract void ProcessFrame(TimedFrame frameData, FrameProcessor frameConfig, AnalystOutput metadata);
 
         public abstract AnalystOutputConfiguration PostProcess(Guid instanceId, AnalystOutputRequest info, AnalystOutputConfiguration originalBitmaps);
 
@@ -80,7 +80,7 @@ namespace ReportAnalysts
 
         public override void Initialise(Guid id, AnalystHost host, AnalystInitialisation initialisation) => OnStart(id, new FrameContext(host), initialisation);
 
-        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, AnalystOutput output) => ProcessFrame(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, output);
+        public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, AnalystOutput output) => ProcessFrame(new TimedFrame(frame, DateTime.Now), processor, output);
 
         public override AnalystOutputConfiguration ConfigureOutput(Guid id, AnalystOutputRequest request, AnalystOutputConfiguration output) => PostProcess(id, request, output);
     }

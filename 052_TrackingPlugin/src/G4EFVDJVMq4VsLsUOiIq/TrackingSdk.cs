@@ -18,12 +18,12 @@ namespace PluginContracts
     /// <summary>
     /// A channel frame with its time.
     /// </summary>
-    internal class q8jPRnJBGafIgttPjK4a
+    internal class TimedFrame
     {
         private readonly ImageFrame _frame;
         private readonly DateTime _time;
 
-        public q8jPRnJBGafIgttPjK4a(ImageFrame frame, DateTime time)
+        public TimedFrame(ImageFrame frame, DateTime time)
         {
             _frame = frame;
             _time = time;
@@ -80,7 +80,7 @@ namespace PluginContracts
 
         public abstract void ConfigureChannel(Guid framesSourceId, AnalystHost config, AnalystInitialisation typedConfig, AnalystContainer container);
 
-        public abstract void ProcessTrajectories(q8jPRnJBGafIgttPjK4a channel, FrameProcessor tracker, TrackingOutput output);
+        public abstract void ProcessTrajectories(TimedFrame channel, FrameProcessor tracker, TrackingOutput output);
 
         public abstract object GetHealthStatus();
 
@@ -97,7 +97,7 @@ namespace PluginContracts
         {
             if (output is TrackingOutput given)
             {
-                ProcessTrajectories(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, given);
+                ProcessTrajectories(new TimedFrame(frame, DateTime.Now), processor, given);
                 return;
             }
             // The detection and tracking module's newest result on the channel not yet processed (its
@@ -106,7 +106,7 @@ namespace PluginContracts
             AnalystModuleOutputs.UseNewer<DetectionTrackingBaseAnalyst.DetectionAndTrackingBaseData>(_channelId, GetModuleId(), ref _moduleOutputTaken, data =>
             {
                 if (data != null)
-                    ProcessTrajectories(new q8jPRnJBGafIgttPjK4a(frame, DateTime.Now), processor, new idExp9m5mIvsOYwvewAL.DetectionTrackingOutput(data.BaseAnalystStatus, data.Fps, data.Trajectories, data.MotionObjectTrajectories));
+                    ProcessTrajectories(new TimedFrame(frame, DateTime.Now), processor, new idExp9m5mIvsOYwvewAL.DetectionTrackingOutput(data.BaseAnalystStatus, data.Fps, data.Trajectories, data.MotionObjectTrajectories));
             });
         }
 

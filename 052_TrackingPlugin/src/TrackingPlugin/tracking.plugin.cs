@@ -105,7 +105,7 @@ namespace TrackingPlugin
     }
 
     public override void ProcessTrajectories(
-      PluginContracts.q8jPRnJBGafIgttPjK4a channel,
+      PluginContracts.TimedFrame channel,
       PluginContracts.FrameProcessor tracker,
       PluginContracts.TrackingOutput output)
     {
