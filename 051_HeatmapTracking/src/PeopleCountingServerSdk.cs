@@ -146,14 +146,14 @@ namespace HeatmapTracking
         public FrameContext(AnalystInitialisation initialisation)
         {
             SettingsProvider.ChannelSettings = initialisation?.StoredSettings.Settings;
-            Perspective.Areas.Add(new AnalysisArea(160, 120));
+            bgNJV8U245m.Areas.Add(new AnalysisArea(160, 120));
         }
 
         public ModuleSpecifications ModuleSpecifications { get; } = new ModuleSpecifications();
 
         public SettingsProvider SettingsProvider { get; } = new SettingsProvider();
 
-        public readonly ChannelAnalysisAreas Perspective = new ChannelAnalysisAreas();
+        public readonly ChannelAnalysisAreas bgNJV8U245m = new ChannelAnalysisAreas();
     }
 
     /// <summary>

@@ -1,6 +1,6 @@
 using Localization;
 
-namespace t9kiZkoDsmlwZSpCin08.ND8rhcWOxNjlR3nvLgpT
+namespace LocalizedTexts.ND8rhcWOxNjlR3nvLgpT
 {
     /// <summary>
     /// The smoke and fire plug-in's texts, from 008's keys its events name.
