@@ -11,7 +11,7 @@ namespace FaceDetection
     /// </summary>
     internal sealed partial class FaceDetectionEngine
     {
-        public unsafe List<Rect> DetectFaces(TimedFrame coreFrame, px1kqvJ4XvW0FDs9Ftef frame)
+        public unsafe List<Rect> DetectFaces(TimedFrame coreFrame, FrameMap frame)
         {
             int columns = frame.ColumnCount(), rows = frame.RowCount();
             var map = new short[columns * rows];

@@ -50,7 +50,7 @@ namespace FaceDetection
                 default(ClassifierScore), 20.0f, int.MinValue, Analysis.Bricks.ClassificationPreset.Default, 
                 cascadePath);
 
-            ((InitializableBlock<aqUW2LmkVbmtagEmAIal>)this.classifier).okF5hUU9xPp(settings.GetOptions());
+            this.classifier.Initialize(settings.GetOptions());
             // The settings are only needed to build the classifier configuration and are released
             // once it has been applied.
             settings.Release();
@@ -77,7 +77,7 @@ namespace FaceDetection
         /// <param name="coreFrame">Frame to process.</param>
         /// <returns>Rectangles that specify faces, or empty list if no faces were found.</returns>
         private unsafe List<Rect> FindFaces(ProcessorRegion region, short* map, 
-            px1kqvJ4XvW0FDs9Ftef frame, TimedFrame coreFrame)
+            FrameMap frame, TimedFrame coreFrame)
         {
             // Height of the scan is the smaller of GetHeight() and GetWidth(), minus one for
             // the inclusive bound and two more for the 3-row window.
@@ -233,10 +233,10 @@ namespace FaceDetection
                                 var size = new Size((int)(frameWidth * scaleFactor), (int)(frameHeight * scaleFactor));
                                 // The search rectangle is passed as fractions of the full frame so
                                 // it does not depend on the resized size.
-                                var rectF1 = new UnAHmrmmjXctOwptY0Vx
+                                var rectF1 = new BoundingBox
                                 {
-                                    vULmmU45rOV = new RelativePoint { Ha9mmemU8Qd = (float)rect.X / frameWidth, fdCmmisCrIF = (float)rect.Y / frameHeight },
-                                    Q21mmC8jPjT = new RelativeSize { w0EmmgBTwqh = (float)rect.Width / frameWidth, yj5mmMa50wi = (float)rect.Height / frameHeight }
+                                    Position = new RelativePoint { X = (float)rect.X / frameWidth, Y = (float)rect.Y / frameHeight },
+                                    Extent = new RelativeSize { Width = (float)rect.Width / frameWidth, Height = (float)rect.Height / frameHeight }
                                 };
 
                                 // run Analysis.Bricks detection logic
@@ -251,10 +251,10 @@ namespace FaceDetection
                                     // the frame, so published rectangles are all in the 0..1 range
                                     // of the frame.
                                     var faceRect = new Rectangle(
-                                        (int)(face.vULmmU45rOV.Ha9mmemU8Qd * rect.Width + rect.X),
-                                        (int)(face.vULmmU45rOV.fdCmmisCrIF * rect.Height + rect.Y),
-                                        (int)(face.Q21mmC8jPjT.w0EmmgBTwqh * rect.Width),
-                                        (int)(face.Q21mmC8jPjT.yj5mmMa50wi * rect.Height));
+                                        (int)(face.Position.X * rect.Width + rect.X),
+                                        (int)(face.Position.Y * rect.Height + rect.Y),
+                                        (int)(face.Extent.Width * rect.Width),
+                                        (int)(face.Extent.Height * rect.Height));
                                     var faceRect1 = new Rect(
                                         (float)faceRect.X / frameWidth, (float)faceRect.Y / frameHeight,
                                         (float)faceRect.Width / frameWidth, (float)faceRect.Height / frameHeight);
@@ -276,7 +276,7 @@ namespace FaceDetection
         /// Runs Analysis.Bricks detection logic.
         /// </summary>
         /// <returns>Returned collection is empty if no faces were detected.</returns>
-        private List<UnAHmrmmjXctOwptY0Vx> RunDetection(TimedFrame frame, Size outputSize, UnAHmrmmjXctOwptY0Vx sourceRectangle)
+        private List<BoundingBox> RunDetection(TimedFrame frame, Size outputSize, BoundingBox sourceRectangle)
         {
             // Bytes per row of the resized image, from its width and bits per pixel; for example
             // 640 pixels at 24 bits gives 1920 bytes.
@@ -297,7 +297,7 @@ namespace FaceDetection
             if (!this.videoQualityEvaluator.IsSearchable(frame, resizedFrame, ScaleQuality.Standard))
             {
                 // significant visual noise, detection makes no sense
-                return new List<UnAHmrmmjXctOwptY0Vx>();
+                return new List<BoundingBox>();
             }
 
             // The resized frame stays locked while the classifier reads its pixel pointer, so the
@@ -310,15 +310,15 @@ namespace FaceDetection
             using var detectionRect = new SearchAreas(new[] { sourceRectangle });
 
             var subscription = new ClassifierRequest(source, 0, detectionRect);
-            var outputItem = (q6NG1omxcZVBsBhZmH2F)((ProcessorBlock<aqUW2LmkVbmtagEmAIal, ClassifierInput, ClassifierOutput>)this.classifier).UJk51E7aGGM(subscription);
+            var outputItem = (ClassifierResult)this.classifier.Process(subscription);
 
-            var list = new List<UnAHmrmmjXctOwptY0Vx>();
+            var list = new List<BoundingBox>();
             for (var i = 0; i < outputItem.GetCount(); i++)
             {
                 list.Add(outputItem.GetItem(i).Box);
             }
 
-            ((ProcessorBlock<aqUW2LmkVbmtagEmAIal, ClassifierInput, ClassifierOutput>)this.classifier).yWmA5cB2D2k(outputItem);
+            this.classifier.DisposeResult(outputItem);
             source.Dispose();
             return list;
         }
@@ -369,7 +369,7 @@ namespace FaceDetection
         /// should just update its internal state without actual processing.
         /// </param>
         /// <param name="result"></param>
-        public override void ProcessFrame(TimedFrame coreFrame, px1kqvJ4XvW0FDs9Ftef frame, AnalystOutput result)
+        public override void ProcessFrame(TimedFrame coreFrame, FrameMap frame, AnalystOutput result)
         {
             // A missing frame, or one without data, means only internal state is updated, so
             // nothing is detected or published.

@@ -53,9 +53,9 @@ namespace PluginContracts
     /// <summary>
     /// The frame processor's 8x8-cell map of the frame (non-zero cells are worth searching) and its regions.
     /// </summary>
-    internal class px1kqvJ4XvW0FDs9Ftef : FrameProcessor
+    internal class FrameMap : FrameProcessor
     {
-        public px1kqvJ4XvW0FDs9Ftef(int columns, int rows, byte[,] mask, List<ProcessorRegion> regions)
+        public FrameMap(int columns, int rows, byte[,] mask, List<ProcessorRegion> regions)
             : base(columns, rows, mask, regions)
         {
         }
@@ -75,7 +75,7 @@ namespace PluginContracts
 
         public abstract void Configure(Guid channelId, AnalystHost hardware, AnalystInitialisation channelSettings);
 
-        public abstract void ProcessFrame(TimedFrame coreFrame, px1kqvJ4XvW0FDs9Ftef frame, AnalystOutput result);
+        public abstract void ProcessFrame(TimedFrame coreFrame, FrameMap frame, AnalystOutput result);
 
         public abstract AnalystOutputConfiguration ResolveSettings(Guid channelId, AnalystOutputRequest context, AnalystOutputConfiguration settings);
 
@@ -90,8 +90,8 @@ namespace PluginContracts
         {
             var core = new TimedFrame(frame, DateTime.Now, _channelId);
             GB0cfxmvKM8w2bW6njs2.ChannelHostServices.c2d57t8VWdX(_host).SetCurrentFrame(core);
-            var map = processor == null ? null : processor as px1kqvJ4XvW0FDs9Ftef ??
-                new px1kqvJ4XvW0FDs9Ftef(processor.ColumnCount(), processor.RowCount(), processor.Mask, processor.Regions);
+            var map = processor == null ? null : processor as FrameMap ??
+                new FrameMap(processor.ColumnCount(), processor.RowCount(), processor.Mask, processor.Regions);
             ProcessFrame(core, map, output);
         }
 
@@ -269,7 +269,7 @@ namespace GB0cfxmvKM8w2bW6njs2
     /// <summary>
     /// Classifier options.
     /// </summary>
-    internal sealed class aqUW2LmkVbmtagEmAIal
+    internal sealed class ClassifierOptions
     {
         public ClassificationOptions Options;
     }
@@ -281,18 +281,18 @@ namespace GB0cfxmvKM8w2bW6njs2
     internal sealed class ClassifierSettings
     {
         private GCHandle _path;
-        private readonly aqUW2LmkVbmtagEmAIal _options;
+        private readonly ClassifierOptions _options;
 
         public unsafe ClassifierSettings(ClassifierScore score, float scaleStep, int threshold, ClassificationPreset preset, string modelPath)
         {
             _path = GCHandle.Alloc(System.Text.Encoding.UTF8.GetBytes(modelPath + "\0"), GCHandleType.Pinned);
-            _options = new aqUW2LmkVbmtagEmAIal
+            _options = new ClassifierOptions
             {
                 Options = new ClassificationOptions { MinHeightRel = 0, MaxHeightRel = 1, ClassifierPreset = (int)preset, ClassifierPath = (byte*)_path.AddrOfPinnedObject() }
             };
         }
 
-        public aqUW2LmkVbmtagEmAIal GetOptions() => _options;
+        public ClassifierOptions GetOptions() => _options;
 
         public void Release()
         {
@@ -303,14 +303,14 @@ namespace GB0cfxmvKM8w2bW6njs2
 
     internal abstract class InitializableBlock<TOptions>
     {
-        public abstract void okF5hUU9xPp(TOptions options);
+        public abstract void Initialize(TOptions options);
     }
 
     internal abstract class ProcessorBlock<TOptions, TInput, TOutput> : InitializableBlock<TOptions>
     {
-        public abstract TOutput UJk51E7aGGM(TInput input);
+        public abstract TOutput Process(TInput input);
 
-        public abstract void yWmA5cB2D2k(TOutput output);
+        public abstract void DisposeResult(TOutput output);
     }
 
     /// <summary>
@@ -333,9 +333,9 @@ namespace GB0cfxmvKM8w2bW6njs2
     /// </summary>
     internal sealed class SearchAreas : IDisposable
     {
-        public SearchAreas(UnAHmrmmjXctOwptY0Vx[] areas)
+        public SearchAreas(BoundingBox[] areas)
         {
-            Areas = areas.Select(a => new RelRect { Pos = new RelPoint { X = a.vULmmU45rOV.Ha9mmemU8Qd, Y = a.vULmmU45rOV.fdCmmisCrIF }, Size = new RelSize { Width = a.Q21mmC8jPjT.w0EmmgBTwqh, Height = a.Q21mmC8jPjT.yj5mmMa50wi } }).ToArray();
+            Areas = areas.Select(a => new RelRect { Pos = new RelPoint { X = a.Position.X, Y = a.Position.Y }, Size = new RelSize { Width = a.Extent.Width, Height = a.Extent.Height } }).ToArray();
         }
 
         public RelRect[] Areas { get; }
@@ -368,15 +368,15 @@ namespace GB0cfxmvKM8w2bW6njs2
 
     internal struct DetectionItem
     {
-        public UnAHmrmmjXctOwptY0Vx Box;
+        public BoundingBox Box;
     }
 
     /// <summary>
     /// The classifier's answer: the boxes found, relative to the searched area.
     /// </summary>
-    internal sealed class q6NG1omxcZVBsBhZmH2F : ClassifierOutput
+    internal sealed class ClassifierResult : ClassifierOutput
     {
-        public q6NG1omxcZVBsBhZmH2F(SafeClassificationResult result)
+        public ClassifierResult(SafeClassificationResult result)
         {
             Result = result;
         }
@@ -388,10 +388,10 @@ namespace GB0cfxmvKM8w2bW6njs2
             var rect = Result[i].Rect;
             return new DetectionItem
             {
-                Box = new UnAHmrmmjXctOwptY0Vx
+                Box = new BoundingBox
                 {
-                    vULmmU45rOV = new RelativePoint { Ha9mmemU8Qd = rect.Pos.X, fdCmmisCrIF = rect.Pos.Y },
-                    Q21mmC8jPjT = new RelativeSize { w0EmmgBTwqh = rect.Size.Width, yj5mmMa50wi = rect.Size.Height }
+                    Position = new RelativePoint { X = rect.Pos.X, Y = rect.Pos.Y },
+                    Extent = new RelativeSize { Width = rect.Size.Width, Height = rect.Size.Height }
                 }
             };
         }
@@ -400,15 +400,15 @@ namespace GB0cfxmvKM8w2bW6njs2
     /// <summary>
     /// The face cascade classifier (066 CascadeClassifier, native Bricks.Invokators64).
     /// </summary>
-    internal sealed class FaceCascadeClassifier : ProcessorBlock<aqUW2LmkVbmtagEmAIal, ClassifierInput, ClassifierOutput>, IDisposable
+    internal sealed class FaceCascadeClassifier : ProcessorBlock<ClassifierOptions, ClassifierInput, ClassifierOutput>, IDisposable
     {
         private readonly CascadeClassifier _classifier = new CascadeClassifier();
 
-        public override void okF5hUU9xPp(aqUW2LmkVbmtagEmAIal options) => _classifier.Initialize(options.Options);
+        public override void Initialize(ClassifierOptions options) => _classifier.Initialize(options.Options);
 
-        public override ClassifierOutput UJk51E7aGGM(ClassifierInput input) => new q6NG1omxcZVBsBhZmH2F((SafeClassificationResult)_classifier.Process(input.Data));
+        public override ClassifierOutput Process(ClassifierInput input) => new ClassifierResult((SafeClassificationResult)_classifier.Process(input.Data));
 
-        public override void yWmA5cB2D2k(ClassifierOutput output)
+        public override void DisposeResult(ClassifierOutput output)
         {
             _classifier.DisposeResult(output.Result);
         }
@@ -421,26 +421,26 @@ namespace GB0cfxmvKM8w2bW6njs2
 {
     internal struct RelativePoint
     {
-        public float Ha9mmemU8Qd;
+        public float X;
 
-        public float fdCmmisCrIF;
+        public float Y;
     }
 
     internal struct RelativeSize
     {
-        public float w0EmmgBTwqh;
+        public float Width;
 
-        public float yj5mmMa50wi;
+        public float Height;
     }
 
     /// <summary>
     /// A rectangle relative to a picture: its corner and size.
     /// </summary>
-    internal struct UnAHmrmmjXctOwptY0Vx
+    internal struct BoundingBox
     {
-        public RelativePoint vULmmU45rOV;
+        public RelativePoint Position;
 
-        public RelativeSize Q21mmC8jPjT;
+        public RelativeSize Extent;
     }
 }
 

@@ -1,11 +1,11 @@
 namespace Analysis.Bricks.Interop
 {
-    public abstract class ImageSourceBase : ProcessorBase<aqUW2LmkVbmtagEmAIal, ModedBlock, WeightedEntries>
+    public abstract class ImageSourceBase : ProcessorBase<ClassifierOptions, ModedBlock, WeightedEntries>
     {
         /// <summary>
         /// Shared by both classifier providers, and the view gets a copy of the result.
         /// </summary>
         protected override unsafe NativeViewBase<WeightedEntries> WrapResult(HandleWrapper* h) =>
-            new q6NG1omxcZVBsBhZmH2F(*(WeightedEntries*)h);
+            new ClassifierResult(*(WeightedEntries*)h);
     }
 }

@@ -11,7 +11,7 @@ namespace Analysis.Bricks.Interop
         protected override unsafe nint CreateHandle(IndexValue* h)
         {
             nint handle = default(nint);
-            ProcessorFactoryNative.CreateCVCascadeClassifier(ref handle, (aqUW2LmkVbmtagEmAIal*)h);
+            ProcessorFactoryNative.CreateCVCascadeClassifier(ref handle, (ClassifierOptions*)h);
             return handle;
         }
     }

@@ -10,7 +10,7 @@ namespace Analysis.Bricks.Interop
         protected override unsafe nint CreateHandle(IndexValue* h)
         {
             nint handle = default(nint);
-            ProcessorFactoryNative.CreateCVHogSvmHumanClassifier(ref handle, (aqUW2LmkVbmtagEmAIal*)h);
+            ProcessorFactoryNative.CreateCVHogSvmHumanClassifier(ref handle, (ClassifierOptions*)h);
             return handle;
         }
     }

@@ -384,7 +384,7 @@ namespace idExp9m5mIvsOYwvewAL
 		{
 			GB0cfxmvKM8w2bW6njs2.ImageInputSpec inputSpec = default;
 			engine = new GB0cfxmvKM8w2bW6njs2.InferenceEngine();
-			engine.okF5hUU9xPp(inputSpec);
+			engine.Initialize(inputSpec);
 		}
 
 		public IReadOnlyList<Gardalor.Analysis.ObjectColor> ExtractColors(VideoFrame frame,
@@ -396,7 +396,7 @@ namespace idExp9m5mIvsOYwvewAL
 				{
 					using (var session = new GB0cfxmvKM8w2bW6njs2.InferenceSession(image, input))
 					{
-						GB0cfxmvKM8w2bW6njs2.InferenceResult result = engine.UJk51E7aGGM(session);
+						GB0cfxmvKM8w2bW6njs2.InferenceResult result = engine.Process(session);
 						List<Gardalor.Analysis.ObjectColor> colors = new List<Gardalor.Analysis.ObjectColor>();
 						// Only every second result entry is read, so the number of colours
 						// returned is half the result count, rounded up.
@@ -426,7 +426,7 @@ namespace idExp9m5mIvsOYwvewAL
 
 						// The result is handed back to the engine only after every entry has been
 						// read. If an exception is thrown inside the loop, this line is skipped.
-						engine.yWmA5cB2D2k(result);
+						engine.DisposeResult(result);
 						return colors;
 					}
 				}
