@@ -9,7 +9,6 @@ using PluginTools;
 using static AbandonedObjectDetection.DetectorParameterFactory;
 using static PluginTools.GrayConverter;
 using static AbandonedObjectDetection.FeatureClassifier;
-using UnAHmrmmjXctOwptY0Vx = AbandonedObjectDetection.BoundingBox;
 
 namespace AbandonedObjectDetection
 {
@@ -91,10 +90,10 @@ namespace AbandonedObjectDetection
                     
                     result.AddRange(from stObj in stObjs
                                     select new TrackedObject(
-                                        new Rect(new Point(stObj.vULmmU45rOV.Ha9mmemU8Qd,
-                                                        stObj.vULmmU45rOV.fdCmmisCrIF),
-                                            new System.Windows.Size(stObj.Q21mmC8jPjT.w0EmmgBTwqh,
-                                                        stObj.Q21mmC8jPjT.yj5mmMa50wi)),
+                                        new Rect(new Point(stObj.Position.X,
+                                                        stObj.Position.Y),
+                                            new System.Windows.Size(stObj.Extent.Width,
+                                                        stObj.Extent.Height)),
                                         frame.bVgJBiyYhJW(), Guid.Empty,
                                         frame.bVgJBiyYhJW() - _settings.AlarmTime));
                 }
@@ -209,7 +208,7 @@ namespace AbandonedObjectDetection
             return result;
         }
 
-        private IEnumerable<UnAHmrmmjXctOwptY0Vx> FindStaticObjects(int width, int height,
+        private IEnumerable<BoundingBox> FindStaticObjects(int width, int height,
             ImageInfo frame)
         {
             return BlobDetector.DetectBlobs(BuildStaticMask(width, height), width, height,

@@ -1,16 +1,12 @@
 namespace AbandonedObjectDetection
 {
-    // The blob box BlobDetector builds (Position/Extent, relative to the frame) is the one
-    // the detector reads under its other member names (vULmmU45rOV.Ha9mmemU8Qd ...).
+    // The blob box BlobDetector builds (Position/Extent, relative to the frame), which the
+    // detector reads.
     internal struct Position
     {
         public float X;
 
         public float Y;
-
-        public float Ha9mmemU8Qd => X;
-
-        public float fdCmmisCrIF => Y;
     }
 
     internal struct Extent
@@ -18,10 +14,6 @@ namespace AbandonedObjectDetection
         public float Width;
 
         public float Height;
-
-        public float w0EmmgBTwqh => Width;
-
-        public float yj5mmMa50wi => Height;
     }
 
     internal struct BoundingBox
@@ -29,10 +21,6 @@ namespace AbandonedObjectDetection
         public Position Position;
 
         public Extent Extent;
-
-        public Position vULmmU45rOV => Position;
-
-        public Extent Q21mmC8jPjT => Extent;
     }
 
     /// <summary>
