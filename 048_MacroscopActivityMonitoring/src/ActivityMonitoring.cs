@@ -10,7 +10,6 @@ using Gardalor.Analysis;
 using ActivityMonitoring.Common;
 using PluginContracts;
 using ReportAnalysts;
-using px1kqvJ4XvW0FDs9Ftef = PluginContracts.FrameProcessor;
 
 namespace MacroscopActivityMonitoring
 {
@@ -59,7 +58,7 @@ namespace MacroscopActivityMonitoring
             repotDataGenerator = ReportService.GetInstance();
         }
 
-        public override void ProcessFrame(TimedFrame frameData, px1kqvJ4XvW0FDs9Ftef frameConfig, AnalystOutput metadata)
+        public override void ProcessFrame(TimedFrame frameData, FrameProcessor frameConfig, AnalystOutput metadata)
         {
             // Zones are rebuilt against the new frame size whenever width or height changes, so
             // pixelMap always matches the frame dimensions used for indexing below.
@@ -152,7 +151,7 @@ namespace MacroscopActivityMonitoring
             get { return false; }
         }
 
-        private static void ProcessZone(MonitoringZone zone, px1kqvJ4XvW0FDs9Ftef config, DateTime time)
+        private static void ProcessZone(MonitoringZone zone, FrameProcessor config, DateTime time)
         {
             // The frame time is stored as the motion time, which lets ActivityDefinition detect
             // Active by exact equality with the same value.
@@ -162,7 +161,7 @@ namespace MacroscopActivityMonitoring
             zone.ActivityState = ActivityDefinition(zone, time);
         }
 
-        private static double FindChanges(px1kqvJ4XvW0FDs9Ftef config, MonitoringZone zone)
+        private static double FindChanges(FrameProcessor config, MonitoringZone zone)
         {
             bool result = false;
             bool result2 = false;
