@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using idExp9m5mIvsOYwvewAL;
+using ChannelAnalysts;
 #pragma warning disable 0649
 namespace InteractiveSearchHost
 {

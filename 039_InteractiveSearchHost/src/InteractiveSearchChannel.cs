@@ -15,7 +15,7 @@ using AnalysisTypes;
 using CommonTools.Algorithms.Tracking;
 using CommonTools.DetectionAndTracking;
 using PluginContracts;
-using idExp9m5mIvsOYwvewAL;
+using ChannelAnalysts;
 using InteractiveSearch.Common;
 using InteractiveSearch.Common.Events;
 using InteractiveSearch.Common.Events.StatusEvents;

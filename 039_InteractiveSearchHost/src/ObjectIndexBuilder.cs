@@ -6,7 +6,7 @@ using Gardalor.Analysis;
 using Gardalor.Analysis.VideoAnalysts;
 using AnalysisTypes;
 using CommonTools.Algorithms.Tracking;
-using idExp9m5mIvsOYwvewAL;
+using ChannelAnalysts;
 using InteractiveSearch.Common;
 using InteractiveSearch.Common.Indexes;
 using InteractiveSearchHost.ServiceHost;

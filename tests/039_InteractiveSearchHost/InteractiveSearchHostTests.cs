@@ -13,7 +13,7 @@ using Gardalor.Archiving.InteractiveSearch;
 using Gardalor.Config;
 using Gardalor.PluginHosting;
 using Gardalor.RealTimeFrameProviding;
-using idExp9m5mIvsOYwvewAL;
+using ChannelAnalysts;
 using InteractiveSearch.Common;
 using InteractiveSearch.Common.Events;
 using InteractiveSearch.Common.Events.StatusEvents;
@@ -24,7 +24,7 @@ using Tests.CrossCameraGrouping;
 using Tests.PluginLoading;
 using Xunit;
 using Rect = System.Windows.Rect;
-using FrameBuffer = idExp9m5mIvsOYwvewAL.FrameBuffer;
+using FrameBuffer = ChannelAnalysts.FrameBuffer;
 
 namespace Tests.InteractiveSearchHost
 {

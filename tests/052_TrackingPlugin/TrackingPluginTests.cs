@@ -8,7 +8,7 @@ using PluginContracts;
 using Gardalor.Analysis;
 using Gardalor.Analysis.VideoAnalysts;
 using Gardalor.RealTimeFrameProviding;
-using idExp9m5mIvsOYwvewAL;
+using ChannelAnalysts;
 using Tests.PluginLoading;
 using tr027::Tracking.Common;
 using tr027::Tracking.Common.Events;

@@ -10,7 +10,7 @@ using Gardalor.Archiving.InteractiveSearch;
 using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
 using Gardalor.VideoAnalyticsServer;
-using idExp9m5mIvsOYwvewAL;
+using ChannelAnalysts;
 using Gardalor.Archiving;
 using InteractiveSearch.Common;
 using InteractiveSearch.Common.Events;

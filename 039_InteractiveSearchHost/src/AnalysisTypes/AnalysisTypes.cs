@@ -8,7 +8,7 @@ using System.Windows;
 using CommonTools.Algorithms.Tracking;
 using Gardalor.Analysis;
 using Gardalor.Analysis.VideoAnalysts;
-using idExp9m5mIvsOYwvewAL;
+using ChannelAnalysts;
 
 namespace AnalysisTypes
 {

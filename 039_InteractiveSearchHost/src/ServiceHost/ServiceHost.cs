@@ -7,7 +7,7 @@ using CrossCameraGrouping;
 using Gardalor.Analysis;
 using Gardalor.Archiving;
 using Gardalor.RealTimeFrameProviding;
-using idExp9m5mIvsOYwvewAL;
+using ChannelAnalysts;
 
 namespace InteractiveSearchHost.ServiceHost
 {

@@ -106,7 +106,7 @@ namespace PluginContracts
             AnalystModuleOutputs.UseNewer<DetectionTrackingBaseAnalyst.DetectionAndTrackingBaseData>(_channelId, GetModuleId(), ref _moduleOutputTaken, data =>
             {
                 if (data != null)
-                    ProcessTrajectories(new TimedFrame(frame, DateTime.Now), processor, new idExp9m5mIvsOYwvewAL.DetectionTrackingOutput(data.BaseAnalystStatus, data.Fps, data.Trajectories, data.MotionObjectTrajectories));
+                    ProcessTrajectories(new TimedFrame(frame, DateTime.Now), processor, new ChannelAnalysts.DetectionTrackingOutput(data.BaseAnalystStatus, data.Fps, data.Trajectories, data.MotionObjectTrajectories));
             });
         }
 
@@ -114,7 +114,7 @@ namespace PluginContracts
     }
 }
 
-namespace idExp9m5mIvsOYwvewAL
+namespace ChannelAnalysts
 {
     /// <summary>
     /// The detection and tracking module's output for a frame: the neural-network trajectories
@@ -183,7 +183,7 @@ namespace Tracking.Server.Host
     }
 }
 
-namespace AYrsISfN9j123jjSfTl2
+namespace NeuralDetection
 {
     /// <summary>
     /// The detector's labels and the classes they stand for: persons, vehicles by kind, other objects.

@@ -45,7 +45,7 @@ namespace TrackingPlugin
       this._zoneId = Settings().ZoneId;
       this.lastAlertTime = DateTime.MinValue;
       // Without advanced tracking the set is empty, so every class is accepted.
-      this._detectionNames = useAdvancedTracking ? AYrsISfN9j123jjSfTl2.DetectionLabels.GetLabels(settings.DetectionClasses, settings.DetectionSubClasses) : new HashSet<string>();
+      this._detectionNames = useAdvancedTracking ? NeuralDetection.DetectionLabels.GetLabels(settings.DetectionClasses, settings.DetectionSubClasses) : new HashSet<string>();
     }
 
     [SpecialName]
@@ -73,8 +73,8 @@ namespace TrackingPlugin
         return true;
       }
       string str = (Trajectory.GetLastNodeCreatedFromDetection(trajectory).Data as DetectionAndTrackingData)?.RawLabel ?? string.Empty;
-      Tuple<PossibleClasses, int> tuple = AYrsISfN9j123jjSfTl2.DetectionLabels.GetClass(str);
-      mainClass = AYrsISfN9j123jjSfTl2.DetectionLabels.ToDetectionClass(tuple.Item1);
+      Tuple<PossibleClasses, int> tuple = NeuralDetection.DetectionLabels.GetClass(str);
+      mainClass = NeuralDetection.DetectionLabels.ToDetectionClass(tuple.Item1);
       subClass = tuple.Item2;
       // The class is decoded even when the label is rejected; callers use the outputs only on
       // true.

@@ -94,7 +94,7 @@ namespace TrackingPlugin
         // any zone accepts its label.
         foreach (TrackingAlertZone alert in _settings.Alerts)
         {
-          HashSet<string> strSet = AYrsISfN9j123jjSfTl2.DetectionLabels.GetLabels(alert.DetectionClasses, alert.DetectionSubClasses);
+          HashSet<string> strSet = NeuralDetection.DetectionLabels.GetLabels(alert.DetectionClasses, alert.DetectionSubClasses);
           _allDetectionNames.UnionWith(strSet);
         }
       }
@@ -113,7 +113,7 @@ namespace TrackingPlugin
       {
         if (!CheckAnalystStatus(output.GetStatus()))
           return;
-        idExp9m5mIvsOYwvewAL.DetectionTrackingOutput trackingOutput = (idExp9m5mIvsOYwvewAL.DetectionTrackingOutput) output;
+        ChannelAnalysts.DetectionTrackingOutput trackingOutput = (ChannelAnalysts.DetectionTrackingOutput) output;
         // The advanced flag selects which trajectory list of the output is used.
         IReadOnlyList<Trajectory> source = _useAdvancedTracking ? trackingOutput.GetDetectedTrajectories() : trackingOutput.GetMotionTrajectories();
         HandleTrajectories(channel.bVgJBiyYhJW(), source, output.GetFps());
@@ -185,7 +185,7 @@ namespace TrackingPlugin
     {
       // Status codes: 1 when the network check fails, 2 when it runs off the GPU, 0 when CUDA is
       // in use.
-      if (!AYrsISfN9j123jjSfTl2.NeuralNetworkModules.IsInstalled(NeuralNetworkId))
+      if (!NeuralDetection.NeuralNetworkModules.IsInstalled(NeuralNetworkId))
         return 1;
       return !IsGpuDeviceUsed() ? 2 : 0;
     }
@@ -211,7 +211,7 @@ namespace TrackingPlugin
 
     private static bool IsGpuDeviceUsed()
     {
-      return new AYrsISfN9j123jjSfTl2.NetworkDeviceSelector(NeuralNetworkId, true).GetDevice().GetDeviceType() ==
+      return new NeuralDetection.NetworkDeviceSelector(NeuralNetworkId, true).GetDevice().GetDeviceType() ==
         AnalyseTools.NeuralNetworks.Invokers.DeviceQueue.DeviceType.GPU;
     }
 

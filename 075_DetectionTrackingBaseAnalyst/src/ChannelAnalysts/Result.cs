@@ -4,10 +4,10 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Runtime.InteropServices;
-using AYrsISfN9j123jjSfTl2;
+using NeuralDetection;
 using PluginContracts;
 using CommonTools.Algorithms.Tracking;
-namespace idExp9m5mIvsOYwvewAL
+namespace ChannelAnalysts
 {
 	public class AnalysisResult : AnalysisResultBase
 	{

@@ -16,7 +16,7 @@ using Gardalor.Config;
 using Gardalor.RealTimeFrameProviding;
 using MelteRo.Providing;
 
-namespace idExp9m5mIvsOYwvewAL
+namespace ChannelAnalysts
 {
     /// <summary>A BGR24 picture of a frame (stride 0 = tightly packed) with its time and its source size.</summary>
     public class FrameBuffer
