@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Windows;
 using PluginContracts;
-using GB0cfxmvKM8w2bW6njs2;
+using AnalysisEngine;
 
 namespace FaceDetection
 {

@@ -1,4 +1,4 @@
-using GB0cfxmvKM8w2bW6njs2;
+using AnalysisEngine;
 using PluginContracts;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using Gardalor.Analysis.TrackerNS;
-using GB0cfxmvKM8w2bW6njs2;
+using AnalysisEngine;
 
 namespace HeatmapTracking
 {

@@ -15,7 +15,7 @@ global using ArchiveSession = PluginContracts.IPluginsConfigReader;
 global using ChannelHandle = Gardalor.Common.INamedEntity;
 global using Detection = NeuralInference.Detection;
 global using DateTimeFlowStatistics = CydaTra.Stat.DateTimeFlowStatistics;
-global using GB0cfxmvKM8w2bW6njs2;
+global using AnalysisEngine;
 global using PluginContracts;
 global using ShortSize = Analysis.Bricks.Interop.ShortSize;
 using System;

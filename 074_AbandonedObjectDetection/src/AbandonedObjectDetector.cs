@@ -1,5 +1,5 @@
 using AbandonedObject.Common;
-using GB0cfxmvKM8w2bW6njs2;
+using AnalysisEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -6,9 +6,9 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Analysis.Bricks.Interop;
-using GB0cfxmvKM8w2bW6njs2;
+using AnalysisEngine;
 
-namespace GB0cfxmvKM8w2bW6njs2
+namespace AnalysisEngine
 {
     /// <summary>
     /// A point in frame fractions (0..1).

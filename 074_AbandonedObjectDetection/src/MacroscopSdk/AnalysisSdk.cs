@@ -198,7 +198,7 @@ namespace PluginTools
     }
 }
 
-namespace GB0cfxmvKM8w2bW6njs2
+namespace AnalysisEngine
 {
 }
 

@@ -379,24 +379,24 @@ namespace ChannelAnalysts
 
 	internal class ObjectColorExtractor : System.IDisposable
 	{
-		private readonly GB0cfxmvKM8w2bW6njs2.InferenceEngine engine;
+		private readonly AnalysisEngine.InferenceEngine engine;
 		public ObjectColorExtractor()
 		{
-			GB0cfxmvKM8w2bW6njs2.ImageInputSpec inputSpec = default;
-			engine = new GB0cfxmvKM8w2bW6njs2.InferenceEngine();
+			AnalysisEngine.ImageInputSpec inputSpec = default;
+			engine = new AnalysisEngine.InferenceEngine();
 			engine.Initialize(inputSpec);
 		}
 
 		public IReadOnlyList<Gardalor.Analysis.ObjectColor> ExtractColors(VideoFrame frame,
 			DetectionFrame detectionFrame)
 		{
-			using (var image = new GB0cfxmvKM8w2bW6njs2.NativeImage(frame.R0yJBAGeUJZ(), frame.yWRJBfJAlO0(), frame.fieJBZUDgb3(), frame.vnVJB0quWTK(), 0L))
+			using (var image = new AnalysisEngine.NativeImage(frame.R0yJBAGeUJZ(), frame.yWRJBfJAlO0(), frame.fieJBZUDgb3(), frame.vnVJB0quWTK(), 0L))
 			{
-				using (var input = new GB0cfxmvKM8w2bW6njs2.ModelInput(ToPointValues(detectionFrame)))
+				using (var input = new AnalysisEngine.ModelInput(ToPointValues(detectionFrame)))
 				{
-					using (var session = new GB0cfxmvKM8w2bW6njs2.InferenceSession(image, input))
+					using (var session = new AnalysisEngine.InferenceSession(image, input))
 					{
-						GB0cfxmvKM8w2bW6njs2.InferenceResult result = engine.Process(session);
+						AnalysisEngine.InferenceResult result = engine.Process(session);
 						List<Gardalor.Analysis.ObjectColor> colors = new List<Gardalor.Analysis.ObjectColor>();
 						// Only every second result entry is read, so the number of colours
 						// returned is half the result count, rounded up.
@@ -438,15 +438,15 @@ namespace ChannelAnalysts
 			engine.Dispose();
 		}
 
-		private static GB0cfxmvKM8w2bW6njs2.PointValue[] ToPointValues(DetectionFrame detectionFrame)
+		private static AnalysisEngine.PointValue[] ToPointValues(DetectionFrame detectionFrame)
 		{
 			// The buffer is fixed at 17 entries. A detection frame with more points throws
 			// IndexOutOfRangeException, and with fewer points the remaining entries stay at their
 			// default values.
-			GB0cfxmvKM8w2bW6njs2.PointValue[] result = new GB0cfxmvKM8w2bW6njs2.PointValue[17];
+			AnalysisEngine.PointValue[] result = new AnalysisEngine.PointValue[17];
 			for (int index = 0; index < detectionFrame.LJymOvQvq7M().Length; index++)
 			{
-				result[index] = new GB0cfxmvKM8w2bW6njs2.PointValue()
+				result[index] = new AnalysisEngine.PointValue()
 				{
 					Ha9mmemU8Qd = detectionFrame.LJymOvQvq7M()[index].wnlmvocL1YT().X,
 					fdCmmisCrIF = detectionFrame.LJymOvQvq7M()[index].wnlmvocL1YT().Y,

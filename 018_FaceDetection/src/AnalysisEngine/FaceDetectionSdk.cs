@@ -89,7 +89,7 @@ namespace PluginContracts
         public override void ProcessFrame(ImageFrame frame, FrameProcessor processor, AnalystOutput output)
         {
             var core = new TimedFrame(frame, DateTime.Now, _channelId);
-            GB0cfxmvKM8w2bW6njs2.ChannelHostServices.c2d57t8VWdX(_host).SetCurrentFrame(core);
+            AnalysisEngine.ChannelHostServices.c2d57t8VWdX(_host).SetCurrentFrame(core);
             var map = processor == null ? null : processor as FrameMap ??
                 new FrameMap(processor.ColumnCount(), processor.RowCount(), processor.Mask, processor.Regions);
             ProcessFrame(core, map, output);
@@ -99,7 +99,7 @@ namespace PluginContracts
     }
 }
 
-namespace GB0cfxmvKM8w2bW6njs2
+namespace AnalysisEngine
 {
     /// <summary>
     /// The channel host's services, one set per host: the video quality evaluator and the frame
@@ -417,7 +417,7 @@ namespace GB0cfxmvKM8w2bW6njs2
     }
 }
 
-namespace GB0cfxmvKM8w2bW6njs2
+namespace AnalysisEngine
 {
     internal struct RelativePoint
     {
