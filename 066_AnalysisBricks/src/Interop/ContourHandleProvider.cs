@@ -2,7 +2,7 @@ using System;
 
 namespace Analysis.Bricks.Interop
 {
-    public sealed class ContourHandleProvider : ProcessorBase<Ydnm90mafuCgXurcdH30, sR967amqEcxyHMRGJ4Eo, aHJCjNma2GCbfkKx0XIt>
+    public sealed class ContourHandleProvider : ProcessorBase<Ydnm90mafuCgXurcdH30, sR967amqEcxyHMRGJ4Eo, ColorComparatorResult>
     {
         /// <summary>
         /// h is read as the settings struct named in the cast.
@@ -16,7 +16,7 @@ namespace Analysis.Bricks.Interop
         /// <summary>
         /// OpacityView exposes one field of the copied result as a double.
         /// </summary>
-        protected override unsafe NativeViewBase<aHJCjNma2GCbfkKx0XIt> WrapResult(HandleWrapper* h) =>
-            new OpacityView(*(aHJCjNma2GCbfkKx0XIt*)h);
+        protected override unsafe NativeViewBase<ColorComparatorResult> WrapResult(HandleWrapper* h) =>
+            new OpacityView(*(ColorComparatorResult*)h);
     }
 }
