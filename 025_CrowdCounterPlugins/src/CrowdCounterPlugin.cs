@@ -155,7 +155,7 @@ namespace CrowdCounterPlugins
                     // limit does not.
                     if (cnt > settings.DetectionAreas[i].CntMax)
                     {
-                        CrowdCountAlertEvent alert = new CrowdCountAlertEvent(LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.CrowdCounterStrings.AlertMessage())
+                        CrowdCountAlertEvent alert = new CrowdCountAlertEvent(LocalizedTexts.Plugins.CrowdCounterStrings.AlertMessage())
                         {
                             ZoneName = zone.Name,
                             ZoneCnt = cnt

@@ -17,7 +17,7 @@ namespace CrowdCounterPlugins {
     }
 
     public string Name {
-      get { return LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.CrowdCounterStrings.PluginName(); }
+      get { return LocalizedTexts.Plugins.CrowdCounterStrings.PluginName(); }
     }
 
     /// <summary>

@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using Gardalor.RealTimeFrameProviding;
 using PluginContracts;
-using LocalizedTexts.ND8rhcWOxNjlR3nvLgpT;
+using LocalizedTexts.Plugins;
 
 namespace QueueCounter.Common
 {

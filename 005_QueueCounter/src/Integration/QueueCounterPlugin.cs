@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using PluginContracts;
 using QueueCounter.Common;
 using QueueCounter.Common.Events;
-using LocalizedTexts.ND8rhcWOxNjlR3nvLgpT;
+using LocalizedTexts.Plugins;
 
 namespace QueueCounter.Integration
 {

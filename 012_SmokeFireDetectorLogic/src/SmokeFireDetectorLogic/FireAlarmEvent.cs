@@ -33,7 +33,7 @@ namespace SmokeFireDetectorLogic
         /// </summary>
         public override TextCollection GetDescription(IToStringConverter converter)
         {
-            return new TextCollection(string.Format(LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.SmokeFireStrings.FireEventName()));
+            return new TextCollection(string.Format(LocalizedTexts.Plugins.SmokeFireStrings.FireEventName()));
         }
     }
 }

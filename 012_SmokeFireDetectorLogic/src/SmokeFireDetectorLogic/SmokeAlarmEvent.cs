@@ -32,7 +32,7 @@ namespace SmokeFireDetectorLogic
         /// </summary>
         public override TextCollection GetDescription(IToStringConverter converter)
         {
-            return new TextCollection(string.Format(LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.SmokeFireStrings.SmokeEventName()));
+            return new TextCollection(string.Format(LocalizedTexts.Plugins.SmokeFireStrings.SmokeEventName()));
         }
     }
 }

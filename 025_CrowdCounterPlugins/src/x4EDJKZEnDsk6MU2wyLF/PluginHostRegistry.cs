@@ -55,7 +55,7 @@ namespace x4EDJKZEnDsk6MU2wyLF
     }
 }
 
-namespace LocalizedTexts.ND8rhcWOxNjlR3nvLgpT
+namespace LocalizedTexts.Plugins
 {
     /// <summary>
     /// The crowd counter's texts, from 008.

@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 using Gardalor.Common;
 using Gardalor.RealTimeFrameProviding;
 using PluginContracts;
-using LocalizedTexts.ND8rhcWOxNjlR3nvLgpT;
+using LocalizedTexts.Plugins;
 using Rect = System.Windows.Rect;
 
 namespace MaskDetection.Common

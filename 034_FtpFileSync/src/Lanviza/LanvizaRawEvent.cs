@@ -64,7 +64,7 @@ namespace Lanviza
         {
             StringBuilder descriptionDesc = new StringBuilder();
 
-            descriptionDesc.Append($"{LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.EventName()}. ");
+            descriptionDesc.Append($"{LocalizedTexts.Plugins.Integration.Lanviza.LanvizaEventTexts.EventName()}. ");
 
             string typeName;
 
@@ -76,10 +76,10 @@ namespace Lanviza
             }
             else
             {
-                typeName = $"{LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTypeTexts.Unknown()}. ";
+                typeName = $"{LocalizedTexts.Plugins.Integration.Lanviza.LanvizaEventTypeTexts.Unknown()}. ";
             }
 
-            descriptionDesc.Append($"{LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.EventType()}: {typeName}");
+            descriptionDesc.Append($"{LocalizedTexts.Plugins.Integration.Lanviza.LanvizaEventTexts.UnifiedLogTexts.EventType()}: {typeName}");
 
             return descriptionDesc.ToString();
         }
@@ -92,22 +92,22 @@ namespace Lanviza
 
             if (!string.IsNullOrEmpty(Name))
             {
-                build.Append($"{LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.DeviceName()}: {Name}. ");
+                build.Append($"{LocalizedTexts.Plugins.Integration.Lanviza.LanvizaEventTexts.UnifiedLogTexts.DeviceName()}: {Name}. ");
             }
 
             if (!string.IsNullOrEmpty(Message))
             {
-                build.Append($"{LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.DeviceMessage()}: {Message}. ");
+                build.Append($"{LocalizedTexts.Plugins.Integration.Lanviza.LanvizaEventTexts.UnifiedLogTexts.DeviceMessage()}: {Message}. ");
             }
 
             if (!string.IsNullOrEmpty(ObjectId))
             {
-                build.Append($"{LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.DeviceId()}: {ObjectId}. ");
+                build.Append($"{LocalizedTexts.Plugins.Integration.Lanviza.LanvizaEventTexts.UnifiedLogTexts.DeviceId()}: {ObjectId}. ");
             }
 
             if (!string.IsNullOrEmpty(EventId))
             {
-                build.Append($"{LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli.LanvizaEventTexts.UnifiedLogTexts.EventId()}: {EventId}. ");
+                build.Append($"{LocalizedTexts.Plugins.Integration.Lanviza.LanvizaEventTexts.UnifiedLogTexts.EventId()}: {EventId}. ");
             }
 
             return build.ToString();

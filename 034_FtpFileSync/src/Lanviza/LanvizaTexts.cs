@@ -3,7 +3,7 @@ using System.ComponentModel;
 using Localization;
 using Texts = Localization.PluginStrings.IntegrationKeys.Lanviza;
 
-namespace LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.piLJ7QqFgyn0rFUO2Pli
+namespace LocalizedTexts.Plugins.Integration.Lanviza
 {
     /// <summary>
     /// The Lanviza event texts, from 008.

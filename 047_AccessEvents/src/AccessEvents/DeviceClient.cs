@@ -142,7 +142,7 @@ namespace LocalizedTexts
     }
 }
 
-namespace LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ
+namespace LocalizedTexts.Plugins.Integration
 {
     /// <summary>
     /// The ZKBioSecurity event texts, from 008.

@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using ZkBioSecurity.Common.Events;
 using TextCollection = Gardalor.Common.TextCollection;
-using LocalizedStrings = LocalizedTexts.ND8rhcWOxNjlR3nvLgpT.NSZpxJvjufZSCyEe58lJ.ZkBioSecurityTexts;
+using LocalizedStrings = LocalizedTexts.Plugins.Integration.ZkBioSecurityTexts;
 
 namespace ZkBioSecurity;
 

@@ -120,7 +120,7 @@ namespace MacroscopActivityMonitoring
     }
 }
 
-namespace LocalizedTexts.ND8rhcWOxNjlR3nvLgpT
+namespace LocalizedTexts.Plugins
 {
     internal static class ActivityMonitoringTexts
     {

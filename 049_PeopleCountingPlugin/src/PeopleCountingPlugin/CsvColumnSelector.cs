@@ -80,7 +80,7 @@ namespace PeopleCountingPlugin
         /// </summary>
         static readonly List<string> Headers = new List<string>
         {
-            ResourceLookup.ND8rhcWOxNjlR3nvLgpT.CsvTimeHeader.Time(),
+            ResourceLookup.Plugins.CsvTimeHeader.Time(),
             ResourceLookup.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.CsvValueHeaders.In(),
             ResourceLookup.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.CsvValueHeaders.Out(),
             ResourceLookup.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.CsvValueHeaders.Balance()

@@ -36,7 +36,7 @@ namespace PeopleCounting.Common
         /// </summary>
         public override Jt75gKJMjlaDmZf2Rrr2 GetDescription(IToStringConverter converter)
         {
-            return new Jt75gKJMjlaDmZf2Rrr2(string.Format(ResourceLookup.ND8rhcWOxNjlR3nvLgpT.ZoneAlertTexts.ZoneAlertDescription(), ZoneName));
+            return new Jt75gKJMjlaDmZf2Rrr2(string.Format(ResourceLookup.Plugins.ZoneAlertTexts.ZoneAlertDescription(), ZoneName));
         }
     }
 }

@@ -1,6 +1,6 @@
 using Localization;
 
-namespace ResourceLookup.ND8rhcWOxNjlR3nvLgpT
+namespace ResourceLookup.Plugins
 {
     /// <summary>
     /// The zone alarm texts, from 008's keys.

@@ -1,6 +1,6 @@
 using Localization;
 
-namespace LocalizedTexts.ND8rhcWOxNjlR3nvLgpT
+namespace LocalizedTexts.Plugins
 {
     /// <summary>
     /// The queue counter's texts, from 008.

@@ -1,6 +1,6 @@
 using Localization;
 
-namespace LocalizedTexts.ND8rhcWOxNjlR3nvLgpT
+namespace LocalizedTexts.Plugins
 {
     /// <summary>
     /// The mask module's texts, from 008's keys the events name.

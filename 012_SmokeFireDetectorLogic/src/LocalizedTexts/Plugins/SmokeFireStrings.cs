@@ -1,6 +1,6 @@
 using Localization;
 
-namespace LocalizedTexts.ND8rhcWOxNjlR3nvLgpT
+namespace LocalizedTexts.Plugins
 {
     /// <summary>
     /// The smoke and fire plug-in's texts, from 008's keys its events name.
