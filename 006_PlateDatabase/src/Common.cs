@@ -24,25 +24,25 @@ namespace PlateDatabase
                 case ResetPeriodType.None:
                     Period = new TimeSpan(0, 0, 0);
                     PeriodName =
-                        ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.ResetPeriodNames
+                        ReportLocalization.Tracker.ZeroTimeSetterPCControl.ResetPeriodNames
                             .None();
                     return;
                 case ResetPeriodType.Hours12:
                     Period = new TimeSpan(12, 0, 0);
                     PeriodName =
-                        ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.ResetPeriodNames
+                        ReportLocalization.Tracker.ZeroTimeSetterPCControl.ResetPeriodNames
                             .Hours12();
                     return;
                 case ResetPeriodType.Days1:
                     Period = new TimeSpan(1, 0, 0, 0);
                     PeriodName =
-                        ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.ResetPeriodNames
+                        ReportLocalization.Tracker.ZeroTimeSetterPCControl.ResetPeriodNames
                             .Days1();
                     return;
                 case ResetPeriodType.Days7:
                     Period = new TimeSpan(7, 0, 0, 0);
                     PeriodName =
-                        ReportLocalization.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.ResetPeriodNames
+                        ReportLocalization.Tracker.ZeroTimeSetterPCControl.ResetPeriodNames
                             .Days7();
                     return;
             }

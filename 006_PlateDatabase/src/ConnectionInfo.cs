@@ -104,9 +104,9 @@ namespace ReportLocalization
         public CultureInfo GetCulture() => CultureInfo.CurrentUICulture;
     }
 
-    internal static class mFuoAhW366g3lG9opsIH
+    internal static class Tracker
     {
-        internal static class sB1iDaveCSAX29nprCuM
+        internal static class ZeroTimeSetterPCControl
         {
             internal static class ResetPeriodNames
             {

@@ -81,9 +81,9 @@ namespace PeopleCountingPlugin
         static readonly List<string> Headers = new List<string>
         {
             ResourceLookup.Plugins.CsvTimeHeader.Time(),
-            ResourceLookup.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.CsvValueHeaders.In(),
-            ResourceLookup.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.CsvValueHeaders.Out(),
-            ResourceLookup.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM.CsvValueHeaders.Balance()
+            ResourceLookup.PeopleCounting.Csv.CsvValueHeaders.In(),
+            ResourceLookup.PeopleCounting.Csv.CsvValueHeaders.Out(),
+            ResourceLookup.PeopleCounting.Csv.CsvValueHeaders.Balance()
         };
 
     }

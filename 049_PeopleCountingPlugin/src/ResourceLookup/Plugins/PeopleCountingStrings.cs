@@ -21,7 +21,7 @@ namespace ResourceLookup.Plugins
     }
 }
 
-namespace ResourceLookup.mFuoAhW366g3lG9opsIH.sB1iDaveCSAX29nprCuM
+namespace ResourceLookup.PeopleCounting.Csv
 {
     /// <summary>
     /// The counts file's value column headers (entering, exiting, balance), from 008.
