@@ -72,7 +72,7 @@ namespace Lanviza
             // give a value with no name.
             if (Enum.IsDefined(typeof(LanvizaRawEventType), EventTypeCode))
             {
-                typeName = LocalizedTexts.nsxHhmoDX75k35j8W7qA.pfyoDSCAVZQ((LanvizaRawEventType) EventTypeCode);
+                typeName = LocalizedTexts.EnumTexts.GetText((LanvizaRawEventType) EventTypeCode);
             }
             else
             {

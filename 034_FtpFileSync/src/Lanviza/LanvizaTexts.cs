@@ -37,9 +37,9 @@ namespace LocalizedTexts
     /// <summary>
     /// An enum value's text: its Description key, from 008.
     /// </summary>
-    internal static class nsxHhmoDX75k35j8W7qA
+    internal static class EnumTexts
     {
-        public static string pfyoDSCAVZQ(Enum value)
+        public static string GetText(Enum value)
         {
             var field = value.GetType().GetField(value.ToString());
             var description = field == null ? null : (DescriptionAttribute)Attribute.GetCustomAttribute(field, typeof(DescriptionAttribute));
