@@ -28,7 +28,7 @@ namespace App.Secrets
 			// An unknown channel id fails validation, so ProcessRequestInternal always has a
 			// processor.
 			return (this.processor == null)
-				? (new ServerRequestErrorException(CrqyW7WO0bBrPHR0EVTo.InfoChannelNotFound()))
+				? (new ServerRequestErrorException(InfoChannelTexts.InfoChannelNotFound()))
 				: null;
 		}
 

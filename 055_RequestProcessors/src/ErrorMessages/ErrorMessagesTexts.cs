@@ -75,7 +75,7 @@ namespace ErrorMessages
         }
     }
 
-    public static class CrqyW7WO0bBrPHR0EVTo
+    public static class ServerSettingsErrors
     {
         private static string T(string key) => LocalizationStore.GetInstance().GetString("ErrorMessages.CrqyW7WO0bBrPHR0EVTo." + key);
 

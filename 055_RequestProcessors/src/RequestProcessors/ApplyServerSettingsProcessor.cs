@@ -86,7 +86,7 @@ namespace RequestProcessors {
 			ApplyConfigsLogHost.applyConfigsLog.VeK570Na9GU("Apply server settings: Initialization.");
 
 			if(newSettings == null)
-				return new ServerRequestErrorException(ErrorMessages.CrqyW7WO0bBrPHR0EVTo.bSvWOVTBMA2());
+				return new ServerRequestErrorException(ErrorMessages.ServerSettingsErrors.bSvWOVTBMA2());
 
 			bool canConfigure = authorizator.CanConfigure(request.AuthInfo) || authorizator.AuthenticateSuperUser(request.AuthInfo);
 			if(String.IsNullOrEmpty(request.Login) || !canConfigure) {
@@ -102,7 +102,7 @@ namespace RequestProcessors {
 						String.Format("Maximum archive size is incorrect for disk {0}." +
 						"The size should not be less {1} MB.", ads.DriveName, 1000));
 					return new ServerRequestErrorException(
-						String.Format(ErrorMessages.CrqyW7WO0bBrPHR0EVTo.b1RWOhKIy68(), ads.DriveName, 1000));
+						String.Format(ErrorMessages.ServerSettingsErrors.b1RWOhKIy68(), ads.DriveName, 1000));
 				}
 
 				if(ads1.MinFreeSpace < 1000) {
@@ -110,7 +110,7 @@ namespace RequestProcessors {
 						String.Format("Incorrectly set minimum free disk space {0}." +
 						"The size should not be less {1} MB.", ads.DriveName, 1000));
 					return new ServerRequestErrorException(
-						String.Format(ErrorMessages.CrqyW7WO0bBrPHR0EVTo.NebWOUC9VP7(), ads.DriveName, 1000));
+						String.Format(ErrorMessages.ServerSettingsErrors.NebWOUC9VP7(), ads.DriveName, 1000));
 				}
 
 				DriveInfo di = requestContext.GetDriveEnumerator().GetDriveInfo(ads.DriveName);
@@ -118,7 +118,7 @@ namespace RequestProcessors {
 					if(!di.IsReady) {
 						ApplyConfigsLogHost.applyConfigsLog.VeK570Na9GU("Application of Server Settings: It was not possible to apply the settings, " +
 							"because the problems with the archive disk (" + ads.DriveName + "), the disc is not available.");
-						return new ServerRequestErrorException(ErrorMessages.CrqyW7WO0bBrPHR0EVTo.cyUWOKEpvQD() + " " + ads.DriveName);
+						return new ServerRequestErrorException(ErrorMessages.ServerSettingsErrors.cyUWOKEpvQD() + " " + ads.DriveName);
 					}
 
 					int diskSizeMb = (int)(di.TotalSize / 1024 / 1024);
@@ -132,7 +132,7 @@ namespace RequestProcessors {
 							String.Format("Maximum archive size is incorrect for disk {0}." +
 							"Size should not be more {1} MB.", ads.DriveName, diskSizeMb));
 						return new ServerRequestErrorException(
-							String.Format(ErrorMessages.CrqyW7WO0bBrPHR0EVTo.qXkWO4sLr79(), ads.DriveName, diskSizeMb));
+							String.Format(ErrorMessages.ServerSettingsErrors.qXkWO4sLr79(), ads.DriveName, diskSizeMb));
 					}
 
 					if(ads1.MinFreeSpace > diskSizeMb && diskSizeMb > 0) {
@@ -140,7 +140,7 @@ namespace RequestProcessors {
 							String.Format("Incorrectly set minimum free disk space {0}." +
 							"Size should not be more {1} MB.", ads.DriveName, diskSizeMb));
 						return new ServerRequestErrorException(
-							String.Format(ErrorMessages.CrqyW7WO0bBrPHR0EVTo.kwIWOttNbT5(), ads.DriveName, diskSizeMb));
+							String.Format(ErrorMessages.ServerSettingsErrors.kwIWOttNbT5(), ads.DriveName, diskSizeMb));
 					}
 
 
@@ -151,13 +151,13 @@ namespace RequestProcessors {
 
 				ApplyConfigsLogHost.applyConfigsLog.VeK570Na9GU("Application of server settings:" +
 					"Missing versions, try to apply outdated configuration.");
-				return new ServerRequestErrorException(ErrorMessages.CrqyW7WO0bBrPHR0EVTo.yvpWOyu2Nhn());
+				return new ServerRequestErrorException(ErrorMessages.ServerSettingsErrors.yvpWOyu2Nhn());
 			}
 
 			if(request.ServerSettingsSchemaVersion < ServerCore.SettingsSchemaVersions.GetSchemaVersion(typeof(ServerSettings))) {
 				ApplyConfigsLogHost.applyConfigsLog.VeK570Na9GU("Application of server settings:" +
 					"Missing the versions of the scheme, an attempt to apply a configuration with an outdated scheme. You need to check the version of the configurator.");
-				return new ServerRequestErrorException(ErrorMessages.CrqyW7WO0bBrPHR0EVTo.crKWvlncUl2());
+				return new ServerRequestErrorException(ErrorMessages.ServerSettingsErrors.crKWvlncUl2());
 			}
 
 			if(currentSettings != null) {
@@ -168,7 +168,7 @@ namespace RequestProcessors {
 					NetworkDriveSettings cs = driveIdToRemovecs;
 					int archiveCount = currentSettings.archiveDrivesList.Count(d => d.DriveName == cs.DriveLetter);
 					if(archiveCount > 0)
-						return new ServerRequestNetworkDiskUsedException(ErrorMessages.CrqyW7WO0bBrPHR0EVTo.TCnWvd80JxZ());
+						return new ServerRequestNetworkDiskUsedException(ErrorMessages.ServerSettingsErrors.TCnWvd80JxZ());
 				}
 			}
 

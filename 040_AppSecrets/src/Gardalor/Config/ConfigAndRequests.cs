@@ -155,7 +155,7 @@ namespace Gardalor.ClientServer
 namespace LocalizedTexts
 {
 	/// <summary>The texts of the info channel's answers (008 language file).</summary>
-	internal static class CrqyW7WO0bBrPHR0EVTo
+	internal static class InfoChannelTexts
 	{
 		/// <summary>No info channel of the id runs on the server.</summary>
 		public static string InfoChannelNotFound() => Localization.LocalizationStore.GetInstance().GetString("Server.InfoChannel.NotFound");
