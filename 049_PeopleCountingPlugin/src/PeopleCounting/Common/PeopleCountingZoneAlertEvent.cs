@@ -1,5 +1,5 @@
 using System;
-using Jt75gKJMjlaDmZf2Rrr2 = Gardalor.Common.TextCollection;
+using TextCollection = Gardalor.Common.TextCollection;
 using System.Runtime.InteropServices;
 using Gardalor.RealTimeFrameProviding;
 using PluginContracts;
@@ -34,9 +34,9 @@ namespace PeopleCounting.Common
         /// The localized format string is given ZoneName as {0}. A null ZoneName formats as empty
         /// text.
         /// </summary>
-        public override Jt75gKJMjlaDmZf2Rrr2 GetDescription(IToStringConverter converter)
+        public override TextCollection GetDescription(IToStringConverter converter)
         {
-            return new Jt75gKJMjlaDmZf2Rrr2(string.Format(ResourceLookup.Plugins.ZoneAlertTexts.ZoneAlertDescription(), ZoneName));
+            return new TextCollection(string.Format(ResourceLookup.Plugins.ZoneAlertTexts.ZoneAlertDescription(), ZoneName));
         }
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using Jt75gKJMjlaDmZf2Rrr2 = Gardalor.Common.TextCollection;
+using TextCollection = Gardalor.Common.TextCollection;
 using System.Runtime.InteropServices;
 using Gardalor.RealTimeFrameProviding;
 using PluginContracts;
@@ -34,9 +34,9 @@ namespace PeopleCounting.Common
         /// This works like the alert event's description but uses a different localized format
         /// string for the passed case.
         /// </summary>
-        public override Jt75gKJMjlaDmZf2Rrr2 GetDescription(IToStringConverter converter)
+        public override TextCollection GetDescription(IToStringConverter converter)
         {
-            return new Jt75gKJMjlaDmZf2Rrr2(string.Format(ResourceLookup.Plugins.ZoneAlertTexts.ZoneAlertPassedDescription(), ZoneName));
+            return new TextCollection(string.Format(ResourceLookup.Plugins.ZoneAlertTexts.ZoneAlertPassedDescription(), ZoneName));
         }
     }
 }
