@@ -17,7 +17,7 @@ namespace MacroscopActivityMonitoring
     public class ActivityMonitoringPlugin : IPluginDescriptor
     {
         public Guid Id => new Guid("FD09EA4E-1C62-4DE4-A731-C4A88F1830EA");
-        public string Name => LocalizedTexts.Plugins.ActivityMonitoringTexts.YlCvHzihHvj();
+        public string Name => LocalizedTexts.Plugins.ActivityMonitoringTexts.PluginName();
         public string Manufacturer => "Macroscop SDK";
         
         public void Initialize(IPluginRegistrar panelsService)

@@ -124,6 +124,6 @@ namespace LocalizedTexts.Plugins
 {
     internal static class ActivityMonitoringTexts
     {
-        public static string YlCvHzihHvj() => LocalizationStore.Instance().GetString("Plugins.ActivityMonitoring.PluginName");
+        public static string PluginName() => LocalizationStore.Instance().GetString("Plugins.ActivityMonitoring.PluginName");
     }
 }
