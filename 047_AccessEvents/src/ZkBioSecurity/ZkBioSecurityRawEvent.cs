@@ -115,7 +115,7 @@ public class ZkBioSecurityRawEvent : RawEvent
         string value;
         if (Enum.IsDefined(typeof(ZkBioSecurityEventType), EventNumber))
         {
-            value = LocalizedTexts.EnumTexts.GetText((Enum)(ZkBioSecurityEventType)EventNumber);
+            value = LocalizedTexts.EnumTexts.GetText((ZkBioSecurityEventType)EventNumber);
         }
         else
         {
