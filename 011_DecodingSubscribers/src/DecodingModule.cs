@@ -19,9 +19,9 @@ namespace DecodingSubscribers
         {
             // DecoderSubscriber takes an ICodecWrapperDecoderFabric, and this registration is what
             // the container resolves for it.
-            registry.x065Mp1dD55<ICodecWrapperDecoderFabric, H264DecoderFactory>();
-            registry.x065Mp1dD55<IDecodingSubscriber, DecoderSubscriber>();
-            registry.x065Mp1dD55<IStartupHook, AppStartupHook>();
+            registry.AddSingleton<ICodecWrapperDecoderFabric, H264DecoderFactory>();
+            registry.AddSingleton<IDecodingSubscriber, DecoderSubscriber>();
+            registry.AddSingleton<IStartupHook, AppStartupHook>();
         }
 
         private class H264DecoderFactory : ICodecWrapperDecoderFabric, IComponent

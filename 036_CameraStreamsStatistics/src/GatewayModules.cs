@@ -19,8 +19,8 @@ namespace CameraStreamsStatistics
     {
         public override void RegisterServices(ModuleServiceRegistry registrator, ModuleRegistrationContext configurationProvider)
         {
-            registrator.x065Mp1dD55<IChannelsConfigReader, GatewayChannelsConfigReader>();
-            registrator.x065Mp1dD55<IAuthorizator, ConfigAuthorizator>();
+            registrator.AddSingleton<IChannelsConfigReader, GatewayChannelsConfigReader>();
+            registrator.AddSingleton<IAuthorizator, ConfigAuthorizator>();
         }
     }
 
@@ -29,8 +29,8 @@ namespace CameraStreamsStatistics
     {
         public override void RegisterServices(ModuleServiceRegistry registrator, ModuleRegistrationContext configurationProvider)
         {
-            registrator.x065Mp1dD55<IServerForChannelResolver, ConfigServerForChannelResolver>();
-            registrator.x065Mp1dD55<RequestSender, RequestSender>();
+            registrator.AddSingleton<IServerForChannelResolver, ConfigServerForChannelResolver>();
+            registrator.AddSingleton<RequestSender, RequestSender>();
         }
     }
 
@@ -39,14 +39,14 @@ namespace CameraStreamsStatistics
     {
         public override void RegisterServices(ModuleServiceRegistry registrator, ModuleRegistrationContext configurationProvider)
         {
-            registrator.x065Mp1dD55<IRequestProcessorLocator, RequestProcessorLocator>();
-            registrator.x065Mp1dD55<SdkServerController, SdkServerController>();
-            registrator.x065Mp1dD55<SdkConnectionController, SdkConnectionController>();
-            registrator.x065Mp1dD55<ConfigUpdateController, ConfigUpdateController>();
-            registrator.x065Mp1dD55<Imaging.CameraSource, Imaging.CameraSource>();
-            registrator.x065Mp1dD55<Imaging.IArchiveProvider, Imaging.ServerArchive>();
-            registrator.x065Mp1dD55<Imaging.IEventArchive, Imaging.ServerEventArchive>();
-            registrator.x065Mp1dD55<Frames2.FrameSourceFactory, Frames2.FrameSourceFactory>();
+            registrator.AddSingleton<IRequestProcessorLocator, RequestProcessorLocator>();
+            registrator.AddSingleton<SdkServerController, SdkServerController>();
+            registrator.AddSingleton<SdkConnectionController, SdkConnectionController>();
+            registrator.AddSingleton<ConfigUpdateController, ConfigUpdateController>();
+            registrator.AddSingleton<Imaging.CameraSource, Imaging.CameraSource>();
+            registrator.AddSingleton<Imaging.IArchiveProvider, Imaging.ServerArchive>();
+            registrator.AddSingleton<Imaging.IEventArchive, Imaging.ServerEventArchive>();
+            registrator.AddSingleton<Frames2.FrameSourceFactory, Frames2.FrameSourceFactory>();
         }
     }
 

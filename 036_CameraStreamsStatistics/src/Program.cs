@@ -33,16 +33,16 @@ namespace CameraStreamsStatistics
         /// </summary>
         public override void RegisterSubModules(SubModuleRegistry registrator, ModuleRegistrationContext configurationProvider)
         {
-            registrator.XgS5MVwNXHo<MobileServerConfigurationModule>();
-            registrator.XgS5MVwNXHo<MacroscopSubModule>();
-            registrator.XgS5MVwNXHo<ServerMainModule>();
-            registrator.XgS5MVwNXHo<LocalStreamServer>();
-            registrator.XgS5MVwNXHo<App.Licensing.LicensingModule>();
-            registrator.XgS5MVwNXHo<CommonConfigModule<CommonConfigReader>>();
-            registrator.XgS5MVwNXHo<GatewayConfigService>();
-            registrator.XgS5MVwNXHo<RequestProcessorRegistrationModule>();
-            registrator.XgS5MVwNXHo<UserInterfaceModule>();
-            registrator.XgS5MVwNXHo<ConfigBackupKeeper>();
+            registrator.AddModule<MobileServerConfigurationModule>();
+            registrator.AddModule<MacroscopSubModule>();
+            registrator.AddModule<ServerMainModule>();
+            registrator.AddModule<LocalStreamServer>();
+            registrator.AddModule<App.Licensing.LicensingModule>();
+            registrator.AddModule<CommonConfigModule<CommonConfigReader>>();
+            registrator.AddModule<GatewayConfigService>();
+            registrator.AddModule<RequestProcessorRegistrationModule>();
+            registrator.AddModule<UserInterfaceModule>();
+            registrator.AddModule<ConfigBackupKeeper>();
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace CameraStreamsStatistics
         /// </summary>
         public override void RegisterServices(ModuleServiceRegistry registrator, ModuleRegistrationContext configurationProvider)
         {
-            registrator.x065Mp1dD55<RequestContext, RequestAuthorizer>();
+            registrator.AddSingleton<RequestContext, RequestAuthorizer>();
             
             // One SingleServerConfigReader instance is built here and handed out to every consumer
             // of ISingleServerConfigReader.
@@ -59,16 +59,16 @@ namespace CameraStreamsStatistics
             
             // RtChannelsProvider is registered under both its interface and its concrete type, so
             // either can be requested.
-            registrator.x065Mp1dD55<IRtChannelsProvider, RtChannelsProvider>();
-            registrator.x065Mp1dD55<RtChannelsProvider, RtChannelsProvider>();
+            registrator.AddSingleton<IRtChannelsProvider, RtChannelsProvider>();
+            registrator.AddSingleton<RtChannelsProvider, RtChannelsProvider>();
             
-            registrator.x065Mp1dD55<IServerTimeProvider, ServerTimeProvider>();
-            registrator.x065Mp1dD55<IUserInterfaceInformationProvider, UserInterfaceInformationProvider>();
-            registrator.x065Mp1dD55<IServerEventsManager, ServerEventsManager>();
-            registrator.x065Mp1dD55<IRequestProcessorsRegistry, RequestProcessorsRegistry>();
-            registrator.x065Mp1dD55<ICommandsProcessorsRegistry, CommandsProcessorsRegistry>();
-            registrator.x065Mp1dD55<CameraStreamsSource, CameraStreamsSettingsProvider>(); 
-            registrator.x065Mp1dD55<ServerUrlMonitor, CameraOnlineController>(); 
+            registrator.AddSingleton<IServerTimeProvider, ServerTimeProvider>();
+            registrator.AddSingleton<IUserInterfaceInformationProvider, UserInterfaceInformationProvider>();
+            registrator.AddSingleton<IServerEventsManager, ServerEventsManager>();
+            registrator.AddSingleton<IRequestProcessorsRegistry, RequestProcessorsRegistry>();
+            registrator.AddSingleton<ICommandsProcessorsRegistry, CommandsProcessorsRegistry>();
+            registrator.AddSingleton<CameraStreamsSource, CameraStreamsSettingsProvider>(); 
+            registrator.AddSingleton<ServerUrlMonitor, CameraOnlineController>(); 
         }
 
         public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, ModuleRegistrationContext configurationProvider)

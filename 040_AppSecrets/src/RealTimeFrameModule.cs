@@ -14,13 +14,13 @@ namespace App.Secrets
 		{
 			// RealTimeChannelController is registered for both the provider and the controller
 			// interfaces.
-			container.x065Mp1dD55<IRtChannelsProvider, RealTimeChannelController>();
-			container.x065Mp1dD55<IRtChannelsController, RealTimeChannelController>();
-			container.x065Mp1dD55<HostHelpers.qZn0DcSiewa0anCsUN7, ServerController>();
+			container.AddSingleton<IRtChannelsProvider, RealTimeChannelController>();
+			container.AddSingleton<IRtChannelsController, RealTimeChannelController>();
+			container.AddSingleton<HostHelpers.qZn0DcSiewa0anCsUN7, ServerController>();
 			// ChannelAnalyzerController serves both the analysers controller and the analyser
 			// registry.
-			container.x065Mp1dD55<HostHelpers.ChannelAnalysersController, ChannelAnalyzerController>();
-			container.x065Mp1dD55<HostHelpers.IAnalyzerRegistry, ChannelAnalyzerController>();
+			container.AddSingleton<HostHelpers.ChannelAnalysersController, ChannelAnalyzerController>();
+			container.AddSingleton<HostHelpers.IAnalyzerRegistry, ChannelAnalyzerController>();
 			container.x065Mp1dD55<ktgixxJi60BKeNuMwdgC.ILicenseProvider, LicenseParamsProvider>();
 		}
 

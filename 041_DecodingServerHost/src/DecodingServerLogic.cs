@@ -67,21 +67,21 @@ namespace DecodingServerHost
     {
         public override void RegisterSubModules(SubModuleRegistry registry, ModuleRegistrationContext context)
         {
-            registry.XgS5MVwNXHo<FrameDecoding.DecodingModule2>();
+            registry.AddModule<FrameDecoding.DecodingModule2>();
             // The worker resolves the decoding server factory (DecodingModule2), which needs the
             // decoder factory (DecodingModule2's sub-module) and a channel config (this one).
-            registry.XgS5MVwNXHo<DecodingServerConfigModule>();
-            registry.XgS5MVwNXHo<DecodingSubscribers.DecodingModule>();
-            registry.XgS5MVwNXHo<CommonConfigModule<CommonConfigHolder>>();
+            registry.AddModule<DecodingServerConfigModule>();
+            registry.AddModule<DecodingSubscribers.DecodingModule>();
+            registry.AddModule<CommonConfigModule<CommonConfigHolder>>();
 
-            // Held out: a placeholder name, in no part, and nothing the worker resolves needs it (README): registry.XgS5MVwNXHo<IModuleFour>();
+            // Held out: a placeholder name, in no part, and nothing the worker resolves needs it (README): registry.AddModule<IModuleFour>();
         }
 
         public override void RegisterServices(ModuleServiceRegistry registry, ModuleRegistrationContext context)
         {
             // Held out: in no part, and nothing resolves them (README): registry.AddInstance<IServiceContract>(new DefaultServiceContract());
 
-            // registry.x065Mp1dD55<IConfigurationService, ConfigurationService>();
+            // registry.AddSingleton<IConfigurationService, ConfigurationService>();
         }
     }
 

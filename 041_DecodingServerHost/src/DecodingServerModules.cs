@@ -14,7 +14,7 @@ namespace DecodingServerHost
     {
         public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
         {
-            services.x065Mp1dD55<IChannelsConfigReader, NoChannelsConfigReader>();
+            services.AddSingleton<IChannelsConfigReader, NoChannelsConfigReader>();
         }
     }
 

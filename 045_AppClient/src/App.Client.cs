@@ -65,7 +65,7 @@ namespace App.Client
         public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
         {
             // ServerModule is the only submodule; all server modules are registered from it.
-            modules. XgS5MVwNXHo<ServerModule>();
+            modules. AddModule<ServerModule>();
         }
 
         public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
@@ -79,74 +79,74 @@ namespace App.Client
     {
         public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
         {
-            modules. XgS5MVwNXHo<uG1WVC26tHWLmX2cSCg>();
-            modules. XgS5MVwNXHo<iLbEgb2jcXJMaFn92eK>();
-            modules. XgS5MVwNXHo<NhprtY2cdnHbllxvtmC>();
-            modules. XgS5MVwNXHo<pT7juP24v0bwEIl7ll7>();
-            modules. XgS5MVwNXHo<dpRF1D2bdaexTwXGRro>();
-            modules. XgS5MVwNXHo<z9ikhc2g5gZfU42AFLw>();
-            modules. XgS5MVwNXHo<FaNtcV2Ic0v07ZeiYow>();
-            modules. XgS5MVwNXHo<F18aJbdKIYGkm6u0auxU>();
-            modules. XgS5MVwNXHo<oAkm3FPZJFOXFVf5ytbQ.GEcvYUP5HFkgpLsCOEZC>();
-            modules. XgS5MVwNXHo<Gardalor.ConfigStorageModule>();
-            modules. XgS5MVwNXHo<KrqlRL2rW5LyjLQNuwK>();
-            modules. XgS5MVwNXHo<Gardalor.Config.CommonConfigModule<CommonConfigController>>();
-            modules. XgS5MVwNXHo<Vhs8PW2LAaqjUB1hE4E>();
-            modules. XgS5MVwNXHo<BFHKdT2Cfv4fKJmYRpl>();
-            modules. XgS5MVwNXHo<i84qjD2y0q1A1ArdYbf>();
-            modules. XgS5MVwNXHo<zXHb8c1435ghDE49YK7>();
-            modules. XgS5MVwNXHo<UwX52s2t3ychfoKWABf>();
-            modules. XgS5MVwNXHo<H6bhrN1n68oUeGYEEJv>();
-            modules. XgS5MVwNXHo<jdV0JwdKXF8L7qAGX61G>();
+            modules. AddModule<uG1WVC26tHWLmX2cSCg>();
+            modules. AddModule<iLbEgb2jcXJMaFn92eK>();
+            modules. AddModule<NhprtY2cdnHbllxvtmC>();
+            modules. AddModule<pT7juP24v0bwEIl7ll7>();
+            modules. AddModule<dpRF1D2bdaexTwXGRro>();
+            modules. AddModule<z9ikhc2g5gZfU42AFLw>();
+            modules. AddModule<FaNtcV2Ic0v07ZeiYow>();
+            modules. AddModule<F18aJbdKIYGkm6u0auxU>();
+            modules. AddModule<oAkm3FPZJFOXFVf5ytbQ.GEcvYUP5HFkgpLsCOEZC>();
+            modules. AddModule<Gardalor.ConfigStorageModule>();
+            modules. AddModule<KrqlRL2rW5LyjLQNuwK>();
+            modules. AddModule<Gardalor.Config.CommonConfigModule<CommonConfigController>>();
+            modules. AddModule<Vhs8PW2LAaqjUB1hE4E>();
+            modules. AddModule<BFHKdT2Cfv4fKJmYRpl>();
+            modules. AddModule<i84qjD2y0q1A1ArdYbf>();
+            modules. AddModule<zXHb8c1435ghDE49YK7>();
+            modules. AddModule<UwX52s2t3ychfoKWABf>();
+            modules. AddModule<H6bhrN1n68oUeGYEEJv>();
+            modules. AddModule<jdV0JwdKXF8L7qAGX61G>();
             // The server parts' own modules: licensing (067), cloud peer connections (023), the
             // network front end (015), the config storage's HTTP/REST layer (010), the Linux
             // platform layer (022) and the plug-ins (045).
-            modules. XgS5MVwNXHo<App.Licensing.LicensingModule>();
+            modules. AddModule<App.Licensing.LicensingModule>();
             // The real-time core (040): the channels controller, the channel analysers, the info channel.
-            modules. XgS5MVwNXHo<App.Secrets.RealTimeFrameModule>();
-            modules. XgS5MVwNXHo<LinuxPlatformModule>();
-            modules. XgS5MVwNXHo<PeerConnectionManagement.ServiceRegistrationModule>();
-            modules. XgS5MVwNXHo<Gardalor.NetworkServer.WebApiServerModule>();
+            modules. AddModule<App.Secrets.RealTimeFrameModule>();
+            modules. AddModule<LinuxPlatformModule>();
+            modules. AddModule<PeerConnectionManagement.ServiceRegistrationModule>();
+            modules. AddModule<Gardalor.NetworkServer.WebApiServerModule>();
             // The plug-ins' REST handlers: /api paths none of the server's own routes takes (ahead of 010's /api processor).
-            modules. XgS5MVwNXHo<App.Client.PluginLoading.PluginRestModule>();
-            modules. XgS5MVwNXHo<a010::AnalystConfiguration.MobilePushModule>();
-            modules. XgS5MVwNXHo<App.Client.PluginLoading.PluginsModule>();
+            modules. AddModule<App.Client.PluginLoading.PluginRestModule>();
+            modules. AddModule<a010::AnalystConfiguration.MobilePushModule>();
+            modules. AddModule<App.Client.PluginLoading.PluginsModule>();
             // The request layer (055): its services and every request processor of its assembly.
-            modules. XgS5MVwNXHo<RequestProcessors.AppServicesModule>();
+            modules. AddModule<RequestProcessors.AppServicesModule>();
             // The services the server core resolves that no other part registers (045 ServerCore).
-            modules. XgS5MVwNXHo<ServerCoreModule>();
+            modules. AddModule<ServerCoreModule>();
             // The messenger bot (001), after the server core: its bot service replaces the core's config follower.
-            modules. XgS5MVwNXHo<SmartAssistantHandlers.MessengerBotModule>();
+            modules. AddModule<SmartAssistantHandlers.MessengerBotModule>();
             // The interactive search (004): its analysis services and search request processors.
-            modules. XgS5MVwNXHo<CrossCameraGrouping.InteractiveSearchModuleRegistration>();
+            modules. AddModule<CrossCameraGrouping.InteractiveSearchModuleRegistration>();
         }
 
         public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
         {
-            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<wL0fhdVSD29m1demo7U, n7eRbJVUSkhwe8Ln70a>();
-            services. x065Mp1dD55<IEnableable, ServerFlagHolder>();
-            services. x065Mp1dD55<ComponentBase, ServerUpdater>();
-            services. x065Mp1dD55<IUpdateCommands, ServerUpdater>();
-            services. x065Mp1dD55<ServerCore.ServerUpdateController, ServerUpdater>();   // 055's update requests
-            services. x065Mp1dD55<ServerCore.ServerUpdateInfoReader, ServerUpdater>();
-            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<irJeC1svt060FjfQqZ7, eEx0XdtZsrklec1pK4T>();
-            services. x065Mp1dD55<ManagedServiceBase, ServerStateManager>();
-            services. x065Mp1dD55<Gardalor.Config.IServerReserving, ChannelReservationManager>();
-            services. x065Mp1dD55<Gardalor.Config.ICommonConfigController, CommonConfigController>();
-            services. x065Mp1dD55<IWatchdogDevice, WatchdogService>();
-            services. x065Mp1dD55<RequestProcessors.IResourceSession, WatchdogResourceSession>();   // 055's watchdog stop/start (server install)
-            services. x065Mp1dD55<ExternalServices, ServerFacade>();
-            services. x065Mp1dD55<ServerEventBase, CoreEventRelay>();
-            services. x065Mp1dD55<WrappedCommandHandler, ServerApplication>();
-            services. x065Mp1dD55<IServerCore, ServerApplication>();
-            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<Abstractions.dw2uVmJhz1tJTsC1TIp0, fAWn8G31s1NQkF6Hl7SN>();
-            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<fqY52R67pmfHq4EgHU6, ruNDyK6sL3K5yBUBpQI>();
-            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<Abstractions.Q4JVbPJ7lJMTYvCGbYXW, fqZuZk3NAx0A5ctEmoSZ>();
-            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<fo8sLR3Bx31bFaSDDLqQ, iXGG0M3BkEK6kXK0pLSt>();
-            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<K3yssn3yNgOsOiekx0Ae, IIF91k31dVORPdDAhf1Q>();
-            // Held out: in no part, and nothing resolves it (README): services. x065Mp1dD55<AvRqg8hVGCNXjJbbnyG, nFt6tLhhtWhk9gAZhHM>();
-            services. x065Mp1dD55<ISystemInfoProvider, SystemInfoProvider>();
-            services. x065Mp1dD55<IChannelsManager, ChannelsManager>();
+            // Held out: in no part, and nothing resolves it (README): services. AddSingleton<wL0fhdVSD29m1demo7U, n7eRbJVUSkhwe8Ln70a>();
+            services. AddSingleton<IEnableable, ServerFlagHolder>();
+            services. AddSingleton<ComponentBase, ServerUpdater>();
+            services. AddSingleton<IUpdateCommands, ServerUpdater>();
+            services. AddSingleton<ServerCore.ServerUpdateController, ServerUpdater>();   // 055's update requests
+            services. AddSingleton<ServerCore.ServerUpdateInfoReader, ServerUpdater>();
+            // Held out: in no part, and nothing resolves it (README): services. AddSingleton<irJeC1svt060FjfQqZ7, eEx0XdtZsrklec1pK4T>();
+            services. AddSingleton<ManagedServiceBase, ServerStateManager>();
+            services. AddSingleton<Gardalor.Config.IServerReserving, ChannelReservationManager>();
+            services. AddSingleton<Gardalor.Config.ICommonConfigController, CommonConfigController>();
+            services. AddSingleton<IWatchdogDevice, WatchdogService>();
+            services. AddSingleton<RequestProcessors.IResourceSession, WatchdogResourceSession>();   // 055's watchdog stop/start (server install)
+            services. AddSingleton<ExternalServices, ServerFacade>();
+            services. AddSingleton<ServerEventBase, CoreEventRelay>();
+            services. AddSingleton<WrappedCommandHandler, ServerApplication>();
+            services. AddSingleton<IServerCore, ServerApplication>();
+            // Held out: in no part, and nothing resolves it (README): services. AddSingleton<Abstractions.dw2uVmJhz1tJTsC1TIp0, fAWn8G31s1NQkF6Hl7SN>();
+            // Held out: in no part, and nothing resolves it (README): services. AddSingleton<fqY52R67pmfHq4EgHU6, ruNDyK6sL3K5yBUBpQI>();
+            // Held out: in no part, and nothing resolves it (README): services. AddSingleton<Abstractions.Q4JVbPJ7lJMTYvCGbYXW, fqZuZk3NAx0A5ctEmoSZ>();
+            // Held out: in no part, and nothing resolves it (README): services. AddSingleton<fo8sLR3Bx31bFaSDDLqQ, iXGG0M3BkEK6kXK0pLSt>();
+            // Held out: in no part, and nothing resolves it (README): services. AddSingleton<K3yssn3yNgOsOiekx0Ae, IIF91k31dVORPdDAhf1Q>();
+            // Held out: in no part, and nothing resolves it (README): services. AddSingleton<AvRqg8hVGCNXjJbbnyG, nFt6tLhhtWhk9gAZhHM>();
+            services. AddSingleton<ISystemInfoProvider, SystemInfoProvider>();
+            services. AddSingleton<IChannelsManager, ChannelsManager>();
             // The archive the interactive search (004) reads its channels' footage ranges from.
             CrossCameraGrouping.ArchiveHelper.CurrentArchiveHelper = new App.Client.PluginLoading.InteractiveSearchArchive();
         }

@@ -13,22 +13,22 @@ namespace App.Client
     {
         public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
         {
-            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.ITimerFactory, ActiveDirectoryAuth.TimerFactory>();
-            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IPortOpener, IptablesPortOpener>();
-            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IPowerController, PowerController>();
-            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.ISystemClock, SystemClockSetter>();
-            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.ICpuInfo, CpuInfoProvider>();
-            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IPlatformProvider, PlatformProvider>();
-            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.PerformanceProviderFactoryBase, PerformanceProviderFactory>();
-            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IDiskInventory, DiskManager>();
-            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IDriveLocator, DriveLocator>();
-            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.INginxConfigManager, NginxService>();
-            services.x065Mp1dD55<PluginContracts.IDbPasswordProvider, FirebirdPasswordProvider>();
-            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IDispatcherHostFactory, DispatcherHostFactory>();
-            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IPlatformInformationProvider, PlatformInformationProvider>();
-            services.x065Mp1dD55<m7PtxAxH3O98Jrwsbct.IVersionProvider, ProductVersionProvider>();
+            services.AddSingleton<m7PtxAxH3O98Jrwsbct.ITimerFactory, ActiveDirectoryAuth.TimerFactory>();
+            services.AddSingleton<m7PtxAxH3O98Jrwsbct.IPortOpener, IptablesPortOpener>();
+            services.AddSingleton<m7PtxAxH3O98Jrwsbct.IPowerController, PowerController>();
+            services.AddSingleton<m7PtxAxH3O98Jrwsbct.ISystemClock, SystemClockSetter>();
+            services.AddSingleton<m7PtxAxH3O98Jrwsbct.ICpuInfo, CpuInfoProvider>();
+            services.AddSingleton<m7PtxAxH3O98Jrwsbct.IPlatformProvider, PlatformProvider>();
+            services.AddSingleton<m7PtxAxH3O98Jrwsbct.PerformanceProviderFactoryBase, PerformanceProviderFactory>();
+            services.AddSingleton<m7PtxAxH3O98Jrwsbct.IDiskInventory, DiskManager>();
+            services.AddSingleton<m7PtxAxH3O98Jrwsbct.IDriveLocator, DriveLocator>();
+            services.AddSingleton<m7PtxAxH3O98Jrwsbct.INginxConfigManager, NginxService>();
+            services.AddSingleton<PluginContracts.IDbPasswordProvider, FirebirdPasswordProvider>();
+            services.AddSingleton<m7PtxAxH3O98Jrwsbct.IDispatcherHostFactory, DispatcherHostFactory>();
+            services.AddSingleton<m7PtxAxH3O98Jrwsbct.IPlatformInformationProvider, PlatformInformationProvider>();
+            services.AddSingleton<m7PtxAxH3O98Jrwsbct.IVersionProvider, ProductVersionProvider>();
             // The server's platform services (firewall, power, timers) handed on to the contracts above.
-            services.x065Mp1dD55<UpdateConfig, LinuxUpdateConfig>();
+            services.AddSingleton<UpdateConfig, LinuxUpdateConfig>();
         }
     }
 }

@@ -55,18 +55,18 @@ namespace Tests.AnalystConfiguration
         public class Module : HostModule
         {
             public static CommonConfig Config;
-            public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context) => modules.XgS5MVwNXHo<LicensingModule>();
+            public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context) => modules.AddModule<LicensingModule>();
             public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
                 services.AddInstance<ICommonConfigController>(new ServerConfig());
-                services.x065Mp1dD55<ICommonConfigReader, ServerConfig>();
-                services.x065Mp1dD55<ISingleServerConfigReader, ServerConfig>();
-                services.x065Mp1dD55<IChannelsConfigReader, App.Client.ChannelsConfigReader>();
-                services.x065Mp1dD55<ServerConfigProvider, Publisher>();
-                services.x065Mp1dD55<ManagedServiceBase, ServerStateManager>();
-                services.x065Mp1dD55<IServerReserving, ChannelReservationManager>();
+                services.AddSingleton<ICommonConfigReader, ServerConfig>();
+                services.AddSingleton<ISingleServerConfigReader, ServerConfig>();
+                services.AddSingleton<IChannelsConfigReader, App.Client.ChannelsConfigReader>();
+                services.AddSingleton<ServerConfigProvider, Publisher>();
+                services.AddSingleton<ManagedServiceBase, ServerStateManager>();
+                services.AddSingleton<IServerReserving, ChannelReservationManager>();
                 services.AddInstance<IRtChannelsController>(new LiveChannels());
-                services.x065Mp1dD55<IChannelsManager, ChannelsManager>();
+                services.AddSingleton<IChannelsManager, ChannelsManager>();
             }
         }
 

@@ -34,13 +34,13 @@ namespace Tests.DecodingSubscribers
             public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
             {
                 // the decoding server program's modules (041), which load 011's module among them
-                modules.XgS5MVwNXHo<global::DecodingServerHost.DecodingServerModule>();
+                modules.AddModule<global::DecodingServerHost.DecodingServerModule>();
             }
 
             public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
                 services.AddInstance<IDecodingContext>(Context);
-                services.x065Mp1dD55<IDecodingSettings, Settings>();
+                services.AddSingleton<IDecodingSettings, Settings>();
             }
         }
 

@@ -18,8 +18,8 @@ namespace Tests.HostFramework
         {
             public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
-                services.x065Mp1dD55<IClock, Clock>();
-                services.x065Mp1dD55<IStore, Clock>();
+                services.AddSingleton<IClock, Clock>();
+                services.AddSingleton<IStore, Clock>();
             }
         }
 
@@ -27,8 +27,8 @@ namespace Tests.HostFramework
         {
             public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
             {
-                modules.XgS5MVwNXHo<SubModule>();
-                modules.XgS5MVwNXHo<SubModule>();
+                modules.AddModule<SubModule>();
+                modules.AddModule<SubModule>();
             }
 
             public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)

@@ -47,20 +47,20 @@ namespace Tests.RealTimeCore
         {
             public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
             {
-                modules.XgS5MVwNXHo<LicensingModule>();
-                modules.XgS5MVwNXHo<RealTimeFrameModule>();
+                modules.AddModule<LicensingModule>();
+                modules.AddModule<RealTimeFrameModule>();
             }
 
             public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
-                services.x065Mp1dD55<ICommonConfigController, Config>();
-                services.x065Mp1dD55<ICommonConfigReader, Config>();
-                services.x065Mp1dD55<IChannelsConfigReader, ChannelsConfigReader>();
-                services.x065Mp1dD55<IMultiServerConfigReader, MultiServerConfigReader>();
-                services.x065Mp1dD55<IServerReserving, Reserving>();
-                services.x065Mp1dD55<ServerConfigProvider, Tests.VideoServer.ChannelsManagerTests.Publisher>();
-                services.x065Mp1dD55<ManagedServiceBase, App.Client.ServerStateManager>();
-                services.x065Mp1dD55<IArchiveEventsReaderFactory, App.Client.ArchiveEventsReaderFactory>();
+                services.AddSingleton<ICommonConfigController, Config>();
+                services.AddSingleton<ICommonConfigReader, Config>();
+                services.AddSingleton<IChannelsConfigReader, ChannelsConfigReader>();
+                services.AddSingleton<IMultiServerConfigReader, MultiServerConfigReader>();
+                services.AddSingleton<IServerReserving, Reserving>();
+                services.AddSingleton<ServerConfigProvider, Tests.VideoServer.ChannelsManagerTests.Publisher>();
+                services.AddSingleton<ManagedServiceBase, App.Client.ServerStateManager>();
+                services.AddSingleton<IArchiveEventsReaderFactory, App.Client.ArchiveEventsReaderFactory>();
                 services.AddInstance(Analysis);
             }
         }

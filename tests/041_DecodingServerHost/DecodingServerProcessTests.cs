@@ -27,12 +27,12 @@ namespace Tests.DecodingServerHost
         {
             public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
             {
-                modules.XgS5MVwNXHo<DecodingModule2>();
+                modules.AddModule<DecodingModule2>();
             }
 
             public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
-                services.x065Mp1dD55<Gardalor.Config.IChannelsConfigReader, FrameObjectsTests.NoChannels>();
+                services.AddSingleton<Gardalor.Config.IChannelsConfigReader, FrameObjectsTests.NoChannels>();
             }
         }
 

@@ -45,17 +45,17 @@ namespace Tests.VideoServer
         {
             public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
             {
-                modules.XgS5MVwNXHo<LicensingModule>();
+                modules.AddModule<LicensingModule>();
             }
 
             public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
-                services.x065Mp1dD55<IChannelsConfigReader, Channels>();
-                services.x065Mp1dD55<ServerConfigProvider, Publisher>();
-                services.x065Mp1dD55<ManagedServiceBase, ServerStateManager>();
-                services.x065Mp1dD55<ICommonConfigController, Config>();
-                services.x065Mp1dD55<Gardalor.ConfigProviding.ISingleServerConfigReader, Config>();
-                services.x065Mp1dD55<IChannelsManager, ChannelsManager>();
+                services.AddSingleton<IChannelsConfigReader, Channels>();
+                services.AddSingleton<ServerConfigProvider, Publisher>();
+                services.AddSingleton<ManagedServiceBase, ServerStateManager>();
+                services.AddSingleton<ICommonConfigController, Config>();
+                services.AddSingleton<Gardalor.ConfigProviding.ISingleServerConfigReader, Config>();
+                services.AddSingleton<IChannelsManager, ChannelsManager>();
             }
         }
 

@@ -43,7 +43,7 @@ namespace Tests.VideoServer
         class TestRoot : HostModule
         {
             public static Platform Platform;
-            public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context) => modules.XgS5MVwNXHo<RootModule>();
+            public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context) => modules.AddModule<RootModule>();
             public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context) => services.AddInstance<UpdateConfig>(Platform);
         }
 

@@ -54,14 +54,14 @@ namespace Tests.ClientServiceLayer
 
             public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
             {
-                services.x065Mp1dD55<ICommonConfigReader, CommonConfigManager>();
-                services.x065Mp1dD55<ICommonConfigController, CommonConfigManager>();
-                services.x065Mp1dD55<ICloudConfigClient, ConfigClientTests.TimedOutHolder>();
-                services.x065Mp1dD55<IChannelsConfigReader, ChannelsConfigReader>();
-                services.x065Mp1dD55<IMultiServerConfigReader, MultiServerConfigReader>();
-                services.x065Mp1dD55<IGeneralConfigParamsReader, GeneralConfigParamsReader>();
-                services.x065Mp1dD55<IConnectionPool, ArchiveSearchTests.NoPlayback>();
-                services.x065Mp1dD55<IClock, NotSynchronized>();
+                services.AddSingleton<ICommonConfigReader, CommonConfigManager>();
+                services.AddSingleton<ICommonConfigController, CommonConfigManager>();
+                services.AddSingleton<ICloudConfigClient, ConfigClientTests.TimedOutHolder>();
+                services.AddSingleton<IChannelsConfigReader, ChannelsConfigReader>();
+                services.AddSingleton<IMultiServerConfigReader, MultiServerConfigReader>();
+                services.AddSingleton<IGeneralConfigParamsReader, GeneralConfigParamsReader>();
+                services.AddSingleton<IConnectionPool, ArchiveSearchTests.NoPlayback>();
+                services.AddSingleton<IClock, NotSynchronized>();
             }
         }
 

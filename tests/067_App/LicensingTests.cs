@@ -30,7 +30,7 @@ namespace Tests.Licensing
         {
             public override void RegisterSubModules(SubModuleRegistry modules, ModuleRegistrationContext context)
             {
-                modules.XgS5MVwNXHo<LicensingModule>();
+                modules.AddModule<LicensingModule>();
             }
 
             public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)

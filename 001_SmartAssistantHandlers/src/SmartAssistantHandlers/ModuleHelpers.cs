@@ -18,7 +18,7 @@ namespace SmartAssistantHandlers
     {
         public static void Register<TService, TImplementation>(this AppServices.ModuleServiceRegistry registrar) where TImplementation : TService
         {
-            registrar.x065Mp1dD55<TService, TImplementation>();
+            registrar.AddSingleton<TService, TImplementation>();
         }
     }
 

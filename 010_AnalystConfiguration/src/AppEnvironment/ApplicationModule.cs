@@ -41,8 +41,8 @@ namespace AppEnvironment
         public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
         {
             var environment = new UIEnvironment(context);
-            services.x065Mp1dD55<IRequestProcessorLocator, CommandProcessorLocator>();
-            services.x065Mp1dD55<ConfigRequestContext, EntryPointRequestContext>();
+            services.AddSingleton<IRequestProcessorLocator, CommandProcessorLocator>();
+            services.AddSingleton<ConfigRequestContext, EntryPointRequestContext>();
             RegisterServices(new ApplicationServices(services), environment);
             RegisterEventHandlers(new UIContext(), environment);
         }
@@ -74,7 +74,7 @@ namespace AppEnvironment
             _services = services;
         }
 
-        public void Register<TService, TImplementation>() where TImplementation : TService => _services.x065Mp1dD55<TService, TImplementation>();
+        public void Register<TService, TImplementation>() where TImplementation : TService => _services.AddSingleton<TService, TImplementation>();
 
         public void Add<TService>(TService instance) => _services.AddInstance(instance);
     }

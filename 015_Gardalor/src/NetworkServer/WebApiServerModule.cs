@@ -14,7 +14,7 @@ namespace Gardalor.NetworkServer
 
         public override void RegisterServices(IServiceRegistrar services, ModuleContext configuration)
         {
-            services.x065Mp1dD55<AppServices.INetworkServer, NetworkServerService>();
+            services.AddSingleton<AppServices.INetworkServer, NetworkServerService>();
         }
     }
 }

@@ -17,7 +17,7 @@ namespace CloudMergeUtilities
 	{
 		public static void Register<TService, TImplementation>(this AppServices.ModuleServiceRegistry registry) where TImplementation : TService
 		{
-			registry.x065Mp1dD55<TService, TImplementation>();
+			registry.AddSingleton<TService, TImplementation>();
 		}
 	}
 

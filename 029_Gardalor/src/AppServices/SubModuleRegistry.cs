@@ -15,15 +15,10 @@ namespace AppServices
 		/// <summary>
 		/// Adds a sub-module created with its default constructor.
 		/// </summary>
-		public void XgS5MVwNXHo<T>() where T : HostModule, new()
+		public void AddModule<T>() where T : HostModule, new()
 		{
 			if (_types.Add(typeof(T)))
 				_modules.Add(new T());
-		}
-
-		public void AddModule<T>() where T : HostModule, new()
-		{
-			XgS5MVwNXHo<T>();
 		}
 
 		/// <summary>

@@ -9,7 +9,7 @@ namespace Gardalor.Config
 	{
 		public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
 		{
-			services.x065Mp1dD55<ICommonConfigReader, T>();
+			services.AddSingleton<ICommonConfigReader, T>();
 		}
 	}
 }

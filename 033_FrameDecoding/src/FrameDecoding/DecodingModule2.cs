@@ -15,9 +15,9 @@ namespace FrameDecoding
 
 		public override void RegisterServices(ModuleServiceRegistry registry, ModuleRegistrationContext context)
 		{
-			registry.x065Mp1dD55<FrameDecodingService, ChannelFrameFactory>();
-            registry.x065Mp1dD55<IStreamsService, DecodingServerHost > ();
-			registry.x065Mp1dD55<IChannelService, FrameDecodingServerFactory>();
+			registry.AddSingleton<FrameDecodingService, ChannelFrameFactory>();
+            registry.AddSingleton<IStreamsService, DecodingServerHost > ();
+			registry.AddSingleton<IChannelService, FrameDecodingServerFactory>();
 		}
     }
 }

@@ -12,10 +12,10 @@ namespace FrameDecoding
     {
         public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
         {
-            services.x065Mp1dD55<IDecoderFactory, FFmpegDecoderFactory>();
-            services.x065Mp1dD55<CameraStreamsInfoService, CameraStreamsInfoList>();
-            services.x065Mp1dD55<ChannelDescriptor, SoftwareRendering>();
-            services.x065Mp1dD55<IPlatformServicesProvider, PlatformServicesProvider>();
+            services.AddSingleton<IDecoderFactory, FFmpegDecoderFactory>();
+            services.AddSingleton<CameraStreamsInfoService, CameraStreamsInfoList>();
+            services.AddSingleton<ChannelDescriptor, SoftwareRendering>();
+            services.AddSingleton<IPlatformServicesProvider, PlatformServicesProvider>();
         }
     }
 

@@ -33,44 +33,44 @@ namespace App.Client
       services.AddInstance<ISingleServerConfigReader>(configReader);
       services.AddInstance<aXDAXIdGllOaXcuGlAAu.IServerSettingsStorage>(configReader);
       services.AddInstance<IServerConfigWriter>(configReader);
-      services.x065Mp1dD55<IChannelsConfigReader, ChannelsConfigReader>();
-      services.x065Mp1dD55<Gardalor.Network.IConnectionFactory, NetworkFrontEndHost>();
-      services.x065Mp1dD55<Gardalor.Network.IPortRegistry, NetworkFrontEndHost>();
-      services.x065Mp1dD55<Gardalor.NetworkServer.IWebApiDependencyResolver, NetworkFrontEndHost>();
+      services.AddSingleton<IChannelsConfigReader, ChannelsConfigReader>();
+      services.AddSingleton<Gardalor.Network.IConnectionFactory, NetworkFrontEndHost>();
+      services.AddSingleton<Gardalor.Network.IPortRegistry, NetworkFrontEndHost>();
+      services.AddSingleton<Gardalor.NetworkServer.IWebApiDependencyResolver, NetworkFrontEndHost>();
       // The real-time channels controller is 040's (its RealTimeFrameModule); the engine's archive-events reader and the servers of the config for it.
-      services.x065Mp1dD55<HostHelpers.IArchiveEventsReaderFactory, ArchiveEventsReaderFactory>();
-      services.x065Mp1dD55<IMultiServerConfigReader, Gardalor.Config.MultiServerConfigReader>();
-      services.x065Mp1dD55<aXDAXIdGllOaXcuGlAAu.ServerConfigProvider, ServerStatePublisher>();
-      services.x065Mp1dD55<IDiagnosticsService, DiagnosticsHost>();
-      services.x065Mp1dD55<IReplicationService, ReplicationService>();
-      services.x065Mp1dD55<IFrameProviderService, FrameProviderService>();
-      services.x065Mp1dD55<IThinningRulesProvider, ThinningRulesProvider>();
-      services.x065Mp1dD55<ISslCertificateManager, SslCertificateManager>();
-      services.x065Mp1dD55<IPortsPublisher, PortsPublisher>();
-      services.x065Mp1dD55<IDatabasePasswordProvider, DatabasePasswordProvider>();
-      services.x065Mp1dD55<IWebServer, WebServer>();
-      services.x065Mp1dD55<IEarlyStartService, StartLogger>();
-      services.x065Mp1dD55<ILateStartService, ServerStartSteps>();
-      services.x065Mp1dD55<IExternalDataSync, ExternalDataSync>();
-      services.x065Mp1dD55<IBotService, ConfigFollowers>();
+      services.AddSingleton<HostHelpers.IArchiveEventsReaderFactory, ArchiveEventsReaderFactory>();
+      services.AddSingleton<IMultiServerConfigReader, Gardalor.Config.MultiServerConfigReader>();
+      services.AddSingleton<aXDAXIdGllOaXcuGlAAu.ServerConfigProvider, ServerStatePublisher>();
+      services.AddSingleton<IDiagnosticsService, DiagnosticsHost>();
+      services.AddSingleton<IReplicationService, ReplicationService>();
+      services.AddSingleton<IFrameProviderService, FrameProviderService>();
+      services.AddSingleton<IThinningRulesProvider, ThinningRulesProvider>();
+      services.AddSingleton<ISslCertificateManager, SslCertificateManager>();
+      services.AddSingleton<IPortsPublisher, PortsPublisher>();
+      services.AddSingleton<IDatabasePasswordProvider, DatabasePasswordProvider>();
+      services.AddSingleton<IWebServer, WebServer>();
+      services.AddSingleton<IEarlyStartService, StartLogger>();
+      services.AddSingleton<ILateStartService, ServerStartSteps>();
+      services.AddSingleton<IExternalDataSync, ExternalDataSync>();
+      services.AddSingleton<IBotService, ConfigFollowers>();
       // The peer-to-peer service is 023's PeerToPeerController (its module registers it).
-      services.x065Mp1dD55<Abstractions.IProcessorsRegistry, ProcessorsRegistry>();
+      services.AddSingleton<Abstractions.IProcessorsRegistry, ProcessorsRegistry>();
       // Contracts with no member the server calls: one plain holder each.
-      services.x065Mp1dD55<IPlatformInfo, PlatformInfo>();
-      services.x065Mp1dD55<IArchiveAccess, ServerParts>();
-      services.x065Mp1dD55<IClientNotifier, ServerParts>();
-      services.x065Mp1dD55<IEventArchive, ServerParts>();
-      services.x065Mp1dD55<IRtspFrameSource, ServerParts>();
-      services.x065Mp1dD55<IDeviceRegistry, ServerParts>();
-      services.x065Mp1dD55<IEdiChannelDataController, ServerParts>();
-      services.x065Mp1dD55<IArchiveLocator, ServerParts>();
-      services.x065Mp1dD55<IServerForChannelResolver, ServerParts>();
-      services.x065Mp1dD55<Abstractions.IItemActionFactory, ServerParts>();
-      services.x065Mp1dD55<IConfigActionFactory, ServerParts>();
-      services.x065Mp1dD55<Abstractions.IDiagnosticCompositesFactory, ServerParts>();
-      services.x065Mp1dD55<IServersConfigReader, CommonConfigServersReader>();
-      services.x065Mp1dD55<IAuthorizator, ActiveDirectoryAuth.DirectoryAuthorizator>();   // the config's sign-in; directory users through 022
-      services.x065Mp1dD55<aXDAXIdGllOaXcuGlAAu.IClusterMonitor, ServerParts>();
+      services.AddSingleton<IPlatformInfo, PlatformInfo>();
+      services.AddSingleton<IArchiveAccess, ServerParts>();
+      services.AddSingleton<IClientNotifier, ServerParts>();
+      services.AddSingleton<IEventArchive, ServerParts>();
+      services.AddSingleton<IRtspFrameSource, ServerParts>();
+      services.AddSingleton<IDeviceRegistry, ServerParts>();
+      services.AddSingleton<IEdiChannelDataController, ServerParts>();
+      services.AddSingleton<IArchiveLocator, ServerParts>();
+      services.AddSingleton<IServerForChannelResolver, ServerParts>();
+      services.AddSingleton<Abstractions.IItemActionFactory, ServerParts>();
+      services.AddSingleton<IConfigActionFactory, ServerParts>();
+      services.AddSingleton<Abstractions.IDiagnosticCompositesFactory, ServerParts>();
+      services.AddSingleton<IServersConfigReader, CommonConfigServersReader>();
+      services.AddSingleton<IAuthorizator, ActiveDirectoryAuth.DirectoryAuthorizator>();   // the config's sign-in; directory users through 022
+      services.AddSingleton<aXDAXIdGllOaXcuGlAAu.IClusterMonitor, ServerParts>();
     }
   }
 

@@ -24,9 +24,9 @@ namespace MonitoringAgent {
     /// </summary>
     class MonitoringModule : HostModule {
         public override void RegisterSubModules(SubModuleRegistry registrator, ModuleRegistrationContext context) {
-            registrator.XgS5MVwNXHo<CoreModule>();
-            registrator.XgS5MVwNXHo<SystemInfoModule>();
-            registrator.XgS5MVwNXHo<ReportsModule>();
+            registrator.AddModule<CoreModule>();
+            registrator.AddModule<SystemInfoModule>();
+            registrator.AddModule<ReportsModule>();
         }
 
         public override void RegisterServices(ModuleServiceRegistry registrator, ModuleRegistrationContext context) {
@@ -36,11 +36,11 @@ namespace MonitoringAgent {
 
             registrator.AddInstance<ISingleServerConfigReader>(singleServerConfigReader);
 
-            registrator.x065Mp1dD55<IMonitoringOptions, MonitoringOptions>();
+            registrator.AddSingleton<IMonitoringOptions, MonitoringOptions>();
             // Consumers asking for ICommonConfigReader get the caching wrapper instead of reading
             // settings directly.
-            registrator.x065Mp1dD55<Gardalor.Config.ICommonConfigReader, CachedConfigReader>();
-            registrator.x065Mp1dD55<IReportRegistry, ReportRegistry>();
+            registrator.AddSingleton<Gardalor.Config.ICommonConfigReader, CachedConfigReader>();
+            registrator.AddSingleton<IReportRegistry, ReportRegistry>();
         }
         public override void RegisterRequestProcessors(Gardalor.IRequestProcessorRegistrator registrator, ModuleRegistrationContext context) {
         }

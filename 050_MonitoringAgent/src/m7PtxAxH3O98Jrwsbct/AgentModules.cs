@@ -9,7 +9,7 @@ namespace m7PtxAxH3O98Jrwsbct
 	{
 		public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
 		{
-			services.x065Mp1dD55<IMonitoringOptions, MonitoringOptions>();
+			services.AddSingleton<IMonitoringOptions, MonitoringOptions>();
 		}
 	}
 
@@ -20,7 +20,7 @@ namespace m7PtxAxH3O98Jrwsbct
 	{
 		public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
 		{
-			services.x065Mp1dD55<ISystemInfoSource, SystemInfoSource>();
+			services.AddSingleton<ISystemInfoSource, SystemInfoSource>();
 		}
 	}
 
@@ -31,7 +31,7 @@ namespace m7PtxAxH3O98Jrwsbct
 	{
 		public override void RegisterServices(ModuleServiceRegistry services, ModuleRegistrationContext context)
 		{
-			services.x065Mp1dD55<IReportRegistry, ReportRegistry>();
+			services.AddSingleton<IReportRegistry, ReportRegistry>();
 		}
 	}
 }

@@ -20,18 +20,18 @@ namespace RequestProcessors
 
         public override void RegisterServices(ServiceRegistrar registrar, ServiceContext context)
         {
-            registrar.x065Mp1dD55<MobilePushService, MobilePushSender>();
-            registrar.x065Mp1dD55<IMobilePushSender, MessageDispatcher>();
-            registrar.x065Mp1dD55<ConnectionMonitor, InactiveDeviceCleaner>();
-            registrar.x065Mp1dD55<IServerDirectory, ServerDirectory>();   // the push dispatcher's servers
+            registrar.AddSingleton<MobilePushService, MobilePushSender>();
+            registrar.AddSingleton<IMobilePushSender, MessageDispatcher>();
+            registrar.AddSingleton<ConnectionMonitor, InactiveDeviceCleaner>();
+            registrar.AddSingleton<IServerDirectory, ServerDirectory>();   // the push dispatcher's servers
 
             if (context.c5h5M0sl8Fq())
             {
-                registrar.x065Mp1dD55<IVersioned, CloudEditionNameProvider>();
+                registrar.AddSingleton<IVersioned, CloudEditionNameProvider>();
             }
             else
             {
-                registrar.x065Mp1dD55<IVersioned, BaseEditionNameProvider>();
+                registrar.AddSingleton<IVersioned, BaseEditionNameProvider>();
             }
         }
     }

@@ -6,7 +6,7 @@ namespace App.Archiving
         /// <summary>Binds TService to TImplementation, created on first resolve.</summary>
         public static void Register<TService, TImplementation>(this AppServices.ModuleServiceRegistry registry) where TImplementation : TService
         {
-            registry.x065Mp1dD55<TService, TImplementation>();
+            registry.AddSingleton<TService, TImplementation>();
         }
     }
 }
