@@ -26,10 +26,5 @@ namespace AppServices
 		{
 			return _arguments.HasSwitch("cloud");
 		}
-
-		public bool c5h5M0sl8Fq()
-		{
-			return IsCloudMode();
-		}
 	}
 }

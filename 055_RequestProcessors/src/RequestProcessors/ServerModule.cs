@@ -25,7 +25,7 @@ namespace RequestProcessors
             registrar.AddSingleton<ConnectionMonitor, InactiveDeviceCleaner>();
             registrar.AddSingleton<IServerDirectory, ServerDirectory>();   // the push dispatcher's servers
 
-            if (context.c5h5M0sl8Fq())
+            if (context.IsCloudMode())
             {
                 registrar.AddSingleton<IVersioned, CloudEditionNameProvider>();
             }
