@@ -25,18 +25,18 @@ namespace AppServices
 			_provider.AddInstance(typeof(TService), instance);
 		}
 
+		public void x065Mp1dD55<TService, TImplementation>() where TImplementation : TService
+		{
+			AddSingleton<TService, TImplementation>();
+		}
+
 		/// <summary>
 		/// Binds TService to TImplementation, created on first resolve with its constructor
 		/// arguments resolved from the same provider.
 		/// </summary>
-		public void x065Mp1dD55<TService, TImplementation>() where TImplementation : TService
-		{
-			_provider.AddType(typeof(TService), typeof(TImplementation));
-		}
-
 		public void AddSingleton<TService, TImplementation>() where TImplementation : TService
 		{
-			x065Mp1dD55<TService, TImplementation>();
+			_provider.AddType(typeof(TService), typeof(TImplementation));
 		}
 	}
 }
