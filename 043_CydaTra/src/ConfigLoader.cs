@@ -132,8 +132,7 @@ namespace CydaTra
 				{
 					char[] charBuffer = new char[BufferSize];
 					if (rs.StreamDecode != null)
-						rs.StreamDecode.GetChars(rs.BufferRead, 0, read, charBuffer, 0);
-					rs.RequestData.Append(Encoding.UTF8.GetString(rs.BufferRead, 0, read));
+						rs.RequestData.Append(charBuffer, 0, rs.StreamDecode.GetChars(rs.BufferRead, 0, read, charBuffer, 0));
 
 					if (rs.BufferRead != null) responseStream.BeginRead(rs.BufferRead, 0, BufferSize, ConfigReadCallBack, rs);
 				}

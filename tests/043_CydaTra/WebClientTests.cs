@@ -60,6 +60,32 @@ namespace Tests.CydaTraClient
         }
 
         [Fact]
+        public void AConfigArrivingInPartsKeepsItsNonAsciiNames()
+        {
+            var cam = Guid.NewGuid();
+            using (var srv = new LoopbackServer())
+            {
+                // the answer reaches the client in two reads, the first one ending inside the name's first letter
+                srv.Routes["/configex"] = ctx =>
+                {
+                    var xml = ConfigXml(new[] { Server(ServerA, srv) }, Channel(cam, "Ворота", ServerA, false, "MJPEG", "MJPEG"), "");
+                    var bytes = Encoding.UTF8.GetBytes(xml);
+                    int split = Encoding.UTF8.GetByteCount(xml.Substring(0, xml.IndexOf("Ворота"))) + 1;
+                    ctx.Response.ContentLength64 = bytes.Length;
+                    ctx.Response.OutputStream.Write(bytes, 0, split);
+                    ctx.Response.OutputStream.Flush();
+                    Thread.Sleep(300);
+                    ctx.Response.OutputStream.Write(bytes, split, bytes.Length - split);
+                    ctx.Response.Close();
+                };
+                ConfigLoadedEventArgs res;
+                var mgr = LogIn(srv, out res);
+                Assert.Equal(ConfigLoadedEventArgs.StatusResult.Ok, res.Result);
+                Assert.Equal("Ворота", mgr.ServerConfig.AvailableChannels.Single().Name);
+            }
+        }
+
+        [Fact]
         public void ConfigAnswersWithoutAConfigurationGiveTheReason()
         {
             var answers = new Dictionary<string, ConfigLoadedEventArgs.StatusResult>
