@@ -354,6 +354,31 @@ namespace Tests.SmartAssistantHandlers
             }
         }
 
+        [Fact]
+        public void AFailedAddOfAPersonWhoseErrorBodyHasNoMessageIsAnUnknownError()
+        {
+            var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            var url = "http://127.0.0.1:" + ((IPEndPoint)free.LocalEndpoint).Port + "/";
+            free.Stop();
+            using (var faces = new HttpListener { Prefixes = { url } })
+            {
+                faces.Start();
+                faces.BeginGetContext(r =>
+                {
+                    var context = faces.EndGetContext(r);
+                    context.Response.StatusCode = 400;
+                    var body = Encoding.UTF8.GetBytes("{\"code\":400}");
+                    context.Response.OutputStream.Write(body, 0, body.Length);
+                    context.Response.Close();
+                }, null);
+                var added = new FaceApiClient(new ServerUrls(url, url)).AddPerson(AuthInfo.GetDefault(),
+                    new sa001::MessengerBotIntegration.SmartAssistant.RequestParameters.AddPersonRequestParameters { Module = "faces" }).Result;
+                Assert.Equal(HttpStatusCode.BadRequest, added.Code);
+                Assert.Equal(sa001::MessengerBotIntegration.SmartAssistant.Types.AddPersonCommandResult.UnknowError, added.Payload);
+            }
+        }
+
         /// <summary>
         /// The server's request port as the person search meets it: special-event requests (request protocol) answered from
         /// its face events, and the single-frame HTTP API ("mobile?oneframeonly") answered with a JPEG.

@@ -406,8 +406,10 @@ namespace SmartAssistantHandlers
             if (httpStatusCode == HttpStatusCode.OK)
                 return AddPersonCommandResult.Ok;
 
-            // Contains is called on errorMessage, so this relies on GetErrorDescriptionSafe having
-            // returned a non-null string.
+            // GetErrorDescriptionSafe gives null for a JSON body without the message field; such a
+            // body names no known reason.
+            if (errorMessage is null)
+                return AddPersonCommandResult.UnknowError;
             if (errorMessage.Contains(FaceErrorCatalog.FaceErrorTexts.FaceNotFound()))
                 return AddPersonCommandResult.FaceNoFound;
             if (errorMessage.Contains(FaceErrorCatalog.FaceErrorTexts.InvertedImage()))
