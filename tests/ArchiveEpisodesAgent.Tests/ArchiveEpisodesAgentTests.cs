@@ -109,6 +109,28 @@ namespace Tests.EpisodesAgent
         }
 
         [Fact]
+        public async Task FramesStoredPastTheFullBufferWaitForTheReaderAndNoneIsLost()
+        {
+            var router = new RawFrameRouter();
+            var uploadId = Guid.NewGuid();
+            var enumerator = router.GetFrameEnumerator(uploadId);
+            var frame = MakeFrame(1);
+            var pushing = Task.Run(async () =>
+            {
+                for (var i = 0; i < 2100; i++)
+                    await router.StoreFrame(uploadId, frame);
+                await router.StoreFrame(uploadId, new AlternateRawFrame());
+            });
+            // The buffer's 2048 frames are stored before the reader starts.
+            await Task.WhenAny(pushing, Task.Delay(500));
+            var read = 0;
+            while (await enumerator.MoveNextAsync())
+                read++;
+            await pushing;
+            Assert.Equal(2100, read);
+        }
+
+        [Fact]
         public async Task DownloadEndsWithAnErrorStatusWhenTheArchiveStreamFails()
         {
             var listener = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);

@@ -59,7 +59,7 @@ namespace AgentCore
                     acknowledge = true;
                     // EndOfArchive adds an empty frame to that upload's buffer instead of a data
                     // frame.
-                    _persistenceHelper.StoreFrame(command.UploadId, new StandardRawFrame());
+                    await _persistenceHelper.StoreFrame(command.UploadId, new StandardRawFrame());
 
                     break;
                 }

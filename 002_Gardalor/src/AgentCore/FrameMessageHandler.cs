@@ -46,7 +46,7 @@ namespace AgentCore
                 // tracking ID becomes an error message to the client.
                 try
                 {
-                    _archiveEpisodeDownloadLogic.StoreFrame(downloadID, frame);
+                    await _archiveEpisodeDownloadLogic.StoreFrame(downloadID, frame);
                 }
                 catch (TrackingIdException exception)
                 {

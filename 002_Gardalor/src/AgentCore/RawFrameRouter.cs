@@ -49,7 +49,7 @@ namespace AgentCore
         }
 
 
-        public void StoreFrame(Guid channelId, RawFrameWrapper frame)
+        public Task StoreFrame(Guid channelId, RawFrameWrapper frame)
         {
             if (!buffers.ContainsKey(channelId))
             {
@@ -57,9 +57,8 @@ namespace AgentCore
             }
 
             
-            // Post does not wait: when 2048 frames are queued it returns false and the frame is
-            // silently dropped.
-            DataflowBlock.Post(buffers[channelId], frame);
+            // SendAsync waits while 2048 frames are queued, so no frame is dropped.
+            return DataflowBlock.SendAsync(buffers[channelId], frame);
         }
 
 

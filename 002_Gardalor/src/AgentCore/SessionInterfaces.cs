@@ -43,7 +43,7 @@ namespace AgentCore
     {
         IFrameEnumerator GetFrameEnumerator(Guid id);
 
-        void StoreFrame(Guid id, RawFrameWrapper frame);
+        Task StoreFrame(Guid id, RawFrameWrapper frame);
 
         /// <summary>
         /// The result reports whether a buffer existed for the id.

@@ -30,12 +30,12 @@ namespace ArchiveEpisodesAgent.WebSockets
             return bufferBlockEnumerator;
         }
 
-        public void PushFrame(Guid enumeratorId, RawFrameWrapper rawFrameWrapper)
+        public Task PushFrame(Guid enumeratorId, RawFrameWrapper rawFrameWrapper)
         {
             if (!_enumeratorIdToBufferBlockMap.ContainsKey(enumeratorId))
                 throw new FramesEnumeratorNotFoundException(enumeratorId);
             var bufferBlock = _enumeratorIdToBufferBlockMap[enumeratorId];
-            bufferBlock.Post(rawFrameWrapper);
+            return bufferBlock.SendAsync(rawFrameWrapper);
         }
 
         public async Task<bool> TryRemoveEnumeratorAsync(Guid enumeratorId)

@@ -15,7 +15,7 @@ namespace ArchiveEpisodesAgent.WebSockets
         /// </summary>
         Task<bool> TryRemoveEnumeratorAsync(Guid enumeratorId);
         
-        public void PushFrame(Guid enumeratorId, RawFrameWrapper rawFrameWrapper);
+        public Task PushFrame(Guid enumeratorId, RawFrameWrapper rawFrameWrapper);
 
         public IFramesEnumerator CreateFramesEnumerator(Guid enumeratorId);
     }

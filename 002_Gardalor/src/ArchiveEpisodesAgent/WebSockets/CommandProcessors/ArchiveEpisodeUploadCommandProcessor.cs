@@ -65,7 +65,7 @@ namespace ArchiveEpisodesAgent.WebSockets.CommandProcessors
                 // the final status arrives later as a separate response.
                 case ArchiveEpisodeUploadMessageCode.EndOfArchive:
                     needSendOkResponse = true;
-                    _framesEnumeratorsGenerator.PushFrame(command.UploadId, new EndOfArchiveFrame());
+                    await _framesEnumeratorsGenerator.PushFrame(command.UploadId, new EndOfArchiveFrame());
                     break;
 
                 // Unknown codes get an error response and return early, so no OK response is sent

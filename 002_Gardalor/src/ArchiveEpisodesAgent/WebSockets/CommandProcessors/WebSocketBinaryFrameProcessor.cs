@@ -43,7 +43,7 @@ namespace ArchiveEpisodesAgent.WebSockets.CommandProcessors
             var (uploadId, rawFrameWrapper) = FrameSerializer.Deserialize(rawFrameBytes);
             try
             {
-                _framesEnumeratorsGenerator.PushFrame(uploadId, rawFrameWrapper);
+                await _framesEnumeratorsGenerator.PushFrame(uploadId, rawFrameWrapper);
             }
             catch (FramesEnumeratorNotFoundException exception)
             {
