@@ -186,6 +186,20 @@ namespace Tests.CrossCameraGrouping
         }
 
         [Fact]
+        public void FewPatternsSelectEachDrawnPatternOnce()
+        {
+            var drawn = Person(1, 1);
+            var patterns = new List<IndexatorPattern>
+            {
+                new IndexatorPattern { IsStartedCrossCameraPatterns = true, IsDrawnManually = true, Deserialized = drawn },
+                new IndexatorPattern { IsStartedCrossCameraPatterns = true, Deserialized = Person(50, 0.1f) }
+            };
+            var selected = new List<MotionObjectIndex>();
+            new SearchIndexSelector().SelectIndexes(patterns, ref selected);
+            Assert.Equal(new MotionObjectIndex[] { drawn }, selected);
+        }
+
+        [Fact]
         public void RouteTimesGoThroughThePassagesBetweenPlans()
         {
             Guid c1 = Guid.NewGuid(), c2 = Guid.NewGuid(), c3 = Guid.NewGuid(), a1 = Guid.NewGuid(), b1 = Guid.NewGuid();

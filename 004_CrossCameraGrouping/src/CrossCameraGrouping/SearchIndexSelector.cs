@@ -82,14 +82,14 @@ namespace CrossCameraGrouping
                         continue;
                     selected.Add(item);
                 }
-                // This loop adds the drawn patterns a second time, so they appear twice in
-                // selected when there are three cross-camera patterns or fewer.
+                // The drawn patterns were added just above, so this loop skips those already
+                // selected and none appears twice.
                 if (cameraPatterns.Count <= 3) // Если кросс-камерных чуть меньше 4, добавим.
                 {
                     foreach (var pattern in drawnPatterns)
                     {
                         var item = pattern.GetDeserializedIndex();
-                        if (item == null)
+                        if (item == null || selected.Contains(item))
                             continue;
                         selected.Add(item);
                     }
