@@ -59,6 +59,20 @@ namespace Tests.RequestProcessors
             Assert.IsType<sc.ServerAccessDeniedException>(((ITypedRequestProcessor)new rp.SetOrGetTimeRequestProcessor(new sc.RequestContext(), new Rights(false))).Execute(set, sent.Add));
             Assert.Single(sent);
         }
+
+        /// <summary>The watchdog: restarting its port needs configure rights; without them the port is neither opened nor stopped.</summary>
+        [Fact]
+        public void OnlyAConfiguratorMayRestartTheWatchdogPort()
+        {
+            var calls = new List<string>();
+            var port = Answers.Of<rp.IWatchdogClient>(m => { calls.Add(m); return System.Threading.Tasks.Task.CompletedTask; });
+            var session = Answers.Of<rp.IResourceSession>(m => { calls.Add(m); return port; });
+            var restart = new sc.WatchdogRequest { RequestAction = sc.WatchdogRequestAction.RestartPort, PortName = "/dev/ttyUSB90" };
+            Assert.IsType<sc.ServerAccessDeniedException>(((ITypedRequestProcessor)new rp.WatchdogRequestProcessor(session, new Rights(false))).Execute(restart, new List<object>().Add));
+            Assert.Empty(calls);
+            Assert.Null(((ITypedRequestProcessor)new rp.WatchdogRequestProcessor(session, new Rights(true))).Execute(restart, new List<object>().Add));
+            Assert.Equal(new[] { "OpenResource", "StopAsync" }, calls);
+        }
     
 
         /// <summary>(5) channel commands: a signed-in user's command goes to each channel it lists, stamped with the client; wrong credentials are refused.</summary>

@@ -411,15 +411,23 @@ namespace RequestProcessors
     class WatchdogRequestProcessor: SingleObjectRequestProcessor<WatchdogRequest, object>
     {
         private readonly IResourceSession resourceSession;
+        private readonly IAuthorizator authorizator;
 
         private object result;
 
-        public WatchdogRequestProcessor(IResourceSession resourceSession)
+        public WatchdogRequestProcessor(IResourceSession resourceSession, IAuthorizator authorizator)
         {
             this.resourceSession = resourceSession;
+            this.authorizator = authorizator;
         }
         protected override Exception _ValidateRequestSafe(WatchdogRequest request)
         {
+            if (request.RequestAction == WatchdogRequestAction.RestartPort
+                && !authorizator.CanConfigure(request.AuthInfo) && !authorizator.AuthenticateSuperUser(request.AuthInfo))
+            {
+                CheckAntiFloodWhenIncorrectLoginOrPassword();
+                return new ServerAccessDeniedException(GetType().Name);
+            }
 
             try
             {
