@@ -121,8 +121,8 @@ namespace Tests.RequestAreas
 
         /// <summary>
         /// The server's push sender: a message for a user goes to that user's device through the push service (a loopback
-        /// stand-in), and on to the config's other server as its MobilePushRequest; a message for another user reaches no
-        /// device; a server that is not active sends to no device.
+        /// stand-in), and on to the config's other server as its MobilePushRequest, signed in as the config's super user; a
+        /// message for another user reaches no device; a server that is not active sends to no device.
         /// </summary>
         [Fact]
         public void MobilePushSendsToTheUsersDevicesAndOnToTheOtherServers()
@@ -174,7 +174,7 @@ namespace Tests.RequestAreas
 
             var thisServer = Guid.NewGuid();
             var otherServer = Guid.NewGuid();
-            var common = new CommonConfig("");
+            var common = new CommonConfig("0a1b2c3d");
             common.Users.Add(new User { Name = "op", Group = new UserGroup() });
             common.Servers.Add(new SecServer { Id = thisServer, Name = "This" });
             common.Servers.Add(new SecServer { Id = otherServer, Name = "Other", ServerNetworkInfo = new Gardalor.ClientServer.Videowall.ServerNetworkInfo { Ip = "127.0.0.1", Port = ((IPEndPoint)other.LocalEndpoint).Port } });
@@ -210,7 +210,7 @@ namespace Tests.RequestAreas
                 Assert.DoesNotContain("Not for op", toDevice);
                 var request = Assert.IsType<rp055::Gardalor.ClientServer.MobilePushRequest>(Assert.Single(forwarded));
                 Assert.Equal(otherServer, request.ServerId);
-                Assert.Equal(thisServer.ToString(), request.AuthInfo.UserName);
+                Assert.True(new ConfigAuthorizator(Answers.Of<ICommonConfigReader>(m => common)).AuthenticateSuperUser(request.AuthInfo));
                 Assert.Equal("Door opened", Assert.Single(request.MessagesToSend).MessageToSend);
 
                 state = Gardalor.ServerStates.LicenseError;

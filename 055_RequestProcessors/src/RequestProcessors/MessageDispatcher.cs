@@ -86,6 +86,7 @@ namespace RequestProcessors
                 if (guid == serverGuid)
                     continue;
                 var serverUrls = _serverParams.GetServerUrls(guid);
+                // Signs in at the other server as the config's super user, whose name and key the directory gives.
                 var authInfo = new AuthInfo { UserName = _serverParams.GetHostName(), Password = _serverParams.GetDisplayName() };
                 // The input is converted to an array at most once, not once for each server.
                 MobilePushRunnableMessage[] toSend = allToSend as MobilePushRunnableMessage[] ?? allToSend.ToArray();

@@ -11,7 +11,7 @@ namespace RequestProcessors
     /// The servers of the common config as the push dispatcher reads them: their ids and addresses (the
     /// servers a message goes on to), this server's id, whether a user name is one of the config's users,
     /// whether this server is active, and the name and key this server signs in with at another server
-    /// (its id, as a remote server: 045's replication asks its peers so).
+    /// (the config's super user, whom every server of the config knows).
     /// </summary>
     public class ServerDirectory : IServerDirectory
     {
@@ -37,9 +37,9 @@ namespace RequestProcessors
 
         public bool IsOnline() => ServerCoreAccessor.GetServerState() == Gardalor.ServerStates.Active;
 
-        public string GetHostName() => GetServerId().ToString();
+        public string GetHostName() => Config.SuperUser;
 
-        public string GetDisplayName() => string.Empty;
+        public string GetDisplayName() => Config.SuperPass;
 
         public ServerUrls GetServerUrls(Guid camGuid) => Config.GetServerOrNull(camGuid)?.GetServerUrls(Gardalor.Network.NetworkProtocol.Tcp);
     }
