@@ -100,12 +100,13 @@ namespace CameraView.Views
             }
 
 
-            if (HtmlPage.Document.QueryString.ContainsKey("server"))
+            // A server and port named by the link take only the link's own login: a typed one goes to the page's server.
+            if (login.Length > 0 && HtmlPage.Document.QueryString.ContainsKey("server"))
             {
                 host = HtmlPage.Document.QueryString["server"];
             }
 
-            if (HtmlPage.Document.QueryString.ContainsKey("port"))
+            if (login.Length > 0 && HtmlPage.Document.QueryString.ContainsKey("port"))
             {
                 port = HtmlPage.Document.QueryString["port"];
             }
