@@ -121,8 +121,8 @@ namespace Tests.RequestAreas
 
         /// <summary>
         /// The server's push sender: a message for a user goes to that user's device through the push service (a loopback
-        /// stand-in), and on to the config's other server as its MobilePushRequest, signed in as the config's super user; a
-        /// message for another user reaches no device; a server that is not active sends to no device.
+        /// stand-in), and on to the config's other server as its MobilePushRequest, signed in as the config's super user, past
+        /// a server out of reach; a message for another user reaches no device; a server that is not active sends to no device.
         /// </summary>
         [Fact]
         public void MobilePushSendsToTheUsersDevicesAndOnToTheOtherServers()
@@ -172,11 +172,16 @@ namespace Tests.RequestAreas
                 catch (Exception) { }
             }) { IsBackground = true }.Start();
 
+            var closed = new TcpListener(IPAddress.Loopback, 0);
+            closed.Start();
+            var closedPort = ((IPEndPoint)closed.LocalEndpoint).Port;
+            closed.Stop();
             var thisServer = Guid.NewGuid();
             var otherServer = Guid.NewGuid();
             var common = new CommonConfig("0a1b2c3d");
             common.Users.Add(new User { Name = "op", Group = new UserGroup() });
             common.Servers.Add(new SecServer { Id = thisServer, Name = "This" });
+            common.Servers.Add(new SecServer { Id = Guid.NewGuid(), Name = "Off", ServerNetworkInfo = new Gardalor.ClientServer.Videowall.ServerNetworkInfo { Ip = "127.0.0.1", Port = closedPort } });
             common.Servers.Add(new SecServer { Id = otherServer, Name = "Other", ServerNetworkInfo = new Gardalor.ClientServer.Videowall.ServerNetworkInfo { Ip = "127.0.0.1", Port = ((IPEndPoint)other.LocalEndpoint).Port } });
             var devices = new List<rp055::Gardalor.MobilePushDeviceInfo> { new rp.MobilePushAndroidDeviceInfo { Token = "t1", UserName = "op", DeviceId = "d1" } };
             var push = Answers.Of<rp.IMobilePushService>(m => m == "Devices" ? devices : (object)true);

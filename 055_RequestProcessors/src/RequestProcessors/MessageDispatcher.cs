@@ -90,7 +90,15 @@ namespace RequestProcessors
                 var authInfo = new AuthInfo { UserName = _serverParams.GetHostName(), Password = _serverParams.GetDisplayName() };
                 // The input is converted to an array at most once, not once for each server.
                 MobilePushRunnableMessage[] toSend = allToSend as MobilePushRunnableMessage[] ?? allToSend.ToArray();
-                ServerCommandExecutor.ExecuteServerCommand(new MobilePushRequest(serverUrls, guid, authInfo, toSend.ToArray()));
+                try
+                {
+                    ServerCommandExecutor.ExecuteServerCommand(new MobilePushRequest(serverUrls, guid, authInfo, toSend.ToArray()));
+                }
+                catch (Exception exc)
+                {
+                    // A server out of reach does not keep the messages from the servers after it.
+                    LoggerFactory.GetLogger("MobilePush").Error(exc, "exception while forwarding mobile push messages to server " + guid);
+                }
             }
         }
 
