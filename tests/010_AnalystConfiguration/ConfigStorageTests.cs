@@ -115,6 +115,30 @@ namespace Tests.AnalystConfiguration
         }
 
         /// <summary>
+        /// A non-administrator's save, merged as SaveConfigProcessor merges it (the stored config, then the submitted one):
+        /// a folder the submission lacks is kept, less the channels the submission has elsewhere; two such channels side by
+        /// side both leave it, so each channel is in the result once.
+        /// </summary>
+        [Fact]
+        public void SavedConfigOfAUserKeepsEachChannelOnce()
+        {
+            var stored = new CommonConfig("hash");
+            var folder = new SecObject { Id = Guid.NewGuid(), Name = "Hall" };
+            SecChannel first = new SecChannel { Id = Guid.NewGuid(), Name = "First" }, second = new SecChannel { Id = Guid.NewGuid(), Name = "Second" };
+            stored.ChannelsConfig.AddSecObject(null, folder);
+            stored.ChannelsConfig.AddChannel(folder, first);
+            stored.ChannelsConfig.AddChannel(folder, second);
+            var submitted = stored.GetDeepCopy();
+            submitted.ChannelsConfig.RemoveSecObject(folder.Id);
+            submitted.ChannelsConfig.AddChannel(null, first);
+            submitted.ChannelsConfig.AddChannel(null, second);
+            var user = new User { Name = "op", Group = new UserGroup { Id = Guid.NewGuid(), CanConfigureChannels = true } };
+
+            var saved = new UserConfigBuilder(user, stored, submitted).Build();
+            Assert.Equal(new[] { first.Id, second.Id }, saved.ChannelsConfig.SecChannels.Select(c => c.Id));
+        }
+
+        /// <summary>
         /// GET /configure/servers/{id}: the server's licence beside what the config uses on it, counted as the licence
         /// counts it (067 LicenseLimiter): enabled channels bound to it with their PTZ and analysts, channels it reserves.
         /// </summary>

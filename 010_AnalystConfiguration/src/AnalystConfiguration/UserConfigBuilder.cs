@@ -184,8 +184,8 @@ namespace AnalystConfiguration
 
 		private void RemoveServerChannels(ChannelsConfig serverChannelsConfig, ChannelsConfig newChannelsConfig, SecObject so)
 		{
-			// Index loop over so.channels while RemoveSecChannel may change the tree.
-			for (int i = 0; i < so.channels.Count; i++)
+			// Index loop over so.channels from its end, as RemoveSecChannel removes from this same list.
+			for (int i = so.channels.Count - 1; i >= 0; i--)
 			{
 				SecChannel ch = so.channels[i];
 				if (serverChannelsConfig.HasSecChannel(ch.Id))
