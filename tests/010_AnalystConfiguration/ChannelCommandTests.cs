@@ -104,6 +104,8 @@ namespace Tests.AnalystConfiguration
                     Assert.Equal(new object[] { "door", "opened", 7 }, new object[] { external.SystemName, external.Information, external.EventCode });
                     Assert.StartsWith("HTTP/1.1 200", command("externalalarmstart&reason=smoke"));
                     Assert.Equal("smoke", Assert.IsType<ExternalAlarmStartEvent>(events.Dequeue(5000)?.RawEvent).Comment);
+                    Assert.StartsWith("HTTP/1.1 200", command("externalalarmend&timestamp=2030-01-02T03:04:05Z"));   // the alarm at the time given
+                    Assert.Equal(new DateTime(2030, 1, 2, 3, 4, 5, DateTimeKind.Utc), Assert.IsType<ExternalAlarmEndEvent>(events.Dequeue(5000)?.RawEvent).EventTime);
                     Assert.StartsWith("HTTP/1.1 400", Http(host, "/command?type=externalalarmstart&channelid=" + Guid.NewGuid(), op));   // no such channel
                     // A user scenario of the channel is activated by its caller (address and user in the published event)
                     var published = new List<CoreEvent>();

@@ -59,6 +59,7 @@ namespace AnalystConfiguration
 
 				RawEvent rawEvent = CreateRawEvent();
 				rawEvent.Comment = Reason;
+				rawEvent.EventTime = GetEventTime() ?? rawEvent.EventTime;
 				CoreEvent coreEvent = CoreEvent.CreateChannelEvent(ChannelId, rawEvent, EventInitiatorFactory.CreateSystemInitiator(SystemInitiatorTypes.External), EventCategories.Any);
 				serverEventReceiver.GenerateEvent(coreEvent);
 			}
