@@ -82,6 +82,11 @@ namespace Tests.AnalystConfiguration
                 // A config change drops the kept hashes; the same content hashes the same again.
                 controller.Change();
                 Assert.Equal(first.HashString, provider.GetUserConfigHash(user, "").HashString);
+
+                // The user's config as a client takes it: the one config, streamed
+                CommonConfig mine = null;
+                Assert.Null(new CommonConfigRequestProcessor(host).Execute(new a010::Gardalor.ConfigProviding.CommonConfigRequest { AuthInfo = AuthInfo.CreateFromStrings("op", "x") }, a => mine = (CommonConfig)a));
+                Assert.Equal(config.Id, mine.Id);
             }
             finally
             {

@@ -48,6 +48,8 @@ namespace AnalystConfiguration
             // succeeded, because a returned error stops the request before this runs.
             configQueue.Enqueue(commonConfig);
             workDone = true;
+            // Signals that the current thread's task is complete once the config is queued.
+            AppEnvironment.TaskRunner.NotifyCompleted(AppEnvironment.ThreadContext.CurrentThreadInfo.GetCurrentThread());
         }
 
         protected override bool _WorkDone
@@ -75,8 +77,6 @@ namespace AnalystConfiguration
                 }
 
                 commonConfig = config;
-                // Signals that the current thread's task is complete once the config is in hand.
-                AppEnvironment.TaskRunner.NotifyCompleted(AppEnvironment.ThreadContext.CurrentThreadInfo.GetCurrentThread());
             }
             catch (ConfigStorageCorruptedException)
             {

@@ -7,6 +7,6 @@ namespace AppEnvironment
 
     public class ThreadContext
     {
-        public static CurrentThreadInfo CurrentThreadInfo { get; set; }
+        public static CurrentThreadInfo CurrentThreadInfo { get; set; } = new CurrentThreadInfo();
     }
 }
