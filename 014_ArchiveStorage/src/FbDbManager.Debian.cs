@@ -1115,12 +1115,12 @@ namespace ArchiveStorage
                 {
                     var cbEqqUi = new RawQueryOptions();
                     ArchiveTable recOne;
-                    // isBack selects the MotionObjectEvent table, and false selects
-                    // FaceDetectedEvent. Materialization below uses the other type in each case.
+                    // isBack (the caller's face flag) selects the FaceDetectedEvent table, and false
+                    // selects MotionObjectEvent, the types the rows are materialized as below.
                     if (isBack)
                     {
                         recOne = EventRecordConverter.ToStoredEvents(
-                            ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(MotionObjectEvent).GUID]), true);
+                            ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(FaceDetectedEvent).GUID]), true);
                         if (EnsureTablePrepared(cmd, logicalDriveId, recOne) == false)
                         {
                             return 0;
@@ -1133,7 +1133,7 @@ namespace ArchiveStorage
                     else
                     {
                         recOne = EventRecordConverter.ToStoredEvents(
-                            ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(FaceDetectedEvent).GUID]), true);
+                            ArchiveCommon.CoreEventFactory.CreateEventRecord(ArchiveCommon.ConfigHub.GetInstance().EventDescriptions[typeof(MotionObjectEvent).GUID]), true);
                         if (EnsureTablePrepared(cmd, logicalDriveId, recOne) == false)
                         {
                             return 0;
