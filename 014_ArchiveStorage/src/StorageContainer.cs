@@ -348,21 +348,21 @@ namespace ArchiveStorage
         }
 
         /// <summary>
-        /// The base class stops first and the reserved cache memory is released next. A writable
-        /// container then flushes open writers before it releases the drive indexes.
+        /// The base class stops first. A writable container then flushes open writers before it
+        /// releases the drive indexes, and the reserved cache memory is released last.
         /// </summary>
         public override void Stop()
         {
             base.Stop();
+
+            if (!IsReadOnly)
+            {
+                // Open writers are closed and trimmed before StopThread releases the drive indexes
+                // they may still update.
+                StopAsyncExecutor();
+                StopThread();
+            }
             ((IDisposable)cacheReservedMemory).Dispose();
-
-            if (IsReadOnly)
-                return;
-
-            // Open writers are closed and trimmed before StopThread releases the drive indexes
-            // they may still update.
-            StopAsyncExecutor();
-            StopThread();
         }
 
 
