@@ -53,11 +53,6 @@ var hasMore = true;
 var archiveEvents = await context.GetStorage().SearchArchiveEventsAsync(
 fromTime, toTime, q.Channels, 1000, sortByDesc);
 
-if (sortByDesc)
-{
-archiveEvents.Reverse();
-}
-
 Gardalor.RealTimeFrameProviding.IArchiveEvent lastRead = null;
 foreach (var evt in archiveEvents)
 {

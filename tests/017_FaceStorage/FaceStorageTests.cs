@@ -328,6 +328,8 @@ namespace Tests.FaceStorage
             {
                 var found = Events.Where(e => r.SelectedEventTypeId == typeof(FaceDetectedNotifyEvent).GUID && (r.SelectedChannels == null || r.SelectedChannels.Items.Contains(Channel))
                     && (r.StartTime == null || e.EventTime >= r.StartTime) && (r.FinishTime == null || e.EventTime <= r.FinishTime));
+                // A search from the end gives the newest first, as the archive's does.
+                found = r.IsSearchFromBegin ? found.OrderBy(e => e.EventTime) : found.OrderByDescending(e => e.EventTime);
                 return new Gardalor.Archiving.FindSpecialEventsResult(null, found.Skip(r.Offset).Take(r.Limit).Select(e => (IArchiveEvent)new Stored { ChannelId = Channel, RawEvent = e }).ToArray());
             }
 
@@ -394,6 +396,10 @@ namespace Tests.FaceStorage
             var first = Run<FindFaceCommandResult>(new FindFaceCommand(index, 1, t0.AddMinutes(-1), t0.AddMinutes(1), false, new List<Guid> { _channel }, 90));
             var next = Run<FindFaceCommandResult>(new FindFaceCommand(index, 1, first.LastIntervalStartUtc, first.LastIntervalEndUtc, false, new List<Guid> { _channel }, 90));
             Assert.Equal(new[] { t0, t0.AddSeconds(2) }, first.Faces.Concat(next.Faces).Select(f => f.RawEvent.EventTime));
+            // Newest first: the first page has the later match, the next the earlier one.
+            first = Run<FindFaceCommandResult>(new FindFaceCommand(index, 1, t0.AddMinutes(-1), t0.AddMinutes(1), true, new List<Guid> { _channel }, 90));
+            next = Run<FindFaceCommandResult>(new FindFaceCommand(index, 1, first.LastIntervalStartUtc, first.LastIntervalEndUtc, true, new List<Guid> { _channel }, 90));
+            Assert.Equal(new[] { t0.AddSeconds(2), t0 }, first.Faces.Concat(next.Faces).Select(f => f.RawEvent.EventTime));
 
             // The scheduled reports of the period: the HTML table and the CSV list the channel's faces.
             var settings = new FaceRecognitionScheduledReportSettings(false, new FaceGroup[0])
