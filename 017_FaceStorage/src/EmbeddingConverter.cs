@@ -86,12 +86,12 @@ namespace FaceStorage
 
             foreach (var id in idsToUpdate)
             {
-                // Throws if an id is not among the fetched persons; this ends the loop and returns
-                // null.
-                var person = persons[id];
-
                 try
                 {
+                    // Throws if an id is not among the fetched persons; this ends the loop and
+                    // returns null.
+                    var person = persons[id];
+
                     var patterns = GetFacePatterns(analystId, channelId, commandSender, person.Id);
 
                     // Инициализация обновлённого набора лиц.
