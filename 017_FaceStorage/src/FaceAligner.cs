@@ -68,10 +68,10 @@ namespace FaceStorage
 
 			var centerY = (bottom + top) / 2d;
 
-			// Height derives from the horizontal spread and width from the vertical span, e.g.
-			// widths 0.2 and 0.16 give height 0.198; span 0.1 gives width 0.13.
-			var height = averageWidth * 11d / 10d;
-			var width = (bottom - top) * 13d / 10d;
+			// Width derives from the horizontal spread and height from the vertical span, e.g.
+			// widths 0.2 and 0.16 give width 0.198; span 0.1 gives height 0.13.
+			var width = averageWidth * 11d / 10d;
+			var height = (bottom - top) * 13d / 10d;
 
 			var center = new FloatPoint
 			{
