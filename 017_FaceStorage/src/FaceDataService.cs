@@ -104,7 +104,8 @@ internal class FaceDataService
                 try
                         {
 
-                        recordRepository.UpdateRecordInfo(record);
+                        if (!recordRepository.UpdateRecordInfo(record))
+                            return false;
 
                         }
                 catch (Exception ex)
@@ -125,7 +126,8 @@ internal class FaceDataService
                 try
                         {
 
-                        recordRepository.DeleteRecords(recordIds);
+                        if (!recordRepository.DeleteRecords(recordIds))
+                            return false;
 
                         }
                 catch (Exception ex)
