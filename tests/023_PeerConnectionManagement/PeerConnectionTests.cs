@@ -79,6 +79,47 @@ namespace Tests.PeerConnectionManagement
 		}
 
 		/// <summary>
+		/// Two servers of a multi-server config, each holding a signal session: peers to both asked
+		/// for at the same time each come back connected.
+		/// </summary>
+		[Fact]
+		public async Task PeersToTwoServersCreatedAtOnceAreBothConnected()
+		{
+			using (var cloud = new CloudStandIn())
+			{
+				cloud.AddAccount(ServerAccount.UserEmail, ServerAccount.Password);
+				cloud.AddAccount(ClientAccount.UserEmail, ClientAccount.Password);
+				var servers = new[] { 8081, 8082 }.Select(port => new SecServer { Id = Guid.NewGuid(), ServerNetworkInfo = new global::Gardalor.ClientServer.Videowall.ServerNetworkInfo { Ip = "127.0.0.1", Port = port } }).ToArray();
+				var sessions = new List<(PeerConnectionManager, SignalServerConnection)>();
+				foreach (var server in servers)
+				{
+					var serverCloud = CloudClients(cloud, out var serverApi, out var serverAuth);
+					var peers = new PeerConnectionManager(new PeerConnector(new StunEndPointResolver(new StunServerProvider(serverApi, serverCloud))), null, new PeerWorkerFactory(), new PeerTransportSettings());
+					peers.SetMessageSink(new EchoHandler());
+					var signal = new SignalServerConnection(serverAuth, peers);
+					await signal.StartSessionAsync(ServerAccount, 7, server.Id);
+					sessions.Add((peers, signal));
+				}
+
+				var clientCloud = CloudClients(cloud, out var clientApi, out var clientAuth);
+				var store = new CloudConnectionStore();
+				store.OnUserConnectionInfo(new CloudUserConnectionInformation { MainServerConnectionInformation = new SystemServerConnectionInformation { SystemServerInformation = new SystemServerInformation { ServerGuid = servers[0].Id, IsMainServer = true } } });
+				var provider = new PeerConnectionProvider(new StunEndPointResolver(new StunServerProvider(clientApi, clientCloud)),
+					new PeerServerClient2(new PeerServerClient(clientApi), clientAuth), new ServersConfig(servers), new CountingCriticalChange(), store);
+				var created = await Task.WhenAll(servers.Select(server => Task.Run(() => provider.GetOrCreatePeer(ClientAccount, server.GetServerUrl()))));
+
+				Assert.All(created, peer => Assert.NotNull(peer.GetCurrentRemoteEndPoint()));
+				foreach (var peer in created)
+					peer.Disconnect(PeerCloseStatusCode.Normal);
+				foreach (var (peers, signal) in sessions)
+				{
+					peers.CloseAllPeers(PeerCloseStatusCode.Normal);
+					await signal.StopSessionAsync();
+				}
+			}
+		}
+
+		/// <summary>
 		/// Settings with peer-to-peer on start the signal session for this server; turned
 		/// off, the session is stopped (the cloud sees it go) and the peers are closed.
 		/// </summary>
@@ -416,6 +457,17 @@ namespace Tests.PeerConnectionManagement
 			public bool ConfigExists => false;
 
 			public IEnumerable<SecServer> Servers => new SecServer[0];
+
+			public string GetServerName(Guid serverId) => null;
+		}
+
+		private class ServersConfig : IMultiServerConfigReader
+		{
+			public ServersConfig(IEnumerable<SecServer> servers) => Servers = servers;
+
+			public bool ConfigExists => true;
+
+			public IEnumerable<SecServer> Servers { get; }
 
 			public string GetServerName(Guid serverId) => null;
 		}

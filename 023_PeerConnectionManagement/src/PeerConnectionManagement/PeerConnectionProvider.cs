@@ -28,6 +28,7 @@ namespace PeerConnectionManagement
         private SystemServerConnectionInformation _cloudMainServerConnectionInformation;
         private readonly ConcurrentDictionary<Guid, IPeer> _peers = new ConcurrentDictionary<Guid, IPeer>();
         private readonly ManualResetEvent _peerCreateLock = new ManualResetEvent(false);
+        private readonly object _peerCreateSync = new object();
         private Guid _clientId = Guid.Empty;
 
         public PeerConnectionProvider(
@@ -48,7 +49,8 @@ namespace PeerConnectionManagement
 
         public IPeer GetOrCreatePeer(CloudAccountCredentials credentials, string srvUrl)
         {
-            var updateGuidFunc = new Func<Guid, IPeer>(guid => TaskLauncher.RunTaskSynchronously(() => CreatePeerConnection(credentials, guid)));
+            // One creation at a time: _clientId and _peerCreateLock belong to the peer being created.
+            var updateGuidFunc = new Func<Guid, IPeer>(guid => { lock (_peerCreateSync) return TaskLauncher.RunTaskSynchronously(() => CreatePeerConnection(credentials, guid)); });
 
             var serverGuid = CreateServerGuid(srvUrl);
             return _peers.GetOrAdd(serverGuid, updateGuidFunc);
