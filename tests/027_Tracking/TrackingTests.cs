@@ -40,6 +40,16 @@ namespace Tests.Tracking
         }
 
         [Fact]
+        public void GpuFailureEventIsFoundByItsOwnTypeGuid()
+        {
+            var types = new[] { typeof(tr027::Tracking.Common.Events.StatusEvents.StatusEvent), typeof(tr027::Tracking.Common.Events.StatusEvents.GpuNotWorkingEvent) };
+
+            var found = new global::Gardalor.PluginHosting.PluginRegistry(null).FindType(types, typeof(tr027::Tracking.Common.Events.StatusEvents.GpuNotWorkingEvent).GUID);
+
+            Assert.Equal(types[1], found);
+        }
+
+        [Fact]
         public void DefaultSettingsHoldOneZoneForPeopleAndVehiclesAndTheTrackingOptionsFollowTheMode()
         {
             var settings = TrackingChannelSettings.GetDefaultSettings();

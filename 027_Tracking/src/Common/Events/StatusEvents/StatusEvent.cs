@@ -9,7 +9,7 @@ namespace Tracking.Common.Events.StatusEvents
     /// Базовый класс для событий, относящихся к состоянию аналитиков.
     /// </summary>
     [Serializable]
-    [Guid("4CB85395-DEC4-42C5-B563-D7F6958CF46A")]
+    [Guid("99CF2593-FB26-4339-A96F-32FAC4DDEACD")]
     [DistributeEventOnArchiveServer(true, false)]
     [IsZkAttribute]
     public class StatusEvent : RawEvent
