@@ -51,6 +51,12 @@ namespace Tests.HeatMaps
                 Assert.True(hot.R > hot.B + 40 && cold.B > cold.R + 40, $"{hot} {cold}");
                 Assert.NotNull(cache.GetMask(busy));
                 Assert.NotNull(cache.GetBitmap(empty));
+
+                // The same report asked for again (a new request's copy of the config) keeps each
+                // channel's own label over its map.
+                var label = Pixels(cache.GetBitmap(busy), new Rectangle(0, 0, 120, 16));
+                cache.StartRender(new HeatMapConfig(config));
+                Assert.Equal(label, Pixels(cache.GetBitmap(busy), new Rectangle(0, 0, 120, 16)));
             }
 
             // Normalising by time needs each snapshot's period: a snapshot without it stops the search.
@@ -107,6 +113,11 @@ namespace Tests.HeatMaps
             copy.Criteria().ChannelId = Guid.NewGuid();
             Assert.Single(config.ChannelIds());
             Assert.Equal(config.ChannelIds()[0], config.Criteria().ChannelId);
+        }
+
+        private static int[] Pixels(Bitmap bitmap, Rectangle area)
+        {
+            return Enumerable.Range(area.Top, area.Height).SelectMany(y => Enumerable.Range(area.Left, area.Width).Select(x => bitmap.GetPixel(x, y).ToArgb())).ToArray();
         }
     }
 }

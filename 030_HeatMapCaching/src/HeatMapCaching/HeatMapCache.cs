@@ -170,7 +170,7 @@ namespace HeatMapCaching
                 return;
             }
             // Copies the criteria saved by StartRender back onto the config. The loop below
-            // overwrites ChannelId on that shared object for each channel.
+            // gives each channel's layers their own copy of it with that channel's ChannelId.
             config.Criteria(criteria);
             var availability = provider.GetCameraAvailability();
             flags.Clear();
@@ -186,7 +186,7 @@ namespace HeatMapCaching
             var newMasks = new Dictionary<Guid, Bitmap>();
             foreach (var item in config.ChannelIds())
             {
-                config.Criteria().ChannelId = item;
+                config.Criteria(new QueryCriteria(criteria) { ChannelId = item });
                 var bitmap = ComposeHeatMap(config, provider);
                 // Add throws on a duplicate channel id in config.ChannelIds().
                 newBitmaps.Add(item, bitmap);
