@@ -68,5 +68,20 @@ namespace Tests.FrameDecoding
                     Assert.True(pixels[i] == 255 && pixels[i + 2] == 0, "blue at " + i / 3);
             }
         }
+
+        [Fact]
+        public void AFrameFromA24BitBitmapReportsThreeBytesPerPixelAndKeepsItsColour()
+        {
+            using (var bitmap = new System.Drawing.Bitmap(4, 2, System.Drawing.Imaging.PixelFormat.Format24bppRgb)) {
+                for (int y = 0; y < 2; y++)
+                    for (int x = 0; x < 4; x++)
+                        bitmap.SetPixel(x, y, System.Drawing.Color.Red);
+                BmpFrameDecoder frame = BmpFrameDecoder.FromBitmap(bitmap);
+                Assert.Equal(DecodeStatus.Success, frame.DecodeFrame(FrameDecodings.Full));
+                Assert.Equal(12, frame.GetStride());
+                using (var copy = frame.ToBitmap())
+                    Assert.Equal(System.Drawing.Color.Red.ToArgb(), copy.GetPixel(3, 1).ToArgb());
+            }
+        }
     }
 }

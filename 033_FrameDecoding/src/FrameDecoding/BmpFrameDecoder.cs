@@ -170,7 +170,7 @@ namespace FrameDecoding
 			{
 				DecodedPayload = ArrayConverter.ToPayload(Source);
 				FrameSize size = new FrameSize(frameWidth, frameHeight);
-				SetFrameInfo(size, McPixelFormats.Gray8, size);
+				SetFrameInfo(size, McPixelFormats.BGR, size);
 				// Width and height are rounded up to a multiple of 8, for example 100 becomes 104,
 				// and the image is resampled to that size instead of being padded.
 				alignedWidth = global::ImageMath.ImageMath.AlignUp(frameWidth, 8);
@@ -213,7 +213,7 @@ namespace FrameDecoding
 			alignedWidth = frameWidth;
 			alignedHeight = frameHeight;
 			FrameSize size = new FrameSize(frameWidth, frameHeight);
-			SetFrameInfo(size, McPixelFormats.Gray8, size);
+			SetFrameInfo(size, McPixelFormats.BGR, size);
 			SetWidth(frameWidth);
 			SetHeight(frameHeight);
 			// Marking both decodings completed stops the decode handlers from running later and
