@@ -269,7 +269,10 @@ namespace FrameDecoding
             }
 
             m_logger.DebugFormat($"Create a CPU subscriber. {usingProvider}");
-            m_importantMetricsHistory.AddSubscriber(usingProvider);
+            lock (m_syncRoot)
+            {
+                m_importantMetricsHistory.AddSubscriber(usingProvider);
+            }
             NotifyAboutChangeBucket(usingProvider.ChannelResolution().Key());
         }
 
@@ -282,7 +285,10 @@ namespace FrameDecoding
             }
 
             m_logger.DebugFormat($"Remove the CPU subscriber. {usingProvider}");
-            m_importantMetricsHistory.RemoveSubscriber(usingProvider);
+            lock (m_syncRoot)
+            {
+                m_importantMetricsHistory.RemoveSubscriber(usingProvider);
+            }
             NotifyAboutChangeBucket(usingProvider.ChannelResolution().Key());
         }
 
@@ -297,7 +303,10 @@ namespace FrameDecoding
             m_logger.DebugFormat($"Create a GPU subscriber. {usingProvider}");
             // The load estimate assumes 25 frames per second, as on admission.
             var importantMetricsSnapshot = new SubscriberLoad(m_dxvaFrameSizeProvider.Resolve(usingProvider.ChannelResolution().Key()), 25);
-            m_importantMetricsHistory.RegisterSubscriber(usingProvider, importantMetricsSnapshot);
+            lock (m_syncRoot)
+            {
+                m_importantMetricsHistory.RegisterSubscriber(usingProvider, importantMetricsSnapshot);
+            }
             NotifyAboutChangeBucket(usingProvider.ChannelResolution().Key());
         }
 
@@ -310,7 +319,10 @@ namespace FrameDecoding
             }
 
             m_logger.DebugFormat($"Remove the GPU subscriber. {usingProvider}");
-            m_importantMetricsHistory.UnregisterSubscriber(usingProvider);
+            lock (m_syncRoot)
+            {
+                m_importantMetricsHistory.UnregisterSubscriber(usingProvider);
+            }
             NotifyAboutChangeBucket(usingProvider.ChannelResolution().Key());
         }
 
@@ -324,7 +336,10 @@ namespace FrameDecoding
 
             m_logger.DebugFormat($"Unsuccessful attempt to create a GPU subscriber. {sender}");
             // Marks the stream so it is not offered the graphics card again.
-            m_importantMetricsHistory.ReserveKey(sender.Key());
+            lock (m_syncRoot)
+            {
+                m_importantMetricsHistory.ReserveKey(sender.Key());
+            }
             NotifyAboutChangeBucket(sender.Key());
         }
 
@@ -338,7 +353,10 @@ namespace FrameDecoding
 
             // Note the argument order: graphics load first, then processor load. gpuFrameParams is
             // not used.
-            m_importantMetricsHistory.UpdateLoads(sender, gpuValue, cpuValue);
+            lock (m_syncRoot)
+            {
+                m_importantMetricsHistory.UpdateLoads(sender, gpuValue, cpuValue);
+            }
         }
 
         /// <summary>
