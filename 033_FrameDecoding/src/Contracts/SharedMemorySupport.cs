@@ -130,7 +130,7 @@ namespace SupportServices
 
         public virtual EventWaitHandle CreateEventWaitHandle(string name, bool initialState)
         {
-            return new EventWaitHandle(initialState, EventResetMode.ManualReset, name);
+            return new EventWaitHandle(initialState, EventResetMode.AutoReset, name);
         }
     }
 

@@ -6,9 +6,9 @@ using Gardalor.Util;
 namespace FrameDecoding
 {
     /// <summary>
-    /// Cross-process lock built on a named event: signaled means free, and a Rent takes it by
-    /// resetting the event. Where named events stay inside one process (Mono), the lock is a
-    /// NamedFileLock of the same name instead.
+    /// Cross-process lock built on a named auto-reset event: signaled means free, and the wait of
+    /// a Rent takes it, letting one waiter through per release. Where named events stay inside one
+    /// process (Mono), the lock is a NamedFileLock of the same name instead.
     /// </summary>
     class NamedEventSync : IFrameBufferPool, IDisposable
     {
@@ -67,8 +67,8 @@ namespace FrameDecoding
                 throw new TimeoutException("Opening the synchronization object.");
             }
 
-            // Between WaitOne and Reset another process may also pass, so the wait and reset do
-            // not form one atomic step.
+            // The event resets itself as the wait passes, so no other process passes before this
+            // Reset; the Reset only keeps it taken.
             _eventWaitHandle.Reset();
             return new AccessGuard(_eventWaitHandle);
         }
