@@ -196,8 +196,12 @@ internal sealed class InteractiveSearchChannel : ChannelModuleBase
         resultMotionObjects.AddRange(where);
         var resultTrajectories = new List<Trajectory>(filtredResult.GetCurrentTrajectories());
         resultTrajectories.AddRange(filtredResult.GetFinishedTrajectories());
-        // An indexer forwards unfiltered objects and trajectories as one event. The size filter
-        // and publishing happen on the node that receives it through HandleRawEvent.
+        var desiredObjectSize = new Size(param.GetSourceWidth(), param.GetSourceHeight());
+        // The size filter uses the source frame dimensions and applies only to objects;
+        // trajectories are passed on unchanged.
+        resultMotionObjects = ObjectFilters.FilterObjects(resultMotionObjects, desiredObjectSize, minObjectSize, maxObjectSize);
+        // An indexer forwards the filtered objects and trajectories as one event. Publishing
+        // happens on the node that receives it through HandleRawEvent.
         if (GetRole() == ServerRole.VideoAnalyticsServer)
         {
 
@@ -206,10 +210,6 @@ internal sealed class InteractiveSearchChannel : ChannelModuleBase
         }
         else
         {
-            var desiredObjectSize = new Size(param.GetSourceWidth(), param.GetSourceHeight());
-            // The size filter uses the source frame dimensions and applies only to objects;
-            // trajectories are published unchanged.
-            resultMotionObjects = ObjectFilters.FilterObjects(resultMotionObjects, desiredObjectSize, minObjectSize, maxObjectSize);
             this.PublishObjects(resultMotionObjects, resultTrajectories);
         }
     }

@@ -249,6 +249,15 @@ namespace Tests.InteractiveSearchHost
             var published = Assert.IsType<MotionObjectEvent>(Assert.Single(storingEvents));
             Assert.Equal((int)PossibleClasses.Human, published.ObjType);
             Assert.Equal(new[] { published.Id }, Stored(channel).Select(l => l.id));
+            // An object narrower than the channel's smallest size is not passed on, so not published.
+            indexerEvents.Clear();
+            storingEvents.Clear();
+            var narrow = new DetectionItem(new Rect(0.6, 0.3, 0.01, 0.04), 0, "person");
+            indexer.ProcessAnalysisFrame(Picture(time.AddSeconds(10)), null, new AnalysisFrame(new List<DetectionItem> { narrow }, null,
+                new Dictionary<DetectionItem, IReadOnlyList<ObjectColor>> { { narrow, new[] { new ObjectColor(1, 0, 0), new ObjectColor(0, 0, 1) } } },
+                new Dictionary<DetectionItem, float[]> { { narrow, CrossCameraGroupingTests.Embedding(50) } }, null, null, null, null, null, null, AnalystStatusCodes.Ok));
+            storing.ProcessCommand(new ProcessEventFromVideoAnalyticsServerCommand(Assert.Single(indexerEvents)));
+            Assert.Empty(storingEvents);
             // The storing node has no command handler: search commands get no answer there.
             Assert.Null(storing.ProcessCommand(new GetAvailableFiltersCommand()));
         }
