@@ -261,6 +261,9 @@ namespace CydaTra
             catch (Exception e)
             {
                 SLogger.LogException(e);
+                // A frame that fails to process (or a throwing subscriber) ends this stream; it is
+                // closed and opened again as a lost stream is.
+                TryReconnect();
             }
         }
 

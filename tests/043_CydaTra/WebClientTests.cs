@@ -235,6 +235,10 @@ namespace Tests.CydaTraClient
                 Assert.True(WaitFor(() => data.StreamSessions.Count == 2 && data.UpdatedSessions.Contains(data.StreamSessions.Last()), 8000));
                 queue.Clear();
                 Assert.True(WaitFor(() => queue.Count > 0, 5000));
+
+                // a part whose query id is no id is not taken as a frame, and the stream is opened again
+                data.BadQueryId = true;
+                Assert.True(WaitFor(() => data.StreamSessions.Count == 3, 8000));
                 mgr.ClearFrameReciever();
             }
         }
@@ -423,6 +427,7 @@ namespace Tests.CydaTraClient
             public readonly ConcurrentQueue<string> UpdatedSessions = new ConcurrentQueue<string>();
             public readonly ConcurrentQueue<Guid> QueriedChannels = new ConcurrentQueue<Guid>();
             public volatile bool EndFirstStream;
+            public volatile bool BadQueryId;
             private readonly ConcurrentDictionary<string, List<Guid>> _queries = new ConcurrentDictionary<string, List<Guid>>();
 
             public DataRoute(LoopbackServer srv, byte mark)
@@ -456,6 +461,12 @@ namespace Tests.CydaTraClient
                         List<Guid> ids;
                         if (_queries.TryGetValue(session, out ids))
                         {
+                            if (BadQueryId)
+                            {
+                                BadQueryId = false;
+                                var bad = Encoding.ASCII.GetBytes("--myboundary\r\nContent-Type: image/jpeg\r\nContent-Length: 2\r\nQueryId: 7\r\n\r\nxx\r\n");
+                                output.Write(bad, 0, bad.Length);
+                            }
                             foreach (var id in ids)
                             {
                                 var frame = new byte[] { 0xFF, 0xD8, mark, 0xFF, 0xD9 };
