@@ -108,10 +108,10 @@ namespace AccessEvents
         /// <returns>Новые события.</returns>
         public async Task<List<AccessEvent>> FetchNewEventsAsync(CancellationToken cancellationToken)
         {
-            // The query window always spans one day from the last seen time, so a gap longer than
-            // a day needs several polls to catch up.
+            // The query window spans from the last seen time to one day past the later of it and
+            // now, so events after more than a day without any are still fetched.
             var eventStart = this.eventLast.EventLastDate;
-            var eventEnd = this.eventLast.EventLastDate + TimeSpan.FromDays(1);
+            var eventEnd = (eventStart > DateTime.Now ? eventStart : DateTime.Now) + TimeSpan.FromDays(1);
             var eventDtos = await this.transactionService.GetTransactionsAsync(eventStart, eventEnd, cancellationToken);
             var result = new List<AccessEvent>();
             // Every event of the batch is checked against the previous state before any is
