@@ -104,14 +104,14 @@ namespace App.Archiving
                 ReceiveTimeout = 2000,
                 ReceiveBufferSize = _multicastReceiveBufferSizeInBytesOverride
             };
-            // Requires ApplyConfiguration to have run, since both endpoints are set only there.
-            _multicastClient.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, new MulticastOption(((IPEndPoint)_mcClientEndpoint).Address, IPAddress.Any));
             _multicastClient.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             _multicastClient.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReceiveBuffer, _multicastReceiveBufferSizeInBytesOverride);
 
             try
             {
+                // Requires ApplyConfiguration to have run, since both endpoints are set only there.
                 _multicastClient.Bind(_multicastEndpoint);
+                _multicastClient.SetSocketOption(SocketOptionLevel.IP, SocketOptionName.AddMembership, new MulticastOption(((IPEndPoint)_mcClientEndpoint).Address, IPAddress.Any));
             }
             catch (Exception ex)
             {
