@@ -186,7 +186,7 @@ namespace Tests.ClientServiceLayer
         [Fact]
         public void PlanImages_DownloadedAndOrphansDeleted()
         {
-            // Plan images the client lacks are asked of the server (the first plan never, nor those the
+            // Plan images the client lacks are asked of the server (the first plan's too, not those the
             // server reports missing) and written under the group's folder; Guid-named files of no plan go.
             string before = AppPaths.DataDirectory;
             AppPaths.DataDirectory = Path.Combine(Path.GetTempPath(), "h053-plans-" + Guid.NewGuid().ToString("N"));
@@ -205,12 +205,12 @@ namespace Tests.ClientServiceLayer
                     var synchronizer = new PlanImageSynchronizer(new CachingFactory());
 
                     synchronizer.SaveNewPlanImages(plans, group, server.Url, AuthInfo.CreateFromStrings("op", "pw"));
-                    Assert.Equal(new[] { plans[1].ImageId, plans[2].ImageId }, server.Requests.OfType<MissingPlansRequest>().Single().PlansIds);
-                    Assert.Equal(plans[1].ImageId, server.Requests.OfType<PlanRequest>().Single().PlanId);
+                    Assert.Equal(new[] { plans[0].ImageId, plans[1].ImageId, plans[2].ImageId }, server.Requests.OfType<MissingPlansRequest>().Single().PlansIds);
+                    Assert.Equal(new[] { plans[0].ImageId, plans[1].ImageId }, server.Requests.OfType<PlanRequest>().Select(r => r.PlanId));
                     Assert.Equal(plans[1].ImageId.ToByteArray(), File.ReadAllBytes(Path.Combine(folder, plans[1].ImageId.ToString())));
 
                     synchronizer.DeleteOrphanedPlanImages(plans, group);
-                    Assert.Equal(new[] { plans[1].ImageId.ToString(), plans[3].ImageId.ToString(), "notes.txt" }.OrderBy(n => n),
+                    Assert.Equal(new[] { plans[0].ImageId.ToString(), plans[1].ImageId.ToString(), plans[3].ImageId.ToString(), "notes.txt" }.OrderBy(n => n),
                         Directory.GetFiles(folder).Select(Path.GetFileName).OrderBy(n => n));
                 }
             }

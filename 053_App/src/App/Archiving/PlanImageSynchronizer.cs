@@ -37,9 +37,8 @@ namespace App.Archiving
                     return;
                 }
 
-                // The first plan is always skipped and never has its image downloaded. Only plans
-                // without a local file are requested.
-                var remoteImageIds = plans.Skip(1)
+                // Only plans without a local file are requested.
+                var remoteImageIds = plans
                     .Where(gm => !ExistsLocalPlanFile(gm, groupId)).Select(gm => gm.ImageId).ToList();
                 if (!remoteImageIds.Any())
                 {
