@@ -12,7 +12,7 @@ namespace ImageTampering.Detection
 
             if (ImageMath.IsFlagSet(TamperingType.Defocusing, enabled))
             {
-                // Each detector falls back to Normal sensitivity when settings are null.
+                // Each detector falls back to Medium sensitivity when settings are null.
                 var d = settings?.DefocusingSensitivity ?? TamperingSensitivity.Medium;
                 // All detectors share a 5 s window, matching the FrameAnalyzer interval.
                 all.Add(new ContrastDetector(TimeSpan.FromSeconds(5), d, debug));
