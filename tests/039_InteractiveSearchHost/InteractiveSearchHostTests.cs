@@ -131,10 +131,10 @@ namespace Tests.InteractiveSearchHost
             return analyst;
         }
 
-        /// <summary>A 640x480 frame with one person (a box a tenth wide, 0.4 high) with its colours and appearance features.</summary>
-        private static AnalysisFrame PersonFrame(DateTime time, float feature, AnalystStatusCodes status = AnalystStatusCodes.Ok)
+        /// <summary>A 640x480 frame with one person (by default a box a tenth wide, 0.4 high) with its colours and appearance features.</summary>
+        private static AnalysisFrame PersonFrame(DateTime time, float feature, AnalystStatusCodes status = AnalystStatusCodes.Ok, Rect? box = null)
         {
-            var person = new DetectionItem(new Rect(0.3, 0.3, 0.1, 0.4), 0, "person");
+            var person = new DetectionItem(box ?? new Rect(0.3, 0.3, 0.1, 0.4), 0, "person");
             return new AnalysisFrame(new List<DetectionItem> { person }, null,
                 new Dictionary<DetectionItem, IReadOnlyList<ObjectColor>> { { person, new[] { new ObjectColor(1, 0, 0), new ObjectColor(0, 0, 1) } } },
                 new Dictionary<DetectionItem, float[]> { { person, CrossCameraGroupingTests.Embedding(feature) } }, null, null, null, null, null, null, status);
@@ -252,10 +252,7 @@ namespace Tests.InteractiveSearchHost
             // An object narrower than the channel's smallest size is not passed on, so not published.
             indexerEvents.Clear();
             storingEvents.Clear();
-            var narrow = new DetectionItem(new Rect(0.6, 0.3, 0.01, 0.04), 0, "person");
-            indexer.ProcessAnalysisFrame(Picture(time.AddSeconds(10)), null, new AnalysisFrame(new List<DetectionItem> { narrow }, null,
-                new Dictionary<DetectionItem, IReadOnlyList<ObjectColor>> { { narrow, new[] { new ObjectColor(1, 0, 0), new ObjectColor(0, 0, 1) } } },
-                new Dictionary<DetectionItem, float[]> { { narrow, CrossCameraGroupingTests.Embedding(50) } }, null, null, null, null, null, null, AnalystStatusCodes.Ok));
+            indexer.ProcessAnalysisFrame(Picture(time.AddSeconds(10)), null, PersonFrame(time.AddSeconds(10), 50, box: new Rect(0.6, 0.3, 0.01, 0.04)));
             storing.ProcessCommand(new ProcessEventFromVideoAnalyticsServerCommand(Assert.Single(indexerEvents)));
             Assert.Empty(storingEvents);
             // The storing node has no command handler: search commands get no answer there.
