@@ -24,6 +24,7 @@ namespace Tests.PlateRecognition
             Assert.Equal(new[] { "PlateRecognizedEvent", "CmdUpBarrierEvent", "CmdDownBarrierEvent", "ParkingZoneCountChangedEvent",
                     "ParkingZoneStatusUpdatedEvent", "ParkingZoneCapacityEvent", "ZoneCountUpdatedVisualizationEvent" },
                 registry.EventTypes.Select(t => t.Name));
+            Assert.DoesNotContain(typeof(global::PlateRecognition.Events.SetZoneCountEvent).GUID, registry.EventTypes.Select(t => t.GUID));
             Assert.NotNull(global::PlateExport.SdkServices.Logger);
         }
 

@@ -7,8 +7,8 @@ using Markers;
 namespace PlateRecognition.Events
 {
 	/// <summary>
-	/// Shares its Guid attribute value with SetZoneCountEvent, so anything that looks event types
-	/// up by Guid cannot tell the two apart.
+	/// Its Guid attribute value is its own; SetZoneCountEvent has a different one, so anything that
+	/// looks event types up by Guid tells the two apart.
 	/// </summary>
 	[Serializable, EventSource("5E779E1C-6AC9-4561-A004-1F4B11760B31"), EventSource("B102C212-4E53-3BA0-83A3-E761274BCBA9"), DistributeEventOnArchiveServer(false, true), Guid("779EC56D-37C0-43C5-A782-5AD78E65CD6F"), EventLocalizedName("AutoVPRSPlugin.PlateEvent.ParkingZoneCountChangedEventName"), EventTreePath(new string[]{"EventTree.Analysers", "EventTree.AutoVPRSPlugin"}), EventSaveable(EventSaveMode.Periodically, "ParkingZoneCountChanged", EventGenerationFrequency.Unknown), EventMarker]
 	public class ParkingZoneCountChangedEvent : RawEvent

@@ -7,10 +7,10 @@ using Markers;
 namespace PlateRecognition.Events
 {
 	/// <summary>
-	/// Saved as unique events; its Guid attribute value is the same as
+	/// Saved as unique events; its Guid attribute value is its own, apart from
 	/// ParkingZoneCountChangedEvent's.
 	/// </summary>
-	[Serializable, EventSource("5E779E1C-6AC9-4561-A004-1F4B11760B31"), EventSource("B102C212-4E53-3BA0-83A3-E761274BCBA9"), DistributeEventOnArchiveServer(false, true), Guid("779EC56D-37C0-43C5-A782-5AD78E65CD6F"), EventTreePath(new string[]{"EventTree.Analysers", "EventTree.AutoVPRSPlugin"}), EventSaveable(EventSaveMode.UniqueEvents, "SetZoneCount", EventGenerationFrequency.Unknown), EventMarker]
+	[Serializable, EventSource("5E779E1C-6AC9-4561-A004-1F4B11760B31"), EventSource("B102C212-4E53-3BA0-83A3-E761274BCBA9"), DistributeEventOnArchiveServer(false, true), Guid("676A8722-394B-4DAC-805D-060267CE46EB"), EventTreePath(new string[]{"EventTree.Analysers", "EventTree.AutoVPRSPlugin"}), EventSaveable(EventSaveMode.UniqueEvents, "SetZoneCount", EventGenerationFrequency.Unknown), EventMarker]
 	public class SetZoneCountEvent : RawEvent
 	{
 		[EventFieldSaveableOrScenariesUsable(0, true), EventFieldIsUsedInHttpApi("ZoneId")]
