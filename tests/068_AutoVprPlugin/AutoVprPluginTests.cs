@@ -118,6 +118,14 @@ namespace Tests.AutoVprPlugin
             var lines = new[] { "<ChannelSettings>", "  <DbId>gate-2</DbId>", "</ChannelSettings>" };
             module.HandleCommand(new global::PlateRecognition.Commands.ImportSettingsCommand(new global::PlateRecognition.Common.SettingsFileContent(lines)));
             Assert.Equal(lines, File.ReadAllLines(PluginPaths.ChannelSettingsPath));
+
+            // A version file ending in a newline, as editors write it, names the required SDK.
+            var versionFile = Path.Combine(Path.GetDirectoryName(PluginPaths.ChannelSettingsPath), "PluginSdkVersion.txt");
+            File.WriteAllText(versionFile, "2.14.0\n");
+            Assert.True(PluginPaths.IsRequiredSdkVersionInstalled());
+            Assert.Equal("2.14.0", ChannelSettingsLoader.LoadGeneralSettings(out var sdkInstalled).Version);
+            Assert.True(sdkInstalled);
+            File.Delete(versionFile);
         }
     }
 }

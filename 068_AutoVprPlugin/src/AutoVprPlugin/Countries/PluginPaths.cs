@@ -61,8 +61,9 @@ namespace AutoVprPlugin.Countries
         public static string ReadInstalledSdkVersion()
         {
             // A missing version file yields an empty string, which IsRequiredSdkVersionInstalled
-            // treats as not installed.
-            return !File.Exists(SdkVersionFilePath) ? string.Empty : File.ReadAllText(SdkVersionFilePath);
+            // treats as not installed. Surrounding whitespace, such as a trailing newline, is
+            // trimmed.
+            return !File.Exists(SdkVersionFilePath) ? string.Empty : File.ReadAllText(SdkVersionFilePath).Trim();
         }
 
         public static bool IsRequiredSdkVersionInstalled()
@@ -70,8 +71,7 @@ namespace AutoVprPlugin.Countries
             string sdkVersion = ReadInstalledSdkVersion();
             if (string.IsNullOrEmpty(sdkVersion))
                 return false;
-            // The file text is compared in full, so a trailing newline or space in
-            // PluginSdkVersion.txt makes the check fail.
+            // The trimmed file text is compared in full.
             return string.Equals(sdkVersion, "2.14.0", StringComparison.InvariantCultureIgnoreCase);
         }
 
