@@ -108,9 +108,13 @@ namespace Tests.ClientServiceLayer
         public void SystemEvents_SentToTheRunningServer()
         {
             // The sender sends each queued event to the login's server as the login's user: signed in,
-            // then refused for want of a licence; a wrong password is refused at the sign-in.
+            // then refused for want of a licence; a wrong password is refused at the sign-in. An event
+            // queued with no login fails alone: the sender goes on with the next ones.
             var sender = new SystemEventSender(new ServerUrlSet());
             var notice = CoreEvent.CreateSystemEvent(new PluginNotificationEvent(Guid.NewGuid(), "door open", false), null);
+            AppSession.Start(null);
+            Assert.Contains("Critical Exception in SendingEventsToServer", LogOf(() => sender.QueueEvent(notice), "Critical Exception"));
+            AppSession.Start(new ClientSession(_server.Url, AuthInfo.CreateFromStrings("op", "pw")));
             string log = LogOf(() => sender.QueueEvent(notice), "License error");
             Assert.Contains("Critical Exception in SendingEventsToServer", log);
             Assert.Contains("License error", log);

@@ -32,9 +32,9 @@ namespace App.Archiving
 		}
 		private void RunSendLoop(ThreadArgs args)
 		{
-			try
+			while (args.IsNotCanceled)
 			{
-				while (args.IsNotCanceled)
+				try
 				{
 					// The 500 ms timeout lets the loop recheck cancellation when the queue is
 					// idle; a null result means nothing arrived.
@@ -64,10 +64,10 @@ namespace App.Archiving
 						}, "Critical Exception in SendingEventsToServer");
 					}
 				}
-			}
-			catch (Exception e)
-			{
-				AppServices.ErrorLogger.LogError(e, "Critical Exception in SendingEventsToServer");
+				catch (Exception e)
+				{
+					AppServices.ErrorLogger.LogError(e, "Critical Exception in SendingEventsToServer");
+				}
 			}
 		}
 	}
