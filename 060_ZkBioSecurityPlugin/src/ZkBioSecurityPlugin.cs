@@ -159,8 +159,8 @@ namespace ZkBioSecurityPlugin
                 Logger.GetLogger().Error("An error occured while initialize ZkBioSecurity plugin. Empty configuration..");
                 return;
             }
-            // Set before acquiring the connector so Dispose still cancels and releases if
-            // Initialize fails or is still awaiting.
+            // Set before acquiring the connector so Dispose still cancels an Initialize that is
+            // still awaiting.
             isInitialized = true;
             try
             {
@@ -201,13 +201,12 @@ namespace ZkBioSecurityPlugin
             // Cancelling first lets an Initialize still awaiting AcquireAsync stop with
             // OperationCanceledException instead of subscribing after disposal.
             cancellationTokenSource?.Cancel();
-            // Release is called once per initialized processor, pairing with the AcquireAsync in
-            // Initialize so the shared connector's consumer count stays balanced.
-            SharedConsumerRegistry<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.Instance.Release();
             if (connector != null)
             {
-                // Only unsubscribe when acquisition finished; connector stays null if Initialize
-                // was cancelled or failed.
+                // Only release and unsubscribe when acquisition finished, pairing with the
+                // AcquireAsync in Initialize; connector stays null if Initialize was cancelled or
+                // failed.
+                SharedConsumerRegistry<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.Instance.Release();
                 connector.EventReceived -= OnRealTimeEvent;
             }
             Logger.GetLogger().Debug($"ZkBioSecurity stopped event processor. Current number of active consumers = {SharedConsumerRegistry<ZkBioSecurityConnector, GeneralSettings, ZkBioSecurityConnectorFactory>.Instance.ConsumerCount()}");

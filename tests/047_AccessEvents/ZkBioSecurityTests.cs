@@ -98,8 +98,16 @@ namespace Tests.ZkBioSecurity
                 server.AddTransaction(now.AddSeconds(1), new { name = "Dee", doorName = "Door 2", eventNo = 0, eventLevel = "0" });
                 Assert.True(WaitFor(() => { lock (events) return events.Count == 3; }));
 
-                // Stopped: the last consumer stops the poller.
+                // A channel whose settings cannot be read never joins the poller, and its stop leaves it
+                // to the others: with the first stopped too, the other channel still gets what comes.
+                var broken = (EventProcessor)Activator.CreateInstance(processorType, true);
+                broken.Initialize(new ContextPair { First = Settings(port), Second = "not settings" });
+                broken.Dispose();
                 processor.Dispose();
+                server.AddTransaction(now.AddSeconds(2), new { name = "Eve", doorName = "Door 5", eventNo = 0, eventLevel = "0" });
+                Assert.True(WaitFor(() => { lock (all) return all.Count == 5; }));
+
+                // Stopped: the last consumer stops the poller.
                 other.Dispose();
                 Thread.Sleep(500);
                 before = server.Requests;
