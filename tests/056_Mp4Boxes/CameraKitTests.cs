@@ -225,6 +225,24 @@ namespace Tests.CameraKit
         }
 
         [Fact]
+        public void Mp4SampleOffsetBeyondTwoGigabytesIsKept()
+        {
+            byte[] mp4 = CameraKitHost.Mp4();
+            Func<long> thirdOffset = () => new Mp4Track(Assert.Single(new BoxParser(new BoxStream(mp4)).GetFileBox().GetMoovBox().GetTrackBoxes())
+                .FindChild<ContainerBox15>("mdia/minf/stbl"), new BoxStream(mp4)).GetSampleInfo(2).GetOffset();
+            long offset = thirdOffset();
+            // the chunk offsets of a file past 2 GB: each stco entry moved up by 2^31
+            int stco = Enumerable.Range(0, mp4.Length - 4).First(i => mp4[i] == 's' && mp4[i + 1] == 't' && mp4[i + 2] == 'c' && mp4[i + 3] == 'o');
+            int count = (mp4[stco + 8] << 24) | (mp4[stco + 9] << 16) | (mp4[stco + 10] << 8) | mp4[stco + 11];
+            for (int i = 0; i < count; i++)
+            {
+                mp4[stco + 12 + i * 4] |= 0x80;
+            }
+
+            Assert.Equal(offset + 0x80000000L, thirdOffset());
+        }
+
+        [Fact]
         public void CameraArchiveFileIsDownloadedAndReadFrameByFrame()
         {
             using (StandInCamera camera = new StandInCamera(null, null))

@@ -131,7 +131,7 @@ namespace Mp4Boxes
 			else
 				r.SetSync(this.GetSyncSampleBox ().IsSyncSample ((uint) index));
 
-			r.SetOffset((int) chunk_offset);
+			r.SetOffset((long) chunk_offset);
 
 			r.SetDataStream(this.GetDataStream ());
 
