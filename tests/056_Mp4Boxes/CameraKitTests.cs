@@ -243,6 +243,46 @@ namespace Tests.CameraKit
         }
 
         [Fact]
+        public void HttpClientSendsItsBodyWithPutAndPost()
+        {
+            foreach (HttpRequestType method in new[] { HttpRequestType.Put, HttpRequestType.Post })
+            {
+                TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+                listener.Start();
+                string request = "";
+                Thread server = new Thread(() =>
+                {
+                    using (TcpClient camera = listener.AcceptTcpClient())
+                    {
+                        NetworkStream stream = camera.GetStream();
+                        byte[] buffer = new byte[4096];
+                        int read = 1;
+                        while (read > 0 && (!request.Contains("\r\n\r\n") || request.Length < request.IndexOf("\r\n\r\n", StringComparison.Ordinal) + 4
+                            + int.Parse("0" + System.Text.RegularExpressions.Regex.Match(request, "Content-Length: (\\d+)").Groups[1].Value)))
+                        {
+                            read = stream.Read(buffer, 0, buffer.Length);
+                            request += System.Text.Encoding.ASCII.GetString(buffer, 0, read);
+                        }
+
+                        byte[] answer = System.Text.Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\nok");
+                        stream.Write(answer, 0, answer.Length);
+                    }
+                });
+                server.Start();
+                DeviceHttpClient client = new DeviceHttpClient("127.0.0.1", ((IPEndPoint)listener.LocalEndpoint).Port, "/cgi-bin/set", new NetworkCredential(), false,
+                    new HttpRequestSettings { Method = method, Body = "name=cam" });
+                client.Authenticate();
+                client.CloseResponse();
+                Assert.True(server.Join(10000));
+                listener.Stop();
+
+                // the body goes out as the request's body, not as a header
+                Assert.EndsWith("\r\n\r\nname=cam", request);
+                Assert.DoesNotContain("Cookie", request);
+            }
+        }
+
+        [Fact]
         public void CameraArchiveFileIsDownloadedAndReadFrameByFrame()
         {
             using (StandInCamera camera = new StandInCamera(null, null))

@@ -147,13 +147,12 @@ namespace Mp4Boxes
                     result = HttpRequestUtils.GetStreamWithHeaders(credentials, url, out responseHeaders, _settings.KeepAlive, _useSsl);
                     break;
                 case HttpRequestType.Post:
-                    result = HttpRequestUtils.PostFormStreamWithHeaders(credentials, url, _settings.PostContentType, _settings.TextEncoding, out responseHeaders, _settings.KeepAlive, _settings.Body, _useSsl);
+                    result = HttpRequestUtils.PostFormStreamWithHeaders(credentials, url, _settings.Body ?? string.Empty, _settings.TextEncoding, out responseHeaders, _settings.KeepAlive, null, _useSsl);
                     break;
                 case HttpRequestType.Put:
                     var requestOptions = new CgiRequestOptions(url, _useSsl);
-                    requestOptions.SetUserAgent(_settings.Body);
                     requestOptions.SetCredential(_networkCredential);
-                    var requestBody = new RequestBody(_settings.PostContentType);
+                    var requestBody = new RequestBody(_settings.Body ?? string.Empty, _settings.TextEncoding) { ContentType = _settings.PostContentType };
                     result = CgiRequests.GetStreamFromOptions(_requestClient, requestOptions, requestBody);
                     break;
             }
