@@ -283,6 +283,15 @@ namespace Tests.CameraKit
         }
 
         [Fact]
+        public void RegexVerifierRatesADeviceMatchingItsPatternNoLowerThanOneMatchingNothing()
+        {
+            RegexLengthVerifier verifier = new RegexLengthVerifier(new System.Text.RegularExpressions.Regex("^IPC-"), new System.Text.RegularExpressions.Regex("^Acme$"));
+            Assert.Equal(Mp4Boxes.VerificationType.WeakCheckPossible, verifier.IdentifyDevice(new IDiscoveryResponse { Mfr = "Other", Model = "NVR" }));
+            Assert.Equal(Mp4Boxes.VerificationType.WeakCheckPossible, verifier.IdentifyDevice(new IDiscoveryResponse { Mfr = "Other", Model = "IPC-1" }));
+            Assert.Equal(Mp4Boxes.VerificationType.StrongCheckPossible, verifier.IdentifyDevice(new IDiscoveryResponse { Mfr = "Acme", Model = "IPC-1" }));
+        }
+
+        [Fact]
         public void CameraArchiveFileIsDownloadedAndReadFrameByFrame()
         {
             using (StandInCamera camera = new StandInCamera(null, null))

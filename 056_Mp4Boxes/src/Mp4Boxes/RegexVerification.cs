@@ -90,8 +90,7 @@ namespace Mp4Boxes
                 else
                 {
                     // Reached when no brand matched: a main-pattern hit alone is strong for
-                    // brand-only verifiers but becomes Unknown for the rest, ranking below a plain
-                    // weak result.
+                    // brand-only verifiers and weak for the rest.
                     var hasResponsePlusParameters3 = IsMatch(endpoint.GainedInformation.Values, this.Pattern) &&
                                                      !flags.HasFlag(RegexVerificationFlags.ForbidUsingAdditionalParameters);
 
@@ -101,7 +100,7 @@ namespace Mp4Boxes
                     {
                         result = flags.HasFlag(RegexVerificationFlags.BrandVerificationOnly)
                                       ? VerificationType.StrongCheckPossible
-                                      : VerificationType.Unknown;
+                                      : VerificationType.WeakCheckPossible;
                     }
                 }
             }
