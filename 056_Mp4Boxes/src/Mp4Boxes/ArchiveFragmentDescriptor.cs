@@ -13,15 +13,15 @@ namespace Mp4Boxes
         /// <param name="startTime">Время начала фрагмента</param>
         /// <param name="endTime">Время окончания фрагмента</param>
         /// <param name="mediaPath">Путь к файлу</param>
-        /// <param name="rtspPort">Номер порта для подключения к устройству</param>
-        public ArchiveFragmentDescriptor(DateTime startTime, DateTime endTime, string mediaPath, int rtspPort = -1)
+        /// <param name="fileSize">Ожидаемый размер файла в байтах</param>
+        public ArchiveFragmentDescriptor(DateTime startTime, DateTime endTime, string mediaPath, int fileSize = -1)
         {
             // The constructor does not check that the end time is after the start time, and it
             // accepts a null path as given.
             MediaPath = mediaPath;
             EndTime = endTime;
             StartTime = startTime;
-            RtspPort = rtspPort;
+            FileSize = fileSize;
         }
         public DateTime StartTime { get; }
 
@@ -29,8 +29,8 @@ namespace Mp4Boxes
         public string MediaPath { get; }
 
         /// <summary>
-        /// Stays -1 when the caller gives no port.
+        /// Stays -1 when the caller gives no size; a download shorter than the size is taken as broken.
         /// </summary>
-        public int RtspPort { get; }
+        public int FileSize { get; }
     }
 }

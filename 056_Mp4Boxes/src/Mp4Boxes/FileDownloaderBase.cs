@@ -289,7 +289,7 @@ namespace Mp4Boxes
                 }
 
                 // Обнаружен разрыв потока c сервера при получении очередного файла
-                if (_fileAccumulator.Length < file.RtspPort)
+                if (_fileAccumulator.Length < file.FileSize)
                 {
                     throw new ConnectionException("There was a break when the file is injected");
                 }
