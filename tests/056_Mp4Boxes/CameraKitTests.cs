@@ -292,6 +292,20 @@ namespace Tests.CameraKit
         }
 
         [Fact]
+        public void MediaHeaderBoxKeepsModificationTimeAndDurationApart()
+        {
+            // version 0: created 1, modified 2, timescale 1000, duration 5000, language "und"
+            byte[] box = { 0, 0, 0, 32, (byte)'m', (byte)'d', (byte)'h', (byte)'d', 0, 0, 0, 0, 0, 0, 0, 1, 0, 0, 0, 2, 0, 0, 0x03, 0xE8, 0, 0, 0x13, 0x88, 0x55, 0xC4, 0, 0 };
+            MediaHeaderBox header = (MediaHeaderBox)new BoxParser().ReadBox(new BoxStream(box));
+            Assert.Equal(2ul, header.GetModificationTime());
+            Assert.Equal(5000ul, header.GetDuration());
+            Assert.Equal(1000u, header.GetTimescale());
+            MemoryStream copy = new MemoryStream();
+            header.Save(new BoxStream(copy));
+            Assert.Equal(box, copy.ToArray());
+        }
+
+        [Fact]
         public void CameraArchiveFileIsDownloadedAndReadFrameByFrame()
         {
             using (StandInCamera camera = new StandInCamera(null, null))

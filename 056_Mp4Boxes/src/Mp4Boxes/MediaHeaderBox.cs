@@ -14,16 +14,16 @@ namespace Mp4Boxes
             if (GetBoxVersion() == 0)
             {
                 SetCreationTime(stream.ReadUInt32());
-                SetDuration(stream.ReadUInt32());
-                SetTimescale(stream.ReadUInt32());
                 SetModificationTime(stream.ReadUInt32());
+                SetTimescale(stream.ReadUInt32());
+                SetDuration(stream.ReadUInt32());
             }
             else
             {
                 SetCreationTime(stream.ReadUInt64());
-                SetDuration(stream.ReadUInt64());
-                SetTimescale(stream.ReadUInt32());
                 SetModificationTime(stream.ReadUInt64());
+                SetTimescale(stream.ReadUInt32());
+                SetDuration(stream.ReadUInt64());
             }
 
             // The two bytes pack three 5-bit letters, each stored as its character code minus
@@ -59,9 +59,9 @@ namespace Mp4Boxes
             string language) : base(44, BoxTypes.MdhdType, 0, 1, 0)
         {
             SetCreationTime(FourCc.ToTimestamp(creationTime));
-            SetDuration(FourCc.ToTimestamp(modificationTime));
+            SetModificationTime(FourCc.ToTimestamp(modificationTime));
             SetTimescale(timescale);
-            SetModificationTime(duration);
+            SetDuration(duration);
             // Needs a language string of at least 3 characters, otherwise Substring throws.
             SetLanguage(language.Substring(0, 3));
         }
@@ -71,16 +71,16 @@ namespace Mp4Boxes
             if (this.GetBoxVersion() == 0)
             {
                 stream.WriteUInt32((uint)this.GetCreationTime());
-                stream.WriteUInt32((uint)this.GetDuration());
-                stream.WriteUInt32(this.GetTimescale());
                 stream.WriteUInt32((uint)this.GetModificationTime());
+                stream.WriteUInt32(this.GetTimescale());
+                stream.WriteUInt32((uint)this.GetDuration());
             }
             else
             {
                 stream.WriteUInt64(this.GetCreationTime());
-                stream.WriteUInt64(this.GetDuration());
-                stream.WriteUInt32(this.GetTimescale());
                 stream.WriteUInt64(this.GetModificationTime());
+                stream.WriteUInt32(this.GetTimescale());
+                stream.WriteUInt64(this.GetDuration());
             }
 
             // GetLanguage must hold at least 3 characters. Each letter should lie within 0x61–0x7F
