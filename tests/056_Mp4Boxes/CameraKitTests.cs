@@ -306,6 +306,28 @@ namespace Tests.CameraKit
         }
 
         [Fact]
+        public void HevcPictureParameterSetFlagsAreReadInBitstreamOrder()
+        {
+            System.Reflection.Assembly kit = typeof(MediaHeaderBox).Assembly;
+            // PPS 0 of SPS 0: dependent slice segments enabled, no output flag, no extra slice header bits
+            byte[] ppsUnit = { 0x44, 0x01, 0xE0, 0x80, 0, 0 };
+            object pps = kit.GetType("Mp4Boxes.PictureParameterSetReader").GetMethod("ParsePictureParameterSet").Invoke(null, new object[] { ppsUnit, 0, ppsUnit.Length });
+            Assert.Equal(true, pps.GetType().GetMethod("GetDependentSliceSegmentsEnabled").Invoke(pps, null));
+            Assert.Equal(false, pps.GetType().GetMethod("GetOutputFlagPresent").Invoke(pps, null));
+
+            // a later, independent P slice of a picture of 4 CTBs: its dependent-slice bit comes before the address
+            Type map = typeof(Dictionary<,>).MakeGenericType(typeof(int), kit.GetType("Mp4Boxes.BufferedNalUnit"));
+            object ppsMap = Activator.CreateInstance(map), spsMap = Activator.CreateInstance(map);
+            object sps = Activator.CreateInstance(kit.GetType("Mp4Boxes.HevcSequenceParameterSet"), new byte[2], 0, 2);
+            sps.GetType().GetProperty("PicSizeInCtbs").SetValue(sps, 4L);
+            map.GetMethod("Add").Invoke(ppsMap, new[] { 0, pps });
+            map.GetMethod("Add").Invoke(spsMap, new[] { 0, sps });
+            byte[] slice = { 0x02, 0x01, 0x4A, 0x80, 0, 0 };
+            object header = kit.GetType("Mp4Boxes.SliceHeaderParser").GetMethod("ParseSliceHeader").Invoke(null, new[] { slice, 0, slice.Length, ppsMap, spsMap, new ErrorReporter(1000, false) });
+            Assert.Equal(Basic.Parsing.ContentLevel.HEVC.HevcSliceType.PredictedSlice, header.GetType().GetMethod("GetSliceType").Invoke(header, null));
+        }
+
+        [Fact]
         public void CameraArchiveFileIsDownloadedAndReadFrameByFrame()
         {
             using (StandInCamera camera = new StandInCamera(null, null))

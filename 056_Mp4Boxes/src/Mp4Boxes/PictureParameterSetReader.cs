@@ -26,8 +26,8 @@ namespace Mp4Boxes
             {
                 throw new WrongNalTypeException($"SPS id out of range {prGet.GetSpsId()}"); 
             }
-            prGet.SetOutputFlagPresent(reader.ReadBit() != 0);
             prGet.SetDependentSliceSegmentsEnabled(reader.ReadBit() != 0);
+            prGet.SetOutputFlagPresent(reader.ReadBit() != 0);
             // These three bits follow the two flags directly; reading them in a different order
             // would shift every later field.
             prGet.SetNumExtraSliceHeaderBits(reader.ReadBits(3));

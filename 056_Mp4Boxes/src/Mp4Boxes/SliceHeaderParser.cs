@@ -55,7 +55,7 @@ namespace Mp4Boxes
 
             if (!hsGo.GetFirstSliceSegmentInPic())
             {
-                if (pps.GetOutputFlagPresent())
+                if (pps.GetDependentSliceSegmentsEnabled())
                 {
                     hsGo.SetDependentSliceSegment(reader.ReadBit() != 0);
                 }
