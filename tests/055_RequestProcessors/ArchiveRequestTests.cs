@@ -180,6 +180,12 @@ namespace Tests.ArchiveRequests
                 var wrong = new sc.RequestContext2(Answers.Of<IAuthorizator>(m => m == "TryGetAuthenticatedUser" ? null : (object)false), null);
                 Assert.IsType<sc.IncorrectLoginOrPasswordException>(Assert.Single(Run(new rp.GetFragmentsIntervalRequestProcessor(wrong), new sc.GetFragmentsIntervalRequest
                     { AuthInfo = op, ChannelId = channel, ArchiveType = ArchiveTypes.Video, FromTime = t0, ToTime = t0.AddMinutes(1), MaxObjectsNum = 100 })));
+
+                // The range header of an RTSP archive DESCRIBE: 400 fragments, 10 s apart, merged down to 100 ranges that reach the last one's end.
+                var many = Enumerable.Range(0, 400).Select(i => new VideoFragment(Guid.NewGuid(), new FrameLink(channel, t0.AddSeconds(10 * i), null), new FrameLink(channel, t0.AddSeconds(10 * i + 5), null))).ToList();
+                var ranges100 = new rp.ClockRangeHeader(channel, Answers.Of<rp.IVideoArchive>(m => many)).GetName().Split(';');
+                Assert.Equal(100, ranges100.Length);
+                Assert.EndsWith(string.Format("-{0:yyyyMMddTHHmmssZ}", t0.AddSeconds(3995)), ranges100.Last());
             }
             finally
             {

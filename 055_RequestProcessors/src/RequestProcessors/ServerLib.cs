@@ -157,8 +157,8 @@ namespace RequestProcessors
         }
         /// <summary>
         /// Walks triples (i, i+1, i+2) and merges the pair with the smaller gap, so each triple
-        /// becomes two fragments: 9 inputs shrink to 6. The loop stops when fewer than four items
-        /// remain from i, and those trailing items are not copied into the result.
+        /// becomes two fragments: 9 inputs shrink to 6. When three or fewer items remain after a
+        /// triple, they are copied into the result unmerged.
         /// </summary>
         private static List<VideoFragment> MergeFragments(List<VideoFragment> fragments)
         {
@@ -187,8 +187,9 @@ namespace RequestProcessors
                 // Stops merging once the untouched remainder plus the result is exactly 100,
                 // copying the remainder as is. Example: 102 items; after the first triple result
                 // has 2 and 99 remain, so 101 and it continues; after the second triple 4 + 96 =
-                // 100 and it stops.
-                if ((fragments.Count - next) + result.Count == 100)
+                // 100 and it stops. It also stops, copying them, when three or fewer items remain,
+                // which the loop would not reach.
+                if ((fragments.Count - next) + result.Count == 100 || fragments.Count - next <= 3)
                 {
                     List<VideoFragment> rest = fragments.GetRange(next, fragments.Count - next);
                     result.AddRange(rest);
