@@ -276,9 +276,11 @@ namespace RequestProcessors
         {
             var channel = sender as MulticastBroadcaster;
             if (channel == null) return;
-            // Any FrameReceived event from a broadcaster removes its stream record from the
-            // registry.
-            RemoveFlow(new StreamKey(channel.ChannelId, channel.GetStreamType()));
+            // A FrameReceived event from a broadcaster removes its stream record from the
+            // registry only when no client wants the stream any longer.
+            var flow = new StreamKey(channel.ChannelId, channel.GetStreamType());
+            if (!m_registrationList.HasClients(flow))
+                RemoveFlow(flow);
         }
         /// <summary>
         /// Возвращает список активных потоков
