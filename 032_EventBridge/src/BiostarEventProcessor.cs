@@ -38,8 +38,8 @@ namespace EventBridge
                 return;
             }
 
-            // This is set before the awaited setup, so Dispose still cancels and releases a
-            // connection that is only half-initialized.
+            // This is set before the awaited setup, so Dispose still cancels an initialization
+            // that is still awaiting the connection.
             _initialized = true;
 
             try
@@ -87,11 +87,11 @@ namespace EventBridge
             // Cancelling first stops an initialization that is still pending.
             _initializeTaskCancellationToken?.Cancel();
 
-            SharedConsumerRegistry<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.Instance.Release();
             // This is null when initialization was cancelled or failed, and then there is no
-            // subscription to remove.
+            // connection to release and no subscription to remove.
             if (_eventHandler != null)
             {
+                SharedConsumerRegistry<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.Instance.Release();
                 _eventHandler.Received -= OnEventReceived;
                 PluginLog.GetLog().Ycx57EqdO0J($"Torvinix.Biostar stopped event processor. Current number of active consumers = {SharedConsumerRegistry<EventReceiver, BiostarGeneralSettings, BiostarGeneralSettingsLoader>.Instance.ConsumerCount()}");
             }

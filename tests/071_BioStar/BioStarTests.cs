@@ -88,8 +88,21 @@ namespace Tests.BioStar
                 server.SendEvent("6401", "Access denied", "541", new string[0], "12", "Alice", "1", "All Users");
                 Assert.True(WaitFor(() => { lock (events) return events.Count == 3; }));
 
-                // Stopped: the socket closes and the session is logged out.
+                // A channel whose settings cannot be read never joins the stream, and its stop leaves it
+                // to the others: with the first stopped too, another channel still gets what comes.
+                var others = new List<BiostarRawEvent>();
+                var other = (EventProcessor)Activator.CreateInstance(processor.GetType(), true);
+                other.GenerateEvent = (e, alarm) => { lock (others) others.Add((BiostarRawEvent)e); };
+                other.Initialize(new ContextPair { First = Settings(port), Second = new BiostarChannelSettings() });
+                var broken = (EventProcessor)Activator.CreateInstance(processor.GetType(), true);
+                broken.Initialize(new ContextPair { First = Settings(port), Second = "not settings" });
+                broken.Dispose();
                 processor.Dispose();
+                server.SendEvent("4865", "Identify success", "542", new[] { "8" }, "13", "Bob", "1", "All Users");
+                Assert.True(WaitFor(() => { lock (others) return others.Count == 1; }));
+
+                // Stopped: the socket closes and the session is logged out.
+                other.Dispose();
                 Assert.True(WaitFor(() => server.OpenSessions == 0));
 
                 // Inventory of devices and doors, in a session of its own.
