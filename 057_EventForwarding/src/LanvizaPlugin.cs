@@ -80,8 +80,8 @@ namespace EventForwarding
 				return;
 			}
 
-			// Set before the try so Dispose still cancels and cleans up even if setup below fails
-			// partway.
+			// Set before the try so Dispose still cancels an initialization that is still awaiting
+			// the shared poller.
 			_isInitialized = true;
 
 			try
@@ -123,11 +123,14 @@ namespace EventForwarding
 
 			// Cancels an initialization that may still be awaiting the shared poller.
 			_cancellationTokenSource?.Cancel();
-			SharedConsumerRegistry<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>.Instance.Release();
 
-			// Null when initialization failed or was cancelled before the poller was obtained.
+			// Null when initialization failed or was cancelled before the poller was obtained; only
+			// an obtained poller is released, pairing with the AcquireAsync in Initialize.
 			if (_connector != null)
+			{
+				SharedConsumerRegistry<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>.Instance.Release();
 				_connector.RemoveEventReceived(OnEvent);
+			}
 
 			FtpFileSync.LanvizaPlugin.GetLogger().Ycx57EqdO0J($"Lanviza stopped event processor. Current number of active consumers = {SharedConsumerRegistry<EventReceiver, LanvizaGeneralSettings, EventSourceFactory>.Instance.ConsumerCount()}");
 		}

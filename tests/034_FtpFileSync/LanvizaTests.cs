@@ -72,9 +72,23 @@ namespace Tests.Lanviza
                 Put(client, FileName(started.AddSeconds(2)), Json(17, now, "Door 1", 4));
                 for (var i = 0; i < 200 && (events.Count == 0 || client.FileExists("/DATA/" + old)); i++)
                     Thread.Sleep(100);
+                // A channel whose settings cannot be read never joins the poller, and its stop leaves it
+                // to the others: with the first stopped too, another channel still gets what comes.
+                var others = new List<RawEvent>();
+                var other = (EventProcessor)Activator.CreateInstance(processorType, true);
+                other.GenerateEvent = (e, alarm) => { lock (others) others.Add(e); };
+                other.Initialize(new ContextPair { First = Ftp(), Second = new LanvizaChannelSpecificSettings() });
+                var broken = (EventProcessor)Activator.CreateInstance(processorType, true);
+                broken.Initialize(new ContextPair { First = Ftp(), Second = "not settings" });
+                broken.Dispose();
                 processor.Dispose();
-                // Stopped: a later file is not forwarded.
                 Put(client, FileName(started.AddSeconds(3)), Json(18, now, "Door 1", 4));
+                for (var i = 0; i < 100 && others.Count == 0; i++)
+                    Thread.Sleep(100);
+                Assert.Equal("18", ((LanvizaRawEvent)Assert.Single(others)).EventId);
+                other.Dispose();
+                // Stopped: a later file is not forwarded.
+                Put(client, FileName(started.AddSeconds(4)), Json(19, now, "Door 1", 4));
                 Thread.Sleep(1000);
 
                 var raised = (LanvizaRawEvent)Assert.Single(events);
