@@ -47,8 +47,8 @@ namespace PluginHost
                 return;
             }
 
-            // Set before the first await, so Dispose still cleans up if initialization is in
-            // progress or fails after this point.
+            // Set before the first await, so Dispose still cancels an initialization that is in
+            // progress.
             m_suppressDisposing = true;
 
             try
@@ -98,10 +98,13 @@ namespace PluginHost
             // Cancel first, so a pending AcquireAsync stops before the client is unregistered.
             m_cancellationTokenSource?.Cancel();
 
-            SharedConsumerRegistry<Consumer, DorraTroGeneralSettings, PollingProvider>.Instance.Release();
-            // Null when initialization failed or was cancelled before the client arrived.
+            // Null when initialization failed or was cancelled before the client arrived; only an
+            // acquired client is released and unregistered.
             if (m_DorraTroProcessorClient != null)
+            {
+                SharedConsumerRegistry<Consumer, DorraTroGeneralSettings, PollingProvider>.Instance.Release();
                 m_DorraTroProcessorClient.RemoveReceivedHandler(Processor_Changed);
+            }
 
             PluginInfo.Logger.Debug($"DorraTro stopped event processor. Current number of active consumers = {SharedConsumerRegistry<Consumer, DorraTroGeneralSettings, PollingProvider>.Instance.ConsumerCount()}");
         }

@@ -99,8 +99,21 @@ namespace Tests.DorraTro
                 server.AddEvent(now.AddSeconds(1), new { event_type = 105, device_id = "D-100", device_name = "Gate A" });
                 Assert.True(WaitFor(() => { lock (events) return events.Count == 2; }));
 
-                // Stopped: the poller stops with the last channel.
+                // A channel whose settings cannot be read never joins the poller, and its stop leaves it
+                // to the others: with the first stopped too, another channel still gets what comes.
+                var others = new List<DorraTroRawEvent>();
+                var other = (EventProcessor)Activator.CreateInstance(processor.GetType(), true);
+                other.GenerateEvent = (e, alarm) => { lock (others) others.Add((DorraTroRawEvent)e); };
+                other.Initialize(new ContextPair { First = Settings(port), Second = new DorraTroChannelSettings() });
+                var broken = (EventProcessor)Activator.CreateInstance(processor.GetType(), true);
+                broken.Initialize(new ContextPair { First = Settings(port), Second = "not settings" });
+                broken.Dispose();
                 processor.Dispose();
+                server.AddEvent(now.AddSeconds(2), new { event_type = 105, device_id = "D-200", device_name = "Gate B" });
+                Assert.True(WaitFor(() => { lock (others) return others.Count == 1; }));
+
+                // Stopped: the poller stops with the last channel.
+                other.Dispose();
                 Thread.Sleep(500);
                 var before = server.EventRequests;
                 Thread.Sleep(600);
