@@ -173,11 +173,15 @@ namespace FrameDecoding
                 }
 
                 // On failure IsInitialized stays false and decoder stays Zero, because the release
-                // above already cleared them. The native handle in locDecoder is not stored.
+                // above already cleared them. A native handle created in locDecoder is freed then.
                 if (error == 0)
                 {
                     isInit = true;
                     decoder = locDecoder;
+                }
+                else if (locDecoder != IntPtr.Zero)
+                {
+                    McLibavNative.FreeDecoder(ref locDecoder);
                 }
 
                 return error;
