@@ -122,10 +122,11 @@ namespace NeuralInference
 				NativeHandlePair* ptr2 = NativeTfMethods.GetGender(modelHandle, embedding.Length, ptr);
 				NativeTfMethods.CheckResult(ptr2, "F g", true);
 				FloatVectorResult* ptr3 = (FloatVectorResult*)(*ptr2).Handle;
-				// Only the handle pair is freed here. The score is read from ptr3 afterwards, and
-				// only its first value is returned.
+				// Only the first value is returned; it is read before both native buffers are freed.
+				float score = *(*ptr3).Values;
+				NativeTfMethods.FreeFloatVector(ptr3);
 				NativeTfMethods.FreeHandlePair(ptr2);
-				return *(*ptr3).Values;
+				return score;
 			}
 		}
 	}
