@@ -2478,7 +2478,7 @@ namespace App.Client
 
     /// <summary>
     /// The returned map contains only replication info for servers whose channels replicate to this
-    /// one. commonConfig is dereferenced here even when it is null.
+    /// one; without a common config yet that map is empty.
     /// </summary>
     public ReplicationInfo BuildReplicationInfo()
     {
@@ -2489,7 +2489,7 @@ namespace App.Client
         if (_replicationConfig != null)
           r.IsEnableManualReplication = _replicationConfig.IsEnableManualReplication;
 
-        var commonConfig = _commonConfigController.GetCommonConfig();
+        var commonConfig = _commonConfigController.ConfigExists ? _commonConfigController.GetCommonConfig() : null;
         if (commonConfig != null)
         {
           r.ServerName = commonConfig.GetServerName(ServerId);
@@ -2516,9 +2516,9 @@ namespace App.Client
         lock (_replicationInfoLock)
         {
           var oldReplicationInfoData = _replicationService.GetReplicationServerInfos();
-          var hs = new HashSet<Guid>(commonConfig.ChannelsBindings.Values
+          var hs = new HashSet<Guid>(commonConfig?.ChannelsBindings.Values
             .Where(x => x.ReplicationServerId == r.ServerId)
-            .Select(x => x.ServerId).Distinct());
+            .Select(x => x.ServerId).Distinct() ?? Enumerable.Empty<Guid>());
 
           r.ReplicationServerInfoMap = new Dictionary<Guid, ArchiveServerInfo>();
           foreach (var kp in oldReplicationInfoData)

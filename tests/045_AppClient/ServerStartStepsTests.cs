@@ -157,5 +157,36 @@ namespace Tests.VideoServer
                 try { Directory.Delete(folder, true); } catch (IOException) { }
             }
         }
+
+        /// <summary>A server started without any config yet builds its replication info, with no replicating servers.</summary>
+        [Fact]
+        public void WithoutAConfigTheReplicationInfoHasNoReplicatingServers()
+        {
+            var dataDirectory = ServerPaths.DataDirectory;
+            ServerPaths.DataDirectory = Path.Combine(Path.GetTempPath(), "045start" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(ServerPaths.GetConfigDirectory());
+            TestRoot.Platform = new Platform();
+            var host = ServiceHostFactory.Start<TestRoot>(new ServiceHost(new CommandHandlerProxy(), new ServerService("GalsaVelTest")),
+                new StartupArguments(new[] { "exe" }, true));
+            var run = new Thread(() => host.RunUntilStopped()) { IsBackground = true };
+            run.Start();
+            try
+            {
+                var server = (ServerApplication)host.GetServiceProvider().GetService<WrappedCommandHandler>();
+                for (var waited = 0; server.ServerId == Guid.Empty && waited < 60000; waited += 100)
+                    Thread.Sleep(100);
+                Assert.NotEqual(Guid.Empty, server.ServerId);
+                Assert.Empty(server.BuildReplicationInfo().ReplicationServerInfoMap);
+            }
+            finally
+            {
+                host.GetRequest().Terminate(0, "test done");
+                run.Join(30000);
+                var folder = ServerPaths.DataDirectory;
+                ServerPaths.DataDirectory = dataDirectory;
+                ArchiveCommon.ArchiveTimeSourceProvider.SetCore(null);
+                try { Directory.Delete(folder, true); } catch (IOException) { }
+            }
+        }
     }
 }
