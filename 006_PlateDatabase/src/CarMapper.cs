@@ -106,9 +106,8 @@ namespace PlateDatabase {
             var prmId = new FbParameter("@Id", FbDbType.Guid) { Value = objId.Value };
             c.Add(prmId);
 
-            // USERID is always written as 0, whatever the record holds; it is read back as an
-            // Int32.
-            var prmUID = new FbParameter("@UID", FbDbType.BigInt) { Value = 0 };
+            // USERID is written from the record's Id; it is read back as an Int32.
+            var prmUID = new FbParameter("@UID", FbDbType.BigInt) { Value = a.Id };
             c.Add(prmUID);
 
             var prmPlate = new FbParameter("@Plate", FbDbType.VarChar, 64) { Value = a.Plate };

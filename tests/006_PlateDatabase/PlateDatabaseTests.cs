@@ -270,6 +270,15 @@ namespace Tests.PlateDatabase
                 repository.AddRecordAsync(new CarRecord { LicensePlateNumber = "RP001", Groups = new List<CarGroup>() }).Wait();
                 var local = new CarRepository(new ConnectionSettingsPair(secondary, secondary), new CarBarrierController(), Guid.NewGuid());
                 Assert.NotNull(WaitFor(() => local.CreateSnapshotAsync().Result.GetRecords().FirstOrDefault(r => r.LicensePlateNumber == "RP001")));
+                // A car row that carries a user id keeps it when the replication writes it again.
+                using (var database = new FirebirdConnection(secondary))
+                {
+                    Assert.True(database.Open());
+                    new FirebirdSql.Data.FirebirdClient.FbCommand("UPDATE CARS SET USERID=7", database.GetOpenConnection()).ExecuteNonQuery();
+                    var cars = new CarMapper(database);
+                    cars.UpdateRecords(cars.ReadPage(DateTime.MinValue, 0, 10));
+                    Assert.Equal(7, ((VehicleOwnerRecord)cars.ReadPage(DateTime.MinValue, 0, 10).Single()).Id);
+                }
             }
         }
 
