@@ -12,6 +12,7 @@ using PlateRecognition.Common;
 using PlateRecognition.Events;
 using PlateRecognition.Settings;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -184,9 +185,8 @@ namespace PlateDatabase
 
             if ( command is GetParkingZonesDataCommand getParkingZonesCmd )
             {
-                // parkingZoneObserver exists only in parking mode; outside it this command would
-                // throw on a null reference.
-                return parkingZoneObserver.GetZoneCounts().FindAll( d => getParkingZonesCmd.ZoneIds.Contains( d.Item1 ) );
+                // parkingZoneObserver exists only in parking mode; outside it no zone is counted.
+                return parkingZoneObserver?.GetZoneCounts().FindAll( d => getParkingZonesCmd.ZoneIds.Contains( d.Item1 ) ) ?? new List<Tuple<Guid, long>>();
             }
 
             if ( !( command is CarCommand carCommand ) )

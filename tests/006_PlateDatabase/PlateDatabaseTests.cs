@@ -175,6 +175,8 @@ namespace Tests.PlateDatabase
         public void RecognisedPlatesAreIdentifiedAndOpenTheBarrierForTheirGroup()
         {
             StartWorker();
+            // Outside parking mode no zone is counted.
+            Assert.Empty((List<Tuple<Guid, long>>)functions.SendCommand(ModuleId, channel, new GetParkingZonesDataCommand(new[] { Guid.NewGuid() })));
             var groups = ((GetGroupsCommandResult)functions.SendCommand(ModuleId, channel, new GetGroupsCommand())).Groups;
             var managed = groups.Single(g => g.OpenBarrier);
             var blocked = groups.Single(g => g.Intercept);
