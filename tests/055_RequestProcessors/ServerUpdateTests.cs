@@ -175,6 +175,10 @@ namespace Tests.RequestProcessors
                 Assert.NotEmpty((System.Collections.Generic.List<sc.ArchiveDriveInfo>)Assert.Single(server.Ask(new sc.DrivesInfoRequest { AuthInfo = op })));
                 var logs = server.Ask(new sc.GetLogsRequest { AuthInfo = op }).OfType<sc.GetLogsRequest.Packet>().SelectMany(p => p.Data ?? new byte[0]).ToArray();
                 Assert.Equal("PK", Encoding.ASCII.GetString(logs, 0, 2));
+                // Once sent, the archive is closed: the server holds no handle on it.
+                var handles = Process.Start(new ProcessStartInfo("sh", "-c \"ls -l /proc/$(pgrep -of '" + app + "')/fd\"") { UseShellExecute = false, RedirectStandardOutput = true }).StandardOutput.ReadToEnd();
+                Assert.Contains("socket:", handles);
+                Assert.DoesNotContain("MacroscopLogs.zip", handles);
 
                 Assert.Contains("License error", ((Exception)Assert.Single(server.Ask(new sc.UnblockServerRequest { AuthInfo = op }))).Message);
 

@@ -627,7 +627,8 @@ namespace RequestProcessors {
 
 		protected override void _Release() {
 			dataQueue = null;
-			logsFile = null; // закрыт в SendManager
+			logsFile?.Close();
+			logsFile = null;
 			StopWorker();
 		}
 
