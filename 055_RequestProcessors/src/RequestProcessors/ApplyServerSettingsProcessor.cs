@@ -610,9 +610,8 @@ namespace RequestProcessors {
 						allSent = true;
 					}
 
-					if(logsFile.Position == logsFile.Length - 1) {
-						// Открытый для чтения поток позиционируется на последнем байте после последнего чтения
-						// Нам этот байт не нужен - передаваемые данные уже получены
+					if(logsFile.Position == logsFile.Length) {
+						// Файл прочитан до конца - передаваемые данные уже получены
 						allSent = true;
 					}
 
