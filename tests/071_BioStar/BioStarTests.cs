@@ -112,6 +112,11 @@ namespace Tests.BioStar
                 Assert.Equal(new[] { "4", "4" }, (await access.GetDoorsAsync()).Select(d => d.ResolveGroupId()));
                 Assert.Equal(new[] { "0", "1", "1" }, (await access.GetDeviceGroupsAsync()).Select(g => g.ResolveGroupKey()));
                 Assert.Equal(new[] { "0", "1" }, (await access.GetDoorGroupsAsync()).Select(g => g.ResolveGroupKey()));
+                var filter = await access.GetAccessSnapshotAsync();
+                Assert.Equal(new[] { "2", "3" }, filter.GetDevices().Select(d => d.ResolveGroupId()));
+                Assert.Equal(new[] { "0", "1", "1" }, filter.GetDeviceGroups().Select(g => g.ResolveGroupKey()));
+                Assert.Equal(new[] { "4", "4" }, filter.GetDoors().Select(d => d.ResolveGroupId()));
+                Assert.Equal(new[] { "0", "1" }, filter.GetDoorGroups().Select(g => g.ResolveGroupKey()));
                 session.Dispose();
 
                 await Assert.ThrowsAnyAsync<Exception>(() => new BiostarWebSocketClient(Settings(port, "wrong")).EstablishAsync(CancellationToken.None));

@@ -77,9 +77,9 @@ namespace BioStar.Rest.Models
 
             var filter = new EventFilter();
             filter.SetDevices(deviceList);
-            filter.SetDoors(deviceGroupList);
-            filter.SetExcludedDevices(doorList);
-            filter.SetExcludedDoors(doorGroupList);
+            filter.SetDeviceGroups(deviceGroupList);
+            filter.SetDoors(doorList);
+            filter.SetDoorGroups(doorGroupList);
             return filter;
         }
     }

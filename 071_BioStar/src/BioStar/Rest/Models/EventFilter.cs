@@ -12,17 +12,17 @@ namespace BioStar.Rest.Models
         /// Stays null until set; readers must handle null as well as empty.
         /// </summary>
         private List<IGroupIdProvider> _devices;
-        private List<IGroupKeyProvider> _doors;
-        private List<IGroupIdProvider> _excludedDevices;
-        private List<IGroupKeyProvider> _excludedDoors;
+        private List<IGroupKeyProvider> _deviceGroups;
+        private List<IGroupIdProvider> _doors;
+        private List<IGroupKeyProvider> _doorGroups;
 
         public List<IGroupIdProvider> GetDevices() => _devices;
         public void SetDevices(List<IGroupIdProvider> devices) => _devices = devices;
-        public List<IGroupKeyProvider> GetDoors() => _doors;
-        public void SetDoors(List<IGroupKeyProvider> doors) => _doors = doors;
-        public List<IGroupIdProvider> GetExcludedDevices() => _excludedDevices;
-        public void SetExcludedDevices(List<IGroupIdProvider> devices) => _excludedDevices = devices;
-        public List<IGroupKeyProvider> GetExcludedDoors() => _excludedDoors;
-        public void SetExcludedDoors(List<IGroupKeyProvider> doors) => _excludedDoors = doors;
+        public List<IGroupKeyProvider> GetDeviceGroups() => _deviceGroups;
+        public void SetDeviceGroups(List<IGroupKeyProvider> groups) => _deviceGroups = groups;
+        public List<IGroupIdProvider> GetDoors() => _doors;
+        public void SetDoors(List<IGroupIdProvider> doors) => _doors = doors;
+        public List<IGroupKeyProvider> GetDoorGroups() => _doorGroups;
+        public void SetDoorGroups(List<IGroupKeyProvider> groups) => _doorGroups = groups;
     }
 }
