@@ -354,17 +354,22 @@ namespace FaceStorage
             {
                 if (context.IsCancellationRequested())
                 {
-                    // The cancelled and no-transaction paths return a face pattern result, not a
-                    // report result, with an empty dictionary.
-                    result = new GetFacePatternsCommandResult(new Dictionary<Guid, FacePatterns>(), true, true, "");
+                    // The cancelled and no-transaction paths return a failed report result with
+                    // empty collections; the report result carries no error text.
+                    result = new BuildVisitorReportCommandResult(new List<int>(), new Dictionary<FaceGender, int>(),
+                        new Dictionary<SelectedAgeRangeUpperValue, int>(), new List<int>(), new Dictionary<FaceGender, int>(),
+                        new Dictionary<SelectedAgeRangeUpperValue, int>(), new Dictionary<SelectedEmotion, int>(), new Dictionary<SelectedEmotion, int>(),
+                        false, new Guid(), 0, true, true);
 
                     return Task.FromResult(result);
                 }
 
                 if (!context.GetStorage().IsLoaded())
                 {
-                    result = new GetFacePatternsCommandResult(new Dictionary<Guid, FacePatterns>(), true, false,
-                      Localization.Resources.AuthorizationMessages.NoTransactionActive());
+                    result = new BuildVisitorReportCommandResult(new List<int>(), new Dictionary<FaceGender, int>(),
+                        new Dictionary<SelectedAgeRangeUpperValue, int>(), new List<int>(), new Dictionary<FaceGender, int>(),
+                        new Dictionary<SelectedAgeRangeUpperValue, int>(), new Dictionary<SelectedEmotion, int>(), new Dictionary<SelectedEmotion, int>(),
+                        false, new Guid(), 0, true, false);
 
                     return Task.FromResult(result);
                 }

@@ -83,12 +83,12 @@ namespace Tests.FaceStorage
         /// <summary>
         /// Starts the module on the channel (database id db1) behind the licence check, with what the server's
         /// analytics-task kind gives it (045 AnalyticsTaskAnalysts.Options: the server's channels, database server and
-        /// archive), and waits until its database is loaded.
+        /// archive), and waits until its database is loaded or the module reports it failed.
         /// </summary>
-        private TestModule StartModule(Gardalor.Common.IArchiveService archive = null, RemoteTaskBase.ServerRole role = RemoteTaskBase.ServerRole.Main, TemperatureSensor sensor = null)
+        private TestModule StartModule(Gardalor.Common.IArchiveService archive = null, RemoteTaskBase.ServerRole role = RemoteTaskBase.ServerRole.Main, TemperatureSensor sensor = null, string folder = null)
         {
             Directory.CreateDirectory(_sdk);
-            var module = new TestModule { Folder = _sdk };
+            var module = new TestModule { Folder = folder ?? _sdk };
             module.SetServerRole(role);
             module.EventRaised = (e, alarm) => { lock (_events) _events.Add(e); };
             var settings = new MacroscopChannelTaskSettings();
@@ -99,7 +99,7 @@ namespace Tests.FaceStorage
             module.StartModule(_channel, options, settings);
             if (role == RemoteTaskBase.ServerRole.Worker)
                 return module;
-            for (var i = 0; i < 200 && ((FaceCommandResult)module.ExecuteCommand(new GetGroupsCommand())).IsCommandFail; i++)
+            for (var i = 0; i < 200 && ((FaceCommandResult)module.ExecuteCommand(new GetGroupsCommand())) is var r && r.IsCommandFail && !r.IsModuleLoadingFail; i++)
                 Thread.Sleep(100);
             return _module = module;
         }
@@ -447,9 +447,10 @@ namespace Tests.FaceStorage
                 isAnn ? annIndex : strangerIndex, 0.9, isAnn ? 25 : 50, isAnn ? FaceGender.Female : FaceGender.Male, null, emotion, 0.8, Guid.NewGuid(), false, false);
             archive.Events.AddRange(new[] { Face(5, true, FaceEmotion.Happiness), Face(20, true, FaceEmotion.Happiness), Face(30, false, FaceEmotion.Sadness),
                 Face(60, true, FaceEmotion.Neutral), Face(80, false, FaceEmotion.Sadness) });
-            BuildVisitorReportCommandResult Report(params FaceGroup[] groups) => Run<BuildVisitorReportCommandResult>(new BuildVisitorReportCommand(t0, t0.AddHours(2),
+            BuildVisitorReportCommand Command(params FaceGroup[] groups) => new BuildVisitorReportCommand(t0, t0.AddHours(2),
                 new List<Guid> { _channel }, SelectedTimeStep.Hour, new Dictionary<SelectedAgeRangeUpperValue, bool>(), SelectedGender.Both,
-                SelectedEmotion.Positive | SelectedEmotion.Neutral | SelectedEmotion.Negative, groups.ToList(), Guid.NewGuid(), false));
+                SelectedEmotion.Positive | SelectedEmotion.Neutral | SelectedEmotion.Negative, groups.ToList(), Guid.NewGuid(), false);
+            BuildVisitorReportCommandResult Report(params FaceGroup[] groups) => Run<BuildVisitorReportCommandResult>(Command(groups));
 
             var all = Report();
             Assert.Equal(new[] { 3, 2 }, all.VisitorsCounts);
@@ -467,6 +468,11 @@ namespace Tests.FaceStorage
             var guestsOnly = Report(guests);
             Assert.Equal(new[] { 2, 1 }, guestsOnly.VisitorsCounts);
             Assert.Equal(new[] { 1, 1 }, guestsOnly.UniqueVisitorsCounts);
+
+            // A module whose face database can't be made answers the report with a failed report.
+            _module.Dispose();
+            StartModule(archive, folder: Path.Combine(_sdk, "missing"));
+            Assert.True(Assert.IsType<BuildVisitorReportCommandResult>(_module.ExecuteCommand(Command())).IsModuleLoadingFail);
         }
 
         [Fact]
