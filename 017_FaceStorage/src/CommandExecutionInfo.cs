@@ -390,12 +390,12 @@ namespace FaceStorage
             {
                 ErrorLogger.EE(e, commandToExecute.ToString());
 
-                // On failure the caller gets a report result with empty collections, an empty Guid
-                // and zero, not an error message.
+                // On failure the caller gets a failed report result with empty collections, an
+                // empty Guid and zero, not an error message.
                 result = new BuildVisitorReportCommandResult(new List<int>(), new Dictionary<FaceGender, int>(),
                     new Dictionary<SelectedAgeRangeUpperValue, int>(), new List<int>(), new Dictionary<FaceGender, int>(),
                     new Dictionary<SelectedAgeRangeUpperValue, int>(), new Dictionary<SelectedEmotion, int>(), new Dictionary<SelectedEmotion, int>(),
-                    false, new Guid(), 0, false, false);
+                    false, new Guid(), 0, true, false);
             }
 
             return Task.FromResult(result);

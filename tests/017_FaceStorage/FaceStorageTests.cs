@@ -303,6 +303,7 @@ namespace Tests.FaceStorage
         {
             public readonly Guid Channel;
             public readonly List<FaceDetectedNotifyEvent> Events = new List<FaceDetectedNotifyEvent>();
+            public bool Down;
 
             public FaceArchive(Guid channel)
             {
@@ -333,7 +334,7 @@ namespace Tests.FaceStorage
                 return new Gardalor.Archiving.FindSpecialEventsResult(null, found.Skip(r.Offset).Take(r.Limit).Select(e => (IArchiveEvent)new Stored { ChannelId = Channel, RawEvent = e }).ToArray());
             }
 
-            public Gardalor.Archiving.FindSpecialEventsResult FindSpecialEventsPaged(Gardalor.Common.FindSpecialEventsRequest r) => FindSpecialEvents(r);
+            public Gardalor.Archiving.FindSpecialEventsResult FindSpecialEventsPaged(Gardalor.Common.FindSpecialEventsRequest r) => Down ? throw new TimeoutException() : FindSpecialEvents(r);
 
             public bool TryGetFrame(Guid channelId, DateTime time, out int width, out int height, out int format, out int stride, out byte[] data, out DateTime? frameTime, Gardalor.Archiving.ArchiveFrameSearchDirection direction)
             {
@@ -468,6 +469,10 @@ namespace Tests.FaceStorage
             var guestsOnly = Report(guests);
             Assert.Equal(new[] { 2, 1 }, guestsOnly.VisitorsCounts);
             Assert.Equal(new[] { 1, 1 }, guestsOnly.UniqueVisitorsCounts);
+
+            // With the archive out of reach the report says it failed.
+            archive.Down = true;
+            Assert.True(Assert.IsType<BuildVisitorReportCommandResult>(_module.ExecuteCommand(Command())).IsCommandFail);
 
             // A module whose face database can't be made answers the report with a failed report.
             _module.Dispose();
