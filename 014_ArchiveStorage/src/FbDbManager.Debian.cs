@@ -1161,9 +1161,8 @@ namespace ArchiveStorage
                         return 0;
                     }
 
-                    // A second comparison on column 0 takes evtId, alongside the time bound on the
-                    // same column.
-                    cbEqqUi.AddComparison(0, ArchiveDbDataComparisonTypes.Equal, evtId);
+                    // Column 4, the event's Id, takes evtId.
+                    cbEqqUi.AddComparison(4, ArchiveDbDataComparisonTypes.Equal, evtId);
 
                     if (isFace)
                     {

@@ -232,6 +232,12 @@ namespace Tests.ArchiveStorage
             Assert.Equal(EventCategories.Alarm, special.Single().EventCategory);
             Assert.Equal(new[] { face.Id.ToString(), "0.1", "0.4" }, new[] { found.Id.ToString(), found.L.ToString(System.Globalization.CultureInfo.InvariantCulture), found.B.ToString(System.Globalization.CultureInfo.InvariantCulture) });
             Assert.Equal(new byte[] { 1, 2, 3 }, found.Data);
+            // With the channel's video recorded from T0 (the server's archive info), the face is found again as a frame part by its id.
+            ((HostCore)ArchiveCommon.ArchiveTimeSourceProvider.GetCore()).Archive = archive;
+            Assert.True(archive.CreateArchiveTask(ArchiveTypes.Video, channel).TryArchiveFrame(RawFrameWrapper.CreateFromRawFrame(new RawH264IFrame { TimeStamp = T0 })));
+            FramePartLink part = null;
+            Assert.True(Wait(() => archive.FindFramePart(channel, face.Id, T0.AddSeconds(3), true, false, ArchiveTypes.Video, out part) == 1, 30000));
+            Assert.Equal(new object[] { face.Id, channel, T0.AddSeconds(3) }, new object[] { part.id, part.srcid, part.timestmp });
             // The face (middle frequency) went to FDB1, the log to FDBU, both databases of the drive's one part.
             Assert.Equal(new[] { "FDB1", "FDBU" }, Directory.GetFiles(Path.Combine(drive.DriveName, "Archive", "db"), "*.fdb")
                 .Select(f => Path.GetFileName(f).Split('_')[0]).OrderBy(n => n));
@@ -270,7 +276,8 @@ namespace Tests.ArchiveStorage
             public bool IsSimulationMode => false;
             public bool Participation;
             public bool IsParticipationMode => Participation;
-            public ArchiveCommon.ArchiveInfo2 GetArchiveInfo() => new ArchiveCommon.ArchiveInfo2(null);
+            public ArchiveManager Archive;
+            public ArchiveCommon.ArchiveInfo2 GetArchiveInfo() => Archive?.GetArchiveCollection() ?? new ArchiveCommon.ArchiveInfo2(null);
         }
     }
 }
