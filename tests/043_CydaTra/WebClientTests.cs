@@ -139,6 +139,13 @@ namespace Tests.CydaTraClient
             var cam = Guid.NewGuid();
             using (var srv = ServeConfig(Channel(cam, "Dome", ServerA, true, "MJPEG", "MJPEG")))
             {
+                // no capabilities yet (here the request fails): zoom and move go as steps
+                var blind = new CydaTra.PTZ.PtzRequester("http://127.0.0.1:" + srv.Port, "operator", "secret", Guid.Empty, "internal");
+                blind.Zoom(2);
+                blind.Move(-1, 1);
+                Assert.True(WaitFor(() => srv.Requests.Any(r => r.Contains(Guid.Empty + "&command=zoom&zoomstep=2")) &&
+                                          srv.Requests.Any(r => r.Contains(Guid.Empty + "&command=move&tiltstep=-1&panstep=1")), 5000));
+
                 srv.Routes["/ptz"] = ctx =>
                 {
                     var command = ctx.Request.QueryString["command"];

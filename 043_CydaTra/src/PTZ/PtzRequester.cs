@@ -186,7 +186,7 @@ namespace CydaTra.PTZ
 
         public void Zoom(int speed)
         {
-            if (PtzCapabilities.ContiniousZoomSupports)
+            if (PtzCapabilities != null && PtzCapabilities.ContiniousZoomSupports)
             {
                 string requestStr = _serverUri + "/ptz?login=" + _login + "&password=" + _password + "&usertype=" + _userType +
                                     "&channelid=" + _channelId + "&command=startzoom" + "&speed=" + speed;
@@ -314,7 +314,7 @@ namespace CydaTra.PTZ
 
         public void Move(int tilt, int pan)
         {
-            if (PtzCapabilities.SupportedContiniousMoveDirections == PanTiltDirection.None)
+            if (PtzCapabilities == null || PtzCapabilities.SupportedContiniousMoveDirections == PanTiltDirection.None)
             {
                 StepMove(tilt, pan);
                 return;
