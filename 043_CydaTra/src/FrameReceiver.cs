@@ -89,6 +89,8 @@ namespace CydaTra
                         if (_receiveWorker != null)
                         {
                             _receiveWorker.CancelAsync();
+                            // Closing the connection unblocks a read waiting inside the parser.
+                            CloseConnection();
                             // Waits for the old worker to finish so that Start below does not run
                             // two receive loops on the same shared fields.
                             while (_receiveWorker != null && _receiveWorker.IsBusy)
@@ -273,8 +275,8 @@ namespace CydaTra
             var parser = new MainParser(inputStream);
             while (_streamStatus.StreamActive)
             {
-                // The checker cancels through CancelAsync; checking here between frames is the
-                // only place the loop notices it.
+                // The checker cancels through CancelAsync and closes the connection; the loop
+                // notices it here between frames or by the read that the close ends.
                 if (_receiveWorker != null && _receiveWorker.CancellationPending)
                 {
                     CloseConnection();

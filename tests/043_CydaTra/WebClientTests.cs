@@ -246,6 +246,10 @@ namespace Tests.CydaTraClient
                 // a part whose query id is no id is not taken as a frame, and the stream is opened again
                 data.BadQueryId = true;
                 Assert.True(WaitFor(() => data.StreamSessions.Count == 3, 8000));
+
+                // a stream that falls silent but stays open is closed after 10 s and opened again
+                data.SilentSession = data.StreamSessions.Last();
+                Assert.True(WaitFor(() => data.StreamSessions.Count == 4 && data.UpdatedSessions.Contains(data.StreamSessions.Last()), 20000));
                 mgr.ClearFrameReciever();
             }
         }
@@ -435,6 +439,7 @@ namespace Tests.CydaTraClient
             public readonly ConcurrentQueue<Guid> QueriedChannels = new ConcurrentQueue<Guid>();
             public volatile bool EndFirstStream;
             public volatile bool BadQueryId;
+            public volatile string SilentSession;
             private readonly ConcurrentDictionary<string, List<Guid>> _queries = new ConcurrentDictionary<string, List<Guid>>();
 
             public DataRoute(LoopbackServer srv, byte mark)
@@ -466,7 +471,7 @@ namespace Tests.CydaTraClient
                     while (srv.IsListening && !(first && EndFirstStream))
                     {
                         List<Guid> ids;
-                        if (_queries.TryGetValue(session, out ids))
+                        if (session != SilentSession && _queries.TryGetValue(session, out ids))
                         {
                             if (BadQueryId)
                             {
