@@ -15,10 +15,10 @@ namespace CydaTra
         public Guid SessionId;
         public Guid ServerId;
         /// <summary>
-        /// Shared by every instance because it is static; each read of data, start and connect step
-        /// stamps it, and the checker thread restarts the receiver once it is more than 10 s old.
+        /// Each read of data, start and connect step stamps it, and the checker thread restarts the
+        /// receiver once it is more than 10 s old.
         /// </summary>
-        static private int _lastTickCount = Environment.TickCount;
+        private int _lastTickCount = Environment.TickCount;
         private StreamActiveStatus _streamStatus = new StreamActiveStatus();
         public event EventHandler Started;
 

@@ -315,6 +315,11 @@ namespace Tests.CydaTraClient
                 Assert.Equal(2, queueB.Dequeue().Frame[2]);
                 Assert.Equal(new[] { camA }, dataA.QueriedChannels.Distinct());
                 Assert.Equal(new[] { camB }, dataB.QueriedChannels.Distinct());
+
+                // one server's stream falling silent is opened again while the other keeps sending
+                dataA.SilentSession = dataA.StreamSessions.Single();
+                Assert.True(WaitFor(() => dataA.StreamSessions.Count == 2, 20000));
+                Assert.Single(dataB.StreamSessions);
             }
         }
 
