@@ -350,26 +350,26 @@ namespace FaceStorage
         {
             FaceCommandResult result;
 
+            // A failed report result: empty collections, an empty Guid and zero.
+            BuildVisitorReportCommandResult FailedReport(bool isModuleLoadingFail) => new BuildVisitorReportCommandResult(new List<int>(),
+                new Dictionary<FaceGender, int>(), new Dictionary<SelectedAgeRangeUpperValue, int>(), new List<int>(), new Dictionary<FaceGender, int>(),
+                new Dictionary<SelectedAgeRangeUpperValue, int>(), new Dictionary<SelectedEmotion, int>(), new Dictionary<SelectedEmotion, int>(),
+                false, new Guid(), 0, true, isModuleLoadingFail);
+
             try
             {
                 if (context.IsCancellationRequested())
                 {
                     // The cancelled and no-transaction paths return a failed report result with
                     // empty collections; the report result carries no error text.
-                    result = new BuildVisitorReportCommandResult(new List<int>(), new Dictionary<FaceGender, int>(),
-                        new Dictionary<SelectedAgeRangeUpperValue, int>(), new List<int>(), new Dictionary<FaceGender, int>(),
-                        new Dictionary<SelectedAgeRangeUpperValue, int>(), new Dictionary<SelectedEmotion, int>(), new Dictionary<SelectedEmotion, int>(),
-                        false, new Guid(), 0, true, true);
+                    result = FailedReport(true);
 
                     return Task.FromResult(result);
                 }
 
                 if (!context.GetStorage().IsLoaded())
                 {
-                    result = new BuildVisitorReportCommandResult(new List<int>(), new Dictionary<FaceGender, int>(),
-                        new Dictionary<SelectedAgeRangeUpperValue, int>(), new List<int>(), new Dictionary<FaceGender, int>(),
-                        new Dictionary<SelectedAgeRangeUpperValue, int>(), new Dictionary<SelectedEmotion, int>(), new Dictionary<SelectedEmotion, int>(),
-                        false, new Guid(), 0, true, false);
+                    result = FailedReport(false);
 
                     return Task.FromResult(result);
                 }
@@ -390,12 +390,8 @@ namespace FaceStorage
             {
                 ErrorLogger.EE(e, commandToExecute.ToString());
 
-                // On failure the caller gets a failed report result with empty collections, an
-                // empty Guid and zero, not an error message.
-                result = new BuildVisitorReportCommandResult(new List<int>(), new Dictionary<FaceGender, int>(),
-                    new Dictionary<SelectedAgeRangeUpperValue, int>(), new List<int>(), new Dictionary<FaceGender, int>(),
-                    new Dictionary<SelectedAgeRangeUpperValue, int>(), new Dictionary<SelectedEmotion, int>(), new Dictionary<SelectedEmotion, int>(),
-                    false, new Guid(), 0, true, false);
+                // On failure the caller gets a failed report result, not an error message.
+                result = FailedReport(false);
             }
 
             return Task.FromResult(result);
